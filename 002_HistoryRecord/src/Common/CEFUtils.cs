@@ -1,0 +1,9 @@
+namespace HistoryRecord.Common
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class CEFUtils
+    {
+    }
+}

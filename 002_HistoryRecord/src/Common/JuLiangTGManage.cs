@@ -1,0 +1,10 @@
+namespace HistoryRecord.Common
+{
+    public class JuLiangTGManage
+    {
+        /// <summary>
+        /// Visitor id prefix that marks JuLiang ad-channel visitors.
+        /// </summary>
+        public const string TGIdentityPrefix = "LRJULIANG_";
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using DBUtils;
+using CymeRia.Code.ReportModel;
+
+namespace CymeRia.Code.ReportData
+{
+    public partial class FluxData
+    {
+        /// <summary>
+        /// 网站地域访客
+        /// </summary>
+        class AreaVisitors
+        {
+            public string area { get; set; }
+            public int visitorcount { get; set; }
+            /// <summary>
+            /// The empty constructor leaves listCid and listIP null, so whoever fills this object
+            /// must create both lists before adding to them.
+            /// </summary>
+            public List<string> listCid { get; set; }
+            public List<string> listIP { get; set; }
+            public int cpvCount { get; set; }
+            public int cpvJump { get; set; }
+            public int staytime { get; set; }
+            public AreaVisitors()
+            {
+            }
+        }
+        
+        /// <summary>
+        /// 网站时段指标数据
+        /// </summary>
+        class FluxTime
+        {
+            /// <summary>
+            /// Unlike FluxDayTime, sdate is an int here, which fits grouping by hour of day rather
+            /// than by a calendar date.
+            /// </summary>
+            public int sdate { get; set; }
+            public int visitorcount { get; set; }
+            /// <summary>
+            /// listCid and listIP start as null here too, since the constructor does not create
+            /// them.
+            /// </summary>
+            public List<string> listCid { get; set; }
+            public List<string> listIP { get; set; }
+            public int cpvCount { get; set; }
+            public int cpvJump { get; set; }
+            public int staytime { get; set; }
+            public FluxTime()
+            {
+            }
+        }
+        
+        /// <summary>
+        /// 网站日指标数据
+        /// </summary>
+        class FluxDayTime
+        {
+            /// <summary>
+            /// sdate is a full DateTime here, so these rows are keyed by calendar day.
+            /// </summary>
+            public DateTime sdate { get; set; }
+            public int visitorcount { get; set; }
+            public List<string> listCid { get; set; }
+            public List<string> listIP { get; set; }
+            public int cpvCount { get; set; }
+            public int cpvJump { get; set; }
+            public int staytime { get; set; }
+            public FluxDayTime()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CymeRia.Code.ReportData
+{
+    public partial class KeywordData
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Net.HtmlUI.ChromiumCore;
+
+namespace ZalneZo
+{
+    internal partial class Keyword : JSObject
+    {
+    }
+}

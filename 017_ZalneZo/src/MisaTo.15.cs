@@ -1,0 +1,278 @@
+using System;
+using System.Threading;
+using System.Web;
+using Net.HtmlUI.ChromiumCore;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Chromium.Remote;
+using Chromium.Remote.Event;
+using Net.HtmlUI.CSS;
+using System.Data.SQLite;
+using System.Windows.Forms;
+
+namespace ZalneZo
+{
+    partial class MisaTo : JSObject
+    {
+        /// <summary>
+        /// Typed as object and cast to MainForm in each catch block; if it holds anything else, the
+        /// cast throws inside the catch and the page gets no message.
+        /// </summary>
+        private object pForm;
+
+        /// <summary>
+        /// NoInlining keeps this handler as its own frame. Every handler here follows the same
+        /// pattern: return at once in the ZhanDianAssistantKS edition, otherwise queue the work on
+        /// the thread pool so the V8 callback returns without waiting on the network.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void SetCategoriesData_KS(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string value;
+            bool NewAssistantMode;
+
+            // This edition is matched by exact, case-sensitive string equality; in it, no request
+            // is ever sent and the page gets no reply.
+            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            if (NewAssistantMode)
+            {
+                return;
+            }
+            value = string.Empty;
+            // The page's first argument is used only when it exists and is non-empty; otherwise
+            // the worker receives string.Empty.
+            if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                value = e.Arguments[0].StringValue.ToString();
+            }
+            // The worker receives a string, never null, so param.ToString() cannot throw a null
+            // reference there.
+            ThreadPool.QueueUserWorkItem(AsyncSetCategoriesData_KS, value);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AsyncSetCategoriesData_KS(object param)
+        {
+            JObject jsonResult;
+            string rsp;
+            string requestResult;
+            HttpHandler handler;
+            string requestUrl;
+            bool hasName;
+            bool hasError;
+
+            jsonResult = new JObject();
+            rsp = string.Empty;
+            requestResult = string.Empty;
+            try
+            {
+                // An empty or non-object payload ends up in the catch block: an empty string
+                // deserializes to null, so the Property call below throws, and a JSON array fails
+                // the cast to JObject.
+                JObject json = (JObject)JsonConvert.DeserializeObject(param.ToString());
+                // FenZhiName2 is used only for the operation record and is removed before the JSON
+                // is sent, so the server never sees it.
+                hasName = json.Property("FenZhiName2") != null;
+                if (hasName)
+                {
+                    requestResult = json["FenZhiName2"].ToString();
+                    json.Remove("FenZhiName2");
+                    // The record is written before the request, so it exists even when the request
+                    // later fails.
+                    OperationRecordOp(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, requestResult);
+                }
+
+                handler = new HttpHandler();
+                handler.Method = HttpMethodType.Post;
+                handler.KeepAlive = true;
+                handler.AddParam("token", PublicData.Default.LoginUser.Token);
+                // The JSON is URL-encoded here, before being handed to AddParam.
+                handler.AddParam("data", HttpUtility.UrlEncode(json.ToString()));
+                handler.AddParam("userid", PublicData.Default.LoginUser.UserId);
+                // The timestamp is taken in UTC at the moment each request is built.
+                handler.AddParam("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                requestUrl = string.Format("https://{0}/WebConfigAgtControl/SetFenZhiHuaShu", "api.robot.example");
+                rsp = handler.GetHttpResponse(requestUrl);
+                hasError = handler.HasError;
+                // A transport failure reported through HasError returns early with no log entry
+                // and no page message; the result built here is not passed back to the page.
+                if (hasError)
+                {
+                    jsonResult.Add("result", false);
+                    jsonResult.Add("message", handler.ErrorMessage);
+                    return;
+                }
+                // A response body that is not a JSON object throws here and is handled like any
+                // other failure: logged, then a message is shown in the page.
+                jsonResult = (JObject)JsonConvert.DeserializeObject(rsp.Trim());
+            }
+            catch (Exception ext)
+            {
+                // This catch runs on a pool thread and calls into the browser frame from there.
+                // The localized text is placed between single quotes in the script, so a quote
+                // character in that text would break the call.
+                WriteLog("AsyncSetCategoriesData_KS: " + ext);
+                ((MainForm)pForm).WebView.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + Language.GetString("SetCategoriesFailed") + "');");
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void SetPrivatePublicCategoriesKSData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string value;
+            bool NewAssistantMode;
+
+            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            if (NewAssistantMode)
+            {
+                return;
+            }
+            value = string.Empty;
+            if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                value = e.Arguments[0].StringValue.ToString();
+            }
+            // The worker method named here is not defined in this file.
+            ThreadPool.QueueUserWorkItem(AsyncSetPrivatePublicCategoriesKSData, value);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DelCategoriesData_KS(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string value;
+            bool NewAssistantMode;
+
+            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            if (NewAssistantMode)
+            {
+                return;
+            }
+            value = string.Empty;
+            if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                value = e.Arguments[0].StringValue.ToString();
+            }
+            ThreadPool.QueueUserWorkItem(AsyncDelCategoriesData_KS, value);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AsyncDelCategoriesData_KS(object param)
+        {
+            JObject jsonResult;
+            string rsp;
+            string requestUrl;
+            bool hasError;
+
+            jsonResult = new JObject();
+            rsp = string.Empty;
+            try
+            {
+                HttpHandler handler = new HttpHandler();
+                handler.Method = HttpMethodType.Post;
+                handler.KeepAlive = true;
+                handler.AddParam("token", PublicData.Default.LoginUser.Token);
+                // The raw page string is sent as-is, without being parsed first, so the page's
+                // JSON is not checked on the client.
+                handler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
+                handler.AddParam("userid", PublicData.Default.LoginUser.UserId);
+                handler.AddParam("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                requestUrl = string.Format("https://{0}/WebPref/DelCategories", "api.robot.example");
+                rsp = handler.GetHttpResponse(requestUrl);
+                hasError = handler.HasError;
+                if (hasError)
+                {
+                    jsonResult.Add("result", false);
+                    jsonResult.Add("message", handler.ErrorMessage);
+                    return;
+                }
+                jsonResult = (JObject)JsonConvert.DeserializeObject(rsp.Trim());
+            }
+            catch (Exception ext)
+            {
+                // Unlike the other workers, this one logs through LogExceptionOp instead of
+                // WriteLog.
+                LogExceptionOp(ext);
+                ((MainForm)pForm).WebView.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + Language.GetString("RequestFailed") + "');");
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void SetZhiHuiBaoSwitchData_KS(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string value;
+            bool NewAssistantMode;
+
+            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            if (NewAssistantMode)
+            {
+                return;
+            }
+            value = string.Empty;
+            if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                value = e.Arguments[0].StringValue.ToString();
+            }
+            ThreadPool.QueueUserWorkItem(AsyncSetZhiHuiBaoSwitchData_KS, value);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AsyncSetZhiHuiBaoSwitchData_KS(object param)
+        {
+            JObject jsonResult;
+            string rsp;
+            string requestUrl;
+            bool hasError;
+
+            jsonResult = new JObject();
+            rsp = string.Empty;
+            try
+            {
+                HttpHandler handler = new HttpHandler();
+                handler.Method = HttpMethodType.Post;
+                handler.KeepAlive = true;
+                handler.AddParam("token", PublicData.Default.LoginUser.Token);
+                handler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
+                handler.AddParam("userid", PublicData.Default.LoginUser.UserId);
+                handler.AddParam("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                // The switch change goes to the ChangeKS2 endpoint; the request shape is the same
+                // as in the other workers.
+                requestUrl = string.Format("https://{0}/WebConfigAgtControlAc7ftm/ChangeKS2", "api.robot.example");
+                rsp = handler.GetHttpResponse(requestUrl);
+                hasError = handler.HasError;
+                if (hasError)
+                {
+                    jsonResult.Add("result", false);
+                    jsonResult.Add("message", handler.ErrorMessage);
+                    return;
+                }
+                jsonResult = (JObject)JsonConvert.DeserializeObject(rsp.Trim());
+            }
+            catch (Exception ext)
+            {
+                WriteLog("AsyncSetZhiHuiBaoSwitchData_KS: " + ext);
+                ((MainForm)pForm).WebView.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + Language.GetString("RequestFailed") + "');");
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void SetPrivatePublicCategoriesSpeechKSData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string value;
+            bool NewAssistantMode;
+
+            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            if (NewAssistantMode)
+            {
+                return;
+            }
+            value = string.Empty;
+            if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                value = e.Arguments[0].StringValue.ToString();
+            }
+            // As with the other handlers, the worker runs in the background and no result is
+            // returned to the page.
+            ThreadPool.QueueUserWorkItem(AsyncSetPrivatePublicCategoriesSpeechKSData, value);
+        }
+    }
+}

@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+using Net.HtmlUI.ChromiumCore;
+using Chromium;
+using Chromium.WebBrowser;
+using Chromium.Remote;
+using Chromium.Remote.Event;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+using System.Threading;
+
+using C1.C1Zip;
+using System.Runtime.CompilerServices;
+
+namespace ZalneZo
+{
+    internal partial class MisaTo : JSObject
+    {
+        /// <summary>
+        /// Host form for the browser page; error paths cast it to HtmlUIForm and run script in its
+        /// "main" frame, so it must be set to that type before any worker runs.
+        /// </summary>
+        private object pForm;
+
+        #region 分支绑定授权模块
+
+        /// <summary>
+        /// Runs on a thread-pool thread. Anything thrown here is logged and reported on the page
+        /// through showErrorMsg, so it never escapes to the pool.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AsyncSetCategoriesData_DY(object param)
+        {
+            JObject jResult = new JObject() { };
+            string sid = string.Empty;
+            string tagid = string.Empty;
+
+            try
+            {
+                JObject jRoot = (JObject)JsonConvert.DeserializeObject(param.ToString());
+                if (jRoot["tagid"] != null)
+                {
+                    tagid = jRoot.GetValue("tagid").ToString();
+                    // tagid is taken out before signing, so the sign header covers the body
+                    // without it. A payload with no tagid is signed as it is and sends no
+                    // operation log.
+                    jRoot.Remove("tagid");
+                    PostOperationLog.PostData(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, tagid);
+                }
+                HttpHandler hh = new HttpHandler();
+                hh.SetMethod(HttpRequestMethod.POST);
+                hh.JsonContent = true;
+                hh.AddHeaders("authKey", PublicData.Instance.UserInfo.authKey);
+                // The sign header is computed from the JSON text at this point. Changing jRoot
+                // after this line would make the signature differ from what the server checks.
+                hh.AddHeaders("sign", GlobalMembersCommon.GetSign(jRoot.ToString()));
+                hh.AddHeaders("userId", PublicData.Instance.UserInfo.userId);
+                // Seconds or milliseconds depend on GetTimeStamp; the value is taken from UTC, so
+                // local time-zone settings do not change it.
+                hh.AddHeaders("timestamp", GlobalMembersCommon.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                #region 获取分支绑定信息
+                string sApi = "/tagsync/get-module-info";
+                string sUrl = (string)GlobalMembersCommon.GetApiUrl(sApi, "zhbApi");
+                sid = (string)hh.Post(sUrl);
+                bool bPost = hh.CheckError();
+                // CheckError returns true on failure, so this branch is the success path.
+                if (!bPost)//http请求成功
+                {
+                    // The reply is decoded before parsing. A reply that does not decode to a JSON
+                    // object makes the cast throw, and that is handled by the catch below.
+                    jResult = (JObject)JsonConvert.DeserializeObject(GlobalMembersCommon.DecodeResponse(sid));
+                }
+                else
+                {
+                    // Gives failures the same success/error shape as a parsed server reply.
+                    jResult.Add("success", false);
+                    jResult.Add("error", hh.ErrorMessage);
+                }
+                #endregion
+            }
+            catch (Exception ex)
+            {
+                LogUtility.WriteLog("AsyncSetCategoriesData_DY:" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showErrorMsg(" + JsonConvert.SerializeObject("错误，获取分支绑定信息失败！") + ")");
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetZhiHuiBaoSwitchData_DY(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string param = string.Empty;
+            // When the day's "zhbSwitch" check under this app name is true, the call returns
+            // without sending a request, so repeat switching on the same day is skipped.
+            bool bRedPacketToday = CommonTools.CommonRedPacketUtility.CheckTodayRedPacketForClient(PublicData.Instance.APPName, "zhbSwitch");
+            if (bRedPacketToday)
+            {
+                return;
+            }
+            // With no argument, or an empty one, param stays string.Empty; the worker then signs
+            // and posts an empty body.
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && (!string.IsNullOrEmpty(e.Arguments[0].ToString())))
+            {
+                param = e.Arguments[0].ToString();
+            }
+            // The request runs off the browser callback thread so the page does not wait on the
+            // HTTP round trip.
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetZhiHuiBaoSwitchData_DY), param);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AsyncSetZhiHuiBaoSwitchData_DY(object param)
+        {
+            JObject jResult = new JObject() { };
+            string sid = string.Empty;
+            try
+            {
+                HttpHandler hh = new HttpHandler();
+                hh.SetMethod(HttpRequestMethod.POST);
+                hh.JsonContent = true;
+                hh.AddHeaders("authKey", PublicData.Instance.UserInfo.authKey);
+                // The raw argument text is signed without changes here. Unlike the other workers,
+                // nothing is removed and no operation log is sent.
+                hh.AddHeaders("sign", GlobalMembersCommon.GetSign(param.ToString()));
+                hh.AddHeaders("userId", PublicData.Instance.UserInfo.userId);
+                hh.AddHeaders("timestamp", GlobalMembersCommon.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                #region 获取任务分配情况
+                string sApi = "/tagsync/module/info";
+                string sUrl = (string)GlobalMembersCommon.GetApiUrl(sApi, "zhbApi");
+                sid = (string)hh.Post(sUrl);
+                bool bPost = hh.CheckError();
+                if (!bPost)//http请求成功
+                {
+                    jResult = (JObject)JsonConvert.DeserializeObject(GlobalMembersCommon.DecodeResponse(sid));
+                }
+                else
+                {
+                    jResult.Add("success", false);
+                    jResult.Add("error", hh.ErrorMessage);
+                }
+
+                #endregion
+            }
+            catch (Exception ex)
+            {
+                LogUtility.WriteLog("AsyncSetZhiHuiBaoSwitchData_DY:" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showErrorMsg(" + JsonConvert.SerializeObject("错误，获取分支绑定信息失败！") + ")");
+            }
+        }
+
+        /// <summary>
+        /// zhihuibao切换数据到私有库和公共库
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetPrivatePublicCategoriesDYData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string param = string.Empty;
+            // Uses the same "zhbSwitch" daily gate as SetZhiHuiBaoSwitchData_DY, so one positive
+            // check blocks both calls for that day.
+            bool bRedPacketToday = CommonTools.CommonRedPacketUtility.CheckTodayRedPacketForClient(PublicData.Instance.APPName, "zhbSwitch");
+            if (bRedPacketToday)
+            {
+                return;
+            }
+            // An empty param reaches the worker, where DeserializeObject returns null for empty
+            // text. jRoot["tagid"] then throws, and the page gets the save error message.
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && (!string.IsNullOrEmpty(e.Arguments[0].ToString())))
+            {
+                param = e.Arguments[0].ToString();
+            }
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetPrivatePublicCategoriesDYData), param);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AsyncSetPrivatePublicCategoriesDYData(object param)
+        {
+            JObject jResult = new JObject() { };
+            string sid = string.Empty;
+            string tagid = string.Empty;
+            try
+            {
+                // The argument has to be a JSON object; an array or scalar fails the cast and is
+                // reported through the catch.
+                JObject jRoot = (JObject)JsonConvert.DeserializeObject(param.ToString());
+                if (jRoot["tagid"] != null)
+                {
+                    tagid = jRoot.GetValue("tagid").ToString();
+                    jRoot.Remove("tagid");
+                    // The operation log is sent before the save request, so it is recorded even if
+                    // the save then fails.
+                    PostOperationLog.PostData(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, tagid);
+                }
+                HttpHandler hh = new HttpHandler();
+                hh.SetMethod(HttpRequestMethod.POST);
+                hh.JsonContent = true;
+                hh.AddHeaders("authKey", PublicData.Instance.UserInfo.authKey);
+                hh.AddHeaders("sign", GlobalMembersCommon.GetSign(jRoot.ToString()));
+                hh.AddHeaders("userId", PublicData.Instance.UserInfo.userId);
+                hh.AddHeaders("timestamp", GlobalMembersCommon.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                #region 获取项目数据处理方式
+                string sApi = "/tagsync/platform/save";
+                string sUrl = (string)GlobalMembersCommon.GetApiUrl(sApi, "zhbApi");
+                sid = (string)hh.Post(sUrl);
+                bool bPost = hh.CheckError();
+                if (!bPost)//http请求是否成功
+                {
+                    jResult = (JObject)JsonConvert.DeserializeObject(GlobalMembersCommon.DecodeResponse(sid));
+                }
+                else
+                {
+                    jResult.Add("success", false);
+                    jResult.Add("error", hh.ErrorMessage);
+                }
+                #endregion
+            }
+            catch (Exception ex)
+            {
+                LogUtility.WriteLog("AsyncSetPrivatePublicCategoriesDYData:" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showErrorMsg(" + JsonConvert.SerializeObject("错误，保存采集项目存储结果信息！") + ")");
+            }
+        }
+
+        /// <summary>
+        /// zhihuibao切换数据到私有库和公共库
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetPrivatePublicCategoriesSpeechDYData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string param = string.Empty;
+            // Shares the "zhbSwitch" daily gate with the two handlers above.
+            bool bRedPacketToday = CommonTools.CommonRedPacketUtility.CheckTodayRedPacketForClient(PublicData.Instance.APPName, "zhbSwitch");
+            if (bRedPacketToday)
+            {
+                return;
+            }
+
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && (!string.IsNullOrEmpty(e.Arguments[0].ToString())))
+            {
+                param = e.Arguments[0].ToString();
+            }
+
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetPrivatePublicCategoriesSpeechDYData), param);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,308 @@
+using ZalneZo;
+using Net.HtmlUI.ChromiumCore;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Data.SQLite;
+using System.Web;
+using System.Windows.Forms;
+using Chromium.Remote;
+using Chromium.Remote.Event;
+using System.Threading;
+using System.Collections.Generic;
+
+namespace ZalneZo
+{
+    partial class MisaTo : JSObject
+    {
+        /// <summary>
+        /// The owning form; rtbLogs is looked up through it on every report.
+        /// </summary>
+        object pForm;
+        /// <summary>
+        /// Runs on a thread-pool thread. para must be the text of a JSON object; otherwise the cast
+        /// or parse throws and only the generic failure line is logged.
+        /// </summary>
+        private void AsyncSetData_JL(object para)
+        {
+            JObject join, datas;
+            string str, strEnable;
+            HttpHandler httphandler;
+            string url;
+            bool enable;
+            bool isError;
+
+            join = new JObject();
+            str = string.Empty;
+            strEnable = string.Empty;
+
+            try
+            {
+                datas = (JObject)Utils.FromJson(para.ToString());
+                // This only checks that the key is present. A key holding JSON null still counts,
+                // and its ToString() gives an empty string.
+                enable = datas["enable"] != null;
+
+                if (enable)
+                {
+                    strEnable = datas["enable"].ToString();
+                    // Removing "enable" before the payload is serialised keeps it out of X-Data;
+                    // its value survives only in strEnable for the operation log.
+                    datas.Remove("enable");
+                }
+
+                httphandler = new HttpHandler();
+                httphandler.ContentType = HttpContentType.Json;
+                httphandler.KeepAlive = true;
+
+                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
+                // The payload travels in a header, not a body. URL-encoding keeps the JSON's
+                // quotes, spaces and non-ASCII text within what a header value can carry. Replies
+                // are URL-decoded below for the same reason.
+                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(datas.ToString()));
+                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
+                // The timestamp is taken from UTC so it does not depend on the machine's time
+                // zone.
+                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                url = Utils.GetApiUrl("api/baidu/juliang", "saat");
+                str = (string)httphandler.GetHtml(url);
+
+                isError = httphandler.HasError;
+                if (isError)
+                {
+                    join["success"] = false;
+                    join["msg"] = httphandler.ErrorMsg;
+                }
+                else
+                {
+                    // If the decoded reply is not a JSON object, the cast throws. The catch below
+                    // then reports a save failure.
+                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                }
+
+                // This entry is written whether the request failed or not, because HasError does
+                // not stop execution.
+                Utils.WriteOperationLog(OperationType.XIUGAI, OperationContent.JULIANG, strEnable);
+
+                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "结果：" + (join == null ? null : join.ToString()) + "\r\n");
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex);
+                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("SaveJLDataFailed") + "\r\n");
+            }
+        }
+
+        private void SetJLHuaShuSwitch(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            String strDatas;
+            bool delay;
+
+            // When this check returns true, the call from the page is dropped with no log entry
+            // and no request.
+            delay = Utils.CheckExecuteFuns(((PublicData)PublicData.currentData).APPName, "juliangPowerOff");
+            if (delay)
+            {
+                return;
+            }
+
+            strDatas = "";
+            // A missing or empty argument still queues the request, with an empty string as
+            // X-Data.
+            if (e.Arguments.Length > 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                strDatas = e.Arguments[0].StringValue;
+            }
+
+            // Queued so the V8 callback returns at once instead of blocking the browser thread on
+            // network I/O.
+            ThreadPool.QueueUserWorkItem(AsyncSetJLHuaShuSwitch, strDatas);
+        }
+
+        /// <summary>
+        /// Sends the page's switch data to the apikeys endpoint. A reply or transport error fills
+        /// join, but only exceptions reach the log window.
+        /// </summary>
+        private void AsyncSetJLHuaShuSwitch(object param)
+        {
+            JObject join;
+            string str, url;
+            HttpHandler httphandler;
+            bool isError;
+
+            join = new JObject();
+            str = string.Empty;
+
+            try
+            {
+                httphandler = new HttpHandler();
+                httphandler.ContentType = HttpContentType.Json;
+                httphandler.KeepAlive = true;
+
+                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
+                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
+                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
+                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                url = Utils.GetApiUrl("api/baidu/juliang/apikeys", "saat");
+                str = (string)httphandler.GetHtml(url);
+
+                isError = httphandler.HasError;
+                if (isError)
+                {
+                    join["success"] = false;
+                    join["msg"] = httphandler.ErrorMsg;
+                }
+                else
+                {
+                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Write("AsyncSetJLHuaShuSwitch error: " + ex.ToString());
+                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("SaveJLDataFailed") + "\r\n");
+            }
+        }
+
+        /// <summary>
+        /// Entry point from the page for deleting categories; hands the argument to a worker
+        /// thread.
+        /// </summary>
+        private void DelCategoriesData_JL(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            String strDatas;
+            bool delay;
+
+            delay = Utils.CheckExecuteFuns(((PublicData)PublicData.currentData).APPName, "juliangPowerOff");
+            if (delay)
+            {
+                return;
+            }
+
+            strDatas = "";
+            if (e.Arguments.Length > 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                strDatas = e.Arguments[0].StringValue;
+            }
+
+            ThreadPool.QueueUserWorkItem(AsyncDelCategoriesData_JL, strDatas);
+        }
+
+        /// <summary>
+        /// Posts the delete request. Only exceptions are written to the log window; a parsed reply
+        /// or transport error stays in join.
+        /// </summary>
+        private void AsyncDelCategoriesData_JL(object param)
+        {
+            JObject join;
+            string str, url;
+            bool isError;
+            HttpHandler httphandler;
+
+            join = new JObject();
+            str = string.Empty;
+
+            try
+            {
+                httphandler = new HttpHandler();
+                httphandler.ContentType = HttpContentType.Json;
+                httphandler.KeepAlive = true;
+
+                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
+                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
+                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
+                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                url = Utils.GetApiUrl("api/baidu/juliang/https", "saat");
+                str = (string)httphandler.GetHtml(url);
+
+                isError = httphandler.HasError;
+                if (isError)
+                {
+                    join["success"] = false;
+                    join["msg"] = httphandler.ErrorMsg;
+                }
+                else
+                {
+                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex);
+                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("DelJLCategoriesFailed") + "\r\n");
+            }
+        }
+
+        /// <summary>
+        /// Entry point from the page for deleting phrases; it follows the same gate and queueing as
+        /// the other handlers.
+        /// </summary>
+        private void DelCategoriesSpeech_JL(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            String strDatas;
+            bool delay;
+
+            delay = Utils.CheckExecuteFuns(((PublicData)PublicData.currentData).APPName, "juliangPowerOff");
+            if (delay)
+            {
+                return;
+            }
+
+            strDatas = "";
+            if (e.Arguments.Length > 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            {
+                strDatas = e.Arguments[0].StringValue;
+            }
+
+            ThreadPool.QueueUserWorkItem(AsyncDelCategoriesSpeech_JL, strDatas);
+        }
+
+        /// <summary>
+        /// Posts the phrase-delete request. Only exceptions reach the log window; a parsed reply or
+        /// transport error stays in join.
+        /// </summary>
+        private void AsyncDelCategoriesSpeech_JL(object param)
+        {
+            JObject join;
+            string str, url;
+            bool isError;
+            HttpHandler httphandler;
+
+            join = new JObject();
+            str = string.Empty;
+
+            try
+            {
+                httphandler = new HttpHandler();
+                httphandler.ContentType = HttpContentType.Json;
+                httphandler.KeepAlive = true;
+
+                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
+                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
+                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
+                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                url = Utils.GetApiUrl("api/sogou/juliang/https", "saat");
+                str = (string)httphandler.GetHtml(url);
+
+                isError = httphandler.HasError;
+                if (isError)
+                {
+                    join["success"] = false;
+                    join["msg"] = httphandler.ErrorMsg;
+                }
+                else
+                {
+                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex);
+                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("DelJLSpeechFailed") + "\r\n");
+            }
+        }
+    }
+}

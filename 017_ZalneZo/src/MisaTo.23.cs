@@ -1,0 +1,299 @@
+using System;
+using Net.HtmlUI;
+using Net.HtmlUI.ChromiumCore;
+using Newtonsoft.Json.Linq;
+
+namespace ZalneZo
+{
+    internal partial class MisaTo : JSObject
+    {
+        /// <summary>
+        /// Host form for the embedded page. Every method casts it to HtmlUIForm to run script in
+        /// the "main" frame, so it must be set to an HtmlUIForm before any of these methods runs.
+        /// </summary>
+        private object pForm;
+
+        /// <summary>
+        /// 获取巨量引擎数据
+        /// </summary>
+        private void AsyncGetByteDanceData(object param)
+        {
+            // Despite its name, this holds the raw response body from the service. That body is
+            // encrypted and is decrypted further down.
+            string errorMsg = string.Empty;
+            JObject data = new JObject();
+            string url;
+            
+            try
+            {
+                // Each call builds a fresh handler. The account, token and timestamp headers
+                // identify the logged-in user on every request.
+                HttpHandler huaShuHandler = new HttpHandler();
+                huaShuHandler.RequestType = RequestType.Post;
+                huaShuHandler.UseCookie = true;
+                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                // The timestamp is taken in UTC at the moment of the call, so a handler must not
+                // be reused for a later request.
+                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                // The endpoint is resolved from the key "Huoshan" against the TtToZoos base URL.
+                url = (string)Common.Common.GetApi3("Huoshan", SystemPara.TtToZoos_URL);
+                errorMsg = (string)huaShuHandler.GetResult(url);
+                bool success = !huaShuHandler.HasError;
+                // On a transport or service error, the page receives an object of the form
+                // {type:false, content:<error text>} in place of the decrypted data.
+                if (!success)
+                {
+                    data = new JObject();
+                    data.Add("type", false);
+                    data.Add("content", huaShuHandler.GetErrorMsg());
+                }
+                else
+                {
+                    // The success body is encrypted JSON. If it does not decrypt to a JSON object,
+                    // the cast or parse throws and the catch shows the generic alert instead.
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(errorMsg));
+                    // The local authorisation limit is merged into the server data so the page
+                    // gets both in one object. This happens on the success path only.
+                    data.Add("authMaxTime", SystemPara.AuthMaxTime);
+                }
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("onGetByteDanceData(", data == null ? "''" : Newtonsoft.Json.JsonConvert.ToString(data.ToString(), '\''), ")"));
+            }
+            catch (Exception ex)
+            {
+                // The exception is logged here, but the page only sees a fixed localised message
+                // without the exception text.
+                Common.Common.AddLog(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+            }
+        }
+
+        /// <summary>
+        /// 设置巨量引擎配置数据
+        /// </summary>
+        private void AsyncSetByteDanceData(object param)
+        {
+            JObject data = new JObject();
+            string msg = string.Empty;
+            string updateContent = "";
+            string url;
+            HttpHandler huaShuHandler;
+            try
+            {
+                // The parameter must be JSON object text. Anything else throws and ends in the
+                // generic alert.
+                JObject infoData = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(param.ToString());
+                // The "keyword" field is only used for the operation log. It is removed before
+                // encryption, so it is never sent to the service.
+                if (infoData["keyword"] != null)
+                {
+                    updateContent = infoData["keyword"].ToString();
+                    infoData.Remove("keyword");
+                }
+                huaShuHandler = new HttpHandler();
+                huaShuHandler.RequestType = RequestType.Post;
+                huaShuHandler.UseCookie = true;
+                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                // The settings travel encrypted in a header rather than in the request body.
+                huaShuHandler.SetHeader("data", Common.Common.Encrypt(infoData.ToString()));
+                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                // Saving uses the "SetHuoShan" key, unlike loading, which uses "Huoshan".
+                url = (string)Common.Common.GetApi3("SetHuoShan", SystemPara.TtToZoos_URL);
+                msg = (string)huaShuHandler.GetResult(url);
+
+                if (huaShuHandler.HasError)
+                {
+                    data.Add("type", false);
+                    data.Add("content", huaShuHandler.GetErrorMsg());
+                }
+                else
+                {
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                    data.Add("authMaxTime", SystemPara.AuthMaxTime);
+                }
+                // The change is recorded after the request whether or not the service reported an
+                // error. It is skipped only when an exception is thrown earlier. If "keyword" was
+                // absent, an empty string is recorded.
+                Common.Common.writeOperation(OperationType.XIUGAI, OperationContent.TOUTIAOTUIGUANG, updateContent);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("onSetByteDanceData(", data == null ? "''" : Newtonsoft.Json.JsonConvert.ToString(data.ToString(), '\''), ")"));
+            }
+            catch (Exception ex)
+            {
+                Common.Common.AddLog(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+            }
+        }
+
+        /// <summary>
+        /// 设置巨量引擎开关
+        /// </summary>
+        private void AsyncSetByteDanceSwitchData(object param)
+        {
+            JObject data = new JObject();
+            string msg = string.Empty;
+            try
+            {
+                HttpHandler huaShuHandler = new HttpHandler();
+                huaShuHandler.RequestType = RequestType.Post;
+                huaShuHandler.UseCookie = true;
+                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                // The switch parameter is encrypted exactly as passed, with no parsing and no
+                // field removal.
+                huaShuHandler.SetHeader("data", Common.Common.Encrypt(param.ToString()));
+                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                // The switch request is sent to the endpoint keyed "GetHuoShan".
+                string url = (string)Common.Common.GetApi3("GetHuoShan", SystemPara.TtToZoos_URL);
+                msg = (string)huaShuHandler.GetResult(url);
+                // Both the error object and the decrypted reply stay local here. Only an exception
+                // produces a message on the page.
+                if (huaShuHandler.HasError)
+                {
+                    data.Add("type", false);
+                    data.Add("content", huaShuHandler.GetErrorMsg());
+                }
+                else
+                {
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                }
+            }
+            catch (Exception ex)
+            {
+                Common.Common.AddLog(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+            }
+        }
+
+
+        /// <summary>
+        /// 保存抖音话术数据
+        /// </summary>
+        private void AsyncSaveByteDanceHuaShuMsg(object param)
+        {
+            JObject data = new JObject();
+            string msg = string.Empty;
+            try
+            {
+                HttpHandler huaShuHandler = new HttpHandler();
+                huaShuHandler.RequestType = RequestType.Post;
+                huaShuHandler.UseCookie = true;
+                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                // The reply-script payload is encrypted exactly as passed.
+                huaShuHandler.SetHeader("data", Common.Common.Encrypt(param.ToString()));
+                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                // Plain reply scripts go to "SetHuaShuMsg". Keyword scripts use
+                // "SetHuaShuKeyWordMsg".
+                string url = (string)Common.Common.GetApi3("SetHuaShuMsg", SystemPara.TtToZoos_URL);
+                msg = (string)huaShuHandler.GetResult(url);
+                if (huaShuHandler.HasError)
+                {
+                    data.Add("type", false);
+                    data.Add("content", huaShuHandler.GetErrorMsg());
+                }
+                else
+                {
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                }
+            }
+            catch (Exception ex)
+            {
+                Common.Common.AddLog(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+            }
+        }
+
+        /// <summary>
+        /// 保存抖音关键词话术数据
+        /// </summary>
+        private void AsyncSaveByteDanceKeyWordHuaShuMsg(object param)
+        {
+            JObject data = new JObject();
+            string updateContent = "";
+            string msg = string.Empty;
+            try
+            {
+                // As in the settings save, the parameter must be JSON object text, and "keyword"
+                // is kept for logging and removed from what is sent.
+                JObject infoData = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(param.ToString());
+                if (infoData["keyword"] != null)
+                {
+                    updateContent = infoData["keyword"].ToString();
+                    infoData.Remove("keyword");
+                }
+                HttpHandler huaShuHandler = new HttpHandler();
+                huaShuHandler.RequestType = RequestType.Post;
+                huaShuHandler.UseCookie = true;
+                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                huaShuHandler.SetHeader("data", Common.Common.Encrypt(infoData.ToString()));
+                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                string url = (string)Common.Common.GetApi3("SetHuaShuKeyWordMsg", SystemPara.TtToZoos_URL);
+                msg = (string)huaShuHandler.GetResult(url);
+                if (huaShuHandler.HasError)
+                {
+                    data.Add("type", false);
+                    data.Add("content", huaShuHandler.GetErrorMsg());
+                }
+                else
+                {
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                }
+
+                // Like the settings save, this records the change even when HasError is set. An
+                // empty keyword value is logged as an empty string.
+                Common.Common.writeOperation(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, updateContent);
+            }
+            catch (Exception ex)
+            {
+                Common.Common.AddLog(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+            }
+        }
+
+        /// <summary>
+        /// 删除抖音关键词话术数据
+        /// </summary>
+        private void AsyncDeleteByteDanceKeyWordHuaShuMsg(object param)
+        {
+            JObject data = new JObject();
+            string msg = string.Empty;
+            try
+            {
+                HttpHandler huaShuHandler = new HttpHandler();
+                huaShuHandler.RequestType = RequestType.Post;
+                huaShuHandler.UseCookie = true;
+                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                // The delete request carries the parameter as-is. No keyword is extracted, so no
+                // operation record is written.
+                huaShuHandler.SetHeader("data", Common.Common.Encrypt(param.ToString()));
+                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+
+                // The endpoint is resolved from the key "DeleteHuaShuKeyWordMsg".
+                string url = (string)Common.Common.GetApi3("DeleteHuaShuKeyWordMsg", SystemPara.TtToZoos_URL);
+                msg = (string)huaShuHandler.GetResult(url);
+                if (huaShuHandler.HasError)
+                {
+                    data.Add("type", false);
+                    data.Add("content", huaShuHandler.GetErrorMsg());
+                }
+                else
+                {
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                }
+            }
+            catch (Exception ex)
+            {
+                Common.Common.AddLog(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+            }
+        }
+    }
+}

@@ -1,0 +1,262 @@
+using System;
+using System.Runtime.CompilerServices;
+using Net.HtmlUI.ChromiumCore;
+using Chromium.Remote.Event;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ZalneZo
+{
+    internal partial class MisaTo : JSObject
+    {
+        //Js消息对象
+        //智汇宝开关
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetZhiHuiBaoSwitchData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string itemgroups;
+            HttpHandler baiduHttp;
+            string url;
+            bool isSuccess;
+            // Every handler exits at once when the app name starts with "BAIDU", before any
+            // argument check, so no request is sent from those builds.
+            if (PublicData.APPName.StartsWith("BAIDU"))
+            {
+                return;
+            }
+            try
+            {
+                // The first page argument must be present and non-empty as text; otherwise the
+                // handler returns without a request. An argument whose ToString() is empty counts
+                // as missing.
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(((object[])e.Arguments)[0].ToString()))
+                {
+                    return;
+                }
+                itemgroups = ((object[])e.Arguments)[0].ToString();
+                baiduHttp = new HttpHandler();
+                // Every handler posts the same four fields: username, the payload, token and
+                // pc_mac. userinfo and loginConfig must already be set by login, or the null
+                // access lands in the catch.
+                baiduHttp.SetMethod(2);
+                baiduHttp.SetIsPost(true);
+
+                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                // The page string is posted unchanged; no JSON parsing or validation is done on
+                // this side.
+                baiduHttp.AddParam("godCoinData", (string)itemgroups);
+                baiduHttp.AddParam("token", PublicData.userinfo.token);
+                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+
+                // BdToZoos_URL is expected to end with a path separator, since the endpoint is
+                // appended directly.
+                url = SystemPara.BdToZoos_URL + "online/syncGodCoinSetting";
+                baiduHttp.request(url);
+                // Only a successful call is logged. A failed call returns silently, with no retry
+                // and no report back to the page.
+                isSuccess = baiduHttp.isSuccess();
+                if (isSuccess)
+                {
+                    LOGHelper.WriteLog("智汇宝宝贝 数据22:" + baiduHttp.getResponse().ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                // Any exception, including from argument casts or the network call, ends here, so
+                // the page never sees an error from this handler.
+                ex.ExceptionHandle();
+            }
+        }
+        //分值话术
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetCategoriesData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string information;
+            string type = "";
+            JObject json;
+            HttpHandler baiduHttp;
+            string url;
+            bool isSuccess;
+            if (PublicData.APPName.StartsWith("BAIDU"))
+            {
+                return;
+            }
+            try
+            {
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(((object[])e.Arguments)[0].ToString()))
+                {
+                    return;
+                }
+                information = ((object[])e.Arguments)[0].ToString();
+                #region //解析JSON对象
+                // The page must send a JSON object here. A JSON array or scalar makes this cast
+                // throw, and the catch below swallows it, so nothing is posted.
+                json = (JObject)JsonConvert.DeserializeObject(information);
+
+                // "snapshotid" is taken out of the object before it is serialized, so the posted
+                // diversionTalkJson never carries it; its value only goes into the operation log.
+                if (json["snapshotid"] != null)
+                {
+                    type = json["snapshotid"].ToString();
+                    json.Remove("snapshotid");
+                    // The operation log entry is written as soon as snapshotid is found, before
+                    // the request is sent, so it is recorded even when the call later fails.
+                    OperationRecordHandler.SaveLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, type);
+                }
+                
+
+                #endregion
+                baiduHttp = new HttpHandler();
+                baiduHttp.SetMethod(2);
+                baiduHttp.SetIsPost(true);
+
+                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                // This sends the re-serialized object, not the raw page string. Formatting can
+                // differ from what the page sent even when no snapshotid was removed.
+                baiduHttp.AddParam("diversionTalkJson", (string)json.ToString());
+                baiduHttp.AddParam("token", PublicData.userinfo.token);
+                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+
+                url = SystemPara.BdToZoos_URL + "online/updateDiversionTalkLibraryByCategory";
+                baiduHttp.request(url);
+                isSuccess = baiduHttp.isSuccess();
+                if (isSuccess)
+                {
+                    LOGHelper.WriteLog("智汇宝宝贝 话题数据22:" + baiduHttp.getResponse().ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.ExceptionHandle();
+            }
+        }
+        //分值话术-删除
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DelCategoriesData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string itemgroups;
+            HttpHandler baiduHttp;
+            string url;
+            bool isSuccess;
+            if (PublicData.APPName.StartsWith("BAIDU"))
+            {
+                return;
+            }
+            try
+            {
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(((object[])e.Arguments)[0].ToString()))
+                {
+                    return;
+                }
+                itemgroups = ((object[])e.Arguments)[0].ToString();
+                baiduHttp = new HttpHandler();
+                baiduHttp.SetMethod(2);
+                baiduHttp.SetIsPost(true);
+
+                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                // The id list is passed through exactly as the page formatted it.
+                baiduHttp.AddParam("diversionTalkIds", itemgroups);
+                baiduHttp.AddParam("token", PublicData.userinfo.token);
+                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+
+                url = SystemPara.BdToZoos_URL + "online/deldiversionTalkLibraryByIds";
+                baiduHttp.request(url);
+                isSuccess = baiduHttp.isSuccess();
+                if (isSuccess)
+                {
+                    LOGHelper.WriteLog("智汇宝宝贝 话题数据44:" + baiduHttp.getResponse().ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.ExceptionHandle();
+            }
+        }
+        //分值音频
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetCategoriesSpeech(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string information;
+            HttpHandler baiduHttp;
+            string url;
+            bool isSuccess;
+            if (PublicData.APPName.StartsWith("BAIDU"))
+            {
+                return;
+            }
+            try
+            {
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(((object[])e.Arguments)[0].ToString()))
+                {
+                    return;
+                }
+                information = ((object[])e.Arguments)[0].ToString();
+
+                baiduHttp = new HttpHandler();
+                baiduHttp.SetMethod(2);
+                baiduHttp.SetIsPost(true);
+
+                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                baiduHttp.AddParam("diversionTalkVoiceJson", (string)information);
+                baiduHttp.AddParam("token", PublicData.userinfo.token);
+                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+
+                url = SystemPara.BdToZoos_URL + "online/updateDiversionTalkVoiceByCategory";
+                baiduHttp.request(url);
+                isSuccess = baiduHttp.isSuccess();
+                if (isSuccess)
+                {
+                    LOGHelper.WriteLog("智汇宝宝贝 话题数据44:" + baiduHttp.getResponse().ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.ExceptionHandle();
+            }
+        }
+        //分值音频-删除
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DelCategoriesSpeech(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            string itemgroups;
+            HttpHandler baiduHttp;
+            string url;
+            bool isSuccess;
+            if (PublicData.APPName.StartsWith("BAIDU"))
+            {
+                return;
+            }
+            try
+            {
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(((object[])e.Arguments)[0].ToString()))
+                {
+                    return;
+                }
+                itemgroups = ((object[])e.Arguments)[0].ToString();
+                baiduHttp = new HttpHandler();
+                baiduHttp.SetMethod(2);
+                baiduHttp.SetIsPost(true);
+
+                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                // The field name differs from the script deletion's diversionTalkIds; the two
+                // endpoints are not interchangeable.
+                baiduHttp.AddParam("autoVoiceIds", (string)itemgroups);
+                baiduHttp.AddParam("token", PublicData.userinfo.token);
+                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+
+                url = SystemPara.BdToZoos_URL + "online/deldiversionTalkVoiceByIds";
+                baiduHttp.request(url);
+                isSuccess = baiduHttp.isSuccess();
+                if (isSuccess)
+                {
+                    LOGHelper.WriteLog("智汇宝宝贝 话题数据66:" + baiduHttp.getResponse().ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.ExceptionHandle();
+            }
+        }
+      
+    }
+}

@@ -1,0 +1,247 @@
+#region using
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Web;
+using System.Windows.Forms;
+using Chromium;
+using Chromium.Remote.Event;
+using ZalneZo.Model;
+using Net.HtmlUI.ChromiumCore;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+#endregion
+
+namespace ZalneZo
+{
+	internal partial class MisaTo : JSObject
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void AsyncSave360KeyWordHuaShuMsg(object param)
+		{
+			JObject joobject = new JObject();
+			string text = string.Empty;
+			string text2 = string.Empty;
+			try
+			{
+				// Payload text must parse as a JSON object; an empty or array payload throws here
+				// and skips both the post and the edit log.
+				JObject joobject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
+				// A key read by LoadString(18258) is taken out of the payload so it is logged but
+				// never posted; an absent key leaves the payload whole and logs an empty string.
+				bool flag = joobject2.GetValue(LoadString(18258)) != null;
+				if (flag)
+				{
+					text2 = joobject2[LoadString(18258)].ToString();
+					joobject2.Remove(LoadString(18258));
+				}
+				HttpHandler httpHandler = new HttpHandler();
+				httpHandler.SetRequestMode(2);
+				httpHandler.SetEncrypt(true);
+				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2864), EncodeParameter(joobject2.ToString()));
+				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
+				// The timestamp comes from server time rather than local time so the signed
+				// request matches the service clock.
+				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				string url = string.Format(LoadString(32806), SystemPara.Zoos_360URL);
+				text = httpHandler.Post(url);
+				// A service error is recorded in the local result object and nothing is raised, so
+				// the catch block and its page message never run for it.
+				bool flag2 = httpHandler.HasError;
+				if (flag2)
+				{
+					joobject.Add(LoadString(3162), false);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+				}
+				else
+				{
+					// The decoded reply replaces the result object; a reply that is not a JSON
+					// object throws an invalid cast and lands in the catch.
+					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+				}
+				// The edit is logged only after the post completes with or without a service
+				// error, but not when parsing or the post throws.
+				WriteOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, text2);
+			}
+			catch (Exception ex)
+			{
+				WriteErrorLog(ex);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void Delete360KeyWordHuaShuMsg(object sender, CfrV8HandlerExecuteEventArgs e)
+		{
+			// When the application name matches LoadString(18086), the request is dropped before
+			// any work is queued and the page gets no reply.
+			if (string.Equals(GetPublicData().APPName, LoadString(18086)))
+			{
+				return;
+			}
+			string arg = string.Empty;
+			// A missing, null or empty first argument sends an empty string, so the worker posts
+			// an empty encoded payload rather than failing here.
+			if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+			{
+				arg = e.Arguments[0].StringValue;
+			}
+			// The post runs on a pool thread so the browser's script callback returns at once; any
+			// outcome is only seen through logs or the page message.
+			ThreadPool.QueueUserWorkItem(new WaitCallback(this.AsyncDelete360KeyWordHuaShuMsg), arg);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void AsyncDelete360KeyWordHuaShuMsg(object param)
+		{
+			JObject joobject = new JObject();
+			string text = string.Empty;
+			try
+			{
+				HttpHandler httpHandler = new HttpHandler();
+				httpHandler.SetRequestMode(2);
+				httpHandler.SetEncrypt(true);
+				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2864), EncodeParameter(param.ToString()));
+				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				string url = string.Format(LoadString(32930), SystemPara.Zoos_360URL);
+				text = httpHandler.Post(url);
+				bool flag = httpHandler.HasError;
+				if (flag)
+				{
+					joobject.Add(LoadString(3162), false);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+				}
+				else
+				{
+					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+				}
+			}
+			catch (Exception ex)
+			{
+				WriteErrorLog(ex);
+				// The failure message is written into the frame named by LoadString(1634) by
+				// wrapping the localized text between two script fragments.
+				RunScript(GetFrame(GetBrowser(GetHostForm(this.pForm)), LoadString(1634)), string.Concat(LoadString(1660), GetLanguageText(LoadString(21414)), LoadString(1700)));
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void SetCategoriesSpeech_360(object sender, CfrV8HandlerExecuteEventArgs e)
+		{
+			bool flag = string.Equals(GetPublicData().APPName, LoadString(18086));
+			if (!flag)
+			{
+				string arg = string.Empty;
+				if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+				{
+					arg = e.Arguments[0].StringValue;
+				}
+				ThreadPool.QueueUserWorkItem(new WaitCallback(this.AsyncSetCategoriesSpeech_360), arg);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void AsyncSetCategoriesSpeech_360(object param)
+		{
+			JObject joobject = new JObject();
+			string text = string.Empty;
+			try
+			{
+				HttpHandler httpHandler = new HttpHandler();
+				httpHandler.SetRequestMode(2);
+				httpHandler.SetEncrypt(true);
+				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2864), EncodeParameter(param.ToString()));
+				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				string url = string.Format(LoadString(33054), SystemPara.Zoos_360URL);
+				text = httpHandler.Post(url);
+				bool flag = httpHandler.HasError;
+				if (flag)
+				{
+					joobject.Add(LoadString(3162), false);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+				}
+				else
+				{
+					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+				}
+			}
+			catch (Exception ex)
+			{
+				WriteErrorLog(ex);
+				RunScript(GetFrame(GetBrowser(GetHostForm(this.pForm)), LoadString(1634)), string.Concat(LoadString(1660), GetLanguageText(LoadString(21414)), LoadString(1700)));
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void SetCategoriesData_360(object sender, CfrV8HandlerExecuteEventArgs e)
+		{
+			if (!string.Equals(GetPublicData().APPName, LoadString(18086)))
+			{
+				string arg = string.Empty;
+				if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
+				{
+					arg = e.Arguments[0].StringValue;
+				}
+				ThreadPool.QueueUserWorkItem(new WaitCallback(this.AsyncSetCategoriesData_360), arg);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void AsyncSetCategoriesData_360(object param)
+		{
+			JObject joobject = new JObject();
+			string text = string.Empty;
+			string text2 = string.Empty;
+			try
+			{
+				JObject joobject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
+				bool flag = joobject2.GetValue(LoadString(18258)) != null;
+				if (flag)
+				{
+					text2 = joobject2[LoadString(18258)].ToString();
+					joobject2.Remove(LoadString(18258));
+					// Unlike the keyword save, this logs the edit before posting, and only when
+					// the key was present, so a later failure still leaves a log entry.
+					WriteOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, text2);
+				}
+				HttpHandler httpHandler = new HttpHandler();
+				httpHandler.SetRequestMode(2);
+				httpHandler.SetEncrypt(true);
+				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2864), EncodeParameter(joobject2.ToString()));
+				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
+				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				string url = string.Format(LoadString(33170), SystemPara.Zoos_360URL);
+				text = httpHandler.Post(url);
+				bool flag2 = httpHandler.HasError;
+				if (flag2)
+				{
+					joobject.Add(LoadString(3162), false);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+				}
+				else
+				{
+					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+				}
+			}
+			catch (Exception ex)
+			{
+				WriteErrorLog(ex);
+				// This handler shows a different localized message than the speech and delete
+				// handlers on failure.
+				RunScript(GetFrame(GetBrowser(GetHostForm(this.pForm)), LoadString(1634)), string.Concat(LoadString(1660), GetLanguageText(LoadString(22892)), LoadString(1700)));
+			}
+		}
+
+		private object pForm;
+	}
+}

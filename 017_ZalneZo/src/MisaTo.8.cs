@@ -1,0 +1,216 @@
+using Net.HtmlUI.ChromiumCore;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Windows.Forms;
+using Net.HtmlUI;
+
+namespace ZalneZo
+{
+    /// <summary>
+    /// 和chromium浏览器交互的百度下拉类
+    /// </summary>
+    internal partial class MisaTo : JSObject
+    {
+        private object pForm;
+        private void AsyncGetBDApp(object param)
+        {
+            JObject jObject = new JObject();
+            try
+            {
+                bool hasAuth = GetAuthData("BDApp");
+                if (!hasAuth)
+                {
+                    pForm.GetType().InvokeMember("ExecuteJavascript", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "showNoAuth()" });
+                    return;
+                }
+                JObject submit = new JObject();
+                submit.Add("UserName", SystemPara.UserName);
+                submit.Add("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
+                submit.Add("UserId", SystemPara.UserId.ToString());
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BDApp_Get_URL", "http://bdapp.example/");
+                String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30);
+                if (result.Length != 0)
+                {
+                    jObject = (JObject)JsonParseCommon.JsonToObject(result);
+                }
+                pForm.GetType().InvokeMember("ExecuteJavascript", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "getBDAppCallBack(" + JsonConvert.ToString(jObject == null ? null : jObject.ToString(), '\'') + ")" });
+            }
+            catch (Exception ex)
+            {
+                pForm.GetType().InvokeMember("ShowError", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "AsyncGetBDApp", ex });
+                pForm.GetType().InvokeMember("showErrorOnTooltip", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "读取百度下拉配置失败", "提示" });
+            }
+        }
+
+        private void AsyncSetBDApp(object param)
+        {
+            JObject jObject = new JObject();
+            try
+            {
+                JObject submit = new JObject();
+                submit.Add("UserName", SystemPara.UserName);
+                submit.Add("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
+                submit.Add("UserId", SystemPara.UserId.ToString());
+                submit.Add("Data", Encryption.base64Encode(param.ToString()));
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BDApp_Set_URL", "http://bdapp.example/");
+                String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30);
+                if (result.Length != 0)
+                {
+                    jObject = (JObject)JsonParseCommon.JsonToObject(result);
+                }
+                OperationLogs.writeCommonLog(OperationType.XIUGAI, OperationContent.BAIDUXIAOCHENGXU, "");
+                pForm.GetType().InvokeMember("ExecuteJavascript", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "setBDAppCallBack(" + JsonConvert.ToString(jObject == null ? null : jObject.ToString(), '\'') + ")" });
+            }
+            catch (Exception ex)
+            {
+                pForm.GetType().InvokeMember("ShowError", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "AsyncSetBDApp", ex });
+                pForm.GetType().InvokeMember("showErrorOnTooltip", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "保存失败", "提示" });
+            }
+        }
+
+        private void AsyncSetSwitchData(object param)
+        {
+            JObject jObject = new JObject();
+            try
+            {
+                var http = new HttpHandler();
+                http.AddParam("UserName", SystemPara.UserName);
+                http.AddParam("Data", Encryption.base64Encode(param.ToString()));
+                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
+                http.AddParam("UserId", SystemPara.UserId.ToString());
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String result = (String)http.doPost(url);
+                if (http.isBreak())
+                {
+                    jObject.Add("state", false);
+                    jObject.Add("error_info", http.getBreakMsg());
+                }
+                else
+                {
+                    jObject= (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                }
+
+            }
+            catch (Exception ex)
+            {
+                pForm.GetType().InvokeMember("ShowError", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "AsyncSetSwitchData", ex });
+                pForm.GetType().InvokeMember("showErrorOnTooltip", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "保存失败", "提示" });
+            }
+            finally
+            {
+            }
+        }
+        private void AsyncSaveHuaShuMsg(object param)
+        {
+            JObject jObject = new JObject();
+            String beforeValue = "";
+            try
+            {
+                JObject submit = (JObject)JsonParseCommon.JsonToObject(param.ToString());
+                if (submit["DynamicHomepageRankId"] != null)
+                {
+                    beforeValue = submit["DynamicHomepageRankId"].ToString();
+                    submit.Remove("DynamicHomepageRankId");
+                }
+                var http = new HttpHandler();
+                http.AddParam("UserName", SystemPara.UserName);
+                http.AddParam("Data", Encryption.base64Encode(submit.ToString()));
+                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
+                http.AddParam("UserId", SystemPara.UserId.ToString());
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String result = (String)http.doPost(url);
+                if (http.isBreak())
+                {
+                    jObject.Add("state", false);
+                    jObject.Add("error_info", http.getBreakMsg());
+                }
+                else
+                {
+                    jObject = (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                }
+                OperationLogs.writeCommonLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, beforeValue);
+            }
+            catch (Exception ex)
+            {
+                
+                pForm.GetType().InvokeMember("ShowError", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "AsyncSetHuaShuMsg", ex });
+                pForm.GetType().InvokeMember("showErrorOnTooltip", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "保存失败", "提示" });
+            }
+            finally
+            {
+            }
+        }
+        private void AsyncSaveKeyWordHuaShuMsg(object param)
+        {
+            JObject jObject = new JObject();
+            String beforeValue = "";
+            try
+            {
+                JObject submit = (JObject)JsonParseCommon.JsonToObject(param.ToString());
+                if (submit["DynamicHomepageRankId"] != null)
+                {
+                    beforeValue = submit["DynamicHomepageRankId"].ToString();
+                    submit.Remove("DynamicHomepageRankId");
+                }
+                var http = new HttpHandler();
+                http.AddParam("UserName", SystemPara.UserName);
+                http.AddParam("Data", Encryption.base64Encode(submit.ToString()));
+                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
+                http.AddParam("UserId", SystemPara.UserId.ToString());
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String result = (String)http.doPost(url);
+                if (http.isBreak())
+                {
+                    jObject.Add("state", false);
+                    jObject.Add("error_info", http.getBreakMsg());
+                }
+                else
+                {
+                    jObject = (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                }
+                OperationLogs.writeCommonLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, beforeValue);
+            }
+            catch (Exception ex)
+            {
+                pForm.GetType().InvokeMember("ShowError", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "AsyncSetHuaShuMsg", ex });
+                pForm.GetType().InvokeMember("showErrorOnTooltip", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "保存失败", "提示" });
+            }
+            finally
+            {
+            }
+        }
+
+        private void AsyncDeleteKeyWordHuaShuMsg(object param)
+        {
+            JObject jObject = new JObject();
+            try
+            {
+                var http = new HttpHandler();
+                http.AddParam("UserName", SystemPara.UserName);
+                http.AddParam("Data", Encryption.base64Encode(param.ToString()));
+                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
+                http.AddParam("UserId", SystemPara.UserId.ToString());
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String result = (String)http.doPost(url);
+                if (http.isBreak())
+                {
+                    jObject.Add("state", false);
+                    jObject.Add("error_info", http.getBreakMsg());
+                }
+                else
+                {
+                    jObject = (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                }
+            }
+            catch (Exception ex)
+            {
+                pForm.GetType().InvokeMember("ShowError", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "AsyncDeleteKeyWordHuaShuMsg", ex });
+                pForm.GetType().InvokeMember("showErrorOnTooltip", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "删除关键词话术失败", "提示" });
+            }
+            finally
+            {
+            }
+        }
+    }
+}

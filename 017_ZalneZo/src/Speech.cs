@@ -1,0 +1,188 @@
+using Chromium.Remote.Event;
+using ZennoNia.Bean;
+using ZennoNia.Rows;
+using VallaRia;
+using Net.HtmlUI.ChromiumCore;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Runtime.CompilerServices;
+
+namespace ZalneZo
+{
+    internal partial class Speech : JSObject
+    {
+        /// <summary>
+        /// Kept as object rather than frmMain; nothing shown reads it back.
+        /// </summary>
+        private object pForm;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal Speech(frmMain parentForm)
+        {
+            // The page calls each handler by the name bound here; renaming a string breaks that
+            // page call, and a name missing from this list never reaches C#.
+            this.Bind("getTemplate", new CfrV8HandlerExecuteEventHandler(this.GetTemplate));
+            this.pForm = parentForm;
+            this.Bind("usingSpeech", new CfrV8HandlerExecuteEventHandler(this.UsingSpeech));
+            this.Bind("updateusingNew", new CfrV8HandlerExecuteEventHandler(this.UpdateusingNew));
+            this.Bind("updateusing", new CfrV8HandlerExecuteEventHandler(this.Updateusing));
+            this.Bind("updateChannelScript", new CfrV8HandlerExecuteEventHandler(this.UpdateChannelScript));
+            this.Bind("usingTemplate", new CfrV8HandlerExecuteEventHandler(this.UsingTemplate));
+            this.Bind("addChannelScript", new CfrV8HandlerExecuteEventHandler(this.AddChannelScript));
+            this.Bind("getSpeechList", new CfrV8HandlerExecuteEventHandler(this.GetSpeechList));
+            this.Bind("delSpeech", new CfrV8HandlerExecuteEventHandler(this.DelSpeech));
+            this.Bind("getChannelScript", new CfrV8HandlerExecuteEventHandler(this.GetChannelScript));
+            this.Bind("addSpeech_NoOpenNew", new CfrV8HandlerExecuteEventHandler(this.AddSpeech_NoOpenNew));
+            this.Bind("impKey", new CfrV8HandlerExecuteEventHandler(this.ImpKey));
+            this.Bind("addSpeechKey", new CfrV8HandlerExecuteEventHandler(this.AddSpeechKey));
+            this.Bind("addSpeechNew", new CfrV8HandlerExecuteEventHandler(this.AddSpeechNew));
+            this.Bind("addSpeech_NoOpen", new CfrV8HandlerExecuteEventHandler(this.AddSpeech_NoOpen));
+            this.Bind("addSpeech", new CfrV8HandlerExecuteEventHandler(this.AddSpeech));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetSpeechList(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            // The list request runs off the calling thread through IncUsingCount, so the page call
+            // returns at once and the result arrives later through speech.setSpeechLists.
+            HtmlUtil.IncUsingCount(new System.Threading.WaitCallback(this.AsyncGetSpeechList), "");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AsyncGetSpeechList(object sender)
+        {
+            JObject jObject = new JObject();
+            JArray jArray = new JArray();
+            bool flag = false;
+            string msg = "";
+            try
+            {
+                JObject jObject2 = new JObject();
+                // The backend picks the operation from this numeric type, and every operation
+                // posts to the same "speeck" endpoint.
+                jObject2.Add("type", Convert.ToInt32(WebRequestType.getScript));
+                // Status "1" is the filter that asks for the active scripts only.
+                jObject2.Add("status", "1");
+                string format = JsonConvert.SerializeObject(jObject2, Formatting.None, new JsonConverter[0]);
+                // Blocking post with a 30 timeout; an empty reply is taken as a network failure,
+                // not as an empty list.
+                string value = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30);
+                if (string.IsNullOrEmpty(value))
+                {
+                    OpBase.Log("微信机器人为空值");
+                    msg = "请检查网络";
+                }
+                else
+                {
+                    JObject jObject3 = (JObject)JsonConvert.DeserializeObject(value);
+                    if (!Convert.ToBoolean(jObject3["IsSuccess"].ToString()))
+                    {
+                        OpBase.Log("微信机器人error:" + jObject3["Msg"].ToString());
+                        // Msg "-60002" marks an empty result and is shown as "no data" instead of
+                        // a communication error.
+                        if ("-60002".Equals(jObject3["Msg"].ToString()))
+                        {
+                            msg = "暂无数据";
+                        }
+                        else
+                        {
+                            msg = "通讯异常，请稍延后重试";
+                        }
+                    }
+                    else
+                    {
+                        // On success, info holds an array serialized as a string and is parsed a
+                        // second time; a non-array there throws and falls to the catch.
+                        jArray = (JArray)JsonConvert.DeserializeObject(jObject3["info"].ToString());
+                        flag = true;
+                    }
+                }
+                // The same IsSuccess, Msg and info shape is sent on every handled outcome, with an
+                // empty info array when the call failed.
+                jObject.Add("IsSuccess", flag);
+                jObject.Add("Msg", msg);
+                jObject.Add("info", jArray);
+                JStorage.Current.Eval("speech.setSpeechLists(" + jObject.ToString() + ");");
+            }
+            catch (Exception ex)
+            {
+                Log.RecordLogNoWindows(ex.ToString());
+                // An exception sends a different payload built by StrCst.rsp, so the page callback
+                // must accept both shapes.
+                JStorage.Current.Eval("speech.setSpeechLists(" + StrCst.rsp(StrCst.faCst, "Error:" + ex.Message) + ");");
+            }
+        }
+
+        /// <summary>
+        /// Unlike the list call, this runs synchronously on the handler thread and blocks for the
+        /// whole post.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetTemplate(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            JObject jObject = new JObject();
+            JArray jArray = new JArray();
+            bool flag = false;
+            string msg = "";
+            string text = string.Empty;
+            try
+            {
+                // With no usable first argument, text stays empty, and parsing it leaves template
+                // null, so reading dept_id throws into the catch.
+                if (e.Arguments != null && e.Arguments.Length != 0 && !string.IsNullOrWhiteSpace(e.Arguments[0].ToString()))
+                {
+                    text = e.Arguments[0].ToString();
+                }
+                JObject template = (JObject)JsonConvert.DeserializeObject(text);
+                JObject jObject2 = new JObject();
+                // The argument must be a JSON object with dept_id; a missing key throws and the
+                // page receives the plain failure payload.
+                string value = template["dept_id"].ToString();
+                jObject2.Add("type", Convert.ToInt32(WebRequestType.getTemplate));
+                jObject2.Add("dept_id", value);
+                string format = JsonConvert.SerializeObject(jObject2, Formatting.None, new JsonConverter[0]);
+                string value2 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30);
+                if (string.IsNullOrEmpty(value2))
+                {
+                    OpBase.Log("微信机器人为空值");
+                    msg = "请检查网络";
+                }
+                else
+                {
+                    JObject jObject3 = (JObject)JsonConvert.DeserializeObject(value2);
+                    if (!Convert.ToBoolean(jObject3["IsSuccess"].ToString()))
+                    {
+                        OpBase.Log("微信机器人error:" + jObject3["Msg"].ToString());
+                        if ("-60002".Equals(jObject3["Msg"].ToString()))
+                        {
+                            msg = "暂无数据";
+                        }
+                        else
+                        {
+                            msg = "通讯异常，请稍延后重试";
+                        }
+                    }
+                    else
+                    {
+                        jArray = (JArray)JsonConvert.DeserializeObject(jObject3["info"].ToString());
+                        flag = true;
+                    }
+                }
+                jObject.Add("IsSuccess", flag);
+                jObject.Add("Msg", msg);
+                jObject.Add("info", jArray);
+                // The result goes to whichever frame has focus at that moment, not necessarily the
+                // frame that made the call.
+                ChromiumWebBrowser.MainWebBrowser.Browser.GetFocusedFrame().ExecuteJavaScriptAsyncForHtmlUi("speech.getTemplateResult(" + jObject.ToString() + ");", "Message");
+            }
+            catch (Exception ex)
+            {
+                Log.RecordLogNoWindows(ex.ToString());
+                // On error the page gets StrCst.faCst alone, without the Msg text sent on other
+                // failures.
+                ChromiumWebBrowser.MainWebBrowser.Browser.GetFocusedFrame().ExecuteJavaScriptAsyncForHtmlUi("speech.getTemplateResult(" + StrCst.faCst + ");", "Message");
+            }
+        }
+    }
+}

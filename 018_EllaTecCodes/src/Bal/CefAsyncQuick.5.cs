@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Net.HtmlUI.ChromiumCore;
+
+using EllaTec.Codes.Dal;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Pool;
+using EllaTec.Codes.Pool.Cache;
+using EllaTec.Codes.Model.Enum;
+using EllaTec.Codes.Model.Mod;
+using EllaTec.Codes.Model.Obj;
+
+namespace EllaTec.Codes.Bal
+{
+
+    public partial class CefAsyncQuick : JSObject
+    {
+
+        #region  读取配置的快捷回复
+        /// <summary>
+        /// 获取数据库的快捷回复
+        /// </summary>
+        /// <param name="act"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Av54UwYfbIC(object act)
+        {
+            // Builds the reply for host.asyncSeed; status, message, payload, patch and anticapture
+            // are always sent, even when loading fails.
+            var payloadArray = new JArray();
+            bool flag = false;
+            string message = "";
+            string patch = "";
+            string savePath = "";
+            try
+            {
+                string userId = act.ToString();
+                // patch and savePath are out values, so they keep whatever was assigned before an
+                // exception and are joined into one "patch" string.
+                List<ModSwtQuickItem> quickItemList = DaoSwtQuick.GetCurrentQuick(userId, out patch, out savePath);
+                quickItemList = quickItemList.ToList();
+                if (quickItemList != null)
+                {
+                    foreach (var item in quickItemList)
+                    {
+                        // Both the item ID and its ParentId are offset by 100000 so that parent
+                        // links stay consistent among these items; e.g. ID 5 with ParentId 2 is
+                        // sent as 100005 with parent 100002.
+                        item.ID += 100000;
+                        item.ParentId += 100000;
+                        // ParentIdNew mirrors the shifted ParentId, so a saved ParentId of -1
+                        // arrives as 99999, not -1.
+                        item.ParentIdNew = item.ParentId;
+                        payloadArray.Add((JToken)item.GetJson());
+                    }
+                }
+                // Status is true even when the list is empty; only an exception leaves it false.
+                flag = true;
+            }
+            catch (Exception ex)
+            {
+                message = ex.ToString();
+                ErrorLog.AddErrorLog(ex, "custom_quick.js");
+            }
+            JObject result = new JObject();
+            result.Add("status", flag);
+            result.Add("message", message);
+            result.Add("payload", payloadArray);
+            result.Add("patch", patch + savePath);
+            result.Add("anticapture", AsApplication.SystemSettingInfo.AntiCapture);
+            string json = JsonConvert.SerializeObject(result, Formatting.None, new JsonConverter[0]);
+            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "host.asyncSeed(" + json + ")", "Av54UwYfbIC");
+            // When AntiCapture is on, a second call with an empty script follows the seed call.
+            bool hasChanged = !AsApplication.SystemSettingInfo.AntiCapture;
+            if (!hasChanged)
+            {
+                return;
+            }
+            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "", "Av54UwYfbIC");
+        }
+
+        #endregion
+
+        #region 刷新快捷回复状态
+        /// <summary>
+        /// 整理快捷回复的父级并写入数组
+        /// </summary>
+        /// <param name="payload"></param>
+        /// <param name="quickItemList"></param>
+        /// <param name="count"></param>
+        /// <param name="parentId"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void esM4UqWnAPK(object payload, List<ModSwtQuickItem> quickItemList, ref int count, ref int parentId)
+        {
+            // Items are written in list order, so a root must come before the children that take
+            // its ID.
+            foreach (var item in quickItemList)
+            {
+                // A ParentIdNew of -1 marks a root: it is counted and its ID becomes the current
+                // parentId for later items.
+                if (item.ParentIdNew == -1)
+                {
+                    count++;
+                    parentId = item.ID;
+                }
+                else
+                {
+                    // This branch runs only when ParentIdNew is not -1, so this test never passes
+                    // and items in this branch keep their parent.
+                    if (item.ParentIdNew == -1 && !string.IsNullOrEmpty(item.Html))
+                    {
+                        item.ParentId = parentId;
+                        item.ParentIdNew = parentId;
+                    }
+                }
+                ((JArray)payload).Add((JToken)item.GetJson());
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// 获取客户信息
+        /// </summary>
+        /// <param name="act"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void sts4UxdyPvc(object act)
+        {
+            // Builds the reply for host.asyncArchives; status, message and archives are always
+            // set, and leadsEnabled is set only when the chat check succeeds.
+            JObject responseJO = new JObject();
+            JObject archivesJO = new JObject();
+            bool isSucc = false;
+            string errMsg = "";
+            bool needRefresh = false;
+            try
+            {
+                JObject jsonObj = BelnoRix.ToJObject(act.Str(), false);
+                if (jsonObj == null)
+                {
+                    // ThrowException raises an LrException, whose text is returned as the message
+                    // instead of the generic error.
+                    LrCommonHelper.ThrowException(LrErrorMsg.ParamerEmpty);
+                }
+                var chatKey = jsonObj[ApiConst.ChatKey].Str();
+                if (chatKey.IsNullOrEmpty())
+                {
+                    LrCommonHelper.ThrowException(LrErrorMsg.ParamerChatKeyNull);
+                }
+                ModChatItem chatItem;
+                ModSwtPoolSyncItem poolSyncItem;
+                LrCommonHelper.VerifyChatAndSite(chatKey, out chatItem, out poolSyncItem);
+                var visitorArchivesId = chatItem.GetVisitorArchivesId().Str();
+                // A cached profile is used as it is; the server is queried only when none is
+                // cached.
+                ModVisitorArchivesItem visitorArchivesItem = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.Get(visitorArchivesId);
+                if (visitorArchivesItem == null)
+                {
+                    visitorArchivesItem = new ModVisitorArchivesItem();
+                    visitorArchivesItem.Id = visitorArchivesId;
+                    // An empty profile with just the Id is cached before fetching, so later calls
+                    // take the cached branch even if every fetch fails.
+                    AsApplication.VisitorArchivesList.Add(visitorArchivesItem);
+                    // Fallback archives JSON from the empty profile, sent if all three attempts
+                    // fail.
+                    archivesJO = (JObject)visitorArchivesItem.GetJson(poolSyncItem);
+                    // Up to three attempts; the loop stops on the first success, and errMsg is
+                    // left set only if all three fail.
+                    for (int retry = 0; retry < 3; retry++)
+                    {
+                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserName, poolSyncItem.Token, visitorArchivesId, (int)chatItem.GetAppType());
+                        if (netResult.IsSuccess)
+                        {
+                            visitorArchivesItem = netResult.Data;
+                            // QQKF chats fill in sex from the chat's own data when the server
+                            // returns neither 1 nor 2.
+                            if (chatItem.GetAppType() == EnumAppType.QQKF && visitorArchivesItem.Sex != 1 && visitorArchivesItem.Sex != 2)
+                            {
+                                visitorArchivesItem.Sex = chatItem.GetExtendValue("sex").Int();
+                            }
+                            // DouYinKF chats use the chat's visitor name when the profile has
+                            // none.
+                            if (chatItem.GetAppType() == EnumAppType.DouYinKF && string.IsNullOrEmpty(visitorArchivesItem.Name))
+                            {
+                                visitorArchivesItem.Name = chatItem.VisitorName;
+                            }
+                            if (visitorArchivesItem != null)
+                            {
+                                AsApplication.VisitorArchivesList.Update(visitorArchivesItem);
+                                if (visitorArchivesItem != null && !string.IsNullOrEmpty(visitorArchivesItem.Name))
+                                {
+                                    needRefresh = true;
+                                }
+                                // A level of -1 or less means no level; any other value is copied
+                                // onto the chat.
+                                if (visitorArchivesItem.Level > -1)
+                                {
+                                    needRefresh = true;
+                                    AsApplication.ChatList.UpdateLevel(chatKey, visitorArchivesItem.Level, "");
+                                }
+                                archivesJO = (JObject)visitorArchivesItem.GetJson(poolSyncItem);
+                            }
+                            isSucc = true;
+                            break;
+                        }
+                        errMsg = "获取客户档案失败";
+                    }
+                    // The chat view is refreshed only when the fetched profile added a name or a
+                    // level.
+                    if (needRefresh)
+                    {
+                        XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "host.asyncChat(" + JsonConvert.SerializeObject(chatItem.GetJson(poolSyncItem), Formatting.None, new JsonConverter[0]) + ")", "chat");
+                    }
+                }
+                else
+                {
+                    isSucc = true;
+                    archivesJO = (JObject)visitorArchivesItem.GetJson(poolSyncItem);
+                }
+                // This flag is true only for QQAdvert chats, separately from the leadsEnabled
+                // check below.
+                archivesJO.Add("IsChatTecentLeadsEnabled", chatItem.GetAppType() == EnumAppType.QQAdvert);
+                var leadsEnabled = chatItem.IsChatTecentLeadsEnabled(poolSyncItem);
+                responseJO["leadsEnabled"] = leadsEnabled.Item1;
+                if (leadsEnabled.Item1)
+                {
+                    // Leads are fetched only once per chat; after that the value stored on
+                    // AdvertInfo is reused.
+                    if (chatItem.AdvertInfo.Leads == null)
+                    {
+                        DaoTencentAdvert.HttpGetLeadsByCid(chatItem, poolSyncItem);
+                    }
+                    if (chatItem.AdvertInfo.Leads != null)
+                    {
+                        responseJO["leads"] = (JToken)chatItem.AdvertInfo.Leads.GetJson();
+                    }
+                    else
+                    {
+                        // An empty object is sent when leads cannot be fetched, so the page still
+                        // gets a leads field.
+                        responseJO["leads"] = new JObject();
+                    }
+                }
+            }
+            catch (LrException lrException)
+            {
+                errMsg = lrException.ToString();
+            }
+            catch (Exception ex)
+            {
+                errMsg = LrErrorMsg.Error;
+                ErrorLog.AddErrorLog(ex, "idx_chatward.js");
+            }
+            responseJO["status"] = isSucc;
+            responseJO["message"] = errMsg;
+            responseJO["archives"] = archivesJO;
+            string jsonContent = JsonConvert.SerializeObject(responseJO, Formatting.None, new JsonConverter[0]);
+            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "host.asyncArchives(" + jsonContent + ")", "sts4UxdyPvc");
+        }
+
+    }
+}

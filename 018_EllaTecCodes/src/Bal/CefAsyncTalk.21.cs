@@ -1,0 +1,11 @@
+using Net.HtmlUI.ChromiumCore;
+
+namespace EllaTec.Codes.Bal
+{
+    /// <summary>
+    /// 异步聊天类
+    /// </summary>
+    public partial class CefAsyncTalk : JSObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Dapper;
+
+namespace ClassLibrary1
+{
+    internal class Class1
+    {
+        
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows.Forms;
+using System.Data.SQLite;
+using Dapper;
+namespace EllaTec.Codes.Common
+{
+    /// <summary>
+    /// Fields are readonly, so they can only be assigned in the static constructor, which runs once
+    /// before first access; every message text must be set there.
+    /// </summary>
+    public static class LrErrorMsg
+    {
+        public static readonly string ParamerEmpty;
+        public static readonly string ParamerError;
+        public static readonly string NoChat;
+        public static readonly string NoChatMsg;
+        public static readonly string NoSite;
+        public static readonly string Error;
+        /// <summary>
+        /// 静态变量的构造函数
+        /// </summary>
+        static LrErrorMsg()
+        {
+            // All messages start as empty strings here.
+            ParamerEmpty = "";
+            ParamerError = "";
+            Error = "";
+            NoSite = "";
+            NoChat = "";
+            NoChatMsg = "";
+        }
+    }
+}

@@ -1,0 +1,263 @@
+using System;
+using System.Runtime.CompilerServices;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Http;
+using EllaTec.Codes.Model.Mod;
+using EllaTec.Codes.Pool;
+
+namespace EllaTec.Codes.Dal
+{
+    using System.IO;
+    public partial class DaoSwtServer
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string UploadNewFileServer(ModSwtPoolSyncItem swtitem, int filetype, string filepath)
+        {
+            string result = "";
+            // This loop runs at most once. Each break jumps straight to the single return, and
+            // errors are caught inside, so callers only ever get a string back.
+            while (true)
+            {
+                try
+                {
+                    // If the source file is missing, the method returns an empty string without
+                    // contacting the server.
+                    if (File.Exists(filepath) == false)
+                    {
+                        break;
+                    }
+                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "开始上传文件");
+                    var f = new FileInfo(filepath);
+                    if (filetype == 1)
+                    {
+                        // For filetype 1, a copy is kept in the upload cache for this user and
+                        // site. An existing cached file with the same name is left untouched, so
+                        // the first copy under that name wins.
+                        string cachefile = LrCommonHelper.GetUploadCacheDir(swtitem.SwtUser(), swtitem.SwtSiteId) + f.Name;
+                        if (!File.Exists(cachefile))
+                        {
+                            File.Copy(filepath, cachefile, true);
+                        }
+                    }
+                    var http = new HttpHandler(swtitem.SwtLoginResult)
+                    {
+                        HttpMethod = HttpMethod.Post,
+                        UseKmsRetry = true
+                    };
+                    http.PostFile("file", filepath);
+                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "源文件:" + filepath);
+                    string serverurl = swtitem.SwtLoginResult.GetServerUploadUrl();
+                    string query = string.Format("?username={0}&password={1}&filename={2}&filetype={3}&clientsiteid={4}&name={5}",
+                        swtitem.SwtUser(), f.LastWriteTime, f.Name, filetype, swtitem.SwtSiteId, f.Name);
+                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "上传地址:" + serverurl + query);
+                    // On success the caller receives the server's raw reply text.
+                    result = (string)http.Start(serverurl + query);
+                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "返回:" + result);
+                    if (http.GetIsError())
+                    {
+                        throw new Exception(http.GetErrorMessage());
+                    }
+                    // A reply equal to the upload URL itself means the server stored nothing, so
+                    // the method returns an empty string and skips the success log.
+                    if (string.Equals(result, serverurl))
+                    {
+                        result = "";
+                        break;
+                    }
+                    SwtServerLog("上传完成:" + result);
+                }
+                catch (Exception ex)
+                {
+                    ErrorLog.AddErrorLog(ex, "分配文件到指定节点失败");
+                }
+                break;
+            }
+            return result;
+        }
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool CloseChat(ModSwtPoolSyncItem swtitem, string sid, out string errormsg)
+        {
+            bool result = false;
+            errormsg = "";
+            while (true)
+            {
+                try
+                {
+                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    http.PostData("key", swtitem.SwtKey);
+                    // Only the first three characters of the login user are sent. A user shorter
+                    // than three characters makes Substring throw; that is caught and logged, and
+                    // the method returns false.
+                    http.PostData("other_userid", swtitem.SwtUser().Substring(0, 3));
+                    http.PostData("clientsiteid", swtitem.SwtSiteId);
+                    http.PostData("sessionid", sid);
+                    // Closing uses the same TransferChatFixed endpoint as a transfer. It sends our
+                    // own id as other_userid and no fromuserid.
+                    http.Start(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.GetIsError())
+                    {
+                        throw new Exception(http.GetErrorMessage());
+                    }
+                    string res = (string)http.GetResJson()["code"];
+                    // Only code "1" counts as success. Any other code fills errormsg from the
+                    // reply's "msg" field and returns false.
+                    if (res == "1")
+                    {
+                        result = true;
+                        break;
+                    }
+                    errormsg = (string)http.GetResJson()["msg"];
+                    SwtServerLog("[客户端直接关闭聊天失败]" + errormsg);
+                    // The server's "offline" text is replaced with a readable message for display.
+                    // Other messages pass through unchanged.
+                    if (errormsg == "offline")
+                    {
+                        errormsg = "访客已经离线";
+                    }
+                }
+                catch (Exception e)
+                {
+                    ErrorLog.AddErrorLog(e, "发送踢掉访客信号失败");
+                }
+                break;
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool TransferChatForCurrentSite(ModSwtPoolSyncItem swtitem, string sessionid, string to_operator)
+        {
+            bool result = false;
+            while (true)
+            {
+                try
+                {
+                    string assignid = "";
+                    ModChatItem cs;
+                    // If the chat is known locally, the transfer is sent under the site it was
+                    // assigned from. Otherwise the current site id is used.
+                    LrCommonHelper.VerifyChat(sessionid, out cs);
+                    if (cs != null)
+                    {
+                        assignid = cs.AssignFrom;
+                    }
+                    else
+                    {
+                        assignid = swtitem.SwtSiteId;
+                    }
+                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    http.PostData("key", swtitem.SwtKey);
+                    // Here the three-character sender id is encrypted with SystemPara.EncryptKey,
+                    // whereas CloseChat and AcceptTransferChat send it as plain text.
+                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.SwtUser().Substring(0, 3), SystemPara.EncryptKey));
+                    http.PostData("clientsiteid", assignid);
+                    http.PostData("other_userid", to_operator);
+                    http.PostData("sessionid", sessionid);
+                    http.Start(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.GetIsError())
+                    {
+                        throw new Exception(http.GetErrorMessage());
+                    }
+                    string res = (string)http.GetResJson()["code"];
+                    // Local state changes only after the server confirms. The chat's operator is
+                    // updated and the move is logged as a manual assignment from assignid to the
+                    // current site. A failed call leaves both untouched.
+                    if (res == "1")
+                    {
+                        result = true;
+                        UpdateChatOperator(swtitem, sessionid, to_operator);
+                        DaoACT_COMMON.AutoTransfer(swtitem.SwtUser(), swtitem.SwtSiteId, sessionid, "手动分配", assignid, swtitem.SwtSiteId);
+                    }
+                }
+                catch (Exception e)
+                {
+                    ErrorLog.AddErrorLog(e, "发送手动分配聊天信号失败");
+                }
+                break;
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool TransferChatForOtherSite(ModSwtPoolSyncItem swtitem, string sessionid, string other_siteid, string other_userid, string visitor_lookmsg, string operator_lookmsg)
+        {
+            bool result = false;
+            while (true)
+            {
+                try
+                {
+                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    http.PostData("key", swtitem.SwtKey);
+                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.SwtUser().Substring(0, 3), SystemPara.EncryptKey));
+                    // For a cross-site transfer, the current site is always sent as the source,
+                    // even when the chat was assigned from elsewhere.
+                    http.PostData("clientsiteid", swtitem.SwtSiteId);
+                    http.PostData("other_siteid", other_siteid);
+                    http.PostData("other_userid", other_userid);
+                    // These two texts are forwarded as given: one for the visitor, one for the
+                    // receiving operator.
+                    http.PostData("visitor_lookmsg", visitor_lookmsg);
+                    http.PostData("operator_lookmsg", operator_lookmsg);
+                    http.PostData("sessionid", sessionid);
+                    http.Start(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.GetIsError())
+                    {
+                        throw new Exception(http.GetErrorMessage());
+                    }
+                    string res = (string)http.GetResJson()["code"];
+                    // Unlike a same-site transfer, success here changes no local chat data.
+                    if (res == "1")
+                    {
+                        result = true;
+                    }
+                }
+                catch (Exception e)
+                {
+                    ErrorLog.AddErrorLog(e, "发送分配聊天到其他站点信号失败");
+                }
+                break;
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool AcceptTransferChat(ModSwtPoolSyncItem swtitem, string sessionid, string name)
+        {
+            bool result = false;
+            while (true)
+            {
+                try
+                {
+                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    http.PostData("key", swtitem.SwtKey);
+                    http.PostData("sessionid", sessionid);
+                    // The name parameter is sent as clientsiteid.
+                    http.PostData("clientsiteid", name);
+                    http.PostData("other_userid", swtitem.SwtUser().Substring(0, 3));
+                    // Acceptance posts to the separate AccpetTransferChatFixed endpoint, spelled
+                    // as it stands.
+                    http.Start(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.GetIsError())
+                    {
+                        throw new Exception(http.GetErrorMessage());
+                    }
+                    string res = (string)http.GetResJson()["code"];
+                    // Only code "1" counts as accepted. Other codes, HTTP errors and exceptions
+                    // all return false, and only errors are logged.
+                    if (res == "1")
+                    {
+                        result = true;
+                    }
+                }
+                catch (Exception e)
+                {
+                    ErrorLog.AddErrorLog(e, "发送踢掉客服信号失败");
+                }
+                break;
+            }
+            return result;
+        }
+    }
+}

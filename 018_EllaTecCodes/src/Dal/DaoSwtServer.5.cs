@@ -1,0 +1,211 @@
+using Dapper;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Newtonsoft.Json.Linq;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Dal;
+using EllaTec.Codes.Http;
+using EllaTec.Codes.Model.Mod;
+
+#nullable disable 
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoSwtServer
+    {
+
+        public static void LogOutTransferToFriend(ModSwtPoolSyncItem swtitem, string friendName) {
+            try {
+                ModSwtOperatorStatesItem _item = (ModSwtOperatorStatesItem)swtitem.SwtOperatorList.Find(friendName);
+                // Chats are handed over only when the colleague is found and has FriendsCount
+                // above 1. Otherwise the agent is logged out and the chats are not moved.
+                if (_item!=null && _item.FriendsCount>1){
+                    // Only this operator's chats with status 5 or 8 are moved. Chats in any other
+                    // status stay where they are.
+                    IEnumerable<ModChatItem> chatList = Pool.AsApplication.ChatList.GetListByWhere((c) => c.Operator == swtitem.UserID && (c.Status == 5 || c.Status == 8));
+                    foreach (ModChatItem item in chatList) {
+                        DaoSwtServer.AutoTransferFromFriend(swtitem, item.SVID, friendName); 
+                    }
+                }
+                else { 
+                    DaoSwtServer.LogOut(swtitem);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Exceptions are caught and logged here. If one is thrown partway through the
+                // loop, the chats already handed over stay moved and the remaining ones are not
+                // attempted.
+                ErrorLog.AddErrorLog(ex, "切换账户并转接过程中：" + swtitem.SwtUserCode + "\r\n" + friendName);
+            }
+
+        }
+
+        private static bool AutoTransferFromFriend(object chatItem, object swtItem) {
+            bool flag = false;
+            ModChatItem chat = chatItem as ModChatItem;
+            try
+            {
+                ModSwtPoolSyncItem swtitem = (ModSwtPoolSyncItem)swtItem;
+                HttpHandler httpHandler = new HttpHandler(swtitem.SwtLoginResult);
+                httpHandler.Method = HttpMethod.POST;
+                httpHandler.HasAuth = true;
+                HttpHandler entity = httpHandler;
+
+                entity.AddParameter("Operator", swtitem.UserID);
+                entity.AddParameter("SVID", chat.SVID);
+                entity.AddParameter("Token", swtitem.Token);
+                // The key is the first three characters of SwtUserCode, encrypted. A user code
+                // shorter than three characters makes Substring throw, which the catch below logs.
+                entity.AddParameter("Key", CryptoHelper.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
+                entity.Url = swtitem.SwtServerIP + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
+                if (entity.HasError())
+                {
+                    throw new Exception(entity.ErrorMessage);
+                }
+                // Only the exact string "200" counts as success. Any other code is logged through
+                // GetCodeMessage and returns false.
+                string code = JsonHelper.GetValue(entity.ResponseText, "code");
+                if (code == "200")
+                {
+                    flag = true;
+                    // The transfer is recorded locally only after the gateway confirms it, so the
+                    // local record never shows a transfer the server refused.
+                    DaoACT_COMMON.AutoTransfer(chat.Extend5,
+                        chat.GUID,
+                        chat.SVID,
+                        "Gateway/AutoTransfer",
+                        swtitem.Token,
+                        "");
+                }
+                else
+                {
+                    LogOutput.WriteLog("转接指定坐席失败：" + GetCodeMessage(code));
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "转接指定坐席时（AutoTransferFromFriend）：");
+            }
+
+            // This line is written whether the transfer succeeded or failed. The new id keeps
+            // otherwise identical entries apart.
+            string logId = Guid.NewGuid().ToString("N");
+            LogOutput.WriteLog(string.Format("{0} 转接指定坐席 状态：{1} 会话：{2} 结果：{3}", logId, Convert.ToString(chat.Status), chat.SVID, flag));
+
+            return flag;
+        }
+
+        public static bool SetOperatorState(ModSwtPoolSyncItem swtitem, int state)
+        {
+            string text;
+            try
+            {
+                HttpHandler httpHandler = new HttpHandler(swtitem.SwtLoginResult);
+                httpHandler.Method = HttpMethod.POST;
+                httpHandler.HasAuth = true;
+                HttpHandler httpHandler2 = httpHandler;
+                httpHandler2.AddParameter("Operator", swtitem.UserID);
+                httpHandler2.AddParameter("Token", swtitem.Token);
+                // This sends SwtUserCode from index 3 onward, while the other calls send the first
+                // three characters. For example, "ABC123" gives "123" here and "ABC" at the other
+                // calls.
+                httpHandler2.AddParameter("userid", swtitem.SwtUserCode.Substring(3));
+                // Maps 3 to leave, 2 to busy, 1 to online, and 0 or -1 to offline.
+                if (state == 3)
+                {
+                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorLeave" + swtitem.SwtOutletPath;
+                }
+                else if (state == 2)
+                {
+                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorBusy" + swtitem.SwtOutletPath;
+                }
+                else if (state == 1)
+                {
+                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorOnline" + swtitem.SwtOutletPath;
+                }
+                else if (state == 0 || state == -1)
+                {
+                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorOffline" + swtitem.SwtOutletPath;
+                }
+
+                if (httpHandler2.HasError())
+                {
+                    throw new Exception(httpHandler2.ErrorMessage);
+                }
+                text = JsonHelper.GetValue(httpHandler2.ResponseText, "code");
+                if (text == "200")
+                {
+                    // Local state is saved only after the server returns 200, so the stored state
+                    // does not run ahead of the server.
+                    SaveSWTOperatorState(swtitem, state);
+                    // States 1, 2 and 3 are logged as "02,01", and 0 and -1 as "02,02".
+                    LogOutput.WriteSWTUserState(swtitem, ((state == 1 || state == 2 || state == 3) ? "02,01" : "02,02"));
+                }
+                return text == "200";
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "SetOperatorState-修改坐席状态");
+                return false;
+            }
+        }
+
+        public static void SetVisitorNoteName(object para)
+        {
+            ModSwtPoolSyncItem swtitem;
+            try
+            {
+                JObject jobject = (JObject)para;
+                // The task is found by the userid and operator in the payload. If no task matches,
+                // the method returns without sending anything or logging.
+                swtitem = (ModSwtPoolSyncItem)Pool.AsApplication.SwtTaskList.Find(Convert.ToString(jobject["userid"]),Convert.ToString( jobject["operator"]));
+                if (swtitem == null)
+                {
+                    return;
+                }
+                string svid = Convert.ToString(jobject["svid"]);
+                string guid = Convert.ToString(jobject["guid"]);
+                string cityview = Convert.ToString(jobject["cityview"]);
+                string visiterName = Convert.ToString(jobject["VisiterName"]);
+                
+                HttpHandler httpHandler = new HttpHandler(swtitem.SwtLoginResult);
+                httpHandler.Method = HttpMethod.POST;
+                httpHandler.HasAuth = true;
+                HttpHandler httpHandler2 = httpHandler;
+                httpHandler2.AddParameter("Operator", swtitem.UserID);
+                httpHandler2.AddParameter("SVID", svid);
+                httpHandler2.AddParameter("Token", swtitem.Token);
+                httpHandler2.AddParameter("userid", swtitem.SwtUserCode.Substring(0, 3));
+                httpHandler2.AddParameter("GUID", guid);
+
+                // cityview is sent only when it has a value. An empty value leaves the parameter
+                // out entirely.
+                if (!String.IsNullOrEmpty (cityview) ) {
+                    httpHandler2.AddParameter("cityview", cityview);
+                }
+
+                httpHandler2.AddParameter("NameValue", visiterName);
+                httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetVisitorNoteName" + swtitem.SwtOutletPath;
+
+                if (httpHandler2.HasError())
+                {
+                    throw new Exception(httpHandler2.ErrorMessage);
+                }
+
+                string code = JsonHelper.GetValue(httpHandler2.ResponseText, "code");
+                // A non-200 reply is logged with its code and message but not thrown. The caller
+                // gets no result either way.
+                if (code != "200")
+                {
+                    LogOutput.WriteLog("接口调用(SetVisitorNoteName)：" + code + "，" + JsonHelper.GetValue(httpHandler2.ResponseText, "message"));
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "接口调用(SetVisitorNoteName)：");
+            }
+        }
+    }
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Runtime.CompilerServices;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Http;
+using EllaTec.Codes.Model.Mod;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using System.Web;
+using EllaTec.Codes.Pool;
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoSwtServer
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool OperatoToOperatoChat(ModSwtPoolSyncItem swtitem, string oname, string lng)
+        {
+            bool issucc = false; string requesturl; string status;
+            bool issendsucc = false;
+            try
+            {
+                HttpHandler client = new HttpHandler(swtitem.SwtLoginResult.CookieContainer);
+                client.SetTimeout(2);
+                client.EnableRedirect = true;
+                client.PostParameter("token", swtitem.Token);
+                client.PostParameter("ouid", swtitem.Ouid);
+                client.PostParameter("oname", oname);
+                // Substring(0, 3) throws when Ssid is shorter than three characters. The exception
+                // is caught below, so the call just returns false.
+                client.PostParameter("ssid", swtitem.Ssid.Substring(0, 3));
+                client.PostParameter("lng", lng);
+                requesturl = swtitem.ServerUrl + "/OperatoToOperato?" + swtitem.UrlParams;
+                client.Post(requesturl);
+                if (client.IsError) { throw new Exception(client.GetAllResultForReport()); }
+                status = client.ResultJson.Value<string>("result");
+                issendsucc = status == "success";
+                // Any result other than "success", including a missing one, returns false without
+                // logging.
+                if (!issendsucc) { return issucc; }
+                issucc = true;
+            }
+            catch (Exception ex) { ErrorLog.AddErrorLog(ex, "DaoSwtServer.OperatoToOperatoChat"); }
+            return issucc;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool SendFile(ModSwtPoolSyncItem swtitem, string sessionid, string note, string filepath, bool isserverfile, ref string resultSendFile)
+        {
+            bool issucc = false; HttpHandler client = null; StringBuilder sb = null; string requesturl = string.Empty; string status = string.Empty;
+            sb = new StringBuilder("[SendFile]");
+            sb.Append(string.Format("[sessionid][{0}] [filepath][{1}] [isserverfile][{2}]", sessionid, filepath, isserverfile));
+            try
+            {
+                // The out value is reset first, so after an early exception the caller sees an
+                // empty string rather than a stale reply.
+                resultSendFile = string.Empty;
+                FileInfo fileInfo = new FileInfo(filepath);
+                // Only the file name is kept, so sources from different folders with the same name
+                // map to one local path.
+                string localfile = Utils.GetOperatorFileFolder(swtitem.Ssid, swtitem.Ouid) + fileInfo.Name;
+                // The copy is made only when the operator folder has no file of that name. A
+                // different file with the same name is never overwritten, and the stale copy
+                // stays.
+                if (!File.Exists(localfile))
+                {
+                    File.Copy(filepath, localfile, true);
+                }
+                client = new HttpHandler(swtitem.SwtLoginResult.CookieContainer);
+                client.SetTimeout(2);
+                client.EnableRedirect = true;
+                client.PostParameter("token", swtitem.Token);
+                if (isserverfile)
+                {
+                    client.PostParameter("sessionid", sessionid);
+                    client.PostParameter("oname", swtitem.Ouid);
+                    client.PostParameter("note", note);
+                    client.PostParameter("ssid", swtitem.Ssid.Remove(3));
+                    client.PostParameter("filepath", filepath);
+                    requesturl = swtitem.ServerUrl + "/SendFile?" + swtitem.UrlParams;
+                    resultSendFile = client.Post(requesturl);
+                }
+                else
+                {
+                    // A local file goes up as a multipart form first. The second request carries
+                    // its details in the query string, with the tick count making each URL unique.
+                    bool sendsucc = client.PostByForm("briretro_file", filepath);
+                    if (!sendsucc) { throw new Exception(client.GetAllResultForReport()); }
+                    requesturl = swtitem.ServerUrl + "/SendFile?" + swtitem.UrlParams
+                        + "&t=" + DateTime.Now.Ticks.ToString()
+                        + "&ouid=" + swtitem.Ouid
+                        + "&ssid=" + swtitem.Ssid.Remove(3)
+                        + "&note=" + note
+                        + "&sessionid=" + sessionid;
+                    resultSendFile = client.Post(requesturl);
+                }
+                sb.Append("[requesturl]" + requesturl);
+                sb.Append("[resultSendFile]" + resultSendFile);
+                if (client.IsError) { throw new Exception(client.GetAllResultForReport()); }
+                status = client.ResultJson.Value<string>("result");
+                if (status == "success")
+                {
+                    issucc = true;
+                }
+                else
+                {
+                    sb.Append("[status]" + status);
+                }
+            }
+            catch (Exception e)
+            {
+                sb.Append("[exception]" + EntDecoding.ExceptionToString(e));
+                ErrorLog.AddErrorLog(e, "DaoSwtServer.SendFile");
+            }
+            // The collected trace is written on every failure. On success it is written only in
+            // debug mode.
+            if (!issucc || SystemPara.IsDebug)
+            {
+                Log4NetHelper.WriteInfo(sb.ToString());
+            }
+            return issucc;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void LoadOperatorFiles(object para)
+        {
+            try
+            {
+                JObject json = (JObject)para;
+                string sessionid = EntDecoding.ToString(json["ssid"]);
+                string usessionid = EntDecoding.ToString(json["usessionid"]);
+                // Nothing is loaded when no pool item matches this ssid/usessionid pair.
+                ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[sessionid, usessionid];
+                if (item == null)
+                {
+                    return;
+                }
+                HttpHandler client = new HttpHandler(item.SwtLoginResult.CookieContainer);
+                client.SetTimeout(2);
+                client.EnableRedirect = true;
+                // Remove(3) keeps the first three characters, the same as Substring(0, 3) in the
+                // methods above.
+                client.PostParameter("ssid", sessionid.Remove(3));
+                client.PostParameter("oname", usessionid);
+                client.PostParameter("token", item.Token);
+                StreamReader reader = client.PostStream(item.ServerUrl + "/LoadOperatorFiles?" + item.UrlParams);
+                if (client.IsError) { return; }
+                string status = client.ResultJson.Value<string>("result");
+                if (status != "success") { return; }
+                // The list is cleared only after the server reports success, so a failed or
+                // rejected request leaves the previous list as it was.
+                item.SwtChangYongFileList.Clear();
+                MemoryStream stream = client.GetFormatStream(reader, false);
+                StreamReader sr = new StreamReader(stream);
+                string line;
+                string[] array;
+                string filesize;
+                while ((line = sr.ReadLine()) != null)
+                {
+                    array = line.Split(' ');
+                    // A line needs at least three space-separated Base64 fields (name, size,
+                    // remote flag). Shorter lines are skipped, so blank or truncated lines never
+                    // add an item.
+                    if (array.Length <= 2)
+                    {
+                        continue;
+                    }
+                    filesize = EntDecoding.FromBase64Encode(array[1]);
+                    // Only the digit count is tested, so anything up to "999" stays in bytes and
+                    // "1000" already shows as about 0.98KB.
+                    if (filesize.Length > 3)
+                    {
+                        // filesize is a decimal byte count, so 2048 becomes 2048 / 1024 = 2.00 and
+                        // then "2.00KB" after rounding to two places. A string that doesn't parse
+                        // makes Convert throw, and the whole refresh stops there.
+                        decimal size = Convert.ToDecimal(filesize) / 1024;
+                        size = Math.Round(size, 2);
+                        filesize = size.ToString() + "KB";
+                    }
+                    else
+                    {
+                        filesize = filesize + "B";
+                    }
+                    ModSwtChangYongFileItem fileitem = new ModSwtChangYongFileItem() { FileName = EntDecoding.FromBase64Encode(array[0]), FileSizeString = filesize, IsRemote = EntDecoding.ToBool(EntDecoding.FromBase64Encode(array[2])) };
+                    item.SwtChangYongFileList.Add(fileitem);
+                }
+                sr.Close();
+                stream.Close();
+            }
+            catch (Exception e)
+            {
+                ErrorLog.AddErrorLog(e, "LoadOperatorFiles.LoadOperatorFiles," + MySystemTools.GetCallInfo() + EntDecoding.ToString(para));
+            }
+        }
+    }
+}

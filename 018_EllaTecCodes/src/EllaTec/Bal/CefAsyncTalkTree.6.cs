@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
+
+using EllaTec.Codes;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Control;
+using EllaTec.Codes.Logic;
+using EllaTec.Codes.Model.Enum;
+using EllaTec.Codes.Model.Mod;
+using EllaTec.Codes.Pool;
+
+using Net.HtmlUI;
+using Net.HtmlUI.ChromiumCore;
+
+namespace EllaTec.Bal
+{
+    public partial class CefAsyncTalkTree : JSObject
+    {
+        #region 聊天树型列表
+
+        /// <summary>
+        /// 获取聊天列表
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetChatTree(object para)
+        {
+            DateTime date1 = DateTime.Now;
+
+            JObject jSuccess = new JObject();
+            JArray itemTalks = new JArray();
+            bool success = false;
+            string error = "";
+            string sJson = "";
+            try
+            {
+                int pageIndex = 0;
+                int pageSize = 0;
+                int isClear = 0;
+
+                List<ModSwtPoolSyncItem> list;
+                List<ModChatItem> newItems;
+
+                try
+                {
+                    // A missing TalkPageSearchKey, pageIndex or pageSize throws here. The outer
+                    // catch turns that into isLoad false with the error text in Code.
+                    var obj = BelnoRix.ToJObject(para.ToString(), true);
+                    AsApplication.TalkPageSearchSessionKey = obj["TalkPageSearchKey"].ToString();
+                    AsApplication.TalkPageSearchSessionKeyEditTime = DateTime.Now;
+
+                    // Tells the page the new search key and when it changed before any chats are
+                    // built, so the page has the filter even if building fails later.
+                    CallForeachJSCallback(string.Format("IsChatNewMessages('',{0},'','{1}')",
+                        ToScriptArgument(AsApplication.TalkPageSearchSessionKey), AsApplication.TalkPageSearchSessionKeyEditTime));
+
+                    pageIndex = obj["pageIndex"].Get<int>();
+                    pageSize = obj["pageSize"].Get<int>();
+
+                    if (obj.Property("NoCache") != null)
+                        isClear = obj["NoCache"].Get<int>();
+                }
+                catch (Exception exc)
+                {
+                    throw new Exception(exc.ToString());
+                }
+
+                // NoCache = 1 clears the current chat selection before the list is rebuilt. If the
+                // field is absent, isClear stays 0.
+                if (isClear == 1)
+                    AsApplication.CurrentChatInfo.IsShow = AsApplication.CurrentChatInfo.ChatKey = "";
+
+                list = AsApplication.SwtTaskList.GetList();
+                newItems = AsApplication.ChatList.GetNewInstanceList().Where(o => !o.IsKefu()).ToList();
+
+                if (newItems != null && newItems.Count() > 0)
+                {
+                    //进行聊天状态排序
+                    newItems = newItems.OrderBy(o => (o.IsClose() ? 1 : 0)).ThenBy(o => o.GetLastDate()).ToList();
+
+                    if (pageSize > 0)
+                    {
+                        // Paging runs after sorting, so pages follow sort order. For example,
+                        // pageIndex 2 and pageSize 20 skip 40 chats and take the next 20. A
+                        // pageSize of 0 or less turns paging off and returns every chat.
+                        newItems = newItems.Skip(pageSize * pageIndex).Take(pageSize).ToList();
+                    }
+
+                    var i = 0;
+                    var pi = 0;
+                    var n = 0;
+                    var m = 0;
+                    foreach (ModChatItem chatItem in newItems)
+                    {
+                        // A chat is listed only when a pool entry matches all three keys. Chats
+                        // with no match, or whose match has an empty TalkKey, are skipped.
+                        var jw = list.Where(
+                            o => o.TalkKey == chatItem.TalkKey
+                            && o.customerServiceKey1 == chatItem.CustomerServiceKey1
+                            && o.customerServiceKey2 == chatItem.CustomerServiceKey2).FirstOrDefault();
+
+                        if (jw == null || string.IsNullOrEmpty(jw.TalkKey))
+                            continue;
+
+                        if (!chatItem.IsShowChat(jw, true, false))
+                            continue;
+
+                        //聊天内容输出
+                        if (chatItem.State == EnumChatState.Connecting && i < AsApplication.SystemSettingInfo.GetWaitReceiveChatMaxCount())
+                        {
+                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            i++;
+                        }
+                        else if (chatItem.State == EnumChatState.WaitResponse && pi < AsApplication.SystemSettingInfo.GetWaitResponseChatMaxCount())
+                        {
+                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            pi++;
+                        }
+                        else if (chatItem.State == EnumChatState.Terminated && n < AsApplication.SystemSettingInfo.GetTerminatedChatMaxCount())
+                        {
+                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            n++;
+                        }
+                        else if (chatItem.State == EnumChatState.RobotReception && m < AsApplication.SystemSettingInfo.GetReceiveChatMaxCount())
+                        {
+                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            m++;
+                        }
+                        else
+                        {
+                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                        }
+                    }
+                }
+
+                success = true;
+            }
+            catch (Exception exc)
+            {
+                error = exc.ToString();
+                ErrorLog.AddErrorLog(exc, "GetChatTree");
+            }
+
+            var endDate = DateTime.Now;
+
+            CallForeachJSCallback(string.Concat("console.log('GetChatTree: ", date1.ToString(), " - ", endDate.ToString(), "');"));
+
+            // The callback is always sent. After a failure, Value holds whatever was built before
+            // the exception, and Code holds the exception text.
+            jSuccess.Add("isLoad", success);
+            jSuccess.Add("Code", error);
+            jSuccess.Add("Value", itemTalks);
+
+            sJson = jSuccess.ToString(Formatting.None);
+
+            Browser.ExecuteJavascript("GetChatTreeCallback(" + sJson + ")", "");
+        }
+
+        /// <summary>
+        /// 获取聊天列表
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetPageChatTree(object data)
+        {
+            JObject sendData = new JObject();
+            JObject jSuccess = new JObject();
+            bool success = false;
+            string error = "";
+            try
+            {
+                List<ModSwtPoolSyncItem> list;
+                List<ModChatItem> newItems;
+
+                try
+                {
+                    var pObj = BelnoRix.ToJObject(data.ToString(), true);
+
+                    AsApplication.TalkPageSearchSessionKey = pObj["TalkPageSearchKey"].ToString();
+                    AsApplication.TalkPageSearchSessionKeyEditTime = DateTime.Now;
+
+                    CallForeachJSCallback(string.Format("IsChatNewMessages('',{0},'','{1}')",
+                        ToScriptArgument(AsApplication.TalkPageSearchSessionKey), AsApplication.TalkPageSearchSessionKeyEditTime));
+
+                    if (!string.IsNullOrEmpty(AsApplication.TalkPageSearchSessionKey))
+                    {
+                        var state = new StringBuilder();
+
+                        // The filter goes to the server only when a key is set, wrapped in square
+                        // brackets.
+                        GetApi.TriggerEvent(
+                            AsApplication.UserInfo.GetId(),
+                            AsApplication.UserInfo.GetKey(),
+                            EnumMainHandle.EllaTec,
+                            PribeVan.SetSessionFilter,
+                            "[" + AsApplication.TalkPageSearchSessionKey + "]",
+                            state != null ? state.ToString() : ""
+                            );
+                    }
+
+                    // With an empty key, the page gets isLoad false, an empty Code and an empty
+                    // Value object, and no chats are searched.
+                    if (string.IsNullOrEmpty(AsApplication.TalkPageSearchSessionKey))
+                    {
+                        sendData.Add("isLoad", success);
+                        sendData.Add("Code", error);
+                        sendData.Add("Value", jSuccess);
+
+                        Browser.ExecuteJavascript("GetPageChatTreeCallback(" + sendData.ToString(Formatting.None) + ")", "");
+                        return;
+                    }
+                }
+                catch (Exception exc)
+                {
+                    throw new Exception(exc.ToString());
+                }
+
+                list = AsApplication.SwtTaskList.GetList();
+                // Searches the whole chat list rather than a new-instance copy, with no sorting or
+                // paging.
+                newItems = AsApplication.ChatList.GetList().Where(o => !o.IsKefu()).ToList();
+
+                if (newItems != null && newItems.Count() > 0)
+                {
+                    foreach (ModChatItem chatItem in newItems)
+                    {
+                        // Results are grouped into one array per tree key. The group is created
+                        // before the match and visibility checks, so a key can appear with an
+                        // empty array.
+                        if (jSuccess[chatItem.GetTreeKey()] == null)
+                            jSuccess.Add(chatItem.GetTreeKey(), new JArray());
+
+                        var jw = list.Where(
+                            o => o.TalkKey == chatItem.TalkKey
+                            && o.customerServiceKey1 == chatItem.CustomerServiceKey1
+                            && o.customerServiceKey2 == chatItem.CustomerServiceKey2).FirstOrDefault();
+
+                        if (jw == null || string.IsNullOrEmpty(jw.TalkKey))
+                            continue;
+
+                        if (!chatItem.IsShowChat(jw, true, true))
+                            continue;
+
+                        //聊天内容输出
+                        JObject item = (JObject)chatItem.ToTreeJSON(jw);
+                        // Lists the fields that matched the search as one comma-separated string,
+                        // which is empty when nothing matched.
+                        item.Add("SearchMatchingField", string.Join(",", chatItem.GetSearchMatchingField().ToArray()));
+                        (jSuccess[chatItem.GetTreeKey()] as JArray).Add(item);
+                    }
+                }
+
+                success = true;
+            }
+            catch (Exception exc)
+            {
+                error = exc.ToString();
+                ErrorLog.AddErrorLog(exc, "GetPageChatTree");
+            }
+
+            sendData.Add("isLoad", success);
+            sendData.Add("Code", error);
+            sendData.Add("Value", jSuccess);
+
+            // As with GetChatTree, the callback runs on both success and failure.
+            Browser.ExecuteJavascript("GetPageChatTreeCallback(" + sendData.ToString(Formatting.None) + ")", "");
+        }
+
+        /// <summary>
+        /// Turns a search key into a script argument. Text that parses as JSON goes in as compact
+        /// JSON, so an object, array or number reaches the page as that value; any other text
+        /// becomes a quoted JavaScript string literal.
+        /// </summary>
+        private static string ToScriptArgument(string value)
+        {
+            if (!string.IsNullOrEmpty(value))
+            {
+                try
+                {
+                    // DateParseHandling.None keeps date-like text as the string it was instead of
+                    // letting the reader turn it into a date and write it back in another format.
+                    using (var reader = new JsonTextReader(new StringReader(value)) { DateParseHandling = DateParseHandling.None })
+                    {
+                        return JToken.ReadFrom(reader).ToString(Formatting.None);
+                    }
+                }
+                catch (JsonReaderException)
+                {
+                }
+            }
+            // Empty keys and text that is not valid JSON end up here and are escaped and quoted.
+            return JsonConvert.ToString(value);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,555 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Chromium;
+using Chromium.Event;
+using Net.HtmlUI;
+using Newtonsoft.Json.Linq;
+using EllaTec.Codes;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Model.Enum;
+using EllaTec.Codes.Model.Mod;
+using System.Runtime.CompilerServices;
+
+
+namespace EllaTec {
+    public partial class frmMain : HtmlUIForm {
+
+        /// <summary>
+        /// 右键菜单显示前触发
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Browser_OnBeforeContextMenu(object sender, CfxOnBeforeContextMenuEventArgs args)
+        {
+            try
+            {
+                TraceMenuEvent(this, DecodeString(14814));
+                JObject menuInfo = BelnoRix.ToJObject(Pool.AsApplication.Menu_SystemShowRightMenuDataInfo, false);
+                // When the pending menu data carries this type value, the browser's own menu is
+                // kept except for the entry at index 1, and nothing else is built. The shared data
+                // is cleared before returning so the next right-click starts without it.
+                if ((menuInfo != null) && IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(14862)))
+                {
+                    RemoveMenuItemAt(GetMenuModel(args), 1);
+                    Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
+                    return;
+                }
+                // Clearing makes the menu hold only the entries built below. The one early return
+                // above is the only path that keeps the default entries.
+                ClearMenu(GetMenuModel(args));
+                if (IsEditable(GetMenuParams(args)))
+                {
+                    AddMenuItem(GetMenuModel(args), 114, DecodeString(14880));
+                }
+                if (HasText(GetSelectionText(GetMenuParams(args))))
+                {
+                    AddMenuItem(GetMenuModel(args), 113, DecodeString(14888));
+                }
+
+                // Media entries are skipped when there is no source URL or when it contains the
+                // given text.
+                if (!IsNullOrEmpty(GetSourceUrl(GetMenuParams(args))) && !ContainsText(GetSourceUrl(GetMenuParams(args)), DecodeString(14896)))
+                {
+                    switch (GetMediaType(GetMenuParams(args)))
+                    {
+                        case CfxContextMenuMediaType.Audio:
+                            // Audio, file, video and plain sources all share id 39 and differ only
+                            // in label, so one handler serves them.
+                            AddMenuItem(GetMenuModel(args), 39, DecodeString(14944));
+                            break;
+
+                        case CfxContextMenuMediaType.File:
+                            AddMenuItem(GetMenuModel(args), 39, DecodeString(14960));
+                            break;
+
+                        case CfxContextMenuMediaType.Image:
+                            // An image entry is added when the source is on none of the five
+                            // configured hosts and its lowercased URL contains the given text. It
+                            // is also added when the URL matches the given pattern, whatever its
+                            // host.
+                            if (!(!ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_NEWFILESERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_WKB_SERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_LKB_SERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_BDMA_SERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_BDTT_SERVER_HOST) && ContainsText(ToLowerText(GetSourceUrl(GetMenuParams(args))), DecodeString(14976))) || MatchesText(GetSourceUrl(GetMenuParams(args)), DecodeString(15000)))
+                            {
+                                AddMenuItem(GetMenuModel(args), 48, DecodeString(15046));
+                            }
+                            break;
+
+                        case CfxContextMenuMediaType.Video:
+                            AddMenuItem(GetMenuModel(args), 39, DecodeString(15058));
+                            break;
+
+                        case CfxContextMenuMediaType.None:
+                            AddMenuItem(GetMenuModel(args), 39, DecodeString(15074));
+                            break;
+                    }
+                }
+                // The link entry needs a non-empty link that matches the pattern, ignoring case.
+                if (HasText(GetLinkUrl(GetMenuParams(args))) && IsRegexMatch(GetLinkUrl(GetMenuParams(args)), DecodeString(15090), RegexOptions.IgnoreCase))
+                {
+                    AddMenuItem(GetMenuModel(args), 38, DecodeString(15114));
+                }
+
+
+                if (menuInfo != null)
+                {
+                    // Each of these four flags adds its entry only when it equals the same
+                    // compared value. Ids 40 and 42 share a label, as do 41 and 43.
+                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15130))), DecodeString(15156)))
+                    {
+                        AddMenuItem(GetMenuModel(args), 40, DecodeString(15162));
+                    }
+                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15174))), DecodeString(15156)))
+                    {
+                        AddMenuItem(GetMenuModel(args), 41, DecodeString(15202));
+                    }
+                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15214))), DecodeString(15156)))
+                    {
+                        AddMenuItem(GetMenuModel(args), 42, DecodeString(15162));
+                    }
+                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15264))), DecodeString(15156)))
+                    {
+                        AddMenuItem(GetMenuModel(args), 43, DecodeString(15202));
+                    }
+                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15316)))
+                    {
+                        // Entry 10 always appears for this kind; the setting only picks which
+                        // label it shows.
+                        if (IsMenuOptionOn(Pool.AsApplication.SystemSettingInfo))
+                        {
+                            AddMenuItem(GetMenuModel(args), 10, DecodeString(15336));
+                        }
+                        else
+                        {
+                            AddMenuItem(GetMenuModel(args), 10, DecodeString(15354));
+                        }
+                        AddMenuItem(GetMenuModel(args), 44, DecodeString(15372));
+                        string chatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
+                        string accountKey = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(15384)));
+                        ModChatItem chat = FindChat(Pool.AsApplication.ChatList, chatId);
+                        // Without a known chat that has an id, or a task for its site and account,
+                        // only entries 10 and 44 are built for this kind.
+                        if ((chat != null) && !IsNullOrEmpty(GetChatId(chat)))
+                        {
+                            ModSwtPoolSyncItem task = FindTask(Pool.AsApplication.SwtTaskList, GetSiteId(chat), accountKey);
+                            if (task != null)
+                            {
+                                JObject chatData = new JObject();
+                                AddJsonProperty(chatData, DecodeString(6546), ToJsonValue(chatId));
+                                AddJsonProperty(chatData, DecodeString(15384), ToJsonValue(accountKey));
+                                AddJsonProperty(chatData, DecodeString(9798), ToJsonValue(GetSiteId(chat)));
+                                AddJsonProperty(chatData, DecodeString(5740), ToJsonValue(GetAccountId(chat)));
+                                AddJsonProperty(chatData, DecodeString(15400), ToJsonValue(GetChatOperatorId(chat)));
+                                AddJsonProperty(chatData, DecodeString(15420), ToJsonNumber(ToTimeStamp(GetChatStartTime(chat))));
+                                AddJsonProperty(chatData, DecodeString(15446), ToJsonValue(GetVisitorName(chat)));
+                                // The chat data is stored before any entry is added, so whatever
+                                // later handles the chosen command reads this chat's fields. It is
+                                // written only when both the chat and its task are found.
+                                // Otherwise the previously stored value is left in place.
+                                Pool.AsApplication.Menu_SystemDataInfo = chatData.ToString();
+                                int menuType = ToInt(GetJsonValue(menuInfo, DecodeString(15466)));
+                                if (menuType == 6)
+                                {
+                                    // Here the entries show for admins or when CheckRight returns
+                                    // false for k13. This is the opposite test from the k41 checks
+                                    // below, which require CheckRight to return true.
+                                    if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k13))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 11, DecodeString(15482));
+                                        AddMenuItem(GetMenuModel(args), 25, DecodeString(15496));
+                                    }
+                                    // Invite entries are left out for ByteDanceTG. BDTG and
+                                    // SouGouTG get them only for Normal-source chats. SWT gets
+                                    // them only when its setting allows invites.
+                                    if ((GetAppType(chat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(chat)) == EnumBdtgSourceType.Normal) && (GetAppType(chat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(chat)) == EnumSouGouSourceType.Normal) && GetAppType(chat) != EnumAppType.ByteDanceTG)
+                                    {
+                                        if (GetAppType(chat) != EnumAppType.SWT || IsInviteEnabled(task.SwtSettingInfo))
+                                        {
+                                            if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k49))
+                                            {
+                                                AddMenuItem(GetMenuModel(args), 26, DecodeString(15508));
+                                            }
+                                            if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k46))
+                                            {
+                                                AddMenuItem(GetMenuModel(args), 27, DecodeString(15520));
+                                            }
+                                        }
+                                    }
+                                }
+                                if (menuType == 2)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 28, DecodeString(15532));
+                                }
+                                // Transfer and end are offered only for active, transferred or
+                                // transferring chats not held by the given operator id. Another
+                                // operator's chat needs admin or the k41 right. The agent's own
+                                // chat gets transfer directly, plus the robot toggle when the
+                                // robot function is licensed and enabled by task or system
+                                // setting.
+                                if ((GetChatState(chat) == EnumChatState.Chating || GetChatState(chat) == EnumChatState.Transfered || GetChatState(chat) == EnumChatState.Transfering) && GetChatState(chat) != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(chat), DecodeString(6918)))
+                                {
+                                    if (NotEqual(GetChatOperatorId(chat), GetTaskOperatorId(task)))
+                                    {
+                                        if (IsAdmin(task) || CheckRight(task, EnumOperatorPurview.k41))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
+                                        }
+                                    }
+                                    else
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
+                                        if (ContainsFunctionAuth(task.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(task) || IsRobotEnabled(Pool.AsApplication.SystemSettingInfo)))
+                                        {
+                                            // The robot entry always uses id 47. Only its label
+                                            // follows whether the robot is serving now.
+                                            AddMenuItem(GetMenuModel(args), 47, IsRobotServing(chat) ? DecodeString(15574) : DecodeString(15560));
+                                        }
+                                    }
+                                    // End is allowed for SWT, BDTG, ByteDanceTG, SouGouTG,
+                                    // ALiOcpcTG, QQAdvert and Bilibili. For TG360 it is allowed
+                                    // when the chat is a consult or a message; any other app type
+                                    // is excluded.
+                                    bool canEnd = !(GetAppType(chat) != EnumAppType.SWT && GetAppType(chat) != EnumAppType.BDTG && GetAppType(chat) != EnumAppType.ByteDanceTG && GetAppType(chat) != EnumAppType.SouGouTG && GetAppType(chat) != EnumAppType.ALiOcpcTG && GetAppType(chat) != EnumAppType.QQAdvert && GetAppType(chat) != EnumAppType.Bilibili && (GetAppType(chat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(chat)))) || (GetAppType(chat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(chat)));
+                                    if (canEnd)
+                                    {
+                                        if (IsAdmin(task) || CheckRight(task, EnumOperatorPurview.k41))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 46, DecodeString(15592));
+                                        }
+                                    }
+                                }
+                                // Menu types 6, 2 and 3 each add their own entries. An unknown
+                                // type adds none of those, but the shared entries below still
+                                // follow.
+                                if (menuType == 3 && (GetChatState(chat) == EnumChatState.Chating || GetChatState(chat) == EnumChatState.OoChating || GetChatState(chat) == EnumChatState.Transfered))
+                                {
+                                    if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k38))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
+                                    }
+                                }
+                                // The current operator id is compared here, not the task's
+                                // operator id used in the other ownership checks.
+                                if ((GetAppType(chat) == EnumAppType.BDTG || GetAppType(chat) == EnumAppType.ByteDanceTG || GetAppType(chat) == EnumAppType.SouGouTG || GetAppType(chat) == EnumAppType.TG360) && (GetChatState(chat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
+                                }
+                                if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k37))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 16, DecodeString(15634));
+                                }
+                                AddMenuSeparator(GetMenuModel(args));
+                                // These checks use IsHasRight with true, and the clue checks use
+                                // false. That flag is passed through as is.
+                                if (task.IsHasRight(EnumOperatorPurview.k15, true))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 15, DecodeString(15646));
+                                }
+                                if (task.IsHasRight(EnumOperatorPurview.k61, true))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 12, DecodeString(15658));
+                                }
+                                AddMenuItem(GetMenuModel(args), 33, IsPinned(chat) ? DecodeString(15684) : DecodeString(15670));
+                                AddMenuItem(GetMenuModel(args), 34, IsMarked(chat) ? DecodeString(15720) : DecodeString(15702));
+                                // Blocking is allowed for admins or when CheckRight returns false
+                                // for k36.
+                                bool canBlock = IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k36);
+                                // A separator is added when blocking is allowed, or the app type
+                                // is SWT, BDTG, ByteDanceTG, SouGouTG, ALiOcpcTG or TG360. It can
+                                // end up next to the separator added just above; the pass at the
+                                // end of the method collapses such runs.
+                                if (!(!canBlock && GetAppType(chat) != EnumAppType.SWT && GetAppType(chat) != EnumAppType.BDTG && GetAppType(chat) != EnumAppType.ByteDanceTG && GetAppType(chat) != EnumAppType.SouGouTG && GetAppType(chat) != EnumAppType.ALiOcpcTG) || GetAppType(chat) == EnumAppType.TG360)
+                                {
+                                    AddMenuSeparator(GetMenuModel(args));
+                                }
+                                if (canBlock)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 17, DecodeString(15738));
+                                }
+                                // The clue entries need site purview k22 and an app type among
+                                // SWT, BDTG, ByteDanceTG, SouGouTG, ALiOcpcTG or TG360.
+                                if (HasSitePurview(GetSitePurviews(task.SwtLoginResult), EnumSitePurview.k22) && (!(GetAppType(chat) != EnumAppType.SWT && GetAppType(chat) != EnumAppType.BDTG && GetAppType(chat) != EnumAppType.ByteDanceTG && GetAppType(chat) != EnumAppType.SouGouTG && GetAppType(chat) != EnumAppType.ALiOcpcTG) || GetAppType(chat) == EnumAppType.TG360))
+                                {
+                                    // Entry 49 is offered only while the chat has no clues. Entry
+                                    // 19 needs only the k31 right.
+                                    if (GetClueCount(chat) == 0 && task.IsHasRight(EnumOperatorPurview.k31, false))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 49, DecodeString(15752));
+                                    }
+                                    if (task.IsHasRight(EnumOperatorPurview.k31, false))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 19, DecodeString(15764));
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    else if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15782)))
+                    {
+                        if (IsMenuOptionOn(Pool.AsApplication.SystemSettingInfo))
+                        {
+                            AddMenuItem(GetMenuModel(args), 10, DecodeString(15336));
+                        }
+                        else
+                        {
+                            AddMenuItem(GetMenuModel(args), 10, DecodeString(15354));
+                        }
+                        AddMenuItem(GetMenuModel(args), 44, DecodeString(15372));
+                        string visitorChatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
+                        string visitorAccountKey = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(15384)));
+
+                        ModChatItem visitorChat = FindChat(Pool.AsApplication.ChatList, visitorChatId);
+                        if ((visitorChat != null) && !IsNullOrEmpty(GetChatId(visitorChat)))
+                        {
+                            ModSwtPoolSyncItem visitorTask = FindTask(Pool.AsApplication.SwtTaskList, GetSiteId(visitorChat), visitorAccountKey);
+                            if (visitorTask != null)
+                            {
+                                JObject visitorData = new JObject();
+                                AddJsonProperty(visitorData, DecodeString(6546), ToJsonValue(visitorChatId));
+                                AddJsonProperty(visitorData, DecodeString(9798), ToJsonValue(GetSiteId(visitorChat)));
+                                AddJsonProperty(visitorData, DecodeString(15384), ToJsonValue(visitorAccountKey));
+                                AddJsonProperty(visitorData, DecodeString(5740), ToJsonValue(GetAccountId(visitorChat)));
+                                AddJsonProperty(visitorData, DecodeString(15400), ToJsonValue(GetChatOperatorId(visitorChat)));
+                                AddJsonProperty(visitorData, DecodeString(15420), ToJsonNumber(ToTimeStamp(GetChatStartTime(visitorChat))));
+                                AddJsonProperty(visitorData, DecodeString(15446), ToJsonValue(GetVisitorName(visitorChat)));
+                                Pool.AsApplication.Menu_SystemDataInfo = visitorData.ToString();
+                                // Invite entries appear here only for a visitor who is still
+                                // browsing, and they follow the same app-type and right rules as
+                                // menu type 6.
+                                if (GetChatState(visitorChat) == EnumChatState.Visiting)
+                                {
+                                    AddMenuSeparator(GetMenuModel(args));
+                                    if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k13))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 11, DecodeString(15482));
+                                        AddMenuItem(GetMenuModel(args), 25, DecodeString(15496));
+                                    }
+                                    if ((GetAppType(visitorChat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.Normal) && (GetAppType(visitorChat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(visitorChat)) == EnumSouGouSourceType.Normal) && GetAppType(visitorChat) != EnumAppType.ByteDanceTG)
+                                    {
+                                        if (GetAppType(visitorChat) != EnumAppType.SWT || IsInviteEnabled(visitorTask.SwtSettingInfo))
+                                        {
+                                            if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k49))
+                                            {
+                                                AddMenuItem(GetMenuModel(args), 26, DecodeString(15508));
+                                            }
+                                            if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k46))
+                                            {
+                                                AddMenuItem(GetMenuModel(args), 27, DecodeString(15520));
+                                            }
+                                        }
+                                    }
+                                }
+                                // This separator is always added, even when nothing before or
+                                // after it is; empty runs of items of the same type are collapsed
+                                // at the end.
+                                AddMenuSeparator(GetMenuModel(args));
+                                if (GetChatState(visitorChat) == EnumChatState.WaitResponse)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 28, DecodeString(15532));
+                                }
+                                if ((GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered || GetChatState(visitorChat) == EnumChatState.Transfering) && GetChatState(visitorChat) != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)))
+                                {
+                                    if (NotEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)))
+                                    {
+                                        if (IsAdmin(visitorTask) || CheckRight(visitorTask, EnumOperatorPurview.k41))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
+                                        }
+                                    }
+                                    else
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
+                                        if (ContainsFunctionAuth(visitorTask.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(visitorTask) || IsRobotEnabled(Pool.AsApplication.SystemSettingInfo)))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 47, IsRobotServing(visitorChat) ? DecodeString(15574) : DecodeString(15560));
+                                        }
+                                    }
+                                    // This is the same end rule as the chat branch: the listed app
+                                    // types, plus TG360 when the chat is a consult or a message.
+                                    bool visitorCanEnd = !(GetAppType(visitorChat) != EnumAppType.SWT && GetAppType(visitorChat) != EnumAppType.BDTG && GetAppType(visitorChat) != EnumAppType.ByteDanceTG && GetAppType(visitorChat) != EnumAppType.SouGouTG && GetAppType(visitorChat) != EnumAppType.ALiOcpcTG && GetAppType(visitorChat) != EnumAppType.QQAdvert && GetAppType(visitorChat) != EnumAppType.Bilibili && (GetAppType(visitorChat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(visitorChat)))) || (GetAppType(visitorChat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(visitorChat)));
+                                    if (visitorCanEnd)
+                                    {
+                                        if (IsAdmin(visitorTask) || CheckRight(visitorTask, EnumOperatorPurview.k41))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 46, DecodeString(15592));
+                                        }
+                                    }
+                                }
+                                // Entry 52 is for BDTG smart-consult sources only. The chat must
+                                // be active or transferred and owned by the agent or seen by an
+                                // admin. It must not be held by the given operator id, and its
+                                // extra flag must equal the compared value.
+                                if (GetAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && IsEqual(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
+                                }
+                                // Entries 53 and 54 depend on the TG360 extra flag having
+                                // different values. Entry 53 needs the form to be ready and not
+                                // yet sent; entry 54 needs it ready and already sent.
+                                if (GetAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
+                                {
+                                    if (IsTg360FormAllowed(visitorChat))
+                                    {
+                                        if (IsTg360FormReady(visitorChat) && !IsTg360FormSent(visitorChat))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 53, DecodeString(15842));
+                                        }
+                                    }
+                                }
+                                if (GetAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
+                                {
+                                    if (IsTg360FormAllowed(visitorChat))
+                                    {
+                                        if (IsTg360FormReady(visitorChat) && IsTg360FormSent(visitorChat))
+                                        {
+                                            AddMenuItem(GetMenuModel(args), 54, DecodeString(15874));
+                                        }
+                                    }
+                                }
+                                // In the visitor branch, entry 24 needs the agent to own the chat.
+                                // The chat branch gates it on menu type 3 instead.
+                                if (IsEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)) && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.OoChating || GetChatState(visitorChat) == EnumChatState.Transfered))
+                                {
+                                    if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k38))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
+                                    }
+                                }
+                                if ((GetAppType(visitorChat) == EnumAppType.BDTG || GetAppType(visitorChat) == EnumAppType.ByteDanceTG || GetAppType(visitorChat) == EnumAppType.SouGouTG || GetAppType(visitorChat) == EnumAppType.TG360) && (GetChatState(visitorChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
+                                }
+                                if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k37))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 16, DecodeString(15634));
+                                }
+                                AddMenuSeparator(GetMenuModel(args));
+                                if (visitorTask.IsHasRight(EnumOperatorPurview.k15, true))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 15, DecodeString(15646));
+                                }
+                                if (visitorTask.IsHasRight(EnumOperatorPurview.k61, true))
+                                {
+                                    AddMenuItem(GetMenuModel(args), 12, DecodeString(15658));
+                                }
+                                AddMenuItem(GetMenuModel(args), 33, IsPinned(visitorChat) ? DecodeString(15684) : DecodeString(15670));
+                                AddMenuItem(GetMenuModel(args), 34, IsMarked(visitorChat) ? DecodeString(15720) : DecodeString(15702));
+                                bool visitorCanBlock = IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k36);
+                                // The separator rule is the same as the chat branch: blocking
+                                // allowed, or one of the listed app types, or TG360.
+                                if (!(!visitorCanBlock && GetAppType(visitorChat) != EnumAppType.SWT && GetAppType(visitorChat) != EnumAppType.BDTG && GetAppType(visitorChat) != EnumAppType.ByteDanceTG && GetAppType(visitorChat) != EnumAppType.SouGouTG && GetAppType(visitorChat) != EnumAppType.ALiOcpcTG) || GetAppType(visitorChat) == EnumAppType.TG360)
+                                {
+                                    AddMenuSeparator(GetMenuModel(args));
+                                }
+                                if (visitorCanBlock)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 17, DecodeString(15738));
+                                }
+                                // The visitor branch uses a different type set from the chat
+                                // branch: the listed types, which include TG360, plus QQAdvert.
+                                if (HasSitePurview(GetSitePurviews(visitorTask.SwtLoginResult), EnumSitePurview.k22) && (!(GetAppType(visitorChat) != EnumAppType.SWT && GetAppType(visitorChat) != EnumAppType.BDTG && GetAppType(visitorChat) != EnumAppType.ByteDanceTG && GetAppType(visitorChat) != EnumAppType.SouGouTG && GetAppType(visitorChat) != EnumAppType.ALiOcpcTG && GetAppType(visitorChat) != EnumAppType.TG360) || GetAppType(visitorChat) == EnumAppType.QQAdvert))
+                                {
+                                    if (GetClueCount(visitorChat) == 0 && visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 49, DecodeString(15752));
+                                    }
+                                    if (visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
+                                    {
+                                        AddMenuItem(GetMenuModel(args), 19, DecodeString(15764));
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    else if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15906)) && HasText(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15928)))))
+                    {
+                        // The type key is removed before the data is stored, so the stored copy
+                        // holds the remaining fields but not the menu kind.
+                        RemoveJsonProperty(menuInfo, DecodeString(14842));
+                        Pool.AsApplication.Menu_SystemDataInfo = menuInfo.ToString();
+                        string recallChatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
+                        ModChatItem recallChat = FindChat(Pool.AsApplication.ChatList, recallChatId);
+                        if ((recallChat != null) && !IsNullOrEmpty(GetChatId(recallChat)))
+                        {
+                            // The task is found here by the chat's own account id, not by an
+                            // account key taken from the menu data as in the other two branches.
+                            ModSwtPoolSyncItem recallTask = FindTaskByAccount(Pool.AsApplication.SwtTaskList, GetSiteId(recallChat), GetAccountId(recallChat));
+                            if (recallTask != null)
+                            {
+                                // A terminated chat counts as closed unless its app type is in
+                                // this list. For the listed types, recall can still be offered
+                                // after the chat has ended.
+                                bool isClosedChat = GetChatState(recallChat) == EnumChatState.Terminated && !System.Linq.Enumerable.Contains<EnumAppType>(new EnumAppType[] { EnumAppType.WeChat, EnumAppType.WKB, EnumAppType.LKB, EnumAppType.BDMA, EnumAppType.TouTiao, EnumAppType.DouYinKF }, GetAppType(recallChat));
+                                // Recall is hidden if any single clause holds. These are: the chat
+                                // is closed, or the chat is being invited. A chat being served by
+                                // the given operator id hides it without the k58 right. A visiting
+                                // chat hides it without the k49 right. A chat owned by another
+                                // operator hides it without the k24 right. BDTG and SouGouTG
+                                // visitors from a non-Normal source hide it. So does a ByteDanceTG
+                                // revisit whose revisit and reply flags are both 1.
+                                bool hideRecall = isClosedChat
+                                    || GetChatState(recallChat) == EnumChatState.Inviting
+                                    || (GetChatState(recallChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
+                                    || (GetChatState(recallChat) == EnumChatState.Visiting && !recallTask.IsHasRight(EnumOperatorPurview.k49, true))
+                                    || (NotEqual(GetChatOperatorId(recallChat), GetTaskOperatorId(recallTask)) && NotEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
+                                    || (GetAppType(recallChat) == EnumAppType.BDTG && GetChatState(recallChat) == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
+                                    || (GetAppType(recallChat) == EnumAppType.SouGouTG && GetChatState(recallChat) == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
+                                    || (GetAppType(recallChat) == EnumAppType.ByteDanceTG && GetChatState(recallChat) == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
+                                if (!hideRecall)
+                                {
+                                    AddMenuItem(GetMenuModel(args), 32, DecodeString(15948));
+                                }
+                            }
+                        }
+                    }
+
+                    // The pending menu data is cleared once any of the three kinds has been
+                    // handled, and also when none matched. This stops a later right-click without
+                    // fresh data from rebuilding an old chat's entries.
+                    Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
+                }
+
+                if (Pool.SystemPara.IsDebug)
+                {
+                    // A separator goes in only when the menu already has items, so the debug entry
+                    // never follows a leading separator.
+                    if (GetMenuCount(GetMenuModel(args)) > 0)
+                    {
+                        AddMenuSeparator(GetMenuModel(args));
+                    }
+                    AddMenuItem(GetMenuModel(args), 36, DecodeString(12168));
+                }
+
+                // Consecutive items whose type name equals the given text collapse to one: the
+                // first is kept and each later one in the run is recorded. Runs form because
+                // several separators can be added in a row when the items between them are
+                // skipped. Only adjacent items count; two such items with another between them
+                // both stay.
+                List<int> duplicateIndexes = new List<int>();
+                string previousType = "";
+                for (int i = 0; i < GetMenuCount(GetMenuModel(args)); i++)
+                {
+                    CfxMenuItemType itemType = GetMenuItemType(GetMenuModel(args), i);
+                    if (IsEqual(previousType, DecodeString(15960)) && IsEqual(itemType.ToString(), previousType))
+                    {
+                        duplicateIndexes.Add(i);
+                    }
+                    previousType = itemType.ToString();
+                }
+                // Removal runs from the highest index down so earlier removals do not shift the
+                // indexes still waiting. For example, with recorded indexes 3 and 5, removing 3
+                // first would move the item at 5 to 4, and the wrong item would then be removed.
+                ReverseList(duplicateIndexes);
+                foreach (int index in duplicateIndexes)
+                {
+                    RemoveMenuItemAt(GetMenuModel(args), index);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Failures are logged and not rethrown. The menu then shows whatever was added
+                // before the exception.
+                ErrorLog.AddErrorLog(ex, DecodeString(15982));
+            }
+        }
+    }
+}

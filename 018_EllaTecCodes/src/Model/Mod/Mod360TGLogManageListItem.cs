@@ -1,0 +1,5 @@
+using EllaTec.Codes.Common;
+
+namespace EllaTec.Codes.Model.Mod
+{
+}

@@ -1,0 +1,130 @@
+using Newtonsoft.Json.Linq;
+using System;
+using EllaTec.Codes.Model.Enum;
+using EllaTec.Codes.Model.TCP;
+using EllaTec.Codes.Model.Tuoguan;
+using EllaTec.Codes.Pool;
+using EllaTec.Codes.Tag;
+using EllaTec.Codes.Tag.Chat;
+using EllaTec.Codes.Tag.Exception;
+using EllaTec.Codes.Tag.Message;
+using EllaTec.Codes.Tuoguan;
+
+namespace EllaTec.Codes.Model.Mod
+{
+    /// <summary>
+    /// 提供根据输入换话术，使用单话术换接输入控制
+    /// </summary>
+    public class ModChangeHuaShuDataByHuanJie_Single
+    {
+        /// <summary>
+        /// 是否强制1轮结束后，保存有未处理的用户消息
+        /// </summary>
+        public bool IsForce1LunAfterHasVisitorMsg;
+
+        /// <summary>
+        /// 当前的访客cid
+        /// </summary>
+        public string VisitorCID;
+
+        /// <summary>
+        /// 当前访客的sid
+        /// </summary>
+        public string VisitorSID;
+
+        /// <summary>
+        /// 当前访客的访客昵称
+        /// </summary>
+        public string VisitorNick;
+
+        /// <summary>
+        /// 用户消息
+        /// </summary>
+        public string VisitorMsg;
+
+        /// <summary>
+        /// 是否处理过的后台重置了话术步骤
+        /// </summary>
+        public bool IsHasDealResetHuaShuStepIndex;
+
+
+        /// <summary>
+        /// Cast to EnumChangeHuanJieMode when building the result, so it should hold a value of
+        /// that enum.
+        /// </summary>
+        public int ChangeHuanJieMode;
+
+        /// <summary>
+        /// 当前使用的话术数据ID
+        /// </summary>
+        public string CurrentUseHuaShuDataID;
+
+        /// <summary>
+        /// 当前访客的消息次数
+        /// </summary>
+        public int CurrentVisitorMsgCount;
+
+        /// <summary>
+        /// 最后一次访客消息的时间
+        /// </summary>
+        public DateTime LastVisitorMsgTime;
+
+        /// <summary>
+        /// 需要设置的换接类型
+        /// </summary>
+        public int ChangeHuanJieKind;
+
+        /// <summary>
+        /// 获取当前回复的实际答应类型
+        /// </summary>
+        public EnumChangeHuanJie2_RealAnswerType ChangeHuanJie_RealAnswerType
+        {
+            get
+            {
+                // An int not defined in EnumChangeHuanJieKind counts as TG rather than throwing on
+                // the cast.
+                if (!System.Enum.IsDefined(typeof(EnumChangeHuanJieKind), this.ChangeHuanJieKind)) return EnumChangeHuanJie2_RealAnswerType.TG;
+                var changeKind = (EnumChangeHuanJieKind)this.ChangeHuanJieKind;
+
+                switch (changeKind)
+                {
+                    // Only these three kinds answer from the script (JB); every other defined kind
+                    // answers as TG.
+                    case EnumChangeHuanJieKind.Old_ChangeHuanJieKind_WhenCurrentFaYanErr:
+                    case EnumChangeHuanJieKind.Old_ChangeHuanJieKind_WhenCurrentReplyMeansEmpty:
+                    case EnumChangeHuanJieKind.Old_ChangeHuanJieKind_WhenCurrentReplyMeansUsefulMsg:
+                        return EnumChangeHuanJie2_RealAnswerType.JB;
+
+                    default:
+                        return EnumChangeHuanJie2_RealAnswerType.TG;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 当前使用的话术类型
+        /// </summary>
+        public int CurrentUseHuaShuKind;
+
+        /// <summary>
+        /// 当前话术类型的显示消息
+        /// </summary>
+        public string CurrentUseHuaShuKindMsg;
+
+        /// <summary>
+        /// 当前渠道的类型
+        /// </summary>
+        public int CurrentUseHuaShuQuDaoKind;
+
+        /// <summary>
+        /// Display text for CurrentUseHuaShuQuDaoKind.
+        /// </summary>
+        public string CurrentUseHuaShuQuDaoKindMsg;
+
+        /// <summary>
+        /// 当前机器人使用的话术数据信息
+        /// </summary>
+        public ModTuoGuanRobotCurrentUseHuaShuInfo CurrentUseHuaShuInfo;
+
+    }
+}

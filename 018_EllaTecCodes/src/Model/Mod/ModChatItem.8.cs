@@ -1,0 +1,478 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Data;
+using EllaTec.Codes.Model.Enum;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using Newtonsoft.Json.Linq;
+using System.Windows.Forms;
+
+namespace EllaTec.Codes.Model.Mod
+{
+    public partial class ModChatItem
+    {
+        /// <summary>
+        /// Builds the JSON packet for one visitor conversation. Every step runs inside a single
+        /// try, so the first exception ends the build. The caller then gets a packet holding only
+        /// the keys added so far, never null once line 28 has run. JObject.Add throws on a
+        /// duplicate key, so each key may be added only once per call.
+        /// </summary>
+        public JObject GetJsonForSwtBodyChat(ModSwtPoolSyncItem swtsyncitem)
+        {
+            //-------------------------------------------------------------------------------------------------
+            //发送信息得函数
+            //-------------------------------------------------------------------------------------------------
+            JObject joSwtBodyChat = null;
+            try
+            {
+                joSwtBodyChat = new JObject();
+                JArray jsonChatKindList = new JArray();
+                if (this.ChatType != null && this.ChatType.Length > 0)
+                {
+                    List<ModSwtChatKindItem> modSwtChatKindItemList = swtsyncitem.ChatKindList.GetList();
+                    if (modSwtChatKindItemList != null)
+                    {
+                        foreach (ModSwtChatKindItem modSwtChatKindItem in modSwtChatKindItemList)
+                        {
+                            bool isCanAdd = false;
+                            // ChatType is a comma-separated list of kind keys, and empty entries
+                            // are dropped. A kind goes into the list only when its KindKey text
+                            // matches one entry exactly. For example, "3,,7" keeps kinds 3 and 7.
+                            if ((this.ChatType.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).Contains(modSwtChatKindItem.KindKey.ToString())))
+                                isCanAdd = true;
+                            if (!isCanAdd)
+                                continue;
+                            jsonChatKindList.Add(CommonUtil.ToJson(modSwtChatKindItem));
+                        }
+                    }
+                }
+                joSwtBodyChat.Add(JKey.chatKindList, jsonChatKindList);
+
+                // 0 means the session has no operator. 1 means a task with the same AppId and
+                // Operator exists in the application task list. 2 means an operator is set but no
+                // such task exists.
+                var haveRight = 0;
+                if (string.IsNullOrEmpty(this.Operator))
+                {
+                    haveRight = 0;
+                }
+                else
+                {
+                    if (EllaTec.Codes.Pool.AsApplication.SwtTaskList.Find(t => t.AppId == this.AppID && t.Operator == this.Operator) != null)
+                        haveRight = 1;
+                    else
+                        haveRight = 2;
+                }
+                joSwtBodyChat.Add(JKey.isMyGroupsess, haveRight);
+                joSwtBodyChat.Add(JKey.isGroupOnline, this.SwtVisitorInfo.id);
+
+                joSwtBodyChat.Add(JKey.groupsess, CommonUtil.ORbjectToURLEncode(this.SwtVisitorInfo.id));
+                joSwtBodyChat.Add(JKey.sourceType, CommonUtil.ORbjectToURLEncode(this.GetSourceType()));
+                var groupId = -1;
+                  // A group id is looked up only when companyname equals the group marker.
+                  if (!string.IsNullOrEmpty(this.SwtVisitorInfo.companyname) && this.SwtVisitorInfo.companyname.Equals(JKey.group))
+                { 
+                    var modSwtKeyWordLevelItem = (ModSwtKeyWordLevelItem)this.GetSettingInfo(swtsyncitem.KeyWordLevelList, this.SwtVisitorInfo.groupname, this.SwtVisitorInfo.companyname);
+                    // Only the first entry of a comma-separated GroupId is used, for example
+                    // "12,34" gives 12. A value without a comma leaves -1. int.Parse throws on a
+                    // non-numeric first entry, which ends the whole build.
+                    if (modSwtKeyWordLevelItem != null && !string.IsNullOrEmpty(modSwtKeyWordLevelItem.GroupId) && modSwtKeyWordLevelItem.GroupId.Contains(","))
+                        groupId = int.Parse(modSwtKeyWordLevelItem.GroupId.Split(new char[] { ',' })[0]);
+                }
+                joSwtBodyChat.Add(JKey.groupId, CommonUtil.ToJsonString(groupId));
+                joSwtBodyChat.Add(JKey.visitorName, this.SwtVisitorInfo.visitorName.URLEncode());
+                joSwtBodyChat.Add(JKey.fromCRM, this.IsInvited ? 1 : 0);
+                joSwtBodyChat.Add(JKey.isRenGong, swtsyncitem.SwtFunctionAuthList.Exists(t => t.FunctionAuthId == EllaTec.Codes.Model.Enum.EnumSwtFunctionAuth.Robot) ? 1 : 0);
+                joSwtBodyChat.Add(JKey.openTime, this.OpenTime.ToString("yyyyMMdd").URLEncode());
+                // The voice checks below run in order and each matching one overwrites the value,
+                // so the last matching rule wins. ByteDanceTG and the 360 Chat_360 source always
+                // end at 0, and QQKF always ends at 1. Moving one check changes the result for
+                // sessions that match both it and an earlier rule.
+                var isSupporttovoice = 0;
+                if (this.SessionID.Contains("sy_swt_robot") || this.SwtVisitorInfo.IsRobotSession)  
+                {
+                    isSupporttovoice = 1;
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG)
+                {
+                    if(this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox || this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun)
+                    {
+                        isSupporttovoice = EllaTec.Codes.Common.PeldetraManager.isBaiduSupportToBaiduVoice ? 1 : 0;
+                    }
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SouGouTG && this.SoGouTGInfo.eSoGouTGSourceType == EllaTec.Codes.Model.Enum.EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                {
+                    isSupporttovoice = EllaTec.Codes.Common.SoGouTGManage.isSupportToSoGouTGZNZXVoice ? 1 : 0;
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ALiOcpcTG && this.ShenMaTGInfo.eShenMaTGSourceType == EllaTec.Codes.Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                {
+                    isSupporttovoice = EllaTec.Codes.Common.ShenMaTGManage.isSupportToShenMaTGZNZXVoice ? 1 : 0;
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ByteDanceTG)
+                {
+                    isSupporttovoice = 0;
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.QQAdvert)
+                {
+                    isSupporttovoice = EllaTec.Codes.Common.QQAdvertUtil.isSupportToTXAdvertTGZNZXVoice ? 1 : 0;
+                }
+                // After removing the double negative, WKB sessions support voice only while
+                // Chating, Transfered or Transfering.
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WKB)
+                    if (!(this.Status != EllaTec.Codes.Model.Enum.EnumChatState.Chating && this.Status != EllaTec.Codes.Model.Enum.EnumChatState.Transfered) || this.Status == EllaTec.Codes.Model.Enum.EnumChatState.Transfering)
+                        isSupporttovoice = 1;
+
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.QQKF)
+                { 
+                    isSupporttovoice = 1;
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.TG360 && this.TG360Info.e360TGSourceType == EllaTec.Codes.Model.Enum.Enum360TG.Enum360TGSourceType.Chat_360)
+                {
+                    isSupporttovoice = 0;
+                }
+                joSwtBodyChat.Add(JKey.isSupporttovoice, CommonUtil.ToJsonString(isSupporttovoice)); 
+                //============================================ +
+                var isSupporttorobot = 0;
+                joSwtBodyChat.Add(JKey.isSupporttorobot, CommonUtil.ToJsonString(isSupporttorobot)); 
+                joSwtBodyChat.Add(JKey.robotReceive, CommonUtil.ToJsonString(this.RobotReceive)); 
+                joSwtBodyChat.Add(JKey.leadPage, this.IsLandPageVisitor.URLEncode()); 
+                joSwtBodyChat.Add(JKey.isInChat, CommonUtil.ToJsonString(this.IsInChat?1:0));
+                joSwtBodyChat.Add(JKey.inputCaoGaoContent, this.InputCaoGaoContent.URLEncode()); 
+                joSwtBodyChat.Add(JKey.hasMessages, CommonUtil.ToJsonString(this.SwtVisitorInfo.IsHasMessages() ? 1 : 0)); 
+                joSwtBodyChat.Add(JKey.groupName, this.SwtVisitorInfo.groupname.URLEncode()); 
+                joSwtBodyChat.Add(JKey.sessionId, this.SessionID.URLEncode()); 
+                joSwtBodyChat.Add(JKey.waiTaiId, CommonUtil.ToJsonString((this.SwtVisitorInfo.robotid > 0 ? 0 : 1)));  //外呼
+                joSwtBodyChat.Add(JKey.mayin, CommonUtil.ToJsonString((!string.IsNullOrEmpty(XianSuoTong) ? 1 : 0)));  //是否有来自云呼的线索
+                joSwtBodyChat.Add(JKey.liuJieCT4, this.SwtVisitorInfo.visitorStatus.URLEncode()); 
+                joSwtBodyChat.Add(JKey.cName, this.GetCName().URLEncode()); 
+                joSwtBodyChat.Add(JKey.rEncrypt, this.SwtVisitorInfo.rencrypt.URLEncode()); 
+                joSwtBodyChat.Add(JKey.link, this.SwtVisitorInfo.GetRegionLink().URLEncode()); 
+                joSwtBodyChat.Add(JKey.IsLeavingPhoneTurely, this.IsLeavingPhoneTurely.URLEncode());
+                // The key is always present. It holds null when the security notice does not
+                // apply, so the reader can test the value instead of the key.
+                if (IsSecurityProtectionNotice(swtsyncitem, this.AppType))
+                {
+                    joSwtBodyChat.Add(JKey.IsSecurityProtectionBlocked, this.SecurityProtectionBlocked.URLEncode());
+                }
+                else
+                {
+                    joSwtBodyChat.Add(JKey.IsSecurityProtectionBlocked, null);
+                }
+                //外呼返回结果
+                if (this.HasYHCallResult(swtsyncitem))
+                {
+                    try
+                    {
+                        bool isExistYHCallResult = !this.SwtVisitorInfo.yhCallResult.IsNullOrEmpty();
+                        if (!isExistYHCallResult)
+                        {
+                            joSwtBodyChat.Add(JKey.CallResult, CommonUtil.JsonDeserializeObject<JObject>(CommonUtil.JsonSerializeObject(EllaTec.Codes.Common.CommonUtil.GetCallResultDefault(this.SwtVisitorInfo.companyid, this.SwtVisitorInfo.uid))).Value<String>(JKey.CName));
+                        }
+                        else
+                        {
+                            dynamic yhCallResult_Dynamic = CommonUtil.GetDynamic(this.SwtVisitorInfo.yhCallResult);
+                            joSwtBodyChat.Add(JKey.CallResult, yhCallResult_Dynamic.CName);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        EllaTec.Codes.Common.ErrorLog.AddErrorLog(ex, "外呼返回结果错误");
+                    }
+                }
+                else
+                {
+                    joSwtBodyChat.Add(JKey.yhCallResult, this.SwtVisitorInfo.yhCallResult.URLEncode());
+                }
+                joSwtBodyChat.Add(JKey.tag, this.SwtVisitorInfo.tag.URLEncode());
+                EnumSwtSettingParaKey eNoticeKey;
+                // The setting key name is built from the prefix plus the language code. A language
+                // with no matching enum member falls back to the _cn setting.
+                if (System.Enum.TryParse<EnumSwtSettingParaKey>(JKey.IsOpenMsgCancel + this.Lng, out eNoticeKey))
+                {
+                    joSwtBodyChat.Add(JKey.IsOpenAutoRecall, this.SysSettingValue(swtsyncitem.SwtSettingInfo, eNoticeKey).URLEncode());
+                }
+                else
+                {
+                    eNoticeKey = EnumSwtSettingParaKey.IsOpenMsgCancel_cn;
+                    joSwtBodyChat.Add(JKey.IsOpenAutoRecall, this.SysSettingValue(swtsyncitem.SwtSettingInfo, eNoticeKey).URLEncode());
+                }
+                joSwtBodyChat.Add(JKey.IsOpenReceipt, this.SysSettingValue(swtsyncitem.SwtSettingInfo, EnumSwtSettingParaKey.IsOpenMsgRead).URLEncode());
+                // The typing hint is blanked while chatting, terminated or inviting, and sent only
+                // in the other states.
+                joSwtBodyChat.Add(JKey.InputingDesc, ((this.Status == EnumChatState.Chating || this.Status == EnumChatState.Terminated || this.Status == EnumChatState.Inviting) ? "" : this.InputingInfo).URLEncode());
+                // This is written before the ByteDance one-minute check below, which may still
+                // change Status. The packet therefore carries the state as it was at this point.
+                joSwtBodyChat.Add(JKey.istatus, CommonUtil.ToJsonString((int)this.Status)); 
+                //UI2_appid,UI2_sessionid,UI2_user 主要是为了好挂停。挂停是按照appid,sessionid,user,category来判断的旧任务里面。
+                joSwtBodyChat.Add(JKey.appId, this.AppID.URLEncode()); 
+                joSwtBodyChat.Add(JKey.QQKFHuiFangCount, CommonUtil.ToJsonString(this.QQKFHuiFangCount));
+                joSwtBodyChat.Add(JKey.AppUserId, this.AppUserId.URLEncode());
+                joSwtBodyChat.Add(JKey.AppType, CommonUtil.ToJsonString((int)this.AppType));
+                joSwtBodyChat.Add(JKey.operatorId, this.Operator.URLEncode());
+                joSwtBodyChat.Add(JKey.isOperatorOnline, CommonUtil.ToJsonString((!string.IsNullOrEmpty(this.Lkb_Swt_Sessionid) && this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SWT)?1:0));
+
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.LKB && this.Kind44Info != null)
+                {
+
+                    joSwtBodyChat.Add(JKey.LKB_chatuid, this.Kind44Info.GetString(JKey.LKB_chatuid).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_openid, this.Kind44Info.GetString(JKey.LKB_openid).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_opentoken, this.Kind44Info.GetString(JKey.LKB_opentoken).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_mobile, this.Kind44Info.GetString(JKey.LKB_mobile).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_appname, this.Kind44Info.GetString(JKey.LKB_appname).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_appicon, this.Kind44Info.GetString(JKey.LKB_appicon).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_customerId, this.Kind44Info.GetString(JKey.LKB_customerId).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend1, this.Kind44Info.GetString(JKey.LKB_msg_Extend1).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend2, this.Kind44Info.GetString(JKey.LKB_msg_Extend2).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend3, this.Kind44Info.GetString(JKey.LKB_msg_Extend3).URLEncode());
+
+
+                }
+
+                //微信公众号多客服消息参数
+                if ((this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WeChat || this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.QQKF || this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.DouYinKF || this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.KUAISHOU || this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.JULIANG || this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.XIAOHS) && this.Kind44Info != null)
+                {
+                    joSwtBodyChat.Add(JKey.Kind44Info, this.Kind44Info);
+                }
+
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.XiaoyuXiaoke && this.Kind44Info != null)
+                {
+                    joSwtBodyChat.Add(JKey.Xiaoyu_Info, this.Kind44Info);
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WKB && this.Kind44Info != null)//WKB
+                {
+                    var toUserName = this.Kind44Info.GetString(JKey.WKB_toUserName);
+                    // An empty toUserName is replaced by the WKB default.
+                    joSwtBodyChat.Add(JKey.WKB_toUserName, (toUserName.IsNullOrEmpty() ? JKey.WKB_default : toUserName).URLEncode());
+                    joSwtBodyChat.Add(JKey.WKB_poClass, this.Kind44Info.GetString(JKey.WKB_poClass).ToInt());
+                    joSwtBodyChat.Add(JKey.WKB_itemCode, this.Kind44Info.GetString(JKey.WKB_itemCode).URLEncode());
+                    joSwtBodyChat.Add(JKey.WKB_itemKind, this.Kind44Info.GetString(JKey.WKB_itemKind).URLEncode());
+                    joSwtBodyChat.Add(JKey.WKB_orgName, this.Kind44Info.GetString(JKey.WKB_orgName).URLEncode());
+                    joSwtBodyChat.Add(JKey.WKB_userName, this.Kind44Info.GetString(JKey.WKB_userName).URLEncode());
+                    // A failure reading the members value is logged and leaves only WKB_members
+                    // out, and the build continues.
+                    try
+                    {
+                        joSwtBodyChat.Add(JKey.WKB_members, this.Kind44Info.GetString(JKey.WKB_members).URLEncode());
+                    }
+                    catch(Exception ex)
+                    {
+                        EllaTec.Codes.Common.ErrorLog.AddErrorLog(ex, JKey.WKB_members);
+                    }
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDMA && this.Kind44Info != null)//百度MA
+                {
+                    joSwtBodyChat.Add(JKey.BDMA_from, this.Kind44Info.GetString(JKey.BDMA_from).URLEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_token, this.Kind44Info.GetString(JKey.BDMA_token).URLEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_secret, this.Kind44Info.GetString(JKey.BDMA_secret).URLEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_aud, this.Kind44Info.GetString(JKey.BDMA_aud).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend2, this.Kind44Info.GetString(JKey.LKB_msg_Extend2).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend3, this.Kind44Info.GetString(JKey.LKB_msg_Extend3).URLEncode());
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WB)//微博私信
+                {
+                    // Here -1 means no value, and it is sent as an empty string.
+                    joSwtBodyChat.Add(JKey.idstr, this.WeiboInfo.getweiboid() == -1 ? "" : this.WeiboInfo.getweiboid().ToString());
+                    joSwtBodyChat.Add(JKey.createTime, this.WeiboInfo.getCreatedAt() == -1 ? "" : this.WeiboInfo.getCreatedAt().ToString());
+                    joSwtBodyChat.Add(JKey.Weibo_Id, this.WeiboInfo.getId() == -1 ? "" : this.WeiboInfo.getId().ToString());
+                    joSwtBodyChat.Add(JKey.Weibo_Text, this.WeiboInfo.getText());
+                    // Any message_type other than chat or chatgroup is reported as unknown.
+                    joSwtBodyChat.Add(JKey.Weibo_Type, this.WeiboInfo.getJsonKey("message_type").ToString() == "chat" ? "chat" : this.WeiboInfo.getJsonKey("message_type").ToString() == "chatgroup" ? "chatgroup" : "unknown");
+                }
+                int isTGBack = 0;
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG)
+                {
+                    joSwtBodyChat.Add(JKey.suid, this.BaiduTuiGuangInfo.GetSuid());
+                    joSwtBodyChat.Add(JKey.ipAddrss, this.BaiduTuiGuangInfo.GetIPAddress());
+                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.BaiduTuiGuangInfo.eSourceType);
+                    joSwtBodyChat.Add(JKey.isOpenWechatListen, CommonUtil.IsOpenWechatListen(swtsyncitem) && this.BaiduTuiGuangInfo.eSourceType != EnumBdtgSourceType.None);
+                    // Clearing visitorinfoextend for BaiduBox must happen before the notice
+                    // parsing below. Splitting an empty string gives a single field, so no
+                    // source-page fields are read for these sessions.
+                    if (this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox)
+                    {
+                        SwtVisitorInfo.visitorinfoextend = string.Empty;
+                    }
+                    joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, this.BaiduRobotIcon.Length > 0);
+                    if (this.BaiduRobotInfo != null)
+                    {
+                        joSwtBodyChat.Add(JKey.BaiduRobotInfo, this.BaiduRobotInfo.ToJson());
+                    }
+                }
+                // This value is taken from the Baidu info for every app type. Only ByteDanceTG
+                // replaces it afterwards.
+                isTGBack = this.BaiduTuiGuangInfo.bIsRobotVisitorFirstChat;
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.TG360)
+                {
+                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.TG360Info.e360TGSourceType);
+                    if (this.QuDaoRobot)
+                    {
+                        if (this.QuDaoRobotInfo != null)
+                        {
+                            joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, this.BaiduRobotIcon.Length > 0 || !string.IsNullOrEmpty(this.QuDaoRobotInfo.Value<String>(JKey.robotname)));
+                            joSwtBodyChat.Add(JKey.BaiduRobotInfo, JKey.robotname.LinkKeyValue(this.BaiduRobotIcon.Length > 0 ? JKey.headurl : JKey.isrv, (string.IsNullOrEmpty(this.QuDaoRobotInfo.Value<String>(JKey.robotname)) ? JKey.rv : this.QuDaoRobotInfo.Value<String>(JKey.robotname))));
+                        }
+                        else
+                        {
+                            joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, this.BaiduRobotIcon.Length > 0);
+                        }
+                    }
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SouGouTG)
+                {
+                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.SoGouTGInfo.eSoGouTGSourceType);
+                }
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ByteDanceTG)
+                {
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_source, this.Kind44Info.GetString(JKey.ByteDanceTG_source).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_msgfrom, this.Kind44Info.GetString(JKey.ByteDanceTG_msgfrom).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_device, this.Kind44Info.GetString(JKey.ByteDanceTG_device).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_chcid, this.Kind44Info.GetString(JKey.ByteDanceTG_chcid).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_aid, this.Kind44Info.GetString(JKey.ByteDanceTG_aid).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_appname, this.Kind44Info.GetString(JKey.ByteDanceTG_appname).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_enteredfrom, this.ByteDanceTuiGuangInfo.IsTGRobot);
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_robotFirstMsg, this.ByteDanceTuiGuangInfo.bIsRobotVisitorFirstChat);
+                    isTGBack = 0;
+                    // The one-minute window closes 60 seconds after tOneMinTime. For example, a
+                    // start at 10:00:00 ends the session at or after 10:01:00. Closing it sets
+                    // Status to Terminated and clears the flag, so later calls see IsOneMin as 0
+                    // and send IsTGBack 0.
+                    if (this.ByteDanceTuiGuangInfo.IsOneMin == 1)
+                    {
+                        DateTime dt1 = this.ByteDanceTuiGuangInfo.tOneMinTime.AddSeconds(60);
+                        if (dt1.CompareTo(EllaTec.Codes.Common.SwtTimeUtil.getCurrentDateTime()) <= 0)
+                        {
+                            this.Status = EllaTec.Codes.Model.Enum.EnumChatState.Terminated;
+                            this.ByteDanceTuiGuangInfo.IsOneMin = 0;
+                        }
+                    }
+                    isTGBack = this.ByteDanceTuiGuangInfo.IsOneMin;
+                }
+                joSwtBodyChat.Add(JKey.IsTGBack, CommonUtil.ToJsonString(isTGBack));
+                joSwtBodyChat.Add(JKey.isCanHuiFang, this.IsCanHuiFang);
+	            joSwtBodyChat.Add(JKey.QueueIndex, CommonUtil.ToJsonString(this.SwtVisitorInfo.QueueIndex));
+	            joSwtBodyChat.Add(JKey.weiboconlinestatus, this.WeiboInfo.getconnection());
+	            joSwtBodyChat.Add(JKey.weiboviptype, this.WeiboInfo.getvipType());
+	            joSwtBodyChat.Add(JKey.weibovipLevel, this.WeiboInfo.getvipLevel());
+	            joSwtBodyChat.Add(JKey.weibovipsigin, this.WeiboInfo.getvipsigin());
+
+	            joSwtBodyChat.Add(JKey.miaoliao, this.SwtVisitorInfo.othermsg.URLEncode()); 
+
+                // A failure anywhere in this block is logged and leaves out all the source-page
+                // keys, but the promotion and notice keys that follow are still added.
+                try
+                {
+                    // visitorinfoextend holds space-separated Base64 fields. Fields 0 to 6 are the
+                    // source page, visitor message, region link, domain, entry text, page name and
+                    // session title, and field 7 is the Weibo text. Fewer than seven fields means
+                    // none of them are read.
+                    var NoticeContent = SwtVisitorInfo.visitorinfoextend.Split(' ');
+                    bool haveSourcePage = NoticeContent.Length >= 7;
+                    var content = ""; 
+                    string SourcePage="";
+                    string RegionLinkForChat="";
+                    string SourcePageDomain="";
+                    string SourcePageName="";
+                    string sessionTitle="";
+                    string wtext = "";
+                    var hasRegionLink = false;
+                    if (haveSourcePage)
+                    {
+                        SourcePage = NoticeContent[0].Base64ToUTF8String();
+                        // Unlike the other fields, field 1 is decoded with Base64ToString. For
+                        // BaiduBox and NewZhiNengZiXun sources it is then discarded.
+                        content = NoticeContent[1].Base64ToString() + "";
+                        if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG && (this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox || this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun))
+                        {
+                            content = string.Empty;
+                        }
+                        RegionLinkForChat = NoticeContent[2].Base64ToUTF8String();
+                        var vpCommonPage = EllaTec.Codes.Pool.AsApplication.SwtVPCommonPageList;
+                        // When the region link is empty, the full common-page list is kept. In
+                        // that case the first common page is still appended whenever the list is
+                        // not empty.
+                        if (!RegionLinkForChat.IsNullOrEmpty())
+                            vpCommonPage = vpCommonPage.FindAll(o => o.VPCOMMONPAGE_FIRST == RegionLinkForChat);
+                        if (vpCommonPage.Count > 0)
+                        {
+                            hasRegionLink = true;
+                            RegionLinkForChat = RegionLinkForChat + " 常用页面：" + vpCommonPage[0].VPCOMMONPAGE_SECOND;
+                        }
+                        SourcePageDomain = NoticeContent[3].Base64ToUTF8String();
+                        // The entry text comes first, then the visitor message behind its label
+                        // when there is one, then a line break. For example, "A" with message "B"
+                        // gives "A访客消息：B<br/>".
+                        content = NoticeContent[4].Base64ToUTF8String() + (string.IsNullOrEmpty(content) ? string.Empty : "访客消息：" + content) + "<br/>";
+                        SourcePageName = NoticeContent[5].Base64ToUTF8String();
+                        sessionTitle = NoticeContent[6].Base64ToUTF8String();
+                        if (NoticeContent.Length >= 8 && this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WB)
+                        {
+                            wtext = NoticeContent[7].Base64ToUTF8String();
+                        }
+                    }
+                    // This removes the common-page label attached to the region address name on
+                    // either side, so the page is sent without it.
+                    SourcePage = SourcePage.Replace(" 常用页面：" + DeepCloneUtil.DeepCloneObject2(SwtVisitorInfo).regionaddress_name, "");
+                    SourcePage = SourcePage.Replace(DeepCloneUtil.DeepCloneObject2(SwtVisitorInfo).regionaddress_name + " 常用页面：", "");
+                    joSwtBodyChat.Add(JKey.SourcePage, CommonUtil.ToJsonString(SourcePage.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.Content, CommonUtil.ToJsonString(content));
+                    joSwtBodyChat.Add(JKey.RegionLinkForChat, CommonUtil.ToJsonString(RegionLinkForChat));
+                    joSwtBodyChat.Add(JKey.SourcePageDomain, CommonUtil.ToJsonString(SourcePageDomain));
+                    joSwtBodyChat.Add(JKey.SourcePageName, CommonUtil.ToJsonString(SourcePageName.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.sessionTitle, CommonUtil.ToJsonString(sessionTitle.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.wtext, CommonUtil.ToJsonString(wtext.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.HasCommonPageUrlTip, hasRegionLink);
+                }
+                catch (Exception ex)
+                {
+                    EllaTec.Codes.Common.ErrorLog.AddErrorLog(ex, "发送信息得函数访客对应的公司");
+                }
+
+                // The promotion keys are merged after all the fixed keys have been added.
+                if (this.HasPromotionParaNoticeshow(swtsyncitem))
+                {
+                    JObject Promotionjson = (JObject)GetPromotionJson(swtsyncitem, this.GetPromotionParaNoticeshow(), false, this.GetHasNoticeOrStartPage(), this.GetNoticeOrStartPageContent());
+                    if (Promotionjson != null && Promotionjson.Count > 0)
+                    {
+                        SetJsonObjectKeyValue(joSwtBodyChat, Promotionjson, false);
+                    }
+                }
+                //百度渠道商弹窗设置
+                if (EllaTec.Codes.Pool.AsApplication.IsBaiduChannelCompany(this.AppID))
+                {
+                    joSwtBodyChat.Add(JKey.DingZhiData, "");
+                    // The notice content key is added only when the shared DingZhiData holds a
+                    // value for it. Otherwise only the empty DingZhiData placeholder is sent.
+                    var BaiduDZData = (JToken)EllaTec.Codes.Pool.AsApplication.DingZhiData[JKey.BaiduChannel_NoticeContent];
+                    if (BaiduDZData != null)
+                    {
+                        joSwtBodyChat.Add(JKey.BaiduChannel_NoticeContent, BaiduDZData.ToString());
+                    }
+                }
+                //============================================ +
+                //极限分期弹窗设置
+                if (EllaTec.Codes.Pool.AsApplication.IsJiXian_FenQi(this.AppID))
+                {
+                    joSwtBodyChat.Add(JKey.DingZhiData, "");
+                    var JXFQData = EllaTec.Codes.Pool.AsApplication.JiXian_FenQi_AppIDToDzJson();
+                    // This replaces the empty placeholder added just above with the app's custom
+                    // data.
+                    joSwtBodyChat[JKey.DingZhiData] = JXFQData;
+                    var JixianDZData = (JToken)EllaTec.Codes.Pool.AsApplication.DingZhiData[JKey.JiXian_FenQi_NoticeContent];
+                    if (JixianDZData != null)
+                    {
+                        joSwtBodyChat.Add(JKey.JiXian_FenQi_NoticeContent, JixianDZData.ToString());
+                    }
+                }
+                //============================================ +
+            }
+            catch (Exception ex)
+            {
+                EllaTec.Codes.Common.ErrorLog.AddErrorLog(ex, "发送信息得函数");
+            }
+            return joSwtBodyChat;
+            //-------------------------------------------------------------------------------------------------
+        }
+    }
+}

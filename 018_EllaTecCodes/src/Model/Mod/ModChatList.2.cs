@@ -1,0 +1,86 @@
+using HtmlUI;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using EllaTec.Codes;
+using EllaTec.Codes.Api;
+using EllaTec.Codes.Api.BaiduZhiNeng;
+using EllaTec.Codes.ChatRoom;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Dal;
+using EllaTec.Codes.Entity;
+using EllaTec.Codes.JsonEntity;
+using EllaTec.Codes.JsonEntity.Api;
+using EllaTec.Codes.JsonEntity.BaiDu;
+using EllaTec.Codes.JsonEntity.File;
+using EllaTec.Codes.JsonEntity.LZ;
+using EllaTec.Codes.JsonEntity.Msg;
+using EllaTec.Codes.JsonEntity.Msg.LZ;
+using EllaTec.Codes.JsonEntity.Msg.WS;
+using EllaTec.Codes.JsonEntity.ShenMaTG;
+using EllaTec.Codes.JsonEntity.Strack;
+using EllaTec.Codes.JsonEntity.RobotCrowdfunding;
+using EllaTec.Codes.JsonEntity.YuDao;
+using EllaTec.Codes.Model.Enum;
+using EllaTec.Codes.Model.Val;
+using EllaTec.Views.Chat;
+using System;
+using System.Data;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+using System.Timers;
+using System.Windows.Forms;
+using EllaTec.Codes.Model.Mod;
+using EllaTec.Codes.Model.Msg;
+using EllaTec.Proxy.AddtionalHome.View;
+using EllaTec.Views;
+using EllaTec.Views.Chat.Route;
+using EllaTec.Views.License;
+using EllaTec.Views.Login;
+using EllaTec.Views.Main;
+using EllaTec.Views.Option;
+using EllaTec.Views.OtherSys;
+using EllaTec.Codes.JsonEntity.YoumiKefu;
+using EllaTec.Codes.JsonEntity.Jd;
+using System.CodeDom;
+using System.Net.Security;
+
+/// <summary>
+///命名空间详解:
+///EllaTec.Codes   项目名字
+///.Model     文件夹名字
+///.Mod
+///.ModChatList.cs      文件名
+///文件样例可以通过模板创建
+/// </summary>
+namespace EllaTec.Codes.Model.Mod
+{
+    /// <summary>
+    ///数据实体类：消息分组列表
+    /// </summary>
+    public partial class ModChatList
+    {
+        /// <summary>
+        /// 更新对话信息
+        /// </summary>
+        /// <param name="chatid"></param>
+        /// <param name="inputInfo"></param>
+        public void UpdateInputingInfo(string chatid, string inputInfo)
+        {
+            // The first chat whose ChatId equals chatid is used; ChatId on each item must be
+            // non-null, since Equals is called on it.
+            ModChatItem item =
+                    this.ChatItemList.Where(x => x.ChatId.Equals(chatid)).FirstOrDefault();
+
+            // An unknown chatid is ignored without error, so typing updates for a chat not in
+            // ChatItemList are dropped.
+            if (item == null)
+            {
+                return;
+            }
+
+            // Only the in-memory item is changed; the latest call overwrites earlier input text.
+            item.LastCSInputingInfo = inputInfo;
+        }
+    }
+}

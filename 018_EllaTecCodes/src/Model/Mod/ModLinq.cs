@@ -1,0 +1,372 @@
+using System;
+using System.Linq.Expressions;
+using System.Threading;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
+using EllaTec.Codes.DingZhi.DouYinKF;
+
+namespace EllaTec.Codes.Model.Mod
+{
+    public partial class ModChatItem
+    {
+        public int stayzrw
+        {
+            get
+            {
+                // Recalculated on every read. The setter discards the value so serializers can
+                // write the property without changing anything.
+                return this.CalcStayZrw();
+            }
+            set
+            {
+            }
+        }
+    }
+    public partial class ModRobotHuaShuItem
+    {
+        public long AwakeTimeSpanTicks
+        {
+            get
+            {
+                // AwakeTimeSpan is read as a tick count, for example 600000000 ticks is 60
+                // seconds; the setter ignores its value.
+                return this.AwakeTimeSpan.ToLongZero();
+            }
+            set
+            {
+
+            }
+        }
+        public TimeSpan AwakeTimeSpanTime
+        {
+            get
+            {
+                // Depends entirely on AwakeTimeSpanTicks, so a value that yields zero gives
+                // TimeSpan.Zero.
+                return TimeSpan.FromTicks(this.AwakeTimeSpanTicks);
+            }
+            set
+            {
+
+            }
+        }
+
+        public long SendTimeTicks
+        {
+            get
+            {
+                // SendTime is read as a tick count; the setter ignores its value.
+                return this.SendTime.ToLongZero();
+            }
+            set
+            {
+
+            }
+        }
+
+        public DateTime SendTimeTime
+        {
+            get
+            {
+                // A tick count of zero yields DateTime.MinValue.
+                return new DateTime(this.SendTimeTicks);
+            }
+            set
+            {
+                // The DateTime is written straight to SendTime, which the getters above read back
+                // as ticks.
+                this.SendTime = value;
+            }
+        }
+    }
+    public partial class ModChatItem
+    {
+        public CancellationTokenSource TuoGuanChatTimer
+        {
+            get
+            {
+                return this._TuoGuanChatTimer;
+            }
+            set
+            {
+                // Cancels the running token before it is replaced, so at most one hosted-chat
+                // timer stays live per chat; assigning null also cancels the current one.
+                if (this._TuoGuanChatTimer != null)
+                {
+                    this._TuoGuanChatTimer.Cancel();
+                }
+                this._TuoGuanChatTimer = value;
+            }
+        }
+        /// <summary>
+        /// 会话ID
+        /// </summary>
+        public string SSId
+        {
+            get
+            {
+                return _SSId;
+            }
+
+            set
+            {
+                this._SSId = value;
+            }
+        }
+    }
+    public partial class ModChatItem
+    {
+        /// <summary>
+        /// 机器人型号
+        /// </summary>
+        public string RobotType
+        {
+            get
+            {
+                return _RobotType;
+            }
+            set
+            {
+                this._RobotType = value;
+                // Assigning the type has a side effect: the value "qq", trimmed and
+                // case-insensitive, together with QQRecvMsgResult equal to 1 starts a partner
+                // robot message for SSId. Set SSId and QQRecvMsgResult before RobotType.
+                if (!String.IsNullOrEmpty(value))
+                {
+                    if (value.Trim().ToLower() == "qq" && QQRecvMsgResult == 1)
+                    {
+                        EllaTec.Codes.DingZhi.VELNENO.VELNENOBusinessUtil.ApplyKeHuServiceRobotMsg(this.SSId, 7, "", -2, DateTime.Now);
+                    }
+                }
+            }
+        }
+    }
+    public partial class ModTencentTGInfo
+    {
+        public bool TecentLeadsEnabled
+        {
+            get
+            {
+                return _TecentLeadsEnabled;
+            }
+            set
+            {
+                _TecentLeadsEnabled = value;
+            }
+        }
+        public LeadsInfo LeadsInfo
+        {
+            get
+            {
+                return this._LeadsInfo;
+            }
+            set
+            {
+                this._LeadsInfo = value;
+            }
+        }
+    }
+    public partial class ModChatItem
+    {
+        /// <summary>
+        /// 百度机器人引用内容
+        /// </summary>
+        public string BaiduRobotCiteString
+        {
+            get
+            {
+                return _BaiduRobotCiteString;
+            }
+            set
+            {
+
+                this._BaiduRobotCiteString = value;
+            }
+        }
+        /// <summary>
+        /// 百度机器人引用内容
+        /// </summary>
+        public string BaiduRobotCiteMsgCite
+        {
+            get
+            {
+                // Empty whenever either the cite text or the visitor message is empty, so the
+                // helper is only called when both are present.
+                if (this._BaiduRobotCiteString.IsNullOrEmpty())
+                {
+                    return string.Empty;
+                }
+                if (this.VisitorChatMsg.IsNullOrEmpty())
+                {
+                    return string.Empty;
+                }
+                return EllaTec.Codes.Common.CheckDataUtil.DealVisitorMsgCiteMsgInfo("", this._BaiduRobotCiteString, this.VisitorChatMsg);
+            }
+        }
+
+    }
+    public partial class ModVisitorInfo
+    {
+       
+        /// <summary>
+        /// 最近访客极意图Kind3.3中获取(体验服务、优惠、了解产品特点)
+        /// </summary>
+        public string LastYiTuKind33_3
+        {
+            get; set;
+        }
+        /// <summary>
+        /// 最近访客极意图Kind3.3中获取Id
+        /// </summary>
+        public string LastYiTuKind33_3Id
+        {
+            get; set;
+        }
+        /// <summary>
+        /// 最近访客意图之产品
+        /// </summary>
+        public string LastYiTuKind33_1
+        {
+            get; set;
+        }
+        /// <summary>
+        /// 最近访客意图之品类
+        /// </summary>
+        public string LastYiTuKind33_2
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 最近访客意图Kind3.3中获取(功能、使用、教程、攻略等)
+        /// </summary>
+        public string LastYiTuKind33_4
+        {
+            get; set;
+        }
+        /// <summary>
+        /// 最近访客意图Kind3.3中获取Id
+        /// </summary>
+        public string LastYiTuKind33_4Id
+        {
+            get; set;
+        }
+        /// <summary>
+        /// 最近访客意图Kind45
+        /// </summary>
+        public string LastYiTuKind45
+        {
+            get; set;
+        }
+    }
+    public partial class ModByteDanceTGInfo
+    {
+        public Tuple<bool, string> AwakeParam(string aa)
+        {
+            return ParseDataToModelFromAwakeParam(aa);
+        }
+        public void FenPeiCSParam(string aa)
+        {
+            ParseDataToModelFromFenPeiCSParam(aa);
+        }
+    }
+    public partial class ModChatItem
+    {
+        public ModXiaoHongShuTGInfo XiaoHongShuTGInfo
+        {
+            get
+            {
+                return _XiaoHongShuTGInfo;
+            }
+            set
+            {
+                _XiaoHongShuTGInfo = value;
+                // An ACT_PELDETRA system message is processed as soon as it is assigned, using this
+                // chat's QQHao; assigning null or any other message only stores it.
+                if (value != null && value.MsgType == "SystemMsg" && value.Kind == "ACT_PELDETRA")
+                {
+                    _XiaoHongShuTGInfo.DealACT_PELDETRASystemMsg(this.QQHao);
+                }
+            }
+        }
+    }
+    public partial class ModChatItem
+    {
+        public DouYinKFVisitorExplan DouYinKFVisitor_Explan_Info
+        {
+            get
+            {
+                // Looked up by SSId on every read, with no caching.
+                return EllaTec.Codes.Dal.DaoDouYinKF.VisitorExplanInfo(this.SSId);
+            }
+        }
+        /// <summary>
+        /// RobotChatFenPei
+        /// </summary>
+        public string RobotChatFenPeiDouBaoCID
+        {
+            get
+            {
+                return DouBaoConfig.DouBaoSettings.GetCID();
+            }
+        }
+        /// <summary>
+        /// RobotChatFenPei
+        /// </summary>
+        public string RobotChatFenPeiDouBaoClientID
+        {
+            get
+            {
+                return DouBaoConfig.DouBaoSettings.GetClientID();
+            }
+        }
+        /// <summary>
+        /// RobotChatFenPei
+        /// </summary>
+        public string RobotChatFenPei
+        {
+            get
+            {
+                return _RobotChatFenPei;
+            }
+            set
+            {
+                _RobotChatFenPei = value;
+                // Each assignment refreshes the kind type from the current DouBao settings,
+                // overwriting any value set earlier.
+                RobotChatFenPeiKindType = DouBaoConfig.DouBaoSettings.GetFenPeiKindType();
+            }
+        }
+        /// <summary>
+        /// RobotChatFenPei
+        /// </summary>
+        public string RobotChatFenPeiKindType
+        {
+            get
+            {
+                return _RobotChatFenPeiKindType;
+            }
+            set
+            {
+                _RobotChatFenPeiKindType = value;
+
+            }
+        }
+        public int QQKFHuiFangCountLimit { get; set; }
+        /// <summary>
+        /// QQKFHuiFangCount
+        /// </summary>
+        public int QQKFHuiFangCount
+        {
+            get
+            {
+                return _QQKFHuiFangCount;
+            }
+            set
+            {
+                _QQKFHuiFangCount = value;
+
+            }
+        }
+    }
+}

@@ -1,0 +1,977 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Model.Enum;
+using EllaTec.Codes.Model.Input;
+using EllaTec.Codes.Pool;
+
+namespace EllaTec.Codes.Model.Mod
+{
+    public partial class ModSwtPoolSyncItem
+    {
+        /// <summary>
+        /// 接收到消息线程执行的事物
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public ModChatMsgItem GetMsgItem(int kind, string text, string operatorname,
+           string id, DateTime time, ModChatItem chatitem, bool issystemautomsg, EnumMsgType msgtype,
+            bool iscanchehui = false)
+        {
+            // For these three apps, text containing '|' yields null rather than an item, so
+            // callers must handle a null result.
+            if (
+          new List<EnumAppType> { EnumAppType.WeChat, EnumAppType.DouYinKF, EnumAppType.QQAdvert }.Contains(chatitem.AppType)
+              && text.Contains("|"))
+            {
+                return null;
+            }
+            // This item is returned only if every step succeeds. Any exception in the body turns
+            // the result into null.
+            var temp = new ModChatMsgItem();
+            try
+            {
+                if (chatitem.ChatState == EnumChatState.OoChating)
+                {
+                    // During an active chat, text in the form "operators|label" keeps only the
+                    // label. If the first part names this chat's operator, the message is treated
+                    // as kind 2.
+                    var s = text.Split('|');
+                    if (s.Length == 2)
+                    {
+                        text = s[1];//接待标签
+                        if (s[0].Contains(chatitem.Operator))
+                        {
+                            kind = 2;
+                        }
+                    }
+                }
+                // The activity time is updated before any parsing, so it is kept even when a later
+                // step throws.
+                chatitem.LastActivityTime = time;
+                //4月22号 发现个特殊标签中带有10137 ，不知道code为什么  备份注意
+                if (text.Contains("10137") && (!text.Contains("765a1703f459ad3ba65092bb93624cc2")) && (!text.Contains("4d25ae9accdc5454d8798206b931cf57")))
+                {
+                    // The replacement applies only when neither of the two listed markers is
+                    // present in the text.
+                    text = text.Replace("10137", Host.ConvertCode(Convert.ToInt32("10137")));
+                }
+                var tempContent = string.Empty;
+                if (msgtype == EnumMsgType.WeiboVoice)
+                {
+                    var data = text.ToJObject();
+                    if (data != null)
+                    {
+                        string voicefileName = data["VoiceFile"].JsonToString(); ;
+                        // Voice messages become a placeholder tag that carries the voice file name
+                        // between the $ signs. The recognised text goes to EmbedContent later.
+                        text = "[view_shop_task voice_$" + voicefileName + "$]";
+                        tempContent = data["VoiceContent"].JsonToString();
+                        if (data.ContainsKey("QuoteContent"))
+                        {
+                            temp.QuoteContent = data["QuoteContent"].JsonToString();
+                        }
+                    }
+
+
+                }
+                if (chatitem.AppType == EnumAppType.BDTG)//过滤百度
+                {
+                    if (text.Contains("alert") && text.Contains("clickType=codePage"))//不能自动回复
+                    {
+                        string data = BDTG.BDTGTools.ParaBDTGAlert(text);
+                        text = "[view_shop_task voice_$" + data + "$]";
+                    }
+                }
+
+                if (chatitem.AppType == EnumAppType.SouGouTG)
+                {
+                    try
+                    {
+                        var isquestuin = chatitem.ChatInfo.SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX;
+                        // The loop is only a block that can be left with break. It always runs at
+                        // most once.
+                        while (true)
+                        {
+                            if (!isquestuin)
+                            {
+                                break;
+                            }
+
+                            var issougouAlert = SouGouTG.SouGouTGTools.GetIsSouGouAlert(text);
+                            if (issougouAlert)
+                            {
+                                var data = SouGouTG.SouGouTGTools.GetOneParContent(text);
+                                text = "[view_shop_task voice_$" + data + "$]";
+                                break;
+                            }
+
+                            break;
+
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+
+                // Voice text is split on '|', and the third part holds the JSON tag with the
+                // storage URL. Fewer than three parts leaves the text unchanged apart from the
+                // type.
+                if (text.Contains("richvoice_action"))
+                {
+                    //语音消息
+                    msgtype = EnumMsgType.Voice;
+                    var repeatarry = text.Split('|');
+                    if (repeatarry.Length >= 3)
+                    {
+                        var voicetag = repeatarry[2];
+                        if (voicetag != null)
+                        {
+                            var downurl = voicetag.Substring(voicetag.IndexOf("storage_url\":\"", StringComparison.Ordinal) + 14);
+                            downurl = downurl.Substring(0, downurl.IndexOf("\"", StringComparison.Ordinal));
+                            temp.VoiceUrl = downurl;
+                            JObject PushMessage = new JObject();
+                            PushMessage["COCustomerID"] = chatitem.COCustomerID;
+                            PushMessage["VoiceTag"] = voicetag;
+                            PushMessage["VoiceTagUrl"] = downurl;
+                            PushMessage["Id"] = id.ToString();
+                            PushMessage["VisitorId"] = 0;
+                            PushMessage["Content"] = tempContent;
+                            // The page receives the customer, the tag, the URL and the message id
+                            // so it can render the voice message.
+                            this.ExecuteJavaScript("PostMessage_richvoice_action(" + PushMessage.ToString(Formatting.None) + ")", "EmitMsg");
+                        }
+                    }
+
+                }
+                //支持百度语音识别分析
+                if (chatitem.AppType == EnumAppType.WeChat)
+                {
+                    if (text.Contains("typeSounld"))
+                    {
+                        try
+                        {
+                            // 当前是微信客户端IM聊天的对话
+                            if (text.Contains("richvoice_action"))
+                            {
+                                // Keeps the text up to and including "typeSounld" (10 characters),
+                                // so that only the JSON part is parsed.
+                                text = text.Substring(0, text.IndexOf("typeSounld") + 10);
+                            }
+                            var in_data = text.ToJObject();
+                            if (in_data != null)
+                            {
+                                // The host is rewritten before the URL is extracted, so both the
+                                // page and VoiceUrl get the rewritten host.
+                                var voicetag = in_data["richvoice_action"].JsonToString().Replace(SystemPara.SWT_WXBIZ_SERVER_HOSTMoni, SystemPara.SWT_WXBIZ_SERVER_HOST);
+                                if (voicetag != null)
+                                {
+                                    var VoiceUrl = voicetag.Substring(voicetag.IndexOf("storage_url\":\"", StringComparison.Ordinal) + 14);
+                                    VoiceUrl = VoiceUrl.Substring(0, VoiceUrl.IndexOf("\"", StringComparison.Ordinal));
+                                    temp.VoiceUrl = VoiceUrl;
+                                    JObject data20 = new JObject();
+                                    data20["COCustomerID"] = chatitem.COCustomerID;
+                                    data20["VoiceTag"] = voicetag;
+                                    data20["VoiceTagUrl"] = VoiceUrl;
+                                    data20["Id"] = id.ToString();
+                                    data20["VisitorId"] = 0;
+                                    data20["Content"] = tempContent;
+                                    this.ExecuteJavaScript("PostMessage_richvoice_action(" + data20.ToString(Formatting.None) + ")", "EmitMsg");
+                                }
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            ErrorLog.AddErrorLog(ex, "textErrorLog");
+                        }
+                    }
+                    // Keeps everything from the first "&amp;" onward and then removes every
+                    // "&amp;". For example, "a&amp;b&amp;c" becomes "bc".
+                    if (text.Contains("&amp;"))
+                    {
+                        try
+                        {
+                            text = text.Substring(text.IndexOf("&amp;")).Replace("&amp;", "");
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                }
+                if (chatitem.AppType == EnumAppType.XiaoyuXiaoke)
+                {
+                    if (text.Contains("typeSounld"))
+                    {
+                        try
+                        {
+                            var jo = text.ToJObject();
+                            if (jo != null)
+                            {
+                                // The stored path is joined to the host here. The slice below
+                                // still looks for the storage_url marker inside this joined
+                                // string.
+                                string VoiceUrl = SystemPara.SWT_XYXK_HOST + jo["richvoice_action"]["storage_url"].JsonToString();
+                                if (VoiceUrl != null)
+                                {
+                                    var tagurl = VoiceUrl.Substring(VoiceUrl.IndexOf("storage_url\":\"", StringComparison.Ordinal) + 14);
+                                    tagurl = tagurl.Substring(0, tagurl.IndexOf("\"", StringComparison.Ordinal));
+                                    temp.VoiceUrl = tagurl;
+                                    JObject voiceJo = new JObject();
+                                    voiceJo["COCustomerID"] = chatitem.COCustomerID;
+                                    voiceJo["VoiceTag"] = VoiceUrl;
+                                    voiceJo["VoiceTagUrl"] = tagurl;
+                                    voiceJo["Id"] = id.ToString();
+                                    voiceJo["VisitorId"] = 0;
+                                    voiceJo["Content"] = tempContent;
+                                    this.ExecuteJavaScript("PostMessage_richvoice_action(" + voiceJo.ToString(Formatting.None) + ")", "EmitMsg");
+                                }
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            ErrorLog.AddErrorLog(ex, "textErrorLog");
+                        }
+                    }
+                }
+
+                // && binds tighter than ||, so kind 15 always enters this block. Kind 3 enters
+                // only when FetchImgTag finds nothing and the text contains "<img" somewhere after
+                // its start.
+                if (kind == 15 || kind == 3 && StringUtil.FetchImgTag(text).Length == 0 && (!text.Trim().StartsWith("<img")) && (text.Contains("<img")))
+                {
+                    try
+                    {
+                        // For kind 3 this test is always true, because the outer condition already
+                        // required "<img". Only kind 15 text without "<img" reaches the File
+                        // branch below.
+                        if (text.Trim().StartsWith("<img") || text.Contains("<img"))
+                        {
+                            msgtype = EnumMsgType.Image;
+                            JObject jo = new JObject();
+                            var hn = StringUtil.FetchImgTag(text);
+                            if (hn.Contains("{\"_source\""))
+                            {
+                                jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
+                            }
+                            else
+                            {
+                                jo["ImgDetail"] = "";
+                            }
+                            var imglink = StringUtil.GetHtmlATagUrl(text);
+                            //兼容添加客服链接信息
+                            if (imglink.Count > 0)
+                            {
+                                jo["ImgLink"] = imglink[0].ToJsonCharStr();
+                            }
+                            else
+                            {
+                                jo["ImgLink"] = "";
+                            }
+                            var imglist = StringUtil.GetHtmlImgTagUrl(text);
+                            if (imglist.Count > 0)
+                            {
+                                var imgurl = imglist[0];
+                                jo["ImgOrg"] = imgurl;
+                                if (SwtLoginResult != null)
+                                {
+                                    try
+                                    {
+                                        // The download runs in the background so the message
+                                        // returns without waiting for it. This path never sets
+                                        // ImgLocal, and download failures are only logged.
+                                        new TaskFactory().StartNew(() =>
+                                        {
+                                            try
+                                            {
+                                                string filename = "";
+                                                var array = imgurl.Split('?')[1].Split('&');
+                                                var suffex = imgurl.Split('/')[imgurl.Split('/').Length - 1];
+                                                suffex = "?" + suffex;
+                                                foreach (var first in array)
+                                                {
+                                                    if (first.StartsWith("code"))
+                                                    {
+                                                        // The first code= parameter wins because the loop
+                                                        // breaks on it.
+                                                        filename = SiteId + first.Split('=')[1] + suffex;//拼接图片名称
+                                                        break;
+                                                    }
+                                                }
+                                                string down_url = "";
+                                                if (string.IsNullOrWhiteSpace(down_url))
+                                                {
+                                                    // For these two sites, tiny images ending in
+                                                    // size=8_8 are fetched through the H5 services proxy
+                                                    // instead of directly.
+                                                    if ((SiteId == "2d1ce288" || SiteId == "c39256bca735bdfbe4a9e4f7df25a512") && imgurl.EndsWith("size=8_8"))
+                                                    {
+                                                        down_url = Host.H5ServicesHost + "durik9/swt-other/WeChat/Image?url=" + imgurl;
+                                                    }
+                                                    else
+                                                        down_url = imgurl;
+                                                }
+                                                if (!string.IsNullOrWhiteSpace(down_url))
+                                                {
+                                                    // Relative URLs are made absolute against the H5
+                                                    // services host.
+                                                    if (!down_url.StartsWith("http"))
+                                                    {
+                                                        down_url = Host.H5ServicesHost + down_url;
+
+                                                    }
+                                                    UtilImages UtilImages = new UtilImages();
+                                                    // When no code= parameter was found, the URL's query
+                                                    // string is used as the cache name instead.
+                                                    UtilImages.Fetch(((filename == null || filename.Length <= 0) ? new Uri(down_url).Query : filename), down_url, "");
+                                                }
+                                            }
+                                            catch (Exception ex)
+                                            {
+                                                ErrorLog.AddErrorLog(ex, FileOperatType.IMG_DownFaliu.ToString());
+                                            }
+                                        });
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                jo["ImgOrg"] = "";
+                            }
+
+                            // From here on the content is JSON with ImgDetail, ImgLink and ImgOrg
+                            // rather than HTML.
+                            text = jo.ToString(Formatting.None);
+                            LogHelper.Info("接收到消息线程-图片处理后：" + text);
+                        }
+                        else
+                        {
+                            msgtype = EnumMsgType.File;
+                            JObject jo = new JObject();
+                            var hn = StringUtil.FetchImgTag(text);
+                            jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
+
+                            var imglink = StringUtil.GetHtmlATagUrl(text);
+
+                            //兼容添加客服链接信息
+                            if (imglink.Count > 0)
+                            {
+                                jo["ImgLink"] = imglink[0];
+                            }
+                            else
+                            {
+                                jo["ImgLink"] = "";
+                            }
+                            text = jo.ToString(Formatting.None);
+                        }
+                    }
+                    catch (Exception ec)
+                    {
+
+                        ErrorLog.AddErrorLog(ec, "坐席插件收消息图片转换异常，原文本：");
+                    }
+
+                }
+                //百度处理图片消息
+                if ((chatitem.AppType == EnumAppType.WKB || chatitem.AppType == EnumAppType.LKB || chatitem.AppType == EnumAppType.BDMA) && text.Contains("[view_shop_task img_") && !text.Contains("$size=120"))
+                {
+                    // Only text with exactly one image URL is turned into an image item. Otherwise
+                    // the text stays as it is.
+                    if (StringUtil.GetHtmlImgTagUrl(text).Count == 1)
+                    {
+                        JObject ComMsg = new JObject();
+                        msgtype = EnumMsgType.Image;
+                        var imglist = StringUtil.GetHtmlImgTagUrl(text);
+                        if (imglist.Count > 0)
+                        {
+                            ComMsg["ImgOrg"] = imglist[0];
+                        }
+                        else
+                        {
+                            ComMsg["ImgOrg"] = "";
+                        }
+                        text = ComMsg.ToString(Formatting.None);
+                    }
+                }
+                //百度推广移动版和360手机助手以第一个图片为主
+                if (((chatitem.AppType == EnumAppType.BDTG && (EnumBdtgSourceType)chatitem.ChatInfo.BdtgSourceType != EnumBdtgSourceType.BDTGPC)
+                    || (chatitem.AppType == EnumAppType.SouGouTG && ((EnumSoGouTG.EnumSoGouTGSourceType)chatitem.ChatInfo.SouGouTGSourceType) != EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouPC)
+                    || (chatitem.AppType == EnumAppType.ByteDanceTG || chatitem.AppType == EnumAppType.QQAdvert))
+                    && text.Contains("[view_shop_task img_") && StringUtil.FetchImgTag(text).Length == 0)
+                {
+                    msgtype = EnumMsgType.Image;
+                    JObject Comjo = new JObject();
+                    string anothorUrl = string.Empty;
+                    if (chatitem.AppType == EnumAppType.BDTG)
+                    {
+                        anothorUrl = SystemPara.SWT_BDTG_SERVER_HOST + "/image/pic/";
+                    }
+                    else if (chatitem.AppType == EnumAppType.ByteDanceTG)
+                    {
+                        anothorUrl = SystemPara.SWT_ZD_SERVER_HOST + "/getimage?image_id=";
+                    }
+                    else if (chatitem.AppType == EnumAppType.SouGouTG)
+                    {
+                        anothorUrl = SystemPara.SWT_SOUGOU_SERVER_HOST + "/sct/img/show";
+                    }
+                    else if (chatitem.AppType == EnumAppType.QQAdvert)
+                    {
+                        anothorUrl = SystemPara.SWT_QQG_SERVER_HOST + "/";
+                    }
+                    // Operator messages (kind 2) ask for the large size, and all others ask for
+                    // the middle size.
+                    Comjo["ImgDetail"] = StringUtil.HandleImgUrl(SiteId, UserID, WeChatPublicAuthorizationDetailID, anothorUrl,
+                        text, kind == 2 ? "large" : "middle");
+
+                    var imglist = StringUtil.GetHtmlImgTagUrl(text);
+                    if (imglist.Count > 0)
+                    {
+                        string imgSrc = imglist[0];
+                        Comjo["ImgOrg"] = imglist[0];
+                        try
+                        {
+                            string filename = "";
+                            // The query is lower-cased before parsing, so the token and Source
+                            // parameters are matched in lower case. A missing token falls back to
+                            // a new GUID so the name stays unique.
+                            if (imgSrc.ToLower().Contains("token="))
+                            {
+                                string query = imgSrc.ToLower().Split('?')[1];
+                                string token = null;
+                                string suffex = ".jpg";
+                                string[] value = query.Split('&');
+                                foreach (var v in value)
+                                {
+                                    if (v.Contains("token="))
+                                    {
+                                        token = v.Replace("token=", "");
+                                    }
+                                    if (v.Contains("Source"))
+                                    {
+                                        // A Source parameter replaces the default .jpg suffix with
+                                        // the text that follows "Source".
+                                        suffex = v.Replace("Source", "");
+                                    }
+                                }
+                                if (string.IsNullOrEmpty(token))
+                                {
+                                    token = Guid.NewGuid().ToString();
+                                }
+                                filename = token + suffex;
+                            }
+                            else
+                            {
+                                filename = imgSrc.Split('/')[imgSrc.Split('/').Length - 1];
+                                if (!Path.HasExtension(filename))
+                                {
+                                    // A path segment without an extension is replaced by a
+                                    // tick-count name ending in .jpg.
+                                    filename = Environment.TickCount + ".jpg";
+                                }
+                            }
+                            // The SiteId prefix keeps the same file name from different sites
+                            // apart, and invalid path characters are replaced.
+                            filename = ToLocalImageFileName(SiteId + filename);
+                            // The file is downloaded here only for this one site. For other sites
+                            // ImgLocal is set only if the file already exists.
+                            if (!File.Exists(filename) && SiteId.IsEqualsIgnoreCase("2d1ce288"))
+                            {
+                                imgSrc.DownFile(filename, null, "");
+                            }
+                            if (File.Exists(filename))
+                            {
+                                FileInfo fileinfo = new FileInfo(filename);
+                                Image img = Image.FromFile(filename);
+                                // A thumbnail is made when the file is over 1024 KB after
+                                // rounding, or when either side is over 500 px. For example,
+                                // 1,100,000 bytes rounds to 1074 KB, so it gets a thumbnail.
+                                if (Math.Round(fileinfo.Length / 1024d) > 1024d || img.Width > 500 || img.Height > 500)
+                                {
+                                    // Inserts _thumb before the extension: "abc.jpg" becomes
+                                    // "abc_thumb.jpg". ImgLocal then points at the thumbnail.
+                                    string tempfilepath = filename.Replace(fileinfo.Extension, "_thumb" + fileinfo.Extension);
+                                    img.Save(tempfilepath);
+                                    filename = tempfilepath;
+                                }
+                                else
+                                {
+                                    img.Dispose();
+                                }
+                                Comjo["ImgLocal"] = filename;
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
+                        }
+                    }
+                    else Comjo["ImgOrg"] = "";
+
+                    text = Comjo.ToString(Formatting.None);
+                }
+                // Only the new smart-consult Baidu source converts kinds 2, 3 and 31.
+                if ((chatitem.AppType == EnumAppType.BDTG && (int)chatitem.ChatInfo.BdtgSourceType == (int)EnumBdtgSourceType.NewZhiNengZiXun && (kind == 2 || kind == 3 || kind == 31)))
+                {
+                    text = text.JsBDZhiNengZiXun();
+                }
+
+                if (chatitem.AppType == EnumAppType.ByteDanceTG && (kind == 2 || kind == 3 || kind == 31))
+                {
+                    text = text.JsZhiDianDouYin();
+                }
+
+                if (chatitem.AppType == EnumAppType.SouGouTG)//搜狗推广
+                {
+
+                    try
+                    {
+                        var isquestuin = chatitem.ChatInfo.SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX;
+                        while (true)
+                        {
+                            if (!isquestuin)
+                            {
+                                break;
+                            }
+                            // Kinds 2 and 3 are left as they are. Only other kinds get the
+                            // question value conversion.
+                            if (kind == 2 || kind == 3)
+                            {
+                                break;
+                            }
+                            text = text.JsQuestUinSouGouTG();//转化文本中的提问值、、
+                            break;
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+
+
+                //判断文本是否是地理位置类型
+                if (text.Contains("![LOCATION]") && new List<EnumAppType> { EnumAppType.WKB, EnumAppType.TouTiao, EnumAppType.DouYin }.Contains(chatitem.AppType))
+                {
+                    var locationArray = (from m in text.Split(new string[] { "![LOCATION]" }, StringSplitOptions.RemoveEmptyEntries).ToList()
+                                         select m).ToList();
+                    // Splitting on the marker leaves the text before the first marker at index 0,
+                    // and that entry is dropped. For
+                    // "x![LOCATION]Park![LOCATION]a![LOCATION]30.1![LOCATION]120.2" the list
+                    // becomes [Park, a, 30.1, 120.2]. Index 1 is not used.
+                    locationArray.RemoveAt(0);
+                    for (int i = 0; i < locationArray.Count; i++)
+                    {
+                        locationArray[i] = locationArray[i].Unescape();
+                    }
+                    JObject locationJson = new JObject();
+                    locationJson["label"] = locationArray[0];
+                    locationJson["latitue"] = locationArray[2];
+                    locationJson["longitude"] = locationArray[3];
+                    text = locationJson.ToString(Formatting.None);
+                    msgtype = EnumMsgType.WXMMLocatioin;
+                }
+
+                if (text.Contains("<CODE>![IMGMM"))
+                {
+
+                    // Removes the prefix and unescapes the rest, which is then used as the picture
+                    // URL.
+                    var pictureUrl = text.Remove(0, "<CODE>![IMGMM".Length).Unescape();
+                    if (chatitem.AppType == EnumAppType.QQAdvert)
+                    {
+                        JObject ComMsg = new JObject();
+                        msgtype = EnumMsgType.Image;
+                        ComMsg["ImgOrg"] = pictureUrl;
+                        text = ComMsg.ToString(Formatting.None);
+                    }
+                    else if (chatitem.AppType == EnumAppType.QQKF)
+                    {
+                        // QQKF payloads carry two more leading characters before the URL.
+                        pictureUrl = pictureUrl.Remove(0, 2);
+                        if (text.Contains("[view_shop_task img"))
+                        {
+                            JObject ComMsg = new JObject();
+                            msgtype = EnumMsgType.Image;
+                            ComMsg["ImgOrg"] = pictureUrl;
+                            text = ComMsg.ToString(Formatting.None);
+
+                        }
+                        else if (text.Contains("[view_shop_task video"))
+                        {
+                            JObject jo = new JObject();
+                            msgtype = EnumMsgType.Video;
+                            jo["VideoUrl"] = pictureUrl;
+                            text = jo.ToString(Formatting.None);
+                        }
+                        else if (text.Contains("[view_shop_task openfile"))
+                        {
+                            JObject jo = new JObject();
+                            msgtype = EnumMsgType.File;
+                            jo["ImgDetail"] = "";
+                            jo["ImgLink"] = pictureUrl;
+                            text = jo.ToString(Formatting.None);
+                        }
+                    }
+                    else
+                    {
+                        string url = "";
+                        var repeat = pictureUrl.Split('&');
+                        foreach (var rep in repeat)
+                        {
+                            if (rep.Contains("token="))
+                            {
+                                url = rep.Replace("token=", "");
+                            }
+                            if (rep.Contains("imgScope="))
+                            {
+                                // imgScope=5 marks an image and any other value marks a file. If
+                                // several imgScope entries appear, the last one wins.
+                                if (rep.Replace("imgScope=", "").Equals("5"))
+                                {
+                                    msgtype = EnumMsgType.Image;
+                                }
+                                else
+                                {
+                                    msgtype = EnumMsgType.File;
+                                }
+                            }
+                        }
+                        JObject tempJo = new JObject();
+                        tempJo["ImgDetail"] = "";
+                        if (msgtype == EnumMsgType.Image)
+                        {
+                            tempJo["ImgOrg"] = pictureUrl;
+                        }
+                        else
+                        {
+                            tempJo["ImgLink"] = pictureUrl;
+                        }
+                        text = tempJo.ToString(Formatting.None);
+                    }
+
+                }
+
+                // The [picMM] prefix is removed and the time is shown for this message.
+                if (text.Contains("[picMM]"))
+                {
+                    text = text.Substring("[picMM]".Length);
+                    temp.ShowTime = true;
+                }
+                if (chatitem.AppType == EnumAppType.DouYinKF || chatitem.AppType == EnumAppType.TouTiao)//抖音客服
+                {
+                    if (text.Contains("#2$"))
+                    {
+                        msgtype = EnumMsgType.Text;
+                        // A fixed number of leading characters (here 2) is dropped before
+                        // unescaping, whatever the position of the matched marker.
+                        text = text.Remove(0, 2).Unescape();
+                        //抖音标签显示
+                        text = text.DYTag();
+                    }
+                    else if (text.Contains("#3$"))
+                    {
+                        msgtype = EnumMsgType.Image;
+                    }
+                    else if (text.Contains("#4$"))
+                    {
+                        msgtype = EnumMsgType.DouYinKFEmojo;
+                        text = text.Remove(0, 2).Unescape();
+                    }
+                    if (chatitem.AppType == EnumAppType.DouYinKF)
+                    {
+                        if (text.Contains("#5$"))
+                        {
+                            msgtype = EnumMsgType.DouyinMiniCard;
+                            // The card markers in this group drop 5 leading characters.
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                        else if (text.Contains("#100$"))
+                        {
+                            msgtype = EnumMsgType.KeepFundsCard;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                        else if (text.Contains("#110$"))
+                        {
+                            msgtype = EnumMsgType.QuestionCard;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                        else if (text.Contains("#120$"))
+                        {
+                            msgtype = EnumMsgType.QrCard;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+
+                    }
+                }
+                //快手客服卡片文字的转义判断
+                if (chatitem.AppType == EnumAppType.KUAISHOU)
+                {
+                    if (text.Contains("#6$"))
+                    {
+                        msgtype = EnumMsgType.KfCard;
+                        text = text.Remove(0, 6).Unescape();
+
+                    }
+                }
+                //巨量客服文字的转义判断
+                if (chatitem.AppType == EnumAppType.JULIANG)
+                {
+                    if (text.Contains("#2$"))
+                    {
+                        msgtype = EnumMsgType.JuliangliuZI;
+                        text = text.Remove(0, 2).Unescape();
+                    }
+                    else if (text.Contains("#10$"))
+                    {
+                        msgtype = EnumMsgType.JuliangQcard;
+                        text = text.Remove(0, 2).Unescape();
+                    }
+
+                }
+                temp.Id = id;
+                temp.Content = text;
+
+                temp.Type = msgtype;
+                // The source is derived from kind. Later steps can still override it.
+                temp.Source = GetMsgSource(kind);
+                temp.IsCanChehui = iscanchehui;
+                if (temp.Source == EnumMsgSource.Operator)
+                {
+                    // Operator messages are flagged as another operator's when the logged-in user
+                    // id does not contain the operator name.
+                    temp.IsOtherOperator = !SwtLoginResult.User.COUserID.Contains(operatorname);
+                }
+                temp.CreateTime = time;
+                temp.ChatType = kind;
+                temp.IsSystemAutoMsg = issystemautomsg;
+                // An empty operator name falls back to the chat's operator. The robot check
+                // requires both names to match.
+                temp.Operator = operatorname.IsNullOrEmpty() ? chatitem.Operator : operatorname;
+                temp.IsRobot = chatitem.Operator.Contains("robot") && chatitem.Operator.Contains(temp.Operator);
+
+                if (temp.ContentTypeEnum == EnumMsgType.CiteMsg)
+                {
+                }
+                // A visitor message whose operator matches both the guideline and the chat
+                // operator during an active chat is shown as an operator message.
+                if (temp.Operator.Contains(chatitem.CustomerCompareGuideLine) && temp.Source == EnumMsgSource.Visitor && chatitem.ChatState == EnumChatState.OoChating && temp.Operator.Contains(chatitem.Operator))
+                {
+                    temp.Source = EnumMsgSource.Operator;
+                }
+
+                // This runs after Content was assigned, so each branch writes Content again. Only
+                // #7 changes Type, and the other branches set the local msgtype after Type has
+                // already been copied.
+                if (chatitem.AppType == EnumAppType.DouYinKF)
+                {
+                    if (text.Contains("#11$"))
+                    {
+                        msgtype = EnumMsgType.Text;
+                        text = text.Remove(0, 2).Unescape();
+                        text = text.DYTag();
+                        temp.Source = EnumMsgSource.Operator;
+                        temp.Operator = "DYAutobot";
+                        temp.Content = text;
+                    }
+                    else if (text.Contains("#12$"))
+                    {
+                        msgtype = EnumMsgType.Text;
+                        text = text.Remove(0, 7).Unescape();
+                        text = text.DYTag();
+                        temp.Source = EnumMsgSource.Operator;
+                        temp.Operator = "CommodyCard";
+                        temp.Content = text;
+                    }
+                    else if (text.Contains("#13$"))
+                    {
+                        msgtype = EnumMsgType.Text;
+                        text = text.Remove(0, 2).Unescape();
+                        text = text.DYTag();
+                        temp.Source = EnumMsgSource.Operator;
+                        temp.Content = text;
+                    }
+                    else if (text.Contains("#7$"))
+                    {
+                        temp.Type = EnumMsgType.Video;
+                        text = text.Remove(0, 2).Unescape();
+                        temp.Content = text;
+                    }
+                }
+                if (chatitem.AppType == EnumAppType.KUAISHOU)
+                {
+                    // Kuaishou text gets the common conversion, and Content and Type are rewritten
+                    // from the local values.
+                    text = text.AppTypeCommonApplyTxt();
+                    temp.Content = text;
+                    temp.Type = msgtype;
+                }
+                if (chatitem.AppType == EnumAppType.XIAOHS)
+                {
+                    if (chatitem.AppType == EnumAppType.XIAOHS)
+                    {
+                        if (text.Contains("#6$"))
+                        {
+                            msgtype = EnumMsgType.XiaoHSCard;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                        else if (text.Contains("#2$"))
+                        {
+                            msgtype = EnumMsgType.XiaoHSLiuZi;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                        else if (text.Contains("#1$"))
+                        {
+                            msgtype = EnumMsgType.XiaoHSLuoDi;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                        else if (text.Contains("#5$"))
+                        {
+                            msgtype = EnumMsgType.XiaoHSJyk;
+                            text = text.Remove(0, 5).Unescape();
+                        }
+                    }
+                    // Content and Type are rewritten so that the XIAOHS card conversions take
+                    // effect.
+                    temp.Content = text;
+                    temp.Type = msgtype;
+                }
+
+                if (this.SiteId.IsEqualsIgnoreCase("4dba69a9003dec928cc60f9e7473e3cd") && text.Contains("&lt;[LC_REGEX]LC_REGEX&gt;"))
+                {
+                    // Only this site extracts hidden content. Content is replaced by HiddenContent
+                    // in either case.
+                    Tuple<string, string> res = BelnoRix.FetchHtmlHiddenContent(text);
+                    if (res != null)
+                    {
+                        temp.HiddenContent = res.Item2;
+                    }
+                    temp.Content = temp.HiddenContent;
+                }
+
+                // EmbedContent holds the recognised voice text, or stays empty for other messages.
+                temp.EmbedContent = tempContent; //兼容智能语音文本写入字段
+
+                // Only messages at or after the login time change chat state, so history loaded on
+                // login does not reset the robot flag or the contact hint.
+                if (time >= this.SiteLoginTime)
+                {
+
+                    if (chatitem.COCustomerID.IsEqualsIgnoreCase(AsApplication.CurrentChatInfo.OperatorId) && chatitem.IsRobot && !chatitem.COSessionState)
+                    {
+                        chatitem.IsRobot = false;
+                    }
+                    // The contact hint is written only while Telephone is empty, so the first hint
+                    // stays until it is cleared.
+                    if (temp.Source == EnumMsgSource.LeaveTelephone && chatitem.Telephone.IsNullOrEmpty())//设置坐席未获取信息
+                    {
+                        chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
+                    }
+                    else if (temp.Source == EnumMsgSource.LeaveMsg && chatitem.Telephone.IsNullOrEmpty())
+                    {
+                        chatitem.Telephone = "留下了微信号码：" + temp.ImgDetail.ToJsonCharStr();
+                    }
+                    else if (temp.Source == EnumMsgSource.Visitor && chatitem.Telephone.IsNullOrEmpty())
+                    {
+                        var noticeItem = ServiceCenterNoticeInfoList.GetItem(e => e.ID == text.Trim());
+                        if (text.JsStringLXFJ().IsSpecialUrl())
+                        {
+                            chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
+                        }
+                        else if (text.JsStringLXFJ().IsJsCode())
+                        {
+                            ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "<LCJsTechnique:" + text);
+                            // JS content sets the hint only when the notice item turns on
+                            // GLOBAL_JS_BY_DEV. Otherwise it is only logged.
+                            if (noticeItem != null && !noticeItem.ContentJoject.IsNullOrEmpty())
+                            {
+                                var jo = noticeItem.ContentJoject.OneToJObject();
+                                if (jo != null && jo.ContainsKey("GLOBAL_JS_BY_DEV") && jo.Value<bool>("GLOBAL_JS_BY_DEV"))
+                                {
+                                    chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
+                                    ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "注入JS,技术开关：true");
+                                }
+                            }
+                        }
+                        else if (text.JsStringLXFJ().IsHtml())
+                        {
+                            ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "<LCEntranceHtml:" + text);
+                            if (noticeItem != null && !noticeItem.ContentJoject.IsNullOrEmpty())
+                            {
+                                var jo = noticeItem.ContentJoject.OneToJObject();
+                                // HTML content sets the hint only when GLOBAL_HTML_BY_DEV is true.
+                                if (jo != null && jo.ContainsKey("GLOBAL_HTML_BY_DEV") && jo.Value<bool>("GLOBAL_HTML_BY_DEV"))
+                                {
+                                    chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
+                                    ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "注入HTML,技术开关：true");
+                                }
+                            }
+                        }
+                        else
+                        {
+                            chatitem.Telephone = "消息内容:" + temp.ImgDetail.ToJsonCharStr();
+                        }
+                    }
+                    else if (temp.Source == EnumMsgSource.Operator && temp.Operator.IsEqualsIgnoreCase("0lZToken") && !chatitem.Telephone.IsNullOrEmpty())//机器人还原 设置坐席未获取信息
+                    {
+                        chatitem.Telephone = "";
+                    }
+                }
+                #region 客服欢迎语
+                temp.IsWelcome = false;
+                #endregion
+
+                // An auto reply is considered only for live visitor image messages in an active
+                // session that this user is handling. It runs in the background so the message
+                // return is not delayed.
+                if (time >= this.SiteLoginTime && chatitem.Operator.IsEqualsIgnoreCase(this.UserID) && chatitem.COSessionState && temp.Source == EnumMsgSource.Visitor && (temp.ContentTypeEnum == EnumMsgType.Image))
+                {
+                    var imgMsg = GetRobotSettingInfo(EnumRobotSettingKey.SendImgMsg);
+                    if (imgMsg != null && imgMsg.IsActivated)//转入自动回复消息
+                    {
+                        Task.Factory.StartNew(() => SendImgMsg(Sys.Args.AUTORebotPlugsinCmdDeal, EnumDefenseInjectionType.NoneBackgroundTaskType, chatitem));
+                    }
+                }
+
+            }
+            catch (Exception ex)
+            {
+                temp = null;
+                ErrorLog.AddErrorLog(ex, "Log_DB");
+            }
+            return temp;
+        }
+
+        /// <summary>
+        /// Replaces each character that is invalid in a file name with '_'. For example, "ab?c.jpg"
+        /// becomes "ab_c.jpg". A name that is empty or made only of dots becomes a tick-count .jpg
+        /// name.
+        /// </summary>
+        private static string ToLocalImageFileName(string name)
+        {
+            var invalid = Path.GetInvalidFileNameChars();
+            var chars = name.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+            {
+                if (invalid.Contains(chars[i]))
+                {
+                    chars[i] = '_';
+                }
+            }
+            var result = new string(chars);
+            if (result.Trim('.').Length == 0)
+            {
+                result = Environment.TickCount + ".jpg";
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace EllaTec.Codes.Model.Mod
+{
+	public partial class ModSwtPoolSyncItem
+	{
+	}
+}

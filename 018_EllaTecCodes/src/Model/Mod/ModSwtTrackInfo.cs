@@ -1,0 +1,30 @@
+using System;
+
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Dal;
+using EllaTec.Codes.Pool;
+
+namespace EllaTec.Codes.Model.Mod
+{
+    /// <summary>
+    /// 类名：ModSwtTrackInfo
+    /// 功能：实现访客轨迹数据管理
+    /// </summary>
+    [Serializable]
+    public class ModSwtTrackInfo
+    {
+        /// <summary>
+        /// 轨迹位置TEXTURL
+        /// </summary>
+        public string TextUrl { set { textUrl = value; } }
+        /// <summary>
+        /// Write-only field: the class never returns the URL.
+        /// </summary>
+        private string textUrl = "";
+        /// <summary>
+        /// URL浏览所在时段
+        /// </summary>
+        public string TimeText { set { timeText = value; } get { return timeText; } }
+        private string timeText = "";
+    }
+}

@@ -1,0 +1,12 @@
+namespace EllaTec.Codes.Model.Mod
+{
+    /// <summary>
+    /// Adds no members; all list behaviour comes from PoolListBase.
+    /// </summary>
+    public class ModXiaoHSCardList : PoolListBase<ModXiaoHSCardItem>
+    {
+        public ModXiaoHSCardList()
+        {
+        }
+    }
+}

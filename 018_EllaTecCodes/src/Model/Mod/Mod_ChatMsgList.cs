@@ -1,0 +1,6 @@
+using Newtonsoft.Json.Linq;
+using EllaTec.Codes.Model.Enum;
+
+namespace EllaTec.Codes.Model.Mod
+{
+}

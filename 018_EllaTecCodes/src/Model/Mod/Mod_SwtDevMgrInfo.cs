@@ -1,0 +1,9 @@
+using Newtonsoft.Json.Linq;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Common.PublicReference;
+using EllaTec.Codes.Model.Enum;
+using System.Management;
+
+namespace EllaTec.Codes.Model.Mod
+{
+}

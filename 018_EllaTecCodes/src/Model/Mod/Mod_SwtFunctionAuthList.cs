@@ -1,0 +1,5 @@
+using EllaTec.Codes.Model.Enum;
+
+namespace EllaTec.Codes.Model.Mod
+{
+}

@@ -1,0 +1,3 @@
+namespace EllaTec.Codes.Model.Mod
+{
+}

@@ -1,0 +1,6 @@
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Model.Zoos.Qudao;
+
+namespace Model
+{
+}
