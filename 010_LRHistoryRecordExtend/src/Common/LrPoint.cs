@@ -8,6 +8,11 @@ namespace LRHistoryRecordExtend.Common
 {
     public class LrPoint
     {
+        /// <summary>
+        /// 配置文件中加密内容的默认密钥
+        /// </summary>
+        public const string DefaultKey = "DEFAULTK";
+
         public static string EnString(String str, string mykey, EnumLrPointKey lrpointkey = EnumLrPointKey.CurrentSystemKey)
         {
             Byte[] clearBytes = System.Text.Encoding.UTF8.GetBytes(str);

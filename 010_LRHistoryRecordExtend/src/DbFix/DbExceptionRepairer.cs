@@ -5,7 +5,6 @@ using LRHistoryRecordExtend.Common;
 using System.Data.SQLite;
 using System.Data;
 using System.Threading;
-using LRHistoryRecordExtend.HistoryRecord;
 using LRHistoryRecordExtend;
 using Newtonsoft.Json.Linq;
 
@@ -209,9 +208,9 @@ namespace LRHistoryRecordExtend.DbFix
                 using (System.Data.SQLite.SQLiteConnection conn = new SQLiteConnection(connectionString))
                 {
                     conn.Open();
-                    // Opening alone may not reveal a wrong key, so a trivial query is run to force
-                    // the file to be read; it throws if the password does not match.
-                    var sql = "select '123'";
+                    // Opening alone does not reveal a wrong key, so a query that reads the schema
+                    // forces the file to be read; it throws if the password does not match.
+                    var sql = "select count(*) from sqlite_master";
                     var cmd = conn.CreateCommand();
                     cmd.CommandText = sql;
                     var o = cmd.ExecuteScalar().ToString();

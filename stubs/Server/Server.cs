@@ -1,0 +1,105 @@
+// Stand-in for the vendor's servers, which are not in the repo. It listens on 127.0.0.1 at the port that its
+// command line gives (Server.exe PORT [DATA_FOLDER]) and answers only the endpoints that the code calls:
+// each handler is a static method with [Route("/path")] in a file of this folder, doing the real work over
+// the data folder of JSON files (what is saved is stored, what is asked for is read back or computed).
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn
+{
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public class RouteAttribute : Attribute
+    {
+        public string Path { get; }
+        public RouteAttribute(string path) { Path = path.ToLowerInvariant(); }
+    }
+
+    /// <summary>One call: the query string and the form or JSON body, as one set of named values.</summary>
+    public class Request
+    {
+        public string Path;
+        public string Body;
+        public NameValueCollection Values = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+        public JToken Json;
+        public string this[string name] => Values[name] ?? (Json as JObject)?[name]?.ToString();
+    }
+
+    /// <summary>The data folder: one JSON file a collection.</summary>
+    public static class Store
+    {
+        public static string Folder = "server-data";
+        static readonly object gate = new object();
+
+        public static JToken Read(string name, JToken empty = null)
+        {
+            var file = Path.Combine(Folder, name + ".json");
+            lock (gate) return File.Exists(file) ? JToken.Parse(File.ReadAllText(file)) : empty ?? new JArray();
+        }
+
+        public static void Write(string name, JToken value)
+        {
+            var file = Path.Combine(Folder, name + ".json");
+            lock (gate)
+            {
+                Directory.CreateDirectory(Folder);
+                File.WriteAllText(file, value.ToString(Formatting.Indented));
+            }
+        }
+    }
+
+    public static class Server
+    {
+        static readonly Dictionary<string, MethodInfo> routes = typeof(Server).Assembly.GetTypes()
+            .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .SelectMany(m => m.GetCustomAttributes<RouteAttribute>().Select(r => new { r.Path, m }))
+            .ToDictionary(x => x.Path, x => x.m);
+
+        public static void Main(string[] args)
+        {
+            var port = args.Length > 0 ? args[0] : "8080";
+            if (args.Length > 1) Store.Folder = args[1];
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            Console.WriteLine("listening on 127.0.0.1:" + port + ", data in " + Path.GetFullPath(Store.Folder));
+            while (true)
+            {
+                var context = listener.GetContext();
+                try { Answer(context); }
+                catch (Exception ex) { Console.WriteLine(ex); }
+            }
+        }
+
+        static void Answer(HttpListenerContext context)
+        {
+            var request = new Request { Path = context.Request.Url.AbsolutePath };
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) request.Body = reader.ReadToEnd();
+            request.Values.Add(HttpUtility.ParseQueryString(context.Request.Url.Query));
+            var body = request.Body.Trim();
+            if (body.StartsWith("{") || body.StartsWith("["))
+                try { request.Json = JToken.Parse(body); } catch (JsonException) { }
+            else if (body.Length > 0)
+                request.Values.Add(HttpUtility.ParseQueryString(body));
+            string answer;
+            int status = 200;
+            if (routes.TryGetValue(request.Path.ToLowerInvariant(), out var handler))
+                answer = Convert.ToString(handler.Invoke(null, new object[] { request }));
+            else { status = 404; answer = "no stand-in for " + request.Path; }
+            Console.WriteLine(context.Request.HttpMethod + " " + request.Path + " -> " + status);
+            var bytes = Encoding.UTF8.GetBytes(answer ?? "");
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "text/plain; charset=utf-8";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+}
