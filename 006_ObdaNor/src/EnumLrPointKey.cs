@@ -1,4 +1,4 @@
-namespace SyvoNo
+namespace ObdaNor
 {
     /// <summary>
     /// Keys number implicitly from 0 in listed order, so inserting or reordering shifts later

@@ -12,6 +12,7 @@ namespace Chromium
         internal readonly Net.HtmlUI.HtmlUIForm Form;
         public string Name { get; }
         public string Url { get; set; }
+        public bool IsMain => Name == "";
         internal CfxFrame(Net.HtmlUI.HtmlUIForm form, string name) { Form = form; Name = name ?? ""; }
         public void ExecuteJavaScript(string code, string scriptUrl = null, int startLine = 0) => Form?.Log(Name, code);
         public void ExecuteJavascript(string code, string scriptUrl = null, int startLine = 0) => ExecuteJavaScript(code);
@@ -147,4 +148,11 @@ namespace Chromium.Remote.Event
     }
 
     public delegate void CfrV8HandlerExecuteEventHandler(object sender, CfrV8HandlerExecuteEventArgs e);
+}
+
+namespace Chromium.Remote
+{
+    public class CfrV8Context
+    {
+    }
 }

@@ -69,16 +69,10 @@ namespace Net.HtmlUI
         }
     }
 
-    public class CfxOnLoadEndEventArgs : EventArgs
-    {
-        public CfxFrame Frame { get; internal set; }
-        public int HttpStatusCode => 200;
-    }
-
     public class LoadHandlerStub
     {
-        public event EventHandler<CfxOnLoadEndEventArgs> OnLoadEnd;
-        internal void RaiseLoadEnd(CfxFrame frame) => OnLoadEnd?.Invoke(this, new CfxOnLoadEndEventArgs { Frame = frame });
+        public event Chromium.Event.CfxOnLoadEndEventHandler OnLoadEnd;
+        internal void RaiseLoadEnd(CfxFrame frame) => OnLoadEnd?.Invoke(this, new Chromium.Event.CfxOnLoadEndEventArgs { Frame = frame });
     }
 
     public class ChromiumWebBrowser
@@ -89,6 +83,7 @@ namespace Net.HtmlUI
         public CfxBrowserHost BrowserHost { get; } = new CfxBrowserHost();
         public JSObject GlobalObject { get; }
         public LoadHandlerStub LoadHandler { get; } = new LoadHandlerStub();
+        public CfxRequestHandler RequestHandler { get; } = new CfxRequestHandler();
         public bool IsDisposed => Form.IsDisposed;
         public string Url { get; private set; }
 

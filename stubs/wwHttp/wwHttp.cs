@@ -1,0 +1,94 @@
+// Stand-in for wwHttp, the outside form-posting HTTP helper that 002, 004 and 017 call and that is not in the repo
+// (004's notes and issue 5: one shared stand-in in stubs/). Namespace: the one 002 imports and 017 names in full.
+// Keys are collected with AddPostKey, then GetUrl/GetUrlStream sends them (a GET when none were added),
+// PostMode 1 url-encoded, 2 multipart; the reply's headers are kept in Headers, a failure sets Error/ErrorMsg.
+// jieya_Stream ("decompress stream") reads a reply body, unpacking a deflate body unless noz ("not zipped").
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Web;
+
+namespace HistoryRecord.Common.Http
+{
+    public class wwHttp
+    {
+        readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+        public int PostMode { get; set; } = 1;
+        public bool KeepAlive { get; set; }
+        public int Timeout { get; set; } = 30;
+        public bool Error { get; private set; }
+        public string ErrorMsg { get; private set; } = "";
+        public WebHeaderCollection Headers { get; private set; } = new WebHeaderCollection();
+
+        public void AddPostKey(string key, string value) => fields.Add(new KeyValuePair<string, string>(key, value ?? ""));
+
+        public string GetUrl(string url)
+        {
+            using (var sr = GetUrlStream(url))
+                return sr == null ? "" : sr.ReadToEnd();
+        }
+
+        public StreamReader GetUrlStream(string url)
+        {
+            Error = false;
+            ErrorMsg = "";
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(url);
+                request.KeepAlive = KeepAlive;
+                request.Timeout = Timeout * 1000;
+                if (fields.Count > 0)
+                {
+                    request.Method = "POST";
+                    var sb = new StringBuilder();
+                    byte[] body;
+                    if (PostMode == 2)
+                    {
+                        var boundary = "----" + DateTime.Now.Ticks.ToString("x");
+                        request.ContentType = "multipart/form-data; boundary=" + boundary;
+                        foreach (var f in fields)
+                            sb.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(f.Key)
+                              .Append("\"\r\n\r\n").Append(f.Value).Append("\r\n");
+                        sb.Append("--").Append(boundary).Append("--\r\n");
+                    }
+                    else
+                    {
+                        request.ContentType = "application/x-www-form-urlencoded";
+                        foreach (var f in fields)
+                            sb.Append(sb.Length > 0 ? "&" : "").Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value));
+                    }
+                    body = Encoding.UTF8.GetBytes(sb.ToString());
+                    request.ContentLength = body.Length;
+                    using (var rs = request.GetRequestStream()) rs.Write(body, 0, body.Length);
+                }
+                var response = (HttpWebResponse)request.GetResponse();
+                Headers = response.Headers;
+                return new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+            }
+            catch (Exception ex)
+            {
+                Error = true;
+                ErrorMsg = ex.Message;
+                Headers = new WebHeaderCollection();
+                return null;
+            }
+        }
+
+        public MemoryStream jieya_Stream(StreamReader sr, bool noz)
+        {
+            var raw = new MemoryStream();
+            sr.BaseStream.CopyTo(raw);
+            raw.Position = 0;
+            if (noz) return raw;
+            var result = new MemoryStream();
+            if (raw.Length > 0)
+                using (var z = new DeflateStream(raw, CompressionMode.Decompress, true)) z.CopyTo(result);
+            result.Position = 0;
+            return result;
+        }
+    }
+}
