@@ -15,7 +15,7 @@ namespace HistoryRecord.Common.Http
 {
     public class wwHttp
     {
-        readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        readonly List<KeyValuePair<string, object>> fields = new List<KeyValuePair<string, object>>();
 
         public int PostMode { get; set; } = 1;
         public bool KeepAlive { get; set; }
@@ -23,8 +23,34 @@ namespace HistoryRecord.Common.Http
         public bool Error { get; private set; }
         public string ErrorMsg { get; private set; } = "";
         public WebHeaderCollection Headers { get; private set; } = new WebHeaderCollection();
+        public long ContentLength { get; private set; }
 
-        public void AddPostKey(string key, string value) => fields.Add(new KeyValuePair<string, string>(key, value ?? ""));
+        public void AddPostKey(string key, string value) => fields.Add(new KeyValuePair<string, object>(key, value ?? ""));
+
+        /// <summary>A file field (multipart) read from disk; false, with ErrorMsg, when the file cannot be read.</summary>
+        public bool AddPostFile(string key, string fileName)
+        {
+            try
+            {
+                fields.Add(new KeyValuePair<string, object>(key, new KeyValuePair<string, byte[]>(Path.GetFileName(fileName), File.ReadAllBytes(fileName))));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorMsg = ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>A file field (multipart) from an already packed stream.</summary>
+        public bool AddPostZipFile(string key, Stream data)
+        {
+            var ms = new MemoryStream();
+            data.Position = 0;
+            data.CopyTo(ms);
+            fields.Add(new KeyValuePair<string, object>(key, new KeyValuePair<string, byte[]>(key + ".zip", ms.ToArray())));
+            return true;
+        }
 
         public string GetUrl(string url)
         {
@@ -44,29 +70,45 @@ namespace HistoryRecord.Common.Http
                 if (fields.Count > 0)
                 {
                     request.Method = "POST";
-                    var sb = new StringBuilder();
                     byte[] body;
                     if (PostMode == 2)
                     {
                         var boundary = "----" + DateTime.Now.Ticks.ToString("x");
                         request.ContentType = "multipart/form-data; boundary=" + boundary;
+                        var ms = new MemoryStream();
                         foreach (var f in fields)
-                            sb.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(f.Key)
-                              .Append("\"\r\n\r\n").Append(f.Value).Append("\r\n");
-                        sb.Append("--").Append(boundary).Append("--\r\n");
+                        {
+                            var head = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"";
+                            byte[] data;
+                            if (f.Value is KeyValuePair<string, byte[]> file)
+                            {
+                                head += "; filename=\"" + file.Key + "\"\r\nContent-Type: application/octet-stream";
+                                data = file.Value;
+                            }
+                            else data = Encoding.UTF8.GetBytes((string)f.Value);
+                            var h = Encoding.UTF8.GetBytes(head + "\r\n\r\n");
+                            ms.Write(h, 0, h.Length);
+                            ms.Write(data, 0, data.Length);
+                            ms.Write(Encoding.ASCII.GetBytes("\r\n"), 0, 2);
+                        }
+                        var end = Encoding.ASCII.GetBytes("--" + boundary + "--\r\n");
+                        ms.Write(end, 0, end.Length);
+                        body = ms.ToArray();
                     }
                     else
                     {
                         request.ContentType = "application/x-www-form-urlencoded";
+                        var sb = new StringBuilder();
                         foreach (var f in fields)
-                            sb.Append(sb.Length > 0 ? "&" : "").Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value));
+                            sb.Append(sb.Length > 0 ? "&" : "").Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value as string ?? ""));
+                        body = Encoding.UTF8.GetBytes(sb.ToString());
                     }
-                    body = Encoding.UTF8.GetBytes(sb.ToString());
                     request.ContentLength = body.Length;
                     using (var rs = request.GetRequestStream()) rs.Write(body, 0, body.Length);
                 }
                 var response = (HttpWebResponse)request.GetResponse();
                 Headers = response.Headers;
+                ContentLength = response.ContentLength;
                 return new StreamReader(response.GetResponseStream(), Encoding.UTF8);
             }
             catch (Exception ex)
