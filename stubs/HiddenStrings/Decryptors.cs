@@ -51,3 +51,82 @@ namespace XMLE5saMXs7d8iX5dY
         public static string mgYSX51n3(int number) => HiddenStrings.Placeholder.Of(number);
     }
 }
+
+// 002
+public static class StringDecryptor
+{
+    public static string Decrypt(int number) => HiddenStrings.Placeholder.Of(number);
+}
+
+public static class Langs
+{
+    public static string Js(int number) => HiddenStrings.Placeholder.Of(number);
+}
+
+public static class StringTable
+{
+    public static class Decoder
+    {
+        public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
+    }
+}
+
+
+namespace JsBridge
+{
+    public static class Common
+    {
+        public static string GetTextByKey(int number) => HiddenStrings.Placeholder.Of(number);
+    }
+}
+
+namespace Mf3cReKdj6NJjjTLVV
+{
+    public static class QQr5IYWWdrENfM1h66
+    {
+        public static string fd3vS7Ypfk(int number) => HiddenStrings.Placeholder.Of(number);
+    }
+}
+
+// 004
+public static partial class ResumableStr
+{
+    public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
+    /// <summary>ChatData.2 appends this after its generated statements: the empty string.</summary>
+    public static readonly string EMPTY = "";
+}
+
+namespace Strings
+{
+    public static class Decoder
+    {
+        public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
+    }
+
+    public static partial class StringTable
+    {
+        public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
+    }
+}
+
+namespace RuntimeGuard
+{
+    public static partial class Bootstrap
+    {
+        public static void FLSBsXvzWcbvP() { }
+    }
+}
+
+// 017
+public static partial class EncryptedStrings
+{
+    public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
+}
+
+namespace cJxwT5Abi5ieaPFhYb
+{
+    public static partial class VGBw0HDkD6ecRxNgrT
+    {
+        public static void g0bmN78zrLKmt() { }
+    }
+}

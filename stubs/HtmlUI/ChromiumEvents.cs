@@ -13,7 +13,7 @@ namespace Chromium
     }
 
     public class CfxRequest { public string Url { get; set; } }
-    public class CfxResponse { public string MimeType { get; set; } public int Status { get; set; } }
+    public class CfxResponse { public string MimeType { get; set; } public int Status { get; set; } public string StatusText { get; set; } }
     public class CfxCallback { public void Continue() { } }
 
     public class CfxRequestHandler

@@ -30,6 +30,12 @@ namespace StandIn
         public string Body;
         public NameValueCollection Values = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
         public JToken Json;
+        /// <summary>The file fields of a multipart/form-data body, by field name.</summary>
+        public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>Headers of the answer (some callers read their result from a header such as "r").</summary>
+        public NameValueCollection ReplyHeaders = new NameValueCollection();
+        /// <summary>A binary answer body; when set it is sent instead of the returned text.</summary>
+        public byte[] ReplyBody;
         public string this[string name] => Values[name] ?? (Json as JObject)?[name]?.ToString();
     }
 
@@ -82,10 +88,15 @@ namespace StandIn
         static void Answer(HttpListenerContext context)
         {
             var request = new Request { Path = context.Request.Url.AbsolutePath };
-            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) request.Body = reader.ReadToEnd();
+            var raw = new MemoryStream();
+            context.Request.InputStream.CopyTo(raw);
+            request.Body = Encoding.UTF8.GetString(raw.ToArray());
             request.Values.Add(HttpUtility.ParseQueryString(context.Request.Url.Query));
             var body = request.Body.Trim();
-            if (body.StartsWith("{") || body.StartsWith("["))
+            var type = context.Request.ContentType ?? "";
+            if (type.StartsWith("multipart/form-data"))
+                ReadMultipart(raw.ToArray(), type.Substring(type.IndexOf("boundary=") + 9), request);
+            else if (body.StartsWith("{") || body.StartsWith("["))
                 try { request.Json = JToken.Parse(body); } catch (JsonException) { }
             else if (body.Length > 0)
                 request.Values.Add(HttpUtility.ParseQueryString(body));
@@ -95,11 +106,28 @@ namespace StandIn
                 answer = Convert.ToString(handler.Invoke(null, new object[] { request }));
             else { status = 404; answer = "no stand-in for " + request.Path; }
             Console.WriteLine(context.Request.HttpMethod + " " + request.Path + " -> " + status);
-            var bytes = Encoding.UTF8.GetBytes(answer ?? "");
+            var bytes = request.ReplyBody ?? Encoding.UTF8.GetBytes(answer ?? "");
+            foreach (string key in request.ReplyHeaders) context.Response.AddHeader(key, request.ReplyHeaders[key]);
             context.Response.StatusCode = status;
             context.Response.ContentType = "text/plain; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
+        }
+            /// <summary>Splits a multipart body: text fields go to Values, file fields (with a filename) to Files.</summary>
+        static void ReadMultipart(byte[] data, string boundary, Request request)
+        {
+            var latin = Encoding.GetEncoding("ISO-8859-1");
+            var text = latin.GetString(data);
+            foreach (var part in text.Split(new[] { "--" + boundary }, StringSplitOptions.None))
+            {
+                var split = part.IndexOf("\r\n\r\n");
+                if (split < 0) continue;
+                var head = part.Substring(0, split);
+                var name = System.Text.RegularExpressions.Regex.Match(head, "name=\"([^\"]*)\"").Groups[1].Value;
+                var value = latin.GetBytes(part.Substring(split + 4, Math.Max(0, part.Length - split - 6)));
+                if (head.Contains("filename=")) request.Files[name] = value;
+                else request.Values.Add(name, Encoding.UTF8.GetString(value));
+            }
         }
     }
 }

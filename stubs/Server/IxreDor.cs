@@ -1,0 +1,164 @@
+// 008 IxreDor (quick-app service console): the quick-app server's endpoints that its jobs call, over the data
+// folder. Settings are kept per site in 008-parameters.json ({site: {key: value}}); the reply, tag, guess-like,
+// red-packet, blacklist, mass-push and weekly-task lists per site in 008-<list>.json ({site: [items]}), each item
+// with an "id" that the server gives. The site check, the authorisation date and the robot authorisation are
+// licence/expiry endpoints: they always answer not authorised.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn
+{
+    static class IxreDor008
+    {
+        static string Ok(JObject o = null) { o = o ?? new JObject(); o["success"] = true; o["result"] = true; return o.ToString(); }
+        static string Fail(string error) => new JObject { ["success"] = false, ["result"] = false, ["error"] = error }.ToString();
+        static string Site(Request r) => r["siteid"] ?? "";
+
+        static JArray List(string name, string site) => (JArray)(Store.Read("008-" + name, new JObject())[site] ?? new JArray());
+
+        static void SaveList(string name, string site, JArray items)
+        {
+            var all = (JObject)Store.Read("008-" + name, new JObject());
+            all[site] = items;
+            Store.Write("008-" + name, all);
+        }
+
+        /// <summary>Adds the posted item (without siteid) to a site's list under a new id.</summary>
+        static string Add(string name, Request r)
+        {
+            var items = List(name, Site(r));
+            var item = (JObject)((JObject)r.Json).DeepClone();
+            item.Remove("siteid");
+            item["id"] = items.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1;
+            items.Add(item);
+            SaveList(name, Site(r), items);
+            return Ok(new JObject { ["data"] = item });
+        }
+
+        static string Update(string name, Request r)
+        {
+            var items = List(name, Site(r));
+            var old = items.FirstOrDefault(i => (string)i["id"] == r["id"]);
+            if (old == null) return Fail("no item " + r["id"]);
+            var item = (JObject)((JObject)r.Json).DeepClone();
+            item.Remove("siteid");
+            old.Replace(item);
+            SaveList(name, Site(r), items);
+            return Ok();
+        }
+
+        static string Delete(string name, Request r)
+        {
+            var items = List(name, Site(r));
+            var old = items.FirstOrDefault(i => (string)i["id"] == r["id"]);
+            if (old == null) return Fail("no item " + r["id"]);
+            old.Remove();
+            SaveList(name, Site(r), items);
+            return Ok();
+        }
+
+        // Licence and expiry: never authorised.
+        [Route("/QuickApp/CheckLRIDIsQickApp")] static string CheckSite(Request r) => Fail("not authorised");
+        [Route("/ECLRAPI/api/Admin/Set_GetAuthMaxTime")] static string AuthMaxTime(Request r) => Fail("not authorised");
+        [Route("/clientapi/jsonp_robot_auth")] static string RobotAuth(Request r) => new JObject { ["success"] = true, ["data"] = new JArray() }.ToString();
+
+        // Page settings: keys asked for are read back, keys saved are stored.
+        [Route("/MnSettings/GetParameter")]
+        static string GetParameter(Request r)
+        {
+            var stored = (JObject)(Store.Read("008-parameters", new JObject())[Site(r)] ?? new JObject());
+            var values = new JObject();
+            foreach (var key in (r.Json?["keys"] as JArray ?? new JArray()).Select(k => (string)k))
+                values[key] = stored[key] ?? "";
+            return Ok(new JObject { ["data"] = new JArray(values), ["list"] = new JArray(values.DeepClone()) });
+        }
+
+        [Route("/MnSettings/SetParameter")]
+        static string SetParameter(Request r)
+        {
+            var all = (JObject)Store.Read("008-parameters", new JObject());
+            var site = (JObject)(all[Site(r)] ?? (all[Site(r)] = new JObject()));
+            var settings = r.Json?["settings"] as JArray;
+            if (settings == null || settings.Count == 0) return Fail("no settings");
+            foreach (var s in settings) site[(string)s["key"]] = s["value"];
+            Store.Write("008-parameters", all);
+            return Ok();
+        }
+
+        /// <summary>An uploaded picture is kept in the data folder; its name comes back as imgurl.</summary>
+        [Route("/system/imgup")]
+        static string UploadImage(Request r)
+        {
+            var data = r["imgbase64"];
+            if (string.IsNullOrEmpty(data)) return Fail("no image");
+            byte[] bytes;
+            try { bytes = Convert.FromBase64String(data); } catch (FormatException) { return Fail("not base64"); }
+            var name = Site(r) + "-" + DateTime.Now.Ticks + "." + (r["fileex"] ?? "png").TrimStart('.');
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Store.Folder, "008-images"));
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(Store.Folder, "008-images", name), bytes);
+            return Ok(new JObject { ["imgurl"] = name });
+        }
+
+        // Auto replies ("parameter"), tags, guess-like and red-packet replies ("Result").
+        [Route("/GetSiteReplyInfo")] static string GetReplies(Request r) => Ok(new JObject { ["parameter"] = List("replies", Site(r)).ToString() });
+        [Route("/SetSiteReplyInfo")] static string AddReply(Request r) => Add("replies", r);
+        [Route("/UpdateSiteReplyInfo")] static string UpdateReply(Request r) => Update("replies", r);
+        [Route("/DeleteSiteReplyInfo")] static string DeleteReply(Request r) => Delete("replies", r);
+        [Route("/GetSiteTagInfo")] static string GetTags(Request r) => Ok(new JObject { ["Result"] = List("tags", Site(r)).ToString() });
+        [Route("/SetSiteTagInfo")] static string AddTag(Request r) => Add("tags", r);
+        [Route("/UpdateSiteTagInfo")] static string UpdateTag(Request r) => Update("tags", r);
+        [Route("/DeleteSiteTagInfo")] static string DeleteTag(Request r) => Delete("tags", r);
+        [Route("/GetSiteGuessLikeInfo")] static string GetGuess(Request r) => Ok(new JObject { ["Result"] = List("guesslike", Site(r)).ToString() });
+        [Route("/SetSiteGuessLikeInfo")] static string AddGuess(Request r) => Add("guesslike", r);
+        [Route("/DeleteSiteGuessLikeInfo")] static string DeleteGuess(Request r) => Delete("guesslike", r);
+        [Route("/dalrenexRedInfo")] static string GetRed(Request r) => Ok(new JObject { ["Result"] = List("redpacket", Site(r)).ToString() });
+        [Route("/dalrenexSetRedInfo")] static string AddRed(Request r) => Add("redpacket", r);
+        [Route("/dalrenexDeleteRedInfo")] static string DeleteRed(Request r) => Delete("redpacket", r);
+
+        // Blacklist ("data") and mass push.
+        [Route("/BlackListForClient/GetBlackListInfo")] static string GetBlack(Request r) => Ok(new JObject { ["data"] = List("blacklist", Site(r)).ToString() });
+        [Route("/BlackListForClient/AddBlackListInfo")] static string AddBlack(Request r) => Add("blacklist", r);
+        [Route("/BlackListForClient/DeleteBlackListInfo")] static string DeleteBlack(Request r) => Delete("blacklist", r);
+        [Route("/CustomsMassForServer/AddCustomsMassInfo")]
+        static string AddMass(Request r) => string.IsNullOrWhiteSpace(r["content"]) ? Fail("no content") : Add("customsmass", r);
+        [Route("/CustomsMassForServer/GetCustomsWeekMassList")] static string GetWeek(Request r) => Ok(new JObject { ["data"] = List("weekmass", Site(r)) });
+        [Route("/CustomsMassForServer/AddCustomsWeekMass")] static string AddWeek(Request r) => Add("weekmass", r);
+        [Route("/CustomsMassForServer/UpdateCustomsWeekMass")] static string UpdateWeek(Request r) => Update("weekmass", r);
+
+        // Return visit: a push to one visitor is recorded.
+        [Route("/QuickApp/OpenClient")]
+        static string OpenClient(Request r)
+        {
+            if (string.IsNullOrEmpty(r["cid"]) || string.IsNullOrEmpty(r["content"])) return Fail("cid and content are needed");
+            Add("returnvisits", r);
+            return Ok();
+        }
+
+        // Visitor archive update: stored by cid.
+        [Route("/Interface/UpdateArchive")]
+        static string UpdateArchive(Request r)
+        {
+            if (string.IsNullOrEmpty(r["cid"])) return Fail("no cid");
+            var items = List("archives", Site(r));
+            items.Where(i => (string)i["cid"] == r["cid"]).ToList().ForEach(i => i.Remove());
+            var item = (JObject)((JObject)r.Json).DeepClone();
+            item.Remove("siteid");
+            items.Add(item);
+            SaveList("archives", Site(r), items);
+            return Ok();
+        }
+
+        // Phone-push and wake statistics: the stored days between startdate and enddate (yyyyMMdd).
+        [Route("/Interface/GetPhoneStatisticData")] static string PhoneStatistic(Request r) => Days("phonestatistic", r);
+        [Route("/Interface/GetPhoneWakeStatisticData")] static string WakeStatistic(Request r) => Days("wakestatistic", r);
+
+        static string Days(string name, Request r)
+        {
+            string from = (r["startdate"] ?? "").Replace("-", "").Replace("/", ""), to = (r["enddate"] ?? "").Replace("-", "").Replace("/", "");
+            var days = List(name, Site(r)).Where(d => string.CompareOrdinal((string)d["statisticsdate"], from) >= 0 && string.CompareOrdinal((string)d["statisticsdate"], to) <= 0)
+                .OrderBy(d => (string)d["statisticsdate"]);
+            return Ok(new JObject { ["data"] = new JArray(days) });
+        }
+    }
+}
