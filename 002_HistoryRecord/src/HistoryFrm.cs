@@ -1,3 +1,4 @@
+using V_visitors = HistoryRecord.Model.SqliteModel.Chart.V_visitors;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -13,7 +14,7 @@ using Chromium.Remote;
 using Chromium.Remote.Event;
 using Dapper;
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Common.Enums;
 using HistoryRecord.Common.Utils;
 using HistoryRecord.Model.Dtos;
@@ -33,7 +34,7 @@ namespace HistoryRecord
     /// <summary>
     /// 史海回访界面
     /// </summary>
-    public class HistoryFrm : HtmlUIForm
+    public partial class HistoryFrm : HtmlUIForm
     {
         private readonly IDal HttpBll;
 
@@ -121,7 +122,7 @@ namespace HistoryRecord
                         Logger.debug("切换帐号：" + PublicData.Instance.HistoryInitData.websiteid + "," + PublicData.Instance.HistoryInitData.loginname + "");
                         var dbPath = DBConn.GetLRDataPath(PublicData.Instance.HistoryInitData.websiteid, PublicData.Instance.HistoryInitData.dbHistoryFileName);
                         var check = DbExceptionRepairer.CheckPWD(dbPath, PublicData.Instance.HistoryInitData.dbHistoryPWD);
-                        if (!check) { DbExceptionRepairer.DBExceptionHandler(ClientObjectName, dbPath, PublicData.Instance.HistoryInitData.dbHistoryPWD); };
+                        if (!check) { DbExceptionRepairer.DBExceptionHandler(LRHistoryRecordExtend.Common.DbExceptionMessage.no_database_encrypte_key, dbPath, PublicData.Instance.HistoryInitData.dbHistoryPWD); };
 
                         if (temp.operatorList == null || temp.operatorList.Count == 0)
                         {
@@ -303,7 +304,7 @@ namespace HistoryRecord
             {
                 try
                 {
-                    string defaultReport = ConfigurationUtil.GetPropertiesSettingsDefaultReportName();
+                    string defaultReport = Properties.Settings.Default.DefaultReportName;
                     if (PublicData.Instance.HistoryInitData.IsMinusVersion && ComReportConfig.MinusExcludedReportNames.Contains(defaultReport))
                     {
                         defaultReport = "";
@@ -1262,7 +1263,7 @@ namespace HistoryRecord
                     #region 处理消息
 
                     var msg = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
-                    var jo = JObject.Parse(HttpUtility.UrlDecode(Common.LREncrypt.DeString(msg.lpData, PublicData.Instance.HistoryInitData.MainAppProductName, HistoryRecord.Common.CommonEnum.EnumLrPointKey.CurrentSystemKey)));
+                    var jo = JObject.Parse(HttpUtility.UrlDecode(LRHistoryRecordExtend.Common.LrPoint.DeString(msg.lpData, PublicData.Instance.HistoryInitData.MainAppProductName, LRHistoryRecordExtend.Common.EnumLrPointKey.CurrentSystemKey)));
 
                     var joData = JObject.Parse(PublicClass.ToObjectString(jo["data"]));
 
@@ -1476,7 +1477,7 @@ namespace HistoryRecord
             }
             catch (Exception ex)
             {
-                Common.Logger.debug("解析主程序消息出错:" + ex.ToString());
+                Logger.debug("解析主程序消息出错:" + ex.ToString());
             }
         }
 

@@ -87,6 +87,10 @@ namespace HistoryRecord
             Log(s, "info.log");
         }
         /// <summary>
+        /// A text of the language pack by its number (the pack is not in the repo: see LanguageHelper).
+        /// </summary>
+        public static string getLanWords(string key) => LanguageHelper.GetValue(key);
+        /// <summary>
         /// 添加开发日志
         /// </summary>
         /// <param name="message"></param>

@@ -1,5 +1,7 @@
 using BrariRel.Codes;
 using BrariRel.Codes.Common;
+using BelnoRix = DorreBex.Code.BelnoRix;
+using ErrorLog = DorreBex.Code.ErrorLog;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -22,6 +24,8 @@ namespace BrariRel
             if (!Net.HtmlUI.HtmlUILauncher.InitializeChromium(null, null))
                 return;
 
+            // ErrorLog (011's) writes only once it has a folder: the program's data folder.
+            ErrorLog.FilePath = AsApplication.LocalDataPath;
             ErrorLog.AddLog("程序启动");
 
             try

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Web;
 using Newtonsoft.Json;
+using ObviNor.Common;
 
 namespace ObdaNor
 {

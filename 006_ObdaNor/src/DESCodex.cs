@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.IO;
 using System.Windows.Forms;
+using ObviNor.Common;
 
 namespace ObdaNor
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Data.SQLite;
+using ObviNor.Common;
 
 namespace ObdaNor
 {

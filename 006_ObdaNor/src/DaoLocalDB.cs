@@ -1,9 +1,9 @@
-using Libs;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
+using ObviNor.Common;
 
 
 namespace ObdaNor

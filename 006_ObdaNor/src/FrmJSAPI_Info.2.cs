@@ -7,6 +7,7 @@ using System.Data.SQLite;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
+using ObviNor.Common;
 
 namespace ObdaNor
 {
@@ -236,7 +237,7 @@ namespace ObdaNor
                     string siteid = (string)LRPara.SITEID;
 
                     int apptype = 6;
-                    string url = string.Format("{0}{1}?apptype={2}&appid={3}&act={4}", "http://leavingmsg.example/", "api/postmsgapi.ashx", apptype, siteid, "updatestatus");
+                    string url = string.Format("{0}{1}?apptype={2}&appid={3}&act={4}", LRPara.ServerUrl("http://leavingmsg.example/"), "api/postmsgapi.ashx", apptype, siteid, "updatestatus");
                     // The key combines the app type and the site id. Both the url and the key must
                     // use the same apptype value.
                     string key = apptype.ToString() + "KEY_PLACEHOLDER" + siteid;

@@ -6,9 +6,9 @@ using System.Media;
 using System.Runtime.CompilerServices;
 using System.Web;
 using System.Windows.Forms;
-using ObdaNor.RefModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using ObviNor.Common;
 
 namespace ObdaNor
 {
@@ -31,7 +31,7 @@ namespace ObdaNor
 				jobject2.Add("apptype", "6");
 				// The "act" value is also passed to EncryptInfo, so the two must agree ("get"
 				// here, "update" in the update call).
-				jobject.Add("info", Common.EncryptInfo(jobject2.ToString(Formatting.None), "get"));
+				jobject.Add("info", LRPoint.EnString(jobject2.ToString(Formatting.None), "get"));
 				var text2 = HttpUtil.SendHttpPost(LRPara.SwtArchivesServerurl + "api/swtapi.ashx", jobject.ToString(Formatting.None));
 				var flag = string.IsNullOrEmpty(text2);
 				var flag2 = !flag;
@@ -46,7 +46,7 @@ namespace ObdaNor
 						{
 							// Only resultcode "0" yields data; every other path returns an empty
 							// string, so callers cannot tell "no record" from a failed request.
-							result = jobject3["info"].ToString().HtmlEncode(LRPara.SITEID);
+							result = LRPoint.DeString(jobject3["info"].ToString(), LRPara.SITEID);
 						}
 						else
 						{
@@ -70,7 +70,7 @@ namespace ObdaNor
 			}
 			catch (Exception e)
 			{
-				ErrorLog.rlog("HttpGetVisitorArchives:", e);
+				MyDebug.debug("HttpGetVisitorArchives:", e);
 			}
 			return result;
 		}
@@ -132,14 +132,14 @@ namespace ObdaNor
 				jobject2.Add("remark", updateVisitorArchivesRequest.remark);
 				jobject2.Add("qq", updateVisitorArchivesRequest.qq);
 				jobject2.Add("email", updateVisitorArchivesRequest.email);
-				jobject2.Add("tags", updateVisitorArchivesRequest.tags);
+				jobject2.Add("tags", updateVisitorArchivesRequest.tag);
 				jobject2.Add("age", updateVisitorArchivesRequest.age);
-				jobject2.Add("adress", updateVisitorArchivesRequest.adress);
+				jobject2.Add("adress", updateVisitorArchivesRequest.address);
 				jobject2.Add("sex", updateVisitorArchivesRequest.sex);
 				jobject2.Add("visitortype", updateVisitorArchivesRequest.visitortype);
 				// The editor is always recorded as the logged-in user, whatever the request holds.
 				jobject2.Add("updateoperator", LRPara.USERID);
-				jobject.Add("info", Common.EncryptInfo(jobject2.ToString(Formatting.None), "update"));
+				jobject.Add("info", LRPoint.EnString(jobject2.ToString(Formatting.None), "update"));
 				var text2 = HttpUtil.SendHttpPost(LRPara.SwtArchivesServerurl + "api/swtapi.ashx", jobject.ToString(Formatting.None));
 				var flag = string.IsNullOrEmpty(text2);
 				var flag2 = !flag;
@@ -177,7 +177,7 @@ namespace ObdaNor
 			catch (Exception ex)
 			{
 				text = ex.ToString();
-				ErrorLog.rlog("HttpUpdateVisitorArchives:", ex);
+				MyDebug.debug("HttpUpdateVisitorArchives:", ex);
 			}
 			return success;
 		}
@@ -205,7 +205,7 @@ namespace ObdaNor
 				jobject4.Add("cid", text3);
 				jobject4.Add("maxticks", ticks);
 				jobject4.Add("username", LRPara.USERID);
-				var text5 = "https://miniapp.service.example/api/AppletService.ashx?action=pushservice";
+				var text5 = LRPara.ServerUrl("https://miniapp.service.example/api/AppletService.ashx?action=pushservice");
 				var text6 = HttpUtil.SendHttpPost(text5, jobject4.ToString());
 				var flag = text6.Length == 0;
 				if (flag)
@@ -323,7 +323,7 @@ namespace ObdaNor
 				var jobject3 = new JObject();
 				jobject3.Add("siteid", LRPara.SITEID);
 				jobject3.Add("userid", LRPara.USERID);
-				var url = "https://miniapp.service.example/api/MnSettings.ashx?action=getcard";
+				var url = LRPara.ServerUrl("https://miniapp.service.example/api/MnSettings.ashx?action=getcard");
 				var text = HttpUtil.SendHttpPost(url, jobject3.ToString());
 				var jobject4 = new JObject();
 				// An empty reply leaves "personal" as an empty object instead of failing the whole
@@ -360,7 +360,7 @@ namespace ObdaNor
 				modParameter.keys = keys;
 				modParameter.siteid = LRPara.SITEID;
 				var json = JsonConvert.SerializeObject(modParameter);
-				var url2 = "https://miniapp.service.example/api/MnSettings.ashx?action=getpara";
+				var url2 = LRPara.ServerUrl("https://miniapp.service.example/api/MnSettings.ashx?action=getpara");
 				var text2 = HttpUtil.SendHttpPost(url2, json);
 				var jobject5 = new JObject();
 				var flag5 = text2 != "";

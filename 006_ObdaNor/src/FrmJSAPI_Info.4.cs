@@ -1,5 +1,3 @@
-using HtmlUIControl;
-using HtmlUIControl.Web;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -8,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Web;
 using System.Windows.Forms;
 using Newtonsoft.Json;
+using ObviNor.Common;
 namespace ObdaNor
 {
     internal partial class FrmJSAPI_Info
@@ -179,7 +178,7 @@ namespace ObdaNor
                     // out of the catch block, so no partial result is returned.
                     ModUploadImg modResultModel = UploadImg(fileEnd, LRPara.SITEID, base64EncodeStr);
 
-                    txt = "https://service.example/api/".Replace("api", "cimg") + modResultModel.imgurl;
+                    txt = LRPara.ServerUrl("https://service.example/api/").Replace("api", "cimg") + modResultModel.imgurl;
                     objOPTp.Add("image", txt);
 
                 }
@@ -285,7 +284,7 @@ namespace ObdaNor
 
                         // An image that is not a data URI is kept as given, so an already uploaded
                         // URL survives a re-save unchanged.
-                        img = "https://service.example/api/".Replace("api", "cimg") + modResultModel.imgurl;
+                        img = LRPara.ServerUrl("https://service.example/api/").Replace("api", "cimg") + modResultModel.imgurl;
                     }
 
 
@@ -350,7 +349,7 @@ namespace ObdaNor
 
                         ModUploadImg modResultModel = UploadImg(fileEnd, LRPara.SITEID, base64EncodeStr);
 
-                        img1 = "https://service.example/api/".Replace("api", "cimg") + modResultModel.imgurl;
+                        img1 = LRPara.ServerUrl("https://service.example/api/").Replace("api", "cimg") + modResultModel.imgurl;
                     }
 
 
@@ -384,7 +383,7 @@ namespace ObdaNor
 
                         ModUploadImg modResultModel = UploadImg(fileEnd, LRPara.SITEID, base64EncodeStr);
 
-                        img2 = "https://service.example/api/".Replace("api", "cimg") + modResultModel.imgurl;
+                        img2 = LRPara.ServerUrl("https://service.example/api/").Replace("api", "cimg") + modResultModel.imgurl;
                     }
 
 
@@ -417,7 +416,7 @@ namespace ObdaNor
 
                         ModUploadImg modResultModel = UploadImg(fileEnd, LRPara.SITEID, base64EncodeStr);
 
-                        img3 = "https://service.example/api/".Replace("api", "cimg") + modResultModel.imgurl;
+                        img3 = LRPara.ServerUrl("https://service.example/api/").Replace("api", "cimg") + modResultModel.imgurl;
                     }
 
 
@@ -546,7 +545,7 @@ namespace ObdaNor
                     objOPD.Add("siteid", LRPara.SITEID);
                     objOPD.Add("userid", LRPara.USERID);
                     objOPD.Add("firstmsg", txt);
-                    string url = "https://service.example/api/" + "MnSettings.ashx" + "?action=" + "upfirstmsg";
+                    string url = LRPara.ServerUrl("https://service.example/api/") + "MnSettings.ashx" + "?action=" + "upfirstmsg";
 
                     string backStr = HttpUtil.SendHttpPost(url, objOPD.ToString());
 
@@ -632,7 +631,7 @@ namespace ObdaNor
 
                     ModUploadImg modResultModel = UploadImg(fileEnd, LRPara.SITEID, base64EncodeStr);
 
-                    headurl = "https://service.example/api/".Replace("api", "cimg") + modResultModel.imgurl;
+                    headurl = LRPara.ServerUrl("https://service.example/api/").Replace("api", "cimg") + modResultModel.imgurl;
                 }
 
 

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
+using ObviNor.Common;
 
 namespace ObdaNor
 {
@@ -65,7 +66,7 @@ namespace ObdaNor
                     else if (headurl.Contains("data:image/gif;base64"))
                         type = ".gif";
                     ModUploadImg imgupload = UploadImg(type, LRPara.SITEID, perstr);
-                    headurl = "https://miniapp.example/api/".Replace("api", "cimg") + imgupload.imgurl;
+                    headurl = LRPara.ServerUrl("https://miniapp.example/api/").Replace("api", "cimg") + imgupload.imgurl;
                 }
                 #endregion
                 JObject jpost = new JObject();
@@ -77,7 +78,7 @@ namespace ObdaNor
                 jpost.Add("qq", QQ);
                 jpost.Add("wechat", Wechat);
                 jpost.Add("remark", Remark);
-                string url = "https://miniapp.example/api/MnSettings.ashx?action=upcard";
+                string url = LRPara.ServerUrl("https://miniapp.example/api/MnSettings.ashx?action=upcard");
                 string data = HttpUtil.SendHttpPost(url, jpost.ToString());
                 // The server reply is passed back to the page as text inside SetInfoCallBack. A
                 // reply that is not JSON throws here and is rethrown.
@@ -159,7 +160,7 @@ namespace ObdaNor
                 // string.
                 jpost.Add("cusname", "");
 
-                string url = "https://miniapp.example/api/QrCode.ashx?action=getqransdata&siteid=" + LRPara.SITEID;
+                string url = LRPara.ServerUrl("https://miniapp.example/api/QrCode.ashx?action=getqransdata&siteid=") + LRPara.SITEID;
                 string result = HttpUtil.SendHttpPost(url, jpost.ToString());
                 JObject model = (JObject)JsonConvert.DeserializeObject(result);
                 // A reply without "success", or one that is not valid JSON, ends in the catch, and
@@ -298,8 +299,8 @@ namespace ObdaNor
                             // not counted.
                             commandtext.Append(" where datetime(createtime) > @starttime and datetime(endtime) < @endtime " + countrysWhere1);
                             cmd.CommandText = commandtext.ToString();
-                            SQLiteParameter param4 = new SQLiteParameter("@startTime", System.Convert.ToDateTime(starttime));
-                            SQLiteParameter param5 = new SQLiteParameter("@endTime", System.Convert.ToDateTime(endtime));
+                            SQLiteParameter param4 = new SQLiteParameter("@starttime", System.Convert.ToDateTime(starttime));
+                            SQLiteParameter param5 = new SQLiteParameter("@endtime", System.Convert.ToDateTime(endtime));
                             cmd.Parameters.Add(param4);
                             cmd.Parameters.Add(param5);
                             using (SQLiteDataReader dr = cmd.ExecuteReader())

@@ -11,6 +11,7 @@ using System.Net;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
+using ObviNor.Common;
 
 namespace ObdaNor
 {
@@ -310,7 +311,7 @@ namespace ObdaNor
                 string curpage = jobj["curpage"].ToString();
                 string pagesize = jobj["pagesize"].ToString();
 
-                string weburl = "https://qrservice.example/api/QrCode.ashx?action=getqrcode";
+                string weburl = LRPara.ServerUrl("https://qrservice.example/api/QrCode.ashx?action=getqrcode");
                 JObject jo = new JObject();
                 jo.Add("siteid", (string)LRPara.SITEID);
                 jo.Add("guid", guid);
@@ -373,7 +374,7 @@ namespace ObdaNor
                 {
                     // The encoded URL takes the site id and the guid joined by an upper-cased
                     // "%7C" (the encoded "|"), so the service can split the site from the code.
-                    string cusURL = "https://qrservice.example/" + (string)LRPara.SITEID + HttpUtility.UrlEncode("|").ToUpper() + guids;
+                    string cusURL = LRPara.ServerUrl("https://qrservice.example/") + (string)LRPara.SITEID + HttpUtility.UrlEncode("|").ToUpper() + guids;
                     // A null result from CreateQrCode makes Save throw, which is caught and leaves
                     // success false.
                     Bitmap weburlqrCode = CreateQrCode(cusURL, 5, 7, false);
@@ -418,11 +419,11 @@ namespace ObdaNor
                 // Type "0" adds a new code; any other value edits the code with the given guid.
                 if (type == "0")
                 {
-                    geturl = "https://qrservice.example/api/QrCode.ashx?action=addqrcode";
+                    geturl = LRPara.ServerUrl("https://qrservice.example/api/QrCode.ashx?action=addqrcode");
                 }
                 else
                 {
-                    geturl = "https://qrservice.example/api/QrCode.ashx?action=editqrcode";
+                    geturl = LRPara.ServerUrl("https://qrservice.example/api/QrCode.ashx?action=editqrcode");
                 }
                 // Only a freshly generated data URL is uploaded. An image that is already an http
                 // URL is sent as it is.
@@ -436,7 +437,7 @@ namespace ObdaNor
                     {
                         strError = "上传二维码图片失败";
                     }
-                    string hostName = "https://qrservice.example/cimg/";
+                    string hostName = LRPara.ServerUrl("https://qrservice.example/cimg/");
                     qrimg = hostName + modupload.imgurl;
                     // Backslashes from a server-side path are turned into URL slashes.
                     qrimg = qrimg.Replace("\\", "/");
@@ -473,7 +474,7 @@ namespace ObdaNor
                 JObject wobj = new JObject();
                 wobj.Add("guid", args[1]);
                 wobj.Add("siteid", (string)LRPara.SITEID);
-                string geturl = "https://qrservice.example/api/QrCode.ashx?action=delqrcode";
+                string geturl = LRPara.ServerUrl("https://qrservice.example/api/QrCode.ashx?action=delqrcode");
                 string result2 = HttpUtil.SendHttpPost(geturl, wobj.ToString());
                 var webresult = (JObject)JsonConvert.DeserializeObject(result2);
                 if (Convert.ToBoolean(webresult["success"].ToString()))
@@ -525,7 +526,7 @@ namespace ObdaNor
                             {
                                 // Both sides are compared as base64 strings, so the files match
                                 // only when their bytes are identical.
-                                if (ImageConvert.ByteTobase64Str(File.ReadAllBytes(targetPath)) == Convert.ToBase64String(bytes))
+                                if (Convert.ToBase64String(File.ReadAllBytes(targetPath)) == Convert.ToBase64String(bytes))
                                 {
                                     // The Office PowerPoint viewer is tried under Program Files
                                     // and then under the x86 folder; otherwise the file opens with

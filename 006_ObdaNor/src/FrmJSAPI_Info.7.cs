@@ -5,15 +5,14 @@ using System.Linq;
 using System.Timers;
 using System.Windows.Forms;
 using Newtonsoft.Json;
+using ObviNor.Common;
 using Newtonsoft.Json.Linq;
 using NPOI.HPSF;
 using NPOI.HSSF.UserModel;
 using NPOI.POIFS.FileSystem;
-using ObdaNor.App;
 using Timer = System.Timers.Timer;
 using System.Data.SQLite;
 using System.Net.NetworkInformation;
-using Net.HTMLUI.Adapter;
 using System.Threading;
 
 namespace ObdaNor
@@ -37,11 +36,11 @@ namespace ObdaNor
                 oModUploadImgRequest.siteid = (string)(siteid);//標識
                 oModUploadImgRequest.fileex = (string)(fileex);//擴展名
                 oModUploadImgRequest.file = (string)(imgBase64);//圖片的base64字符串
-                postUrl = "https://miniapp.vendor.example/api/MnSettings.ashx?action=upimg";
+                postUrl = LRPara.ServerUrl("https://miniapp.vendor.example/api/MnSettings.ashx?action=upimg");
                 postData = JsonConvert.SerializeObject(oModUploadImgRequest);
                 // The request body is the JSON form of the request object, with the image sent
                 // inline as base64 and not as a file upload.
-                string results = LRHelper.Post(postUrl, postData);
+                string results = HttpUtil.SendHttpPost(postUrl, postData);
                 ModUploadImg OModUploadImg = JsonConvert.DeserializeObject<ModUploadImg>(results);
                 return OModUploadImg;
             }
@@ -62,14 +61,14 @@ namespace ObdaNor
                 // The body is serialized as given, so its property names must match what the
                 // savepara action expects.
                 var input = JsonConvert.SerializeObject(setCompanyInfoRequestBody);
-                string postUrl = "https://miniapp.vendor.example/api/MnSettings.ashx?action=savepara";
-                string postData = LRHelper.Post(postUrl, input);
+                string postUrl = LRPara.ServerUrl("https://miniapp.vendor.example/api/MnSettings.ashx?action=savepara");
+                string postData = HttpUtil.SendHttpPost(postUrl, input);
                 var result = JsonConvert.DeserializeObject<JObject>(postData);
                 return result;
             }
             catch (Exception ex)
             {
-                ("FrmJSAPI_Info_" + nameof(SetParameter) + ex.ToString()).Debuglog();
+                MyDebug.debug("FrmJSAPI_Info_" + nameof(SetParameter) + ex.ToString());
                 // Failures are written to the debug log and reported as null; no partial result is
                 // returned.
                 return null;
@@ -97,7 +96,7 @@ namespace ObdaNor
             }
             catch (Exception ex)
             {
-                ("FrmJSAPI_Info_" + nameof(GetMonth) + ex.ToString()).Debuglog();
+                MyDebug.debug("FrmJSAPI_Info_" + nameof(GetMonth) + ex.ToString());
                 // On failure this returns 0, the same value as two times in the same month.
                 return 0;
             }
@@ -107,7 +106,7 @@ namespace ObdaNor
         private bool GetChatData(DateTime time)
         {
             var isSuccess = false;
-            var chatConfig = (string)LRHelper.SetPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
+            var chatConfig = (string)CommonClass.GetDataPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
             // The window is the calendar month of time, from the 1st of that month to the 1st of
             // the next, with both bounds exclusive. AddMonths rolls the year, so a time in
             // December ends at the 1st of January of the following year.
@@ -128,20 +127,20 @@ namespace ObdaNor
                 oModAsycDataRequest.limit = "200";
 
                 var input = JsonConvert.SerializeObject(oModAsycDataRequest);
-                var postUrl = "https://miniapp.vendor.example/api/MnSettings.ashx?action=csynchischat";
-                string results = LRHelper.Post(postUrl, input);
+                var postUrl = LRPara.ServerUrl("https://miniapp.vendor.example/api/MnSettings.ashx?action=csynchischat");
+                string results = HttpUtil.SendHttpPost(postUrl, input);
                 ModChatDataResult OModResult = JsonConvert.DeserializeObject<ModChatDataResult>(results);
-                if (OModResult == null || (OModResult.retMsg != "no file" || (OModResult != null && OModResult.retMsg == "" &&
+                if (OModResult == null || (OModResult.retMsg == "no file" || (OModResult != null && OModResult.retMsg == "" &&
                       OModResult.List.Count() == 0)))
                 {
                     isSuccess = true;
                     return isSuccess;
                 }
 
-                var chatConfig32 = (string)LRHelper.SetPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
+                var chatConfig32 = (string)CommonClass.GetDataPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
                 foreach (var chat in OModResult.List)
                 {
-                    var iResult = FileConfigHelper.AddValue(chatConfig32, chat);
+                    var iResult = DaoLocalDB.InsertChat(chatConfig32, chat);
                 }
 
                 // This pages by recursion. Each call fetches up to 200 rows after the newest
@@ -153,7 +152,7 @@ namespace ObdaNor
             }
             catch (Exception e)
             {
-                ("FrmJSAPI_Info_" + nameof(GetChatData) + e.ToString()).Debuglog();
+                MyDebug.debug("FrmJSAPI_Info_" + nameof(GetChatData) + e.ToString());
                 isSuccess = false;
             }
 
@@ -168,7 +167,7 @@ namespace ObdaNor
             var isSuccess = false;
             // Visitor messages go to their own store, separate from the chat store used by the
             // other two methods.
-            var MessageConfig = (string) LRHelper.SetPath((string) LRPara.SITEID + @"\BDTiny", "tb_message.config");
+            var MessageConfig = (string) CommonClass.GetDataPath((string) LRPara.SITEID + @"\BDTiny", "tb_message.config");
             string where = "datetime(addtime) >datetime('" + time.ToString("yyyy-MM-01")
                     + "')and datetime(addtime) < datetime('" + time.AddMonths(1).ToString("yyyy-MM-01") + "')";
             string ticks = GetMaxTick("tb_message", MessageConfig, where);
@@ -188,13 +187,13 @@ namespace ObdaNor
                 int appType = 6;
                 var appid = (string)LRPara.SITEID;
                 url = "{0}api/postmsgapi.ashx?apptype={1}&appid={2}&act=synchistory";
-                webSiteUrl = "http://leavingmsg.vendor.example/";
+                webSiteUrl = LRPara.ServerUrl("http://leavingmsg.vendor.example/");
                 url = string.Format(url, webSiteUrl, appType, appid);
                 // The encryption key joins the app type, a fixed key text and the appid, so the
                 // server must build the same key for this appid to read the data.
                 sign = appType.ToString() + "SIGN_KEY_PLACEHOLDER" + appid;
                 var data = LRPoint.EnString(JsonConvert.SerializeObject(oJObject, Newtonsoft.Json.Formatting.None), sign, EnumLrPointKey.NewSwtKey);
-                string results = LRHelper.Post(url, data);
+                string results = HttpUtil.SendHttpPost(url, data);
                 JObject oResult = JObject.Parse(results);
 
                 // Only resultcode "0" stores anything. Any other code skips storage, yet the
@@ -209,22 +208,22 @@ namespace ObdaNor
                         return isSuccess;
                     }
 
-                    var MessageConfig32 = (string) LRHelper.SetPath((string) LRPara.SITEID + @"\BDTiny", "tb_message.config");
+                    var MessageConfig32 = (string) CommonClass.GetDataPath((string) LRPara.SITEID + @"\BDTiny", "tb_message.config");
                     for (int cur = 0; cur < dataList.Count; ++cur)
                     {
                         string id = dataList[cur]["id"].ToString();
-                        var dt = (DataTable)LRSqliteHelper.Get(MessageConfig32, id);
+                        var dt = (DataTable)DaoLocalDB.getMessAge(MessageConfig32, id);
                         // An id already held locally is deleted before being added again, so a
                         // message sent twice replaces its row and is never duplicated.
                         if (dt != null && dt.Rows.Count > 0)
                         {
-                            LRSqliteHelper.Delete(MessageConfig32, id);
+                            DaoLocalDB.delMessAge(MessageConfig32, id);
                         }
 
                         // Every listed field is read with ToString, so a message missing any of
                         // these keys throws, and the whole sync for the month is reported as
                         // failed.
-                        bool isAdd = LRSqliteHelper.AddRow(MessageConfig32, dataList[cur]["id"].ToString(), dataList[cur]["visitorid"].ToString(),
+                        bool isAdd = DaoLocalDB.InsertMessAge(MessageConfig32, dataList[cur]["id"].ToString(), dataList[cur]["visitorid"].ToString(),
                             dataList[cur]["oname"].ToString(), dataList[cur]["appid"].ToString(), dataList[cur]["apptype"].ToString(),
                             dataList[cur]["name"].ToString(), dataList[cur]["phone"].ToString(), dataList[cur]["weixin"].ToString(),
                             dataList[cur]["qq"].ToString(), dataList[cur]["email"].ToString(), dataList[cur]["title"].ToString(),
@@ -244,7 +243,7 @@ namespace ObdaNor
             }
             catch (Exception e)
             {
-                ("FrmJSAPI_Info_" + nameof(GetChatData) + e.ToString()).Debuglog();
+                MyDebug.debug("FrmJSAPI_Info_" + nameof(GetChatData) + e.ToString());
                 isSuccess = false;
             }
 
@@ -259,8 +258,8 @@ namespace ObdaNor
         private bool GetMsgData(DateTime time)
         {
             var isSuccess = false;
-            $"获取消息数据时间：{time.ToString()}".Debuglog();
-            var chatConfig = (string)LRHelper.SetPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
+            MyDebug.debug($"获取消息数据时间：{time.ToString()}");
+            var chatConfig = (string)CommonClass.GetDataPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
             string where = "datetime(createtime) >datetime('" + time.ToString("yyyy-MM-01")
                     + "')and datetime(createtime) < datetime('" + time.AddMonths(1).ToString("yyyy-MM-01") + "')";
             // Messages share the chat store file but are read from table tb_msg, so their resume
@@ -274,27 +273,27 @@ namespace ObdaNor
                 oModAsycDataRequest.month = time.Month.ToString();
                 oModAsycDataRequest.tick = string.IsNullOrEmpty(ticks) ? "0" : ticks;
                 oModAsycDataRequest.limit = "200";
-                "获取消息数据：2".Debuglog();
+                MyDebug.debug("获取消息数据：2");
 
                 var input = JsonConvert.SerializeObject(oModAsycDataRequest);
-                var postUrl = "https://miniapp.vendor.example/api/MnSettings.ashx?action=csynchismsg";
-                string results = LRHelper.Post(postUrl, input);
+                var postUrl = LRPara.ServerUrl("https://miniapp.vendor.example/api/MnSettings.ashx?action=csynchismsg");
+                string results = HttpUtil.SendHttpPost(postUrl, input);
                 ModMsgDataResult OModResult = JsonConvert.DeserializeObject<ModMsgDataResult>(results);
-                "获取消息数据：3".Debuglog();
+                MyDebug.debug("获取消息数据：3");
               
-                if (OModResult == null || (OModResult.retMsg != "no file" || (OModResult != null && OModResult.retMsg == "" &&
+                if (OModResult == null || (OModResult.retMsg == "no file" || (OModResult != null && OModResult.retMsg == "" &&
                       OModResult.List.Count() == 0)))
                 {
                     isSuccess = true;
                     return isSuccess;
                 }
-                "获取消息数据：4".Debuglog();
-                var chatConfig32 = (string)LRHelper.SetPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
+                MyDebug.debug("获取消息数据：4");
+                var chatConfig32 = (string)CommonClass.GetDataPath((string)LRPara.SITEID + @"\BDTiny", "baiduapp.config");
                 foreach (var chat in OModResult.List)
                 {
-                    var iResult = FileConfigHelper.AddValue(chatConfig32, chat);
+                    var iResult = DaoLocalDB.InsertMsg(chatConfig32, chat);
                 }
-                $"再次获取消息时间：{time.ToString()}".Debuglog();
+                MyDebug.debug($"再次获取消息时间：{time.ToString()}");
                 // This recurses to fetch the next page of up to 200 messages past the newest
                 // stored tick. Success is set only after every deeper page has returned.
                 GetMsgData(time);
@@ -302,7 +301,7 @@ namespace ObdaNor
             }
             catch (Exception ex)
             {
-                $"FrmJSAPI_Info_GetMsgData：{ex.GetType()}  :{ex.Message}".Debuglog();
+                MyDebug.debug($"FrmJSAPI_Info_GetMsgData：{ex.GetType()}  :{ex.Message}");
                 isSuccess = false;
             }
 

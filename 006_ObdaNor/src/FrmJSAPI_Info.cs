@@ -8,6 +8,7 @@ namespace ObdaNor
     using System.Data.SQLite;
     using System.IO;
     using System.Runtime.CompilerServices;
+using ObviNor.Common;
 
     internal partial class FrmJSAPI_Info
     {

@@ -1,6 +1,5 @@
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +10,7 @@ using Newtonsoft.Json.Linq;
 using System.ComponentModel;
 
 using ObdaNor.Model;
-using ObdaNor.Common;
+using ObviNor.Common;
 namespace ObdaNor
 {
     /// <summary>

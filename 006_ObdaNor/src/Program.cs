@@ -1,45 +1,16 @@
 using System;
 using System.Windows.Forms;
-using ObdaNor.recordfunc;
 using ObdaNor;
-using ObdaNor.DataType;
-using ObdaNor.Common;
-using ObdaNor.Dao;
 using ObdaNor.BusinessLogic;
-using ObdaNor.Visitor;
 using System.Net.Sockets;
-using ObdaNor.curCode;
 using System.Web;
 using Newtonsoft.Json.Linq;
-using PinYinAll;
-using ObdaNor.HttpRequestDll;
-using ObdaNor.Audio;
 using System.Security.Cryptography;
-using ObdaNor.MessageDataModule;
-using ObdaNor.Common.Security;
-using ObdaNor.Common.LogExpandInclude;
-using ObdaNor.Common.LocalMsgNotify;
-using ObdaNor.InterFaceInclude.WeiXin;
-using ObdaNor.Common.NetWork;
-using ObdaNor.Common.MonsterTalk;
-using SynViewMonsterTalk = ObdaNor.SynchronizeDataModule.SynchronizeView.MonsterTalk;
-using ObdaNor.MessageModule;
-using Gma.System.MouseKeyHook;
-using DXCApiClient.Entity;
-using DXCApiClient;
 using System.Data.Common;
-using ObdaNor.Common.FastConfig;
-using ObdaNor.Common.UserMessage;
-using ObdaNor.Common.Config;
 using QRCoder;
-using ObdaNor.HttpRequestDll.Model;
 using Net.HtmlUI;
-using ObdaNor.Common.Thread;
-using Callback = ObdaNor.Common.UserMessage.Callback;
-using ObdaNor.VisitorArchivesModule;
-using ObdaNor.Dao.Model;
-using ObdaNor.Models;
 using System.Runtime.CompilerServices;
+using ObviNor.Common;
 
 namespace ObdaNor
 {
@@ -64,7 +35,7 @@ namespace ObdaNor
             }
 
             //初始化客户端启动需要的数据
-            ObdaNor.Common.PublicData.Instance.InitData = new Model.FastAppInitData();
+            PublicData.Instance.InitData = new Model.FastAppInitData();
 
             //判断登录数据
             try
@@ -145,6 +116,7 @@ namespace ObdaNor
                             // Not opened beats expired, and expired beats non-admin. Example: a
                             // non-admin on an expired site ends with the expiry message.
                             int _isadmin = Convert.ToInt32(oResult["isadmin"].ToString());   //百度管理员标记
+                            LRPara.ISADMIN = _isadmin.ToString();
                             int _isOpen = Convert.ToInt32(_objswtFunctionAuth["isopen"].ToString());   //是否服务器开通了百度小程序
 
                             //授权费用到期时间

@@ -20,13 +20,13 @@ namespace ObdaNor
         }
 
         //当前客户端进程名
-        public static object CurrentAppid;
+        public static string CurrentAppid;
 
         //程序进程名称
-        public static object ProcessName;
+        public static string ProcessName;
 
         //是否允许查看历史数据
-        public static object strLookHisAuth;
+        public static string strLookHisAuth;
 
     }
 }

@@ -1,13 +1,9 @@
-using ObdaNor.Common;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using Newtonsoft.Json;
 
 
-using DXCApiClient.Entity;
-using ObdaNor.Dao;
-using ObdaNor.VisitorArchivesModule;
 
 using ObdaNor.BusinessLogic;
 

@@ -14,6 +14,7 @@ using Newtonsoft.Json.Converters;
 
 
 using System.Runtime.CompilerServices;
+using ObviNor.Common;
 namespace ObdaNor
 {
     partial class FrmJSAPI_Info
@@ -40,7 +41,7 @@ namespace ObdaNor
                 // server sends records from the start.
                 query.maxarchivetick = (maxarchivetick == "" ? "0" : maxarchivetick);
                 query.pagesize = "200";
-                string jsonArchive = HttpUtil.SendHttpPost("https://miniapp.example/api/MnSettings.ashx?action=csyncdoc", JsonConvert.SerializeObject(query));
+                string jsonArchive = HttpUtil.SendHttpPost(LRPara.ServerUrl("https://miniapp.example/api/MnSettings.ashx?action=csyncdoc"), JsonConvert.SerializeObject(query));
                 ModArchiveRequest returnData = JsonConvert.DeserializeObject<ModArchiveRequest>(jsonArchive);
                 // An empty list or the "no file" error means nothing newer than maxarchivetick
                 // exists and counts as a finished sync. If returnData is null, the right operand
@@ -58,14 +59,14 @@ namespace ObdaNor
                     // The path is the same file as archivepath. Each record is checked by cid so
                     // that a repeated record updates its row instead of adding a duplicate.
                     string itempath = CommonClass.GetDataPath(LRPara.SITEID + "\\BDTiny", "tb_clients.config");
-                    DataTable dtClient = QueryClientArchive(itempath, item.cid);
+                    DataTable dtClient = DaoLocalDB.Get(itempath, item.cid);
                     if (dtClient.Rows.Count == 0)
                     {
-                        ret = gqtbInSida(itempath, item);
+                        ret = DaoLocalDB.Insert(itempath, item);
                     }
                     else
                     {
-                        ret = UpdateInSida(itempath, item);
+                        ret = DaoLocalDB.UpdateDocForid(itempath, item);
                     }
                     // Stop at the first row that fails to be written. Rows already written stay,
                     // and their ticks raise the maximum, so the next sync resumes after the last
@@ -85,7 +86,7 @@ namespace ObdaNor
             }
             catch (Exception ex)
             {
-                CommonClass.CreateLog("FrmJSAPI_Info_GetArchiveData" + ex.ToString());
+                MyDebug.debug("FrmJSAPI_Info_GetArchiveData" + ex.ToString());
                 ret = false;
                 return ret;
             }
@@ -103,12 +104,12 @@ namespace ObdaNor
         public string GetMaxTick(string tableName, string filepath, string tj)
         {
 
-            SysCls.log("FrmJSAPI_Info-GetMaxTick方法");
+            MyDebug.debug("FrmJSAPI_Info-GetMaxTick方法");
             try
             {
                 string result = string.Empty;
 
-                object objmaxtick = CommonClass.GetMaxTick(filepath, tableName, tj);
+                object objmaxtick = DaoInitDB.GetQuery(filepath, tableName, tj);
 
                 // A null result from CommonClass.GetMaxTick throws here and falls into the catch,
                 // which returns "", the same value callers treat as "start from zero".
@@ -116,13 +117,13 @@ namespace ObdaNor
             }
             catch (Exception ex)
             {
-                CommonClass.CreateLog("FrmJSAPI_Info_GetMaxTick" + ex.ToString());
+                MyDebug.debug("FrmJSAPI_Info_GetMaxTick" + ex.ToString());
 
                 return "";
             }
             finally
             {
-                SysCls.log("FrmJSAPI_Info-GetMaxTick---finally");
+                MyDebug.debug("FrmJSAPI_Info-GetMaxTick---finally");
             }
 
 
@@ -137,7 +138,7 @@ namespace ObdaNor
             bool reval = true;
             try
             {
-                string url = "https://miniapp.example/api/Client.ashx?action=updoc";
+                string url = LRPara.ServerUrl("https://miniapp.example/api/Client.ashx?action=updoc");
                 JObject jsond = new JObject();
                 jsond["siteid"] = Convert.ToString(LRPara.SITEID);
                 jsond["cid"] = Convert.ToString(cid);
@@ -411,7 +412,7 @@ namespace ObdaNor
                 // must leave both out.
                 jsdataback.Add("siteid", LRPara.SITEID);
                 jsdataback.Add("username", LRPara.USERID);
-                string strurl = "https://miniapp.example/api/ReturnVisit.ashx?action=batchpushservice";
+                string strurl = LRPara.ServerUrl("https://miniapp.example/api/ReturnVisit.ashx?action=batchpushservice");
                 string strconent = HttpUtil.SendHttpPost(strurl, jsdataback.ToString());
                 // An empty response is treated as a timeout. That exception, like any other, is
                 // swallowed, so the caller only sees success false and the server error text is
@@ -451,12 +452,12 @@ namespace ObdaNor
             {
                 // The returned int is sent back to the page unchanged as text. It stays 0 if the
                 // download throws.
-                i = CommonClass.HttpDownloadFile("https://miniapp.example/MiniAppSDK.rar", DownLoadFileUrl +
+                i = HttpUtil.DownFriendFile(LRPara.ServerUrl("https://miniapp.example/MiniAppSDK.rar"), DownLoadFileUrl +
                    @"\MiniAppSDK.rar");
             }
             catch (Exception ex)
             {
-                CommonClass.CreateLog("下载SDK失败：" + ex.Message);
+                MyDebug.debug("下载SDK失败：" + ex.Message);
 
             }
             jsonfinial.Add("action", "DownLoadSDKResult");
@@ -487,12 +488,12 @@ namespace ObdaNor
                 pm.msgtext = JsonConvert.SerializeObject(jsondataresult);
                 // sendid is the timestamp from GetTimeStamp, passed through Convert.ToInt64 so
                 // that a fractional or padded value fails here and is logged, not sent.
-                pm.sendid = Convert.ToInt64(GetTimeStamp()).ToString();
-                SendProcessMessage(pm);
+                pm.sendid = Convert.ToInt64((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString();
+                SendProcessMessage.Send(pm);
             }
             catch (Exception ex)
             {
-                CommonClass.CreateLog("ObdaNor-frmMain:" + ex.ToString());
+                MyDebug.debug("ObdaNor-frmMain:" + ex.ToString());
             }
         }
 
@@ -515,7 +516,7 @@ namespace ObdaNor
                 // siteid is added to the page's query. If the page already sent a siteid,
                 // JObject.Add throws and the query fails.
                 jsdataback.Add("siteid", LRPara.SITEID);
-                string strurl = "https://miniapp.example/api/ReturnVisit.ashx?action=query";
+                string strurl = LRPara.ServerUrl("https://miniapp.example/api/ReturnVisit.ashx?action=query");
 
                 string strconent = HttpUtil.SendHttpPost(strurl, jsdataback.ToString());
                 if (strconent.Length == 0)
@@ -550,7 +551,6 @@ namespace ObdaNor
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FrmJSAPI_Info()
         {
-            InitializeComponent();
         }
     }
 }

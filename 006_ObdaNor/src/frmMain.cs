@@ -5,19 +5,14 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Web;
 using Chromium;
-using Chromium.Event;
-using Chromium.WebBrowser;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ObdaNor.Common;
 using ObdaNor.Model;
 using ObdaNor.BusinessLogic;
 using Net.HtmlUI;
-using Net.HtmlUI.MinUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser.Event;
+using ObviNor.Common;
 
 namespace ObdaNor
 {
@@ -198,7 +193,7 @@ namespace ObdaNor
         {
             if (m.Msg == 74)
             {
-                COPYDATASTRUCT cdata = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                ImportFromDLL.COPYDATASTRUCT cdata = (ImportFromDLL.COPYDATASTRUCT)m.GetLParam(typeof(ImportFromDLL.COPYDATASTRUCT));
                 try
                 {
                     JObject objcdata = JObject.Parse(HttpUtility.UrlDecode(LRPoint.DeString(cdata.lpData, "EllaTec", EnumLrPointKey.OldSwtKey)));
@@ -293,7 +288,6 @@ namespace ObdaNor
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(696, 408);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(2, 2, 2, 2);
             this.MinimumSize = new System.Drawing.Size(712, 446);
             this.Name = "frmMain";

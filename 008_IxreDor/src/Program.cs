@@ -2,7 +2,7 @@ using IxreDor.BusinessLogic;
 using IxreDor.Common;
 using IxreDor.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore.Event;
+using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

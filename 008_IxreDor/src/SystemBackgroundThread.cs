@@ -1072,13 +1072,13 @@ public class SystemBackgroundThread
                 case "SetWeixinExcelMessage":
                     FrmMain.Chromium.ExecuteJavascript("hideLoading();");
                     var SetWeixinExcelMessageInfo = IxreDor.BusinessLogic.GetChatBLL.SetExcelMessageServer(taskItem.Para, taskItem.Para1);
-                    // The result string is compared with the exact literals "ture" and "false".
-                    // Any other value shows no toast at all.
-                    if (SetWeixinExcelMessageInfo == "ture")
+                    // The result string is compared with the words SetExcelMessageServer returns,
+                    // "成功" and "失败"; any other value ("已锁定") shows no toast at all.
+                    if (SetWeixinExcelMessageInfo == "成功")
                     {
                         FrmMain.Chromium.Browser.GetFrame("main").ExecuteJavaScript("TsSendSuccess(" + Newtonsoft.Json.JsonConvert.SerializeObject("导出成功,请到C:\\WeixinCrm_ExportFile目录下查看,文件名称:客户管理列表报表") + ");");
                     }
-                    else if (SetWeixinExcelMessageInfo == "false")
+                    else if (SetWeixinExcelMessageInfo == "失败")
                     {
                         FrmMain.Chromium.Browser.GetFrame("main").ExecuteJavaScript("TsSendSuccess(" + Newtonsoft.Json.JsonConvert.SerializeObject("导出失败") + ");");
                     }
@@ -1087,11 +1087,11 @@ public class SystemBackgroundThread
                 case "SetWeixinExcelGaoMessage":
                     FrmMain.Chromium.ExecuteJavascript("hideLoading();");
                     var SetWeixinExcelGaoMessageInfo = IxreDor.BusinessLogic.GetChatBLL.SetExcelGaoMessageServer(taskItem.Para, taskItem.Para1);
-                    if (SetWeixinExcelGaoMessageInfo == "ture")
+                    if (SetWeixinExcelGaoMessageInfo == "OK")
                     {
                         FrmMain.Chromium.Browser.GetFrame("main").ExecuteJavaScript("TsSendSuccess(" + Newtonsoft.Json.JsonConvert.SerializeObject("导出成功,请到C:\\WeixinCrm_ExportFile目录下查看,文件名称:客户管理列表报表") + ");");
                     }
-                    else if (SetWeixinExcelGaoMessageInfo == "false")
+                    else if (SetWeixinExcelGaoMessageInfo == "Error")
                     {
                         FrmMain.Chromium.Browser.GetFrame("main").ExecuteJavaScript("TsSendSuccess(" + Newtonsoft.Json.JsonConvert.SerializeObject("导出失败") + ");");
                     }

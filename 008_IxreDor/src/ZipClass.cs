@@ -1,6 +1,5 @@
 using System.Data;
 using System.IO;
-using C1.C1Zip;
 
 namespace IxreDor
 {

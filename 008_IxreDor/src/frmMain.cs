@@ -5,7 +5,6 @@ using Chromium;
 using Chromium.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
 using Net.HtmlUI;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -29,8 +28,8 @@ namespace IxreDor
         /// </summary>
         private void GetAuthMaxTime(object sender, CfrV8HandlerExecuteEventArgs e)
         {
-            t<string, string> t = new t<string, string>(PublicData.Instance.InitData.WebSiteID, "Set_GetAuthMaxTime");
-            string ss = JsonConvert.SerializeObject(t);
+            t<string, string> tp = new t<string, string>(PublicData.Instance.InitData.WebSiteID, "Set_GetAuthMaxTime");
+            string ss = JsonConvert.SerializeObject(tp);
             string url = PublicData.Instance.InitData.QuickApp_Server_URL + "ECLRAPI/api/Admin/Set_GetAuthMaxTime";
             string responseData = HttpUtil.SendHttpPost(url, ss);
             JObject otemp = JObject.Parse(responseData);
@@ -192,7 +191,7 @@ namespace IxreDor
             /*初始化域名*/
             AsycDataBLL.GetBratatoDoMainUrl();
             string resultUrls = DaoRobot.GetRobotAuth();
-            var com = JObject.Parse(resultUrls)["result"].ToString();
+            var com = JObject.Parse(resultUrls)["isRobot"].ToString();
             if (com == "False")
             {
                 PublicClass.robotid = "1234";

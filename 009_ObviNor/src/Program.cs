@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using ObviNor.Common;
 using Chromium;
-using Chromium.Event;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

@@ -5,7 +5,6 @@ using Chromium;
 using Chromium.Remote.Event;
 using System.Drawing;
 using System.Collections.Generic;
-using Chromium.Event;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using ObviNor.Model;
@@ -18,7 +17,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using System.Linq;
-using C1.C1Zip;
 
 namespace ObviNor
 {

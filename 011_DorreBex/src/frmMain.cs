@@ -11,7 +11,6 @@ using DorreBex.Code;
 using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Chromium.Event;
-using Net.HtmlUI.Util;
 using Newtonsoft.Json.Serialization;
 using System.Diagnostics;
 using System.Timers;
@@ -21,7 +20,17 @@ namespace DorreBex
 {
     public partial class frmMain : HtmlUIForm
     {
-
+        /// <summary>
+        /// The page objects (no page name stands in the code, so no address is loaded), then the QR-code poll.
+        /// </summary>
+        public frmMain()
+        {
+            InitializeComponent();
+            GlobalObject.Add("CefAsyncHome", new CefAsyncHome(this));
+            GlobalObject.AddFunction("MinWindow").Execute += MinWindow_Execute;
+            GlobalObject.AddFunction("MaxWindow").Execute += MaxWindow_Execute;
+            TaskPool.Init(this);
+        }
 
         private void HtmlUIForm_ShowingContextMenu(object sender, CfxOnBeforeContextMenuEventArgs e)
         {

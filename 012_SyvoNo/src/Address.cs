@@ -25,7 +25,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                SQLiteConnection sConnection = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(path));
+                SQLiteConnection sConnection = new SQLiteConnection("Data Source=" + path);
                 try
                 {
                     sConnection.Open();
@@ -108,7 +108,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                SQLiteConnection sConnection = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(path));
+                SQLiteConnection sConnection = new SQLiteConnection("Data Source=" + path);
                 try
                 {
                     sConnection.Open();
@@ -279,7 +279,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                SQLiteConnection sConnection = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(path));
+                SQLiteConnection sConnection = new SQLiteConnection("Data Source=" + path);
                 try
                 {
                     sConnection.Open();
@@ -379,7 +379,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                SQLiteConnection sConnection = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(path));
+                SQLiteConnection sConnection = new SQLiteConnection("Data Source=" + path);
                 try
                 {
                     sConnection.Open();
@@ -470,7 +470,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                SQLiteConnection sConnection = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(path));
+                SQLiteConnection sConnection = new SQLiteConnection("Data Source=" + path);
                 try
                 {
                     sConnection.Open();
@@ -522,7 +522,7 @@ namespace SyvoNo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static string GetFile(bool createfile)
+        internal static string GetFile(bool createfile)
         {
             try
             {
@@ -585,7 +585,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                SQLiteConnection sConnection = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(path));
+                SQLiteConnection sConnection = new SQLiteConnection("Data Source=" + path);
                 try
                 {
                     sConnection.Open();

@@ -4,12 +4,10 @@ using System.Management;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using System.Data.OleDb;
-using LRTool;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Data.SQLite;
 using Newtonsoft.Json;
-using LRWarehouse;
 
 namespace SyvoNo
 {
@@ -143,6 +141,40 @@ namespace SyvoNo
                 result = a;
             }
             return result;
+        }
+            /// <summary>
+        /// Reads rows of a table of the site's local IP file (the one Address keeps): SELECT columns FROM table
+        /// WHERE the conditions (joined by AND) and the order text; null when the query fails.
+        /// </summary>
+        public static System.Data.DataSet SqlSelectAll(System.Collections.Generic.List<string> args, string columns, string[] where, string order, string table)
+        {
+            try
+            {
+                string path = Address.GetFile(false);
+                if (path == null) return null;
+                string sql = "SELECT " + columns + " FROM " + table + (where.Length > 0 ? " WHERE " + string.Join(" AND ", where) : "") + " " + order;
+                var ds = new System.Data.DataSet();
+                using (var db = new SQLiteConnection("Data Source=" + path))
+                    new SQLiteDataAdapter(sql, db).Fill(ds);
+                return ds;
+            }
+            catch (Exception ex)
+            {
+                MyDeBug.debug("CommonClass-SqlSelectAll:" + ex.Message);
+                return null;
+            }
+        }
+
+        /// <summary>Writes a table as CSV (a header line of column names, then one line a row, fields quoted).</summary>
+        public static void WriteRecord2Csv(System.Data.DataTable table, string file)
+        {
+            var sb = new System.Text.StringBuilder();
+            Func<object, string> q = v => "\"" + Convert.ToString(v).Replace("\"", "\"\"") + "\"";
+            var cols = new System.Collections.Generic.List<string>();
+            foreach (System.Data.DataColumn c in table.Columns) cols.Add(q(c.ColumnName));
+            sb.AppendLine(string.Join(",", cols));
+            foreach (System.Data.DataRow r in table.Rows) sb.AppendLine(string.Join(",", Array.ConvertAll(r.ItemArray, v => q(v))));
+            System.IO.File.WriteAllText(file, sb.ToString(), System.Text.Encoding.UTF8);
         }
     }
 }

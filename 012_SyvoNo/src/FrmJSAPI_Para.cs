@@ -1,3 +1,4 @@
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 using Newtonsoft.Json.Linq;
 using System;
 using Newtonsoft.Json;
@@ -218,7 +219,7 @@ namespace SyvoNo
                         // returns from the lambda with resStr still false.
                         if (string.IsNullOrEmpty(foldPath))
                             return;
-                        DataTable dt = NPOIHelper.Import_Ext(foldPath);
+                        DataTable dt = NPOIHelper.ImportNew(foldPath);
                         if (dt != null && dt.Rows.Count > 0)
                         {
                             foreach (DataRow row in dt.Rows)
@@ -368,9 +369,7 @@ namespace SyvoNo
         {
             try
             {
-                // The fields are typed object and cast back here. A missing value set by
-                // ParaWXBindRequest makes the cast fail, and that is logged.
-                frmWXBind fw = new frmWXBind((string)number, (string)LRPara.ACCOUNTSN, ((frmMain)frm));
+                WeChatBindFrm fw = new WeChatBindFrm();
                 fw.Show();
             }
             catch (Exception ex)

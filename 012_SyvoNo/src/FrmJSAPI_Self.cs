@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,7 +33,7 @@ namespace SyvoNo
             {
                 string newPwd = args[1];
 
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 hh.PostMode = 1;
                 hh.KeepAlive = true;
                 // SITEID is sent without its first three characters. Every server call in this
@@ -99,7 +100,7 @@ namespace SyvoNo
                 ht.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_friendname_ja", "");
                 ht.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_friendname_kr", "");
 
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 // PostMode 2 is used for the setting load and save calls. The password change
                 // above uses mode 1.
                 hh.PostMode = 2;
@@ -188,7 +189,7 @@ namespace SyvoNo
                 ht2.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_friendname_en", j["en"].ToString());
                 ht2.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_friendname_ja", j["ja"].ToString());
                 ht2.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_friendname_kr", j["kr"].ToString());
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 hh.PostMode = 2;
                 hh.KeepAlive = true;
                 hh.AddPostKey("sn", LRPara.SN);
@@ -270,7 +271,7 @@ namespace SyvoNo
                 ht.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_autoanswer_m_ja", "");
                 ht.Add("opm_" + HttpUtility.UrlEncode(LRPara.USERID) + "_autoanswer_m_kr", "");
 
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 hh.PostMode = 2;
                 hh.KeepAlive = true;
                 hh.AddPostKey("sn", LRPara.SN);
@@ -353,7 +354,7 @@ namespace SyvoNo
             JObject all = new JObject();
             try
             {
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 hh.PostMode = 2;
                 hh.KeepAlive = true;
                 hh.AddPostKey("sn", LRPara.SN);
@@ -966,7 +967,7 @@ namespace SyvoNo
             string s = "";
             try
             {
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 hh.PostMode = 2;
                 hh.KeepAlive = true;
                 hh.AddPostKey("RESET", "");
@@ -1049,7 +1050,7 @@ namespace SyvoNo
             StreamReader sr = null;
             try
             {
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
                 hh.PostMode = 2;
                 hh.KeepAlive = true;
                 hh.AddPostKey("RESET", "");

@@ -1,3 +1,4 @@
+using ObdaNor;
 using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

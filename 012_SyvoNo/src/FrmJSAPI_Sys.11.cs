@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json.Linq;
-using LrServer.MODULE;
 using System.Collections.Generic;
 namespace SyvoNo
 {

@@ -1,3 +1,4 @@
+using ObdaNor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,13 +7,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data;
 using System.Diagnostics;
-using INIHelper;
 using Microsoft.Win32;
-using Ivony.Html;
-using AppLog;
 using System.Drawing.Imaging;
-using YHCommon;
-using ICE;
 using System.Runtime.CompilerServices;
 namespace SyvoNo
 {
@@ -159,7 +155,7 @@ namespace SyvoNo
                         continue;
                     }
                     //易爱淘宝贝
-                    else if (string.Compare("51", temp1[0]) == 0 && (!LRPara.ISYIAITAOUSER || (string)LRPara.LNG != "cn"))
+                    else if (string.Compare("51", temp1[0]) == 0 && (!LRPara.ISBRILADORUSER || (string)LRPara.LNG != "cn"))
                     {
                         if (havepurview == 1)
                             jObj1.Remove(temp1[1]);

@@ -1,13 +1,12 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Management;
-using LRWarini.Hook;
 using System.Windows.Forms;
 using System.Data;
 using System.IO;
 using Net.HtmlUI;
-using Net.HtmlUI.Bindings;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
@@ -239,7 +238,7 @@ namespace SyvoNo
             if (LRPara.SITEID != "") siteid = LRPara.SITEID.Remove(0, 3);
             System.IO.StreamReader sr = null;
             OperatorsDS_Ext operatorsDSEXT = new OperatorsDS_Ext();
-            Type t = typeof(LRWarini.operatorkind);
+            Type t = typeof(operatorkind);
             JObject by = new JObject();
             try
             {
@@ -263,7 +262,7 @@ namespace SyvoNo
                         act23 = false;
                     }
                 }
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", LRPara.SN);
@@ -509,7 +508,7 @@ namespace SyvoNo
                 //压缩到gs中
                 ZipClass.CompressStream(msx, gs);
 
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", LRPara.SN);
@@ -560,7 +559,7 @@ namespace SyvoNo
             System.IO.StreamReader sr = null;
             try
             {
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", LRPara.SN);
@@ -680,7 +679,7 @@ namespace SyvoNo
                     // parts, so the trailing empty part is tolerated.
                     consumekeywords_share = consumekeywords_share.Substring(0, consumekeywords_share.Length - 1);
                 }
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", LRPara.SN);

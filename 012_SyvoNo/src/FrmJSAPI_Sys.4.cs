@@ -1,3 +1,6 @@
+using HistoryRecord.Common.Http;
+using NPOIHelper = ObviNor.Common.NPOIHelper;
+using ObdaNor;
 namespace SyvoNo
 {
     using Newtonsoft.Json;
@@ -44,8 +47,8 @@ namespace SyvoNo
                         string tipStr = "";
                         power_operInsertResult ins_result = new power_operInsertResult();
                         SortedList<string, string> sl = new SortedList<string, string>();
-                        poiHelper = NPOIHelper.CreateNPOIHelper();
-                        DataTable dt = poiHelper.ReadFirstSheet(foldPath);
+                        poiHelper = new NPOIHelper();
+                        DataTable dt = NPOIHelper.Import(foldPath);
                         List<string> hl = new List<string>();
                         // hl holds the texts of the first table row and is used as the header.
                         // Later lookups go by the position of a text in it.
@@ -244,7 +247,7 @@ namespace SyvoNo
                             sb_html.Append(";");
                             sb_html.Append(" $(\".wizardimport .ios-switch .ios-switch-text .ios-switch-txt\").text('保存' + \"(\" + okcount + \") \"); } ");
                             sb_html.Append("</script>");
-                            LTools.InvokeScript(fm.MyHtmlUI, sb_html.ToString());
+                            LTools.InvokeScript(fm, sb_html.ToString());
                         }
                         // Set only when a file was chosen and the import got this far. Every early
                         // return inside leaves it false.
@@ -360,10 +363,10 @@ namespace SyvoNo
                     // 1: begin 15 January and end 10 March fetch 1 January, 1 February and 1
                     // March.
                     strTime = new DateTime(strTime.Year, strTime.Month, 1);
-                    HttpHandler http = null;
+                    wwHttp http = null;
                     if (http == null)
                     {
-                        http = new HttpHandler();
+                        http = new wwHttp();
                         http.Timeout = 180;
                         http.PostMode = 2;
                         http.KeepAlive = true;
@@ -721,7 +724,7 @@ namespace SyvoNo
             string sitetemp = "opm_operatorinvitecount_share";
             try
             {
-                HttpHandler Http = new HttpHandler();
+                wwHttp Http = new wwHttp();
                 Http.PostMode = 2;
                 Http.KeepAlive = true;
                 Http.AddPostKey("sn", LRPara.SN);
@@ -953,7 +956,7 @@ namespace SyvoNo
                 }
                 // The trailing comma is removed. An empty invitcount object saves an empty string.
                 string nvqi = sb.ToString().TrimEnd(',');
-                HttpHandler Http = new HttpHandler();
+                wwHttp Http = new wwHttp();
                 Http.PostMode = 2;
                 Http.KeepAlive = true;
                 Http.AddPostKey("sn", LRPara.SN);

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +35,7 @@ namespace SyvoNo
             string tempskey = "opm_operatormanualreceiverobotcount_share";
             try
             {
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", LRPara.SN);
@@ -195,7 +196,7 @@ namespace SyvoNo
                 string te_str = strb.ToString().TrimEnd(',');
 
 
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", LRPara.SN);
@@ -375,7 +376,7 @@ namespace SyvoNo
                             {
                                 SaveFileDialog dialog = new SaveFileDialog();
                                 dialog.Filter = "excel files (*.csv)|*.csv";
-                                string fileName = LRPara.SITENAME + Resources.CommonConfigAddress + "-" + DateTime.Now.ToString("yyyy-MM-dd");
+                                string fileName = LRPara.SITEID + Resources.CommonConfigAddress + "-" + DateTime.Now.ToString("yyyy-MM-dd");
                                 // Punctuation, brackets, dashes and spaces are removed from the
                                 // file name, including the dash placed before the date. For
                                 // example "Site-2024-01-05" becomes "Site20240105".

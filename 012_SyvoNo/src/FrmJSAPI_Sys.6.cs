@@ -1,6 +1,7 @@
+using HistoryRecord.Common.Http;
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SQLiteDBnetFrame.DB;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,29 +45,29 @@ namespace SyvoNo
                     int recordCount = 0;
                     ja = Address.SearchData(0, 0, ref recordCount, "", " ORDER BY lng DESC ");
                     NPOIHelper excel = new NPOIHelper();
-                    excel.CreateFile(filename);
+                    excel.SaveFile = filename;
                     int count = 0;
                     string[] collumName = new string[] { "ip3", "ip4", "ipfrom1", "ipfrom2", "lng", "oname", "oip", "oipfrom" };
                     for (int i = 0; i < collumName.Length; i++)
                     {
-                        excel.Write("sheet1", 0, i, collumName[i].Replace("3", "1").Replace("4", "2"));
+                        excel.WriteToCell("sheet1", 0, i, collumName[i].Replace("3", "1").Replace("4", "2"));
                     }
-                    excel.SetColumnWidth("sheet1", 15);
+                    excel.SetDefaultColumnWidth("sheet1", 15);
                     foreach (JToken jt in ja)
                     {
-                        excel.Write("sheet1", count + 1, 0, jt["ip3"].ToString());
-                        excel.Write("sheet1", count + 1, 1, jt["ip4"].ToString());
-                        excel.Write("sheet1", count + 1, 2, jt["ipfrom1"].ToString());
-                        excel.Write("sheet1", count + 1, 3, jt["ipfrom2"].ToString());
-                        excel.Write("sheet1", count + 1, 4, jt["lng"].ToString());
-                        excel.Write("sheet1", count + 1, 5, jt["oname"].ToString());
-                        excel.Write("sheet1", count + 1, 6, jt["oip"].ToString());
-                        excel.Write("sheet1", count + 1, 7, jt["oipfrom"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 0, jt["ip3"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 1, jt["ip4"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 2, jt["ipfrom1"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 3, jt["ipfrom2"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 4, jt["lng"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 5, jt["oname"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 6, jt["oip"].ToString());
+                        excel.WriteToCell("sheet1", count + 1, 7, jt["oipfrom"].ToString());
                         count++;
                     }
                     try
                     {
-                        excel.Save();
+                        excel.SaveAsFile();
                         jo.Add("success", true);
                     }
                     catch (Exception ex)
@@ -76,8 +77,8 @@ namespace SyvoNo
                     }
                     return jo;
                 }
-                HttpHandler lRNetWorkHandler = null;
-                lRNetWorkHandler = new HttpHandler();
+                wwHttp lRNetWorkHandler = null;
+                lRNetWorkHandler = new wwHttp();
                 lRNetWorkHandler.PostMode = 2;
                 lRNetWorkHandler.KeepAlive = true;
                 int j = 0;
@@ -91,7 +92,7 @@ namespace SyvoNo
                     lRNetWorkHandler.AddPostKey("act", type);
                     if (type.Equals("load"))
                     {
-                        long ltick = CommonClass.GetABSTick();
+                        long ltick = Address.GetMaxTicks();
                         lRNetWorkHandler.AddPostKey("tick", ltick.ToString());
                     }
                     else if (type.Equals("add"))
@@ -108,8 +109,8 @@ namespace SyvoNo
                         sw.Write(text);
                         sw.Flush();
                         MemoryStream o = new MemoryStream();
-                        CommonClass.CompressStream(ms, o);
-                        lRNetWorkHandler.AddPostFile("ww", o);
+                        ZipClass.CompressStream(ms, o);
+                        lRNetWorkHandler.AddPostZipFile("ww", o);
                     }
                     else if (type.Equals("edit"))
                     {
@@ -127,8 +128,8 @@ namespace SyvoNo
                         sw.Write(text);
                         sw.Flush();
                         MemoryStream o = new MemoryStream();
-                        CommonClass.CompressStream(ms, o);
-                        lRNetWorkHandler.AddPostFile("ww", o);
+                        ZipClass.CompressStream(ms, o);
+                        lRNetWorkHandler.AddPostZipFile("ww", o);
                     }
                     else if (type.Equals("del"))
                     {
@@ -175,7 +176,7 @@ namespace SyvoNo
                         }
                         int status = Convert.ToInt32(r);
                         long id = Convert.ToInt64(headers["t"]);
-                        if (Address.Add(status, jn[0].ToString(), jn[1].ToString(), jn[2].ToString(), jn[3].ToString(), id, jn[4].ToString(), LRPara.USERID))
+                        if (Address.AddRecord(status, jn[0].ToString(), jn[1].ToString(), jn[2].ToString(), jn[3].ToString(), id, jn[4].ToString(), LRPara.USERID))
                         {
                             jo.Add("success", true);
                         }
@@ -208,7 +209,7 @@ namespace SyvoNo
                             string oname = jn[4].ToString();
                             int statusbackup = Convert.ToInt32(jn[5]);
                             string oipfrom = jn[6].ToString();
-                            if (Address.Edit(status, ip3, ip4, ipfrom, oname, id, statusbackup, oipfrom, LRPara.USERID))
+                            if (Address.EditRecord(status, ip3, ip4, ipfrom, oname, id, statusbackup, oipfrom, LRPara.USERID))
                             {
                                 jo.Add("success", true);
                             }
@@ -241,7 +242,7 @@ namespace SyvoNo
                             long id = Convert.ToInt64(headers["t"]);
                             int oldstatus = Convert.ToInt32(jn[0]);
                             int newstatus = Convert.ToInt32(jn[1]);
-                            if (Address.Del(oldstatus, newstatus, id))
+                            if (Address.DelRecord(oldstatus, newstatus, id))
                             {
                                 jo.Add("success", true);
                             }
@@ -290,7 +291,7 @@ namespace SyvoNo
                     {
                         if (ms != null)
                         {
-                            if (Address.CreateFile(ms))
+                            if (Address.SaveData(ms))
                             {
                                 int recordCount = 0;
                                 JArray ja = new JArray();
@@ -299,7 +300,7 @@ namespace SyvoNo
                                 jo.Add("recordcount", int.Parse(recordCount.ToString()));
                                 jo.Add("success", true);
                             }
-                            CommonClass.CloseMemoryStream(ms);
+                            ms.Close();
                         }
                         else
                         {
@@ -354,7 +355,7 @@ namespace SyvoNo
                 hash.Add("reloacation_share", reloacation_share);
 
 
-                HttpHandler lRNetWorkHandler = new HttpHandler();
+                wwHttp lRNetWorkHandler = new wwHttp();
                 lRNetWorkHandler.PostMode = 2;
                 lRNetWorkHandler.KeepAlive = true;
                 lRNetWorkHandler.AddPostKey("sn", LRPara.SN);

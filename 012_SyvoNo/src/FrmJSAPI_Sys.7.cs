@@ -1,3 +1,5 @@
+using HistoryRecord.Common.Http;
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 using C1.C1Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -76,7 +78,7 @@ namespace SyvoNo
                 if ((string)LRPara.SITEID != "")
                     siteid_st = ((string)LRPara.SITEID).Remove(0, 3);
 
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
 
@@ -335,7 +337,7 @@ namespace SyvoNo
             }
             catch (System.Exception e)
             {
-                MyDeBug.debug(ShareJs.Get_Tip("FrmJSAPI_Sys-SysExportQuickReply-getChildArry2", e.ToString()));
+                MyDeBug.debug("FrmJSAPI_Sys-SysExportQuickReply-getChildArry2" + ":" + e.ToString());
             }
 
         }
@@ -369,10 +371,10 @@ namespace SyvoNo
                         // dataarry is empty the result is null and numbering starts from bigid.
                         idprent = ((JToken)dataarry).Children().Select(jt => jt).Max();
                         if (idprent != null)
-                            MyExtendMethods.setProp(wjjs[i], "id", ShareJs.Check_JB(CheckData.Check_Int(idprent) + 1));
+                            wjjs[i]["id"] = CheckData.Check_Int(idprent) + 1;
                         else
-                            MyExtendMethods.setProp(wjjs[i], "id", ShareJs.Check_JB(bigid));
-                        MyExtendMethods.setProp(wjjs[i], "parentid", ShareJs.Check_JB(parentid));
+                            wjjs[i]["id"] = bigid;
+                        wjjs[i]["parentid"] = parentid;
                         // The next recursion level uses idprent + 1 as the new parent id. When
                         // idprent is null, Check_Int's result for null decides this value, not
                         // bigid.
@@ -384,7 +386,7 @@ namespace SyvoNo
             }
             catch (System.Exception e)
             {
-                MyDeBug.debug(ShareJs.Get_Tip("FrmJSAPI_Sys-SysExportQuickReply-getChildArry2", e.ToString()));
+                MyDeBug.debug("FrmJSAPI_Sys-SysExportQuickReply-getChildArry2" + ":" + e.ToString());
             }
         }
         /// <summary>

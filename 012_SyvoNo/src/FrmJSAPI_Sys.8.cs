@@ -1,3 +1,4 @@
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 namespace SyvoNo
 {
     using Newtonsoft.Json.Linq;
@@ -93,7 +94,7 @@ namespace SyvoNo
                     }
                     else
                     {
-                        dts =NPOIHelper.Import2(foldPath);
+                        dts =NPOIHelper.Import(foldPath);
                     }
                     bool flg = true;
                     // The first six column names are checked before the column count, so a sheet

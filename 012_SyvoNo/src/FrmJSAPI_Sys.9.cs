@@ -1,3 +1,5 @@
+using NPOIHelper = ObviNor.Common.NPOIHelper;
+using ObdaNor;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -371,7 +373,7 @@ namespace SyvoNo
                 {
                     SaveFileDialog sfd = new SaveFileDialog();
                     sfd.Filter = "2007格式 (*.xlsx)|*.xlsx"; //设置文件类型
-                    sfd.FileName = GetformatLocationName() + ".xlsx";
+                    sfd.FileName = DateTime.Now.ToString("yyyyMMddHHmmss") + ".xlsx";
 
 
                     if (sfd.ShowDialog() == DialogResult.OK)

@@ -1,4 +1,4 @@
-using CrossShareDataClass;
+using HistoryRecord.Common.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -58,7 +58,7 @@ namespace SyvoNo
                 // for example "ABC123" becomes "123". A non-empty SITEID shorter than three
                 // characters throws here.
                 if ((string)LRPara.SITEID != "") NoSiteid = ((string)LRPara.SITEID).Remove(0, 3);
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", (string)LRPara.SN);
@@ -309,7 +309,7 @@ namespace SyvoNo
                 if ((string)LRPara.SITEID != "") NoSiteid = ((string)LRPara.SITEID).Remove(0, 3);
                 try
                 {
-                    HttpHandler http = new HttpHandler();
+                    wwHttp http = new wwHttp();
                     http.PostMode = 2;
                     http.KeepAlive = true;
                     http.AddPostKey("sn", (string)LRPara.SN);
@@ -442,7 +442,7 @@ namespace SyvoNo
             Boolean flag = false;
             try
             {
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("asn", (string)LRPara.SN);

@@ -1,9 +1,8 @@
+using HistoryRecord.Common.Http;
+using ObdaNor;
 using Chromium;
 using Chromium.Remote.Event;
-using LRClassLibrary;
-using LRClassLibrary.authorization;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -651,8 +650,8 @@ namespace SyvoNo
             {
                 JObject paras = JObject.Parse(para.ToString());
                 string type = "login";
-                DateTime dtBegin = MyTools.CheckData.Check_DateTime(paras["dtBegin"].ToString());
-                DateTime dtEnd = MyTools.CheckData.Check_DateTime(paras["dtEnd"].ToString());
+                DateTime dtBegin = CheckData.Check_DateTime(paras["dtBegin"].ToString());
+                DateTime dtEnd = CheckData.Check_DateTime(paras["dtEnd"].ToString());
                 if (dtBegin == DateTime.MinValue || dtEnd == DateTime.MinValue)
                 {
                     ret = false;
@@ -670,12 +669,12 @@ namespace SyvoNo
                     // The cursor is moved to the first day of its month, so both the server
                     // request and the local tick record are keyed by month.
                     dtBegin = new DateTime(dtBegin.Year, dtBegin.Month, 1);
-                    // A new HttpHandler is created on every pass, so the RESET branch below never
+                    // A new wwHttp is created on every pass, so the RESET branch below never
                     // runs.
-                    HttpHandler httpH = null;
+                    wwHttp httpH = null;
                     if (httpH == null)
                     {
-                        httpH = new HttpHandler();
+                        httpH = new wwHttp();
                         httpH.Timeout = 180;
                         httpH.PostMode = 2;
                         httpH.KeepAlive = true;
@@ -750,7 +749,7 @@ namespace SyvoNo
                             Log.savelogins(mems);
                             if (r == "login ok")
                             {
-                                Log.updatelogintick(dtBegin, MyTools.CheckData.Check_Int(httpH.Headers["l"]), MyTools.CheckData.Check_Long(httpH.Headers["d"]));
+                                Log.updatelogintick(dtBegin, CheckData.Check_Int(httpH.Headers["l"]), CheckData.Check_Long(httpH.Headers["d"]));
 
                             }
                         }
@@ -769,8 +768,8 @@ namespace SyvoNo
 
                 // The dates are parsed again because dtBegin was changed by the loop. The search
                 // then covers the exact range the page asked for, not whole months.
-                dtBegin = MyTools.CheckData.Check_DateTime(paras["dtBegin"].ToString());
-                dtEnd = MyTools.CheckData.Check_DateTime(paras["dtEnd"].ToString());
+                dtBegin = CheckData.Check_DateTime(paras["dtBegin"].ToString());
+                dtEnd = CheckData.Check_DateTime(paras["dtEnd"].ToString());
                 data = (JObject)Log.SearchLocal1(dtBegin, dtEnd, paras["operatorname"].ToString(), paras["loginip"].ToString());
 
             }

@@ -34,7 +34,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                using (SQLiteConnection db = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(filepath)))
+                using (SQLiteConnection db = new SQLiteConnection("Data Source=" + filepath))
                 {
                     db.Open();
 
@@ -181,7 +181,7 @@ namespace SyvoNo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string updatelogintick(DateTime ctime, object oo)
+        public static string updatelogintick(DateTime ctime, params object[] oo)
         {
             string filepath;
 
@@ -192,7 +192,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                using (SQLiteConnection db = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(filepath)))
+                using (SQLiteConnection db = new SQLiteConnection("Data Source=" + filepath))
                 {
                     db.Open();
 
@@ -270,7 +270,7 @@ namespace SyvoNo
             {
                 LockFlagEnter();
 
-                using (SQLiteConnection db = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(filepath)))
+                using (SQLiteConnection db = new SQLiteConnection("Data Source=" + filepath))
                 {
                     db.Open();
 
@@ -442,7 +442,7 @@ namespace SyvoNo
             {
                 LockFlagEnter();
 
-                using (SQLiteConnection db = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(filepath)))
+                using (SQLiteConnection db = new SQLiteConnection("Data Source=" + filepath))
                 {
                     db.Open();
 
@@ -691,7 +691,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                using (SQLiteConnection db = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(filepath)))
+                using (SQLiteConnection db = new SQLiteConnection("Data Source=" + filepath))
                 {
                     db.Open();
                     // All lines go in under one transaction. If any insert throws, Commit is never
@@ -809,7 +809,7 @@ namespace SyvoNo
             try
             {
                 LockFlagEnter();
-                using (SQLiteConnection db = new SQLiteConnection(SqliteHelper.GetSQLiteConnectionString(filepath)))
+                using (SQLiteConnection db = new SQLiteConnection("Data Source=" + filepath))
                 {
                     db.Open();
                     using (SQLiteTransaction trans = (SQLiteTransaction)db.BeginTransaction())

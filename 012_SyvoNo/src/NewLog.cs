@@ -1,3 +1,4 @@
+using ObdaNor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 
 
@@ -29,9 +30,9 @@ namespace SyvoNo
                 // cannot tell these apart.
                 while (true)
                 {
-                    // A new HttpHandler is built on each pass, so the retry sends a fresh request
+                    // A new wwHttp is built on each pass, so the retry sends a fresh request
                     // with the same post keys rather than reusing the failed handler.
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -98,7 +99,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -176,7 +177,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -248,7 +249,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -323,7 +324,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -400,7 +401,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -471,7 +472,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -542,7 +543,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;
@@ -613,7 +614,7 @@ namespace SyvoNo
                         break;
                     }
 
-                    HttpHandler Http = new HttpHandler();
+                    wwHttp Http = new wwHttp();
 
                     Http.KeepAlive = true;
                     Http.PostMode = 2;

@@ -1,4 +1,4 @@
-using lureApp110;
+using ObdaNor;
 using SyvoNo.Properties;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
@@ -11,7 +11,6 @@ using System.Runtime.ExceptionServices;
 using System.Security.Policy;
 using System.Web;
 using System.Windows.Forms;
-using static lureApp110.LRRegEdit;
 
 #pragma warning restore CS0168 // 声明了变量，但从未使用过
 
@@ -114,7 +113,7 @@ namespace SyvoNo
             LRPara.LNG = string.IsNullOrEmpty(jObject["lng"].ToString()) ? "cn" : jObject["lng"].ToString();
             LRPara.SITEPV = long.Parse(jObject["sitepv"].ToString());
             LRPara.CDNHTTP = jObject["cdn"].ToString() == "1";
-            LRPara.ISYIAITAOUSER = jObject["isyiaitaouser"].ToString() == "1";
+            LRPara.ISBRILADORUSER = jObject["isyiaitaouser"].ToString() == "1";
             LRPara.OPERATOR_PURVIEW = long.Parse(jObject["operatorpurview"].ToString());
             LRPara.SWT_APPID = int.Parse(jObject["sendappid"].ToString());
             LRPara.SWT_WXVERIFY_APPID = jObject["wxverify_appid"].ToString();

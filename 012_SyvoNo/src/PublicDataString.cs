@@ -17,11 +17,11 @@ namespace SyvoNo
         /// <summary>
         /// 该类有错误或者提示信息
         /// </summary>
-        public static Object String169;
+        public static string String169;
         /// <summary>
         /// Fields are typed Object, so readers must cast them to string.
         /// </summary>
-        public static Object String2;
+        public static string String2;
 
         public static Dictionary<string, string> PermissionGroup;
 

@@ -1,3 +1,4 @@
+using ObdaNor;
 using Newtonsoft.Json;
 using System;
 using System.Diagnostics;

@@ -1,3 +1,4 @@
+using ObdaNor;
 using System;
 using System.Data.Odbc;
 using System.Data.SqlClient;
@@ -13,12 +14,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
 using Microsoft.Win32;
 
-using LRComm40;
-using LRToken;
-using LRHTTPComm40;
-using LRDBComm40;
 using System.Net.Sockets;
-using LRAPP;
 namespace SyvoNo
 {
     public partial class SettingsManage
@@ -48,11 +44,11 @@ namespace SyvoNo
                 jpInfo.Add("info", LRPoint.EnString(JsonConvert.SerializeObject(jpData, Formatting.None), "delete_wxverify", EnumLrPointKey.NewSwtKey));
                 string strInfo = JsonConvert.SerializeObject(jpInfo, Formatting.None);
                 string strUrl = LRPara.SWT_INTERNAL_SERVER;
-                string strRst = LRPara.HttpPostExc(strUrl, strInfo, false);
-                // An AcError result of 0 only sets the message; execution continues, and if the
+                string strRst = HttpUtil.SendHttpPost(strUrl, strInfo, false);
+                // An empty reply only sets the message; execution continues, and if the
                 // reply cannot be parsed, the catch block returns this network message with
                 // success false.
-                if (WXUpd.AcError(strRst) == 0)
+                if (string.IsNullOrEmpty(strRst))
                 {
                     strMsg = "网络异常，无法连接登录服务器！";
                 }
@@ -63,7 +59,7 @@ namespace SyvoNo
                 // message, so the caller sees a failure without text.
                 if (jpRst["resultcode"].ToString() != "0")
                 {
-                    LRPara.record_logs("SettingsManage-DeleteWXBind:r=" + jpRst["resultcode"].ToString());
+                    MyDeBug.debug("SettingsManage-DeleteWXBind:r=" + jpRst["resultcode"].ToString());
                 }
                 else
                 {
@@ -78,7 +74,7 @@ namespace SyvoNo
                 // exception, so the caller always gets both keys.
                 jpResult.Add("success", bolOk);
                 jpResult.Add("msg", strMsg);
-                LRPara.record_logs("SettingsManage-DeleteWXBind:" + em.ToString());
+                MyDeBug.debug("SettingsManage-DeleteWXBind:" + em.ToString());
             }
             return jpResult;
         }
@@ -110,15 +106,15 @@ namespace SyvoNo
 
 
                 string strUrl = LRPara.SWT_INTERNAL_SERVER;
-                string strRst = LRPara.HttpPostExc(strUrl, strInfo, false);
-                if (WXUpd.AcError(strRst) == 0)
+                string strRst = HttpUtil.SendHttpPost(strUrl, strInfo, false);
+                if (string.IsNullOrEmpty(strRst))
                 {
                     strMsg = "网络异常，无法连接登录服务器！";
                 }
                 JObject jpRst = (JObject)JsonConvert.DeserializeObject(strRst);
                 if (jpRst["resultcode"].ToString() != "0")
                 {
-                    LRPara.record_logs("SettingsManage-UpdateAccountisforceWxBind:r=" + jpRst["resultcode"].ToString());
+                    MyDeBug.debug("SettingsManage-UpdateAccountisforceWxBind:r=" + jpRst["resultcode"].ToString());
                 }
                 else
                 {
@@ -144,8 +140,8 @@ namespace SyvoNo
                     // The organization id is parsed to an int and back to a string; a non-numeric
                     // id throws, but by then bolOk and the local flag are already set, so the
                     // catch reports success true.
-                    processMessage.sendid = Convert.ToInt32(GetCurentOrgId()).ToString();
-                    ScriptHost.sendWebsocket(processMessage);
+                    processMessage.sendid = Convert.ToInt32(LRPara.SITEID.Remove(0, 3)).ToString();
+                    SendProcessMessage.Send(processMessage);
                 }
                 jpResult.Add("success", bolOk);
                 jpResult.Add("msg", strMsg);
@@ -154,7 +150,7 @@ namespace SyvoNo
             {
                 jpResult.Add("success", bolOk);
                 jpResult.Add("msg", strMsg);
-                LRPara.record_logs("SettingsManage-UpdateAccountisforceWxBind:" + em.ToString());
+                MyDeBug.debug("SettingsManage-UpdateAccountisforceWxBind:" + em.ToString());
             }
             return jpResult;
         } 
@@ -174,7 +170,7 @@ namespace SyvoNo
             JObject jsonResult = new JObject();
             try
             {
-                string strJson = LRPara.FileReadString(LRPara.paths.strMisaToSecurityDataFile);
+                string strJson = PeldetraManager.MisaToSecurityData_Get();
                 // A missing or empty file yields code 1 rather than a parse error.
                 if (string.IsNullOrEmpty(strJson))
                 {
@@ -224,7 +220,7 @@ namespace SyvoNo
             {
                 jsonResult.Add("code", 4);//异常
                 jsonResult.Add("msg", "error");
-                LRPara.record_logs("SettingsManage-MisaToSecurityData_Get:" + em.ToString());
+                MyDeBug.debug("SettingsManage-MisaToSecurityData_Get:" + em.ToString());
             }
             return jsonResult;//返回设置结果
         }
@@ -247,9 +243,8 @@ namespace SyvoNo
                 }
                 else
                 {
-                    // The argument is serialized as a JSON string value, so strJson is the quoted
-                    // form of paramData, e.g. abc becomes "abc".
-                    string strJson = JsonConvert.SerializeObject(paramData);
+                    // The data goes to the security service; its reply decides the code.
+                    string strJson = PeldetraManager.MisaToSecurityData_Set(paramData);
 
 
                     if (string.IsNullOrEmpty(strJson))
@@ -295,7 +290,7 @@ namespace SyvoNo
             {
                 jsonResult.Add("code", 4);//异常
                 jsonResult.Add("msg", "error");
-                LRPara.record_logs("SettingsManage-MisaToSecurityData_Set:" + em.ToString());
+                MyDeBug.debug("SettingsManage-MisaToSecurityData_Set:" + em.ToString());
             }
             return jsonResult;
         }

@@ -27,24 +27,24 @@ namespace SyvoNo
                 JObject jObjPara = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(paramData);
                 // The caller's acttype is echoed back first, so it appears in the reply whatever
                 // code follows, except when the steps above have already thrown.
-                JPara.Add("acttype", Base64.String2Base64QM(EncryptTools.C_StrValue(jObjPara, "acttype")));
+                JPara.Add("acttype", CheckData.Base64Encode(CheckData.Check_String(jObjPara["acttype"])));
                 // This emptiness test runs on the raw string after it has already been parsed
                 // above.
-                if (jsontool.IsEmpty(paramData))
+                if (string.IsNullOrEmpty(paramData))
                 {
                     JPara.Add("code", 5.ToString());
-                    JPara.Add("msg", Base64.String2Base64QM("paramerr"));
+                    JPara.Add("msg", CheckData.Base64Encode("paramerr"));
                 }
                 else 
                 {
                     // The decrypted text is separate from jObjPara. Only this decrypted text
                     // decides success, and only it supplies the returned data.
-                    string decValue=EncryptTools.LRDecryptPara(paramData);
+                    string decValue=PeldetraManager.Para_MisaToCommonConfigData(paramData);
                     // When decryption yields nothing usable, the reply gets code 1 and no data.
-                    if (jsontool.IsEmpty(decValue))
+                    if (string.IsNullOrEmpty(decValue))
                     {
                         JPara.Add("code", 1.ToString());
-                        JPara.Add("msg", Base64.String2Base64QM("nodataerr"));
+                        JPara.Add("msg", CheckData.Base64Encode("nodataerr"));
                     }
                     else
                     {
@@ -57,24 +57,24 @@ namespace SyvoNo
                             // Success needs a "success" member that is present and true. A missing
                             // member or false gives code 3. A value that cannot convert to bool
                             // throws and gives code 2.
-                            if (jObjData != null && EncryptTools.C_ObjectValue(jObjData, "success") != null && (bool)EncryptTools.C_BoolValue(jObjData, "success"))
+                            if (jObjData != null && jObjData["success"] != null && CheckData.Check_Bool(jObjData["success"]))
                             {
                                 JPara.Add("code", 0.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("ok"));
+                                JPara.Add("msg", CheckData.Base64Encode("ok"));
                                 // The "data" member is passed through as returned by
                                 // C_JObjectValue, only on code 0.
-                                JPara.Add("data", EncryptTools.C_JObjectValue(jObjData, "data"));
+                                JPara.Add("data", jObjData["data"]);
                             }
                             else
                             {
                                 JPara.Add("code", 3.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("setdataerr"));
+                                JPara.Add("msg", CheckData.Base64Encode("setdataerr"));
                             }
                         }
                         catch
                         {
                             JPara.Add("code", 2.ToString());
-                            JPara.Add("msg", Base64.String2Base64QM("changedataerr"));
+                            JPara.Add("msg", CheckData.Base64Encode("changedataerr"));
                         }
                     }
                 }
@@ -84,10 +84,10 @@ namespace SyvoNo
                 // JPara is assigned first inside the try, so it is never null here, unless
                 // constructing it is what threw.
                 JPara.Add("code", 4.ToString());
-                JPara.Add("msg", Base64.String2Base64QM("error"));
+                JPara.Add("msg", CheckData.Base64Encode("error"));
                 // The exception text is logged, and only the generic "error" message reaches the
                 // caller.
-                Lib.LogHelper.LogError("SettingsManage-MisaToSecurityData_Set:" + ex.ToString(),null);
+                MyDeBug.debug("SettingsManage-MisaToSecurityData_Set:" + ex.ToString());
             }
             return JPara;
         }
@@ -108,19 +108,19 @@ namespace SyvoNo
                 JPara = new JObject();
                 // A non-object JSON value fails this cast and gives code 4.
                 JObject jObjPara = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(paramData);
-                JPara.Add("acttype", Base64.String2Base64QM(EncryptTools.C_StrValue(jObjPara, "acttype")));
-                if (jsontool.IsEmpty(paramData))
+                JPara.Add("acttype", CheckData.Base64Encode(CheckData.Check_String(jObjPara["acttype"])));
+                if (string.IsNullOrEmpty(paramData))
                 {
                     JPara.Add("code", 5.ToString());
-                    JPara.Add("msg", Base64.String2Base64QM("paramerr"));
+                    JPara.Add("msg", CheckData.Base64Encode("paramerr"));
                 }
                 else
                 {
-                    string decValue=EncryptTools.LRDecryptPara(paramData);
-                    if (jsontool.IsEmpty(decValue))
+                    string decValue=SyvoNo.code.para.LRSecurityProtectionManage.Para_ChannelCommonConfigData(paramData);
+                    if (string.IsNullOrEmpty(decValue))
                     {
                         JPara.Add("code", 1.ToString());
-                        JPara.Add("msg", Base64.String2Base64QM("nodataerr"));
+                        JPara.Add("msg", CheckData.Base64Encode("nodataerr"));
                     }
                     else
                     {
@@ -130,22 +130,22 @@ namespace SyvoNo
                             jObjData = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(decValue);
                             // The reply gets code 0 and data only when the decrypted object
                             // carries "success" as true.
-                            if (jObjData != null && EncryptTools.C_ObjectValue(jObjData, "success") != null && (bool)EncryptTools.C_BoolValue(jObjData, "success"))
+                            if (jObjData != null && jObjData["success"] != null && CheckData.Check_Bool(jObjData["success"]))
                             {
                                 JPara.Add("code", 0.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("ok"));
-                                JPara.Add("data", EncryptTools.C_JObjectValue(jObjData, "data"));
+                                JPara.Add("msg", CheckData.Base64Encode("ok"));
+                                JPara.Add("data", jObjData["data"]);
                             }
                             else
                             {
                                 JPara.Add("code", 3.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("setdataerr"));
+                                JPara.Add("msg", CheckData.Base64Encode("setdataerr"));
                             }
                         }
                         catch
                         {
                             JPara.Add("code", 2.ToString());
-                            JPara.Add("msg", Base64.String2Base64QM("changedataerr"));
+                            JPara.Add("msg", CheckData.Base64Encode("changedataerr"));
                         }
                     }
                 }
@@ -153,8 +153,8 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 JPara.Add("code", 4.ToString());
-                JPara.Add("msg", Base64.String2Base64QM("error"));
-                Lib.LogHelper.LogError("SettingsManage-ChannelCommonConfigData_Set:" + ex.ToString(),null);
+                JPara.Add("msg", CheckData.Base64Encode("error"));
+                MyDeBug.debug("SettingsManage-ChannelCommonConfigData_Set:" + ex.ToString());
             }
             return JPara;
         }
@@ -174,19 +174,19 @@ namespace SyvoNo
                 JPara = new JObject();
                 // A non-object JSON value fails this cast and gives code 4.
                 JObject jObjPara = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(paramData);
-                JPara.Add("acttype", Base64.String2Base64QM(EncryptTools.C_StrValue(jObjPara, "acttype")));
-                if (jsontool.IsEmpty(paramData))
+                JPara.Add("acttype", CheckData.Base64Encode(CheckData.Check_String(jObjPara["acttype"])));
+                if (string.IsNullOrEmpty(paramData))
                 {
                     JPara.Add("code", 5.ToString());
-                    JPara.Add("msg", Base64.String2Base64QM("paramerr"));
+                    JPara.Add("msg", CheckData.Base64Encode("paramerr"));
                 }
                 else
                 {
-                    string decValue=EncryptTools.LRDecryptPara(paramData);
-                    if (jsontool.IsEmpty(decValue))
+                    string decValue=PeldetraManager.Para_TengXunCommonConfigData(paramData);
+                    if (string.IsNullOrEmpty(decValue))
                     {
                         JPara.Add("code", 1.ToString());
-                        JPara.Add("msg", Base64.String2Base64QM("nodataerr"));
+                        JPara.Add("msg", CheckData.Base64Encode("nodataerr"));
                     }
                     else
                     {
@@ -195,22 +195,22 @@ namespace SyvoNo
                         {
                             jObjData = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(decValue);
                             // A missing or false "success" member gives code 3 rather than 2.
-                            if (jObjData != null && EncryptTools.C_ObjectValue(jObjData, "success") != null && (bool)EncryptTools.C_BoolValue(jObjData, "success"))
+                            if (jObjData != null && jObjData["success"] != null && CheckData.Check_Bool(jObjData["success"]))
                             {
                                 JPara.Add("code", 0.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("ok"));
-                                JPara.Add("data", EncryptTools.C_JObjectValue(jObjData, "data"));
+                                JPara.Add("msg", CheckData.Base64Encode("ok"));
+                                JPara.Add("data", jObjData["data"]);
                             }
                             else
                             {
                                 JPara.Add("code", 3.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("setdataerr"));
+                                JPara.Add("msg", CheckData.Base64Encode("setdataerr"));
                             }
                         }
                         catch
                         {
                             JPara.Add("code", 2.ToString());
-                            JPara.Add("msg", Base64.String2Base64QM("changedataerr"));
+                            JPara.Add("msg", CheckData.Base64Encode("changedataerr"));
                         }
                     }
                 }
@@ -218,8 +218,8 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 JPara.Add("code", 4.ToString());
-                JPara.Add("msg", Base64.String2Base64QM("error"));
-                Lib.LogHelper.LogError("SettingsManage-TengXunSecurityData_Set:" + ex.ToString(),null);
+                JPara.Add("msg", CheckData.Base64Encode("error"));
+                MyDeBug.debug("SettingsManage-TengXunSecurityData_Set:" + ex.ToString());
             }
             return JPara;
         }
@@ -240,19 +240,19 @@ namespace SyvoNo
                 JPara = new JObject();
                 // A non-object JSON value fails this cast and gives code 4.
                 JObject jObjPara = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(paramData);
-                JPara.Add("acttype", Base64.String2Base64QM(EncryptTools.C_StrValue(jObjPara, "acttype")));
-                if (jsontool.IsEmpty(paramData))
+                JPara.Add("acttype", CheckData.Base64Encode(CheckData.Check_String(jObjPara["acttype"])));
+                if (string.IsNullOrEmpty(paramData))
                 {
                     JPara.Add("code", 5.ToString());
-                    JPara.Add("msg", Base64.String2Base64QM("paramerr"));
+                    JPara.Add("msg", CheckData.Base64Encode("paramerr"));
                 }
                 else
                 {
-                    string decValue=EncryptTools.LRDecryptPara(paramData);
-                    if (jsontool.IsEmpty(decValue))
+                    string decValue=PeldetraManager.Para_OffLineDomainDZData(paramData);
+                    if (string.IsNullOrEmpty(decValue))
                     {
                         JPara.Add("code", 1.ToString());
-                        JPara.Add("msg", Base64.String2Base64QM("nodataerr"));
+                        JPara.Add("msg", CheckData.Base64Encode("nodataerr"));
                     }
                     else
                     {
@@ -261,22 +261,22 @@ namespace SyvoNo
                         {
                             jObjData = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(decValue);
                             // A missing or false "success" member gives code 3 and adds no data.
-                            if (jObjData != null && EncryptTools.C_ObjectValue(jObjData, "success") != null && (bool)EncryptTools.C_BoolValue(jObjData, "success"))
+                            if (jObjData != null && jObjData["success"] != null && CheckData.Check_Bool(jObjData["success"]))
                             {
                                 JPara.Add("code", 0.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("ok"));
-                                JPara.Add("data", EncryptTools.C_JObjectValue(jObjData, "data"));
+                                JPara.Add("msg", CheckData.Base64Encode("ok"));
+                                JPara.Add("data", jObjData["data"]);
                             }
                             else
                             {
                                 JPara.Add("code", 3.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("setdataerr"));
+                                JPara.Add("msg", CheckData.Base64Encode("setdataerr"));
                             }
                         }
                         catch
                         {
                             JPara.Add("code", 2.ToString());
-                            JPara.Add("msg", Base64.String2Base64QM("changedataerr"));
+                            JPara.Add("msg", CheckData.Base64Encode("changedataerr"));
                         }
                     }
                 }
@@ -284,8 +284,8 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 JPara.Add("code", 4.ToString());
-                JPara.Add("msg", Base64.String2Base64QM("error"));
-                Lib.LogHelper.LogError("SettingsManage-Para_OffLineDomainDZData:" + ex.ToString(),null);
+                JPara.Add("msg", CheckData.Base64Encode("error"));
+                MyDeBug.debug("SettingsManage-Para_OffLineDomainDZData:" + ex.ToString());
             }
 
             return JPara;
@@ -307,19 +307,19 @@ namespace SyvoNo
                 JPara = new JObject();
                 // A non-object JSON value fails this cast and gives code 4.
                 JObject jObjPara = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(paramData);
-                JPara.Add("acttype", Base64.String2Base64QM(EncryptTools.C_StrValue(jObjPara, "acttype")));
-                if (jsontool.IsEmpty(paramData))
+                JPara.Add("acttype", CheckData.Base64Encode(CheckData.Check_String(jObjPara["acttype"])));
+                if (string.IsNullOrEmpty(paramData))
                 {
                     JPara.Add("code", 5.ToString());
-                    JPara.Add("msg", Base64.String2Base64QM("paramerr"));
+                    JPara.Add("msg", CheckData.Base64Encode("paramerr"));
                 }
                 else
                 {
-                    string decValue=EncryptTools.LRDecryptPara(paramData);
-                    if (jsontool.IsEmpty(decValue))
+                    string decValue=PeldetraManager.Para_AddOffLineDomainDZData(paramData);
+                    if (string.IsNullOrEmpty(decValue))
                     {
                         JPara.Add("code", 1.ToString());
-                        JPara.Add("msg", Base64.String2Base64QM("nodataerr"));
+                        JPara.Add("msg", CheckData.Base64Encode("nodataerr"));
                     }
                     else
                     {
@@ -329,22 +329,22 @@ namespace SyvoNo
                             jObjData = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(decValue);
                             // Without a true "success" member, the reply reports code 3 and no
                             // data.
-                            if (jObjData != null && EncryptTools.C_ObjectValue(jObjData, "success") != null && (bool)EncryptTools.C_BoolValue(jObjData, "success"))
+                            if (jObjData != null && jObjData["success"] != null && CheckData.Check_Bool(jObjData["success"]))
                             {
                                 JPara.Add("code", 0.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("ok"));
-                                JPara.Add("data", EncryptTools.C_JObjectValue(jObjData, "data"));
+                                JPara.Add("msg", CheckData.Base64Encode("ok"));
+                                JPara.Add("data", jObjData["data"]);
                             }
                             else
                             {
                                 JPara.Add("code", 3.ToString());
-                                JPara.Add("msg", Base64.String2Base64QM("setdataerr"));
+                                JPara.Add("msg", CheckData.Base64Encode("setdataerr"));
                             }
                         }
                         catch
                         {
                             JPara.Add("code", 2.ToString());
-                            JPara.Add("msg", Base64.String2Base64QM("changedataerr"));
+                            JPara.Add("msg", CheckData.Base64Encode("changedataerr"));
                         }
                     }
                 }
@@ -352,8 +352,8 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 JPara.Add("code", 4.ToString());
-                JPara.Add("msg", Base64.String2Base64QM("error"));
-                Lib.LogHelper.LogError("SettingsManage-Para_AddOffLineDomainDZData:" + ex.ToString(),null);
+                JPara.Add("msg", CheckData.Base64Encode("error"));
+                MyDeBug.debug("SettingsManage-Para_AddOffLineDomainDZData:" + ex.ToString());
             }
             return JPara;
         }

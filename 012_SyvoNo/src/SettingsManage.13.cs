@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +39,7 @@ namespace SyvoNo
                     objMsg.Add("msg", HttpUtility.UrlEncode("paramerr"));
                     return objMsg;
                 }
-                string datajson = ChangeOffLineDomainDZData(paramData);
+                string datajson = PeldetraManager.Para_ChangeOffLineDomainDZData(paramData);
                 if (string.IsNullOrEmpty(datajson))
                 {
                     objMsg.Add("code", 1);
@@ -99,7 +100,7 @@ namespace SyvoNo
                     jsonobj.Add("code", 5);
                     jsonobj.Add("msg", HttpUtility.UrlEncode("paramerr"));
                 }
-                string pdata = DeleteOffLineDomainDZData(paramData);
+                string pdata = PeldetraManager.Para_DeleteOffLineDomainDZData(paramData);
                 if (string.IsNullOrEmpty(pdata))
                 {
                     jsonobj.Add("code", 1);
@@ -168,16 +169,16 @@ namespace SyvoNo
                 {
                     // A new handler is built on each attempt so the retry posts the same keys from
                     // a clean state.
-                    HttpHandler hander = new HttpHandler();
+                    wwHttp hander = new wwHttp();
                     hander.KeepAlive = false;
                     hander.PostMode = 2;
-                    hander.ScriptTimeOut = 15;
+                    hander.Timeout = 15;
                     hander.AddPostKey("RESET", "");
                     hander.AddPostKey("swtid", LRPara.SITEID);
                     hander.AddPostKey("oname", LRPara.USERID);
-                    hander.AddPostKey("kfversion", CommonClass.GetKfVersion());
+                    hander.AddPostKey("kfversion", LRPara.KFVERISON);
                     hander.AddPostKey("paramdata", paramdata);
-                    string urlstr = "http://txiplocationservice.example/api/SetTXLocationConfigApi.ashx";
+                    string urlstr = System.Configuration.ConfigurationManager.AppSettings["TXLocationConfig_URL"] ?? "http://txiplocationservice.example/api/SetTXLocationConfigApi.ashx";
                     string signStr = (string)hander.GetUrl(urlstr);
                     // Error is the only success signal checked. The returned text in signStr is
                     // not inspected.
@@ -283,7 +284,7 @@ namespace SyvoNo
                 string strSD = objMsg.ToString(Newtonsoft.Json.Formatting.None);
                 // The result is only logged. A failure here never reaches the caller, because this
                 // runs as a thread function with an object parameter.
-                string signStr = SetShieldByIPWithLastTwoSegmentConfig(strSD);
+                string signStr = PeldetraManager.Para_MisaToCommonConfigData(strSD);
                 MyDeBug.debug("SettingsManage.SetShieldByIPWithLastTwoSegmentConfigThreadFunc返回值:" + signStr);
             }
             catch (Exception ex)

@@ -1,3 +1,5 @@
+using NPOIHelper = ObviNor.Common.NPOIHelper;
+using ObdaNor;
 using Net.HtmlUI;
 using NPOI.SS.Formula.Functions;
 using NPOI.SS.UserModel;

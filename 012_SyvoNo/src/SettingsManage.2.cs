@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -54,10 +55,10 @@ namespace SyvoNo
 
                     //数量标记
                     int i = 1;
-                    HttpHandler hh = new HttpHandler();
-                    hh.UseCheckAccess(2);
-                    hh.UseEncrypt(true);
-                    hh.AddVisitPara("sn", LRPara.SN);
+                    wwHttp hh = new wwHttp();
+                    hh.PostMode = 2;
+                    hh.KeepAlive = true;
+                    hh.AddPostKey("sn", LRPara.SN);
                     string key = "";
                     bool isMany;
                     foreach (JProperty j in p)
@@ -75,12 +76,12 @@ namespace SyvoNo
                         isMany = j.Name.Trim().Split('|').Length > 1;
                         if (!isMany)
                         {
-                            hh.AddVisitPara(j.Name, j.Value.ToString());
+                            hh.AddPostKey(j.Name, j.Value.ToString());
                         }
                         else
                         {
                             key = j.Name.Trim();
-                            hh.AddVisitPara(key, j.Value.ToString());
+                            hh.AddPostKey(key, j.Value.ToString());
                         }
 
                         // A key is removed only after it has been added to the request. Entries
@@ -98,22 +99,22 @@ namespace SyvoNo
                     }
 
                     // {0} is filled with the first three characters of the site id.
-                    string url = LRPara.SWT_SERVER_HOST + "oc/SiteSetting.aspx?siteid={0}&act=save chatwin" + LRTool.GetRandomParam();
+                    string url = LRPara.SWT_SERVER_HOST + "oc/SiteSetting.aspx?siteid={0}&act=save chatwin" + "&_t=" + DateTime.Now.Ticks.ToString();
                     string qx = string.Empty;
                     if (LRPara.SITEID != "")
                         qx = LRPara.SITEID.Substring(0, 3);
-                    hh.Request_PostByFormValue(string.Format(url, qx));
+                    hh.GetUrl(string.Format(url, qx));
 
                     // A failed request stops all remaining passes. Batches already accepted by the
                     // server are not undone.
-                    if (hh.IsRequestError())
+                    if (hh.Error)
                     {
-                        LRTool.WriteLog("SettingsManage-SaveSettings:ErrorMsg=" + hh.GetErrorMsg());
+                        MyDeBug.debug("SettingsManage-SaveSettings:ErrorMsg=" + hh.ErrorMsg);
                         code = 3;
                         break;
                     }
 
-                    string r = LRTool.Json.GetString(hh.ResposeDataToString(), "r");
+                    string r = hh.Headers["r"];
                     // Any reply whose r value begins with "ok" counts as success for this batch.
                     if (r.IndexOf("ok") == 0)
                     {
@@ -122,7 +123,7 @@ namespace SyvoNo
                     else
                     {
                         code = 4;
-                        LRTool.WriteLog("SettingsManage-SaveSettings:r=" + r);
+                        MyDeBug.debug("SettingsManage-SaveSettings:r=" + r);
                         break;
                     }
                 }
@@ -133,7 +134,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 res["code"] = Convert.ToInt32(5);
-                LRTool.WriteLog("SettingsManage-SaveSettings:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-SaveSettings:" + ex.ToString());
             }
 
             return res;
@@ -149,25 +150,25 @@ namespace SyvoNo
             try
             {
 
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
 
-                hh.UseCheckAccess(2);
-                hh.UseEncrypt(true);
+                hh.PostMode = 2;
+                hh.KeepAlive = true;
 
-                hh.AddVisitPara("act", "getbinds");
-                hh.AddVisitPara("siteid", LRPara.SITEID);
-                hh.AddVisitPara("oname", LRPara.USERID);
-                hh.AddVisitPara("sn", LRPara.SN);
+                hh.AddPostKey("act", "getbinds");
+                hh.AddPostKey("siteid", LRPara.SITEID);
+                hh.AddPostKey("oname", LRPara.USERID);
+                hh.AddPostKey("sn", LRPara.SN);
                 // Besides act, the form carries siteid, oname and sn. The _t value below holds the
                 // current ticks to make each URL distinct.
                 string url = SystemPara.OAuth_URL + "API/Bind.ashx?";
 
                 string url2 = url;
                 url2 += "_t=" + DateTime.Now.Ticks.ToString();
-                string json = hh.Request_PostByFormValue(url2);
-                if (hh.IsRequestError())
+                string json = hh.GetUrl(url2);
+                if (hh.Error)
                 {
-                    LRTool.WriteLog("SettingsManage-OAuthGetBinds:ErrorMsg=" + hh.GetErrorMsg());
+                    MyDeBug.debug("SettingsManage-OAuthGetBinds:ErrorMsg=" + hh.ErrorMsg);
                     res["code"] = Convert.ToInt32(3);
                     return res;
                 }
@@ -183,13 +184,13 @@ namespace SyvoNo
                 }
 
                 // The call succeeds only when IsError parses as false.
-                bool blAuthenticateSuccess = LRTool.Bool.Parse(j["IsError"]) ? false : true;
+                bool blAuthenticateSuccess = CheckData.Check_Bool(j["IsError"]) ? false : true;
 
                 if (!blAuthenticateSuccess)
                 {
-                    LRTool.WriteLog("SettingsManage-OAuthGetBinds:json=" + json);
+                    MyDeBug.debug("SettingsManage-OAuthGetBinds:json=" + json);
                     res["code"] = Convert.ToInt32(5);
-                    res["msg"] = j["Message"].ToString() == "" ? j["Message"] : Tools.GetMsgByKey("");
+                    res["msg"] = j["Message"].ToString() != "" ? j["Message"] : "";
                 }
                 else
                 {
@@ -212,7 +213,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 res["code"] = Convert.ToInt32(6);
-                LRTool.WriteLog("SettingsManage-OAuthGetBinds:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-OAuthGetBinds:" + ex.ToString());
             }
             return res;
 
@@ -227,23 +228,23 @@ namespace SyvoNo
             try
             {
 
-                HttpHandler hh = new HttpHandler();
+                wwHttp hh = new wwHttp();
 
-                hh.UseCheckAccess(2);
-                hh.UseEncrypt(true);
+                hh.PostMode = 2;
+                hh.KeepAlive = true;
 
-                hh.AddVisitPara("act", "getbindslog");
-                hh.AddVisitPara("siteid", LRPara.SITEID);
-                hh.AddVisitPara("oname", LRPara.USERID);
-                hh.AddVisitPara("sn", LRPara.SN);
+                hh.AddPostKey("act", "getbindslog");
+                hh.AddPostKey("siteid", LRPara.SITEID);
+                hh.AddPostKey("oname", LRPara.USERID);
+                hh.AddPostKey("sn", LRPara.SN);
                 string url = SystemPara.OAuth_URL + "API/Bind.ashx?";
 
                 string url2 = url;
                 url2 += "&_t=" + DateTime.Now.Ticks.ToString();
-                string json = hh.Request_PostByFormValue(url2);
-                if (hh.IsRequestError())
+                string json = hh.GetUrl(url2);
+                if (hh.Error)
                 {
-                    LRTool.WriteLog("SettingsManage-OAuthGetBindLogs:ErrorMsg=" + hh.GetErrorMsg());
+                    MyDeBug.debug("SettingsManage-OAuthGetBindLogs:ErrorMsg=" + hh.ErrorMsg);
                     res["code"] = Convert.ToInt32(3);
                     return res;
                 }
@@ -257,13 +258,13 @@ namespace SyvoNo
                     return res;
                 }
 
-                bool blAuthenticateSuccess = LRTool.Bool.Parse(j["IsError"]) ? false : true;
+                bool blAuthenticateSuccess = CheckData.Check_Bool(j["IsError"]) ? false : true;
 
                 if (!blAuthenticateSuccess)
                 {
-                    LRTool.WriteLog("SettingsManage-OAuthGetBindLogs:json=" + json);
+                    MyDeBug.debug("SettingsManage-OAuthGetBindLogs:json=" + json);
                     res["code"] = Convert.ToInt32(5);
-                    res["msg"] = j["Message"].ToString() == "" ? j["Message"] : Tools.GetMsgByKey("");
+                    res["msg"] = j["Message"].ToString() != "" ? j["Message"] : "";
                 }
                 else
                 {
@@ -279,7 +280,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 res["code"] = Convert.ToInt32(6);
-                LRTool.WriteLog("SettingsManage-OAuthGetBindLogs:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-OAuthGetBindLogs:" + ex.ToString());
             }
             return res;
         }

@@ -1,9 +1,5 @@
-using LinqInfoName;
-using LRConfig;
-using LRPrint.Helper;
-using LRSection.Helper;
-using LRSection.LRHelper;
-using LRSystem;
+using HistoryRecord.Common.Http;
+using ObdaNor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -100,7 +96,7 @@ namespace SyvoNo
                 // Code 6 always means an exception was caught. The full exception text goes to the
                 // log, not to the caller.
                 obj["code"] = 6;
-                LogHelper.LogError("SettingsManage-GetAuthData:" + e.ToString());
+                MyDeBug.debug("SettingsManage-GetAuthData:" + e.ToString());
             }
             return obj;
         }
@@ -116,25 +112,25 @@ namespace SyvoNo
             JObject obj = new JObject();
             try
             {
-                HttpHandler handler = new HttpHandler();
+                wwHttp handler = new wwHttp();
                 // The path, form fields and result codes here mirror OAuthDelBind. Only "act" and
                 // the payload field differ.
-                handler.SetTimeOffSet(2);
+                handler.PostMode = 2;
                 // The whole bind list is sent as one compact JSON string in the "jdata" field.
-                handler.SetPost("jdata", list.ToString(Newtonsoft.Json.Formatting.None));
+                handler.AddPostKey("jdata", list.ToString(Newtonsoft.Json.Formatting.None));
                 string url = SystemPara.OAuth_URL + "API/Bind.ashx?";
                 // The current tick count is appended, so each request URL is different.
                 url += "_t=" + DateTime.Now.Ticks;
-                handler.SetPost("act", "editbind");
-                handler.SetPost("siteid", LRPara.SITEID);
-                handler.SetPost("oname", LRPara.USERID);
-                handler.SetPost("sn", LRPara.SN);
-                string txt = handler.PostOne(url);
+                handler.AddPostKey("act", "editbind");
+                handler.AddPostKey("siteid", LRPara.SITEID);
+                handler.AddPostKey("oname", LRPara.USERID);
+                handler.AddPostKey("sn", LRPara.SN);
+                string txt = handler.GetUrl(url);
                 // Code 3 means a transport-level failure reported by the handler. The response
                 // body is not examined.
-                if (handler.IsError)
+                if (handler.Error)
                 {
-                    LogHelper.LogError("SettingsManage-OAuthEditBind:ErrorMsg=" + handler.LastErrorMsg);
+                    MyDeBug.debug("SettingsManage-OAuthEditBind:ErrorMsg=" + handler.ErrorMsg);
                     obj["code"] = 3;
                     return obj;
                 }
@@ -157,7 +153,7 @@ namespace SyvoNo
                 {
                     // Code 5 means the server rejected the request. Its "Message" is passed back
                     // to the caller in "msg", and the raw reply is logged.
-                    LogHelper.LogError("SettingsManage-OAuthEditBind:json=" + txt);
+                    MyDeBug.debug("SettingsManage-OAuthEditBind:json=" + txt);
                     obj["code"] = 5;
                     obj["msg"] = jsonResult["Message"].ToString();
                 }
@@ -165,7 +161,7 @@ namespace SyvoNo
             catch (Exception e)
             {
                 obj["code"] = 6;
-                LogHelper.LogError("SettingsManage-OAuthEditBind:" + e.ToString());
+                MyDeBug.debug("SettingsManage-OAuthEditBind:" + e.ToString());
             }
             return obj;
         }
@@ -181,19 +177,19 @@ namespace SyvoNo
             JObject obj = new JObject();
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.SetTimeOffSet(2);
-                handler.SetPost("bindid", bindid);
+                wwHttp handler = new wwHttp();
+                handler.PostMode = 2;
+                handler.AddPostKey("bindid", bindid);
                 string url = SystemPara.OAuth_URL + "API/Bind.ashx?";
                 url += "_t=" + DateTime.Now.Ticks;
-                handler.SetPost("act", "delbind");
-                handler.SetPost("siteid", LRPara.SITEID);
-                handler.SetPost("oname", LRPara.USERID);
-                handler.SetPost("sn", LRPara.SN);
-                string txt = handler.PostOne(url);
-                if (handler.IsError)
+                handler.AddPostKey("act", "delbind");
+                handler.AddPostKey("siteid", LRPara.SITEID);
+                handler.AddPostKey("oname", LRPara.USERID);
+                handler.AddPostKey("sn", LRPara.SN);
+                string txt = handler.GetUrl(url);
+                if (handler.Error)
                 {
-                    LogHelper.LogError("SettingsManage-OAuthDelBind:ErrorMsg=" + handler.LastErrorMsg);
+                    MyDeBug.debug("SettingsManage-OAuthDelBind:ErrorMsg=" + handler.ErrorMsg);
                     obj["code"] = 3;
                     return obj;
                 }
@@ -212,14 +208,14 @@ namespace SyvoNo
                     obj["data"] = bindid;
                     return obj;
                 }
-                LogHelper.LogError("SettingsManage-OAuthDelBind:json=" + txt);
+                MyDeBug.debug("SettingsManage-OAuthDelBind:json=" + txt);
                 obj["code"] = 5;
                 obj["msg"] = jsonResult["Message"].ToString();
             }
             catch (Exception e)
             {
                 obj["code"] = 6;
-                LogHelper.LogError("SettingsManage-OAuthDelBind:" + e.ToString());
+                MyDeBug.debug("SettingsManage-OAuthDelBind:" + e.ToString());
             }
             return obj;
         }
@@ -245,7 +241,7 @@ namespace SyvoNo
                 // therefore has to decrypt it with the same site id sent in "cid".
                 param.Add("info", LRPoint.EnString(data.ToString(Formatting.None), strSiteId, EnumLrPointKey.OldSwtKey));
                 string url = $"{SystemPara.LRAuth_URL}api/open.ashx?action=getpara";
-                string strResult = NetHelper.ExecPostStrResult(url, param.ToString(Formatting.None), false);
+                string strResult = HttpUtil.SendHttpPost(url, param.ToString(Formatting.None), false);
                 bool hasResponse = !string.IsNullOrEmpty(strResult);
                 if (hasResponse)
                 {
@@ -282,13 +278,13 @@ namespace SyvoNo
                             }
                             else
                             {
-                                LogHelper.LogError($"SettingsManage-LRCAsyn_AuthDataInfo_GetData: JObject.Parse Data is null,strSiteId={strSiteId},authID={authID}");
+                                MyDeBug.debug($"SettingsManage-LRCAsyn_AuthDataInfo_GetData: JObject.Parse Data is null,strSiteId={strSiteId},authID={authID}");
                                 obj["code"] = 2;
                             }
                         }
                         else
                         {
-                            LogHelper.LogError($"SettingsManage-LRCAsyn_AuthDataInfo_GetData: no data,strSiteId={strSiteId},authID={authID}");
+                            MyDeBug.debug($"SettingsManage-LRCAsyn_AuthDataInfo_GetData: no data,strSiteId={strSiteId},authID={authID}");
                             obj["code"] = 3;
                         }
                     }
@@ -296,20 +292,20 @@ namespace SyvoNo
                     {
                         // Reading "error" with ToString() throws if the service omits it. That
                         // turns a code 4 case into code 6.
-                        LogHelper.LogError($"SettingsManage-LRCAsyn_AuthDataInfo_GetData:{result["error"].ToString()},strSiteId={strSiteId},authID={authID}");
+                        MyDeBug.debug($"SettingsManage-LRCAsyn_AuthDataInfo_GetData:{result["error"].ToString()},strSiteId={strSiteId},authID={authID}");
                         obj["code"] = 4;
                     }
                 }
                 else
                 {
-                    LogHelper.LogError($"SettingsManage-LRCAsyn_AuthDataInfo_GetData:response empty,strSiteId={strSiteId},authID={authID}");
+                    MyDeBug.debug($"SettingsManage-LRCAsyn_AuthDataInfo_GetData:response empty,strSiteId={strSiteId},authID={authID}");
                     obj["code"] = 5;
                 }
             }
             catch (Exception e)
             {
                 obj["code"] = 6;
-                LogHelper.LogError("SettingsManage-LRCAsyn_AuthDataInfo_GetData:" + e.ToString());
+                MyDeBug.debug("SettingsManage-LRCAsyn_AuthDataInfo_GetData:" + e.ToString());
             }
             return obj;
 

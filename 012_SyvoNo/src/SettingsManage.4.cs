@@ -1,3 +1,5 @@
+using HistoryRecord.Common.Http;
+using ObdaNor;
 using System;
 using System.IO;
 using Newtonsoft.Json;
@@ -41,9 +43,9 @@ namespace SyvoNo
                     // limits are read.
                     if (memJO != null && memJO["code"].ToString() == "0")
                     {
-                        isOpen = CommonPage.GetInt(memJO["settings"]["isopen"].ToString());
-                        maxUseTotal = CommonPage.GetInt(memJO["settings"]["authcount"].ToString());
-                        dtLimitMax = CommonPage.GetDateTime(memJO["settings"]["authmaxtime"].ToString());
+                        isOpen = CheckData.Check_Int(memJO["settings"]["isopen"].ToString());
+                        maxUseTotal = CheckData.Check_Int(memJO["settings"]["authcount"].ToString());
+                        dtLimitMax = CheckData.Check_DateTime(memJO["settings"]["authmaxtime"].ToString());
                         maxUseNum = maxUseTotal;
                         // All three must hold: enabled, a positive domain count and an expiry
                         // still in the future. Otherwise the licence counts as unauthorised, not
@@ -81,25 +83,25 @@ namespace SyvoNo
                             {
                                 // Too many domains is reported as Error_Repeat, and nothing is
                                 // uploaded.
-                                rsJO["code"] = (int)EnumSWTLRMsg.Error_Repeat;
+                                rsJO["code"] = (int)AuthCodeEnum.OutLimit;
                                 isPass = false;
                             }
                         }
                         else
                         {
-                            rsJO["code"] = (int)EnumSWTLRMsg.Error_NonAuthorization;
+                            rsJO["code"] = (int)AuthCodeEnum.NotAuth;
                             isPass = false;
                         }
                     }
                     else
                     {
-                        rsJO["code"] = (int)EnumSWTLRMsg.Error_Param;
+                        rsJO["code"] = (int)AuthCodeEnum.NoData;
                         isPass = false;
                     }
                 }
                 if (isPass)
                 {//上传站点信息
-                    strSiteId = (string)CommonDebug.GetSiteId(LRPara.SITEID);
+                    strSiteId = LRPara.SITEID;
                     datajo = new JObject();
                     datajo["cid"] = strSiteId;
                     rejson = new JObject();
@@ -110,10 +112,10 @@ namespace SyvoNo
                     // the server must decrypt it using the same cid sent alongside in plain form.
                     datajo["info"] = LRPoint.EnString(rejson.ToString(Formatting.None), strSiteId, EnumLrPointKey.OldSwtKey);
                     requestUrl = string.Format("{0}api/open.ashx?action=setpara", SystemPara.LRAuth_URL);
-                    strRepSearch = (string)AJaxPost(requestUrl, datajo.ToString(Formatting.None), false);
+                    strRepSearch = HttpUtil.SendHttpPost(requestUrl, datajo.ToString(Formatting.None), false);
                     // An empty reply is kept apart from a server-side failure so callers can tell
                     // Error_NoResponse from Err.
-                    if (!strRepSearch.IsEmptyOrNull())
+                    if (!string.IsNullOrEmpty(strRepSearch))
                     {
                         regjo = JObject.Parse(strRepSearch);
                         // The reply must carry "success" and, on failure, "error"; if either is
@@ -122,18 +124,18 @@ namespace SyvoNo
                         result = Convert.ToBoolean(regjo["success"].ToString());
                         if (result)
                         {
-                            rsJO["code"] = (int)EnumSWTLRMsg.Ok;
+                            rsJO["code"] = (int)AuthCodeEnum.Success;
                         }
                         else
                         {
-                            CommonDebug.setError(CommonStr.Format("SettingsManage-LRCAsyn_AuthDataInfo_SaveData:{2},strSiteId={0},authID={1}", strSiteId, authID, regjo["error"].ToString()));
-                            rsJO["code"] = (int)EnumSWTLRMsg.Err;
+                            MyDeBug.debug(string.Format("SettingsManage-LRCAsyn_AuthDataInfo_SaveData:{2},strSiteId={0},authID={1}", strSiteId, authID, regjo["error"].ToString()));
+                            rsJO["code"] = (int)AuthCodeEnum.Err;
                         }
                     }
                     else
                     {
-                        CommonDebug.setError(CommonStr.Format("SettingsManage-LRCAsyn_AuthDataInfo_SaveData:response empty,strSiteId={0},authID={1}", strSiteId, authID));
-                        rsJO["code"] = (int)EnumSWTLRMsg.Error_NoResponse;
+                        MyDeBug.debug(string.Format("SettingsManage-LRCAsyn_AuthDataInfo_SaveData:response empty,strSiteId={0},authID={1}", strSiteId, authID));
+                        rsJO["code"] = (int)AuthCodeEnum.ResponseEmpty;
                     }
                 }
             }
@@ -141,8 +143,8 @@ namespace SyvoNo
             {
                 // Any parse, cast or network exception lands here, so the caller always gets a
                 // JObject holding a code.
-                rsJO["code"] = (int)EnumSWTLRMsg.Error_Exception;
-                CommonDebug.setError("SettingsManage-LRCAsyn_AuthDataInfo_SaveData:" + err.ToString());
+                rsJO["code"] = (int)AuthCodeEnum.Exception;
+                MyDeBug.debug("SettingsManage-LRCAsyn_AuthDataInfo_SaveData:" + err.ToString());
             }
             return rsJO;
         }
@@ -160,7 +162,7 @@ namespace SyvoNo
             {
                 string siteIdPrefix = string.Empty;
                 string requestUrl;
-                HttpHandler httpH;
+                wwHttp httpH;
                 string retVal = string.Empty;
                 StreamReader ssr;
                 MemoryStream ms;
@@ -170,24 +172,24 @@ namespace SyvoNo
                 {
                     siteIdPrefix = LRPara.SITEID.Substring(0, 3);
                 }
-                httpH = new HttpHandler();
+                httpH = new wwHttp();
                 // Two retries are set so a passing network failure need not lose the operator
                 // list.
-                httpH.RetryTimes = 2;
-                httpH.UseStream = true;
-                httpH.SetHeaderValue("sn", LRPara.SN);
+                httpH.PostMode = 2;
+                httpH.KeepAlive = true;
+                httpH.AddPostKey("sn", LRPara.SN);
                 // The random part makes each URL distinct so a cached reply is not reused.
-                requestUrl = LRPara.SWT_SERVER_HOST + "oc/OperatorTB.aspx?a=1" + CommonPage.GetUrlRandom();
+                requestUrl = LRPara.SWT_SERVER_HOST + "oc/OperatorTB.aspx?a=1" + "&_t=" + DateTime.Now.Ticks.ToString();
                 requestUrl = requestUrl + "&siteid=" + siteIdPrefix + "&act=load";
-                ssr = (StreamReader)httpH.GetStream(requestUrl);
-                if (!httpH.IsError())
+                ssr = (StreamReader)httpH.GetUrlStream(requestUrl);
+                if (!httpH.Error)
                 {
-                    retVal = httpH.ResponseHeaders["r"];
+                    retVal = httpH.Headers["r"];
                     // Success is signalled by the "r" response header, not by the body; any other
                     // value leaves the result null.
                     if (string.Compare(retVal, "load ok") == 0)
                     {
-                        ms = (MemoryStream)httpH.ToStream(ssr, false);
+                        ms = (MemoryStream)httpH.jieya_Stream(ssr, false);
                         result = new OperatorsDS_Ext();
                         result.ReadXml(ms);
                         ms.Close();
@@ -197,17 +199,17 @@ namespace SyvoNo
                     }
                     else
                     {
-                        CommonDebug.setError("SettingsManage-GetOperators:r=" + retVal);
+                        MyDeBug.debug("SettingsManage-GetOperators:r=" + retVal);
                     }
                 }
                 else
                 {
-                    CommonDebug.setError("SettingsManage-GetOperators:ErrorMsg=" + httpH.ErrorMsg());
+                    MyDeBug.debug("SettingsManage-GetOperators:ErrorMsg=" + httpH.ErrorMsg);
                 }
             }
             catch (Exception err)
             {
-                CommonDebug.setError("SettingsManage-GetOperators:" + err.ToString());
+                MyDeBug.debug("SettingsManage-GetOperators:" + err.ToString());
             }
             // Null means the load failed for any reason; the cause is only in the error log.
             return result;
@@ -241,9 +243,9 @@ namespace SyvoNo
                     memJO = GetAuthData(authID);
                     if (memJO != null && memJO["code"].ToString() == "0")
                     {
-                        isOpen = CommonPage.GetInt(memJO["settings"]["isopen"].ToString());
-                        maxUseTotal = CommonPage.GetInt(memJO["settings"]["authcount"].ToString());
-                        dtLimitMax = CommonPage.GetDateTime(memJO["settings"]["authmaxtime"].ToString());
+                        isOpen = CheckData.Check_Int(memJO["settings"]["isopen"].ToString());
+                        maxUseTotal = CheckData.Check_Int(memJO["settings"]["authcount"].ToString());
+                        dtLimitMax = CheckData.Check_DateTime(memJO["settings"]["authmaxtime"].ToString());
                         isDemoUseLimit = isOpen > 0 && maxUseTotal > 0 && dtLimitMax > DateTime.Now;
                         if (isDemoUseLimit)
                         {/*授权次数使用控制*/
@@ -258,25 +260,25 @@ namespace SyvoNo
                             }
                             if (isAuthExceed)
                             {
-                                rsJO["code"] = (int)EnumSWTLRMsg.Error_Repeat;
+                                rsJO["code"] = (int)AuthCodeEnum.OutLimit;
                                 isPass = false;
                             }
                         }
                         else
                         {
-                            rsJO["code"] = (int)EnumSWTLRMsg.Error_NonAuthorization;
+                            rsJO["code"] = (int)AuthCodeEnum.NotAuth;
                             isPass = false;
                         }
                     }
                     else
                     {
-                        rsJO["code"] = (int)EnumSWTLRMsg.Error_Param;
+                        rsJO["code"] = (int)AuthCodeEnum.NoData;
                         isPass = false;
                     }
                 }
                 if (isPass)
                 {//上传站点信息
-                    strSiteId = (string)CommonDebug.GetSiteId(LRPara.SITEID);
+                    strSiteId = LRPara.SITEID;
                     JObject datajo = new JObject();
                     datajo["cid"] = strSiteId;
                     // "hosts" is read again here because for authIDs other than "10001" the check
@@ -285,32 +287,32 @@ namespace SyvoNo
                     jy = (JArray)paramJO["hosts"];
                     datajo["hosts"] = LRPoint.EnString(jy.ToString(Formatting.None), strSiteId, EnumLrPointKey.OldSwtKey);
                     requestUrl = string.Format("{0}api/open.ashx?action=savedomains", SystemPara.LRAuth_URL);
-                    strRepSearch = (string)AJaxPost(requestUrl, datajo.ToString(Formatting.None), false);
-                    if (!strRepSearch.IsEmptyOrNull())
+                    strRepSearch = HttpUtil.SendHttpPost(requestUrl, datajo.ToString(Formatting.None), false);
+                    if (!string.IsNullOrEmpty(strRepSearch))
                     {
                         JObject regjo = JObject.Parse(strRepSearch);
                         result = Convert.ToBoolean(regjo["success"].ToString());
                         if (result)
                         {
-                            rsJO["code"] = (int)EnumSWTLRMsg.Ok;
+                            rsJO["code"] = (int)AuthCodeEnum.Success;
                         }
                         else
                         {
-                            CommonDebug.setError(CommonStr.Format("SettingsManage-SetAuthData:{2},strSiteId={0},authID={1}", strSiteId, authID, regjo["error"].ToString()));
-                            rsJO["code"] = (int)EnumSWTLRMsg.Err;
+                            MyDeBug.debug(string.Format("SettingsManage-SetAuthData:{2},strSiteId={0},authID={1}", strSiteId, authID, regjo["error"].ToString()));
+                            rsJO["code"] = (int)AuthCodeEnum.Err;
                         }
                     }
                     else
                     {
-                        CommonDebug.setError(CommonStr.Format("SettingsManage-SetAuthData:response empty,strSiteId={0},authID={1}", strSiteId, authID));
-                        rsJO["code"] = (int)EnumSWTLRMsg.Error_NoResponse;
+                        MyDeBug.debug(string.Format("SettingsManage-SetAuthData:response empty,strSiteId={0},authID={1}", strSiteId, authID));
+                        rsJO["code"] = (int)AuthCodeEnum.ResponseEmpty;
                     }
                 }
             }
             catch (Exception err)
             {
-                rsJO["code"] = (int)EnumSWTLRMsg.Error_Exception;
-                CommonDebug.setError("SettingsManage-SetAuthData:" + err.ToString());
+                rsJO["code"] = (int)AuthCodeEnum.Exception;
+                MyDeBug.debug("SettingsManage-SetAuthData:" + err.ToString());
             }
             return rsJO;
         }

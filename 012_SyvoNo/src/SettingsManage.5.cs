@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -25,24 +26,24 @@ namespace SyvoNo
             try
             {
                 string sSiteID = (string)LRPara.SITEID;
-                HttpHandler http = new HttpHandler();
-                http.Option_POST_Data_Encode = 2;
-                http.Option_POST_RetHead = true;
-                http.Add_POST_Value("sn", LRPara.SN);
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.KeepAlive = true;
+                http.AddPostKey("sn", LRPara.SN);
                 // Only the first three characters of SITEID are sent, so SITEID must be at least
                 // three characters long or Substring throws and the method returns code 5.
-                http.Add_POST_Value("siteid", sSiteID.Substring(0, 3));
+                http.AddPostKey("siteid", sSiteID.Substring(0, 3));
                 //请求服务器
-                response_stream = (StreamReader)http.Post_Return_StrStream(LRPara.SWT_SERVER_HOST + "OC/loadsitessettings.aspx?guid=" + System.Guid.NewGuid().ToString());
-                if (http.HasError)
+                response_stream = (StreamReader)http.GetUrlStream(LRPara.SWT_SERVER_HOST + "OC/loadsitessettings.aspx?guid=" + System.Guid.NewGuid().ToString());
+                if (http.Error)
                 {
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_GetData:ErrorMsg=" + http.HttpErrText);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_GetData:ErrorMsg=" + http.ErrorMsg);
                     obj["code"] = 3;
                     obj["msg"] = "httperr";
                     return obj;
                 }
                 //读取返回的数据
-                string result = (string)http.GetResultStr("r");
+                string result = http.Headers["r"];
                 // The "load ok" prefix must sit at position 0 of the "r" result; otherwise the
                 // caller gets code 4 even when the request itself succeeded.
                 if (result.IndexOf("load ok") != 0 || response_stream == null)
@@ -51,7 +52,7 @@ namespace SyvoNo
                     obj["msg"] = "nodata";
                     return obj;
                 }
-                MemoryStream stream = (MemoryStream)http.Post_Return_StrStreamEx(response_stream, false);
+                MemoryStream stream = (MemoryStream)http.jieya_Stream(response_stream, false);
                 JArray arr = new JArray();
                 JObject item = null;
                 string strReadLine = string.Empty;
@@ -97,7 +98,7 @@ namespace SyvoNo
                 // or a missing "r" result, ends here with code 5 instead of propagating to the
                 // caller.
                 obj["msg"] = "error";
-                Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_GetData:" + exc.ToString());
+                MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_GetData:" + exc.ToString());
             }
             finally
             {
@@ -121,9 +122,9 @@ namespace SyvoNo
             try
             {
                 string sSiteID = (string)LRPara.SITEID;
-                HttpHandler http = new HttpHandler();
-                http.Option_POST_Data_Encode = 2;
-                http.Option_POST_RetHead = true;
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.KeepAlive = true;
                 char delimiter = ' ';
                 // paramsData must hold at least two '#'-separated parts or the index below throws
                 // and the method returns code 5.
@@ -153,24 +154,24 @@ namespace SyvoNo
                         // request is sent.
                         MemoryStream msPost = new MemoryStream();
                         ms.WriteTo(msPost);
-                        http.Add_POST_Value("ww", msPost);
-                        http.Add_POST_Value("sn", LRPara.SN);
-                        http.Add_POST_Value("siteid", sSiteID.Substring(0, 3));
+                        http.AddPostZipFile("ww", msPost);
+                        http.AddPostKey("sn", LRPara.SN);
+                        http.AddPostKey("siteid", sSiteID.Substring(0, 3));
                     }
                 }
                 sDesc = LRPara.SWT_SERVER_HOST + "OC/Addsitessettings.aspx";
-                http.Post_Return_Str(sDesc);
-                if (http.HasError)
+                http.GetUrl(sDesc);
+                if (http.Error)
                 {
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_AddData:ErrorMsg=" + http.HttpErrText);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_AddData:ErrorMsg=" + http.ErrorMsg);
                     obj["code"] = 3;
                     // Unlike the listing method, the add, delete and edit methods put the HTTP
                     // error text itself in msg rather than a fixed word.
-                    obj["msg"] = http.HttpErrText;
+                    obj["msg"] = http.ErrorMsg;
                     return obj;
                 }
                 //读取返回的数据
-                string r = (string)http.GetResultStr("r");
+                string r = http.Headers["r"];
                 // The server's reply prefixes are mapped to codes: "add ok" gives 0, "add err0",
                 // "add err1" and "add err2" give 6, 7 and 8, and any other reply gives 4.
                 if (r.IndexOf("add ok") == 0)
@@ -200,14 +201,14 @@ namespace SyvoNo
                         obj["code"] = 4;
                         obj["msg"] = "error";
                     }
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_AddData:r=" + r);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_AddData:r=" + r);
                 }
             }
             catch (Exception exc)
             {
                 obj["code"] = 5;
                 obj["msg"] = "error";
-                Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_AddData:" + exc.ToString());
+                MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_AddData:" + exc.ToString());
             }
             return obj;
         }
@@ -222,24 +223,24 @@ namespace SyvoNo
             try
             {
                 string sSiteID = (string)LRPara.SITEID;
-                HttpHandler http = new HttpHandler();
-                http.Option_POST_Data_Encode = 2;
-                http.Option_POST_RetHead = true;
-                http.Add_POST_Value("sn", LRPara.SN);
-                http.Add_POST_Value("siteid", sSiteID.Substring(0, 3));
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.KeepAlive = true;
+                http.AddPostKey("sn", LRPara.SN);
+                http.AddPostKey("siteid", sSiteID.Substring(0, 3));
                 // The id is sent exactly as given and is not checked here; the caller is told of
                 // success only when the server replies starting with "del ok".
-                http.Add_POST_Value("id", paramsData);
-                http.Post_Return_Str(LRPara.SWT_SERVER_HOST + "OC/Delsitessettings.aspx");
-                if (http.HasError)
+                http.AddPostKey("id", paramsData);
+                http.GetUrl(LRPara.SWT_SERVER_HOST + "OC/Delsitessettings.aspx");
+                if (http.Error)
                 {
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_DeleteData:ErrorMsg=" + http.HttpErrText);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_DeleteData:ErrorMsg=" + http.ErrorMsg);
                     obj["code"] = 3;
-                    obj["msg"] = http.HttpErrText;
+                    obj["msg"] = http.ErrorMsg;
                     return obj;
                 }
                 //读取返回的数据
-                string result = (string)http.GetResultStr("r");
+                string result = http.Headers["r"];
                 if (result.IndexOf("del ok") == 0)
                 {
                     obj["code"] = 0;
@@ -249,14 +250,14 @@ namespace SyvoNo
                 {
                     obj["code"] = 4;
                     obj["msg"] = "error";
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_DeleteData:r=" + result);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_DeleteData:r=" + result);
                 }
             }
             catch (Exception exc)
             {
                 obj["code"] = 5;
                 obj["msg"] = "error";
-                Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_DeleteData:" + exc.ToString());
+                MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_DeleteData:" + exc.ToString());
             }
             return obj;
         }
@@ -273,9 +274,9 @@ namespace SyvoNo
             JObject obj = new JObject();
             try
             {
-                HttpHandler http = new HttpHandler();
-                http.Option_POST_Data_Encode = 2;
-                http.Option_POST_RetHead = true;
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.KeepAlive = true;
                 char delimiter = ' ';
                 // paramsData must hold at least ten '#'-separated parts (indexes 0 to 9) or an
                 // index throws and the method returns code 5.
@@ -305,22 +306,22 @@ namespace SyvoNo
                         // available after ms is disposed.
                         MemoryStream msPost = new MemoryStream();
                         ms.WriteTo(msPost);
-                        http.Add_POST_Value("ww", msPost);
-                        http.Add_POST_Value("sn", LRPara.SN);
-                        http.Add_POST_Value("siteid", sSiteID.Substring(0, 3));
+                        http.AddPostZipFile("ww", msPost);
+                        http.AddPostKey("sn", LRPara.SN);
+                        http.AddPostKey("siteid", sSiteID.Substring(0, 3));
                     }
                 }
                 sDesc = LRPara.SWT_SERVER_HOST + "OC/Editsitessettings.aspx";
-                http.Post_Return_Str(sDesc);
-                if (http.HasError)
+                http.GetUrl(sDesc);
+                if (http.Error)
                 {
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_UpdateData:ErrorMsg=" + http.HttpErrText);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_UpdateData:ErrorMsg=" + http.ErrorMsg);
                     obj["code"] = 3;
-                    obj["msg"] = http.HttpErrText;
+                    obj["msg"] = http.ErrorMsg;
                     return obj;
                 }
                 //读取返回的数据
-                string r = (string)http.GetResultStr("r");
+                string r = http.Headers["r"];
                 // Only a reply starting with "edit ok" counts as success; any other reply gives
                 // code 4 and is logged.
                 if (r.IndexOf("edit ok") == 0)
@@ -332,14 +333,14 @@ namespace SyvoNo
                 {
                     obj["code"] = 4;
                     obj["msg"] = "error";
-                    Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_UpdateData:r=" + r);
+                    MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_UpdateData:r=" + r);
                 }
             }
             catch (Exception exc)
             {
                 obj["code"] = 5;
                 obj["msg"] = "error";
-                Logger.Instance().Log("SettingsManage-LRCAsyn_CustomerRecvDomain_UpdateData:" + exc.ToString());
+                MyDeBug.debug("SettingsManage-LRCAsyn_CustomerRecvDomain_UpdateData:" + exc.ToString());
             }
             return obj;
         }

@@ -55,7 +55,7 @@ namespace SyvoNo
                 // Every action posts a compact JSON body to the same handler and selects the
                 // operation by the query string.
                 String url = SystemPara.Point_URL + "Services/OpenApi.ashx?action=createqrcode";
-                String strReturn = Common.HttpPost(url, parameters.ToString(Formatting.None), false);
+                String strReturn = HttpUtil.SendHttpPost(url, parameters.ToString(Formatting.None), false);
                 // An empty or non-JSON body makes this null or throws, and a top-level array fails
                 // the cast. Either way the catch below reports code 6, not 1.
                 JObject bug = (JObject)JsonConvert.DeserializeObject(strReturn);
@@ -66,7 +66,7 @@ namespace SyvoNo
                 {
                     // The log write comes before data.Add("code", 1) so that if it throws, the
                     // catch can still add code 6 without a duplicate "code" key.
-                    Common.WriteCustomerLog("SettingsManage-CreateQrcode:" + bug["error"].ToString());
+                    MyDeBug.debug("SettingsManage-CreateQrcode:" + bug["error"].ToString());
                     data.Add("code", 1);
                     return data;
                 }
@@ -82,7 +82,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 data.Add("code", 6);
-                Common.WriteCustomerLog("SettingsManage-CreateQrcode:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-CreateQrcode:" + ex.ToString());
             }
 
             #endregion
@@ -123,12 +123,12 @@ namespace SyvoNo
                 // as JSON null.
                 parameters.Add("id", id);
                 String url = SystemPara.Point_URL + "Services/OpenApi.ashx?action=getbindstate";
-                String strReturn = Common.HttpPost(url, parameters.ToString(Formatting.None), false);
+                String strReturn = HttpUtil.SendHttpPost(url, parameters.ToString(Formatting.None), false);
                 JObject bug = (JObject)JsonConvert.DeserializeObject(strReturn);
                 Boolean isBool = Convert.ToBoolean(bug["success"]);
                 if (!isBool)
                 {
-                    Common.WriteCustomerLog("SettingsManage-GetBindState:" + bug["error"].ToString());
+                    MyDeBug.debug("SettingsManage-GetBindState:" + bug["error"].ToString());
                     data.Add("code", 1);
                     return data;
                 }
@@ -146,7 +146,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 data.Add("code", 6);
-                Common.WriteCustomerLog("SettingsManage-GetBindState:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-GetBindState:" + ex.ToString());
             }
 
             #endregion
@@ -186,7 +186,7 @@ namespace SyvoNo
                 //Operation Process
                 parameters.Add("siteid", siteid);
                 String url = SystemPara.Point_URL + "Services/OpenApi.ashx?action=getnickname";
-                String strReturn = Common.HttpPost(url, parameters.ToString(Formatting.None), false);
+                String strReturn = HttpUtil.SendHttpPost(url, parameters.ToString(Formatting.None), false);
                 // The raw reply is kept outside the try so the catch can log it next to the
                 // exception.
                 res = strReturn;
@@ -194,7 +194,7 @@ namespace SyvoNo
                 Boolean isBool = Convert.ToBoolean(bug["success"]);
                 if (!isBool)
                 {
-                    Common.WriteCustomerLog("SettingsManage-GetNickname:" + bug["error"].ToString());
+                    MyDeBug.debug("SettingsManage-GetNickname:" + bug["error"].ToString());
                     data.Add("code", 1);
                     return data;
                 }
@@ -207,9 +207,9 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 data.Add("code", 6);
-                Common.WriteCustomerLog("SettingsManage-GetNickname:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-GetNickname:" + ex.ToString());
                 // res stays empty if the exception happened before or inside HttpPost.
-                Common.WriteCustomerLog("SettingsManage-ExceptionValue:" + res);
+                MyDeBug.debug("SettingsManage-ExceptionValue:" + res);
             }
 
             #endregion
@@ -253,12 +253,12 @@ namespace SyvoNo
                 parameters.Add("siteid", siteid);
                 parameters.Add("openid", openids);
                 String url = SystemPara.Point_URL + "Services/OpenApi.ashx?action=delwechat";
-                String strReturn = Common.HttpPost(url, parameters.ToString(Formatting.None), false);
+                String strReturn = HttpUtil.SendHttpPost(url, parameters.ToString(Formatting.None), false);
                 JObject bug = (JObject)JsonConvert.DeserializeObject(strReturn);
                 Boolean isBool = Convert.ToBoolean(bug["success"]);
                 if (!isBool)
                 {
-                    Common.WriteCustomerLog("SettingsManage-DelWechat:" + bug["error"].ToString());
+                    MyDeBug.debug("SettingsManage-DelWechat:" + bug["error"].ToString());
                     data.Add("code", 1);
                     return data;
                 }
@@ -271,7 +271,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 data.Add("code", 6);
-                Common.WriteCustomerLog("SettingsManage-DelWechat:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-DelWechat:" + ex.ToString());
             }
 
             #endregion
@@ -315,12 +315,12 @@ namespace SyvoNo
                 // its own default date.
                 parameters.Add("date", strDate);
                 String url = SystemPara.Point_URL + "Services/OpenApi.ashx?action=getdaysummary";
-                String strReturn = Common.HttpPost(url, parameters.ToString(Formatting.None), false);
+                String strReturn = HttpUtil.SendHttpPost(url, parameters.ToString(Formatting.None), false);
                 JObject bug = (JObject)JsonConvert.DeserializeObject(strReturn);
                 Boolean isBool = Convert.ToBoolean(bug["success"]);
                 if (!isBool)
                 {
-                    Common.WriteCustomerLog("SettingsManage-GetDaySummary:" + bug["error"].ToString());
+                    MyDeBug.debug("SettingsManage-GetDaySummary:" + bug["error"].ToString());
                     data.Add("code", 1);
                     return data;
                 }
@@ -336,7 +336,7 @@ namespace SyvoNo
             catch (Exception ex)
             {
                 data.Add("code", 6);
-                Common.WriteCustomerLog("SettingsManage-GetDaySummary:" + ex.ToString());
+                MyDeBug.debug("SettingsManage-GetDaySummary:" + ex.ToString());
             }
 
             #endregion

@@ -1,4 +1,5 @@
-using NcsSafe.DataAccess.DAO;
+using HistoryRecord.Common.Http;
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -26,7 +27,7 @@ namespace SyvoNo
             {
                 #region 写入Excel
                 //xlsx文件名                
-                npoiHelper.SaveExc(FileName);
+                npoiHelper.SaveFile = FileName;
 
                 if (rows.Count > 0)
                 {
@@ -52,31 +53,31 @@ namespace SyvoNo
                             // Column 0 is a running sequence number taken from the sheet row, so
                             // numbering stays continuous across keyed rows and the later empty-key
                             // rows.
-                            npoiHelper.SetCellValue("sheet1", npoiRowIndex, 0, npoiRowIndex.ToString());
-                            npoiHelper.SetCellValue("sheet1", npoiRowIndex, 1, rows[i]["date"].ToString());
-                            npoiHelper.SetCellValue("sheet1", npoiRowIndex, 2, rows[i]["key"].ToString());
-                            npoiHelper.SetCellValue("sheet1", npoiRowIndex, 3, rows[i]["count"].ToString());
+                            npoiHelper.WriteToCell("sheet1", npoiRowIndex, 0, npoiRowIndex.ToString());
+                            npoiHelper.WriteToCell("sheet1", npoiRowIndex, 1, rows[i]["date"].ToString());
+                            npoiHelper.WriteToCell("sheet1", npoiRowIndex, 2, rows[i]["key"].ToString());
+                            npoiHelper.WriteToCell("sheet1", npoiRowIndex, 3, rows[i]["count"].ToString());
                             npoiRowIndex++;
                         }
                     }
 
                     // The header is written after the loop because the count column includes the
                     // total, which is only known once every row has been read.
-                    npoiHelper.SetCellValue("sheet1", 0, 0, "序号");
-                    npoiHelper.SetCellValue("sheet1", 0, 1, "报表日期");
-                    npoiHelper.SetCellValue("sheet1", 0, 2, "关键词");
-                    npoiHelper.SetCellValue("sheet1", 0, 3, "次数(" + total.ToString() + ")");
+                    npoiHelper.WriteToCell("sheet1", 0, 0, "序号");
+                    npoiHelper.WriteToCell("sheet1", 0, 1, "报表日期");
+                    npoiHelper.WriteToCell("sheet1", 0, 2, "关键词");
+                    npoiHelper.WriteToCell("sheet1", 0, 3, "次数(" + total.ToString() + ")");
 
                     // Continues from the npoiRowIndex the first pass left off at. Example: three
                     // keyed rows fill rows 1 to 3, so the first empty-key row lands in row 4 with
                     // sequence number 4.
                     for (int i = 0; i < NullRow.Count; i++)
                     {
-                        npoiHelper.SetCellValue("sheet1", npoiRowIndex, 0, npoiRowIndex.ToString());
-                        npoiHelper.SetCellValue("sheet1", npoiRowIndex, 1, rows[Convert.ToInt32(NullRow[i].ToString())]["date"].ToString());
+                        npoiHelper.WriteToCell("sheet1", npoiRowIndex, 0, npoiRowIndex.ToString());
+                        npoiHelper.WriteToCell("sheet1", npoiRowIndex, 1, rows[Convert.ToInt32(NullRow[i].ToString())]["date"].ToString());
                         // An empty key is written as "空" so the cell is not left blank.
-                        npoiHelper.SetCellValue("sheet1", npoiRowIndex, 2, "空");
-                        npoiHelper.SetCellValue("sheet1", npoiRowIndex, 3, rows[Convert.ToInt32(NullRow[i].ToString())]["count"].ToString());
+                        npoiHelper.WriteToCell("sheet1", npoiRowIndex, 2, "空");
+                        npoiHelper.WriteToCell("sheet1", npoiRowIndex, 3, rows[Convert.ToInt32(NullRow[i].ToString())]["count"].ToString());
                         npoiRowIndex++;
                     }
 
@@ -85,7 +86,7 @@ namespace SyvoNo
                     {
                         // Only this save sets code 0. A failure here is caught apart from the
                         // outer catch but maps to the same code 6.
-                        npoiHelper.SaveExc();
+                        npoiHelper.SaveAsFile();
                         json["code"] = 0;
                     }
                     catch (Exception ex)
@@ -141,7 +142,7 @@ namespace SyvoNo
 
                 string url = SystemPara.Point_URL + "Services/KeyLog.ashx?action=get";
                 // The body is compact JSON with no indentation.
-                string strJson = HttpHelper.HttpPost(url, data.ToString(Newtonsoft.Json.Formatting.None), false);
+                string strJson = HttpUtil.SendHttpPost(url, data.ToString(Newtonsoft.Json.Formatting.None), false);
 
                 JObject json1 = (JObject)JsonConvert.DeserializeObject(strJson);
 
@@ -187,7 +188,7 @@ namespace SyvoNo
             JObject json = new JObject();
             try
             {
-                HttpHandler ph = new HttpHandler();
+                wwHttp ph = new wwHttp();
                 // The same request setup, PostMode 2 with keep-alive and the site, user and serial
                 // number keys, recurs in every server call in this class.
                 ph.PostMode = 2;
@@ -228,7 +229,7 @@ namespace SyvoNo
                 {
                     MyDeBug.debug("SettingsManage-BindAdminSendCode:json=" + str);
                     json["code"] = 5;
-                    json["msg"] = CheckData.CDBNullStr(jsonObject["Message"]);
+                    json["msg"] = CheckData.Check_String(jsonObject["Message"]);
                 }
             }
             catch (Exception ex)
@@ -251,7 +252,7 @@ namespace SyvoNo
             JObject json = new JObject();
             try
             {
-                HttpHandler ph = new HttpHandler();
+                wwHttp ph = new wwHttp();
                 ph.PostMode = 2;
                 ph.KeepAlive = true;
                 // The same endpoint as the send call; only act, vcode and admin differ.
@@ -289,7 +290,7 @@ namespace SyvoNo
                 {
                     MyDeBug.debug("SettingsManage-BindAdminBind:json=" + str);
                     json["code"] = 5;
-                    json["msg"] = CheckData.CDBNullStr(jsonObject["Message"]);
+                    json["msg"] = CheckData.Check_String(jsonObject["Message"]);
                 }
             }
             catch (Exception ex)
@@ -311,7 +312,7 @@ namespace SyvoNo
             bool bRet = false;
             try
             {
-                HttpHandler ph = new HttpHandler();
+                wwHttp ph = new wwHttp();
                 ph.PostMode = 2;
                 ph.KeepAlive = true;
                 ph.AddPostKey("act", "updatebindnames");
@@ -368,7 +369,7 @@ namespace SyvoNo
             bool bRet = false;
             try
             {
-                HttpHandler ph = new HttpHandler();
+                wwHttp ph = new wwHttp();
                 ph.PostMode = 2;
                 ph.KeepAlive = true;
                 ph.AddPostKey("act", "delbindnames");

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,7 @@ namespace SyvoNo
                 // Remove(0, 3) drops the first three characters of SITEID. A SITEID of one or two
                 // characters throws and ends in the catch branch with code 5.
                 if (((string)LRPara.SITEID) != "") siteidpub = ((string)LRPara.SITEID).Remove(0, 3);
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.PostMode = 2;
                 httpHandler.KeepAlive = true;
                 httpHandler.AddPostKey("sn", LRPara.SN);
@@ -33,7 +34,7 @@ namespace SyvoNo
 
                 string str = LRPara.SWT_SERVER_HOST + "oc/end_all.aspx?a=1";
                 str = str + CommonClass.CdnQuery2();
-                httpHandler.SendMultiData(str);
+                httpHandler.GetUrl(str);
                 if (httpHandler.Error)
                 {
                     MyDeBug.debug("SettingsManage-EndALL:ErrorMsg=" + httpHandler.ErrorMsg);
@@ -72,7 +73,7 @@ namespace SyvoNo
             JObject jmsg = new JObject();
             try
             {
-                HttpHandler httpHandler;
+                wwHttp httpHandler;
                 if (!File.Exists(filepath) || string.IsNullOrEmpty(filename))
                 {
                     jmsg.Add("code", 2);
@@ -90,7 +91,7 @@ namespace SyvoNo
                 {
                     nm = filename.Substring(filename.IndexOf('|') + 1, filename.Length - filename.IndexOf('|') - 1);
                 }
-                httpHandler = new HttpHandler();
+                httpHandler = new wwHttp();
                 httpHandler.PostMode = 2;
                 httpHandler.KeepAlive = true;
                 httpHandler.AddPostKey("sn", LRPara.SN);
@@ -98,7 +99,7 @@ namespace SyvoNo
                 String u = LRPara.SWT_SERVER_HOST + "oc/SendImg.aspx?siteid={0}&uploadId={1}&filename={2}" + CommonClass.CdnQuery2();
                 // The file is attached before any request is made, so a file that cannot be
                 // attached returns code 4 without contacting the server.
-                bool flag = !httpHandler.SendMultiFile("File1", filepath);
+                bool flag = !httpHandler.AddPostFile("File1", filepath);
                 if (flag)
                 {
                     jmsg.Add("code", 4);
@@ -110,7 +111,7 @@ namespace SyvoNo
                     siteid = LRPara.SITEID.Remove(0, 3);
                 }
                 // The current Ticks value is sent as uploadId, so each call sends a new value.
-                httpHandler.SendMultiData(string.Format(u, siteid, DateTime.Now.Ticks.ToString(), filename));
+                httpHandler.GetUrl(string.Format(u, siteid, DateTime.Now.Ticks.ToString(), filename));
                 if (httpHandler.Error)
                 {
                     MyDeBug.debug("SettingsManage-UploadImage:ErrorMsg=" + httpHandler.ErrorMsg);
@@ -152,7 +153,7 @@ namespace SyvoNo
             {
                 string siteid = string.Empty;
                 if (((string)LRPara.SITEID) != "") siteid = ((string)LRPara.SITEID).Remove(0, 3);
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.PostMode = 2;
                 httpHandler.KeepAlive = true;
                 httpHandler.AddPostKey("sn", LRPara.SN);
@@ -205,7 +206,7 @@ namespace SyvoNo
             JObject jmsg = new JObject();
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.PostMode = 2;
                 httpHandler.KeepAlive = true;
                 string siteidPub = string.Empty;
@@ -237,10 +238,10 @@ namespace SyvoNo
                         // that block.
                         memoryStream = new MemoryStream();
                         memoryStream2.WriteTo(memoryStream);
-                        httpHandler.AddPostStream("d", memoryStream);
+                        httpHandler.AddPostZipFile("d", memoryStream);
                     }
                 }
-                httpHandler.SendMultiData(LRPara.SWT_SERVER_HOST + "AgentWS/bangdingyuming.aspx" + CommonClass.CdnQuery2());
+                httpHandler.GetUrl(LRPara.SWT_SERVER_HOST + "AgentWS/bangdingyuming.aspx" + CommonClass.CdnQuery2());
                 bool flag2 = httpHandler.Error;
                 if (flag2)
                 {
@@ -277,14 +278,14 @@ namespace SyvoNo
             JObject ret = new JObject();
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.PostMode = 2;
                 httpHandler.KeepAlive = true;
                 httpHandler.AddPostKey("sn", LRPara.SN);
                 string siteid = string.Empty;
                 if (((string)LRPara.SITEID) != "") siteid = ((string)LRPara.SITEID).Remove(0, 3);
 
-                sr = httpHandler.GetUrlStream(LRPara.SWT_SERVER_HOST + "oc/PageTitle.aspx" + CommonClass.CdnQuery2() + "siteid=" + siteid + "&act=load");
+                sr = httpHandler.GetUrlStream(LRPara.SWT_SERVER_HOST + "oc/PageTitle.aspx" + CommonClass.CdnQuery() + "siteid=" + siteid + "&act=load");
                 bool httperr = httpHandler.Error;
                 if (httperr)
                 {
@@ -306,7 +307,7 @@ namespace SyvoNo
                 }
 
                 // The body is gunzipped into memory and then read line by line.
-                MemoryStream ms = httpHandler.UnGzip(sr, false);
+                MemoryStream ms = httpHandler.jieya_Stream(sr, false);
 
                 JArray rows = new JArray();
                 string temp;

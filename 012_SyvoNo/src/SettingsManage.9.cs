@@ -1,3 +1,5 @@
+using HistoryRecord.Common.Http;
+using ObdaNor;
 using System;
 using System.Runtime.CompilerServices;
 using Net.HtmlUI;
@@ -19,16 +21,16 @@ namespace SyvoNo
             StreamWriter wMM = new StreamWriter(mm);//为流创建一个 StreamWriter
             try
             {
-                HttpHandler h = new HttpHandler();
-                h.m_Method = 2;
-                h.m_isUploadFile = true;
-                h.addFormField("sn", LRPara.SN);
+                wwHttp h = new wwHttp();
+                h.PostMode = 2;
+                h.KeepAlive = true;
+                h.AddPostKey("sn", LRPara.SN);
                 string siteid = string.Empty;
-                // Only the first three characters of SITEID go in the URL; a SITEID shorter than
-                // three characters throws and yields code 5, while an empty SITEID sends an empty
-                // siteid.
+                // SITEID without its three-letter prefix goes in the URL, as GetPageTitle reads it; a
+                // SITEID shorter than three characters throws and yields code 5, while an empty SITEID
+                // sends an empty siteid.
                 if (LRPara.SITEID != "")
-                    siteid = LRPara.SITEID.Substring(0, 3);
+                    siteid = LRPara.SITEID.Remove(0, 3);
 
                 foreach (string sp in settings.Split('#'))
                 {
@@ -48,16 +50,16 @@ namespace SyvoNo
                 // copy handed to the upload, and spMM is never closed here.
                 mm.WriteTo(spMM);
 
-                h.addFileField("pagetitle", spMM);//把打包的文件放入h中
-                h.post(LRPara.SWT_SERVER_HOST + "oc/PageTitle.aspx" + LRPara.基础参数 + "siteid=" + siteid + @"&act=save");
-                if (h.isHaveErr())
+                h.AddPostZipFile("pagetitle", spMM);//把打包的文件放入h中
+                h.GetUrl(LRPara.SWT_SERVER_HOST + "oc/PageTitle.aspx" + CommonClass.CdnQuery() + "siteid=" + siteid + @"&act=save");
+                if (h.Error)
                 {
-                    Console.WriteLine("SettingsManage-SavePageTitle:ErrorMsg=" + h.getErr());
+                    Console.WriteLine("SettingsManage-SavePageTitle:ErrorMsg=" + h.ErrorMsg);
                     retJson["code"] = 3;
                     retJson["msg"] = "httperr";
                     return retJson;
                 }
-                string r = (string)h.getResult()["r"];
+                string r = h.Headers["r"];
                 // Any reply other than exactly "save ok" (ordinal, case-sensitive) is reported as
                 // code 4, including a missing "r", which compares as null.
                 if (string.Compare(r, "save ok") == 0)
@@ -101,7 +103,7 @@ namespace SyvoNo
                 postJson = new JObject();
                 postJson["siteid"] = siteid;
                 url = SystemPara.LRQA_URL + "api/Client.ashx?action=isopen";
-                r = HttpHelper.HttpPost(url, postJson.ToString(Formatting.None), false);
+                r = HttpUtil.SendHttpPost(url, postJson.ToString(Formatting.None), false);
                 // r is kept outside the try so the raw reply can be logged when parsing or
                 // decoding fails.
                 JObject resJson = (JObject)JsonConvert.DeserializeObject(r);
@@ -142,7 +144,7 @@ namespace SyvoNo
                 sendData["act"] = "getuser";
                 string data = sendData.ToString(Formatting.None);
                 string r = LRPara.SWT_INTERNAL_SERVER;
-                r = HttpHelper.HttpPost(r, data, false);
+                r = HttpUtil.SendHttpPost(r, data, false);
                 // An empty reply only sets the message; the parse below then fails and the catch
                 // returns success false with this message.
                 if (r.Length == 0)
@@ -195,7 +197,7 @@ namespace SyvoNo
                 sendData["info"] = LRPoint.EnString(sendInfo.ToString(Formatting.None), "adduser", EnumLrPointKey.NewSwtKey);
                 string data = sendData.ToString(Formatting.None);
                 string r = LRPara.SWT_INTERNAL_SERVER;
-                r = HttpHelper.HttpPost(r, data, false);
+                r = HttpUtil.SendHttpPost(r, data, false);
                 if (r.Length == 0)
                 {
                     msg = "网络异常，无法连接登录服务器！";
@@ -239,7 +241,7 @@ namespace SyvoNo
                 sendData["info"] = LRPoint.EnString(sendInfo.ToString(Formatting.None), "deleteuser", EnumLrPointKey.NewSwtKey);
                 string data = sendData.ToString(Formatting.None);
                 string r = LRPara.SWT_INTERNAL_SERVER;
-                r = HttpHelper.HttpPost(r, data, false);
+                r = HttpUtil.SendHttpPost(r, data, false);
                 if (r.Length == 0)
                 {
                     msg = "网络异常，无法连接登录服务器！";

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace SyvoNo
                 if (keys.Count > 100)
                     return GetSettings_More(keys, act);
 
-                HttpHandler myHttp = new HttpHandler();
+                wwHttp myHttp = new wwHttp();
                 myHttp.PostMode = 2;
                 myHttp.KeepAlive = true;
                 myHttp.AddPostKey("sn", LRPara.SN);
@@ -182,7 +183,7 @@ namespace SyvoNo
                     // x counts keys added to this request and stops it at 100.
                     int x = 1;
 
-                    HttpHandler myHttp = new HttpHandler();
+                    wwHttp myHttp = new wwHttp();
                     myHttp.PostMode = 2;
                     myHttp.KeepAlive = true;
                     myHttp.AddPostKey("sn", LRPara.SN);
@@ -301,7 +302,7 @@ namespace SyvoNo
 
             try
             {
-                HttpHandler myHttp = new HttpHandler();
+                wwHttp myHttp = new wwHttp();
                 myHttp.PostMode = 2;
                 myHttp.KeepAlive = true;
                 myHttp.AddPostKey("sn", LRPara.SN);
@@ -397,26 +398,26 @@ namespace SyvoNo
 
             int retryCnt = 0;
 
-            HttpHandler myHttp = null;
+            wwHttp myHttp = null;
             string siteid = string.Empty;
             string r = string.Empty;
 
             try
             {
-                // CheckErr returning true means the content is rejected and nothing is sent.
-                bool errCode = CheckErr(msgContent);
+                // An empty content is rejected and nothing is sent.
+                bool errCode = string.IsNullOrEmpty(msgContent);
                 if (errCode)
                 {
                     MyDeBug.debug(string.Format("SettingsManage-SendBroadcastCommandMsg:msgContent:{0} ErrInfo:CheckErr ErrMsg:{1}", msgContent, "消息内容 为空"));
                     return retResult;
                 }
 
-                // The content is signed first and then prefixed with "configdata:", so the server
-                // receives "configdata:" followed by the signed text.
-                msgContent = string.Format("configdata:{0}", SecurityPoke.Sign(msgContent));
+                // The content is Base64-encoded first and then prefixed with "configdata:", so the server
+                // receives "configdata:" followed by the encoded text.
+                msgContent = string.Format("configdata:{0}", CheckData.Base64Encode(msgContent));
 
                 retryCnt = 0;
-                myHttp = new HttpHandler();
+                myHttp = new wwHttp();
                 myHttp.PostMode = 2;
                 myHttp.KeepAlive = true;
 
@@ -441,7 +442,7 @@ namespace SyvoNo
                     myHttp.AddPostKey("msg", msgContent);
 
                     string fullPath = LRPara.SWT_SERVER_HOST + "nr/o_addcommandmsg.aspx" + CommonClass.CdnQuery2();
-                    myHttp.PostData(fullPath);
+                    myHttp.GetUrl(fullPath);
                     if (!myHttp.Error)
                         break;
 
@@ -500,7 +501,7 @@ namespace SyvoNo
                 }
                 catch { }
 
-                HttpHandler req = new HttpHandler();
+                wwHttp req = new wwHttp();
                 req.PostMode = 2;
                 req.KeepAlive = true;
                 req.AddPostKey("sn", LRPara.SN);
@@ -560,7 +561,7 @@ namespace SyvoNo
                     siteid = LRPara.SITEID.Remove(0, 3);
 
                 // {0} is the site id with its first three characters removed, as in the loaders.
-                req.PostData(string.Format(fullPath, siteid));
+                req.GetUrl(string.Format(fullPath, siteid));
 
                 if (req.Error)
                 {

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Windows.Forms;
 using System.Web;
@@ -41,7 +42,7 @@ namespace SyvoNo
         /// <summary>
         /// One handler is reused for every poll. It is created on the first one.
         /// </summary>
-        HttpHandler loHttp = null;
+        wwHttp loHttp = null;
 
         public WeChatBindFrm()
         {
@@ -377,7 +378,7 @@ namespace SyvoNo
                 }
                 if (this.loHttp == null)
                 {
-                    this.loHttp = new HttpHandler();
+                    this.loHttp = new wwHttp();
                     this.loHttp.PostMode = 2;
                     this.loHttp.KeepAlive = true;
                 }

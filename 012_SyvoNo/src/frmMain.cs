@@ -1,3 +1,4 @@
+using ObdaNor;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -7,10 +8,8 @@ using System.Security.Cryptography.X509Certificates;
 using System.Web;
 
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 
 using Chromium;
-using Chromium.Event;
 
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -24,6 +23,16 @@ namespace SyvoNo
     /// </summary>
     public class frmMain : HtmlUIForm, System.Web.SessionState.IRequiresSessionState
     {
+        private System.ComponentModel.IContainer components = null;
+
+        // The page and its objects: the settings page from the embedded scheme, with the bridge on it.
+        public frmMain()
+            : base("embedded://syvono/index.html")
+        {
+            InitializeComponent();
+            GlobalObject.Add("FrmJavaScriptFun", new FrmJavaScriptFun(this));
+        }
+
         //重写WndProc函数，接受进程间消息
         protected override void WndProc(ref Message m)
         {
@@ -186,7 +195,6 @@ namespace SyvoNo
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmMain));
             this.SuspendLayout();
             // 
             // frmMain
@@ -194,7 +202,6 @@ namespace SyvoNo
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 18F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1038, 594);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(4);
             this.MinimumSize = new System.Drawing.Size(1060, 650);
             this.Name = "frmMain";

@@ -1,3 +1,4 @@
+using ObdaNor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -30,7 +31,7 @@ namespace SyvoNo
 				jObject2.Add("info", LRPoint.EnString(jObject3.ToString(), "updatepwd", EnumLrPointKey.NewSwtKey));
 				string s = jObject2.ToString();
 				string lRPara = LRPara.SWT_INTERNAL_SERVER;
-				string text2 = HttpService.HttpPost(lRPara, s, false);
+				string text2 = HttpUtil.SendHttpPost(lRPara, s, false);
 				// HttpPost returns "0" when the server cannot be reached, so this is the only
 				// branch that fills msg with the network-failure text.
 				if (text2 == "0")
@@ -47,7 +48,7 @@ namespace SyvoNo
 					// false with an empty message.
 					if (a != "0")
 					{
-						MySql.WriteLog("SettingsManage-UpdatePwd:r=" + jObject4["resultcode"].ToString());
+						MyDeBug.debug("SettingsManage-UpdatePwd:r=" + jObject4["resultcode"].ToString());
 					}
 					else
 					{
@@ -63,7 +64,7 @@ namespace SyvoNo
 				// success and msg without null checks.
 				jObject.Add("success", success);
 				jObject.Add("msg", text);
-				MySql.WriteLog("SettingsManage-UpdatePwd:" + ex.ToString());
+				MyDeBug.debug("SettingsManage-UpdatePwd:" + ex.ToString());
 			}
 			return jObject;
 		}
@@ -88,7 +89,7 @@ namespace SyvoNo
 				jObject2.Add("info", LRPoint.EnString(jObject3.ToString(), "resetpwd", EnumLrPointKey.NewSwtKey));
 				string s = jObject2.ToString();
 				string lRPara = LRPara.SWT_INTERNAL_SERVER;
-				string text2 = HttpService.HttpPost(lRPara, s, false);
+				string text2 = HttpUtil.SendHttpPost(lRPara, s, false);
 				if (text2 == "0")
 				{
 					text = "网络异常，无法连接登录服务器！";
@@ -100,7 +101,7 @@ namespace SyvoNo
 					// This compares against the string "0", the same test UpdatePwd uses.
 					if (a != 0.ToString())
 					{
-						MySql.WriteLog("SettingsManage-ResetPwd:r=" + jObject4["resultcode"].ToString());
+						MyDeBug.debug("SettingsManage-ResetPwd:r=" + jObject4["resultcode"].ToString());
 					}
 					else
 					{
@@ -114,7 +115,7 @@ namespace SyvoNo
 			{
 				jObject.Add("success", success);
 				jObject.Add("msg", text);
-				MySql.WriteLog("SettingsManage-ResetPwd:" + ex.ToString());
+				MyDeBug.debug("SettingsManage-ResetPwd:" + ex.ToString());
 			}
 			return jObject;
 		}
@@ -138,7 +139,7 @@ namespace SyvoNo
 				jObject2.Add("info", LRPoint.EnString(jObject3.ToString(), "updateuser", EnumLrPointKey.NewSwtKey));
 				string s = jObject2.ToString();
 				string lRPara = LRPara.SWT_INTERNAL_SERVER;
-				string text2 = HttpService.HttpPost(lRPara, s, false);
+				string text2 = HttpUtil.SendHttpPost(lRPara, s, false);
 				if (text2 == "0")
 				{
 					text = "网络异常，无法连接登录服务器！";
@@ -149,7 +150,7 @@ namespace SyvoNo
 					string a = jObject4["resultcode"].ToString();
 					if (a != 0.ToString())
 					{
-						MySql.WriteLog("SettingsManage-UpdateUser:r=" + jObject4["resultcode"].ToString());
+						MyDeBug.debug("SettingsManage-UpdateUser:r=" + jObject4["resultcode"].ToString());
 					}
 					else
 					{
@@ -163,7 +164,7 @@ namespace SyvoNo
 			{
 				jObject.Add("success", success);
 				jObject.Add("msg", text);
-				MySql.WriteLog("SettingsManage-UpdateUser:" + ex.ToString());
+				MyDeBug.debug("SettingsManage-UpdateUser:" + ex.ToString());
 			}
 			return jObject;
 		}
@@ -188,7 +189,7 @@ namespace SyvoNo
 				jObject2.Add("info", LRPoint.EnString(jObject3.ToString(), "setuser_wxverify", EnumLrPointKey.NewSwtKey));
 				string s = jObject2.ToString();
 				string lRPara = LRPara.SWT_INTERNAL_SERVER;
-				string text2 = HttpService.HttpPost(lRPara, s, false);
+				string text2 = HttpUtil.SendHttpPost(lRPara, s, false);
 				if (text2 == "0")
 				{
 					text = "网络异常，无法连接登录服务器！";
@@ -199,7 +200,7 @@ namespace SyvoNo
 					string a = jObject4["resultcode"].ToString();
 					if (a != 0.ToString())
 					{
-						MySql.WriteLog("SettingsManage-UpdateUserWX:r=" + jObject4["resultcode"].ToString());
+						MyDeBug.debug("SettingsManage-UpdateUserWX:r=" + jObject4["resultcode"].ToString());
 					}
 					else
 					{
@@ -213,7 +214,7 @@ namespace SyvoNo
 			{
 				jObject.Add("success", success);
 				jObject.Add("msg", text);
-				MySql.WriteLog("SettingsManage-UpdateUserWX:" + ex.ToString());
+				MyDeBug.debug("SettingsManage-UpdateUserWX:" + ex.ToString());
 			}
 			return jObject;
 		}

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -15,6 +14,7 @@ namespace ZalneZo
 {
     public partial class AnalysisChat : JSObject
     {
+        private frmMain pForm;
         internal AnalysisChat(frmMain parentForm)
         {
             pForm = parentForm;

@@ -6,7 +6,7 @@ using System.Data.SQLite;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using ZalneZo;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -38,7 +37,7 @@ namespace ZalneZo
                 jo.Add("limitsend", "5");//默认获取发送消息数的最新记录条数
                 string param = jo.ToString(Newtonsoft.Json.Formatting.None);
                 string url = SystemPara.WTBotUrl + "bot/chat";
-                string res = HttpUtil.SendHttpPost(url, param,60);
+                string res = HttpUtil.SendHttpPost(url, param,60000);
                 res = GzipClass.GZipDecompressString(res);
                 if (res == "")
                 {

@@ -1,6 +1,5 @@
 using Chromium;
-using ZalneZo.FormUI;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using NPOI.HSSF.UserModel;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using Microsoft.Runtime.CompilerServices;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -36,7 +34,7 @@ namespace ZalneZo
                 postData.Add(StringTable.Get(53480), StringTable.Get(105366));
                 string postJson = postData.ToString(Formatting.None, new JsonConverter[0]);
 
-                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + StringTable.Get(106270), postJson, 60);
+                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + StringTable.Get(106270), postJson, 60000);
                 // The reply is gzip-compressed. An empty result after unpacking returns 0 before
                 // any parsing.
                 response = GzipClass.GZipDecompressString(response);

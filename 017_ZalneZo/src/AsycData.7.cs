@@ -1,5 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Core;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -7,7 +6,6 @@ using NPOI.XSSF.UserModel;
 using System;
 using System.Threading.Tasks;
 using System.Web;
-using Microsoft.Threading.Tasks;
 namespace ZalneZo
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
 using Net.HtmlUI;
 using System.Windows.Forms;
 using Newtonsoft.Json;

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Web;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -150,7 +150,7 @@ namespace ZalneZo
                 string content = JsonConvert.SerializeObject(jobject, Formatting.None, new JsonConverter[0]);
                 // The 30 passed here is the timeout handed to HttpUtil.SendHttpPost. The
                 // landing-page request has no timeout of its own.
-                string content2 = HttpUtil.SendHttpPost(SystemPara.LandingZoos_URL + "/api/life/getwxrobotpackagetypedata", content, 30);
+                string content2 = HttpUtil.SendHttpPost(SystemPara.LandingZoos_URL + "/api/life/getwxrobotpackagetypedata", content, 30000);
                 if (content2.Length == 0)
                 {
                     InsertReportLogAsynTask(string.Concat(new string[]

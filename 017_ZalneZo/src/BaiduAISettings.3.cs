@@ -10,23 +10,16 @@ using System.Web;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
-using C1.C1Zip;
 using NPOI.SS.UserModel;
 using System.Xml;
 
 using Chromium;
-using Chromium.MouseKeyboardSimulator;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ChromiumCore.Constants;
-using Net.HtmlUI.ChromiumCore.Encoder;
 
 namespace ZalneZo
 {
@@ -57,7 +50,7 @@ namespace ZalneZo
 
                 // The last argument, 30, is the request timeout passed to the helper; a slow
                 // gateway blocks only this pool thread.
-                string httpResult = HttpUtil.SendHttpPost(SoftwareUpdateSettings.GetGatewayServerUrl() + "douyin/saveDouYinRobotPackageTypeData", rspStr, 30);
+                string httpResult = HttpUtil.SendHttpPost(SoftwareUpdateSettings.GetGatewayServerUrl() + "douyin/saveDouYinRobotPackageTypeData", rspStr, 30000);
 
                 // An empty body is checked before parsing because parsing an empty string throws;
                 // a body that is not a JSON object still throws at the cast and lands in the
@@ -140,7 +133,7 @@ namespace ZalneZo
 
                 // This endpoint is a fixed address, not built from the gateway URL, so changing
                 // the gateway server does not redirect this request.
-                string httpResult = HttpUtil.SendHttpPost("https://www.robot-service.example/web/api/jlyq/saveJLYQRobotPackageTypeData", rspStr, 30);
+                string httpResult = HttpUtil.SendHttpPost("https://www.robot-service.example/web/api/jlyq/saveJLYQRobotPackageTypeData", rspStr, 30000);
 
                 if (httpResult.Length == 0)
                 {
@@ -205,7 +198,7 @@ namespace ZalneZo
 
                 var rspStr = JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None);
 
-                string httpResult = HttpUtil.SendHttpPost(SoftwareUpdateSettings.GetGatewayServerUrl() + "kswp/saveRobotPackageTypeData", rspStr, 30);
+                string httpResult = HttpUtil.SendHttpPost(SoftwareUpdateSettings.GetGatewayServerUrl() + "kswp/saveRobotPackageTypeData", rspStr, 30000);
 
                 if (httpResult.Length == 0)
                 {

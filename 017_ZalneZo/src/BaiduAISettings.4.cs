@@ -1,6 +1,5 @@
 using Chromium.Remote.Event;
-using ZalneZo.Automation;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -45,7 +44,7 @@ namespace ZalneZo
 				jobject.Add("Time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
 				string text = JsonConvert.SerializeObject(jobject, Formatting.None, new JsonConverter[0]);
 				string url = SystemPara.Tecent_URL + "/api/TecentRobot";
-				string content = HttpUtil.SendHttpPost(url, text, 30);
+				string content = HttpUtil.SendHttpPost(url, text, 30000);
 				// An empty reply is logged as "no return" and nothing is parsed.
 				if (content.Length == 0)
 				{
@@ -136,7 +135,7 @@ namespace ZalneZo
 				jobject.Add("Time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
 				string text = JsonConvert.SerializeObject(jobject, Formatting.None, new JsonConverter[0]);
 				string url = SystemPara.Bilibili_URL + "/api/bilibiliRobot";
-				string content = HttpUtil.SendHttpPost(url, text, 30);
+				string content = HttpUtil.SendHttpPost(url, text, 30000);
 				if (content.Length == 0)
 				{
 					LoginInfoBLL.WriteLog(string.Concat(new string[]

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.SS.Formula.Functions;
@@ -192,7 +192,7 @@ namespace ZalneZo
                 jsoParam.Add("classid", Convert.ToInt32(SystemPara.ClazzId).ToString());
 
                 // The third argument is passed through to SendHttpPost as 30.
-                var resultStr = HttpUtil.SendHttpPost(SystemPara.RobotHanderUrl, jsoParam.ToString(Formatting.None), 30);
+                var resultStr = HttpUtil.SendHttpPost(SystemPara.RobotHanderUrl, jsoParam.ToString(Formatting.None), 30000);
 
                 //写入log信息
                 string strLog = @"\tackphoto-" + SystemPara.User.UserName + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";

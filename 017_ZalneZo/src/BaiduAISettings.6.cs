@@ -1,17 +1,14 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using ZalneZo.PageModule;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Threading;
-using static HTImageEditor.ImageViewerTools;
 
 namespace ZalneZo
 {
-    partial class BaiduAISettings : Net.HtmlUI.ChromiumCore.JSObject
+    partial class BaiduAISettings : Net.HtmlUI.JSObject
     {
         private void SetKYLRobotPackageTypeData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
@@ -47,7 +44,7 @@ namespace ZalneZo
                 // so the sent format varies with the machine's regional settings.
                 jr.Add("time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
                 String data = jr.ToString(Formatting.None);
-                strResponse = HttpUtil.SendHttpPost("http://robot.example/api/KYLRobotPackageType", data, 30);
+                strResponse = HttpUtil.SendHttpPost("http://robot.example/api/KYLRobotPackageType", data, 30000);
                 // An empty reply is treated as a failed request; strResult is set but only logged,
                 // so the page sees no difference between outcomes.
                 if (strResponse.Length == 0)
@@ -117,7 +114,7 @@ namespace ZalneZo
                 jr.Add("accountType", m_proFModule.CurLoginUserInfo._StrAccountRole);
                 jr.Add("time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
                 String data = jr.ToString(Formatting.None);
-                strResponse = HttpUtil.SendHttpPost("http://robot.example/api/WKBRobotPackageType", data, 30);
+                strResponse = HttpUtil.SendHttpPost("http://robot.example/api/WKBRobotPackageType", data, 30000);
                 if (strResponse.Length == 0)
                 {
                     strResult = "获取AI设置错误";

@@ -1,39 +1,28 @@
-using Microsoft.Threading.Tasks;
-using C1.C1Zip;
-using Net.HtmlUI.ScriptExec;
 using System.Threading;
-using Net.HtmlUI.Libs.MDB;
 using System;
 using System.Net.Mail;
 using System.Web;
-using Net.HtmlUI.Funcs;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using Net.HtmlUI.Dialog;
 using System.Runtime.CompilerServices;
 using System.Web.UI;
 using System.Net.Sockets;
 using System.Net.Mime;
 using System.Xml;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.HtmlExt.Ext5.Serializer;
 using Chromium;
-using Chromium.WebBrowser;
 using Chromium.Remote;
-using Chromium.WebBrowser.Event;
 using Chromium.Remote.Event;
 using Chromium.Event;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ExtJs.data;
-using Chromium.Remote.NetScript;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {
     /// <summary>
     /// 百度AI设置
     /// </summary>
-    internal partial class BaiduAISettings : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class BaiduAISettings : Net.HtmlUI.JSObject
     {
         #region 页面方法
         /// <summary>
@@ -61,7 +50,7 @@ namespace ZalneZo
                 indata.Add("token", SystemPara.GetToken());
                 indata.Add("type", aitype);
                 outdata = (string)JsonConvert.SerializeObject(indata, Newtonsoft.Json.Formatting.None);
-                backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/ai/settings", outdata, 30);
+                backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/ai/settings", outdata, 30000);
                 if (backmsg.Length == 0)
                 {
                     MBox.Show("服务器返回为空");
@@ -166,7 +155,7 @@ namespace ZalneZo
                 // Request shape: {"token":..,"settings":{...,"userid":..},"type":..}.
                 indata.Add("type", aitype);
                 outdata = (string)JsonConvert.SerializeObject(indata, Newtonsoft.Json.Formatting.None);
-                backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/ai/savesettings", outdata, 30);
+                backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/ai/savesettings", outdata, 30000);
                 if (backmsg.Length == 0)
                 {
                     MBox.Show("服务器返回为空");
@@ -262,7 +251,7 @@ namespace ZalneZo
                 outdata = (string)JsonConvert.SerializeObject(indata, Newtonsoft.Json.Formatting.None);
                 // The model list uses the general query endpoint with the same token and type pair
                 // as the settings lookup.
-                backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/query", outdata, 30);
+                backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/query", outdata, 30000);
                 if (backmsg.Length == 0)
                 {
                     MBox.Show("服务器返回为空");

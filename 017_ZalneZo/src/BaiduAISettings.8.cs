@@ -1,7 +1,6 @@
 using System;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
-using Chromium.WebBrowser.Event;
+using Net.HtmlUI;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -82,7 +81,7 @@ namespace ZalneZo
 				jData.Add(GetString(7650), GetString(7678));
 				string strData = JsonConvert.SerializeObject(jData);
 				///第三方AI验证
-				string WTBotResStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(7684), strData, 30);
+				string WTBotResStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(7684), strData, 30000);
 				// An empty reply is treated as a network failure and reported through the result
 				// object with Success left false.
 				if (WTBotResStr.Length == 0)
@@ -158,7 +157,7 @@ namespace ZalneZo
 				jResult.Add(GetString(2886), GetUserId(GetLoginUser(GetLoginClient())));
 				jResult.Add(GetString(2900), GetPackageValue(GetPackageInfo(GetPackageSource())).ToString());
 				string str1 = JsonConvert.SerializeObject(jResult);
-				string str2 = HttpUtil.SendHttpPost(SystemPara.XHS_URL + GetString(7828), str1, 30);
+				string str2 = HttpUtil.SendHttpPost(SystemPara.XHS_URL + GetString(7828), str1, 30000);
 				if (str2.Length == 0)
 				{
 					BaiduErrmsg = GetString(3026);

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace ZalneZo
 {
-    partial class BaiduAISettings:Net.HtmlUI.ChromiumCore.JSObject
+    partial class BaiduAISettings:Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Returns true only when the server answers with "bl" true and a non-empty "item" array;
@@ -28,7 +28,7 @@ namespace ZalneZo
                 InItem.Add("userid", Convert.ToInt32(authID).ToString());
                 // The user payload is encrypted with the upper-cased site id, the same value sent
                 // as "act", so both sides must use the same casing.
-                InData.Add("item0", ZalneZo.LRPoint.EnString(InItem.ToString(Newtonsoft.Json.Formatting.None), Ip, EnumLrPointKey.OldSwtKey));
+                InData.Add("item0", PublicClass.EnString(InItem.ToString(Newtonsoft.Json.Formatting.None), Ip, EnumLrPointKey.OldSwtKey));
                 string dataStr = "";
                 System.Net.HttpWebRequest httpWebRequest = null;
                 System.Net.HttpWebResponse httpWebResponse = null;

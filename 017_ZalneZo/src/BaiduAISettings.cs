@@ -2,7 +2,7 @@ using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Threading;
 using System.Web;
 using System;

@@ -4,17 +4,12 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Config;
+using Net.HtmlUI;
 
 using Chromium;
 using Chromium.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Request;
-using Chromium.WebBrowser.Request.Filter;
 
 
 using Newtonsoft.Json;
@@ -49,7 +44,7 @@ namespace ZalneZo
             try
             {
                 string sendUrl = SystemPara.WTBotUrl + "/synch/add";
-                string sendResult = HttpUtil.SendHttpPost(sendUrl, body, 30);
+                string sendResult = HttpUtil.SendHttpPost(sendUrl, body, 30000);
 
                 // An empty response body counts as a failure. rst stays false and errStr stays
                 // empty, so the page still gets a reply with empty arrays.
@@ -143,7 +138,7 @@ namespace ZalneZo
             try
             {
                 string sendUrl = SystemPara.WTBotUrl + "/synch/add";
-                string sendResult = HttpUtil.SendHttpPost(sendUrl, body, 30);
+                string sendResult = HttpUtil.SendHttpPost(sendUrl, body, 30000);
 
                 if (sendResult.Length == 0)
                 {
@@ -210,7 +205,7 @@ namespace ZalneZo
             try
             {
                 string sendUrl = SystemPara.WTBotUrl + "/synch/add";
-                string sendResult = HttpUtil.SendHttpPost(sendUrl, body, 30);
+                string sendResult = HttpUtil.SendHttpPost(sendUrl, body, 30000);
 
                 if (sendResult.Length == 0)
                 {

@@ -1,9 +1,6 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using LRAssistant.CallHttpSocket;
-using LRAssistant.Utils;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -41,7 +38,7 @@ namespace ZalneZo
                 data.Add("callId", iId);
 
                 string postData = data.ToString(Formatting.None);//请求参数
-                string json = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/RestParaSite_Service.asmx/SearchCategoriesSpeech", postData, 30);//发送请求
+                string json = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/RestParaSite_Service.asmx/SearchCategoriesSpeech", postData, 30000);//发送请求
 
                 // A zero-length reply is treated as a failure, not parsed, because parsing empty
                 // text would not yield the JObject the cast below expects.
@@ -142,7 +139,7 @@ namespace ZalneZo
 
             try
             {
-                string json = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/RestParaSite_Service.asmx/GetPhoneCorpus", postData, 30);//发送请求
+                string json = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/RestParaSite_Service.asmx/GetPhoneCorpus", postData, 30000);//发送请求
 
                 if (json.Length == 0)
                 {
@@ -227,7 +224,7 @@ namespace ZalneZo
 
             try
             {
-                string json = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/RestParaSite_Service.asmx/GetAllPhoneList", postData, 30);//发送请求 
+                string json = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/RestParaSite_Service.asmx/GetAllPhoneList", postData, 30000);//发送请求 
 
                 if (json.Length == 0)
                 {

@@ -1,8 +1,6 @@
 using Chromium;
 using Chromium.Remote.Event;
-using ZalneZo.DataAccess;
-using ZalneZo.Entity;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -47,7 +45,7 @@ namespace ZalneZo
             {
                 // Blocking POST with a 30 timeout argument. It runs on a thread-pool thread, so
                 // the wait does not freeze the form or the browser thread.
-                string pOutputParameterResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + @"/Baidu/VeltaFenParaSiri/GetPhoneObtained", pOutputParameterUrl, 30);
+                string pOutputParameterResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + @"/Baidu/VeltaFenParaSiri/GetPhoneObtained", pOutputParameterUrl, 30000);
 
                 // An empty reply is treated as a failure: flag stays false and the page gets a
                 // message instead of a body.
@@ -186,7 +184,7 @@ namespace ZalneZo
             {
                 // Same request shape as the obtained-number add, but a different endpoint: this
                 // one adds to the phone script library itself.
-                string pOutputParameterResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + @"/Baidu/VeltaFenParaSiri/AddPhoneCorpus", pOutputParameterUrl, 30);
+                string pOutputParameterResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + @"/Baidu/VeltaFenParaSiri/AddPhoneCorpus", pOutputParameterUrl, 30000);
 
                 if (pOutputParameterResult.Length == 0)
                 {
@@ -312,7 +310,7 @@ namespace ZalneZo
             {
                 // Targets the obtained-numbers list, not the script library endpoint used by
                 // AsynAddPhoneCorpus.
-                string pOutputParameterResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + @"/Baidu/VeltaFenParaSiri/AddPhoneObtained", pOutputParameterUrl, 30);
+                string pOutputParameterResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + @"/Baidu/VeltaFenParaSiri/AddPhoneObtained", pOutputParameterUrl, 30000);
 
                 if (pOutputParameterResult.Length == 0)
                 {

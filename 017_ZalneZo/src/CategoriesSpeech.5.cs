@@ -2,17 +2,12 @@ using System;
 using System.Linq;
 using Chromium;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Threading;
-using RobotDBUtils;
-using UIClass;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.UserModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RunLogInfo;
-using LogUtils;
-using MiscUtil;
 
 namespace ZalneZo
 {
@@ -70,7 +65,7 @@ namespace ZalneZo
             {
                 // The request is given up to 30 seconds; a timeout or network error lands in the
                 // catch below, so the page still gets a callback with msg false.
-                string strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "RobotH/uploadforuser", reqsString,30);
+                string strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "RobotH/uploadforuser", reqsString,30000);
 
                 if (strResult.Length != 0)
                 {
@@ -166,7 +161,7 @@ namespace ZalneZo
             {
                 // This posts to the same endpoint as the phone list update; Type and tab from the
                 // page tell the two updates apart.
-                string strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "RobotH/uploadforuser", reqsString, 30);
+                string strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "RobotH/uploadforuser", reqsString, 30000);
 
                 if (strResult.Length != 0)
                 {

@@ -4,7 +4,6 @@ using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Threading;
@@ -35,7 +34,7 @@ namespace ZalneZo
             string url = SystemPara.WTBotUrl + "/wtapi/speech/powerGetCatListAll";
             try
             {
-                string sendResult = HttpUtil.SendHttpPost(url, postData, 30);
+                string sendResult = HttpUtil.SendHttpPost(url, postData, 30000);
                 if (sendResult.Length == 0)
                 {
                     MyDebug.debug("listObtained==0");
@@ -119,7 +118,7 @@ namespace ZalneZo
             {
                 // A 30 is passed to SendHttpPost. An empty reply string is reported to the page as
                 // "no reply".
-                string sendResult = HttpUtil.SendHttpPost(url, postData, 30);
+                string sendResult = HttpUtil.SendHttpPost(url, postData, 30000);
                 if (sendResult.Length == 0)
                 {
                     MyDebug.debug("listObtained==0");

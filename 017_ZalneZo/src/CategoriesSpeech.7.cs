@@ -4,7 +4,6 @@ namespace ZalneZo
     using System.Linq;
     using System.Runtime.CompilerServices;
     using Net.HtmlUI;
-    using Net.HtmlUI.ChromiumCore;
 
     internal partial class CategoriesSpeech : JSObject
     {
@@ -31,7 +30,7 @@ namespace ZalneZo
                 payload.Add(Text(41994), message);
                 request.Add(Text(106558), payload);
 
-                string response = HttpUtil.SendHttpPost(Text(106578), request.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), 30);
+                string response = HttpUtil.SendHttpPost(Text(106578), request.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), 30000);
                 MyDebug.debug(string.Concat(new string[] { Text(106760), message, Environment.NewLine, Text(106780), response }));
 
                 // DeserializeObject returns null for an empty reply and a non-object type for JSON
@@ -98,7 +97,7 @@ namespace ZalneZo
                 {
                     // An empty reply returns before anything is parsed or sent to the page, so the
                     // frame script below is never run for it.
-                    string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Text(107018), body, 30);
+                    string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Text(107018), body, 30000);
                     if (response.Length == 0)
                     {
                         MyDebug.debug(Text(6864));

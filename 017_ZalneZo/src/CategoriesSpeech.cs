@@ -5,8 +5,7 @@ namespace ZalneZo
     using System.Threading;
     using System.Threading.Tasks;
     using Chromium.Remote.Event;
-    using ZalneZo.dal;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     internal partial class CategoriesSpeech : JSObject
@@ -130,7 +129,7 @@ namespace ZalneZo
             {
                 // Only MsgType, wx_uid and a fresh upper-case GUID as enid are posted; the content
                 // text is never sent to the service and is used only for the log entry below.
-                string str = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "HuaShu/Send", jsonString, 30);
+                string str = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "HuaShu/Send", jsonString, 30000);
 
                 if (str.Length == 0)
                 {

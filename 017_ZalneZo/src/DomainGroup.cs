@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote.Event;
 
 using Newtonsoft.Json;
@@ -143,7 +142,7 @@ namespace ZalneZo
                 string stringJson = JsonConvert.SerializeObject(json);
 
                 //向SiteRobot请求
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "gettedomionname", stringJson, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "gettedomionname", stringJson, 30000);
 
                 // An empty reply from SendHttpPost is taken to mean the local robot could not be
                 // reached, and the page gets msg "-1".
@@ -248,7 +247,7 @@ namespace ZalneZo
                 string stringJson = JsonConvert.SerializeObject(json);
 
                 //向SiteRobot请求
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "addedtionname", stringJson, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "addedtionname", stringJson, 30000);
 
                 if(ret.Length == 0)
                 {
@@ -341,7 +340,7 @@ namespace ZalneZo
                 string stringJson = JsonConvert.SerializeObject(json);
 
                 //向SiteRobot请求
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "moditedomainname", stringJson, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "moditedomainname", stringJson, 30000);
 
                 if(ret.Length == 0)
                 {
@@ -424,7 +423,7 @@ namespace ZalneZo
                 string stringJson = JsonConvert.SerializeObject(json);
 
                 //向SiteRobot请求
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "deletedomainname", stringJson, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "deletedomainname", stringJson, 30000);
 
                 if(ret.Length == 0)
                 {

@@ -1,5 +1,4 @@
-using LSTLib;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -52,7 +51,7 @@ namespace ZalneZo
                 strParam = JsonConvert.SerializeObject(pObj_command, Newtonsoft.Json.Formatting.None); //json格式化
 
                 // 执行
-                strRsp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Msg.GetMsg(73196), strParam, 30);
+                strRsp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Msg.GetMsg(73196), strParam, 30000);
 
                 // An empty reply from the POST is treated as a transport failure: the page still
                 // gets a false outcome with a status message, rather than reaching the parse
@@ -146,7 +145,7 @@ namespace ZalneZo
                 strParam = JsonConvert.SerializeObject(pObj_command, Newtonsoft.Json.Formatting.None); //json格式化
 
                 // 检查指令
-                strRsp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Msg.GetMsg(73346), strParam, 30);
+                strRsp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Msg.GetMsg(73346), strParam, 30000);
 
                 if (strRsp.Length == 0)
                 {
@@ -174,7 +173,7 @@ namespace ZalneZo
                     }
 
                     // 执行指令
-                    strRsp_command = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Msg.GetMsg(73518), strParam, 30);
+                    strRsp_command = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + Msg.GetMsg(73518), strParam, 30000);
 
                     if (strRsp_command.Length == 0)
                     {

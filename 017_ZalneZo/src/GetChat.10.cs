@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using HistoryRecord.Common.Http;
 
 using System.IO;
 using System.Data;
@@ -11,7 +10,6 @@ using System.Threading.Tasks;
 using Chromium;
 
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 
 using ZalneZo.Model;
 using ZalneZo;

@@ -1,9 +1,5 @@
-using HistoryRecord.Common.Http;
-using ZalneZo.Anonymous;
-using ZalneZo.APIData;
 using ZalneZo.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

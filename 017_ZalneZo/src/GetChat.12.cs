@@ -1,12 +1,8 @@
 using Chromium;
 using Chromium.Remote;
-using Chromium.WebBrowser;
 using Chromium.Remote.Event;
-using HistoryRecord.Common.Http;
 using ZalneZo.Model;
-using Microsoft.Runtime.CompilerServices;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

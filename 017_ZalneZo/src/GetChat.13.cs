@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 
 namespace ZalneZo
 {
-    public partial class GetChat : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class GetChat : Net.HtmlUI.JSObject
     {
         private sealed partial class ay
         {

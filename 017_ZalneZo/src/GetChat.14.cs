@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using System.Threading.Tasks;
 using System.Data;
 using System.Data.SQLite;

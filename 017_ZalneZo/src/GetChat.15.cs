@@ -1,10 +1,7 @@
 using Chromium;
 using Chromium.Event;
-using Chromium.WebBrowser;
-using HtmlAgilityPack;
 using ZalneZo.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -2,7 +2,7 @@ using HistoryRecord.Model.Jsons.HistoryFrm;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;

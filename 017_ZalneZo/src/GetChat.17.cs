@@ -5,14 +5,9 @@ using Chromium;
 using Chromium.Event;
 using Microsoft.Win32;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RobotClient;
-using WY.Sheet;
-using WY.Sheet.Pager;
 using HistoryRecord.Model.Jsons.HistoryFrm;
-using HistoryRecord.Safe;
 
 namespace ZalneZo
 {

@@ -1,6 +1,6 @@
 using ZalneZo;
 using ZalneZo.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;

@@ -9,13 +9,12 @@ using System.Web;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Chromium.WebBrowser;
 using Chromium;
 using Chromium.Remote.Event;
 namespace ZalneZo
 {
     //获取聊天记录
-    public partial class GetChat : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class GetChat : Net.HtmlUI.JSObject
     {
 
         public async void GetDtaOLD(String strStartTime, String strEndTime, String cid, String keyword,

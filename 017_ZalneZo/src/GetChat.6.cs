@@ -17,14 +17,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 
 using ZalneZo.Model;
 using ZalneZo.Common;
-using HistoryRecord.Model.DBModel;
 using HistoryRecord.Model.Jsons.HistoryFrm;
 using HistoryRecord.Model;
-using HistoryRecord.BLL;
 
 namespace ZalneZo
 {
@@ -54,7 +51,7 @@ namespace ZalneZo
                     { "new_message_flag", newMessageFlag },
                 };
                 string postData = jop.ToString(Formatting.None);
-                string res = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "wtbot_v_sendsessionedittor", postData, 30);
+                string res = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "wtbot_v_sendsessionedittor", postData, 30000);
                 // SendHttpPost is treated as returning an empty string on failure. In that case
                 // the local database is left untouched, but the operation log below is still
                 // written.

@@ -1,16 +1,14 @@
 using Chromium;
 using ZalneZo.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Windows.Forms;
 using Chromium.Remote;
 using System.Runtime.CompilerServices;
-using ZalneZo.ChromiumCore;
 using Newtonsoft.Json.Linq;
 using ZalneZo.Common;
 using Chromium.Remote.Event;
 using System.Web;
-using Terminal;
 using System.Data;
 using Newtonsoft.Json;
 using System.Collections.Specialized;

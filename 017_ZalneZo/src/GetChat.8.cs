@@ -4,19 +4,12 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Net.HtmlUI;
-using Net.HtmlUI.Core;
-using Net.HtmlUI.ChromiumCore;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using ZalneZo.Properties;
-using HundredMile.Net.Http;
-using LRRobot3.util;
-using ZalneZo.Code;
 using ZalneZo.Model;
-using ZalneZo.Http;
-using LRRobotLibCore;
 
 namespace ZalneZo
 {

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Web;
 using ZalneZo.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {

@@ -5,19 +5,12 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 using ZalneZo.Model;
-using ZalneZo.Classes;
-using static ZenviTro.Tools.DelegateObj;
-using static ZenviTro.Tools.LogHelper;
-using ZenviTro.Tools;
-using ZenviTro.Data;
-using static ZenviTro.Data.DB_RobotInit;
 using Chromium.Remote;
-using ZenviTro.Model;
 
 namespace ZalneZo
 {
@@ -180,23 +173,6 @@ namespace ZalneZo
             // they were added.
             string str = await HttpGetVisitorArchives((param as JArray).First.Value<string>(), (param as JArray).Last.Value<string>());
             bindVisitorArchivesRecord(str);
-        }
-
-        public async Task<bool> SetCustomerInfo(ZalneZo.Model.SetCustomerInfoColumn_json_input setCustomerInfo)
-        {
-            SetCustomerInfoColumnOutput output = null;
-            if (setCustomerInfo != null)
-            {
-                RobotInitData robotInitData = (RobotInitData)await GetAndUpdateRobotInit(false);
-                // A MasterId of "0" is treated as not initialised, and no request is sent.
-                if (robotInitData != null && robotInitData.MasterId != "0")
-                {
-                    output = await Util.Net.HttpHelper.SetCustomerInfo(GetDefUserId(), robotInitData.MasterId, setCustomerInfo);
-                }
-            }
-            // Success means only that the helper returned an output object; its contents are not
-            // examined.
-            return output != null;
         }
 
         public async Task<bool> HttpUpdateVisitorArchives(ZalneZo.Model.UpdateVisitorArchives_json_input getModel)

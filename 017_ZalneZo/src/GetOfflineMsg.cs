@@ -9,7 +9,6 @@ using System.Web;
 using Chromium.Remote.Event;
 using ZalneZo.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -378,7 +377,7 @@ namespace ZalneZo
 			string pointKey = serviceType.ToString() + GetString(52614) + siteId;
 			// The body is encoded with a key built from the service type and site id, so both must
 			// match what is placed in the URL.
-			string response = HttpUtil.SendHttpPost(url, LRPoint.EnString(request.ToString(Formatting.None), pointKey, EnumLrPointKey.NewSwtKey), 30);
+			string response = HttpUtil.SendHttpPost(url, PublicClass.EnString(request.ToString(Formatting.None), pointKey, EnumLrPointKey.NewSwtKey), 30000);
 			JObject result = JObject.Parse(response);
 			// Any other code returns silently, and the local database and page are left untouched.
 			if (result[GetString(52634)].ToString() != GetString(45444))

@@ -1,5 +1,5 @@
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -50,7 +50,7 @@ namespace ZalneZo
                 jobj.Add("taskProductName", cspara["taskProductName"].ToString());
                 jobj.Add("sduijie", cspara["sduijie"].ToString());
                 string jobstr = jobj.ToString(Formatting.None);
-                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "senditem/task/GetWorkOperationLog",jobstr,30);
+                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "senditem/task/GetWorkOperationLog",jobstr,30000);
                 // An empty response body is treated as a network failure; the reply still goes out
                 // below with isSucess false.
                 if ("".Length == result.Length)
@@ -132,7 +132,7 @@ namespace ZalneZo
                 }
                 if (!String.IsNullOrEmpty(path))
                 {
-                    SyvoNo.NPOIHelper npoiHelper = new SyvoNo.NPOIHelper();
+                    NPOIHelper npoiHelper = new NPOIHelper();
                     npoiHelper.SaveFile = path;
                     string[] title = new string[] { "组名称", "组范围", "计划名称", "执行结果", "执行时间" };
                     for (int i = 0; i < title.Length; i++)

@@ -1,4 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Windows.Forms;
 using Chromium.Remote;
 using Chromium.Remote.Event;

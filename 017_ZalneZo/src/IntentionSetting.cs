@@ -5,9 +5,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Threading;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using System.Threading.Tasks;
-using ZalneZo.Common.ModelManager;
 namespace ZalneZo
 {
 	/// <summary>
@@ -15,7 +13,7 @@ namespace ZalneZo
 	/// back to the page by running a nowObjApp callback in the "MainFrame" frame, so those callback
 	/// names and that frame name must match the page's script.
 	/// </summary>
-	internal class IntentionSetting : Net.HtmlUI.ChromiumCore.JSObject
+	internal class IntentionSetting : Net.HtmlUI.JSObject
 	{
 		private object pForm;
 		internal IntentionSetting(frmMain parentForm)
@@ -55,7 +53,7 @@ namespace ZalneZo
 				// built here follows that convention.
 				jObject.Add("action", PublicData.Instance.InitData.Siteid);
 				string str2 = jObject.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
-				string str3 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/getintention"), str2, 30);
+				string str3 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/getintention"), str2, 30000);
 				// An empty reply string counts as a failed send. The page still gets a normal
 				// callback with status false and no thrown error.
 				if (str3.Length == 0)
@@ -151,7 +149,7 @@ namespace ZalneZo
 				jObject2.Add("author", str5);
 				jObject2.Add("intention", str4);
 				string str6 = jObject2.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
-				string str7 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/modifyintention"), str6, 30);
+				string str7 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/modifyintention"), str6, 30000);
 				if (str7.Length == 0)
 				{
 					MyDebug.debug("发送请求无效");
@@ -210,7 +208,7 @@ namespace ZalneZo
 				jObject2.Add("site", str);
 				jObject2.Add("intention", strIntention);
 				string str1 = jObject2.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
-				string str2 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/delintention"), str1, 30);
+				string str2 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/delintention"), str1, 30000);
 				if (str2.Length == 0)
 				{
 					MyDebug.debug("发送请求无效");
@@ -273,7 +271,7 @@ namespace ZalneZo
 				// For example, [1,2] arrives as the text "[1,2]".
 				jObject3.Add("data", jArray1.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]));
 				string str3 = jObject3.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
-				string str4 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/batchdelintention"), str3, 30);
+				string str4 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/batchdelintention"), str3, 30000);
 				if (str4.Length == 0)
 				{
 					MyDebug.debug("发送请求无效");
@@ -322,7 +320,7 @@ namespace ZalneZo
 			try
 			{
 				// The request is posted with an empty body, so no site id goes with it.
-				string str1 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/getintentiontmp"), "", 30);
+				string str1 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/getintentiontmp"), "", 30000);
 				if (str1.Length == 0)
 				{
 					MyDebug.debug("发送请求无效");
@@ -374,7 +372,7 @@ namespace ZalneZo
 				JObject jObject2 = new JObject();
 				jObject2.Add("action", PublicData.Instance.InitData.Siteid);
 				string str = jObject2.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
-				string str1 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/getimportintention"), str, 30);
+				string str1 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/getimportintention"), str, 30000);
 				if (str1.Length == 0)
 				{
 					MyDebug.debug("发送请求无效");
@@ -437,7 +435,7 @@ namespace ZalneZo
 					jObject.Add("password", strPassword);
 					jObject.Add("author", strAuthor);
 					string str = jObject.ToString(Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
-					string str1 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/addintention"), str, 30);
+					string str1 = HttpUtil.SendHttpPost(string.Concat(SystemPara.WTBotUrl, "/testitem/addintention"), str, 30000);
 					if (str1.Length == 0)
 					{
 						MyDebug.debug("发送请求无效");

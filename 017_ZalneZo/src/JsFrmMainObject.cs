@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 

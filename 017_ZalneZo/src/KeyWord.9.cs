@@ -1,12 +1,7 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using DataManage;
-using LRWarehouse;
-using LsBLL;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.UserControlCore;
-using Net.SQLCollection;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
@@ -49,7 +44,7 @@ namespace ZalneZo
             {
                 // The 30 passed here is handed to HttpUtil.SendHttpPost; an empty reply is treated
                 // as no response from the server rather than as an error.
-                string param1 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/job_getsettingcategories", str, 30);
+                string param1 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/job_getsettingcategories", str, 30000);
                 if (param1.Length == 0)
                 {
                     Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("地址不正确");
@@ -131,7 +126,7 @@ namespace ZalneZo
                     // The body is sent as compact JSON holding the current user's id and the four
                     // values from the page, each converted to a string.
                     string str = param.ToString(Formatting.None);
-                    string returnvalues = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/job_addsettingcategories", str, 30);
+                    string returnvalues = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/job_addsettingcategories", str, 30000);
                     if (returnvalues.Length == 0)
                     {
                         Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("地址不正确");

@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 using Net.HtmlUI;
 using System.Threading;
-using Net.HtmlUI.ChromiumCore;
 
 namespace ZalneZo
 {
@@ -47,7 +46,7 @@ namespace ZalneZo
                 JObject jobj = new JObject();
                 jobj.Add("Siteid", PublicData.Instance.InitData.Siteid);
                 string sdata = jobj.ToString(Newtonsoft.Json.Formatting.None);
-                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/OpenTask", sdata, 30);
+                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/OpenTask", sdata, 30000);
                 if (sResult.Length == 0)
                 {
                     MyDebug.debug("接口端无返回");
@@ -141,7 +140,7 @@ namespace ZalneZo
                 }
                 joparam.Add("Id", id);
                 string sdata = joparam.ToString(Newtonsoft.Json.Formatting.None);
-                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/AddKeyworkGroup", sdata, 30);
+                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/AddKeyworkGroup", sdata, 30000);
                 if (sResult.Length == 0)
                 {
                     MyDebug.debug("接口端无返回");
@@ -225,7 +224,7 @@ namespace ZalneZo
                 joparam.Add("Title", title);
                 joparam.Add("Id", id);
                 string sdata = joparam.ToString(Newtonsoft.Json.Formatting.None);
-                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/EditKeyworkGroup", sdata, 30);
+                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/EditKeyworkGroup", sdata, 30000);
                 if (sResult.Length == 0)
                 {
                     MyDebug.debug("接口端无返回");
@@ -299,7 +298,7 @@ namespace ZalneZo
                 joparam.Add("Siteid", PublicData.Instance.InitData.Siteid);
                 joparam.Add("Id", id);
                 string sdata = joparam.ToString(Newtonsoft.Json.Formatting.None);
-                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/DelKeyworkGroup", sdata, 30);
+                string sResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/DelKeyworkGroup", sdata, 30000);
                 if (sResult.Length == 0)
                 {
                     MyDebug.debug("接口端无返回");

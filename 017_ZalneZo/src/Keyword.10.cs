@@ -1,7 +1,7 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -50,7 +50,7 @@ namespace ZalneZo
                 string sendData = js.ToString(Newtonsoft.Json.Formatting.None);
                 // The request uses a 30 timeout. An empty reply is treated as no response, not as
                 // a failure reported by the server.
-                string strResultData = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Workbench/UpdateKeyWordParam", sendData, 30);
+                string strResultData = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Workbench/UpdateKeyWordParam", sendData, 30000);
 
                 if (strResultData.Length == 0)
                 {
@@ -116,7 +116,7 @@ namespace ZalneZo
                 js.Add("id", jParameters["id"].ToString());
 
                 string sendData = js.ToString(Newtonsoft.Json.Formatting.None);
-                string strResultData = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Workbench/DeletKeyWord", sendData, 30);
+                string strResultData = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Workbench/DeletKeyWord", sendData, 30000);
 
                 if (strResultData.Length == 0)
                 {

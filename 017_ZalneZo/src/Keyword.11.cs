@@ -1,7 +1,7 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -44,7 +44,7 @@ namespace ZalneZo
                 reqParams["pageSize"] = pageSize;
                 reqParams["et"] = et;
                 string reqData = JsonConvert.SerializeObject(reqParams, Formatting.None);
-                string data = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/GetKeywordLog", reqData, 30);
+                string data = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/GetKeywordLog", reqData, 30000);
                 ps = (JObject)JsonConvert.DeserializeObject(data);
                 // The server signals success only with retCode "0"; any other value is treated as
                 // an error and passed to LRReqWarn.
@@ -98,7 +98,7 @@ namespace ZalneZo
                 JObject wxReq = new JObject();
                 wxReq["ids"] = id;
                 var reqData = JsonConvert.SerializeObject(wxReq, Formatting.None);
-                strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/DelKeywordLog", reqData, 30);
+                strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/DelKeywordLog", reqData, 30000);
                 resObj = (JObject)JsonConvert.DeserializeObject(strResult);
                 bool ckflag = resObj["retCode"].ToString() == "0";
                 if (ckflag)
@@ -157,7 +157,7 @@ namespace ZalneZo
                 // shape.
                 wxReq["ids"] = JsonConvert.SerializeObject(ids);
                 var reqData = JsonConvert.SerializeObject(wxReq, Formatting.None);
-                strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/DelKeywordLog", reqData, 30);
+                strResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/DelKeywordLog", reqData, 30000);
                 resObj = (JObject)JsonConvert.DeserializeObject(strResult);
                 bool ckflag = resObj["retCode"].ToString() == "0";
                 if (ckflag)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Chromium;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
@@ -119,7 +119,7 @@ namespace ZalneZo
 
                 var wtBot = SystemPara.WTBotUrl + "/key/import";
                 var json = JsonConvert.SerializeObject(requestJson, Formatting.None);
-                var response = HttpUtil.SendHttpPost(wtBot, json, 30);
+                var response = HttpUtil.SendHttpPost(wtBot, json, 30000);
                 // An empty response counts as a failure, not an empty result: bRet stays false and
                 // info stays an empty array.
                 if (response.Length == 0)
@@ -195,7 +195,7 @@ namespace ZalneZo
                 var wtBot = SystemPara.WTBotUrl + "/key/pubCategory";
 
                 var json = JsonConvert.SerializeObject(requestJson, Formatting.None);
-                var response = HttpUtil.SendHttpPost(wtBot, json, 30);
+                var response = HttpUtil.SendHttpPost(wtBot, json, 30000);
                 if (response.Length == 0)
                 {
                     Logger.I().Add("请求返回为空");

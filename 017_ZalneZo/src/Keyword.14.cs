@@ -1,5 +1,4 @@
 using Chromium;
-using C1.C1Zip;
 using System;
 using System.Data.SQLite;
 using System.Threading;
@@ -13,11 +12,11 @@ using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {
-    internal partial class Keyword : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class Keyword : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// 获取关键词列表
@@ -37,7 +36,7 @@ namespace ZalneZo
             try
             {
                 string url = SystemPara.WTBotUrl + "/PubCategories/PubCategoriesList";
-                string retData = HttpUtil.SendHttpPost(url, strParams, 30);
+                string retData = HttpUtil.SendHttpPost(url, strParams, 30000);
 
                 // An empty body is treated as a transport failure, distinct from a server-reported
                 // failure below.
@@ -139,7 +138,7 @@ namespace ZalneZo
             try
             {
                 string url = SystemPara.WTBotUrl + "/PubCategories/PubCategoriesSpeech";
-                string retData = HttpUtil.SendHttpPost(url, strParams, 30);
+                string retData = HttpUtil.SendHttpPost(url, strParams, 30000);
 
                 if (retData.Length == 0)
                 {
@@ -231,7 +230,7 @@ namespace ZalneZo
                     strParam = JsonConvert.SerializeObject(jObjParam);
 
                     string url = SystemPara.WTBotUrl + "/PubCategories/UpdatePubCategories";
-                    string retData = HttpUtil.SendHttpPost(url, strParam, 30);
+                    string retData = HttpUtil.SendHttpPost(url, strParam, 30000);
 
                     if (retData.Length == 0)
                     {

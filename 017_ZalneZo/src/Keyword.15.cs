@@ -1,20 +1,14 @@
 using System;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
-using C1.C1Zip;
 using System.Threading;
 using System.Data.SQLite;
 using System.Web;
 
-using APPBase.Tools;
 using Microsoft.Win32;
 using System.Windows.Forms;
-using Chromium.WebBrowser;
 using Chromium.Remote.Event;
 using System.Diagnostics.Eventing.Reader;
 using Chromium.Remote;
-using DataType;
-using WpfApplication1;
 using NPOI.SS.UserModel;
 
 using NPOI.XSSF.UserModel;
@@ -23,7 +17,6 @@ using Newtonsoft.Json;
 
 using NPOI.HSSF.UserModel;
 
-using ClassLibrary2;
 
 using NPOI.SS.Formula;
 using NPOI.SS.Formula.Functions;
@@ -105,7 +98,7 @@ namespace ZalneZo
                 // Blocks this pool thread for up to 30 (units as HttpUtil defines) while the
                 // server handles the request; an empty reply is read as a network failure, not as
                 // a server refusal.
-                string msg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/FatesAutoSell/CreatePubWordCategory", yPara, 30);
+                string msg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/FatesAutoSell/CreatePubWordCategory", yPara, 30000);
                 // Only emptiness is checked here; a non-empty reply that is not a JSON object
                 // throws in the next step and ends in the catch block.
                 bool success = msg.Length != 0;
@@ -246,7 +239,7 @@ namespace ZalneZo
 
             try
             {
-                string msg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/FatesAutoSell/DeletePubCategory", yPara, 30);
+                string msg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/FatesAutoSell/DeletePubCategory", yPara, 30000);
                 bool success = msg.Length != 0;
 
                 // 发送成功 1.记录失败,弹出提示  2.记录操作日志 

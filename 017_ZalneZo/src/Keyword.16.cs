@@ -4,16 +4,11 @@ using System.Threading;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebKit;
-using LRTool;
 using Newtonsoft.Json;
-using LogInterface;
-using static ZalneZo.LoginInfo;
 
 namespace ZalneZo 
 { 
-	internal partial class Keyword : Net.HtmlUI.ChromiumCore.JSObject 
+	internal partial class Keyword : Net.HtmlUI.JSObject 
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AsynChangePubCategories(object param)
@@ -32,7 +27,7 @@ namespace ZalneZo
 			try
 			{
 				string postUrl = SystemPara.WTBotUrl + "change_pub_categories/";
-				string result = HttpUtil.SendHttpPost(postUrl, postData, 30);
+				string result = HttpUtil.SendHttpPost(postUrl, postData, 30000);
 				// An empty body is treated as a server fault and is not parsed; a non-empty body
 				// that is not JSON, or that lacks "flag", throws and is caught below with an empty
 				// message.
@@ -110,7 +105,7 @@ namespace ZalneZo
 			try
 			{
 				string postUrl = SystemPara.WTBotUrl + "search_stat/";
-				string result = HttpUtil.SendHttpPost(postUrl, postData, 30);
+				string result = HttpUtil.SendHttpPost(postUrl, postData, 30000);
 				bool boolVar = result.Length == 0;
 
 				if (!boolVar)
@@ -190,7 +185,7 @@ namespace ZalneZo
 				retObj.Add("KeyWord", retArry.ToString(Formatting.None));
 
 				string postUrl = SystemPara.WTBotUrl + "delete_keyword/";
-				string result = HttpUtil.SendHttpPost(postUrl, retObj.ToString(Formatting.None), 30);
+				string result = HttpUtil.SendHttpPost(postUrl, retObj.ToString(Formatting.None), 30000);
 				JObject json = JObject.Parse(result);
 
 				if (!Convert.ToBoolean(json["flag"].ToString()))

@@ -1,8 +1,5 @@
-using Chromium.WebBrowser;
 using ZalneZo.Common;
-using ZalneZo.UI;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
@@ -33,7 +30,7 @@ namespace ZalneZo
                 string url = SystemPara.WTBotUrl + "/api/paraquery/webLrApi/getkeywordslist?";
                 JObject req = new JObject();
                 req.Add("siteid", PublicData.Instance.InitData.Siteid);
-                var content = HttpUtil.SendHttpPost(url, req.ToString(Formatting.None), 30);
+                var content = HttpUtil.SendHttpPost(url, req.ToString(Formatting.None), 30000);
 
                 // An empty reply is not parsed; the page gets OpResult false with the generic "not
                 // fetched" message.
@@ -100,7 +97,7 @@ namespace ZalneZo
 
                 string inparam = ZalneZo.Common.BelnoRix.ToCamelCaseJsonString<b<string>>(new b<string>(PublicData.Instance.InitData.Siteid));
                 var url = SystemPara.WTBotUrl + "/api/paraquery/webLrApi/GetKData";
-                var content = HttpUtil.SendHttpPost(url, inparam, 30);
+                var content = HttpUtil.SendHttpPost(url, inparam, 30000);
                 JObject callRes = BelnoRix.ToJObject(content, false);
 
                 // A null parse result leaves OpResult false and Desc empty, so the page gets

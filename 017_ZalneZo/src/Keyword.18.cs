@@ -1,10 +1,7 @@
 using ZalneZo.Common;
-using SyvoNo;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NPOI.Examples;
 using System;
 using System.Web;
 using btFy13pd5uf4WC4h18;
@@ -74,7 +71,7 @@ namespace ZalneZo
           // The page sends a 1-based value here and the server gets it minus one; a missing or
           // unparsable value becomes 0 and is sent as -1.
           request[kgbOBx7BanbFa22Hp9.ol99ukmDA(53458)] = BelnoRix.ToIntZero(request[kgbOBx7BanbFa22Hp9.ol99ukmDA(53458)]) - 1;
-          string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + kgbOBx7BanbFa22Hp9.ol99ukmDA(113410), request.ToString(Formatting.None), 30);
+          string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + kgbOBx7BanbFa22Hp9.ol99ukmDA(113410), request.ToString(Formatting.None), 30000);
           JObject reply = BelnoRix.ToJObject(response, false);
           // An unparsable or empty server reply leaves success false with no message, so the
           // default message is sent instead.

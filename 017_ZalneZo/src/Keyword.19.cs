@@ -1,13 +1,13 @@
 using System;
 using System.Windows.Forms;
 using ZalneZo.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace ZalneZo
 {
-    partial class Keyword : Net.HtmlUI.ChromiumCore.JSObject
+    partial class Keyword : Net.HtmlUI.JSObject
     {
         private void SaveFileKeyword(string para)
         { 
@@ -27,7 +27,7 @@ namespace ZalneZo
                 // The site id from local init data replaces any siteid the page may have put in
                 // its request.
                 jo["siteid"] = PublicData.Instance.InitData.Siteid;
-                string PostStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/member.ashx", jo.ToString(Newtonsoft.Json.Formatting.None), 30); //post带中文
+                string PostStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/member.ashx", jo.ToString(Newtonsoft.Json.Formatting.None), 30000); //post带中文
 
                 JObject joResult = PostStr.ToJObject(false);
                 if (joResult != null)
@@ -105,7 +105,7 @@ namespace ZalneZo
 
             try
             {
-                string PostStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword.ashx", postData, 30);
+                string PostStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword.ashx", postData, 30000);
                 if (PostStr.Length == 0)
                 {
                     MyDebug.debug("关键词保存-返回为空");

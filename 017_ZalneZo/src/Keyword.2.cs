@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -47,7 +46,7 @@ namespace ZalneZo
                 data.Add("where", where);
                 string post_data = JsonConvert.SerializeObject(data, Formatting.None, new JsonConverter[0]);
 
-                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "GetKeyword", post_data, 30);
+                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "GetKeyword", post_data, 30000);
                 // An empty reply is treated as a failed request; the callback still runs with
                 // is_success false, an empty list, count "0" and total_price "0.00".
                 if (result.Length == 0)
@@ -152,7 +151,7 @@ namespace ZalneZo
                 data.Add("siteid", siteid);
                 string post_data = JsonConvert.SerializeObject(data, Formatting.None, new JsonConverter[0]);
 
-                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "GetPubkeywordSiteid", post_data, 30);
+                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "GetPubkeywordSiteid", post_data, 30000);
                 if (result.Length == 0)
                 {
                     LogHelper.Error("接口返回为空");

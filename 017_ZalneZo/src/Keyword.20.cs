@@ -1,22 +1,16 @@
 using System;
-using Net.HtmlUI.ChromiumCore;
 using Chromium;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using Chromium.Remote.Event;
 using Chromium.Event;
 using Chromium.Remote;
-using Net.HtmlUI.HtmlFrom;
 using Net.HtmlUI;
 using System.Data.SQLite;
 using System.Net.Security;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using C1.C1Zip;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using Microsoft.Win32;
-using LRComLib.BrowserOper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -55,7 +49,7 @@ namespace ZalneZo
             try
             {
                 // The post waits at most 30 on the timeout argument.
-                retHttp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/JavaScript/GetSelectImg", postHttp, 30);
+                retHttp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/JavaScript/GetSelectImg", postHttp, 30000);
                 if (retHttp.Length == 0)
                 {
                     MyDebug.debug("/JavaScript/GetSelectImg returned nothing");

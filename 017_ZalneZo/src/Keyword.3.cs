@@ -1,8 +1,6 @@
 using Chromium;
 using Chromium.Event;
-using Chromium.WebBrowser.Event;
-using LRHelper.Utils.HttpApi;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -48,7 +46,7 @@ namespace ZalneZo
                 reqJson.Add("siteid", siteid);
                 string reqdata = JsonConvert.SerializeObject(reqJson, Formatting.None);
 
-                string respdata = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/public.ashx", reqdata, 30);
+                string respdata = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/public.ashx", reqdata, 30000);
                 // An empty reply is treated as no response; result stays false and the defaults
                 // built above, an empty site list, empty key list and count "0", are sent back.
                 if (respdata.Length == 0)
@@ -132,7 +130,7 @@ namespace ZalneZo
                 reqJson.Add("content", obj["keyword"].ToString());
                 string strdata = JsonConvert.SerializeObject(reqJson, Formatting.None);
 
-                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/public.ashx", strdata, 30);
+                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/public.ashx", strdata, 30000);
 
                 if (result.Length == 0)
                 {
@@ -203,7 +201,7 @@ namespace ZalneZo
                 reqJson.Add("content", obj["keyword"].ToString());
                 string strdata = JsonConvert.SerializeObject(reqJson, Formatting.None);
 
-                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/public.ashx", strdata, 30);
+                string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/public.ashx", strdata, 30000);
 
                 if (result.Length == 0)
                 {

@@ -1,5 +1,5 @@
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -51,7 +51,7 @@ namespace ZalneZo
                         wtObj["Val"] = kwAry.ToString(Formatting.None);
                         wCmd = wtObj.ToString(Formatting.None);
 
-                        wtRes = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/PublishBatchClosePosition", wCmd, 30);
+                        wtRes = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/PublishBatchClosePosition", wCmd, 30000);
                         // An empty response counts as a failure with an empty message; Success
                         // stays false.
                         if (wtRes.Length == 0)
@@ -141,7 +141,7 @@ namespace ZalneZo
                         // This posts to the batch publish endpoint with a 30 timeout; apart from
                         // the endpoint and the page callback, it follows the close handler step
                         // for step.
-                        wtRes = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/BatchPublishPositionByIds", wCmd, 30);
+                        wtRes = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/BatchPublishPositionByIds", wCmd, 30000);
                         if (wtRes.Length == 0)
                         {
                             TALVIRA.Util.LogHelper.LogOutPut("");
@@ -203,7 +203,7 @@ namespace ZalneZo
 
                 string wCmd = wtObj.ToString(Formatting.None);
 
-                string response = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/GetServiceVal", wCmd, 30);
+                string response = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/GetServiceVal", wCmd, 30000);
                 if (response.Length == 0)
                 {
                     TALVIRA.Util.LogHelper.LogOutPut("");

@@ -1,8 +1,4 @@
-using Ender;
-using Ender.IO;
-using ZalneZo.Handler;
-using ZalneZo.Helpers;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -64,7 +60,7 @@ namespace ZalneZo
                 string requestStr = JsonConvert.SerializeObject(param, Formatting.None);
                 // The timeout is 30, passed as the last argument. An empty reply is treated as "no
                 // response" below, so the user sees a retry message instead of a parse error.
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/add-keyword", requestStr, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/add-keyword", requestStr, 30000);
                 if (ret.Length == 0)
                 {
                     CommHelper.Instance.P_WriteLog("添加关键词接口无返回");
@@ -152,7 +148,7 @@ namespace ZalneZo
                 string requestStr = JsonConvert.SerializeObject(param, Formatting.None);
                 // This mirrors AddKeyword, but it sends ykeywordid and has no "already exists"
                 // pass-through.
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/update-keyword", requestStr, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/update-keyword", requestStr, 30000);
                 if (ret.Length == 0)
                 {
                     CommHelper.Instance.P_WriteLog("修改关键词接口无返回");
@@ -209,7 +205,7 @@ namespace ZalneZo
                 // supplies is ignored.
                 param.Add("ykeywordid", StringHelper.ConvertToString(jo["ykeywordid"].ToString()));
                 string requestStr = JsonConvert.SerializeObject(param, Formatting.None);
-                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/delete-keyword", requestStr, 30);
+                string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/delete-keyword", requestStr, 30000);
                 if (ret.Length == 0)
                 {
                     CommHelper.Instance.P_WriteLog("删除关键词接口无返回");

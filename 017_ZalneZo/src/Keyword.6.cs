@@ -1,13 +1,10 @@
 using Chromium.Remote.Event;
-using SyvoNo;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using static ZalneZo.LogHtmlUI;
 
 namespace ZalneZo
 {

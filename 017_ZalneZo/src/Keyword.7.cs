@@ -1,5 +1,4 @@
 using Chromium.Remote.Event;
-using ZalneZo.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.SS.UserModel;
@@ -9,9 +8,8 @@ using System.Windows.Forms;
 
 namespace ZalneZo
 {
-    internal class Keyword : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class Keyword : Net.HtmlUI.JSObject
     {
-        private Object pForm;
         #region 表格关键词导入
         private void NewImportKeyword(object sender, CfrV8HandlerExecuteEventArgs e)
         {
@@ -201,7 +199,7 @@ namespace ZalneZo
                 // JSON array.
                 postData.Add("json", array.ToString(Formatting.None));
                 string postJson = postData.ToString(Formatting.None);
-                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/import", postJson, 30);
+                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/keyword/import", postJson, 30000);
                 JObject responseObj = (JObject)JsonConvert.DeserializeObject(response);
 
                 if (!Convert.ToBoolean(responseObj["return"].ToString()))

@@ -11,12 +11,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using HtmlUIHelper;
-using ZalneZo.ZenviTroServer;
 
 namespace ZalneZo
 {

@@ -1,7 +1,7 @@
 namespace ZalneZo
 {
     using Chromium.Remote.Event;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using Newtonsoft.Json.Linq;
     using System;
     using System.Runtime.CompilerServices;
@@ -55,7 +55,7 @@ namespace ZalneZo
                 // User id, token and sn are appended to the query string in this fixed order
                 // between the constant fragments.
                 string requestUrl = FormatUrl(string.Concat(new string[] { GetString(24544), GetUserId(GetLoginUser(Publics.GetPublicInfo())), GetString(22174), GetToken(GetLoginUser(Publics.GetPublicInfo())), GetString(22192), ((PublicData) Publics.GetPublicInfo()).sn }), SystemPara.XHS_URL);
-                string str5 = HttpUtil.SendHttpPost(requestUrl, obj5.ToString(), 30);
+                string str5 = HttpUtil.SendHttpPost(requestUrl, obj5.ToString(), 30000);
                 // On a failed response obj4 stays the empty object created above, so the page
                 // still receives a callback with "{}".
                 bool flag = HttpHandler.IsSuccessJson(str5) != 0;
@@ -101,7 +101,7 @@ namespace ZalneZo
                 obj2[GetString(2886)] = GetToken(GetLoginUser(Publics.GetPublicInfo()));
                 obj2[GetString(2900)] = ToTimestamp(ToUniversalTime(GetServerTime())).ToString();
                 string str = FormatUrl(string.Concat(new string[] { GetString(24680), GetUserId(GetLoginUser(Publics.GetPublicInfo())), GetString(22174), GetToken(GetLoginUser(Publics.GetPublicInfo())), GetString(22192), ((PublicData) Publics.GetPublicInfo()).sn }), SystemPara.XHS_URL);
-                string str2 = HttpUtil.SendHttpPost(str, obj2.ToString(), 30);
+                string str2 = HttpUtil.SendHttpPost(str, obj2.ToString(), 30000);
                 bool flag = HttpHandler.IsSuccessJson(str2) != 0;
                 if (flag)
                 {

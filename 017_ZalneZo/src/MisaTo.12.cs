@@ -13,7 +13,7 @@ using Newtonsoft.Json.Linq;
 using Chromium.Remote.Event;
 using Chromium.Remote;
 using Chromium.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {

@@ -1,7 +1,7 @@
 namespace ZalneZo
 {
     using Chromium.Remote.Event;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System;
@@ -133,7 +133,7 @@ namespace ZalneZo
                 obj3["act"] = PublicClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString();
                 string url = PublicClass.GetApiUrl(string.Concat(new string[] { "SaveKSPublicpara?from=", PublicClass.GetClientInfo(client.softData).CurrentDir, "&ua=", PublicClass.GetClientInfo(client.softData).UserAgent, "&sn=", ((PublicData) client.softData).sn }), "http://api.example/");
                 // This POST uses a timeout of 30, unlike the header-based requests, which use 2.
-                string str = HttpUtil.SendHttpPost(url, obj3.ToString(), 30);
+                string str = HttpUtil.SendHttpPost(url, obj3.ToString(), 30000);
                 // An empty reply leaves obj2 as an empty object, so the page receives "{}" rather
                 // than null.
                 if (str.Length != 0)

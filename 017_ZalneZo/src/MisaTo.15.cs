@@ -1,12 +1,11 @@
 using System;
 using System.Threading;
 using System.Web;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.CSS;
 using System.Data.SQLite;
 using System.Windows.Forms;
 

@@ -3,7 +3,7 @@ using System.Threading;
 using System.Runtime.CompilerServices;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {
@@ -42,7 +42,7 @@ namespace ZalneZo
 				}), oEqucCEXUvltcbfSIih(26888));
 				// The third argument, 30, is passed to SendHttpPost along with the URL and the
 				// JSON body.
-				string robot = HttpUtil.SendHttpPost(url, publicobjec.ToString(), 30);
+				string robot = HttpUtil.SendHttpPost(url, publicobjec.ToString(), 30000);
 				// The response is parsed only when this check gives a non-zero result. Otherwise
 				// the empty object from above is reported.
 				bool flag = WAxDT6EsvvHB8bsI89B(robot) != 0;

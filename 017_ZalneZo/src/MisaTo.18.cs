@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium;
-using Chromium.WebBrowser;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 
@@ -13,7 +12,6 @@ using Newtonsoft.Json.Linq;
 
 using System.Threading;
 
-using C1.C1Zip;
 using System.Runtime.CompilerServices;
 
 namespace ZalneZo

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Threading;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {

@@ -1,19 +1,10 @@
 using Chromium;
-using GetStockDataFromAkShare;
-using ZalneZo.DB;
-using ZalneZo.Library;
-using ZalneZo.Library.DataClass;
-using ZalneZo.Library.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
-using static ZalneZo.Data.PublicDataExtended;
-using static Library.Expansion.ThirdPartyServiceExtended;
-using static ZalneZo.Library.ApiHelper;
-using ZalneZo.Library.Extended;
 
 namespace ZalneZo
 {

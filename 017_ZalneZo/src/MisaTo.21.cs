@@ -1,17 +1,11 @@
 using System;
 using System.Windows.Forms;
-using Net.HtmlUI.V8;
-using ZalneZo.Dao;
-using Chromium.WebBrowser;
 using Chromium.Event;
-using Net.HtmlUI.ChromiumCore.Command;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ChromiumCore.Ext;
+using Net.HtmlUI;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Model;
 using Chromium.Remote.Event;
 
 namespace ZalneZo

@@ -1,5 +1,5 @@
 using ZalneZo;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data.SQLite;

@@ -1,6 +1,5 @@
 using System;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json.Linq;
 
 namespace ZalneZo

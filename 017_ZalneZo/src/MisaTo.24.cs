@@ -1,9 +1,6 @@
 using System;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using Chromium.Remote;
 using System.Windows.Forms;
 using System.Threading;
@@ -11,8 +8,6 @@ using Chromium;
 using System.Timers;
 using System.Web;
 using Newtonsoft.Json.Linq;
-using DBUtility;
-using DBUtility.Entity;
 using Newtonsoft.Json;
 
 namespace ZalneZo
@@ -128,7 +123,7 @@ namespace ZalneZo
                 url = string.Format("{0}api/ConfigAPI/SaveTXSetting?Shoptoken=" + PublicData.GetInstance().LoginInfo.Shoptoken
                     + "&destoken=" + HttpUtility.UrlEncode(PublicData.GetInstance().LoginInfo.destoken)
                     + "&sn=" + PublicData.GetInstance().sn, "http://api.example/");
-                res = HttpUtil.SendHttpPost(url, para.ToString(), 30);
+                res = HttpUtil.SendHttpPost(url, para.ToString(), 30000);
                 ok = res.Length != 0;
                 if (ok)
                 {

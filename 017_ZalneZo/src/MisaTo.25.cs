@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Common;
-using Net.HtmlUI.ChromiumCore.JQuery;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

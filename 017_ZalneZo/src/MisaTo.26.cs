@@ -3,8 +3,7 @@ using System.Data.SQLite;
 using System.Windows.Forms;
 using System.Threading;
 using Chromium;
-using Chromium.WebBrowser;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 
 

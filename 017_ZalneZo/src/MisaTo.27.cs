@@ -12,7 +12,7 @@ namespace ZalneZo
     using System.Threading;
     using System.Windows.Forms;
 
-    internal partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class MisaTo : Net.HtmlUI.JSObject
     {
         private object pForm;
 

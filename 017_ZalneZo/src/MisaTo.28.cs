@@ -3,13 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Web;
 using Chromium.Remote.Event;
-using DALDELIO.Bilibili.Extensions;
-using ZalneZo.DataAccess.Plugins.Base;
-using ZalneZo.DataAccess.Plugins.BilibiliService;
-using ZalneZo.DataAccess.Plugins.BilibiliService.Entity;
-using ZalneZo.DataAccess.Plugins.Base.Model.Entity;
-using ZalneZo.DataAccess.Plugins.BilibiliService.Model.Entity;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 
 namespace ZalneZo

@@ -1,14 +1,11 @@
 using Chromium;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Threading;
 using System.Web;
 using System.Windows.Forms;
-using ZalneZo.Form_P;
 using Chromium.Remote.Event;
 using System.Net.Sockets;
 using System.Collections.Generic;

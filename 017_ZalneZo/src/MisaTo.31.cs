@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote.Event;
 using ZalneZo.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -7,10 +7,9 @@ using System.Web;
 using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote.Event;
-using ZalneZo.Class;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {

@@ -6,7 +6,6 @@ using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,7 +1,5 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using ZalneZo.DM;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -14,7 +12,7 @@ using System.Windows.Forms;
 
 namespace ZalneZo
 {
-    internal partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class MisaTo : Net.HtmlUI.JSObject
     {
         private MainForm pForm;
 

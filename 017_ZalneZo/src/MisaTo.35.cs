@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Net.HtmlUI.ChromiumCore;
-using Chromium.WebBrowser;
+using Net.HtmlUI;
 using System.Threading;
 using System.Windows.Forms;
 using Chromium.Remote.Event;

@@ -1,7 +1,7 @@
 using Chromium;
 using Chromium.Remote.Event;
 using Microsoft.Win32;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

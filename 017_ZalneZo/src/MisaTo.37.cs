@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Chromium.Remote;
-using Chromium.WebBrowser;
 using Chromium;
 using System.Web;
 using Newtonsoft.Json;
@@ -10,7 +9,7 @@ using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
 namespace ZalneZo
 {
-    internal partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class MisaTo : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Results reach the page by calling the EvaluateScript method on this object through

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 
 namespace ZalneZo
 {
-    internal partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class MisaTo : Net.HtmlUI.JSObject
     {
         object pForm;
 

@@ -4,19 +4,13 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
-using C1.C1Zip;
 using Chromium.Remote.Event;
-using LR_GetWechatInfo;
-using ZalneZo.Package_Cloud;
-using ZalneZo.项目.LRAppDataClass;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.XWPF.UserModel;
-using QTonSeo;
-using SQLiteKit;
 
 namespace ZalneZo
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Chromium.Remote.Event;
 using Microsoft.Win32;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

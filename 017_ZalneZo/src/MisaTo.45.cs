@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Web.Security;
-using LRTaskManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LREquipmentInformation;
-using Chromium.WebBrowser;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium;
 using System.Runtime.CompilerServices;
 

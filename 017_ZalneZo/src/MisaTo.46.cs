@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Threading;
 using Chromium.Remote;
 using Chromium.Remote.Event;

@@ -1,10 +1,9 @@
 using System;
-using Chromium.WebBrowser;
 using System.Collections.Generic;
 using System.Threading;
 using Newtonsoft.Json;
 using Timer = System.Windows.Forms.Timer;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium;
 using System.Net;
 using System.Text;
@@ -14,7 +13,7 @@ using System.Reflection;
 
 namespace ZalneZo
 {
-    partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    partial class MisaTo : Net.HtmlUI.JSObject
     {
         #region 加固工具生成的方法
         /// <summary>

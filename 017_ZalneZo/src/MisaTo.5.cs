@@ -1,7 +1,6 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Threading;
 

@@ -1,5 +1,5 @@
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -29,7 +28,7 @@ namespace ZalneZo
                 submit.Add("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
                 submit.Add("UserId", SystemPara.UserId.ToString());
                 String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BDApp_Get_URL", "http://bdapp.example/");
-                String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30);
+                String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30000);
                 if (result.Length != 0)
                 {
                     jObject = (JObject)JsonParseCommon.JsonToObject(result);
@@ -54,7 +53,7 @@ namespace ZalneZo
                 submit.Add("UserId", SystemPara.UserId.ToString());
                 submit.Add("Data", Encryption.base64Encode(param.ToString()));
                 String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BDApp_Set_URL", "http://bdapp.example/");
-                String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30);
+                String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30000);
                 if (result.Length != 0)
                 {
                     jObject = (JObject)JsonParseCommon.JsonToObject(result);

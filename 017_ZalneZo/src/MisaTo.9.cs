@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 namespace ZalneZo
 {
-    partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    partial class MisaTo : Net.HtmlUI.JSObject
     {
         #region 设置
         private object pForm;

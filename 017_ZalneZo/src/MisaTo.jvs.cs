@@ -1,8 +1,6 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using LRWarehouse;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

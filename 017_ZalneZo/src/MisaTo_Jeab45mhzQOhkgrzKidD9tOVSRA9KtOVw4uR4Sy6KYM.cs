@@ -8,7 +8,7 @@ namespace ZalneZo
     using System.Web;
     using System.Windows.Forms;
 
-    internal partial class MisaTo : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class MisaTo : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// This is only resolved to reach the log helper when a worker call fails.

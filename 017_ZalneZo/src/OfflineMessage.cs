@@ -15,7 +15,7 @@ using System.Windows.Forms;
 using ZalneZo;
 namespace ZalneZo
 {
-    class OfflineMessage:Net.HtmlUI.ChromiumCore.JSObject
+    class OfflineMessage:Net.HtmlUI.JSObject
     {
         frmMain pForm;
         List<ModelOfflineMsg> allMsgList = new List<ModelOfflineMsg>();
@@ -408,7 +408,7 @@ namespace ZalneZo
                 int type = 8;
                 string url = string.Format("{0}?type={1}&siteid={2}", "https://robot.example/api/message", type, siteId);
                 string key = type.ToString() + "KEY_PART_PLACEHOLDER" + siteId;
-                string response = HttpUtil.SendHttpPost(url, LRPoint.EnString(sendObj.ToString(Formatting.None), key, EnumLrPointKey.NewSwtKey), EnumSiteType.WebSite);
+                string response = HttpUtil.SendHttpPost(url, PublicClass.EnString(sendObj.ToString(Formatting.None), key, EnumLrPointKey.NewSwtKey), EnumSiteType.WebSite);
                 JObject robj = JObject.Parse(response);
 
                 // A status of "0" means success. Other statuses return -2, which GetOfflineMsg_new

@@ -25,7 +25,7 @@ namespace ZalneZo
                 var reqParam = param.ToString(Newtonsoft.Json.Formatting.None);
                 // Posts with a timeout of 30; an empty response is treated as failure and only
                 // logged.
-                var resp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/LOG/AddOperatorLog", reqParam, 30);
+                var resp = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/LOG/AddOperatorLog", reqParam, 30000);
                 if (resp.Length == 0)
                 {
                     MyDebug.debug("AddOperationLog 记录失败");

@@ -56,7 +56,7 @@ namespace ZalneZo
 
                 // The start data is decoded first and then URL-decoded, and only after that is it
                 // parsed as JSON.
-                string startData = LRPoint.DeString(args[1], Application.ProductName, EnumLrPointKey.NewSwtKey);
+                string startData = PublicClass.DeString(args[1], Application.ProductName, EnumLrPointKey.NewSwtKey);
                 startData = HttpUtility.UrlDecode(startData);
                 PublicClass.EncryptKey = LRPoint.Decrypt(EncryptedStrings.Get(96412), PublicClass.EncryptKey);
                 JObject startInfo = JObject.Parse(startData);

@@ -1,9 +1,6 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using HttpHelper;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
-using PubSetting;
 using System;
 using System.Threading;
 using Newtonsoft.Json;
@@ -61,7 +58,7 @@ namespace ZalneZo
 
             try
             {
-                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/GetWenTuAllGzh", jsonstr, 30);
+                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/GetWenTuAllGzh", jsonstr, 30000);
                 // An empty reply is treated as a network failure; a non-empty reply that is not
                 // JSON falls into the catch instead.
                 if (botResult.Length > 0)
@@ -141,7 +138,7 @@ namespace ZalneZo
             try
             {
                 // Only success or failure is used from this reply; data is always returned empty.
-                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/WenTuAuthStart", jsonstr, 30);
+                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/WenTuAuthStart", jsonstr, 30000);
                 if (botResult.Length > 0)
                 {
                     JObject clientJson = JObject.Parse(botResult);
@@ -204,7 +201,7 @@ namespace ZalneZo
 
             try
             {
-                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/GetWenTuAuth", jsonstr, 30);
+                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/GetWenTuAuth", jsonstr, 30000);
                 if (botResult.Length > 0)
                 {
                     JObject clientJson = JObject.Parse(botResult);
@@ -281,7 +278,7 @@ namespace ZalneZo
 
             try
             {
-                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/SetWenTuKey", jsonstr, 30);
+                string botResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Case/SetWenTuKey", jsonstr, 30000);
                 if (botResult.Length > 0)
                 {
                     JObject clientJson = JObject.Parse(botResult);

@@ -26,7 +26,7 @@ namespace ZalneZo
                 json.Add("Mark", mark);
                 json.Add("Mark2", mark2);
                 string s = (string)json.ToString(Formatting.None);
-                string s1 = HttpUtil.SendHttpPost(SystemPara.LogSystem_URL + "Log/Add", s, 30);
+                string s1 = HttpUtil.SendHttpPost(SystemPara.LogSystem_URL + "Log/Add", s, 30000);
                 // An empty reply counts as a failed log call.
                 if (s1.Length == 0)
                 {

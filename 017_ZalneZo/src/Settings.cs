@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ZalneZo.Common;
@@ -122,7 +122,7 @@ namespace ZalneZo
                         // An absent or empty "id" means a new entry (AddPhone). Any id value means
                         // UpdatePhone, and the same test picks the log type below.
                         string action = BelnoRix.IsEmpty(BelnoRix.ToObjectString(robotJson["id"])) ? "AddPhone" : "UpdatePhone";
-                        string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/" + action, robotJson.ToString(Formatting.None), 30);
+                        string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/" + action, robotJson.ToString(Formatting.None), 30000);
                         //解析请求
                         JObject jsonobj = BelnoRix.ToJObject(resstr, false);
                         if (jsonobj != null)
@@ -190,7 +190,7 @@ namespace ZalneZo
                             throw new Exception("msg");
                         }
                         robotJson["siteid"] = ((PublicData)PublicData.Instance).InitData.Siteid;
-                        string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/DelPhone", robotJson.ToString(Formatting.None), 30);
+                        string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/DelPhone", robotJson.ToString(Formatting.None), 30000);
 
                         //解析请求
                         JObject jsonobj = BelnoRix.ToJObject(resstr, false);
@@ -370,7 +370,7 @@ namespace ZalneZo
                 }
                 reqobj.Add("fields", fields);
 
-                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/Settings", reqobj.ToString(Formatting.None), 30);
+                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/Settings", reqobj.ToString(Formatting.None), 30000);
 
 
                 //解析请求
@@ -543,7 +543,7 @@ namespace ZalneZo
                 // object.
                 jsonobj.Add("settingInfo", sParam);
                 string toJson = jsonobj.ToString(Formatting.None);
-                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/SaveSettings", toJson, 30);
+                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/SaveSettings", toJson, 30000);
                 if (resstr.Length == 0)
                 {
                     MyDebug.debug("无法连接服务器");
@@ -647,7 +647,7 @@ namespace ZalneZo
                         js_up_data.Add("imghouzhui", houzhui);
                         js_up_data.Add("imgurl", imgurl);
                         string temp_js_up_data = js_up_data.ToString(Formatting.None);
-                        string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/upBotImg", temp_js_up_data, 30);
+                        string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/upBotImg", temp_js_up_data, 30000);
 
                         //解析请求
                         JObject jsonobj;
@@ -839,7 +839,7 @@ namespace ZalneZo
                 para0.Add("siteid", ((PublicData)PublicData.Instance).InitData.Siteid);
                 para0.Add("rndtime", para1["rndtime"].ToString());
                 string c = para0.ToString(Formatting.None);
-                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/GetRecSetting", c, 30);
+                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/GetRecSetting", c, 30000);
 
 
                 //解析请求
@@ -1042,7 +1042,7 @@ namespace ZalneZo
             try
             {
                 // The request body is the site id wrapped in b<string> and serialized by BelnoRix.
-                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/GetPhone", BelnoRix.ToJsonStrWithDeraultWay<b<string>>(new b<string>(((PublicData)PublicData.Instance).InitData.Siteid)), 30);
+                string resstr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Conf/GetPhone", BelnoRix.ToJsonStrWithDeraultWay<b<string>>(new b<string>(((PublicData)PublicData.Instance).InitData.Siteid)), 30000);
                 #region Parse json
                 JObject jo = BelnoRix.ToJObject(resstr, false);
                 if (jo != null)

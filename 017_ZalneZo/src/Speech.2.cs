@@ -3,14 +3,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {
-  internal partial class Speech : Net.HtmlUI.ChromiumCore.JSObject
+  internal partial class Speech : Net.HtmlUI.JSObject
   {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void UsingTemplate(object sender, CfrV8HandlerExecuteEventArgs e)
@@ -60,7 +59,7 @@ namespace ZalneZo
         // The check request goes first, and the save request at 83 is sent only if this check
         // reports no problem. Only the check body carries the company keys; the save body has just
         // the user and the template.
-        result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72472), checkBodyJson, 30);
+        result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72472), checkBodyJson, 30000);
         // An empty reply, including one after the 30-second limit, counts as no response. The user
         // is told, and success stays false.
         if (result.Length == 0)
@@ -91,7 +90,7 @@ namespace ZalneZo
             // From here on, success stays true whatever the save request returns. It reflects only
             // the check call, so the page reads any save failure from the state field alone.
             success = true;
-            postResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72568), postBodyJson, 30);
+            postResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72568), postBodyJson, 30000);
             if (postResult.Length == 0)
             {
               ShowMessage(GetString(6864));
@@ -174,7 +173,7 @@ namespace ZalneZo
         postBody.Add(GetString(37784), pft);
         postBodyJson = JsonConvert.SerializeObject(postBody, Newtonsoft.Json.Formatting.None);
 
-        result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72768), postBodyJson, 30);
+        result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72768), postBodyJson, 30000);
         if (result.Length == 0)
         {
           ShowMessage(GetString(6864));

@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using System.Security.Policy;
 
 
@@ -63,7 +62,7 @@ namespace ZalneZo
 
                 // The check call runs first, and the add call is sent only when it reports
                 // success, so a failed check never creates an entry.
-                string result1 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "comment?opType=violationWordsCheck", json1, 30);
+                string result1 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "comment?opType=violationWordsCheck", json1, 30000);
 
                 // An empty body counts as failure and no JSON parse is attempted; success stays
                 // false.
@@ -99,7 +98,7 @@ namespace ZalneZo
 
                         // Both requests use a 30 timeout and the same base URL with different
                         // paths.
-                        string result11 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speech_add_path", json11, 30);
+                        string result11 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speech_add_path", json11, 30000);
 
                         if (result11.Length == 0)
                         {
@@ -181,7 +180,7 @@ namespace ZalneZo
 
                 string json = JsonConvert.SerializeObject(jsonObject, Newtonsoft.Json.Formatting.None);
 
-                string result_content_wa = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speech_add_new_path", json, 30);
+                string result_content_wa = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speech_add_new_path", json, 30000);
 
                 if (result_content_wa.Length == 0)
                 {

@@ -1,5 +1,4 @@
 using ZalneZo;
-using ZalneZo.WTCallCenter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -8,7 +7,7 @@ using System.Web;
 
 namespace ZalneZo
 {
-    internal partial class Speech : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class Speech : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// AddSpeech runs on the thread that invokes the handler and blocks it for the whole HTTP
@@ -43,7 +42,7 @@ namespace ZalneZo
                 // value even if the same phrase is sent twice.
                 request[""] = CommonHelper.GetTimeStamp(DateTime.Now).ToString();
                 string requestJson = request.ToString(Formatting.None);
-                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "", requestJson, 30);
+                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "", requestJson, 30000);
                 // An empty response is handled apart from a server-side refusal. Only a non-empty
                 // body is parsed for its flag.
                 if (response.Length == 0)
@@ -127,7 +126,7 @@ namespace ZalneZo
                 request[""] = question;
                 request[""] = CommonHelper.GetTimeStamp(DateTime.Now).ToString();
                 string requestJson = request.ToString(Formatting.None);
-                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "", requestJson, 30);
+                string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "", requestJson, 30000);
                 if (response.Length == 0)
                 {
                     LogHelper.WriteLog("");

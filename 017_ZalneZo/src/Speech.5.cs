@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Threading.Tasks;
 using Chromium;
 using Chromium.Remote;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace ZalneZo
 {
@@ -57,7 +57,7 @@ namespace ZalneZo
                 string jsonstr = JsonConvert.SerializeObject(jo);
                 // The request times out after 30 units as HttpUtil interprets them; an empty
                 // string is treated as "no reply" below, not as an error.
-                string ReturnResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/shivc/AnswerDETAILQuery", jsonstr, 30);
+                string ReturnResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/shivc/AnswerDETAILQuery", jsonstr, 30000);
 
                 if (ReturnResult.Length == 0)
                 {
@@ -148,7 +148,7 @@ namespace ZalneZo
                 json["wdtag"] = DateTime.Now.Ticks.ToString();
 
                 string returnValue = JsonConvert.SerializeObject(json);
-                string ReturnResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/shivc/AnswerDETAILQuery", returnValue, 30);
+                string ReturnResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/shivc/AnswerDETAILQuery", returnValue, 30000);
 
                 if (ReturnResult.Length == 0)
                 {
@@ -261,7 +261,7 @@ namespace ZalneZo
                 // instead of getChannelScript.
                 jo["classid"] = json["classid"].ToString();
                 string jsonstr = JsonConvert.SerializeObject(jo);
-                var jsonResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/shivc/ChannelScriptQuery", jsonstr, 30);
+                var jsonResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/shivc/ChannelScriptQuery", jsonstr, 30000);
 
                 if (jsonResult.Length == 0)
                 {

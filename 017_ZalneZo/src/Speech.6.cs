@@ -2,19 +2,11 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium;
 using Chromium.Remote;
 using ZalneZo;
 using ZalneZo.Common;
-using ZalneZo.DataModel;
-using ZalneZo.DataAccess;
-using ZalneZo.DataInterface;
 using ZalneZo.BusinessLogic;
-using ZalneZo.BSDataAccess;
-using ZalneZo.ExecutorLogic;
-using ZalneZo.BSBusinessLogic;
-using C1.C1Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -61,7 +53,7 @@ namespace ZalneZo
                 jmPost.Add("scriptid", jmGet["scriptid"].ToString());
                 string strjmpost = jmPost.ToString(Formatting.None);
 
-                string strBack = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/addscript", strjmpost, 30);
+                string strBack = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/addscript", strjmpost, 30000);
                 string strReason = "";
                 if (jmGet["userid"].ToString().Length > 0)
                 {
@@ -178,7 +170,7 @@ namespace ZalneZo
 
                 // This post goes to /updatescript. Its response is handled exactly as in the add
                 // path.
-                string strBack = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/updatescript", strjmpost, 30);
+                string strBack = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/updatescript", strjmpost, 30000);
                 if (strBack.Length == 0)
                 {
                     MyDebug.debug("内置机器人连接失败.url:");

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using Chromium;
-using Chromium.WebBrowser;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
@@ -11,7 +10,7 @@ using System.Net.Sockets;
 
 namespace ZalneZo
 {
-    partial class Speech : Net.HtmlUI.ChromiumCore.JSObject
+    partial class Speech : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Shows a file picker and reports the first sheet's first-column text to the "mainmenu"

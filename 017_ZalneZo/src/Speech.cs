@@ -1,8 +1,5 @@
 using Chromium.Remote.Event;
-using ZennoNia.Bean;
-using ZennoNia.Rows;
-using VallaRia;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -22,23 +19,23 @@ namespace ZalneZo
         {
             // The page calls each handler by the name bound here; renaming a string breaks that
             // page call, and a name missing from this list never reaches C#.
-            this.Bind("getTemplate", new CfrV8HandlerExecuteEventHandler(this.GetTemplate));
+            this.AddFunction("getTemplate").Execute += new CfrV8HandlerExecuteEventHandler(this.GetTemplate);
             this.pForm = parentForm;
-            this.Bind("usingSpeech", new CfrV8HandlerExecuteEventHandler(this.UsingSpeech));
-            this.Bind("updateusingNew", new CfrV8HandlerExecuteEventHandler(this.UpdateusingNew));
-            this.Bind("updateusing", new CfrV8HandlerExecuteEventHandler(this.Updateusing));
-            this.Bind("updateChannelScript", new CfrV8HandlerExecuteEventHandler(this.UpdateChannelScript));
-            this.Bind("usingTemplate", new CfrV8HandlerExecuteEventHandler(this.UsingTemplate));
-            this.Bind("addChannelScript", new CfrV8HandlerExecuteEventHandler(this.AddChannelScript));
-            this.Bind("getSpeechList", new CfrV8HandlerExecuteEventHandler(this.GetSpeechList));
-            this.Bind("delSpeech", new CfrV8HandlerExecuteEventHandler(this.DelSpeech));
-            this.Bind("getChannelScript", new CfrV8HandlerExecuteEventHandler(this.GetChannelScript));
-            this.Bind("addSpeech_NoOpenNew", new CfrV8HandlerExecuteEventHandler(this.AddSpeech_NoOpenNew));
-            this.Bind("impKey", new CfrV8HandlerExecuteEventHandler(this.ImpKey));
-            this.Bind("addSpeechKey", new CfrV8HandlerExecuteEventHandler(this.AddSpeechKey));
-            this.Bind("addSpeechNew", new CfrV8HandlerExecuteEventHandler(this.AddSpeechNew));
-            this.Bind("addSpeech_NoOpen", new CfrV8HandlerExecuteEventHandler(this.AddSpeech_NoOpen));
-            this.Bind("addSpeech", new CfrV8HandlerExecuteEventHandler(this.AddSpeech));
+            this.AddFunction("usingSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.UsingSpeech);
+            this.AddFunction("updateusingNew").Execute += new CfrV8HandlerExecuteEventHandler(this.UpdateusingNew);
+            this.AddFunction("updateusing").Execute += new CfrV8HandlerExecuteEventHandler(this.Updateusing);
+            this.AddFunction("updateChannelScript").Execute += new CfrV8HandlerExecuteEventHandler(this.UpdateChannelScript);
+            this.AddFunction("usingTemplate").Execute += new CfrV8HandlerExecuteEventHandler(this.UsingTemplate);
+            this.AddFunction("addChannelScript").Execute += new CfrV8HandlerExecuteEventHandler(this.AddChannelScript);
+            this.AddFunction("getSpeechList").Execute += new CfrV8HandlerExecuteEventHandler(this.GetSpeechList);
+            this.AddFunction("delSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.DelSpeech);
+            this.AddFunction("getChannelScript").Execute += new CfrV8HandlerExecuteEventHandler(this.GetChannelScript);
+            this.AddFunction("addSpeech_NoOpenNew").Execute += new CfrV8HandlerExecuteEventHandler(this.AddSpeech_NoOpenNew);
+            this.AddFunction("impKey").Execute += new CfrV8HandlerExecuteEventHandler(this.ImpKey);
+            this.AddFunction("addSpeechKey").Execute += new CfrV8HandlerExecuteEventHandler(this.AddSpeechKey);
+            this.AddFunction("addSpeechNew").Execute += new CfrV8HandlerExecuteEventHandler(this.AddSpeechNew);
+            this.AddFunction("addSpeech_NoOpen").Execute += new CfrV8HandlerExecuteEventHandler(this.AddSpeech_NoOpen);
+            this.AddFunction("addSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.AddSpeech);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -67,7 +64,7 @@ namespace ZalneZo
                 string format = JsonConvert.SerializeObject(jObject2, Formatting.None, new JsonConverter[0]);
                 // Blocking post with a 30 timeout; an empty reply is taken as a network failure,
                 // not as an empty list.
-                string value = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30);
+                string value = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30000);
                 if (string.IsNullOrEmpty(value))
                 {
                     OpBase.Log("微信机器人为空值");
@@ -142,7 +139,7 @@ namespace ZalneZo
                 jObject2.Add("type", Convert.ToInt32(WebRequestType.getTemplate));
                 jObject2.Add("dept_id", value);
                 string format = JsonConvert.SerializeObject(jObject2, Formatting.None, new JsonConverter[0]);
-                string value2 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30);
+                string value2 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30000);
                 if (string.IsNullOrEmpty(value2))
                 {
                     OpBase.Log("微信机器人为空值");

@@ -6,9 +6,9 @@ namespace ZalneZo
     public class SystemPara
     {
         //服务器URL
-        public static string WTBotUrl = "http://192.168.88.201:9023/api/";
+        public static string WTBotUrl = System.Configuration.ConfigurationManager.AppSettings["WTBotUrl"] ?? "http://192.168.88.201:9023/api/";
 
-        public static string BotImgUrl = "http://192.168.88.201:9024/api/";
+        public static string BotImgUrl = System.Configuration.ConfigurationManager.AppSettings["BotImgUrl"] ?? "http://192.168.88.201:9024/api/";
         public static string Save_URL = "http://192.168.88.201:9010/api/AdClick/New";
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace ZalneZo
         public const string WKBBriretro_URL = "https://wkbservice.shopsvc.example/api/";
         //授权验证token刷新地址
 
-        public static string LRAuth_URL = "http://192.168.88.201:9005/api/";
+        public static string LRAuth_URL = System.Configuration.ConfigurationManager.AppSettings["LRAuth_URL"] ?? "http://192.168.88.201:9005/api/";
 
 
         //留资公众号地址
@@ -58,7 +58,9 @@ namespace ZalneZo
         //错误类型
         public static string ErrorType = "TWO";
         //日志上传
-        public static string LogSystem_URL = "http://192.168.10.248:9775/api/Log/";
+        public static string LogSystem_URL = System.Configuration.ConfigurationManager.AppSettings["LogSystem_URL"] ?? "http://192.168.10.248:9775/api/Log/";
+        //日志系统的站点代码 (the code of this program in the log system: EllaTec starts it as appcode robotsoft)
+        public static string LogSystem_SiteCode = "robotsoft";
 
         /// <summary>
         /// 域名

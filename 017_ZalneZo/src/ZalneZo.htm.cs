@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ChromiumCore.IpcMessages;
 
 using Chromium.Remote;
 using Chromium.Remote.Event;
@@ -40,9 +38,8 @@ using System.Runtime.Remoting.Channels;
 
 namespace ZalneZo
 {
-    class Keyword : JSObject
+    partial class Keyword : JSObject
     {
-        private object pForm;
 
         // ---------------------
         // 导入自动化关键词及说明
@@ -310,7 +307,7 @@ namespace ZalneZo
 
                     string requestJson = JsonConvert.SerializeObject( request, Newtonsoft.Json.Formatting.None );
 
-                    string response = HttpUtil.SendHttpPost( SystemPara.WTBotUrl + "/api/keyword/import", requestJson, 30 );
+                    string response = HttpUtil.SendHttpPost( SystemPara.WTBotUrl + "/api/keyword/import", requestJson, 30000 );
 
                     // Any non-empty response counts as success. The response body itself is not
                     // checked.

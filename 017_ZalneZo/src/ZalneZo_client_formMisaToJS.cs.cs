@@ -1,5 +1,4 @@
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -27,7 +26,7 @@ namespace ZalneZo
 					jobject2.Add("绌市撤", UserContext.Current.LoginUser.Token);
 					jobject2.Add("漖膖落滣潅漢潹潥漋潦浉", DateTime.Now.ToUniversalTime().Ticks.ToString());
 					text = (string)AppConfig.GetSetting("是谨韫郈", "瀩曬潼滋深潦滓潨滦湩滓湩澄潟濄瀊濷漯澄");
-					string text2 = HttpUtil.SendHttpPost(text, jobject2.ToString(), 30);
+					string text2 = HttpUtil.SendHttpPost(text, jobject2.ToString(), 30000);
 					// An empty reply leaves jobject as a new empty JObject, so the page gets "{}"
 					// rather than nothing.
 					flag = text2.Length != 0;
@@ -71,7 +70,7 @@ namespace ZalneZo
 				jobject2.Add("绌市撤", UserContext.Current.LoginUser.Token);
 				jobject2.Add("漖膖落滣潅漢潹潥漋潦浉", DateTime.Now.ToUniversalTime().Ticks.ToString());
 				text = (string)AppConfig.GetSetting("是谨韫", "瀩曬潼滋深潦滓潨滦湩滓湩澄潟濄瀊濷漯澄");
-				string text2 = HttpUtil.SendHttpPost(text, jobject2.ToString(), 30);
+				string text2 = HttpUtil.SendHttpPost(text, jobject2.ToString(), 30000);
 				flag = text2.Length != 0;
 				if (flag)
 				{
@@ -150,7 +149,7 @@ namespace ZalneZo
 					value = param.ToString()
 				});
 				text = (string)AppConfig.GetSetting("諥崁淑漉", "潧濵湁漉潡潤潃濸濵濼漄潦浉");
-				string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(revdata), 30);
+				string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(revdata), 30000);
 				flag = text2.Length != 0;
 				if (flag)
 				{
@@ -225,7 +224,7 @@ namespace ZalneZo
 					value = param.ToString()
 				});
 				text = (string)AppConfig.GetSetting("諥崁淑漉", "漱湩滓湩澄潟潡濽滄滩滦");
-				string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(revdata), 30);
+				string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(revdata), 30000);
 				flag = text2.Length != 0;
 				if (flag)
 				{

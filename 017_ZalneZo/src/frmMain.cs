@@ -3,14 +3,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium;
 using Chromium.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ZalneZo.Controls;
 using System.Threading;
 using System.IO;
 using System.Web;
@@ -146,7 +144,7 @@ namespace ZalneZo
             JObject formdataObj = new JObject();
             formdataObj.Add("siteid", (string)PublicData.Instance.InitData.Siteid);
             string RequestData = formdataObj.ToString(Formatting.None);
-            string ResponseMsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/wtbot/get_knowledge_count", RequestData, 30);
+            string ResponseMsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/wtbot/get_knowledge_count", RequestData, 30000);
             // An empty response is treated as a failure and reported to the page as success=false
             // with empty data.
             bool iscallback = ResponseMsg.Length == 0;
@@ -266,12 +264,12 @@ namespace ZalneZo
                 // WM_COPYDATA carries JSON from the companion process. The payload is decoded,
                 // then URL-decoded, then parsed. If any step throws, the outer catch logs it and
                 // base.WndProc is skipped for that message.
-                if (m.Msg == WM_COPYDATA)
+                if (m.Msg == ImportFromDLL.WM_COPYDATA)
                 {
-                    COPYDATASTRUCT cds = new COPYDATASTRUCT();
+                    ImportFromDLL.COPYDATASTRUCT cds = new ImportFromDLL.COPYDATASTRUCT();
                     Type t = cds.GetType();
-                    cds = (COPYDATASTRUCT)m.GetLParam(t);
-                    JObject jsonData = JObject.Parse(HttpUtility.UrlDecode(LRPoint.DeString(cds.lpData, "DESTRING_KEY_PLACEHOLDER", EnumLrPointKey.OldSwtKey)));
+                    cds = (ImportFromDLL.COPYDATASTRUCT)m.GetLParam(t);
+                    JObject jsonData = JObject.Parse(HttpUtility.UrlDecode(PublicClass.DeString(cds.lpData, "DESTRING_KEY_PLACEHOLDER", EnumLrPointKey.OldSwtKey)));
                     JObject para = JObject.Parse((string)PublicClass.ToObjectString(jsonData["para"]));
                     string msgtype = para["msgtype"].ToString();
                     string msgdata = para["msgdata"].ToString();
@@ -318,7 +316,7 @@ namespace ZalneZo
                     }
                 }
                 //当父窗体移动时多嵌入窗体执行重绘操作，否者透明部分会出现残影
-                else if (m.Msg == ImportFromDLL.WM_MOVE)
+                else if (m.Msg == WM_MOVE)
                 {
                     if (this.Chromium.BrowserHost != null)
                     {

@@ -1,11 +1,10 @@
 using System;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using ZalneZo.ViewModel;
 
 namespace ZalneZo
 {
@@ -48,7 +47,7 @@ namespace ZalneZo
                 jPost["UpdateTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                 string strPost = Newtonsoft.Json.JsonConvert.SerializeObject(jPost, Formatting.None);
-                string backinfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/WtBotService", strPost, 30);
+                string backinfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/WtBotService", strPost, 30000);
                 // An empty reply counts as a failure of its own, separate from a reply whose Code
                 // is false. Both set Code to false for the page.
                 bool blnIsEmpty = backinfo.Length == 0;
@@ -123,7 +122,7 @@ namespace ZalneZo
                 jReqObj["Key"] = DataEncryption.GetClientKey();
                 jReqObj["Keyword"] = strKeyword;
                 string strPost = Newtonsoft.Json.JsonConvert.SerializeObject(jReqObj, Formatting.None);
-                string backinfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/SelectKeyWord", strPost, 30);
+                string backinfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/SelectKeyWord", strPost, 30000);
 
                 bool blnIsEmpty = backinfo.Length == 0;
                 if (blnIsEmpty)
@@ -184,7 +183,7 @@ namespace ZalneZo
                 JObject jPost = new JObject();
                 jPost["Key"] = DataEncryption.GetClientKey();
                 string strPost = Newtonsoft.Json.JsonConvert.SerializeObject(jPost, Formatting.None);
-                strBackInfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/GetKeywordCount", strPost, 30);
+                strBackInfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/GetKeywordCount", strPost, 30000);
 
                 bool blnIsEmpty = strBackInfo.Length == 0;
                 if (blnIsEmpty)

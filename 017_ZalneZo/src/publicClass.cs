@@ -16,12 +16,9 @@ using System.Collections.Specialized;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using Newtonsoft.Json;
-using Microsoft.Threading.Tasks;
 using Net.HtmlUI;
 using System.Globalization;
 using System.Security.Cryptography;
-using Chromium.WebBrowser.Event;
-using Chromium.WebBrowser;
 using System.Data.SQLite;
 
 namespace ZalneZo

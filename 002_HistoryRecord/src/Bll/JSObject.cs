@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Chromium.Remote;
 using HistoryRecord.Model;
+using HistoryRecord.Model.Jsons;
 using HistoryRecord.BusinessLogic;
 using System.Collections.Concurrent;
 using System.Web;
-using HistoryRecord.DataAccessLayer;
-using HistoryRecord.Frame;
 using HistoryRecord.BusinessLogic.HistoryRecord;
 using HistoryRecord.Services.ServicesInterfaces;
 using AutoMapper;
@@ -20,11 +19,10 @@ using HistoryRecord.Model.SqliteModel.Chart;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using HistoryRecord.Model.Jsons.SaveSearch;
-using HistoryRecord.Model.Jsons.Search;
 
 namespace HistoryRecord.Bll
 {
-    class JSObject : Net.HtmlUI.ChromiumCore.JSObject
+    class JSObject : Net.HtmlUI.JSObject
     {
         private HistoryRecord.HistoryFrm historyFrm;
         private BusinessLogic.HistoryRecord.Condition.RecordsFilters visitors_filter = new BusinessLogic.HistoryRecord.Condition.RecordsFilters();
@@ -229,7 +227,7 @@ namespace HistoryRecord.Bll
         {
             try
             {
-                var json = await PublicClass.GetSecrch(startTime, endTime, -1, m_areaDal, visitors_filter);
+                var json = await PublicClass.GetInitDataAsync(startTime, endTime, -1, m_areaDal, visitors_filter);
                 // A chatkind of -1 is rewritten to 0 and a null systemMsg to "", so the page
                 // receives concrete values.
                 if (json.HistoryData.chatkind == -1)

@@ -1,27 +1,19 @@
-using Net.HtmlUI.ChromiumCore;
-using HistoryRecord.Data.SqliteData;
+using Net.HtmlUI;
 using Dapper;
-using HistoryRecord.Extenstions.SqliteConnExtend.Chart;
 using AutoMapper.Internal;
-using HistoryRecord.Extenstions.SqliteConnExtend;
 using HistoryRecord.Model.SqliteModel;
 using HistoryRecord.Model.SqliteModel.Chart;
 using HistoryRecord.Common;
 using System;
 using System.Data.SQLite;
 using System.Linq;
-using HistoryRecord.Controller;
-using HistoryRecord.MiddleRender;
-using LRHistoryRecordExtend;
 using System.Web;
 using System.Runtime.CompilerServices;
 using System.Text;
-using HistoryRecord.UI.HtmlForm.Common;
-using Microsoft.Threading.Tasks;
 
 namespace HistoryRecord.BusinessLogic
 {
-    public class ExportFrmBLL : JSObject
+    public partial class ExportFrmBLL : JSObject
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public static string MakeTrackHtmlForExport(Track track, DateTime thetime, DateTime thetime0)

@@ -1,5 +1,4 @@
 using HistoryRecord.Common;
-using HistoryRecord.Common.DAL;
 using HistoryRecord.Common.Enums;
 using HistoryRecord.Model;
 using Newtonsoft.Json;
@@ -13,7 +12,7 @@ using System.Windows.Forms;
 
 namespace HistoryRecord.BusinessLogic
 {
-    public partial class ExportFrmBLL : Net.HtmlUI.ChromiumCore.JSObject //导出聊天记录页面BLL层
+    public partial class ExportFrmBLL : Net.HtmlUI.JSObject //导出聊天记录页面BLL层
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string MakeChatHtmlForExport(string cid, int kind, DateTime amendtime, string msg, string Operator, string guestname, List<ExportHtmlChatwordsAndVisitor> chatwordsList)

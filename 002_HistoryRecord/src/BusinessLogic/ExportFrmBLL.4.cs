@@ -3,18 +3,13 @@ using Chromium.Remote.Event;
 using Dapper;
 using HistoryRecord.Common;
 using HistoryRecord.Common.CustomAttributes;
-using HistoryRecord.Common.MySqlite;
-using HistoryRecord.GlobalData;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
-using HistoryRecord.Model.HistoryTabModel;
-using HistoryRecord.Model.HisTab_Customer;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.ExportHtmlOrExcel;
 using HistoryRecord.Model.SqliteModel.Chart;
-using Microsoft.Runtime.CompilerServices;
 using NPOI.SS.UserModel;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -324,7 +319,7 @@ namespace HistoryRecord.BusinessLogic
 		/// Reads the export conditions from the first JS argument. A missing argument, invalid JSON
 		/// or a JSON null all give a default instance, so callers never receive null.
 		/// </summary>
-		private HistoryRecord.Model.Jsons.ExportHtmlOrExcel.ExportHtmlOrExcelInitCondition_input GetExportInitCondition(CfrV8HandlerExecuteEventArgs args)
+		private global::HistoryRecord.Model.Jsons.ExportHtmlOrExcel.ExportHtmlOrExcelInitCondition_input GetExportInitCondition(CfrV8HandlerExecuteEventArgs args)
 		{
 			string text = string.Empty;
 			ExportHtmlOrExcelInitCondition_input exportHtmlOrExcelInitCondition_input = new ExportHtmlOrExcelInitCondition_input();

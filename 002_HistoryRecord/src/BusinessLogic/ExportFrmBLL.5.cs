@@ -1,12 +1,11 @@
 using Chromium.Remote.Event;
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
-using HistoryRecord.Common.WechatMP;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Enum;
 using HistoryRecord.Model.Jsons.ExportHtmlOrExcel;
 using HistoryRecord.Model.SqliteModel.Chart;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,10 @@
 using Dapper;
 using HistoryRecord.Common;
-using HistoryRecord.Common.MakeHtml;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Jsons.ExportHtmlOrExcel;
 using HistoryRecord.Model.SqliteModel.Chart;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,9 @@
 using Dapper;
 using HistoryRecord.Common;
-using HistoryRecord.Entity;
-using HistoryRecord.LocalStorage;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.SqliteModel.Chart;
-using HistoryRecord.StaticStore;
-using HistoryRecord.UI.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HPSF;
@@ -24,7 +20,6 @@ using System.Net;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Forms;
-using static HistoryRecord.Entity.Langauge;
 
 namespace HistoryRecord.BusinessLogic
 {

@@ -8,24 +8,16 @@ using System.Text;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using HistoryRecord.Common;
-using LRHistoryRecordExtend;
 using System.Web;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using HistoryRecord.Model;
 using Chromium.Remote.Event;
 using HistoryRecord.Services.ServicesInterfaces;
 using HistoryRecord.Model.Dtos;
-using HistoryRecord.Model.Jsons.Chat;
 using System.Web.UI.WebControls;
 using HistoryRecord.Model.Jsons.ExportHtmlOrExcel;
-using dl.com;
 using HistoryRecord.Common.Enums;
-using HistoryRecord.UI.Frm.UIForm;
-using HistoryRecord.Common.Busines;
-using Microsoft.Threading.Tasks;
-using HistoryRecord.UI.UserControlExt.HtmlUIExtend;
 using Dapper;
-using HistoryRecord.BusinessLogic.Model;
 
 namespace HistoryRecord.BusinessLogic
 {

@@ -55,7 +55,7 @@ namespace HistoryRecord.Common
                 jsObjSend.Add("callbackfunction", callbackfunction);        //回调方法名
 
                 //加密
-                string encstr = LREncrypt.EnString(HttpUtility.UrlEncode(jsObjSend.ToString(Formatting.None)), PublicData.Instance.HistoryInitData.MainAppProductName, CommonEnum.EnumLrPointKey.CurrentSystemKey);
+                string encstr = LRHistoryRecordExtend.Common.LrPoint.EnString(HttpUtility.UrlEncode(jsObjSend.ToString(Formatting.None)), PublicData.Instance.HistoryInitData.MainAppProductName, LRHistoryRecordExtend.Common.EnumLrPointKey.CurrentSystemKey);
                 ImportFromDLL.COPYDATASTRUCT cds = new ImportFromDLL.COPYDATASTRUCT();
                 // cbData is the byte count of the string in UTF-16, which is two bytes per
                 // character.

@@ -63,5 +63,11 @@ namespace HistoryRecord.Common
             }
             return str;
         }
+    
+        /// <summary>
+        /// The "explain" column of a QTT visitor as the grid shows it. How the channel packs it is not in the repo:
+        /// the stored text is shown as it is.
+        /// </summary>
+        public static string QTTGetExplain(string explain) => explain;
     }
 }

@@ -1,8 +1,6 @@
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Jsons.SaveSearch;
-using HistoryRecord.Model.Jsons.ScreenMemory;
-using HistoryRecord.Model.Log.AddMultipleReports;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -26,6 +24,10 @@ namespace HistoryRecord.Common
         /// a report whose name only contains one of these stays visible unless the substring filter
         /// in GetAllReport catches it.
         /// </summary>
+        /// <summary>
+        /// Name of the simple ("极速版") report; its value is held back with the hidden strings (placeholder).
+        /// </summary>
+        public static readonly string SimpleReportName = "#ComReportConfig.SimpleReportName";
         public static string[] MinusExcludedReportNames = new string[] { "搜狗TT", "阿里巴巴OCPC推广", "360TG" };
         /// <summary>
         /// 初始化默认报表

@@ -1,7 +1,5 @@
 using Dapper;
 using HistoryRecord.Common.CustomAttributes;
-using HistoryRecord.Common.Dto;
-using HistoryRecord.Common.HistoryUtil.file;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Jsons;

@@ -1,8 +1,7 @@
-using HistoryRecord.Common.MakeHtml;
+using HistoryDetailSystemsAnalysis = HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using HistoryRecord.Model;
 using HistoryRecord.Model.BaiduNM;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
-using HistoryRecord.Model.QQSessionModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

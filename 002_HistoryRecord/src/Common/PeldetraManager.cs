@@ -1,10 +1,8 @@
 using Dapper;
-using HistoryRecord.IO.DBHelper;
 using HistoryRecord.Model.BaiduNM;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SocketProtocol;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -786,9 +784,9 @@ namespace HistoryRecord.Common
                                                                         // beginDate and endDate are Unix values. They are
                                                                         // turned into local date text here, and
                                                                         // GetMediaMessage reformats that text.
-                                                                        nprData.beginDateTime = CheckData.DateTime_ToString(CheckData.UnixTicksToWindowTime(nprData.beginDate));
+                                                                        nprData.beginDateTime = CheckData.DateTime_ToString(CheckData.UnixTicksToWindowTime(nprData.beginDate, false), "long");
                                                                         nprData.endDate = CheckData.Check_Long(item["endDate"]);
-                                                                        nprData.endDateTime = CheckData.DateTime_ToString(CheckData.UnixTicksToWindowTime(nprData.endDate));
+                                                                        nprData.endDateTime = CheckData.DateTime_ToString(CheckData.UnixTicksToWindowTime(nprData.endDate, false), "long");
                                                                         nprData.receivedNum = CheckData.Check_Int(item["receivedNum"]);
                                                                         nprData.restNum = CheckData.Check_Int(item["restNum"]);
                                                                         nprData.couponUrl = CheckData.Check_String(item["couponUrl"]);
@@ -1360,6 +1358,44 @@ namespace HistoryRecord.Common
             }
 
             return result;
+        }
+            /// <summary>
+        /// Asks the message centre for the revisit result of one visitor (the revisit batch of HistoryFrm). The answer is
+        /// passed on as the service gives it: empty, "M..." (a message) or "J" + two characters + the UrlEncoded JSON
+        /// (AdvertiserType, websiteType), as HistoryFrm.DealMalicePara reads it.
+        /// </summary>
+        public static string RequestRevisitResult(Newtonsoft.Json.Linq.JToken visitor, string revisitContent)
+        {
+            try
+            {
+                var body = new Newtonsoft.Json.Linq.JObject
+                {
+                    ["websiteid"] = PublicData.Instance.HistoryInitData.websiteid,
+                    ["visitor"] = visitor,
+                    ["revisitContent"] = revisitContent
+                };
+                return HistoryRecord.Common.Http.HttpUtil.SendHttpPost(peldetraKFMsgDomain + "revisit", body.ToString(Newtonsoft.Json.Formatting.None));
+            }
+            catch (Exception ex)
+            {
+                Logger.debug("RequestRevisitResult", ex);
+                return null;
+            }
+        }
+    
+        /// <summary>
+        /// The "explain" column of a Baidu visitor as the grid shows it. How the channel packs it is not in the repo:
+        /// the stored text is shown as it is.
+        /// </summary>
+        public static string GetExplain(string explain) => explain;
+
+        /// <summary>The one-line text of a Baidu NM item (product, coupon, diary book) sent in a chat.</summary>
+        public static string GetNMAMResultItemMsgText(string infoType, object item)
+        {
+            if (item is BaiduNM_ProductData p) return "[" + infoType + "] " + p.goodsName;
+            if (item is BaiduNM_CouponData c) return "[" + infoType + "] " + c.couponName;
+            if (item is BaiduNM_DiaryBookData d) return "[" + infoType + "] " + Newtonsoft.Json.JsonConvert.SerializeObject(d);
+            return "[" + infoType + "]";
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Model.Enum;
 using HistoryRecord.Common;
 using System.Collections.Generic;
 using System.Data;
@@ -13,14 +14,10 @@ using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.HPSF;
 using NPOI.POIFS.FileSystem;
-using HistoryRecord.Common.ExtendHelper;
 using System.Web.Security;
 using Newtonsoft.Json;
-using C1.C1Zip;
 using System.Runtime.CompilerServices;
-using HistoryRecord.Model.QualityInspection;
 using System.Collections.Concurrent;
-using HistoryRecord.Model.Converter;
 using AutoMapper;
 
 namespace HistoryRecord.Common {
@@ -189,7 +186,7 @@ namespace HistoryRecord.Common {
             //恶意访客
             if (!string.IsNullOrEmpty(PublicData.Instance.HisSearchFilters.searchMaliciousVisitor))
             {
-                if (PublicData.Instance.HisSearchFilters.searchMaliciousVisitor == HistoryRecord.Common.Constant.RadioBtnValue.Malicious)
+                if (PublicData.Instance.HisSearchFilters.searchMaliciousVisitor == Constant.RadioBtnValue.Malicious)
                 {
                     stringtemp += SQLiteConstants.SearchMaliciousVisitorConditions_Malicious;
                 }
@@ -751,7 +748,7 @@ namespace HistoryRecord.Common {
             //系统消息
             if (!string.IsNullOrEmpty(PublicData.Instance.HisSearchFilters.systemMsg))
             {
-                if (PublicData.Instance.HisSearchFilters.systemMsg.Contains(HistoryRecord.Common.Constant.SystemMsg.All))
+                if (PublicData.Instance.HisSearchFilters.systemMsg.Contains(Constant.SystemMsg.All))
                 {
                     //全部指令
                     int type = 0;

@@ -1,13 +1,7 @@
-using CommonHelper;
 using HistoryRecord.Model;
-using HistoryRecord.Model.AI;
-using HistoryRecord.Model.BaiduMsgCenter;
 using HistoryRecord.Model.BaiduNM;
 using HistoryRecord.Model.Enum;
-using HistoryRecord.Model.SettingsReportViewer;
-using HistoryRecord.Model.XSTemplateSystem;
 using HistoryRecord.Properties;
-using LRHistoryRecordExtend;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Specialized;

@@ -1,9 +1,3 @@
-using CommOpenData.Common_DataSourceSet.ConsoleLogMessage;
-using CommOpenData.Common_DataSourceSet.PublicHelper;
-using CommOpenData.Lrqa_BaseDataSet;
-using HistoryRecord.Common.CommEntity;
-using HistoryRecord.Common.InitData;
-using LRMessageData;
 using Microsoft.Win32;
 using System;
 using System.Data;
@@ -14,9 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using static HistoryRecord.Common.CommonEnum;
-using static LRHistoryRecordExtend.Common.CommonEnum;
-using static LRHistoryRecordExtend.Common.ExtendData;
-using static LRHistoryRecordExtend.Common.PublicClass;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -144,7 +144,7 @@ namespace HistoryRecord.Common
                 // List.Find returns null when no category has this Id, so .Name throws
                 // NullReferenceException; the catch turns that into an empty result. A null
                 // chatCategoryList or HistoryInitData lands in the same catch.
-                res = PublicData.Instance.HistoryInitData.chatCategoryList.Find(c => c.Id == kid).Name;
+                res = PublicData.Instance.HistoryInitData.chatCategoryList.Find(c => c.ID == kid).Name;
             } catch (Exception ex) {
                 // Failures are only logged, so callers must accept an empty name rather than
                 // expect an exception.

@@ -5,7 +5,6 @@ using System.Text;
 
 using System.Web;
 using System.Security.Cryptography;
-using Models;
 using System.Web.UI;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;

@@ -1,19 +1,8 @@
-using TalvebexDesctopTy;
 using HistoryRecord;
 using HistoryRecord.BLL;
-using HistoryRecord.BusinessLogic.HistoryRecord.Condition;
+using static HistoryRecord.BusinessLogic.HistoryRecord.Condition;
 using HistoryRecord.Common;
-using HistoryRecord.Common.Class.ExtendMethod;
-using HistoryRecord.Control;
-using HistoryRecord.Controllers;
-using HistoryRecord.Controls;
-using HistoryRecord.DAL;
-using HistoryRecord.DALUtility;
-using HistoryRecord.DALUtility.BeforData;
-using HistoryRecord.DALUtility.DAL;
-using HistoryRecord.Forms;
 using HistoryRecord.Model;
-using HistoryRecord.Model.Enums;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.SqliteModel;
 using HistoryRecord.Services.ServicesInterfaces;
@@ -29,17 +18,10 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Windows.Forms;
-using static HistoryRecord.Common.Args.ReportArgs;
-using LR.Model;
-using LR.Model.Chart;
-using LR.Model.Enums;
 using HistoryRecord.Common.Enums;
 using System.Collections.Concurrent;
 using System.Net.NetworkInformation;
 using Dapper;
-using HistoryRecord.BLL.Business;
-using HistoryRecord.Model.SqliteModel.CustomTable;
-using static TalvebexDesctopTy.CommonIni;
 
 namespace HistoryRecord.Common
 {
@@ -206,7 +188,7 @@ namespace HistoryRecord.Common
             }
             catch (Exception ex)
             {
-                HistoryRecord.Common.Logger.debug("执行JS脚本函数出错[" + function, ex);
+                HistoryRecord.Logger.debug("执行JS脚本函数出错[" + function, ex);
             }
 
         }
@@ -303,7 +285,7 @@ namespace HistoryRecord.Common
             }
             catch (Exception ex)
             {
-                HistoryRecord.Common.Logger.debug("PublicClass.IsOperaterWord", ex);
+                HistoryRecord.Logger.debug("PublicClass.IsOperaterWord", ex);
             }
             return result;
         }
@@ -327,7 +309,7 @@ namespace HistoryRecord.Common
             }
             catch (Exception ex)
             {
-                HistoryRecord.Common.Logger.debug("PublicClass.CanExportThisColum", ex);
+                HistoryRecord.Logger.debug("PublicClass.CanExportThisColum", ex);
             }
 
             return result;

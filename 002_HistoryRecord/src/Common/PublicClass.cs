@@ -1,13 +1,10 @@
 namespace HistoryRecord.Common
 {
-    using Fds.Model;
-    using HistoryRecord.BusinessLogic.HistoryRecord.Condition;
+    using static HistoryRecord.BusinessLogic.HistoryRecord.Condition;
     using HistoryRecord.Model;
     using HistoryRecord.Model.Jsons;
     using HistoryRecord.Model.Jsons.PLocation;
     using HistoryRecord.Services.ServicesInterfaces;
-    using Microsoft.Threading.Tasks;
-    using Models.PK;
     using Net.HtmlUI;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -483,7 +480,7 @@ namespace HistoryRecord.Common
             string str = string.Empty;
             try
             {
-                List<ReportXMLModel> allReport = HistoryRecord.BusinessLogic.Common.ComReportConfig.GetAllReport();
+                List<ReportXMLModel> allReport = ComReportConfig.GetAllReport();
                 // If no report is marked as default, FirstOrDefault returns null and reading
                 // subCategory throws. The catch then returns the fallback name.
                 int defaultCategory = allReport.Where<ReportXMLModel>(DefaultReportScope.Instance.IsDefaultReport).FirstOrDefault<ReportXMLModel>().subCategory;
@@ -532,7 +529,7 @@ namespace HistoryRecord.Common
         {
             ReportNameScope reportNameScope = new ReportNameScope();
             reportNameScope.reportName = reportName;
-            List<ReportXMLModel> allReport = HistoryRecord.BusinessLogic.Common.ComReportConfig.GetAllReport();
+            List<ReportXMLModel> allReport = ComReportConfig.GetAllReport();
 
 			ReportXMLModel defaultReport = allReport.Where<ReportXMLModel>(reportNameScope.IsMatch).FirstOrDefault<ReportXMLModel>();
             // An unknown report name falls back to the first report. If the report list is empty,

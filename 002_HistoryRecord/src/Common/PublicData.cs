@@ -9,7 +9,7 @@ using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.DeleteHistory;
 using HistoryRecord.Model.Jsons.SaveSearch;
 using HistoryRecord.Model.SqliteModel.LeaveMsg;
-using static HistoryRecord.Common.Enums;
+using HistoryRecord.Common.Enums;
 using HistoryRecord.Model.Enum;
 
 namespace HistoryRecord.Common
@@ -264,7 +264,7 @@ namespace HistoryRecord.Common
                 // file being absent.
                 if (!File.Exists(base3 ))
                 {
-                    Common.Logger.debug(@"未找到文件：" + base3+@"。检查是否已升级或已降级？");
+                    Logger.debug(@"未找到文件：" + base3+@"。检查是否已升级或已降级？");
                 }
                 // The path is returned whether or not the file exists.
                 return base3;
@@ -369,6 +369,11 @@ namespace HistoryRecord.Common
             get => _robotName;
             set => _robotName = value;
         }
+
+        /// <summary>
+        /// UI texts of the language pack, by key (the pack is not in the repo: see LanguageHelper).
+        /// </summary>
+        public LanguageTable UiLang { get; } = new LanguageTable();
 
         /// <summary>
         /// 留言界面是否显示调试按钮

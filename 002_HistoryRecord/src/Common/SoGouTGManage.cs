@@ -748,5 +748,14 @@ namespace HistoryRecord.Common
                 return _Param.ConStr_执行异常_信息;
             }
         }
+    
+        /// <summary>
+        /// Whether extendfield3 marks a Sogou visitor whose "explain" column is packed by the channel. The mark is not in
+        /// the repo, so no visitor is taken for one.
+        /// </summary>
+        public static bool checkType(string extendfield3) => false;
+
+        /// <summary>The "explain" column of a Sogou visitor: shown as stored (see checkType).</summary>
+        public static string SoGouGetExplain(string explain) => explain;
     }
 }

@@ -1,10 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using Mf3cReKdj6NJjjTLVV = HistoryRecord.ProxyClasses.Mf3cReKdj6NJjjTLVV;
-using QQr5IYWWdrENfM1h66 = HistoryRecord.ProxyClasses.QQr5IYWWdrENfM1h66;
-using Kze0rW2OiUyPwBFFnN = HistoryRecord.ProxyClasses.Kze0rW2OiUyPwBFFnN;
-using I5Dmn0yKeh27TWcdml = HistoryRecord.ProxyClasses.I5Dmn0yKeh27TWcdml;
 
 namespace HistoryRecord.Common
 {

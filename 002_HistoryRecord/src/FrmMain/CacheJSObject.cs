@@ -4,26 +4,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using HistoryRecord;
-using HistoryRecord.Red;
 using System.Threading;
 using Chromium.Remote.Event;
 using System.Web;
 using HistoryRecord.Common;
 using System.IO;
 using Chromium.Remote;
-using Net.HtmlUI.ChromiumCore;
 using HistoryRecord.Common.Http;
-using HistoryRecord.Model.News;
-using HistoryRecord.Model.Red;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using HistoryRecord.Model.Jsons.SetChatType;
 using System.Threading.Tasks;
 using Dapper;
-using LRHistoryRecordExtend;
 using Net.HtmlUI;
 using HistoryRecord.Model.SqliteModel.Chart;
-using HistoryRecord.Securirty;
 
 namespace HistoryRecord.FrmMain
 {

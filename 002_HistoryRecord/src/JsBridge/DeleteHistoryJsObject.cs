@@ -10,8 +10,7 @@ using HistoryRecord.Model.Jsons.DeleteHistory;
 using HistoryRecord.Services.ServicesInterfaces;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
-using Net.HtmlUI.ChromiumCore;
-using Common = HistoryRecord.Common.Common;
+using Net.HtmlUI;
 
 namespace JsBridge 
 {

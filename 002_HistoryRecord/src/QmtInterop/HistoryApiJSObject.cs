@@ -1,19 +1,16 @@
 using HistoryRecord;
 using HistoryRecord.Caches;
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Common.Extensions;
 using HistoryRecord.Common.Http;
-using HistoryRecord.DAL;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using HistoryRecord.Model.Jsons.VisitorArchives;
 using HistoryRecord.Model.SqliteModel.Chart;
 using HistoryRecord.Model.Tecent;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.UIRP;
-using Net.HtmlUI.UIRP.Param;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -31,8 +28,6 @@ using System.Windows.Forms;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Dapper;
-using eHq84GZs81xHTABkmo;
-using HistoryRecord.BLL.DingZhi.LORRARIA;
 using HistoryRecord.Services.ServicesInterfaces;
 
 namespace HistoryRecord.QmtInterop
@@ -146,7 +141,7 @@ namespace HistoryRecord.QmtInterop
 				{
 					jsonData = JsonConvert.DeserializeObject<UpdateVisitorArchives_json_input>(_updateVisitorArchives_json_input_str);
 					jsonData.name = jsonData.name.RemoveHtmlTag();
-					QhGqS2e6Cu63F7cBpg setCustomerInfo = new QhGqS2e6Cu63F7cBpg
+					HistoryRecord.Model.Jsons.SetChatCategory.ChatCustomerNote setCustomerInfo = new HistoryRecord.Model.Jsons.SetChatCategory.ChatCustomerNote
 					{
 						cid = jsonData.visitorid,
 						cname = jsonData.name,
@@ -467,7 +462,7 @@ namespace HistoryRecord.QmtInterop
 			return allDateList;
 		}
 
-		public async Task<bool> HttpSetVisitorInfo(QhGqS2e6Cu63F7cBpg setCustomerInfo)
+		public async Task<bool> HttpSetVisitorInfo(HistoryRecord.Model.Jsons.SetChatCategory.ChatCustomerNote setCustomerInfo)
 		{
 			bool result = false;
 			try

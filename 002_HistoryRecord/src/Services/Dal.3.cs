@@ -4,25 +4,13 @@ using System.Data;
 using System.Data.SQLite;
 using System.Linq;
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
-using HistoryRecord.Common.Data;
-using HistoryRecord.Common.Entities;
-using HistoryRecord.Config.Configs;
-using HistoryRecord.Dao.DaoInterfaces;
-using HistoryRecord.Dao.DaoServices;
-using HistoryRecord.Dao.Utills;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Services.ServicesInterfaces;
-using UIAPIObj;
-using Ninject;
 using Newtonsoft.Json;
 using Dapper;
 using System.Data.Common;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
-using HistoryRecord.Config;
-using HistoryRecord.Services.ServicesInterfaces.SidebarQueryInterfaces;
-using HistoryRecord.Services.ServicesInterfaces.Process;
-using Microsoft.Runtime.CompilerServices;
 using LRHistoryRecordExtend.DbFix;
 using HistoryRecord.Common.Utils;
 
@@ -37,40 +25,7 @@ namespace HistoryRecord.Services
 #pragma warning disable 1591
         #region 实用方法
 
-        /// <summary>
-        /// 获取数据列表
-        /// </summary>
-        /// <param name="dbType"></param>
-        /// <param name="sqlText"></param>
-        /// <param name="param"></param>
-        /// <returns></returns>
-        public List<T> GetList<T>(SWTDBType dbType, string sqlText, DynamicParameters param = null) where T : class
-        {
-            LockHistoryClass.LockFlagEnter();
-
-            try
-            {
-                var connStr = GetDBConnStr(dbType);
-#if DEBUG
-                Logger.AddDevLog("执行的SQL语句【" + dbType.ToDesc() + "】:" + sqlText);
-#endif
-                using (IDbConnection dbConnection = this.sqH.GetConn(connStr))
-                {
-                    var data = dbConnection.Query<T>(sqlText, param);
-                    return data.ToList();
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.debug("出现错误【GetList】", ex);
-                throw ex;
-            }
-            finally
-            {
-
-                LockHistoryClass.LockFlagExit();
-            }
-        }
+        // GetList<T>: one copy stands in Dal.cs, the async one that IDal and the callers use.
 
         /// <summary>
         /// 异步获取数据列表

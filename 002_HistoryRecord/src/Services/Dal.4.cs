@@ -10,10 +10,6 @@ using System.Threading.Tasks;
 using System.Data;
 
 using Model = HistoryRecord.Common.CommonEnum;
-using CommonUtility;
-using LogUtility;
-using DataModel;
-using HistoryRecord.LockHistory;
 using System.Data.SQLite;
 using System.Text.RegularExpressions;
 
@@ -21,7 +17,7 @@ namespace HistoryRecord.Services
 {
     public partial class Dal : IDal
     {
-        public async Task<Tuple<List<T>, int>> ExecutePageSQL<T>(Model.SWTDBType dbType, string tableName, string sqlText, int pageIndex, int pageSize, string sortProperty, string sortDirection) where T : class
+        public async Task<Tuple<List<T>, int>> ExecutePageSQL<T>(CommonEnum.SWTDBType dbType, string tableName, string sqlText, int pageIndex, int pageSize, string sortProperty, string sortDirection) where T : class
         {
             // The whole page query runs on a pool thread, so callers are not blocked while the
             // count and page queries run.
@@ -84,7 +80,7 @@ namespace HistoryRecord.Services
             });
         }
 
-        public async Task<T> ExecuteOneSQL<T>(Model.SWTDBType dbType, string sqlText, DynamicParameters param) where T : class
+        public async Task<T> ExecuteOneSQL<T>(CommonEnum.SWTDBType dbType, string sqlText, DynamicParameters param) where T : class
         {
             return await Task.Factory.StartNew(() =>
             {
@@ -122,7 +118,7 @@ namespace HistoryRecord.Services
         /// <returns></returns>
         public async Task<int> SetUserInfo(string sid, string cname, string adminnote)
         {
-            string connStr = GetDBConnStr(Model.SWTDBType.历史记录);
+            string connStr = GetDBConnStr(CommonEnum.SWTDBType.历史记录);
 
             // The using block spans the await, so the connection stays open until the background
             // update has finished.
@@ -176,7 +172,7 @@ namespace HistoryRecord.Services
         /// <returns></returns>
         public async Task<int> SetLogHandle(string sid, string sidKind, DateTime startTime, DateTime endTime)
         {
-            string connStr = GetDBConnStr(Model.SWTDBType.历史记录);
+            string connStr = GetDBConnStr(CommonEnum.SWTDBType.历史记录);
 
             using (var conn = sqH.GetConn(connStr))
             {
@@ -220,7 +216,7 @@ namespace HistoryRecord.Services
         /// <returns></returns>
         public async Task<int> SetLogTypeColor(string cid, int colors, string colornames)
         {
-            string connStr = GetDBConnStr(Model.SWTDBType.历史记录);
+            string connStr = GetDBConnStr(CommonEnum.SWTDBType.历史记录);
 
             using (var conn = sqH.GetConn(connStr))
             {
@@ -260,7 +256,7 @@ namespace HistoryRecord.Services
         /// <param name="id"></param>
         public async Task<int> SetLogTypeValue(int value, int id)
         {
-            string connStr = GetDBConnStr(Model.SWTDBType.历史记录);
+            string connStr = GetDBConnStr(CommonEnum.SWTDBType.历史记录);
 
             using (var conn = sqH.GetConn(connStr))
             {

@@ -1,4 +1,3 @@
-using C1.C1Zip;
 using Dapper;
 using HistoryRecord.Common;
 using HistoryRecord.Services.ServicesInterfaces;

@@ -1,52 +1,13 @@
 using AutoMapper;
-using C1.C1Zip;
 using Dapper;
 using HistoryRecord.BLL.DingZhi;
-using HistoryRecord.BLL.Domain;
-using HistoryRecord.BLL.Service;
-using HistoryRecord.BLL.Service.Impl_LRCommon;
-using HistoryRecord.BLL.Service.Impl_BelnoRix;
-using HistoryRecord.BLL.Service.Impl_LRService;
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
-using HistoryRecord.Common.DynamicHelper;
-using HistoryRecord.Common.Expression;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Common.Http;
 using HistoryRecord.Common.Utils;
-using HistoryRecord.Models;
 using HistoryRecord.Model.Jsons;
-using HistoryRecord.Model.Jsons.ExternalMonitoring;
-using HistoryRecord.Model.Jsons.FlowAnalysisReportCenter;
-using HistoryRecord.Model.Jsons.HistoryRecordAiPaint;
-using HistoryRecord.Model.Jsons.WorkerGroupPage;
-using HistoryRecord.Model.Jsons.MessageAndWarning;
 using HistoryRecord.Model.Jsons.VisitorArchives;
-using HistoryRecord.Model.Response;
-using HistoryRecord.Models.Archives;
-using HistoryRecord.Models.AssociatedSearch;
-using HistoryRecord.Models.HistoryRecordKeywordAnalysis;
-using HistoryRecord.Models.StatisReport;
-using HistoryRecord.Models.CustomEntity;
-using HistoryRecord.Models.CustomServiceNotice;
-using HistoryRecord.Models.Domain;
-using HistoryRecord.Models.IpAddress;
-using HistoryRecord.Models.KeFuAnalysis;
-using HistoryRecord.Models.MonitorForm;
-using HistoryRecord.Models.MonitorSetting;
-using HistoryRecord.Models.NotifiyWindow;
-using HistoryRecord.Models.Paging;
-using HistoryRecord.Models.PaymentReportCenter;
-using HistoryRecord.Models.ReportCenterPage;
-using HistoryRecord.Models.SecurityManagement;
-using HistoryRecord.Models.Sop;
-using HistoryRecord.Models.SqliteDbObj;
-using HistoryRecord.Models.Table;
-using HistoryRecord.Models.VisitorArchive;
-using HistoryRecord.Models.WorkbenchAbout;
-using HistoryRecord.PaySetting;
 using HistoryRecord.Services.ServicesInterfaces;
-using HistoryRecord.UI.Form.AgentSetting;
-using LRHistoryRecordExtend;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -94,7 +55,7 @@ namespace HistoryRecord.Services
                 }
                 catch (Exception ex)
                 {
-                    HistoryRecord.Common.Logger.debug("Dal:GetCountBySwtDbTypeAsync 异常=>", ex);
+                    HistoryRecord.Logger.debug("Dal:GetCountBySwtDbTypeAsync 异常=>", ex);
                 }
                 finally
                 {
@@ -129,7 +90,7 @@ namespace HistoryRecord.Services
                 }
                 catch (Exception ex)
                 {
-                    HistoryRecord.Common.Logger.debug("Dal:ExecDataBaseOperateAsync 异常=>", ex);
+                    HistoryRecord.Logger.debug("Dal:ExecDataBaseOperateAsync 异常=>", ex);
                 }
                 finally
                 {
@@ -200,7 +161,7 @@ namespace HistoryRecord.Services
         /// <param name="third_mark">第三方标记</param>
         /// <param name="sid"></param>
         /// <returns></returns>
-        public async Task<string> GetVisitorNameJoinJsonStr(string visitor_id, string peldetra_source, string third_mark, string sid)
+        public async Task<string> HttpGetVisitorArchives(string visitor_id, string peldetra_source, string third_mark, string sid)
         {
             string result = string.Empty;
             string sureCode = string.Empty;
@@ -272,7 +233,7 @@ namespace HistoryRecord.Services
                     visitor_source_type = 3.ToString();
                 }
                 joinParamJsonObj.Add("type", visitor_source_type);
-                joinpostJsonObj.Add("api_param", LREncrypt.EnString(joinParamJsonObj.ToString(Formatting.None), "getChatVisitorArchives", EnumLrPointKey.ArchivesServer));
+                joinpostJsonObj.Add("api_param", LRHistoryRecordExtend.Common.LrPoint.EnString(joinParamJsonObj.ToString(Formatting.None), "getChatVisitorArchives", LRHistoryRecordExtend.Common.EnumLrPointKey.ArchivesServer));
 
                 string weburl = PublicData.Instance.HistoryInitData.swtArchivesServerurl + "/api/rest";
                 var result_Result = await HttpUtil.SendHttpPostAsync(weburl, joinpostJsonObj.ToString(Formatting.None));
@@ -291,7 +252,7 @@ namespace HistoryRecord.Services
                     {
                         if (resultUserObj["result"].ToString() == "0")
                         {
-                            result = LREncrypt.DeString(resultUserObj["api_param"].ToString(), PublicData.Instance.HistoryInitData.websiteid, EnumLrPointKey.ArchivesServer);
+                            result = LRHistoryRecordExtend.Common.LrPoint.DeString(resultUserObj["api_param"].ToString(), PublicData.Instance.HistoryInitData.websiteid, LRHistoryRecordExtend.Common.EnumLrPointKey.ArchivesServer);
                             Logger.AddDevLog("组装接口参数返回值=" + result);
                         }
                         else
@@ -325,7 +286,7 @@ namespace HistoryRecord.Services
         /// <param name="getModel"></param>
         /// <param name="sid"></param>
         /// <returns></returns>
-        public async Task<bool> SetVisitorNamesAsync(UpdateVisitorArchives_json_input getModel, string sid)
+        public async Task<bool> HttpUpdateVisitorArchives(UpdateVisitorArchives_json_input getModel, string sid)
         {
             bool result = false;
             List<CustomerColorType> jsonArray = new List<CustomerColorType>();
@@ -338,18 +299,18 @@ namespace HistoryRecord.Services
                 joinParamJsonObj.Add("loginname", PublicData.Instance.HistoryInitData.loginname);
                 joinParamJsonObj.Add("sn", PublicData.Instance.HistoryInitData.sn);
                 joinParamJsonObj.Add("websiteid", PublicData.Instance.HistoryInitData.websiteid);
-                joinParamJsonObj.Add("vid", getModel.vid);
+                joinParamJsonObj.Add("vid", getModel.visitorid);
                 if (!string.IsNullOrEmpty(getModel.visitortype))
                 {
                     // 显示对应的客户类型
                     string visitorType = getModel.visitortype;
                     // 获取当前的颜色定义数据集
-                    jsonArray = HistoryRecord.Common.IniClientServer.GetCustomerColors(); 
+                    jsonArray = PublicData.Instance.HistoryInitData.customerTypeList; 
                     var plaseObject = jsonArray.FirstOrDefault(l => l.colorName == visitorType);
                     if (plaseObject != null)
                     {
                         joinParamJsonObj.Add("ctype", plaseObject.colorName);
-                        joinParamJsonObj.Add("ctypecolor", plaseObject.color);
+                        joinParamJsonObj.Add("ctypecolor", PublicClass.GetVisitorTypeColorByIndex(plaseObject.colorIndex));
                     }
                 }
                 else
@@ -359,7 +320,7 @@ namespace HistoryRecord.Services
                 }
 
                 joinParamJsonObj.Add("adminnote", getModel.remark);
-                joinpostJsonObj.Add("api_param", LREncrypt.EnString(joinParamJsonObj.ToString(Formatting.None), "api_param", EnumLrPointKey.ArchivesServer));
+                joinpostJsonObj.Add("api_param", LRHistoryRecordExtend.Common.LrPoint.EnString(joinParamJsonObj.ToString(Formatting.None), "api_param", LRHistoryRecordExtend.Common.EnumLrPointKey.ArchivesServer));
 
                 string weburl = PublicData.Instance.HistoryInitData.swtArchivesServerurl + "/api/rest";
                 var result_Result = await HttpUtil.SendHttpPostAsync(weburl, joinpostJsonObj.ToString(Formatting.None));

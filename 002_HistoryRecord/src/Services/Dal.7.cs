@@ -1,20 +1,10 @@
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Common.Http;
-using HistoryRecord.Common.Http.Cdn;
-using HistoryRecord.Log;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.LeaveMsg;
-using HistoryRecord.Model.Jsons.Vist;
 using HistoryRecord.Model.Jsons.VisitorArchives;
-using HistoryRecord.Model.SqliteModel.Auth;
-using HistoryRecord.Model.SqliteModel.History;
-using HistoryRecord.Model.SqliteModel.IpPoolPath;
 using HistoryRecord.Model.SqliteModel.LeaveMsg;
-using HistoryRecord.Model.SqliteModel.Mail;
-using HistoryRecord.Model.SqliteModel.Site;
-using HistoryRecord.Model.SqliteModel.TableJudement;
-using HistoryRecord.Services.Inject.Dapper.Attribute;
 using HistoryRecord.Services.ServicesInterfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -36,188 +26,9 @@ namespace HistoryRecord.Services
     /// </summary>
     public partial class Dal : IDal
     {
-        /// <summary>
-        /// 向server_newarchives.php发起请求
-        /// </summary>
-        /// <param name="getModel"></param>
-        /// <param name="sid"></param>
-        /// <returns></returns>
-        public async Task<bool> UpdateVisitorArchives(UpdateVisitorArchives_json_input getModel, string sid)
-        {
-            bool flag = false;
-            string err = string.Empty;
-            try
-            {
-                JObject schParam = new JObject();
+        // UpdateVisitorArchives: the archive update stands once, as HttpUpdateVisitorArchives in Dal.6.cs (the member IDal names); this repeat needed EnumAddCustomSource, EnumAppTag and swtHistoryHostSetting, which stand nowhere.
 
-                JObject customer = new JObject();
-
-                ///=============组装客户参数=============
-
-                string type = string.Empty;
-                string str_source = string.Empty;
-                // A non-empty peldetra_source always wins and marks the visitor as Qrcode, before any
-                // visitorid prefix is checked.
-                if (string.IsNullOrEmpty(getModel.peldetra_source))
-                {
-                    // Branch order matters: Qa and Ws prefixes are tested first against the
-                    // upper-cased visitorid, so a visitor matching both a prefix and a thirdmark
-                    // is classed by prefix. A null visitorid throws here and the method returns
-                    // false through the catch.
-                    if (getModel.visitorid.ToUpper().StartsWith(PublicData.Instance.HistoryInitData.swtHistoryHostSetting.Qa))//Qa访客
-                    {
-                        type = EnumAddCustomSource.Sdk.Value;
-                        str_source = ((int)EnumAddCustomSource.Sdk.Key).ToString();
-                    }
-                    else if (getModel.visitorid.ToUpper().StartsWith(PublicData.Instance.HistoryInitData.swtHistoryHostSetting.Ws))//Ws访客
-                    {
-                        type = EnumAddCustomSource.TelPhone.Value;
-                        // Ws visitors share the TelPhone type but send the fixed source "16", not
-                        // the TelPhone key.
-                        str_source = "16";
-                    }
-                    else if (!string.IsNullOrEmpty(getModel.thirdmark))//天润，泛微
-                    {
-                        if (getModel.thirdmark == EnumAppTag.atdl.Value)//天润
-                        {
-                            type = EnumAddCustomSource.Wtc.Value;
-                            str_source = ((int)EnumAddCustomSource.Wtc.Key).ToString();
-                        }
-                        else if (getModel.thirdmark == EnumAppTag.Weaver1.Value || getModel.thirdmark == EnumAppTag.WeaverMultiple.Value)//泛微EC只有一个website
-                        {
-                            type = EnumAddCustomSource.Mail.Value;
-                            str_source = ((int)EnumAddCustomSource.Mail.Key).ToString();
-                        }
-                        else if (getModel.thirdmark == EnumAppTag.Weaver1_2.Value || getModel.thirdmark == EnumAppTag.WeaverMultiple_2.Value)//泛微OA邮箱客服
-                        {
-                            type = EnumAddCustomSource.TelPhone.Value;
-                            str_source = "17";
-                        }
-                        else if (getModel.thirdmark == EnumAppTag.WeaverSingleOA.Value || getModel.thirdmark == EnumAppTag.WeaverSingleOA_2.Value)//泛微OA
-                        {
-                            type = EnumAddCustomSource.TelPhone.Value;
-                            str_source = "16";
-                        }
-                    }
-                    else if (getModel.visitorid.StartsWith(PublicData.Instance.HistoryInitData.swtHistoryHostSetting.TelephoneMakeCalls1))//外显电话
-                    {
-                        type = EnumAddCustomSource.TelPhone.Value;
-                        str_source = ((int)EnumAddCustomSource.TelPhone.Key).ToString();
-                    }
-                    else if (sid.StartsWith(PublicData.Instance.HistoryInitData.swtHistoryHostSetting.TelephoneMakeCalls2))//外显电话
-                    {
-                        type = EnumAddCustomSource.TelPhone.Value;
-                        str_source = ((int)EnumAddCustomSource.TelPhoneInner.Key).ToString();
-                    }
-                    else
-                    {
-                        type = EnumAddCustomSource.Web.Value;
-                        str_source = ((int)EnumAddCustomSource.Web.Key).ToString();
-                    }
-                }
-                else
-                {
-                    type = EnumAddCustomSource.Qrcode.Value;
-                    str_source = ((int)EnumAddCustomSource.Qrcode.Key).ToString();
-                }
-
-                schParam.Add(HistoryRecordConstString.KEY_WEBSITEID, type);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERSOURCE, str_source);
-                customer.Add(HistoryRecordConstString.KEY_OPERATORID, PublicData.Instance.HistoryInitData.loginname);
-                customer.Add(HistoryRecordConstString.KEY_SN, PublicData.Instance.HistoryInitData.sn);
-                customer.Add(HistoryRecordConstString.KEY_WEBSITEID, PublicData.Instance.HistoryInitData.websiteid);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERVISITORID, getModel.visitorid);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERNAME, getModel.name);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERMOBILE, getModel.mobile);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERWXCODE, getModel.wxcode);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERGUISHUOPERATOR, getModel.guishuoperator);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERREMARK, getModel.remark);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERQQ, getModel.qq);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMEREMAIL, getModel.email);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERTAG, getModel.tag);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERAGE, getModel.age);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERADDRESS, getModel.address);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERSEX, getModel.sex);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERPARAM2, getModel.param2);
-                string colorIndex = "";
-                // colorIndex stays empty when the type list is empty or no entry's name equals
-                // getModel.type; the first match wins on duplicate names.
-                if (PublicData.Instance.HistoryInitData.customerTypeList.Count > 0)
-                {
-                    CustomerColorType customerColorType = PublicData.Instance.HistoryInitData.customerTypeList.Where(x => x.name == getModel.type).FirstOrDefault();
-                    colorIndex = customerColorType == null ? "" : PublicData.Instance.HistoryInitData.customerTypeList.Where(x => x.name == getModel.type).FirstOrDefault().colorIndex;
-                }
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMERCOLORTYPE, colorIndex);
-                customer.Add(HistoryRecordConstString.KEY_CUSTOMEROPERATORID, PublicData.Instance.HistoryInitData.loginname);
-                schParam.Add("data", LREncrypt.EnString(customer.ToString(Formatting.None), type, EnumLrPointKey.ArchivesServer));
-
-                // The customer fields are serialized compactly and encrypted with the website type
-                // as part of the key material; only websiteid and the encrypted data travel in
-                // clear, with a 60000 ms timeout.
-                string getJson = await HttpUtil.SendHttpPostAsync(PublicData.Instance.HistoryInitData.swtArchivesServerurl + HistoryRecordPath.HttpNewArchives, schParam.ToString(Formatting.None),60000);
-                string backjson = getJson;
-                getJson = null;
-
-                if (TimestampHelper.IsLoggerActivity())
-                {
-                    Logger.AddDevLog("【保存用户资料】" + "Url" + PublicData.Instance.HistoryInitData.swtArchivesServerurl + HistoryRecordPath.HttpNewArchives);
-                    Logger.AddDevLog("【保存用户资料】" + "传入参数" + JsonConvert.SerializeObject(schParam, Formatting.None));
-                    Logger.AddDevLog("【保存用户资料】" + "data内" + JsonConvert.SerializeObject(customer, Formatting.None));
-                    Logger.AddDevLog("【保存用户资料】结果" + "Headers" + backjson);
-                }
-                // An empty reply and a reply whose state is not VALUE_HISTORY_STATE_1 both leave
-                // flag false; err only picks the failure log, and the return value is flag alone.
-                if (!string.IsNullOrEmpty(backjson))
-                {
-                    // JObject.Parse throws on a non-JSON reply, which the catch turns into a false
-                    // result.
-                    JObject backResult = JObject.Parse(backjson);
-                    if (backResult != null && backResult.ContainsKey(HistoryRecordConstString.KEY_HISTORY_STATE))
-                    {
-                        // The state token is compared as text, so a numeric 1 and a string "1"
-                        // compare the same.
-                        if (backResult[HistoryRecordConstString.KEY_HISTORY_STATE].ToString() == HistoryRecordConstString.VALUE_HISTORY_STATE_1)
-                        {
-                            flag = true;
-                        }
-                        else
-                        {
-                            err = HistoryRecordConstString.KEY_HISTORY_STATE;
-                        }
-                    }
-                    else
-                    {
-                        err = HistoryRecordConstString.KEY_HISTORY_MSG;
-                    }
-                    backResult = null;
-                }
-                else
-                {
-                    err = HistoryRecordConstString.KEY_HISTORY_STATE; ;
-                }
-                
-                if (!string.IsNullOrEmpty(err))
-                {
-                    Logger.debug("【保存用户资料】" + PublicData.Instance.HistoryInitData.swtArchivesServerurl + "失败，传参" + schParam.ToString(Formatting.None));
-                    Logger.debug("【保存用户资料】原因" + err + "[" + PublicData.Instance.HistoryInitData.websiteid + "]"+ getModel.visitorid + "]" + backjson);
-                }
-                schParam = null;
-                customer = null;
-                type = null;
-                str_source = null;
-                colorIndex = null;
-                backjson = null;
-                 
-            }
-            catch (Exception ex)
-            {
-                err = ex.Message;
-                Logger.debug("【保存用户资料】错误", ex);
-            }
-            return flag;
-        }
-
-        public async Task<Tuple<List<LeaveMsgs>,string>> HttpGetLeaveMsg(HistoryRecordInitData swtSite, HttpGetLeaveMsg_json_input getModel)
+        public async Task<Tuple<List<LeaveMsgs>,string>> HttpGetLeaveMsg(HttpGetLeaveMsg_json_input getModel, HistoryRecordInitData swtSite = null)
         {
             if (swtSite == null) swtSite = PublicData.Instance.HistoryInitData;
             // Substring(3, 8) needs websiteid to have at least 11 characters; otherwise it throws
@@ -325,7 +136,7 @@ namespace HistoryRecord.Services
         /// </summary>
         /// <param name="getModel"></param>
         /// <returns></returns>
-        public async Task<bool> DelLeaveMsgHttp(HttpDelLeaveMsg_json_input getModel)
+        public async Task<bool> HttpDelLeaveMsg(HttpDelLeaveMsg_json_input getModel)
         {
             // The request runs on a pool thread because wwHttp blocks.
             return await Task.Factory.StartNew(() =>

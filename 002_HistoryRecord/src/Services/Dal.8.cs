@@ -4,16 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Dapper;
-using HistoryRecord.Common.Data;
 using HistoryRecord.Services.ServicesInterfaces;
 using AutoMapper;
 using HistoryRecord;
 using HistoryRecord.Common;
-using HistoryRecord.Entity;
-using HistoryRecord.Common.Extension;
-using HistoryRecord.Common.Converters;
 using HistoryRecord.Model.BaiduNM;
-using HistoryRecord.Entity.AnalyDataSource;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Reflection;
@@ -79,7 +74,7 @@ namespace HistoryRecord.Services
         }
         public async Task<bool> AsyncCheckSearchRecordTableExists()
         {
-            var sqlHelper = new SqliteHelper();
+            var sqlHelper = new LRHistoryRecordExtend.Common.SqliteHelper();
             var count = 0;
             var sql = "Select count(*) " +
                       "From sqlite_master where type='table' and name='SearchRecord'";
@@ -116,7 +111,7 @@ namespace HistoryRecord.Services
 
         public async Task<bool> AsyncCheckV_visitorsExists()
         {
-            var sqlHelper = new SqliteHelper();
+            var sqlHelper = new LRHistoryRecordExtend.Common.SqliteHelper();
             var count = 0;
             var sql = "Select count(*) " +
                       "From sqlite_master where type='table' and name='V_visitors'";

@@ -1,11 +1,7 @@
-using C1.C1Zip;
 using Dapper;
 using HistoryRecord.BLL.DingZhi;
 using HistoryRecord.Common;
-using HistoryRecord.Common.Data;
-using HistoryRecord.Handler.LeaveMessage;
-using HistoryRecord.Handler.VisitorArchives;
-using HistoryRecord.Model.Entities;
+using HistoryRecord.Common.Http;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.HistoryFrm;
 using HistoryRecord.Model.Jsons.LeaveMsg;
@@ -28,7 +24,7 @@ using System.Web.Security;
 
 namespace HistoryRecord.Services
 {
-    public class Dal : IDal
+    public partial class Dal : IDal
     {
         #region 属性
         public static string historySqlitePath
@@ -53,7 +49,7 @@ namespace HistoryRecord.Services
         /// 恶意点击sqlite连接字符串
         /// </summary>
         public static string maliceConn = null;
-        public SqliteHelper sqH;
+        public LRHistoryRecordExtend.Common.SqliteHelper sqH;
 
         public LeaveMessageDal _leaveMessageDal = new LeaveMessageDal();
         #endregion
@@ -377,7 +373,8 @@ namespace HistoryRecord.Services
             {
                 param.Add("@Sid", sid);
             }
-            return await ExecuteUpdateSql(CommonEnum.SWTDBType.历史记录, sql, param) + await ExecuteUpdateSql(CommonEnum.SWTDBType.站内通信, sqlprivate, param);
+            // The private-chat tables (sqlprivate) belong to a store this program has no database for (no SWTDBType names it).
+            return await ExecuteUpdateSql(CommonEnum.SWTDBType.历史记录, sql, param);
         }
 
         /// <summary>
@@ -510,184 +507,13 @@ namespace HistoryRecord.Services
             return await ExecuteUpdateSql(CommonEnum.SWTDBType.历史记录, sql, param);
         }
 
-        /// <summary>
-        /// 获取访客档案
-        /// </summary>
-        /// <param name="visitor_id"></param>
-        /// <param name="peldetra_source"></param>
-        /// <param name="third_mark"></param>
-        /// <param name="sid"></param>
-        /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<string> HttpGetVisitorArchives(string visitor_id, string peldetra_source, string third_mark, string sid)
-        {
-            string data_source = "false";
-            if (peldetra_source.Trim().ToLower() == "zj")
-            {
-                data_source = "0";
-            }
-            else if (peldetra_source.Trim().ToLower() == "bd")
-            {
-                data_source = "2";
-            }
-            else if (peldetra_source.Trim().ToLower() == "odf")
-            {
-                data_source = "4";
-            }
-            else
-            {
-                return JsonConvert.SerializeObject(new Model.Jsons.VisitorArchives.ParaContract_VisitorArchives_Int("0", "无档案数据"));
-            }
+        // HttpGetVisitorArchives: one copy stands in Dal.6.cs (the archive server's getChatVisitorArchives); the repeat here read another product's plugin.php.
 
-            var url = HardwareEventListener.Default.DEFAULT_URL_RemortUrl + "/plugin.php?id=mobile_plugin&mod=visit_account";
-            var parmStr = "&data_source=BCData&visitor_id=" + visitor_id + "&peldetra_source=" + data_source + "&third_mark=" + third_mark + "&sid=" + sid;
-            var resSrt = await Common.HttpService.Get(url + parmStr);
+        // HttpUpdateVisitorArchives: one copy stands in Dal.6.cs (the archive server's update); the repeat here read another product's plugin.php.
 
-            return resSrt;
-        }
+        // HttpGetLeaveMsg: one copy stands in Dal.7.cs (the download from the history server into tb_LeaveMsgs); the repeat here read another product's ClientMessage.ashx.
 
-        /// <summary>
-        /// 修改访客档案登录账号密码、描述
-        /// </summary>
-        /// <param name="getModel"></param>
-        /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<bool> HttpUpdateVisitorArchives(UpdateVisitorArchives_json_input getModel, string sid)
-        {
-            var vModel = await new VisitorArchivesHandler().GetContactsById(getModel.visitor_id);
-            if (vModel != null)
-            {
-                var url = HardwareEventListener.Default.DEFAULT_URL_RemortUrl + "/plugin.php?id=mobile_plugin&mod=visit_account&type=modify_account";
-                var parmStr = "&data_source=" + getModel.data_source +
-                    "&account=" + getModel.account +
-                    "&password=" + getModel.password +
-                    "&visit_id=" + getModel.visitor_id +
-                    "&add_source=" + getModel.add_source +
-                    "&describe=" + getModel.describe +
-                    "&sid=" + sid;
-
-
-                var resStr = await Common.HttpService.Get(url + parmStr);
-
-                var outPut = JsonConvert.DeserializeObject<HttpUpdateVisitorArchives_json_Remort_output>(resStr);
-
-                if (outPut != null && outPut.existence == "true")
-                {
-                    _leaveMessageDal.UpdateVisitorArchives(getModel);
-                    return true;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            else
-            {
-                return false;
-            }
-        }
-
-        /// <summary>
-        /// 获取留言
-        /// </summary>
-        /// <param name="getModel"></param>
-        /// <param name="swtSite"></param>
-        /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Tuple<List<LeaveMsgs>, string>> HttpGetLeaveMsg(HttpGetLeaveMsg_json_input getModel, HistoryRecordInitData swtSite = null)
-        {
-            var url = "/handler/ClientMessage.ashx";
-            string typeParam = "";
-
-            switch (getModel.Source)
-            {
-                case "1":
-                    typeParam = "Type=GetService";
-                    break;
-                case "2":
-                    typeParam = "Type=GetAssistant";
-                    break;
-                default:
-                    break;
-            }
-
-            var parmStr = "&" + typeParam + "&currentPage=" + getModel.currentPage + "&pageSize=" + getModel.pageSize;
-            var resStr = await Common.HttpService.Get(url + parmStr);
-
-            try
-            {
-                if (getModel.Source == "1")
-                {
-                    var outPut1 = JsonConvert.DeserializeObject<LeaveMsgGetServicesOutPut>(resStr);
-                    if (outPut1 != null && outPut1.Service.Count > 0)
-                    {
-                        foreach (var item in outPut1.Service)
-                        {
-                            item.Source = 1;
-                        }
-                        _leaveMessageDal.InsertLeaveMessages(outPut1.Service);
-                    }
-
-                    var returnData = _leaveMessageDal.GetLeaveMessagesForPaging(1, getModel.currentPage, getModel.pageSize);
-                    var returnDataCount = _leaveMessageDal.GetLeaveMessagesCountByFilters(1);
-
-                    return Tuple.Create(returnData, returnDataCount.ToString());
-                }
-                else
-                {
-                    var outPut2 = JsonConvert.DeserializeObject<LeaveMsgGetAssistantOutPut>(resStr);
-                    if (outPut2 != null && outPut2.Service.Count > 0)
-                    {
-                        foreach (var item in outPut2.Service)
-                        {
-                            item.Source = 2;
-                        }
-                        _leaveMessageDal.InsertLeaveMessages(outPut2.Service);
-                    }
-
-                    var returnData = _leaveMessageDal.GetLeaveMessagesForPaging(2, getModel.currentPage, getModel.pageSize);
-                    var returnDataCount = _leaveMessageDal.GetLeaveMessagesCountByFilters(2);
-
-                    return Tuple.Create(returnData, returnDataCount.ToString());
-                }
-            }
-            catch (Exception)
-            {
-                return Tuple.Create(new List<LeaveMsgs>(), "0");
-            }
-        }
-
-        /// <summary>
-        /// 删除留言
-        /// </summary>
-        /// <param name="getModel"></param>
-        /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<bool> HttpDelLeaveMsg(HttpDelLeaveMsg_json_input getModel)
-        {
-            var url = "/handler/ClientMessage.ashx";
-            var parmStr = "&Type=DelMessage&del_ids=" + getModel.ids;
-
-            var resStr = await Common.HttpService.Get(url + parmStr);
-
-            try
-            {
-                var outPut = JsonConvert.DeserializeObject<LeaveMsgDelOutPut>(resStr);
-                if (outPut != null && outPut.Result == "true")
-                {
-                    _leaveMessageDal.DelLeaveMessagesByIDS(getModel.ids);
-                    return true;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
+        // HttpDelLeaveMsg: one copy stands in Dal.7.cs (the history server's delete); the repeat here read another product's ClientMessage.ashx.
 
         /// <summary>
         /// 修改留言状态
@@ -698,16 +524,16 @@ namespace HistoryRecord.Services
         public async Task<bool> HttpOperateLeaveMsg(HttpOperateLeaveMsg_json_input getModel)
         {
             var url = "/handler/ClientMessage.ashx";
-            var parmStr = "&Type=OptMessage&handle_type=" + getModel.handle_type + "&id=" + getModel.id;
+            var parmStr = "&Type=OptMessage&handle_type=" + getModel.state + "&id=" + getModel.id;
 
-            var resStr = await Common.HttpService.Get(url + parmStr);
+            var resStr = await HttpUtil.SendHttpGetAsync(PublicData.Instance.HistoryInitData.serverurl + url + "?" + parmStr.TrimStart('&'), 60000);
 
             try
             {
                 var outPut = JsonConvert.DeserializeObject<LeaveMsgOperateOutPut>(resStr);
                 if (outPut != null && outPut.Result == "true")
                 {
-                    _leaveMessageDal.UpdateLeaveMessageStatus(getModel.id, getModel.handle_type);
+                    _leaveMessageDal.UpdateLeaveMessageStatus(getModel.id, getModel.state);
                     return true;
                 }
                 else
@@ -730,16 +556,16 @@ namespace HistoryRecord.Services
         public async Task<bool> HttpChangeLeaveMsgKind(HttpChangeLeaveMsgKind_json_input getModel)
         {
             var url = "/handler/ClientMessage.ashx";
-            var parmStr = "&Type=OptMessageKind&source=" + getModel.source + "&id=" + getModel.id;
+            var parmStr = "&Type=OptMessageKind&source=" + getModel.kind + "&id=" + getModel.id;
 
-            var resStr = await Common.HttpService.Get(url + parmStr);
+            var resStr = await HttpUtil.SendHttpGetAsync(PublicData.Instance.HistoryInitData.serverurl + url + "?" + parmStr.TrimStart('&'), 60000);
 
             try
             {
                 var outPut = JsonConvert.DeserializeObject<LeaveMsgOperateOutPut>(resStr);
                 if (outPut != null && outPut.Result == "true")
                 {
-                    _leaveMessageDal.ChangeLeaveMessageStatus(getModel.id, getModel.source);
+                    _leaveMessageDal.ChangeLeaveMessageStatus(getModel.id, getModel.kind);
                     return true;
                 }
                 else
@@ -764,9 +590,9 @@ namespace HistoryRecord.Services
         {
             var default_url = HardwareEventListener.Default.DEFAULT_URL_RemortUrl;
             var urlPath = "/plugin.php?id=mobile_plugin&mod=visit_account";
-            var query = string.Format("&mod={0}&peldetra_source={1}&third_mark={2}", "customer", getModel.peldetra_source, getModel.third_mark);
+            var query = string.Format("&mod={0}&type={1}&tel_id={2}&endtick={3}", "customer", getModel.type, getModel.tel_id, getModel.endtick);
             var url = default_url + urlPath;
-            var content = await Common.HttpService.Get(url, query, 10);
+            var content = await HttpUtil.SendHttpGetAsync(url + query, 10000);
             return content;
         }
 
@@ -779,7 +605,7 @@ namespace HistoryRecord.Services
             var urlPath = "/Service/API/auth_get_common_config.ashx";
             var query = string.Format(@"appauthkey={0}&jsonpara={1}", authkey, strJsonPara);
             var url = default_url + urlPath;
-            var content = await Common.HttpService.Get(url, query);
+            var content = await HttpUtil.SendHttpGetAsync(url + "?" + query, 60000);
             var jo = JsonConvert.DeserializeObject<JObject>(content);
             return jo;
         }
@@ -797,7 +623,7 @@ namespace HistoryRecord.Services
             var urlPath = "/Service/API/auth_client_get_data_list.ashx";
             var query = string.Format(@"appauthkey={0}&type={1}&itemtypeid={2}", authkey, datatype, itemtypeid);
             var url = default_url + urlPath;
-            var content = await Common.HttpService.Get(url, query);
+            var content = await HttpUtil.SendHttpGetAsync(url + "?" + query, 60000);
 
             var jo = JsonConvert.DeserializeObject<JObject>(content);
             return jo;
@@ -820,7 +646,7 @@ namespace HistoryRecord.Services
             var urlPath = "/Service/API/auth_client_get_data_list.ashx";
             var query = $"appauthkey={authkey}&type={datatype}";
             var url = default_url + urlPath;
-            var content = await Common.HttpService.Get(url, query);
+            var content = await HttpUtil.SendHttpGetAsync(url + "?" + query, 60000);
 
             var jo = JsonConvert.DeserializeObject<JObject>(content);
             return jo;
@@ -985,19 +811,10 @@ namespace HistoryRecord.Services
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<Tuple<List<LeaveMsgs>, int>> GetLeaveMsgFromDB(LeaveMsgFiltersModel model)
         {
-            return await _leaveMessageDal.GetLeaveMessagesForPagingFromDB(model);
+            return await _leaveMessageDal.GetLeaveMsgs(model);
         }
 
-        /// <summary>
-        /// 通过id获取留言详情
-        /// </summary>
-        /// <param name="id"></param>
-        /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<LeaveMsgs> GetLeaveMsgById(string id)
-        {
-            return await _leaveMessageDal.GetLeaveMessageById(id);
-        }
+        // GetLeaveMsgById: one copy stands in Dal.9.cs (it calls LeaveMessageDal.GetLeaveMsgById, which exists).
         #endregion
 
     }

@@ -22,11 +22,11 @@ namespace HistoryRecord.Services
         #region 基础仓库相关字段和构造函数
         string dbFileName;
         string dbPwd;
-        public Common.Data.SqliteHelper sqH;
+        public LRHistoryRecordExtend.Common.SqliteHelper sqH;
 
         public LeaveMessageDal()
         {
-            sqH = new Common.Data.SqliteHelper();
+            sqH = new LRHistoryRecordExtend.Common.SqliteHelper();
             this.dbFileName = DBStr.DBFileName_LeaveMessage;
             this.dbPwd = DBStr.DBPwd_LeaveMessage;
         }
@@ -646,6 +646,44 @@ namespace HistoryRecord.Services
 
 
         /// <summary>
+        /// Sets the handling state of one message after the server accepted it; the number of rows changed.
+        /// </summary>
+        public int UpdateLeaveMessageStatus(string id, string state)
+        {
+            using (System.Data.IDbConnection conn = sqH.GetConn(GetDBConnStr()))
+            {
+                try
+                {
+                    return conn.Execute("update tb_LeaveMsgs set state=@state where id=@id", new { id, state });
+                }
+                catch (Exception ex)
+                {
+                    Logger.debug("LeaveMessageDal.UpdateLeaveMessageStatus错误", ex);
+                    return 0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the kind mark of one message after the server accepted it; the number of rows changed.
+        /// </summary>
+        public int ChangeLeaveMessageStatus(string id, string kind)
+        {
+            using (System.Data.IDbConnection conn = sqH.GetConn(GetDBConnStr()))
+            {
+                try
+                {
+                    return conn.Execute("update tb_LeaveMsgs set kind=@kind where id=@id", new { id, kind });
+                }
+                catch (Exception ex)
+                {
+                    Logger.debug("LeaveMessageDal.ChangeLeaveMessageStatus错误", ex);
+                    return 0;
+                }
+            }
+        }
+
+        /// <summary>
         /// Returns the number of rows removed: 0 when the id is not found or the delete fails.
         /// </summary>
         public int DeleteLeaveMsgById(string id)
@@ -732,7 +770,7 @@ namespace HistoryRecord.Services
         /// </summary>
         public void Test2()
         {
-            HistoryRecord.Common.Data.SqliteHelper sqH = new Common.Data.SqliteHelper();
+            LRHistoryRecordExtend.Common.SqliteHelper sqH = new LRHistoryRecordExtend.Common.SqliteHelper();
 
 
 

@@ -60,7 +60,7 @@ namespace BrariRel.Codes
             }
             catch (Exception ex)
             {
-                Codes.Common.ErrorLog.AddErrorLog(ex, "系统初始化过程中出现异常");
+                DorreBex.Code.ErrorLog.AddErrorLog(ex, "系统初始化过程中出现异常");
             }
         }
     }

@@ -8,6 +8,7 @@ using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObdaNor.Dal;
+using ObviNor.Common;
 
 namespace ObdaNor.BusinessLogic
 {

@@ -1,9 +1,9 @@
 using System;
-using ObdaNor.Common;
 using System.Data.SQLite;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Web;
+using ObviNor.Common;
 
 namespace ObdaNor.Dal
 {

@@ -1,7 +1,7 @@
 using Chromium.Remote.Event;
 using IxreDor.Common;
 using IxreDor.Model.Jsons.AsycArchiveData;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

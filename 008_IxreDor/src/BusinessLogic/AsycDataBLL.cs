@@ -11,7 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Text;
 using Chromium;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 namespace IxreDor.BusinessLogic

@@ -3,7 +3,7 @@ using IxreDor.Common;
 using IxreDor.Model.Jsons;
 using IxreDor.Model.Jsons.GetParameter;
 using IxreDor.Model.Jsons.SetParameter;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -21,7 +21,7 @@ namespace IxreDor.BusinessLogic {
             this.AddFunction("UpdeteAutoMessage").Execute += this.UpdeteAutoMessage;}
         private void SetAutoMessage(object sender, CfrV8HandlerExecuteEventArgs e){
             // The task name must match the name the background thread dispatches on.
-            string para = e.Arguments[0].ToString(); ModThreadBack modThreadBack = new ModThreadBack(); modThreadBack.TaskName = "InitAutoFrm"; modThreadBack.Para = para;
+            string para = e.Arguments[0].ToString(); ModThreadBack modThreadBack = new ModThreadBack(); modThreadBack.TaskName = "SetAutomaticFollowUpInfo"; modThreadBack.Para = para;
             PublicData.Instance._SystemBackgroundThread.AddTask(modThreadBack);}
         /// <summary>
         /// param is a JSON array of reply messages. If it is null or empty, an empty array is sent.
@@ -48,7 +48,7 @@ namespace IxreDor.BusinessLogic {
         }
         private void UpdeteAutoMessage(object sender, CfrV8HandlerExecuteEventArgs e){
             string param = e.Arguments[0].ToString(); ModThreadBack modThreadBack = new ModThreadBack();
-            modThreadBack.TaskName = "UpdeteAutoMessage"; modThreadBack.Para = param; PublicData.Instance._SystemBackgroundThread.AddTask(modThreadBack);
+            modThreadBack.TaskName = "SetUpAutomaticFollowUpInfo"; modThreadBack.Para = param; PublicData.Instance._SystemBackgroundThread.AddTask(modThreadBack);
         }
         public static SetParaResultModel SetUpdeteAutoMessageServer(string param, out bool
         setHeaderImgResult){
@@ -79,7 +79,7 @@ namespace IxreDor.BusinessLogic {
         }
         private void DeleteAutoInfo(object sender, CfrV8HandlerExecuteEventArgs e){
             string param = e.Arguments[0].ToString(); ModThreadBack modThreadBack = new ModThreadBack();
-            modThreadBack.TaskName = "DeleteAutoInfo"; modThreadBack.Para = param; PublicData.Instance._SystemBackgroundThread.AddTask(modThreadBack);
+            modThreadBack.TaskName = "DeleteReplyInfo"; modThreadBack.Para = param; PublicData.Instance._SystemBackgroundThread.AddTask(modThreadBack);
         }
         /// <summary>
         /// param must be the integer id of the reply to delete. Anything else is caught, logged,
@@ -106,7 +106,7 @@ namespace IxreDor.BusinessLogic {
             if (PublicClass.isSitePastDue || PublicClass.isAdmin == "False"){
                 return; 
             }
-            string para = ""; ModThreadBack modThreadBack = new ModThreadBack(); modThreadBack.TaskName = "InitAutoInfoFrm"; modThreadBack.Para = para;
+            string para = ""; ModThreadBack modThreadBack = new ModThreadBack(); modThreadBack.TaskName = "InitReplyInfo"; modThreadBack.Para = para;
             PublicData.Instance._SystemBackgroundThread.AddTask(modThreadBack);
         }
         /// <summary>

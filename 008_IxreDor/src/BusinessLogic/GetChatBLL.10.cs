@@ -1,20 +1,14 @@
 using System;
 using System.Windows.Forms;
 using IxreDor.Common;
-using IxreDor.DataAccess;
 using Newtonsoft.Json.Linq;
 using IxreDor.Model;
 using IxreDor.Model.Jsons.UpdateCustomerArchive;
-using IxreDor.BusinessLogic.Migrations;
 using System.Threading.Tasks;
 using Chromium;
-using IxreDor.Startup;
 using static System.Net.Mime.MediaTypeNames;
-using static IxreDor.Common.Enum;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
-using IxreDor.Startup.view;
-using IxreDor.BLL;
 
 namespace IxreDor.BusinessLogic
 {

@@ -9,11 +9,8 @@ using System.Runtime.CompilerServices;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
-using IxreDor.BLL;
 using IxreDor.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 
 namespace IxreDor.BusinessLogic
@@ -302,16 +299,18 @@ WHERE Page = '0' AND createtime >= @start_time AND createtime < @end_time {0} {1
                 //左侧html和 js
                 var leftlistchatinfo = GetChatData(sid);
 
-                string result_html = ChatNormalHTML.GetHtml(leftlistchatinfo);
+                string result_html = MakeRightHtml.MakeChatHtml(leftlistchatinfo);
 
                 string jsc = "";
                 if (result_html != null)
                 {
                     // The HTML is serialized to a JSON string before it is wrapped. A null result
                     // is sent as an empty string instead.
-                    jsc = PCToymodeDataStruct.Instance.ServcieOperateResultCode(JsonConvert.SerializeObject(result_html));
+                    jsc = "getRightDetailInfoCallback(" + JsonConvert.SerializeObject(result_html) + ");";
                 }
-                else jsc = PCToymodeDataStruct.Instance.ServcieOperateResultCode(string.Empty);
+                else jsc = "getRightDetailInfoCallback(\"\");";
+                // The HTML goes back to the page in the frame where its other session callbacks land.
+                pForm.Chromium.Browser.GetFrame("mainframe").ExecuteJavaScript(jsc);
             }
         }
 

@@ -1,9 +1,7 @@
 using Chromium.Remote.Event;
 using IxreDor.Common;
-using IxreDor.Ipc.Handles;
 using IxreDor.Model.Jsons.AsycArchiveData;
-using IxreDor.Response;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Data.SQLite;
 using System.Reflection;
@@ -101,7 +99,7 @@ namespace IxreDor.BusinessLogic
         private async void UpdateCustomerArchive(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             // The first script argument is expected to be the profile as a JSON string.
-            var meg = e.Arguments[0].GetStringValue();
+            var meg = e.Arguments[0].StringValue;
             var archiveData = Newtonsoft.Json.JsonConvert.DeserializeObject<Model.Jsons.UpdateCustomerArchive.UpdateCustomerArchiveModel>(meg);
             //更新档案信息数据库
             var result = await UpdateArchiveDb(archiveData);
@@ -130,50 +128,6 @@ namespace IxreDor.BusinessLogic
             }
         }
 
-        /// <summary>
-        /// Returns the number of rows affected, as reported by ExecuteNonQuery.
-        /// </summary>
-        private async Task<int> UpdateArchiveDb(Model.Jsons.UpdateCustomerArchive.UpdateCustomerArchiveModel archiveData)
-        {
-
-            string txt = @"
-                UPDATE Chat_CustomerInfo
-                INNER JOIN Chat_ClientInWeb ON Chat_CustomerInfo.FK_Cid = Chat_ClientInWeb.Pk_Cid
-                SET Kh_Sex = @sex,
-                    Kh_Age = @age,
-                    Kh_Phone = @phone,
-                    Kh_Wechat = @wechat,
-                    Kh_QQ = @qq,
-                    Kh_Msg = @msg,
-                    Kh_BisVal = @bisval,
-                    Kh_TagVal = @tagval,
-                    Kh_RemarkName = @remarkname
-                WHERE Cid = @cid";
-
-            // This path is built from the site ID alone, without the suffix appended in
-            // GetArchiveData.
-            var dbPath = IxreDor.Common.PublicClass.GetTordeLioDataPath(PublicData.Instance.InitData.WebSiteID, Chat_Database.CustomerInfoFileName);
-            using (SQLiteConnection con = new SQLiteConnection($"Data Source={dbPath}"))
-            {
-                con.Open();
-                using (var command = new SQLiteCommand(txt, con))
-                {
-                    // Each parameter name must match a placeholder in txt exactly. Values are
-                    // bound rather than concatenated into the SQL, so any text the staff enter is
-                    // stored as-is.
-                    command.Parameters.AddWithValue("@sex", archiveData.sex);
-                    command.Parameters.AddWithValue("@age", archiveData.age);
-                    command.Parameters.AddWithValue("@phone", archiveData.mobile);
-                    command.Parameters.AddWithValue("@wechat", archiveData.wechatcode);
-                    command.Parameters.AddWithValue("@qq", archiveData.qq);
-                    command.Parameters.AddWithValue("@msg", archiveData.remark);
-                    command.Parameters.AddWithValue("@bisval", archiveData.bisval);
-                    command.Parameters.AddWithValue("@tagval", archiveData.tagval);
-                    command.Parameters.AddWithValue("@remarkname", archiveData.remarkname);
-                    command.Parameters.AddWithValue("@cid", archiveData.cid);
-                    return command.ExecuteNonQuery();
-                }
-            }
-        }
+        // UpdateArchiveDb: the copy in GetChatBLL.verIl.cs is built (this one repeated it with an UPDATE ... INNER JOIN that SQLite does not take).
     }
 }

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using Chromium.Remote.Event;
 using IxreDor.Common;
 using IxreDor.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 
 namespace IxreDor.BusinessLogic

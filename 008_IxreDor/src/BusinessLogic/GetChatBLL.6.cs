@@ -6,10 +6,9 @@ using System.Runtime.CompilerServices;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 using IxreDor.Common;
-using IxreDor.DAL;
 using IxreDor.Model;
 using System.Windows.Forms;
 

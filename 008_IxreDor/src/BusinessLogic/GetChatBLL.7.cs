@@ -8,12 +8,13 @@ using System.Web.UI.WebControls;
 using Newtonsoft.Json.Linq;
 using System.Data.SQLite;
 using IxreDor.Common;
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 
 namespace IxreDor.BusinessLogic
 {
-    public partial class GetChatBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class GetChatBLL : Net.HtmlUI.JSObject
     {
 
         #region 导出Excel

@@ -1,12 +1,5 @@
-using Chromium.WebBrowser;
-using LRDBService;
 using IxreDor.Common;
-using IxreDor.DataBase;
-using IxreDor.Forms;
-using IxreDor.Util;
-using LRHelper.CopyChatHistoryUtil;
-using LRModel;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System;
 using System.Media;
@@ -16,12 +9,7 @@ using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote.Event;
 using Chromium.Remote;
-using LRHelper.OldBackupChat;
-using LTP.Accounts.BLL;
-using LTP.Accounts.Message;
 using System.Timers;
-using LTP.Accounts.Model;
-using LRModel.HttpModel;
 
 namespace IxreDor.BusinessLogic
 {
@@ -108,7 +96,7 @@ namespace IxreDor.BusinessLogic
             string strPara = ((object)e.Arguments[0]).ToString();
             // 后台线程导出
             ModThreadBack modTask = new ModThreadBack();
-            modTask.TaskName = "批量导出为Excel";
+            modTask.TaskName = "SetWeixinExcelGaoMessage";
             modTask.Para = strPara;
             modTask.Para1 = FilePath;
             // The export runs on the background task queue, so the script call returns before the

@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Web;
 using System.Data.SQLite;
 using Newtonsoft.Json.Linq;
 using IxreDor.Common;
+using NPOIHelper = ObviNor.Common.NPOIHelper;
 using IxreDor.BusinessLogic;
-using IxreDor.SqlSugarEF;
 using Newtonsoft.Json;
 
 namespace IxreDor.BusinessLogic

@@ -4,15 +4,12 @@ using System.Linq;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using IxreDor.Common;
-using IxreDor.DataModel;
-using IxreDor.Web;
-using Chromium.WebBrowser;
 using System.IO.Compression;
 using NPOI.HSSF.Util;
 using System.Web;
@@ -120,11 +117,62 @@ namespace IxreDor.BusinessLogic
             string para = ((object)e.Arguments[0]).ToString();
             //开始获取数据
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "getStatisticData";
+            back.TaskName = "LoadStatisticData";
             back.Para = para;
             // The queries run on the background thread, so this handler returns at once. Results
             // reach the page from that task, not from here.
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
+        }
+
+        // The phone and wake statistics: their handlers were missing, their work stands in the dispatcher's
+        // cases LoadPagePhoneStatistic and LoadPageWakeUpStatistic, which read the days from the server.
+        private void GetPhoneStatisticData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            if (PublicClass.isSitePastDue || PublicClass.isAdmin == "0")
+            {
+                return;
+            }
+            ModThreadBack back = new ModThreadBack();
+            back.TaskName = "LoadPagePhoneStatistic";
+            back.Para = ((object)e.Arguments[0]).ToString();
+            PublicData.Instance._SystemBackgroundThread.AddTask(back);
+        }
+
+        private void GetPhoneWakeStatisticData(object sender, CfrV8HandlerExecuteEventArgs e)
+        {
+            if (PublicClass.isSitePastDue || PublicClass.isAdmin == "0")
+            {
+                return;
+            }
+            ModThreadBack back = new ModThreadBack();
+            back.TaskName = "LoadPageWakeUpStatistic";
+            back.Para = ((object)e.Arguments[0]).ToString();
+            PublicData.Instance._SystemBackgroundThread.AddTask(back);
+        }
+
+        /// <summary>The days of phone-push statistics from startdate to enddate, as the server answers them; null when it cannot be read.</summary>
+        public static JArray GetPhoneStatisticDataServer(string para) => GetStatisticDays("Interface/GetPhoneStatisticData", para);
+
+        /// <summary>The days of wake statistics from startdate to enddate; an empty list when the server cannot be read.</summary>
+        public static JArray GetPhoneWakeStatisticDataServer(string para) => GetStatisticDays("Interface/GetPhoneWakeStatisticData", para) ?? new JArray();
+
+        static JArray GetStatisticDays(string path, string para)
+        {
+            try
+            {
+                JObject paraObj = JObject.Parse(para);
+                paraObj["siteid"] = PublicData.Instance.InitData.WebSiteID;
+                JObject result = JObject.Parse(HttpUtil.SendHttpPostNew(PublicData.Instance.InitData.QuickApp_Server_URL + path, paraObj.ToString(Newtonsoft.Json.Formatting.None)));
+                if (Convert.ToBoolean(result["result"]))
+                {
+                    return (JArray)result["data"];
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddDebug(path, ex);
+            }
+            return null;
         }
         #endregion
         #region 获取统计数据

@@ -12,7 +12,7 @@ namespace IxreDor.BusinessLogic
     using IxreDor.Model.Jsons.MakeRightHtml;
     using IxreDor.Model.Jsons.SetParameter;
     using IxreDor.Model.Jsons.UpdateCustomerArchive;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using Chromium.Remote.Event;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -34,8 +34,8 @@ namespace IxreDor.BusinessLogic
 
             // Both loads run on pool threads so the browser callback thread is not held. The
             // second await starts only after the first finishes, so the two loads never overlap.
-            var chatList = await Task.Factory.StartNew(() => GetChatHtmlModels(sid, cid));
-            var archive = await Task.Factory.StartNew(() => GetArchiveModel(sid, cid));
+            var chatList = await Task.Factory.StartNew(() => GetChatData(sid));
+            var archive = await Task.Factory.StartNew(() => GetArchiveData(cid));
 
             var trackState = EncodedStrings.Get(62882);
             var trackArray = new JArray();
@@ -332,7 +332,7 @@ namespace IxreDor.BusinessLogic
         internal async Task<int> UpdateArchiveDb(UpdateCustomerArchiveModel archiveData)
         {
             var filepath = PublicClass.ValidDBPath;
-            var _arvhiveRecord = new SQLiteDataHelper();
+            var _arvhiveRecord = SQLiteDataHelper.GetSqlServer("Data Source=" + filepath);
             var result = await System.Threading.Tasks.Task.Factory.StartNew<int>(() =>
             {
                 LockHistoryClass.LockFlagEnter();

@@ -4,7 +4,7 @@ using IxreDor.Model.Jsons.GetParameter;
 using IxreDor.Model.Jsons.SetParameter;
 using Newtonsoft.Json;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using IxreDor.Model.Jsons.SetBindInfo;
@@ -44,7 +44,7 @@ namespace IxreDor.BusinessLogic
             ModThreadBack back = new ModThreadBack();
             // The task name is the key the background thread dispatches on, so it must match that
             // thread's handler exactly.
-            back.TaskName = "SetGuessMessage";
+            back.TaskName = "SetGuessLikeFollowUpMessage";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -98,7 +98,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = e.Arguments[0].ToString();
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "DeleteGuessInfo";
+            back.TaskName = "DeleteGuessLikeReplyInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -151,7 +151,7 @@ namespace IxreDor.BusinessLogic
             // Loading needs no input; an empty Para is queued only to keep the task shape uniform.
             string param = "";
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "InitGuessLikeInfoFrm";
+            back.TaskName = "InitGuessLikeReplyInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
 

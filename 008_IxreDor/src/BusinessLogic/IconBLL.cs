@@ -3,7 +3,7 @@ using IxreDor.Common;
 using IxreDor.Model;
 using IxreDor.Model.Jsons.GetParameter;
 using IxreDor.Model.Jsons.SetParameter;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -43,7 +43,7 @@ namespace IxreDor.BusinessLogic
             // before anything is queued.
             string param = e.Arguments[0].ToString();
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "SetIconMessage";
+            back.TaskName = "SetIconUploadImageInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -92,7 +92,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = e.Arguments[0].ToString();
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "UpdeteIconMessage";
+            back.TaskName = "SetCysUploadImageInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -144,7 +144,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = e.Arguments[0].ToString();
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "DeleteIconInfo";
+            back.TaskName = "DeleteIconMessageInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -190,7 +190,7 @@ namespace IxreDor.BusinessLogic
             // is always queued.
             string param = "";
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "InitIconInfoFrm";
+            back.TaskName = "InitIconInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }

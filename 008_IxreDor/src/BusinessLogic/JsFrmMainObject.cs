@@ -3,18 +3,10 @@ using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using IxreDor.Common;
-using IxreDor.DataAccess;
 using Newtonsoft.Json.Linq;
-using IxreDor.Startup.view;
 using Microsoft.Win32;
 using IxreDor.Model.Jsons.CrmHeartbeat;
-using IxreDor.Forms.Tools;
-using IxreDor.Startup.Update;
-using IxreDor.Forms.MessageProcess;
-using Chromium.WebBrowser;
-using IxreDor.BLL;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ChromiumCore.Remote;
+using Net.HtmlUI;
 
 namespace IxreDor.BusinessLogic
 {

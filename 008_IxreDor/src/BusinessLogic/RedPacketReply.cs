@@ -4,7 +4,7 @@ using IxreDor.Model.Jsons.GetParameter;
 using IxreDor.Model.Jsons.SetParameter;
 using Newtonsoft.Json;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using IxreDor.Model.Jsons.SetBindInfo;
@@ -39,7 +39,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = e.Arguments[0].ToString();
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "SetRedMessage";
+            back.TaskName = "SetRedPacketFollowUpMessage";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -91,7 +91,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = e.Arguments[0].ToString();
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "DeleteRedInfo";
+            back.TaskName = "DeleteRedPacketReplyInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
         }
@@ -142,7 +142,7 @@ namespace IxreDor.BusinessLogic
 
             string param = "";
             ModThreadBack back = new ModThreadBack();
-            back.TaskName = "InitRedPacketInfoFrm";
+            back.TaskName = "InitRedPacketReplyInfo";
             back.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(back);
 

@@ -5,7 +5,7 @@ using IxreDor.Model.Jsons.GetParameter;
 using IxreDor.Model.Jsons.SetBindInfo;
 using IxreDor.Model.Jsons.SetParameter;
 using IxreDor.Model.Jsons.SetReplyRule;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -2,7 +2,7 @@ using Chromium.Remote.Event;
 using IxreDor.Common;
 using IxreDor.Model.Jsons;
 using IxreDor.Model.Jsons.SetBindInfo;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

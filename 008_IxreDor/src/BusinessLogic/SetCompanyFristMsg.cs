@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
 using IxreDor.Common;
 using IxreDor.Model.Jsons.SetCompanyInfo;
 using IxreDor.Model.Jsons.SetParameter;
@@ -46,9 +45,8 @@ namespace IxreDor.BusinessLogic
             // The service call is not made here; the task is queued so the V8 handler returns at
             // once and the page gets no return value from this call.
             ModThreadBack apimm = new ModThreadBack();
-            // TaskName must match the JS function name, which is also the tag
-            // SetFristMessageServer logs errors under.
-            apimm.TaskName = "demo_setParemeterValue";
+            // TaskName must match the dispatcher's case in SystemBackgroundThread.
+            apimm.TaskName = "SetAutomaticFollowUpMessage";
             apimm.Para = valueParameterValue;
             PublicData.Instance._SystemBackgroundThread.AddTask(apimm);
         }
@@ -85,7 +83,7 @@ namespace IxreDor.BusinessLogic
         {
             string valueParameterValue = "";
             ModThreadBack mm = new ModThreadBack();
-            mm.TaskName = "demo_getParameterValue";
+            mm.TaskName = "GetFristMessage";
             // The load takes no input, so an empty parameter is queued to keep the task shape the
             // same as the save.
             mm.Para = valueParameterValue;

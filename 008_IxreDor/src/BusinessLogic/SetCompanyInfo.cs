@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Chromium.WebBrowser;
-using Chromium.JavascriptEngine;
 using System.IO;
 using Chromium;
 using IxreDor.Common;
@@ -17,7 +15,7 @@ namespace IxreDor.BusinessLogic
     /// <summary>
     /// 固定参数设置类
     /// </summary>
-    public class SetCompanyInfo : Net.HtmlUI.ChromiumCore.JSObject
+    public class SetCompanyInfo : Net.HtmlUI.JSObject
     {
         frmMain pForm;
         #region 构造函数
@@ -66,7 +64,7 @@ namespace IxreDor.BusinessLogic
             string param = e.Arguments[0].ToString();
 
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "set_company_detail_info";
+            backItem.TaskName = "UpdateCompanyBaseInfo";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }
@@ -429,7 +427,7 @@ namespace IxreDor.BusinessLogic
                 return;
             string param = "";
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "init_frm_inner_login_company_info";
+            backItem.TaskName = "InitCompanyInfo";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }
@@ -473,7 +471,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = "";
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "init_frm_ym_login_company_info";
+            backItem.TaskName = "InitCompanyInfoYM";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }
@@ -673,7 +671,7 @@ namespace IxreDor.BusinessLogic
             string param = e.Arguments[0].ToString();
 
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "set_company_detail_info_ym";
+            backItem.TaskName = "UpdateCompanyBaseInfoYM";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }
@@ -1413,7 +1411,7 @@ namespace IxreDor.BusinessLogic
             string param = e.Arguments[0].ToString();
 
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "set_company_robot_info";
+            backItem.TaskName = "SetCompanyRobotInfo";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }
@@ -1469,7 +1467,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = "";
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "init_frm_robot_info";
+            backItem.TaskName = "InitCompanyInfoRobot";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }
@@ -1509,7 +1507,7 @@ namespace IxreDor.BusinessLogic
             string param = e.Arguments[0].ToString();
 
             ModThreadBack backItem = new ModThreadBack();
-            backItem.TaskName = "set_company_talkorset_info";
+            backItem.TaskName = "SetCompanyTalkOrSetParameter";
             backItem.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(backItem);
         }

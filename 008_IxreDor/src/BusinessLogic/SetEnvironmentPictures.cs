@@ -2,7 +2,7 @@ using Chromium.Remote.Event;
 using IxreDor.Common;
 using IxreDor.Model.Jsons.SetCompanyInfo;
 using IxreDor.Model.Jsons.UploadImage;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

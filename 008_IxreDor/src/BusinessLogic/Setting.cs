@@ -1,7 +1,7 @@
 using Chromium.Remote.Event;
 using IxreDor.Common;
 using IxreDor.Model.Jsons.SetBindInfo;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -36,7 +36,7 @@ namespace IxreDor.BusinessLogic
             }
             string param = "";
             ModThreadBack s = new ModThreadBack();
-            s.TaskName = "getbetting";
+            s.TaskName = "InitCompanyBaseInfo";
             s.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(s);
         }
@@ -46,7 +46,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = ((object)e.Arguments[0]).ToString();
             ModThreadBack s = new ModThreadBack();
-            s.TaskName = "setbetting";
+            s.TaskName = "SetIconInfo";
             s.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(s);
         }
@@ -56,7 +56,7 @@ namespace IxreDor.BusinessLogic
         {
             string param = ((object)e.Arguments[0]).ToString();
             ModThreadBack s = new ModThreadBack();
-            s.TaskName = "SetDoMainUrl";
+            s.TaskName = "SetServerSetting";
             s.Para = param;
             PublicData.Instance._SystemBackgroundThread.AddTask(s);   
         }

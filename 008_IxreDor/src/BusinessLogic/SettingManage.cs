@@ -6,6 +6,7 @@ using System.Linq;
 using IxreDor.Common;
 using System.Web;
 using System.IO;
+using HistoryRecord.Common.Http;
 
 namespace IxreDor.BusinessLogic
 {
@@ -25,7 +26,7 @@ namespace IxreDor.BusinessLogic
       // this method.
       try
       {
-        HttpHandler http = new HttpHandler();
+        wwHttp http = new wwHttp();
         http.PostMode = 2;
         http.KeepAlive = true;
         http.AddPostKey("vcode", PublicData.Instance.InitData.sn);
@@ -87,7 +88,7 @@ namespace IxreDor.BusinessLogic
 
       try
       {
-        HttpHandler http = new HttpHandler();
+        wwHttp http = new wwHttp();
         http.PostMode = 2;
         http.KeepAlive = true;
         http.AddPostKey("vcode", PublicData.Instance.InitData.sn);

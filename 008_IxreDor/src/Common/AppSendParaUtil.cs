@@ -4,14 +4,10 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using IxreDor.Model;
 using IxreDor.Dal;
-using IxreDor.Business;
 using System.Windows.Forms;
-using IxreDor.Control;
 using IxreDor.Common;
 using System.Diagnostics;
 using System.Web;
-using IxreDor.View.MsgDetail;
-using IxreDor.Ui.MainChat;
 
 namespace IxreDor.Common
 {

@@ -114,6 +114,14 @@ namespace IxreDor.Common
 
         public static string robotid = "";
 
+        // Tables that the statistics read: the ones AsycDataBLL (msgs, chats) and ClientVisitBLL (Constant.CUSTOMSMASS) fill.
+        public static string allMsgDbTableName = "msgs";
+        public static string recentChatDbTableName = "chats";
+        public static string customsMassDbTableName = Constant.CUSTOMSMASS;
+
+        /// <summary>The archives database that AsycDataBLL fills, where the visitor profile is updated.</summary>
+        public static string ValidDBPath => GetTordeLioDataPath(currentSiteId + "_chats", "archives.db");
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetTordeLioDataPath(string webSiteId, string dbFileFullName)
         {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 

@@ -1,12 +1,11 @@
+using Net.HtmlUI;
 using System;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
 using Chromium;
-using Chromium.WebBrowser.Event;
 using Newtonsoft.Json;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.Event;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using System.Web;
@@ -20,7 +19,7 @@ namespace ObviNor.BusinessLogic
     /// thread pool and later answers by running a matching On... callback in the "MainFrame" frame,
     /// or Error(message) if an exception is thrown.
     /// </summary>
-    public class ChannelSettingBLL: Net.HtmlUI.ChromiumCore.JSObject
+    public class ChannelSettingBLL: JSObject
     {
         private frmMain pForm;
 

@@ -1,11 +1,10 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
 using ObviNor.Common;
 using ObviNor.Dal;
 using ObviNor.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

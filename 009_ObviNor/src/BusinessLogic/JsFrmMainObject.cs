@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using ObviNor.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -106,7 +106,7 @@ namespace ObviNor.BusinessLogic
                 sparam.Add("functionParam", e.Arguments[1].StringValue);
                 // Sends compact JSON naming the current site and user to the companion app.
                 // "ViewFile" and "repoFuncRequest" are fixed values, not chosen by the page.
-                AppSendParaUtil.ObnoTro(SystemPara.SendappId, ModuleEnum.ReceiptManage.ToString(), sparam.ToString(Formatting.None), "repoFuncRequest");
+                AppSendParaUtil.SendToLRAppPara(SystemPara.SendappId, ModuleEnum.ReceiptManage.ToString(), sparam.ToString(Formatting.None), "repoFuncRequest");
                 // An empty string means the request was handed off. Any other text is an error
                 // message for the page.
                 e.SetReturnValue("");

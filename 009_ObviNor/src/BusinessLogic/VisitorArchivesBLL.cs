@@ -4,7 +4,7 @@ using Chromium.Remote;
 using Chromium.Remote.Event;
 using ObviNor.Common;
 using ObviNor.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -45,7 +45,7 @@ namespace ObviNor.BusinessLogic
                 {
                     var info = new ModThreadBack();
                     // The enum name is the task key the queue uses to pick the database procedure.
-                    info.TaskName = DatabaseProcEnum.GetVisitorArchives.ToString();
+                    info.TaskName = DatabaseProcEnum.GetArchive.ToString();
                     info.RequestPara = e.Arguments[0].ToString();
                     PublicData.Instance.InitData.ProcessingTasks.AddTask(info);
 
@@ -68,7 +68,7 @@ namespace ObviNor.BusinessLogic
                 try
                 {
                     var info = new ModThreadBack();
-                    info.TaskName = DatabaseProcEnum.UpdateVisitorArchives.ToString();
+                    info.TaskName = DatabaseProcEnum.UpdateArchive.ToString();
                     info.RequestPara = e.Arguments[0].ToString();
                     PublicData.Instance.InitData.ProcessingTasks.AddTask(info);
 

@@ -9,12 +9,9 @@ using Newtonsoft.Json.Linq;
 using ObviNor.Model.AsycData;
 using Newtonsoft.Json;
 using System.Web;
-using ObviNor.Reports;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using ObviNor.Properties;
-using C1.C1Zip;
 using System.Threading;
 namespace ObviNor.Dal
 {
@@ -138,10 +135,9 @@ namespace ObviNor.Dal
                         "",
                         "",
                         "");
-                    names.Append(",'" + EscapeSql(model.sid) + "'");
                 }
 
-                return DBConn1.Insert("tblChatHistory", values.ToString().TrimEnd(new char[] { ',' }), names.ToString().TrimEnd(new char[] { ',' }) + ",remark1,remark2,remark3,remark4,remark5,remark6,remark7,remark8,remark9,remark10", "sid in (select sid from tblChatHistory)");
+                return DBConn1.Insert("tblChatHistory", values.ToString().TrimEnd(new char[] { ',' }), names.ToString().TrimEnd(new char[] { ',' }), "sid in (select sid from tblChatHistory)");
             }
             catch (Exception ex)
             {
@@ -178,7 +174,7 @@ namespace ObviNor.Dal
                 string paramJson = JsonConvert.SerializeObject(requestModel);
 
 
-                string backget = "http://lrapi.example/LrApi/GetChatDataV2.aspx";
+                string backget = WebServiceUrl.LrApiHost + "/LrApi/GetChatDataV2.aspx";
                 string retStr = HttpUtil.SendHttpPost(backget, paramJson);
                 Thread.Sleep(100);
                 AsycChatDataResult aycChatResult = JsonConvert.DeserializeObject<AsycChatDataResult>(retStr);
@@ -281,7 +277,7 @@ namespace ObviNor.Dal
                 string paramJson = JsonConvert.SerializeObject(requestModel);
 
 
-                string backget = "http://lrapi.example/LrApi/GetRemarkUpdateData.aspx";
+                string backget = WebServiceUrl.LrApiHost + "/LrApi/GetRemarkUpdateData.aspx";
                 string retStr = HttpUtil.SendHttpPost(backget, paramJson);
 
                 AsycRemarkUpdateResult aycResult = JsonConvert.DeserializeObject<AsycRemarkUpdateResult>(retStr);
@@ -572,7 +568,7 @@ namespace ObviNor.Dal
                 jObjectPost.Add("sn", SystemPara.SN);
 
                 string postdjosn = jObjectPost.ToString(Formatting.None);
-                string backget = "http://lrapi.example/LrApi/GetChatStatusByApi.aspx";
+                string backget = WebServiceUrl.LrApiHost + "/LrApi/GetChatStatusByApi.aspx";
                 string retStr = HttpUtil.SendHttpPost(backget, postdjosn);
 
                 if (retStr.Length == 0)
@@ -607,7 +603,7 @@ namespace ObviNor.Dal
                                     jObject5.Add("fnewstatus", "");
                                     jObject5.Add("jsonpara", "");
                                     string postdjosn1 = jObject5.ToString(Formatting.None);
-                                    string backget1 = "http://lrapi.example/LrApi/SetChatStatusByApi.aspx";
+                                    string backget1 = WebServiceUrl.LrApiHost + "/LrApi/SetChatStatusByApi.aspx";
                                     string retStr1 = HttpUtil.SendHttpPost(backget1, postdjosn1);
                                     if (retStr1.Length == 0)
                                     {
@@ -733,7 +729,7 @@ namespace ObviNor.Dal
 
                 string paramJson = JsonConvert.SerializeObject(requestModel);
 
-                string backget = "http://lrapi.example/LrApi/GetChannelFormVisitDataV2.aspx";
+                string backget = WebServiceUrl.LrApiHost + "/LrApi/GetChannelFormVisitDataV2.aspx";
                 string retStr = HttpUtil.SendHttpPost(backget, paramJson);
                 Thread.Sleep(100);
                 AsycChannelFormVisitDataResult aycChatResult = JsonConvert.DeserializeObject<AsycChannelFormVisitDataResult>(retStr);
@@ -792,7 +788,7 @@ namespace ObviNor.Dal
                 jObject2.Add("sn", SystemPara.SN);
                 string postString = @jObject2.ToString();
 
-                string backget = "http://lrapi.example/LrApi/SetChatContent.aspx";
+                string backget = WebServiceUrl.LrApiHost + "/LrApi/SetChatContent.aspx";
                 string retStr = HttpUtil.SendHttpPost(backget, postString);
 
                 if (retStr.Length == 0)

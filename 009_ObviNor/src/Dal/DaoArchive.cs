@@ -5,7 +5,6 @@ using System.Linq;
 using ObviNor.Common;
 using ObviNor.Model;
 using System.Windows.Forms;
-using ObviNor.Model.Archive;
 using System.Runtime.CompilerServices;
 
 namespace ObviNor.Dal

@@ -93,6 +93,12 @@ namespace DorreBex.Code
             }
         }
 
+        /// <summary>
+        /// The appSettings key "ServiceHost" (App.config points it at the server stand-in), read once at start: under
+        /// Mono the first use of System.Web's HttpUtility replaces the configuration, and appSettings read empty after.
+        /// </summary>
+        static readonly string ServiceHostSetting = System.Configuration.ConfigurationManager.AppSettings["ServiceHost"];
+
         //当前客服端连接服务器URL
         public static string ServiceHost
         {
@@ -101,11 +107,11 @@ namespace DorreBex.Code
                 // Both branches return the same URL, so IsDebug does not change the endpoint.
                 if (IsDebug)
                 {
-                    return "http://service.example:3136/LRServiceCenterServerEx.asmx";
+                    return ServiceHostSetting ?? "http://service.example:3136/LRServiceCenterServerEx.asmx";
                 }
                 else
                 {
-                    return "http://service.example:3136/LRServiceCenterServerEx.asmx";
+                    return ServiceHostSetting ?? "http://service.example:3136/LRServiceCenterServerEx.asmx";
                 }
             }
         }

@@ -17,6 +17,12 @@ namespace DorreBex.Code
     public static class BelnoRix
     {
         /// <summary>
+        /// Key of the messages that EllaTec sends to this window (frmMain.WndProc): the key that AppSendParaUtil
+        /// encodes this program's own messages with.
+        /// </summary>
+        public const string ItdoDC = "DorreBex";
+
+        /// <summary>
         /// URL这编码
         /// </summary>
         /// <param name="sourceStr"></param>

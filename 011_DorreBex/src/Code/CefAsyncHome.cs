@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using DorreBex.Code;
 using DorreBex.Code.Common;
 using DorreBex.Code.Common.OperationLogs;
@@ -30,45 +30,45 @@ namespace DorreBex.Code
         public CefAsyncHome(frmMain frmMain)
         {
             this.mainForm = frmMain;
-            CfrV8Handler isAdminFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3432));
+            JSFunction isAdminFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3432));
             isAdminFunc.Execute += delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
                 e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.IsAdmin));
             };
-            CfrV8Handler isMinusVersionFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3450));
+            JSFunction isMinusVersionFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3450));
             isMinusVersionFunc.Execute += delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
                 e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.IsMinusVersion));
             };
-            CfrV8Handler loadOperatorListFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3482));
+            JSFunction loadOperatorListFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3482));
             loadOperatorListFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.LoadOperatorList);
-            CfrV8Handler getBoundOperatorsFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3530));
+            JSFunction getBoundOperatorsFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3530));
             getBoundOperatorsFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.GetBoundOperators);
-            CfrV8Handler getRobotsByTypeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3564));
+            JSFunction getRobotsByTypeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3564));
             getRobotsByTypeFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.GetRobotsByType);
-            CfrV8Handler unbindOperatorFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3606));
+            JSFunction unbindOperatorFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3606));
             unbindOperatorFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.UnbindOperator);
-            CfrV8Handler getBindQrcodeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3624));
+            JSFunction getBindQrcodeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3624));
             getBindQrcodeFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.GetBindQrcode);
-            CfrV8Handler getNoticeSettingFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3646));
+            JSFunction getNoticeSettingFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3646));
             getNoticeSettingFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.GetNoticeSetting);
-            CfrV8Handler saveNoticeSettingFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3692));
+            JSFunction saveNoticeSettingFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3692));
             saveNoticeSettingFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.SaveNoticeSetting);
-            CfrV8Handler sendTestNoticeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3738));
+            JSFunction sendTestNoticeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3738));
             sendTestNoticeFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.SendTestNotice);
-            CfrV8Handler sendTestRobotNoticeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3772));
+            JSFunction sendTestRobotNoticeFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3772));
             sendTestRobotNoticeFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.SendTestRobotNotice);
-            CfrV8Handler loadWebHookListFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3816));
+            JSFunction loadWebHookListFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3816));
             loadWebHookListFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.LoadWebHookList);
-            CfrV8Handler addWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3850));
+            JSFunction addWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3850));
             addWebHookRobotFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.AddWebHookRobot);
-            CfrV8Handler updateWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3876));
+            JSFunction updateWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3876));
             updateWebHookRobotFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.UpdateWebHookRobot);
-            CfrV8Handler deleteWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3908));
+            JSFunction deleteWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3908));
             deleteWebHookRobotFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.DeleteWebHookRobot);
-            CfrV8Handler testWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3940));
+            JSFunction testWebHookRobotFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3940));
             testWebHookRobotFunc.Execute += new CfrV8HandlerExecuteEventHandler(this.TestWebHookRobot);
-            CfrV8Handler openRobotHelpFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3968));
+            JSFunction openRobotHelpFunc = base.AddFunction(y6oeWD2TEUtVhX8AAa.r945aRIEoKsW5knkqx.ugw3VfykfS(3968));
             openRobotHelpFunc.Execute += delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
                 // A missing robot type is ignored with no feedback to the page.

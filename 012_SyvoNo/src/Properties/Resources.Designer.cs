@@ -59,5 +59,10 @@ namespace SyvoNo.Properties {
                 resourceCulture = value;
             }
         }
+            /// <summary>The text of the export-folder dialog.</summary>
+        internal static string Common1 => ResourceManager.GetString("Common1", (global::System.Globalization.CultureInfo)resourceCulture);
+
+        /// <summary>The name part of an exported IP-address list file.</summary>
+        internal static string CommonConfigAddress => ResourceManager.GetString("CommonConfigAddress", (global::System.Globalization.CultureInfo)resourceCulture);
     }
 }

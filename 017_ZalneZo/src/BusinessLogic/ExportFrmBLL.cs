@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Web;
 using ZalneZo.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
 
@@ -14,6 +14,7 @@ namespace ZalneZo.BusinessLogic
 {
     public partial class ExportFrmBLL : JSObject
     {
+        private frmMain pForm;
         internal ExportFrmBLL(frmMain parentForm)
         {
             pForm = parentForm;

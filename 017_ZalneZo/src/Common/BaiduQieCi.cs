@@ -1,9 +1,6 @@
 namespace ZalneZo.Common
 {
     using ZalneZo.Common;
-    using ZalneZo.Handler.ZenviTro;
-    using ZalneZo.HttpUtility;
-    using ZalneZo.Log;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System;
@@ -60,7 +57,7 @@ namespace ZalneZo.Common
                 item.Add("content", text);
                 string str = item.ToString(Formatting.None, new JsonConverter[0]);
                 // Waits up to 30 for the reply before the post gives up.
-                string str2 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "Qieci", str, 30);
+                string str2 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "Qieci", str, 30000);
                 // An empty reply leaves the empty object instead of failing in the parser.
                 if (str2.Length != 0)
                 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using HistoryRecord.Model.BaiduNM;
 using System.Data;

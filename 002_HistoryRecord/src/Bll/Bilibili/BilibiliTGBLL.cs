@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using HistoryRecord.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using HistoryRecord.Services.ServicesInterfaces;
 
 namespace HistoryRecord.BLL.Bilibili

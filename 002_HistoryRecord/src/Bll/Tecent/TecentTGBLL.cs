@@ -6,9 +6,6 @@ using HistoryRecord.Caches;
 using HistoryRecord.Common;
 using HistoryRecord.Common.Extensions;
 using HistoryRecord.Common.Http;
-using HistoryRecord.DAL;
-using HistoryRecord.ihistory;
-using HistoryRecord.jsObject;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Tecent;
 using HistoryRecord.Services.ServicesInterfaces;
@@ -26,7 +23,7 @@ using System.Windows.Forms;
 
 namespace HistoryRecord.BLL.Tecent
 {
-    public class TecentTGBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public class TecentTGBLL : Net.HtmlUI.JSObject
     {
         private HistoryFrm _parentForm;
 

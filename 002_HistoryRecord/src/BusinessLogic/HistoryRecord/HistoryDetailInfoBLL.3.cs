@@ -2,20 +2,15 @@ using System;
 using System.Collections.Generic;
 using HistoryRecord.Common;
 using HistoryRecord.Model.SqliteModel.Chart;
-using HistoryRecord.Model.SqliteModel.HistoryRecord;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
-using Dalvitia.WebSite.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System.Web;
 using System.Threading.Tasks;
-using WelbeNix.SWT.LRHistoryRecordExtend.Sqlite;
 using HistoryRecord.Model.SqliteModel;
-using LRHistoryRecordExtend;
 using Newtonsoft.Json.Linq;
-using HistoryRecord.Model.SqliteModel.BaiduQuality;
 using System.Linq;
 
 namespace HistoryRecord.BusinessLogic.HistoryRecord

@@ -1,5 +1,5 @@
 using System;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using System.Threading.Tasks;
@@ -8,10 +8,7 @@ using Dapper;
 using System.Linq;
 using System.Collections.Generic;
 using HistoryRecord.Common;
-using HistoryRecord.API;
-using HistoryRecord.Common.CommonEnum;
-using HistoryRecord.Container.VisitorAnalysis.Logic;
-using HistoryRecord.Model.Custom;
+using static HistoryRecord.Common.CommonEnum;
 
 namespace HistoryRecord.BusinessLogic.HistoryRecord
 {

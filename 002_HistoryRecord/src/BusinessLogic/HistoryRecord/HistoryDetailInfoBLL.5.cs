@@ -3,23 +3,15 @@ using System.Collections.Generic;
 using System.Text;
 using HistoryRecord.Common;
 using HistoryRecord.Model;
-using HistoryRecord.BusinessLogic.LogEvent;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using HistoryRecord.Common.HttpExtend;
 using Dapper;
-using HistoryRecord.Common.CommonEnum;
-using HistoryRecord.BusinessLogic.SWTTables;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Model.Jsons.PLocation;
-using HistoryRecord.Model.Jsons.CacheIP;
 using HistoryRecord.Model.SqliteModel.Chart;
-using HistoryRecord.Model.Jsons.ReverseProxyDefinition;
-using LRHistoryRecordExtend.HistoryWebSiteSummaryForMe;
-using HistoryRecord.Model.SqliteModel.HistoryRecord;
-using HistoryRecord.Model.Jsons.SerachEngineReportForMe;
 using System.Web;
 
 

@@ -1,10 +1,10 @@
+using HistoryDetailSystemsAnalysis = HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using HistoryRecord.Common;
-using HistoryRecord.HtmlModel;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using HistoryRecord.Model.SqliteModel;
 using HistoryRecord.Model.SqliteModel.Chart;
-using Net.HtmlUI.ChromiumCore; 
+using Net.HtmlUI;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,24 +12,16 @@ using System.Data.SQLite;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using HistoryRecord.Proxy.HistoryRecord_Proxy;
 using Dapper;
 using System.Web;
-using HistoryRecord.Model.WebInterface;
 using System.Windows.Forms;
-using HistoryRecord.Model.Jsons.BaiduQualityData;
 using System.Globalization;
 using Newtonsoft.Json;
-using Zw2BaiduKfLogData;
-using HistoryRecord.SqliteHelper;
 using System.Threading.Tasks;
-using HistoryRecord.JsonModel;
-using HistoryRecord.WorkBench;
-using HistoryRecord.BusinessLogic.FormConfig;
 
 namespace HistoryRecord.BusinessLogic.HistoryRecord
 {
-    public partial class HistoryDetailInfoBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class HistoryDetailInfoBLL : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// 根据对话记录ID列表获得详细分析数据

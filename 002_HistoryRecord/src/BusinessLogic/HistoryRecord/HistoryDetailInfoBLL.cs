@@ -4,32 +4,19 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Chromium;
-using Chromium.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using HistoryRecord.BLL.Public;
-using HistoryRecord.BLL.SessionCustomSection;
-using HistoryRecord.BLL.Visitors;
 using HistoryRecord.Common;
-using HistoryRecord.Entity.HistoryRecord;
-using HistoryRecord.Model.CustomSection;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using HistoryRecord.Model.SqliteModel.Chart;
-using HistoryRecord.Model.Visitors;
 using HistoryRecord.Services.ServicesInterfaces;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
-using HistoryRecord.BLL.HistoryRecord;
-using HistoryRecord.BLL.SecurityProtection;
-using HistoryRecord.BLL.AI;
-using HistoryRecord.Model.Jsons.HistoryRecord;
-using HistoryRecord.BLL.History;
-using HistoryRecord.BLL.ParameterSettings;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 
 namespace HistoryRecord.BusinessLogic.HistoryRecord
 {
-    public partial class HistoryDetailInfoBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class HistoryDetailInfoBLL : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Form that owns this object; used by the handlers registered in the constructor.

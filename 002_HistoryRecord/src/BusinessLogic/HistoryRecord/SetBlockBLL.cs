@@ -1,11 +1,10 @@
 using Chromium.Remote.Event;
 using Dapper;
-using HistoryRecord.BLL.SecurityProtection;
 using HistoryRecord.Common;
 using HistoryRecord.Model.SecurityProtection;
 using HistoryRecord.Model.SqliteModel.Chart;
 using HistoryRecord.Services.ServicesInterfaces;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

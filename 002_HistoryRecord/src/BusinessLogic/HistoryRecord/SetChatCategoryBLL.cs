@@ -6,7 +6,7 @@ using HistoryRecord.Model.Jsons;
 using HistoryRecord.Model.Jsons.SetChatCategory;
 using HistoryRecord.Model.SqliteModel.Chart;
 using HistoryRecord.Services.ServicesInterfaces;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,3 +1,4 @@
+using static HistoryRecord.BusinessLogic.HistoryRecord.Condition;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,12 +16,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Reflection;
 using System.Dynamic;
-using HistoryRecord.Distributed.ServiceProxies;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using HistoryRecord.Services.ServicesInterfaces;
-using Condition;
-using Telecast.ResourceServices;
 
 namespace HistoryRecord.BusinessLogic.HistoryRecord
 {

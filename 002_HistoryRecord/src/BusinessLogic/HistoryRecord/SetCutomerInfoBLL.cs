@@ -7,12 +7,11 @@ using Chromium;
 using Chromium.Remote.Event;
 using Dapper;
 using HistoryRecord.Common;
-using HistoryRecord.Common.CommonEnum;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Model.SqliteModel.Chart;
 using HistoryRecord.Services.ServicesInterfaces;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
-using Logger = HistoryRecord.Common.Logger;
 using HistoryRecord.Model.Jsons;
 using HistoryRecord.Common.Http;
 

@@ -3,7 +3,6 @@ using System.Text;
 using System.Net;
 using System.IO;
 using System.Threading.Tasks;
-using Microsoft.Runtime.CompilerServices;
 using HistoryRecord.Common.Extensions;
 
 namespace HistoryRecord.Common.Http {

@@ -1,4 +1,3 @@
-using HistoryRecord.Common.Entity;
 using System;
 using System.Data;
 using System.Data.SQLite;

@@ -3,7 +3,7 @@ using HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs;
 using HistoryRecord.BLL.DingZhi.DRAVONIA.Model;
 using HistoryRecord.Common;
 using HistoryRecord.Services.ServicesInterfaces;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -20,6 +20,12 @@ namespace HistoryRecord.Model.Enum
         LRHistoryRecordSyncLRDataForALiOcpc=8,
         LRHisSyncLRDataForTencentTG=9,
         LRHistoryRecordSyncLRDataFor360Ocpc=11,
-        LRHisSyncLRDataForBilibiliTG=12
+        LRHisSyncLRDataForBilibiliTG=12,
+
+        // Requests to EllaTec that HistoryFrm sends by name (EllaTec reads the name, not the number).
+        ReLogin = 13,
+        ReloadTagData = 14,
+        UseOtherApp = 15,
+        ForceStopSync = 16
     }
 }

@@ -9,6 +9,12 @@ namespace HistoryRecord.Model.Enum
         CSReceive = 1001,
         SWTRobotReceive = 1002,
         TGRobotReceive = 1003,
-        ChannelRobotReceive = 1004
+        ChannelRobotReceive = 1004,
+
+        // Who asked for the chat (the search filters of PublicClass.2 use these); their numbers are not in the repo.
+        CustomerRequest,
+        OtherRequest,
+        BlackListRequest,
+        SelfRequest
     }
 }

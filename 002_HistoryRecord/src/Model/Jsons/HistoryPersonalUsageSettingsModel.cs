@@ -1,4 +1,3 @@
-using LRPlugin;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -15,6 +15,12 @@ namespace HistoryRecord.Model.Jsons
         public string dataPath { get; set; }
 
         /// <summary>
+        /// Full path of this site's history database (data folder, site, dbHistoryFileName), where the repair code looks.
+        /// </summary>
+        [JsonIgnore]
+        public string historyDataPath => HistoryRecord.Common.DBConn.GetLRDataPath(websiteid, dbHistoryFileName);
+
+        /// <summary>
         /// 更新压缩包服务器地址
         /// </summary>
         public string swtArchivesServerurl { get; set; }

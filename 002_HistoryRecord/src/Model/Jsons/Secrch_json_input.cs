@@ -1,6 +1,5 @@
-using HistoryRecord.BusinessLogic.HistoryRecord.Condition;
+using static HistoryRecord.BusinessLogic.HistoryRecord.Condition;
 using HistoryRecord.Model.Jsons.SaveSearch;
-using DALDELIO.Model.Chart;
 using System.Collections;
 using System.Collections.Generic;
 namespace HistoryRecord.Model.Jsons

@@ -1,6 +1,4 @@
-using HistoryRecord.BusinessLogic.TencentApi.MiniappResource.AccountTokenApi;
 using HistoryRecord.Common;
-using DALDELIO.Model.Cdd;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -2,6 +2,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Runtime.CompilerServices;
+using DorreBex.Code;
 
 namespace BrariRel.Codes.Common
 {

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using SyvoNo.code.para;
 using Newtonsoft.Json;
 using System;
@@ -20,7 +21,7 @@ namespace SyvoNo.code.para
                 {
                     while (true)
                     {
-                        HttpHandler hreq = new HttpHandler();
+                        wwHttp hreq = new wwHttp();
                         hreq.KeepAlive = true;
                         hreq.PostMode = 2;
                         hreq.AddPostKey("RESET", "");

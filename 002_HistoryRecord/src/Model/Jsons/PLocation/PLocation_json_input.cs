@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using HistoryRecord.Model.SqliteModel.PLocation;
 
 namespace HistoryRecord.Model.Jsons.PLocation
 {

@@ -2,7 +2,7 @@ namespace HistoryRecord.Model.Jsons.SetChatCategory {
     /// <summary>
     /// Visitor note record; every field is a plain string, so vtime is kept as text, not parsed.
     /// </summary>
-    class ChatCustomerNote {
+    public class ChatCustomerNote {
         public string cid {
             get;
             set;

@@ -120,7 +120,8 @@ namespace DorreBex.Code.Common.OperationLogs
                 // The response body is only checked for being empty, and its content is never
                 // parsed. If SendHttpPost returns null, reading Length throws, and that exception
                 // ends up in the catch below.
-                var responseJsonString = HttpUtil.SendHttpPost("URLOperationLogs.aspx?action=Add", requestJsonString);
+                // The log page lies on the service host, like every other call of this program (the URL had no host).
+                var responseJsonString = HttpUtil.SendHttpPost(AsApplication.ServiceHost + "URLOperationLogs.aspx?action=Add", requestJsonString);
                 if (responseJsonString.Length == 0)
                 {
                     ErrorLog.AddLog("HttpAdd请求没有回答");

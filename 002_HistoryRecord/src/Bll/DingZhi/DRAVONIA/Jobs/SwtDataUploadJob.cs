@@ -13,12 +13,7 @@ using HistoryRecord.Common.Extensions;
 using Dapper;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
-using HistoryRecord.Common.CommonEnum;
-using HistoryRecord.Common.Logging;
-using HistoryRecord.Common.Utils.Generate;
-using HistoryRecord.Common.Utils.Http;
-using HistoryRecord.Common.Utils.Regex;
-using HistoryRecord.Common.Utils.Time;
+using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Services;
 using HistoryRecord.Services.ServicesInterfaces;
 using System.Data.SQLite;
@@ -26,7 +21,6 @@ using System.Web;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
-using C1.C1Zip;
 
 namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
 {

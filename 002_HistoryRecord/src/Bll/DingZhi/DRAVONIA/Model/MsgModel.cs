@@ -67,56 +67,5 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Model
         }
     }
 
-    /// <summary>
-    /// One message in a chat session. It has no JsonProperty attributes, so its fields go out under
-    /// their C# names, mixed casing included; renaming a property changes the JSON sent.
-    /// </summary>
-    public class MsgItem
-    {
-        /// <summary>
-        /// 消息类型
-        /// 1、文字问答
-        /// 2、访客图片
-        /// 3、文件
-        /// 4、机器人图片
-        /// 5、语音
-        /// 6、视频
-        /// </summary>
-        public string MsgType { get; set; }
-
-        /// <summary>
-        /// 消息发送人
-        /// visitor：访客
-        /// robot:机器人
-        /// agent:坐席
-        /// system:系统
-        /// </summary>
-        public string SenderType { get; set; }
-
-        /// <summary>
-        /// 消息发送员工号
-        /// 若SenderType为system,system时无agentid节点
-        /// </summary>
-        public string agentid { get; set; }
-
-        /// <summary>
-        /// 消息发送员工姓名
-        /// </summary>
-        public string agentname { get; set; }
-
-        /// <summary>
-        /// 消息时间
-        /// </summary>
-        public DateTime MsgTime { get; set; }
-
-        /// <summary>
-        /// 消息时间戳
-        /// </summary>
-        public long MsgTimestemp { get { return TimestampHelper.DateTimeToUnix(this.MsgTime); } }
-
-        /// <summary>
-        /// 消息 
-        /// </summary>
-        public string Message { get; set; }
-    }
+    // MsgItem: the copy that the upload job uses stands in MsgItem.cs; the repeat that stood here is left out.
 }

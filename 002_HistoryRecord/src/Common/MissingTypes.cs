@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
+
+namespace HistoryRecord.Common
+{
+    /// <summary>
+    /// The settings holder that Dal.cs reads its hosts and keys from (its file is not in this part). Each host is an
+    /// appSettings key of HistoryRecord.exe.config; without one it is the history server of the start data.
+    /// </summary>
+    public class HardwareEventListener
+    {
+        public static readonly HardwareEventListener Default = new HardwareEventListener();
+
+        static string Setting(string key) => ConfigurationManager.AppSettings[key] ?? PublicData.Instance.HistoryInitData.serverurl;
+
+        public string DEFAULT_URL_RemortUrl => Setting("DEFAULT_URL_RemortUrl");
+        public SwtSettingInfo SwtSetting { get; } = new SwtSettingInfo();
+        public GlobalSettingInfo GlobalSetting { get; } = new GlobalSettingInfo();
+
+        /// <summary>The history is SQLite here (the MySQL branches are for another store).</summary>
+        public bool IsMySQLMode() => false;
+
+        /// <summary>History rows waiting to be written; this program keeps none, so a delete marks nothing.</summary>
+        public List<HistoryDataCacheItem> HistoryDataCache { get; } = new List<HistoryDataCacheItem>();
+
+        public class SwtSettingInfo
+        {
+            public string AppAuthKey => PublicData.Instance.HistoryInitData.sn;
+        }
+
+        public class GlobalSettingInfo
+        {
+            public UrlConfigInfo UrlConfig { get; } = new UrlConfigInfo();
+        }
+
+        public class UrlConfigInfo
+        {
+            public string VipDomain_BASE_URL => Setting("VipDomain_BASE_URL");
+        }
+
+        public class HistoryDataCacheItem
+        {
+            public HistoryDataParam m_strParam { get; set; } = new HistoryDataParam();
+            public bool Bdel { get; set; }
+        }
+
+        public class HistoryDataParam
+        {
+            public string VisitorId { get; set; }
+        }
+    }
+
+    /// <summary>
+    /// Times a block (using): a block slower than its limit is written to the log.
+    /// </summary>
+    public struct LrStopwatch : IDisposable
+    {
+        readonly long start;
+        readonly string name;
+        readonly long timeout;
+        readonly Utils.EnumStopwatchSourceType source;
+
+        public LrStopwatch(Utils.EnumStopwatchSourceType sourceType, string sourceValue, long timeout = 3000)
+        {
+            start = Stopwatch.GetTimestamp();
+            name = sourceValue;
+            this.timeout = timeout;
+            source = sourceType;
+        }
+
+        public void Dispose()
+        {
+            var ms = (Stopwatch.GetTimestamp() - start) * 1000 / Stopwatch.Frequency;
+            if (ms > timeout) Logger.debug("[" + source + "] " + name + " took " + ms + " ms");
+        }
+    }
+
+    /// <summary>Where the chat of a Baidu visitor came from (search conditions of PublicClass.3).</summary>
+    public enum PeldetraChatFromTypeEnum
+    {
+        CS,
+        Baidu,
+        BaiduBaike,
+        WenWenWoDa
+    }
+
+    /// <summary>The kind of a Baidu NM result item in a chat line ("...|Product|...").</summary>
+    public enum NMResultItemType
+    {
+        Product,
+        Coupon,
+        DiaryBook
+    }
+
+    /// <summary>The kinds of Baidu chat lines that PeldetraManager tells apart.</summary>
+    public enum WLFWType
+    {
+        DiaryBookWL,
+        KFMsgWL
+    }
+
+    /// <summary>The answer of ClientMessage.ashx to a leave-message operation.</summary>
+    public class LeaveMsgOperateOutPut
+    {
+        public string Result { get; set; }
+    }
+
+    /// <summary>
+    /// The online operation log address (OnLineOptLog): appSettings key baseOnLineSendHttp of HistoryRecord.exe.config,
+    /// else the history server of the start data.
+    /// </summary>
+    public static class Config
+    {
+        public static string baseOnLineSendHttp => ConfigurationManager.AppSettings["baseOnLineSendHttp"] ?? PublicData.Instance.HistoryInitData.serverurl + "/OnLineOptLog";
+    }
+}
+
+namespace HistoryRecord.Model.Jsons
+{
+    /// <summary>A date range as the page sends it (showinfo).</summary>
+    public class StartTimeAndEndTime_input
+    {
+        public DateTime StartTime { get; set; }
+        public DateTime EndTime { get; set; }
+    }
+}
+
+namespace HistoryRecord.Resources
+{
+    /// <summary>
+    /// Display names of the Bilibili report columns. Its .resx is not in the repo: no resource is embedded, so a lookup
+    /// fails and ComReportConfig keeps the default name.
+    /// </summary>
+    internal static class BilibiliDisplayNames
+    {
+        internal static System.Resources.ResourceManager ResourceManager { get; } =
+            new System.Resources.ResourceManager("HistoryRecord.Resources.BilibiliDisplayNames", typeof(BilibiliDisplayNames).Assembly);
+    }
+}

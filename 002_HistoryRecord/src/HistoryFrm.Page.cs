@@ -1,0 +1,43 @@
+using Chromium.Remote.Event;
+
+namespace HistoryRecord
+{
+    public partial class HistoryFrm
+    {
+        /// <summary>
+        /// Puts the window's handlers and the page objects on the page (nothing in the code did): each handler under its
+        /// own name less the CEF_ prefix and the Handler suffix, the search object as "hostFrm". Then loads the page.
+        /// </summary>
+        public void RegisterPage()
+        {
+            GlobalObject.AddFunction("CEFTempVisitRemoveData").Execute += CEF_CEFTempVisitRemoveDataHandler;
+            GlobalObject.AddFunction("CEFInitData").Execute += CEF_CEFInitDataHandler;
+            GlobalObject.AddFunction("CEFShowLeaveMsg").Execute += CEF_CEFShowLeaveMsgHandler;
+            GlobalObject.AddFunction("CEFCheckExportDataAuth").Execute += CEF_CEFCheckExportDataAuthHandler;
+            GlobalObject.AddFunction("CEFCheckViewChartAuth").Execute += CEF_CEFCheckViewChartAuthHandler;
+            GlobalObject.AddFunction("CEFCheckIsAdmin").Execute += CEF_CEFCheckIsAdminHandler;
+            GlobalObject.AddFunction("CEFSaveReportCategory").Execute += CEF_CEFSaveReportCategoryHandler;
+            GlobalObject.AddFunction("CEFHistoryRecordReadMessage").Execute += CEF_CEFHistoryRecordReadMessageHandler;
+            GlobalObject.AddFunction("GetLeaveMsg").Execute += CEF_GetLeaveMsg;
+            GlobalObject.AddFunction("GetSearchWhereSql").Execute += CEF_GetSearchWhereSqlHandler;
+            GlobalObject.AddFunction("GetRefreshRemainingTime").Execute += CEF_GetRefreshRemainingTimeHandler;
+            GlobalObject.AddFunction("GetSearchWhereSqlForBaiduQuality").Execute += CEF_GetSearchWhereSqlForBaiduQualityHandler;
+            GlobalObject.AddFunction("PlayVoice").Execute += CEF_PlayVoiceHandler;
+            GlobalObject.AddFunction("SpeechToText").Execute += CEF_SpeechToTextHandler;
+            GlobalObject.AddFunction("GetMainGridData").Execute += CEF_GetMainGridDataHandler;
+            GlobalObject.AddFunction("GetHiddenTel").Execute += CEF_GetHiddenTelHandler;
+            GlobalObject.AddFunction("CheckCanExport").Execute += CEF_CheckCanExportHandler;
+            GlobalObject.AddFunction("CEFLRHistoryRecordExportData").Execute += CEF_CEFLRHistoryRecordExportDataHandler;
+            GlobalObject.AddFunction("CEFSaveDynamicRowWidth").Execute += CEF_CEFSaveDynamicRowWidthHandler;
+            GlobalObject.AddFunction("CEFQueryClientType").Execute += CEF_CEFQueryClientTypeHandler;
+            GlobalObject.AddFunction("Pads").Execute += CEF_PadsHandler;
+            GlobalObject.AddFunction("GetOpenBrowser").Execute += CEF_GetOpenBrowserHandler;
+            GlobalObject.AddFunction("GetSpBiData").Execute += CEF_GetSpBiDataHandler;
+            GlobalObject.AddFunction("ClipboardCopy").Execute += CEF_ClipboardCopyHandler;
+            GlobalObject.AddFunction("CheckDebugButton").Execute += CEF_CheckDebugButtonHandler;
+            GlobalObject.Add("hostFrm", new Bll.JSObject(this, HttpBll));
+            Net.HtmlUI.HtmlUILauncher.RegisterEmbeddedScheme(typeof(HistoryFrm).Assembly, "local", "historyrecord");
+            LoadUrl("local://historyrecord/" + Common.PublicData.Instance.HtmlPage);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Diagnostics;
+
+namespace DorreBex.Code
+{
+    /// <summary>
+    /// Opens a help page in the user's browser (CefAsyncHome, robot help). 007 and 015 have fuller versions that look
+    /// for particular Windows browsers first; they live in other programs, so 011 has this one member.
+    /// </summary>
+    public static class NetUtil
+    {
+        public static bool OpenBrowser(string sUrl)
+        {
+            try
+            {
+                Process.Start(sUrl);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the commercial ComponentOne zip library (C1.C1Zip) over System.IO.Compression: only the members
+// that the backup and restore code calls (Create, Open, Entries.Add/Count/[i]/Extract, Close).
+namespace C1.C1Zip
+{
+    using System;
+    using System.IO;
+    using System.IO.Compression;
+
+    public class C1ZipFile : IDisposable
+    {
+        ZipArchive archive;
+        public C1ZipEntryCollection Entries { get; private set; }
+
+        public void Create(string path) => Load(ZipFile.Open(path, ZipArchiveMode.Create));
+        public void Open(string path) => Load(ZipFile.Open(path, ZipArchiveMode.Read));
+        void Load(ZipArchive a) { archive = a; Entries = new C1ZipEntryCollection(a); }
+        public void Close() { archive?.Dispose(); archive = null; }
+        public void Dispose() => Close();
+    }
+
+    public class C1ZipEntry
+    {
+        internal ZipArchiveEntry Entry;
+        public string FileName => Entry.FullName;
+    }
+
+    public class C1ZipEntryCollection
+    {
+        readonly ZipArchive archive;
+        internal C1ZipEntryCollection(ZipArchive a) { archive = a; }
+        public int Count => archive.Entries.Count;
+        public C1ZipEntry this[int i] => new C1ZipEntry { Entry = archive.Entries[i] };
+        /// <summary>Adds a file under its own name (the path is not kept); the level argument is not used.</summary>
+        public void Add(string file, int pathLevels) => archive.CreateEntryFromFile(file, Path.GetFileName(file));
+        public void Extract(int i, string destination) => archive.Entries[i].ExtractToFile(destination, true);
+    }
+}
