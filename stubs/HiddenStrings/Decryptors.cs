@@ -88,32 +88,11 @@ namespace Mf3cReKdj6NJjjTLVV
     }
 }
 
-// 004
-public static partial class ResumableStr
-{
-    public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
-    /// <summary>ChatData.2 appends this after its generated statements: the empty string.</summary>
-    public static readonly string EMPTY = "";
-}
-
 namespace Strings
 {
     public static class Decoder
     {
         public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
-    }
-
-    public static partial class StringTable
-    {
-        public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
-    }
-}
-
-namespace RuntimeGuard
-{
-    public static partial class Bootstrap
-    {
-        public static void FLSBsXvzWcbvP() { }
     }
 }
 

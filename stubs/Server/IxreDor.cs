@@ -11,7 +11,7 @@ namespace StandIn
 {
     static class IxreDor008
     {
-        static string Ok(JObject o = null) { o = o ?? new JObject(); o["success"] = true; o["result"] = true; return o.ToString(); }
+        static string Ok(JObject o = null) { o = o ?? new JObject(); o["success"] = true; if (o["result"] == null) o["result"] = true; return o.ToString(); }
         static string Fail(string error) => new JObject { ["success"] = false, ["result"] = false, ["error"] = error }.ToString();
         static string Site(Request r) => r["siteid"] ?? "";
 
@@ -25,15 +25,23 @@ namespace StandIn
         }
 
         /// <summary>Adds the posted item (without siteid) to a site's list under a new id.</summary>
+        /// <summary>A body with a "msgdata" array adds each of its elements.</summary>
         static string Add(string name, Request r)
         {
+            if (!(r.Json is JObject body)) return Fail("no JSON body");
             var items = List(name, Site(r));
-            var item = (JObject)((JObject)r.Json).DeepClone();
-            item.Remove("siteid");
-            item["id"] = items.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1;
-            items.Add(item);
+            var added = new JArray();
+            foreach (JObject source in body["msgdata"] is JArray many && many.Count > 0 ? many.OfType<JObject>() : new[] { body })
+            {
+                var item = (JObject)source.DeepClone();
+                item.Remove("siteid");
+                item.Remove("msgdata");
+                item["id"] = items.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1;
+                items.Add(item);
+                added.Add(item);
+            }
             SaveList(name, Site(r), items);
-            return Ok(new JObject { ["data"] = item });
+            return Ok(new JObject { ["data"] = added });
         }
 
         static string Update(string name, Request r)
@@ -41,8 +49,10 @@ namespace StandIn
             var items = List(name, Site(r));
             var old = items.FirstOrDefault(i => (string)i["id"] == r["id"]);
             if (old == null) return Fail("no item " + r["id"]);
-            var item = (JObject)((JObject)r.Json).DeepClone();
+            if (!(r.Json is JObject body)) return Fail("no JSON body");
+            var item = (JObject)body.DeepClone();
             item.Remove("siteid");
+            item.Remove("msgdata");
             old.Replace(item);
             SaveList(name, Site(r), items);
             return Ok();
@@ -100,6 +110,18 @@ namespace StandIn
             return Ok(new JObject { ["imgurl"] = name });
         }
 
+        // The domain and page settings of Setting (posted under QuickApp_Server_URL + "/QuickAppServices/...").
+        [Route("/QuickAppServices/SetDoMainUrl.ashx"), Route("//QuickAppServices/SetDoMainUrl.ashx")]
+        static string SetDomain(Request r)
+        {
+            if (string.IsNullOrWhiteSpace(r["url"])) return Fail("no url");
+            return SetParameter(new Request { Json = new JObject { ["siteid"] = Site(r), ["settings"] = new JArray(new JObject { ["key"] = "xyldomainurl", ["value"] = r["url"] }) } });
+        }
+
+        [Route("/QuickAppServices/SetSetting.ashx"), Route("//QuickAppServices/SetSetting.ashx")]
+        static string SetSetting(Request r) =>
+            SetParameter(new Request { Json = new JObject { ["siteid"] = Site(r), ["settings"] = new JArray(new JObject { ["key"] = "setting", ["value"] = r["setting"] }) } });
+
         // Auto replies ("parameter"), tags, guess-like and red-packet replies ("Result").
         [Route("/GetSiteReplyInfo")] static string GetReplies(Request r) => Ok(new JObject { ["parameter"] = List("replies", Site(r)).ToString() });
         [Route("/SetSiteReplyInfo")] static string AddReply(Request r) => Add("replies", r);
@@ -120,8 +142,27 @@ namespace StandIn
         [Route("/BlackListForClient/GetBlackListInfo")] static string GetBlack(Request r) => Ok(new JObject { ["data"] = List("blacklist", Site(r)).ToString() });
         [Route("/BlackListForClient/AddBlackListInfo")] static string AddBlack(Request r) => Add("blacklist", r);
         [Route("/BlackListForClient/DeleteBlackListInfo")] static string DeleteBlack(Request r) => Delete("blacklist", r);
+        /// <summary>A mass push is recorded as sent to nobody yet (state "0"), its ticks the time it came.</summary>
         [Route("/CustomsMassForServer/AddCustomsMassInfo")]
-        static string AddMass(Request r) => string.IsNullOrWhiteSpace(r["content"]) ? Fail("no content") : Add("customsmass", r);
+        static string AddMass(Request r)
+        {
+            if (string.IsNullOrWhiteSpace(r["content"])) return Fail("no content");
+            var body = (JObject)r.Json;
+            body["name"] = ""; body["sendtime"] = body["crtime"]; body["state"] = "0"; body["sendtotal"] = "0";
+            body["lrcids"] = ""; body["sendremark"] = ""; body["ticks"] = DateTime.Now.Ticks.ToString();
+            return Add("customsmass", r);
+        }
+
+        /// <summary>The site's mass pushes (or their send details) after the client's largest ticks.</summary>
+        [Route("/CustomsMassForServer/AutoSycnTable")] static string MassTable(Request r) => Ok(new JObject { ["data"] = AfterTicks("customsmass", r).ToString() });
+        [Route("/CustomsMassForServer/AutoSycnTableSub")] static string MassSubTable(Request r) => Ok(new JObject { ["data"] = AfterTicks("customsmasssend", r).ToString() });
+        [Route("/CustomsMassForServer/AutoSycnAllVisitDataSub")] static string MassSubCount(Request r) => Ok(new JObject { ["data"] = AfterTicks("customsmasssend", r).Count.ToString() });
+
+        static JArray AfterTicks(string name, Request r)
+        {
+            decimal.TryParse(r["ticks"], out var ticks);
+            return new JArray(List(name, Site(r)).Where(i => decimal.TryParse((string)i["ticks"], out var t) && t > ticks));
+        }
         [Route("/CustomsMassForServer/GetCustomsWeekMassList")] static string GetWeek(Request r) => Ok(new JObject { ["data"] = List("weekmass", Site(r)) });
         [Route("/CustomsMassForServer/AddCustomsWeekMass")] static string AddWeek(Request r) => Add("weekmass", r);
         [Route("/CustomsMassForServer/UpdateCustomsWeekMass")] static string UpdateWeek(Request r) => Update("weekmass", r);
@@ -147,6 +188,34 @@ namespace StandIn
             items.Add(item);
             SaveList("archives", Site(r), items);
             return Ok();
+        }
+
+        // Sync of archives, chats and messages (008-archives/-chats/-msgs.json hold what the site's visitors left):
+        // the rows after the client's largest tick, a page at a time; chats and messages of one month.
+        static JArray After(string name, Request r, bool byMonth)
+        {
+            long.TryParse(r["maxtick"], out var maxtick);
+            int.TryParse(r["pagesize"], out var size);
+            var rows = List(name, Site(r)).Where(i => ((long?)i["tick"] ?? (long?)i["Tick"] ?? 0) > maxtick);
+            if (byMonth)
+                rows = rows.Where(i => DateTime.TryParse((string)(i["createtime"] ?? i["CreateTime"]), out var t) && t.Year.ToString() == r["year"] && t.Month.ToString() == r["month"]);
+            rows = rows.OrderBy(i => (long?)i["tick"] ?? (long?)i["Tick"] ?? 0);
+            return new JArray(size > 0 ? rows.Take(size) : rows);
+        }
+
+        [Route("/Interface/GetArchiveListData")] static string ArchiveCount(Request r) => Ok(new JObject { ["result"] = After("archives", r, false).Count });
+        [Route("/Interface/GetChatDataCount")] static string ChatCount(Request r) => Ok(new JObject { ["result"] = After("chats", r, true).Count });
+        [Route("/Interface/GetMsgDataCount")] static string MsgCount(Request r) => Ok(new JObject { ["result"] = After("msgs", r, true).Count });
+        [Route("/Interface/GetVisitDataCount")] static string VisitCount(Request r) => Ok(new JObject { ["result"] = List("customsmass", Site(r)).Count });
+        [Route("/Interface/GetArchiveData")]
+        static string Archives(Request r) => new JObject { ["success"] = true, ["error"] = "", ["sendtime"] = "", ["list"] = After("archives", r, false) }.ToString();
+        [Route("/Interface/GetChatData")]
+        static string Chats(Request r) => new JObject { ["Success"] = true, ["Error"] = "", ["List"] = After("chats", r, true) }.ToString();
+        [Route("/Interface/GetMsgData")]
+        static string Msgs(Request r)
+        {
+            var list = After("msgs", r, true);
+            return new JObject { ["Success"] = true, ["Error"] = "", ["List"] = list, ["newticks"] = list.Count > 0 ? list.Last()["tick"] : r["maxtick"] }.ToString();
         }
 
         // Phone-push and wake statistics: the stored days between startdate and enddate (yyyyMMdd).

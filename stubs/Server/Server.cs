@@ -109,6 +109,7 @@ namespace StandIn
             var bytes = request.ReplyBody ?? Encoding.UTF8.GetBytes(answer ?? "");
             foreach (string key in request.ReplyHeaders) context.Response.AddHeader(key, request.ReplyHeaders[key]);
             context.Response.StatusCode = status;
+            context.Response.ContentLength64 = bytes.Length;
             context.Response.ContentType = "text/plain; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

@@ -1,10 +1,18 @@
 // 017 (ZalneZo, robot console): the robot server (SystemPara.WTBotUrl, appSettings key WTBotUrl) over the data folder:
 // zalnezo_keywordgroups, zalnezo_domaingroups, zalnezo_intentions, zalnezo_pubknowledge, zalnezo_operatorlog,
-// zalnezo_worklog (rows that the robot's tasks write; read back by the operation log), zalnezo_log.
+// zalnezo_worklog (rows that the robot's tasks write; read back by the operation log), zalnezo_log, zalnezo_phones,
+// zalnezo_settings (one settings object a site), zalnezo_offlinemsgs (the leaving messages, rows as ModelOfflineMsg:
+// SiteId, Cid, Sid, CreateTime, Tick ...). The message API (appSettings key RobotMessageUrl) takes a body that the
+// client encodes (DES, PublicClass.EnString) with the key "<type>KEY_PART_PLACEHOLDER<siteid>": it is decoded here.
+// zalnezo_keywords: the keyword library (rows: id, siteid, keywordname and the fields the client sends, state
+// "open"/"close"); zalnezo_categories (setting categories), zalnezo_keywordlog (the question log: id, time, ...).
 // Rows carry the site id they belong to; each call sees its own site. WTBotUrl ends in "api/" and some callers add
 // "/x", so those paths arrive as "/api//x". The public-knowledge trial and key (WenTu) always answer "unauthorized".
 using System;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -222,6 +230,227 @@ namespace StandIn
                 return (!hasFrom || t >= from) && (!hasTo || t < to.AddDays(1));
             }).Where(o => string.IsNullOrEmpty(r["taskName"]) || ((string)o["edate"] ?? "").Contains(r["taskName"]));
             return J(new JObject { ["isSucess"] = true, ["errMsg"] = "", ["keyxed"] = "", ["Result"] = new JArray(rows) });
+        }
+
+        // General settings (/Conf): phone numbers and the site's settings, {isSuccess, msg, data}.
+        static string Conf(bool ok, string msg, JToken data = null) =>
+            J(new JObject { ["isSuccess"] = ok, ["msg"] = msg, ["data"] = data ?? new JArray() });
+
+        [Route("/api//conf/getphone")]
+        static string GetPhones(Request r) => Conf(true, "", new JArray(Site(Rows("zalnezo_phones"), "siteid", r["Siteid"] ?? r["siteid"])));
+
+        [Route("/api//conf/addphone")]
+        [Route("/api//conf/updatephone")]
+        static string SavePhone(Request r)
+        {
+            var rows = Rows("zalnezo_phones");
+            var body = (JObject)r.Json;
+            if (body == null || body.Properties().All(p => p.Name == "id" || p.Name == "siteid")) return Conf(false, "参数错误");
+            var id = (string)body["id"];
+            var row = string.IsNullOrEmpty(id) ? null : Site(rows, "siteid", (string)body["siteid"]).FirstOrDefault(o => (string)o["id"] == id);
+            if (!string.IsNullOrEmpty(id) && row == null) return Conf(false, "号码不存在");
+            if (row == null) { body["id"] = Guid.NewGuid().ToString("N"); rows.Add(body); }
+            else row.Replace(body);
+            Store.Write("zalnezo_phones", rows);
+            return Conf(true, "");
+        }
+
+        [Route("/api//conf/delphone")]
+        static string DelPhone(Request r)
+        {
+            var rows = Rows("zalnezo_phones");
+            var row = Site(rows, "siteid", r["siteid"]).FirstOrDefault(o => (string)o["id"] == r["id"]);
+            if (row == null) return Conf(false, "号码不存在");
+            row.Remove();
+            Store.Write("zalnezo_phones", rows);
+            return Conf(true, "");
+        }
+
+        /// <summary>The saved settings of the site, the asked fields that were never saved left out; ConnectionInfo is a list.</summary>
+        [Route("/api//conf/settings")]
+        static string GetSettings(Request r)
+        {
+            var all = (JObject)Store.Read("zalnezo_settings", new JObject());
+            var saved = (JObject)all[r["siteid"] ?? ""] ?? new JObject();
+            var data = new JObject { ["ConnectionInfo"] = saved["ConnectionInfo"] ?? new JArray() };
+            foreach (var p in saved.Properties()) if (p.Name != "ConnectionInfo") data[p.Name] = p.Value;
+            return Conf(true, "", data.ToString(Formatting.None));
+        }
+
+        /// <summary>settingInfo is the text of the changed fields: they are merged into the site's settings.</summary>
+        [Route("/api//conf/savesettings")]
+        static string SaveSettings(Request r)
+        {
+            JObject changed;
+            try { changed = JObject.Parse(r["settingInfo"] ?? ""); } catch (JsonException) { return Conf(false, "参数错误"); }
+            var all = (JObject)Store.Read("zalnezo_settings", new JObject());
+            var saved = (JObject)all[r["siteid"] ?? ""] ?? new JObject();
+            foreach (var p in changed.Properties()) saved[p.Name] = p.Value;
+            all[r["siteid"] ?? ""] = saved;
+            Store.Write("zalnezo_settings", all);
+            return Conf(true, "");
+        }
+
+        // Leaving messages of a month, newer than the last tick the client holds.
+        static JObject[] Messages(string site, string month, string maxTick) =>
+            Site(Rows("zalnezo_offlinemsgs"), "SiteId", site)
+                .Where(o => ((string)o["Tick"] ?? "").Replace("-", "").StartsWith(month) || ((string)o["CreateTime"] ?? "").Replace("-", "").StartsWith(month))
+                .Where(o => string.CompareOrdinal((string)o["Tick"] ?? "", maxTick ?? "0") > 0)
+                .OrderBy(o => (string)o["Tick"]).ToArray();
+
+        [Route("/api/offlinemessage.ashx")]
+        static string OfflineMessages(Request r)
+        {
+            var list = Messages(r["SiteId"], r["Year"] + r["Month"], r["MaxTick"]).Take(200).ToArray();
+            if (list.Length == 0) return J(new JObject { ["Success"] = false, ["Error"] = "NoData", ["List"] = new JArray() });
+            return J(new JObject { ["Success"] = true, ["Error"] = "", ["List"] = new JArray(list) });
+        }
+
+        /// <summary>type 8: the leaving messages; body {maxTick, pageSize, ChatFile: yyyyMM}, encoded. Rows in the
+        /// camel-case names that OfflineMessage reads (cid, sid, createTime, tick, iP, iPmark, ...).</summary>
+        [Route("/api/message")]
+        static string MessageApi(Request r)
+        {
+            JObject body;
+            try { body = JObject.Parse(Decode(r.Body.Trim(), r["type"] + "KEY_PART_PLACEHOLDER" + r["siteid"])); }
+            catch (Exception) { return J(new JObject { ["status"] = "1", ["msg"] = "bad request" }); }
+            int size; if (!int.TryParse((string)body["pageSize"], out size) || size <= 0) size = 200;
+            var rows = Messages(r["siteid"], (string)body["ChatFile"], (string)body["maxTick"]).Take(size).Select(o =>
+            {
+                var row = new JObject();
+                foreach (var p in o.Properties().Where(p => p.Name != "SiteId"))
+                    row[p.Name == "IP" ? "iP" : p.Name == "IPMark" ? "iPmark" : p.Name == "QQ" ? "qq" : char.ToLowerInvariant(p.Name[0]) + p.Name.Substring(1)] = p.Value;
+                return row;
+            });
+            return J(new JObject { ["status"] = "0", ["data"] = new JArray(rows) });
+        }
+
+        /// <summary>PublicClass.DeString with the NewSwtKey vector: DES, key and vector the first 8 bytes (zero padded).</summary>
+        static string Decode(string text, string key)
+        {
+            byte[] Eight(string s) { var b = new byte[8]; var k = Encoding.UTF8.GetBytes(s); Array.Copy(k, b, Math.Min(8, k.Length)); return b; }
+            var des = new DESCryptoServiceProvider { Key = Eight(key), IV = Eight("a1231B3455YDHrfgf") };
+            var data = Convert.FromBase64String(text);
+            using (var ms = new MemoryStream())
+            {
+                using (var cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write)) cs.Write(data, 0, data.Length);
+                return Encoding.UTF8.GetString(ms.ToArray());
+            }
+        }
+
+        // The keyword library: add, update, delete {success, errmsg}; the site is the "projectid".
+        static string Kw(bool ok, string err) => J(new JObject { ["success"] = ok, ["errmsg"] = err });
+
+        [Route("/api//add-keyword")]
+        static string AddKeyword(Request r)
+        {
+            var rows = Rows("zalnezo_keywords");
+            var body = (JObject)r.Json;
+            if (body == null || string.IsNullOrWhiteSpace((string)body["keywordname"]) || (string)body["keywordname"] == "\"\"") return Kw(false, "关键词不能为空");
+            if (Site(rows, "siteid", r["projectid"]).Any(o => (string)o["keywordname"] == (string)body["keywordname"])) return Kw(false, "关键词已存在");
+            var row = (JObject)body.DeepClone();
+            row.Remove("projectid");
+            row["id"] = Guid.NewGuid().ToString("N"); row["siteid"] = r["projectid"]; row["state"] = "close";
+            rows.Add(row);
+            Store.Write("zalnezo_keywords", rows);
+            return Kw(true, "");
+        }
+
+        [Route("/api//update-keyword")]
+        static string UpdateKeyword(Request r)
+        {
+            var rows = Rows("zalnezo_keywords");
+            var row = Site(rows, "siteid", r["projectid"]).FirstOrDefault(o => (string)o["id"] == r["ykeywordid"]);
+            if (row == null) return Kw(false, "not-found");
+            foreach (var p in ((JObject)r.Json).Properties().Where(p => p.Name != "projectid" && p.Name != "ykeywordid")) row[p.Name] = p.Value;
+            Store.Write("zalnezo_keywords", rows);
+            return Kw(true, "");
+        }
+
+        [Route("/api//delete-keyword")]
+        static string DeleteKeyword(Request r)
+        {
+            var rows = Rows("zalnezo_keywords");
+            var row = Site(rows, "siteid", r["projectid"]).FirstOrDefault(o => (string)o["id"] == r["ykeywordid"]);
+            if (row == null) return Kw(false, "not-found");
+            row.Remove();
+            Store.Write("zalnezo_keywords", rows);
+            return Kw(true, "");
+        }
+
+        /// <summary>Batch publish (open) and close: {Key: site, Val: "[ids]"} -> {Success, Message}.</summary>
+        [Route("/api//batchpublishpositionbyids")]
+        static string BatchOpen(Request r) => SetState(r, "open");
+
+        [Route("/api//publishbatchcloseposition")]
+        static string BatchClose(Request r) => SetState(r, "close");
+
+        static string SetState(Request r, string state)
+        {
+            var rows = Rows("zalnezo_keywords");
+            var ids = JArray.Parse(r["Val"] ?? "[]").Select(t => (string)t).ToList();
+            var hit = Site(rows, "siteid", r["Key"]).Where(o => ids.Contains((string)o["id"])).ToList();
+            if (hit.Count == 0) return J(new JObject { ["Success"] = false, ["Message"] = "没有可操作的关键词" });
+            foreach (var o in hit) o["state"] = state;
+            Store.Write("zalnezo_keywords", rows);
+            return J(new JObject { ["Success"] = true, ["Message"] = "" });
+        }
+
+        /// <summary>Search and count {Key: site, Keyword} -> {Code, Msg, Data | KeywordCount}.</summary>
+        [Route("/api//client/selectkeyword")]
+        static string SearchKeywords(Request r)
+        {
+            var hit = Site(Rows("zalnezo_keywords"), "siteid", r["Key"]).Where(o => ((string)o["keywordname"] ?? "").Contains(r["Keyword"] ?? "")).ToArray();
+            return J(new JObject { ["Code"] = hit.Length > 0, ["Msg"] = hit.Length > 0 ? "" : "没有匹配的关键词", ["Data"] = new JArray(hit) });
+        }
+
+        [Route("/api//client/getkeywordcount")]
+        static string CountKeywords(Request r) =>
+            J(new JObject { ["Code"] = true, ["Msg"] = "", ["KeywordCount"] = Site(Rows("zalnezo_keywords"), "siteid", r["Key"]).Length.ToString() });
+
+        // Setting categories of the user: {success, msg, data}.
+        [Route("/api//job_getsettingcategories")]
+        static string GetCategories(Request r) =>
+            J(new JObject { ["success"] = true, ["msg"] = "", ["data"] = new JArray(Site(Rows("zalnezo_categories"), "user_id", r["user_id"])).ToString(Formatting.None) });
+
+        [Route("/api//job_addsettingcategories")]
+        static string AddCategory(Request r)
+        {
+            var rows = Rows("zalnezo_categories");
+            if (string.IsNullOrWhiteSpace(r["cbp_name"])) return J(new JObject { ["success"] = false, ["msg"] = "分类名称不能为空" });
+            if (Site(rows, "user_id", r["user_id"]).Any(o => (string)o["cbp_name"] == r["cbp_name"]))
+                return J(new JObject { ["success"] = false, ["msg"] = "~分类名称已存在~" });
+            var row = (JObject)r.Json.DeepClone(); row["id"] = Guid.NewGuid().ToString("N");
+            rows.Add(row);
+            Store.Write("zalnezo_categories", rows);
+            return J(new JObject { ["success"] = true, ["msg"] = "" });
+        }
+
+        // The question log: a page of the entries between st and et, and deleting by ids {retCode, retObj, total}.
+        [Route("/api//getkeywordlog")]
+        static string KeywordLog(Request r)
+        {
+            DateTime st, et; bool hasSt = DateTime.TryParse(r["st"], out st), hasEt = DateTime.TryParse(r["et"], out et);
+            int index, size; int.TryParse(r["pageIndex"], out index); if (!int.TryParse(r["pageSize"], out size) || size <= 0) size = 20;
+            var rows = Rows("zalnezo_keywordlog").Children<JObject>().Where(o =>
+            {
+                DateTime t; if (!DateTime.TryParse((string)o["time"], out t)) return true;
+                return (!hasSt || t >= st) && (!hasEt || t < et.AddDays(1));
+            }).ToArray();
+            return J(new JObject { ["retCode"] = "0", ["total"] = rows.Length.ToString(), ["retObj"] = new JArray(rows.Skip(Math.Max(index, 0) * size).Take(size)) });
+        }
+
+        [Route("/api//delkeywordlog")]
+        static string DelKeywordLog(Request r)
+        {
+            var rows = Rows("zalnezo_keywordlog");
+            var text = r["ids"] ?? "";
+            var ids = text.TrimStart().StartsWith("[") ? JArray.Parse(text).Select(t => (string)t).ToList() : text.Split(',').ToList();
+            var gone = rows.Children<JObject>().Where(o => ids.Contains((string)o["id"])).ToList();
+            if (gone.Count == 0) return J(new JObject { ["retCode"] = "1", ["retMsg"] = "没有要删除的记录" });
+            foreach (var o in gone) o.Remove();
+            Store.Write("zalnezo_keywordlog", rows);
+            return J(new JObject { ["retCode"] = "0" });
         }
     }
 }

@@ -109,7 +109,11 @@ namespace HistoryRecord.Common.Http
                 var response = (HttpWebResponse)request.GetResponse();
                 Headers = response.Headers;
                 ContentLength = response.ContentLength;
-                return new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+                // The reply is read whole and the response closed: callers keep the reader open.
+                var reply = new MemoryStream();
+                using (response) using (var rs = response.GetResponseStream()) rs.CopyTo(reply);
+                reply.Position = 0;
+                return new StreamReader(reply, Encoding.UTF8);
             }
             catch (Exception ex)
             {

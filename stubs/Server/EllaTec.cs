@@ -1,0 +1,35 @@
+// 018 (EllaTec): the chat server of a site, as far as sign-in, the session poll and the update check go.
+// Seats sign in at {host}/LR.ashx (Dal/DaoSwtServer.Login.cs); accounts.json in the data folder holds the seats that
+// are let in: [{"siteid":"LZA10000001","userid":"agent1","pwd":"secret","oname":"agent1","expire":30}].
+// The answer is the "name|value$$name|value" text that ModSwtPoolLoginResult.Init reads.
+using System;
+using System.Linq;
+using System.Web;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn
+{
+    public static class EllaTecServer
+    {
+        [Route("/LR.ashx")]
+        static string Login(Request r)
+        {
+            if (r["action"] == "logout") return "ok";
+            var account = Store.Read("accounts").OfType<JObject>().FirstOrDefault(a =>
+                string.Equals((string)a["siteid"], r["siteid"], StringComparison.OrdinalIgnoreCase) && (string)a["userid"] == r["userid"]);
+            if (account == null || (string)account["pwd"] != r["pwd"])
+                return "baio|" + HttpUtility.UrlEncode("账号或密码错误");
+            string sn = Guid.NewGuid().ToString("N");
+            return "ok|1$$o|" + HttpUtility.UrlEncode((string)account["oname"] ?? r["userid"]) + "$$ma|" + sn
+                + "$$expire|" + ((int?)account["expire"] ?? 0) + "$$st|" + HttpUtility.UrlEncode(r["state"] ?? "");
+        }
+
+        /// <summary>The session poll of a signed-in seat: no news until the chat issue.</summary>
+        [Route("/Ajax/SYNC.aspx")]
+        static string Sync(Request r) => "";
+
+        /// <summary>The update server's version file: nothing newer than any build.</summary>
+        [Route("/Compare.xml")]
+        static string Compare(Request r) => "<Compare><Version>0.0.0.0</Version><ForceUpdate>0</ForceUpdate></Compare>";
+    }
+}
