@@ -65,6 +65,8 @@ public static class Langs
 
 public static class StringTable
 {
+    public static string Get(int number) => HiddenStrings.Placeholder.Of(number);
+
     public static class Decoder
     {
         public static string Get(int number) => HiddenStrings.Placeholder.Of(number);

@@ -66,6 +66,14 @@ namespace Chromium.Event
 
 namespace Chromium
 {
+    public enum CfxContextMenuMediaType { None = 0, Image = 1, Video = 2, Audio = 3, File = 4, Plugin = 5 }
+
+    public class CfxContextMenuParams
+    {
+        public CfxContextMenuMediaType MediaType { get; set; }
+        public string SourceUrl { get; set; } = "";
+    }
+
     public class CfxMenuModel
     {
         readonly List<KeyValuePair<int, string>> items = new List<KeyValuePair<int, string>>();
@@ -81,10 +89,12 @@ namespace Chromium.Event
     public class CfxOnBeforeContextMenuEventArgs : EventArgs
     {
         public CfxMenuModel Model { get; } = new CfxMenuModel();
+        public CfxContextMenuParams Params { get; } = new CfxContextMenuParams();
     }
 
     public class CfxOnContextMenuCommandEventArgs : EventArgs
     {
         public int CommandId { get; set; }
+        public CfxContextMenuParams Params { get; } = new CfxContextMenuParams();
     }
 }

@@ -101,7 +101,11 @@ public class Center : IDisposable
         Marshal.FreeHGlobal(p);
     }
 
-    public JArray Stored(string name) => JArray.Parse(File.ReadAllText(Path.Combine(Data, name + ".json")));
+    public JArray Stored(string name)
+    {
+        var file = Path.Combine(Data, name + ".json");
+        return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+    }
 }
 
 [CollectionDefinition("Center", DisableParallelization = true)]

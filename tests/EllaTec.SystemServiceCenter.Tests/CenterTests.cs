@@ -92,7 +92,7 @@ public class CenterTests
         Succeeded(c.Callback("#15232", at));
         var entry = c.Stored("dorrebex_operationlogs").Last();
         Assert.Equal("1016030", (string)entry["opercontent"]);
-        Assert.Equal("客服ID agent1在对话设置_留电提醒中进行操作".Replace(" ", ""), (string)entry["remarks"]);
+        Assert.Equal("客服IDagent1在对话设置_留电提醒中进行操作", (string)entry["remarks"]);
 
         at = c.LogLines;
         c.Call("#3646", "Editor_LeaveElectricSubmit");
@@ -105,13 +105,11 @@ public class CenterTests
     [Fact]
     public void UnknownNoticeIdIsSavedButNotLogged()
     {
-        int logs = System.IO.File.Exists(System.IO.Path.Combine(c.Data, "dorrebex_operationlogs.json")) ? c.Stored("dorrebex_operationlogs").Count : 0;
+        int logs = c.Stored("dorrebex_operationlogs").Count;
         int at = c.LogLines;
         c.Call("#3692", "NoSuchNotice", "alice", "1");
-        Succeeded(c.Callback("#15232", at));
-        Thread.Sleep(300);
-        int now = System.IO.File.Exists(System.IO.Path.Combine(c.Data, "dorrebex_operationlogs.json")) ? c.Stored("dorrebex_operationlogs").Count : 0;
-        Assert.Equal(logs, now);
+        Succeeded(c.Callback("#15232", at));   // the log entry would be posted before this callback
+        Assert.Equal(logs, c.Stored("dorrebex_operationlogs").Count);
     }
 
     [Fact]

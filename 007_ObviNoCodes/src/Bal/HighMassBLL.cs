@@ -2,13 +2,14 @@ using Chromium.Remote.Event;
 using ObviNo.Codes.Common;
 using ObviNo.Codes.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace ObviNo.Codes.Bal {
     public partial class HighMassBLL : JSObject {
+        private frmMain pForm;
+
         /// <summary>
         /// 构造函数
         /// </summary>

@@ -5,17 +5,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using Chromium;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using ObviNo.Codes.Model;
 using Newtonsoft.Json.Linq;
 
 using System.Runtime.CompilerServices;
-using Kernel;
 using ObviNo.Codes.Common;
 using ObviNo.Codes.Dal;
-using ObviNo.Codes.Model.DataBase;
-using ObviNo.Codes.Common.SealsDataHelper;
 
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     internal partial class HistoryBLL : JSObject

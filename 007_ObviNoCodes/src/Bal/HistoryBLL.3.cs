@@ -6,7 +6,7 @@ namespace ObviNo.Codes.Bal
     using Chromium.Remote.Event;
     using ObviNo.Codes.Common;
     using ObviNo.Codes.Dal;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using Newtonsoft.Json.Linq;
     using System;
     using System.Data;
@@ -16,6 +16,7 @@ namespace ObviNo.Codes.Bal
     using System.Web;
     using System.Windows.Forms;
 
+    using static DorreBex.Code.BelnoRix;
     /// <summary>
     /// 历史消息业务层
     /// </summary>

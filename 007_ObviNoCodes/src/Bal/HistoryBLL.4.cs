@@ -10,10 +10,9 @@ using Chromium.Remote.Event;
 using IO = System.IO;
 
 using ObviNo.Codes.Common;
-using ObviNo.Codes.Helpers;
 using ObviNo.Codes.Model;
 
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -26,6 +25,8 @@ using NPOI.Util;
 using System.Data;
 using System.Web;
 using System.Threading.Tasks;
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 using static ObviNo.Codes.Pool.PoolWeChatItem;
 
 namespace ObviNo.Codes.Bal

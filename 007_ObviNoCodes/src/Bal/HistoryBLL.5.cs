@@ -2,12 +2,12 @@ using ObviNo.Codes.Common;
 using ObviNo.Codes.Dal;
 using ObviNo.Codes.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     partial class HistoryBLL : JSObject

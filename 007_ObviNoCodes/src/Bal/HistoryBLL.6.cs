@@ -15,9 +15,11 @@ using Net.HtmlUI;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
-    internal partial class HistoryBLL : Net.HtmlUI.ChromiumCore.JSObject
+    internal partial class HistoryBLL : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Runs the whole export off the UI thread and reports the result to the page only by

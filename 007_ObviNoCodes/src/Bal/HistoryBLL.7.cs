@@ -2,12 +2,12 @@ using ObviNo.Codes.Common;
 using ObviNo.Codes.Model;
 using ObviNo.Codes.Pool;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Windows.Forms;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     internal partial class HistoryBLL : JSObject

@@ -2,7 +2,7 @@ using ObviNo.Codes.Common;
 using ObviNo.Codes.Dal;
 using ObviNo.Codes.Model;
 using ObviNo.Codes.Pool;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -10,6 +10,8 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Threading;
 using System.Windows.Forms;
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     partial class HistoryBLL : JSObject

@@ -3,13 +3,14 @@ using System;
 using System.Windows.Forms;
 using Chromium.Remote;
 using ObviNo.Codes.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using System.Web;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     internal class JsFrmMainObject : JSObject

@@ -3,13 +3,15 @@ using System.Threading;
 using Chromium.Remote.Event;
 using ObviNo.Codes.Common;
 using ObviNo.Codes.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 
 namespace ObviNo.Codes.Bal
 {
     public partial class MenuBLL : JSObject
     {
+        private frmMain pForm;
+
         /// <summary>
         /// Registers two functions on this JS object; each handler only queues work and returns, so
         /// the page is not blocked while the back-end call runs.

@@ -10,13 +10,17 @@ using ObviNo.Codes.Model;
 using Newtonsoft.Json;
 using Chromium.Remote;
 
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     /// <summary>
     /// 与浏览器交互的样式应用的
     /// </summary>
-    public partial class QuickReplyMsgBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class QuickReplyMsgBLL : Net.HtmlUI.JSObject
     {
+        private frmMain pForm;
+
         /// <summary>
         /// 构造方法
         /// </summary>

@@ -5,13 +5,13 @@ using ObviNo.Codes.Bal;
 using ObviNo.Codes.Common;
 using ObviNo.Codes.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Threading;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     /// <summary>
@@ -19,6 +19,8 @@ namespace ObviNo.Codes.Bal
     /// </summary>
     public class TemplataBLL : JSObject
     {
+        private frmMain pForm;
+
         /// <summary>
         /// 构造方法
         /// </summary>

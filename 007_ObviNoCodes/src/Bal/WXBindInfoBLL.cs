@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
@@ -12,6 +12,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Web;
 
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Bal
 {
     /// <summary>

@@ -48,7 +48,7 @@ namespace ObviNo.Codes.Common
                 // requestid carries the current process handle as decimal text.
                 jObj.Add("requestid", hwndSender.ToString());
 
-                var rtext = LrPoint.EnStringNew(jObj.ToString(Newtonsoft.Json.Formatting.None), ApiEncryptKey, EnumLrPointKey.CurrentSystemKey);
+                var rtext = LrPoint.EnString(jObj.ToString(Newtonsoft.Json.Formatting.None), ApiEncryptKey, EnumLrPointKey.CurrentSystemKey);
 
                 ImportFromDLL.COPYDATASTRUCT cd = new ImportFromDLL.COPYDATASTRUCT();
                 var rtextbyte = Encoding.Unicode.GetBytes(rtext);

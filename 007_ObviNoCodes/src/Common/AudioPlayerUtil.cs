@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Common
 {
     public class AudioPlayerUtil

@@ -10,6 +10,7 @@ using System.Data;
 using System.IO;
 using System.Runtime.CompilerServices;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Common
 {
     public class ExcelUtils

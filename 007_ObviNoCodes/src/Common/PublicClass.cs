@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using ObviNo.Codes.Base;
 using Microsoft.Win32;
 
 namespace ObviNo.Codes.Common

@@ -33,7 +33,7 @@ namespace ObviNo.Codes.Common
                 // marshalling of lpData.
                 string msg = HttpUtility.UrlEncode(strMsg);
                 cds.cbData = System.Text.Encoding.Unicode.GetBytes(msg).Length;
-                cds.lpData = LrPoint.EnString(msg,"encrypt", 1);
+                cds.lpData = LrPoint.EnString(msg,"encrypt", EnumLrPointKey.OldSwtKey);
 
                 // SendMessage blocks until the target window has handled the message.
                 ImportFromDLL.SendMessage(hwnd, ImportFromDLL.WM_COPYDATA, exewnd, ref cds);

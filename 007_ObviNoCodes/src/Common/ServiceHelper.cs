@@ -3,6 +3,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Common
 {
     /// <summary>
@@ -337,7 +339,7 @@ namespace ObviNo.Codes.Common
                         // Decoding uses the site ID as its key input, unlike encoding, which uses
                         // the request code. The search call counts RESULT 0 as success, while the
                         // update call counts "1" as success.
-                        result = LrPoint.DeStringNew(BelnoRix.ToObjectString(joutresult["ARGS"]), appid, EnumLrPointKey.ArchivesServer);
+                        result = LrPoint.DeString(BelnoRix.ToObjectString(joutresult["ARGS"]), appid, EnumLrPointKey.ArchivesServer);
                     }
                     else
                     {

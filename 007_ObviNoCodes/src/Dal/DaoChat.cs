@@ -7,6 +7,7 @@ namespace ObviNo.Codes.Dal
     using System.Reflection;
     using System.Runtime.CompilerServices;
 
+    using static DorreBex.Code.BelnoRix;
     public class DaoChat
     {
         /// <summary>

@@ -10,6 +10,7 @@ using System.Data;
 using ObviNo.Codes.Dal;
 using Newtonsoft.Json.Linq;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo
 {
     static class Program
@@ -37,7 +38,7 @@ namespace ObviNo
                 {
                     // The second argument is decoded with the shared key, then URL-decoded here
                     // and once more before parsing, so the launcher must encode the JSON to match.
-                    String para = HttpUtility.UrlDecode(LrPoint.DeString(args[1], "YOUR_PARAM_KEY", 1));
+                    String para = HttpUtility.UrlDecode(LrPoint.DeString(args[1], "YOUR_PARAM_KEY", EnumLrPointKey.OldSwtKey));
                     // A missing key such as "AuthInfo" throws while reading these fields and ends
                     // in the outer message box.
                     JObject json = JObject.Parse(HttpUtility.UrlDecode(para));

@@ -13,6 +13,8 @@ using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
+using static DorreBex.Code.BelnoRix;
+using BelnoRix = DorreBex.Code.BelnoRix;
 namespace ObviNo
 {
 	public partial class frmMain : HtmlUIForm
@@ -151,7 +153,7 @@ namespace ObviNo
 		{
 			if(m.Msg == 74)
 			{
-				COPYDATASTRUCT copyData = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+				ImportFromDLL.COPYDATASTRUCT copyData = (ImportFromDLL.COPYDATASTRUCT)m.GetLParam(typeof(ImportFromDLL.COPYDATASTRUCT));
 				try
 				{
 					// The payload is decoded, then URL-decoded, then parsed. Any failure at these

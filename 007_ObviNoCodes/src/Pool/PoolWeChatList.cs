@@ -3,6 +3,7 @@ using System.Threading;
 using ObviNo.Codes.Common;
 using Newtonsoft.Json.Linq;
 
+using static DorreBex.Code.BelnoRix;
 namespace ObviNo.Codes.Pool
 {
     /// <summary>

@@ -4,7 +4,8 @@ namespace DorreBex.Code
 {
     /// <summary>
     /// Opens a help page in the user's browser (CefAsyncHome, robot help). 007 and 015 have fuller versions that look
-    /// for particular Windows browsers first; they live in other programs, so 011 has this one member.
+    /// for particular Windows browsers first; 007 references this program (a reference back would be a cycle) and 015
+    /// has no project, so 011 has this one member.
     /// </summary>
     public static class NetUtil
     {
