@@ -2,7 +2,7 @@
 // endpoints and the security-protection server's blacklist, over the data folder: historyrecord_customers
 // ({siteid: {cid: {cname, adminnote}}}), historyrecord_scores ({siteid: {chatid: {score, remark}}}),
 // historyrecord_blacklist ({websiteid: [cid]}), historyrecord_leavemsgops ([{Type, id, ...}]),
-// historyrecord_pushes ([{websiteid, type, text}]), historyrecord_optlogs ([...]).
+// historyrecord_pushes ([{websiteid, type, text}]), historyrecord_optlogs ([...]), historyrecord_phones ({tel_id: number}), historyrecord_revisits ([...]).
 // The client reads its result from a header (Oper-Status, Result) or from a small JSON answer.
 // HistoryRecord's serverurl ends with "/" (the code adds "jsonp/...", "http/..."), so paths it joins with a
 // leading "/" arrive doubled: both forms are routed.
@@ -79,6 +79,34 @@ namespace StandIn
             ops.Add(new JObject { ["Type"] = r["Type"], ["id"] = r["id"], ["handle_type"] = r["handle_type"], ["source"] = r["source"] });
             Store.Write("historyrecord_leavemsgops", ops);
             return new JObject { ["Result"] = "true" }.ToString();
+        }
+
+        /// <summary>
+        /// A hidden phone number (GetHiddenTel, mod=customer): the number stored for tel_id in historyrecord_phones
+        /// ({tel_id: number}), "0" when there is none.
+        /// </summary>
+        [Route("/plugin.php"), Route("//plugin.php")]
+        static string HiddenTel(Request r)
+        {
+            if (r["mod"] != "customer" && !(r.Values.GetValues("mod") ?? new string[0]).Contains("customer")) return "0";
+            var phones = Load("historyrecord_phones");
+            return (string)phones[r["tel_id"] ?? ""] ?? "0";
+        }
+
+        /// <summary>
+        /// Revisit of one Baidu visitor (PeldetraManager.RequestRevisitResult, peldetraKFMsgDomain + "revisit"): the
+        /// request is stored in historyrecord_revisits; a visitor with a visitid is answered "J00" + the UrlEncoded
+        /// {"AdvertiserType":"baidu"}, one without "M" + a message.
+        /// </summary>
+        [Route("/revisit")]
+        static string Revisit(Request r)
+        {
+            var visitor = (r.Json as JObject)?["visitor"];
+            var list = List("historyrecord_revisits");
+            list.Add(r.Json ?? new JObject());
+            Store.Write("historyrecord_revisits", list);
+            if (string.IsNullOrEmpty((string)visitor?["visitid"])) return "M no visitid";
+            return "J00" + System.Web.HttpUtility.UrlEncode(new JObject { ["AdvertiserType"] = "baidu", ["websiteType"] = "" }.ToString(Newtonsoft.Json.Formatting.None));
         }
 
         /// <summary>Operation records pushed to the site's official account (export, delete).</summary>

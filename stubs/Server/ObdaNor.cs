@@ -75,6 +75,22 @@ namespace StandIn
                     Store.Write("bd_card", card);
                     return Ok().ToString();
                 }
+                case "getparanew":   // 012: a site's robot settings (the keys asked); a site the data folder does not hold is "no site"
+                case "saveparanew":  // 012: stores the settings JSON of a held site
+                {
+                    var robots = (JObject)Store.Read("syvono_robot", new JObject());
+                    var site = robots[(string)j["siteid"] ?? ""] as JObject;
+                    if (site == null) return new JObject { ["success"] = false, ["error"] = "no site" }.ToString();
+                    if (r["action"] == "saveparanew")
+                    {
+                        robots[(string)j["siteid"]] = JObject.Parse((string)j["settings"]);
+                        Store.Write("syvono_robot", robots);
+                        return Ok().ToString();
+                    }
+                    var o = Ok();
+                    foreach (var k in (JArray)j["keys"] ?? new JArray()) o[(string)k] = site[(string)k] ?? "";
+                    return o.ToString();
+                }
             }
             return new JObject { ["success"] = false, ["error"] = "unknown action" }.ToString();
         }

@@ -87,7 +87,8 @@ namespace StandIn
 
         static void Answer(HttpListenerContext context)
         {
-            var request = new Request { Path = context.Request.Url.AbsolutePath };
+            // a doubled slash (host + "/api/...") reaches the same page
+            var request = new Request { Path = System.Text.RegularExpressions.Regex.Replace(context.Request.Url.AbsolutePath, "/{2,}", "/") };
             var raw = new MemoryStream();
             context.Request.InputStream.CopyTo(raw);
             request.Body = Encoding.UTF8.GetString(raw.ToArray());

@@ -18,15 +18,46 @@ namespace StandIn
 
         static JObject Sites(string store) => (JObject)Store.Read(store, new JObject());
 
-        /// <summary>The day's summaries of a site ({siteid, date}); a date that is not yyyy-MM-dd is an error.</summary>
+        /// <summary>
+        /// The day's summaries of a site ({siteid, date}; a date that is not yyyy-MM-dd is an error), and the WeChat
+        /// accounts bound for notices (syvono_wxbinds {siteid: [{id, openid, nickname, loginname}]}, a binding made when
+        /// its QR code is scanned): createqrcode, getbindstate (state 1 once bound), getnickname, delwechat.
+        /// </summary>
         [Route("/Services/OpenApi.ashx")]
         static string OpenApi(Request r)
         {
-            if (r["action"] != "getdaysummary") return Fail("unknown action " + r["action"]);
+            if (r["action"] != "getdaysummary") return WeChat(r);
             if (!DateTime.TryParseExact(r["date"], "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
                 return Fail("date");
             var list = Sites("syvono_daysummary")[r["siteid"] ?? ""]?[r["date"]] as JArray ?? new JArray();
             return new JObject { ["success"] = true, ["error"] = "", ["list"] = list, ["count"] = list.Count }.ToString(Formatting.None);
+        }
+
+        static string WeChat(Request r)
+        {
+            var binds = Sites("syvono_wxbinds");
+            var site = binds[r["siteid"] ?? ""] as JArray ?? new JArray();
+            var all = binds.Properties().SelectMany(p => ((JArray)p.Value).Children<JObject>());
+            switch (r["action"])
+            {
+                case "createqrcode":
+                    if (string.IsNullOrEmpty(r["id"]) || string.IsNullOrEmpty(r["loginname"])) return Fail("id, loginname");
+                    return new JObject { ["success"] = true, ["error"] = "", ["data"] = "bind:" + r["siteid"] + ":" + r["loginname"] + ":" + r["id"] }.ToString(Formatting.None);
+                case "getbindstate":
+                    var bound = all.FirstOrDefault(b => (string)b["id"] == r["id"]);
+                    return new JObject { ["success"] = true, ["error"] = "", ["state"] = bound == null ? 0 : 1, ["msg"] = bound == null ? "waiting" : "bound",
+                        ["list"] = new JArray(all.Where(b => (string)b["id"] == r["id"])) }.ToString(Formatting.None);
+                case "getnickname":
+                    return new JObject { ["success"] = true, ["error"] = "", ["list"] = site }.ToString(Formatting.None);
+                case "delwechat":
+                    var gone = site.Children<JObject>().Where(b => (r["openid"] ?? "").Split(',').Contains((string)b["openid"])).ToList();
+                    if (gone.Count == 0) return Fail("no such openid");
+                    gone.ForEach(b => b.Remove());
+                    binds[r["siteid"]] = site;
+                    Store.Write("syvono_wxbinds", binds);
+                    return new JObject { ["success"] = true, ["error"] = "", ["list"] = site }.ToString(Formatting.None);
+            }
+            return Fail("unknown action " + r["action"]);
         }
 
         /// <summary>Keyword traffic of a site between starttime and endtime, one page (pageindex from 1, pagesize).</summary>
