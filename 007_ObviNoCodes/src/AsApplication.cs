@@ -13,7 +13,7 @@ namespace ObviNo.Codes
         /// Shared pool created once per process through the static initializer.
         /// </summary>
         public static PoolWeChatList WeChatList = new PoolWeChatList();
-        public static String WechatServerUrl = "http://wx.velrovel.com/index.php?s=/jqsvr/index";
+        public static String WechatServerUrl = System.Configuration.ConfigurationManager.AppSettings["WechatServerUrl"] ?? "http://wx.velrovel.com/index.php?s=/jqsvr/index";
         public static String WechatServerUrlMoni = "http://192.168.18.176/wx/index.php?s=/jqsvr/index";
 
         public static string CustomExpressionImagePath

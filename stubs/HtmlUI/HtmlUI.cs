@@ -171,15 +171,32 @@ namespace Net.HtmlUI
             var line = (string.IsNullOrEmpty(frame) ? "main" : frame) + "> " + text;
             var file = Environment.GetEnvironmentVariable("HTMLUI_LOG");
             if (!string.IsNullOrEmpty(file))
-                lock (fileLock) File.AppendAllText(file, line + Environment.NewLine);
+                lock (fileLock)
+                    // shared for reading: a test or a person may read the log while it grows
+                    using (var stream = new FileStream(file, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
+                    using (var writer = new StreamWriter(stream)) writer.WriteLine(line);
             OnUi(() => log.AppendText(line + Environment.NewLine));
         }
 
+        readonly List<Action> pendingUi = new List<Action>();
+
+        /// <summary>Runs a change of the form's controls on its own thread; before the form has a window, once it has one.</summary>
         void OnUi(Action action)
         {
-            if (IsDisposed) return;
-            if (!IsHandleCreated) { if (!InvokeRequired) action(); return; }
-            if (InvokeRequired) BeginInvoke(action); else action();
+            lock (pendingUi)
+                if (!IsHandleCreated) { pendingUi.Add(action); return; }
+            try { BeginInvoke(action); }
+            catch (InvalidOperationException) { }   // the form is gone
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            lock (pendingUi)
+            {
+                foreach (var action in pendingUi) action();
+                pendingUi.Clear();
+            }
         }
 
         static readonly Regex callPattern = new Regex(@"^\s*(?:([\w$]+)\.)?([\w$]+)\s*\((.*)\)\s*;?\s*$", RegexOptions.Singleline);
