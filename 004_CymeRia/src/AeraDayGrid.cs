@@ -17,7 +17,6 @@ using System.Data.Common;
 
 using Net.HtmlUI;
 
-using C1.C1Zip;
 
 using CymeRia;
 

@@ -1,7 +1,6 @@
 using Chromium;
 using CymeRia.Code;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using System;
 using System.Linq;
 using System.Web;

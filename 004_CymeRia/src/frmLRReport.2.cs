@@ -9,12 +9,9 @@ using System.Windows.Forms;
 
 using Net.HtmlUI;
 
-using CymeRia.CefSharp;
-using CymeRia.UserControl;
 using CymeRia.Code;
 using CymeRia.Code.ReportData;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.Sql;
 
 namespace CymeRia
 {

@@ -12,12 +12,9 @@ using Chromium.Event;
 using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CymeRia.Code.LrDataAccess;
 using CymeRia.Code.ReportData;
 using Chromium.Remote.Event;
 using Chromium;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using CymeRia.Properties;
 
 namespace CymeRia

@@ -159,12 +159,12 @@ namespace CymeRia
 			// The title cell text is the raw time string followed by the sheet name.
 			titleRow.CreateCell(0).SetCellValue(strTime + text);
 			ICellStyle titleStyle = workbook.CreateCellStyle();
-			titleStyle.Alignment = HorizontalAlignment.Center;
+			titleStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 			titleStyle.VerticalAlignment = VerticalAlignment.Center;
-			titleStyle.BorderBottom = BorderStyle.Thin;
-			titleStyle.BorderLeft = BorderStyle.Thin;
-			titleStyle.BorderRight = BorderStyle.Thin;
-			titleStyle.BorderTop = BorderStyle.Thin;
+			titleStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
+			titleStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.Thin;
+			titleStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.Thin;
+			titleStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
 			IFont titleFont = workbook.CreateFont();
 			titleFont.FontHeightInPoints = 16;
 			titleFont.Boldweight = 700;
@@ -177,11 +177,11 @@ namespace CymeRia
 			sheet.AddMergedRegion(titleRegion);
 			IRow headerRow = createdSheet.CreateRow(1);
 			ICellStyle headerStyle = workbook.CreateCellStyle();
-			headerStyle.Alignment = HorizontalAlignment.Center;
-			headerStyle.BorderBottom = BorderStyle.Thin;
-			headerStyle.BorderLeft = BorderStyle.Thin;
-			headerStyle.BorderRight = BorderStyle.Thin;
-			headerStyle.BorderTop = BorderStyle.Thin;
+			headerStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
+			headerStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
+			headerStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.Thin;
+			headerStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.Thin;
+			headerStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
 			IFont font = workbook.CreateFont();
 			font.FontHeightInPoints = 10;
 			font.Boldweight = 700;
@@ -196,10 +196,10 @@ namespace CymeRia
 				sheet.SetColumnWidth(l, (array2[l] + 1) * 256);
 			}
 			ICellStyle bodyStyle = workbook.CreateCellStyle();
-			bodyStyle.BorderBottom = BorderStyle.Thin;
-			bodyStyle.BorderLeft = BorderStyle.Thin;
-			bodyStyle.BorderRight = BorderStyle.Thin;
-			bodyStyle.BorderTop = BorderStyle.Thin;
+			bodyStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
+			bodyStyle.BorderLeft = NPOI.SS.UserModel.BorderStyle.Thin;
+			bodyStyle.BorderRight = NPOI.SS.UserModel.BorderStyle.Thin;
+			bodyStyle.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
 			IFont font2 = workbook.CreateFont();
 			font2.FontHeightInPoints = 10;
 			font2.FontName = "宋体";

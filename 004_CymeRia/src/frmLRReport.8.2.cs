@@ -188,7 +188,7 @@ namespace CymeRia
             }
             catch (Exception e)
             {
-                MyDeBug.debug(e);
+                MyDeBug.debug(e.ToString());
             }
 
         }

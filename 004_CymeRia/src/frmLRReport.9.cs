@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Net.HtmlUI;
-using Chromium.WebBrowser;
 using Chromium.Event;
 using Chromium.Remote.Event;
 using Chromium.Remote;

@@ -1,5 +1,4 @@
 using Chromium.Event;
-using Chromium.WebBrowser;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,12 +6,10 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using CymeRia.Code;
-using CymeRia.Code.Db;
 using CymeRia.Code.ReportModel;
 using Net.HtmlUI;
 using Chromium;
 using Chromium.Remote;
-using Chromium.WebBrowser.Event;
 using Chromium.Remote.Event;
 
 namespace CymeRia

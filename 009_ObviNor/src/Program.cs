@@ -120,7 +120,7 @@ namespace ObviNor
 					string DbPath = @"\..\LRDatabase\LRLunch.db";
 
 					//判断文件是否存在
-					if (PublicClass.CheckDbFile(SystemPara.Siteid, SystemPara.Siteid, DbPath, "Error"))
+					if (PublicClass.CheckDbFile(SystemPara.Siteid, DbPath, "", "Error"))
 					{
 					}
 
@@ -132,7 +132,7 @@ namespace ObviNor
 					//判断表是否存在
 					try
 					{
-						string lruchdbPath = "create table TordeLioLunchDbPath(id AUTOINCREMENT PRIMARY KEY,Siteid varchar(50),SN varchar(50),ProcessId varchar(50),PId varchar(50),PName varchar(50),DbPath varchar(250),TaskCode binary(32),Task varchar(250));";
+						string lruchdbPath = "create table TordeLioLunchDbPath(id INTEGER PRIMARY KEY AUTOINCREMENT,Siteid varchar(50),SN varchar(50),ProcessId varchar(50),PId varchar(50),PName varchar(50),DbPath varchar(250),TaskCode binary(32),Task varchar(250));";
 						string TordeLioDataPath = PublicClass.GetTordeLioDataPath("Node");
 						if (!PublicClass.CheckExistsTable(TordeLioDataPath, "TordeLioLunchDbPath"))
 						{

@@ -23,7 +23,7 @@ namespace ObviNor
     /// <summary>
     /// html主页面
     /// </summary>
-    public class frmMain : HtmlUIForm
+    public partial class frmMain : HtmlUIForm
     {
         /// <summary>
         /// 打开文件夹初始选中的路径
@@ -414,7 +414,6 @@ namespace ObviNor
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 18F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1068, 668);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
             this.MinimumSize = new System.Drawing.Size(1057, 639);
             this.Name = "frmMain";

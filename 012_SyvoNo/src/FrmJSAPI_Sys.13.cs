@@ -281,14 +281,14 @@ namespace SyvoNo
 
 			internal bool IsMatch(FrmJSAPI_Sys.QuickReply p)
 			{
-				// Importer must be set before matching. Type uses ordinal string equality, so case
+				// Importer must be set before matching. The title uses ordinal string equality, so case
 				// differences do not match.
-				return p.Type == this.strTypeName && p.Id == this.Importer.bigid;
+				return p.title == this.strTypeName && p.parentid == this.Importer.bigid;
 			}
 
 			internal bool IsMatchRecheck(FrmJSAPI_Sys.QuickReply p)
 			{
-				return p.Type == this.strTypeName && p.Id == this.Importer.bigid;
+				return p.title == this.strTypeName && p.parentid == this.Importer.bigid;
 			}
 
 			public string strTypeName;

@@ -102,7 +102,7 @@ namespace SyvoNo
             // the index is valid even for an empty name.
             string[] arrNames = strTypeName.Split(new char[] { '/' });
 
-            return p.title == arrNames[arrNames.Length - 1] && parryid.ContainsKey(p.parentid.ToString());
+            return p.title == arrNames[arrNames.Length - 1] && ((Newtonsoft.Json.Linq.JObject)parryid).ContainsKey(p.parentid.ToString());
         }
 
         private bool IsChildOf(Newtonsoft.Json.Linq.JToken x, Newtonsoft.Json.Linq.JArray tmpQuickLists, int i)

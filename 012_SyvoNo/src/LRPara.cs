@@ -4,8 +4,7 @@ namespace SyvoNo
     class LRPara
     {
         /// <summary>
-        /// Most settings are typed object and are used as strings, for example in URL
-        /// concatenation.
+        /// Most settings are strings, used for example in URL concatenation.
         /// </summary>
         public static string SITEID = "";
         public static string USERID = "";

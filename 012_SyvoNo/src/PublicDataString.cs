@@ -18,9 +18,6 @@ namespace SyvoNo
         /// 该类有错误或者提示信息
         /// </summary>
         public static string String169;
-        /// <summary>
-        /// Fields are typed Object, so readers must cast them to string.
-        /// </summary>
         public static string String2;
 
         public static Dictionary<string, string> PermissionGroup;

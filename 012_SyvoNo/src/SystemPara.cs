@@ -35,7 +35,6 @@ namespace SyvoNo {
         }
 
         private static void InitializeStaticFields() {
-            // Held as object, so code reading it as a string has to cast or call ToString().
             // The service addresses below can be pointed elsewhere by appSettings keys of the same name (App.config).
             ProcessName = "EllaTec";
             // The timeout is a bare number with no unit shown; the code only defines it as 120.

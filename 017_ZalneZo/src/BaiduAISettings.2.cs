@@ -51,7 +51,7 @@ namespace ZalneZo
                 httpHandler.AddHeader("DataUisObject", HttpUtility.UrlEncode(param.ToString()));
                 httpHandler.AddHeader("requestSystem", SystemPara.LoginInfo.User.RequestSystem);
                 httpHandler.AddHeader("RequestId", SystemPara.ClientInfo.Session.RequestId.ToString());
-                string addrUrl = string.Format("{0}/api/Remote/InsertRobotLog", SystemPara.LandingZoos_URL);
+                string addrUrl = string.Format("{0}/api/Remote/InsertRobotLog", SystemPara.LandingBriretro_URL);
                 result = httpHandler.Post(addrUrl);
                 // An empty reply is logged with the "empty" marker and is never parsed, so the
                 // JSON cast below only sees non-empty text.
@@ -150,7 +150,7 @@ namespace ZalneZo
                 string content = JsonConvert.SerializeObject(jobject, Formatting.None, new JsonConverter[0]);
                 // The 30 passed here is the timeout handed to HttpUtil.SendHttpPost. The
                 // landing-page request has no timeout of its own.
-                string content2 = HttpUtil.SendHttpPost(SystemPara.LandingZoos_URL + "/api/life/getwxrobotpackagetypedata", content, 30000);
+                string content2 = HttpUtil.SendHttpPost(SystemPara.LandingBriretro_URL + "/api/life/getwxrobotpackagetypedata", content, 30000);
                 if (content2.Length == 0)
                 {
                     InsertReportLogAsynTask(string.Concat(new string[]

@@ -36,7 +36,7 @@ namespace ZalneZo
                 httpHandler.KeepAlive = true;
                 // The reply is read as a person lookup: empty body means the number is not
                 // registered, otherwise a JSON object with "result" and "status" is expected.
-                var strHtml = httpHandler.Request("http://robot-server.example" + SystemPara.TtToZoos_URL);
+                var strHtml = httpHandler.Request("http://robot-server.example" + SystemPara.TtToBriretro_URL);
                 //写入log信息
                 string strLog = @"\tackphoto-" + SystemPara.User.UserName + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
                 if (strHtml.Length == 0)

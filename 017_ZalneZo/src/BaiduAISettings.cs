@@ -85,7 +85,7 @@ namespace ZalneZo
                 // RequestType is sent as its integer value. Convert.ToInt32 turns the setting into
                 // a number string such as "2".
                 httpHandler.Set("REQUEST_TYPE", Convert.ToInt32(SystemPara.Setting.RequestType).ToString());
-                postURL = string.Concat("https://robot-api.example/", SystemPara.BdToZoos_URL);
+                postURL = string.Concat("https://robot-api.example/", SystemPara.BdToBriretro_URL);
                 strBaseXML = httpHandler.getPage(postURL);
                 // An empty response skips parsing entirely and is logged as "返回数据为空".
                 bFlag = strBaseXML.Length == 0;
@@ -158,7 +158,7 @@ namespace ZalneZo
         }
 
         /// <summary>
-        /// Same flow as AsynSetBaiduRobotPackageTypeData, except it posts to SystemPara.Zoos_360URL
+        /// Same flow as AsynSetBaiduRobotPackageTypeData, except it posts to SystemPara.Briretro_360URL
         /// and uses its own log tag. If you change one of these handlers, change the other to
         /// match.
         /// </summary>
@@ -176,9 +176,9 @@ namespace ZalneZo
                 httpHandler.Set("@POSTDATA", HttpUtility.UrlEncode(param.ToString()));
                 httpHandler.Set("@AT", frmMain.Instance.LoginInfo.AT);
                 httpHandler.Set("REQUEST_TYPE", Convert.ToInt32(SystemPara.Setting.RequestType).ToString());
-                // The endpoint path is appended directly to the base URL. SystemPara.Zoos_360URL
+                // The endpoint path is appended directly to the base URL. SystemPara.Briretro_360URL
                 // must therefore not start with '/', or the URL ends up with a double slash.
-                postURL = string.Concat("https://robot-api.example/", SystemPara.Zoos_360URL);
+                postURL = string.Concat("https://robot-api.example/", SystemPara.Briretro_360URL);
                 strBaseXML = httpHandler.getPage(postURL);
                 bFlag = strBaseXML.Length == 0;
 

@@ -37,7 +37,7 @@ namespace ZalneZo
             JObject param_JObj = JObject.Parse(param.ToString());
             likeStr = param_JObj["likeStr"].ToString();
 
-            sendParent.Add("ID", WebUtils._authStr);
+            sendParent.Add("ID", PublicData.Instance.InitData.Siteid);
             sendParent.Add("likeStr", likeStr);
             string body = JsonConvert.SerializeObject(sendParent, Newtonsoft.Json.Formatting.None);
 
@@ -95,7 +95,7 @@ namespace ZalneZo
 
             // The result is always sent to the page, including on failure. Script code waiting on
             // this callback therefore always gets an answer when the request itself fails.
-            this.pForm.ExecuteScriptAsync("bindcenter_html_data", rtn.ToString());
+            ((Net.HtmlUI.HtmlUIForm)this.pForm).ExecuteJavascript("bindcenter_html_data(" + rtn.ToString() + ")");
             return;
         }
 
@@ -123,7 +123,7 @@ namespace ZalneZo
             String idx = param_JObj["idx"].ToString();
             String name = param_JObj["name"].ToString();
 
-            sendParent.Add("ID", WebUtils._authStr);
+            sendParent.Add("ID", PublicData.Instance.InitData.Siteid);
             sendParent.Add("likeStr", likeStr);
             sendParent.Add("speechCategoriesID", speechCategoriesID);
             sendParent.Add("type", type);
@@ -174,7 +174,7 @@ namespace ZalneZo
             rtn.Add("errmsg", errStr);
             rtn.Add("floor", floor);
 
-            this.pForm.ExecuteScriptAsync("callback_of_SaveSpeechCategories", rtn.ToString());
+            ((Net.HtmlUI.HtmlUIForm)this.pForm).ExecuteJavascript("callback_of_SaveSpeechCategories(" + rtn.ToString() + ")");
             return;
         }
 
@@ -196,7 +196,7 @@ namespace ZalneZo
             String likeStr = param_JObj["likeStr"].ToString();
             String speechCategoriesID = param_JObj["speechCategoriesID"].ToString();
 
-            sendParent.Add("ID", WebUtils._authStr);
+            sendParent.Add("ID", PublicData.Instance.InitData.Siteid);
             sendParent.Add("likeStr", likeStr);
             sendParent.Add("speechCategoriesID", speechCategoriesID);
 
@@ -243,9 +243,9 @@ namespace ZalneZo
 
             // The log entry is written whether the delete succeeded or failed, because it runs
             // after the result has been worked out and does not check rst.
-            OperControl.WTInsertLog(OperationType.SHANCHU, OperationContent.FENZHIHUASHU, "");
+            OperationLog.AddOperationLog(OperationType.SHANCHU, OperationContent.FENZHIHUASHU, "");
 
-            this.pForm.ExecuteScriptAsync("callback_of_DeleteSpeechCategories", rtn.ToString());
+            ((Net.HtmlUI.HtmlUIForm)this.pForm).ExecuteJavascript("callback_of_DeleteSpeechCategories(" + rtn.ToString() + ")");
             return;
         }
 

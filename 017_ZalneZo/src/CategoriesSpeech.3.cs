@@ -34,7 +34,7 @@ namespace ZalneZo
                 // leaves success false with an empty msg.
                 JObject callData = JObject.Parse(param.ToString());
                 string iId = callData["callId"].ToString();//通话记录ID
-                data.Add("userId", SystemPara.LoginUser.UserId.ToString());
+                data.Add("userId", PublicData.Instance.InitData.Userid);
                 data.Add("callId", iId);
 
                 string postData = data.ToString(Formatting.None);//请求参数
@@ -44,7 +44,7 @@ namespace ZalneZo
                 // text would not yield the JObject the cast below expects.
                 if (json.Length == 0)
                 {
-                    Log("请求返回数据为空");
+                    MyDebug.debug("请求返回数据为空");
                     msg = "服务器未返回数据";
                 }
                 else
@@ -65,7 +65,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        Log("请求发生异常:" + jsonResult["msg"].ToString());
+                        MyDebug.debug("请求发生异常:" + jsonResult["msg"].ToString());
                         // The exact server text "无数据" means no data, not an error, and the page is
                         // shown a different message for it than for other failures.
                         if (jsonResult["msg"].ToString() == "无数据")
@@ -82,7 +82,7 @@ namespace ZalneZo
             catch (Exception e)
             {
                 success = false;
-                Log("执行发生异常:" + e.ToString());
+                MyDebug.debug("执行发生异常:" + e.ToString());
             }
 
             // Keep these three keys in step with CallHandle.callback_search_categoriesSpeech,
@@ -92,13 +92,13 @@ namespace ZalneZo
             result.Add("data", jsonArr);//返回通话记录数据
 
             // The operation log is written whether or not the query succeeded.
-            OperationLogHelper.AddLog(OperationType.TIANJIE, OperationContent.FENZHIHUASHU, "");
+            OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.FENZHIHUASHU, "");
 
             // Results reach the page only when the owner form is frmMainPage; otherwise the result
             // is dropped.
-            if (this.pForm is frmMainPage)
+            if (this.pForm is frmMain)
             {
-                ((frmMainPage)pForm).SetAndExecJsFormMainPage("CallHandle.callback_search_categoriesSpeech(" + JsonConvert.ToString(result.ToString(), '\'') + ")");
+                ((frmMain)pForm).ExecuteJavascript("CallHandle.callback_search_categoriesSpeech(" + JsonConvert.ToString(result.ToString(), '\'') + ")");
             }
         }
 
@@ -133,7 +133,7 @@ namespace ZalneZo
 
             // Built outside the try, so a failure reading the login user is not caught here and no
             // callback is sent.
-            data.Add("userId", SystemPara.LoginUser.UserId.ToString());
+            data.Add("userId", PublicData.Instance.InitData.Userid);
 
             string postData = data.ToString(Formatting.None);//请求参数
 
@@ -143,7 +143,7 @@ namespace ZalneZo
 
                 if (json.Length == 0)
                 {
-                    Log("请求返回数据为空");
+                    MyDebug.debug("请求返回数据为空");
                     msg = "服务器未返回数据";
                 }
                 else
@@ -161,7 +161,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        Log("请求发生异常:" + jsonResult["msg"].ToString());
+                        MyDebug.debug("请求发生异常:" + jsonResult["msg"].ToString());
                         if (jsonResult["msg"].ToString() == "无数据")
                         {
                             msg = "暂无数据";
@@ -176,7 +176,7 @@ namespace ZalneZo
             catch (Exception e)
             {
                 success = false;
-                Log("执行发生异常:" + e.ToString());
+                MyDebug.debug("执行发生异常:" + e.ToString());
             }
 
             result.Add("success", success);//返回请求是否成功
@@ -184,9 +184,9 @@ namespace ZalneZo
             result.Add("data", jsonArr);//返回话术数据
 
             // Same reply shape as the other queries, delivered to CallHandle.callback_corpusList.
-            if (this.pForm is frmMainPage)
+            if (this.pForm is frmMain)
             {
-                ((frmMainPage)pForm).SetAndExecJsFormMainPage("CallHandle.callback_corpusList(" + JsonConvert.ToString(result.ToString(), '\'') + ")");
+                ((frmMain)pForm).ExecuteJavascript("CallHandle.callback_corpusList(" + JsonConvert.ToString(result.ToString(), '\'') + ")");
             }
         }
 
@@ -218,7 +218,7 @@ namespace ZalneZo
 
             // As in the corpus list, this sits outside the try, so a failure here sends no
             // callback.
-            data.Add("userId", SystemPara.LoginUser.UserId.ToString());
+            data.Add("userId", PublicData.Instance.InitData.Userid);
 
             string postData = data.ToString(Formatting.None);//请求参数
 
@@ -228,7 +228,7 @@ namespace ZalneZo
 
                 if (json.Length == 0)
                 {
-                    Log("请求返回数据为空");
+                    MyDebug.debug("请求返回数据为空");
                     msg = "服务器未返回数据";
                 }
                 else
@@ -246,7 +246,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        Log("请求发生异常:" + jsonResult["msg"].ToString());
+                        MyDebug.debug("请求发生异常:" + jsonResult["msg"].ToString());
                         if (jsonResult["msg"].ToString() == "无数据")
                         {
                             msg = "暂无数据";
@@ -261,7 +261,7 @@ namespace ZalneZo
             catch (Exception e)
             {
                 success = false;
-                Log("执行发生异常:" + e.ToString());
+                MyDebug.debug("执行发生异常:" + e.ToString());
             }
 
             result.Add("success", success);//返回请求是否成功
@@ -270,9 +270,9 @@ namespace ZalneZo
 
             // The result text is quoted with single quotes by JsonConvert.ToString so it can be
             // embedded as a JavaScript string literal.
-            if (this.pForm is frmMainPage)
+            if (this.pForm is frmMain)
             {
-                ((frmMainPage)pForm).SetAndExecJsFormMainPage("CallHandle.callback_getAllPhoneList(" + JsonConvert.ToString(result.ToString(), '\'') + ")");
+                ((frmMain)pForm).ExecuteJavascript("CallHandle.callback_getAllPhoneList(" + JsonConvert.ToString(result.ToString(), '\'') + ")");
             }
         }
 

@@ -35,7 +35,7 @@ namespace ZalneZo
 
                 pObject = new
                 {
-                    tel = SystemPara.UserTel,
+                    tel = PublicData.Instance.InitData.Userid,
                 };
 
                 pOutputParameterUrl = Newtonsoft.Json.JsonConvert.SerializeObject(pObject);
@@ -51,7 +51,7 @@ namespace ZalneZo
                 // message instead of a body.
                 if (pOutputParameterResult.Length == 0)
                 {
-                    LogOper.WriteWTBotLog("接口返回结果为空！");
+                    MyDebug.debug("接口返回结果为空！");
 
                     pMessage = "接口无返回结果";
                 }
@@ -72,10 +72,10 @@ namespace ZalneZo
                     }
                     else
                     {
-                        LogOper.WriteWTBotLog("接口返回错误：" + pInputParameterResult["message"].ToString());
+                        MyDebug.debug("接口返回错误：" + pInputParameterResult["message"].ToString());
 
                         // 重新登录系统
-                        if (JsonUtil.IndexOfTextBoolean(pInputParameterResult["message"].ToString(), "830"))
+                        if (pInputParameterResult["message"].ToString().Contains("830"))
                         {
                             // A reply whose message contains "830" is shown as a request to sign
                             // in again through the system-update button; any other failure gets a
@@ -94,18 +94,18 @@ namespace ZalneZo
                 // Exceptions are only logged; pMessage stays empty here, so the page sees flag
                 // false with no message text.
                 pbFlag = false;
-                LogOper.WriteWTBotLog("(LAX_GLW_10_APP_CategoriesSpeech（获取已获取电话）)接口调用失败" + pException.ToString());
+                MyDebug.debug("(LAX_GLW_10_APP_CategoriesSpeech（获取已获取电话）)接口调用失败" + pException.ToString());
             }
 
             // The reply to the page always has the same three keys, flag, message and body,
             // whatever the outcome above.
-            pJSObjectResult.Add(new JProperty("flag", JsonUtil.BoolToStr(pbFlag)));
+            pJSObjectResult.Add(new JProperty("flag", pbFlag.ToString().ToLower()));
 
-            pJSObjectResult.Add(new JProperty("message", JsonUtil.StrToObj(pMessage)));
+            pJSObjectResult.Add(new JProperty("message", pMessage));
 
             pJSObjectResult.Add(new JProperty("body", pJJArrayResult));
 
-            ((DataReplacementUpdate)((CategoriesPage)pForm).TopLevelControl).wb_browser.Invoke("AfterPhoneObtainedCorpusList", pJSObjectResult.ToString());
+            ((Net.HtmlUI.HtmlUIForm)pForm).ExecuteJavascript("AfterPhoneObtainedCorpusList(" + pJSObjectResult.ToString() + ")");
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace ZalneZo
                 // called back.
                 pObject = new
                 {
-                    tel = SystemPara.UserTel,
+                    tel = PublicData.Instance.InitData.Userid,
                     section = json_PhoneCorpus["section"].ToString(),
                     industry = json_PhoneCorpus["industry"].ToString(),
                     mobiles = json_PhoneCorpus["mobiles"].ToString(),
@@ -188,7 +188,7 @@ namespace ZalneZo
 
                 if (pOutputParameterResult.Length == 0)
                 {
-                    LogOper.WriteWTBotLog("接口返回结果为空！");
+                    MyDebug.debug("接口返回结果为空！");
 
                     pMessage = "接口无返回结果";
                 }
@@ -206,10 +206,10 @@ namespace ZalneZo
                     }
                     else
                     {
-                        LogOper.WriteWTBotLog("接口返回错误：" + pInputParameterResult["message"].ToString());
+                        MyDebug.debug("接口返回错误：" + pInputParameterResult["message"].ToString());
 
                         // 重新登录系统
-                        if (JsonUtil.IndexOfTextBoolean(pInputParameterResult["message"].ToString(), "830"))
+                        if (pInputParameterResult["message"].ToString().Contains("830"))
                         {
                             // "830" in the service message means the session must be renewed; the
                             // text shown tells the user to sign in again.
@@ -227,21 +227,21 @@ namespace ZalneZo
             {
                 // Only logged; the message stays empty, so the page gets flag false with no text.
                 pbFlag = false;
-                LogOper.WriteWTBotLog("(LAX_GLW_10_APP_CategoriesSpeech（电话话术库）)写日志失败" + ex.ToString());
+                MyDebug.debug("(LAX_GLW_10_APP_CategoriesSpeech（电话话术库）)写日志失败" + ex.ToString());
             }
 
             // Reply keys match the other callbacks so the page can handle every result the same
             // way.
-            pJSObjectResult.Add(new JProperty("flag", JsonUtil.BoolToStr(pbFlag)));
+            pJSObjectResult.Add(new JProperty("flag", pbFlag.ToString().ToLower()));
 
-            pJSObjectResult.Add(new JProperty("message", JsonUtil.StrToObj(pMessage)));
+            pJSObjectResult.Add(new JProperty("message", pMessage));
 
             pJSObjectResult.Add(new JProperty("body", pJJArrayResult));
 
             //操作日志(添加话术库内容)
-            LogOper.WriteAppLog(OperationType.TIANJIE, OperationContent.HUASHUKU, pContent);
+            OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.HUASHUKU, pContent);
 
-            ((DataReplacementUpdate)((CategoriesPage)pForm).TopLevelControl).wb_browser.Invoke("AfterAddPhoneCorpus", pJSObjectResult.ToString());
+            ((Net.HtmlUI.HtmlUIForm)pForm).ExecuteJavascript("AfterAddPhoneCorpus(" + pJSObjectResult.ToString() + ")");
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace ZalneZo
                 // page gets no callback.
                 pObject = new
                 {
-                    tel = SystemPara.UserTel,//账号
+                    tel = PublicData.Instance.InitData.Userid,//账号
                     section = json_PhoneCorpus["section"].ToString(),
                     industry = json_PhoneCorpus["industry"].ToString(),
                     mobiles = json_PhoneCorpus["mobiles"].ToString(),
@@ -314,7 +314,7 @@ namespace ZalneZo
 
                 if (pOutputParameterResult.Length == 0)
                 {
-                    LogOper.WriteWTBotLog("接口返回结果为空！");
+                    MyDebug.debug("接口返回结果为空！");
 
                     pMessage = "接口无返回结果";
                 }
@@ -333,10 +333,10 @@ namespace ZalneZo
                     }
                     else
                     {
-                        LogOper.WriteWTBotLog("接口返回错误：" + pInputParameterResult["message"].ToString());
+                        MyDebug.debug("接口返回错误：" + pInputParameterResult["message"].ToString());
 
                         // 重新登录系统
-                        if (JsonUtil.IndexOfTextBoolean(pInputParameterResult["message"].ToString(), "830"))
+                        if (pInputParameterResult["message"].ToString().Contains("830"))
                         {
                             // "830" in the message asks the user to sign in again; other failures
                             // get a generic text.
@@ -353,20 +353,20 @@ namespace ZalneZo
             {
                 // Only logged; the message stays empty for the page.
                 pbFlag = false;
-                LogOper.WriteWTBotLog("(LAX_GLW_10_APP_CategoriesSpeech（已获取电话）)写日志失败" + ex.ToString());
+                MyDebug.debug("(LAX_GLW_10_APP_CategoriesSpeech（已获取电话）)写日志失败" + ex.ToString());
             }
 
             // Same three-key reply as the other callbacks.
-            pJSObjectResult.Add(new JProperty("flag", JsonUtil.BoolToStr(pbFlag)));
+            pJSObjectResult.Add(new JProperty("flag", pbFlag.ToString().ToLower()));
 
-            pJSObjectResult.Add(new JProperty("message", JsonUtil.StrToObj(pMessage)));
+            pJSObjectResult.Add(new JProperty("message", pMessage));
 
             pJSObjectResult.Add(new JProperty("body", pJJArrayResult));
 
             //操作日志(添加话术库内容)
-            LogOper.WriteAppLog(OperationType.TIANJIE, OperationContent.HUASHUKU, "");
+            OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.HUASHUKU, "");
 
-            ((DataReplacementUpdate)((CategoriesPage)pForm).TopLevelControl).wb_browser.Invoke("AfterAddObtainedPhoneCorpus", pJSObjectResult.ToString());
+            ((Net.HtmlUI.HtmlUIForm)pForm).ExecuteJavascript("AfterAddObtainedPhoneCorpus(" + pJSObjectResult.ToString() + ")");
         }
     }
 }

@@ -54,7 +54,7 @@ namespace ZalneZo
             JObject postJo = new JObject();
             // The page never supplies the token; it is added from the current session before
             // posting.
-            postJo.Add("UserToken", DaoBase.UserToken);
+            postJo.Add("UserToken", PublicData.Instance.sn);
             postJo.Add("Type", jo["Type"].ToString());
             postJo.Add("tab", jo["tab"].ToString());
             postJo.Add("reqs", jo["reqs"].ToString());
@@ -74,7 +74,7 @@ namespace ZalneZo
                     // and only then is "Rows" read.
                     if (!string.IsNullOrEmpty(resultJo["msg"].ToString()))
                     {
-                        Log4NetHelper.Error("服务器返回错误：" + resultJo["Data"].ToString());
+                        MyDebug.debug("服务器返回错误：" + resultJo["Data"].ToString());
                         // An error whose Data mentions "domain" is reported to the page as a
                         // login-state problem rather than a generic failure.
                         if (resultJo["Data"].ToString().Contains("domain"))
@@ -94,7 +94,7 @@ namespace ZalneZo
                 }
                 else
                 {
-                    Log4NetHelper.Error("服务器返回为空");
+                    MyDebug.debug("服务器返回为空");
                     reqs = "服务器无响应";
                 }
 
@@ -104,7 +104,7 @@ namespace ZalneZo
                 // When an exception is caught, Data stays empty, so the page gets msg false with
                 // no reason text and an empty Rows array.
                 bResult = false;
-                Log4NetHelper.Error("修改电话库异常：" + ex.ToString());
+                MyDebug.debug("修改电话库异常：" + ex.ToString());
             }
             // The callback always carries msg (bool), Data (reason text, empty on success) and
             // Rows (server rows, empty on failure).
@@ -113,8 +113,8 @@ namespace ZalneZo
             Jojson.Add("Rows", RowsObject);
             // The change is recorded whether the update succeeded or failed, and before the page
             // is called back.
-            OperationRecordBLL.InsterRecord(OperationType.XIUGAI, OperationContent.HUASHUKU, "");
-            ((FileForm)pForm).doJSCallBackMethod("UpdatePhoneCorpus", Jojson.ToString());
+            OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.HUASHUKU, "");
+            ((Net.HtmlUI.HtmlUIForm)pForm).ExecuteJavascript("UpdatePhoneCorpus(" + Jojson.ToString() + ")");
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace ZalneZo
             bool bResult = false;
             JObject jo = JsonConvert.DeserializeObject(param.ToString()) as JObject;
             JObject postJo = new JObject();
-            postJo.Add("UserToken", DaoBase.UserToken);
+            postJo.Add("UserToken", PublicData.Instance.sn);
             postJo.Add("Type", jo["Type"].ToString());
             postJo.Add("tab", jo["tab"].ToString());
             postJo.Add("reqs", jo["reqs"].ToString());
@@ -168,7 +168,7 @@ namespace ZalneZo
                     resultJo = JsonConvert.DeserializeObject(strResult) as JObject;
                     if (!string.IsNullOrEmpty(resultJo["msg"].ToString()))
                     {
-                        Log4NetHelper.Error("服务器返回错误：" + resultJo["Data"].ToString());
+                        MyDebug.debug("服务器返回错误：" + resultJo["Data"].ToString());
                         if (resultJo["Data"].ToString().Contains("domain"))
                         {
                             mm = "登录状态异常";
@@ -186,7 +186,7 @@ namespace ZalneZo
                 }
                 else
                 {
-                    Log4NetHelper.Error("服务器返回为空");
+                    MyDebug.debug("服务器返回为空");
                     mm = "服务器无响应";
                 }
 
@@ -194,15 +194,15 @@ namespace ZalneZo
             catch (Exception ex)
             {
                 bResult = false;
-                Log4NetHelper.Error("修改电话意向库异常：" + ex.ToString());
+                MyDebug.debug("修改电话意向库异常：" + ex.ToString());
             }
 
             jsonObj.Add("msg", bResult);
             jsonObj.Add("Data", mm);
             jsonObj.Add("Rows", RowsObject);
             // Recorded under the same operation type and content as the phone list update.
-            OperationRecordBLL.InsterRecord(OperationType.XIUGAI, OperationContent.HUASHUKU, "");
-            ((FileForm)pForm).doJSCallBackMethod("UpdatePhoneObtained", jsonObj.ToString());
+            OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.HUASHUKU, "");
+            ((Net.HtmlUI.HtmlUIForm)pForm).ExecuteJavascript("UpdatePhoneObtained(" + jsonObj.ToString() + ")");
         }
 
 

@@ -18,22 +18,22 @@ namespace ZalneZo
         {
             // Each name becomes a function the page can call asynchronously; the names must match
             // what the page script uses.
-            this.RegisterAsyncJSFunction("GetCategoriesSpeech", new CfrV8HandlerExecuteEventHandler(this.GetCategoriesSpeech));
-            this.RegisterAsyncJSFunction("AddCategoriesSpeech", new CfrV8HandlerExecuteEventHandler(this.AddCategoriesSpeech));
-            this.RegisterAsyncJSFunction("DeleteCategoriesSpeech", new CfrV8HandlerExecuteEventHandler(this.DeleteCategoriesSpeech));
-            this.RegisterAsyncJSFunction("EditCategoriesGeneralSpeech", new CfrV8HandlerExecuteEventHandler(this.EditCategoriesGeneralSpeech));
-            this.RegisterAsyncJSFunction("EditCategoriesGeneralSpeechNew", new CfrV8HandlerExecuteEventHandler(this.EditCategoriesGeneralSpeechNew));
-            this.RegisterAsyncJSFunction("SearchCategoriesSpeech", new CfrV8HandlerExecuteEventHandler(this.SearchCategoriesSpeech));
-            this.RegisterAsyncJSFunction("SendRobotMsgMarkdown", new CfrV8HandlerExecuteEventHandler(this.SendRobotMsgMarkdown));
-            this.RegisterAsyncJSFunction("GetAllPhoneList", new CfrV8HandlerExecuteEventHandler(this.GetAllPhoneList));
-            this.RegisterAsyncJSFunction("AddPhoneCorpus", new CfrV8HandlerExecuteEventHandler(this.AddPhoneCorpus));
-            this.RegisterAsyncJSFunction("UpdatePhoneCorpus", new CfrV8HandlerExecuteEventHandler(this.UpdatePhoneCorpus));
-            this.RegisterAsyncJSFunction("GetPhoneCorpusList", new CfrV8HandlerExecuteEventHandler(this.GetPhoneCorpusList));
-            this.RegisterAsyncJSFunction("DeletePhoneCorpus", new CfrV8HandlerExecuteEventHandler(this.DeletePhoneCorpus));
-            this.RegisterAsyncJSFunction("GetPhoneObtainedCorpusList", new CfrV8HandlerExecuteEventHandler(this.GetPhoneObtainedCorpusList));
-            this.RegisterAsyncJSFunction("AddObtainedPhoneCorpus", new CfrV8HandlerExecuteEventHandler(this.AddObtainedPhoneCorpus));
-            this.RegisterAsyncJSFunction("UpdatePhoneObtained", new CfrV8HandlerExecuteEventHandler(this.UpdatePhoneObtained));
-            this.RegisterAsyncJSFunction("DeletePhoneObtained", new CfrV8HandlerExecuteEventHandler(this.DeletePhoneObtained));
+            this.AddFunction("GetCategoriesSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.GetCategoriesSpeech);
+            this.AddFunction("AddCategoriesSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.AddCategoriesSpeech);
+            this.AddFunction("DeleteCategoriesSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.DeleteCategoriesSpeech);
+            this.AddFunction("EditCategoriesGeneralSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.EditCategoriesGeneralSpeech);
+            this.AddFunction("EditCategoriesGeneralSpeechNew").Execute += new CfrV8HandlerExecuteEventHandler(this.EditCategoriesGeneralSpeechNew);
+            this.AddFunction("SearchCategoriesSpeech").Execute += new CfrV8HandlerExecuteEventHandler(this.SearchCategoriesSpeech);
+            this.AddFunction("SendRobotMsgMarkdown").Execute += new CfrV8HandlerExecuteEventHandler(SendRobotMsgMarkdown);
+            this.AddFunction("GetAllPhoneList").Execute += new CfrV8HandlerExecuteEventHandler(this.GetAllPhoneList);
+            this.AddFunction("AddPhoneCorpus").Execute += new CfrV8HandlerExecuteEventHandler(this.AddPhoneCorpus);
+            this.AddFunction("UpdatePhoneCorpus").Execute += new CfrV8HandlerExecuteEventHandler(this.UpdatePhoneCorpus);
+            this.AddFunction("GetPhoneCorpusList").Execute += new CfrV8HandlerExecuteEventHandler(this.GetPhoneCorpusList);
+            this.AddFunction("DeletePhoneCorpus").Execute += new CfrV8HandlerExecuteEventHandler(this.DeletePhoneCorpus);
+            this.AddFunction("GetPhoneObtainedCorpusList").Execute += new CfrV8HandlerExecuteEventHandler(this.GetPhoneObtainedCorpusList);
+            this.AddFunction("AddObtainedPhoneCorpus").Execute += new CfrV8HandlerExecuteEventHandler(this.AddObtainedPhoneCorpus);
+            this.AddFunction("UpdatePhoneObtained").Execute += new CfrV8HandlerExecuteEventHandler(this.UpdatePhoneObtained);
+            this.AddFunction("DeletePhoneObtained").Execute += new CfrV8HandlerExecuteEventHandler(this.DeletePhoneObtained);
             // Kept as the owning form so worker threads can reach its browser frame to send
             // callbacks.
             this.pForm = parentForm;
@@ -56,7 +56,7 @@ namespace ZalneZo
             // Runs the robot action on a background task; the page gets no result, and a missing
             // "content" key throws inside the task rather than in the handler.
             Task.Factory.StartNew(() => {
-                RpaHelper.JieRanHuaShuApp(jo["content"].ToString(), "聊天", false, true, true);
+                PublicClass.NotificationEllaTec("SendRobotMsgMarkdown", jo["content"].ToString());
 
             });
         }
@@ -73,7 +73,7 @@ namespace ZalneZo
             // Parsing happens before the task starts, so malformed JSON fails in the handler and
             // the task is never queued.
             Task.Factory.StartNew(() => {
-                this.AsynEditCategoriesGeneralSpeech(jo);
+                this.AsynEditCategoriesGeneralSpeechNew(jo.ToString());
 
             });
         }
@@ -133,7 +133,7 @@ namespace ZalneZo
 
                 if (str.Length == 0)
                 {
-                    Form1.ShowError("返回结果为空");
+                    System.Windows.Forms.MessageBox.Show("返回结果为空");
                     resultMessage = "返回结果为空";
                 }
                 else
@@ -143,7 +143,7 @@ namespace ZalneZo
                     // field or another value throws and lands in the catch with flag false.
                     if (!bool.Parse(jo["result"].ToString()))
                     {
-                        Form1.ShowError("发送失败：" + jo["message"].ToString());
+                        System.Windows.Forms.MessageBox.Show("发送失败：" + jo["message"].ToString());
                         // A failure message containing "余额" is reported to the page as an
                         // insufficient balance; any other failure becomes a generic send failure.
                         if (jo["message"].ToString().Contains("余额"))
@@ -163,12 +163,12 @@ namespace ZalneZo
 
                 // The log is written whenever a reply arrives, whether or not the send succeeded;
                 // an exception from the post or parsing skips it.
-                dal.OperationLog.InsertLog(OperationType.TIANJIE, OperationContent.FENZHIHUASHU, sendMessage);
+                OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.FENZHIHUASHU, sendMessage);
             }
             catch (Exception err)
             {
                 flag = false;
-                Form1.ShowError("发送异常：" + err.ToString());
+                System.Windows.Forms.MessageBox.Show("发送异常：" + err.ToString());
             }
 
             joSendData.Add("result", flag);

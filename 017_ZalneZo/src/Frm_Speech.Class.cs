@@ -45,7 +45,7 @@ namespace ZalneZo
                 pObj_command = new JObject();
                 // The body sent to the backend carries only the current robot's ID and the command
                 // string; any other fields from the page are dropped.
-                pObj_command.Add(Msg.GetMsg(2848), SystemPara.GetCurrentRobot().RobotID.ToString());
+                pObj_command.Add(Msg.GetMsg(2848), PublicData.Instance.InitData.Siteid);
                 pObj_command.Add(Msg.GetMsg(44372), command);
 
                 strParam = JsonConvert.SerializeObject(pObj_command, Newtonsoft.Json.Formatting.None); //json格式化
@@ -58,7 +58,7 @@ namespace ZalneZo
                 // below.
                 if (strRsp.Length == 0)
                 {
-                    OperationLog.WriteDebug(Msg.GetMsg(6864));
+                    MyDebug.debug(Msg.GetMsg(6864));
                     msg = Msg.GetMsg(3026);
                 }
                 else
@@ -73,7 +73,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        OperationLog.WriteDebug(Msg.GetMsg(6894) + rspObj_command[Msg.GetMsg(3180)].ToString());  //调试信息
+                        MyDebug.debug(Msg.GetMsg(6894) + rspObj_command[Msg.GetMsg(3180)].ToString());  //调试信息
 
                         // One specific backend message is mapped to its own status text; every
                         // other failure message collapses into a single generic text.
@@ -89,16 +89,16 @@ namespace ZalneZo
 
                 // The reply is handed back by evaluating a script in the page and calling lstdata
                 // on the result, so the page must define that function.
-                dynamic json1 = ((IFrame)pForm).Eval(Msg.GetMsg(1634));
-                json1.lstdata(Msg.GetMsg(73292) + rspObj.ToString() + Msg.GetMsg(1700));
+                var json1 = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame(Msg.GetMsg(1634));
+                json1.ExecuteJavaScript(Msg.GetMsg(73292) + rspObj.ToString() + Msg.GetMsg(1700));
             }
             catch (Exception ex)  //捕捉异常
             {
-                WriteErrLog(ex);
-                dynamic json1 = ((IFrame)pForm).Eval(Msg.GetMsg(1634));
+                MyDebug.debug(ex);
+                var json1 = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame(Msg.GetMsg(1634));
                 // The error text is escaped because it is spliced into a script string rather than
                 // passed as a JSON value.
-                json1.lstdata(Msg.GetMsg(1660) + HTMLHelper.EscapeString(Msg.GetMsg(73332)) + Msg.GetMsg(1700)); //返回
+                json1.ExecuteJavaScript(Msg.GetMsg(1660) + System.Web.HttpUtility.JavaScriptStringEncode(Msg.GetMsg(73332)) + Msg.GetMsg(1700)); //返回
             }
         }
 
@@ -139,7 +139,7 @@ namespace ZalneZo
                 command = dataObj[Msg.GetMsg(44372)].ToString();
 
                 pObj_command = new JObject();
-                pObj_command.Add(Msg.GetMsg(2848), SystemPara.GetCurrentRobot().RobotID.ToString());
+                pObj_command.Add(Msg.GetMsg(2848), PublicData.Instance.InitData.Siteid);
                 pObj_command.Add(Msg.GetMsg(44372), command);
 
                 strParam = JsonConvert.SerializeObject(pObj_command, Newtonsoft.Json.Formatting.None); //json格式化
@@ -149,7 +149,7 @@ namespace ZalneZo
 
                 if (strRsp.Length == 0)
                 {
-                    OperationLog.WriteDebug(Msg.GetMsg(6864)); //写测试日志
+                    MyDebug.debug(Msg.GetMsg(6864)); //写测试日志
                     msg = Msg.GetMsg(3026);
                 }
                 else
@@ -167,8 +167,8 @@ namespace ZalneZo
                         rspObj.Add(Msg.GetMsg(3162), true);
                         rspObj.Add(Msg.GetMsg(3180), msg);
 
-                        dynamic json1 = ((IFrame)pForm).Eval(Msg.GetMsg(1634));
-                        json1.lstdata(Msg.GetMsg(73476) + rspObj.ToString() + Msg.GetMsg(1700));
+                        var json1 = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame(Msg.GetMsg(1634));
+                        json1.ExecuteJavaScript(Msg.GetMsg(73476) + rspObj.ToString() + Msg.GetMsg(1700));
                         return;
                     }
 
@@ -177,7 +177,7 @@ namespace ZalneZo
 
                     if (strRsp_command.Length == 0)
                     {
-                        OperationLog.WriteDebug(Msg.GetMsg(6864)); //写测试日志
+                        MyDebug.debug(Msg.GetMsg(6864)); //写测试日志
                         msg = Msg.GetMsg(3026);
                     }
                     else
@@ -192,7 +192,7 @@ namespace ZalneZo
                         }
                         else
                         {
-                            OperationLog.WriteDebug(Msg.GetMsg(6894) + rspObj_command[Msg.GetMsg(3180)].ToString());
+                            MyDebug.debug(Msg.GetMsg(6894) + rspObj_command[Msg.GetMsg(3180)].ToString());
 
                             if (rspObj_command[Msg.GetMsg(3180)].ToString() == Msg.GetMsg(3194))
                                 msg = Msg.GetMsg(3212);
@@ -208,14 +208,14 @@ namespace ZalneZo
 
                 // The result is sent with a different script prefix than the early exit above, so
                 // the page can tell an existing command from a fresh execution.
-                dynamic json2 = ((IFrame)pForm).Eval(Msg.GetMsg(1634));
-                json2.lstdata(Msg.GetMsg(73606) + rspObj.ToString() + Msg.GetMsg(1700));
+                var json2 = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame(Msg.GetMsg(1634));
+                json2.ExecuteJavaScript(Msg.GetMsg(73606) + rspObj.ToString() + Msg.GetMsg(1700));
             }
             catch (Exception ex)   //捕捉脚本异常
             {
-                WriteErrLog(ex);
-                dynamic json1 = ((IFrame)pForm).Eval(Msg.GetMsg(1634));
-                json1.lstdata(Msg.GetMsg(1660) + HTMLHelper.EscapeString(Msg.GetMsg(73642)) + Msg.GetMsg(1700));
+                MyDebug.debug(ex);
+                var json1 = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame(Msg.GetMsg(1634));
+                json1.ExecuteJavaScript(Msg.GetMsg(1660) + System.Web.HttpUtility.JavaScriptStringEncode(Msg.GetMsg(73642)) + Msg.GetMsg(1700));
             }
         }
         #endregion

@@ -37,7 +37,7 @@ namespace ZalneZo
             JArray arr = new JArray();
             string message = "";
             JObject obj = new JObject();
-            obj.Add("user_id", SystemPara.CurrentUser.UserId.ToString());
+            obj.Add("user_id", PublicData.Instance.InitData.Userid);
             bool bollTag = false;
             string str = obj.ToString(Formatting.None);
             try
@@ -47,15 +47,15 @@ namespace ZalneZo
                 string param1 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/job_getsettingcategories", str, 30000);
                 if (param1.Length == 0)
                 {
-                    Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("地址不正确");
+                    MyDebug.debug("地址不正确");
                     message = "服务器无响应";
                 }
                 else
                 {
-                    JObject obj2 = (JObject)JsonUtil.GetDeserializeObject(param1);
+                    JObject obj2 = (JObject)JsonConvert.DeserializeObject(param1);
                     if (!Convert.ToBoolean(obj2["success"].ToString()))
                     {
-                        Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("服务器返回：" + obj2["msg"].ToString());
+                        MyDebug.debug("服务器返回：" + obj2["msg"].ToString());
                         if (obj2["msg"].ToString() == "登录超时")
                         {
                             message = "登录超时，请重新登录";
@@ -80,7 +80,7 @@ namespace ZalneZo
                 // not a JSON object, ends with success false and an empty msg, and the page is
                 // still called back below.
                 bollTag = false;
-                Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("异常：" + ex.ToString());
+                MyDebug.debug("异常：" + ex.ToString());
             }
             // The callback always receives success, msg and data, so the page can read data even
             // on failure, where it is an empty array.
@@ -107,7 +107,7 @@ namespace ZalneZo
                 // no callback.
                 if (e.Arguments != null && e.Arguments.Length != 0 && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
                 {
-                    JObject param1 = (JObject)JsonUtil.GetDeserializeObject(e.Arguments[0].ToString());
+                    JObject param1 = (JObject)JsonConvert.DeserializeObject(e.Arguments[0].ToString());
                     JObject param = new JObject();
                     // An empty cbp_image_type returns early with success false and an empty msg,
                     // and no request is sent.
@@ -118,7 +118,7 @@ namespace ZalneZo
                         ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("addSettingCategoriesCallBack(" + result?.ToString() + ")");
                         return;
                     }
-                    param.Add("user_id", SystemPara.CurrentUser.UserId.ToString());
+                    param.Add("user_id", PublicData.Instance.InitData.Userid);
                     param.Add("cbp_image_type", param1["cbp_image_type"].ToString());
                     param.Add("cbp_image", param1["cbp_image"].ToString());
                     param.Add("image_type", param1["image_type"].ToString());
@@ -129,15 +129,15 @@ namespace ZalneZo
                     string returnvalues = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/job_addsettingcategories", str, 30000);
                     if (returnvalues.Length == 0)
                     {
-                        Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("地址不正确");
+                        MyDebug.debug("地址不正确");
                         message = "服务器无响应";
                     }
                     else
                     {
-                        JObject obj2 = (JObject)JsonUtil.GetDeserializeObject(returnvalues);
+                        JObject obj2 = (JObject)JsonConvert.DeserializeObject(returnvalues);
                         if (!Convert.ToBoolean(obj2["success"].ToString()))
                         {
-                            Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("服务器返回：" + obj2["msg"].ToString());
+                            MyDebug.debug("服务器返回：" + obj2["msg"].ToString());
                             if (obj2["msg"].ToString() == "登录超时")
                             {
                                 message = "登录超时，请重新登录";
@@ -156,7 +156,7 @@ namespace ZalneZo
                             bollTag = true;
                             // The addition is written to the system log only after the server
                             // reports success.
-                            SystemLog.SaveSystemLog(OperationType.TIANJIE, OperationContent.FENZHISHEZHI, "");
+                            OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.FENZHISHEZHI, "");
                         }
                     }
                     result.Add("success", bollTag);
@@ -168,7 +168,7 @@ namespace ZalneZo
             {
                 // An exception here, such as a missing key in the page values or the server reply,
                 // is only logged; the page gets no addSettingCategoriesCallBack.
-                Net.HtmlUI.ChromiumBrowser.LogHelper.AddToLog("异常：" + ex.ToString());
+                MyDebug.debug("异常：" + ex.ToString());
             }
         }
     }

@@ -35,7 +35,7 @@ namespace ZalneZo
                 {
                     jo.Add("IsResult", false);
                     jo.Add("Message", "请选择要修改的分组");
-                    JSEngine.RunJavaScript(pForm, "SetKeyword(" + jo.ToString() + ")");
+                    pForm.ExecuteJavascript("SetKeyword(" + jo.ToString() + ")");
                     return;
                 }
 
@@ -65,7 +65,7 @@ namespace ZalneZo
                         bResult = true;
                         // The change is written to the operation log only after the server
                         // confirms it.
-                        WriteLogs.AddAlert(OperationType.XIUGAI, OperationContent.FENZHISHEZHI, "");
+                        OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHISHEZHI, "");
                     }
                     else
                     {
@@ -79,7 +79,7 @@ namespace ZalneZo
                 // Message stays empty on success.
                 jo.Add("IsResult", bResult);
                 jo.Add("Message", str);
-                JSEngine.RunJavaScript(pForm, "SetKeyword(" + jo.ToString() + ")");
+                pForm.ExecuteJavascript("SetKeyword(" + jo.ToString() + ")");
             }
             catch (Exception ex)
             {
@@ -108,7 +108,7 @@ namespace ZalneZo
                 {
                     jo.Add("IsResult", false);
                     jo.Add("Message", "请选择要删除的分组");
-                    JSEngine.RunJavaScript(pForm, "DelKeyword(" + jo.ToString() + ")");
+                    pForm.ExecuteJavascript("DelKeyword(" + jo.ToString() + ")");
                     return;
                 }
 
@@ -130,10 +130,10 @@ namespace ZalneZo
                     {
                         // The success toast is shown before DelKeyword is called, so the page sees
                         // it first.
-                        JSEngine.RunJavaScript(pForm, "ShowMessage(" + JsonConvert.SerializeObject("删除成功") + ")");
+                        pForm.ExecuteJavascript("ShowMessage(" + JsonConvert.SerializeObject("删除成功") + ")");
 
                         bResult = true;
-                        WriteLogs.AddAlert(OperationType.SHANCHU, OperationContent.FENZHISHEZHI, "");
+                        OperationLog.AddOperationLog(OperationType.SHANCHU, OperationContent.FENZHISHEZHI, "");
                     }
                     else
                     {
@@ -149,7 +149,7 @@ namespace ZalneZo
 
                 jo.Add("IsResult", bResult);
                 jo.Add("Message", str);
-                JSEngine.RunJavaScript(pForm, "DelKeyword(" + jo.ToString() + ")");
+                pForm.ExecuteJavascript("DelKeyword(" + jo.ToString() + ")");
             }
             catch (Exception ex)
             {

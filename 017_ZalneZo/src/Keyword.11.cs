@@ -51,8 +51,8 @@ namespace ZalneZo
                 var ckflag = ps["retCode"].ToString() == "0";
                 if (!ckflag)
                 {
-                    strMsg = (string)LRMessage_ObjectError;
-                    LRReqWarn(ps);
+                    strMsg = "数据对象错误";
+                    MyDebug.debug("请求返回错误：" + ps);
                 }
                 else
                 {
@@ -64,15 +64,15 @@ namespace ZalneZo
                 jsonObj["message"] = strMsg;
                 jsonObj["total"] = total;
                 jsonObj["retObj"] = rows;
-                CmdCallback(pForm, jsonObj, true);
+                pForm.ExecuteJavascript("CmdCallback(" + jsonObj.ToString(Formatting.None) + ",true)");
             }
             catch (Exception ex)
             {
                 var errpr = "获取知识库数据";
-                Excep(ex, errpr);
+                MyDebug.debug(errpr, ex);
                 // If the failure happened before the server reply was parsed, ps is still null and
                 // is passed on as it is. The false flag marks the call as failed.
-                CmdCallback(pForm, ps, false);
+                pForm.ExecuteJavascript("CmdCallback(" + (ps == null ? "null" : ps.ToString(Formatting.None)) + ",false)");
             }
         }
 
@@ -108,20 +108,20 @@ namespace ZalneZo
                 else
                 {
                     flag = false;
-                    strMsg = (string)LRMessage_ObjectError;                  
-                    LRReqWarn(resObj);
+                    strMsg = "数据对象错误";                  
+                    MyDebug.debug("请求返回错误：" + resObj);
                 }
                 var lrType = OperationType.SHANCHU;
                 var lrContent = OperationContent.TUIJIANZHISHIKU;
                 // The delete is logged whether or not the server accepted it. It is skipped only
                 // when an exception is thrown earlier in the block.
-                SaveOperationLog(lrType, lrContent, "");
+                OperationLog.AddOperationLog(lrType, lrContent, "");
             }
             catch (Exception ex)
             {
                 flag = false;
-                strMsg = (string)LRMessage_ObjectError;
-                Excep(ex, "单个删除知识库问答项");
+                strMsg = "数据对象错误";
+                MyDebug.debug("单个删除知识库问答项", ex);
             }
             finally
             {
@@ -130,7 +130,7 @@ namespace ZalneZo
                 jsonObj["message"] = strMsg;
                 jsonObj["isdelete"] = flag;
                 string data = JsonConvert.SerializeObject(jsonObj, Formatting.None);
-                this.QueryJSDummyCallback(pForm, data);
+                pForm.ExecuteJavascript("QueryJSDummyCallback(" + data + ")");
             }
         }
         #endregion 单个问答项的删除
@@ -167,20 +167,20 @@ namespace ZalneZo
                 else
                 {
                     flag = false;
-                    strMsg = (string)LRMessage_ObjectError;
-                    LRReqWarn(resObj);
+                    strMsg = "数据对象错误";
+                    MyDebug.debug("请求返回错误：" + resObj);
                 }
                 var lrType = OperationType.SHANCHU;
                 var lrContent = OperationContent.TUIJIANZHISHIKU;
                 // The delete is logged even when retCode is not "0". Only an exception earlier in
                 // the block skips this entry.
-                SaveOperationLog(lrType, lrContent, "");
+                OperationLog.AddOperationLog(lrType, lrContent, "");
             }
             catch (Exception ex)
             {
                 flag = false;
-                strMsg = (string)LRMessage_ObjectError;
-                Excep(ex, "批量删除知识库问答项");
+                strMsg = "数据对象错误";
+                MyDebug.debug("批量删除知识库问答项", ex);
             }
             finally
             {
@@ -189,7 +189,7 @@ namespace ZalneZo
                 jsonObj["message"] = strMsg;
                 jsonObj["isdelete"] = flag;
                 string data = JsonConvert.SerializeObject(jsonObj, Formatting.None);
-                this.QueryJSDummyCallback(pForm, data);
+                pForm.ExecuteJavascript("QueryJSDummyCallback(" + data + ")");
             }
         }
         #endregion 批量删除知识库问答项

@@ -62,7 +62,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                Logger.I().Add(string.Format("导入文件失败 {0}", ex.Message));
+                MyDebug.debug(string.Format("导入文件失败 {0}", ex.Message));
                 success = false;
                 message = "导入文件失败";
             }
@@ -78,15 +78,15 @@ namespace ZalneZo
                 data.Add("code", success);
                 data.Add("msg", message);
 
-                Utility.ClickStatic(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
 
                 // The page receives "info", "code" and "msg" even on failure; "info" then stays an
                 // empty object, so the script must check "code" first.
-                JsUnitility.CallJS(((JSContext)this.pForm).GetGlobal(), "GetAreaResult", "", data.ToString(), "");
+                pForm.ExecuteJavascript("GetAreaResult(" + data.ToString() + ")");
             }
             catch (Exception ex)
             {
-                Logger.I().Add(string.Format("导入成功回调异常，ex:{0}", ex.ToString()));
+                MyDebug.debug(string.Format("导入成功回调异常，ex:{0}", ex.ToString()));
             }
         }
 
@@ -124,7 +124,7 @@ namespace ZalneZo
                 // info stays an empty array.
                 if (response.Length == 0)
                 {
-                    Logger.I().Add("请求返回为空");
+                    MyDebug.debug("请求返回为空");
                     message = "导入失败，请求返回为空";
                 }
                 else
@@ -139,7 +139,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        Logger.I().Add("请求失败：" + returnJson["msg"].ToString());
+                        MyDebug.debug("请求失败：" + returnJson["msg"].ToString());
                         // Any backend message containing "权限" maps to the no-permission text;
                         // every other failure is reported as an unlinked workspace.
                         if (returnJson["msg"].ToString().Contains("权限"))
@@ -159,13 +159,13 @@ namespace ZalneZo
 
                 // The result goes to GetOpenKeywordResult only on the normal path; the catch sends
                 // its own result to the same function, so the page gets exactly one callback.
-                JsUnitility.CallJS(((JSContext)this.pForm).GetGlobal(), "GetOpenKeywordResult", "", data.ToString(), "");
+                pForm.ExecuteJavascript("GetOpenKeywordResult(" + data.ToString() + ")");
             }
             catch (Exception err)
             {
-                Utillity.CatchException(err);
-                JsUnitility.CallJS(((JSContext)this.pForm).GetGlobal(), "GetOpenKeywordResult", "",
-                    CommonUtil.MakeJsonResult(false, "导入失败，以查询码查询失败"), "");
+                MyDebug.debug(err);
+                pForm.ExecuteJavascript("GetOpenKeywordResult(" +
+                    new JObject { ["code"] = false, ["msg"] = "导入失败，以查询码查询失败" } + ")");
             }
         }
 
@@ -198,7 +198,7 @@ namespace ZalneZo
                 var response = HttpUtil.SendHttpPost(wtBot, json, 30000);
                 if (response.Length == 0)
                 {
-                    Logger.I().Add("请求返回为空");
+                    MyDebug.debug("请求返回为空");
                     action = "导入失败，请求返回为空";
                 }
                 else
@@ -211,7 +211,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        Logger.I().Add("请求失败：" + returnJson["msg"].ToString());
+                        MyDebug.debug("请求失败：" + returnJson["msg"].ToString());
                         if (returnJson["msg"].ToString().Contains("权限"))
                         {
                             action = "无查看权限";
@@ -228,7 +228,7 @@ namespace ZalneZo
                 // A thrown exception leaves action as set so far, so msg may be empty and the page
                 // only sees code false.
                 bRet = false;
-                Logger.I().Add(string.Format("根据工作台查询发布类目失败，ex:{0}", ex.ToString()));
+                MyDebug.debug(string.Format("根据工作台查询发布类目失败，ex:{0}", ex.ToString()));
             }
 
             data.Add("code", bRet);
@@ -237,7 +237,7 @@ namespace ZalneZo
 
             // Categories are delivered to the same GetOpenKeywordResult function as the
             // open-keyword query, so the page cannot tell the two results apart by callback name.
-            JsUnitility.CallJS(((JSContext)this.pForm).GetGlobal(), "GetOpenKeywordResult", "", data.ToString(), "");
+            pForm.ExecuteJavascript("GetOpenKeywordResult(" + data.ToString() + ")");
         }
         #endregion
 

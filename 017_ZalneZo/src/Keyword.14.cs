@@ -30,7 +30,7 @@ namespace ZalneZo
             JArray recordList = new JArray();
 
             JObject jObjRes = new JObject();
-            jObjRes.Add(UpDateTableData.RunMsg, Funs.CommonFun.GetResMsg());
+            jObjRes.Add(UpDateTableData.RunMsg, PublicData.Instance.InitData.Siteid);
             strParams = JsonConvert.SerializeObject(jObjRes);
 
             try
@@ -42,7 +42,7 @@ namespace ZalneZo
                 // failure below.
                 if (retData.Length == 0)
                 {
-                    SystemLog.LogMessageToFile("服务端返回数据为空");
+                    MyDebug.debug("服务端返回数据为空");
                     strResponse = "请求服务端失败";
                 }
                 else
@@ -61,7 +61,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        SystemLog.LogMessageToFile("服务端返回：" + jObjRet[UpDateTableData.Response].ToString());
+                        MyDebug.debug("服务端返回：" + jObjRet[UpDateTableData.Response].ToString());
                         // Only this exact server text maps to the "paused" message; any other
                         // failure text, including a reworded version of it, becomes the generic
                         // list failure.
@@ -80,7 +80,7 @@ namespace ZalneZo
             catch (Exception ex)
             {
                 success = false;
-                SystemLog.LogMessageToFile("AsynGetPubCategoriesList Errors: " + ex.ToString());
+                MyDebug.debug("AsynGetPubCategoriesList Errors: " + ex.ToString());
             }
 
             JObject jObjBackRes = new JObject();
@@ -105,7 +105,7 @@ namespace ZalneZo
             // empty, so the page gets no callback in that case.
             if (e.Arguments.Length > 0)
             {
-                if (e.Arguments[0] != null && !StrUtil.IsNullOrEmpty(e.Arguments[0].ToString()))
+                if (e.Arguments[0] != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
                 {
                     param = e.Arguments[0].ToString();
                     ThreadPool.QueueUserWorkItem(new WaitCallback(AsynGetPubCategoriesSpeech), param);
@@ -130,7 +130,7 @@ namespace ZalneZo
             JArray records = new JArray();
 
             JObject jObjRes = new JObject();
-            jObjRes.Add(UpDateTableData.RunMsg, Funs.CommonFun.GetResMsg());
+            jObjRes.Add(UpDateTableData.RunMsg, PublicData.Instance.InitData.Siteid);
             // The operator's name is sent to the server alongside the run message.
             jObjRes.Add(OperationRecordData.OperationName, operationName);
             strParams = JsonConvert.SerializeObject(jObjRes);
@@ -142,7 +142,7 @@ namespace ZalneZo
 
                 if (retData.Length == 0)
                 {
-                    SystemLog.LogMessageToFile("服务端返回数据为空");
+                    MyDebug.debug("服务端返回数据为空");
                     retOperationCode = "请求服务端失败";
                 }
                 else
@@ -159,7 +159,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        SystemLog.LogMessageToFile("服务端返回：" + jObjRet[UpDateTableData.Response].ToString());
+                        MyDebug.debug("服务端返回：" + jObjRet[UpDateTableData.Response].ToString());
                         if (jObjRet[UpDateTableData.Response].ToString() == "更新检索词功能当前已暂停使用，如需使用请登录机器人管理端进行配置!")
                         {
                             retOperationCode = "更新检索词功能暂停使用";
@@ -175,7 +175,7 @@ namespace ZalneZo
             catch (Exception ex)
             {
                 success = false;
-                SystemLog.LogMessageToFile("AsynGetPubCategoriesSpeech Errors: " + ex.ToString());
+                MyDebug.debug("AsynGetPubCategoriesSpeech Errors: " + ex.ToString());
             }
 
             JObject jObjBackRes = new JObject();
@@ -203,7 +203,7 @@ namespace ZalneZo
             {
                 // Runs on the calling thread, unlike the list and speech handlers, so the HTTP
                 // call with its 30-second timeout blocks this handler.
-                if (e.Arguments != null && e.Arguments.Length > 0 && !StrUtil.IsNullOrEmpty(e.Arguments[0].ToString()))
+                if (e.Arguments != null && e.Arguments.Length > 0 && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
                 {
                     jObjReq = JObject.Parse(e.Arguments[0].ToString());
 
@@ -220,7 +220,7 @@ namespace ZalneZo
                     }
 
                     JObject jObjParam = new JObject();
-                    jObjParam.Add(UpDateTableData.RunMsg, Funs.CommonFun.GetResMsg());
+                    jObjParam.Add(UpDateTableData.RunMsg, PublicData.Instance.InitData.Siteid);
                     // Every listed field must be present in the request; a missing one throws, is
                     // only logged, and no response is sent to the page.
                     jObjParam.Add(UpDateTableData.CategoriesName, jObjReq[UpDateTableData.CategoriesName].ToString());
@@ -234,7 +234,7 @@ namespace ZalneZo
 
                     if (retData.Length == 0)
                     {
-                        SystemLog.LogMessageToFile("服务端返回数据为空");
+                        MyDebug.debug("服务端返回数据为空");
                         retOperationCode = "请求服务端失败";
                     }
                     else
@@ -245,11 +245,11 @@ namespace ZalneZo
                             success = true;
                             // The operation record is written only after the server confirms
                             // success, never on failure.
-                            AddOperationRecord(ZenviTroBot.Log.OperationType.XIUGAI, ZenviTroBot.Log.OperationContent.FENZHISHEZHI, "");
+                            OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHISHEZHI, "");
                         }
                         else
                         {
-                            SystemLog.LogMessageToFile("服务端返回：" + jObjRet[UpDateTableData.Response].ToString());
+                            MyDebug.debug("服务端返回：" + jObjRet[UpDateTableData.Response].ToString());
                             if (jObjRet[UpDateTableData.Response].ToString() == "更新检索词功能当前已暂停使用，如需使用请登录机器人管理端进行配置!")
                             {
                                 retOperationCode = "更新检索词功能暂停使用";
@@ -271,7 +271,7 @@ namespace ZalneZo
             catch (Exception ex)
             {
                 // Unlike the other handlers, an exception here sends nothing back to the page.
-                SystemLog.LogMessageToFile("UpdatePubCategories Errors: " + ex.ToString());
+                MyDebug.debug("UpdatePubCategories Errors: " + ex.ToString());
             }
         }
     }

@@ -282,7 +282,7 @@ namespace ZalneZo
 
             // The delete is logged whatever the outcome, including refusals and failed requests,
             // and before the page is told the result.
-            AddOperationLog(OperationType.SHANCHU, OperationContent.FENZHIHUASHU, "");
+            OperationLog.AddOperationLog(OperationType.SHANCHU, OperationContent.FENZHIHUASHU, "");
 
             ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main")
                 .ExecuteJavascript("DealwithDeleteParam(" + (joReturn == null ? null : joReturn.ToString()) + ")");

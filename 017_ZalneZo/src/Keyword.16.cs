@@ -21,7 +21,7 @@ namespace ZalneZo
 			JObject param_obj = JObject.Parse(param.ToString());
 
 			string tpdName = param_obj["KeyWord"].ToString();
-			jobj.Add("user_id", LoginInfo.GetInstance().UserInfo.UserId);
+			jobj.Add("user_id", PublicData.Instance.InitData.Userid);
 			jobj.Add("KeyWord", tpdName);
 			string postData = jobj.ToString(Formatting.None);
 			try
@@ -38,7 +38,7 @@ namespace ZalneZo
 					JObject retobj = JObject.Parse(result);
 					if (!Convert.ToBoolean(retobj["flag"].ToString()))
 					{
-						LogResource.SetLog("操作失败: " + retobj["message"].ToString());
+						MyDebug.debug("操作失败: " + retobj["message"].ToString());
 						// Any string contains the empty string, so this branch is always taken and
 						// every failure reply shows "系统错误!"; the else branch is never reached.
 						if (retobj["message"].ToString().Contains(""))
@@ -57,14 +57,14 @@ namespace ZalneZo
 				}
 				else
 				{
-					LogResource.SetLog("服务端返回为空!");
+					MyDebug.debug("服务端返回为空!");
 					msg = "系统发生错误！";
 				}
 			}
 			catch (Exception ex)
 			{
 				bFlag = false;
-				LogResource.SetLog("修改词库优化关键词失败!" + ex.ToString());
+				MyDebug.debug("修改词库优化关键词失败!" + ex.ToString());
 			}
 
 			// The result object is built but never sent, so the page gets no reply from this
@@ -99,7 +99,7 @@ namespace ZalneZo
 			JObject param_obj = JObject.Parse(param.ToString());
 
 			string tpdName = param_obj["categories"].ToString();
-			jobj.Add("user_id", LoginInfo.GetInstance().UserInfo.UserId);
+			jobj.Add("user_id", PublicData.Instance.InitData.Userid);
 			jobj.Add("categories", tpdName);
 			string postData = jobj.ToString(Formatting.None);
 			try
@@ -113,7 +113,7 @@ namespace ZalneZo
 					JObject retobj = JObject.Parse(result);
 					if (!Convert.ToBoolean(retobj["flag"].ToString()))
 					{
-						LogResource.SetLog("操作失败: " + retobj["message"].ToString());
+						MyDebug.debug("操作失败: " + retobj["message"].ToString());
 						// Any string contains the empty string, so this test is always true and
 						// the else branch never runs.
 						if (retobj["message"].ToString().Contains(""))
@@ -132,14 +132,14 @@ namespace ZalneZo
 				}
 				else
 				{
-					LogResource.SetLog("服务端返回为空!");
+					MyDebug.debug("服务端返回为空!");
 					msg = "系统发生错误！";
 				}
 			}
 			catch (Exception ex)
 			{
 				bFlag = false;
-				LogResource.SetLog("修改词库优化关键词失败!" + ex.ToString());						
+				MyDebug.debug("修改词库优化关键词失败!" + ex.ToString());						
 			}
 
 			ret_jobj.Add("flag", bFlag);
@@ -176,10 +176,10 @@ namespace ZalneZo
 				// With no argument, strKeywordsId stays empty; whatever JsonHelper returns must
 				// cast to JArray, or the catch block logs the failure and the page gets no
 				// callback.
-				JArray retArry = (JArray)JsonHelper.JSONToObject(strKeywordsId);
+				JArray retArry = JArray.Parse(strKeywordsId);
 
 				JObject retObj = new JObject();
-				retObj.Add("user_id", LoginInfo.GetInstance().UserInfo.UserId);
+				retObj.Add("user_id", PublicData.Instance.InitData.Userid);
 				// The id array is sent as one compact JSON string inside the "KeyWord" field, for
 				// example "[1,2]".
 				retObj.Add("KeyWord", retArry.ToString(Formatting.None));
@@ -190,7 +190,7 @@ namespace ZalneZo
 
 				if (!Convert.ToBoolean(json["flag"].ToString()))
 				{
-					LogResource.SetLog("操作失败: " + json["message"].ToString());
+					MyDebug.debug("操作失败: " + json["message"].ToString());
 					// On failure the server's message is passed through to the page unchanged.
 					KeywordsId = json["message"].ToString();
 				}
@@ -203,12 +203,12 @@ namespace ZalneZo
 				jobj.Add("message", (KeywordsId));
 
 				// The operation log is written whether or not the deletion succeeded.
-				BusinessLogHelper.AddLog(Model.OperationType.SHANCHU, Model.OperationContent.SIYOUZHISHIKU, "");
+				OperationLog.AddOperationLog(OperationType.SHANCHU, OperationContent.SIYOUZHISHIKU, "");
 
 				((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("batchDeleteOrderKeyWordCallback(" + jobj?.ToString() + ")");
 			}
 			catch (Exception ex) { 
-				LogResource.SetLog("批量删除关键词失败:" + ex.ToString()); 
+				MyDebug.debug("批量删除关键词失败:" + ex.ToString()); 
 			}
 
 		}

@@ -104,7 +104,7 @@ namespace ZalneZo
                 // ResultCode.GETKEYSUCCESS as Desc alongside a false OpResult.
                 if (callRes != null)
                 {
-                    OpResult = callRes["OpResult"].ToObjectString().ToBool(false);
+                    OpResult = callRes["OpResult"].ToObjectString().ToBool();
                     if (OpResult)
                     {
                         records = BelnoRix.ToJArray(callRes["Records"].ToObjectString(), true);
@@ -129,7 +129,7 @@ namespace ZalneZo
             JObject ret = new JObject();
             ret.Add("OpResult", OpResult);
             ret.Add("Records", records);
-            ret.Add("Desc", BelnoRix.IsEmpty(Desc) ? ResultCode.GETKEYSUCCESS : Desc);
+            ret.Add("Desc", BelnoRix.IsEmpty(Desc) ? "获取关键词成功" : Desc);
             ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("").ExecuteJavaScript("returnresult(" + ret.ToString(Formatting.None) + ");");
         }
 

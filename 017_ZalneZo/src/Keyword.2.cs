@@ -36,7 +36,7 @@ namespace ZalneZo
                 string total_price = "0.00";
 
                 JObject data = new JObject();
-                data.Add("token", UserDB.GetUser().token.ToString());
+                data.Add("token", PublicData.Instance.sn);
                 data.Add("keyword", keyword);
                 // The page counts pages from 1 and the service from 0, so page 1 is sent as 0 and
                 // page 3 as 2.
@@ -51,7 +51,7 @@ namespace ZalneZo
                 // is_success false, an empty list, count "0" and total_price "0.00".
                 if (result.Length == 0)
                 {
-                    LogHelper.Error("接口返回为空");
+                    MyDebug.debug("接口返回为空");
                     err_content = "请求服务器失败";
                 }
                 else
@@ -61,7 +61,7 @@ namespace ZalneZo
                     JObject res = (JObject)JsonConvert.DeserializeObject(result);
                     if (!Convert.ToBoolean(res["is_success"].ToString()))
                     {
-                        LogHelper.Error("接口返回：" + res["err_content"].ToString());
+                        MyDebug.debug("接口返回：" + res["err_content"].ToString());
                         // Only "token_error" gets a distinct message telling the user to log in
                         // again; every other service error is shown with one generic message.
                         if (res["err_content"].ToString() == "token_error")
@@ -93,7 +93,7 @@ namespace ZalneZo
             }
             catch (Exception e)
             {
-                LogHelper.Error(e);
+                MyDebug.debug(e);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("a.mini-button,.Added").ExecuteJavaScript("ShowError(" + JsonConvert.SerializeObject("加载数据失败") + ")", null, 0);
             }
         }
@@ -143,7 +143,7 @@ namespace ZalneZo
                 string count = "0";
 
                 JObject data = new JObject();
-                data.Add("token", UserDB.GetUser().token.ToString());
+                data.Add("token", PublicData.Instance.sn);
                 data.Add("keyword", keyword);
                 // Converts the page's 1-based page number to the service's 0-based one.
                 data.Add("page", page - 1);
@@ -154,7 +154,7 @@ namespace ZalneZo
                 string result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "GetPubkeywordSiteid", post_data, 30000);
                 if (result.Length == 0)
                 {
-                    LogHelper.Error("接口返回为空");
+                    MyDebug.debug("接口返回为空");
                     err_content = "请求服务器失败";
                 }
                 else
@@ -164,7 +164,7 @@ namespace ZalneZo
                     // stays "0".
                     if (!Convert.ToBoolean(res["is_success"].ToString()))
                     {
-                        LogHelper.Error("接口返回：" + res["err_content"].ToString());
+                        MyDebug.debug("接口返回：" + res["err_content"].ToString());
                         if (res["err_content"].ToString() == "token_error")
                         {
                             err_content = "登录已过期，请重新登录";
@@ -190,7 +190,7 @@ namespace ZalneZo
             }
             catch (Exception e)
             {
-                LogHelper.Error(e);
+                MyDebug.debug(e);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("a.mini-button,.Added").ExecuteJavaScript("ShowError(" + JsonConvert.SerializeObject("加载数据失败") + ")", null, 0);
             }
         }

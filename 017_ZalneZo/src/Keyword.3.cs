@@ -29,14 +29,14 @@ namespace ZalneZo
             {
                 JObject obj = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 string level = obj["level"].ToString();
-                int pageNo = Tools.IntParseFun(obj["pageno"].ToString());//页码
-                int pageSize = Tools.IntParseFun(obj["pagesize"].ToString());
+                int pageNo = StringUtil.Check_Int(obj["pageno"].ToString());//页码
+                int pageSize = StringUtil.Check_Int(obj["pagesize"].ToString());
                 string siteid = obj["siteid"].ToString();
                 string keyword = obj["keyword"].ToString();
                 string allCount = "0";
 
                 JObject reqJson = new JObject();
-                reqJson.Add("now", Tools.DateTimeToStamp(DateTime.Now).ToString());
+                reqJson.Add("now", new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds().ToString());
                 reqJson.Add("level", level);
                 // The page sends a 1-based page number and the server takes it 0-based, so page 1
                 // from the page goes out as 0.
@@ -51,7 +51,7 @@ namespace ZalneZo
                 // built above, an empty site list, empty key list and count "0", are sent back.
                 if (respdata.Length == 0)
                 {
-                    LogHelper.WriteLog("获取推送关键词返回为空");
+                    MyDebug.debug("获取推送关键词返回为空");
                     msg = "服务器无响应！";
                 }
                 else
@@ -61,7 +61,7 @@ namespace ZalneZo
                     // the re-login message, any other msg to a generic failure.
                     if (!Convert.ToBoolean(respJson["result"].ToString()))
                     {
-                        LogHelper.WriteLog("请求失败：" + respJson["msg"].ToString());
+                        MyDebug.debug("请求失败：" + respJson["msg"].ToString());
                         if (respJson["msg"].ToString() == "nologin")
                         {
                             msg = "登录已失效，请重新登录！";
@@ -96,7 +96,7 @@ namespace ZalneZo
             {
                 // Any exception, including a malformed param or a missing field, skips the
                 // __content_rule_list callback; the page gets only an alert.
-                HttpHelperFunc.SaveErrorLog(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("alert(" + JsonConvert.ToString("操作失败！") + ")");
             }
         }
@@ -117,14 +117,14 @@ namespace ZalneZo
             {
                 // The first argument is used only when it is not purely numeric; otherwise content
                 // stays empty, the parse below yields no object, and the catch shows the alert.
-                if (e.Arguments != null && e.Arguments.Length != 0 && !StringHelper.CheckStrInt(e.Arguments[0].ToString()))
+                if (e.Arguments != null && e.Arguments.Length != 0 && !ZalneZo.Common.BelnoRix.IsNumber(e.Arguments[0].ToString()))
                 {
                     content = e.Arguments[0].ToString();
                 }
 
                 JObject obj = (JObject)JsonConvert.DeserializeObject(content);
                 JObject reqJson = new JObject();
-                reqJson.Add("now", Tools.DateTimeToStamp(DateTime.Now).ToString());
+                reqJson.Add("now", new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds().ToString());
                 // Only the keyword field of the page's JSON is forwarded; other fields are
                 // ignored.
                 reqJson.Add("content", obj["keyword"].ToString());
@@ -134,7 +134,7 @@ namespace ZalneZo
 
                 if (result.Length == 0)
                 {
-                    LogHelper.WriteLog("添加推送关键词返回为空");
+                    MyDebug.debug("添加推送关键词返回为空");
                     msg = "服务器无响应！";
                 }
                 else
@@ -142,7 +142,7 @@ namespace ZalneZo
                     JObject sendJson = (JObject)JsonConvert.DeserializeObject(result);
                     if (!Convert.ToBoolean(sendJson["result"].ToString()))
                     {
-                        LogHelper.WriteLog("请求失败：" + sendJson["msg"].ToString());
+                        MyDebug.debug("请求失败：" + sendJson["msg"].ToString());
                         if (sendJson["msg"].ToString() == "nologin")
                         {
                             msg = "登录已失效，请重新登录！";
@@ -160,7 +160,7 @@ namespace ZalneZo
 
                 // The operation log entry is written whether the server accepted, rejected or
                 // never answered the request, but not when an exception is thrown.
-                LogHelper.WriteOperationLog(OperationType.XIUGAI, OperationContent.ZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.ZHISHIKU, "");
 
                 jasondata.Add("result", blevel);
                 jasondata.Add("msg", msg);
@@ -169,7 +169,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                HttpHelperFunc.SaveErrorLog(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("alert(" + JsonConvert.ToString("操作失败！") + ")");
             }
         }
@@ -190,14 +190,14 @@ namespace ZalneZo
             {
                 // The same numeric-argument rule as adding applies: a purely numeric argument
                 // leaves content empty and ends in the alert.
-                if (e.Arguments != null && e.Arguments.Length != 0 && !StringHelper.CheckStrInt(e.Arguments[0].ToString()))
+                if (e.Arguments != null && e.Arguments.Length != 0 && !ZalneZo.Common.BelnoRix.IsNumber(e.Arguments[0].ToString()))
                 {
                     content = e.Arguments[0].ToString();
                 }
 
                 JObject obj = (JObject)JsonConvert.DeserializeObject(content);
                 JObject reqJson = new JObject();
-                reqJson.Add("now", Tools.DateTimeToStamp(DateTime.Now).ToString());
+                reqJson.Add("now", new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds().ToString());
                 reqJson.Add("content", obj["keyword"].ToString());
                 string strdata = JsonConvert.SerializeObject(reqJson, Formatting.None);
 
@@ -205,7 +205,7 @@ namespace ZalneZo
 
                 if (result.Length == 0)
                 {
-                    LogHelper.WriteLog("移除推送关键词返回为空");
+                    MyDebug.debug("移除推送关键词返回为空");
                     msg = "服务器无响应！";
                 }
                 else
@@ -213,7 +213,7 @@ namespace ZalneZo
                     JObject sendJson = (JObject)JsonConvert.DeserializeObject(result);
                     if (!Convert.ToBoolean(sendJson["result"].ToString()))
                     {
-                        LogHelper.WriteLog("请求失败：" + sendJson["msg"].ToString());
+                        MyDebug.debug("请求失败：" + sendJson["msg"].ToString());
                         if (sendJson["msg"].ToString() == "nologin")
                         {
                             msg = "登录已失效，请重新登录！";
@@ -231,7 +231,7 @@ namespace ZalneZo
 
                 // Logged under the same type and content as adding, so the operation log does not
                 // tell an add from a remove.
-                LogHelper.WriteOperationLog(OperationType.XIUGAI, OperationContent.ZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.ZHISHIKU, "");
 
                 jasondata.Add("result", blevel);
                 jasondata.Add("msg", msg);
@@ -240,7 +240,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                HttpHelperFunc.SaveErrorLog(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("alert(" + JsonConvert.ToString("操作失败！") + ")");
             }
         }

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Threading;
+using System.Web;
 using System.Windows.Forms;
 
 namespace ZalneZo
@@ -43,7 +44,7 @@ namespace ZalneZo
                     // failure callback.
                     kwAry = JsonConvert.DeserializeObject<JArray>(KeyIds);
                     wtObj = new JObject();
-                    wtObj["Key"] = GetServiceKey();
+                    wtObj["Key"] = PublicData.Instance.InitData.Siteid;
                     {
                         // Val carries the id array as a compact JSON string nested inside the
                         // outer object, not as a nested array, so the service must parse it a
@@ -56,7 +57,7 @@ namespace ZalneZo
                         // stays false.
                         if (wtRes.Length == 0)
                         {
-                            TALVIRA.Util.LogHelper.LogOutPut("");
+                            MyDebug.debug("");
                             Message = "";
                         }
                         else
@@ -70,7 +71,7 @@ namespace ZalneZo
                             }
                             else
                             {
-                                TALVIRA.Util.LogHelper.LogOutPut("其他错误：" + objRet["Message"].ToString());
+                                MyDebug.debug("其他错误：" + objRet["Message"].ToString());
                                 // Only the not-started message is turned into a retry hint for the
                                 // page; any other service error reaches the page with an empty
                                 // message and appears only in the log.
@@ -91,14 +92,14 @@ namespace ZalneZo
 
                 // The result JSON is escaped before being placed inside a single-quoted script
                 // literal, so quotes or line breaks in the message cannot end the string early.
-                ExecJsFunction(GetChromium(pForm).Browser.GetFrame(FrameName), $"Chromium_Index.VMaKJqHnFlLy6gitq03.callback.hqzDHRHbEPrriG1RZDB('{EscapeJs(objres.ToString())}');");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavaScript($"Chromium_Index.VMaKJqHnFlLy6gitq03.callback.hqzDHRHbEPrriG1RZDB('{HttpUtility.JavaScriptStringEncode(objres.ToString())}');");
             }
             catch (Exception ex)
             {
-                TALVIRA.Util.LogHelper.LogOutPut(ex);
+                MyDebug.debug(ex);
                 // Every exception, including parse and HTTP errors, reports a single fixed failure
                 // text through a separate page function instead of the usual callback.
-                ExecJsFunction(GetChromium(pForm).Browser.GetFrame(FrameName), "CwkE5KHqSs('" + EscapeJs("调用失败：") + "');");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavaScript("CwkE5KHqSs('" + HttpUtility.JavaScriptStringEncode("调用失败：") + "');");
             }
         }
 
@@ -133,7 +134,7 @@ namespace ZalneZo
                     // thrown exception and the generic failure callback.
                     kwAry = JsonConvert.DeserializeObject<JArray>(KeyIds);
                     wtObj = new JObject();
-                    wtObj["Key"] = GetServiceKey();
+                    wtObj["Key"] = PublicData.Instance.InitData.Siteid;
                     {
                         wtObj["Val"] = kwAry.ToString(Formatting.None);
                         wCmd = wtObj.ToString(Formatting.None);
@@ -144,7 +145,7 @@ namespace ZalneZo
                         wtRes = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/BatchPublishPositionByIds", wCmd, 30000);
                         if (wtRes.Length == 0)
                         {
-                            TALVIRA.Util.LogHelper.LogOutPut("");
+                            MyDebug.debug("");
                             Message = "";
                         }
                         else
@@ -156,7 +157,7 @@ namespace ZalneZo
                             }
                             else
                             {
-                                TALVIRA.Util.LogHelper.LogOutPut("其他错误：" + objRet["Message"].ToString());
+                                MyDebug.debug("其他错误：" + objRet["Message"].ToString());
                                 if (objRet["Message"].ToString() == "当前未启动")
                                 {
                                     Message = "启动失败或尚未完全启动，请重试";
@@ -172,12 +173,12 @@ namespace ZalneZo
                 objres["Success"] = Success;
                 objres["Message"] = Message;
 
-                ExecJsFunction(GetChromium(pForm).Browser.GetFrame(FrameName), $"Chromium_Index.VMaKJqHnFlLy6gitq03.callback.l4ou76QAlXMdcVpmaop('{EscapeJs(objres.ToString())}');");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavaScript($"Chromium_Index.VMaKJqHnFlLy6gitq03.callback.l4ou76QAlXMdcVpmaop('{HttpUtility.JavaScriptStringEncode(objres.ToString())}');");
             }
             catch (Exception ex)
             {
-                TALVIRA.Util.LogHelper.LogOutPut(ex);
-                ExecJsFunction(GetChromium(pForm).Browser.GetFrame(FrameName), "CwkE5KHqSs('" + EscapeJs("调用失败：") + "');");
+                MyDebug.debug(ex);
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavaScript("CwkE5KHqSs('" + HttpUtility.JavaScriptStringEncode("调用失败：") + "');");
             }
         }
 
@@ -199,14 +200,14 @@ namespace ZalneZo
             try
             {
                 JObject wtObj = new JObject();
-                wtObj["Key"] = GetServiceKey();
+                wtObj["Key"] = PublicData.Instance.InitData.Siteid;
 
                 string wCmd = wtObj.ToString(Formatting.None);
 
                 string response = HttpUtil.SendHttpPost($"{SystemPara.WTBotUrl}/GetServiceVal", wCmd, 30000);
                 if (response.Length == 0)
                 {
-                    TALVIRA.Util.LogHelper.LogOutPut("");
+                    MyDebug.debug("");
                     Message = "";
                 }
                 else
@@ -222,7 +223,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        TALVIRA.Util.LogHelper.LogOutPut("其他错误：" + res["Message"].ToString());
+                        MyDebug.debug("其他错误：" + res["Message"].ToString());
                         if (res["Message"].ToString() == "当前未启动")
                         {
                             Message = "启动失败或尚未完全启动，请重试";
@@ -241,12 +242,12 @@ namespace ZalneZo
                 objres["Ids"] = Ids;
 
                 // This callback is sent from the pool thread rather than the UI thread.
-                ExecJsFunction(GetChromium(pForm).Browser.GetFrame(FrameName), $"Chromium_Index.VMaKJqHnFlLy6gitq03.callback.Wt1XPfZVL3hAdjXKqvp('{EscapeJs(objres.ToString())}');");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavaScript($"Chromium_Index.VMaKJqHnFlLy6gitq03.callback.Wt1XPfZVL3hAdjXKqvp('{HttpUtility.JavaScriptStringEncode(objres.ToString())}');");
             }
             catch (Exception ex)
             {
-                TALVIRA.Util.LogHelper.LogOutPut(ex);
-                ExecJsFunction(GetChromium(pForm).Browser.GetFrame(FrameName), "CwkE5KHqSs('" + EscapeJs("调用失败：") + "');");
+                MyDebug.debug(ex);
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavaScript("CwkE5KHqSs('" + HttpUtility.JavaScriptStringEncode("调用失败：") + "');");
             }
         }
     }

@@ -27,7 +27,7 @@ namespace ZalneZo
                 JObject jo = (JObject)JsonConvert.DeserializeObject(keywordstr);
 
                 JObject param = new JObject();
-                param.Add("projectid", StringHelper.ConvertToString(CommHelper.Instance.OpenProjectId));
+                param.Add("projectid", PublicClass.ToObjectString(PublicData.Instance.InitData.Siteid));
                 if (jo["keywordname"] != null)
                 {
                     // The name is sent as its JSON text, not as a plain value. For example, a list
@@ -41,21 +41,21 @@ namespace ZalneZo
                 }
                 // These fields are read with ToString() and no null check, so the page must always
                 // send them. Any absent field throws and falls through to the catch block.
-                param.Add("keywordpri", StringHelper.ConvertToString(jo["keywordpri"].ToString()));
-                param.Add("collection", StringHelper.ConvertToString(jo["collection"].ToString()));
-                param.Add("collectiontype", StringHelper.ConvertToString(jo["collectiontype"].ToString()));
-                param.Add("objecttyope", StringHelper.ConvertToString(jo["objecttyope"].ToString()));
-                param.Add("contenttype", StringHelper.ConvertToString(jo["contenttype"].ToString()));
-                param.Add("contentstatus", StringHelper.ConvertToString(jo["contentstatus"].ToString()));
-                param.Add("contentlanguage", StringHelper.ConvertToString(jo["contentlanguage"].ToString()));
-                param.Add("contentcorner", StringHelper.ConvertToString(jo["contentcorner"].ToString()));
+                param.Add("keywordpri", PublicClass.ToObjectString(jo["keywordpri"].ToString()));
+                param.Add("collection", PublicClass.ToObjectString(jo["collection"].ToString()));
+                param.Add("collectiontype", PublicClass.ToObjectString(jo["collectiontype"].ToString()));
+                param.Add("objecttyope", PublicClass.ToObjectString(jo["objecttyope"].ToString()));
+                param.Add("contenttype", PublicClass.ToObjectString(jo["contenttype"].ToString()));
+                param.Add("contentstatus", PublicClass.ToObjectString(jo["contentstatus"].ToString()));
+                param.Add("contentlanguage", PublicClass.ToObjectString(jo["contentlanguage"].ToString()));
+                param.Add("contentcorner", PublicClass.ToObjectString(jo["contentcorner"].ToString()));
                 if (jo["customer"] != null)
                 {
-                    param.Add("customer", StringHelper.ConvertToString(jo["customer"].ToString()));
+                    param.Add("customer", PublicClass.ToObjectString(jo["customer"].ToString()));
                 }
                 // Unlike the fields above, headline is passed as the JToken itself, without
                 // calling ToString() on it first.
-                param.Add("headline", StringHelper.ConvertToString(jo["headline"]));
+                param.Add("headline", PublicClass.ToObjectString(jo["headline"]));
 
                 string requestStr = JsonConvert.SerializeObject(param, Formatting.None);
                 // The timeout is 30, passed as the last argument. An empty reply is treated as "no
@@ -63,7 +63,7 @@ namespace ZalneZo
                 string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/add-keyword", requestStr, 30000);
                 if (ret.Length == 0)
                 {
-                    CommHelper.Instance.P_WriteLog("添加关键词接口无返回");
+                    MyDebug.debug("添加关键词接口无返回");
                     err = "服务器无响应，请稍后重试";
                 }
                 else
@@ -74,7 +74,7 @@ namespace ZalneZo
                     // block replies instead.
                     if (!Convert.ToBoolean(json["success"].ToString()))
                     {
-                        CommHelper.Instance.P_WriteLog("错误信息：" + json["errmsg"].ToString());
+                        MyDebug.debug("错误信息：" + json["errmsg"].ToString());
                         if (json["errmsg"].ToString().Contains("no-permission"))
                         {
                             err = "您没有此操作的权限";
@@ -92,16 +92,16 @@ namespace ZalneZo
                 }
                 // The audit entry is written whether or not the service reported success, so it
                 // records the attempt, not the outcome.
-                DAL.Logger.OperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
                 retmsg.Add("success", result);
                 retmsg.Add("errmsg", err.ToString());
-                ((IMainForm)pForm).ExecuteHtmlScript($"HideDocHistoryLoading({JsonConvert.ToString(retmsg.ToString())})");
+                pForm.ExecuteJavascript($"HideDocHistoryLoading({JsonConvert.ToString(retmsg.ToString())})");
 
             }
             catch (Exception ex)
             {
-                CommHelper.Instance.P_WriteLog(ex);
-                ((IMainForm)pForm).ExecuteHtmlScript($"HideDocHistoryLoading(\"{new { success = false, errmsg = "系统错误" }}\")");
+                MyDebug.debug(ex);
+                pForm.ExecuteJavascript($"HideDocHistoryLoading(\"{new { success = false, errmsg = "系统错误" }}\")");
             }
         }
 
@@ -120,10 +120,10 @@ namespace ZalneZo
                 JObject jo = (JObject)JsonConvert.DeserializeObject(keywordstr);
 
                 JObject param = new JObject();
-                param.Add("projectid", StringHelper.ConvertToString(CommHelper.Instance.OpenProjectId));
+                param.Add("projectid", PublicClass.ToObjectString(PublicData.Instance.InitData.Siteid));
                 // Update needs ykeywordid to identify the keyword on the server. Without it, the
                 // call throws before any request is sent.
-                param.Add("ykeywordid", StringHelper.ConvertToString(jo["ykeywordid"].ToString()));
+                param.Add("ykeywordid", PublicClass.ToObjectString(jo["ykeywordid"].ToString()));
                 if (jo["keywordname"] != null)
                 {
                     param.Add("keywordname", JsonConvert.SerializeObject(jo["keywordname"], Formatting.None));
@@ -132,18 +132,18 @@ namespace ZalneZo
                 {
                     param.Add("keywordemail", JsonConvert.SerializeObject(jo["keywordemail"], Formatting.None));
                 }
-                param.Add("keywordpri", StringHelper.ConvertToString(jo["keywordpri"].ToString()));
-                param.Add("collection", StringHelper.ConvertToString(jo["collection"].ToString()));
-                param.Add("collectiontype", StringHelper.ConvertToString(jo["collectiontype"].ToString()));
-                param.Add("objecttyope", StringHelper.ConvertToString(jo["objecttyope"].ToString()));
-                param.Add("contenttype", StringHelper.ConvertToString(jo["contenttype"].ToString()));
-                param.Add("contentcorner", StringHelper.ConvertToString(jo["contentcorner"].ToString()));
+                param.Add("keywordpri", PublicClass.ToObjectString(jo["keywordpri"].ToString()));
+                param.Add("collection", PublicClass.ToObjectString(jo["collection"].ToString()));
+                param.Add("collectiontype", PublicClass.ToObjectString(jo["collectiontype"].ToString()));
+                param.Add("objecttyope", PublicClass.ToObjectString(jo["objecttyope"].ToString()));
+                param.Add("contenttype", PublicClass.ToObjectString(jo["contenttype"].ToString()));
+                param.Add("contentcorner", PublicClass.ToObjectString(jo["contentcorner"].ToString()));
                 if (jo["customer"] != null)
                 {
-                    param.Add("customer", StringHelper.ConvertToString(jo["customer"].ToString()));
+                    param.Add("customer", PublicClass.ToObjectString(jo["customer"].ToString()));
                 }
-                param.Add("contentstatus", StringHelper.ConvertToString(jo["contentstatus"].ToString()));
-                param.Add("contentlanguage", StringHelper.ConvertToString(jo["contentlanguage"].ToString()));
+                param.Add("contentstatus", PublicClass.ToObjectString(jo["contentstatus"].ToString()));
+                param.Add("contentlanguage", PublicClass.ToObjectString(jo["contentlanguage"].ToString()));
 
                 string requestStr = JsonConvert.SerializeObject(param, Formatting.None);
                 // This mirrors AddKeyword, but it sends ykeywordid and has no "already exists"
@@ -151,7 +151,7 @@ namespace ZalneZo
                 string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/update-keyword", requestStr, 30000);
                 if (ret.Length == 0)
                 {
-                    CommHelper.Instance.P_WriteLog("修改关键词接口无返回");
+                    MyDebug.debug("修改关键词接口无返回");
                     err = "服务器无响应，请稍后重试";
                 }
                 else
@@ -159,7 +159,7 @@ namespace ZalneZo
                     JObject json = (JObject)JsonConvert.DeserializeObject(ret);
                     if (!Convert.ToBoolean(json["success"].ToString()))
                     {
-                        CommHelper.Instance.P_WriteLog("错误信息：" + json["errmsg"].ToString());
+                        MyDebug.debug("错误信息：" + json["errmsg"].ToString());
                         if (json["errmsg"].ToString().Contains("no-permission"))
                         {
                             err = "您没有此操作的权限";
@@ -173,16 +173,16 @@ namespace ZalneZo
                     }
                 }
                 // The entry is logged as a modification whatever the result of the request.
-                DAL.Logger.OperationLog(OperationType.XIUGAI, OperationContent.SIYOUZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.SIYOUZHISHIKU, "");
                 retmsg.Add("success", result);
                 retmsg.Add("errmsg", err.ToString());
-                ((IMainForm)pForm).ExecuteHtmlScript($"HideDocHistoryLoading({JsonConvert.ToString(retmsg.ToString())})");
+                pForm.ExecuteJavascript($"HideDocHistoryLoading({JsonConvert.ToString(retmsg.ToString())})");
 
             }
             catch (Exception ex)
             {
-                CommHelper.Instance.P_WriteLog(ex);
-                ((IMainForm)pForm).ExecuteHtmlScript($"HideDocHistoryLoading(\"{new { success = false, errmsg = "系统错误" }}\")");
+                MyDebug.debug(ex);
+                pForm.ExecuteJavascript($"HideDocHistoryLoading(\"{new { success = false, errmsg = "系统错误" }}\")");
             }
         }
 
@@ -200,15 +200,15 @@ namespace ZalneZo
                 }
                 JObject jo = (JObject)JsonConvert.DeserializeObject(keywordstr);
                 JObject param = new JObject();
-                param.Add("projectid", StringHelper.ConvertToString(CommHelper.Instance.OpenProjectId));
+                param.Add("projectid", PublicClass.ToObjectString(PublicData.Instance.InitData.Siteid));
                 // Delete sends only the project and keyword ids; every other field the page
                 // supplies is ignored.
-                param.Add("ykeywordid", StringHelper.ConvertToString(jo["ykeywordid"].ToString()));
+                param.Add("ykeywordid", PublicClass.ToObjectString(jo["ykeywordid"].ToString()));
                 string requestStr = JsonConvert.SerializeObject(param, Formatting.None);
                 string ret = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/delete-keyword", requestStr, 30000);
                 if (ret.Length == 0)
                 {
-                    CommHelper.Instance.P_WriteLog("删除关键词接口无返回");
+                    MyDebug.debug("删除关键词接口无返回");
                     err = "服务器无响应，请稍后重试";
                 }
                 else
@@ -216,7 +216,7 @@ namespace ZalneZo
                     JObject json = (JObject)JsonConvert.DeserializeObject(ret);
                     if (!Convert.ToBoolean(json["success"].ToString()))
                     {
-                        CommHelper.Instance.P_WriteLog("错误信息：" + json["errmsg"].ToString());
+                        MyDebug.debug("错误信息：" + json["errmsg"].ToString());
                         if (json["errmsg"].ToString().Contains("no-permission"))
                         {
                             err = "您没有此操作的权限";
@@ -231,16 +231,16 @@ namespace ZalneZo
                 }
                 // The entry is logged as a deletion even when the server refused it or did not
                 // answer.
-                DAL.Logger.OperationLog(OperationType.SHANCHU, OperationContent.SIYOUZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.SHANCHU, OperationContent.SIYOUZHISHIKU, "");
                 retmsg.Add("success", result);
                 retmsg.Add("errmsg", err.ToString());
-                ((IMainForm)pForm).ExecuteHtmlScript($"HideDocHistoryLoading({JsonConvert.ToString(retmsg.ToString())})");
+                pForm.ExecuteJavascript($"HideDocHistoryLoading({JsonConvert.ToString(retmsg.ToString())})");
 
             }
             catch (Exception ex)
             {
-                CommHelper.Instance.P_WriteLog(ex);
-                ((IMainForm)pForm).ExecuteHtmlScript($"HideDocHistoryLoading(\"{new { success = false, errmsg = "系统错误" }}\")");
+                MyDebug.debug(ex);
+                pForm.ExecuteJavascript($"HideDocHistoryLoading(\"{new { success = false, errmsg = "系统错误" }}\")");
             }
         }
 
@@ -254,13 +254,13 @@ namespace ZalneZo
                 {
                     updateUrl = e.Arguments[0].ToString();
                 }
-                TemplateDownloader(updateUrl);
+                System.Diagnostics.Process.Start(updateUrl);
             }
             catch (Exception ex)
             {
                 // Failures here are only logged. The page gets no callback, so it receives no
                 // error signal from this handler.
-                CommHelper.Instance.P_WriteLog(ex);
+                MyDebug.debug(ex);
             }
         }
 

@@ -38,14 +38,15 @@ namespace ZalneZo
                 string foldPath = "";
                 ((Control)pForm).Invoke(new Action(() =>
                 {
-                    foldPath = LRFindPath.FindFolderAndShowInput(pForm, "导出预警关键词库");
+                    using (var dialog = new FolderBrowserDialog { Description = "导出预警关键词库" })
+                        foldPath = dialog.ShowDialog(pForm) == DialogResult.OK ? dialog.SelectedPath : "";
                 }));
                 // An empty path means no folder was chosen; nothing is written and isCancel stays
                 // false, so the page gets "导出excel生成失败！".
                 if (!string.IsNullOrEmpty(foldPath))
                 {
                     NPOIHelper nPOIHelper = new NPOIHelper();
-                    nPOIHelper.ExportExcelAsPath(foldPath);
+                    nPOIHelper.SaveFile = System.IO.Path.Combine(foldPath, "导出预警关键词库.xls");
                     object[] array = new object[10] { "序号", "日期", "密件确认人", "客户端信任用户/IP", "节点", "节密件等级", "密件内容", "密件密级", "关键词分类", "关键词" };
                     // ADMIN_101 drops the last header, "关键词", leaving nine header cells over the
                     // same data columns.
@@ -60,11 +61,11 @@ namespace ZalneZo
                         // the export go on.
                         try
                         {
-                            nPOIHelper.WriteExcel("Sheet1", 0, num, obj.ToString());
+                            nPOIHelper.WriteToCell("Sheet1", 0, num, obj.ToString());
                         }
                         catch (Exception ex)
                         {
-                            WriteLog("导出excel异常 " + ex.ToString());
+                            MyDebug.debug("导出excel异常 " + ex.ToString());
                             text2 = "Excel行列表头为空！";
                         }
 
@@ -79,18 +80,18 @@ namespace ZalneZo
                         // Each element is reparsed from its text; a missing field makes ToString
                         // throw and ends the whole export in the outer catch.
                         JObject jObject3 = (JObject)JsonConvert.DeserializeObject(jArray[i].ToString());
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 0, CleanString(jObject3["DateTime"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 1, CleanString(jObject3["SecretClass"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 2, CleanString(jObject3["Client"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 3, CleanString(jObject3["Node"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 4, CleanString(jObject3["SecretContent"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 5, CleanString(jObject3["KeyWord"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 6, CleanString(jObject3["SecretLevel"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 7, CleanString(jObject3["KeyWordType"].ToString()));
-                        nPOIHelper.WriteExcel("Sheet1", num2 + 1, 8, CleanString(jObject3["FilePath"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 0, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["DateTime"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 1, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["SecretClass"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 2, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["Client"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 3, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["Node"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 4, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["SecretContent"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 5, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["KeyWord"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 6, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["SecretLevel"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 7, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["KeyWordType"].ToString()));
+                        nPOIHelper.WriteToCell("Sheet1", num2 + 1, 8, ZalneZo.Common.BelnoRix.RemoveHtmlTag(jObject3["FilePath"].ToString()));
                         num2++;
                     }
-                    nPOIHelper.SaveFile();
+                    nPOIHelper.SaveAsFile();
                     isSuccess = true;
                 }
                 else
@@ -101,7 +102,7 @@ namespace ZalneZo
             }
             catch (Exception ex2)
             {
-                WriteLog("导出excel异常 " + ex2.ToString());
+                MyDebug.debug("导出excel异常 " + ex2.ToString());
                 text2 = "导出失败！导出excel生成失败！";
             }
             // The page always gets a callback, whether the export succeeded, was skipped or

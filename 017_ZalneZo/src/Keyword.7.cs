@@ -51,7 +51,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                Logger.WriteErr("file:" + ex.Message);
+                MyDebug.debug("file:" + ex.Message);
                 success = false;
                 msg = "请使用正确的Excel文件!";
             }
@@ -63,8 +63,8 @@ namespace ZalneZo
             {
                 result.Add("return", success);
                 result.Add("msg", msg);
-                CommonUtil.AddOperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
-                BaseForm.GetParentForm(pForm).Browser.GetFrame("main").ExecuteJavascript("helpTip.newHelpTip(" + result.ToString() + ")");
+                OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavascript("helpTip.newHelpTip(" + result.ToString() + ")");
                 return;
             }
 
@@ -78,7 +78,7 @@ namespace ZalneZo
             int lastColum = 0;
             if (firstRow == null)
             {
-                BaseForm.GetParentForm(pForm).Browser.GetFrame("main").ExecuteJavascript("showToast(" + JsonConvert.ToString("文件格式错误") + ")");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavascript("showToast(" + JsonConvert.ToString("文件格式错误") + ")");
                 return;
             }
             lastColum = firstRow.PhysicalNumberOfCells - 1;
@@ -89,7 +89,7 @@ namespace ZalneZo
                 // match the three-column layout the loop expects.
                 if (firstRow.PhysicalNumberOfCells != 3)
                 {
-                    BaseForm.GetParentForm(pForm).Browser.GetFrame("main").ExecuteJavascript("showToast(" + JsonConvert.ToString("文件格式错误") + ")");
+                    pForm.Chromium.Browser.GetFrame("main").ExecuteJavascript("showToast(" + JsonConvert.ToString("文件格式错误") + ")");
                     return;
                 }
 
@@ -104,7 +104,7 @@ namespace ZalneZo
                 }
                 if (id != "1")
                 {
-                    BaseForm.GetParentForm(pForm).Browser.GetFrame("main").ExecuteJavascript("showToast(" + JsonConvert.ToString("文件格式错误") + ")");
+                    pForm.Chromium.Browser.GetFrame("main").ExecuteJavascript("showToast(" + JsonConvert.ToString("文件格式错误") + ")");
                     return;
                 }
                 #endregion
@@ -194,7 +194,7 @@ namespace ZalneZo
                 }
 
                 JObject postData = new JObject();
-                postData.Add("userId", Convert.ToString(GlobalParas.LoginUser.UserId));
+                postData.Add("userId", PublicData.Instance.InitData.Userid);
                 // The rows are sent as a JSON string nested inside the outer JSON body, not as a
                 // JSON array.
                 postData.Add("json", array.ToString(Formatting.None));
@@ -204,7 +204,7 @@ namespace ZalneZo
 
                 if (!Convert.ToBoolean(responseObj["return"].ToString()))
                 {
-                    Logger.WriteErr("导入关键词失败:" + responseObj["msg"].ToString());
+                    MyDebug.debug("导入关键词失败:" + responseObj["msg"].ToString());
                     // If the server fails with an empty msg, msg stays empty and the page is told
                     // the import failed with no text.
                     if (responseObj["msg"].ToString() != "")
@@ -219,14 +219,14 @@ namespace ZalneZo
 
                 result.Add("return", success);
                 result.Add("msg", msg);
-                CommonUtil.AddOperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
-                BaseForm.GetParentForm(pForm).Browser.GetFrame("main").ExecuteJavascript("helpTip.newHelpTip(" + result.ToString() + ")");
+                OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "");
+                pForm.Chromium.Browser.GetFrame("main").ExecuteJavascript("helpTip.newHelpTip(" + result.ToString() + ")");
             }
             catch (Exception ex)
             {
                 // Exceptions after the workbook has opened are only logged. The page gets no
                 // helpTip result.
-                Logger.WriteErr("导入关键词错误:" + ex.ToString());
+                MyDebug.debug("导入关键词错误:" + ex.ToString());
             }
         }
         #endregion

@@ -38,10 +38,10 @@ namespace ZalneZo
             base.AddFunction("GetPubkeywordSiteid").Execute += new CfrV8HandlerExecuteEventHandler(this.GetPubkeywordSiteid);
             base.AddFunction("GetPubkeywordSiteidList").Execute += new CfrV8HandlerExecuteEventHandler(this.GetPubkeywordSiteidList);
             base.AddFunction("GetOpenKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.GetOpenKeyword);
-            base.AddFunction("BatchOpenKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchOpenKeyWord);
+            base.AddFunction("BatchOpenKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchOpenPubKeyword);
             base.AddFunction("GetKeywordLog").Execute += new CfrV8HandlerExecuteEventHandler(this.GetKeywordLog);
-            base.AddFunction("BatchKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchKeyWord);
-            base.AddFunction("BatchDeleteKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchDeleteKeyWord);
+            base.AddFunction("BatchKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchOpenPubKeyword);
+            base.AddFunction("BatchDeleteKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchDeleteOrderKeyWord);
             base.AddFunction("BatchOpenPubKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchOpenPubKeyword);
             base.AddFunction("BatchClosePubKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchClosePubKeyword);
             base.AddFunction("GetreKeywordCount").Execute += new CfrV8HandlerExecuteEventHandler(this.GetreKeywordCount);
@@ -59,16 +59,16 @@ namespace ZalneZo
             base.AddFunction("UpdateKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.UpdateKeyword);
             base.AddFunction("ChangePubCategories").Execute += new CfrV8HandlerExecuteEventHandler(this.ChangePubCategories);
             base.AddFunction("ImportKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.ImportKeyword);
-            base.AddFunction("NewsImportKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.NewsImportKeyword);
+            base.AddFunction("NewsImportKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.NewImportKeyword);
             base.AddFunction("ExportKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.ExportKeyword);
             base.AddFunction("ImportToLearn").Execute += new CfrV8HandlerExecuteEventHandler(this.ImportToLearn);
             base.AddFunction("GetBaiDuQieCi").Execute += new CfrV8HandlerExecuteEventHandler(this.GetBaiDuQieCi);
             base.AddFunction("DelClosepubKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.DelClosepubKeyword);
             base.AddFunction("AddClosepubKeyword").Execute += new CfrV8HandlerExecuteEventHandler(this.AddClosepubKeyword);
-            base.AddFunction("BatchCloseKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchCloseKeyWord);
+            base.AddFunction("BatchCloseKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchClosePubKeyword);
             // "BatchOpenKeyWord" is already bound above, so this second Bind registers the same
             // name and handler again; keep both names identical if either line is changed.
-            base.AddFunction("BatchOpenKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchOpenKeyWord);
+            base.AddFunction("BatchOpenKeyWord").Execute += new CfrV8HandlerExecuteEventHandler(this.BatchOpenPubKeyword);
             base.AddFunction("GetPubCategoriesList").Execute += new CfrV8HandlerExecuteEventHandler(this.GetPubCategoriesList);
             base.AddFunction("UpdatekeyWordLogstate").Execute += new CfrV8HandlerExecuteEventHandler(this.UpdatekeyWordLogstate);
             base.AddFunction("DeleteKeywordLog").Execute += new CfrV8HandlerExecuteEventHandler(this.DeleteKeywordLog);
@@ -98,12 +98,12 @@ namespace ZalneZo
                     // and is never logged here.
                     Task.Factory.StartNew(delegate
                     {
-                        this.pForm.ZoneGetGetBaiDuQieCi(text);
+                        new SegmentWordContext { text = text, owner = this }.Run();
                     });
                 }
                 catch (Exception ex)
                 {
-                    LogUtils.Error("通过百度切词返回词为空发生错误！", ex);
+                    MyDebug.debug("通过百度切词返回词为空发生错误！", ex);
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                LogUtils.Error("获取发布站分支列表数据错误！", ex);
+                MyDebug.debug("获取发布站分支列表数据错误！", ex);
             }
         }
 
@@ -153,7 +153,7 @@ namespace ZalneZo
                 }
                 catch (Exception ex)
                 {
-                    LogUtils.Error("获取不达标词库数据错误！", ex);
+                    MyDebug.debug("获取不达标词库数据错误！", ex);
                     return;
                 }
             }
@@ -180,7 +180,7 @@ namespace ZalneZo
                 }
                 catch (Exception ex)
                 {
-                    LogUtils.Error("删除不达标词库数据错误！", ex);
+                    MyDebug.debug("删除不达标词库数据错误！", ex);
                 }
             }
         }

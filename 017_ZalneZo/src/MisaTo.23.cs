@@ -37,7 +37,7 @@ namespace ZalneZo
                 huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // The endpoint is resolved from the key "Huoshan" against the TtToZoos base URL.
-                url = (string)Common.Common.GetApi3("Huoshan", SystemPara.TtToZoos_URL);
+                url = (string)Common.Common.GetApi3("Huoshan", SystemPara.TtToBriretro_URL);
                 errorMsg = (string)huaShuHandler.GetResult(url);
                 bool success = !huaShuHandler.HasError;
                 // On a transport or service error, the page receives an object of the form
@@ -100,7 +100,7 @@ namespace ZalneZo
                 huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // Saving uses the "SetHuoShan" key, unlike loading, which uses "Huoshan".
-                url = (string)Common.Common.GetApi3("SetHuoShan", SystemPara.TtToZoos_URL);
+                url = (string)Common.Common.GetApi3("SetHuoShan", SystemPara.TtToBriretro_URL);
                 msg = (string)huaShuHandler.GetResult(url);
 
                 if (huaShuHandler.HasError)
@@ -146,7 +146,7 @@ namespace ZalneZo
                 huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // The switch request is sent to the endpoint keyed "GetHuoShan".
-                string url = (string)Common.Common.GetApi3("GetHuoShan", SystemPara.TtToZoos_URL);
+                string url = (string)Common.Common.GetApi3("GetHuoShan", SystemPara.TtToBriretro_URL);
                 msg = (string)huaShuHandler.GetResult(url);
                 // Both the error object and the decrypted reply stay local here. Only an exception
                 // produces a message on the page.
@@ -188,7 +188,7 @@ namespace ZalneZo
 
                 // Plain reply scripts go to "SetHuaShuMsg". Keyword scripts use
                 // "SetHuaShuKeyWordMsg".
-                string url = (string)Common.Common.GetApi3("SetHuaShuMsg", SystemPara.TtToZoos_URL);
+                string url = (string)Common.Common.GetApi3("SetHuaShuMsg", SystemPara.TtToBriretro_URL);
                 msg = (string)huaShuHandler.GetResult(url);
                 if (huaShuHandler.HasError)
                 {
@@ -233,7 +233,7 @@ namespace ZalneZo
                 huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
                 huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                string url = (string)Common.Common.GetApi3("SetHuaShuKeyWordMsg", SystemPara.TtToZoos_URL);
+                string url = (string)Common.Common.GetApi3("SetHuaShuKeyWordMsg", SystemPara.TtToBriretro_URL);
                 msg = (string)huaShuHandler.GetResult(url);
                 if (huaShuHandler.HasError)
                 {
@@ -276,7 +276,7 @@ namespace ZalneZo
                 huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // The endpoint is resolved from the key "DeleteHuaShuKeyWordMsg".
-                string url = (string)Common.Common.GetApi3("DeleteHuaShuKeyWordMsg", SystemPara.TtToZoos_URL);
+                string url = (string)Common.Common.GetApi3("DeleteHuaShuKeyWordMsg", SystemPara.TtToBriretro_URL);
                 msg = (string)huaShuHandler.GetResult(url);
                 if (huaShuHandler.HasError)
                 {

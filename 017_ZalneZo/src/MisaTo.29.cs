@@ -91,7 +91,7 @@ namespace ZalneZo
                 hh.AddPostData("userid", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.UserID);
                 hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
                 hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                postUrl = string.Format("{0}", SystemPara.Zoos_360URL);
+                postUrl = string.Format("{0}", SystemPara.Briretro_360URL);
                 postResult = hh.GetHtmlFromUrlPost(postUrl);
 
                 if (hh.GetHtmlFromUrl_Result())
@@ -171,7 +171,7 @@ namespace ZalneZo
                 hh.AddPostData("id", HttpUtility.UrlEncode(json.ToString()));
                 hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
                 hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                postUrl = string.Format("{0}", SystemPara.Zoos_360URL);
+                postUrl = string.Format("{0}", SystemPara.Briretro_360URL);
                 postResult = hh.GetHtmlFromUrlPost(postUrl);
 
                 if (hh.GetHtmlFromUrl_Result())
@@ -238,7 +238,7 @@ namespace ZalneZo
                 hh.AddPostData("id", HttpUtility.UrlEncode(param.ToString()));
                 hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
                 hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                postUrl = string.Format("{0}", SystemPara.Zoos_360URL);
+                postUrl = string.Format("{0}", SystemPara.Briretro_360URL);
                 postResult = hh.GetHtmlFromUrlPost(postUrl);
 
                 if (hh.GetHtmlFromUrl_Result())

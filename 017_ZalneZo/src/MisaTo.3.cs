@@ -50,7 +50,7 @@ namespace ZalneZo
 
                 // BdToZoos_URL is expected to end with a path separator, since the endpoint is
                 // appended directly.
-                url = SystemPara.BdToZoos_URL + "online/syncGodCoinSetting";
+                url = SystemPara.BdToBriretro_URL + "online/syncGodCoinSetting";
                 baiduHttp.request(url);
                 // Only a successful call is logged. A failed call returns silently, with no retry
                 // and no report back to the page.
@@ -117,7 +117,7 @@ namespace ZalneZo
                 baiduHttp.AddParam("token", PublicData.userinfo.token);
                 baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
 
-                url = SystemPara.BdToZoos_URL + "online/updateDiversionTalkLibraryByCategory";
+                url = SystemPara.BdToBriretro_URL + "online/updateDiversionTalkLibraryByCategory";
                 baiduHttp.request(url);
                 isSuccess = baiduHttp.isSuccess();
                 if (isSuccess)
@@ -159,7 +159,7 @@ namespace ZalneZo
                 baiduHttp.AddParam("token", PublicData.userinfo.token);
                 baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
 
-                url = SystemPara.BdToZoos_URL + "online/deldiversionTalkLibraryByIds";
+                url = SystemPara.BdToBriretro_URL + "online/deldiversionTalkLibraryByIds";
                 baiduHttp.request(url);
                 isSuccess = baiduHttp.isSuccess();
                 if (isSuccess)
@@ -201,7 +201,7 @@ namespace ZalneZo
                 baiduHttp.AddParam("token", PublicData.userinfo.token);
                 baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
 
-                url = SystemPara.BdToZoos_URL + "online/updateDiversionTalkVoiceByCategory";
+                url = SystemPara.BdToBriretro_URL + "online/updateDiversionTalkVoiceByCategory";
                 baiduHttp.request(url);
                 isSuccess = baiduHttp.isSuccess();
                 if (isSuccess)
@@ -244,7 +244,7 @@ namespace ZalneZo
                 baiduHttp.AddParam("token", PublicData.userinfo.token);
                 baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
 
-                url = SystemPara.BdToZoos_URL + "online/deldiversionTalkVoiceByIds";
+                url = SystemPara.BdToBriretro_URL + "online/deldiversionTalkVoiceByIds";
                 baiduHttp.request(url);
                 isSuccess = baiduHttp.isSuccess();
                 if (isSuccess)

@@ -55,7 +55,7 @@ namespace ZalneZo
 				// Timestamp is UTC ticks, 100-nanosecond units since year 1, so a call at
 				// 2020-01-01T00:00Z sends 637134336000000000.
 				hh.SetParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				string url = SystemPara.Zoos_360URL + "save.ashx";
+				string url = SystemPara.Briretro_360URL + "save.ashx";
 				vontToString = (string)SendDsfRequest(hh, url);
 				if (hh.isError)
 				{
@@ -129,7 +129,7 @@ namespace ZalneZo
 				hh.SetParam("hsmessage", HttpUtility.UrlEncode(jObject2.ToString()));
 				hh.SetParam("token", ((PublicData)_pymaster).LoginUser.Token);
 				hh.SetParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				string url = SystemPara.Zoos_360URL + "TokenSave.ashx";
+				string url = SystemPara.Briretro_360URL + "TokenSave.ashx";
 				vontToString = (string)SendDsfRequest(hh, url);
 				if (hh.isError)
 				{
@@ -190,7 +190,7 @@ namespace ZalneZo
 				hH.SetParam("hsmessage", HttpUtility.UrlEncode(param.ToString()));
 				hH.SetParam("token", ((PublicData)_pymaster).LoginUser.Token);
 				hH.SetParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				string url = SystemPara.Zoos_360URL + "TokenDel.ashx";
+				string url = SystemPara.Briretro_360URL + "TokenDel.ashx";
 				vontToString = (string)SendDsfRequest(hH, url);
 				if (hH.isError)
 				{

@@ -49,7 +49,7 @@ namespace ZalneZo
 				// The timestamp comes from server time rather than local time so the signed
 				// request matches the service clock.
 				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
-				string url = string.Format(LoadString(32806), SystemPara.Zoos_360URL);
+				string url = string.Format(LoadString(32806), SystemPara.Briretro_360URL);
 				text = httpHandler.Post(url);
 				// A service error is recorded in the local result object and nothing is raised, so
 				// the catch block and its page message never run for it.
@@ -110,7 +110,7 @@ namespace ZalneZo
 				httpHandler.AddParameter(LoadString(2864), EncodeParameter(param.ToString()));
 				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
 				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
-				string url = string.Format(LoadString(32930), SystemPara.Zoos_360URL);
+				string url = string.Format(LoadString(32930), SystemPara.Briretro_360URL);
 				text = httpHandler.Post(url);
 				bool flag = httpHandler.HasError;
 				if (flag)
@@ -161,7 +161,7 @@ namespace ZalneZo
 				httpHandler.AddParameter(LoadString(2864), EncodeParameter(param.ToString()));
 				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
 				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
-				string url = string.Format(LoadString(33054), SystemPara.Zoos_360URL);
+				string url = string.Format(LoadString(33054), SystemPara.Briretro_360URL);
 				text = httpHandler.Post(url);
 				bool flag = httpHandler.HasError;
 				if (flag)
@@ -220,7 +220,7 @@ namespace ZalneZo
 				httpHandler.AddParameter(LoadString(2864), EncodeParameter(joobject2.ToString()));
 				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
 				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
-				string url = string.Format(LoadString(33170), SystemPara.Zoos_360URL);
+				string url = string.Format(LoadString(33170), SystemPara.Briretro_360URL);
 				text = httpHandler.Post(url);
 				bool flag2 = httpHandler.HasError;
 				if (flag2)

@@ -63,7 +63,7 @@ namespace ZalneZo
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
 				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
 				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
-				string url = string.Format("API216", SystemPara.Zoos_360URL);
+				string url = string.Format("API216", SystemPara.Briretro_360URL);
 				text = httpHandler.PostData(url);
 				// On a transport error the body is not parsed. A small object recording the HTTP
 				// status code is built in its place.
@@ -129,7 +129,7 @@ namespace ZalneZo
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
 				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
 				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
-				string url = string.Format("API217", SystemPara.Zoos_360URL);
+				string url = string.Format("API217", SystemPara.Briretro_360URL);
 				text = httpHandler.PostData(url);
 				bool flag = httpHandler.HasError;
 				if (!flag)
@@ -185,7 +185,7 @@ namespace ZalneZo
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
 				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
 				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
-				string url = string.Format("API218", SystemPara.Zoos_360URL);
+				string url = string.Format("API218", SystemPara.Briretro_360URL);
 				text = httpHandler.PostData(url);
 				bool flag = httpHandler.HasError;
 				if (!flag)
@@ -241,7 +241,7 @@ namespace ZalneZo
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
 				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
 				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
-				string url = string.Format("API219", SystemPara.Zoos_360URL);
+				string url = string.Format("API219", SystemPara.Briretro_360URL);
 				text = httpHandler.PostData(url);
 				bool flag = httpHandler.HasError;
 				if (!flag)

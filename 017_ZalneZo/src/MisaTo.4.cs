@@ -74,7 +74,7 @@ namespace ZalneZo
                     // prompt and nothing is posted.
                     _Http.SetNameValue(NameDefine.jk_tel, int.Parse((SystemPara.BaiduUserName == null) ? "0" : SystemPara.BaiduUserName).ToString());
 
-                    var _PostURL = string.Format("{0}/BaiduRobotWithdraw/SaveDomainHuaShuMsgConifg", SystemPara.BdToZoos_URL);
+                    var _PostURL = string.Format("{0}/BaiduRobotWithdraw/SaveDomainHuaShuMsgConifg", SystemPara.BdToBriretro_URL);
                     var _Result = _Http.Post(_PostURL);
 
                     if (_Http.HasError)
@@ -148,7 +148,7 @@ namespace ZalneZo
                     _Http.SetNameValue(NameDefine.jk_shopid, ((PublicData)PublicClass.GetGlobalObject()).UserId);
                     _Http.SetNameValue(NameDefine.jk_tel, int.Parse((SystemPara.BaiduUserName == null) ? "0" : SystemPara.BaiduUserName).ToString());
 
-                    var _PostURL = string.Format("{0}/BaiduRobotWithdraw/DelDomainHuaShuMsgConifg", SystemPara.BdToZoos_URL);
+                    var _PostURL = string.Format("{0}/BaiduRobotWithdraw/DelDomainHuaShuMsgConifg", SystemPara.BdToBriretro_URL);
                     // No change-log entry is written for a delete. Success and failure are only
                     // reflected in _ResultJO.
                     var _Result = _Http.Post(_PostURL);

@@ -257,7 +257,7 @@ namespace ZalneZo
                 httpHandler.AddHeader("names", (PublicData.Get_PublicData() as PublicData).AppDataName);
                 httpHandler.AddHeader("code", RegeditHelper.CreateInstance().Get_SafeCode());
 
-                string url = SystemPara.BdToZoos_URL + "SetPrivatePublicCategoriesData";
+                string url = SystemPara.BdToBriretro_URL + "SetPrivatePublicCategoriesData";
 
                 text = (string)httpHandler.GetHtml(url);
 

@@ -42,7 +42,7 @@ namespace ZalneZo
                 http.SetPostElement("unitKey", PublicData.UnitKey);
                 http.SetPostElement("robotid", PublicData.getRobotid().ToString());
                 
-                    string url = SystemPara.BdToZoos_URL + "speech_voice_empower/Category/Robot_delete";
+                    string url = SystemPara.BdToBriretro_URL + "speech_voice_empower/Category/Robot_delete";
                     httpResult = (string)http.Post(url);
                     // When the handler reports an error, its message is copied into a failure
                     // object shaped like a backend reply, with "success" set to false.
@@ -115,7 +115,7 @@ namespace ZalneZo
                 http.SetPostElement("unitKey", PublicData.UnitKey);
                 http.SetPostElement("robotid", PublicData.getRobotid().ToString());
                
-                    string url = SystemPara.BdToZoos_URL + "speech_voice_empower/Category/Chatbot_delete";
+                    string url = SystemPara.BdToBriretro_URL + "speech_voice_empower/Category/Chatbot_delete";
                     httpResult = (string)http.Post(url);
                     if (http.isError)
                     {
@@ -176,7 +176,7 @@ namespace ZalneZo
                 http.SetPostElement("unitKey", PublicData.UnitKey);
                 http.SetPostElement("robotid", PublicData.getRobotid().ToString());
                
-                    string url = SystemPara.BdToZoos_URL + "speech_voice_empower/Category/Chatbot_edit";
+                    string url = SystemPara.BdToBriretro_URL + "speech_voice_empower/Category/Chatbot_edit";
                     httpResult = (string)http.Post(url);
                     if (http.isError)
                     {
@@ -256,7 +256,7 @@ namespace ZalneZo
                     // The series command comes from the request's "type" value and is appended to
                     // the query string as it is, so the backend receives it in the URL, not in the
                     // posted body.
-                    string url = SystemPara.BdToZoos_URL +  "meta_robot/opera/robot_series_change?cmd=" + type + "";
+                    string url = SystemPara.BdToBriretro_URL +  "meta_robot/opera/robot_series_change?cmd=" + type + "";
                     httpResult = (string)http.Post(url);
                     if (http.isError)
                     {
@@ -326,7 +326,7 @@ namespace ZalneZo
 
                 // This uses the landing service base URL instead of BdToZoos_URL. Its path ends
                 // with a slash before the query, while the other series change URL has none.
-                string urls = SystemPara.LandingZoos_URL + "pgcprovider/old_robot_v3/robot_series_change/?cmd=" + type + "";
+                string urls = SystemPara.LandingBriretro_URL + "pgcprovider/old_robot_v3/robot_series_change/?cmd=" + type + "";
                 httpResult = (string)http.Post(urls);
                 if (http.isError)
                     {

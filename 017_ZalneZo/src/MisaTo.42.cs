@@ -74,7 +74,7 @@ namespace ZalneZo
                 // The query part comes first and the endpoint text from SystemPara is appended
                 // after it. Whatever Zoos_360URL holds must therefore be able to follow
                 // "local=..." directly.
-                string url = string.Format("local={0}", text2) + SystemPara.Zoos_360URL;
+                string url = string.Format("local={0}", text2) + SystemPara.Briretro_360URL;
                 text = (string)httpHandler.RequestRedirect(url);
                 if (httpHandler.ConnectionIsSuccess)
                 {

@@ -281,7 +281,7 @@ namespace ZalneZo
                 httpHandler.PutPostData("c_key", SecureApp.aes_enc(jobject2.ToString()));
                 httpHandler.PutPostData("RandomCode", GetRandNum.GetRandNumString(((PublicData)AppHelper.GetPublicData()).ClientCode));
                 httpHandler.PutPostData("GetTime", Convert.ToInt64(SecureApp.ConvertDateTimeInLong(DateTime.Now)).ToString());
-                string url = SystemPara.Zoos_360URL;
+                string url = SystemPara.Briretro_360URL;
                 reData = (httpHandler.PostDataByAsync(url) as string);
                 if (httpHandler.Error)
                 {

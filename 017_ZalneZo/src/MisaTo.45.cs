@@ -59,7 +59,7 @@ namespace ZalneZo
                 http360.Header("Accept-Language", PublicData.Instance.Language);
                 // The user info is encrypted again on every request, not cached.
                 http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
-                string url = SystemPara.Zoos_360URL + "/bratato/user_robot_kb/import_360_kb_by_private_categories";
+                string url = SystemPara.Briretro_360URL + "/bratato/user_robot_kb/import_360_kb_by_private_categories";
                 responseMsg = http360.Post(url);
                 if (http360.IsSuccessStatusCode())
                 {
@@ -109,7 +109,7 @@ namespace ZalneZo
                 http360.Header("Accept-Language", PublicData.Instance.Language);
                 http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
                 // Headers are identical to the import request. Only the endpoint differs.
-                string url = SystemPara.Zoos_360URL + "/bratato/user_robot_kb/del_import_360_kb_by_private_categories";
+                string url = SystemPara.Briretro_360URL + "/bratato/user_robot_kb/del_import_360_kb_by_private_categories";
                 responseMsg = http360.Post(url);
                 if (http360.IsSuccessStatusCode())
                 {

@@ -161,7 +161,7 @@ namespace ZalneZo
                 handler.AddPostKey("time", com.txtoper.DateTimeConvert.ConvertDateTimeInt(DateTime.UtcNow).ToString());
                 
                 // Same form fields as the other channels but posted to the BdToZoos host.
-                string url = "http://" + SystemPara.BdToZoos_URL + "/api/domain/resource7.php";
+                string url = "http://" + SystemPara.BdToBriretro_URL + "/api/domain/resource7.php";
                 box_msg = handler.DoPost(url);
                 if (handler.IsError)
                 {

@@ -36,7 +36,7 @@ namespace ZalneZo
                 // The timestamp is UTC ticks, counted in 100-nanosecond units since 0001-01-01, so
                 // the header is a long decimal string and not Unix seconds.
                 httpHandlerInvoker.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                requestBodyHtml = String.Format("{0}/query", SystemPara.BdToZoos_URL);
+                requestBodyHtml = String.Format("{0}/query", SystemPara.BdToBriretro_URL);
                 strResulte = (string)httpHandlerInvoker.PostData2Str(requestBodyHtml);
                 // When GetBufferIsOK returns true, the page gets ReqOK false plus the status code,
                 // and the body is not parsed.
@@ -96,7 +96,7 @@ namespace ZalneZo
                 resubmitPage.AddHeader("sg-sign", WebMethodAction.GetSign(paras.ToString()));
                 resubmitPage.AddHeader("sg-pg-session", WebMethodAction.GetInstance().GetDevice().PgSession);
                 resubmitPage.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                string requestBodyHtml = (string)String.Format("{0}/submit", SystemPara.BdToZoos_URL);
+                string requestBodyHtml = (string)String.Format("{0}/submit", SystemPara.BdToBriretro_URL);
                 respHTML = (string)resubmitPage.PostData2Str(requestBodyHtml);
                 if (resubmitPage.GetBufferIsOK())
                 {
@@ -224,8 +224,8 @@ namespace ZalneZo
                 httpHandlerInvoker.AddHeader("sg-device-iden", WebMethodAction.GetInstance().GetDevice().DeviceIden);
                 httpHandlerInvoker.AddHeader("sg-pg-session", WebMethodAction.GetInstance().GetDevice().PgSession);
                 httpHandlerInvoker.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                // Landing data uses SystemPara.LandingZoos_URL, not BdToZoos_URL.
-                string requestBodyHtml = String.Format("{0}/landing", SystemPara.LandingZoos_URL);
+                // Landing data uses SystemPara.LandingBriretro_URL, not BdToZoos_URL.
+                string requestBodyHtml = String.Format("{0}/landing", SystemPara.LandingBriretro_URL);
                 strResulte = (string)httpHandlerInvoker.PostData2Str(requestBodyHtml);
                 if (httpHandlerInvoker.GetBufferIsOK())
                 {

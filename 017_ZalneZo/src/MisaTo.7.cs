@@ -112,9 +112,9 @@ namespace ZalneZo
                 pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
                 pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
                 // All landing-page operations in this file post to the same address built from
-                // SystemPara.LandingZoos_URL. The action is presumably selected by fields inside
+                // SystemPara.LandingBriretro_URL. The action is presumably selected by fields inside
                 // jsonstr.
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingZoos_URL);
+                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
                 loginret = (String)Internet.HttpPost(pHttp, Url);
                 // A true status from GetPostStatus is treated as a failed post: the reply is
                 // replaced by runbool false plus the handler's error message. Only a false status
@@ -173,7 +173,7 @@ namespace ZalneZo
                 pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
                 pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
 
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingZoos_URL);
+                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
 
                 loginret = (String)Internet.HttpPost(pHttp, Url);
                 // The result is built here but never passed to the page. Failures are reported
@@ -226,7 +226,7 @@ namespace ZalneZo
                 pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param1.ToString()));
                 pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
                 pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingZoos_URL);
+                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
                 loginret = (String)Internet.HttpPost(pHttp, Url);
                 if (pHttp.GetPostStatus())
                 {
@@ -278,7 +278,7 @@ namespace ZalneZo
                 pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param1.ToString()));
                 pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
                 pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingZoos_URL);
+                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
                 loginret = (String)Internet.HttpPost(pHttp, Url);
                 if (pHttp.GetPostStatus())
                 {
@@ -321,7 +321,7 @@ namespace ZalneZo
                 pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param.ToString()));
                 pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
                 pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingZoos_URL);
+                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
                 loginret = (String)Internet.HttpPost(pHttp, Url);
                 if (pHttp.GetPostStatus())
                 {

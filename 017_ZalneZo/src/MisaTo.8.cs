@@ -78,7 +78,7 @@ namespace ZalneZo
                 http.AddParam("Data", Encryption.base64Encode(param.ToString()));
                 http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
                 http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
                 String result = (String)http.doPost(url);
                 if (http.isBreak())
                 {
@@ -117,7 +117,7 @@ namespace ZalneZo
                 http.AddParam("Data", Encryption.base64Encode(submit.ToString()));
                 http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
                 http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
                 String result = (String)http.doPost(url);
                 if (http.isBreak())
                 {
@@ -157,7 +157,7 @@ namespace ZalneZo
                 http.AddParam("Data", Encryption.base64Encode(submit.ToString()));
                 http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
                 http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
                 String result = (String)http.doPost(url);
                 if (http.isBreak())
                 {
@@ -190,7 +190,7 @@ namespace ZalneZo
                 http.AddParam("Data", Encryption.base64Encode(param.ToString()));
                 http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
                 http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToZoos_URL);
+                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
                 String result = (String)http.doPost(url);
                 if (http.isBreak())
                 {

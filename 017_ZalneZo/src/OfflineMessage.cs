@@ -216,7 +216,7 @@ namespace ZalneZo
             {
                 try
                 {
-                    var filepath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "\\meaagedata");
+                    var filepath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "meaagedata");
                     StringBuilder strSb = new StringBuilder();
                     foreach (var item in leavingMsgList)
                     {
@@ -259,7 +259,7 @@ namespace ZalneZo
             {
                 try
                 {
-                    var filepath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "\\meaagedata");
+                    var filepath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "meaagedata");
                     StringBuilder strSb = new StringBuilder();
                     
                     for (int i = 0; i < ja.Count; i++)
@@ -313,7 +313,7 @@ namespace ZalneZo
         }
         private async Task<bool> GetOfflineMsg( DateTime time)
         {
-            var ChatAndMsgFilePath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "\\meaagedata");
+            var ChatAndMsgFilePath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "meaagedata");
             int ret = 200;
             // A result of 200 repeats the request for the same month. Each pass asks again from
             // the newest stored Tick. Zero ends the month as done and a negative result ends it as
@@ -328,7 +328,7 @@ namespace ZalneZo
         }
         private async Task<bool> GetOfflineMsg_new( DateTime time)
         {
-            var ChatAndMsgFilePath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "\\meaagedata");
+            var ChatAndMsgFilePath = PublicClass.GetRobotDataPath(PublicData.Instance.InitData.Siteid.ToString(), "meaagedata");
             int ret = 200;
             // Msg_new asks for pages of 200, so a result of 200 is taken as a full page and the
             // next page is requested. Any other positive count or zero ends the month as done, and
@@ -359,7 +359,7 @@ namespace ZalneZo
                 sendObj.Add("CommandName", "GetOfflineMessage");
                 sendJson = sendObj.ToString(Formatting.None);
                 string url = SystemPara.WTBotUrl + "OfflineMessage.ashx";
-                string response = HttpUtil.SendHttpPost(url, sendJson, EnumSiteType.WebSite);
+                string response = HttpUtil.SendHttpPost(url, sendJson);
                 // Waits half a second after each request before handling the response.
                 await Task.Factory.StartNew(() => Thread.Sleep(500));
 
@@ -406,9 +406,9 @@ namespace ZalneZo
                 sendObj.Add("ChatFile", time.Year.ToString() + (time.Month.ToString().Length != 1 ? time.Month.ToString() : "0" + time.Month.ToString()));
                 string siteId = PublicData.Instance.InitData.Siteid;
                 int type = 8;
-                string url = string.Format("{0}?type={1}&siteid={2}", "https://robot.example/api/message", type, siteId);
+                string url = string.Format("{0}?type={1}&siteid={2}", System.Configuration.ConfigurationManager.AppSettings["RobotMessageUrl"] ?? "https://robot.example/api/message", type, siteId);
                 string key = type.ToString() + "KEY_PART_PLACEHOLDER" + siteId;
-                string response = HttpUtil.SendHttpPost(url, PublicClass.EnString(sendObj.ToString(Formatting.None), key, EnumLrPointKey.NewSwtKey), EnumSiteType.WebSite);
+                string response = HttpUtil.SendHttpPost(url, PublicClass.EnString(sendObj.ToString(Formatting.None), key, EnumLrPointKey.NewSwtKey));
                 JObject robj = JObject.Parse(response);
 
                 // A status of "0" means success. Other statuses return -2, which GetOfflineMsg_new

@@ -6,6 +6,7 @@ namespace ZalneZo
     using System.IO;
     using System.Runtime.CompilerServices;
     using System.Web;
+    using HistoryRecord.Common.Http;
 
     /// <summary>
     /// 站点设置管理类
@@ -28,7 +29,7 @@ namespace ZalneZo
         Newtonsoft.Json.Linq.JObject returnObj = new Newtonsoft.Json.Linq.JObject();
         try
         {
-            HttpHandler httpHandler = new HttpHandler();
+            wwHttp httpHandler = new wwHttp();
             httpHandler.PostMode = 2;
             httpHandler.KeepAlive = true;
             httpHandler.AddPostKey("sn", PublicData.Instance.sn);
@@ -99,7 +100,7 @@ namespace ZalneZo
             Newtonsoft.Json.Linq.JObject returnObj = new Newtonsoft.Json.Linq.JObject();
         try
         {
-            HttpHandler httpHandler = new HttpHandler();
+            wwHttp httpHandler = new wwHttp();
             httpHandler.PostMode = 2;
             httpHandler.KeepAlive = true;
             httpHandler.AddPostKey("sn", PublicData.Instance.sn);
@@ -208,7 +209,7 @@ namespace ZalneZo
                 // encoded text, not the original.
                 msgContent = string.Format("{0}", HttpUtility.UrlEncode(msgContent));
                 int num = 0;
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.PostMode = 2;
                 httpHandler.KeepAlive = true;
                 // At most three attempts are made: num takes the values 0, 1 and 2, and the loop

@@ -8,6 +8,7 @@ using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ZalneZo.Common;
+using HistoryRecord.Common.Http;
 
 namespace ZalneZo
 {
@@ -132,7 +133,7 @@ namespace ZalneZo
                             {
                                 // Only successful adds and updates are logged. Failures are not
                                 // written to the operation log.
-                                OperationLog.AddOperationLog(BelnoRix.IsEmpty(BelnoRix.ToObjectString(robotJson["id"])) ? OperationType.XINZENG : OperationType.XIUGAI, OperationContent.HAOMAKU, "");
+                                OperationLog.AddOperationLog(BelnoRix.IsEmpty(BelnoRix.ToObjectString(robotJson["id"])) ? OperationType.TIANJIE : OperationType.XIUGAI, OperationContent.HAOMAKU, "");
                             }
                             else
                             {
@@ -253,29 +254,30 @@ namespace ZalneZo
                     op_title = jsonobj["op_title"].ToString();
                     op_content = jsonobj["op_content"].ToString();
                     // op_type arrives as decimal text and is matched against the numeric values of
-                    // OperationContent. It is then recorded under the PubOperationContent member
+                    // OperationContent (TENGXUNGUANGGAO) or, for the channel switches that only
+                    // PubOperationContent holds, of PubOperationContent. It is then recorded under the PubOperationContent member
                     // of the same name, so both enums must keep these members.
                     switch (UInt32.Parse(op_type))
                     {
                         case (uint)OperationContent.TENGXUNGUANGGAO:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.TENGXUNGUANGGAO, op_title, op_content);
                             break;
-                        case (uint)OperationContent.TUOGUANSHEZHI:
+                        case (uint)PubOperationContent.TUOGUANSHEZHI:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.TUOGUANSHEZHI, op_title, op_content);
                             break;
-                        case (uint)OperationContent.BAIDUZIXUNKAIGUAN:
+                        case (uint)PubOperationContent.BAIDUZIXUNKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.BAIDUZIXUNKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.SHENMAZHINENGZIXUNKAIGUAN:
+                        case (uint)PubOperationContent.SHENMAZHINENGZIXUNKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.SHENMAZHINENGZIXUNKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.BAIDUXIAOCHENGXUKAIGUAN:
+                        case (uint)PubOperationContent.BAIDUXIAOCHENGXUKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.BAIDUXIAOCHENGXUKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.TOUTIAOTUIGUANGKAIGUAN:
+                        case (uint)PubOperationContent.TOUTIAOTUIGUANGKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.TOUTIAOTUIGUANGKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.TOUTIAODOUYINKAIGUAN:
+                        case (uint)PubOperationContent.TOUTIAODOUYINKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.TOUTIAODOUYINKAIGUAN, op_title, op_content);
                             break;
                         case (uint)OperationContent.KUAISHOU:
@@ -284,34 +286,34 @@ namespace ZalneZo
                         case (uint)OperationContent.DOUYIN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.DOUYIN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.WEIXINXIAOCHENGXUKAIGUAN:
+                        case (uint)PubOperationContent.WEIXINXIAOCHENGXUKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.WEIXINXIAOCHENGXUKAIGUAN, op_title, op_content);
                             break;
                         case (uint)OperationContent.XIAOHONGSHU:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.XIAOHONGSHU, op_title, op_content);
                             break;
-                        case (uint)OperationContent.SOUGOUZIXUNKAIGUAN:
+                        case (uint)PubOperationContent.SOUGOUZIXUNKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.SOUGOUZIXUNKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.ZHINENG360ZIXUNKAIGUAN:
+                        case (uint)PubOperationContent.ZHINENG360ZIXUNKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.ZHINENG360ZIXUNKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.ZHUANJIESHEZHI:
+                        case (uint)PubOperationContent.ZHUANJIESHEZHI:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.ZHUANJIESHEZHI, op_title, op_content);
                             break;
-                        case (uint)OperationContent.LUODIYEKAIGUAN:
+                        case (uint)PubOperationContent.LUODIYEKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.LUODIYEKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.GONGZHONGHAOKAIGUAN:
+                        case (uint)PubOperationContent.GONGZHONGHAOKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.GONGZHONGHAOKAIGUAN, op_title, op_content);
                             break;
-                        case (uint)OperationContent.KUAIYINGYONGKAIGUAN:
+                        case (uint)PubOperationContent.KUAIYINGYONGKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.KUAIYINGYONGKAIGUAN, op_title, op_content);
                             break;
                         case (uint)OperationContent.BILIBILI:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.BILIBILI, op_title, op_content);
                             break;
-                        case (uint)OperationContent.JIQIRENKAIGUAN:
+                        case (uint)PubOperationContent.JIQIRENKAIGUAN:
                             PubOperationLog.AddPubOperationLog(PubOperationType.XIUGAI, PubOperationContent.JIQIRENKAIGUAN, op_title, op_content);
                             break;
                         case (uint)OperationContent.JULIANG:
@@ -910,7 +912,7 @@ namespace ZalneZo
                     string resultStr = string.Empty;
                     // A fresh handler per endpoint keeps post keys from piling up across
                     // iterations.
-                    HttpHandler httpHandler = new HttpHandler();
+                    wwHttp httpHandler = new wwHttp();
                     httpHandler.PostMode = 2;
                     httpHandler.KeepAlive = true;
                     httpHandler.AddPostKey("siteid", ((PublicData)PublicData.Instance).InitData.Siteid);
@@ -922,15 +924,15 @@ namespace ZalneZo
                     httpHandler.AddPostKey("ContentType", "application/x-www-form-urlencoded");
                     string tempUrl = "";
                     if (i == 0)//百度
-                        tempUrl = string.Format("{0}", SystemPara.BdToZoos_URL);
+                        tempUrl = string.Format("{0}", SystemPara.BdToBriretro_URL);
                     else if (i == 1)//头条
-                        tempUrl = string.Format("{0}", SystemPara.TtToZoos_URL);
+                        tempUrl = string.Format("{0}", SystemPara.TtToBriretro_URL);
                     else if (i == 2)//落地页
-                        tempUrl = string.Format("{0}", SystemPara.LandingZoos_URL);
+                        tempUrl = string.Format("{0}", SystemPara.LandingBriretro_URL);
                     else if (i == 3)//搜狗
                         tempUrl = string.Format("{0}", SystemPara.SG_URL);
                     else if (i == 4) //360
-                        tempUrl = string.Format("{0}", SystemPara.Zoos_360URL);
+                        tempUrl = string.Format("{0}", SystemPara.Briretro_360URL);
                     else if (i == 5) //腾讯
                         tempUrl = string.Format("{0}", SystemPara.Tecent_URL);
                     else if (i == 6) //神马搜索

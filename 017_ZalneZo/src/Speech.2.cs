@@ -48,10 +48,10 @@ namespace ZalneZo
 
         checkBody = new JObject();
         postBody = new JObject();
-        checkBody.Add(GetString(2848), FormatValue(GetUserId(GetLoginUser())));
+        checkBody.Add(GetString(2848), PublicData.Instance.InitData.Userid);
         checkBody.Add(GetString(72462), templateId);
         checkBody.Add(GetString(42026), companyKeys);
-        postBody.Add(GetString(2848), FormatValue(GetUserId(GetLoginUser())));
+        postBody.Add(GetString(2848), PublicData.Instance.InitData.Userid);
         postBody.Add(GetString(72462), templateId);
         checkBodyJson = JsonConvert.SerializeObject(checkBody, Newtonsoft.Json.Formatting.None);
         postBodyJson = JsonConvert.SerializeObject(postBody, Newtonsoft.Json.Formatting.None);
@@ -64,7 +64,7 @@ namespace ZalneZo
         // is told, and success stays false.
         if (result.Length == 0)
         {
-          ShowMessage(GetString(6864));
+          System.Windows.Forms.MessageBox.Show(GetString(6864));
           state = GetString(3026);
         }
         else
@@ -75,7 +75,7 @@ namespace ZalneZo
           // page.
           if (!string.IsNullOrWhiteSpace(objResult[GetString(3162)].ToString()))
           {
-            ShowMessage(GetString(6894) + objResult[GetString(3180)].ToString());
+            System.Windows.Forms.MessageBox.Show(GetString(6894) + objResult[GetString(3180)].ToString());
             if (objResult[GetString(3180)].ToString() == GetString(3194))
             {
               state = GetString(3212);
@@ -93,7 +93,7 @@ namespace ZalneZo
             postResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72568), postBodyJson, 30000);
             if (postResult.Length == 0)
             {
-              ShowMessage(GetString(6864));
+              System.Windows.Forms.MessageBox.Show(GetString(6864));
               state = GetString(3026);
             }
             else
@@ -101,7 +101,7 @@ namespace ZalneZo
               jObjResult = (JObject)JsonConvert.DeserializeObject(postResult);
               if (!string.IsNullOrWhiteSpace(jObjResult[GetString(3162)].ToString()))
               {
-                ShowMessage(GetString(6894) + jObjResult[GetString(3180)].ToString());
+                System.Windows.Forms.MessageBox.Show(GetString(6894) + jObjResult[GetString(3180)].ToString());
                 if (jObjResult[GetString(3180)].ToString() == GetString(3194))
                 {
                   state = GetString(3212);
@@ -112,7 +112,7 @@ namespace ZalneZo
                 }
                 // This extra script runs only when the save request reported a problem, and it
                 // comes before the status object is sent.
-                AppendInfo(FindElement(GetDocument(GetBrowser(pForm)), GetString(1634)), GetString(1660) + EncodeText(GetString(72676)) + GetString(1700));
+                ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(1660) + System.Web.HttpUtility.JavaScriptStringEncode(GetString(72676)) + GetString(1700));
               }
             }
           }
@@ -122,14 +122,14 @@ namespace ZalneZo
         // object shape.
         retObj.Add(GetString(3162), success);
         retObj.Add(GetString(3180), state);
-        AppendInfo(FindElement(GetDocument(GetBrowser(pForm)), GetString(1634)), GetString(72702) + retObj.ToString() + GetString(1700));
+        ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(72702) + retObj.ToString() + GetString(1700));
       }
       catch (System.Exception ex)
       {
         // Any exception is logged and answered with one fixed error script. Messages already shown
         // to the user are not rolled back.
-        WriteErrorLog(ex);
-        AppendInfo(FindElement(GetDocument(GetBrowser(pForm)), GetString(1634)), GetString(1660) + EncodeText(GetString(72746)) + GetString(1700));
+        MyDebug.debug(ex);
+        ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(1660) + System.Web.HttpUtility.JavaScriptStringEncode(GetString(72746)) + GetString(1700));
       }
     }
 
@@ -166,7 +166,7 @@ namespace ZalneZo
         postBody = new JObject();
         // The user id is read from the current login on each call and is never taken from the
         // page's request.
-        postBody.Add(GetString(2848), FormatValue(GetUserId(GetLoginUser())));
+        postBody.Add(GetString(2848), PublicData.Instance.InitData.Userid);
         postBody.Add(GetString(41994), agentId);
         postBody.Add(GetString(44372), companyName);
         postBody.Add(GetString(42026), companyKeys);
@@ -176,7 +176,7 @@ namespace ZalneZo
         result = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + GetString(72768), postBodyJson, 30000);
         if (result.Length == 0)
         {
-          ShowMessage(GetString(6864));
+          System.Windows.Forms.MessageBox.Show(GetString(6864));
           state = GetString(3026);
         }
         else
@@ -184,7 +184,7 @@ namespace ZalneZo
           objResult = (JObject)JsonConvert.DeserializeObject(result);
           if (!string.IsNullOrWhiteSpace(objResult[GetString(3162)].ToString()))
           {
-            ShowMessage(GetString(6894) + objResult[GetString(3180)].ToString());
+            System.Windows.Forms.MessageBox.Show(GetString(6894) + objResult[GetString(3180)].ToString());
             if (objResult[GetString(3180)].ToString() == GetString(3194))
             {
               state = GetString(3212);
@@ -204,17 +204,17 @@ namespace ZalneZo
         // whether or not the server call succeeded.
         if (body.Contains(GetString(72842)))
         {
-          AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, "");
+          OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, "");
         }
 
         retObj.Add(GetString(3162), success);
         retObj.Add(GetString(3180), state);
-        AppendInfo(FindElement(GetDocument(GetBrowser(pForm)), GetString(1634)), GetString(72860) + retObj.ToString() + GetString(1700));
+        ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(72860) + retObj.ToString() + GetString(1700));
       }
       catch (System.Exception ex)
       {
-        WriteErrorLog(ex);
-        AppendInfo(FindElement(GetDocument(GetBrowser(pForm)), GetString(1634)), GetString(1660) + EncodeText(GetString(72746)) + GetString(1700));
+        MyDebug.debug(ex);
+        ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(1660) + System.Web.HttpUtility.JavaScriptStringEncode(GetString(72746)) + GetString(1700));
       }
     }
   }

@@ -51,10 +51,10 @@ namespace ZalneZo
                 // categories and keywords only, the add request carries only the speech text.
                 JObject jsonObject1 = new JObject();
                 JObject jsonObject11 = new JObject();
-                jsonObject1.Add("userId", SystemPara.LoginUser.UserId.ToString());
+                jsonObject1.Add("userId", PublicData.Instance.InitData.Userid);
                 jsonObject1.Add("speechCategories", speechCategories);
                 jsonObject1.Add("keyWords", keyWords);
-                jsonObject11.Add("userId", SystemPara.LoginUser.UserId.ToString());
+                jsonObject11.Add("userId", PublicData.Instance.InitData.Userid);
                 jsonObject11.Add("speech", speech);
 
                 string json1 = JsonConvert.SerializeObject(jsonObject1, Newtonsoft.Json.Formatting.None);
@@ -68,7 +68,7 @@ namespace ZalneZo
                 // false.
                 if (result1.Length == 0)
                 {
-                    DebugLog.Write("response is empty");
+                    MyDebug.debug("response is empty");
                     result = "empty_response_message";
                 }
                 else
@@ -79,7 +79,7 @@ namespace ZalneZo
                     // and ends in the server-error alert.
                     if (!Convert.ToBoolean(((object)result_1["success"]).ToString()))
                     {
-                        DebugLog.Write("GETSPREECH_SETTING=>" + ((object)result_1["info"]).ToString());
+                        MyDebug.debug("GETSPREECH_SETTING=>" + ((object)result_1["info"]).ToString());
                         if (((object)result_1["info"]).ToString() == "info_code_placeholder")
                         {
                             result = "info_code_message";
@@ -102,7 +102,7 @@ namespace ZalneZo
 
                         if (result11.Length == 0)
                         {
-                            DebugLog.Write("response is empty");
+                            MyDebug.debug("response is empty");
                             result = "empty_response_message";
                         }
                         else
@@ -111,7 +111,7 @@ namespace ZalneZo
 
                             if (!Convert.ToBoolean(((object)result_11["success"]).ToString()))
                             {
-                                DebugLog.Write("GETSPREECH_SETTING=>" + ((object)result_11["info"]).ToString());
+                                MyDebug.debug("GETSPREECH_SETTING=>" + ((object)result_11["info"]).ToString());
                                 if (((object)result_11["info"]).ToString() == "info_code_placeholder")
                                 {
                                     result = "info_code_message";
@@ -134,7 +134,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                FormLog.LogErrorSave(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("frame_name").ExecuteJavascript("alert_js_prefix" + HttpUtility.JavaScriptStringEncode("服务器异常") + "js_suffix");
             }
         }
@@ -172,7 +172,7 @@ namespace ZalneZo
                 }
 
                 JObject jsonObject = new JObject();
-                jsonObject.Add("userId", SystemPara.LoginUser.UserId.ToString());
+                jsonObject.Add("userId", PublicData.Instance.InitData.Userid);
                 jsonObject.Add("whole_text", whole_text);
                 jsonObject.Add("keyWords", comment_word);
                 jsonObject.Add("speech", speech);
@@ -184,7 +184,7 @@ namespace ZalneZo
 
                 if (result_content_wa.Length == 0)
                 {
-                    DebugLog.Write("response is empty");
+                    MyDebug.debug("response is empty");
                     result = "empty_response_message";
                 }
                 else
@@ -193,7 +193,7 @@ namespace ZalneZo
 
                     if (!Convert.ToBoolean(((object)result_16f["success"]).ToString()))
                     {
-                        DebugLog.Write("GETSPREECH_SETTING=>" + ((object)result_16f["info"]).ToString());
+                        MyDebug.debug("GETSPREECH_SETTING=>" + ((object)result_16f["info"]).ToString());
                         if (((object)result_16f["info"]).ToString() == "info_code_placeholder")
                         {
                             result = "info_code_message";
@@ -221,22 +221,22 @@ namespace ZalneZo
                 {
                     // Each open type maps to its own log content category, and the previous speech
                     // text is recorded as the detail.
-                    OperationLog.AddLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, pre_speech_text);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, pre_speech_text);
                 }
                 else if (open_type == "open_type_domain")
                 {
-                    OperationLog.AddLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, pre_speech_text);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, pre_speech_text);
                 }
                 else if (open_type == "open_type_keyword")
                 {
-                    OperationLog.AddLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, pre_speech_text);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, pre_speech_text);
                 }
 
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("frame_name").ExecuteJavascript("call_back_new=>" + serverUrl.ToString() + "js_suffix");
             }
             catch (Exception ex)
             {
-                FormLog.LogErrorSave(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("frame_name").ExecuteJavascript("alert_js_prefix" + HttpUtility.JavaScriptStringEncode("服务器异常") + "js_suffix");
             }
         }

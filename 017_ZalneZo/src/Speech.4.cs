@@ -40,14 +40,14 @@ namespace ZalneZo
                 request[""] = question;
                 // The timestamp is taken when the request is built, so each post carries a fresh
                 // value even if the same phrase is sent twice.
-                request[""] = CommonHelper.GetTimeStamp(DateTime.Now).ToString();
+                request[""] = new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds().ToString();
                 string requestJson = request.ToString(Formatting.None);
                 string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "", requestJson, 30000);
                 // An empty response is handled apart from a server-side refusal. Only a non-empty
                 // body is parsed for its flag.
                 if (response.Length == 0)
                 {
-                    LogHelper.WriteLog("");
+                    MyDebug.debug("");
                     message = "";
                 }
                 else
@@ -57,7 +57,7 @@ namespace ZalneZo
                     // throws and lands in the catch rather than counting as a failure.
                     if (!bool.Parse(reply[""].ToString()))
                     {
-                        LogHelper.WriteLog("" + reply[""].ToString());
+                        MyDebug.debug("" + reply[""].ToString());
                         if (reply[""].ToString() == "")
                         {
                             message = "";
@@ -76,7 +76,7 @@ namespace ZalneZo
                 // on the text of the request.
                 if (json.Contains(""))
                 {
-                    OperationLogHelper.AddOperationLog(OperationType.TIANJIE, OperationContent.MORENHUASHU, "");
+                    OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.MORENHUASHU, "");
                 }
                 result[""] = success;
                 result[""] = message;
@@ -84,7 +84,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex);
+                MyDebug.debug(ex);
                 ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame("").ExecuteJavascript("" + HttpUtility.JavaScriptStringEncode("") + "");
             }
         }
@@ -124,12 +124,12 @@ namespace ZalneZo
                 JObject request = new JObject();
                 request[""] = answer;
                 request[""] = question;
-                request[""] = CommonHelper.GetTimeStamp(DateTime.Now).ToString();
+                request[""] = new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds().ToString();
                 string requestJson = request.ToString(Formatting.None);
                 string response = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "", requestJson, 30000);
                 if (response.Length == 0)
                 {
-                    LogHelper.WriteLog("");
+                    MyDebug.debug("");
                     message = "";
                 }
                 else
@@ -137,7 +137,7 @@ namespace ZalneZo
                     JObject reply = (JObject)JsonConvert.DeserializeObject(response);
                     if (!bool.Parse(reply[""].ToString()))
                     {
-                        LogHelper.WriteLog("" + reply[""].ToString());
+                        MyDebug.debug("" + reply[""].ToString());
                         if (reply[""].ToString() == "")
                         {
                             message = "";
@@ -154,7 +154,7 @@ namespace ZalneZo
                 }
                 if (param.ToString().Contains(""))
                 {
-                    OperationLogHelper.AddOperationLog(OperationType.TIANJIE, OperationContent.MORENHUASHU, "");
+                    OperationLog.AddOperationLog(OperationType.TIANJIE, OperationContent.MORENHUASHU, "");
                 }
                 result[""] = success;
                 result[""] = message;
@@ -162,7 +162,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex);
+                MyDebug.debug(ex);
                 ((Net.HtmlUI.HtmlUIForm)pForm).Chromium.Browser.GetFrame("").ExecuteJavascript("" + HttpUtility.JavaScriptStringEncode("") + "");
             }
         }

@@ -61,7 +61,7 @@ namespace ZalneZo
 
                 if (ReturnResult.Length == 0)
                 {
-                    LRCommon.LogLogger("查询无返回！");
+                    MyDebug.debug("查询无返回！");
                     strErr = "查询无返回。";
                 }
                 else
@@ -69,12 +69,12 @@ namespace ZalneZo
                     JObject json2 = (JObject)JsonConvert.DeserializeObject(ReturnResult);
                     // ret is true when the server reports failure, so the branch below handles the
                     // error case first.
-                    bool ret = !LRCommon.isSuccess(json2["success"].ToString());
+                    bool ret = !ZalneZo.Common.BelnoRix.ToBool(json2["success"].ToString());
 
                     if (ret)
                     {
                         //判断操作结果
-                        LRCommon.LogLogger("查询失败，原因是：" + json2["msg"].ToString());
+                        MyDebug.debug("查询失败，原因是：" + json2["msg"].ToString());
                         // Only a server message containing "未授权" is turned into the authorization
                         // error; any other failure text is replaced by a generic one, and the
                         // server's own text only reaches the log.
@@ -97,19 +97,19 @@ namespace ZalneZo
                 // the question, records the edit log entry.
                 if (param.ToString().Contains("moren"))
                 {
-                    LRCommon.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, title);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, title);
                 }
 
                 // The page always gets both fields: success false with msg set on failure, success
                 // true with an empty msg on success.
                 jownSend["success"] = bRet;
                 jownSend["msg"] = strErr;
-                ((JalvoviaMainForm)pForm).browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync("addChatMessage(" + jownSend.ToString() + ");");
+                ((HtmlUIForm)pForm).Chromium.Browser.MainFrame.ExecuteJavaScript("addChatMessage(" + jownSend.ToString() + ");");
             }
             catch (Exception e)
             {
-                LRCommon.LogLogger(e.ToString());
-                ((JalvoviaMainForm)pForm).browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync("setBaiduzhidaotishi(" + JsonConvert.SerializeObject("发送问答请求失败！") + ");");
+                MyDebug.debug(e.ToString());
+                ((HtmlUIForm)pForm).Chromium.Browser.MainFrame.ExecuteJavaScript("setBaiduzhidaotishi(" + JsonConvert.SerializeObject("发送问答请求失败！") + ");");
             }
         }
 
@@ -152,18 +152,18 @@ namespace ZalneZo
 
                 if (ReturnResult.Length == 0)
                 {
-                    LRCommon.LogLogger("查询无返回！");
+                    MyDebug.debug("查询无返回！");
                     strErr = "查询无返回。";
                 }
                 else
                 {
                     JObject json2 = (JObject)JsonConvert.DeserializeObject(ReturnResult);
-                    bool ret = !LRCommon.isSuccess(json2["success"].ToString());
+                    bool ret = !ZalneZo.Common.BelnoRix.ToBool(json2["success"].ToString());
 
                     if (ret)
                     {
                         //判断操作结果
-                        LRCommon.LogLogger("查询失败，原因是：" + json2["msg"].ToString());
+                        MyDebug.debug("查询失败，原因是：" + json2["msg"].ToString());
                         if (json2["msg"].ToString().Contains("未授权"))
                         {
                             strErr = "服务器授权验证失败！";
@@ -183,12 +183,12 @@ namespace ZalneZo
                 // speech-key results apart from chat results.
                 jownSend["success"] = bRet;
                 jownSend["msg"] = strErr;
-                ((JalvoviaMainForm)pForm).browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync("getSpeechMessage(" + jownSend.ToString() + ");");
+                ((HtmlUIForm)pForm).Chromium.Browser.MainFrame.ExecuteJavaScript("getSpeechMessage(" + jownSend.ToString() + ");");
             }
             catch (Exception ex)
             {
-                LRCommon.LogLogger(ex.ToString());
-                ((JalvoviaMainForm)pForm).browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync("setBaiduzhidaotishi(" + JsonConvert.SerializeObject("发送问答请求失败！") + ");");
+                MyDebug.debug(ex.ToString());
+                ((HtmlUIForm)pForm).Chromium.Browser.MainFrame.ExecuteJavaScript("setBaiduzhidaotishi(" + JsonConvert.SerializeObject("发送问答请求失败！") + ");");
             }
         }
 
@@ -265,17 +265,17 @@ namespace ZalneZo
 
                 if (jsonResult.Length == 0)
                 {
-                    LRCommon.LogLogger("查询无返回！");
+                    MyDebug.debug("查询无返回！");
                     strErr = "查询无返回。";
                 }
                 else
                 {
                     JObject json2 = (JObject)JsonConvert.DeserializeObject(jsonResult);
 
-                    if (!LRCommon.isSuccess(json2["success"].ToString()))
+                    if (!ZalneZo.Common.BelnoRix.ToBool(json2["success"].ToString()))
                     {
                         //判断操作结果
-                        LRCommon.LogLogger("查询失败，原因是：" + json2["msg"].ToString());
+                        MyDebug.debug("查询失败，原因是：" + json2["msg"].ToString());
                         if (json2["msg"].ToString().Contains("未授权"))
                         {
                             strErr = "服务器授权验证失败！";
@@ -297,12 +297,12 @@ namespace ZalneZo
                 jownSend["success"] = bRet;
                 jownSend["msg"] = strErr;
                 jownSend["data"] = array;
-                ((JalvoviaMainForm)pForm).browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync("getChannelScript(" + jownSend.ToString() + ");");
+                ((HtmlUIForm)pForm).Chromium.Browser.MainFrame.ExecuteJavaScript("getChannelScript(" + jownSend.ToString() + ");");
             }
             catch (Exception ex)
             {
-                LRCommon.LogLogger(ex.ToString());
-                ((JalvoviaMainForm)pForm).browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync("setBaiduzhidaotishi(" + JsonConvert.SerializeObject("服务器访问异常！") + ");");
+                MyDebug.debug(ex.ToString());
+                ((HtmlUIForm)pForm).Chromium.Browser.MainFrame.ExecuteJavaScript("setBaiduzhidaotishi(" + JsonConvert.SerializeObject("服务器访问异常！") + ");");
             }
         }
         #endregion

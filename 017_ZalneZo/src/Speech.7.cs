@@ -55,7 +55,7 @@ namespace ZalneZo
                 if (workbook == null) {
                     jmBack.Add("ret", bRet);
                     jmBack.Add("strErr", strErr);
-                    (this.pForm.Chromium.Browser.GetFrame("mainmenu")).ExecuteJavaScript(
+                    (((Net.HtmlUI.HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("mainmenu")).ExecuteJavaScript(
                             @"TopDesk.model.CreateDivSpeechReturn(" + jmBack.ToString() + @");");
                     return;
                 }
@@ -67,7 +67,7 @@ namespace ZalneZo
                 // the page's return callback is not called.
                 if (headerRow == null)
                 {
-                    (this.pForm.Chromium.Browser.GetFrame("mainmenu")).ExecuteJavaScript(
+                    (((Net.HtmlUI.HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("mainmenu")).ExecuteJavaScript(
                             @"alert(" + JsonConvert.SerializeObject("表格内容为空") + @");");
                     return;
                 }
@@ -95,7 +95,7 @@ namespace ZalneZo
                     bRet = true;
                     jmBack.Add("ret", bRet);
                     jmBack.Add("strErr", strErr);
-                    (this.pForm.Chromium.Browser.GetFrame("mainmenu")).ExecuteJavaScript(
+                    (((Net.HtmlUI.HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("mainmenu")).ExecuteJavaScript(
                     @"TopDesk.model.CreateDivSpeechReturn(" + jmBack.ToString() + @");");
                 }
                 catch (Exception exi) {

@@ -43,7 +43,7 @@ namespace ZalneZo
         {
             // The list request runs off the calling thread through IncUsingCount, so the page call
             // returns at once and the result arrives later through speech.setSpeechLists.
-            HtmlUtil.IncUsingCount(new System.Threading.WaitCallback(this.AsyncGetSpeechList), "");
+            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(this.AsyncGetSpeechList), "");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -67,7 +67,7 @@ namespace ZalneZo
                 string value = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30000);
                 if (string.IsNullOrEmpty(value))
                 {
-                    OpBase.Log("微信机器人为空值");
+                    MyDebug.debug("微信机器人为空值");
                     msg = "请检查网络";
                 }
                 else
@@ -75,7 +75,7 @@ namespace ZalneZo
                     JObject jObject3 = (JObject)JsonConvert.DeserializeObject(value);
                     if (!Convert.ToBoolean(jObject3["IsSuccess"].ToString()))
                     {
-                        OpBase.Log("微信机器人error:" + jObject3["Msg"].ToString());
+                        MyDebug.debug("微信机器人error:" + jObject3["Msg"].ToString());
                         // Msg "-60002" marks an empty result and is shown as "no data" instead of
                         // a communication error.
                         if ("-60002".Equals(jObject3["Msg"].ToString()))
@@ -100,14 +100,14 @@ namespace ZalneZo
                 jObject.Add("IsSuccess", flag);
                 jObject.Add("Msg", msg);
                 jObject.Add("info", jArray);
-                JStorage.Current.Eval("speech.setSpeechLists(" + jObject.ToString() + ");");
+                ((HtmlUIForm)pForm).ExecuteJavascript("speech.setSpeechLists(" + jObject.ToString() + ");");
             }
             catch (Exception ex)
             {
-                Log.RecordLogNoWindows(ex.ToString());
+                MyDebug.debug(ex.ToString());
                 // An exception sends a different payload built by StrCst.rsp, so the page callback
                 // must accept both shapes.
-                JStorage.Current.Eval("speech.setSpeechLists(" + StrCst.rsp(StrCst.faCst, "Error:" + ex.Message) + ");");
+                ((HtmlUIForm)pForm).ExecuteJavascript("speech.setSpeechLists(" + new JObject { ["IsSuccess"] = false, ["Msg"] = "Error:" + ex.Message, ["info"] = new JArray() } + ");");
             }
         }
 
@@ -142,7 +142,7 @@ namespace ZalneZo
                 string value2 = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "speeck", format, 30000);
                 if (string.IsNullOrEmpty(value2))
                 {
-                    OpBase.Log("微信机器人为空值");
+                    MyDebug.debug("微信机器人为空值");
                     msg = "请检查网络";
                 }
                 else
@@ -150,7 +150,7 @@ namespace ZalneZo
                     JObject jObject3 = (JObject)JsonConvert.DeserializeObject(value2);
                     if (!Convert.ToBoolean(jObject3["IsSuccess"].ToString()))
                     {
-                        OpBase.Log("微信机器人error:" + jObject3["Msg"].ToString());
+                        MyDebug.debug("微信机器人error:" + jObject3["Msg"].ToString());
                         if ("-60002".Equals(jObject3["Msg"].ToString()))
                         {
                             msg = "暂无数据";
@@ -171,14 +171,14 @@ namespace ZalneZo
                 jObject.Add("info", jArray);
                 // The result goes to whichever frame has focus at that moment, not necessarily the
                 // frame that made the call.
-                ChromiumWebBrowser.MainWebBrowser.Browser.GetFocusedFrame().ExecuteJavaScriptAsyncForHtmlUi("speech.getTemplateResult(" + jObject.ToString() + ");", "Message");
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFocusedFrame().ExecuteJavaScript("speech.getTemplateResult(" + jObject.ToString() + ");");
             }
             catch (Exception ex)
             {
-                Log.RecordLogNoWindows(ex.ToString());
+                MyDebug.debug(ex.ToString());
                 // On error the page gets StrCst.faCst alone, without the Msg text sent on other
                 // failures.
-                ChromiumWebBrowser.MainWebBrowser.Browser.GetFocusedFrame().ExecuteJavaScriptAsyncForHtmlUi("speech.getTemplateResult(" + StrCst.faCst + ");", "Message");
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFocusedFrame().ExecuteJavaScript("speech.getTemplateResult(" + new JObject { ["IsSuccess"] = false } + ");");
             }
         }
     }

@@ -300,7 +300,7 @@ namespace ZalneZo
 
                     JObject request = new JObject();
 
-                    request[ "UserId" ] = SystemPara.LoginUser.UserId.ToString();
+                    request[ "UserId" ] = PublicData.Instance.InitData.Userid;
                     // Table holds the rows as a JSON string nested inside the request, so the
                     // server gets it double-encoded.
                     request[ "Table" ] = JsonConvert.SerializeObject( allRow, Newtonsoft.Json.Formatting.None );
@@ -326,7 +326,7 @@ namespace ZalneZo
                     jsonX[ "Message" ] = errorTip;
 
                     // The log entry is written whether the post succeeded or not.
-                    LogHelper.AddOperationLog( OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "" );
+                    OperationLog.AddOperationLog( OperationType.TIANJIE, OperationContent.SIYOUZHISHIKU, "" );
 
                     ( (HtmlUIForm)pForm ).Chromium.Browser.GetFrame( "main" ).ExecuteJavaScript( "importKeywordCallback(" + jsonX?.ToString() + ")" );
                 }

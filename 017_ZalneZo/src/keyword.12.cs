@@ -39,10 +39,10 @@ namespace ZalneZo
                 string strKeywordStoreID = jKeyword["KeywordStoreID"].ToString();//词库的词库库ID
                 string strKeyword = jKeyword["Keyword"].ToString();
                 JObject jPost = new JObject();
-                jPost["Key"] = DataEncryption.GetClientKey();
+                jPost["Key"] = PublicData.Instance.InitData.Siteid;
                 jPost["KeywordStoreID"] = strKeywordStoreID;
                 jPost["Keyword"] = strKeyword;
-                jPost["ClientID"] = DataEncryption.GetClientID();
+                jPost["ClientID"] = PublicData.Instance.InitData.Userid;
                 // This is the client's local time in 24-hour form with no time zone marker.
                 jPost["UpdateTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
@@ -88,7 +88,7 @@ namespace ZalneZo
                 jRetObj["Msg"] = msg;
                 // The log entry is written on every path that reaches here: success, an empty
                 // reply, or a server-side failure.
-                OperationLogsViewModel.WriteLog(OperationType.XIUGAI, OperationContent.TUIJIANZHISHIKU, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.TUIJIANZHISHIKU, "");
                 // The page always gets Code and Msg. Msg stays empty when Code is true.
                 this.pForm.TryCallMethod("ReturnFun", jRetObj.ToString(), "utf-8");
             }
@@ -119,7 +119,7 @@ namespace ZalneZo
                 JObject jSearch = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(strBackInfo);
                 string strKeyword = jSearch["Keyword"].ToString();
                 JObject jReqObj = new JObject();
-                jReqObj["Key"] = DataEncryption.GetClientKey();
+                jReqObj["Key"] = PublicData.Instance.InitData.Siteid;
                 jReqObj["Keyword"] = strKeyword;
                 string strPost = Newtonsoft.Json.JsonConvert.SerializeObject(jReqObj, Formatting.None);
                 string backinfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/SelectKeyWord", strPost, 30000);
@@ -181,7 +181,7 @@ namespace ZalneZo
             try
             {
                 JObject jPost = new JObject();
-                jPost["Key"] = DataEncryption.GetClientKey();
+                jPost["Key"] = PublicData.Instance.InitData.Siteid;
                 string strPost = Newtonsoft.Json.JsonConvert.SerializeObject(jPost, Formatting.None);
                 strBackInfo = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/Client/GetKeywordCount", strPost, 30000);
 

@@ -111,3 +111,8 @@ namespace cJxwT5Abi5ieaPFhYb
         public static void g0bmN78zrLKmt() { }
     }
 }
+
+public static partial class Msg
+{
+    public static string GetMsg(int number) => HiddenStrings.Placeholder.Of(number);
+}

@@ -199,5 +199,33 @@ namespace StandIn
             Store.Write("bd_messages", messages);
             return new JObject { ["resultcode"] = "0", ["data"] = m.ToString(Formatting.None) }.ToString();
         }
+
+        static string Encrypt(string text, string key, string iv)
+        {
+            var des = new DESCryptoServiceProvider { Key = Pad(key), IV = Pad(iv) };
+            var data = Encoding.UTF8.GetBytes(text);
+            return Convert.ToBase64String(des.CreateEncryptor().TransformFinalBlock(data, 0, data.Length));
+        }
+
+        // Visitor archives: "info" is LRPoint-encrypted with the act as key (old key placeholder as IV); the
+        // record comes back encrypted with the site id as key.
+        [Route("/api/swtapi.ashx")]
+        static string SwtApi(Request r)
+        {
+            var act = (string)r.Json?["act"];
+            var des = new DESCryptoServiceProvider { Key = Pad(act ?? ""), IV = Pad("<LRPOINT_OLD_KEY>") };
+            var raw = Convert.FromBase64String((string)r.Json?["info"] ?? "");
+            var info = JObject.Parse(Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(raw, 0, raw.Length)));
+            var archives = (JArray)Store.Read("bd_archives");
+            var site = (string)info["siteid"];
+            var old = archives.FirstOrDefault(x => (string)x["siteid"] == site && (string)x["id"] == (string)info["id"]);
+            if (act == "get")
+                return old == null ? new JObject { ["resultcode"] = "1", ["msg"] = "no archive " + info["id"] }.ToString()
+                    : new JObject { ["resultcode"] = "0", ["info"] = Encrypt(old.ToString(Formatting.None), site, "<LRPOINT_OLD_KEY>") }.ToString();
+            if (old == null) archives.Add(old = new JObject());
+            foreach (var p in info.Properties()) old[p.Name] = p.Value;
+            Store.Write("bd_archives", archives);
+            return new JObject { ["resultcode"] = "0" }.ToString();
+        }
     }
 }

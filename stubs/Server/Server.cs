@@ -103,7 +103,9 @@ namespace StandIn
                 request.Values.Add(HttpUtility.ParseQueryString(body));
             string answer;
             int status = 200;
-            if (routes.TryGetValue(request.Path.ToLowerInvariant(), out var handler))
+            var handler = routes.TryGetValue(request.Path.ToLowerInvariant(), out var exact) ? exact
+                : routes.Where(r => r.Key.EndsWith("/") && request.Path.ToLowerInvariant().StartsWith(r.Key)).OrderByDescending(r => r.Key.Length).Select(r => r.Value).FirstOrDefault();
+            if (handler != null)
                 answer = Convert.ToString(handler.Invoke(null, new object[] { request }));
             else { status = 404; answer = "no stand-in for " + request.Path; }
             Console.WriteLine(context.Request.HttpMethod + " " + request.Path + " -> " + status);

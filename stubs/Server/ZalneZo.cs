@@ -5,7 +5,8 @@
 // SiteId, Cid, Sid, CreateTime, Tick ...). The message API (appSettings key RobotMessageUrl) takes a body that the
 // client encodes (DES, PublicClass.EnString) with the key "<type>KEY_PART_PLACEHOLDER<siteid>": it is decoded here.
 // zalnezo_keywords: the keyword library (rows: id, siteid, keywordname and the fields the client sends, state
-// "open"/"close"); zalnezo_categories (setting categories), zalnezo_keywordlog (the question log: id, time, ...).
+// "open"/"close"); zalnezo_categories (setting categories), zalnezo_keywordlog (the question log: id, time, ...);
+// zalnezo_phonecorpus (the phone corpus of each user: tel, section, industry, mobiles).
 // Rows carry the site id they belong to; each call sees its own site. WTBotUrl ends in "api/" and some callers add
 // "/x", so those paths arrive as "/api//x". The public-knowledge trial and key (WenTu) always answer "unauthorized".
 using System;
@@ -451,6 +452,26 @@ namespace StandIn
             foreach (var o in gone) o.Remove();
             Store.Write("zalnezo_keywordlog", rows);
             return J(new JObject { ["retCode"] = "0" });
+        }
+
+        // Phone corpus: added per user ("tel"), read back per user ("userId").
+        [Route("/api//baidu/veltafenparasiri/addphonecorpus")]
+        static string AddPhoneCorpus(Request r)
+        {
+            var rows = Rows("zalnezo_phonecorpus");
+            if (string.IsNullOrWhiteSpace(r["mobiles"])) return J(new JObject { ["flag"] = false, ["message"] = "号码不能为空" });
+            var row = new JObject { ["id"] = Guid.NewGuid().ToString("N"), ["tel"] = r["tel"], ["section"] = r["section"], ["industry"] = r["industry"], ["mobiles"] = r["mobiles"] };
+            rows.Add(row);
+            Store.Write("zalnezo_phonecorpus", rows);
+            return J(new JObject { ["flag"] = true, ["message"] = "", ["body"] = new JArray(Site(rows, "tel", r["tel"])).ToString(Formatting.None) });
+        }
+
+        [Route("/api//restparasite_service.asmx/getphonecorpus")]
+        static string GetPhoneCorpus(Request r)
+        {
+            var rows = Site(Rows("zalnezo_phonecorpus"), "tel", r["userId"]);
+            if (rows.Length == 0) return J(new JObject { ["success"] = false, ["msg"] = "无数据" });
+            return J(new JObject { ["success"] = true, ["msg"] = "", ["data"] = new JArray(rows).ToString(Formatting.None) });
         }
     }
 }

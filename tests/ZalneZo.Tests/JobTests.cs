@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // One page at a time: the program's state (PublicData, SystemPara) is static.
@@ -114,6 +115,33 @@ public class ReportTests
             Assert.Contains("计划一", line);
             Assert.DoesNotContain("计划二", line);
             Assert.DoesNotContain("计划三", line);
+        }
+    }
+
+    [Fact]
+    public void ChatAnalysisCountsDistinctChatsPerHourInTheRange()
+    {
+        using (var page = new Page())
+        {
+            page.MakeDb(page.DataFile("Chat.db", "ZLZ12345678\\Data"), "create table Chat(Cid text, CreateTime text)",
+                "insert into Chat values('c1','2026-12-01 09:10:00'),('c2','2026-12-01 09:40:00'),('c1','2026-12-01 09:50:00'),('c3','2026-11-01 09:00:00')");
+            var line = page.Call("AnalysisChat.showReport(\"2026-12-01 00:00:00\",\"2026-12-31 23:59:59\")", "showReport");
+            var hours = line.Split(new[] { "data: [" }, System.StringSplitOptions.None);
+            Assert.Equal(25, hours.Length);
+            Assert.StartsWith("2]", hours[10]);   // 09:00-09:59: c1 and c2
+            Assert.Equal(23, hours.Count(h => h.StartsWith("0]")));
+        }
+    }
+
+    [Fact]
+    public void MonthAnalysisPutsEachDaysChatsInItsColumn()
+    {
+        using (var page = new Page())
+        {
+            page.MakeDb(page.DataFile("chat.db", "ZLZ12345678_data"), "create table ChatOnlineLog(Cid text, Hour int, UnixTime text)",
+                "insert into ChatOnlineLog values('c1',1,'2026-12-01 09:00:00'),('c2',1,'2026-12-01 10:00:00'),('c3',3,'2026-12-03 10:00:00')");
+            var line = page.Call("AnalysisMonthBLL.seldetailanalysismonth(\"2026-12-01\",\"2026-12-05\")", "switchHtmlanalysisDetail");
+            Assert.Contains("<td></td><td>2</td><td>0</td><td>1</td><td>0</td>", line);
         }
     }
 }

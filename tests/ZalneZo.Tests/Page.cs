@@ -31,26 +31,57 @@ public sealed class Page : IDisposable
         SystemPara.WTBotUrl = "http://127.0.0.1:" + port + "/api/";
 
         PublicData.Instance.InitData = new RobotInitData { Siteid = "ZLZ12345678", Userid = "agent1" };
+        PublicClass.currentSiteId = "ZLZ12345678";
         PublicData.Instance.isadmin = isadmin;
         PublicData.Instance.UserPurview_new = purview;
         PublicData.Instance.lng = "zh";
+        // the local files (Documents/<LRDataName>/RobotData/<siteid>) of this page only
+        PublicData.Instance.LRDataName = "zalnezo-test-" + Guid.NewGuid().ToString("N");
         Environment.SetEnvironmentVariable("HTMLUI_LOG", log);
         Form = new frmMain();
+    }
+
+    /// <summary>A local data file of the site, as the program names it, its folder made.</summary>
+    public string DataFile(string name, string folder = "ZLZ12345678")
+    {
+        var file = PublicClass.GetRobotDataPath(folder, name).Replace('\\', '/');
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        return file;
+    }
+
+    /// <summary>A local SQLite file made with the given statements.</summary>
+    public string MakeDb(string file, params string[] sql)
+    {
+        using (var conn = new System.Data.SQLite.SQLiteConnection("Data Source=" + file))
+        {
+            conn.Open();
+            foreach (var s in sql) new System.Data.SQLite.SQLiteCommand(s, conn).ExecuteNonQuery();
+        }
+        return file;
     }
 
     /// <summary>Types one page call, then waits until a script line with the callback appears in the log.</summary>
     public string Call(string line, string callback)
     {
-        int before = Lines().Count(l => l.Contains(callback + "("));
-        Form.Call(line);
+        int before = Lines().Count(l => IsScript(l, callback));
+        // as the page stand-in types a line: on a thread of its own, outside the form's synchronization context
+        new Thread(() => Form.Call(line)) { IsBackground = true }.Start();
         for (int i = 0; i < 200; i++)
         {
-            var found = Lines().Where(l => l.Contains(callback + "(")).Skip(before).FirstOrDefault();
+            var found = Lines().Where(l => IsScript(l, callback)).Skip(before).FirstOrDefault();
             if (found != null) return found;
             Thread.Sleep(50);
         }
-        throw new TimeoutException(callback + " never came: " + string.Join("\n", Lines()));
+        throw new TimeoutException(callback + " never came: " + string.Join("\n", Lines()) + DebugLog());
     }
+
+    static string DebugLog()
+    {
+        var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), PublicData.Instance.LRDataName);
+        return Directory.Exists(dir) ? string.Join("\n", Directory.GetFiles(dir, "*.txt", SearchOption.AllDirectories).Select(File.ReadAllText)) : "";
+    }
+
+    static bool IsScript(string line, string callback) => !line.StartsWith("call> ") && line.Contains(callback + "(");
 
     string[] Lines() => File.Exists(log) ? File.ReadAllText(log).Replace("\r", "").Split(new[] { "\n" }, StringSplitOptions.None)
         .Aggregate(new System.Collections.Generic.List<string>(), (a, l) => { if (l.Contains("> ") && !l.StartsWith(" ")) a.Add(l); else if (a.Count > 0) a[a.Count - 1] += l; return a; }).ToArray() : new string[0];
@@ -60,5 +91,6 @@ public sealed class Page : IDisposable
         Form.Dispose();
         try { server.Kill(); server.WaitForExit(); } catch { }
         try { File.Delete(log); Directory.Delete(Data, true); } catch { }
+        try { Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), PublicData.Instance.LRDataName), true); } catch { }
     }
 }

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -364,6 +365,126 @@ namespace CymeRia.Code
         public static int PTDHWordCount;
         public static int PTDHOWordCount;
         public static string LRApplicationName = string.Empty;//软件安装名称
+
+        // Members the form pieces use and no file of the part holds, written from their callers.
+        /// <summary>Window handle of the main client (EllaTec) that messages go to; 0 when started alone.</summary>
+        public static int LRAppID = 0;
+        /// <summary>Version shown by the page (BindVersion): the assembly's version.</summary>
+        public static string CymeRiaVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        // Advanced keyword query sent by the main client (WndProc "InitSeniorKeyword").
+        public static string Columnkey = string.Empty;
+        public static string TagColumnkey = string.Empty;
+        public static int KeyDictionaryCount = 0;
+        public static string[] arrSearchTitileValue = new string[0];
+        public static string[] arrSid = new string[0];
+        public static string[] arrterminal = new string[0];
+        public static int Requirement = 0;
+        public static string[] arrArea = new string[0];
+        public static DateTime startTime = DateTime.MinValue;
+        public static DateTime endTime = DateTime.MinValue;
+
+        // Names (tables, columns, SQL) and locks that the report pieces read as PublicClass's own and that no copy holds:
+        // the names are held back like the hidden strings (placeholders made from their names), the locks are plain.
+        public const string qymodifieddate = "#PublicClass.qymodifieddate";
+        public const string TurnOnMMapSQL = "#PublicClass.TurnOnMMapSQL";
+        public const string PRAGMA_KEY = "#PublicClass.PRAGMA_KEY";
+        public const string TableIndexName = "#PublicClass.TableIndexName";
+        public const string SqlTableName = "#PublicClass.SqlTableName";
+        public const string tableVoiceDomainDay = "#PublicClass.tableVoiceDomainDay";
+        public const string OperatorFirst = "#PublicClass.OperatorFirst";
+        public static string VoiceTableName(DateTime month)
+        {
+            return "#PublicClass.VoiceTableName";
+        }
+        public static readonly System.Threading.Mutex objLock = new System.Threading.Mutex();
+        public static readonly System.Threading.Mutex m_mutexAllOperatorData = new System.Threading.Mutex();
+        public static readonly System.Threading.ReaderWriterLockSlim m_listVoiceDayTime_lock = new System.Threading.ReaderWriterLockSlim(System.Threading.LockRecursionPolicy.SupportsRecursion);
+
+        public const string htmlfieldname = "#PublicClass.htmlfieldname";
+        /// <summary>Field numbers by name (FluxData.4); the table is held back like the names above.</summary>
+        public static readonly Dictionary<string, KvField> kv_1 = new Dictionary<string, KvField>();
+        public class KvField
+        {
+            public int Number { get; set; }
+        }
+        /// <summary>Seconds a history query may run (FluxData.4 allows 3.5 times this).</summary>
+        public static int requestTimeOut = 30;
+        /// <summary>A position's name (ColligateData.8); the table of names is not in the repo, so the code is its name.</summary>
+        public static string GetPositionName(string position)
+        {
+            return position;
+        }
+        /// <summary>True when the history is already synced up to the start time (KeywordData.2).</summary>
+        public static bool CompateTime(DateTime synced, DateTime start)
+        {
+            return synced >= start;
+        }
+        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
+        private static extern uint SetThreadExecutionState(uint flags);
+        /// <summary>Keeps the system awake while a sync writes (KeywordData.2).</summary>
+        public static void PreventPowerOff()
+        {
+            SetThreadExecutionState(0x80000000 | 0x00000001);
+        }
+        /// <summary>Lets the system sleep again.</summary>
+        public static void AllowPowerOff()
+        {
+            SetThreadExecutionState(0x80000000);
+        }
+
+        /// <summary>Every day from dtStart to dtEnd (dates only, both ends included), as the report syncs walk them.</summary>
+        public static List<DateTime> GetDateList(DateTime dtStart, DateTime dtEnd)
+        {
+            List<DateTime> list = new List<DateTime>();
+            for (DateTime d = dtStart.Date; d <= dtEnd.Date; d = d.AddDays(1))
+            {
+                list.Add(d);
+            }
+            return list;
+        }
+
+        /// <summary>The first day of every month from dtStart's month to dtEnd's month, both included.</summary>
+        public static List<DateTime> GetRangeMonths(DateTime dtStart, DateTime dtEnd)
+        {
+            List<DateTime> list = new List<DateTime>();
+            for (DateTime m = new DateTime(dtStart.Year, dtStart.Month, 1); m <= dtEnd; m = m.AddMonths(1))
+            {
+                list.Add(m);
+            }
+            return list;
+        }
+
+        /// <summary>The text of a JSON value, "" when it is missing.</summary>
+        public static string CheckString(object value)
+        {
+            return value == null ? "" : value.ToString();
+        }
+
+        /// <summary>Opens an address in the default browser.</summary>
+        public static void OpenBrowser(string url)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(url);
+            }
+            catch (Exception ex)
+            {
+                MyDeBug.debug("OpenBrowser:" + ex.ToString());
+            }
+        }
+
+        /// <summary>Sends a text to the main client's window (WM_COPYDATA), when there is one.</summary>
+        public static void sendAPPMessages(string text)
+        {
+            if (LRAppID == 0)
+            {
+                return;
+            }
+            ImportFromDLL.COPYDATASTRUCT cds = new ImportFromDLL.COPYDATASTRUCT();
+            cds.lpData = text;
+            cds.cbData = System.Text.Encoding.Default.GetBytes(text).Length + 1;
+            ImportFromDLL.SendMessage((IntPtr)LRAppID, ImportFromDLL.WM_COPYDATA, IntPtr.Zero, ref cds);
+        }
         public static bool LRDownLoadExcelPurview = false;//是否限制下载对话列表数量：true不限制；false限制50条;这样做的目的是：是否可以继续使用;false的话，不能再更新聊天记录了。
         #endregion
         #region 获取Word条数类型

@@ -97,5 +97,19 @@ namespace CymeRia.Properties
         {
             Settings.defaultInstance = (Settings)SettingsBase.Synchronized(new Settings());
         }
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        [DebuggerNonUserCode]
+        public string BaiduShowColumn
+        {
+            get
+            {
+                return (string)this["BaiduShowColumn"];
+            }
+            set
+            {
+                this["BaiduShowColumn"] = value;
+            }
+        }
     }
 }

@@ -703,7 +703,7 @@ namespace IxreDor.BusinessLogic
                 initJObj.Add("year", Convert.ToInt32(time.ToString("yyyyMM")));
                 string flag = "ACTION_KEY";
                 int iFlag = 4;
-                string url = string.Format("http://sync.example/index.php?c=mlog&a={0}&flag={1}&siteid={2}", flag, iFlag, PublicClass.currentSiteId);
+                string url = string.Format(HostSetting.Of("SyncHost", "http://sync.example") + "/index.php?c=mlog&a={0}&flag={1}&siteid={2}", flag, iFlag, PublicClass.currentSiteId);
                 string flag2 = iFlag.ToString() + "und" + PublicClass.currentSiteId;
                 // The JSON body is encoded with LrPoint.EnString. The key is the flag number, then
                 // "und", then the site id.

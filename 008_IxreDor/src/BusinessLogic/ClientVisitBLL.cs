@@ -1215,7 +1215,7 @@ namespace IxreDor.BusinessLogic
                 param1.Add("dateticks", ticks);
                 string type = "2";
                 int fromtype = 4;
-                string serverPath = string.Format("https://app.example/?r=tips/get-tips-by-msgid&type={0}&fromtype={1}&websiteid={2}", type, fromtype, PublicClass.currentSiteId);
+                string serverPath = string.Format(HostSetting.Of("AppHost", "https://app.example") + "/?r=tips/get-tips-by-msgid&type={0}&fromtype={1}&websiteid={2}", type, fromtype, PublicClass.currentSiteId);
                 string key = fromtype.ToString() + "YOUR_KEY_SALT" + PublicClass.currentSiteId;
                 string postdata = HttpUtil.SendHttpPost(serverPath, LrPoint.EnString(param1.ToString(Newtonsoft.Json.Formatting.None), key, 1));
                 JObject ja = JObject.Parse(postdata);
@@ -1309,7 +1309,7 @@ namespace IxreDor.BusinessLogic
                 param2.Add("dateticks", ticks);
                 string type = "2";
                 int fromtype = 4;
-                string serverPath = string.Format("https://app.example/?r=message/synchronize-leaving-records&type={0}&fromtype={1}&websiteid={2}", type, fromtype, PublicClass.currentSiteId);
+                string serverPath = string.Format(HostSetting.Of("AppHost", "https://app.example") + "/?r=message/synchronize-leaving-records&type={0}&fromtype={1}&websiteid={2}", type, fromtype, PublicClass.currentSiteId);
                 string key = fromtype.ToString() + "YOUR_KEY_SALT" + PublicClass.currentSiteId;
 
                 string result1 = HttpUtil.SendHttpPost(serverPath, LrPoint.EnString(param2.ToString(Newtonsoft.Json.Formatting.None), key, 1));

@@ -137,7 +137,7 @@ ORDER BY createtime desc LIMIT @start_page, @page_size ",
                                                     // When the session has no cid, the cid filter is
                                                     // left out. The query then takes the newest Page=1
                                                     // row from the whole table.
-                                                    cmd2.CommandText = string.Format(@"select cid,Content,crtime,vistype,name from Chat 
+                                                    cmd2.CommandText = string.Format(@"select cid,Content,crtime,vistype,name,viscount from Chat 
 where Page=1 {0} order by crtime desc LIMIT 0,1",
                                                         string.IsNullOrEmpty(reader["cid"].ToString()) ? "" : "AND cid = @cid"
                                                     );

@@ -160,7 +160,7 @@ namespace IxreDor.BusinessLogic
                             if (paramObj["quickbindadmin"].ToString() == "true") tempclassstr += "xylquickbindxyl";
                             else tempclassstr += "xylquickbindnotxyl";
 
-                            settingStr += "$('#didscan').hide();  $('#didlist').show();document.getElementById('didlist').innerHTML='<iframe src=\"http://192.168.1.203:28020/Mobile/UseStep2.html?siteid="+ PublicData.Instance.InitData.WebSiteID + "&isqa=false&qalistid=" + xylqaid + "&editionId="+ tempclassstr + "\" style=\"width:100%;height:200px;\"></iframe>';";
+                            settingStr += "$('#didscan').hide();  $('#didlist').show();document.getElementById('didlist').innerHTML='<iframe src=\"" + HostSetting.Of("BindStepHost", "http://192.168.1.203:28020") + "/Mobile/UseStep2.html?siteid="+ PublicData.Instance.InitData.WebSiteID + "&isqa=false&qalistid=" + xylqaid + "&editionId="+ tempclassstr + "\" style=\"width:100%;height:200px;\"></iframe>';";
                         }
 
                         if (paramObj["isactiveqabtn"].ToString() == "true")

@@ -15,11 +15,9 @@ namespace IxreDor.Common
             {
                 if (wmp == null)
                 {
-                    // CLSID of the Windows Media Player COM object, created through late binding.
-                    Guid GUIDString = new Guid("{6BF52A52-394A-11D3-B153-00C04F79FAA6}");
-
-                    Type o = Type.GetTypeFromCLSID(GUIDString);
-                    wmp = (WMPLib.WindowsMediaPlayer)Activator.CreateInstance(o);
+                    // The Windows Media Player COM object (CLSID 6BF52A52-394A-11D3-B153-00C04F79FAA6) cannot be made
+                    // under Mono (creating it aborts the runtime): the player of WMPLib.cs hands the address on instead.
+                    wmp = new WMPLib.WindowsMediaPlayer();
                 }
                 wmp.URL = url;
                 wmp.controls.play();

@@ -164,6 +164,12 @@ namespace IxreDor.Common
         public const string S_GetReplyInfo = "GetSiteReplyInfo";
     }
 
+    /// <summary>A host that the code names inline: the appSettings key when set, else the code's own value.</summary>
+    public static class HostSetting
+    {
+        public static string Of(string key, string codeValue) => ConfigurationManager.AppSettings[key] ?? codeValue;
+    }
+
     public static class AppInitPara
     {
         public static string LrHomeUrlQuickApp = ConfigurationManager.AppSettings["LrHomeUrlQuickApp"] ?? "https://www.example";

@@ -259,13 +259,19 @@ namespace IxreDor.Common
             {
                 //加锁
                 LockHistoryClass.LockFlagEnter();
-                SQLiteConnection sqlcon = new SQLiteConnection(connection);
-                SQLiteCommand sqlcmd = new SQLiteCommand(sql, sqlcon);
-                sqlcon.Open();
-                object obj = sqlcmd.ExecuteScalar();
-                //解锁
-                LockHistoryClass.LockFlagExit();
-                return obj;
+                try
+                {
+                    SQLiteConnection sqlcon = new SQLiteConnection(connection);
+                    SQLiteCommand sqlcmd = new SQLiteCommand(sql, sqlcon);
+                    sqlcon.Open();
+                    object obj = sqlcmd.ExecuteScalar();
+                    return obj;
+                }
+                finally
+                {
+                    //解锁 (also when the query throws, else the lock stays held and every later database call waits forever)
+                    LockHistoryClass.LockFlagExit();
+                }
             }
         }
         /// <summary>

@@ -1,15 +1,19 @@
-// The Windows Media Player COM types that AudioPlayer uses (WMPLib interop is not in the repo): only the
-// members it calls. Without the COM object (Mono, Linux) CreateInstance fails and PlayAcc logs and answers false.
+// The Windows Media Player types that AudioPlayer uses (the WMPLib COM interop is not in the repo, and Mono cannot
+// make the COM object): only the members it calls. play() hands the address to the system's opener for it.
 namespace WMPLib
 {
-    public interface IWMPControls
+    public class WindowsMediaPlayer
     {
-        void play();
-    }
+        public string URL { get; set; }
+        public Controls controls { get; }
 
-    public interface WindowsMediaPlayer
-    {
-        string URL { get; set; }
-        IWMPControls controls { get; }
+        public WindowsMediaPlayer() { controls = new Controls(this); }
+
+        public class Controls
+        {
+            readonly WindowsMediaPlayer player;
+            internal Controls(WindowsMediaPlayer player) { this.player = player; }
+            public void play() => System.Diagnostics.Process.Start(player.URL);
+        }
     }
 }

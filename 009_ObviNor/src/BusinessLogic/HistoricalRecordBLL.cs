@@ -203,10 +203,10 @@ namespace ObviNor.BusinessLogic
             // Settings are fetched synchronously on the V8 callback thread, so the page waits for
             // this lookup.
             JObject dataJobject = SettingsManage.GetSettings(strlist, "");
-            if (dataJobject["succ"].ToString() == "Y")
+            if (dataJobject["result"].ToString() == "0")
             {
-                JObject s = JObject.Parse(dataJobject["dataobj"].ToString());
-                // Throws if "dataobj" has no entry for userId; nothing here catches it. The stored
+                JObject s = JObject.Parse(dataJobject["setting"].ToString());
+                // Throws if "setting" has no entry for userId; nothing here catches it. The stored
                 // value is URL-decoded before its length is tested.
                 parmeterdata.Add(userId, HttpUtility.UrlDecode(s[userId].ToString()));
                 if (parmeterdata[userId].ToString().Length > 0)

@@ -15,9 +15,9 @@ namespace ObviNor.Common
         /// the plainest schema with the columns that the code writes and reads.
         /// </summary>
         private const string HistorySchema =
-            "create table if not exists tblChatHistory(guid varchar(64) primary key,cid varchar(64),sid integer,ip varchar(64),area varchar(100),keyWord varchar(250),trail text,fname varchar(100),fsex varchar(10),fage integer,fwechat varchar(100),fqq varchar(50),femail varchar(100),fmobile varchar(50),ftel varchar(50),fcontent text,fremark text,tick integer,recontent text,createtime varchar(30),updatetick integer,gid varchar(64),formid varchar(64),cuspara text,fid varchar(64),remark1 text,remark2 text,remark3 text,remark4 text,remark5 text,remark6 text,remark7 text,remark8 text,remark9 text,remark10 text);" +
-            "create table if not exists tblChannelFormVisit(guid varchar(64) primary key,siteid integer,ip varchar(64),tick integer,createtime varchar(30),gid varchar(64),formid varchar(64),remark1 text,remark2 integer,remark3 integer,remark4 integer,remark5 integer);" +
-            "create table if not exists tblPageVisitLog(guid varchar(64) primary key,createtime varchar(30),formid varchar(64));";
+            "create table if not exists tblChatHistory(guid varchar(64) primary key,cid varchar(64),sid integer,ip varchar(64),area varchar(100),keyWord varchar(250),trail text,fname varchar(100),fsex varchar(10),fage integer,fwechat varchar(100),fqq varchar(50),femail varchar(100),fmobile varchar(50),ftel varchar(50),fcontent text,fremark text,tick integer,recontent text,createtime varchar(30),updatetick integer,gid varchar(64),formid varchar(64),cuspara text,fid varchar(64),fgroup varchar(64),title varchar(250),remark1 text,remark2 text,remark3 text,remark4 text,remark5 text,remark6 text,remark7 text,remark8 text,remark9 text,remark10 text);" +
+            "create table if not exists tblChannelFormVisit(guid varchar(64) primary key,siteid integer,ip varchar(64),tick integer,createtime varchar(30),gid varchar(64),formid varchar(64),remark1 text,remark2 integer,remark3 integer,remark4 integer);" +
+            "create table if not exists tblPageVisitLog(guid varchar(64) primary key,sid varchar(64),createtime varchar(30),formid varchar(64));";
 
         private readonly string connectionString;
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using System.Web;
+using HistoryRecord.Common.Http;
 
 namespace ObviNor.Common
 {
@@ -24,7 +25,7 @@ namespace ObviNor.Common
                     return GetSettings_More(keys, act);
                 }
 
-                HttpHandler dredir = new HttpHandler();
+                wwHttp dredir = new wwHttp();
                 dredir.PostMode = 2;
                 dredir.KeepAlive = true;
                 dredir.AddPostKey("t1", SystemPara.SN);//这儿传入这个，主要是给服务器并发计数用
@@ -52,7 +53,7 @@ namespace ObviNor.Common
                 // The first three characters of Siteid are dropped. An empty Siteid leaves siteid
                 // empty.
                 if (SystemPara.Siteid != "") siteid = SystemPara.Siteid.Remove(0,3);
-                Stream soap = dredir.GetUrlStream(string.Format(Url, siteid, string.IsNullOrEmpty(act) ? "mget" : act));
+                StreamReader soap = dredir.GetUrlStream(string.Format(Url, siteid, string.IsNullOrEmpty(act) ? "mget" : act));
                 if (dredir.Error)
                 {
                     MyDebug.debug("获取用户设置错误1:" + dredir.ErrorMsg);
@@ -151,7 +152,7 @@ namespace ObviNor.Common
                     }
                     int i = 1;
 
-                    HttpHandler dredir = new HttpHandler();
+                    wwHttp dredir = new wwHttp();
                     dredir.PostMode = 2;
                     dredir.KeepAlive = true;
                     dredir.AddPostKey("t1", SystemPara.SN);//这儿传入这个，主要是给服务器并发计数用
@@ -190,7 +191,7 @@ namespace ObviNor.Common
                     string Url = SystemPara.SWT_SERVER_HOST + "/setting?siteid={0}&sn=YOUR_SERIAL_NUMBER&hddorgid=99" + CdnQuery2();
                     var siteid = string.Empty;
                     if (SystemPara.Siteid != "") siteid = SystemPara.Siteid.Remove(0, 3);
-                    Stream soap = dredir.GetUrlStream(string.Format(Url, siteid, string.IsNullOrEmpty(act) ? "mget" : act));
+                    StreamReader soap = dredir.GetUrlStream(string.Format(Url, siteid, string.IsNullOrEmpty(act) ? "mget" : act));
                     if (dredir.Error)
                     {
                         MyDebug.debug("获取用户设置错误1:" + dredir.ErrorMsg);
@@ -264,7 +265,7 @@ namespace ObviNor.Common
             JObject result = new JObject();
             try
             {
-                HttpHandler dredir = new HttpHandler();
+                wwHttp dredir = new wwHttp();
                 dredir.PostMode = 2;
                 dredir.KeepAlive = true;
                 dredir.AddPostKey("t1", SystemPara.SN);//这儿传入这个，主要是给服务器并发计数用

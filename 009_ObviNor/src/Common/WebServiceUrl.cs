@@ -8,15 +8,15 @@ namespace ObviNor.Common
     /// </summary>
     public static class WebServiceUrl
     {
-        public static readonly string LrApiHost = ConfigurationManager.AppSettings["LrApiHost"] ?? "http://lrapi.example";
+        public static string LrApiHost = ConfigurationManager.AppSettings["LrApiHost"] ?? "http://lrapi.example";
 
-        public static readonly string GetGroupList = LrApiHost + "/LrApi/GetGroupList.aspx";
-        public static readonly string AddGroupItem = LrApiHost + "/LrApi/AddGroupItem.aspx";
-        public static readonly string UpdateGroupItem = LrApiHost + "/LrApi/UpdateGroupItem.aspx";
-        public static readonly string DelGroupItem = LrApiHost + "/LrApi/DelGroupItem.aspx";
-        public static readonly string GetGroupSubList = LrApiHost + "/LrApi/GetGroupSubList.aspx";
-        public static readonly string AddGroupSubItem = LrApiHost + "/LrApi/AddGroupSubItem.aspx";
-        public static readonly string UpdateGroupSubItem = LrApiHost + "/LrApi/UpdateGroupSubItem.aspx";
-        public static readonly string DelGroupSubItem = LrApiHost + "/LrApi/DelGroupSubItem.aspx";
+        public static string GetGroupList => LrApiHost + "/LrApi/GetGroupList.aspx";
+        public static string AddGroupItem => LrApiHost + "/LrApi/AddGroupItem.aspx";
+        public static string UpdateGroupItem => LrApiHost + "/LrApi/UpdateGroupItem.aspx";
+        public static string DelGroupItem => LrApiHost + "/LrApi/DelGroupItem.aspx";
+        public static string GetGroupSubList => LrApiHost + "/LrApi/GetGroupSubList.aspx";
+        public static string AddGroupSubItem => LrApiHost + "/LrApi/AddGroupSubItem.aspx";
+        public static string UpdateGroupSubItem => LrApiHost + "/LrApi/UpdateGroupSubItem.aspx";
+        public static string DelGroupSubItem => LrApiHost + "/LrApi/DelGroupSubItem.aspx";
     }
 }

@@ -30,8 +30,12 @@ namespace C1.C1Zip
         internal C1ZipEntryCollection(ZipArchive a) { archive = a; }
         public int Count => archive.Entries.Count;
         public C1ZipEntry this[int i] => new C1ZipEntry { Entry = archive.Entries[i] };
-        /// <summary>Adds a file under its own name (the path is not kept); the level argument is not used.</summary>
-        public void Add(string file, int pathLevels) => archive.CreateEntryFromFile(file, Path.GetFileName(file));
+        /// <summary>Adds a file keeping pathLevels folders of its path (0: the file name alone); \ or / separate them.</summary>
+        public void Add(string file, int pathLevels)
+        {
+            var parts = file.Split('/', '\\');
+            archive.CreateEntryFromFile(file, string.Join("/", parts, parts.Length - 1 - pathLevels, pathLevels + 1));
+        }
         public void Extract(int i, string destination) => archive.Entries[i].ExtractToFile(destination, true);
     }
 }

@@ -56,7 +56,7 @@ namespace SyvoNo
                 TableName = "Operators";
                 Add("id", typeof(int)).AutoIncrement = true;
                 var name = Add("name", typeof(string));
-                foreach (var c in new[] { "password" }) Add(c, typeof(string));
+                Add("password", typeof(string));
                 Add("purview", typeof(long));
                 Add("maxline", typeof(int));
                 Add("friends", typeof(string));

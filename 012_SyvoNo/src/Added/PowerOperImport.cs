@@ -16,6 +16,19 @@ namespace SyvoNo
     public class SQLiteHelper
     {
         string connection;
+        /// <summary>Values that a helper bound to a statement it built (the callers run statements as text alone).</summary>
+        static readonly Dictionary<string, SQLiteParameter[]> bound = new Dictionary<string, SQLiteParameter[]>();
+
+        internal static string Bind(string sql, SQLiteParameter[] parameters)
+        {
+            lock (bound) bound[sql] = parameters;
+            return sql;
+        }
+
+        static SQLiteParameter[] Values(string sql, SQLiteParameter[] given)
+        {
+            lock (bound) return given.Length == 0 && bound.TryGetValue(sql, out var p) ? p : given;
+        }
 
         public static SQLiteHelper CreateSQLiteHelper()
         {
@@ -44,7 +57,7 @@ namespace SyvoNo
             using (var cmd = new SQLiteCommand(sql, db))
             {
                 db.Open();
-                cmd.Parameters.AddRange(parameters);
+                cmd.Parameters.AddRange(Values(sql, parameters));
                 return cmd.ExecuteNonQuery();
             }
         }
@@ -83,9 +96,18 @@ namespace SyvoNo
 
     public static class LTools
     {
-        /// <summary>The UPDATE that stores each name/value of the list for the operator.</summary>
+        /// <summary>The UPDATEs that store each name/value of the list for the operator, its values bound as parameters.</summary>
         public static string updateoperatorvaluexml(SortedList<string, string> values, string operatorname, string a, string b)
-            => string.Join(";", values.Select(v => "UPDATE t_operatorsvalue SET value='" + v.Value.Replace("'", "''") + "' WHERE operatorname='" + operatorname.Replace("'", "''") + "' AND name='" + v.Key.Replace("'", "''") + "'"));
+        {
+            var parameters = new List<SQLiteParameter> { new SQLiteParameter("@o", operatorname) };
+            var sql = string.Join(";", values.Select((v, i) =>
+            {
+                parameters.Add(new SQLiteParameter("@n" + i, v.Key));
+                parameters.Add(new SQLiteParameter("@v" + i, v.Value));
+                return "UPDATE t_operatorsvalue SET value=@v" + i + " WHERE operatorname=@o AND name=@n" + i;
+            }));
+            return SQLiteHelper.Bind(sql, parameters.ToArray());
+        }
 
         /// <summary>The lines of a text file beside the program.</summary>
         public static IList<string> parseHTML(string file)

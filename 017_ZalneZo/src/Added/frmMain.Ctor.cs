@@ -25,6 +25,10 @@ namespace ZalneZo
             GlobalObject.Add("IntentionSetting", new IntentionSetting(this));
             GlobalObject.Add("KeyWordGroup", new KeyWordGroup(this));
             GlobalObject.Add("PubKnowledge", new PubKnowledge(this));
+            GlobalObject.Add("Settings", new Settings(this));
+            GlobalObject.Add("OfflineMessage", new OfflineMessage(this));
+            GlobalObject.Add("Keyword", new Keyword(this));
+            GlobalObject.Add("CategoriesSpeech", new CategoriesSpeech(this));
             GlobalObject.AddFunction("ShowDevTools").Execute += new CfrV8HandlerExecuteEventHandler(ShowDevTools);
             GlobalObject.AddFunction("GetAuthMaxTime").Execute += new CfrV8HandlerExecuteEventHandler(GetAuthMaxTime);
             GlobalObject.AddFunction("GetKnowledgeCount").Execute += new CfrV8HandlerExecuteEventHandler(GetKnowledgeCount);

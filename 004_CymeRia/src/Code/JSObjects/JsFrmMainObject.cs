@@ -1,6 +1,5 @@
 using System;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote;
 using Newtonsoft.Json;
 using System.Data.SQLite;
@@ -14,7 +13,7 @@ namespace CymeRia.Code.JSObjects
     /// <summary>
     /// 主体网页的HTML代码操作
     /// </summary>
-    class JsFrmMainObject : Net.HtmlUI.ChromiumCore.JSObject
+    class JsFrmMainObject : Net.HtmlUI.JSObject
     {
         private object pForm;
         /// <summary>

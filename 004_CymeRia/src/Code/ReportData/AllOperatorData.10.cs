@@ -19,7 +19,6 @@ namespace CymeRia.Code.ReportData
         /// <summary>
         /// 周期内每天的数据
         /// </summary>
-        private static List<OperatorFirstDay> m_listOperatorFirstDay;
 
         /// <summary>
         /// 抽取周期内各人员每天的首检数据
@@ -30,7 +29,7 @@ namespace CymeRia.Code.ReportData
             Tuple<DateTime, DateTime, BackgroundWorker, EventWaitHandle> t = (Tuple<DateTime, DateTime, BackgroundWorker, EventWaitHandle>)obj;
             DateTime dtRun = t.Item1, dtEnd = t.Item2;
             BackgroundWorker worker = t.Item3;
-            Func<object, string> fn = EvalTools.GetStr;
+            Func<object, string> fn = o => Convert.ToString(o);
 
             StringBuilder sb = new StringBuilder();
             sb.Append(" SELECT ReportTime,ReportData,Reserve1,Reserve2 ");
@@ -43,7 +42,7 @@ namespace CymeRia.Code.ReportData
             List<OperatorFirstDay> listOperatorFirstDay = new List<OperatorFirstDay>();
             try
             {
-                using (SQLiteConnection connHis = new SQLiteConnection(SqliteHelper.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection connHis = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     connHis.Open();
                     // If the worker is cancelled here or during reading, the thread returns
@@ -227,7 +226,7 @@ namespace CymeRia.Code.ReportData
         {
             // The range is processed one date at a time. Cancellation is checked between dates, so
             // the date already in progress runs to completion.
-            List<DateTime> listDate = FuncGenDateRange(dtStart, dtEnd);
+            List<DateTime> listDate = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (DateTime dtRun in listDate)
             {
                 if (worker.CancellationPending)

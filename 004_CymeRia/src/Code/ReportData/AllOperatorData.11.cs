@@ -41,7 +41,7 @@ namespace CymeRia.Code.ReportData
             List<OperatorFirstDay> listDay = new List<OperatorFirstDay>();
             try
             {
-                string strConn = ConfigCommon.GetWorkConnectString();
+                string strConn = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
                 using (SQLiteConnection conn = new SQLiteConnection(strConn))
                 {
                     conn.Open();
@@ -148,7 +148,7 @@ namespace CymeRia.Code.ReportData
                 // After an error the method carries on with whatever rows were read before it.
                 // With none read, it returns empty names and one date object per day with no
                 // operator keys.
-                ConfigCommon.ErrorLog("统计错误：" + ex.ToString());
+                MyDeBug.debug("统计错误：" + ex.ToString());
             }
 
             // Operators are ranked by WeightSum, their inbound plus outbound count over the whole

@@ -26,7 +26,7 @@ namespace CymeRia.Code.ReportData
             // The last sync time for this month and report type moves both the fetch start and the
             // insert/merge decision; a null or MinValue result means a full month from the first
             // day.
-            object objResult = DbManage.GetLastSyncTime(dtMonth, ReportType.OperatorInNew, TimeType.Date);
+            object objResult = FlagData.GetFlag(dtMonth, ReportType.OperatorInNew, TimeType.Date);
             if (objResult != null && (DateTime)objResult != DateTime.MinValue)
             {
                 dtMinDate = (DateTime)objResult;
@@ -49,7 +49,7 @@ namespace CymeRia.Code.ReportData
             sqlLikeHistoryParameters[1].Value = maxdate;
             try
             {
-                using (SQLiteConnection historyConnection = new SQLiteConnection(PublicClass.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection historyConnection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     historyConnection.Open();
                     if (worker.CancellationPending == true)
@@ -100,7 +100,7 @@ namespace CymeRia.Code.ReportData
             {
                 // Query errors are shown to the user and the method returns false without fetching
                 // or writing anything.
-                System.Windows.Forms.MessageBox.Show(CymeRia.Code.PublicClass.combinationString("历史记录查询异常：", ex.ToString()));
+                System.Windows.Forms.MessageBox.Show("历史记录查询异常：" + ex.ToString());
                 return false;
             }
             // Each worker thread covers up to this many days plus the rest of its end day, so a
@@ -130,7 +130,7 @@ namespace CymeRia.Code.ReportData
             WaitHandle[] events = threads.ToArray();
             // All chunks must be fetched before the merge, because the merge reads
             // m_listOperatorInDay, which the threads fill.
-            SynclockWaitHandle(events);
+            WaitHandle.WaitAll(events);
             // Cancellation is checked only after every thread has signalled, so a cancelled job
             // still waits for the running fetches.
             if (worker.CancellationPending == true)
@@ -143,15 +143,15 @@ namespace CymeRia.Code.ReportData
                 {
                     // The history file is locked for the whole merge and released in the finally
                     // block, even on an early return or an exception.
-                    PublicClass.HistoryFileLock();
-                    string strHistoryFile = PublicClass.GetHistoryFilePath();
+                    PublicClass.LockFlagEnter();
+                    string strHistoryFile = PublicClass.historyfile;
                     StringBuilder sbCountSql = new StringBuilder();
                     StringBuilder sbInsertSql = new StringBuilder();
                     StringBuilder sbUpdateSql = new StringBuilder();
                     sbCountSql.Append(DbManage.strOperatorInCountFromHistory);
                     sbInsertSql.Append(DbManage.strOperatorInInsertIntoHistory);
                     sbUpdateSql.Append(DbManage.strOperatorInUpdateFromHistory);
-                    using (SQLiteConnection historyConnection = new SQLiteConnection(PublicClass.GetHistoryConnectionString(strHistoryFile)))
+                    using (SQLiteConnection historyConnection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strHistoryFile)))
                     {
                         historyConnection.Open();
                         using (SQLiteCommand sqlyCommand = new SQLiteCommand(historyConnection))
@@ -370,19 +370,19 @@ namespace CymeRia.Code.ReportData
                 {
                     // Errors during the merge are shown to the user and return false; the sync log
                     // is not updated.
-                    System.Windows.Forms.MessageBox.Show(CymeRia.Code.PublicClass.combinationString("运营商个数指标历史记录操作异常：", ex.ToString()));
+                    System.Windows.Forms.MessageBox.Show("运营商个数指标历史记录操作异常：" + ex.ToString());
                     return false;
                 }
             }
             finally
             {
-                PublicClass.HistoryFileUnlock();
+                PublicClass.LockFlagExit();
             }
             #endregion
             // The sync log moves forward to the newest creation time only after a successful
             // commit; a failed or cancelled run leaves it unchanged, so the next run starts from
             // the same point.
-            DbManage.SaveSyncLog(dtMonth, OperatorInSyncName, dtTagMaxDate);
+            FlagData.UpdateFlags(dtMonth, OperatorInSyncName, dtTagMaxDate);
             blnresult = true;
             return blnresult;
         }

@@ -13,7 +13,6 @@ namespace CymeRia.Code.ReportData
 {
     public partial class AllOperatorData
     {
-        static List<OperatorInDay> m_listOperatorInDay;
 
         #region 获取座席状态
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -112,7 +111,7 @@ namespace CymeRia.Code.ReportData
                                     // Types 5 to 7 are replaced by the type derived from the main
                                     // and sub types. The tests below therefore see the derived
                                     // value, not the stored one.
-                                    if (iCallType > 4 && iCallType < 8) iCallType = PublicClass.GetCallType(iMainType, iSubType);
+                                    if (iCallType > 4 && iCallType < 8) iCallType = PublicClass.GetTalkCountType(iMainType, iSubType);
                                     for (int i = 0; i < ids.Length; i++)
                                     {
                                         string strOpeId = ids[i];
@@ -163,19 +162,19 @@ namespace CymeRia.Code.ReportData
             {
                 // After an error, the days finished before it are still added to the shared list
                 // below.
-                PublicClass.FlushLogFile(string.Format("{0}\n{1}", "分钟统计话务通话数据报错", ex.ToString()));
+                MyDeBug.debug(string.Format("{0}\n{1}", "分钟统计话务通话数据报错", ex.ToString()));
             }
             try
             {
                 // The list is static and shared between threads, so it is appended to only while
                 // the recursion lock is held. The finally block releases the lock even if the
                 // append throws.
-                stSyncLocker.RecursionLock();
+                PublicClass.LockFlagEnter();
                 m_listOperatorInDay.AddRange(listOpeInData);
             }
             finally
             {
-                stSyncLocker.RecursionUnlock();
+                PublicClass.LockFlagExit();
             }
             // The handle is set only after the append, so a waiter always sees this thread's
             // results once it wakes.
@@ -187,7 +186,7 @@ namespace CymeRia.Code.ReportData
         {
             // Each day is synced in turn. Cancellation is checked before each day, so days that
             // are already done are kept.
-            List<DateTime> days = GetDays(dtStart, dtEnd);
+            List<DateTime> days = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (var day in days)
             {
                 bool b = worker.CancellationPending;

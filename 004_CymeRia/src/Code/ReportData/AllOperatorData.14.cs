@@ -167,7 +167,7 @@ namespace CymeRia.Code.ReportData
             {
                 // The error is logged and the method goes on with whatever rows were read, so the
                 // result can be partial or empty.
-                PublicClass.LogError("表HOTDATA数据库查询出错" + ex.ToString());
+                MyDeBug.debug("表HOTDATA数据库查询出错" + ex.ToString());
             }
 
             // Highest allCount comes first; that order decides which ten operators appear in
@@ -197,7 +197,7 @@ namespace CymeRia.Code.ReportData
                     }
                     // Keys here go through FormatOperatorName, while "names" holds the unformatted
                     // names.
-                    row.Append("\"" + FormatOperatorName(listOrder[index].sOperatorName) + "\":" + dd.ToString() + ",");
+                    row.Append("\"" + PublicClass.UrlEncode(listOrder[index].sOperatorName) + "\":" + dd.ToString() + ",");
                 }
                 // Drops the trailing comma left by the loop; an empty row is left as is.
                 if (row.Length > 0)

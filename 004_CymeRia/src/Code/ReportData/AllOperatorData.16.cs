@@ -48,6 +48,17 @@ namespace CymeRia.Code.ReportData
             /// 对话数
             /// </summary>
             public int talkcount { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int allCount { get; set; }
+            public int dAllFirstDay { get; set; }
+            public int dAllFirstLrt { get; set; }
+            public int dAllFirstPay { get; set; }
+            public int dAllFirstThird { get; set; }
+            public int dAllLast { get; set; }
+            public int dAllRealHot { get; set; }
+            public int dallToday { get; set; }
+            public int dbugTransNum { get; set; }
+            public string sOperatorName { get; set; }
         }
         /// <summary>
         /// 某日接受邀请数
@@ -92,6 +103,37 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public int jcount { get; set; }
             public int hcount { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int CallMissCount { get; set; }
+            public int CallSucCount { get; set; }
+            public int ChuanCount { get; set; }
+            public DateTime Date { get; set; }
+            public int InCount { get; set; }
+            public int JoinCount { get; set; }
+            public string OperatorId { get; set; }
+            public int OutCount { get; set; }
+            public int RestCount { get; set; }
+            public int TransCount { get; set; }
+            public int dAllFirstDay { get; set; }
+            public int dAllFirstLrt { get; set; }
+            public int dAllFirstPay { get; set; }
+            public int dAllFirstThird { get; set; }
+            public int dAllLast { get; set; }
+            public int dAllRealHot { get; set; }
+            public DateTime d_date { get; set; }
+            public int dallToday { get; set; }
+            public int dbugTransNum { get; set; }
+            public DateTime dtimeData { get; set; }
+            public int n_all_operator { get; set; }
+            public int n_operator_dx { get; set; }
+            public int n_operator_gw_dx { get; set; }
+            public int n_operator_gw_lt { get; set; }
+            public int n_operator_gw_yd { get; set; }
+            public int n_operator_lt { get; set; }
+            public int n_operator_wb { get; set; }
+            public int n_operator_yd { get; set; }
+            public string sOperatorName { get; set; }
+            public string s_province { get; set; }
         }
 
         /// <summary>
@@ -128,6 +170,16 @@ namespace CymeRia.Code.ReportData
 
             public int hcount { get; set; }
             
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int IsSign { get; set; }
+            public int WeightSum { get; set; }
+            public int WorkLongTime { get; set; }
+            public int inPutNumber { get; set; }
+            public string name { get; set; }
+            public int orderNumber { get; set; }
+            public int otherNumber { get; set; }
+            public int outPutNumber { get; set; }
+            public int shipmentSum { get; set; }
         }
 
 
@@ -174,68 +226,44 @@ namespace CymeRia.Code.ReportData
 
             public int hcount { get; set; }
 
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public DateTime CheckoutTime { get; set; }
+            public int IsSign { get; set; }
+            public string Operator { get; set; }
+            public int WeightSum { get; set; }
+            public int WorkLongTime { get; set; }
+            public int afternoonNum { get; set; }
+            public int assistPatchNum { get; set; }
+            public int electricityNum { get; set; }
+            public int inPutNumber { get; set; }
+            public int longitudinalPatchNum { get; set; }
+            public System.DateTime m_dtInsertMonth { get; set; }
+            public int m_intIMOperatoNum { get; set; }
+            public int m_intIMOperatoNumA { get; set; }
+            public int m_intIMOperatoNumB { get; set; }
+            public int m_intIMOperatoNumC { get; set; }
+            public int m_intOMOperatoNum { get; set; }
+            public int m_intOMOperatoNumA { get; set; }
+            public int m_intOMOperatoNumB { get; set; }
+            public int m_intOMOperatoNumC { get; set; }
+            public int m_typeOperator { get; set; }
+            public int morningNum { get; set; }
+            public string name { get; set; }
+            public int nightNum { get; set; }
+            public int nightShiftNum { get; set; }
+            public int orderNumber { get; set; }
+            public int otherNumber { get; set; }
+            public int outPutNumber { get; set; }
+            public DateTime rdate { get; set; }
+            public int shipmentSum { get; set; }
+            public int weekShiftNum { get; set; }
         }
 
 
 
-        /// <summary>
-        /// Per-agent talk-mark breakdown. Nothing here computes visitorcount from the other fields,
-        /// so whatever fills this class must keep that sum consistent itself.
-        /// </summary>
-        public class OperatorTalkMark
-        {
-            /// <summary>
-            /// Defaults to null, like oname in the other classes.
-            /// </summary>
-            public string oname { get; set; }
-            /// <summary>
-            /// 有效会话数(knocount 开始会话时没有轨迹的会话数 +  knotaccepted客服拒接邀请数)
-            /// </summary>
-            public int visitorcount { get; set; }
-            /// <summary>
-            /// 对话数
-            /// </summary>
-            public int talkcount { get; set; }
-            /// <summary>
-            /// p标记数
-            /// </summary>
-            public int pcount { get; set; }
-            public int hcount { get; set; }
-            public int jcount { get; set; }
-            public int fknocount { get; set; }
-            public int kfnocount { get; set; }
-            public int kfnotaccepted { get; set; }
-        }
+        // OperatorTalkMark stands once, in AllOperatorData.17.cs (the fuller copy, with turneffect).
 
-        /// <summary>
-        /// Same fields as OperatorTalkMark plus sdate, so a period row and its daily rows can be
-        /// compared field by field.
-        /// </summary>
-        public class OperatorTalkMarkDay
-        {
-            /// <summary>
-            /// Same daily-date rule as the other Day classes: keep the time part at midnight.
-            /// </summary>
-            public DateTime sdate { get; set; }
-            public string oname { get; set; }
-            /// <summary>
-            /// 有效会话数(knocount 开始会话时没有轨迹的会话数 +  knotaccepted客服拒接邀请数)
-            /// </summary>
-            public int visitorcount { get; set; }
-            /// <summary>
-            /// 对话数
-            /// </summary>
-            public int talkcount { get; set; }
-            /// <summary>
-            /// p标记数
-            /// </summary>
-            public int pcount { get; set; }
-            public int hcount { get; set; }
-            public int jcount { get; set; }
-            public int fknocount { get; set; }
-            public int kfnocount { get; set; }
-            public int kfnotaccepted { get; set; }
-        }
+        // OperatorTalkMarkDay stands once, in AllOperatorData.17.cs (the fuller copy, with turneffect).
 
 
 

@@ -36,6 +36,32 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public Dictionary<int, int> turneffect { get; set; }
             public Dictionary<string, int> evaluation { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int appraisebadnum { get; set; }
+            public int appraisegoodnum { get; set; }
+            public int appraisenum { get; set; }
+            public int appraisepullnum { get; set; }
+            public int chatcount { get; set; }
+            public int chatnum { get; set; }
+            public int chattime { get; set; }
+            public DateTime ctTime { get; set; }
+            public DateTime date { get; set; }
+            public int dealeruserid { get; set; }
+            public int erbiaonum { get; set; }
+            public int evaluationtotal { get; set; }
+            public int hotlinenum { get; set; }
+            public int iCity { get; set; }
+            public int level_2 { get; set; }
+            public int level_3 { get; set; }
+            public int level_4 { get; set; }
+            public int level_5 { get; set; }
+            public int level_6 { get; set; }
+            public int level_7 { get; set; }
+            public int negativenum { get; set; }
+            public string oName { get; set; }
+            public string serviceid { get; set; }
+            public int turneffecttotal { get; set; }
+            public int waittime { get; set; }
         }
 
         /// <summary>
@@ -56,6 +82,14 @@ namespace CymeRia.Code.ReportData
             public double onlinecount { get; set; }
             public double busycount { get; set; }
             public double awaycount { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public double AvgFirstResponse { get; set; }
+            public double AvgResponse { get; set; }
+            public double AvgResponseLeave { get; set; }
+            public int cntResponse { get; set; }
+            public int cntResponseTimeOut { get; set; }
+            public int cntSend { get; set; }
+            public string oName { get; set; }
         }
 
         /// <summary>
@@ -71,6 +105,9 @@ namespace CymeRia.Code.ReportData
             /// The string keys count ratings per label. The dictionary is null until assigned.
             /// </summary>
             public Dictionary<string, int> evaluation { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string dt { get; set; }
+            public DateTime dtCheckDateTime { get; set; }
         }
         /// <summary>
         /// 其他人数据
@@ -82,6 +119,8 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public string oname { get; set; }
             public Dictionary<string, int> evaluation { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string dt { get; set; }
         }
 
         /// <summary>
@@ -110,6 +149,17 @@ namespace CymeRia.Code.ReportData
             /// key, not replacing the dictionary.
             /// </summary>
             public Dictionary<int, int> turneffect { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string operatorCode { get; set; }
+            public DateTime thatDay { get; set; }
+            public int turneffect_BJKBG { get; set; }
+            public int turneffect_DLMMXG { get; set; }
+            public int turneffect_HMKZXYK { get; set; }
+            public int turneffect_KZK { get; set; }
+            public int turneffect_MDBZZ { get; set; }
+            public int turneffect_POSMEIBD { get; set; }
+            public int turneffect_XYKHK { get; set; }
+            public int turneffect_ZWCX { get; set; }
         }
 
         /// <summary>
@@ -149,6 +199,16 @@ namespace CymeRia.Code.ReportData
             /// The dictionary is null until assigned, as in the daily type.
             /// </summary>
             public Dictionary<int, int> turneffect { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string operatorCode { get; set; }
+            public int turneffect_BJKBG { get; set; }
+            public int turneffect_DLMMXG { get; set; }
+            public int turneffect_HMKZXYK { get; set; }
+            public int turneffect_KZK { get; set; }
+            public int turneffect_MDBZZ { get; set; }
+            public int turneffect_POSMEIBD { get; set; }
+            public int turneffect_XYKHK { get; set; }
+            public int turneffect_ZWCX { get; set; }
         }
 
     }

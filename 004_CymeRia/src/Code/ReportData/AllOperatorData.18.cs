@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Web.UI.WebControls;
 
 using CymeRia.Code;
-using CymeRia.Code.Data;
-using CymeRia.Code.Data.Sys;
 using CymeRia.Code.ReportData;
-using CymeRia.Code.ReportData.Valid.DataUpdate;
-using CymeRia.Code.Utility.Common;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;

@@ -18,7 +18,7 @@ public void StartSyncAllOperatorData(DateTime dtStart, DateTime dtEnd, Backgroun
 {
     // Dates are synced one at a time, and cancellation is checked before each date, so a cancel
     // leaves earlier dates already synced and skips the rest.
-    List<DateTime> dates = GetDateList(dtStart, dtEnd);
+    List<DateTime> dates = PublicClass.GetDateList(dtStart, dtEnd);
 
     foreach (DateTime date in dates)
     {
@@ -115,7 +115,7 @@ public string GetAllOperatorJSON(DateTime dtStart, DateTime dtEnd)
 {
     List<AllOperator> data = GetAllOperatorData(dtStart, dtEnd);
 
-    string dataJSON = data.ToArray().Select(p => p.ToJson()).ToJson();
+    string dataJSON = Newtonsoft.Json.JsonConvert.SerializeObject(data.ToArray());
     // The JSON wraps the rows with their count so the report view gets both the number of
     // operators and their totals.
     string result = "{\"totalResultsCount\":" + data.Count + ",\"Result\":" + dataJSON + "}";
@@ -273,7 +273,7 @@ public string GetAdvancedQueryData(DateTime dtStart, DateTime dtEnd, string strR
 
     // Operators are sorted by name and names are URL-encoded before being placed inside the JSON
     // string; every count is written as a quoted string.
-    string data_json = data.OrderBy(p => p.Key).Select(p => "{\"operatorname\":\"" + PublicClass.UrlEncode(p.Key) + "\",\"yxtalkcount\":\"" + p.Value.yxtalkcount + "\",\"talkcount\":\"" + p.Value.talkcount + "\",\"pcount\":\"" + p.Value.pcount + "\",\"hcount\":\"" + p.Value.hcount + "\",\"jcount\":\"" + p.Value.jcount + "\"}" ).ToArray().ToJson();
+    string data_json = Newtonsoft.Json.JsonConvert.SerializeObject(data.OrderBy(p => p.Key).Select(p => "{\"operatorname\":\"" + PublicClass.UrlEncode(p.Key) + "\",\"yxtalkcount\":\"" + p.Value.yxtalkcount + "\",\"talkcount\":\"" + p.Value.talkcount + "\",\"pcount\":\"" + p.Value.pcount + "\",\"hcount\":\"" + p.Value.hcount + "\",\"jcount\":\"" + p.Value.jcount + "\"}" ).ToArray());
     resultJSON = "{\"totalResultsCount\":" + data.Count + ",\"Result\":" + data_json + "}";
 
     return resultJSON;

@@ -11,7 +11,6 @@ namespace CymeRia.Code.ReportData
 {
     public partial class AllOperatorData
     {
-        private static readonly object o_SourceVisitors;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetAllOperatorContrast(DateTime dtStartOne, DateTime dtEndOne, DateTime dtStartTwo, DateTime dtEndTwo, string strRefer, string strAddress, string strLandPage,
             BackgroundWorker worker)
@@ -68,7 +67,7 @@ namespace CymeRia.Code.ReportData
             param[6].Value = string.Concat("%", strLandPage, "%");
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetConnString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // On cancellation the method returns the qymodifieddate text instead of a
@@ -184,7 +183,7 @@ namespace CymeRia.Code.ReportData
             {
                 // Any failure in opening, querying or reading is logged, and the caller gets the
                 // same value as on cancellation.
-                PublicClass.WriteErrLog("查询主表对比信息sql" + err.ToString());
+                MyDeBug.debug("查询主表对比信息sql" + err.ToString());
                 return PublicClass.qymodifieddate.ToString();
             }
             // Sorts by page, then period 1 before period 2, and emits "type|page" joined by ';'.
@@ -196,15 +195,15 @@ namespace CymeRia.Code.ReportData
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void LockFlagEnter()
         {
-            PublicClass.LockFlagEnter(AllOperatorData.o_SourceVisitors);
+            System.Threading.Monitor.Enter(AllOperatorData.o_SourceVisitors);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void LockFlagExit()
         {
-            PublicClass.LockFlagExit(AllOperatorData.o_SourceVisitors);
+            System.Threading.Monitor.Exit(AllOperatorData.o_SourceVisitors);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Dictionary<int, int> GetTurnEffecatValue(object strResult)
+        internal static Dictionary<int, int> GetTurnEffecatValue(object strResult)
         {
             // A null or blank input gives an empty dictionary. A non-string object throws on the
             // cast.
@@ -245,7 +244,7 @@ namespace CymeRia.Code.ReportData
             return dicRecord;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string GetTurnEffectResult(Dictionary<int, int> dic)
+        internal static string GetTurnEffectResult(Dictionary<int, int> dic)
         {
             if (dic.Count == 0)
             {
@@ -259,7 +258,7 @@ namespace CymeRia.Code.ReportData
             return strResult;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<int> GetSidKind(object strSidKind)
+        internal static List<int> GetSidKind(object strSidKind)
         {
             // Null or blank input gives an empty list; a non-string throws on the cast.
             if (strSidKind == null || ((string)strSidKind).Trim().Length == 0)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using CymeRia.Code.Database;
 using CymeRia.Code.ReportModel;
 using System.ComponentModel;
 using System.Data.SQLite;
@@ -22,7 +21,7 @@ namespace CymeRia.Code.ReportData
             DateTime selectDateMax = DateTime.MinValue;
             // Sync resumes from the last stored selection date for this month, so only days from
             // that point on are fetched again; with nothing stored it starts at dtMonth.
-            object maxDateTime = reportGeneralData.GetOperatorChatSelectDateMax(dtMonth, ReportType.OperatorQuality, TimeType.Date);
+            object maxDateTime = FlagData.GetFlag(dtMonth, ReportType.OperatorQuality, TimeType.Date);
             if (maxDateTime != null && (DateTime)maxDateTime != DateTime.MinValue)
             {
                 start = (DateTime)maxDateTime;
@@ -47,7 +46,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 // Only a read happens on this connection, so no transaction is opened here.
-                using (SQLiteConnection conn = new SQLiteConnection(DbFunction.getconnectstr(PublicClass.historyfile, PublicClass.historyfilepwd)))//不用事物
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))//不用事物
                 {
 
                     conn.Open();
@@ -96,7 +95,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception e)
             {
-                DbFunction.PrintDataBaseErrMessage("检查历史数据库时发生异常！" + e.ToString());
+                MyDeBug.debug("检查历史数据库时发生异常！" + e.ToString());
                 return false;
             }
             // Each slice covers start plus 10 days, rounded up to the end of that calendar day, so
@@ -154,8 +153,8 @@ namespace CymeRia.Code.ReportData
                 {
                     // The unlock is in the outer finally, so it runs on every exit after this
                     // point, including the early returns and caught exceptions.
-                    DbFunction.LockOperatorData();
-                    string dbFile = DbFunction.GetOperatorDbFile();
+                    PublicClass.LockFlagEnter();
+                    string dbFile = PublicClass.GetCacheFile();
 
                     string insertcmd = @"insert into t_operatorchat (timestart,dealeruserid,chatnum,hotlinenum, erbiaonum,negativenum,
                                        turneffecttotal,evaluationtotal,appraisepullnum,appraisenum,appraisegoodnum,appraisebadnum,turneffect,evaluation)
@@ -173,7 +172,7 @@ namespace CymeRia.Code.ReportData
                                     appraisegoodnum=@appraisegoodnum,appraisebadnum=@appraisebadnum,turneffect=@turneffect,
                                     evaluation=@evaluation where timestart=@timestart and dealeruserid=@dealeruserid");
 
-                    using (SQLiteConnection conn = new SQLiteConnection(DbFunction.getconnectstr(dbFile)))
+                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(dbFile)))
                     {
                         conn.Open();
 
@@ -506,18 +505,18 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    DbFunction.PrintDataBaseErrMessage("同步客服会话数据时发生异常！" + ex.ToString());
+                    MyDeBug.debug("同步客服会话数据时发生异常！" + ex.ToString());
                     return false;
                 }
             }
             finally
             {
-                DbFunction.UnlockOperatorData();
+                PublicClass.LockFlagExit();
             }
             // Runs only after a successful commit. It records the maxMilliseond read from
             // t_operatorchat before the merge, and that value is used as the resume point by the
             // next call.
-            reportGeneralData.SetOperatorChatMaxSelectDate(dtMonth, "minMaxDateTime", maxMilliseond);
+            FlagData.UpdateFlags(dtMonth, "minMaxDateTime", maxMilliseond);
             return true;
         }
     }

@@ -1,5 +1,3 @@
-using CymeRia.Code.Presentation;
-using CymeRia.Code.Presentation.ReportCenter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +14,6 @@ namespace CymeRia.Code.ReportData
     public partial class AllOperatorData
     {
         // 定义操作员聊天数据
-        private static List<OperatorChatDay> m_listOperatorChatDay;
 
         // 子线程
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -152,7 +149,7 @@ namespace CymeRia.Code.ReportData
                                     // counts. Other levels are used as read.
                                     if (level > 4 && level < 8)
                                     {
-                                        level = IfIn3TurnIs1Level(intSendCount, intRecCount);
+                                        level = PublicClass.GetTalkCountType(intSendCount, intRecCount);
                                     }
 
                                     List<int> sid = GetSidKind(sendTime);
@@ -263,7 +260,7 @@ namespace CymeRia.Code.ReportData
             {
                 // The error is only logged. Days completed before the failure are already in the
                 // local list and are still merged below, but the day in progress is lost.
-                PublicClass.WriteLog("操作员统计.......异常：" + ee.ToString());
+                MyDeBug.debug("操作员统计.......异常：" + ee.ToString());
             }
 
             // 锁定
@@ -291,7 +288,7 @@ namespace CymeRia.Code.ReportData
         {
             // Cancel is checked before each date, so a cancel stops the run between dates, not
             // during one.
-            List<DateTime> dts = WriteReportNosqlite_WinNo64(dtStart, dtEnd);
+            List<DateTime> dts = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (DateTime dt in dts)
             {
                 if (worker.CancellationPending)

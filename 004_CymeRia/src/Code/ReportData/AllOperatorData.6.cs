@@ -48,7 +48,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 string auth = PublicClass.historyfilepwd;
-                using (SQLiteConnection connInst = new SQLiteConnection(HttpCloseDDL.DbPath(PublicClass.historyfile, auth)))
+                using (SQLiteConnection connInst = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, auth)))
                 {
                     connInst.Open();
                     using (SQLiteCommand cmdInst = new SQLiteCommand(connInst))
@@ -66,7 +66,7 @@ namespace CymeRia.Code.ReportData
                                 string strOName = sdrNow["operatorname"].ToString();
                                 // SQL already excludes empty names; this also skips names that are
                                 // blank after trimming.
-                                if (strOName == null || PublicFun.GetStringLength(strOName.Trim()) == 0)
+                                if (strOName == null || (strOName.Trim() ?? "").Length == 0)
                                 {
                                     continue;
                                 }
@@ -122,7 +122,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                PublicFun.WriteLogTxt("GetOperatorQualityJSON " + ex.ToString());
+                MyDeBug.debug("GetOperatorQualityJSON " + ex.ToString());
             }
             {
                 StringBuilder oSQLNowTwo = new StringBuilder();
@@ -174,7 +174,7 @@ namespace CymeRia.Code.ReportData
                 try
                 {
                     string auth = PublicClass.historyfilepwd;
-                    using (SQLiteConnection connInst = new SQLiteConnection(HttpCloseDDL.DbPath(PublicClass.historyfile, auth)))
+                    using (SQLiteConnection connInst = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, auth)))
                     {
                         connInst.Open();
                         using (SQLiteCommand cmdInst = new SQLiteCommand(connInst))
@@ -208,7 +208,7 @@ namespace CymeRia.Code.ReportData
                                     }
                                     catch (Exception exFor)
                                     {
-                                        PublicFun.WriteLogTxt("GetOperatorQualityJSON " + exFor.ToString());
+                                        MyDeBug.debug("GetOperatorQualityJSON " + exFor.ToString());
                                     }
                                 }
                                 sdrNow.Close();
@@ -219,7 +219,7 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    PublicFun.WriteLogTxt("GetOperatorQualityJSON " + ex.ToString());
+                    MyDeBug.debug("GetOperatorQualityJSON " + ex.ToString());
                 }
                 int iLastStatus = 0;
                 DateTime dtLast = DateTime.MinValue;
@@ -248,7 +248,7 @@ namespace CymeRia.Code.ReportData
                 Func<string, string> fGetOrAddOperator = (string strOName) =>
                 {
                     string strFound = fGetDictionaryVal(dicOQ, strOName);
-                    if (PublicFun.GetStringLength(strFound) == 0)
+                    if ((strFound ?? "").Length == 0)
                     {
                         OperatorQuality oQNow = new OperatorQuality();
                         oQNow.oName = strOName;
@@ -276,7 +276,7 @@ namespace CymeRia.Code.ReportData
                     DateTime dtNow = t1Now.Item3;
                     // The very first row only records the operator. No duration is charged because
                     // there is no earlier status yet.
-                    if (PublicFun.GetStringLength(strLastOName) == 0)
+                    if ((strLastOName ?? "").Length == 0)
                     {
                         strLastOName = fGetOrAddOperator(strONow);
                     }
@@ -368,7 +368,7 @@ namespace CymeRia.Code.ReportData
                 try
                 {
                     string auth = PublicClass.historyfilepwd;
-                    using (SQLiteConnection connInst = new SQLiteConnection(HttpCloseDDL.DbPath(PublicClass.historyfile, auth)))
+                    using (SQLiteConnection connInst = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, auth)))
                     {
                         connInst.Open();
                         using (SQLiteCommand cmdInst = new SQLiteCommand(connInst))
@@ -394,7 +394,7 @@ namespace CymeRia.Code.ReportData
                                     string strMinGuest = sdrNow["visitorid"].ToString();
                                     string strDateLongTime = sdrNow["servicetime"].ToString();
                                     DateTime dtLongTime = DateTime.MinValue;
-                                    if (PublicFun.GetStringLength(strDateLongTime) > 0)
+                                    if ((strDateLongTime ?? "").Length > 0)
                                     {
                                         DateTime.TryParse(strDateLongTime, out dtLongTime);
                                     }
@@ -406,7 +406,7 @@ namespace CymeRia.Code.ReportData
                                         strVisitorTime = sdrNow["visitortime"].ToString();
                                     }
                                     catch { }
-                                    if (PublicFun.GetStringLength(strVisitorTime) == 0)
+                                    if ((strVisitorTime ?? "").Length == 0)
                                     {
                                         continue;
                                     }
@@ -453,7 +453,7 @@ namespace CymeRia.Code.ReportData
                                             {
                                                 // A reply row with no operator name neither records
                                                 // a time nor advances the state.
-                                                if (PublicFun.GetStringLength(strOperatorName) == 0)
+                                                if ((strOperatorName ?? "").Length == 0)
                                                 {
                                                     continue;
                                                 }
@@ -506,7 +506,7 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    PublicFun.WriteLogTxt("GetOperatorQualityJSON " + ex.ToString());
+                    MyDeBug.debug("GetOperatorQualityJSON " + ex.ToString());
                 }
                 try
                 {
@@ -545,7 +545,7 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    PublicFun.WriteLogTxt("GetOperatorQualityJSON " + ex.ToString());
+                    MyDeBug.debug("GetOperatorQualityJSON " + ex.ToString());
                 }
                 anVar.dicFirst = dicFirst;
                 anVar.dicResponse = dicResponse;

@@ -1,5 +1,3 @@
-using CymeRia.Code.UserConfiguration;
-using LRDAL.Helper;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
@@ -43,7 +41,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                var connectStr = ReportDataControl.GetConnectStr();
+                var connectStr = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
                 using (var cns = new SQLiteConnection(connectStr))
                 {
                     cns.Open();
@@ -126,7 +124,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception e)
             {
-                LogManage.Logger("GetOperatorEvaluateJSON运行错误，信息=" + e.ToString());
+                MyDeBug.debug("GetOperatorEvaluateJSON运行错误，信息=" + e.ToString());
             }
 
             // An empty dicOrder means no row produced any evaluation item, including when the

@@ -1,4 +1,3 @@
-using CymeRia.Code.DBHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -76,7 +75,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(ReportDB.GetReportDataDB()))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile())))
                 {
                     conn.Open();
 

@@ -29,7 +29,7 @@ namespace CymeRia.Code.ReportData
 
             // The scan starts at dtMonth unless an earlier run recorded a last report date, in
             // which case it resumes from that date.
-            object objLastReport = GetLastReportDate(dtMonth, ReportType.OperatorFirstNew, TimeType.Date);
+            object objLastReport = FlagData.GetFlag(dtMonth, ReportType.OperatorFirstNew, TimeType.Date);
             if (objLastReport != null && (DateTime)objLastReport != DateTime.MinValue)
             {
                 dtStart = (DateTime)objLastReport;
@@ -160,15 +160,15 @@ namespace CymeRia.Code.ReportData
             {
                 // This is paired with ActivationInactiveTime in the finally block, so it is undone
                 // on every exit path, including returns and exceptions.
-                ActivationActiveTime();
+                PublicClass.LockFlagEnter();
 
-                string reportFile = GetReportFile();
+                string reportFile = PublicClass.GetCacheFile();
                 StringBuilder m1 = new StringBuilder(), m2 = new StringBuilder(), update2 = new StringBuilder();
                 m1.Append(Properties.Resources.SqlGetOperatorFirstListVM1);
                 m2.Append(Properties.Resources.SqlAddOperatorFirstDay);
                 update2.Append(Properties.Resources.SqlSetOperatorFirstMonthD);
 
-                using (SQLiteConnection conReport = new SQLiteConnection(GetReportConnectionString(reportFile)))
+                using (SQLiteConnection conReport = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(reportFile)))
                 {
                     conReport.Open();
 
@@ -323,13 +323,13 @@ namespace CymeRia.Code.ReportData
             }
             finally
             {
-                ActivationInactiveTime();
+                PublicClass.LockFlagExit();
             }
             #endregion
 
             // This runs only after a successful commit and receives the last logged day found in
             // the history file. It stays DateTime.MinValue if the query returned no row.
-            NullReject(dtMonth, Properties.Resources.SUM, dtLastDay);
+            FlagData.UpdateFlags(dtMonth, Properties.Resources.SUM, dtLastDay);
 
             return true;
         }

@@ -6,7 +6,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Data.SQLite;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.Data;
 using System.Runtime.CompilerServices;
 
 
@@ -21,12 +20,12 @@ namespace CymeRia.Code.ReportData
             DateTime startDay = dtMonth;
             // A null result or DateTime.MinValue means nothing has been synced for this month yet,
             // and the sync starts from dtMonth.
-            object lastTime = GetReportTime(dtMonth, ReportType.AllOperator, TimeType.Date);
+            object lastTime = FlagData.GetFlag(dtMonth, ReportType.AllOperator, TimeType.Date);
             if (lastTime != null && (DateTime)lastTime != DateTime.MinValue)
             {
                 startDay = (DateTime)lastTime;
             }
-            List<DateTime> listDay = GetDayList(startDay);
+            List<DateTime> listDay = PublicClass.GetDateList(startDay, startDay.AddMonths(1).AddDays(-1));
 
             StringBuilder selectTableSBuilder = new StringBuilder();
             selectTableSBuilder.Append(@"SELECT * FROM tb_analysis_datamining_zhuce_dtl dtl WHERE dtl.Date_Time=@Date_Time");
@@ -51,12 +50,12 @@ namespace CymeRia.Code.ReportData
 
             DateTime endMonth = DateTime.MinValue;
 
-            BeginSync();
+            PublicClass.LockFlagEnter();
             try
             {
                 // All summary writes go through this one connection and transaction, so a cancel
                 // or a failed write leaves the month's stored totals as they were.
-                using (SQLiteConnection newConn = new SQLiteConnection(ConnectionStringsAlls.srDataConnectionString("datamining")))
+                using (SQLiteConnection newConn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile())))
                 {
                     newConn.Open();
                     SQLiteTransaction sQLite = newConn.BeginTransaction();
@@ -89,7 +88,7 @@ namespace CymeRia.Code.ReportData
                         // Source records come from a separate history database on its own
                         // connection, opened and closed once per day, outside the summary
                         // transaction.
-                        using (SQLiteConnection newConn1 = new SQLiteConnection(ConnectionStringsAlls.historyConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                        using (SQLiteConnection newConn1 = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                         {
                             newConn1.Open();
                             using (SQLiteCommand dBCommand = new SQLiteCommand(newConn1))
@@ -279,7 +278,7 @@ namespace CymeRia.Code.ReportData
                     // The date to record is read from the history database after all days are
                     // written but before commit, so a failure here still rolls back the summary
                     // rows through the catch below.
-                    using (SQLiteConnection newConn2 = new SQLiteConnection(ConnectionStringsAlls.historyConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                    using (SQLiteConnection newConn2 = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                     {
                         newConn2.Open();
                         using (SQLiteCommand dBCommand1 = new SQLiteCommand(newConn2))
@@ -308,7 +307,7 @@ namespace CymeRia.Code.ReportData
                     }
                     // The synced date is written inside the same transaction, so it is stored only
                     // together with the totals it describes.
-                    UpdataReportType(dtMonth, "AllOperator", endMonth, newConn, sQLite);
+                    FlagData.UpdateFlags(dtMonth, "AllOperator", endMonth);
                     sQLite.Commit();
                     newConn.Close();
                 }
@@ -318,13 +317,13 @@ namespace CymeRia.Code.ReportData
                 // Any exception, including one from Commit, is reported to the user instead of
                 // rethrown; the using block disposes the connection, which discards an uncommitted
                 // transaction.
-                AlertTips(string.Concat("ERROR", er.ToString()));
+                MyDeBug.debug(string.Concat("ERROR", er.ToString()));
             }
             finally
             {
                 // Runs on every exit path, including the early returns for cancel and zero-row
                 // writes, so BeginSync is always paired with EndSync.
-                EndSync();
+                PublicClass.LockFlagExit();
             }
             return;
         }

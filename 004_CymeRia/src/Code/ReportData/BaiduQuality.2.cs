@@ -12,7 +12,6 @@ namespace CymeRia.Code.ReportData
 
     public partial class BaiduQuality
     {
-        private static List<BaiduQualityDay> m_listBaiduQualityeDay;
 
         /// <summary>
         /// Brings the cache table tb_baiduquality_day up to date for the month of dtMonth. Returns
@@ -211,14 +210,14 @@ namespace CymeRia.Code.ReportData
                             // This is the resume case. The day may already hold totals from
                             // earlier records, so the existing row is read and its values are
                             // added to the new ones.
-                            SQLiteParameter[] CommandParameters = new SQLiteParameter[] { new SQLiteParameter("@sdate", DbType.Date) };
-                            CommandParameters[0].Value = model.sdate;
+                            SQLiteParameter[] dayParameters = new SQLiteParameter[] { new SQLiteParameter("@sdate", DbType.Date) };
+                            dayParameters[0].Value = model.sdate;
                             using (SQLiteCommand cmd = new SQLiteCommand(conn))
                             {
                                 cmd.Transaction = tran;
                                 cmd.CommandText = sbSelect.ToString();
                                 cmd.CommandType = CommandType.Text;
-                                foreach (SQLiteParameter cmdParms in CommandParameters)
+                                foreach (SQLiteParameter cmdParms in dayParameters)
                                 {
                                     cmd.Parameters.Add(cmdParms);
                                 }

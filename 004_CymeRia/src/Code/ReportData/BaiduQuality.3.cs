@@ -511,19 +511,19 @@ namespace CymeRia.Code.ReportData
                         }
                         else
                         {
-                            SQLiteParameter[] parameters = 
+                            SQLiteParameter[] rowParameters = 
                             { 
                                 new SQLiteParameter("@sdate", System.Data.DbType.Date),
                                 new SQLiteParameter("@Baidu_AccountID", System.Data.DbType.String)
                             };
-                            parameters[0].Value = qualityInfo.sdate;
-                            parameters[1].Value = qualityInfo.Baidu_AccountID;
+                            rowParameters[0].Value = qualityInfo.sdate;
+                            rowParameters[1].Value = qualityInfo.Baidu_AccountID;
                             using (SQLiteCommand comm = new SQLiteCommand(conn))
                             {
                                 comm.Transaction = tra;
                                 comm.CommandText = strSelect.ToString();
                                 comm.CommandType = CommandType.Text;
-                                foreach (SQLiteParameter parameter in parameters)
+                                foreach (SQLiteParameter parameter in rowParameters)
                                 {
                                     comm.Parameters.Add(parameter);
                                 }

@@ -240,18 +240,18 @@ namespace CymeRia.Code.ReportData
                                 // On the lookup path the day's row may already exist from an
                                 // earlier partial sync. The new sums are added onto it rather than
                                 // replacing it.
-                                SQLiteParameter[] parameters ={
+                                SQLiteParameter[] rowParameters ={
 				    	        new SQLiteParameter("@sdate",DbType.Date),
                                 new SQLiteParameter("@area",DbType.String)};
-                                parameters[0].Value = baiduquality.sdate;
-                                parameters[1].Value = baiduquality.area;
+                                rowParameters[0].Value = baiduquality.sdate;
+                                rowParameters[1].Value = baiduquality.area;
 
                                 using (SQLiteCommand cmd = new SQLiteCommand(conn))
                                 {
                                     cmd.Transaction = tran;
                                     cmd.CommandText = str_select.ToString();
                                     cmd.CommandType = CommandType.Text;
-                                    foreach (SQLiteParameter pm in parameters)
+                                    foreach (SQLiteParameter pm in rowParameters)
                                     {
                                         cmd.Parameters.Add(pm);
                                     }

@@ -1,13 +1,10 @@
-using CymeRia.Code.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Dimac.CommonUtil;
 using System.ComponentModel;
 using System.Threading;
-using ManagementDataGatherProj.ReportData.JsonData;
 using System.Data.SQLite;
 using System.Data;
 using System.Data.Common;

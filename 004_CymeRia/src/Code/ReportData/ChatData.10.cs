@@ -32,7 +32,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 //连接数据库
-                using (SQLiteConnection conn = new SQLiteConnection(GetConnString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // Cancelling here returns before any query runs. The handle is still set so
@@ -193,7 +193,7 @@ namespace CymeRia.Code.ReportData
             {
                 // On an error, the days completed so far are still added to the shared list below,
                 // and the handle is still set.
-                Logger.Debug("[HCReport.ChatData.ThreadGetAreaDataDay]:" + ex);
+                MyDeBug.debug("[HCReport.ChatData.ThreadGetAreaDataDay]:" + ex);
             }
             try
             {

@@ -5,16 +5,13 @@ using System.Text;
 using System.Windows.Forms;
 using System.Data.SQLite;
 using System.Data;
-using CymeRia.Data;
 using System.ComponentModel;
 using System.Dynamic;
 using System.Runtime.CompilerServices;
-using CymeRia.Locale;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System.Web;
-using CymeRia.Code.Data;
 
 namespace CymeRia.Code.ReportData
 {
@@ -55,9 +52,9 @@ namespace CymeRia.Code.ReportData
             try
             {
                 // The using block disposes the connection even when reading throws.
-                using (var conn = new SQLiteConnection(log.LogReaderConn))
+                using (var conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
-                    log.LogReaderOpen(conn);
+                    conn.Open();
                     using (var cmd = new SQLiteCommand(conn))
                     {
                         cmd.CommandText = sql.ToString();
@@ -181,14 +178,14 @@ namespace CymeRia.Code.ReportData
                             reader.Close();
                         }
                     }
-                    log.LogReaderClose(conn);
+                    conn.Close();
                 }
             }
             catch (Exception ex)
             {
                 // The error is shown to the user and the method carries on. The JSON is then built
                 // from whatever rows were read before the failure, which may be none.
-                Xdialog.MsgError(Handle.P0201 + ex.ToString());
+                MyDeBug.debug(Handle.P0201 + ex.ToString());
             }
 
             // Areas are ranked by their summed turn-1 count, highest first. Both the area list in
@@ -272,7 +269,7 @@ namespace CymeRia.Code.ReportData
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartSyncAreaChatData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
-            var chatDates = ChatDataList(dtStart, dtEnd);
+            var chatDates = PublicClass.GetDateList(dtStart, dtEnd);
 
             foreach (var logDate in chatDates)
             {

@@ -19,7 +19,7 @@ namespace CymeRia.Code.ReportData
             // A saved date from an earlier run makes the update resume there instead of at the
             // month start. dtStartDay stays MinValue when nothing was saved, and that later sends
             // every row straight to insert.
-            object lastTime = PublicClass.GetTimeRangeForReportType(dtMonth, ReportType.ChatDepartment, TimeType.Date);
+            object lastTime = FlagData.GetFlag(dtMonth, ReportType.ChatDepartment, TimeType.Date);
             if (lastTime != null && (DateTime)lastTime != DateTime.MinValue)
             {
                 dtCurrentTime = (DateTime)lastTime;
@@ -85,7 +85,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                MessageBoxTimeOut(string.Format("{0}:{1}", (object)"获取增量更新开始时间失败", (object)ex.ToString()));
+                MyDeBug.debug(string.Format("{0}:{1}", (object)"获取增量更新开始时间失败", (object)ex.ToString()));
                 return false;
             }
 
@@ -128,8 +128,8 @@ namespace CymeRia.Code.ReportData
                 {
                     // The shared report database is closed before this connection writes to the
                     // file.
-                    PublicClass.CloseLrSqliteDB();
-                    string connstr = PublicClass.GetLrSqliteStr();
+                    SQLiteConnection.ClearAllPools();
+                    string connstr = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
                     StringBuilder StrSelectDay = new StringBuilder();
                     StringBuilder StrInsertDay = new StringBuilder();
                     StringBuilder StrUpdateDay = new StringBuilder();
@@ -298,7 +298,7 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxTimeOut(string.Format("{0}:{1}", (object)"部门聊天服务考核插入失败", (object)ex.ToString()));
+                    MyDeBug.debug(string.Format("{0}:{1}", (object)"部门聊天服务考核插入失败", (object)ex.ToString()));
                     return false;
                 }
             }
@@ -306,11 +306,11 @@ namespace CymeRia.Code.ReportData
             {
                 // This runs on every exit from the write phase, including cancel, rollback and
                 // exceptions. The earlier returns skip it.
-                ReleaseResources();
+                SQLiteConnection.ClearAllPools();
             }
             // The month's update time is set to dtMaxTime, which was read before the chunks ran.
             // It is reached only after a successful commit.
-            PublicClass.SaveReportUpdateTime(dtMonth, "ChatDepartment", dtMaxTime);
+            FlagData.UpdateFlags(dtMonth, "ChatDepartment", dtMaxTime);
             return true;
         }
 

@@ -38,7 +38,7 @@ namespace CymeRia.Code.ReportData
                                     ");
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(InterPoint.DecryptStr(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // Cancellation is checked before any query runs. The wait handle must still be
@@ -125,7 +125,7 @@ namespace CymeRia.Code.ReportData
                                     // they can land in a different counter below.
                                     if (iskind > 4 && iskind < 8)
                                     {
-                                        iskind = ConvertKind(isThisDay,isFourth);
+                                        iskind = PublicClass.GetTalkCountType(isThisDay, isFourth);
                                     }
 
 
@@ -209,7 +209,7 @@ namespace CymeRia.Code.ReportData
             {
                 // Errors are only logged. Days finished before the failure still go into the
                 // shared list below, and the handle is still signaled.
-                InterPoint.WriteLog("ReportData/ChatDay.cs-ThreadGetDepartmentDataDay" + ex.ToString());
+                MyDeBug.debug("ReportData/ChatDay.cs-ThreadGetDepartmentDataDay" + ex.ToString());
             }
 
             try

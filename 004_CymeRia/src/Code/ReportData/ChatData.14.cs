@@ -73,8 +73,8 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string connDictionary = GetFilename();
-                using (SQLiteConnection conn = new SQLiteConnection(GetConnectionString(connDictionary)))
+                string connDictionary = PublicClass.GetCacheFile();
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(connDictionary)))
                 {
                     conn.Open();
 
@@ -211,10 +211,10 @@ namespace CymeRia.Code.ReportData
             {
                 // A query or connection failure is only logged. Whatever rows were read before the
                 // failure still go into the chart, and with none the output has just the dates.
-                WriteLog("StartSyncDiction," + ex.ToString());
+                MyDeBug.debug("StartSyncDiction," + ex.ToString());
             }
 
-            GetDepartmentName = departmentId => ChatData.GetDepartmentName(departmentId);
+            GetDepartmentName = departmentId => ServerKindName(departmentId);
 
             // Departments are ranked by GetResult, highest first. This order decides which ten are
             // charted and the order they appear in.

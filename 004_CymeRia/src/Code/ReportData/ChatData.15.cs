@@ -9,13 +9,8 @@ using System.Data.SQLite;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.ReportExport;
 using Net.HtmlUI;
-using Net.HtmlUI.WinformUI;
-using Net.HtmlUI.Modules;
-using Net.HtmlUI.StandardPopDialog;
 using System.Collections.Concurrent;
-using Net.HtmlUI.Utilities;
 
 namespace CymeRia.Code.ReportData
 {
@@ -35,7 +30,7 @@ namespace CymeRia.Code.ReportData
         {
             DateTime dtStart = dtMonth;
             DateTime dtLastSync = DateTime.MinValue;
-            object objLastSync = ReportBS.GetSyncTime(dtMonth, ReportType.ChatDay, TimeType.Date);
+            object objLastSync = FlagData.GetFlag(dtMonth, ReportType.ChatDay, TimeType.Date);
             if (objLastSync != null && (DateTime)objLastSync != DateTime.MinValue)
             {
                 dtStart = (DateTime)objLastSync;
@@ -61,13 +56,13 @@ namespace CymeRia.Code.ReportData
             {
                 // This connection reads the chat history file. Report figures are written later on
                 // a separate connection to the report file.
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.historyfile.ToDbPWString(PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
-                    ReportBS.OpenConn(conn);
+                    conn.Open();
 
                     if (worker.CancellationPending)
                     {
-                        ReportBS.CloseConn(conn);
+                        conn.Close();
                         return false;
                     }
 
@@ -104,22 +99,22 @@ namespace CymeRia.Code.ReportData
                     // MinValue.
                     if (dtMinUpdate == dtStart)
                     {
-                        ReportBS.CloseConn(conn);
+                        conn.Close();
                         return true;
                     }
 
                     if (worker.CancellationPending)
                     {
-                        ReportBS.CloseConn(conn);
+                        conn.Close();
                         return false;
                     }
 
-                    ReportBS.CloseConn(conn);
+                    conn.Close();
                 }
             }
             catch (Exception ex)
             {
-                WindowBS.ShowMessage(Lang.GetText(61562) + ex.ToString());
+                MyDeBug.debug(Lang.GetText(61562) + ex.ToString());
                 return false;
             }
 
@@ -173,8 +168,8 @@ namespace CymeRia.Code.ReportData
                     // The report lock is held for the whole read-merge-write pass. The outer
                     // finally releases it on every return path inside, including rollbacks and
                     // caught exceptions.
-                    ReportBS.EnterReportLock();
-                    string strReportFile = ReportBS.GetReportFile();
+                    PublicClass.LockFlagEnter();
+                    string strReportFile = PublicClass.GetCacheFile();
                     StringBuilder sbSelect = new StringBuilder();
                     StringBuilder sbInsert = new StringBuilder();
                     StringBuilder sbUpdate = new StringBuilder();
@@ -182,9 +177,9 @@ namespace CymeRia.Code.ReportData
                     sbInsert.Append(WindowModel.GetSqlChatDay(59988));
                     sbUpdate.Append(WindowModel.GetSqlChatDay(59966));
 
-                    using (SQLiteConnection conn = new SQLiteConnection(ReportBS.GetConnString(strReportFile)))
+                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strReportFile)))
                     {
-                        ReportBS.OpenConn(conn);
+                        conn.Open();
 
                         using (SQLiteCommand command = new SQLiteCommand(conn))
                         {
@@ -201,7 +196,7 @@ namespace CymeRia.Code.ReportData
                             if (worker.CancellationPending)
                             {
                                 t.Rollback();
-                                ReportBS.CloseConn(conn);
+                                conn.Close();
                                 return false;
                             }
 
@@ -217,7 +212,7 @@ namespace CymeRia.Code.ReportData
                                 if (ExecuteChatDayTimeCommand(conn, t, sbInsert.ToString(), CreateChatDayTimeParameters(chatDayTime)) == 0)
                                 {
                                     t.Rollback();
-                                    ReportBS.CloseConn(conn);
+                                    conn.Close();
                                     return false;
                                 }
                             }
@@ -280,31 +275,31 @@ namespace CymeRia.Code.ReportData
                                 if (ExecuteChatDayTimeCommand(conn, t, strSave, CreateChatDayTimeParameters(chatDayTime)) == 0)
                                 {
                                     t.Rollback();
-                                    ReportBS.CloseConn(conn);
+                                    conn.Close();
                                     return false;
                                 }
                             }
                         }
 
                         t.Commit();
-                        ReportBS.CloseConn(conn);
+                        conn.Close();
                     }
                 }
                 catch (Exception ex)
                 {
-                    WindowBS.ShowMessage(Lang.GetText(61562) + ex.ToString());
+                    MyDeBug.debug(Lang.GetText(61562) + ex.ToString());
                     return false;
                 }
             }
             finally
             {
-                ReportBS.ExitReportLock();
+                PublicClass.LockFlagExit();
             }
 
             // The stored sync point is dtMinUpdate, the earliest message time in the month, not
             // the latest time processed. The next call reads it back as both dtStart and
             // dtLastSync.
-            ReportBS.SaveSyncTime(dtMonth, "", dtMinUpdate);
+            FlagData.UpdateFlags(dtMonth, "", dtMinUpdate);
 
             return true;
         }

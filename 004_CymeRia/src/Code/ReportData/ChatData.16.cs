@@ -37,7 +37,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.historyfile + PublicClass.historyfilepwd))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // The wait handle must be set on every exit; otherwise the thread waiting on
@@ -191,20 +191,20 @@ namespace CymeRia.Code.ReportData
             {
                 // On a query error the rows gathered so far are still merged below, and the handle
                 // is still set.
-                PublicClass.write(string.Format("时段数据：{0}{1}", "掌上看家-查询消息时段错误:\n", err.ToString()));
+                MyDeBug.debug(string.Format("时段数据：{0}{1}", "掌上看家-查询消息时段错误:\n", err.ToString()));
             }
             //加入总集合
             try
             {
                 // m_listChatDayTimeDay is shared by the worker threads, so it is appended to only
                 // while this lock is held. The unlock in finally runs even if AddRange throws.
-                PublicClass.LockHistoryfileFun();
+                PublicClass.LockFlagEnter();
 
                 m_listChatDayTimeDay.AddRange(listOnedayTime);
             }
             finally
             {
-                PublicClass.UnlockHistoryfileFun();
+                PublicClass.LockFlagExit();
             }
 
             // Signals completion only after the merge, so once the waiter resumes, this thread's
@@ -222,7 +222,7 @@ namespace CymeRia.Code.ReportData
         public void StartSyncChatDayTimeData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
             //拆分按天
-            List<DateTime> listDays = PublicFun.GetDaysBetweenDateTime(dtStart, dtEnd);
+            List<DateTime> listDays = PublicClass.GetDateList(dtStart, dtEnd);
 
             // Days are synced one at a time in order. Cancellation is checked before each day, so
             // a day that has already started is not interrupted by this loop.

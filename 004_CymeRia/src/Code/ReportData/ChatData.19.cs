@@ -11,48 +11,7 @@ namespace CymeRia.Code.ReportData
         /// </summary>
         private partial class TalkPageChat
         {
-            #region 필드
-            /// <summary>
-            /// 페이지
-            /// </summary>
-            public string talkpage { get { return vb; } set { vb = value; } }
-            /// <summary>
-            /// 방문고객
-            /// </summary>
-            public int visitorcount { get { return vd; } set { vd = value; } }
-            /// <summary>
-            /// 대화수
-            /// </summary>
-            public int talkcount { get { return ve; } set { ve = value; } }
-            /// <summary>
-            /// 구매
-            /// </summary>
-            public int pcount { get { return vf; } set { vf = value; } }
-            /// <summary>
-            /// 유입
-            /// </summary>
-            public int hcount { get { return vg; } set { vg = value; } }
-            /// <summary>
-            /// 유입/구매
-            /// </summary>
-            public int jcount { get { return vh; } set { vh = value; } }
-            /// <summary>
-            /// 된 평가 수
-            /// </summary>
-            public int fknocount { get { return vi; } set { vi = value; } }
-            /// <summary>
-            /// 온 평가수
-            /// </summary>
-            public int kfnocount { get { return vj; } set { vj = value; } }
-            /// <summary>
-            /// 평가 실패 
-            /// </summary>
-            public int kfnotaccepted { get { return vk; } set { vk = value; } }
-            /// <summary>
-            /// 상담 
-            /// </summary>
-            public Dictionary<int, int> turneffect { get { return vl; } set { vl = value; } }
-            #endregion
+            // TalkPageChat's properties stand in ChatData.18.cs; the copies here read backing fields that exist nowhere.
 
             #region 생성자
             /// <summary>
@@ -60,6 +19,17 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public TalkPageChat() { }
             #endregion
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int allscore { get; set; }
+            public string areaname { get; set; }
+            public int b2score { get; set; }
+            public int babyscore { get; set; }
+            public int eyescore { get; set; }
+            public int onehundredpeaces { get; set; }
+            public int peaceacescore { get; set; }
+            public int raidset { get; set; }
+            public int whalescore { get; set; }
+            public int winscore { get; set; }
         }
 
         /// <summary>
@@ -120,6 +90,42 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public AreaChatDay() { }
             #endregion
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int ACTIVITY_GROUP { get; set; }
+            public string Area { get; set; }
+            public DateTime Date { get; set; }
+            public int GANG_GROUP { get; set; }
+            public int MYSERVER_GROUP { get; set; }
+            public int PET_GROUP { get; set; }
+            public int PUBLIC_GROUP { get; set; }
+            public int ROUTINE_GROUP { get; set; }
+            public int SCENETEAM_GROUP { get; set; }
+            public int Team { get; set; }
+            public DateTime date { get; set; }
+            public string day { get; set; }
+            public int num_hw { get; set; }
+            public int num_other { get; set; }
+            public int num_prison { get; set; }
+            public int num_turn1 { get; set; }
+            public int num_turn2 { get; set; }
+            public int num_turn3 { get; set; }
+            public int num_turn4 { get; set; }
+            public int num_turn5 { get; set; }
+            public int num_turn6 { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int TalkAttachment { get; set; }
+            public int TalkAudio { get; set; }
+            public int TalkNumber { get; set; }
+            public int TalkNumberAndGroup { get; set; }
+            public int TalkPic { get; set; }
+            public int TalkText { get; set; }
+            public int TalkVote { get; set; }
+            public int talkFile { get; set; }
+            // The times and client ids that ChatData.10 adds row by row; no copy of this class held them.
+            private readonly List<DateTime> m_times = new List<DateTime>();
+            private readonly HashSet<string> m_clients = new HashSet<string>();
+            public void AddTime(DateTime time) { m_times.Add(time); }
+            public void AddClient(string client) { m_clients.Add(client); }
         }
 
         /// <summary>
@@ -176,6 +182,17 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public AreaChat() { }
             #endregion
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string day { get; set; }
+            public int num_hw { get; set; }
+            public int num_other { get; set; }
+            public int num_prison { get; set; }
+            public int num_turn1 { get; set; }
+            public int num_turn2 { get; set; }
+            public int num_turn3 { get; set; }
+            public int num_turn4 { get; set; }
+            public int num_turn5 { get; set; }
+            public int num_turn6 { get; set; }
         }
 
         /// <summary>
@@ -236,6 +253,63 @@ namespace CymeRia.Code.ReportData
             /// </summary>
             public DepartmentChatDay() { }
             #endregion
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public DateTime Date { get; set; }
+            public System.DateTime Def_DateStart { get; set; }
+            public int Def_DepartmentID { get; set; }
+            public int Def_TurnNumAccepted { get; set; }
+            public int Def_turnNumAccept { get; set; }
+            public int Def_turnNumPass { get; set; }
+            public int Department_Id { get; set; }
+            public int confeCount { get; set; }
+            public int holdCount { get; set; }
+            public int transCount { get; set; }
+            public int useCount { get; set; }
+            public int usetime { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int GetResult { get; set; }
+            // Accessor pairs that the report pieces call and no copy of this class held, written from their callers.
+            private System.DateTime m_Date;
+            public void SetDate(System.DateTime value) { m_Date = value; }
+            public System.DateTime GetDate() { return m_Date; }
+            private int m_DepartmentId;
+            public void SetDepartmentId(int value) { m_DepartmentId = value; }
+            public int GetDepartmentId() { return m_DepartmentId; }
+            private int m_DllCountAcces;
+            public void SetDllCountAcces(int value) { m_DllCountAcces = value; }
+            public int GetDllCountAcces() { return m_DllCountAcces; }
+            private int m_DllCountDirAdmitted;
+            public void SetDllCountDirAdmitted(int value) { m_DllCountDirAdmitted = value; }
+            public int GetDllCountDirAdmitted() { return m_DllCountDirAdmitted; }
+            private int m_DllCountDirPass;
+            public void SetDllCountDirPass(int value) { m_DllCountDirPass = value; }
+            public int GetDllCountDirPass() { return m_DllCountDirPass; }
+            private int m_DllCountDirRefused;
+            public void SetDllCountDirRefused(int value) { m_DllCountDirRefused = value; }
+            public int GetDllCountDirRefused() { return m_DllCountDirRefused; }
+            private int m_DllCountEntering;
+            public void SetDllCountEntering(int value) { m_DllCountEntering = value; }
+            public int GetDllCountEntering() { return m_DllCountEntering; }
+            private int m_DllCountExam;
+            public void SetDllCountExam(int value) { m_DllCountExam = value; }
+            public int GetDllCountExam() { return m_DllCountExam; }
+            private int m_DllCountINdPass;
+            public void SetDllCountINdPass(int value) { m_DllCountINdPass = value; }
+            public int GetDllCountINdPass() { return m_DllCountINdPass; }
+            private int m_DllCountIndAdmitted;
+            public void SetDllCountIndAdmitted(int value) { m_DllCountIndAdmitted = value; }
+            public int GetDllCountIndAdmitted() { return m_DllCountIndAdmitted; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public DateTime DateTime { get; set; }
+            public int allCount { get; set; }
+            public int confirmCount { get; set; }
+            public int delayCount { get; set; }
+            public int departmentid { get; set; }
+            public int forwardCount { get; set; }
+            public int processedCount { get; set; }
+            public int rejectCount { get; set; }
+            public int revocationCount { get; set; }
+            public int sendCount { get; set; }
         }
 
         /// <summary>
@@ -257,6 +331,17 @@ namespace CymeRia.Code.ReportData
             /// repeated keys must be combined through the indexer instead of passed to Add.
             /// </summary>
             private Dictionary<int, int> xb;
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int Department_Id { get; set; }
+            public int GetResult { get; set; }
+            public int dllCountAcces { get; set; }
+            public int dllCountDirAdmitted { get; set; }
+            public int dllCountDirPass { get; set; }
+            public int dllCountDirRefused { get; set; }
+            public int dllCountEntering { get; set; }
+            public int dllCountExam { get; set; }
+            public int dllCountINdPass { get; set; }
+            public int dllCountIndAdmitted { get; set; }
         }
     }
 }

@@ -8,14 +8,13 @@ using System.ComponentModel;
 using System.Threading;
 using CymeRia.Code.ReportModel;
 using System.Runtime.CompilerServices;
-using CymeRia.Code.ReportManage;
 
 namespace CymeRia.Code.ReportData
 {
     /// <summary>
     /// 对话信息相关(包括SourcVisit)
     /// </summary>
-    public class ChatData
+    public partial class ChatData
     {
         /// <summary>
         /// Lock object shared by LockFlagEnter and LockFlagExit in this class; cache writes go

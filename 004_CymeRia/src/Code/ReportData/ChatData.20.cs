@@ -10,7 +10,7 @@ namespace CymeRia.Code.ReportData
         /// Per-department tallies; unlike the day and slot records it also carries turneffect, so
         /// department reports are the only ones that can show how rounds relate to outcome.
         /// </summary>
-        class DepartmentChat
+        partial class DepartmentChat
         {
             /// <summary>
             /// 部门ID
@@ -123,6 +123,26 @@ namespace CymeRia.Code.ReportData
             public ChatDayTime()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int ActiveTime { get; set; }
+            public int CallMessageNum { get; set; }
+            public int ChatMessageNum { get; set; }
+            public int Count1 { get; set; }
+            public int Count2 { get; set; }
+            public int Count3 { get; set; }
+            public int Count4 { get; set; }
+            public int Count5 { get; set; }
+            public int Count6 { get; set; }
+            public int Count7 { get; set; }
+            public int CountSum { get; set; }
+            public int FileMessageNum { get; set; }
+            public int ForwardMessageNum { get; set; }
+            public int GifMessageNum { get; set; }
+            public int GroupHour { get; set; }
+            public int ImageMessageNum { get; set; }
+            public DateTime SendDate { get; set; }
+            // The hour that ChatData.16 stamps on each entry; no copy of this class held it.
+            public DateTime Time { get; set; }
         }
 
         /// <summary>

@@ -6,14 +6,9 @@ using System.Data;
 using System.Data.SQLite;
 using CymeRia.Properties;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.VipReport;
-using CymeRia.Code.Extensions;
 using System.ComponentModel;
 using System.Threading;
-using CymeRia.ExcelReport;
-using CymeRia.Util;
 using CymeRia.Code;
-using Networking;
 namespace CymeRia.Code.ReportData
 {
     public partial class ChatData
@@ -34,7 +29,7 @@ namespace CymeRia.Code.ReportData
             // With no stored sync date, or a MinValue one, counting starts at dtMonth and every
             // day is inserted as new. Otherwise counting resumes at the last synced time, and
             // dtLastTime marks which days may already have rows.
-            object objResult = GetLastDate(dtMonth, ReportType.ChatSource, TimeType.Date);
+            object objResult = FlagData.GetFlag(dtMonth, ReportType.ChatSource, TimeType.Date);
             if ((objResult != null) && ((DateTime)objResult != DateTime.MinValue))
             {
                 //从上次同步的时间开始
@@ -60,7 +55,7 @@ namespace CymeRia.Code.ReportData
             //历史日志中的最后时间
             try
             {
-                using (SQLiteConnection dbcon = new SQLiteConnection(PublicClass.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection dbcon = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     dbcon.Open();
                     if (worker.CancellationPending)
@@ -109,7 +104,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                PublicClass.WriteLog(string.Concat("加载新增老玩家分组数据过程出错", ex.ToString()));
+                MyDeBug.debug(string.Concat("加载新增老玩家分组数据过程出错", ex.ToString()));
                 return false;
             }
 
@@ -158,15 +153,15 @@ namespace CymeRia.Code.ReportData
             {
                 // The report file stays locked from before the connection opens until the finally
                 // block, so every return path inside the try still unlocks it.
-                PublicClass.LockReportFile();
-                string strReportFile = PublicClass.GetReportFile();
+                PublicClass.LockFlagEnter();
+                string strReportFile = PublicClass.GetCacheFile();
                 StringBuilder strQuery = new StringBuilder();
                 StringBuilder strAdd = new StringBuilder();
                 StringBuilder strModify = new StringBuilder();
                 strQuery.Append("<sql:select chat day>");
                 strAdd.Append("<sql:insert chat day>");
                 strModify.Append("<sql:update chat day>");
-                using (SQLiteConnection stcon = new SQLiteConnection(PublicClass.GetConnectionString(strReportFile)))
+                using (SQLiteConnection stcon = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strReportFile)))
                 {
                     stcon.Open();
                     using (SQLiteCommand cmd = new SQLiteCommand(stcon))
@@ -313,16 +308,16 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                PublicClass.WriteLog(string.Concat("同步聊天数据过程出错", ex.ToString()));
+                MyDeBug.debug(string.Concat("同步聊天数据过程出错", ex.ToString()));
                 return false;
             }
             finally
             {
-                PublicClass.UnlockReportFile();
+                PublicClass.LockFlagExit();
             }
             // The sync point moves forward only after a full commit. A failed or cancelled run
             // leaves it unchanged, so the next run starts from the same place and merges again.
-            SaveLastDate(dtMonth, "SourceChat", dtHistoryLast);
+            FlagData.UpdateFlags(dtMonth, "SourceChat", dtHistoryLast);
             return true;
         }
         #endregion

@@ -1,8 +1,3 @@
-using CymeRia.Code.PowerDot;
-using CymeRia.Code.ReportData.ReportHelper;
-using CymeRia.Code.Singleton;
-using CymeRia.Code.Skill;
-using CymeRia.Code.Troop;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -42,14 +37,14 @@ namespace CymeRia.Code.ReportData
             DateTime currDate = start;
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.historyfile))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
-                    SuatSql.PRAGMA_Lock(conn, PublicClass.historyfilepwd);
+                    conn.Open();
                     // On cancellation, the key is reset and the handle is set before returning.
                     // Nothing is added to the shared list on this path.
                     if (worker.CancellationPending)
                     {
-                        SuatSql.historyfile_Connection_Key_Reset(conn);
+                        conn.Close();
                         if (null != tuple.Item4)
                             tuple.Item4.Set();
                         return;
@@ -97,7 +92,7 @@ namespace CymeRia.Code.ReportData
                                     if (worker.CancellationPending)
                                     {
                                         sdr.Close();
-                                        SuatSql.historyfile_Connection_Key_Reset(conn);
+                                        conn.Close();
                                         if (null != tuple.Item4)
                                             tuple.Item4.Set();
                                         return;
@@ -123,7 +118,7 @@ namespace CymeRia.Code.ReportData
                                     // value.
                                     if (Ability > 4 && Ability < 8)
                                     {
-                                        Ability = GetKindFlag(Minleader, Maxleader);
+                                        Ability = PublicClass.GetTalkCountType(Minleader, Maxleader);
                                     }
                                     List<int> listA = GetSidKind(ttid);
                                     // Rows are grouped by the exact message text within one day
@@ -189,14 +184,14 @@ namespace CymeRia.Code.ReportData
                             listChatDay.AddRange(idic.Values.ToList());
                         }
                     }
-                    SuatSql.historyfile_Connection_Key_Reset(conn);
+                    conn.Close();
                 }
             }
             catch (Exception ex)
             {
                 // An exception ends the day loop, but execution falls through. Whatever days were
                 // completed are still appended below.
-                ToWaterMark.LogOut("战报记录发送内容统计线程" + ex.ToString());
+                MyDeBug.debug("战报记录发送内容统计线程" + ex.ToString());
             }
             try
             {

@@ -38,9 +38,9 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string strDataPath = KS.GetAppActionFileName();
+                string strDataPath = PublicClass.GetCacheFile();
 
-                using (SQLiteConnection con = new SQLiteConnection(KS.GetInitializationSql(strDataPath)))
+                using (SQLiteConnection con = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strDataPath)))
                 {
                     con.Open();
 
@@ -270,7 +270,7 @@ namespace CymeRia.Code.ReportData
         {
             bool cancel;
 
-            List<DateTime> listAll = GetDaysOfRange(dtStart, dtEnd);
+            List<DateTime> listAll = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (DateTime item in listAll)
             {
                 // Cancellation is checked only between days. A day that has already started

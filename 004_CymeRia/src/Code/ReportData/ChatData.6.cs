@@ -1,4 +1,3 @@
-using C1.C1Zip;
 using Newtonsoft.Json;
 using NPOI.HSSF.Util;
 using NPOI.HSSF.UserModel;
@@ -26,7 +25,7 @@ namespace CymeRia.Code.ReportData
       DateTime dtChatSearchStart = dtMonth;
       DateTime dtCalcTimeStart = DateTime.MinValue;
       //取得需要计算的最小时间
-      object calcStart = GetReportDateCalcStart(dtMonth, ReportModel.ReportType.ChatTalkPage, ReportModel.TimeType.Date);
+      object calcStart = FlagData.GetFlag(dtMonth, ReportModel.ReportType.ChatTalkPage, ReportModel.TimeType.Date);
       // A null or MinValue start means no earlier calculation, so the search starts at dtMonth and
       // dtCalcTimeStart stays MinValue, which sends every day to the plain insert path.
       if (calcStart != null && (DateTime)calcStart != DateTime.MinValue)
@@ -49,10 +48,10 @@ namespace CymeRia.Code.ReportData
 
       try
       {
-        using (SQLiteConnection sc = new SQLiteConnection(PublicClass.GetWorkDBLink(PublicClass.historyfile, PublicClass.historyfilepwd)))
+        using (SQLiteConnection sc = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
         {
           sc.Open();
-          if (checkWorkCancel(worker))
+          if (worker.CancellationPending)
           {
             sc.Close();
             resultFlag = false;
@@ -82,7 +81,7 @@ namespace CymeRia.Code.ReportData
             resultFlag = true;
             return resultFlag;
           }
-          if (checkWorkCancel(worker))
+          if (worker.CancellationPending)
           {
             sc.Close();
             resultFlag = false;
@@ -93,7 +92,7 @@ namespace CymeRia.Code.ReportData
       }
       catch (Exception e)
       {
-        ShowError(LanguageHelper.GetString(36848), e.ToString());
+        MyDeBug.debug(LanguageHelper.GetString(36848) + e.ToString());
         resultFlag = false;
         return resultFlag;
       }
@@ -131,7 +130,7 @@ namespace CymeRia.Code.ReportData
       WaitHandle.WaitAll(handles);
 
       // Cancellation is checked again after the wait so that a cancelled run writes nothing.
-      if (checkWorkCancel(worker))
+      if (worker.CancellationPending)
       {
         resultFlag = false;
         return resultFlag;
@@ -144,8 +143,8 @@ namespace CymeRia.Code.ReportData
         {
           // The lock is released in the outer finally, which also runs for every early return
           // inside the write block.
-          PublicClass.EnterReportLock();
-          string reportFile = PublicClass.ReportFilePath;
+          PublicClass.LockFlagEnter();
+          string reportFile = PublicClass.GetCacheFile();
           StringBuilder sb = new StringBuilder();
           StringBuilder sb1 = new StringBuilder();
           StringBuilder sb2 = new StringBuilder();
@@ -160,7 +159,7 @@ values(@day,@server
               + "averturntime = @averturntime,aversingleturn = @aversingleturn,turneffect = @turneffect where day = @day and server = @server");
 
           //连接数据库进行数据保存
-          using (SQLiteConnection sc = new SQLiteConnection(PublicClass.GetWorkDBLink(reportFile)))
+          using (SQLiteConnection sc = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(reportFile)))
           {
             sc.Open();
             SQLiteTransaction transaction;
@@ -177,7 +176,7 @@ values(@day,@server
             foreach (TalkPageChatDay tt in m_listTalkPageChatDay)
             {
               bool insert = true;
-              if (checkWorkCancel(worker))
+              if (worker.CancellationPending)
               {
                 transaction.Rollback();
                 sc.Close();
@@ -347,18 +346,18 @@ values(@day,@server
         }
         catch (Exception e)
         {
-          ShowError(LanguageHelper.GetString(38144), e.ToString());
+          MyDeBug.debug(LanguageHelper.GetString(38144) + e.ToString());
           resultFlag = false;
           return resultFlag;
         }
       }
       finally
       {
-        PublicClass.ExitReportLock();
+        PublicClass.LockFlagExit();
       }
 
       //插入计算记录
-      InsertIntoReportComputerRecord(dtMonth, LanguageHelper.GetString(38230), dtChatSearchStartLast);
+      FlagData.UpdateFlags(dtMonth, LanguageHelper.GetString(38230), dtChatSearchStartLast);
       resultFlag = true;
       return resultFlag;
     }

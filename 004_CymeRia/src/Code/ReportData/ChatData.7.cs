@@ -10,7 +10,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.Data.SQLite;
 using CymeRia.Code;
-using DotNet.Utilities;
 
 namespace CymeRia.Code.ReportData
 {
@@ -98,7 +97,7 @@ namespace CymeRia.Code.ReportData
                                     // Every row of one slice gets the same turndate, midnight of
                                     // the slice's last day.
                                     DateTime dateTime3 = new DateTime(dateTime2.Year, dateTime2.Month, dateTime2.Day, 0, 0, 0);
-                                    string text = HD.DateTimeConverSeasonDateStr(sQLiteDataReader["chat_date"].ToString()).ToString();
+                                    string text = PublicClass.ToDateTime(sQLiteDataReader["chat_date"].ToString()).ToDate_Str();
                                     object obj2 = sQLiteDataReader["turn"];
                                     int result = 0;
                                     // If the value does not parse, TryParse leaves 0, so an
@@ -114,7 +113,7 @@ namespace CymeRia.Code.ReportData
                                     // before counting.
                                     if (result > 4 && result < 8)
                                     {
-                                        result = HD.CalcChatTypeDose(result2, result3);
+                                        result = PublicClass.GetTalkCountType(result2, result3);
                                     }
                                     List<int> sidKind = GetSidKind(sQLiteDataReader["sid"].ToString());
                                     // The dictionary is rebuilt for each day, so a group never
@@ -221,7 +220,7 @@ namespace CymeRia.Code.ReportData
             {
                 // The error is only logged. Days completed before the failure stay in the local
                 // list and are still published below.
-                LSLOG.WriteLog("talkpage" + ex.ToString());
+                MyDeBug.debug("talkpage" + ex.ToString());
             }
             try
             {

@@ -32,8 +32,8 @@ namespace CymeRia.Code.ReportData
 			List<ChatData.TalkPageChatDay> list = new List<ChatData.TalkPageChatDay>();
 			try
 			{
-				string text = SQLiteHelper.GetDBFilePath();
-				SQLiteConnection conn = new SQLiteConnection(SQLiteHelper.GetConnectionString(text));
+				string text = PublicClass.GetCacheFile();
+				SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(text));
 				try
 				{
 					conn.Open();
@@ -187,7 +187,7 @@ namespace CymeRia.Code.ReportData
 			{
 				// Any failure is only logged. The report is still built from whatever rows were
 				// read before the error, and is empty if none were.
-				LogHelper.WriteDebug("GetTalkPageChatJSON error: " + ex.ToString());
+				MyDeBug.debug("GetTalkPageChatJSON error: " + ex.ToString());
 			}
 			// Areas are ranked by their summed score, highest first. This ranking fixes both the
 			// area list and the per-day order.
@@ -314,28 +314,28 @@ namespace CymeRia.Code.ReportData
 		private static string CheckAreaName(object strArea)
 		{
 			string result;
-			bool flag = StringUtil.Contains(strArea, "米国");
+			bool flag = Convert.ToString(strArea).Contains("米国");
 			if (flag)
 			{
 				result = "米国";
 			}
 			else
 			{
-				bool flag2 = StringUtil.Contains(strArea, "英国");
+				bool flag2 = Convert.ToString(strArea).Contains("英国");
 				if (flag2)
 				{
 					result = "英国";
 				}
 				else
 				{
-					bool flag3 = StringUtil.Contains(strArea, "ドイツ");
+					bool flag3 = Convert.ToString(strArea).Contains("ドイツ");
 					if (flag3)
 					{
 						result = "ドイツ";
 					}
 					else
 					{
-						bool flag4 = StringUtil.Contains(strArea, "フランス");
+						bool flag4 = Convert.ToString(strArea).Contains("フランス");
 						result = (flag4 ? "フランス" : (string)strArea);
 					}
 				}

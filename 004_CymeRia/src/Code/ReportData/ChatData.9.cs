@@ -1,5 +1,4 @@
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.Utility;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -26,7 +25,7 @@ namespace CymeRia.Code.ReportData
             _dtStart = dtMonth;
             _dtLast = DateTime.MinValue;
             //判断指定月是否存在已统计的数据
-            object _objDate = IsExistData(dtMonth, ReportType.ChatArea, TimeType.Date);
+            object _objDate = FlagData.GetFlag(dtMonth, ReportType.ChatArea, TimeType.Date);
             // A saved sync point for this month moves the start forward and becomes the boundary
             // that decides insert versus merge.
             if (_objDate != null && (DateTime)_objDate != DateTime.MinValue)
@@ -52,7 +51,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(SQLitePubFun.GetSQLite(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     //数据库连接打开
                     conn.Open();
@@ -69,12 +68,12 @@ namespace CymeRia.Code.ReportData
                     using (SQLiteCommand cmd = new SQLiteCommand(conn))
                     {
                         cmd.CommandText = "SELECT name FROM sqlite_master WHERE type='table'";
-                        SQLitePubFun.SetSQLiteCmdCharacter(cmd);
+                        cmd.ExecuteNonQuery();
                         cmd.CommandText = _strTempSQL;
                         cmd.CommandType = CommandType.Text;
                         foreach (SQLiteParameter _sqlitePar in _sqlitePars)
                         {
-                            SQLitePubFun.SetSQLiteCmdParameter(cmd.Parameters, _sqlitePar);
+                            cmd.Parameters.Add(_sqlitePar);
                         }
 
                         using (SQLiteDataReader SQLiteReader = (SQLiteDataReader)cmd.ExecuteReader())
@@ -95,7 +94,7 @@ namespace CymeRia.Code.ReportData
                     // When div_compare.DataTimeCompareNoSeconds matches the earliest record time
                     // with the start point, the method returns true without recomputing or writing
                     // anything.
-                    if (div_compare.DataTimeCompareNoSeconds(tempTime, _dtStart))
+                    if ((tempTime.ToString("yyyy-MM-dd HH:mm") == _dtStart.ToString("yyyy-MM-dd HH:mm")))
                     {
                         conn.Close();
                         return true;
@@ -113,7 +112,7 @@ namespace CymeRia.Code.ReportData
             {
                 // Any failure while reading history is logged, and the method returns false before
                 // any summary data is touched.
-                Common.StaticMethod.SaveLogFile("聊天查询历史数据库报错", err.ToString());
+                MyDeBug.debug("聊天查询历史数据库报错" + err.ToString());
                 return false;
             }
 
@@ -168,8 +167,8 @@ namespace CymeRia.Code.ReportData
                     // The lock is taken before the summary database is opened. The outer finally
                     // always releases it, including on the early returns and when an exception is
                     // logged.
-                    SQLitePubFun.EnterLock();
-                    string mapFile = PublicClass.GetMapFile();
+                    PublicClass.LockFlagEnter();
+                    string mapFile = PublicClass.GetCacheFile();
                     StringBuilder strSelect = new StringBuilder();
                     StringBuilder strInsert = new StringBuilder();
                     StringBuilder strUpdate = new StringBuilder();
@@ -177,14 +176,14 @@ namespace CymeRia.Code.ReportData
                     strInsert.Append("INSERT INTO Sum_AreaChat (_time, _area, _team, ROUTINE_GROUP, PET_GROUP, ACTIVITY_GROUP, MYSERVER_GROUP, PUBLIC_GROUP, SCENETEAM_GROUP, GANG_GROUP, turneffect) VALUES (@date, @area, @team, @ROUTINE_GROUP, @PET_GROUP, @ACTIVITY_GROUP, @MYSERVER_GROUP, @PUBLIC_GROUP, @SCENETEAM_GROUP, @GANG_GROUP, @turneffect)");
                     strUpdate.Append("UPDATE Sum_AreaChat SET _team=@team, ROUTINE_GROUP=@ROUTINE_GROUP, PET_GROUP=@PET_GROUP, ACTIVITY_GROUP=@ACTIVITY_GROUP, MYSERVER_GROUP=@MYSERVER_GROUP, PUBLIC_GROUP=@PUBLIC_GROUP, SCENETEAM_GROUP=@SCENETEAM_GROUP, GANG_GROUP=@GANG_GROUP, turneffect=@turneffect WHERE _time=@date and _area=@area");
 
-                    using (SQLiteConnection conn = new SQLiteConnection(SQLitePubFun.GetSQLite(mapFile)))
+                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(mapFile)))
                     {
                         //数据库连接打开
                         conn.Open();
                         using (SQLiteCommand cmd = new SQLiteCommand(conn))
                         {
                             cmd.CommandText = "SELECT name FROM sqlite_master WHERE type='table' and name='Sum_AreaChat'";
-                            SQLitePubFun.SetSQLiteCmdCharacter(cmd);
+                            cmd.ExecuteNonQuery();
                         }
 
                         // All days are written in one transaction. Any failed write or
@@ -215,7 +214,7 @@ namespace CymeRia.Code.ReportData
                                     cmd.CommandType = CommandType.Text;
                                     foreach (SQLiteParameter sqlitePar in sqlitePars)
                                     {
-                                        SQLitePubFun.SetSQLiteCmdParameter(cmd.Parameters, sqlitePar);
+                                        cmd.Parameters.Add(sqlitePar);
                                     }
                                     int row = cmd.ExecuteNonQuery();
                                     // Parameters are cleared after each execution so the command
@@ -247,7 +246,7 @@ namespace CymeRia.Code.ReportData
                                 _SQLiteCom.CommandType = CommandType.Text;
                                 foreach (SQLiteParameter _sqlitePar1 in _sqlitePars1)
                                 {
-                                    SQLitePubFun.SetSQLiteCmdParameter(_SQLiteCom.Parameters, _sqlitePar1);
+                                    _SQLiteCom.Parameters.Add(_sqlitePar1);
                                 }
 
                                 using (SQLiteDataReader _SQLiteReader = (SQLiteDataReader)_SQLiteCom.ExecuteReader())
@@ -317,7 +316,7 @@ namespace CymeRia.Code.ReportData
                                 cmd.CommandType = CommandType.Text;
                                 foreach (SQLiteParameter savePar in savePars)
                                 {
-                                    SQLitePubFun.SetSQLiteCmdParameter(cmd.Parameters, savePar);
+                                    cmd.Parameters.Add(savePar);
                                 }
                                 int row = cmd.ExecuteNonQuery();
                                 cmd.Parameters.Clear();
@@ -336,18 +335,18 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception err)
                 {
-                    Common.StaticMethod.SaveLogFile("聊天插入统计数据库报错", err.ToString());
+                    MyDeBug.debug("聊天插入统计数据库报错" + err.ToString());
                     return false;
                 }
             }
             finally
             {
-                SQLitePubFun.ExitLock();
+                PublicClass.LockFlagExit();
             }
 
             // The sync point is saved only after the commit succeeded. Every failure path returns
             // before this line, so a failed run is retried from the old point.
-            SaveSyncTime(dtMonth, "Sum_AreaChat", tempTime);
+            FlagData.UpdateFlags(dtMonth, "Sum_AreaChat", tempTime);
             return true;
         }
 

@@ -13,7 +13,6 @@ namespace CymeRia.Code.ReportData
         /// <summary>
         /// The lists below are static, so one copy is shared by every caller in the process.
         /// </summary>
-        private static readonly object o_SourceVisitors = new object();
         private static System.Collections.Generic.List<CymeRia.Code.ReportData.ChatData.SourceChatDay>
             m_listSourceChatDay = new System.Collections.Generic.List<ChatData.SourceChatDay>();
         private static System.Collections.Generic.List<CymeRia.Code.ReportData.ChatData.TalkPageChatDay>

@@ -34,7 +34,7 @@ namespace CymeRia.Code.ReportData
             // A stored sync date means this month was synced before. Loading then resumes from
             // that date, and dtCurrent remembers it so the write loop can tell merged days from
             // new ones. MinValue means no earlier sync, so loading starts at dtMonth itself.
-            object objSync = Global.GetSyncDate(dtMonth, ReportType.IntegratedDomain, TimeType.Date);
+            object objSync = FlagData.GetFlag(dtMonth, ReportType.IntegratedDomain, TimeType.Date);
             if (objSync != null && (DateTime)objSync != DateTime.MinValue)
             {
                 newdt = (DateTime)objSync;
@@ -59,7 +59,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(Global.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // Every cancellation exit returns false, so the caller can tell an aborted
@@ -109,7 +109,7 @@ namespace CymeRia.Code.ReportData
             {
                 // A failure while reading the history returns false before any data is loaded or
                 // written.
-                Global.WriteLog(string.Format("{0} Error:{1}", "SyncIntegratedDomainData history", ex.ToString()));
+                MyDeBug.debug(string.Format("{0} Error:{1}", "SyncIntegratedDomainData history", ex.ToString()));
                 ret = false;
                 return ret;
             }
@@ -410,14 +410,14 @@ values(@PkDate,@Product,@RsCallCnt,@RsTotCnt,@CallOutNum,@TotalNum,@CallNum,@Cal
             {
                 // Any exception during the write phase returns false. It does so before the sync
                 // date is recorded, so the next run tries the same days again.
-                Global.WriteLog(string.Format("{0} Error:{1}", "SyncIntegratedDomainData", ex.ToString()));
+                MyDeBug.debug(string.Format("{0} Error:{1}", "SyncIntegratedDomainData", ex.ToString()));
                 ret = false;
                 return ret;
             }
 
             // The sync date is recorded only after a successful commit. This is the value compared
             // with the newest stored day on the next run.
-            Global.SetSyncDate(dtMonth, "IntegratedDomain", dtHistory);
+            FlagData.UpdateFlags(dtMonth, "IntegratedDomain", dtHistory);
             ret = true;
             return ret;
         }

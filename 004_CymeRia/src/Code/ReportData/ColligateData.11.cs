@@ -6,7 +6,6 @@ using System.Threading;
 using System.Data;
 using System.Data.SQLite;
 using System.Runtime.CompilerServices;
-using Base.Util;
 using System.ComponentModel;
 
 namespace CymeRia.Code.ReportData
@@ -38,7 +37,7 @@ namespace CymeRia.Code.ReportData
             sbSQLPart.Append("case when substr(eventtime,12,2)<='01' then substr(eventtime,1,10) else date(substr(eventtime,1,10), '+1 day') end");
             try
             {
-                using (var sqliteConn = new SQLiteConnection(PublicClass.historyfile.DecodingPWD(PublicClass.historyfilepwd)))
+                using (var sqliteConn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     sqliteConn.Open();
                     // Cancelling still sets Item4, so whoever waits on it is released. No results
@@ -193,7 +192,7 @@ namespace CymeRia.Code.ReportData
             {
                 // A failure is only traced. Execution then carries on, and whatever was collected
                 // before the failure is still added below.
-                TraceUtil.Trace("读取处理结果统计数据出错-" + ex.ToString());
+                MyDeBug.debug("读取处理结果统计数据出错-" + ex.ToString());
             }
 
             try

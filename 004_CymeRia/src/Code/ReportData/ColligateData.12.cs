@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using System.Data.SQLite;
-using CymeRia.Code.Databases;
 using System.ComponentModel;
-using CymeRia.Code.PubClass;
 using Newtonsoft.Json;
-using CymeRia.Code.ServerData;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -74,8 +71,8 @@ namespace CymeRia.Code.ReportData
             try
             {
 
-                string sdbDataPath = ProjectData._SdbFile;
-                string strSDBConnString = ConstPubParameter.CreateSDBConnString(sdbDataPath);
+                string sdbDataPath = PublicClass.GetCacheFile();
+                string strSDBConnString = PublicClass.GetSQLiteConnectionString(sdbDataPath);
                 using (System.Data.SQLite.SQLiteConnection Conn = new System.Data.SQLite.SQLiteConnection(strSDBConnString))
                 {
                     Conn.Open();
@@ -193,7 +190,7 @@ namespace CymeRia.Code.ReportData
             {
                 // On a database error the rows read so far are kept and the method still returns
                 // JSON built from them.
-                MainFrm.ShowErrorLogNet(string.Format("获取数据库数据整合域名数据：{0}", ex.ToString()));
+                MyDeBug.debug(string.Format("获取数据库数据整合域名数据：{0}", ex.ToString()));
             }
             // Domains are ranked by MyValue over the whole range, highest first; this order fixes
             // the chart's series order.

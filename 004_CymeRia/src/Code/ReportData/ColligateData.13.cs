@@ -35,7 +35,7 @@ namespace CymeRia.Code.ReportData
             // The stored progress date becomes both the start of the slices and the merge boundary
             // used later. With no stored date, the slices begin at dtMonth itself, so dtMonth
             // should be the first day of the month.
-            object objLastTime = GetAnalysisYearMonth(dtMonth, ReportType.IntegratedDepartment, TimeType.Date);
+            object objLastTime = FlagData.GetFlag(dtMonth, ReportType.IntegratedDepartment, TimeType.Date);
             if (objLastTime != null && (DateTime)objLastTime != DateTime.MinValue)
             {
                 beginTime = (DateTime)objLastTime;
@@ -57,7 +57,7 @@ namespace CymeRia.Code.ReportData
             //获取历史数据最后时间
             try
             {
-                using (SQLiteConnection connection = new SQLiteConnection(SQLiteHelper.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection connection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     connection.Open();
                     if (worker.CancellationPending == true)
@@ -107,7 +107,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                ProcessDeal.OutputLogFile(String.Format("【历史数据库】> SyncIntegratedDepartmentData > 检测数据库IntegratedDepartment是否有数据出错：{0}", ex.ToString()));
+                MyDeBug.debug(String.Format("【历史数据库】> SyncIntegratedDepartmentData > 检测数据库IntegratedDepartment是否有数据出错：{0}", ex.ToString()));
                 result = false;
                 return result;
             }
@@ -157,7 +157,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 GC.Collect();
-                String connectionString = ToolMethod.GetConnectionString();
+                String connectionString = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
                 StringBuilder searchsqlsave = new StringBuilder();
                 StringBuilder insertsqlsave = new StringBuilder();
                 StringBuilder updatesqlsave = new StringBuilder();
@@ -193,7 +193,7 @@ namespace CymeRia.Code.ReportData
                                     "NotCalPeoNum = @NotCalPeoNum, " +
                                     "turneffect = @turneffect " +
                                     "WHERE renewtime=@Renewtime AND integrateddepart=@DepartmentKeyID;");
-                using (SQLiteConnection connection = new SQLiteConnection(SQLiteHelper.GetConnectionString(connectionString)))
+                using (SQLiteConnection connection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(connectionString)))
                 {
                     connection.Open();
                     SQLiteTransaction transaction;
@@ -388,7 +388,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                ProcessDeal.OutputLogFile(String.Format("【历史数据库】> SyncIntegratedDepartmentData > 转移部门计算主程序,整合主程序出错{0}", ex.ToString()));
+                MyDeBug.debug(String.Format("【历史数据库】> SyncIntegratedDepartmentData > 转移部门计算主程序,整合主程序出错{0}", ex.ToString()));
                 result = false;
                 return result;
             }
@@ -399,7 +399,7 @@ namespace CymeRia.Code.ReportData
             // Progress is recorded as the newest day found in the history database before the
             // computation, not as the last day written. It runs only after a successful commit. If
             // the month was empty, this value is MinValue.
-            UpdateAnalysisYearMonth(dtMonth, "IntegratedDepartment", dtMax);
+            FlagData.UpdateFlags(dtMonth, "IntegratedDepartment", dtMax);
             result = true;
             return result;
         }

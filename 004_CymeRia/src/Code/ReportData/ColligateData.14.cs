@@ -10,12 +10,10 @@ using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
 using Newtonsoft.Json;
-using CymeRia.Code.BasicModel;
 using System.Windows.Forms;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.Util;
 using NPOI.SS.Formula.Eval;
-using CymeRia.Code.Common;
 using System.Runtime.CompilerServices;
 
 namespace CymeRia.Code.ReportData
@@ -42,7 +40,7 @@ namespace CymeRia.Code.ReportData
             strsql.Append(" t_bahead.HospitalAreaID  FROM t_babody left JOIN t_bahead ON t_bahead.SID = t_babody.SID  and (datetime(t_bahead.CreateDate) BETWEEN @startdate AND @enddate )   WHERE t_bahead.DepartmentID is not null and t_babody.Cancel = 0  and t_bahead.Cancel = 0 ");
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(PublicMethod.GetHistoryConnStr(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     if (workertmp.CancellationPending)
@@ -197,12 +195,12 @@ namespace CymeRia.Code.ReportData
                 // m_listIntegratedDepartmentDay is shared with other worker threads. The add must
                 // stay between EnterListLock and ExitListLock, and the finally block releases the
                 // lock even if AddRange throws.
-                EnterListLock();
+                PublicClass.LockFlagEnter();
                 m_listIntegratedDepartmentDay.AddRange(listIntegratedDepartmentDayTmp);
             }
             finally
             {
-                ExitListLock();
+                PublicClass.LockFlagExit();
             }
             mathparam.Item4.Set();
         }

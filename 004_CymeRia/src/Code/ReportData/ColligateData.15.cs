@@ -45,7 +45,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string dbPath = GlobalDefine.Instance.GetReportDbPath();
+                string dbPath = PublicClass.GetCacheFile();
                 string connectionString = dbPath;
                 using (SQLiteConnection con = new SQLiteConnection(connectionString))
                 {
@@ -161,10 +161,10 @@ namespace CymeRia.Code.ReportData
             {
                 // Errors are logged and not rethrown. The JSON is still built from whatever rows
                 // were read before the failure, and with no rows it holds only the day list.
-                LoggerHelper.LogInfo("Error GetIntegratedDepartmentJSON:" + ex.ToString());
+                MyDeBug.debug("Error GetIntegratedDepartmentJSON:" + ex.ToString());
             }
             {
-                getDepartmentName = p => GetIntegratedFieldValue(p, "name");
+                getDepartmentName = p => new ChatData().ServerKindName(p);
                 // Departments are ranked by GetFieldValue, highest first. OrderByDescending is
                 // stable, so tied departments keep the order they were first read.
                 listOrder = dictDepartment.Values.ToList().OrderByDescending(p => p.GetFieldValue()).ToList();

@@ -25,7 +25,7 @@ namespace CymeRia.Code.ReportData
             // When an earlier sync point exists, gathering resumes from it rather than from the
             // start of the month. The same point also decides which days are merged with stored
             // rows.
-            object dtLastSyncMonth = GetLastSyncReportSummaryData(dtMonth, ReportType.IntegratedArea, TimeType.Date);
+            object dtLastSyncMonth = FlagData.GetFlag(dtMonth, ReportType.IntegratedArea, TimeType.Date);
             if (dtLastSyncMonth != null && (DateTime)dtLastSyncMonth != DateTime.MinValue)
             {
                 dtSyncReportDate = (DateTime)dtLastSyncMonth;
@@ -48,7 +48,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 using (SQLiteConnection connection = new SQLiteConnection(
-                PublicClass.GenerateConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     connection.Open();
                     // Each cancellation check closes the connection before returning false.
@@ -97,7 +97,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                PublicClass.WriteLog("同步统计数据失败，失败原因：" + ex.ToString());
+                MyDeBug.debug("同步统计数据失败，失败原因：" + ex.ToString());
                 return false;
             }
 
@@ -143,8 +143,8 @@ namespace CymeRia.Code.ReportData
             {
                 try
                 {
-                    Thread.BeginCriticalSection();
-                    string historyFile = PublicClass.GetHistoryFile();
+                    System.Threading.Thread.BeginCriticalRegion();
+                    string historyFile = PublicClass.historyfile;
                     StringBuilder sqlSelect = new StringBuilder();
                     StringBuilder sqlInsert = new StringBuilder();
                     StringBuilder sqlUpdate = new StringBuilder();
@@ -158,7 +158,7 @@ namespace CymeRia.Code.ReportData
                         + " credits = @credits, clickrate = @clickrate, linkrate = @linkrate, turneffect = @turneffect "
                         + " WHERE datadate = @datadate AND datafrom = @datafrom");
 
-                    using (SQLiteConnection connection = new SQLiteConnection(PublicClass.GenerateConnectionString(historyFile)))
+                    using (SQLiteConnection connection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(historyFile)))
                     {
                         connection.Open();
                         using (SQLiteCommand comm = new SQLiteCommand(connection))
@@ -307,18 +307,18 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    PublicClass.WriteLog("保存综合地区数据失败，失败原因：" + ex.ToString());
+                    MyDeBug.debug("保存综合地区数据失败，失败原因：" + ex.ToString());
                     return false;
                 }
             }
             finally
             {
-                Thread.EndCriticalSection();
+                System.Threading.Thread.EndCriticalRegion();
             }
 
             // The sync point is recorded only after a successful commit, so a failed or cancelled
             // run is retried from the previous point next time.
-            SaveLastSyncReportSummaryData(dtMonth, "IntegratedArea", dtMaxQueryDate);
+            FlagData.UpdateFlags(dtMonth, "IntegratedArea", dtMaxQueryDate);
             return true;
         }
     }

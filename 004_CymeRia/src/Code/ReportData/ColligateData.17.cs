@@ -6,7 +6,6 @@ using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Data;
 using System.Data.SQLite;
-using Net;
 using System.ComponentModel;
 using System.Windows.Forms;
 
@@ -34,7 +33,7 @@ namespace CymeRia.Code.ReportData
             List<IntegratedAreaDay> listIntegratedAreaDay = new List<IntegratedAreaDay>();
             try
             {
-                using (SQLiteConnection connection = new SQLiteConnection(PublicClass.historyfile.WatchSqlite3Key(PublicClass.historyfilepwd)))
+                using (SQLiteConnection connection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     connection.Open();
 
@@ -197,7 +196,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                LogFile.WriteLog("统计出错：" + ex.ToString());
+                MyDeBug.debug("统计出错：" + ex.ToString());
             }
 
             try

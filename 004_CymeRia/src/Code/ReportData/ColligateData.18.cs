@@ -1,6 +1,3 @@
-using C1.C1Zip;
-using CymeRia.Code.HelpCode;
-using CymeRia.Code.LocalModel;
 using NPOI.HSSF.Util;
 using NPOI.HSSF.UserModel;
 using System.Data.SQLite;
@@ -139,11 +136,11 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string projectPath = GlobalConfig.ProjectPath;
+                string projectPath = PublicClass.GetCacheFile();
 
                 // A failure anywhere in this block is logged in the catch below. The rows read
                 // before the failure still feed the result.
-                using (SQLiteConnection sqlite_conn = new SQLiteConnection(Config.Conn(projectPath)))
+                using (SQLiteConnection sqlite_conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(projectPath)))
                 {
                     sqlite_conn.Open();
                     //使用using把DbCommand包起來，離開using時會自動呼叫DbCommand.Dispose()
@@ -264,7 +261,7 @@ namespace CymeRia.Code.ReportData
             {
                 // The exception is swallowed. The method still returns well-formed JSON, with
                 // empty xAxis and dataSource when nothing was read.
-                LogHelper.Write(string.Concat("GetIntegratedAreaJSON(ex)", ex.ToString()));
+                MyDeBug.debug(string.Concat("GetIntegratedAreaJSON(ex)", ex.ToString()));
             }
 
             // Spots are ordered busiest first by total count over the whole range. This order
@@ -327,7 +324,7 @@ namespace CymeRia.Code.ReportData
         public void StartSyncIntegratedAreaData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
             // Days come from GetSearchDate and are processed in the order it returns them.
-            List<DateTime> listtime = new Func<DateTime, DateTime, List<DateTime>>(GetSearchDate)(dtStart, dtEnd);
+            List<DateTime> listtime = PublicClass.GetDateList(dtStart, dtEnd);
 
             foreach (var item in listtime)
             {

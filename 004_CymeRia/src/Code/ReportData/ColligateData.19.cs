@@ -1,8 +1,5 @@
 using CymeRia.Code;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.SystemConfig;
-using CymeRia.Code.SystemModel;
-using Net.HtmlUI.UIBuilder.EasyUI;
 using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -22,7 +19,7 @@ public partial class ColligateData
 public bool SyncIntegratedDayTimeData(DateTime dtMonth, BackgroundWorker worker)
 {
 DateTime dateTime = dtMonth;
-DateTime? maxDateHistory = ColligateData.GetMaxDateHistory(dtMonth, ReportType.IntegratedDay, TimeType.Date);
+DateTime? maxDateHistory = FlagData.GetFlag(dtMonth, ReportType.IntegratedDay, TimeType.Date) as DateTime?;
 DateTime dateTime2 = (maxDateHistory != null) ? maxDateHistory.GetValueOrDefault() : DateTime.MinValue;
 DateTime dateTime3 = new DateTime(dtMonth.Year, dtMonth.Month, 1, 0, 0, 0, 0);
 DateTime dateTime4 = dateTime3.AddMonths(1);
@@ -50,7 +47,7 @@ if (dateTime < dateTime4)
 ManualResetEvent manualResetEvent = new ManualResetEvent(false);
 ThreadPool.QueueUserWorkItem(delegate(object stateInfo)
 {
-this.ThreadGetIntegratedDayTimeData(new Tuple<DateTime, DateTime, BackgroundWorker, EventWaitHandle>(dateTime, dateTime4, worker, manualResetEvent));
+ThreadGetIntegratedDayTimeData(new Tuple<DateTime, DateTime, BackgroundWorker, EventWaitHandle>(dateTime, dateTime4, worker, manualResetEvent));
 });
 list.Add(manualResetEvent);
 WaitHandle[] waitHandles = list.ToArray();
@@ -63,7 +60,7 @@ result = false;
 }
 else
 {
-this.m_listIntegratedDayTime = new List<ColligateData.IntegratedDayTime>();
+m_listIntegratedDayTime = new List<ColligateData.IntegratedDayTime>();
 result = true;
 }
 }

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Data.SQLite;
 using System.Threading;
-using CymeRia.Code.Framework;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.Model;
-using CymeRia.Code.Model.ChartModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 ////////////////////////////////////////////////////// 综合报表数据处理 //////////////////////////////////////////////////////////////////
@@ -29,7 +26,7 @@ namespace CymeRia.Code.ReportData
             string refer = parameter[0];
             string address = parameter[1];
             string landpage = parameter[2];
-            Dictionary<string, int> col = param.Cols;
+            var col = param.Cols;
             StringBuilder sqlCondition = new StringBuilder();
             sqlCondition.Append("Select lrvisitor.* FROM lrvisitor Where 1 = 1");
             sqlCondition.Append(" and lrvisitor.daytime >= @Pcol1 and lrvisitor.daytime <= @Pcol2");
@@ -63,7 +60,7 @@ namespace CymeRia.Code.ReportData
             pms[3].Value = address;
             pms[4].Value = landpage;
 
-            using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetConnString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+            using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
             {
                 try
                 {
@@ -116,7 +113,7 @@ namespace CymeRia.Code.ReportData
                                         rc = g.Where(v => v.pagecnt > 1 && v.restime > 5).Select(v => v.cookieid).Distinct().Count(),
                                         vc = g.Sum(v => v.pagecnt / v.pagecnt),
                                         ec = g.Where(v => v.pagecnt == 1 || v.restime <= 5).Select(v => v.cookieid).Distinct().Count(),
-                                        sidkind = col
+                                        sidkind = GroupForeach(g, col)
                                     };
                         // All workers share param.Data and param.LockObject, so writes to the
                         // dictionary must happen only while this lock is held.
@@ -152,7 +149,7 @@ namespace CymeRia.Code.ReportData
                 {
                     // Any failure in opening, querying or grouping is only logged, so the day's
                     // data is simply missing from param.Data rather than reported to the caller.
-                    LogHelper.WriteError("==ColligateDate==" + ex.ToString());
+                    MyDeBug.debug("==ColligateDate==" + ex.ToString());
                 }
                 finally
                 {

@@ -105,7 +105,7 @@ namespace CymeRia.Code.ReportData
                                         return;
                                     }
                                     string strLoginTime = reader["sLoginTime"].ToString();
-                                    if (StrHelpers.Length(strLoginTime) == 0)
+                                    if ((strLoginTime).Length == 0)
                                         continue;
                                     DateTime dtLoginTime = DateTime.MinValue;
                                     DateTime.TryParse(strLoginTime, out dtLoginTime);
@@ -125,7 +125,7 @@ namespace CymeRia.Code.ReportData
                                     // A blank or whitespace access node is stored as an empty
                                     // string. It still enters listCid, so it is counted as one
                                     // node wherever distinct nodes are taken.
-                                    if (area == null || StrHelpers.Length(area.Trim()) == 0) area = "";
+                                    if (area == null || (area.Trim()).Length == 0) area = "";
                                     int vid = 0;
                                     int service = 0;
                                     int online = 0;
@@ -202,20 +202,20 @@ namespace CymeRia.Code.ReportData
                     conn.Close();
                 }
             }
-            catch (Exception ex) { MessageBox.AlertWindow(System.Windows.Forms.MessageBoxIcon.Hand, "获取统计分析基础数据发生异常！" + ex.ToString()); }
+            catch (Exception ex) { MyDeBug.debug("获取统计分析基础数据发生异常！" + ex.ToString()); }
             try
             {
                 // BeginCriticalSection does not lock. It only marks the region for the host, so
                 // concurrent workers appending to m_listIntegratedDayTime are not serialised by
                 // this call.
-                Thread.BeginCriticalSection();
+                System.Threading.Thread.BeginCriticalRegion();
                 // On a caught exception this still runs, adding whatever days completed before the
                 // failure.
                 m_listIntegratedDayTime.AddRange(listDayTime);
             }
             finally
             {
-                Thread.EndCriticalSection();
+                System.Threading.Thread.EndCriticalRegion();
             }
             tuple.Item4.Set();
         }
@@ -227,7 +227,7 @@ namespace CymeRia.Code.ReportData
             , DateTime dtEnd, BackgroundWorker worker)
         {
             /// 使用笛卡尔积生成按天计算的同步时间段数据
-            List<DateTime> list = dtStart.CartesianProduct(dtEnd);
+            List<DateTime> list = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (var dtSub in list)
             {
                 // Cancellation is checked between days only. A day already started runs to
@@ -277,7 +277,7 @@ namespace CymeRia.Code.ReportData
             {
                 // The connection is shared and not disposed here. Its open state is owned by
                 // GetHistoryDbConnection.
-                SQLiteConnection conn = GetHistoryDbConnection.SQLiteConn;
+                SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd));
                 using (SQLiteCommand command = new SQLiteCommand(conn))
                 {
                     command.CommandText = sb.ToString();
@@ -312,7 +312,7 @@ namespace CymeRia.Code.ReportData
                             Dictionary<int, int> dic = GetTurnEffecatValue(efstr);
                             string getTime = reader["maxGetTime"].ToString();
                             DateTime dt = DateTime.MinValue;
-                            if (StrHelpers.Length(getTime) > 0)
+                            if ((getTime).Length > 0)
                                 DateTime.TryParse(getTime, out dt);
                             // A group whose max time does not parse is dropped, and the hour is
                             // filled with zeros later.
@@ -329,7 +329,7 @@ namespace CymeRia.Code.ReportData
                                 dict[key].EffectTerminalCount += guestcount;
                                 dict[key].OutMaxPacketSize += 0;
                                 dict[key].OutMinPacketSize += 0;
-                                if (cidStr != null && StrHelpers.Length(cidStr.Trim()) > 0)
+                                if (cidStr != null && (cidStr.Trim()).Length > 0)
                                     dict[key].listCid.AddRange(cidStr.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
                                 dict[key].listCid = dict[key].listCid.Distinct().ToList();
                                 if (dic.Count > 0)
@@ -374,7 +374,7 @@ namespace CymeRia.Code.ReportData
                                     ,
                                     turneffect = dic
                                 });
-                                if (cidStr != null && StrHelpers.Length(cidStr.Trim()) > 0)
+                                if (cidStr != null && (cidStr.Trim()).Length > 0)
                                     dict[key].listCid.AddRange(cidStr.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
                                 dict[key].listCid = dict[key].listCid.Distinct().ToList();
                             }
@@ -383,7 +383,7 @@ namespace CymeRia.Code.ReportData
                     }
                 }
             }
-            catch (Exception ex) { MessageBox.AlertWindow(System.Windows.Forms.MessageBoxIcon.Hand, "获取统计分析基础数据发生异常！" + ex.ToString()); }
+            catch (Exception ex) { MyDeBug.debug("获取统计分析基础数据发生异常！" + ex.ToString()); }
             // Even after an exception, every missing hour from 0 to 23 is filled with zero rows,
             // so the JSON always has 24 entries.
             listJson = dict.Values.ToList().OrderBy(p => p.GetTime).ToList();

@@ -92,9 +92,9 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string strConnection = PublicClass.GetInfoBySQLiteFilePath("SQLiteConnection");
+                string strConnection = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
 
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strConnection, PublicClass.GetDBFilePath())))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strConnection, PublicClass.GetCacheFile())))
                 {
                     conn.Open();
 

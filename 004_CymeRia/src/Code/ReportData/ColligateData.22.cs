@@ -33,6 +33,43 @@ namespace CymeRia.Code.ReportData
             ///对话量分布
             /// </summary>
             public Dictionary<int, int> turneffect { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string area { get; set; }
+            public int bossnum { get; set; }
+            public DateTime date { get; set; }
+            public int newspapernum { get; set; }
+            public int pagevisit { get; set; }
+            public int turnvolume { get; set; }
+            public int uvreal { get; set; }
+            public int wapuv { get; set; }
+            // Accessor pairs that the report pieces call and no copy of this class held, written from their callers.
+            private int m_BuyUserPower;
+            public void SetBuyUserPower(int value) { m_BuyUserPower = value; }
+            public int GetBuyUserPower() { return m_BuyUserPower; }
+            private int m_BuyUsers;
+            public void SetBuyUsers(int value) { m_BuyUsers = value; }
+            public int GetBuyUsers() { return m_BuyUsers; }
+            private int m_NewUserPower;
+            public void SetNewUserPower(int value) { m_NewUserPower = value; }
+            public int GetNewUserPower() { return m_NewUserPower; }
+            private int m_NewUsers;
+            public void SetNewUsers(int value) { m_NewUsers = value; }
+            public int GetNewUsers() { return m_NewUsers; }
+            private int m_NoVisitorsPower;
+            public void SetNoVisitorsPower(int value) { m_NoVisitorsPower = value; }
+            public int GetNoVisitorsPower() { return m_NoVisitorsPower; }
+            private int m_NoVisitorsUsers;
+            public void SetNoVisitorsUsers(int value) { m_NoVisitorsUsers = value; }
+            public int GetNoVisitorsUsers() { return m_NoVisitorsUsers; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int Amount { get; set; }
+            public int Effective_Amount { get; set; }
+            public int Effective_HF { get; set; }
+            public int Effective_LQ { get; set; }
+            public DateTime MarkDate { get; set; }
+            public string Position { get; set; }
+            public int SIP_Amount { get; set; }
+            public int Time { get; set; }
         }
         private partial class IntegratedSource
         {

@@ -5,9 +5,6 @@ using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
 using System.Data.SQLite;
-using Net.HtmlUI.Serialization;
-using C1.C1Zip;
-using CymeRia.Code.Serialization;
 
 namespace CymeRia.Code.ReportData
 {
@@ -64,6 +61,14 @@ namespace CymeRia.Code.ReportData
                 turneffect = new Dictionary<int, int>();
             }
 
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string area { get; set; }
+            public int bossnum { get; set; }
+            public int newspapernum { get; set; }
+            public int pagevisit { get; set; }
+            public int turnvolume { get; set; }
+            public int uvreal { get; set; }
+            public int wapuv { get; set; }
         }
 
         /// <summary>
@@ -130,6 +135,35 @@ namespace CymeRia.Code.ReportData
                 turneffect = new Dictionary<int, int>();
             }
 
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int abAccountCount { get; set; }
+            public int abComputerCount { get; set; }
+            public int abDomainCount { get; set; }
+            public int callnum { get; set; }
+            public int calloutcnt { get; set; }
+            public int calloutnum { get; set; }
+            public string domainName { get; set; }
+            public DateTime dt { get; set; }
+            public int losscount { get; set; }
+            public int noDataDomainCount { get; set; }
+            public DateTime pkdate { get; set; }
+            public int product { get; set; }
+            public int rscallcnt { get; set; }
+            public int rstotcnt { get; set; }
+            public int totalCount { get; set; }
+            public int totalnum { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int MyValue { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int clientdaynum { get; set; }
+            public int clientdaynum2 { get; set; }
+            public int effmails { get; set; }
+            public int interceptmails { get; set; }
+            public int total { get; set; }
+            public int turnnum { get; set; }
+            // Setters that ColligateData.11 calls, over the members this class has.
+            public void setDate(DateTime value) { sdate = value; }
+            public void setDomain(string value) { domain = value; }
         }
 
         /// <summary>
@@ -189,6 +223,15 @@ namespace CymeRia.Code.ReportData
                 turneffect = new Dictionary<int, int>();
             }
 
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int MyValue { get; set; }
+            public int abAccountCount { get; set; }
+            public int abComputerCount { get; set; }
+            public int abDomainCount { get; set; }
+            public string domainName { get; set; }
+            public int losstotalCount { get; set; }
+            public int noDataDomainCount { get; set; }
+            public int totalCount { get; set; }
         }
 
         /// <summary>
@@ -252,6 +295,31 @@ namespace CymeRia.Code.ReportData
                 turneffect = new Dictionary<int, int>();
             }
 
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int AdjustmentNum { get; set; }
+            public int EmployPeoNum { get; set; }
+            public int LeavePeoNum { get; set; }
+            public int NotCalPeoNum { get; set; }
+            public int OtherLefPeoNum { get; set; }
+            public int TotalNumber { get; set; }
+            public int active_grades { get; set; }
+            public int avg_money { get; set; }
+            public int avg_time { get; set; }
+            public DateTime date { get; set; }
+            public int department_id { get; set; }
+            public DateTime dt_time { get; set; }
+            public int expense_pro { get; set; }
+            public int inactive_yield { get; set; }
+            public int inactive_yield_grades { get; set; }
+            public int integrateddepart { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int DeptID { get; set; }
+            public int MedicalRecordQuantity { get; set; }
+            public int alone { get; set; }
+            public int female { get; set; }
+            public int forecast { get; set; }
+            public int male { get; set; }
+            public int thetime { get; set; }
         }
 
         /// <summary>
@@ -311,69 +379,21 @@ namespace CymeRia.Code.ReportData
                 turneffect = new Dictionary<int, int>();
             }
 
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int active_grades { get; set; }
+            public int avg_money { get; set; }
+            public int avg_time { get; set; }
+            public int department_id { get; set; }
+            public int expense_pro { get; set; }
+            public int inactive_yield { get; set; }
+            public int inactive_yield_grades { get; set; }
+            // Accessor pairs that the report pieces call and no copy of this class held, written from their callers.
+            private int m_FieldValue;
+            public void SetFieldValue(int value) { m_FieldValue = value; }
+            public int GetFieldValue() { return m_FieldValue; }
         }
 
-        /// <summary>
-        /// 综合区域数据（日）
-        /// </summary>
-        partial class IntegratedAreaDay
-        {
-            /// <summary>
-            /// 日期
-            /// </summary>
-            public DateTime sdate { get; set; }
-
-            /// <summary>
-            /// 网址域名
-            /// </summary>
-            public string domain { get; set; }
-
-            /// <summary>
-            /// 访客数量
-            /// </summary>
-            public int visitorcount { get; set; }
-
-            /// <summary>
-            /// 会话数量
-            /// </summary>
-            public int talkcount { get; set; }
-
-            /// <summary>
-            /// 总转化
-            /// </summary>
-            public int cpv { get; set; }
-
-            /// <summary>
-            /// 视频请求
-            /// </summary>
-            public int requestcount { get; set; }
-
-            /// <summary>
-            /// 视频邀请
-            /// </summary>
-            public int invitecount { get; set; }
-
-            /// <summary>
-            /// 视频成功
-            /// </summary>
-            public int successcount { get; set; }
-
-            /// <summary>
-            /// 转化回合数
-            /// </summary>
-            public Dictionary<int, int> turneffect { get; set; }
-
-            /// <summary>
-            /// 构造函数
-            /// </summary>
-            public IntegratedAreaDay()
-            {
-                // Like the other holders, the daily area record starts with an empty map. Code
-                // that fills the record must create entries for new turns and add to entries for
-                // turns already present.
-                turneffect = new Dictionary<int, int>();
-            }
-        }
+        // IntegratedAreaDay stands once, in ColligateData.24.cs (the copy with the area its callers read).
 
         #endregion
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CymeRia.Code.ReportModel;
-using Sys.Data.DataQuery;
-using CymeRia.Helpers;
 using System.Web.Configuration;
 using System.Data.SQLite;
 
@@ -41,6 +39,31 @@ namespace CymeRia.Code.ReportData
                 // are effect codes, values their use counts.
                 this.turneffect = new Dictionary<int, int>();
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int audiences { get; set; }
+            public int clickrate { get; set; }
+            public int count { get; set; }
+            public int credits { get; set; }
+            public DateTime datadate { get; set; }
+            public int datafrom { get; set; }
+            public DateTime date { get; set; }
+            public int fullpricecount { get; set; }
+            public int linkrate { get; set; }
+            public int money { get; set; }
+            public int recount { get; set; }
+            public int reentry { get; set; }
+            public string scenicname { get; set; }
+            public int status { get; set; }
+            public int turnover { get; set; }
+            public int turnoverzero { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int IntegratedAreacardnumbe { get; set; }
+            public int accesscardnumber { get; set; }
+            public int accessnumber { get; set; }
+            public string dateformar { get; set; }
+            public int integratednumbe { get; set; }
+            public int isnowork { get; set; }
+            public int lightnumber { get; set; }
         }
 
         /// <summary>
@@ -70,6 +93,14 @@ namespace CymeRia.Code.ReportData
             {
                 this.turneffect = new Dictionary<int, int>();
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int count { get; set; }
+            public int fullpricecount { get; set; }
+            public int recount { get; set; }
+            public int reentry { get; set; }
+            public string scenicname { get; set; }
+            public int turnover { get; set; }
+            public int turnoverzero { get; set; }
         }
 
         /// <summary>
@@ -106,6 +137,22 @@ namespace CymeRia.Code.ReportData
                 this.listCid = new List<string>();
                 this.turneffect = new Dictionary<int, int>();
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int DBuffer { get; set; }
+            public int DHuanSi { get; set; }
+            public int DInternet { get; set; }
+            public int DOther { get; set; }
+            public int DTV { get; set; }
+            public int DownCount { get; set; }
+            public DateTime GetinTime { get; set; }
+            public int JSON { get; set; }
+            public DateTime daytime { get; set; }
+            public int ec { get; set; }
+            public int ic { get; set; }
+            public int pv { get; set; }
+            public int rc { get; set; }
+            public int uv { get; set; }
+            public int vc { get; set; }
         }
 
         /// <summary>
@@ -142,6 +189,15 @@ namespace CymeRia.Code.ReportData
                 // null dictionary.
                 this.turneffect = new Dictionary<int, int>();
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int EffectTerminalCount { get; set; }
+            public int GetTime { get; set; }
+            public int Internet { get; set; }
+            public int Other { get; set; }
+            public int OutMaxPacketSize { get; set; }
+            public int OutMinPacketSize { get; set; }
+            public int TV { get; set; }
+            public int UserCount { get; set; }
         }
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.DBData;
-using CymeRia.Code.DB;
 
 namespace CymeRia.Code.ReportData
 {

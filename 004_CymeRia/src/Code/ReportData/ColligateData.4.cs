@@ -170,7 +170,7 @@ namespace CymeRia.Code.ReportData
                         if ( list.Count() > 0)
                         {
                             // The latest hour in the result is passed along with the list.
-                            DateTime max = list.OrderByDescending(o => o.daytime).First().daytime;
+                            DateTime max = list.OrderByDescending(o => o.hourtime).First().hourtime;
                             //添加数据
                             AddColligateHour(list, month, max, worker);
                         }

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 
 namespace CymeRia.Code.ReportData
 {
-    public class ColligateData
+    public partial class ColligateData
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<ColligateDate> GetAndSaveColligateDay_SS(DateTime fromTime, DateTime toTime, string source, string address, string landPage, BackgroundWorker worker)

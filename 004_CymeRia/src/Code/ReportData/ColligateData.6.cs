@@ -5,8 +5,6 @@ using System.Text;
 using System.Data.SQLite;
 using System.Data;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.ReportDataVo;
-using CymeRia.Code.SqlServer;
 using System.Windows.Forms;
 using System.ComponentModel;
 namespace CymeRia.Code.ReportData

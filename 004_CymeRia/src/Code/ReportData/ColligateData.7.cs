@@ -1,9 +1,4 @@
-using C1.C1Zip;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.ReportModel.Order;
-using CymeRia.Code.ReportModel.SmartPhone;
-using CymeRia.Code.ReportModel.Switch;
-using CymeRia.Model;
 using Newtonsoft.Json;
 using NPOI.HSSF.Util;
 using NPOI.HSSF.UserModel;
@@ -40,7 +35,7 @@ namespace CymeRia.Code.ReportData
             dtLastSync = System.DateTime.MinValue;
             // A logged sync date moves the start of fetching forward and also decides, per day
             // record, whether it is inserted as a new monthly row or merged into an existing one.
-            object lastSync = ReadLog(dtMonth, CymeRia.Code.ReportModel.ReportType.IntegratedSource, CymeRia.Code.ReportModel.TimeType.Date);
+            object lastSync = FlagData.GetFlag(dtMonth, CymeRia.Code.ReportModel.ReportType.IntegratedSource, CymeRia.Code.ReportModel.TimeType.Date);
             if (lastSync != null && (DateTime)lastSync != System.DateTime.MinValue)
             {
                 dtTemp1 = (DateTime)lastSync;
@@ -72,7 +67,7 @@ namespace CymeRia.Code.ReportData
                     con.Open();
                     // Cancellation is checked right after opening so a cancelled run never issues
                     // the query.
-                    if (PublicMethod.CheckClose(worker))
+                    if (worker.CancellationPending)
                     {
                         con.Close();
                         return false;
@@ -109,7 +104,7 @@ namespace CymeRia.Code.ReportData
                         return true;
                     }
 
-                    if (PublicMethod.CheckClose(worker))
+                    if (worker.CancellationPending)
                     {
                         con.Close();
                         return false;
@@ -160,7 +155,7 @@ namespace CymeRia.Code.ReportData
 
             // Cancellation during the fetch is checked before the lock is taken, so a cancelled
             // run writes nothing and logs nothing.
-            if (PublicMethod.CheckClose(worker))
+            if (worker.CancellationPending)
                 return false;
 
             SQLiteParameter[] dbUpdateParameter;
@@ -220,11 +215,11 @@ namespace CymeRia.Code.ReportData
                 {
                     // The shared database lock is released in the outer finally on every path,
                     // including the early returns inside the loop.
-                    PublicMethod.EnterDbLock();
-                    string monthDbFile = PublicMethod.GetMonthDbFile();
+                    PublicClass.LockFlagEnter();
+                    string monthDbFile = PublicClass.GetCacheFile();
 
                     #region 更新本月的数据源综合数据
-                    using (SQLiteConnection mcon = new SQLiteConnection(PublicMethod.GetConnectionString(monthDbFile)))
+                    using (SQLiteConnection mcon = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(monthDbFile)))
                     {
                         mcon.Open();
 
@@ -246,7 +241,7 @@ namespace CymeRia.Code.ReportData
                             bool newUserDayExistOnMonth = true;
                             // Cancellation is checked per record; a rollback here discards all
                             // rows already written in this run.
-                            if (PublicMethod.CheckClose(worker))
+                            if (worker.CancellationPending)
                             {
                                 msTran.Rollback();
                                 mcon.Close();
@@ -273,7 +268,7 @@ namespace CymeRia.Code.ReportData
                                             new SQLiteParameter("@TurnEffect",DbType.String)
                                         };
                                 dbUpdateParameter[0].Value = isd.date;
-                                dbUpdateParameter[1].Value = GetCategoryFrom(isd);
+                                dbUpdateParameter[1].Value = isd.source;
                                 dbUpdateParameter[2].Value = isd.GetNewUsers();
                                 dbUpdateParameter[3].Value = isd.GetNewUserPower();
                                 dbUpdateParameter[4].Value = isd.GetBuyUsers();
@@ -309,7 +304,7 @@ namespace CymeRia.Code.ReportData
                                             new SQLiteParameter("@SourceFrom",DbType.String)
                                         };
                                 dbUpdateParameter[0].Value = isd.date;
-                                dbUpdateParameter[1].Value = GetCategoryFrom(isd);
+                                dbUpdateParameter[1].Value = isd.source;
 
                                 using (SQLiteCommand cmd = new SQLiteCommand(mcon))
                                 {
@@ -387,7 +382,7 @@ namespace CymeRia.Code.ReportData
                                             new SQLiteParameter("@TurnEffect",DbType.String)
                                         };
                                 dbUpdateParameter[0].Value = isd.date;
-                                dbUpdateParameter[1].Value = GetCategoryFrom(isd);
+                                dbUpdateParameter[1].Value = isd.source;
                                 dbUpdateParameter[2].Value = isd.GetNewUsers();
                                 dbUpdateParameter[3].Value = isd.GetNewUserPower();
                                 dbUpdateParameter[4].Value = isd.GetBuyUsers();
@@ -432,12 +427,12 @@ namespace CymeRia.Code.ReportData
             }
             finally
             {
-                PublicMethod.ExitDbLock();
+                PublicClass.LockFlagExit();
             }
 
             // The log records the maximum day found in the history database before this fetch, not
             // a day taken from the fetched records, and it is written only after a commit.
-            WriteLog(dtMonth, CymeRia.Code.ReportModel.ReportType.IntegratedSource.ToString(), dtMaxDayThreadGetData);
+            FlagData.UpdateFlags(dtMonth, CymeRia.Code.ReportModel.ReportType.IntegratedSource.ToString(), dtMaxDayThreadGetData);
 
             isCompleted = true;
             return isCompleted;

@@ -35,7 +35,7 @@ namespace CymeRia.Code.ReportData
             List<IntegratedSourceDay> m_list = new List<IntegratedSourceDay>();
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(SQLiteHelper.GetConnString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // Cancellation is checked once before any query. The handle is set so a

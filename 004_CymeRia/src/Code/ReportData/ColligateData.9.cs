@@ -56,7 +56,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string strPath = SQLiteDBHelper.ConnectionStringLocalTransaction();
+                string strPath = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
                 using (SQLiteConnection conn = new SQLiteConnection(strPath))
                 {
                     conn.Open();
@@ -158,7 +158,7 @@ namespace CymeRia.Code.ReportData
             {
                 // Errors are only logged. The method goes on with whatever was read before the
                 // failure, so it can return a partial or empty report instead of throwing.
-                Main._this.Log("ColligateData  Error:" + ex.ToString());
+                MyDeBug.debug("ColligateData  Error:" + ex.ToString());
             }
 
             // The sort is by summed page visits, while the query ranks by summed Uv, so the column

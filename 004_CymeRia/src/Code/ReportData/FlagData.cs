@@ -42,11 +42,11 @@ namespace CymeRia.Code.ReportData
                             // branch leave CommandText unset, and the resulting failure is caught
                             // and logged below, so the method then returns null. Several branches
                             // ignore tt, and some report types share a statement with another.
-                            if (rt == CymeRia.Code.ReportModel.ReportType.Normal && tt == CymeRia.Code.ReportModel.TimeType.Date)
+                            if (rt == CymeRia.Code.ReportModel.ReportType.Flux && tt == CymeRia.Code.ReportModel.TimeType.Date)
                             {
                                 cmd.CommandText = global::btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(68274);
                             }
-                            else if (rt == CymeRia.Code.ReportModel.ReportType.Normal && tt == CymeRia.Code.ReportModel.TimeType.Hour)
+                            else if (rt == CymeRia.Code.ReportModel.ReportType.Flux && tt == CymeRia.Code.ReportModel.TimeType.Hour)
                             {
                                 cmd.CommandText = global::btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(68462);
                             }

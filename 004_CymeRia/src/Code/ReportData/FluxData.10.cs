@@ -1,5 +1,3 @@
-using CymeRia.Code.ReportData.Tables.FluxTables;
-using CymeRia.Code.Utilities;
 using NPOI.SS.Formula.Functions;
 using System;
 using System.Collections.Generic;
@@ -13,7 +11,7 @@ namespace CymeRia.Code.ReportData
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartSyncDomainVisitorsData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
-            List<DateTime> mats = GetDateList(dtStart, dtEnd);
+            List<DateTime> mats = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (var mat in mats)
             {
                 // Cancellation is checked only before each day starts, so a day already syncing

@@ -35,7 +35,7 @@ namespace CymeRia.Code.ReportData
             DateTime dtLastSyncDay = DateTime.MinValue;
 
             //获取指定月日文件中的最新下载数据日
-            object objLastSyncDay = GetDataLastSyncDay(dtMonth, ReportType.FluxArea, TimeType.Date);//读取最新下载数据的月日
+            object objLastSyncDay = FlagData.GetFlag(dtMonth, ReportType.FluxArea, TimeType.Date);//读取最新下载数据的月日
             if (objLastSyncDay != null && (DateTime)objLastSyncDay != DateTime.MinValue)
             {
                 // Resuming at the last synced day rather than the day after means that day is
@@ -65,7 +65,7 @@ namespace CymeRia.Code.ReportData
             #region <<== 历史区域按天数据 ==>>
             try
             {
-                using (var conn = new SQLiteConnection(GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (var conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
 
@@ -124,7 +124,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception e)
             {
-                Common.ConsoleWriteLine(ReportCollection.Msg_ErrorSyncAreaVisitorData + e.ToString());
+                MyDeBug.debug(ReportCollection.Msg_ErrorSyncAreaVisitorData + e.ToString());
                 return false;
             }
             #endregion
@@ -189,9 +189,9 @@ namespace CymeRia.Code.ReportData
             {
                 // The database lock is held for the whole write and is released in finally on
                 // every exit path, including the early returns.
-                EnterAreaVisitorsDbLock();
+                PublicClass.LockFlagEnter();
 
-                string dbFile = GetAreaVisitorsDbFile();
+                string dbFile = PublicClass.GetCacheFile();
 
                 StringBuilder sbSelect = new StringBuilder();
                 StringBuilder sbInsert = new StringBuilder();
@@ -200,7 +200,7 @@ namespace CymeRia.Code.ReportData
                 sbInsert.Append("INSERT INTO area_visitors_day (tday,area,tcount,tnew,cids,ips,tstay,tonline) VALUES (@tday,@area,@tcount,@tnew,@cids,@ips,@tstay,@tonline)");
                 sbUpdate.Append("UPDATE area_visitors_day SET tcount=@tcount,tnew=@tnew,cids=@cids,ips=@ips,tstay=@tstay,tonline=@tonline WHERE tday=@tday AND area=@area");
 
-                using (SQLiteConnection conn = new SQLiteConnection(GetSQLiteConnectionString(dbFile)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(dbFile)))
                 {
                     conn.Open();
 
@@ -438,18 +438,18 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                Common.ConsoleWriteLine("区域访客按天数据写入出错：" + ex.ToString());
+                MyDeBug.debug("区域访客按天数据写入出错：" + ex.ToString());
                 return false;
             }
             finally
             {
                 // The lock is released even when the write throws or returns early.
-                ExitAreaVisitorsDbLock();
+                PublicClass.LockFlagExit();
             }
             #endregion
 
             //记录最新同步日
-            SetDataLastSyncDay(dtMonth, "FluxArea", dtHistoryLatest);
+            FlagData.UpdateFlags(dtMonth, "FluxArea", dtHistoryLatest);
 
             return true;
         }

@@ -177,7 +177,7 @@ namespace CymeRia.Code.ReportData
             {
                 // A failure is logged and execution still falls through. The days completed before
                 // the error are still added to the shared list, and the handle is still signalled.
-                WriteLog(String.Format("{0} 失败，原因：{1}", "访客数据更新", ex.ToString()));
+                MyDeBug.debug(String.Format("{0} 失败，原因：{1}", "访客数据更新", ex.ToString()));
             }
 
             try

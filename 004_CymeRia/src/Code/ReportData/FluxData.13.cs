@@ -53,7 +53,7 @@ namespace CymeRia.Code.ReportData
             //---------------------------
             try
             {
-                using (SQLiteConnection conData = new SQLiteConnection(WebConfig.SQLiteConnectionString))
+                using (SQLiteConnection conData = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile())))
                 {
                     conData.Open();
                     using (SQLiteCommand cmd = new SQLiteCommand(conData))
@@ -175,7 +175,7 @@ namespace CymeRia.Code.ReportData
             {
                 // The error is only logged. Any rows read before the failure are still turned into
                 // JSON, so the caller gets partial or empty data instead of an exception.
-                Debuger.Log("流量统计数据访问函数责GetAreaVisitorsJSON时发生异常：" + ex.ToString());
+                MyDeBug.debug("流量统计数据访问函数责GetAreaVisitorsJSON时发生异常：" + ex.ToString());
             }
 
             // Areas are ranked by total GuestCount, highest first. This order decides both the

@@ -11,7 +11,7 @@ namespace CymeRia.Code.ReportData
         public void StartSyncAreaVisitorsData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
             // Each month in the range is synced separately, in order.
-            List<DateTime> listMonths = GetRangeMonths(dtStart, dtEnd);
+            List<DateTime> listMonths = PublicClass.GetRangeMonths(dtStart, dtEnd);
             foreach (DateTime month in listMonths)
             {
                 // Cancellation is checked only between months, so a month already being synced

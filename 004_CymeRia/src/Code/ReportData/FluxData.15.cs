@@ -18,7 +18,7 @@ namespace CymeRia.Code.ReportData
         {
             DateTime dtMin = dtMonth;
             DateTime dtLastSync = DateTime.MinValue;
-            object objMinTime = Utils.GetReportSyncTime(dtMonth, ReportType.FluxDay, TimeType.Date);
+            object objMinTime = FlagData.GetFlag(dtMonth, ReportType.FluxDay, TimeType.Date);
             // A missing or MinValue sync time means the month was never synced, so work starts at
             // dtMonth and every day is inserted fresh.
             if (objMinTime != null && (DateTime)objMinTime != DateTime.MinValue)
@@ -42,14 +42,14 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(Utils.ConnString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     // Cancellation is checked before the query, after it, after the threads
                     // finish, and once per saved day, so a cancel never records a sync time.
                     if (worker.CancellationPending)
                     {
-                        conn.TryClose();
+                        conn.Close();
                         return false;
                     }
 
@@ -77,20 +77,20 @@ namespace CymeRia.Code.ReportData
                     // since the last run, and this counts as success without starting any threads.
                     if (dtMax == dtMin)
                     {
-                        conn.TryClose();
+                        conn.Close();
                         return true;
                     }
                     if (worker.CancellationPending)
                     {
-                        conn.TryClose();
+                        conn.Close();
                         return false;
                     }
-                    conn.TryClose();
+                    conn.Close();
                 }
             }
             catch (Exception e)
             {
-                Utils.LogError("SyncFluxDayTimeData read error: " + e.ToString());
+                MyDeBug.debug("SyncFluxDayTimeData read error: " + e.ToString());
                 return false;
             }
 
@@ -132,7 +132,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 GC.WaitForPendingFinalizers();
-                string reportFile = Utils.GetReportDataFile();
+                string reportFile = PublicClass.GetCacheFile();
                 StringBuilder sbSelect = new StringBuilder();
                 StringBuilder sbInsert = new StringBuilder();
                 StringBuilder sbUpdate = new StringBuilder();
@@ -140,7 +140,7 @@ namespace CymeRia.Code.ReportData
                 sbInsert.Append("insert into report_FluxDayTime(StatDate,PV,UV,Cids,IPs,Visits,NewVisitors) values (@Date,@PV,@UV,@Cids,@IPs,@Visits,@NewVisitors)");
                 sbUpdate.Append("update report_FluxDayTime set PV = @PV,UV = @UV,Cids = @Cids,IPs = @IPs,Visits = @Visits,NewVisitors = @NewVisitors where StatDate = @Date");
 
-                using (SQLiteConnection conn = new SQLiteConnection(Utils.ConnString(reportFile)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(reportFile)))
                 {
                     conn.Open();
                     using (SQLiteCommand cmd = new SQLiteCommand(conn))
@@ -198,7 +198,7 @@ namespace CymeRia.Code.ReportData
                         if (worker.CancellationPending)
                         {
                             tran.Rollback();
-                            conn.TryClose();
+                            conn.Close();
                             return false;
                         }
 
@@ -211,7 +211,7 @@ namespace CymeRia.Code.ReportData
                             if (saveFluxDayTime(tt, sbInsert.ToString()) == 0)
                             {
                                 tran.Rollback();
-                                conn.TryClose();
+                                conn.Close();
                                 return false;
                             }
                         }
@@ -266,18 +266,18 @@ namespace CymeRia.Code.ReportData
                             if (saveFluxDayTime(tt, isNew ? sbInsert.ToString() : sbUpdate.ToString()) == 0)
                             {
                                 tran.Rollback();
-                                conn.TryClose();
+                                conn.Close();
                                 return false;
                             }
                         }
                     }
                     tran.Commit();
-                    conn.TryClose();
+                    conn.Close();
                 }
             }
             catch (Exception e)
             {
-                Utils.LogError("SyncFluxDayTimeData save error: " + e.ToString());
+                MyDeBug.debug("SyncFluxDayTimeData save error: " + e.ToString());
                 return false;
             }
             finally
@@ -287,7 +287,7 @@ namespace CymeRia.Code.ReportData
 
             // The sync time is recorded only after the commit. A run that fails or is cancelled is
             // therefore repeated from the old resume point.
-            Utils.SetReportSyncTime(dtMonth, "FluxDayTime", dtMax);
+            FlagData.UpdateFlags(dtMonth, "FluxDayTime", dtMax);
             return true;
         }
     }

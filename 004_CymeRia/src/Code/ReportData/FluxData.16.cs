@@ -23,7 +23,7 @@ namespace CymeRia.Code.ReportData
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartSyncFluxDayTimeData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
-            List<DateTime> listDateTime = Func(dtStart, dtEnd);
+            List<DateTime> listDateTime = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (DateTime item in listDateTime)
             {
                 // Cancellation is checked only between days. A day that has started runs to the
@@ -55,7 +55,7 @@ namespace CymeRia.Code.ReportData
             List<FluxDayTime> listFluxDayTimeTemp = new List<FluxDayTime>();
             try
             {               
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.getConnstr(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();//数据库建立连接,打开数据库
                     // Cancellation is checked once the connection is open. Returning here skips
@@ -214,7 +214,7 @@ namespace CymeRia.Code.ReportData
             //异常捕捉
             catch (Exception ex)
             {
-                Logger.FormatDebug("异常：" + ex.ToString());
+                MyDeBug.debug("异常：" + ex.ToString());
             }
             //保存数据
             try

@@ -77,7 +77,7 @@ namespace CymeRia.Code.ReportData
             try
             {
                 // 查詢資料庫
-                using (var conn = new SQLiteConnection(GetConn()))
+                using (var conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile())))
                 {
                     conn.Open();
                     using (var comm = new SQLiteCommand(conn))
@@ -179,7 +179,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                ShowError("摘要_取時間趨勢_SQL執行錯誤：" + ex.ToString());
+                MyDeBug.debug("摘要_取時間趨勢_SQL執行錯誤：" + ex.ToString());
             }
             // Dictionary order is not guaranteed, so the hours are sorted by Time to emit them 0
             // through 23.

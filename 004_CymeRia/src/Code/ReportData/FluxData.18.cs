@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Data.SQLite;
-using CommonHelpers;
 using CymeRia.Code.ReportModel;
 using System.ComponentModel;
 
@@ -53,7 +52,7 @@ namespace CymeRia.Code.ReportData
             fluxData.Append("WHERE (1=1) AND  [date] BETWEEN @minDate AND @maxDate "); 
             try
             {
-                SQLiteConnectionStringBuilder scsb = new SQLiteConnectionStringBuilder((string)PublicClass.GetSQLiteConnectionString(PublicClass.SQLiteDBPath, ""));
+                SQLiteConnectionStringBuilder scsb = new SQLiteConnectionStringBuilder((string)PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile(), ""));
                 using (SQLiteConnection conn = new SQLiteConnection(scsb.ToString()))
                 {
                     conn.Open();

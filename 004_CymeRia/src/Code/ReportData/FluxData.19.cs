@@ -90,6 +90,26 @@ namespace CymeRia.Code.ReportData
             public SourceVisitorsDay()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string AppName { get; set; }
+            public System.DateTime RecordTime { get; set; }
+            public int countCid { get; set; }
+            public int countClick { get; set; }
+            public int countIP { get; set; }
+            public int countVisit { get; set; }
+            public System.DateTime date { get; set; }
+            public string link { get; set; }
+            public int nBounceCount { get; set; }
+            public int nBrowseCount { get; set; }
+            public int nIPCount { get; set; }
+            public int nVisitorsCount { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int Cid_runing { get; set; }
+            public int IpNumber { get; set; }
+            public int Ip_runing { get; set; }
+            public string Referrerhost { get; set; }
+            public System.DateTime VisitDate { get; set; }
+            public int VisitNumber { get; set; }
         }
 
         /// <summary>
@@ -158,6 +178,12 @@ namespace CymeRia.Code.ReportData
             public SourceVisitors()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int countCid { get; set; }
+            public int countClick { get; set; }
+            public int countIP { get; set; }
+            public int countVisit { get; set; }
+            public string link { get; set; }
         }
 
         /// <summary>
@@ -230,6 +256,26 @@ namespace CymeRia.Code.ReportData
             public DomainVisitorsDay()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int CidCount { get; set; }
+            public int ClientNum { get; set; }
+            public System.DateTime Date { get; set; }
+            public System.DateTime DateTime { get; set; }
+            public string Domain { get; set; }
+            public int IpCount { get; set; }
+            public int PV { get; set; }
+            public string SecondDomain { get; set; }
+            public int TrafficDown { get; set; }
+            public int TrafficUp { get; set; }
+            public int Visit { get; set; }
+            public int Visitors { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int CookieCount { get; set; }
+            public int ReqCount_C { get; set; }
+            public int ReqCount_R { get; set; }
+            public int VisitCount { get; set; }
+            public string dRate { get; set; }
+            public System.DateTime dRate_C { get; set; }
         }
 
         /// <summary>
@@ -298,6 +344,16 @@ namespace CymeRia.Code.ReportData
             public DomainVisitors()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int CidCount { get; set; }
+            public string Domain { get; set; }
+            public int IpCount { get; set; }
+            public int PV { get; set; }
+            public int Visit { get; set; }
+            // Accessor pairs that the report pieces call and no copy of this class held, written from their callers.
+            private int m_Hash;
+            public void SetHash(int value) { m_Hash = value; }
+            public int GetHash() { return m_Hash; }
         }
 
         /// <summary>
@@ -371,6 +427,24 @@ namespace CymeRia.Code.ReportData
             public AreaVisitorsDay()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string Area { get; set; }
+            public string AreaName { get; set; }
+            public int Count { get; set; }
+            public System.DateTime Day { get; set; }
+            public int GuestCount { get; set; }
+            public int IPCount { get; set; }
+            public int NewCount { get; set; }
+            public int OnlineCount { get; set; }
+            public int StayCount { get; set; }
+            public int UserCount { get; set; }
+            public int VisitCount { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int EnterCount { get; set; }
+            public int EnterSum { get; set; }
+            public int PeopleNumber { get; set; }
+            public System.DateTime Time { get; set; }
+            public int count { get; set; }
         }
     }
 }

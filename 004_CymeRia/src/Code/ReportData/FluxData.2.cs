@@ -32,7 +32,7 @@ namespace CymeRia.Code.ReportData
             int cc;
             try
             {
-                using (var conn = new SQLiteConnection(ConnFactory.GetConnectionStringBuilder(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (var conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
                     using (var command = new SQLiteCommand(conn))
@@ -130,7 +130,7 @@ namespace CymeRia.Code.ReportData
                                 by = new FluxHour();
                                 PublicClass.FillHourEntity(Reader, ref by);
                                 /* 判断整段时间和结束时间段是否一致 */
-                                cc = PublicClass.GetBeginnDateOfMonth(by.hourtime).Day - by.hourtime.Day;
+                                cc = new DateTime((by.hourtime).Year, (by.hourtime).Month, 1).Day - by.hourtime.Day;
                                 if (cc == 0)
                                 {
                                     hourlist.Add(by);

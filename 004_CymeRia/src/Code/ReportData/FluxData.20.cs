@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DBUtils;
 using CymeRia.Code.ReportModel;
 
 namespace CymeRia.Code.ReportData
@@ -26,6 +25,12 @@ namespace CymeRia.Code.ReportData
             public AreaVisitors()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string AreaName { get; set; }
+            public int GuestCount { get; set; }
+            public int IPCount { get; set; }
+            public int UserCount { get; set; }
+            public int VisitCount { get; set; }
         }
         
         /// <summary>
@@ -51,6 +56,12 @@ namespace CymeRia.Code.ReportData
             public FluxTime()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int Attempts { get; set; }
+            public int Ips { get; set; }
+            public int Time { get; set; }
+            public int TotalAttempts { get; set; }
+            public int TotalUsers { get; set; }
         }
         
         /// <summary>
@@ -71,6 +82,22 @@ namespace CymeRia.Code.ReportData
             public FluxDayTime()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public DateTime Date { get; set; }
+            public int NewVisitors { get; set; }
+            public int PV { get; set; }
+            public int UV { get; set; }
+            public int Visits { get; set; }
+            public int bk { get; set; }
+            public int bytes { get; set; }
+            public int count { get; set; }
+            public DateTime day { get; set; }
+            public int flux { get; set; }
+            public int id { get; set; }
+            public int pv { get; set; }
+            public DateTime time { get; set; }
+            public int typeSum { get; set; }
+            public int vst { get; set; }
         }
     }
 }

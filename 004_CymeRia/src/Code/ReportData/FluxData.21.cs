@@ -1,4 +1,3 @@
-using CymeRia.Code.DataBase.Analysis;
 using CymeRia.Code.ReportModel;
 using Newtonsoft.Json.Linq;
 using System;

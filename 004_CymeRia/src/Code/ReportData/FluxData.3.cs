@@ -23,7 +23,7 @@ namespace CymeRia.Code.ReportData
             DateTime dtDayLast = DateTime.MinValue;
 
             // 数据库中按天数据的最近日期
-            object date = GetLastSyncTime(dtMonth, ReportType.FluxSource, TimeType.Date);
+            object date = FlagData.GetFlag(dtMonth, ReportType.FluxSource, TimeType.Date);
             // A null or MinValue result means no day sync has been recorded. In that case fetching
             // starts from dtMonth as passed, and every fetched row is inserted without merging.
             if (date != null && (DateTime)date != DateTime.MinValue)
@@ -49,7 +49,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection connHis = new SQLiteConnection(PublicClass.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection connHis = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     connHis.Open();
 
@@ -106,7 +106,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (System.Exception ex)
             {
-                WriteLogFile("同步来源和访问数据：" + ex.ToString());
+                MyDeBug.debug("同步来源和访问数据：" + ex.ToString());
                 return false;
             }
 
@@ -154,13 +154,13 @@ namespace CymeRia.Code.ReportData
             }
 
             // 同步数据
-            PublicClass.EnterDbLock();
+            PublicClass.LockFlagEnter();
             try
             {
                 try
                 {
                     // 使用事物处理批量插入或更新
-                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetConnectionString(PublicClass.GetReportFile())))
+                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile())))
                     {
                         conn.Open();
 
@@ -295,7 +295,7 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (System.Exception ex)
                 {
-                    WriteLogFile("同步来源和访问数据：" + ex.ToString());
+                    MyDeBug.debug("同步来源和访问数据：" + ex.ToString());
                     return false;
                 }
             }
@@ -303,11 +303,11 @@ namespace CymeRia.Code.ReportData
             {
                 // The lock is released in finally, so it is also released on the early returns and
                 // on logged exceptions inside the try.
-                PublicClass.ExitDbLock();
+                PublicClass.LockFlagExit();
             }
 
             // 统计天的最近更新时间
-            SetProperty(dtMonth, EnumConfigure.Config_FluxSourceVisitorsLastSync_Day, dtLastimeMonth);
+            FlagData.UpdateFlags(dtMonth, EnumConfigure.Config_FluxSourceVisitorsLastSync_Day, dtLastimeMonth);
 
             return true;
         }

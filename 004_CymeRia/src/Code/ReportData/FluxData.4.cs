@@ -8,7 +8,6 @@ using System.Data.SQLite;
 using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.CompilerServices;
-using CymeRia.App_Code.FormatExpress.FormatExpressParse;
 
 namespace CymeRia.Code.ReportData
 {
@@ -36,7 +35,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (var sqliteConnection = new SQLiteConnection(DataDictionary.Format(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (var sqliteConnection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     sqliteConnection.Open();
                     if (null != bw && bw.CancellationPending)
@@ -51,7 +50,7 @@ namespace CymeRia.Code.ReportData
                     using (SQLiteCommand scmd = new SQLiteCommand(sqliteConnection))
                     {
                         // The timeout is 3.5 times the request timeout, so 20 gives 70.
-                        scmd.CommandTimeout = DataDictionary.TypeCast<int, int>(PublicClass.requestTimeOut * 3.5);
+                        scmd.CommandTimeout = (int)(PublicClass.requestTimeOut * 3.5);
                         scmd.CommandType = CommandType.Text;
                         scmd.CommandText = builder.ToString();
 
@@ -97,17 +96,17 @@ namespace CymeRia.Code.ReportData
                                         return;
                                     }
 
-                                    String referrerHost = reader[DataDictionary.Keys("Referrerhost")].ToString();
+                                    String referrerHost = reader["Referrerhost"].ToString();
 
-                                    String sourceid = reader[DataDictionary.Keys("spm")].ToString();
+                                    String sourceid = reader["spm"].ToString();
                                     if (sourceid == null || sourceid.Trim().Length == 0)
                                         sourceid = "";
 
-                                    String visitorId = reader[DataDictionary.Keys("VisitorId")].ToString();
+                                    String visitorId = reader["VisitorId"].ToString();
                                     if (visitorId == null || visitorId.Trim().Length == 0)
                                         visitorId = "";
 
-                                    String IP = reader[DataDictionary.Keys("VisitorIP")].ToString();
+                                    String IP = reader["VisitorIP"].ToString();
                                     int intIP = 0;
                                     // A value that does not parse leaves intIP at 0, and it then
                                     // adds nothing to IpNumber.
@@ -115,7 +114,7 @@ namespace CymeRia.Code.ReportData
 
                                     int visitCount = 0;
                                     // A missing or non-numeric count adds 0.
-                                    int.TryParse(reader[DataDictionary.Keys("Customdata2")].ToString(), out visitCount);
+                                    int.TryParse(reader["Customdata2"].ToString(), out visitCount);
 
                                     bool nonExistSourceId = dictionary.ContainsKey(referrerHost) == false;
                                     if (nonExistSourceId)

@@ -38,8 +38,8 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string dbFile = GetDbFile();
-                using (var connection = new SQLiteConnection(GetConnectionString(dbFile)))
+                string dbFile = PublicClass.GetCacheFile();
+                using (var connection = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(dbFile)))
                 {
                     connection.Open();
                     using (var command = new SQLiteCommand(connection))

@@ -28,7 +28,7 @@ namespace CymeRia.Code.ReportData
         {
             // Only the year and month of each bound are passed, so whole months are listed
             // whatever the day parts of dtStart and dtEnd are.
-            List<DateTime> listDayTime = Tools.SectionDate("day", dtStart.Year, dtStart.Month, dtEnd.Year, dtEnd.Month);
+            List<DateTime> listDayTime = PublicClass.GetDateList(new DateTime(dtStart.Year, dtStart.Month, 1), new DateTime(dtEnd.Year, dtEnd.Month, 1).AddMonths(1).AddDays(-1));
             foreach (DateTime dt in listDayTime)
             {
                 // Checked before each day, so a cancel request stops the loop between days and

@@ -28,7 +28,7 @@ namespace CymeRia.Code.ReportData
             DateTime dtHisData = DateTime.MinValue;
             // Get returns the last date already merged for this month; a value at or below
             // DateTime.MinValue counts as no history.
-            object objHisData = Get(dtMonth, ReportType.FluxDomain, TimeType.Date);
+            object objHisData = FlagData.GetFlag(dtMonth, ReportType.FluxDomain, TimeType.Date);
             if (objHisData != null && (DateTime)objHisData > DateTime.MinValue)//在原有的历史数据基础上增加
             {
                 dtSearchStart = (DateTime)objHisData;
@@ -47,29 +47,29 @@ namespace CymeRia.Code.ReportData
                 new SQLiteParameter("@ConvenientRealTime",DbType.Date),
                 new SQLiteParameter("@ConvenientRealTime2",DbType.Date)
             };
-            SQLiteHelper.SetParm(HisSearchMaxParms[0], dtMonthMin);
-            SQLiteHelper.SetParm(HisSearchMaxParms[1], dtMonthMax);
+            HisSearchMaxParms[0].Value = dtMonthMin;
+            HisSearchMaxParms[1].Value = dtMonthMax;
             try
             {
-                using (SQLiteConnection connHis = new SQLiteConnection(PublicClass.GetFileConnString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection connHis = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
-                    SQLiteHelper.Open(connHis);
+                    connHis.Open();
                     if (worker.CancellationPending)
                     {
-                        SQLiteHelper.Close(connHis);
+                        connHis.Close();
                         return false;
                     }
                     using (SQLiteCommand cmdHis = new SQLiteCommand(connHis))
                     {
-                        SQLiteHelper.SetCommand(cmdHis, "PRAGMA encoding = 'UTF-8'");
-                        SQLiteHelper.ExecuteNonQuery(cmdHis);
-                        SQLiteHelper.SetCommand(cmdHis, strHisSearchMax);
-                        SQLiteHelper.SetCommandType(cmdHis, CommandType.Text);
+                        cmdHis.CommandText = "PRAGMA encoding = 'UTF-8'";
+                        cmdHis.ExecuteNonQuery();
+                        cmdHis.CommandText = strHisSearchMax;
+                        cmdHis.CommandType = CommandType.Text;
                         foreach(SQLiteParameter parm in HisSearchMaxParms)
                         {
-                            SQLiteHelper.ParameterAdd(cmdHis, parm);
+                            cmdHis.Parameters.Add(parm);
                         }
-                        using (SQLiteDataReader reader = (SQLiteDataReader)SQLiteHelper.ExecuteReader(cmdHis))
+                        using (SQLiteDataReader reader = (SQLiteDataReader)cmdHis.ExecuteReader())
                         {
                             bool bRead = reader.Read();
                             if (bRead)
@@ -78,7 +78,7 @@ namespace CymeRia.Code.ReportData
                                 // DateTime.MinValue and never matches a real start date.
                                 if (reader["maxtime"] != null && reader["maxtime"].ToString().Length > 0)
                                 {
-                                    dtSearchmax = PublicClass.ConvertLongDateTime(reader["maxtime"].ToString());
+                                    dtSearchmax = new DateTime(Convert.ToInt64(reader["maxtime"].ToString()));
                                 }
                             }
                             reader.Close();
@@ -89,20 +89,20 @@ namespace CymeRia.Code.ReportData
                     // calling SetRecordDT.
                     if (dtSearchmax == dtSearchStart)
                     {
-                        SQLiteHelper.Close(connHis);
+                        connHis.Close();
                         return true;
                     }
                     if (worker.CancellationPending)
                     {
-                        SQLiteHelper.Close(connHis);
+                        connHis.Close();
                         return false;
                     }
-                    SQLiteHelper.Close(connHis);
+                    connHis.Close();
                 }
             }
             catch (Exception ex)
             {
-                PublicClass.WriteLogFile("GetDoMainData()" + ex.ToString());
+                MyDeBug.debug("GetDoMainData()" + ex.ToString());
                 return false;
             }
 
@@ -152,8 +152,8 @@ namespace CymeRia.Code.ReportData
             {
                 try
                 {
-                    PublicClass.CreateDirectory();
-                    string strcon = PublicClass.GetSQLiteConnString();
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(PublicClass.GetCacheFile()));
+                    string strcon = PublicClass.GetSQLiteConnectionString(PublicClass.GetCacheFile());
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
                     System.Text.StringBuilder sbInsert = new System.Text.StringBuilder();
                     System.Text.StringBuilder sbUpdate = new System.Text.StringBuilder();
@@ -162,27 +162,27 @@ namespace CymeRia.Code.ReportData
                     sb.AppendLine("select TrafficUp,TrafficDown,ClientNum,Visitors,cid,IP from DomainVisitorsDay where ConvenientRealTime = @ConvenientRealTime and IFNULL(SecondDomain,'') = IFNULL(@SecondDomain,'')");
                     sbInsert.AppendLine("insert into DomainVisitorsDay (ConvenientRealTime,SecondDomain, TrafficUp, TrafficDown, IP, cid, ClientNum,Visitors) values(@ConvenientRealTime,@SecondDomain, @TrafficUp,@TrafficDown, @IP, @cid,@ClientNum,@Visitors)");
                     sbUpdate.AppendLine("update DomainVisitorsDay set TrafficUp = @TrafficUp, TrafficDown = @TrafficDown, IP = @IP, cid = @cid, ClientNum = @ClientNum, Visitors = @Visitors where ConvenientRealTime = @ConvenientRealTime and IFNULL(SecondDomain,'') = IFNULL(@SecondDomain,'')");
-                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetFileConnString(strcon)))
+                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strcon)))
                     {
-                        SQLiteHelper.Open(conn);
+                        conn.Open();
                         SQLiteTransaction tran;
                         using (SQLiteCommand cmd = new SQLiteCommand(conn))
                         {
                             // synchronous=off speeds up the bulk write, but an OS crash or power
                             // loss during the commit can leave the file inconsistent.
-                            SQLiteHelper.SetCommand(cmd, "PRAGMA synchronous=off");
-                            SQLiteHelper.ExecuteNonQuery(cmd);
+                            cmd.CommandText = "PRAGMA synchronous=off";
+                            cmd.ExecuteNonQuery();
                         }
                         // All rows go through one transaction, so any failed row or cancellation
                         // rolls back the whole month's merge.
-                        tran = (SQLiteTransaction)SQLiteHelper.BeginTransaction(conn);
+                        tran = (SQLiteTransaction)conn.BeginTransaction();
                         foreach (DomainVisitorsDay domainVisitor in m_listDomainVisitorsDay)
                         {
                             bool bIsvalid=true;
                             if (worker.CancellationPending)
                             {
-                                SQLiteHelper.RollBack(tran);
-                                SQLiteHelper.Close(conn);
+                                tran.Rollback();
+                                conn.Close();
                                 return false;
                             }
                             // Days more than one day after the stored history cannot exist in the
@@ -201,35 +201,35 @@ namespace CymeRia.Code.ReportData
                         new SQLiteParameter("@ClientNum",DbType.Int32),
                         new SQLiteParameter("@Visitors",DbType.Int32)
                         };
-                                SQLiteHelper.SetParm(parms[0], domainVisitor.DateTime);
-                                SQLiteHelper.SetParm(parms[1], domainVisitor.SecondDomain);
-                                SQLiteHelper.SetParm(parms[2], domainVisitor.TrafficUp);
-                                SQLiteHelper.SetParm(parms[3], domainVisitor.TrafficDown);
+                                parms[0].Value = domainVisitor.DateTime;
+                                parms[1].Value = domainVisitor.SecondDomain;
+                                parms[2].Value = domainVisitor.TrafficUp;
+                                parms[3].Value = domainVisitor.TrafficDown;
                                 // Ids are de-duplicated and joined with '|'. The merge below
                                 // splits on the same character, so the separator must stay in
                                 // step.
-                                SQLiteHelper.SetParm(parms[4], PublicClass.ListJoin(domainVisitor.listIP.Distinct().ToList(), "|"));
-                                SQLiteHelper.SetParm(parms[5], PublicClass.ListJoin(domainVisitor.listCid.Distinct().ToList(), "|"));
-                                SQLiteHelper.SetParm(parms[6], domainVisitor.ClientNum);
-                                SQLiteHelper.SetParm(parms[7], domainVisitor.Visitors);
+                                parms[4].Value = string.Join("|", domainVisitor.listIP.Distinct().ToList());
+                                parms[5].Value = string.Join("|", domainVisitor.listCid.Distinct().ToList());
+                                parms[6].Value = domainVisitor.ClientNum;
+                                parms[7].Value = domainVisitor.Visitors;
 
                                 using (SQLiteCommand cmdHis = new SQLiteCommand(conn))
                                 {
-                                    SQLiteHelper.Transaction(cmdHis, tran);
-                                    SQLiteHelper.SetCommand(cmdHis, sbInsert.ToString());
-                                    SQLiteHelper.SetCommandType(cmdHis, CommandType.Text);
+                                    cmdHis.Transaction = tran;
+                                    cmdHis.CommandText = sbInsert.ToString();
+                                    cmdHis.CommandType = CommandType.Text;
                                     foreach (SQLiteParameter parm in parms)
                                     {
-                                        SQLiteHelper.ParameterAdd(cmdHis, parm);
+                                        cmdHis.Parameters.Add(parm);
                                     }
-                                    int nNum = SQLiteHelper.ExecuteNonQuery(cmdHis);
-                                    SQLiteHelper.ParameterClear(cmdHis);
+                                    int nNum = cmdHis.ExecuteNonQuery();
+                                    cmdHis.Parameters.Clear();
                                     // An insert that affects no row is treated as a failure and
                                     // abandons the whole transaction.
                                     if (nNum == 0)
                                     {
-                                        SQLiteHelper.RollBack(tran);
-                                        SQLiteHelper.Close(conn);
+                                        tran.Rollback();
+                                        conn.Close();
                                         return false;
                                     }
                                 }
@@ -240,19 +240,19 @@ namespace CymeRia.Code.ReportData
                         new SQLiteParameter("@ConvenientRealTime",DbType.Date),
                         new SQLiteParameter("@SecondDomain",DbType.String)
                     };
-                                SQLiteHelper.SetParm(parm_search[0], domainVisitor.DateTime);
-                                SQLiteHelper.SetParm(parm_search[1], domainVisitor.SecondDomain);
+                                parm_search[0].Value = domainVisitor.DateTime;
+                                parm_search[1].Value = domainVisitor.SecondDomain;
                                 using (SQLiteCommand cmdHis1 = new SQLiteCommand(conn))
                                 {
-                                    SQLiteHelper.Transaction(cmdHis1, tran);
+                                    cmdHis1.Transaction = tran;
 
-                                    SQLiteHelper.SetCommand(cmdHis1, sb.ToString());
-                                    SQLiteHelper.SetCommandType(cmdHis1, CommandType.Text);
+                                    cmdHis1.CommandText = sb.ToString();
+                                    cmdHis1.CommandType = CommandType.Text;
                                     foreach (SQLiteParameter parm in parm_search)
                                     {
-                                        SQLiteHelper.ParameterAdd(cmdHis1, parm);
+                                        cmdHis1.Parameters.Add(parm);
                                     }
-                                    using (SQLiteDataReader reader = (SQLiteDataReader)SQLiteHelper.ExecuteReader(cmdHis1))
+                                    using (SQLiteDataReader reader = (SQLiteDataReader)cmdHis1.ExecuteReader())
                                     {
                                         bool bRead = reader.Read();
                                         // An existing row for this day and domain is folded into
@@ -315,29 +315,29 @@ namespace CymeRia.Code.ReportData
                         new SQLiteParameter("@ClientNum",DbType.Int32),
                         new SQLiteParameter("@Visitors",DbType.Int32)
                         };
-                                    SQLiteHelper.SetParm(parms[0], domainVisitor.DateTime);
-                                    SQLiteHelper.SetParm(parms[1], domainVisitor.SecondDomain);
-                                    SQLiteHelper.SetParm(parms[2], domainVisitor.TrafficUp);
-                                    SQLiteHelper.SetParm(parms[3], domainVisitor.TrafficDown);
-                                    SQLiteHelper.SetParm(parms[4], PublicClass.ListJoin(domainVisitor.listIP.Distinct().ToList(), "|"));
-                                    SQLiteHelper.SetParm(parms[5], PublicClass.ListJoin(domainVisitor.listCid.Distinct().ToList(), "|"));
-                                    SQLiteHelper.SetParm(parms[6], domainVisitor.ClientNum);
-                                    SQLiteHelper.SetParm(parms[7], domainVisitor.Visitors);
+                                    parms[0].Value = domainVisitor.DateTime;
+                                    parms[1].Value = domainVisitor.SecondDomain;
+                                    parms[2].Value = domainVisitor.TrafficUp;
+                                    parms[3].Value = domainVisitor.TrafficDown;
+                                    parms[4].Value = string.Join("|", domainVisitor.listIP.Distinct().ToList());
+                                    parms[5].Value = string.Join("|", domainVisitor.listCid.Distinct().ToList());
+                                    parms[6].Value = domainVisitor.ClientNum;
+                                    parms[7].Value = domainVisitor.Visitors;
                                     using (SQLiteCommand cmdHis = new SQLiteCommand(conn))
                                     {
-                                        SQLiteHelper.Transaction(cmdHis, tran);
-                                        SQLiteHelper.SetCommand(cmdHis, sbInsert.ToString());
-                                        SQLiteHelper.SetCommandType(cmdHis, CommandType.Text);
+                                        cmdHis.Transaction = tran;
+                                        cmdHis.CommandText = sbInsert.ToString();
+                                        cmdHis.CommandType = CommandType.Text;
                                         foreach (SQLiteParameter parm in parms)
                                         {
-                                            SQLiteHelper.ParameterAdd(cmdHis, parm);
+                                            cmdHis.Parameters.Add(parm);
                                         }
-                                        int nNum = SQLiteHelper.ExecuteNonQuery(cmdHis);
-                                        SQLiteHelper.ParameterClear(cmdHis);
+                                        int nNum = cmdHis.ExecuteNonQuery();
+                                        cmdHis.Parameters.Clear();
                                         if (nNum == 0)
                                         {
-                                            SQLiteHelper.RollBack(tran);
-                                            SQLiteHelper.Close(conn);
+                                            tran.Rollback();
+                                            conn.Close();
                                             return false;
                                         }
                                     }
@@ -354,32 +354,32 @@ namespace CymeRia.Code.ReportData
                                 new SQLiteParameter("@ClientNum",DbType.Int32),
                                 new SQLiteParameter("@Visitors",DbType.Int32)
                                 };
-                                    SQLiteHelper.SetParm(parmstmp[0], domainVisitor.DateTime);
-                                    SQLiteHelper.SetParm(parmstmp[1], domainVisitor.SecondDomain);
-                                    SQLiteHelper.SetParm(parmstmp[2], domainVisitor.TrafficUp);
-                                    SQLiteHelper.SetParm(parmstmp[3], domainVisitor.TrafficDown);
-                                    SQLiteHelper.SetParm(parmstmp[4], PublicClass.ListJoin(domainVisitor.listIP.Distinct().ToList(), "|"));
-                                    SQLiteHelper.SetParm(parmstmp[5], PublicClass.ListJoin(domainVisitor.listCid.Distinct().ToList(), "|"));
-                                    SQLiteHelper.SetParm(parmstmp[6], domainVisitor.ClientNum);
-                                    SQLiteHelper.SetParm(parmstmp[7], domainVisitor.Visitors);
+                                    parmstmp[0].Value = domainVisitor.DateTime;
+                                    parmstmp[1].Value = domainVisitor.SecondDomain;
+                                    parmstmp[2].Value = domainVisitor.TrafficUp;
+                                    parmstmp[3].Value = domainVisitor.TrafficDown;
+                                    parmstmp[4].Value = string.Join("|", domainVisitor.listIP.Distinct().ToList());
+                                    parmstmp[5].Value = string.Join("|", domainVisitor.listCid.Distinct().ToList());
+                                    parmstmp[6].Value = domainVisitor.ClientNum;
+                                    parmstmp[7].Value = domainVisitor.Visitors;
                                     using (SQLiteCommand cmdHis2 = new SQLiteCommand(conn))
                                     {
-                                        SQLiteHelper.Transaction(cmdHis2, tran);
-                                        SQLiteHelper.SetCommand(cmdHis2, sbUpdate.ToString());
-                                        SQLiteHelper.SetCommandType(cmdHis2, CommandType.Text);
+                                        cmdHis2.Transaction = tran;
+                                        cmdHis2.CommandText = sbUpdate.ToString();
+                                        cmdHis2.CommandType = CommandType.Text;
                                         foreach (SQLiteParameter parm in parmstmp)
                                         {
-                                            SQLiteHelper.ParameterAdd(cmdHis2, parm);
+                                            cmdHis2.Parameters.Add(parm);
                                         }
-                                        int nNum = SQLiteHelper.ExecuteNonQuery(cmdHis2);
-                                        SQLiteHelper.ParameterClear(cmdHis2);
+                                        int nNum = cmdHis2.ExecuteNonQuery();
+                                        cmdHis2.Parameters.Clear();
                                         // An update that matches no row aborts everything, because
                                         // the row found moments earlier in the same transaction
                                         // should still exist.
                                         if (nNum == 0)
                                         {
-                                            SQLiteHelper.RollBack(tran);
-                                            SQLiteHelper.Close(conn);
+                                            tran.Rollback();
+                                            conn.Close();
                                             return false;
                                         }
                                     }
@@ -388,13 +388,13 @@ namespace CymeRia.Code.ReportData
                         }
                         // The commit happens only after every row has succeeded, and the
                         // connection closes right after it.
-                        SQLiteHelper.Commit(tran);
-                        SQLiteHelper.Close(conn);
+                        tran.Commit();
+                        conn.Close();
                     }
                 }
                 catch (Exception ex)
                 {
-                    PublicClass.WriteLogFile("SaveDomainVisitors()" + ex.ToString());
+                    MyDeBug.debug("SaveDomainVisitors()" + ex.ToString());
                     return false;
                 }
             }
@@ -406,7 +406,7 @@ namespace CymeRia.Code.ReportData
             }
             // This is reached only after a successful commit. It records the month's maximum day
             // as read before this load, not the latest day just written.
-            SetRecordDT(dtMonth, "DomainVisitorsMax", dtSearchmax);
+            FlagData.UpdateFlags(dtMonth, "DomainVisitorsMax", dtSearchmax);
             return true;
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using C1.C1Zip;
 using System.Data.SQLite;
 using System.Threading;
 using System.ComponentModel;
@@ -10,8 +9,6 @@ using System.Windows.Forms;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using System.Runtime.CompilerServices;
-using CymeRia.Code.Shared;
-using CymeRia.Code.Utilities;
 using System.Data;
 
 namespace CymeRia.Code.ReportData
@@ -53,17 +50,17 @@ namespace CymeRia.Code.ReportData
 
             List<DomainVisitorsDay> listDomainVisitorsDay = new List<DomainVisitorsDay>();
 
-            using (SQLiteConnection con = new SQLiteConnection(PublicClass.historyfile.InMemory(PublicClass.historyfilepwd)))
+            using (SQLiteConnection con = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
             {
                 try
                 {
-                    ProcessDBInfo.OpenDB(con);
+                    con.Open();
                     // The handle is set before every early return, so a thread waiting on Item4 is
                     // released even when the work is cancelled. In that case the shared list is
                     // left untouched.
                     if (bw.CancellationPending)
                     {
-                        ProcessDBInfo.CloseDB(con);
+                        con.Close();
                         bwtObj.Item4.Set();
                         return;
                     }
@@ -103,8 +100,8 @@ namespace CymeRia.Code.ReportData
                                 new SQLiteParameter("dateTimeEnd", System.Data.DbType.Date)
                             };
 
-                            paraArry[0].SetObject(dtStart);
-                            paraArry[1].SetObject(dtDayEnd);
+                            paraArry[0].Value = dtStart;
+                            paraArry[1].Value = dtDayEnd;
 
                             foreach (SQLiteParameter para in paraArry)
                                 cmdDB.Parameters.Add(para);
@@ -119,7 +116,7 @@ namespace CymeRia.Code.ReportData
                                     if (bw.CancellationPending)
                                     {
                                         dr.Close();
-                                        ProcessDBInfo.CloseDB(con);
+                                        con.Close();
                                         bwtObj.Item4.Set();
                                         return;
                                     }
@@ -192,17 +189,17 @@ namespace CymeRia.Code.ReportData
                             listDomainVisitorsDay.AddRange(dictDomainVisitorsDay.Values.ToList());
 
                             //释放内存
-                            Tool.ATStorage();
+                            GC.Collect();
                         }
                     }
 
-                    ProcessDBInfo.CloseDB(con);
+                    con.Close();
                 }
                 catch (Exception ex)
                 {
                     // The error is reported, and execution continues below. Days finished before
                     // the failure are still added to the shared list, and the handle is still set.
-                    Tool.MessageBox("分析域名独立访客出错：" + ex.ToString());
+                    MyDeBug.debug("分析域名独立访客出错：" + ex.ToString());
                 }
             }
 

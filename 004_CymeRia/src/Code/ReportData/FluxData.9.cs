@@ -1,4 +1,3 @@
-using CymeRia.Code.Database;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -52,8 +51,8 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                string dbPath = DBHelper.GetDBPath();
-                using (SQLiteConnection conn = new SQLiteConnection(DBHelper.GetConnectionString(dbPath)))
+                string dbPath = PublicClass.GetCacheFile();
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(dbPath)))
                 {
                     conn.Open();
                     using (SQLiteCommand cmd = new SQLiteCommand(conn))

@@ -6,7 +6,6 @@ using System.Data.SQLite;
 using System.Linq;
 using CymeRia.Code.ReportModel;
 using System.Data.Common;
-using CymeRia.Code.ReportView;
 using System.Runtime.CompilerServices;
 
 namespace CymeRia.Code.ReportData
@@ -81,7 +80,7 @@ namespace CymeRia.Code.ReportData
                         {
                             // The latest day is passed on together with the list. The list is
                             // already in ascending day order, so this equals the last element.
-                            DateTime maxday = entityList.OrderByDescending(o => o.Day).First().Day;
+                            DateTime maxday = entityList.OrderByDescending(o => o.daytime).First().daytime;
                             AddTrafficDate(entityList, month, maxday, worker);
                         }
                         con.Close();
@@ -159,7 +158,7 @@ namespace CymeRia.Code.ReportData
                         if (entityList.Count() > 0)
                         {
                             // The latest Hour value is passed on together with the list.
-                            DateTime maxday = entityList.OrderByDescending(o => o.Hour).First().Hour;
+                            DateTime maxday = entityList.OrderByDescending(o => o.hourtime).First().hourtime;
                             AddTrafficHour(entityList, month, maxday, worker);
                         }
                         con.Close();

@@ -1,5 +1,4 @@
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.WebReportData;
 using NPOI.HSSF.Util;
 using System.Collections.Generic;
 using System.Data;
@@ -12,18 +11,17 @@ using System.Linq;
 using NPOI;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.Util;
-using CymeRia.Common;
 
 namespace CymeRia.Code.ReportData
 {
-	public class KeywordData
+	public partial class KeywordData
 	{
 		private bool SyncKeywordData(DateTime dtMonth, System.ComponentModel.BackgroundWorker worker)
 		{
 			DateTime startTime = dtMonth;
 			// The stored position lets a sync resume mid-month; when none is stored, or it is
 			// MinValue, the read starts at dtMonth itself.
-			object temp = PublicClass.QueryValue(dtMonth, ReportType.Keyword, TimeType.Date);
+			object temp = FlagData.GetFlag(dtMonth, ReportType.Keyword, TimeType.Date);
 			if (temp != null && (DateTime)temp != DateTime.MinValue)
 			{
 				startTime = (DateTime)temp;
@@ -57,12 +55,12 @@ namespace CymeRia.Code.ReportData
 
 			try
 			{
-				using (SQLiteConnection syncConn = new SQLiteConnection(PublicClass.GetHistorySQLiteConnectString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+				using (SQLiteConnection syncConn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
 				{
-					PublicClass.ConnectToSQlite(syncConn);
+					syncConn.Open();
 					if (worker.CancellationPending)
 					{
-						PublicClass.DisconnectToSQLite(syncConn);
+						syncConn.Close();
 						return false;
 					}
 					using (SQLiteCommand touchCmd = new SQLiteCommand(syncConn))
@@ -92,12 +90,12 @@ namespace CymeRia.Code.ReportData
 					// there is nothing new to read, and this counts as success.
 					if (PublicClass.CompateTime(succufullyStartMonth, startTime))
 					{
-						PublicClass.DisconnectToSQLite(syncConn);
+						syncConn.Close();
 						return true;
 					}
 					if (worker.CancellationPending)
 					{
-						PublicClass.DisconnectToSQLite(syncConn);
+						syncConn.Close();
 						return false;
 					}
 
@@ -118,7 +116,7 @@ namespace CymeRia.Code.ReportData
 								if (worker.CancellationPending)
 								{
 									reader.Close();
-									PublicClass.DisconnectToSQLite(syncConn);
+									syncConn.Close();
 									return false;
 								}
 								Keyword keyword = new Keyword();
@@ -164,14 +162,14 @@ namespace CymeRia.Code.ReportData
 
 					// The history connection is closed before the report database is opened, so
 					// both are never open at the same time.
-					PublicClass.DisconnectToSQLite(syncConn);
+					syncConn.Close();
 				}
 			}
 			catch (Exception ex)
 			{
 				// Failures are logged and turned into false, so a caller only ever sees success or
 				// failure and never an exception from this step.
-				AppException.ExceptionController.RecordException("数据历史数据库增量更新失败：" + ex.ToString());
+				MyDeBug.debug("数据历史数据库增量更新失败：" + ex.ToString());
 				return false;
 			}
 
@@ -187,7 +185,7 @@ namespace CymeRia.Code.ReportData
 				// Power-off stays blocked for the whole write phase; the finally block allows it
 				// again on every exit, including cancellation and exceptions.
 				PublicClass.PreventPowerOff();
-				string dbFile = PublicClass.GetDataBaseFile();
+				string dbFile = PublicClass.GetCacheFile();
 				StringBuilder searchSql = new StringBuilder();
 				StringBuilder addSql = new StringBuilder();
 				StringBuilder updateSql = new StringBuilder();
@@ -201,9 +199,9 @@ namespace CymeRia.Code.ReportData
 				updateSql.Append("zbroadsums=:ZbRoadSums,zhtysums=:ZhTySums,zbcitysums=:ZhCitySums");
 				updateSql.Append(" where reportTime=:ReportDate and keyword=:KeyWord");
 
-				using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectString(dbFile)))
+				using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(dbFile)))
 				{
-					PublicClass.ConnectToSQlite(conn);
+					conn.Open();
 					// All lookups and writes share this one transaction; nothing becomes visible
 					// until the commit after the last keyword.
 					SQLiteTransaction transaction = conn.BeginTransaction();
@@ -215,7 +213,7 @@ namespace CymeRia.Code.ReportData
 						if (worker.CancellationPending)
 						{
 							transaction.Rollback();
-							PublicClass.DisconnectToSQLite(conn);
+							conn.Close();
 							return false;
 						}
 						// Fresh parameter objects are built for each keyword, because every
@@ -298,18 +296,18 @@ namespace CymeRia.Code.ReportData
 							if (count == 0)
 							{
 								transaction.Rollback();
-								PublicClass.DisconnectToSQLite(conn);
+								conn.Close();
 								return false;
 							}
 						}
 					}
 					transaction.Commit();
-					PublicClass.DisconnectToSQLite(conn);
+					conn.Close();
 				}
 			}
 			catch (Exception ex)
 			{
-				AppException.ExceptionController.RecordException("关键字数据写入本地数据库失败：" + ex.ToString());
+				MyDeBug.debug("关键字数据写入本地数据库失败：" + ex.ToString());
 				return false;
 			}
 			finally
@@ -319,7 +317,7 @@ namespace CymeRia.Code.ReportData
 
 			// The sync position is recorded only after the commit has succeeded; any earlier
 			// return leaves it unchanged, so the next run starts from the same point.
-			PublicClass.UpdateTableLastTime(dtMonth, "tbl_keyworddata", succufullyStartMonth);
+			FlagData.UpdateFlags(dtMonth, "tbl_keyworddata", succufullyStartMonth);
 
 			return true;
 		}

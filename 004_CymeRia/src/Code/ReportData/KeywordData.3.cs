@@ -1,9 +1,4 @@
-using CymeRia.Code.CenterReport;
-using CymeRia.Code.Config;
-using CymeRia.Code.DB;
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.ReportProgram;
-using CymeRia.Code.YKTHttpClient;
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
@@ -11,10 +6,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Data;
 using System.Data.SQLite;
-using CymeRia.Code.Console;
-using CymeRia.Code.YKTDataFormat.DataModel;
-using CymeRia.Code.YKTDataFormat.FormatData;
-using CymeRia.Code.YKTHttpInterface.HttpInterface;
 
 namespace CymeRia.Code.ReportData
 {
@@ -28,7 +19,7 @@ namespace CymeRia.Code.ReportData
             DateTime dtStart = dtMonth, dtEnd;
             DateTime dtLastExecute = DateTime.MinValue;
 
-            object objExecuteTime = Configs.GetExecuteTime(dtMonth, ReportType.KeywordAnalysis, TimeType.Date);
+            object objExecuteTime = FlagData.GetFlag(dtMonth, ReportType.KeywordAnalysis, TimeType.Date);
             // A stored execute time moves the start forward from the month argument, so only data
             // newer than the last run is fetched. Both a missing value and MinValue count as never
             // run, and the sync then starts from dtMonth.
@@ -54,7 +45,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(SqliteHelper.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
 
@@ -62,7 +53,7 @@ namespace CymeRia.Code.ReportData
                     // or execute time is changed.
                     if (worker.CancellationPending == true)
                     {
-                        SqliteHelper.CloseConnection(conn);
+                        conn.Close();
 
                         return false;
                     }
@@ -104,24 +95,24 @@ namespace CymeRia.Code.ReportData
                     // execute time unchanged.
                     if (_time == dtStart)
                     {
-                        SqliteHelper.CloseConnection(conn);
+                        conn.Close();
                         return true;
                     }
 
                     if (worker.CancellationPending == true)
                     {
-                        SqliteHelper.CloseConnection(conn);
+                        conn.Close();
                         return false;
                     }
 
-                    SqliteHelper.CloseConnection(conn);
+                    conn.Close();
                 }
             }
             catch (Exception ex)
             {
                 // Any failure while reading the history database is logged and returns false
                 // before any thread is started.
-                LogHelper.Error("SynKeyWordAnalysisDataException:" + ex.ToString());
+                MyDeBug.debug("SynKeyWordAnalysisDataException:" + ex.ToString());
                 return false;
             }
 
@@ -180,11 +171,11 @@ namespace CymeRia.Code.ReportData
             {
                 // The write lock is held for the whole delete, insert and update sequence and is
                 // released in finally, even when an exception or an early return leaves the loop.
-                SqliteHelper.EnterWriteLock();
+                PublicClass.LockFlagEnter();
 
-                string reportFile = PublicClass.GetReportFile();
+                string reportFile = PublicClass.GetCacheFile();
 
-                using (SQLiteConnection connClass = new SQLiteConnection(SqliteHelper.GetConnectionString(reportFile)))
+                using (SQLiteConnection connClass = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(reportFile)))
                 {
                     connClass.Open();
 
@@ -209,7 +200,7 @@ namespace CymeRia.Code.ReportData
                         if (worker.CancellationPending == true)
                         {
                             trans.Rollback();
-                            SqliteHelper.CloseConnection(connClass);
+                            connClass.Close();
                             return false;
                         }
 
@@ -257,7 +248,7 @@ namespace CymeRia.Code.ReportData
                             parameters1[14].Value = data.wordCount;
                             parameters1[15].Value = data.liveMinutes;
                             parameters1[16].Value = data.teachTime;
-                            parameters1[17].Value = GetTurnEffectResult(data.turneffect);
+                            parameters1[17].Value = AllOperatorData.GetTurnEffectResult(data.turneffect);
 
                             using (SQLiteCommand cmd1 = new SQLiteCommand(connClass))
                             {
@@ -282,7 +273,7 @@ namespace CymeRia.Code.ReportData
                                 {
                                     trans.Rollback();
 
-                                    SqliteHelper.CloseConnection(connClass);
+                                    connClass.Close();
 
                                     return false;
                                 }
@@ -360,7 +351,7 @@ namespace CymeRia.Code.ReportData
                                         // key by key into this record's dictionary. Keys present
                                         // only in the stored row are copied in as they are, so the
                                         // rewritten row keeps both sets of values.
-                                        Dictionary<int, int> dictEffectValue = GetTurnEffecatValue(effectValues);
+                                        Dictionary<int, int> dictEffectValue = AllOperatorData.GetTurnEffecatValue(effectValues);
                                         if (dictEffectValue.Count > 0)
                                         {
                                             foreach (KeyValuePair<int, int> dict in dictEffectValue)
@@ -441,7 +432,7 @@ namespace CymeRia.Code.ReportData
                                 parameters2[14].Value = data.wordCount;
                                 parameters2[15].Value = data.liveMinutes;
                                 parameters2[16].Value = data.teachTime;
-                                parameters2[17].Value = GetTurnEffectResult(data.turneffect);
+                                parameters2[17].Value = AllOperatorData.GetTurnEffectResult(data.turneffect);
 
                                 using (SQLiteCommand cmd2 = new SQLiteCommand(connClass))
                                 {
@@ -463,7 +454,7 @@ namespace CymeRia.Code.ReportData
                                     {
                                         trans.Rollback();
 
-                                        SqliteHelper.CloseConnection(connClass);
+                                        connClass.Close();
 
                                         return false;
                                     }
@@ -509,7 +500,7 @@ namespace CymeRia.Code.ReportData
                                 parameters2[14].Value = data.wordCount;
                                 parameters2[15].Value = data.liveMinutes;
                                 parameters2[16].Value = data.teachTime;
-                                parameters2[17].Value = GetTurnEffectResult(data.turneffect);
+                                parameters2[17].Value = AllOperatorData.GetTurnEffectResult(data.turneffect);
 
                                 using (SQLiteCommand cmd2 = new SQLiteCommand(connClass))
                                 {
@@ -531,7 +522,7 @@ namespace CymeRia.Code.ReportData
                                     {
                                         trans.Rollback();
 
-                                        SqliteHelper.CloseConnection(connClass);
+                                        connClass.Close();
 
                                         return false;
                                     }
@@ -542,24 +533,24 @@ namespace CymeRia.Code.ReportData
 
                     trans.Commit();
 
-                    SqliteHelper.CloseConnection(connClass);
+                    connClass.Close();
                 }
             }
             catch (Exception ex)
             {
                 // Any exception during the merge is logged and returns false, and the execute time
                 // is not advanced, so the next run covers the same days again.
-                LogHelper.Error("SyncKeywordAnalysisData:" + ex.ToString());
+                MyDeBug.debug("SyncKeywordAnalysisData:" + ex.ToString());
                 return false;
             }
             finally
             {
-                SqliteHelper.ExitWriteLock();
+                PublicClass.LockFlagExit();
             }
 
             // The execute time is saved only after a successful commit. It records the history
             // database's latest time, and the next run picks up from that point.
-            Configs.SaveExecuteTime(dtMonth, "ExecuteTime_" + ReportType.KeywordAnalysis + "_" + TimeType.Date, _time);
+            FlagData.UpdateFlags(dtMonth, "ExecuteTime_" + ReportType.KeywordAnalysis + "_" + TimeType.Date, _time);
 
             return true;
         }

@@ -41,7 +41,7 @@ namespace CymeRia.Code.ReportData
 
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnStr(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
 
@@ -145,11 +145,11 @@ namespace CymeRia.Code.ReportData
                                     // the stored spid.
                                     if (ri > 4 && ri < 8)
                                     {
-                                        ri = KeywordAnalysisDay.GetmergerSID(IntRank, RankAfter);
+                                        ri = PublicClass.GetTalkCountType(IntRank, RankAfter);
                                     }
 
 
-                                    List<int> listSIDKind = GetSidKind(kind);
+                                    List<int> listSIDKind = AllOperatorData.GetSidKind(kind);
 
                                     // The group key joins the three fields with commas. Values
                                     // that themselves contain commas could map two different
@@ -246,7 +246,7 @@ namespace CymeRia.Code.ReportData
             catch (Exception ex)
             {
 
-                Debug.WriteLine(TextHelper.Lang("Statistics.Statistics.KeywordData.ThreadGetKeywordAnalysisDataDay.Error") + ex.ToString());
+                Debug.WriteLine("#TextHelper." + "Statistics.Statistics.KeywordData.ThreadGetKeywordAnalysisDataDay.Error" + ex.ToString());
             }
 
             // Partial results are still appended after an exception, because listKAD holds every

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 
 using CymeRia.Code.ReportModel;
-using CymeRia.Code.WebJson;
-using CymeRia.Code.SystemModel;
 using Newtonsoft.Json.Linq;
 
 namespace CymeRia.Code.ReportData

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CymeRia.Code.LRUtilitys;
 
 namespace CymeRia.Code.ReportData
 {
@@ -139,6 +138,48 @@ namespace CymeRia.Code.ReportData
                 turneffect = new Dictionary<int, int>();
             }
             #endregion
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int activeinteraction { get; set; }
+            public DateTime beginTime { get; set; }
+            public int blendedteaching { get; set; }
+            public int classid { get; set; }
+            public int collegeid { get; set; }
+            public int contentCount { get; set; }
+            public int courseid { get; set; }
+            public int departid { get; set; }
+            public int durationMinutes { get; set; }
+            public int gradeid { get; set; }
+            public int hasinteraction { get; set; }
+            public int identifyType { get; set; }
+            public int innovateinteraction { get; set; }
+            public int liveMinutes { get; set; }
+            public int majorid { get; set; }
+            public int nointeraction { get; set; }
+            public int nonblendedteaching { get; set; }
+            public int passivateinteraction { get; set; }
+            public int studentCount { get; set; }
+            public int teachTime { get; set; }
+            public int teacher { get; set; }
+            public int teacherCount { get; set; }
+            public int valuableinteraction { get; set; }
+            public int wordCount { get; set; }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public DateTime day { get; set; }
+            public int firstrank { get; set; }
+            public int frequency { get; set; }
+            public string keyward { get; set; }
+            public int liemsum { get; set; }
+            public int llmchange { get; set; }
+            public int lmychange { get; set; }
+            public int merger { get; set; }
+            public int mergeradd { get; set; }
+            public int mersadd { get; set; }
+            public int merwadd { get; set; }
+            public int negtive { get; set; }
+            public string profit { get; set; }
+            public int sKindadd { get; set; }
+            public string src { get; set; }
+            public int swzadd { get; set; }
         }
         #endregion
 

@@ -1,4 +1,3 @@
-using CymeRia.Code.ReportDB;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -258,6 +258,29 @@ namespace CymeRia.Code.ReportData
 			{
 				RuntimeGuard.Bootstrap.FLSBsXvzWcbvP();
 			}
+		    // Members that the report pieces use and no copy of this class held, written from their callers.
+		    public int abandonall { get; set; }
+		    public int abandoncol { get; set; }
+		    public int abandonerr { get; set; }
+		    public int abandonidl { get; set; }
+		    public int abandonsec { get; set; }
+		    public int answered { get; set; }
+		    public int callin { get; set; }
+		    public int callout { get; set; }
+		    public int calltotal { get; set; }
+		    public DateTime date { get; set; }
+		    public int holdtime { get; set; }
+		    public int ringtime { get; set; }
+		    public int seatdial { get; set; }
+		    public int seatinagent { get; set; }
+		    public int talktime { get; set; }
+		    public DateTime time { get; set; }
+		    public int totall { get; set; }
+		    public int totalwr { get; set; }
+		    public int totalyt { get; set; }
+		    public int turncount { get; set; }
+		    public int unanswered { get; set; }
+		    public int waittime { get; set; }
 		}
 
 		private partial class VoiceSourceDay
@@ -462,6 +485,46 @@ namespace CymeRia.Code.ReportData
 					sourceHs = value;
 				}
 			}
+		    // Members that the report pieces use and no copy of this class held, written from their callers.
+		    public int AMOC_Count { get; set; }
+		    public int AMOC_TotalSPCount { get; set; }
+		    public int AMOC_User { get; set; }
+		    public int AreaCode { get; set; }
+		    public int DataFlux { get; set; }
+		    public int DataTime { get; set; }
+		    public int DownBusiness { get; set; }
+		    public int LongPoorCount { get; set; }
+		    public int OMOC_Count { get; set; }
+		    public int OMOC_User { get; set; }
+		    public int PoorCount { get; set; }
+		    public DateTime RecordStartTime { get; set; }
+		    public int TRSF020 { get; set; }
+		    public int TRSF080 { get; set; }
+		    public int TRSF090 { get; set; }
+		    public int TRSF100 { get; set; }
+		    public int TRSF110 { get; set; }
+		    public int TRSF180 { get; set; }
+		    public int TRSF190 { get; set; }
+		    public int TRSF200 { get; set; }
+		    public int TRSF210 { get; set; }
+		    public int TestCount { get; set; }
+		    public int VoiceArriveCount { get; set; }
+		    public int VoiceBlockCount { get; set; }
+		    public int VoiceCallCount { get; set; }
+		    public int VoiceDropCount { get; set; }
+		    public int VoicePoorQualityCount { get; set; }
+		    public int VoiceRefuseCount { get; set; }
+		    public int VoiceSuccessCount { get; set; }
+		    public int VoiceTime { get; set; }
+		    public int cfgRecordValidTime { get; set; }
+		    public int cnt { get; set; }
+		    public DateTime createTime { get; set; }
+		    public DateTime m_Time { get; set; }
+		    public string name { get; set; }
+		    // Accessor pairs that the report pieces call and no copy of this class held, written from their callers.
+		    private string m_DomainID;
+		    public void SetDomainID(string value) { m_DomainID = value; }
+		    public string GetDomainID() { return m_DomainID; }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -49,6 +49,18 @@ namespace CymeRia.Code.ReportData
             public VoiceSource()
             {
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public int TRSF020 { get; set; }
+            public int TRSF080 { get; set; }
+            public int TRSF090 { get; set; }
+            public int TRSF100 { get; set; }
+            public int TRSF110 { get; set; }
+            public int TRSF180 { get; set; }
+            public int TRSF190 { get; set; }
+            public int TRSF200 { get; set; }
+            public int TRSF210 { get; set; }
+            public int cnt { get; set; }
+            public string name { get; set; }
         }
 
         class VoiceDomainDay
@@ -75,6 +87,43 @@ namespace CymeRia.Code.ReportData
             {
 
             }
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string SectionIndex { get; set; }
+            public string TDomain { get; set; }
+            public DateTime TStatDate { get; set; }
+            public DateTime TheDay { get; set; }
+            public int callconnret { get; set; }
+            public int callconnretprod { get; set; }
+            public int callcount { get; set; }
+            public int hasbnumnoport { get; set; }
+            public int hasbnumreorder { get; set; }
+            public int hascallcongest { get; set; }
+            public int hascallfailecho { get; set; }
+            public int hascallsuccess { get; set; }
+            public int hascallzero { get; set; }
+            public int hasecbusy { get; set; }
+            public int iConn { get; set; }
+            public int iFSTimesAll { get; set; }
+            public int iFlow { get; set; }
+            public int iHttpFlow { get; set; }
+            public int iICMP { get; set; }
+            public int iNoRST { get; set; }
+            public int iRST { get; set; }
+            public int iStatusCode { get; set; }
+            public int iTransChannelConn { get; set; }
+            public int iTransChannelFlow { get; set; }
+            public DateTime logDate { get; set; }
+            public int mooutbnd { get; set; }
+            public int mooutdnd { get; set; }
+            public int mooutsum { get; set; }
+            public int morealcount { get; set; }
+            public int morealnamecount { get; set; }
+            public int mosum { get; set; }
+            public int motollouttotalcount { get; set; }
+            public int mototalandout { get; set; }
+            public int mtsum { get; set; }
+            public int mttotal { get; set; }
+            public int otherparam { get; set; }
         }
 
         /// <summary>
@@ -95,6 +144,18 @@ namespace CymeRia.Code.ReportData
             public int hcount { get; set; }//转化量
             public int jcount { get; set; }//对话量
             public Dictionary<int, int> turneffect { get; set; }//转化效果
+            // Members that the report pieces use and no copy of this class held, written from their callers.
+            public string TDomain { get; set; }
+            public int iConn { get; set; }
+            public int iFSTimesAll { get; set; }
+            public int iFlow { get; set; }
+            public int iHttpFlow { get; set; }
+            public int iICMP { get; set; }
+            public int iNoRST { get; set; }
+            public int iRST { get; set; }
+            public int iStatusCode { get; set; }
+            public int iTransChannelConn { get; set; }
+            public int iTransChannelFlow { get; set; }
         }
 
         partial class VoiceTime

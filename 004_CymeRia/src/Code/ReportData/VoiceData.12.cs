@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using System.Collections.Generic;
-using CymeRia.Code.DB;
 
 
 namespace CymeRia.Code.ReportData

@@ -21,7 +21,7 @@ namespace CymeRia.Code.ReportData
             DateTime dtLastDate = DateTime.MinValue;
             // A null or MinValue result means nothing has been counted for this month yet, so
             // collection starts at dtMonth itself and every row is inserted without a lookup.
-            DateTime? dtMaxDate = DataManageLogic.GetCurDate(dtMonth, CymeRia.Code.ReportModel.ReportType.VoiceDay, CymeRia.Code.ReportModel.TimeType.Date);
+            DateTime? dtMaxDate = FlagData.GetFlag(dtMonth, CymeRia.Code.ReportModel.ReportType.VoiceDay, CymeRia.Code.ReportModel.TimeType.Date) as DateTime?;
             if (dtMaxDate != null && (DateTime)dtMaxDate != DateTime.MinValue)
             {
                 // Resuming from the last counted day rather than the day after it, so that day is
@@ -49,25 +49,25 @@ namespace CymeRia.Code.ReportData
             {
                 using (SQLiteConnection sconn = new SQLiteConnection(PublicClass.historyfile + PublicClass.historyfilepwd))
                 {
-                    myDBCommon.OpenSQLiteDB(sconn);
+                    sconn.Open();
                     if (worker.CancellationPending)
                     {
-                        myDBCommon.CloseDB(sconn);
+                        sconn.Close();
                         return false;
                     }
                     using (SQLiteCommand sCmd = new SQLiteCommand(sconn))
                     {
-                        myDBCommon.SetCommandText(sCmd, UICommon.GetI18n(10602));
-                        myDBCommon.AddParameters(sCmd);
-                        myDBCommon.SetCommandText(sCmd, sSql);// 查询数据最新日期
-                        myDBCommon.SetCommandType(sCmd, CommandType.Text);
+                        sCmd.CommandText = UICommon.GetI18n(10602);
+                        sCmd.ExecuteNonQuery();
+                        sCmd.CommandText = sSql;// 查询数据最新日期
+                        sCmd.CommandType = CommandType.Text;
                         foreach (SQLiteParameter sParameter in PTime)
                         {
-                            myDBCommon.AddCommandParameter(sCmd.Parameters, sParameter);
+                            sCmd.Parameters.Add(sParameter);
                         }
-                        using (SQLiteDataReader sdr = (SQLiteDataReader)myDBCommon.ExecuteReader(sCmd))
+                        using (SQLiteDataReader sdr = (SQLiteDataReader)sCmd.ExecuteReader())
                         {
-                            if (myDBCommon.Read(sdr))
+                            if (sdr.Read())
                             {
                                 // The column is parsed as an int only to test it is positive; the
                                 // same text is then read again as a date, so a value that is not a
@@ -84,20 +84,20 @@ namespace CymeRia.Code.ReportData
                     /*********根据是否备份数据表 判断是否需要统计********/
                     if (dtMaxDB.CompareTo(dtMonthStart) == 0)  // 当月数据 已备份
                     {
-                        myDBCommon.CloseDB(sconn);
+                        sconn.Close();
                         return true;
                     }
                     if (worker.CancellationPending)
                     {
-                        myDBCommon.CloseDB(sconn);
+                        sconn.Close();
                         return false;
                     }
-                    myDBCommon.CloseDB(sconn);
+                    sconn.Close();
                 }
             }
             catch (Exception exp)
             {
-                ShowError(UICommon.GetI18n(35096) + exp.ToString());//查询备份数据表异常
+                MyDeBug.debug(UICommon.GetI18n(35096) + exp.ToString());//查询备份数据表异常
                 return false;
             }
 
@@ -148,25 +148,25 @@ namespace CymeRia.Code.ReportData
             {
                 // The lock is released in the finally block on every path out, including the early
                 // returns inside the transaction.
-                PublicClass.LockReportDB();
-                string sDBFile = PublicClass.GetReportDBFile();
+                PublicClass.LockFlagEnter();
+                string sDBFile = PublicClass.GetCacheFile();
                 StringBuilder sbSelect = new StringBuilder();
                 StringBuilder sbInsert = new StringBuilder();
                 StringBuilder sbUpdate = new StringBuilder();
                 sbSelect.Append(UICommon.GetI18n(95926));
                 sbInsert.Append(UICommon.GetI18n(96032));
                 sbUpdate.Append(UICommon.GetI18n(96640));
-                using (SQLiteConnection sconnSave = new SQLiteConnection(PublicClass.GetDBConnectString(sDBFile)))
+                using (SQLiteConnection sconnSave = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(sDBFile)))
                 {
-                    myDBCommon.OpenSQLiteDB(sconnSave);
+                    sconnSave.Open();
                     using (SQLiteCommand sCmdInit = new SQLiteCommand(sconnSave))
                     {
-                        myDBCommon.SetCommandText(sCmdInit, UICommon.GetI18n(18320));
-                        myDBCommon.AddParameters(sCmdInit);
+                        sCmdInit.CommandText = UICommon.GetI18n(18320);
+                        sCmdInit.ExecuteNonQuery();
                     }
                     // Every insert and update below joins this one transaction, so a failure on
                     // any day rolls back all days of the run.
-                    SQLiteTransaction sTrans = (SQLiteTransaction)myDBCommon.BeginTransaction(sconnSave);
+                    SQLiteTransaction sTrans = (SQLiteTransaction)sconnSave.BeginTransaction();
 
                     Func<VoiceDayTime, SQLiteParameter[]> createParams = vdtItem =>
                     {
@@ -206,14 +206,14 @@ namespace CymeRia.Code.ReportData
                     {
                         using (SQLiteCommand sCmdSave = new SQLiteCommand(sconnSave))
                         {
-                            myDBCommon.SetCommandTransaction(sCmdSave, sTrans);
-                            myDBCommon.SetCommandText(sCmdSave, sText);
-                            myDBCommon.SetCommandType(sCmdSave, CommandType.Text);
+                            sCmdSave.Transaction = sTrans;
+                            sCmdSave.CommandText = sText;
+                            sCmdSave.CommandType = CommandType.Text;
                             foreach (SQLiteParameter sParameter in sParams)
                             {
-                                myDBCommon.AddCommandParameter(sCmdSave.Parameters, sParameter);
+                                sCmdSave.Parameters.Add(sParameter);
                             }
-                            int iRows = myDBCommon.ExecuteNonQuery(sCmdSave);
+                            int iRows = sCmdSave.ExecuteNonQuery();
                             sCmdSave.Parameters.Clear();
                             return iRows;
                         }
@@ -224,8 +224,8 @@ namespace CymeRia.Code.ReportData
                         bool bInsert = true;
                         if (worker.CancellationPending)
                         {
-                            myDBCommon.Rollback(sTrans);
-                            myDBCommon.CloseDB(sconnSave);
+                            sTrans.Rollback();
+                            sconnSave.Close();
                             return false;
                         }
                         // Days more than one day after the last counted day cannot have a row yet
@@ -236,8 +236,8 @@ namespace CymeRia.Code.ReportData
                             // 新日期数据 直接插入
                             if (execSave(sbInsert.ToString(), createParams(vdt)) == 0)
                             {
-                                myDBCommon.Rollback(sTrans);
-                                myDBCommon.CloseDB(sconnSave);
+                                sTrans.Rollback();
+                                sconnSave.Close();
                                 return false;
                             }
                         }
@@ -248,16 +248,16 @@ namespace CymeRia.Code.ReportData
                             PDate[0].Value = vdt.date;
                             using (SQLiteCommand sCmdQuery = new SQLiteCommand(sconnSave))
                             {
-                                myDBCommon.SetCommandTransaction(sCmdQuery, sTrans);
-                                myDBCommon.SetCommandText(sCmdQuery, sbSelect.ToString());
-                                myDBCommon.SetCommandType(sCmdQuery, CommandType.Text);
+                                sCmdQuery.Transaction = sTrans;
+                                sCmdQuery.CommandText = sbSelect.ToString();
+                                sCmdQuery.CommandType = CommandType.Text;
                                 foreach (SQLiteParameter sParameter in PDate)
                                 {
-                                    myDBCommon.AddCommandParameter(sCmdQuery.Parameters, sParameter);
+                                    sCmdQuery.Parameters.Add(sParameter);
                                 }
-                                using (SQLiteDataReader sdr = (SQLiteDataReader)myDBCommon.ExecuteReader(sCmdQuery))
+                                using (SQLiteDataReader sdr = (SQLiteDataReader)sCmdQuery.ExecuteReader())
                                 {
-                                    if (myDBCommon.Read(sdr))
+                                    if (sdr.Read())
                                     {
                                         bInsert = false;
                                         int iCallTotal;
@@ -324,8 +324,8 @@ namespace CymeRia.Code.ReportData
                             {
                                 if (execSave(sbInsert.ToString(), createParams(vdt)) == 0)
                                 {
-                                    myDBCommon.Rollback(sTrans);
-                                    myDBCommon.CloseDB(sconnSave);
+                                    sTrans.Rollback();
+                                    sconnSave.Close();
                                     return false;
                                 }
                             }
@@ -335,29 +335,29 @@ namespace CymeRia.Code.ReportData
                                 // the whole run.
                                 if (execSave(sbUpdate.ToString(), createParams(vdt)) == 0)
                                 {
-                                    myDBCommon.Rollback(sTrans);
-                                    myDBCommon.CloseDB(sconnSave);
+                                    sTrans.Rollback();
+                                    sconnSave.Close();
                                     return false;
                                 }
                             }
                         }
                     }
-                    myDBCommon.Commit(sTrans);
-                    myDBCommon.CloseDB(sconnSave);
+                    sTrans.Commit();
+                    sconnSave.Close();
                 }
             }
             catch (Exception exp)
             {
-                ShowError(UICommon.GetI18n(97524) + exp.ToString());
+                MyDeBug.debug(UICommon.GetI18n(97524) + exp.ToString());
                 return false;
             }
             finally
             {
-                PublicClass.UnLockReportDB();
+                PublicClass.LockFlagExit();
             }
             // Runs only after a successful commit; it records dtMaxDB, the archive date read
             // before collection, not the last day saved.
-            SaveReportState(dtMonth, UICommon.GetI18n(97602), dtMaxDB);//保存日统计状态信息
+            FlagData.UpdateFlags(dtMonth, UICommon.GetI18n(97602), dtMaxDB);//保存日统计状态信息
 
             return true;
         }

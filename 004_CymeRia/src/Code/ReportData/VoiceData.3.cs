@@ -4,14 +4,12 @@ using System.Linq;
 using System.Text;
 using System.ComponentModel;
 using System.Threading;
-using C1.C1Zip;
 using CymeRia.Code;
 using System.Data;
 using System.Data.SQLite;
 using System.Windows.Forms;
 using Net.HtmlUI;
 using System.Runtime.CompilerServices;
-using System.Windows;
 
 namespace CymeRia.Code.ReportData
 {
@@ -148,7 +146,7 @@ namespace CymeRia.Code.ReportData
                                         // Result codes 5 to 7 are replaced by the code derived
                                         // from t1213i and t1244z before any counting.
                                         if (ires > 4 && ires < 8)
-                                            ires = GetTrueResCode(ibt, ibb);
+                                            ires = PublicClass.GetTalkCountType(ibt, ibb);
 
                                         // Call kinds are taken from the inner port. Each kind adds
                                         // one to that hour's turneffect count.
@@ -237,7 +235,7 @@ namespace CymeRia.Code.ReportData
             catch (Exception ex)
             {
                 // After a caught error, the days completed before it are still published below.
-                CHhelp.ErrMsg("获取语音统计："+ex.ToString());
+                MyDeBug.debug("获取语音统计："+ex.ToString());
             }
             try
             {

@@ -44,7 +44,7 @@ namespace CymeRia.Code.ReportData
 
             // A stored last import time becomes the resume point, so only the remainder of the
             // month is fetched. MinValue or null means start from the month's first instant.
-            object objLastImportTime = PublicClass.GetLastImportTimeByType(dtMonth, ReportType.VoiceSource, TimeType.Date);
+            object objLastImportTime = FlagData.GetFlag(dtMonth, ReportType.VoiceSource, TimeType.Date);
 
             if (objLastImportTime != null && (DateTime)objLastImportTime != DateTime.MinValue)
             {
@@ -55,7 +55,7 @@ namespace CymeRia.Code.ReportData
             try
             {
 
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetHistoryFile(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
 
                     conn.Open();
@@ -101,7 +101,7 @@ namespace CymeRia.Code.ReportData
                                 && reader[LrConst.LRMBCfgRecordValidTime] != null
                                 && reader[LrConst.LRMBCfgRecordValidTime].ToString().Length > 0)
                             {
-                                realEndTime = PublicClass.StringParseToDateTime(reader[LrConst.LRMBCfgRecordValidTime].ToString());
+                                realEndTime = PublicClass.ToDateTime(reader[LrConst.LRMBCfgRecordValidTime].ToString());
                             }
                             reader.Close();
                         }
@@ -128,7 +128,7 @@ namespace CymeRia.Code.ReportData
             {
                 // A failure during the lookup is logged and reported as false, before any thread
                 // is started or any data is written.
-                PublicClass.SystemErrorLog(string.Format(SyncVoiceSourceDataLogMessage1, exp.ToString()));
+                MyDeBug.debug(string.Format(SyncVoiceSourceDataLogMessage1, exp.ToString()));
                 return false;
             }
 
@@ -205,11 +205,11 @@ namespace CymeRia.Code.ReportData
             {
                 // The history file lock is held for the whole write phase. The finally block
                 // releases it on every exit, including the early returns inside the try.
-                PublicClass.EnterHistoryFileLock();
-                string strHistoryFile = PublicClass.GetHistoryFileName();
+                PublicClass.LockFlagEnter();
+                string strHistoryFile = PublicClass.historyfile;
 
                 //执行插入或跟新操作
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetHistoryConnectionString(strHistoryFile)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(strHistoryFile)))
                 {
                     conn.Open();
 
@@ -525,17 +525,17 @@ namespace CymeRia.Code.ReportData
             {
                 // Any exception during the write phase lands here. The connection is disposed
                 // without a commit, and the lock is still released by the finally block.
-                PublicClass.SystemErrorLog(string.Format(SyncVoiceSourceDataLogMessage3, exp.ToString()));
+                MyDeBug.debug(string.Format(SyncVoiceSourceDataLogMessage3, exp.ToString()));
                 return false;
             }
             finally
             {
-                PublicClass.ExitHistoryFileLock();
+                PublicClass.LockFlagExit();
             }
 
             // This runs only after a successful commit. It records realEndTime, the newest
             // cfgRecordValidTime seen before the fetch, not a value from this import.
-            PublicClass.AssignToWriteRVSlog(dtMonth, SyncVoiceSourceDataLogName, realEndTime);
+            FlagData.UpdateFlags(dtMonth, SyncVoiceSourceDataLogName, realEndTime);
             return true;
         }
 

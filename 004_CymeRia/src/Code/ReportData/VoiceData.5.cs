@@ -1,4 +1,3 @@
-using CymeRia.Code.entity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -30,7 +29,7 @@ namespace CymeRia.Code.ReportData
             sb.Append(" Where S_STARTDATETIME>=@StartTime and S_STARTDATETIME<=@EndTime");
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(LocalComm.decrypt(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     if (conn.State == System.Data.ConnectionState.Closed)
                     {
@@ -222,7 +221,7 @@ namespace CymeRia.Code.ReportData
         {
             // Each stat time is synced in turn, and cancellation is checked between them. A cancel
             // stops before the next one starts and does not interrupt the current one.
-            List<DateTime> ldts = Common.getStatTimes(dtStart, dtEnd);
+            List<DateTime> ldts = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (DateTime dt in ldts)
             {
                 if (worker.CancellationPending)
@@ -244,14 +243,14 @@ namespace CymeRia.Code.ReportData
             string hostName;
             // An empty host name is returned when AddHttp is true, or when the value from
             // GetHostName lacks the uppercase text "HTTP".
-            addhttp = AddHttp(strRefer);
+            addhttp = !Convert.ToString(strRefer).StartsWith("http", StringComparison.OrdinalIgnoreCase);
             if (addhttp)
             {
                 hostName = "";
             }
             else
             {
-                strRefer = GetHostName(Convert.ToString(strRefer));
+                strRefer = new Uri(Convert.ToString(strRefer)).Host;
                 if (!(Convert.ToString(strRefer)).Contains("HTTP"))
                 {
                     hostName = "";

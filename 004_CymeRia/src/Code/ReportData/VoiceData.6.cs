@@ -26,7 +26,7 @@ namespace CymeRia.Code.ReportData
             // that to insert every day without looking up existing rows.
             DateTime globalTime = DateTime.MinValue;
             {
-                object o = GetStartTimeGlobal(dtMonth, ReportType.VoiceDomain, TimeType.Date);
+                object o = FlagData.GetFlag(dtMonth, ReportType.VoiceDomain, TimeType.Date);
                 // A stored MinValue is treated the same as no record, so the build starts from
                 // dtMonth.
                 if (o != null && (DateTime)o != DateTime.MinValue)
@@ -57,7 +57,7 @@ namespace CymeRia.Code.ReportData
 
                 try
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                    using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                     {
                         conn.Open();
 
@@ -109,7 +109,7 @@ namespace CymeRia.Code.ReportData
                 }
                 catch (Exception ex)
                 {
-                    PublicClass.ShowMessage("数据库查询出错：" + ex.ToString());
+                    MyDeBug.debug("数据库查询出错：" + ex.ToString());
                     return false;
                 }
             }
@@ -167,8 +167,8 @@ namespace CymeRia.Code.ReportData
                 // The global database lock is held through the whole delete, merge and commit; the
                 // finally block releases it on every return path, including cancellation and
                 // errors.
-                PublicClass.EnterGlobalDbLock();
-                string globalFile = PublicClass.GetGlobalDbFile();
+                PublicClass.LockFlagEnter();
+                string globalFile = PublicClass.GetCacheFile();
 
                 string sqlSelect = @"Select * From " + PublicClass.tableVoiceDomainDay + @" where id=@id order by otherparam";
                 string sqlInsert = @"Insert into " + PublicClass.tableVoiceDomainDay
@@ -178,7 +178,7 @@ namespace CymeRia.Code.ReportData
                     mosum=@mosum, mooutdnd=@mooutdnd, mooutbnd=@mooutbnd, morealcount=@morealcount, morealnamecount=@morealnamecount, mttotal=@mttotal, mtsum=@mtsum, mooutsum=@mooutsum, mototalandout=@mototalandout, motollouttotalcount=@motollouttotalcount, mocallduration=@mocallduration
                          Where id=@id";
 
-                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetConnectionString(globalFile)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(globalFile)))
                 {
                     try
                     {
@@ -351,7 +351,7 @@ namespace CymeRia.Code.ReportData
                     }
                     catch (Exception ex)
                     {
-                        PublicClass.ShowMessage("保存数据出错：" + ex.ToString());
+                        MyDeBug.debug("保存数据出错：" + ex.ToString());
                         result = false;
                         return result;
                     }
@@ -359,11 +359,11 @@ namespace CymeRia.Code.ReportData
             }
             finally
             {
-                PublicClass.ExitGlobalDbLock();
+                PublicClass.LockFlagExit();
             }
 
             //update global param
-            InsertOrUpdateGlobalParam(dtMonth, "VoiceDomain", minDate);
+            FlagData.UpdateFlags(dtMonth, "VoiceDomain", minDate);
 
             result = true;
             return result;

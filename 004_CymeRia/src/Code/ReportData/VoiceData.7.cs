@@ -44,7 +44,7 @@ namespace CymeRia.Code.ReportData
             BackgroundWorker worker = objPara.Item3;
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(Strings.GetCongnStr(PublicClass.historyfile, PublicClass.historyfilepwd)))
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
 
@@ -52,7 +52,7 @@ namespace CymeRia.Code.ReportData
                     // before any query is made.
                     if (worker.CancellationPending)
                     {
-                        SQLiteHelper.CloseDBConn(conn);
+                        conn.Close();
                         objPara.Item4.Set();
                         return;
                     }
@@ -105,7 +105,7 @@ namespace CymeRia.Code.ReportData
                                     if (worker.CancellationPending)
                                     {
                                         rd.Close();
-                                        SQLiteHelper.CloseDBConn(conn);
+                                        conn.Close();
                                         objPara.Item4.Set();
                                         return;
                                     }
@@ -153,7 +153,7 @@ namespace CymeRia.Code.ReportData
                                     // raw status.
                                     if(iscallsuccess > 4 && iscallsuccess < 8)
                                     {
-                                        iscallsuccess = PublicFunc.CallComposeSuccess(Success, Route);
+                                        iscallsuccess = PublicClass.GetTalkCountType(Success, Route);
                                     }
 
 
@@ -232,10 +232,10 @@ namespace CymeRia.Code.ReportData
                             // is done.
                             listSumSection.AddRange(dictSection.Values.ToList());
                             // Progress is reported once per finished day.
-                            UpdateExecProgress();
+                            MyDeBug.log("VoiceDomain day done: " + dateful.ToString("yyyy-MM-dd"));
                         }
                     }
-                    SQLiteHelper.CloseDBConn(conn);
+                    conn.Close();
                 }
             }
             catch (Exception ex)
@@ -265,7 +265,7 @@ namespace CymeRia.Code.ReportData
         {
             // The date range is split into scan dates, and each one is processed in turn. A cancel
             // is checked only between dates, so a date already started runs to its end.
-            List<DateTime> liststrparams = GetScanDateFilterType(dtStart, dtEnd);
+            List<DateTime> liststrparams = PublicClass.GetDateList(dtStart, dtEnd);
             foreach (var item in liststrparams)
             {
                 bool cancleflag = worker.CancellationPending;

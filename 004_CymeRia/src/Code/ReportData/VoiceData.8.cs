@@ -42,8 +42,8 @@ namespace CymeRia.Code.ReportData
             List<VoiceSourceDay> listSourceDays = new List<VoiceSourceDay>();
             try
             {
-                string dbPath = GetDBPath();
-                using (SQLiteConnection conn = new SQLiteConnection(GetConnectionString(dbPath)))
+                string dbPath = PublicClass.GetCacheFile();
+                using (SQLiteConnection conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(dbPath)))
                 {
                     conn.Open();
                     using (SQLiteCommand command = new SQLiteCommand(conn))
@@ -177,7 +177,7 @@ namespace CymeRia.Code.ReportData
             {
                 // Any database error is logged and swallowed, so the text is still built from
                 // whatever rows were read, or from none.
-                GA.Log("LPR@DASH=BOARD" + e.ToString());
+                MyDeBug.debug("LPR@DASH=BOARD" + e.ToString());
             }
             // Sources are ranked by Context.SUM, highest first; this order sets both the "cbData"
             // list and which sources count as the top ten.

@@ -228,7 +228,7 @@ namespace CymeRia.Code.ReportData
             }
             catch (Exception ex)
             {
-                PublicClass.WriteLog("域名流量统计异常 --> " + ex.ToString());
+                MyDeBug.debug("域名流量统计异常 --> " + ex.ToString());
             }
             // Domains are ranked by total connections, highest first. Ties keep their dictionary
             // order.

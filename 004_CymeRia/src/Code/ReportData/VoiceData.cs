@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using CymeRia.DbHelper;
-using CymeRia.Code.Layer;
 using System.Data;
 using System.ComponentModel;
 
@@ -147,7 +145,7 @@ namespace CymeRia.Code.ReportData
         /// <param name="dtEnd"></param>
         public void StartSyncVoiceDayTimeData(DateTime dtStart, DateTime dtEnd, BackgroundWorker worker)
         {
-            foreach (DateTime dt in GetDayDate(dtStart, dtEnd))
+            foreach (DateTime dt in PublicClass.GetDateList(dtStart, dtEnd))
             {
                 // Cancellation is checked only between days, so a day already being synced runs to
                 // the end, and the later days are left unsynced.

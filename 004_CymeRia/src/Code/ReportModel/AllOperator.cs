@@ -48,5 +48,13 @@ namespace CymeRia.Code.ReportModel
 			get;
 			set;
 		}
+	    // Members that the report pieces use and no copy of this class held, written from their callers.
+	    public int Active { get; set; }
+	    public DateTime Date { get; set; }
+	    public string Item { get; set; }
+	    public int Lead { get; set; }
+	    public int Unicom { get; set; }
+	    public int Vip { get; set; }
+	    public int Zero { get; set; }
 	}
 }

@@ -46,5 +46,13 @@ namespace CymeRia.Code.ReportModel
 			get;
 			set;
 		}
+	    // Members that the report pieces use and no copy of this class held, written from their callers.
+	    public string item { get; set; }
+	    public int nArrive { get; set; }
+	    public int nCost { get; set; }
+	    public int nResp { get; set; }
+	    public int nSpendCount { get; set; }
+	    public int nType { get; set; }
+	    public int nUse { get; set; }
 	}
 }

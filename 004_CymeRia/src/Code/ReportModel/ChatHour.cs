@@ -12,5 +12,7 @@ namespace CymeRia.Code.ReportModel
 			get;
 			set;
 		}
+	    // Members that the report pieces use and no copy of this class held, written from their callers.
+	    public DateTime lastUpdateTime { get; set; }
 	}
 }

@@ -63,7 +63,15 @@ namespace CymeRia.Code.ReportModel
         VoiceDay=38,
 
         VoiceSource=39,
-        VoiceDomain=40
+        VoiceDomain=40,
+
+        // Promotion-quality reports, in the order the worker and the export handle them.
+        BaiduQualityDetail=41,
+        BaiduQualityDay=42,
+        BaiduQualityAccount=43,
+        BaiduQualityArea=44,
+        BaiduQualityOperatorFirst=45,
+        BaiduQualityAllOperator=46
     }
     /// <summary>
     /// Selects whether results are grouped by date or by hour.

@@ -28,5 +28,9 @@ namespace CymeRia.Code.ReportModel
         /// 是否显示
         /// </summary>
         public bool IsDisplay { get; set; }
+        // Members that the report pieces use and no copy of this class held, written from their callers.
+        public bool HaveGroup { get; set; }
+        public int PresetValue { get; set; }
+        public string colName { get; set; }
     }
 }

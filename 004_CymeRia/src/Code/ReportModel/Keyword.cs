@@ -54,5 +54,13 @@ namespace CymeRia.Code.ReportModel
         /// 未应答量
         /// </summary>
         public int jcount { get; set; }
+        // Members that the report pieces use and no copy of this class held, written from their callers.
+        public string KeyWord { get; set; }
+        public DateTime ReportTime { get; set; }
+        public int ZbRoadSums { get; set; }
+        public int ZbSums { get; set; }
+        public int ZhCitySums { get; set; }
+        public int ZhRegionSums { get; set; }
+        public int ZhTySums { get; set; }
     }
 }

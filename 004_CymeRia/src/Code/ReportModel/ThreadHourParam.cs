@@ -36,5 +36,9 @@ namespace CymeRia.Code.ReportModel
             // this same instance.
             this.LockObject = new object();
         }
+        // Members that the report pieces use and no copy of this class held, written from their callers.
+        public DateTime FromTime { get; set; }
+        public DateTime ToTime { get; set; }
+        public object Tuple { get; set; }
     }
 }

@@ -17,5 +17,15 @@ namespace CymeRia.Code.ReportModel
         public string staytime { get; set; }
         public DateTime vtime { get; set; }
         public string chour { get; set; }
+        // Members that the report pieces use and no copy of this class held, written from their callers.
+        public string source { get; set; }
+        public int cookieid { get; set; }
+        public int pagecnt { get; set; }
+        public int restime { get; set; }
+        /// <summary>The value of the named property (ColligateData groups visitors by a column chosen at run time).</summary>
+        public object getPropertyValue(string name)
+        {
+            return GetType().GetProperty(name)?.GetValue(this, null);
+        }
     }
 }
