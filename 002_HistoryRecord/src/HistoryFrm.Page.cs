@@ -6,7 +6,8 @@ namespace HistoryRecord
     {
         /// <summary>
         /// Puts the window's handlers and the page objects on the page (nothing in the code did): each handler under its
-        /// own name less the CEF_ prefix and the Handler suffix, the search object as "hostFrm". Then loads the page.
+        /// own name less the CEF_ prefix and the Handler suffix, the search object as "hostFrm", each other page object
+        /// under its class name less BLL/JsObject. Then loads the page.
         /// </summary>
         public void RegisterPage()
         {
@@ -36,6 +37,14 @@ namespace HistoryRecord
             GlobalObject.AddFunction("ClipboardCopy").Execute += CEF_ClipboardCopyHandler;
             GlobalObject.AddFunction("CheckDebugButton").Execute += CEF_CheckDebugButtonHandler;
             GlobalObject.Add("hostFrm", new Bll.JSObject(this, HttpBll));
+            GlobalObject.Add("SetCommonReport", new BusinessLogic.HistoryRecord.SetCommonReportBLL(this, HttpBll));
+            GlobalObject.Add("SetCustomerReport", new BusinessLogic.HistoryRecord.SetCustomerReportBLL(this, HttpBll));
+            GlobalObject.Add("SetChatScore", new BusinessLogic.HistoryRecord.SetChatScoreBLL(this, HttpBll));
+            GlobalObject.Add("SetCutomerInfo", new BusinessLogic.HistoryRecord.SetCutomerInfoBLL(this, HttpBll));
+            GlobalObject.Add("SetBlock", new BusinessLogic.HistoryRecord.SetBlockBLL(this, HttpBll));
+            GlobalObject.Add("DeleteHistory", new JsBridge.DeleteHistoryJsObject(this, HttpBll));
+            GlobalObject.Add("BaiduNM", new BLL.BaiduNM.BaiduNMBLL(this, HttpBll));
+            GlobalObject.Add("BilibiliTG", new BLL.Bilibili.BilibiliTGBLL(this, HttpBll));
             Net.HtmlUI.HtmlUILauncher.RegisterEmbeddedScheme(typeof(HistoryFrm).Assembly, "local", "historyrecord");
             LoadUrl("local://historyrecord/" + Common.PublicData.Instance.HtmlPage);
         }

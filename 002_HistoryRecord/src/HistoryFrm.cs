@@ -621,7 +621,7 @@ namespace HistoryRecord
                             var deal = DealMalicePara(str);
                             resultObj["accessFailIds"]["failed"] = iFailedCount;
                             resultObj["accessFailIds"]["success"] = iCurrent - iFailedCount;
-                            resultObj["accessFailIds"]["percentPeldetra"] = ((iTotalCount - iFailedCount) / iTotalCount).ToString("p");
+                            resultObj["accessFailIds"]["percentPeldetra"] = ((double)(iTotalCount - iFailedCount) / iTotalCount).ToString("p");
                             resultObj["accessFailIds"]["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                             resultObj["accessFailIds"]["webType"] = deal.Item1;
                             resultObj["accessFailIds"]["content"] = deal.Item2;

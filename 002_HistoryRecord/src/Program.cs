@@ -20,7 +20,6 @@ namespace HistoryRecord
         {
             var json = HttpUtility.UrlDecode(LRHistoryRecordExtend.Common.LrPoint.DeString(args[0], OtherAppType.HistoryRecord.ToString()));
             PublicData.Instance.HistoryInitData = JsonConvert.DeserializeObject<HistoryRecordInitData>(json);
-            PublicData.Instance.SwtSiteList.Add(PublicData.Instance.HistoryInitData);
             if (args.Length > 1) PublicData.Instance.AppType = (OtherAppType)Enum.Parse(typeof(OtherAppType), args[1]);
             if (args.Length > 2) PeldetraManager.PeldetraRevisitInterval = int.Parse(args[2]);
             AutoMapper.Mapper.Initialize(c =>

@@ -199,7 +199,8 @@ namespace Net.HtmlUI
             }
         }
 
-        static readonly Regex callPattern = new Regex(@"^\s*(?:([\w$]+)\.)?([\w$]+)\s*\((.*)\)\s*;?\s*$", RegexOptions.Singleline);
+        // a name may be a hidden string's placeholder, such as #115728
+        static readonly Regex callPattern = new Regex(@"^\s*(?:([\w$#]+)\.)?([\w$#]+)\s*\((.*)\)\s*;?\s*$", RegexOptions.Singleline);
 
         /// <summary>Calls the handler registered under a name, as the page would, and logs what it returned.</summary>
         public CfrV8Value Call(string line)

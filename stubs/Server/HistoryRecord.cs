@@ -2,7 +2,7 @@
 // endpoints and the security-protection server's blacklist, over the data folder: historyrecord_customers
 // ({siteid: {cid: {cname, adminnote}}}), historyrecord_scores ({siteid: {chatid: {score, remark}}}),
 // historyrecord_blacklist ({websiteid: [cid]}), historyrecord_leavemsgops ([{Type, id, ...}]),
-// historyrecord_pushes ([{websiteid, type, text}]), historyrecord_optlogs ([...]), historyrecord_phones ({tel_id: number}), historyrecord_revisits ([...]).
+// historyrecord_pushes ([{websiteid, type, text}]), historyrecord_optlogs ([...]), historyrecord_phones ({tel_id: number}), historyrecord_revisits ([...]), historyrecord_deleted ({siteid: ["sid|vid"]}).
 // The client reads its result from a header (Oper-Status, Result) or from a small JSON answer.
 // HistoryRecord's serverurl ends with "/" (the code adds "jsonp/...", "http/..."), so paths it joins with a
 // leading "/" arrive doubled: both forms are routed.
@@ -107,6 +107,23 @@ namespace StandIn
             Store.Write("historyrecord_revisits", list);
             if (string.IsNullOrEmpty((string)visitor?["visitid"])) return "M no visitid";
             return "J00" + System.Web.HttpUtility.UrlEncode(new JObject { ["AdvertiserType"] = "baidu", ["websiteType"] = "" }.ToString(Newtonsoft.Json.Formatting.None));
+        }
+
+        /// <summary>
+        /// Deletion of one chat on the history server (DeleteHistory, cmd=del): the chat (sid, vid) is added to
+        /// historyrecord_deleted ({siteid: ["sid|vid"]}) and answered with header "retflag: 1"; without sid "retflag: 0".
+        /// </summary>
+        [Route("/webservices/hvbmyunapi/ajaxdeletechatlog.aspx"), Route("//webservices/hvbmyunapi/ajaxdeletechatlog.aspx")]
+        static string DeleteChat(Request r)
+        {
+            if (r["cmd"] != "del" || string.IsNullOrEmpty(r["sid"])) { r.ReplyHeaders["retflag"] = "0"; return ""; }
+            var all = Load("historyrecord_deleted");
+            var list = all[r["siteid"] ?? ""] as JArray ?? new JArray();
+            list.Add(r["sid"] + "|" + r["vid"]);
+            all[r["siteid"] ?? ""] = list;
+            Store.Write("historyrecord_deleted", all);
+            r.ReplyHeaders["retflag"] = "1";
+            return "";
         }
 
         /// <summary>Operation records pushed to the site's official account (export, delete).</summary>

@@ -3,6 +3,14 @@
 // is guessed: each member answers a placeholder made from its name, "#Holder.Member" (see README, hidden strings).
 namespace HistoryRecord
 {
+    public static class HistoryColumn
+    {
+        public static readonly string employmentSourceName = "#HistoryColumn.employmentSourceName";
+        public static readonly string proFile = "#HistoryColumn.proFile";
+        public static readonly string question = "#HistoryColumn.question";
+        public static readonly string welfareSituation = "#HistoryColumn.welfareSituation";
+    }
+
     public static class App
     {
         public static readonly string delimiter = "#App.delimiter";

@@ -139,3 +139,81 @@ namespace HistoryRecord.Resources
             new System.Resources.ResourceManager("HistoryRecord.Resources.BilibiliDisplayNames", typeof(BilibiliDisplayNames).Assembly);
     }
 }
+
+namespace HistoryRecord.Model.SqliteModel.Chart
+{
+    /// <summary>One row of the table visitors as SetCutomerInfoBLL reads it (vtime as a date).</summary>
+    public class Visitors
+    {
+        public int id { get; set; }
+        public string cid { get; set; }
+        public string cname { get; set; }
+        public string adminnote { get; set; }
+        public DateTime? vtime { get; set; }
+    }
+}
+
+namespace HistoryRecord.Common.WechatMP
+{
+    /// <summary>
+    /// Pushes an operation record (export, delete) to the site's WeChat official account through the history server:
+    /// appSettings key WechatMPPushUrl of HistoryRecord.exe.config, else serverurl + "/WechatMP/Push". A failure is
+    /// only logged.
+    /// </summary>
+    public static class PushWechatMP
+    {
+        public static void Push(HistoryRecord.Model.Enum.WeChatMPPushType type, string text)
+        {
+            try
+            {
+                var url = ConfigurationManager.AppSettings["WechatMPPushUrl"] ?? PublicData.Instance.HistoryInitData.serverurl + "/WechatMP/Push";
+                var body = new Newtonsoft.Json.Linq.JObject
+                {
+                    ["websiteid"] = PublicData.Instance.HistoryInitData.websiteid,
+                    ["loginname"] = PublicData.Instance.HistoryInitData.loginname,
+                    ["type"] = (int)type,
+                    ["text"] = text
+                };
+                Http.HttpUtil.SendHttpPost(url, body.ToString(Newtonsoft.Json.Formatting.None));
+            }
+            catch (Exception ex)
+            {
+                Logger.debug("PushWechatMP", ex);
+            }
+        }
+    }
+}
+
+namespace HistoryRecord.Common
+{
+    /// <summary>
+    /// The site's blacklist of malicious visitors on the security-protection server (swtSecurityProtectionServerurl of
+    /// the start data): Set adds a visitor, DeleteByCID removes one. The answer {"success":bool,"msg":text} comes back
+    /// as (success, message).
+    /// </summary>
+    public static class SwtSecurityProtectionBLL
+    {
+        public static Tuple<bool, string> Set(Model.SecurityProtection.MaliciousVisitor visitor) => Post("/MaliciousVisitor/Set", visitor);
+
+        public static Tuple<bool, string> DeleteByCID(Model.SecurityProtection.MaliciousVisitor visitor) => Post("/MaliciousVisitor/DeleteByCID", visitor);
+
+        static Tuple<bool, string> Post(string path, Model.SecurityProtection.MaliciousVisitor visitor)
+        {
+            try
+            {
+                var body = new Newtonsoft.Json.Linq.JObject
+                {
+                    ["websiteid"] = PublicData.Instance.HistoryInitData.websiteid,
+                    ["visitor"] = Newtonsoft.Json.Linq.JObject.FromObject(visitor)
+                };
+                var reply = Common.Http.HttpUtil.SendHttpPost(PublicData.Instance.HistoryInitData.swtSecurityProtectionServerurl + path, body.ToString(Newtonsoft.Json.Formatting.None));
+                var jo = Newtonsoft.Json.Linq.JObject.Parse(string.IsNullOrEmpty(reply) ? "{}" : reply);
+                return Tuple.Create((bool?)jo["success"] ?? false, (string)jo["msg"] ?? reply);
+            }
+            catch (Exception ex)
+            {
+                return Tuple.Create(false, ex.Message);
+            }
+        }
+    }
+}

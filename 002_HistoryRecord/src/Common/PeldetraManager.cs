@@ -27,7 +27,7 @@ namespace HistoryRecord.Common
         /// <summary>
         /// 消息中心交互web服务域名
         /// </summary>
-        public const string peldetraKFMsgDomain = @"http://kfmsg.example/";
+        public static readonly string peldetraKFMsgDomain = System.Configuration.ConfigurationManager.AppSettings["peldetraKFMsgDomain"] ?? @"http://kfmsg.example/";
         /// <summary>
         /// 互动服务器ip:端口
         /// </summary>

@@ -43,9 +43,17 @@ namespace HistoryRecord
         public static string GetValue(string key) => "#" + key;
     }
 
-    /// <summary>PublicData.UiLang["key"]: the same language pack, by key.</summary>
+    /// <summary>PublicData.UiLang["key"] and the resource manager's GetString("key"): the same language pack, by key.</summary>
     public class LanguageTable
     {
         public string this[string key] => LanguageHelper.GetValue(key);
+
+        public string GetString(string key) => LanguageHelper.GetValue(key);
+    }
+
+    /// <summary>HistoryRecordResourceManager.GetResourceManager().GetString("key"): the same language pack, by key.</summary>
+    public static class HistoryRecordResourceManager
+    {
+        public static LanguageTable GetResourceManager() => new LanguageTable();
     }
 }

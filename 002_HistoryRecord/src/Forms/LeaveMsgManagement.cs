@@ -3,6 +3,7 @@ using HistoryRecord.BusinessLogic.HistoryRecord;
 using HistoryRecord.Common;
 using HistoryRecord.Common.Extensions;
 using HistoryRecord.Model.Enum;
+using HistoryRecord.Common.WechatMP;
 using HistoryRecord.Model.Jsons.HistoryDetailSystemsAnalysis;
 using HistoryRecord.Model.Jsons.LeaveMsg;
 using HistoryRecord.Model.SqliteModel.Chart;

@@ -156,7 +156,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
 
             try
             {
-                Secrch_json_input secrchMod = await Common.PublicClass.GetSecrch(startTime, endTime, id, this.iDal, recordsFilter);
+                Secrch_json_input secrchMod = await Common.PublicClass.GetInitDataAsync(startTime, endTime, id, this.iDal, recordsFilter);
 
                 JObject _jobj = new JObject();
                 // Both values are JSON strings nested inside the object, so the page has to parse

@@ -46,7 +46,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
             var result = new Message_output();
             try
             {
-                var _cInfo = new CustomerInfo();
+                var _cInfo = new global::HistoryRecord.Model.Jsons.SetChatCategory.ChatCustomerNote();
                 StreamReader _Urlstream = null;
                 var jsonString = string.Empty;
 
@@ -55,7 +55,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                 if (e.Arguments != null && e.Arguments.Length > 0 && !string.IsNullOrEmpty(((object)e.Arguments[0]).ToString()))
                     jsonString = ((object)e.Arguments[0]).ToString();
 
-                _cInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<CustomerInfo>(jsonString);
+                _cInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<global::HistoryRecord.Model.Jsons.SetChatCategory.ChatCustomerNote>(jsonString);
                 var _codeTicks = Convert.ToDateTime(_cInfo.vtime).Ticks.ToString();
                 var _siteid = PublicClass.GetShortSiteid;
                 var _loginname = PublicData.Instance.HistoryInitData.loginname;

@@ -113,7 +113,7 @@ namespace HistoryRecord.Model.SqliteModel.Chart
         public string extendfield42 { get; set; }
         public string extendfield43 { get; set; }
         public string extendfield44 { get; set; }
-        public string extendfield45 { get; set; }
+        public int extendfield45 { get; set; }
         public string peldetra_extendfield1 { get; set; }
         public string peldetra_extendfield2 { get; set; }
         public string peldetra_extendfield3 { get; set; }
