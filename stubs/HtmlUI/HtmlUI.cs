@@ -37,6 +37,37 @@ namespace Net.HtmlUI
         internal readonly Dictionary<string, JSObject> Objects = new Dictionary<string, JSObject>();
         public ChromiumWebBrowser Browser { get; internal set; }
 
+        public JSObject() { }
+
+        /// <summary>An object that the page sees under a name; with a binder, its [JSFunction] methods are put on it.</summary>
+        public JSObject(string name, BindingOptions bindingOptions = null)
+        {
+            if (bindingOptions == null) return;
+            foreach (var method in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                foreach (JSFunction attribute in method.GetCustomAttributes(typeof(JSFunction), true))
+                {
+                    var target = method;
+                    AddFunction(attribute.Name).Execute += (sender, e) => target.Invoke(this, new object[] { e });
+                }
+        }
+
+        /// <summary>A page function whose handler runs off the page's thread (here every handler does).</summary>
+        public JSFunction RegisterAsyncJsFunction(string name, CfrV8HandlerExecuteEventHandler handler, bool isAsync = true)
+        {
+            var function = AddFunction(name);
+            function.Execute += handler;
+            return function;
+        }
+
+        /// <summary>Calls a page function with a value, in the main frame: JSON text as it is, other values as JSON.</summary>
+        public void RunAsyncJSMethod(string name, object value)
+        {
+            var text = value?.ToString() ?? "";
+            var json = value is string || text.StartsWith("{") || text.StartsWith("[") ? text.TrimStart().StartsWith("{") || text.TrimStart().StartsWith("[") ? text
+                : new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(text) : new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(value);
+            Browser?.Browser.MainFrame.ExecuteJavaScript(name + "(" + json + ")");
+        }
+
         public JSFunction AddFunction(string name)
         {
             lock (Functions) return Functions[name] = new JSFunction(name);
@@ -56,7 +87,14 @@ namespace Net.HtmlUI
         }
     }
 
-    public class JSFunction
+    /// <summary>A page function; as an attribute it names a method that a JSObject bound with a binder puts on the page.</summary>
+    public class BindingOptions
+    {
+        public static readonly BindingOptions DefaultBinder = new BindingOptions();
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class JSFunction : Attribute
     {
         public string Name { get; }
         public event CfrV8HandlerExecuteEventHandler Execute;

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Data.SQLite;
 using CymeRia.Code;
 using CymeRia.Code.ReportData;
@@ -9,7 +13,8 @@ using Xunit;
 
 /// <summary>
 /// One site's start data, as Program.Main sets them from "-k": a history database in a temporary folder (the
-/// promotion-quality rows the vendor's client downloads) and the site's cache copied from the program's template.
+/// promotion-quality rows the vendor's client downloads), the site's cache copied from the program's template and
+/// the server stand-in (bin/Server.exe on a free port) holding the site's settings under its short id 98765432.
 /// </summary>
 public class Site : IDisposable
 {
@@ -17,9 +22,24 @@ public class Site : IDisposable
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "cymeria-" + Guid.NewGuid().ToString("N"));
     readonly string cacheFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "网站统计", Id);
 
+    readonly Process server;
+
     public Site()
     {
         Directory.CreateDirectory(Folder);
+        File.WriteAllText(Path.Combine(Folder, "cymeria_settings.json"),
+            "{'98765432':{'s':'baidu|www.baidu.com,sogou|www.sogou.com','k':'home|%2Findex.html','sidkind':'1,Presales|2,Aftersales'}}");
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        var bin = Path.GetDirectoryName(new Uri(typeof(PublicClass).Assembly.CodeBase).LocalPath);
+        server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + Folder + "\"")
+        { UseShellExecute = false, RedirectStandardOutput = true });
+        server.StandardOutput.ReadLine();   // listening
+        PublicClass.serverurl = "http://127.0.0.1:" + port;
+        PublicClass.sn = "sn001";
+        PublicClass.cdn = false;
         PublicClass.websiteid = Id;
         PublicClass.historyfile = Path.Combine(Folder, "history.db");
         PublicClass.historyfilepwd = "secret";
@@ -45,6 +65,7 @@ public class Site : IDisposable
 
     public void Dispose()
     {
+        server.Kill();
         SQLiteConnection.ClearAllPools();
         try { Directory.Delete(Folder, true); } catch { }
         try { Directory.Delete(cacheFolder, true); } catch { }
@@ -86,6 +107,26 @@ public class ReportTests
         DateTime from = new DateTime(2024, 1, 1), to = new DateTime(2024, 1, 31, 23, 59, 59);
         report.StartSyncOperatorFirstData(from, to, worker);
         Assert.Equal("[[\"alice\",8,9,1,1,2],[\"bob\",7,8,2,2,1]]", report.GetOperatorFirstJSON(from, to));
+    }
+
+    [Fact]
+    public void SourceAndLandingPageParametersAreSavedOnTheServerAndReadBack()
+    {
+        Assert.True(PublicClass.ResetParameter());
+        Assert.Equal("www.sogou.com", PublicClass.SourceParameter["sogou"]);
+        Assert.Equal("/index.html", PublicClass.LandPageParameter["home"]);
+
+        var saved = new Dictionary<int, Dictionary<string, string>>
+        {
+            { (int)EnumPointType.Source, new Dictionary<string, string> { { "so360", "www.so.com" } } },
+            { (int)EnumPointType.LandPage, new Dictionary<string, string> { { "promo", "/promo" } } },
+        };
+        Assert.True(PublicClass.UpdateParameter(saved));
+        Assert.True(PublicClass.ResetParameter());
+        Assert.Equal(new[] { "so360" }, PublicClass.SourceParameter.Keys);
+        Assert.Equal("/promo", PublicClass.LandPageParameter["promo"]);
+        Assert.Equal("1,Presales|2,Aftersales", PublicClass.GetSidKind());
+        Assert.False(PublicClass.UpdateParameter(new Dictionary<int, Dictionary<string, string>>()));
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using CymeRia;
 using Xunit;
 
 /// <summary>Refreshing the data through the main client (job 13): the progress it reports is shown in the page's window.</summary>
+[Collection("page log")]
 public class SyncTests
 {
     [Fact]

@@ -28,10 +28,11 @@ public sealed class Page : IDisposable
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        var dir = Path.GetDirectoryName(typeof(frmMain).Assembly.Location);
+        var dir = Path.GetDirectoryName(new Uri(typeof(frmMain).Assembly.CodeBase).LocalPath);   // not the shadow copy
         server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "Server.exe") + "\" " + port + " \"" + Data + "\"")
-        { UseShellExecute = false, RedirectStandardOutput = true });
-        server.StandardOutput.ReadLine();   // "listening on ..."
+        { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+        var first = server.StandardOutput.ReadLine();   // "listening on ..."
+        if (first == null || !first.StartsWith("listening")) throw new Exception("server: " + first + server.StandardError.ReadToEnd());
         LRPara.ServerHost = "http://127.0.0.1:" + port;
         LRPara.SwtArchivesServerurl = "http://127.0.0.1:" + port + "/";
 
@@ -59,7 +60,11 @@ public sealed class Page : IDisposable
     public string Call(string line, string callback)
     {
         int before = Lines().Count(l => l.Contains(callback));
-        Form.Call(line);
+        // The page calls from its own thread, as the page stand-in does (the worker then reports back on
+        // no message loop of the test thread).
+        var caller = new Thread(() => Form.Call(line));
+        caller.Start();
+        caller.Join();
         return Wait(callback, before);
     }
 
@@ -80,10 +85,19 @@ public sealed class Page : IDisposable
 
     public static string Quote(string s) => Newtonsoft.Json.JsonConvert.ToString(s);
 
-    string[] Lines() => File.Exists(log) ? File.ReadAllLines(log) : new string[0];
+    /// <summary>The log entries; a script over several lines is one entry.</summary>
+    string[] Lines()
+    {
+        var entries = new System.Collections.Generic.List<string>();
+        foreach (var l in File.Exists(log) ? File.ReadAllLines(log) : new string[0])
+            if (System.Text.RegularExpressions.Regex.IsMatch(l, @"^[\w-]+> ") || entries.Count == 0) entries.Add(l);
+            else entries[entries.Count - 1] += "\n" + l;
+        return entries.ToArray();
+    }
 
     public void Dispose()
     {
+        Thread.Sleep(500);   // the page's worker list is static: let the last task leave it before the next page
         Form.Dispose();
         try { server.Kill(); } catch { }
         try { Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "LR_Data", Site), true); } catch { }

@@ -66,9 +66,10 @@ namespace CymeRia.Code
             }
             return flags;
         }
+        /// <summary>Default place of the history file: {0} the website id, {1} the file name.</summary>
         public static string LRDataPathFormat
         {
-            get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\网站统计\\"; }
+            get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\网站统计\\{0}\\{1}"; }
         }
         static readonly string m_strTemplateDatabasePassword = "FFFaaahhh";
         private static string m_DataBaseFileName = "";
