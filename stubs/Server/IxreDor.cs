@@ -122,6 +122,36 @@ namespace StandIn
         static string SetSetting(Request r) =>
             SetParameter(new Request { Json = new JObject { ["siteid"] = Site(r), ["settings"] = new JArray(new JObject { ["key"] = "setting", ["value"] = r["setting"] }) } });
 
+        // Push-app binding of the site (QuickApp_TuiSong_Server_URL): method=getbind lists, bind adds the posted order
+        // number, unbind removes by id; "success" is the text "true"/"false" that SetBindInfoBLL compares.
+        [Route("/api/SimpleForward.ashx")]
+        static string SimpleForward(Request r)
+        {
+            var binds = List("binds", Site(r));
+            switch (r["method"])
+            {
+                case "getbind":
+                    return new JObject { ["errcode"] = 0, ["data"] = binds }.ToString();
+                case "bind":
+                    var ordersn = (r.Body ?? "").Trim();
+                    if (ordersn.Length == 0) return new JObject { ["success"] = "false", ["error"] = "no order number" }.ToString();
+                    binds.Add(new JObject { ["id"] = binds.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1, ["qaid"] = ordersn });
+                    SaveList("binds", Site(r), binds);
+                    return new JObject { ["success"] = "true" }.ToString();
+                case "unbind":
+                    var old = binds.FirstOrDefault(i => (string)i["id"] == r["uid"]);
+                    if (old == null) return new JObject { ["success"] = "false" }.ToString();
+                    old.Remove();
+                    SaveList("binds", Site(r), binds);
+                    return new JObject { ["success"] = "true" }.ToString();
+            }
+            return new JObject { ["errcode"] = 1, ["success"] = "false", ["error"] = "unknown method" }.ToString();
+        }
+
+        /// <summary>The bind code of the site's push app: its bound apps (qaid), as Setting reads them.</summary>
+        [Route("/RunPushServer/GetBindCodeInfo")]
+        static string BindCode(Request r) => new JObject { ["errcode"] = 0, ["data"] = List("binds", r["webSiteId"] ?? "") }.ToString();
+
         // Auto replies ("parameter"), tags, guess-like and red-packet replies ("Result").
         [Route("/GetSiteReplyInfo")] static string GetReplies(Request r) => Ok(new JObject { ["parameter"] = List("replies", Site(r)).ToString() });
         [Route("/SetSiteReplyInfo")] static string AddReply(Request r) => Add("replies", r);

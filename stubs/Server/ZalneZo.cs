@@ -6,9 +6,10 @@
 // client encodes (DES, PublicClass.EnString) with the key "<type>KEY_PART_PLACEHOLDER<siteid>": it is decoded here.
 // zalnezo_keywords: the keyword library (rows: id, siteid, keywordname and the fields the client sends, state
 // "open"/"close"); zalnezo_categories (setting categories), zalnezo_keywordlog (the question log: id, time, ...);
-// zalnezo_phonecorpus (the phone corpus of each user: tel, section, industry, mobiles).
+// zalnezo_phonecorpus (the phone corpus of each user: tel, section, industry, mobiles); zalnezo_speeches (reply
+// scripts: status "1" = in use), zalnezo_templates (script templates: dept_id).
 // Rows carry the site id they belong to; each call sees its own site. WTBotUrl ends in "api/" and some callers add
-// "/x", so those paths arrive as "/api//x". The public-knowledge trial and key (WenTu) always answer "unauthorized".
+// "/x": the doubled slash is taken as one (Server.cs). The public-knowledge trial and key (WenTu) always answer "unauthorized".
 using System;
 using System.IO;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace StandIn
             rows.Children<JObject>().Where(o => string.Equals((string)o[key], site, StringComparison.OrdinalIgnoreCase)).ToArray();
 
         /// <summary>The number of keyword groups of the site stands for its knowledge count.</summary>
-        [Route("/api//wtbot/get_knowledge_count")]
+        [Route("/api/wtbot/get_knowledge_count")]
         static string KnowledgeCount(Request r) =>
             J(new JObject { ["success"] = true, ["data"] = Site(Rows("zalnezo_keywordgroups"), "Siteid", r["siteid"]).Length.ToString() });
 
@@ -35,11 +36,11 @@ namespace StandIn
         static string Group(bool ok, string msg, JArray data = null) =>
             J(new JObject { ["Result"] = ok, ["Msg"] = msg, ["Data"] = data ?? new JArray() });
 
-        [Route("/api//keyword/opentask")]
+        [Route("/api/keyword/opentask")]
         static string GetGroups(Request r) =>
             Group(true, "", new JArray(Site(Rows("zalnezo_keywordgroups"), "Siteid", r["Siteid"]).OrderBy(o => (int?)o["Sequence"] ?? 0)));
 
-        [Route("/api//keyword/addkeyworkgroup")]
+        [Route("/api/keyword/addkeyworkgroup")]
         static string AddGroup(Request r)
         {
             var rows = Rows("zalnezo_keywordgroups");
@@ -55,7 +56,7 @@ namespace StandIn
             return Group(true, "");
         }
 
-        [Route("/api//keyword/editkeyworkgroup")]
+        [Route("/api/keyword/editkeyworkgroup")]
         static string EditGroup(Request r)
         {
             var rows = Rows("zalnezo_keywordgroups");
@@ -67,7 +68,7 @@ namespace StandIn
             return Group(true, "");
         }
 
-        [Route("/api//keyword/delkeyworkgroup")]
+        [Route("/api/keyword/delkeyworkgroup")]
         static string DelGroup(Request r)
         {
             var rows = Rows("zalnezo_keywordgroups");
@@ -126,10 +127,10 @@ namespace StandIn
         static string Intent(bool ok, string msg, JArray data = null) =>
             J(new JObject { ["status"] = ok, ["message"] = msg, ["data"] = data ?? new JArray() });
 
-        [Route("/api//testitem/getintention")]
+        [Route("/api/testitem/getintention")]
         static string GetIntents(Request r) => Intent(true, "", new JArray(Site(Rows("zalnezo_intentions"), "action", r["action"])));
 
-        [Route("/api//testitem/addintention")]
+        [Route("/api/testitem/addintention")]
         static string AddIntent(Request r)
         {
             var rows = Rows("zalnezo_intentions");
@@ -143,7 +144,7 @@ namespace StandIn
             return Intent(true, "");
         }
 
-        [Route("/api//testitem/modifyintention")]
+        [Route("/api/testitem/modifyintention")]
         static string EditIntent(Request r)
         {
             var rows = Rows("zalnezo_intentions");
@@ -154,7 +155,7 @@ namespace StandIn
             return Intent(true, "");
         }
 
-        [Route("/api//testitem/delintention")]
+        [Route("/api/testitem/delintention")]
         static string DelIntent(Request r)
         {
             var rows = Rows("zalnezo_intentions");
@@ -166,7 +167,7 @@ namespace StandIn
         }
 
         /// <summary>"data" is the text of an array of intent ids (or of objects with "intention").</summary>
-        [Route("/api//testitem/batchdelintention")]
+        [Route("/api/testitem/batchdelintention")]
         static string BatchDelIntents(Request r)
         {
             var rows = Rows("zalnezo_intentions");
@@ -178,10 +179,10 @@ namespace StandIn
         }
 
         /// <summary>The import template: the intents that no site owns.</summary>
-        [Route("/api//testitem/getintentiontmp")]
+        [Route("/api/testitem/getintentiontmp")]
         static string IntentTemplate(Request r) => Intent(true, "", new JArray(Site(Rows("zalnezo_intentions"), "action", "")));
 
-        [Route("/api//testitem/getimportintention")]
+        [Route("/api/testitem/getimportintention")]
         static string ImportIntents(Request r)
         {
             var rows = Rows("zalnezo_intentions");
@@ -191,16 +192,16 @@ namespace StandIn
         }
 
         // Public knowledge (WenTu): the list of public accounts is read; the trial, the auth and the key always refuse.
-        [Route("/api//case/getwentuallgzh")]
+        [Route("/api/case/getwentuallgzh")]
         static string PubList(Request r) => J(new JObject { ["status"] = true, ["msg"] = "", ["data"] = Rows("zalnezo_pubknowledge") });
 
-        [Route("/api//case/wentuauthstart")]
-        [Route("/api//case/getwentuauth")]
-        [Route("/api//case/setwentukey")]
+        [Route("/api/case/wentuauthstart")]
+        [Route("/api/case/getwentuauth")]
+        [Route("/api/case/setwentukey")]
         static string PubAuth(Request r) => J(new JObject { ["status"] = false, ["msg"] = "unauthorized" });
 
         // Logs: the operator log is stored; the work log is read back per site and date range.
-        [Route("/api//log/addoperatorlog")]
+        [Route("/api/log/addoperatorlog")]
         static string AddOperatorLog(Request r)
         {
             var rows = Rows("zalnezo_operatorlog");
@@ -237,11 +238,11 @@ namespace StandIn
         static string Conf(bool ok, string msg, JToken data = null) =>
             J(new JObject { ["isSuccess"] = ok, ["msg"] = msg, ["data"] = data ?? new JArray() });
 
-        [Route("/api//conf/getphone")]
+        [Route("/api/conf/getphone")]
         static string GetPhones(Request r) => Conf(true, "", new JArray(Site(Rows("zalnezo_phones"), "siteid", r["Siteid"] ?? r["siteid"])));
 
-        [Route("/api//conf/addphone")]
-        [Route("/api//conf/updatephone")]
+        [Route("/api/conf/addphone")]
+        [Route("/api/conf/updatephone")]
         static string SavePhone(Request r)
         {
             var rows = Rows("zalnezo_phones");
@@ -256,7 +257,7 @@ namespace StandIn
             return Conf(true, "");
         }
 
-        [Route("/api//conf/delphone")]
+        [Route("/api/conf/delphone")]
         static string DelPhone(Request r)
         {
             var rows = Rows("zalnezo_phones");
@@ -268,7 +269,7 @@ namespace StandIn
         }
 
         /// <summary>The saved settings of the site, the asked fields that were never saved left out; ConnectionInfo is a list.</summary>
-        [Route("/api//conf/settings")]
+        [Route("/api/conf/settings")]
         static string GetSettings(Request r)
         {
             var all = (JObject)Store.Read("zalnezo_settings", new JObject());
@@ -279,7 +280,7 @@ namespace StandIn
         }
 
         /// <summary>settingInfo is the text of the changed fields: they are merged into the site's settings.</summary>
-        [Route("/api//conf/savesettings")]
+        [Route("/api/conf/savesettings")]
         static string SaveSettings(Request r)
         {
             JObject changed;
@@ -342,7 +343,7 @@ namespace StandIn
         // The keyword library: add, update, delete {success, errmsg}; the site is the "projectid".
         static string Kw(bool ok, string err) => J(new JObject { ["success"] = ok, ["errmsg"] = err });
 
-        [Route("/api//add-keyword")]
+        [Route("/api/add-keyword")]
         static string AddKeyword(Request r)
         {
             var rows = Rows("zalnezo_keywords");
@@ -357,7 +358,7 @@ namespace StandIn
             return Kw(true, "");
         }
 
-        [Route("/api//update-keyword")]
+        [Route("/api/update-keyword")]
         static string UpdateKeyword(Request r)
         {
             var rows = Rows("zalnezo_keywords");
@@ -368,7 +369,7 @@ namespace StandIn
             return Kw(true, "");
         }
 
-        [Route("/api//delete-keyword")]
+        [Route("/api/delete-keyword")]
         static string DeleteKeyword(Request r)
         {
             var rows = Rows("zalnezo_keywords");
@@ -380,10 +381,10 @@ namespace StandIn
         }
 
         /// <summary>Batch publish (open) and close: {Key: site, Val: "[ids]"} -> {Success, Message}.</summary>
-        [Route("/api//batchpublishpositionbyids")]
+        [Route("/api/batchpublishpositionbyids")]
         static string BatchOpen(Request r) => SetState(r, "open");
 
-        [Route("/api//publishbatchcloseposition")]
+        [Route("/api/publishbatchcloseposition")]
         static string BatchClose(Request r) => SetState(r, "close");
 
         static string SetState(Request r, string state)
@@ -398,23 +399,23 @@ namespace StandIn
         }
 
         /// <summary>Search and count {Key: site, Keyword} -> {Code, Msg, Data | KeywordCount}.</summary>
-        [Route("/api//client/selectkeyword")]
+        [Route("/api/client/selectkeyword")]
         static string SearchKeywords(Request r)
         {
             var hit = Site(Rows("zalnezo_keywords"), "siteid", r["Key"]).Where(o => ((string)o["keywordname"] ?? "").Contains(r["Keyword"] ?? "")).ToArray();
             return J(new JObject { ["Code"] = hit.Length > 0, ["Msg"] = hit.Length > 0 ? "" : "没有匹配的关键词", ["Data"] = new JArray(hit) });
         }
 
-        [Route("/api//client/getkeywordcount")]
+        [Route("/api/client/getkeywordcount")]
         static string CountKeywords(Request r) =>
             J(new JObject { ["Code"] = true, ["Msg"] = "", ["KeywordCount"] = Site(Rows("zalnezo_keywords"), "siteid", r["Key"]).Length.ToString() });
 
         // Setting categories of the user: {success, msg, data}.
-        [Route("/api//job_getsettingcategories")]
+        [Route("/api/job_getsettingcategories")]
         static string GetCategories(Request r) =>
             J(new JObject { ["success"] = true, ["msg"] = "", ["data"] = new JArray(Site(Rows("zalnezo_categories"), "user_id", r["user_id"])).ToString(Formatting.None) });
 
-        [Route("/api//job_addsettingcategories")]
+        [Route("/api/job_addsettingcategories")]
         static string AddCategory(Request r)
         {
             var rows = Rows("zalnezo_categories");
@@ -428,7 +429,7 @@ namespace StandIn
         }
 
         // The question log: a page of the entries between st and et, and deleting by ids {retCode, retObj, total}.
-        [Route("/api//getkeywordlog")]
+        [Route("/api/getkeywordlog")]
         static string KeywordLog(Request r)
         {
             DateTime st, et; bool hasSt = DateTime.TryParse(r["st"], out st), hasEt = DateTime.TryParse(r["et"], out et);
@@ -441,7 +442,7 @@ namespace StandIn
             return J(new JObject { ["retCode"] = "0", ["total"] = rows.Length.ToString(), ["retObj"] = new JArray(rows.Skip(Math.Max(index, 0) * size).Take(size)) });
         }
 
-        [Route("/api//delkeywordlog")]
+        [Route("/api/delkeywordlog")]
         static string DelKeywordLog(Request r)
         {
             var rows = Rows("zalnezo_keywordlog");
@@ -455,7 +456,7 @@ namespace StandIn
         }
 
         // Phone corpus: added per user ("tel"), read back per user ("userId").
-        [Route("/api//baidu/veltafenparasiri/addphonecorpus")]
+        [Route("/api/baidu/veltafenparasiri/addphonecorpus")]
         static string AddPhoneCorpus(Request r)
         {
             var rows = Rows("zalnezo_phonecorpus");
@@ -466,12 +467,25 @@ namespace StandIn
             return J(new JObject { ["flag"] = true, ["message"] = "", ["body"] = new JArray(Site(rows, "tel", r["tel"])).ToString(Formatting.None) });
         }
 
-        [Route("/api//restparasite_service.asmx/getphonecorpus")]
+        [Route("/api/restparasite_service.asmx/getphonecorpus")]
         static string GetPhoneCorpus(Request r)
         {
             var rows = Site(Rows("zalnezo_phonecorpus"), "tel", r["userId"]);
             if (rows.Length == 0) return J(new JObject { ["success"] = false, ["msg"] = "无数据" });
             return J(new JObject { ["success"] = true, ["msg"] = "", ["data"] = new JArray(rows).ToString(Formatting.None) });
+        }
+
+        /// <summary>The script endpoint ("speeck"): type 0 = the scripts in use (status "1"), type 1 = the templates of a
+        /// department; none gives Msg "-60002" (no data). {IsSuccess, Msg, info: text of the array}.</summary>
+        [Route("/api/speeck")]
+        static string Scripts(Request r)
+        {
+            JObject[] rows;
+            if (r["type"] == "0") rows = Site(Rows("zalnezo_speeches"), "status", r["status"]);
+            else if (r["type"] == "1") rows = Site(Rows("zalnezo_templates"), "dept_id", r["dept_id"]);
+            else return J(new JObject { ["IsSuccess"] = false, ["Msg"] = "unknown type" });
+            if (rows.Length == 0) return J(new JObject { ["IsSuccess"] = false, ["Msg"] = "-60002" });
+            return J(new JObject { ["IsSuccess"] = true, ["Msg"] = "", ["info"] = new JArray(rows).ToString(Formatting.None) });
         }
     }
 }
