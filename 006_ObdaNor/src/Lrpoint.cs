@@ -93,9 +93,9 @@ namespace ObdaNor
 
         private static string GetKey(EnumLrPointKey pointkey)
         {
-            string _newLrptKey = "<LRPOINT_OLD_KEY>";
+            string _newLrptKey = "swt87654367812345rs11python";
             var _oldKey = pointkey;
-            if (_oldKey == EnumLrPointKey.NewSwtKey) _newLrptKey = "<LRPOINT_NEW_KEY>";
+            if (_oldKey == EnumLrPointKey.NewSwtKey) _newLrptKey = "12345678";
             var key = _newLrptKey;
             return key;
         }

@@ -110,15 +110,15 @@ namespace StandIn
             return Ok(new JObject { ["imgurl"] = name });
         }
 
-        // The domain and page settings of Setting (posted under QuickApp_Server_URL + "/QuickAppServices/...").
-        [Route("/QuickAppServices/SetDoMainUrl.ashx"), Route("//QuickAppServices/SetDoMainUrl.ashx")]
+        // The domain and page settings of Setting (QuickApp_Server_URL + "/QuickAppServices/...": the doubled slash is the same path).
+        [Route("/QuickAppServices/SetDoMainUrl.ashx")]
         static string SetDomain(Request r)
         {
             if (string.IsNullOrWhiteSpace(r["url"])) return Fail("no url");
             return SetParameter(new Request { Json = new JObject { ["siteid"] = Site(r), ["settings"] = new JArray(new JObject { ["key"] = "xyldomainurl", ["value"] = r["url"] }) } });
         }
 
-        [Route("/QuickAppServices/SetSetting.ashx"), Route("//QuickAppServices/SetSetting.ashx")]
+        [Route("/QuickAppServices/SetSetting.ashx")]
         static string SetSetting(Request r) =>
             SetParameter(new Request { Json = new JObject { ["siteid"] = Site(r), ["settings"] = new JArray(new JObject { ["key"] = "setting", ["value"] = r["setting"] }) } });
 

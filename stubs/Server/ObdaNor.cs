@@ -171,10 +171,10 @@ namespace StandIn
         }
 
         // The body is LRPoint-encrypted: DES, key = apptype + the client's key placeholder for the act + appid (first 8 bytes), IV = first
-        // 8 bytes of the client's LRPoint key placeholder, base64.
+        // 8 bytes of the client's LRPoint key (NewSwtKey), base64.
         static string Decrypt(string body, string key)
         {
-            var des = new DESCryptoServiceProvider { Key = Pad(key), IV = Pad("<LRPOINT_NEW_KEY>") };
+            var des = new DESCryptoServiceProvider { Key = Pad(key), IV = Pad("12345678") };
             var data = Convert.FromBase64String(body.Trim());
             return Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(data, 0, data.Length));
         }
@@ -213,7 +213,7 @@ namespace StandIn
         static string SwtApi(Request r)
         {
             var act = (string)r.Json?["act"];
-            var des = new DESCryptoServiceProvider { Key = Pad(act ?? ""), IV = Pad("<LRPOINT_OLD_KEY>") };
+            var des = new DESCryptoServiceProvider { Key = Pad(act ?? ""), IV = Pad("swt87654367812345rs11python") };
             var raw = Convert.FromBase64String((string)r.Json?["info"] ?? "");
             var info = JObject.Parse(Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(raw, 0, raw.Length)));
             var archives = (JArray)Store.Read("bd_archives");
@@ -221,7 +221,7 @@ namespace StandIn
             var old = archives.FirstOrDefault(x => (string)x["siteid"] == site && (string)x["id"] == (string)info["id"]);
             if (act == "get")
                 return old == null ? new JObject { ["resultcode"] = "1", ["msg"] = "no archive " + info["id"] }.ToString()
-                    : new JObject { ["resultcode"] = "0", ["info"] = Encrypt(old.ToString(Formatting.None), site, "<LRPOINT_OLD_KEY>") }.ToString();
+                    : new JObject { ["resultcode"] = "0", ["info"] = Encrypt(old.ToString(Formatting.None), site, "swt87654367812345rs11python") }.ToString();
             if (old == null) archives.Add(old = new JObject());
             foreach (var p in info.Properties()) old[p.Name] = p.Value;
             Store.Write("bd_archives", archives);

@@ -15,7 +15,7 @@ namespace StandIn
 {
     public static class SyvoNo5
     {
-        static readonly byte[] ArchivesIV = Eight("<LRPOINT_OLD_KEY>");
+        static readonly byte[] ArchivesIV = Eight("swt87654367812345rs11python");   // 006 LRPoint: every key but NewSwtKey takes the old key
 
         static byte[] Eight(string s)
         {

@@ -14,7 +14,7 @@ namespace StandIn
 {
     public static class SyvoNo6
     {
-        static readonly byte[] NewSwtIV = Eight("<LRPOINT_NEW_KEY>");
+        static readonly byte[] NewSwtIV = Eight("12345678");
 
         static byte[] Eight(string s)
         {

@@ -75,8 +75,8 @@ namespace IxreDor.Common
         public const string callbackBindInfoResultName = "callbackBindInfoResult(";
         public const string callBackBindInfoDataName = "callBackBindInfoData(";
         public const string callBackGuidResultName = "callBackGuidResult(";
-        public const string initFrmShowFailedMsgName = "initFrmShowFailedMsg(";
-        public const string specialOperationAfterDeleteBindName = "specialOperationAfterDeleteBind(";
+        public const string initFrmShowFailedMsgName = "initFrmShowFailedMsg();";
+        public const string specialOperationAfterDeleteBindName = "specialOperationAfterDeleteBind();";
         public const string half_EndJsRuleName = ");";
         public const string callBackBindInfoSuccessStr = "success";
         public const string callBackBindInfoFailedStr = "failed";
@@ -249,7 +249,13 @@ namespace IxreDor.Common
         {
             return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                try { return HttpUtil.SendHttpPost(PublicData.Instance.InitData.QuickApp_Server_URL + "Interface/UpdateArchive", JsonConvert.SerializeObject(model)); }
+                try
+                {
+                    // The same update as ServiceHelper.UpdateArchive, for the site signed in.
+                    JObject body = JObject.FromObject(model);
+                    body["siteid"] = PublicData.Instance.InitData.WebSiteID;
+                    return HttpUtil.SendHttpPost(PublicData.Instance.InitData.QuickApp_Server_URL + "Interface/UpdateArchive", body.ToString(Formatting.None));
+                }
                 catch (Exception ex) { ErrorLog.AddDebug("UpdateCustomerArchive", ex); return ""; }
             });
         }
