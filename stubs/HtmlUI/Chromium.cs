@@ -68,6 +68,8 @@ namespace Chromium.Remote
         }
 
         public static CfrV8Value CreateString(string value) => new CfrV8Value(value);
+        // 015 casts a string to a V8 value: a string converts to a V8 string value.
+        public static implicit operator CfrV8Value(string value) => CreateString(value);
         public static CfrV8Value CreateInt(int value) => new CfrV8Value(value);
         public static CfrV8Value CreateUint(uint value) => new CfrV8Value(value);
         public static CfrV8Value CreateBool(bool value) => new CfrV8Value(value);

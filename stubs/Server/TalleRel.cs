@@ -192,8 +192,9 @@ namespace StandIn
                 case "save":
                 case "update":
                 {
-                    var old = binds.FirstOrDefault(x => (string)x["siteid"] == site);
-                    if (r["action"] == "update" && old == null) return Fail("no binding of site " + site);
+                    var old = binds.FirstOrDefault(x => (string)x["siteid"] == site && (string)x["guid"] == (string)j["guid"]);
+                    if (r["action"] == "update" && old == null) return Fail("no binding " + j["guid"]);
+                    if (r["action"] == "save" && old != null) return Fail("binding " + j["guid"] + " exists");
                     if (old == null) { old = new JObject { ["siteid"] = site, ["createtime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }; binds.Add(old); }
                     foreach (var p in j.Properties()) old[p.Name] = p.Value;
                     Store.Write("tr_binds", binds);
@@ -201,9 +202,10 @@ namespace StandIn
                 }
                 case "del":
                 {
-                    var old = binds.FirstOrDefault(x => (string)x["siteid"] == site);
-                    if (old == null) return Fail("no binding of site " + site);
-                    old.Remove();
+                    var guids = ((string)j["guid"] ?? "").Split(',');
+                    var gone = binds.Where(x => (string)x["siteid"] == site && guids.Contains((string)x["guid"])).ToList();
+                    if (gone.Count == 0) return Fail("no binding " + j["guid"]);
+                    foreach (var x in gone) x.Remove();
                     Store.Write("tr_binds", binds);
                     return Ok().ToString();
                 }

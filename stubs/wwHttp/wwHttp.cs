@@ -25,6 +25,11 @@ namespace HistoryRecord.Common.Http
         public WebHeaderCollection Headers { get; private set; } = new WebHeaderCollection();
         public long ContentLength { get; private set; }
 
+        readonly WebHeaderCollection requestHeaders = new WebHeaderCollection();
+
+        /// <summary>A header sent with the request (017's channel settings send their tokens and data in headers).</summary>
+        public void AddHeader(string name, string value) => requestHeaders[name] = value ?? "";
+
         public void AddPostKey(string key, string value) => fields.Add(new KeyValuePair<string, object>(key, value ?? ""));
 
         /// <summary>A file field (multipart) read from disk; false, with ErrorMsg, when the file cannot be read.</summary>
@@ -67,6 +72,7 @@ namespace HistoryRecord.Common.Http
                 var request = (HttpWebRequest)WebRequest.Create(url);
                 request.KeepAlive = KeepAlive;
                 request.Timeout = Timeout * 1000;
+                request.Headers.Add(requestHeaders);
                 if (fields.Count > 0)
                 {
                     request.Method = "POST";
