@@ -1,3 +1,5 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using System;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
@@ -44,7 +46,7 @@ namespace TalleRel
 
                 if (args.Length != 0)
                 {
-                    JObject JOb = JObject.Parse(System.Web.HttpUtility.UrlDecode(LrPoint.DeString(args[1], "SolmeRel")));
+                    JObject JOb = JObject.Parse(System.Web.HttpUtility.UrlDecode(LrPoint.DeString(args[1], "TalleRel")));
 
                     SystemPara.Siteid = JOb["siteid"].ToString();
                     SystemPara.SendappId = JOb["sendappid"].ToString();
@@ -123,10 +125,10 @@ namespace TalleRel
                     return;
                 }
 
-                string dbFilePath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                string dbFilePath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
                 UpdateLocalTempDBStructure.UpdateClientDB(dbFilePath);
 
-                dbFilePath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.chatAndMsgDbFileName);
+                dbFilePath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.chatAndMsgDbFileName);
                 UpdateLocalTempDBStructure.UpdateFastAppDB(dbFilePath);
             }
 

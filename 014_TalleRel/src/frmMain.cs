@@ -1,10 +1,11 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
+using COPYDATASTRUCT = ObviNorExe::ObviNor.Common.ImportFromDLL.COPYDATASTRUCT;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using TalleRel.Common;
-using TalleRel.Db;
 using TalleRel.Model;
-using TalleRel.Net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Schema;
@@ -12,7 +13,6 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Forms;
-using TalleRel.Model.Tools;
 using Net.HtmlUI;
 using Chromium.Event;
 using System.Net;
@@ -328,7 +328,7 @@ namespace TalleRel
             try
             {
                 //获取远程图片
-                HttpWebRequest myReq = (HttpWebRequest)HttpWebRequest.Create(url);
+                HttpWebRequest myReq = (HttpWebRequest)HttpWebRequest.Create(SystemPara.ServerUrl(url));
                 WebResponse myRes = myReq.GetResponse();
                 Stream stream = myRes.GetResponseStream();
                 BinaryReader br = new BinaryReader(stream);

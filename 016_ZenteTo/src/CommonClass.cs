@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using ZenteTo.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -274,7 +275,7 @@ namespace ZenteTo
             #region 从服务器获取数据
             try
             {
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = false;
                 http.Timeout = 90;

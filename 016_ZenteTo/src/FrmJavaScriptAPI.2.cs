@@ -1,12 +1,9 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using HtmlUI;
-using HtmlUI.Net;
-using HtmlUI.Runtime;
-using HtmlUI.Windows;
 using Newtonsoft.Json;
 using ZenteTo.Common;
 using Newtonsoft.Json.Linq;
@@ -38,7 +35,7 @@ namespace ZenteTo
                     jsonMsg["jsondata"] = data_obj_nodo.ToString().Replace("\r\n", "");
                     return jsonMsg;
                 }
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 JObject msg = JObject.Parse(args[1]);
                 JObject publish_obj = new JObject();
                 publish_obj["jsession"] = msg["jsession"];
@@ -102,7 +99,7 @@ namespace ZenteTo
 
                 ////字符串转Base64
                 string base64Sting = HttpUtility.UrlEncode(GzipHelper.GZipCompressString(publish_obj.ToString().Replace("\r", "").Replace("\n", "")));
-                httpHandler.AddPostKey("WELVIBEXPOSTDATA", Encoding.UTF8.GetBytes(base64Sting));
+                httpHandler.AddPostKey("WELVIBEXPOSTDATA", base64Sting);
                 ////开始post提交数据
                 string res = httpHandler.GetUrl(HttpUtility.UrlDecode(string.Format(PublicData.MenuConfigAPI, account_obj["uid"].ToString())));
 
@@ -170,7 +167,7 @@ namespace ZenteTo
         /// <param name="item"></param>
         /// <param name="httpHandler"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddImgToPostFile(JObject item, HttpHandler httpHandler)
+        private void AddImgToPostFile(JObject item, wwHttp httpHandler)
         {
             // Items without md5 still go on to the fileid check below; icon and icon.thumb must
             // exist whenever md5 is present or the lookup throws.

@@ -61,15 +61,15 @@ namespace ZenteTo
                 // URL-encoded before posting, so the server must reverse these steps in the
                 // opposite order.
                 var postData = HttpUtility.UrlEncode(GzipHelper.GZipCompressString(jo.ToString().Replace("\\", "").Replace("\n", "")));
-                ((HttpClass)this.http).PostMode = 0;
-                ((HttpClass)this.http).KeepAlive = false;
-                ((HttpClass)this.http).Timeout = 90;
-                ((HttpClass)this.http).AddPostKey("LoginMessage", "");
-                ((HttpClass)this.http).AddPostKey("LoginMessage", Encoding.UTF8.GetBytes(postData));
+                ((HistoryRecord.Common.Http.wwHttp)this.http).PostMode = 0;
+                ((HistoryRecord.Common.Http.wwHttp)this.http).KeepAlive = false;
+                ((HistoryRecord.Common.Http.wwHttp)this.http).Timeout = 90;
+                ((HistoryRecord.Common.Http.wwHttp)this.http).AddPostKey("LoginMessage", "");
+                ((HistoryRecord.Common.Http.wwHttp)this.http).AddPostKey("LoginMessage", postData);
                 // The format string from PublicData takes the company's SysPrivateNo as its only
                 // argument; a config entry without SysPrivateNo throws here and is reported
                 // through the catch below.
-                string responseHtml = ((HttpClass)this.http).GetUrl(string.Format((string)PublicData.SetStatusStatisticsData, (object)configJo["SysPrivateNo"].ToString()));
+                string responseHtml = ((HistoryRecord.Common.Http.wwHttp)this.http).GetUrl(string.Format((string)PublicData.SetStatusStatisticsData, (object)configJo["SysPrivateNo"].ToString()));
                 // The response is expected gzip-compressed as well; an empty result after
                 // decompression is treated as a failed report.
                 responseHtml = GzipHelper.GZipDecompressString(responseHtml);

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,7 +60,7 @@ namespace ZenteTo
             try
             {
                 JObject jsessionmsg = JObject.Parse(args[1]);
-                HttpHandler handler = new HttpHandler();
+                wwHttp handler = new wwHttp();
                 string serviceDomain = (string)PublicData.MainServiceDomin;
                 // When the session names an account, that account's config entry decides the
                 // backend domain. An empty value keeps MainServiceDomin. If the key itself is
@@ -106,7 +107,7 @@ namespace ZenteTo
                 handler.KeepAlive = false;
                 handler.Timeout = 300;
                 handler.AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(1564), "");
-                handler.AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(13288), Encoding.UTF8.GetBytes(postData));
+                handler.AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(13288), postData);
                 // The endpoint template takes the resolved domain as {0}. The reply is URL-decoded
                 // first and then gunzipped, which mirrors the request encoding.
                 string response = System.Web.HttpUtility.UrlDecode(handler.GetUrl(string.Format((string)PublicData.AutoMsgRuleAPI, (object)serviceDomain)));
@@ -183,14 +184,14 @@ namespace ZenteTo
                 // a 90 timeout instead of a fresh handler. The server side must accept this
                 // different encoding.
                 string postData = GzipHelper.GZipCompressString(jsessionmsg.ToString().Replace(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(2822), "").Replace(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(2828), ""));
-                ((HttpClass)http).PostMode = 0;
-                ((HttpClass)http).KeepAlive = false;
-                ((HttpClass)http).Timeout = 90;
-                ((HttpClass)http).AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(1564), "");
-                ((HttpClass)http).AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(3296), Encoding.UTF8.GetBytes(postData));
+                ((wwHttp)http).PostMode = 0;
+                ((wwHttp)http).KeepAlive = false;
+                ((wwHttp)http).Timeout = 90;
+                ((wwHttp)http).AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(1564), "");
+                ((wwHttp)http).AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(3296), postData);
                 // Because the http object is shared, the post keys added above stay on that
                 // instance. Its state outlives this call.
-                string response = System.Web.HttpUtility.UrlDecode(((HttpClass)http).GetUrl(string.Format((string)PublicData.GetAutoMsgArticlesAndImagesAPI, (object)serviceDomain)));
+                string response = System.Web.HttpUtility.UrlDecode(((wwHttp)http).GetUrl(string.Format((string)PublicData.GetAutoMsgArticlesAndImagesAPI, (object)serviceDomain)));
                 response = GzipHelper.GZipDecompressString(response).Replace(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(13314), "");
                 if (!string.IsNullOrEmpty(response))
                 {
@@ -229,7 +230,7 @@ namespace ZenteTo
             JObject result = new JObject();
             try
             {
-                HttpHandler handler = new HttpHandler();
+                wwHttp handler = new wwHttp();
                 JObject jsessionmsg = JObject.Parse(args[1]);
                 JObject data = new JObject();
                 // This object is built but never sent below.
@@ -279,7 +280,7 @@ namespace ZenteTo
                 // The save path URL-encodes the gzip output exactly as GetAutoReplyList does,
                 // because both post to the same AutoMsgRuleAPI endpoint under the same key.
                 string postData = System.Web.HttpUtility.UrlEncode(GzipHelper.GZipCompressString(content));
-                handler.AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(13288), Encoding.UTF8.GetBytes(postData));
+                handler.AddPostKey(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(13288), postData);
                 string response = System.Web.HttpUtility.UrlDecode(handler.GetUrl(string.Format((string)PublicData.AutoMsgRuleAPI, (object)serviceDomain)));
                 // Unlike the read paths, the response is neither stripped nor emoji-restored; the
                 // decompressed text is passed straight back to the page.

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -7,7 +8,6 @@ using System.Windows.Forms;
 using Net.HtmlUI;
 using System.Threading;
 using System.Threading.Tasks;
-using ZenteTo.CefBrowser;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -40,15 +40,15 @@ namespace ZenteTo
                 data2["verSion"] = jsessionmsg["verSion"];
                 sData2["userid"] = jsessionmsg["userid"];
                 data2["sdata"] = sData2;
-                ((HttpClass)http).PostMode = 0;
-                ((HttpClass)http).KeepAlive = false;
-                ((HttpClass)http).Timeout = 90;
-                ((HttpClass)http).AddPostKey("json", "");
-                ((HttpClass)http).AddPostKey("data", Encoding.UTF8.GetBytes(GzipHelper.GZipCompressString(data2.ToString())));
+                ((wwHttp)http).PostMode = 0;
+                ((wwHttp)http).KeepAlive = false;
+                ((wwHttp)http).Timeout = 90;
+                ((wwHttp)http).AddPostKey("json", "");
+                ((wwHttp)http).AddPostKey("data", GzipHelper.GZipCompressString(data2.ToString()));
 
                 // The userid is placed in the URL and also sent in the gzip-compressed body. The
                 // response body is gzip text and is decompressed before use.
-                string retStr = ((HttpClass)http).GetUrl(String.Format(PublicData.WeiboAutoMsgFlagConfig, jsessionmsg["userid"].ToString()));
+                string retStr = ((wwHttp)http).GetUrl(String.Format(PublicData.WeiboAutoMsgFlagConfig, jsessionmsg["userid"].ToString()));
                 retStr = GzipHelper.GZipDecompressString(retStr);
                 // An empty reply still yields resultcode "0"; failure is reported only through
                 // isSuccess inside retdata.
@@ -68,7 +68,7 @@ namespace ZenteTo
                         {
                             g = jarray[0];
                         }
-                        if (g != null && !string.IsNullOrEmpty(g["userid"].ToObjectString()))
+                        if (g != null && !string.IsNullOrEmpty(ConvertTo.ToObjectString(g["userid"])))
                         {
                             g["st"] = jsessionmsg["st"];
                         }
@@ -198,7 +198,7 @@ namespace ZenteTo
                     // waiting for it. Failures inside it are never observed here.
                     Task.Factory.StartNew(() =>
                     {
-                        IntPtr intPtr = Fa.GetProcessWnd();
+                        IntPtr intPtr = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
                         ControlHelper.ChangeMSG(intPtr, 2, "");
                     });
                 }
@@ -302,7 +302,7 @@ namespace ZenteTo
         /// <returns></returns>
         public System.IO.StreamReader GetQuickTalkStream(string filepath, String action, String name)
         {
-            HttpHandler http = new HttpHandler();
+            wwHttp http = new wwHttp();
             // A short timeout is used here, unlike the 90 used for the config request.
             http.Timeout = 2;
             http.KeepAlive = true;
@@ -323,19 +323,19 @@ namespace ZenteTo
                 urlHead = "https://" + PublicData.SN + ".{0}";
             }
             string staticUrl = string.Format(urlHead + "{1}/live/WxService/{2}?t={3}&name={4}{5}", PublicData.Serverurl, idPart, action, urlRequest[0], name, "&service=App.list.push");
-            StreamReader sr = http.GetStream(staticUrl);
+            StreamReader sr = http.GetUrlStream(staticUrl);
             if (sr == null)
             {
                 throw new Exception("解析url出错");
             }
-            string flag = http.Head["flag"];
+            string flag = http.Headers["flag"];
             // The server signals success through the "flag" response header, not the body. Any
             // value other than "1", including a missing header, is turned into an exception.
             if (flag != "1")
             {
                 throw new Exception("获取数据失败：" + flag);
             }
-            Stream st = http.GetStream(sr, false);
+            Stream st = http.jieya_Stream(sr, false);
             return new StreamReader(st);
         }
 

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -173,7 +174,7 @@ namespace ZenteTo
 				jObject["json"] = (JToken)LrPoint.EnString(visitor.ToString(Formatting.None), pwd, EnumLrPointKey.ArchivesServer);
 				// The post waits at most 10000 ms; a timeout or network failure lands in the
 				// catch, so the caller gets an empty data string rather than an exception.
-				text = HttpClass.WebPost(PublicData.SwtArchivesHost + "/ManageServer/GetVisitorInformations", jObject.ToString(Formatting.None), new CookieContainer(), 10000, null);
+				text = ObviNor.Common.HttpUtil.SendHttpPost(PublicData.SwtArchivesHost + "/ManageServer/GetVisitorInformations", jObject.ToString(Formatting.None), 10000);
 				// A reply that is not a JSON object makes this cast throw, which is logged as an
 				// upload error; an empty reply deserializes to null and goes to the else branch.
 				JObject obj = (JObject)JsonConvert.DeserializeObject(text);

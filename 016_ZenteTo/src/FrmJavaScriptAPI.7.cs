@@ -1,8 +1,5 @@
-using ZenteTo.BLL;
-using ZenteTo.DAL.DataInitClass;
-using ZenteTo.DAL.HandleClass;
+using HistoryRecord.Common.Http;
 using ZenteTo.Model;
-using ZenteTo.Model.ModelClass;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.SS.Formula.Functions;
@@ -18,14 +15,9 @@ using System.Web;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
 using Rectangle = System.Drawing.Rectangle;
-using static ZenteTo.Common.CommonMonitorMethod;
 using static ZenteTo.Common.ConvertTo;
 using static ZenteTo.Common.GzipHelper;
 using ZenteTo.Common;
-using ZenteTo.Model.JSAPI.Report;
-using ZenteTo.DAL.HttpClass;
-using ZenteTo.View.DataOuterView;
-using ZenteTo.Model.JSAPI.LREntryDetection;
 namespace ZenteTo
 {
     internal partial class FrmJavaScriptAPI
@@ -80,7 +72,7 @@ namespace ZenteTo
                 http.KeepAlive = false;
                 http.Timeout = 90;
                 http.AddPostKey("file", "");
-                http.AddPostKey("data", System.Text.Encoding.UTF8.GetBytes(JJson));
+                http.AddPostKey("data", JJson);
                 // SetCustomerInfoAPI is non-null here only when content was non-empty; a visitor
                 // record (empty content) leaves it null, so reading ["IP"] throws and the caller
                 // gets the "参数错误" reply from the catch block.
@@ -131,7 +123,7 @@ namespace ZenteTo
             ret["result"] = "ArticlesManage";
             try
             {
-                HttpHandler http = new HttpHandler();
+                wwHttp http = new wwHttp();
                 JObject jsessionmsg = JObject.Parse(args[1]);
                 string weiboHost = (string)PublicData.MainServiceDomin;
                 JObject jobj_articlesManage = null;
@@ -192,7 +184,7 @@ namespace ZenteTo
                 // Unlike the other handlers, the compressed payload here is URL-encoded before it
                 // is turned into UTF-8 bytes.
                 var zipStr = System.Web.HttpUtility.UrlEncode(GzipHelper.GZipCompressString(JJson));
-                http.AddPostKey("data", System.Text.Encoding.UTF8.GetBytes(zipStr));
+                http.AddPostKey("data", zipStr);
                 // The configured URL template is URL-decoded after the host is inserted, so
                 // percent-escapes in the template become literal characters.
                 string result = http.GetUrl(HttpUtility.UrlDecode(string.Format(PublicData.ArticlesManageAPI, weiboHost)));
@@ -228,7 +220,7 @@ namespace ZenteTo
         /// <param name="httpHandler"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool PostImageFile(string key, string imgData, HttpHandler httpHandler)
+        private bool PostImageFile(string key, string imgData, wwHttp httpHandler)
         {
             bool result = false;
             //判断是不是合法的图片二进制串
@@ -338,7 +330,7 @@ namespace ZenteTo
                 http.KeepAlive = false;
                 http.Timeout = 90;
                 http.AddPostKey("file", "");
-                http.AddPostKey("data", System.Text.Encoding.UTF8.GetBytes(GzipHelper.GZipCompressString(jsonObj.ToString())));
+                http.AddPostKey("data", GzipHelper.GZipCompressString(jsonObj.ToString()));
                 // Unlike the other two handlers, this URL is not URL-decoded after formatting.
                 string result = http.GetUrl(string.Format(PublicData.WeiboDetailInfoConfigURL, weiboHost));
                 result = GzipHelper.GZipDecompressString(result);

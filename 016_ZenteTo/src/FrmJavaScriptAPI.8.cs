@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Web.UI;
 using ZenteTo.code;
-using ZenteTo.util;
 
 
 namespace ZenteTo
@@ -24,7 +24,7 @@ namespace ZenteTo
     {
         public FrmJavaScriptAPI()
         {
-            http = new HttpClass();
+            http = new wwHttp();
             SaveExcelFilePath = string.Empty;
         }
 
@@ -138,7 +138,7 @@ namespace ZenteTo
                 http.KeepAlive = false;
                 http.Timeout = 90;
                 http.AddPostKey("api", "");
-                http.AddPostKey("data", Encoding.UTF8.GetBytes(GzipHelper.GZipCompressString(args_json.ToString())));
+                http.AddPostKey("data", GzipHelper.GZipCompressString(args_json.ToString()));
                 string jsonstr = http.GetUrl(string.Format((string)PublicData.SetReceiveKFAPI, sina_uid));
                 // The server reply is expected to be gzip-compressed and is passed to the page
                 // exactly as decompressed. Only an empty result is turned into the network-error
@@ -236,7 +236,7 @@ namespace ZenteTo
                     {
                         activeWeibo = backArray[0];
                     }
-                    if (activeWeibo == null || string.IsNullOrEmpty(activeWeibo["sina_id"].ToObjectString()))
+                    if (activeWeibo == null || string.IsNullOrEmpty(ConvertTo.ToObjectString(activeWeibo["sina_id"])))
                     {
                         //目的是参数不对的话返回，不要真的去导出，方便调试
                         ConfigErrLog("ExportHtmlHistoryDataOk", argsObj.ToString());
@@ -254,7 +254,7 @@ namespace ZenteTo
                 // afternoon exports at the same clock time get the same stamp. The third argument
                 // to Format has no placeholder and is never used.
                 paramPath = string.Format("##northwind_{0}####{1}##.html", DateTime.Now.ToString("yyyyMMddhhmmss"), 
-                    activeWeibo == null?"无网站":activeWeibo["sina_id"].ToObjectString(),"历史数据（微博状态： 所有  -  微信状态： 所有）");
+                    activeWeibo == null?"无网站":ConvertTo.ToObjectString(activeWeibo["sina_id"]),"历史数据（微博状态： 所有  -  微信状态： 所有）");
                 SaveHtmlFilePath = string.Empty;
 
                 //打开导出html的选择对话框
@@ -273,8 +273,8 @@ namespace ZenteTo
                     return call_json;//返回给回调函数的参数
                 }
                 //导出页面
-                double count = argsObj["_total"].ToDouble();
-                double success = argsObj["pagesize"].ToDouble();
+                double count = ConvertTo.ToDouble(argsObj["_total"]);
+                double success = ConvertTo.ToDouble(argsObj["pagesize"]);
                 // Rounds up so a partial last page is still exported: _total 45 over pagesize 20
                 // gives 2.25, which becomes 3 pages. A _total of 0 gives 0 pages and returns "no
                 // data" below. A pagesize of 0 makes the division infinite or NaN instead of 0, so

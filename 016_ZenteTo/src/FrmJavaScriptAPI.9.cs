@@ -1,6 +1,6 @@
+using HistoryRecord.Common.Http;
 using ZenteTo.common;
 using ZenteTo.Common;
-using ZenteTo.helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -13,10 +13,7 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Web;
 using System.Windows.Forms;
-using ZenteTo.DataStores;
-using ZenteTo.Api;
 using System.Data;
-using C1.C1Zip;
 
 
 namespace ZenteTo
@@ -149,7 +146,7 @@ namespace ZenteTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool AddPostFile(object e, object m, object o)
 		{
-            return ((HttpHandler)e).AddPostFile((string)m, (string)o);
+            return ((wwHttp)e).AddPostFile((string)m, (string)o);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -414,19 +411,19 @@ namespace ZenteTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetPostMode(object e, int value)
 		{
-			((HttpHandler)e).PostMode = value;
+			((wwHttp)e).PostMode = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetKeepAlive(object e, bool value)
 		{
-			((HttpHandler)e).KeepAlive = value;
+			((wwHttp)e).KeepAlive = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void AddPostKey(object e, object m, object o)
 		{
-            ((HttpHandler)e).AddPostKey((string)m, (string)o);
+            ((wwHttp)e).AddPostKey((string)m, (string)o);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -447,14 +444,14 @@ namespace ZenteTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetUrlStream(object e, object m)
 		{
-            object m2 = ((HttpHandler)e).GetUrlStream((string)m);
+            object m2 = ((wwHttp)e).GetUrlStream((string)m);
 			return m2;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetHeaders(object e)
 		{
-            System.Net.WebHeaderCollection m = ((HttpHandler)e).Headers;
+            System.Net.WebHeaderCollection m = ((wwHttp)e).Headers;
 			return m;
 		}
 
@@ -475,7 +472,7 @@ namespace ZenteTo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object DecompressStream(object e, object m, bool noz)
 		{
-			object m2 = ((HttpHandler)e).jieya_Stream((StreamReader)m, noz);
+			object m2 = ((wwHttp)e).jieya_Stream((StreamReader)m, noz);
 			return m2;
 		}
 

@@ -1,19 +1,18 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using HtmlUI;
 using ZenteTo.Common;
-using ZenteTo.FrmReport;
 using Newtonsoft.Json.Linq;
 
 namespace ZenteTo
 {
     partial class FrmJavaScriptAPI
     {
-        HttpClient http;
+        wwHttp http;
         public string SaveHtmlFilePath { get; set; }
-        SaveFileDialog SaveExcelFilePath;
+        string SaveExcelFilePath;
 
         #region 获得Web服务主域名
         /// <summary>
@@ -29,21 +28,21 @@ namespace ZenteTo
                 _jsondata["LrID"] = PublicData.LrID;
 
                 http.Timeout = 0;
-                http.IsAsync = false;
-                http.ConnectTimeout = 90;
-                http.SetHeader("Content-type", "");
+                // wwHttp sends synchronously (IsAsync = false)
+                http.Timeout = 90;
+                // wwHttp posts as a form (SetHeader("Content-type", ""))
                 // The parameter value is the key from PublicData.EncryptKey() with the Base64 text
                 // of the JSON request appended directly after it, with no separator.
-                http.SetParameter("dompara", PublicData.EncryptKey() + _jsondata.ToString().EmbToBase64());
-                Object content = http.Send(PublicData.MainServiceURL + PublicData.MainServiceDomin);
+                http.AddPostKey("dompara", PublicData.EncryptKey() + Base64Codex.Encode(_jsondata.ToString()));
+                Object content = http.GetUrl(PublicData.MainServiceURL + PublicData.MainServiceDomin);
                 string result = content.ToString();
                 // The server replies with Base64 text, which is decoded here before it is parsed
                 // as JSON.
-                result = result.FromBase64ToString();
+                result = System.Text.Encoding.UTF8.GetString(Base64Codex.Decode(result));
 
                 // The `as` cast gives null when the reply is not a JSON object, and that case goes
                 // to the failure branch below.
-                JObject _Jresult = result.DeserializeObject() as JObject;
+                JObject _Jresult = Newtonsoft.Json.JsonConvert.DeserializeObject(result) as JObject;
                 if (_Jresult != null)
                 {
                     // The list is cleared before it is refilled, so repeated calls do not pile up
@@ -57,18 +56,18 @@ namespace ZenteTo
 
                     // A missing "SynchronizeTime" or "SynchronizeCount" throws into the catch
                     // block before Initcomplete is set.
-                    PublicData.SynchronizeTime = _Jresult["SynchronizeTime"].ToString().ConvertTo<string>();
-                    PublicData.SynchronizeCount = _Jresult["SynchronizeCount"].ToString().ConvertTo<string>();
+                    PublicData.SynchronizeTime = ConvertTo.ToInt(_Jresult["SynchronizeTime"]);
+                    PublicData.SynchronizeCount = ConvertTo.ToInt(_Jresult["SynchronizeCount"]);
 
                     //管理后台返回信息处理
                     _Jresult["IsAdminPermission"] = PublicData.IsAdminPermission;
                     _Jresult["IsNewClient"] = PublicData.IsNewClient;
-                    _Jresult["IsDebug"] = GlobalStaticObj.IsDebug;
+                    _Jresult["IsDebug"] = PublicData.IsDebugType;
                     _Jresult["SaveHtmlFilePath"] = this.SaveHtmlFilePath;
 
                     // On every path Success is true, and failures are marked only by OpType
                     // "Failed" inside Data.
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _Jresult.ToString().Replace("Data", "");
                     // This flag is set only after the account settings are stored. The refresh and
                     // history calls refuse to run until then.
@@ -79,7 +78,7 @@ namespace ZenteTo
                     var _fErr = new JObject();
                     _fErr["OpType"] = "Failed";
                     _fErr["ServiceMessage"] = "初始化错误，请检查配置!";
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _fErr.ToString().Replace("Data", "");
                 }
 
@@ -89,10 +88,10 @@ namespace ZenteTo
                 var _fErr = new JObject();
                 _fErr["OpType"] = "Failed";
                 _fErr["ServiceMessage"] = "初始化错误，程序远程连接服务器错误，请检查配置!";
-                _JSResult["Success"] = true.ToJson();
+                _JSResult["Success"] = true;
                 _JSResult["Data"] = _fErr.ToString().Replace("Data", "");
 
-                Loger.ErrLog("系统初始化错误。", ex.ToFormatLog());
+                Loger.ErrLog("系统初始化错误。", ex.ToString());
             }
             return _JSResult;
         }
@@ -115,7 +114,7 @@ namespace ZenteTo
                 {
                     _json["OpType"] = "Failed";
                     _json["ServiceMessage"] = "初始化错误，请检查配置!";
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _json.ToString().Replace("Data", "");
                     return _JSResult;
                 }
@@ -123,27 +122,27 @@ namespace ZenteTo
                 _jsondata["LrID"] = PublicData.LrID;
 
                 http.Timeout = 0;
-                http.IsAsync = false;
-                http.ConnectTimeout = 90;
-                http.SetHeader("Content-type", "");
-                http.SetParameter("dompara", PublicData.EncryptKey() + _jsondata.ToString().EmbToBase64());
-                Object content = http.Send(PublicData.MainServiceURL + PublicData.MainServiceDomin);
+                // wwHttp sends synchronously (IsAsync = false)
+                http.Timeout = 90;
+                // wwHttp posts as a form (SetHeader("Content-type", ""))
+                http.AddPostKey("dompara", PublicData.EncryptKey() + Base64Codex.Encode(_jsondata.ToString()));
+                Object content = http.GetUrl(PublicData.MainServiceURL + PublicData.MainServiceDomin);
                 string result = content.ToString();
-                result = result.FromBase64ToString();
-                JObject _Jresult = result.DeserializeObject() as JObject;
+                result = System.Text.Encoding.UTF8.GetString(Base64Codex.Decode(result));
+                JObject _Jresult = Newtonsoft.Json.JsonConvert.DeserializeObject(result) as JObject;
                 // The refreshed reply is only passed on to the page. PublicData is not updated
                 // here.
                 if (_Jresult != null)
                 {
 
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _Jresult.ToString().Replace("Data", "");
                 }
                 else
                 {
                     _json["OpType"] = "Failed";
                     _json["ServiceMessage"] = "请求超时!";
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _json.ToString().Replace("Data", "");
                 }
             }
@@ -152,9 +151,9 @@ namespace ZenteTo
                 var _json = new JObject();
                 _json["OpType"] = "Failed";
                 _json["ServiceMessage"] = "请求超时!";
-                _JSResult["Success"] = true.ToJson();
+                _JSResult["Success"] = true;
                 _JSResult["Data"] = _json.ToString().Replace("Data", "");
-                Loger.ErrLog("系统定期获取提名服务器错误。", ex.ToFormatLog());
+                Loger.ErrLog("系统定期获取提名服务器错误。", ex.ToString());
             }
             return _JSResult;
 
@@ -170,7 +169,8 @@ namespace ZenteTo
         {
             var _JSResult = new JObject();
             // This overload reads local data directly and skips the initialization check.
-            _JSResult = GetLocalData.GetHistoryData(args);
+            _JSResult["Success"] = true;
+            _JSResult["Data"] = GetLocalData.GetHistoryDataWeiboList(JObject.Parse(args[1]));
             return _JSResult;
 
         }
@@ -187,7 +187,7 @@ namespace ZenteTo
                     var _rErr = new JObject();
                     _rErr["OpType"] = "Failed";
                     _rErr["ServiceMessage"] = "初始化错误，请检查配置!";
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _rErr.ToString().Replace("Data", "");
                     return _JSResult;
 
@@ -210,7 +210,7 @@ namespace ZenteTo
 
                 if (!_isnoeWeibo)
                 {
-                    var _JsonFormat = (from c in PublicData.ConfigWeibo where c.GetObjectString("WeiboName") == "" select c).ToArray();
+                    var _JsonFormat = (from c in PublicData.ConfigWeibo where ConvertTo.ToObjectString(c["WeiboName"]) == "" select c).ToArray();
                     JObject token = null;
                     // Only the first matching account entry is used when several match.
                     if (_JsonFormat != null && _JsonFormat.Length != 0)
@@ -220,7 +220,7 @@ namespace ZenteTo
 
                     // An account entry whose Token is empty is treated the same as no entry. The
                     // request is logged as a configuration error and is never sent.
-                    if (token != null && !string.IsNullOrEmpty(token["Token"].ToObjectString()))
+                    if (token != null && !string.IsNullOrEmpty(ConvertTo.ToObjectString(token["Token"])))
                     {
                         reqObj["Token"] = token["Token"];
                         reqObj["Domain"] = token["Domain"];
@@ -232,7 +232,7 @@ namespace ZenteTo
                         var _cfg = new JObject();
                         _cfg["OpType"] = "Failed";
                         _cfg["ServiceMessage"] = "数据请求错误，请检查配置!";
-                        _JSResult["Success"] = true.ToJson();
+                        _JSResult["Success"] = true;
                         _JSResult["Data"] = _cfg.ToString().Replace("Data", "");
                         return _JSResult;
                     }
@@ -245,7 +245,7 @@ namespace ZenteTo
                // An empty reply counts as a failure, and nothing is passed through to the page.
                if (!string.IsNullOrEmpty(result))
                 {
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = result;
                 }
                 else
@@ -253,7 +253,7 @@ namespace ZenteTo
                     var _rErr = new JObject();
                     _rErr["OpType"] = "Failed";
                     _rErr["ServiceMessage"] = "数据请求错误，请检查配置!";
-                    _JSResult["Success"] = true.ToJson();
+                    _JSResult["Success"] = true;
                     _JSResult["Data"] = _rErr.ToString().Replace("Data", "");
                 }
 
@@ -263,7 +263,7 @@ namespace ZenteTo
                 var _rErr = new JObject();
                 _rErr["OpType"] = "Failed";
                 _rErr["ServiceMessage"] = "数据请求错误，请检查配置!";
-                _JSResult["Success"] = true.ToJson();
+                _JSResult["Success"] = true;
                 _JSResult["Data"] = _rErr.ToString().Replace("Data", "");
                 Loger.ErrLog("获取任务历史错误。", ex.ToString());
             }

@@ -7,7 +7,6 @@ using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using System.Diagnostics;
 using ZenteTo.Common;

@@ -11,51 +11,51 @@ namespace ZenteTo
     /// </summary>
     internal class PublicData
     {
-        public static object LrID;
+        public static string LrID;
         public static bool IsDebugType;
-        public static object WeiboDB;
-        public static object LoginName;
-        public static object LrDataPath;
+        public static string WeiboDB;
+        public static string LoginName;
+        public static string LrDataPath;
         public static bool Permission;
-        public static object IsAdminPermission;
+        public static string IsAdminPermission;
         public static bool IsOpenStopWatch;
         public static bool IsOpenEveryUpdateSqlAndWatch;
-        public static object SN;
-        public static object Serverurl;
-        public static object Lng;
-        public static object Userpower;
-        public static object Sitepower;
+        public static string SN;
+        public static string Serverurl;
+        public static string Lng;
+        public static string Userpower;
+        public static string Sitepower;
         public static bool Cdnhttp;
-        public static object Friends;
-        public static object Operators;
-        public static object Chatkind;
-        public static object DBPwd;
+        public static string Friends;
+        public static string Operators;
+        public static string Chatkind;
+        public static string DBPwd;
         public static bool Initcomplete;
         public static bool IsFirstUseSqliteDBFile;
-        public static object MainServiceDomin;
-        public static object TestServiceURL;
-        public static object WeiboAutoMsgFlagConfig;
-        public static object AutoMsgRuleAPI;
-        public static object GetAutoMsgArticlesAndImagesAPI;
-        public static object ArticlesManageAPI;
-        public static object SetCustomerInfoAPI;
-        public static object MenuConfigAPI;
-        public static object MainServiceURL;
-        public static object SendMessageURL;
-        public static object WeiboBindInfoURL;
-        public static object WeiboConfigURL;
-        public static object WeiboRecvMsgTypeURL;
-        public static object WeiboDetailInfoConfigURL;
-        public static object SetReceiveKFAPI;
-        public static object SynchronizeSqliteDBData;
-        public static object CheckIsNeedSynchronizeSqliteDBData;
-        public static object SetStatusStatisticsData;
-        public static object MainPageURL;
+        public static string MainServiceDomin;
+        public static string TestServiceURL;
+        public static string WeiboAutoMsgFlagConfig;
+        public static string AutoMsgRuleAPI;
+        public static string GetAutoMsgArticlesAndImagesAPI;
+        public static string ArticlesManageAPI;
+        public static string SetCustomerInfoAPI;
+        public static string MenuConfigAPI;
+        public static string MainServiceURL;
+        public static string SendMessageURL;
+        public static string WeiboBindInfoURL;
+        public static string WeiboConfigURL;
+        public static string WeiboRecvMsgTypeURL;
+        public static string WeiboDetailInfoConfigURL;
+        public static string SetReceiveKFAPI;
+        public static string SynchronizeSqliteDBData;
+        public static string CheckIsNeedSynchronizeSqliteDBData;
+        public static string SetStatusStatisticsData;
+        public static string MainPageURL;
         public static List<JObject> ConfigWeibo;
-        public static object DBName;
-        public static object DBTemplatePath;
+        public static string DBName;
+        public static string DBTemplatePath;
         public static List<string> DBTableNames;
-        public static object WeiboHeadImageURL;
+        public static string WeiboHeadImageURL;
         private static object jsonSetting1;
         public static int SynchronizeTime;
         public static int SynchronizeCount;
@@ -66,7 +66,9 @@ namespace ZenteTo
         public static bool IsShowApplyInfo { get; set; }
         public static string ApplyInfoState { get; set; }
         public static DateTime AuthMaxtime { get; set; }
-        public static object SwtArchivesHost;
+        public static string SwtArchivesHost;
+        /// <summary>Post key of the account cookie (FrmJavaScriptAPI.PublishMenuList); not set in the first commit.</summary>
+        public static string Cookie = "";
 
         public static JsonSerializerSettings JsonSetting1
         {
@@ -159,11 +161,32 @@ namespace ZenteTo
         {
         }
 
+        /// <summary>Result states of OutRet answers ("0": nothing found, as the other failures answer).</summary>
+        internal static class ReturnCode
+        {
+            public const string WEIBOFIND_NOTFIND = "0";
+        }
+
+        /// <summary>Kinds of Weibo post in history answers ("1": a normal post, the state of a data answer).</summary>
+        internal static class WeiboType
+        {
+            public const string NORMAL = "1";
+        }
+
+        /// <summary>
+        /// The key put before the Base64 request text of the domain request (dompara). Its value is not in the
+        /// first commit, so the request carries the Base64 text alone.
+        /// </summary>
+        public static string EncryptKey()
+        {
+            return string.Empty;
+        }
+
         /// <summary>
         /// Every string setting above comes from this lookup by numeric id, resolved once in the
         /// static constructor.
         /// </summary>
-        internal static object GetString(int id)
+        internal static string GetString(int id)
         {
             return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
         }

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using ZenteTo.Common;
 using ZenteTo.Model;
 using Newtonsoft.Json;
@@ -37,7 +38,7 @@ namespace ZenteTo
           requestData[EncryptedStrings.Get(4300)] = synchronizeDataModel.TbName;
           requestData[EncryptedStrings.Get(23042)] = this.DicSyncTicks[synchronizeDataModel.TbName + str1][EncryptedStrings.Get(23042)];
           requestData[EncryptedStrings.Get(23068)] = this.DicSyncTicks[synchronizeDataModel.TbName + str1][EncryptedStrings.Get(23068)];
-          HttpClass httpClass = new HttpClass();
+          HttpClass httpClass = new wwHttp();
           httpClass.RequestMode = 0;
           httpClass.KeepAlive = false;
           httpClass.Timeout = 600;

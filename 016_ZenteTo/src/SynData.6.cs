@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -340,19 +341,19 @@ namespace ZenteTo
         }
         internal static void SetHttpPostMode(object obj, int value)
         {
-            ((HttpClass)obj).PostMode = value;
+            ((wwHttp)obj).PostMode = value;
         }
         internal static void SetHttpKeepAlive(object obj, bool value)
         {
-            ((HttpClass)obj).KeepAlive = value;
+            ((wwHttp)obj).KeepAlive = value;
         }
         internal static void SetHttpTimeout(object obj, int value)
         {
-            ((HttpClass)obj).Timeout = value;
+            ((wwHttp)obj).Timeout = value;
         }
         internal static void AddHttpPostKey(object obj, object arg1, object arg2)
         {
-            ((HttpClass)obj).AddPostKey((string)arg1, (string)arg2);
+            ((wwHttp)obj).AddPostKey((string)arg1, (string)arg2);
         }
         internal static object GetUtf8Encoding()
         {
@@ -369,11 +370,11 @@ namespace ZenteTo
         }
         internal static void AddHttpPostBytes(object obj, object arg1, object arg2)
         {
-            ((HttpClass)obj).AddPostKey((string)arg1, (byte[])arg2);
+            ((wwHttp)obj).AddPostKey((string)arg1, (byte[])arg2);
         }
         internal static object HttpGetUrl(object arg0, object arg1)
         {
-            return ((HttpClass)arg0).GetUrl((string)arg1);
+            return ((wwHttp)arg0).GetUrl((string)arg1);
         }
         internal static object DecompressString(object v)
         {

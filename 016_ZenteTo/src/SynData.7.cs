@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,14 +31,14 @@ namespace ZenteTo
                         // server, so the station is skipped.
                         return;
                     }
-                    var _http = new HttpClass();
+                    var _http = new wwHttp();
                     _http.PostMode = 0;
                     _http.KeepAlive = false;
                     _http.Timeout = 600;
                     _http.AddPostKey("<str 1564>", "");
                     // The payload is gzip-compressed before being sent, and the reply is
                     // decompressed below with the same helper.
-                    _http.AddPostKey("jsonStr", Encoding.UTF8.GetBytes(GzipHelper.GZipCompressString(_jsonStr)));
+                    _http.AddPostKey("jsonStr", GzipHelper.GZipCompressString(_jsonStr));
                     // Stations with no config entry or no stationUrl are skipped quietly instead
                     // of throwing.
                     var configWeibo = PublicData.ConfigWeibo.FirstOrDefault(x => x["stationID"].ToString().Equals(stationID));

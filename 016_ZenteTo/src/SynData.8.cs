@@ -1,6 +1,4 @@
-using ZenteTo.ChaoJiYing;
 using ZenteTo.Common;
-using ZenteTo.DmSoft;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -4,8 +4,8 @@ namespace ZenteTo
 {
     using Chromium;
     using ZenteTo.Common;
+    using ImportFromDLL = ObviNor.Common.ImportFromDLL;
     using Net.HtmlUI;
-    using Net.HtmlUI.ChromiumCore;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System;

@@ -1,7 +1,4 @@
 using TalleRel.Common;
-using TalleRel.Common.Setting;
-using TalleRel.dao;
-using TalleRel.Model.Dao;
 using TalleRel.Model.Jsons.AsycArchiveData;
 using TalleRel.Model.Jsons.MakeRightHtml;
 using Newtonsoft.Json.Linq;

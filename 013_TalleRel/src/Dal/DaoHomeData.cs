@@ -57,7 +57,7 @@ namespace TalleRel.Dal
                 var dataParaInfo = JObject.Parse(para);
                 var starttime = dataParaInfo["starttime"].ToString();
                 var endtime = dataParaInfo["endtime"].ToString();
-                var databasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                var databasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
                 using (var conn = new SQLiteConnection("data source=" + databasePath))
                 {
                     conn.Open();
@@ -96,7 +96,7 @@ namespace TalleRel.Dal
                 }
                 // The chat figures come from a separate database file and connection. Because of
                 // this, a failure here still leaves the client counts already in the array.
-                databasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.chatAndMsgDbFileName);
+                databasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.chatAndMsgDbFileName);
                 using (var conn = new SQLiteConnection("data source=" + databasePath))
                 {
                     conn.Open();

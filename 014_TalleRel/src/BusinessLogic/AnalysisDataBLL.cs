@@ -4,8 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using Chromium;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Helpers;
+using Net.HtmlUI;
 using NPOI.HSSF.UserModel;
 using NPOI.HPSF;
 using NPOI.HSSF.Util;
@@ -13,7 +12,6 @@ using NPOI.SS.UserModel;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Bson;
-using TalleRel.WebSocketSharp;
 
 namespace TalleRel.BusinessLogic
 {

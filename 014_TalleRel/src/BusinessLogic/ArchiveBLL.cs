@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SQLite;
 using Chromium;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using TalleRel.Common;
 using Newtonsoft.Json;
 using TalleRel.Model.Jsons.AsycArchiveData;

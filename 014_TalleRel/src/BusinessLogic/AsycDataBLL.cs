@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TalleRel.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using TalleRel.Model;
@@ -18,7 +18,7 @@ namespace TalleRel.BusinessLogic
     /// <summary>
     /// 描述：初始化HTML中的JS事件实现
     /// </summary>
-    public partial class AsycDataBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class AsycDataBLL : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// 构造函数，初始化JS方法

@@ -1,10 +1,9 @@
 namespace TalleRel.BusinessLogic
 {
     using TalleRel.Common;
-    using TalleRel.Logic;
     using TalleRel.Model;
     using Net.HtmlUI;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using Newtonsoft.Json.Linq;
     using System;
 

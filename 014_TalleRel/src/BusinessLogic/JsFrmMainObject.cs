@@ -3,7 +3,6 @@ using Chromium.Remote;
 using Chromium.Remote.Event;
 using TalleRel.Common;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json.Linq;
 using System;
 

@@ -2,7 +2,7 @@ namespace TalleRel.BusinessLogic
 {
     using System;
     using Chromium.Remote.Event;
-    using Net.HtmlUI.ChromiumCore;
+    using Net.HtmlUI;
     using TalleRel.Common;
     using TalleRel.Model;
     using Newtonsoft.Json.Linq;

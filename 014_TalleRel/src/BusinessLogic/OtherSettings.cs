@@ -1,5 +1,4 @@
 using System;
-using Net.HtmlUI.ChromiumCore;
 using TalleRel.Common;
 using Net.HtmlUI;
 namespace TalleRel.BusinessLogic

@@ -1,7 +1,6 @@
 using Chromium;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using System;
 using System.Runtime;

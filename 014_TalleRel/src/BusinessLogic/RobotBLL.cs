@@ -1,7 +1,6 @@
 using Chromium;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using System.Runtime;
 using System.Runtime.CompilerServices;
@@ -11,7 +10,7 @@ namespace TalleRel.BusinessLogic
     /// <summary>
     /// Exposes robot authorization lookup to the page's JavaScript.
     /// </summary>
-    class RobotBLL: JSObject
+    partial class RobotBLL: JSObject
     {
         /// <summary>
         /// pForm is typed object and is only stored here.

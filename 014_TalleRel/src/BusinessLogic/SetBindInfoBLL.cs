@@ -1,4 +1,3 @@
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
-using TalleRel.Tasks;
+using Net.HtmlUI;
 using TalleRel.Model;
 using TalleRel.Common;
 using System.Runtime.CompilerServices;

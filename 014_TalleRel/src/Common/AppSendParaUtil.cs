@@ -1,4 +1,8 @@
+extern alias ObviNorExe;
+using ImportFromDLL = ObviNorExe::ObviNor.Common.ImportFromDLL;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using System;
+using IxreDor.Common;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
@@ -6,7 +10,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
 using System.Runtime.InteropServices;  //导入与系统通讯有关的函数库
-using EllaTec;
 using System.Web;
 namespace TalleRel.Common
 {

@@ -24,7 +24,7 @@ namespace TalleRel.Common
                 // requests.
                 var rqCookie = new CookieContainer();
 
-                rq = (HttpWebRequest)WebRequest.Create(address);
+                rq = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(address));
 
                 rq.CookieContainer = rqCookie;//设置cookie
                 rq.AllowAutoRedirect = true;//自动重定向
@@ -69,7 +69,7 @@ namespace TalleRel.Common
             {
                 var rqCookie = new CookieContainer();
 
-                rq = (HttpWebRequest)WebRequest.Create(address);
+                rq = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(address));
 
                 rq.CookieContainer = rqCookie;//设置cookie
                 rq.AllowAutoRedirect = true;//自动重定向
@@ -113,7 +113,7 @@ namespace TalleRel.Common
                 var encoding = Encoding.UTF8;
 
                 //创建请求
-                var hwr = (HttpWebRequest)HttpWebRequest.Create(url);
+                var hwr = (HttpWebRequest)HttpWebRequest.Create(SystemPara.ServerUrl(url));
 
                 //设置请求方式和类型
                 hwr.Method = "POST";
@@ -167,7 +167,7 @@ namespace TalleRel.Common
             HttpWebResponse rsp = null;
             try
             {
-                rq = (HttpWebRequest)WebRequest.Create(address);
+                rq = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(address));
                 rq.Method = "POST";//POST方式
                 rq.ContentType = "application/json";
                 var rqCookie = new CookieContainer();
@@ -220,7 +220,7 @@ namespace TalleRel.Common
             HttpWebResponse rsp = null;
             try
             {
-                rq = (HttpWebRequest)WebRequest.Create(address);
+                rq = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(address));
                 rq.Method = "POST";//POST方式
                 rq.ContentType = "application/json";
                 var rqCookie = new CookieContainer();
@@ -327,7 +327,7 @@ namespace TalleRel.Common
                 Encoding encoding = Encoding.UTF8;
 
                 string mUrl = url;
-                httpWebRequest = (HttpWebRequest)WebRequest.Create(mUrl);
+                httpWebRequest = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(mUrl));
                 httpWebRequest.Method = "POST";
                 // 设置请求Content-Type
                 httpWebRequest.ContentType = "application/json;charset=UTF-8";
@@ -362,7 +362,7 @@ namespace TalleRel.Common
         /// </summary>
         public static string HttpDownloadFile(string url, string path)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(url));
             HttpWebResponse rsp = (HttpWebResponse)request.GetResponse();
             Stream stream = rsp.GetResponseStream();
             // FileMode.Create overwrites any file already at the path.
@@ -396,7 +396,7 @@ namespace TalleRel.Common
             HttpWebResponse hp = null;
             try
             {
-                hr = (HttpWebRequest)WebRequest.Create(url);
+                hr = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(url));
                 // Redirects are not followed here, unlike in the GET helpers. A redirect status
                 // comes back as the response, so its body, if any, is what gets saved.
                 hr.AllowAutoRedirect = false;

@@ -9,6 +9,22 @@ namespace TalleRel.Common
     /// </summary>
     public class SystemPara
     {
+        /// <summary>
+        /// Where the servers that the code names are answered (appSettings "ServerHost", e.g. the stand-in
+        /// on 127.0.0.1 with a path prefix); empty = the addresses as the code names them.
+        /// </summary>
+        public static string ServerHost = System.Configuration.ConfigurationManager.AppSettings["ServerHost"];
+
+        /// <summary>
+        /// A server address as the code names it, moved to ServerHost when that is set; otherwise as it is.
+        /// </summary>
+        public static string ServerUrl(string url)
+        {
+            if (string.IsNullOrEmpty(ServerHost))
+                return url;
+            return ServerHost.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
+
         // 服务器变量
         public const string ServerAddress = "https://service.example/api/";
         /// <summary>

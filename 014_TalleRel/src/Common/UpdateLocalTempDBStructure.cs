@@ -72,7 +72,7 @@ namespace TalleRel.Common
         }
 
         /// <summary>
-        /// Adds mark1 to tb_clients when absent; the return value follows the same rules as
+        /// Adds mark1 and mark2 to tb_clients when absent; the return value follows the same rules as
         /// UpdateFastAppDB.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -97,6 +97,11 @@ namespace TalleRel.Common
                             // Same batch as the alter, so a table with no rows may still report
                             // false after the column exists.
                             sb.Append("update tb_clients set mark1='';");
+                        }
+                        // mark2 (subscribe-message state, SendSubscribe and the profile sync) is made by no CREATE text
+                        if (!dc.Contains("mark2"))
+                        {
+                            sb.Append("alter table tb_clients add COLUMN mark2 TEXT;");
                         }
                     }
 

@@ -1,4 +1,8 @@
+extern alias ObdaNorExe;
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using IxreDor.Common;
+using UpdateVisitorArchivesRequest = ObdaNorExe::ObdaNor.UpdateVisitorArchivesRequest;
 using ObviNor.Common;
 using TalleRel.Common;
 using TalleRel.Model;

@@ -1,3 +1,5 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using TalleRel.Common;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,3 +1,5 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using System;
 using System.Text;
 using Newtonsoft.Json;
@@ -35,7 +37,7 @@ namespace TalleRel.Dal
                 HttpWebResponse rsp = null;
                 try
                 {
-                    req = (HttpWebRequest)WebRequest.Create(url);
+                    req = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(url));
                     req.Method = "POST";
                     req.ContentType = "application/json";
 

@@ -1,3 +1,4 @@
+using ImportFromDLL = ObviNor.Common.ImportFromDLL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

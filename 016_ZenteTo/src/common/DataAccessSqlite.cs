@@ -9,8 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
-using ZenteTo.SqlLiteControl;
-using ZenteTo.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -123,7 +121,7 @@ namespace ZenteTo.Common
                     //如果是特性列，则直接跳过    
                     bool isFlag = false;
 
-                    object[] propertyAttributes = p[j].GetCustomAttributes(typeof(NoSqlFiled), false);
+                    object[] propertyAttributes = p[j].GetCustomAttributes(typeof(SqlFieldAttribute), false);
                     if (propertyAttributes.Length > 0)
                     {
                         isFlag = true;
@@ -186,7 +184,7 @@ namespace ZenteTo.Common
             foreach (PropertyInfo info in p)
             {
                 //如果是特性列，则直接跳过
-                object[] propertyAttributes = info.GetCustomAttributes(typeof(NoSqlFiled), false);
+                object[] propertyAttributes = info.GetCustomAttributes(typeof(SqlFieldAttribute), false);
                 if (propertyAttributes.Length > 0)
                 {
                     continue;
@@ -390,7 +388,7 @@ namespace ZenteTo.Common
             foreach (PropertyInfo info in p)
             {
                 //如果是特性列，则直接跳过
-                object[] propertyAttributes = info.GetCustomAttributes(typeof(NoSqlFiled), false);
+                object[] propertyAttributes = info.GetCustomAttributes(typeof(SqlFieldAttribute), false);
                 if (propertyAttributes.Length > 0)
                 {
                     continue;

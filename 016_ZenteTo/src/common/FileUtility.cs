@@ -178,9 +178,10 @@ namespace ZenteTo.Common
                 return sPhysicsPath;
             }
 
-            // Keeps the trailing backslash. Example: "C:\\a\\b.txt" gives "C:\\a\\". Forward
-            // slashes are not recognised; with none present the result is "".
-            return sPhysicsPath.Substring(0, sPhysicsPath.LastIndexOf("\\") + 1);
+            // Keeps the trailing separator. Example: "C:\\a\\b.txt" gives "C:\\a\\"; a path built with
+            // Path.Combine under Mono uses "/", which is recognised too (else the log writer that calls this
+            // failed, logged its failure through itself and never returned).
+            return sPhysicsPath.Substring(0, sPhysicsPath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using ZenteTo.Help;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -213,7 +212,7 @@ namespace ZenteTo.Common
             }
 
             //非管理员只查看自己的数据
-            if (string.Equals(PublicData.IsAdminPermission, "0") && IsOwnDataOnly())
+            if (string.Equals(PublicData.IsAdminPermission, "0") && PublicData.NoPerviewViewHistory)
             {
                 // The login name is compared by exact equality, and the clause is added to both
                 // halves of the union.

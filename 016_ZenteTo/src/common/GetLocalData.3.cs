@@ -68,7 +68,7 @@ namespace ZenteTo.Common
 
                     sql = string.Format("UPDATE WB_UserAllInfo SET remark='{0}' WHERE userid ='{1}'", Convert.ToString(simpleName).Replace("'", "''"), Convert.ToString(companyID).Replace("'", "''"));
 
-                    dataAccess.ExecuteSQL(sql);
+                    dataAccess.ExecuteSql(sql);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -89,7 +89,7 @@ namespace ZenteTo.Common
             var txtID = Convert.ToString(((JToken)reqObj)["txtID"]);
             string sql = string.Format(" AND msgid='{0}'", new object[] { txtID.Replace("'", "''"), headImageUrl, "", "sendTime", dateStartTime });
             DataAccessSqlite aDataAccessSqlite = new DataAccessSqlite();
-            DataTable dtResult = aDataAccessSqlite.GetResultToDataTable(sql, curPageSize, curPageIndex);
+            DataTable dtResult = aDataAccessSqlite.GetPager(sql, curPageIndex, curPageSize);
             if (dtResult == null)
             {
                 return OutRet.JsonResult(PublicData.ReturnCode.WEIBOFIND_NOTFIND, null, "未找到相关微博");
@@ -142,7 +142,7 @@ namespace ZenteTo.Common
                     _watchForEveryUpdate.Start();
                 }
                 string selQueryTerm = "SELECT MAX(sendTime) FROM WB_UserComment";
-                DataSet ds = (DataSet)((DataAccessSqlite)dac).SelectSql(selQueryTerm);
+                DataSet ds = (DataSet)((DataAccessSqlite)dac).Query(selQueryTerm);
                 if ((ds != null) && (ds.Tables != null) && (ds.Tables.Count > 0) && (ds.Tables[0].Rows.Count > 0))
                 {
                     var maxPerTime = ds.Tables[0].Rows[0][0].ToString();
@@ -185,7 +185,7 @@ namespace ZenteTo.Common
                     _watchForEveryUpdate.Start();
                 }
                 string selQueryTerm = "SELECT MAX(sendTime) FROM WB_UserComment WHERE  CompanyID IN (SELECT userID  FROM WB_UserInfo WHERE remark = '" + true.ToString();
-                DataSet ds = (DataSet)((DataAccessSqlite)dac).SelectSql(selQueryTerm);
+                DataSet ds = (DataSet)((DataAccessSqlite)dac).Query(selQueryTerm);
                 if ((ds != null) && (ds.Tables != null) && (ds.Tables.Count > 0) && (ds.Tables[0].Rows.Count > 0))
                 {
                     var maxPerTime = ds.Tables[0].Rows[0][0].ToString();
@@ -230,7 +230,7 @@ namespace ZenteTo.Common
                     _watchForEveryUpdate.Start();
                 }
                 string selQueryTerm = "SELECT  watchDate FROM WB_DateTimeWatchDog  ORDER BY watchDate DESC LIMIT 5";
-                DataSet ds = (DataSet)((DataAccessSqlite)dac).SelectSql(selQueryTerm);
+                DataSet ds = (DataSet)((DataAccessSqlite)dac).Query(selQueryTerm);
                 if ((ds != null) && (ds.Tables != null) && (ds.Tables.Count > 0))
                 {
                     foreach (DataRow dr in ds.Tables[0].Rows)

@@ -1,7 +1,5 @@
-using ZenteTo.DAL.Sqlite;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using SocialSisterDAL.Sqlite;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -87,7 +85,7 @@ namespace ZenteTo.Common
 
             string sql = "select count(id) as 转发总数 from weiboinfo where 1=1" + sbWhere.ToString();
             DataTable dtTotal = null;
-            DataSet dsData = (DataSet)fs.ExecuteGetDataSet(sql);
+            DataSet dsData = (DataSet)fs.ExecuteGetDataSql(sql);
             // An empty or missing result set becomes an empty table, so the JSON still holds a
             // value instead of null.
             if (dsData == null || dsData.Tables == null || dsData.Tables.Count == 0)
@@ -101,7 +99,7 @@ namespace ZenteTo.Common
 
             string sumSql = "select sum(forwardcount) as 转发 , sum(commentcount) as 评论 , sum(likecount) as 点赞 from weiboinfo where 1=1" + sbWhere.ToString();
             DataTable dtSum = null;
-            DataSet dsSum = (DataSet)fs.ExecuteGetDataSet(sumSql);
+            DataSet dsSum = (DataSet)fs.ExecuteGetDataSql(sumSql);
             if (dsSum == null || dsSum.Tables == null || dsSum.Tables.Count == 0)
             {
                 dtSum = new DataTable();
@@ -184,7 +182,7 @@ namespace ZenteTo.Common
 
             string sql = "select count(id) as 转发总数 from weiboinfo where 1=1" + sbCountWhere.ToString();
             DataTable dtTotal = null;
-            DataSet dsData = (DataSet)fs.ExecuteGetDataSet(sql);
+            DataSet dsData = (DataSet)fs.ExecuteGetDataSql(sql);
             if (dsData == null || dsData.Tables == null || dsData.Tables.Count == 0)
             {
                 dtTotal = new DataTable();
@@ -197,7 +195,7 @@ namespace ZenteTo.Common
             DataTable dtStatistics = null;
             // This query has no WHERE clause. It reads every row of weiboDailyStatistics whatever
             // the user and date filters are, and the weiBoId column ties each row to a post.
-            DataSet dsStatistics = (DataSet)fs.ExecuteGetDataSet("select forwardcount as 转发 , commentcount as 评论 ,likecount as 点赞 , usersourcecount as 被赞数 , userfollow as 粉丝人数 , userfriend as 关注人数, weiBoId as 微博ID from weiboDailyStatistics");
+            DataSet dsStatistics = (DataSet)fs.ExecuteGetDataSql("select forwardcount as 转发 , commentcount as 评论 ,likecount as 点赞 , usersourcecount as 被赞数 , userfollow as 粉丝人数 , userfriend as 关注人数, weiBoId as 微博ID from weiboDailyStatistics");
             if (dsStatistics == null || dsStatistics.Tables == null || dsStatistics.Tables.Count == 0)
             {
                 dtStatistics = new DataTable();

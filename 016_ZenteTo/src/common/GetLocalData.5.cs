@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 using System.Text;
-using ZenteTo.DBInterface;
 using System.Data;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 using System.Web.Configuration;
 using NPOI.POIFS.FileSystem;
 using NPOI.HSSF.UserModel;
-using C1.C1Zip;
 
 namespace ZenteTo.Common
 {

@@ -82,7 +82,7 @@ namespace ZenteTo.Common
             // row.
             string strSql = "select userID,ScreenName,PublishTime,Content,RepostsCount,CommentsCount,Source,PositiveCount,OppositionCount,ClassBorderSishuyu,keyword from DataInfo where 1=1" + strWhere;
             DataTable dt_Wangzhengweibo = null;
-            DataSet ds = dal.GetDataSet(strSql);  //SQL查询结果
+            DataSet ds = dal.ExecuteGetDataSql(strSql);  //SQL查询结果
             if (ds == null || ds.Tables == null || ds.Tables.Count == 0)
             {
                 dt_Wangzhengweibo = new DataTable();
@@ -98,7 +98,7 @@ namespace ZenteTo.Common
             // so the DataInfo conditions in strWhere apply unchanged.
             string strSqlWeibo = "select * from (select user_id,create_at as PublishTime,text,search_weibo_keyword as keyword from weibo_search) t where 1=1" + strWhere;
             DataTable dt_Weibo = null;  //查询数据库中符合的微博数据
-            DataSet dsWeibo = dal.GetDataSet(strSqlWeibo);
+            DataSet dsWeibo = dal.ExecuteGetDataSql(strSqlWeibo);
             if (dsWeibo == null || dsWeibo.Tables == null || dsWeibo.Tables.Count == 0)
             {
                 dt_Weibo = new DataTable();

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
-using ZenteTo.DataSource;
-using DALDELIO.WeiBo.Framework;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

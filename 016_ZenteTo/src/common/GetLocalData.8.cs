@@ -17,7 +17,7 @@ namespace ZenteTo.Common
 			string userKey = EscapeSqlValue(GetJsonValue(reqObj, DecodeString(10042)).ToString());
 			string customerKey = EscapeSqlValue(GetJsonValue(reqObj, DecodeString(4268)).ToString());
 			DataAccessSqlite dataAccess = new DataAccessSqlite();
-			DataSet dataSet = dataAccess.Query((string)hDixX0SPEPZePyJgm5V(DecodeString(189524), userKey, customerKey), null);
+			DataSet dataSet = dataAccess.Query((string)string.Format((string)DecodeString(189524), userKey, customerKey), null);
 			if (dataSet.Tables.Count == 0)
 			{
 				return OutRet.JsonResult((string)DecodeString(1776), null, (string)DecodeString(151690));
@@ -30,13 +30,13 @@ namespace ZenteTo.Common
 		{
 			string userKey = EscapeSqlValue(ToObjectString(GetJsonValue(obj, DecodeString(10042))));
 			object customerData = GetJsonValue(obj, DecodeString(5902));
-			string customerKey = EscapeSqlValue(ToObjectString(AKkmTUSt3Vpe8Qn3uic(customerData, DecodeString(15146))));
+			string customerKey = EscapeSqlValue(ToObjectString(GetJsonValue(customerData, DecodeString(15146))));
 			StringBuilder fieldsBuilder = new StringBuilder();
 			StringBuilder sqlBuilder = new StringBuilder();
 			foreach (JToken token in (IEnumerable<JToken>)customerData)
 			{
 				JProperty property = (JProperty)(object)token;
-				string name = (string)NEb0eFSoQjCf2oXIt9t(property);
+				string name = (string)property.Name;
 				int fieldTextId;
 				if (name == (string)DecodeString(190772))
 				{
@@ -82,38 +82,38 @@ namespace ZenteTo.Common
 				{
 					continue;
 				}
-				AppendText(fieldsBuilder, rH99BrSbY5XlvWonrcj(DecodeString(fieldTextId), EscapeSqlValue(f0NjOxS5J6L1LETjZZt(property)), DecodeString(68322)));
+				AppendText(fieldsBuilder, string.Concat(DecodeString(fieldTextId), EscapeSqlValue(property.Value), DecodeString(68322)));
 			}
 			DataAccessSqlite dataAccess = new DataAccessSqlite();
-			if (!mbNO0dSHboftXLaLZ5N(dataAccess, hDixX0SPEPZePyJgm5V(DecodeString(191120), customerKey, userKey)))
+			if (!dataAccess.Exists((string)string.Format((string)DecodeString(191120), customerKey, userKey)))
 			{
-				Guid newId = n0MLnjS4U3bvsx2pw1q();
-				AppendText(sqlBuilder, K9yRrbSfqHSWx4xYdjt(DecodeString(191268), newId.ToString(), userKey, customerKey));
+				Guid newId = Guid.NewGuid();
+				AppendText(sqlBuilder, string.Format((string)DecodeString(191268), newId.ToString(), userKey, customerKey));
 			}
-			AppendText(sqlBuilder, hDixX0SPEPZePyJgm5V(wS5iHFSZXMEUPJmA2cX(DecodeString(191426), fieldsBuilder.ToString(), DecodeString(191490)), customerKey, userKey));
-			JObject customerObject = (JObject)Nj2grVSrgCVCgShYF3B(customerData.ToString());
-			if (StPJdjSprVEQSqftLWM(customerObject, DecodeString(6728)) != null)
+			AppendText(sqlBuilder, string.Format((string)string.Concat(DecodeString(191426), fieldsBuilder.ToString(), DecodeString(191490)), customerKey, userKey));
+			JObject customerObject = (JObject)JObject.Parse(customerData.ToString());
+			if (GetJsonValue(customerObject, DecodeString(6728)) != null)
 			{
-				string tagValue = EscapeSqlValue(ToObjectString(AKkmTUSt3Vpe8Qn3uic(customerData, DecodeString(6728))));
-				string firstSql = (string)K9yRrbSfqHSWx4xYdjt(DecodeString(191648), tagValue, customerKey, userKey);
-				string secondSql = (string)K9yRrbSfqHSWx4xYdjt(DecodeString(191854), tagValue, customerKey, userKey);
+				string tagValue = EscapeSqlValue(ToObjectString(GetJsonValue(customerData, DecodeString(6728))));
+				string firstSql = (string)string.Format((string)DecodeString(191648), tagValue, customerKey, userKey);
+				string secondSql = (string)string.Format((string)DecodeString(191854), tagValue, customerKey, userKey);
 				AppendText(sqlBuilder, firstSql);
 				AppendText(sqlBuilder, secondSql);
 			}
-			if (StPJdjSprVEQSqftLWM(customerObject, DecodeString(15372)) != null && StPJdjSprVEQSqftLWM(customerObject, DecodeString(190670)) != null)
+			if (GetJsonValue(customerObject, DecodeString(15372)) != null && GetJsonValue(customerObject, DecodeString(190670)) != null)
 			{
-				string combined = (string)wS5iHFSZXMEUPJmA2cX(EscapeSqlValue(ToObjectString(AKkmTUSt3Vpe8Qn3uic(customerData, DecodeString(15372)))), DecodeString(2014), EscapeSqlValue(ToObjectString(AKkmTUSt3Vpe8Qn3uic(customerData, DecodeString(190670)))));
-				string firstSql = (string)K9yRrbSfqHSWx4xYdjt(DecodeString(192036), combined, customerKey, userKey);
-				string secondSql = (string)K9yRrbSfqHSWx4xYdjt(DecodeString(192222), combined, customerKey, userKey);
+				string combined = (string)string.Concat(EscapeSqlValue(ToObjectString(GetJsonValue(customerData, DecodeString(15372)))), DecodeString(2014), EscapeSqlValue(ToObjectString(GetJsonValue(customerData, DecodeString(190670)))));
+				string firstSql = (string)string.Format((string)DecodeString(192036), combined, customerKey, userKey);
+				string secondSql = (string)string.Format((string)DecodeString(192222), combined, customerKey, userKey);
 				AppendText(sqlBuilder, firstSql);
 				AppendText(sqlBuilder, secondSql);
 			}
-			if (StPJdjSprVEQSqftLWM(customerObject, DecodeString(190772)) != null)
+			if (GetJsonValue(customerObject, DecodeString(190772)) != null)
 			{
 				string value = EscapeSqlValue(ToObjectString(GetJsonValue(customerObject, DecodeString(190772))));
-				AppendText(sqlBuilder, K9yRrbSfqHSWx4xYdjt(DecodeString(192392), value, customerKey, userKey));
+				AppendText(sqlBuilder, string.Format((string)DecodeString(192392), value, customerKey, userKey));
 			}
-			int affected = Qgfa8NS3IVkD99q5kPL(dataAccess, sqlBuilder.ToString());
+			int affected = dataAccess.ExecuteSql(sqlBuilder.ToString());
 			if (affected == 0)
 			{
 				return (string)DecodeString(1776);

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Web;
 using System.Windows.Forms;
-using C1.C1Zip;
-using C1;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.HPSF;

@@ -27,7 +27,7 @@ namespace ZenteTo.Common
 
 
 
-                FileUtility.WriteFile(nSaveFile, sb.ToString());
+                FileUtility.WriteFile(sb.ToString(), nSaveFile);
             }
             catch
             {
@@ -51,7 +51,7 @@ namespace ZenteTo.Common
 
 
 
-                FileUtility.WriteFile(nSaveFile, sb.ToString());
+                FileUtility.WriteFile(sb.ToString(), nSaveFile);
             }
             catch
             {
@@ -77,7 +77,7 @@ namespace ZenteTo.Common
                 sb.Append("\r\n");
 
 
-                FileUtility.WriteFile(nSaveFile, sb.ToString());
+                FileUtility.WriteFile(sb.ToString(), nSaveFile);
             }
             catch
             {

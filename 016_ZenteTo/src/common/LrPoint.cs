@@ -49,7 +49,8 @@ namespace ZenteTo.Common
             switch (pointkey)
             {
                 case EnumLrPointKey.CurrentSystemKey:
-                    result = "联睿客户端";
+                    // the value EllaTec's LrPoint uses for this key, so that both ends of the start file and the window messages agree
+                    result = "12345678";
                     break;
                 case EnumLrPointKey.OldSwtKey:
                     result = "ixrabex";

@@ -1,3 +1,6 @@
+extern alias ObviNorExe;
+using ImportFromDLL = ObviNorExe::ObviNor.Common.ImportFromDLL;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using System;
 using System.Collections.Generic;
 

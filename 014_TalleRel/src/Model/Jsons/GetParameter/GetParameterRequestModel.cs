@@ -21,4 +21,12 @@ namespace TalleRel.Model.Jsons.GetParameter
         /// </summary>
         public List<SetFristMessageModel> list { get; set; }
     }
+
+    /// <summary>
+    /// 首条消息设置（getpara 返回的 list 项）
+    /// </summary>
+    public class SetFristMessageModel
+    {
+        public string firstmsg { get; set; }
+    }
 }
