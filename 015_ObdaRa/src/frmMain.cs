@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using System;
 using System.Windows.Forms;
 using Chromium;
@@ -85,7 +86,7 @@ namespace ObdaRa
             {
                 e.Model.AddSeparator();
             }
-            e.Model.AddItem((int)EnumContextMenuType.显示开发者工具, "显示开发者工具");
+            e.Model.AddItem((int)EnumContextMenuType.DebugForm, "显示开发者工具");
         }
         private void ContextMenuHandler_OnContextMenuCommand(object sender, CfxOnContextMenuCommandEventArgs e)
         {
@@ -97,7 +98,7 @@ namespace ObdaRa
                 EnumContextMenuType commandType = type;
                 switch (commandType)
                 {
-                    case EnumContextMenuType.显示开发者工具:
+                    case EnumContextMenuType.DebugForm:
                         {
                             this.ShowDevTools();
                         }
@@ -169,7 +170,7 @@ namespace ObdaRa
             // to this window.
             if (m.Msg == 74)
             {
-                COPYDATASTRUCT cds = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
+                ImportFromDLL.COPYDATASTRUCT cds = (ImportFromDLL.COPYDATASTRUCT)m.GetLParam(typeof(ImportFromDLL.COPYDATASTRUCT));
                 try
                 {
                     // The payload is decrypted, then URL-decoded, then parsed. Its "data" member
@@ -309,7 +310,7 @@ namespace ObdaRa
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(857, 469);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            // frmMain.resx (the icon) is not in the repo: the form keeps the default icon.
             this.Name = "frmMain";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "星云客服";

@@ -1,3 +1,6 @@
+using ObviNo.Codes.Common;
+using EllaTec.Codes;
+using ObviNo.Codes.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,4 +1,5 @@
-using Net.HtmlUI.ChromiumCore;
+using LrException = EllaTec.Codes.Common.LrException;
+using EllaTec.Codes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,6 @@ using System.Threading.Tasks;
 using System.Web;
 using ObdaRa.Code;
 using System.Windows.Forms;
-using Net.HtmlUI.Utility;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using ObdaRa.Code.Common;
@@ -66,7 +66,7 @@ namespace ObdaRa.Code
 								isFirstShow = false;
 								if (UpdateShownProgress(SyncProgressTitle, SyncProgressFirst, SyncProgressSecond))
 								{
-									m_ParentForm.ExecuteJavascript(string.Concat(new string[]
+									MainForm.ExecuteJavascript(string.Concat(new string[]
 									{
 										NCCef.Language.JS.DataSync.SyncMsgJsBegin,
 										ShownProgressTitle,
@@ -84,7 +84,7 @@ namespace ObdaRa.Code
 							{
 								if (UpdateShownProgress(SyncProgressTitle, SyncProgressFirst, SyncProgressSecond))
 								{
-									m_ParentForm.ExecuteJavascript(string.Concat(new string[]
+									MainForm.ExecuteJavascript(string.Concat(new string[]
 									{
 										NCCef.Language.JS.DataSync.SyncMsgJsBegin,
 										ShownProgressTitle,
@@ -119,7 +119,7 @@ namespace ObdaRa.Code
 				{
 					var msg = NCCef.Language.JS.Global.Success;
 					SetSyncProgress(msg, string.Empty, string.Empty);
-					m_ParentForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, msg, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
+					MainForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, msg, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
 				}
 
 				if (Config.IsOpenSyncDataLog)
@@ -163,25 +163,25 @@ namespace ObdaRa.Code
 
 					var tbcustomerdbMSG = Language.Strings.Str.StrGetCustomerDBRecord;
 					SetSyncProgress(tbcustomerdbMSG, string.Empty, string.Empty);
-					m_ParentForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, tbcustomerdbMSG, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
+					MainForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, tbcustomerdbMSG, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
 					while (true)
 					{
 						var param = new JObject();
-						param.Add("PageSize", endUpdateTick.ToStr());
+						param.Add("PageSize", endUpdateTick.ToObjectString());
 						// IsFrist is true only until the first page sets SBSyncCountTable. If
 						// TotalCount comes back 0, it stays true on later requests.
-						param.Add("IsFrist", (SBSyncCountTable == 0).ToStr());
+						param.Add("IsFrist", (SBSyncCountTable == 0).ToObjectString());
 
-						var rdata = MainServerApi.GetOnlineCustomer(param);
-						var jobjRetData = (rdata != null && rdata.Code == 0) ? BelnoRix.ToJObject(rdata.Datas, false) : null;
+						var rdata = MainServer.SyncDataCustomerDB(param);
+						var jobjRetData = (rdata != null && rdata.Code == 0) ? BelnoRix.ToJObject(rdata.Info, false) : null;
 
 						if (jobjRetData != null)
 						{
 							// Users, Company and TotalCount are read only from the first page.
 							if (SBSyncCountTable == 0)
 							{
-								Config.Current.UsersList = BelnoRix.ToJArray(jobjRetData["Users"].ToString(), true);
-								Config.Current.CompanyList = BelnoRix.ToJArray(jobjRetData["Company"].ToString(), true);
+								AsApplication.Config.UsersList = BelnoRix.ToJArray(jobjRetData["Users"].ToString(), true);
+								AsApplication.Config.CompanyList = BelnoRix.ToJArray(jobjRetData["Company"].ToString(), true);
 								SBSyncCountTable = jobjRetData["TotalCount"].ToInt();
 							}
 
@@ -204,7 +204,7 @@ namespace ObdaRa.Code
 
 							var progressMsg = string.Format(Language.Strings.Str.StrGetCustomertabletotal, SBSyncCount, SBSyncCountTable);
 							SetSyncProgress(tbcustomerdbMSG, progressMsg, string.Empty);
-							m_ParentForm.ExecuteJavascript(string.Concat(new string[]
+							MainForm.ExecuteJavascript(string.Concat(new string[]
 							{
 								NCCef.Language.JS.DataSync.SyncMsgJsBegin,
 								tbcustomerdbMSG,
@@ -229,7 +229,7 @@ namespace ObdaRa.Code
 								// The next request is bounded by the newest UpdateTicks of this
 								// page. A full page steps back one tick, e.g. 7200 becomes 7199. A
 								// short page keeps the tick and shortens the pause to 300 ms.
-								endUpdateTick = itemArr.Max(o => o.UpdateTicks);
+								endUpdateTick = itemArr.Max(o => o.ticks);
 								if (pageCount == nextJArr.Count)
 								{
 									if (endUpdateTick > 0)
@@ -250,7 +250,7 @@ namespace ObdaRa.Code
 						}
 						else
 						{
-							MessageBox.Show(string.Concat(NCCef.Language.JS.DataSync.DownloadCustomerListIsError, rdata.Datas));
+							MessageBox.Show(string.Concat(NCCef.Language.JS.DataSync.DownloadCustomerListIsError, rdata.Info));
 						}
 						// Pause between page requests: 1000 ms at first, 300 ms once a short page
 						// has been seen.
@@ -276,13 +276,13 @@ namespace ObdaRa.Code
 				{
 					var msg = NCCef.Language.JS.DataSync.DataSyncStatus_ChatData;
 					SetSyncProgress(msg, string.Empty, string.Empty);
-					m_ParentForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, msg, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
+					MainForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, msg, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
 				}
 				var syncCountOnceMsg = 1000;
 
 
 				// 此处按照月份来同步聊天记录表
-				var chatStartDate = Config.Current.ChatCleanDate;
+				var chatStartDate = AsApplication.Config.OpenTime;
 
 				var chatEndUpdateTick = DateTime.MinValue;
 				var chatendUpdateTickMsg = 0L;
@@ -328,12 +328,12 @@ namespace ObdaRa.Code
 					var param = new JObject();
 					// There are two independent cursors, one for chat rows and one for message
 					// rows. Both are sent with the month being copied.
-					param.Add("endUpdateTick", chatendUpdateTickMsg.ToStr());
-					param.Add("endUpdateTick_Msg", chatendUpdateTickMsg_Msg.ToStr());
-					param.Add("currDateTime", chatStartDate.Ticks.ToStr());
+					param.Add("endUpdateTick", chatendUpdateTickMsg.ToObjectString());
+					param.Add("endUpdateTick_Msg", chatendUpdateTickMsg_Msg.ToObjectString());
+					param.Add("currDateTime", chatStartDate.Ticks.ToObjectString());
 
-					var rdata = MainServerApi.GetChatListServerDataUseSql(param);
-					var jobjRetData = (rdata != null && rdata.Code == 0) ? BelnoRix.ToJObject(rdata.Datas, false) : null;
+					var rdata = MainServer.SyncDataChatDB(param);
+					var jobjRetData = (rdata != null && rdata.Code == 0) ? BelnoRix.ToJObject(rdata.Info, false) : null;
 					if (jobjRetData != null)
 					{
 						// 获取下次请求的条数
@@ -348,11 +348,11 @@ namespace ObdaRa.Code
 							currSYNCcount_Msg = jobjRetData["sql_idCount"].ToInt();
 						}
 
-						var progressMsg = string.Concat(Language.Strings.Str.StrGetCustomerListTip, Util.GetYearMonth(chatStartDate), NCCef.Language.JS.DataSync.ChatMonthSuffix);
+						var progressMsg = string.Concat(Language.Strings.Str.StrGetCustomerListTip, chatStartDate.ToString("yyyy-MM"), NCCef.Language.JS.DataSync.ChatMonthSuffix);
 						var progressChat = string.Format(Language.Strings.Str.StrGetCustomertabletotal, SyncSuccess, currSYNCcount);
 						var progressChatMsg = string.Format(Language.Strings.Str.StrGetCustomertabletotal, SyncSuccessMsg, currSYNCcount_Msg);
 						SetSyncProgress(progressMsg, progressChat, progressChatMsg);
-						m_ParentForm.ExecuteJavascript(string.Concat(new string[]
+						MainForm.ExecuteJavascript(string.Concat(new string[]
 						{
 							NCCef.Language.JS.DataSync.SyncMsgJsBegin,
 							progressMsg,
@@ -382,7 +382,7 @@ namespace ObdaRa.Code
 						// March while it is May: March, April, May, then stop.
 						if (jarrChat.Count == 0 && jarrChat_Msg.Count == 0)
 						{
-							if (Util.GetYearMonth(chatStartDate) == Util.GetYearMonth(DateTime.Now))
+							if (chatStartDate.ToString("yyyy-MM") == DateTime.Now.ToString("yyyy-MM"))
 							{
 								if (Config.IsOpenSyncDataLog)
 								{
@@ -445,7 +445,7 @@ namespace ObdaRa.Code
 								{
 									// The chat cursor moves to this batch's newest tick. It steps
 									// back one tick only when the batch size equals sql_c_idCount.
-									chatendUpdateTickMsg = itemArrChat.Max(o => o.UpdateTicks);
+									chatendUpdateTickMsg = itemArrChat.Max(o => o.ticks);
 									if (endSYNCcount == jarrChat.Count)
 									{
 										if (chatendUpdateTickMsg > 0)
@@ -505,7 +505,7 @@ namespace ObdaRa.Code
 							else
 							{
 								// Same cursor rule for messages, using sql_idCount.
-								chatendUpdateTickMsg_Msg = itemArrMsg.Max(o => o.UpdateTicks);
+								chatendUpdateTickMsg_Msg = itemArrMsg.Max(o => o.ticks);
 								if (endSYNCcount_Msg == jarrChat_Msg.Count)
 								{
 									if (chatendUpdateTickMsg_Msg > 0)
@@ -534,11 +534,11 @@ namespace ObdaRa.Code
 
 						// Progress is pushed again after the batch is stored, so the page shows
 						// the updated counts.
-						var progressMsg2 = string.Concat(Language.Strings.Str.StrGetCustomerListTip, Util.GetYearMonth(chatStartDate), NCCef.Language.JS.DataSync.ChatMonthSuffix);
+						var progressMsg2 = string.Concat(Language.Strings.Str.StrGetCustomerListTip, chatStartDate.ToString("yyyy-MM"), NCCef.Language.JS.DataSync.ChatMonthSuffix);
 						var progressChat2 = string.Format(Language.Strings.Str.StrGetCustomertabletotal, SyncSuccess, currSYNCcount);
 						var progressChatMsg2 = string.Format(Language.Strings.Str.StrGetCustomertabletotal, SyncSuccessMsg, currSYNCcount_Msg);
 						SetSyncProgress(progressMsg2, progressChat2, progressChatMsg2);
-						m_ParentForm.ExecuteJavascript(string.Concat(new string[]
+						MainForm.ExecuteJavascript(string.Concat(new string[]
 						{
 							NCCef.Language.JS.DataSync.SyncMsgJsBegin,
 							progressMsg2,
@@ -594,7 +594,7 @@ namespace ObdaRa.Code
 				{
 					var msg = NCCef.Language.JS.DataSync.WaitNotice;
 					SetSyncProgress(msg, string.Empty, string.Empty);
-					m_ParentForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, msg, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
+					MainForm.ExecuteJavascript(string.Concat(NCCef.Language.JS.DataSync.SyncMsgJsBegin, msg, NCCef.Language.JS.DataSync.SyncMsgJsEnd), NCCef.Language.JS.Global.JsScriptName);
 				}
 				catch
 				{

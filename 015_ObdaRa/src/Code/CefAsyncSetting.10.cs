@@ -1,14 +1,10 @@
-using Models;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ChromiumCore.Data;
-using Net.HtmlUI.ChromiumCore.JSInterop;
-using Net.HtmlUI.ChromiumCore.JSInterface.Attribute;
+using EllaTec.Codes;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Chromium.Remote.Event;
-using BLL;
 using Chromium.Remote;
 using System.Web.UI;
 using System.Management;
@@ -55,8 +51,7 @@ namespace ObdaRa.Code
 
                }
            }), true);
-            // The reply arrives through the page function UpdateCustomerInfo, which has the same
-            // name as this registered function. Both names must stay in step with the page.
+            // The reply arrives through the page function saveUserinfoResult (CefAsyncSetting.4).
             this.RegisterAsyncJsFunction("UpdateCustomerInfo", new CfrV8HandlerExecuteEventHandler(delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
                 if (e.Arguments != null && e.Arguments.Length != 0)
@@ -76,7 +71,7 @@ namespace ObdaRa.Code
 
                 }
             }), true);
-            // The reply arrives through InitHistoryList.
+            // The reply arrives through the page function callback (CefAsyncSetting.3).
             this.RegisterAsyncJsFunction("GetHistoryList", new CfrV8HandlerExecuteEventHandler(delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
                 if (e.Arguments != null && e.Arguments.Length != 0)
@@ -97,8 +92,9 @@ namespace ObdaRa.Code
                 }
             }), true);
 
-            // Each HuiFang* entry below forwards to the method of the same name. Each method
-            // answers through that name plus "CallBack".
+            // Each HuiFang* entry below forwards to the method of the same name (CefAsyncSetting.4/.5),
+            // which answers through huiFangResult, huifangRecordResult, huifangRecordSubResult or,
+            // for HuiFangTerm and HuiFangBatch, utilsCallback.
             this.RegisterAsyncJsFunction("HuiFang", new CfrV8HandlerExecuteEventHandler(delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
                 if (e.Arguments != null && e.Arguments.Length != 0)
@@ -200,7 +196,7 @@ namespace ObdaRa.Code
                 }
             }), true);
 
-            // The reply arrives through UpdateKaiChangBaiCallBack.
+            // The reply arrives through uptateKaiChangBaiResult (CefAsyncSetting.4).
             this.RegisterAsyncJsFunction("UpdateKaiChangBai", new CfrV8HandlerExecuteEventHandler(delegate (object sender, CfrV8HandlerExecuteEventArgs e)
             {
 
@@ -262,174 +258,8 @@ namespace ObdaRa.Code
          * 处理前端发送过来的js方法
          */
         int pageSize = 20;
-        /// <summary>
-        /// 根据切换的chatTab加载对应的聊天信息
-        /// </summary>
-        /// <param name="jObject"></param>
-        private void GetCustomerChatTab(JObject jObject)
-        {
-            // A null result from ChatMessageSend is reported as a failure JSON. The page therefore
-            // always gets one InitBulidTabMsg call per request, provided no exception is thrown.
-            ChatMessageSend chat = new ChatMessageSend();
-            JObject result = chat.GetCustomerChatTab(jObject);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("InitBulidTabMsg", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("InitBulidTabMsg", Code.HttpResponseHelper.ResponseJson(false, "未获取到该客户信息"));
-            }
-        }
-        private void UpdateCustomerInfo(JObject jObject)
-        {
-            ChatMessageSend chat = new ChatMessageSend();
-            JObject result = chat.UpdateCustomerInfo(jObject);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("UpdateCustomerInfo", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("UpdateCustomerInfo", Code.HttpResponseHelper.ResponseJson(false, "客户信息保存失败"));
-            }
-        }
-        private void GetHistoryList(JObject jObject)
-        {
-            // The trailing bool arguments change how Helper.GetAgentObject reads each key. Keep
-            // them as they are for each field.
-            string kfObjectId = Helper.GetAgentObject(jObject, "kfObjectId", false);
-            string openKfObjectId = Helper.GetAgentObject(jObject, "openKfObjectId", false, true);
-            string clusterObjectId = Helper.GetAgentObject(jObject, "clusterObjectId");
-            string pageIndex = Helper.GetAgentObject(jObject, "pageIndex");
-            // pageIndex is passed on as a string. The pageSize field declared on this class is not
-            // used in this path.
-            JObject result = HistoryData.GetHistoryList(kfObjectId, openKfObjectId, clusterObjectId, pageIndex);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("InitHistoryList", result);
-            }
-            else
-            {
-                // A null history result reuses the "save failed" message text. The page should not
-                // rely on the message to tell calls apart.
-                this.RunAsyncJSMethod("InitHistoryList", Code.HttpResponseHelper.ResponseJson(false, "客户信息保存失败"));
-            }
-        }
-
-        #region 回访
-
-        /// <summary>
-        /// 回访客户
-        /// </summary>
-        /// <param name="data"></param>
-        public void HuiFang(JObject data)
-        {
-            // Each call builds its own HuiFangData, so no state is shared between concurrent
-            // callbacks on this class.
-            HuiFangData phuiFangData = new HuiFangData();
-            JObject result = phuiFangData.HuiFang(data);
-            if (result != null)
-            {
-                // HuiFangCallBack receives either the data-layer JObject or a ResponseJson(false,
-                // ...) failure object. The page must handle both shapes.
-                this.RunAsyncJSMethod("HuiFangCallBack", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("HuiFangCallBack", Code.HttpResponseHelper.ResponseJson(false, "创建回访内容失败，请重试"));
-            }
-        }
-
-        /// <summary>
-        /// 处理回访记录
-        /// </summary>
-        /// <param name="data"></param>
-        public void HuiFangRecord(JObject data)
-        {
-            HuiFangData phuiFangData = new HuiFangData();
-            JObject result = phuiFangData.HuiFangRecord(data);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("HuiFangRecordCallBack", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("HuiFangRecordCallBack", Code.HttpResponseHelper.ResponseJson(false, "处理回访内容失败，请重试"));
-            }
-        }
-
-        /// <summary>
-        /// 回访记录（重新创建回访）
-        /// </summary>
-        /// <param name="data"></param>
-        public void HuiFangRecordSub(JObject data)
-        {
-            HuiFangData phuiFangData = new HuiFangData();
-            JObject result = phuiFangData.HuiFangRecordSub(data);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("HuiFangRecordSubCallBack", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("HuiFangRecordSubCallBack", Code.HttpResponseHelper.ResponseJson(false, "重新创建回访内容失败，请重试"));
-            }
-        }
-        /// <summary>
-        /// 回访客户-终止回访
-        /// </summary>
-        /// <param name="data"></param>
-        public void HuiFangTerm(JObject data)
-        {
-            HuiFangData phuiFangData = new HuiFangData();
-            JObject result = phuiFangData.HuiFangTerm(data);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("HuiFangTermCallBack", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("HuiFangTermCallBack", Code.HttpResponseHelper.ResponseJson(false, "回访终止，创建回访记录失败，请重试"));
-            }
-        }
-
-        /// <summary>
-        /// 回访批量记录
-        /// </summary>
-        /// <param name="data"></param>
-        public void HuiFangBatch(JObject data)
-        {
-            HuiFangData phuiFangData = new HuiFangData();
-            JObject result = phuiFangData.HuiFangBatch(data);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("HuiFangBatchCallBack", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("HuiFangBatchCallBack", Code.HttpResponseHelper.ResponseJson(false, "批量回访内容创建失败，请重试"));
-            }
-        }
-
-        #endregion
-        public void UpdateKaiChangBai(JObject data)
-        {
-            // A null result is reported as "opening message send failed" through the same callback
-            // as a success.
-            ChatMessageSend chat = new ChatMessageSend();
-            JObject result = chat.UpdateKaiChangBai(data);
-            if (result != null)
-            {
-                this.RunAsyncJSMethod("UpdateKaiChangBaiCallBack", result);
-            }
-            else
-            {
-                this.RunAsyncJSMethod("UpdateKaiChangBaiCallBack", Code.HttpResponseHelper.ResponseJson(false, "开场白发送失败"));
-            }
-        }
-
-
+        // GetCustomerChatTab, UpdateCustomerInfo, GetHistoryList, HuiFang, HuiFangRecord, HuiFangRecordSub,
+        // HuiFangTerm, HuiFangBatch and UpdateKaiChangBai stand once, in CefAsyncSetting.3/.4/.5 (the fuller copies).
         #region j 注册方法
         /// <summary>
         /// 处理批量回访记录

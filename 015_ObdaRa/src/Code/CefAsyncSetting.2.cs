@@ -1,5 +1,6 @@
-using Microsoft.Win32;
-using Net.HtmlUI.ChromiumCore;
+using LrException = EllaTec.Codes.Common.LrException;
+using EllaTec.Codes;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -52,7 +53,7 @@ namespace ObdaRa.Code
             resultJObj.Add("info", exstr);
             // Reports the result to the page through KFCommon.RenderQRCode with the JSON object as
             // its only argument.
-            CefForm_Task.LoadUrlAsync(m_ParentForm, "KFCommon.RenderQRCode(" + resultJObj.ToString(Formatting.None) + ")", "2000");
+            CefForm_Task.LoadUrlAsync(MainForm, "KFCommon.RenderQRCode(" + resultJObj.ToString(Formatting.None) + ")", "2000");
             #endregion
         }
 
@@ -89,7 +90,7 @@ namespace ObdaRa.Code
                 }
                 string querywhere = "";
                 var keyword = (string)jOData["keyword"];
-                if (StringHelper.isHaveVal(keyword))
+                if (BelnoRix.IsNotEmpty(keyword))
                 {
                     querywhere = querywhere
                           + " and ( AliasX like '%" + EscapeSqlValue(keyword) + "%'"
@@ -98,7 +99,7 @@ namespace ObdaRa.Code
 
                 }
                 var cityCode = (string)jOData["cityCode"];
-                if (StringHelper.isHaveVal(cityCode))
+                if (BelnoRix.IsNotEmpty(cityCode))
                 {
                     querywhere = querywhere + " and CityCode = '" + EscapeSqlValue(cityCode) + "'";
                 }
@@ -108,7 +109,7 @@ namespace ObdaRa.Code
                     // With no city chosen, the list is limited to the codes in the cached city
                     // data. An empty cache throws a business error instead of running a query with
                     // no city filter.
-                    var citys = (JArray)JsonHelper.JsonToObject(m_DataRepoList.CityData);
+                    var citys = m_DataRepoList.CityData.ToJArray();
                     for (int i = 0; i < citys.Count; i++)
                     {
                         citycodestr += "'" + citys[i]["Code"].ToString() + "',";
@@ -122,7 +123,7 @@ namespace ObdaRa.Code
                     }
                     else
                     {
-                        ThrowHelper.ThrowBusinessException("暂时无法获取所有地市信息，请先获取");
+                        LrException.ThrowException("暂时无法获取所有地市信息，请先获取");
                     }
                 }// 如果当前城市为空，将获取可见的城市
 
@@ -131,20 +132,20 @@ namespace ObdaRa.Code
                 if ((bool)jOData["syncData"])
                 {
                     exstr = SyncData();
-                    if (StringHelper.isHaveVal(exstr))
+                    if (BelnoRix.IsNotEmpty(exstr))
                     {
-                        ThrowHelper.ThrowBusinessException(exstr);
+                        LrException.ThrowException(exstr);
                     }
                 }// 同步数据后再返回
 
                 var cusLevel = (string)jOData["cus_level"];
-                if (StringHelper.isHaveVal(cusLevel))
+                if (BelnoRix.IsNotEmpty(cusLevel))
                 {
                     querywhere += " and CusLevel = '" + EscapeSqlValue(cusLevel) + "'";
                 }// 客户等级
 
                 var cusSource = (string)jOData["cus_source"];
-                if (StringHelper.isHaveVal(cusSource))
+                if (BelnoRix.IsNotEmpty(cusSource))
                 {
                     querywhere += " and CusSource = '" + EscapeSqlValue(cusSource) + "'";
                 }// 客户来源
@@ -152,49 +153,49 @@ namespace ObdaRa.Code
                 // Each read of jOData["param"]["var"] throws if "param" or "var" is missing, so
                 // the page must always send both objects.
                 var managerCityOrRegion = (string)jOData["param"]["var"]["managerCityOrRegion"];
-                if (StringHelper.isHaveVal(managerCityOrRegion))
+                if (BelnoRix.IsNotEmpty(managerCityOrRegion))
                 {
                     querywhere += " and ManagerCityOrRegion = '" + EscapeSqlValue(managerCityOrRegion) + "'";
                 }// 客户维系城市或中心
 
                 var unitName = (string)jOData["param"]["var"]["unitName"];
-                if (StringHelper.isHaveVal(unitName))
+                if (BelnoRix.IsNotEmpty(unitName))
                 {
                     querywhere += " and UnitName like '%" + EscapeSqlValue(unitName) + "%'";
                 }//单位名称
 
                 var comment = (string)jOData["param"]["var"]["comment"];
-                if (StringHelper.isHaveVal(comment))
+                if (BelnoRix.IsNotEmpty(comment))
                 {
                     querywhere += " and Note like '%" + EscapeSqlValue(comment) + "%'";
                 }//备注
 
                 var nickName = (string)jOData["param"]["var"]["nickName"];
-                if (StringHelper.isHaveVal(nickName))
+                if (BelnoRix.IsNotEmpty(nickName))
                 {
                     querywhere += " and NickName like '%" + EscapeSqlValue(nickName) + "%'";
                 }
 
                 var cusPhone = (string)jOData["param"]["var"]["cusPhone"];
-                if (StringHelper.isHaveVal(cusPhone))
+                if (BelnoRix.IsNotEmpty(cusPhone))
                 {
                     querywhere += " and CusPhone like '%" + EscapeSqlValue(cusPhone) + "%'";
                 }
 
                 var wechatID = (string)jOData["param"]["var"]["wechatID"];
-                if (StringHelper.isHaveVal(wechatID))
+                if (BelnoRix.IsNotEmpty(wechatID))
                 {
                     querywhere += " and WechatID like '%" + EscapeSqlValue(wechatID) + "%'";
                 }
 
                 var cusType = (string)jOData["param"]["var"]["cusType"];
-                if (StringHelper.isHaveVal(cusType))
+                if (BelnoRix.IsNotEmpty(cusType))
                 {
                     querywhere += " and CusType = '" + EscapeSqlValue(cusType) + "'";
                 }
 
                 var friendCount = (string)jOData["param"]["var"]["friendCount"];
-                if (StringHelper.isHaveVal(friendCount))
+                if (BelnoRix.IsNotEmpty(friendCount))
                 {
                     // A non-empty friendCount with a missing or unsupported friendCountOp throws a
                     // FormatException, so the whole request fails rather than dropping this
@@ -208,7 +209,7 @@ namespace ObdaRa.Code
                 }
 
                 var cusCreateTime = (string)jOData["param"]["var"]["cusCreateTime"];
-                if (StringHelper.isHaveVal(cusCreateTime))
+                if (BelnoRix.IsNotEmpty(cusCreateTime))
                 {
                     // The range must look like "start - end" with spaces around the dash. Without
                     // a separator the array has one entry, and reading index 1 throws.
@@ -221,7 +222,7 @@ namespace ObdaRa.Code
                 }// CRM创建时间
 
                 var addCusTime = (string)jOData["param"]["var"]["addCusTime"];
-                if (StringHelper.isHaveVal(addCusTime))
+                if (BelnoRix.IsNotEmpty(addCusTime))
                 {
                     string[] addCusTimes = addCusTime.Split(new string[] { " - " }, StringSplitOptions.RemoveEmptyEntries);
                     string addCusTimeStart = addCusTimes[0];
@@ -244,7 +245,7 @@ namespace ObdaRa.Code
             {
                 // A business error sends its own message to the page without logging. Any other
                 // error is logged and the page gets the generic text.
-                exstr = lrexc.ExMessage;
+                exstr = lrexc.Message;
             }
             catch (Exception ex)
             {
@@ -258,7 +259,7 @@ namespace ObdaRa.Code
             #endregion
 
             #region 返回CEF操作结果
-            CefForm_Task.LoadUrlAsync(m_ParentForm, "KFCommon.BackInfo(" + resultJObj.ToString(Formatting.None) + ")", "2000");
+            CefForm_Task.LoadUrlAsync(MainForm, "KFCommon.BackInfo(" + resultJObj.ToString(Formatting.None) + ")", "2000");
             #endregion
         }
 

@@ -1,11 +1,6 @@
-using ObdaRa.AccountManage;
+using LrException = EllaTec.Codes.Common.LrException;
+using EllaTec.Codes;
 using ObdaRa.Code;
-using ObdaRa.Code.FormCode;
-using ObdaRa.CstCode;
-using ObdaRa.DBUtility;
-using ObdaRa.ExtendCode;
-using ObdaRa.Model;
-using ObdaRa.jallelioClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -22,7 +17,7 @@ using System.Windows.Forms;
 
 namespace ObdaRa.Code
 {
-    public partial class CefAsyncSetting : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncSetting : Net.HtmlUI.JSObject
     {
         #region 聊天记录
         /// <summary>
@@ -37,14 +32,14 @@ namespace ObdaRa.Code
             try
             {
                 // Values below zero are clamped to the first record.
-                int skip = jOData["skip"].LR_StrToInt();
+                int skip = jOData["skip"].ToInt();
                 if (skip < 0)
                 {
                     skip = 0;
                 }
 
                 // A negative page size falls back to 10; zero is passed on unchanged.
-                int pageCount = jOData["pageCount"].LR_StrToInt();
+                int pageCount = jOData["pageCount"].ToInt();
                 if (pageCount < 0)
                 {
                     pageCount = 10;
@@ -54,7 +49,7 @@ namespace ObdaRa.Code
 
                 //回话关键词
                 string chatword = jOData["chatword"].ToString();
-                if (chatword.LR_ToIsNotNullOrEmpty())
+                if (chatword.IsNotEmpty())
                 {
                     // The keyword matches message text of any chat belonging to the customer, or
                     // the wechat or alipay fields; the three alternatives are OR'ed together
@@ -64,7 +59,7 @@ namespace ObdaRa.Code
 
                 //组名
                 string groupname = jOData["groupname"].ToString();
-                if (groupname.LR_ToIsNotNullOrEmpty())
+                if (groupname.IsNotEmpty())
                 {
                     customerids += " and groupname = '" + SqlText(groupname) + "'";
                 }
@@ -98,53 +93,53 @@ namespace ObdaRa.Code
 
                 // The sync runs before any query so the page reflects freshly synced rows; a
                 // non-empty message from SyncData stops the request.
-                if (jOData["ishard"].LR_StrToBool())
+                if (jOData["ishard"].ToBool())
                 {
                     msg = SyncData();
-                    if (msg.LR_ToIsNotNullOrEmpty())
+                    if (msg.IsNotEmpty())
                     {
                         throw new LrException(msg);
                     }
                 }
 
                 string wechat = jOData["search"]["user"]["wechat"].ToString();
-                if (wechat.LR_ToIsNotNullOrEmpty())
+                if (wechat.IsNotEmpty())
                 {
                     customerids += " and wechat = '" + SqlText(wechat) + "'";
                 }
 
                 string alipay = jOData["search"]["user"]["alipay"].ToString();
-                if (alipay.LR_ToIsNotNullOrEmpty())
+                if (alipay.IsNotEmpty())
                 {
                     customerids += " and alipay like '%" + SqlText(alipay) + "%'";
                 }
                 string username = jOData["search"]["user"]["realname"].ToString();
-                if (username.LR_ToIsNotNullOrEmpty())
+                if (username.IsNotEmpty())
                 {
                     customerids += " and realname like '%" + SqlText(username) + "%'";
                 }
                 string idcard = jOData["search"]["user"]["idcard"].ToString();
-                if (idcard.LR_ToIsNotNullOrEmpty())
+                if (idcard.IsNotEmpty())
                 {
                     customerids += " and idcard like '%" + SqlText(idcard) + "%'";
                 }
                 string phone = jOData["search"]["user"]["phone"].ToString();
-                if (phone.LR_ToIsNotNullOrEmpty())
+                if (phone.IsNotEmpty())
                 {
                     customerids += " and phone like '%" + SqlText(phone) + "%'";
                 }
                 string area = jOData["search"]["user"]["area"].ToString();
-                if (area.LR_ToIsNotNullOrEmpty())
+                if (area.IsNotEmpty())
                 {
                     customerids += " and area like '%" + SqlText(area) + "%'";
                 }
                 string email = jOData["search"]["user"]["email"].ToString();
-                if (email.LR_ToIsNotNullOrEmpty())
+                if (email.IsNotEmpty())
                 {
                     customerids += " and email = '" + SqlText(email) + "'";
                 }
                 string age = jOData["search"]["user"]["age"].ToString();
-                if (age.LR_ToIsNotNullOrEmpty())
+                if (age.IsNotEmpty())
                 {
                     // Both bounds are compared as quoted text, so the range follows string
                     // ordering rather than numeric ordering.
@@ -171,19 +166,19 @@ namespace ObdaRa.Code
                 }
 
                 string qqnum = jOData["search"]["user"]["qqnum"].ToString();
-                if (qqnum.LR_ToIsNotNullOrEmpty())
+                if (qqnum.IsNotEmpty())
                 {
                     query += " and qqnum = '" + SqlText(qqnum) + "'";
                 }
 
                 string city = jOData["search"]["user"]["city"].ToString();
-                if (city.LR_ToIsNotNullOrEmpty())
+                if (city.IsNotEmpty())
                 {
                     query += " and city = '" + SqlText(city) + "'";
                 }
 
                 string ip = jOData["ip"].ToString();
-                if (ip.LR_ToIsNotNullOrEmpty())
+                if (ip.IsNotEmpty())
                 {
                     // The value is expected as two parts joined by "@@", e.g. "x@@y" gives "x" and
                     // "y"; with fewer than two non-empty parts, arrip[1] throws and the request
@@ -206,13 +201,13 @@ namespace ObdaRa.Code
                 try
                 {
                     string messageval = jOData["search"]["user"]["message"].ToString();
-                    if (messageval.LR_ToIsNotNullOrEmpty())
+                    if (messageval.IsNotEmpty())
                     {
                         query = query + " and Message = '" + SqlText(messageval) + "'";
                     }
 
                     string cancelbool = jOData["search"]["user"]["cancelbool"].ToString();
-                    if (cancelbool.LR_ToIsNotNullOrEmpty())
+                    if (cancelbool.IsNotEmpty())
                     {
                         // Values other than "0" to "3" add no condition.
                         if (cancelbool == "0")
@@ -242,7 +237,7 @@ namespace ObdaRa.Code
                 int recordCount;
                 // recordCount receives the total number of matching rows, which is returned as
                 // "pageCount" for the paging control.
-                DataTable dt1 = new DP_tbchat().GetDBPageList(skip, pageCount, query, "calltime desc", out recordCount);
+                DataTable dt1 = DP_tbchat.Instance().GetDBPageList(skip, pageCount, query, "calltime desc", out recordCount);
                 if (dt1 == null)
                 {
                     dt1 = new DataTable();
@@ -264,12 +259,12 @@ namespace ObdaRa.Code
                 }
                 //赋值
                 jo.Add("list", dt1.ToJsonStrWithDeraultWay());
-                jo.Add("pageCount", recordCount.LR_ToString());
+                jo.Add("pageCount", recordCount.ToObjectString());
                 ok = true;
             }
             catch (LrException ex)
             {
-                msg = ex.ToString_Msg();
+                msg = ex.Message;
             }
             catch (Exception ex)
             {
@@ -278,11 +273,11 @@ namespace ObdaRa.Code
             }
             // ok and msg are always appended, after success or failure, so the page's callback
             // always receives them.
-            jo.Add("ok", ok.LR_ToString());
+            jo.Add("ok", ok.ToObjectString());
             jo.Add("msg", msg);
             // The reply is handed to the page as a call to its global callback function rather
             // than returned.
-            m_ParentForm.LR_ToDoJs("callback(" + jo.ToString(Formatting.None) + ")", "");
+            MainForm.InvokeFun("callback(" + jo.ToString(Formatting.None) + ")", "");
         }
 
         #endregion
@@ -299,23 +294,23 @@ namespace ObdaRa.Code
             bool ok = false;
             try
             {
-                string lyid = jOData["lyid"].LR_ToString();
-                string customerid = jOData["customerid"].LR_ToString();
+                string lyid = jOData["lyid"].ToObjectString();
+                string customerid = jOData["customerid"].ToObjectString();
 
                 List<string> chatids = new List<string>();
 
                 // A given lyid restricts the result to that single chat; otherwise every chat of
                 // the customer is gathered.
-                if (lyid.LR_ToIsNotNullOrEmpty())
+                if (lyid.IsNotEmpty())
                 {
                     chatids.Add(lyid);
                 }
                 else
                 {
-                    chatids = new DP_tbchat().GetChatIdsByCustomerId(customerid);
+                    chatids = DP_tbchat.Instance().GetChatIdsByCustomerId(customerid);
                 }
 
-                DataTable dt = new DP_tbchatmessage().GetChatMessageByChatIds(chatids);
+                DataTable dt = DP_tbchatmessage.Instance().GetChatMessageByChatIds(chatids);
                 if (dt == null)
                 {
                     dt = new DataTable();
@@ -325,7 +320,7 @@ namespace ObdaRa.Code
                 // name, e.g. account "A" and group "G" give "A-G".
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    int sendtype = dt.Rows[i]["sendtype"].LR_StrToInt();
+                    int sendtype = dt.Rows[i]["sendtype"].ToInt();
                     if (sendtype == (int)ESendType.客服方)
                     {
                         dt.Rows[i]["groupname"] = MemoryCacheHelper.GetCacheItem(CacheKeys.AccountName) + "-" + dt.Rows[i]["groupname"]?.ToString();
@@ -338,16 +333,16 @@ namespace ObdaRa.Code
             }
             catch (LrException ex)
             {
-                msg = ex.ToString_Msg();
+                msg = ex.Message;
             }
             catch (Exception ex)
             {
                 msg = LR_ErrorMessage.accessFailMsg;
                 ErrorLog.AddErrorLog(ex, "GetCustomerChatTab");
             }
-            jo.Add("ok", ok.LR_ToString());
+            jo.Add("ok", ok.ToObjectString());
             jo.Add("msg", msg);
-            m_ParentForm.LR_ToDoJs("callback(" + jo.ToString(Formatting.None) + ")", "");
+            MainForm.InvokeFun("callback(" + jo.ToString(Formatting.None) + ")", "");
         }
         #endregion
 

@@ -1,10 +1,12 @@
+using LrException = EllaTec.Codes.Common.LrException;
+using EllaTec.Codes;
+using ObviNo.Codes.Model;
 using System;
 using System.Windows.Forms;
 using System.Management;
 using System.Net.Sockets;
 using System.Xml;
 using System.Security.Cryptography;
-using Microsoft.Win32;
 #if(有数据库)
 using System.Data.Sql;
 using System.Data.SqlClient;
@@ -13,15 +15,11 @@ using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 #elif (JSON版本LitJson)
-using LitJson;
 #endif
 
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
-using LRWarehouse.Business;
-using Net.HtmlUI.Chromium;
 using System.Web;
-using LRWarehouse.Tools;
 namespace ObdaRa.Code
 {
     /// <summary>
@@ -54,25 +52,25 @@ namespace ObdaRa.Code
                     MessageBox.Show(MessageConst.msg_30341 + strMsg);
                 }
                 JObject et = new JObject();
-                et["visitor_id"] = moVisitor.vst_id;
-                et["user_shop"] = moVisitor.user_source;
-                et["shop_account"] = moVisitor.shop_account;
-                et["area"] = moVisitor.vst_area;
-                et["ip"] = moVisitor.vst_ip;
-                et["assistantID"] = moVisitor.vst_telecom_assista;
-                et["searchKeyword"] = moVisitor.vst_keyword_search;
-                et["fromurl"] = moVisitor.vst_website_track;
-                et["entrance"] = moVisitor.vst_probe_source;
-                et["user_name"] = moVisitor.vst_nickname;
-                et["mark_name"] = moVisitor.vst_customize_name;
+                et["visitor_id"] = moVisitor.ID;
+                et["user_shop"] = moVisitor.AppType;
+                et["shop_account"] = (string)jOData["shop_account"];
+                et["area"] = moVisitor.Adress;
+                et["ip"] = (string)jOData["vst_ip"];
+                et["assistantID"] = (string)jOData["vst_telecom_assista"];
+                et["searchKeyword"] = (string)jOData["vst_keyword_search"];
+                et["fromurl"] = (string)jOData["vst_website_track"];
+                et["entrance"] = (string)jOData["vst_probe_source"];
+                et["user_name"] = moVisitor.Name;
+                et["mark_name"] = moVisitor.Remark;
                 et["id"] = (string)(jOData["id"]);
                 et["vtag"] = strServerUrl;
                 //2.提交到主服务器(正式)
-                MainServerResultItem serverBack = MainServeHandler.CustomerUpdateCustomerInfo(et);
-                if (serverBack.errorID != 0)
+                MainServerResultItem serverBack = MainServer.UpdateCustomerInfo(et);
+                if (serverBack.Code != 0)
                 {
                     //报错了
-                    MessageBox.Show(MessageConst.msg_30341 + serverBack.error_msg);
+                    MessageBox.Show(MessageConst.msg_30341 + serverBack.Info);
                 }
                 sta = true;
             }
@@ -87,7 +85,7 @@ namespace ObdaRa.Code
             }
             jBack["ret"] = sta;
             jBack["ret_msg"] = strMsg;
-            m_ParentForm.InvokeFun("saveUserinfoResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
+            MainForm.InvokeFun("saveUserinfoResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
         }
         #endregion
 
@@ -104,15 +102,15 @@ namespace ObdaRa.Code
             bool sta = false;
             try
             {
-                MainServerResultItem result = MainServeHandler.QuickMessageSelectQuickMessage();
-                sta = result.errorID == 0;
+                MainServerResultItem result = MainServer.GetKaiChangBai();
+                sta = result.Code == 0;
                 if (sta)
                 {
-                    jBack["add_tag_result_list"] = result.error_msg;
+                    jBack["add_tag_result_list"] = result.Info;
                 }
                 else
                 {
-                    strMsg = result.error_msg;
+                    strMsg = result.Info;
                 }
 
             }
@@ -124,7 +122,7 @@ namespace ObdaRa.Code
 
             jBack["ret"] = sta;
             jBack["ret_msg"] = strMsg;
-            m_ParentForm.InvokeFun("SetKaiChangBaiResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
+            MainForm.InvokeFun("SetKaiChangBaiResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
         }
         /// <summary>
         /// 增改开场白
@@ -138,11 +136,11 @@ namespace ObdaRa.Code
             bool sta = false;
             try
             {
-                MainServerResultItem msg = MainServeHandler.QuickMessageUpdateQuickMessage(data);
-                sta = msg.errorID == 0;
+                MainServerResultItem msg = MainServer.UpdateKaiChangBai(data);
+                sta = msg.Code == 0;
                 if (!sta)
                 {
-                    strMsg = msg.error_msg;
+                    strMsg = msg.Info;
                 }
 
             }
@@ -154,7 +152,7 @@ namespace ObdaRa.Code
 
             jBack["ret"] = sta;
             jBack["ret_msg"] = strMsg;
-            m_ParentForm.InvokeFun("uptateKaiChangBaiResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
+            MainForm.InvokeFun("uptateKaiChangBaiResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
         }
         #endregion
 
@@ -169,11 +167,11 @@ namespace ObdaRa.Code
             try
             {
 
-                MainServerResultItem msg = MainServeHandler.WorkDaoVisitingVisiting(data);
-                sta = msg.errorID == 0;
+                MainServerResultItem msg = MainServer.HuiFang(data);
+                sta = msg.Code == 0;
                 if (!sta)
                 {
-                    strMsg = msg.error_msg;
+                    strMsg = msg.Info;
                 }
 
             }
@@ -184,7 +182,7 @@ namespace ObdaRa.Code
             }
             jBack["ret"] = sta;
             jBack["ret_msg"] = strMsg;
-            m_ParentForm.InvokeFun("huiFangResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
+            MainForm.InvokeFun("huiFangResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
         }
 
 
@@ -216,10 +214,10 @@ namespace ObdaRa.Code
                         MessageBox.Show("未找到可用ID");
                     }
                 }
-                MainServerResultItem msg = MainServeHandler.WorkDaoVisitingSelectWorkLog(data);
+                MainServerResultItem msg = MainServer.HuiFangRecord(data);
                 JObject jdata = null;
 
-                if (msg.errorID == 0 && (jdata = msg.error_msg.ToJObject(false)) != null)
+                if (msg.Code == 0 && (jdata = msg.Info.ToJObject(false)) != null)
                 {
                     ja_history = ((string)(jdata["historyVisitingRecords"])).ToJArray(true);
                     strCuteMessage = (string)jdata["cuteMessage"];
@@ -241,7 +239,7 @@ namespace ObdaRa.Code
             jBack["cuteMessage"] = strCuteMessage;
             jBack["ret_msg"] = strMsg;
 
-            m_ParentForm.InvokeFun("huifangRecordResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
+            MainForm.InvokeFun("huifangRecordResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
         }
 
         //获取子帐号回访记录
@@ -255,9 +253,9 @@ namespace ObdaRa.Code
 
             try
             {
-                MainServerResultItem msg = MainServeHandler.WorkDaoVisitingSelectWorkLogBySub(data);
+                MainServerResultItem msg = MainServer.HuiFangRecordSub(data);
                 JObject jdata = null;
-                if (msg.errorID == 0 && (jdata = msg.error_msg.ToJObject(false)) != null)
+                if (msg.Code == 0 && (jdata = msg.Info.ToJObject(false)) != null)
                 {
                     ja_history = ((string)jdata["historyVisitingRecords"]).ToJArray(true);
                     strCuteMessage = (string)jdata["cuteMessage"];
@@ -274,7 +272,7 @@ namespace ObdaRa.Code
             jBack["cuteMessage"] = strCuteMessage;
             jBack["ret_msg"] = strMsg;
 
-            m_ParentForm.InvokeFun("huifangRecordSubResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
+            MainForm.InvokeFun("huifangRecordSubResult(" + jBack.ToString(Newtonsoft.Json.Formatting.None) + ")", "");
 
         }
         #endregion

@@ -1,4 +1,5 @@
-using Net.HtmlUI.ChromiumCore;
+using EllaTec.Codes;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -59,7 +60,7 @@ namespace ObdaRa.Code
             // Wrapped as {"fun": "utilsCallback", "data": ...} so the main frame sends it to the
             // page's utilsCallback handler.
             var value = "{\"fun\": \"utilsCallback\",\"data\": " + JsonConvert.SerializeObject(rb) + "}";
-            m_ParentForm.NotifyMainFrame(value, "");
+            MainForm.NotifyMainFrame(value, "");
         }
 
 
@@ -99,7 +100,7 @@ namespace ObdaRa.Code
             rb["result"] = m;
 
             var value = "{\"fun\": \"utilsCallback\",\"data\": " + JsonConvert.SerializeObject(rb) + "}";
-            m_ParentForm.NotifyMainFrame(value, "");
+            MainForm.NotifyMainFrame(value, "");
         }
 
     }

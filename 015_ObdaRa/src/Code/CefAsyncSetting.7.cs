@@ -1,11 +1,8 @@
-using LRWarehouse;
-using ObdaRa.Program;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Windows.Forms;
-using WechatDevApiLib;
 using Chromium.Remote.Event;
 
 namespace ObdaRa.Code

@@ -1,7 +1,6 @@
 using Chromium;
 using Chromium.Remote.Event;
-using LRWarpDotNet;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Management;

@@ -1,6 +1,7 @@
+using EllaTec.Codes;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 
@@ -12,7 +13,7 @@ namespace ObdaRa.Code
         /// Kept out of JSON so serializing this bridge object does not walk into the form.
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
-        public MainForm MainForm { get; set; }
+        public frmMain MainForm { get; set; }
 
         /// <summary>
         /// Bound to the page but has no body, so calling it returns no value.
@@ -631,7 +632,7 @@ namespace ObdaRa.Code
             {
                 // With no arguments the current sync error text is logged instead, so the page can
                 // flush the stored error message without resending it.
-                if (e.Arguments != null && e.Arguments.Count > 0)
+                if (e.Arguments != null && e.Arguments.Length > 0)
                 {
                     var msg = e.Arguments[0].StringValue;
                     ErrorLog.AddLog(msg);
@@ -654,7 +655,7 @@ namespace ObdaRa.Code
             {
                 // Returns the current time as a timestamp string, not a stored last-update time,
                 // despite the name; the JValue wrapper yields bare digits such as 1700000000.
-                var unixJsonStr = new JValue((long)BelnoRix.GetTimeStamp(DateTime.Now)).ToString();
+                var unixJsonStr = new JValue(new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds()).ToString();
                 e.SetReturnValue(unixJsonStr);
             }
             catch (Exception ex)
@@ -696,7 +697,7 @@ namespace ObdaRa.Code
             {
                 // History sync is reported as runnable when the instruction value is zero or below
                 // and progress1 is zero or above; any other combination returns false.
-                if (Code.Common.SyncDataTask.syncDataTextInstruction <= 0 && Code.Common.SyncDataTask.syncDataTextInstructionProgress1 >= 0)
+                if (Code.Common.SyncDataTask.syncDataTextInstruction.ToInt() <= 0 && Code.Common.SyncDataTask.syncDataTextInstructionProgress1.ToInt() >= 0)
                 {
                     e.SetReturnValue(true);
                 }
@@ -726,7 +727,7 @@ namespace ObdaRa.Code
                 var jObject = new JObject();
                 // Unlike getLastDatabaseUpdateDateTime this returns a JSON object string with the
                 // value under "unix", so the page must parse it rather than read a number.
-                jObject["unix"] = (long)ObdaRa.Code.Request.UtilsHelper.GetTimeStamp(DateTime.Now);
+                jObject["unix"] = new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds();
 
                 var strjObject = jObject.ToString();
 
@@ -768,7 +769,7 @@ namespace ObdaRa.Code
             // Only the year and month are compared, so two times in the same month give the
             // formatted month of the second argument; different months give an empty string.
             if (dateTime1.ToString("yyyy-MM") == dateTime.ToString("yyyy-MM"))
-                return BelnoRix.ToDateTimeFormat_YM_String(dateTime);
+                return dateTime.ToString("yyyy-MM");
             else
                 return "";
         }

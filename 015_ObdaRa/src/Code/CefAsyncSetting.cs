@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using System;
 
 using Newtonsoft.Json;
@@ -5,7 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace ObdaRa.Code
 {
-    public partial class CefAsyncSetting : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncSetting : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Sends one reply to the interface: "status" says whether the server call succeeded, and
@@ -22,7 +23,7 @@ namespace ObdaRa.Code
 
             try
             {
-                MainServerResultItem mSRI = (MainServerResultItem)ApiRP.IsAuthOK(clientToken);
+                MainServerResultItem mSRI = (MainServerResultItem)MainServer.IsAuthOK(clientToken);
                 blCode = mSRI.Code == 0;
                 if (blCode)
                 {
@@ -31,7 +32,7 @@ namespace ObdaRa.Code
                 }
                 else
                 {
-                    strErrorMsg = mSRI.Message;
+                    strErrorMsg = mSRI.Info;
                 }
             }
             catch (Exception ex)
@@ -48,7 +49,7 @@ namespace ObdaRa.Code
 
             // Runs outside the try, so the interface gets exactly one reply even after an
             // exception.
-            AddCommand(m_ParentForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
+            AddCommand(MainForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
         }
         /// <summary>
         /// Returns the server's account list under "data"; a failed call has no "data" key, only
@@ -62,7 +63,7 @@ namespace ObdaRa.Code
 
             try
             {
-                MainServerResultItem mSRI = (MainServerResultItem)ApiRP.GetKFAccountList();
+                MainServerResultItem mSRI = (MainServerResultItem)MainServer.GetKFAccountList();
 
                 blCode = mSRI.Code == 0;
                 if (blCode)
@@ -73,7 +74,7 @@ namespace ObdaRa.Code
                 }
                 else
                 {
-                    strErrorMsg = mSRI.Message;
+                    strErrorMsg = mSRI.Info;
                 }
             }
             catch (Exception ex)
@@ -85,7 +86,7 @@ namespace ObdaRa.Code
             jO.Add("status", blCode);
             jO.Add("msg", strErrorMsg);
 
-            AddCommand(m_ParentForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
+            AddCommand(MainForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
         }
         /// <summary>
         /// Posts a new account using the current auth cookie as the token; "kfaccount" and "data"
@@ -106,7 +107,7 @@ namespace ObdaRa.Code
                 httpClass = new HttpClass();
 
                 httpClass.Initialize(HttpMethod.Post);
-                httpClass.AddParameter("token", ApiRP.AuthCookie);
+                httpClass.AddParameter("token", AsApplication.Config.SN);
                 // A missing key casts to null rather than throwing.
                 httpClass.AddParameter("kfaccount", (string)jOData["kfaccount"]);
                 httpClass.AddParameter("data", (string)jOData["data"]);
@@ -122,7 +123,7 @@ namespace ObdaRa.Code
 
                 // A response that does not deserialize throws into the catch, and the fixed
                 // failure message is shown.
-                mSRI = JsonConvert.DeserializeObject<MainServerResultItem>(httpClass.Request(ApiRP.AuthServer + "/KFAccount/Add"));
+                mSRI = JsonConvert.DeserializeObject<MainServerResultItem>(httpClass.Request(AsApplication.Config.MainServerHost + "/KFAccount/Add"));
 
                 blCode = mSRI.Code == 0;
                 if (!blCode)
@@ -139,7 +140,7 @@ namespace ObdaRa.Code
                     }
                     else
                     {
-                        strErrorMsg = mSRI.Message;
+                        strErrorMsg = mSRI.Info;
                     }
                 }
             }
@@ -152,7 +153,7 @@ namespace ObdaRa.Code
             jO.Add("status", blCode);
             jO.Add("msg", strErrorMsg);
 
-            AddCommand(m_ParentForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
+            AddCommand(MainForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
         }
         /// <summary>
         /// Same flow as adding, plus the "id" field that identifies the record to change.
@@ -172,7 +173,7 @@ namespace ObdaRa.Code
                 httpClass = new HttpClass();
 
                 httpClass.Initialize(HttpMethod.Post);
-                httpClass.AddParameter("token", ApiRP.AuthCookie);
+                httpClass.AddParameter("token", AsApplication.Config.SN);
                 httpClass.AddParameter("kfaccount", (string)jOData["kfaccount"]);
                 httpClass.AddParameter("id", (string)jOData["id"]);
                 httpClass.AddParameter("data", (string)jOData["data"]);
@@ -184,7 +185,7 @@ namespace ObdaRa.Code
                     httpClass.AddRequestHeader("url", strAPIURL);
                 }
 
-                mSRI = JsonConvert.DeserializeObject<MainServerResultItem>(httpClass.Request(ApiRP.AuthServer + "/KFAccount/Update"));
+                mSRI = JsonConvert.DeserializeObject<MainServerResultItem>(httpClass.Request(AsApplication.Config.MainServerHost + "/KFAccount/Update"));
 
                 blCode = mSRI.Code == 0;
                 if (!blCode)
@@ -199,7 +200,7 @@ namespace ObdaRa.Code
                     }
                     else
                     {
-                        strErrorMsg = mSRI.Message;
+                        strErrorMsg = mSRI.Info;
                     }
                 }
             }
@@ -212,7 +213,7 @@ namespace ObdaRa.Code
             jO.Add("status", blCode);
             jO.Add("msg", strErrorMsg);
 
-            AddCommand(m_ParentForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
+            AddCommand(MainForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
         }
         private void DeleteKFAccount(JObject jOData)
         {
@@ -224,12 +225,12 @@ namespace ObdaRa.Code
             {
                 // The whole interface object goes to the server call unchanged; any field checks
                 // happen there.
-                MainServerResultItem mSRI = (MainServerResultItem)ApiRP.DeleteKFAccount(jOData);
+                MainServerResultItem mSRI = (MainServerResultItem)MainServer.DelKFAccount(jOData);
 
                 blCode = mSRI.Code == 0;
                 if (!blCode)
                 {
-                    strErrorMsg = mSRI.Message;
+                    strErrorMsg = mSRI.Info;
                 }
             }
             catch (Exception ex)
@@ -241,7 +242,7 @@ namespace ObdaRa.Code
             jO.Add("status", blCode);
             jO.Add("msg", strErrorMsg);
 
-            AddCommand(m_ParentForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
+            AddCommand(MainForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
         }
         /// <summary>
         /// Returns the account link data under "data"; as with the list, "data" is absent on
@@ -255,7 +256,7 @@ namespace ObdaRa.Code
 
             try
             {
-                MainServerResultItem mSRI = (MainServerResultItem)ApiRP.GetKFAccountInfo(jOData);
+                MainServerResultItem mSRI = (MainServerResultItem)MainServer.GetKFAccountUrl(jOData);
 
                 blCode = mSRI.Code == 0;
                 if (blCode)
@@ -264,7 +265,7 @@ namespace ObdaRa.Code
                 }
                 else
                 {
-                    strErrorMsg = mSRI.Message;
+                    strErrorMsg = mSRI.Info;
                 }
             }
             catch (Exception ex)
@@ -276,7 +277,7 @@ namespace ObdaRa.Code
             jO.Add("status", blCode);
             jO.Add("msg", strErrorMsg);
 
-            AddCommand(m_ParentForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
+            AddCommand(MainForm, Commandstr.Execute, jO.ToString(Formatting.None), "FromCsharpEvent");
         }
     }
 }

@@ -124,6 +124,12 @@ namespace ObdaRa.Code
         public JArray Operators { get; set; }
 
         /// <summary>
+        /// 同步客户时服务器返回的用户、公司列表
+        /// </summary>
+        public JArray UsersList { get; set; } = new JArray();
+        public JArray CompanyList { get; set; } = new JArray();
+
+        /// <summary>
         /// 本地保存聊天记录用的数据库所在路径
         /// </summary>
         public string LocalDataPath

@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -7,8 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
 using ObdaRa.Code.Common;
-using ObdaRa.Code.GlobarMemoryManage;
-using ObdaRa.Code.HttpByHttpListener;
 
 namespace ObdaRa.Code
 {

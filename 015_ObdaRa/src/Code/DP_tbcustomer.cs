@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using ObdaRa.Code.Common;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using ObviNo.Codes.Common;
+using EllaTec.Codes;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -154,6 +156,14 @@ namespace ObdaRa.Code
         public static MainServerResultItem SyncDataCustomerDB(JObject data)
         {
             return RequestApiPost(Resources.TelneFenKF_API, Resources.Auth_SyncDataCustomerDB, data);            
+        }
+
+        /// <summary>
+        /// 同步会话（会话与消息的服务器数据，同 SyncDataChatDB 的接口）
+        /// </summary>
+        public static MainServerResultItem SyncDataChat(JObject data)
+        {
+            return RequestApiPost(Resources.TelneFenKF_API, Resources.Auth_SyncDataChatDB, data);
         }
         #endregion
 

@@ -15,6 +15,35 @@ namespace ObdaRa.Code
         /// </summary>
         public string Info { get; set; }
 
+        /// <summary>
+        /// 返回的数据（客服账号列表、链接信息等）
+        /// </summary>
+        public Newtonsoft.Json.Linq.JToken Data { get; set; }
+
+        /// <summary>
+        /// Code 为 0 表示成功
+        /// </summary>
+        public bool IsSuccess()
+        {
+            return Code == 0;
+        }
+
+        /// <summary>
+        /// 由主服务返回的 JSON 对象得到结果
+        /// </summary>
+        public static explicit operator MainServerResultItem(Newtonsoft.Json.Linq.JObject jObject)
+        {
+            return jObject.ToObject<MainServerResultItem>() ?? new MainServerResultItem();
+        }
+
+        /// <summary>
+        /// 结果的详细信息（Info）
+        /// </summary>
+        public static explicit operator string(MainServerResultItem item)
+        {
+            return item.Info;
+        }
+
         public MainServerResultItem()
         {
             // Code starts at -2, a client-side error, so a reply that is never filled in reads as

@@ -1,3 +1,4 @@
+using Microsoft.Win32;
 using System;
 
 
@@ -11,8 +12,6 @@ using System.Linq;
 
 
 using System.Windows.Forms;
-
-using Microsoft.Win32;
 
 
 

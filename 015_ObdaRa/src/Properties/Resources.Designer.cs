@@ -49,5 +49,212 @@ namespace ObdaRa.Properties {
                 resourceCulture = value;
             }
         }
+
+        /// <summary>
+        ///   授权服务器的 API 处理程序（MainServerHost/api/...）: "TelneFenKF.ashx"
+        /// </summary>
+        internal static string TelneFenKF_API {
+            get {
+                return "TelneFenKF.ashx";
+            }
+        }
+
+        /// <summary>
+        ///   action: "AddApp"
+        /// </summary>
+        internal static string Auth_AddApp {
+            get {
+                return "AddApp";
+            }
+        }
+
+        /// <summary>
+        ///   action: "CreateKFAccountUrl"
+        /// </summary>
+        internal static string Auth_CreateKFAccountUrl {
+            get {
+                return "CreateKFAccountUrl";
+            }
+        }
+
+        /// <summary>
+        ///   action: "DelKFAccount"
+        /// </summary>
+        internal static string Auth_DelKFAccount {
+            get {
+                return "DelKFAccount";
+            }
+        }
+
+        /// <summary>
+        ///   action: "DeleteApp"
+        /// </summary>
+        internal static string Auth_DeleteApp {
+            get {
+                return "DeleteApp";
+            }
+        }
+
+        /// <summary>
+        ///   action: "GetAppList"
+        /// </summary>
+        internal static string Auth_GetAppList {
+            get {
+                return "GetAppList";
+            }
+        }
+
+        /// <summary>
+        ///   action: "GetAuthPage"
+        /// </summary>
+        internal static string Auth_GetAuthPage {
+            get {
+                return "GetAuthPage";
+            }
+        }
+
+        /// <summary>
+        ///   action: "GetKFAccountList"
+        /// </summary>
+        internal static string Auth_GetKFAccountList {
+            get {
+                return "GetKFAccountList";
+            }
+        }
+
+        /// <summary>
+        ///   action: "GetKFAccountUrl"
+        /// </summary>
+        internal static string Auth_GetKFAccountUrl {
+            get {
+                return "GetKFAccountUrl";
+            }
+        }
+
+        /// <summary>
+        ///   action: "GetKaiChangBai"
+        /// </summary>
+        internal static string Auth_GetKaiChangBai {
+            get {
+                return "GetKaiChangBai";
+            }
+        }
+
+        /// <summary>
+        ///   action: "HuiFang"
+        /// </summary>
+        internal static string Auth_HuiFang {
+            get {
+                return "HuiFang";
+            }
+        }
+
+        /// <summary>
+        ///   action: "HuiFangBatch"
+        /// </summary>
+        internal static string Auth_HuiFangBatch {
+            get {
+                return "HuiFangBatch";
+            }
+        }
+
+        /// <summary>
+        ///   action: "HuiFangRecord"
+        /// </summary>
+        internal static string Auth_HuiFangRecord {
+            get {
+                return "HuiFangRecord";
+            }
+        }
+
+        /// <summary>
+        ///   action: "HuiFangRecordSub"
+        /// </summary>
+        internal static string Auth_HuiFangRecordSub {
+            get {
+                return "HuiFangRecordSub";
+            }
+        }
+
+        /// <summary>
+        ///   action: "HuiFangTerm"
+        /// </summary>
+        internal static string Auth_HuiFangTerm {
+            get {
+                return "HuiFangTerm";
+            }
+        }
+
+        /// <summary>
+        ///   action: "IsAuth"
+        /// </summary>
+        internal static string Auth_IsAuth {
+            get {
+                return "IsAuth";
+            }
+        }
+
+        /// <summary>
+        ///   action: "SyncDataChatDB"
+        /// </summary>
+        internal static string Auth_SyncDataChatDB {
+            get {
+                return "SyncDataChatDB";
+            }
+        }
+
+        /// <summary>
+        ///   action: "SyncDataCustomerDB"
+        /// </summary>
+        internal static string Auth_SyncDataCustomerDB {
+            get {
+                return "SyncDataCustomerDB";
+            }
+        }
+
+        /// <summary>
+        ///   action: "UpdateApp"
+        /// </summary>
+        internal static string Auth_UpdateApp {
+            get {
+                return "UpdateApp";
+            }
+        }
+
+        /// <summary>
+        ///   action: "UpdateKaiChangBai"
+        /// </summary>
+        internal static string Auth_UpdateKaiChangBai {
+            get {
+                return "UpdateKaiChangBai";
+            }
+        }
+
+        /// <summary>
+        ///   客户端 token 的键名: "ClientToken"
+        /// </summary>
+        internal static string ClientToken {
+            get {
+                return "ClientToken";
+            }
+        }
+
+        /// <summary>
+        ///   action: "UpdateCustomerInfo"
+        /// </summary>
+        internal static string UpdateCustomerInfo {
+            get {
+                return "UpdateCustomerInfo";
+            }
+        }
+
+        /// <summary>
+        ///   日志文字: "本地数据库结构更新失败"
+        /// </summary>
+        internal static string DBUpdateError_296 {
+            get {
+                return "本地数据库结构更新失败";
+            }
+        }
     }
 }

@@ -1,6 +1,6 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -16,7 +16,6 @@ using EllaTec.Codes.DingZhi;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Forms.UC;
 using EllaTec.Properties;
 
 namespace EllaTec.Codes.Bal

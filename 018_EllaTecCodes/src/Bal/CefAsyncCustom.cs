@@ -6,19 +6,15 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser.Event;
 using EllaTec.Codes.DingZhi;
 using EllaTec.Codes.Bal;
-using EllaTec.Codes.Bll.Mod;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Inlcude;
 
 namespace EllaTec.Codes.Bal
 {

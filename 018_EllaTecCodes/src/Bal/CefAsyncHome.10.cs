@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Bal.Cef;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Mod;

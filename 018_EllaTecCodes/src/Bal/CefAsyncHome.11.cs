@@ -5,13 +5,12 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity.SecurityProtection;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Pool.AsApplication;
 
 namespace EllaTec.Codes.Bal
 {

@@ -1,11 +1,9 @@
 using EllaTec.Codes.Bal;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Public;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.CommonView;
+using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static EllaTec.Codes.Pool.PoolPublic;
 
 namespace EllaTec.Codes.Bal
 {

@@ -7,12 +7,10 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.ChromiumCore.Command;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.DingZhi;
-using EllaTec.Codes.DingZhi.DCT14922797;
 using EllaTec.Codes.DingZhi.ZENNETEC;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
@@ -21,7 +19,6 @@ using EllaTec.Codes.Model.Mod;
 using System.IO;
 using System.Data;
 using EllaTec.Codes.JsonEntity.ShenMaTG;
-using EllaTec.Codes.Work.Form;
 using System.Web;
 
 namespace EllaTec.Codes.Bal

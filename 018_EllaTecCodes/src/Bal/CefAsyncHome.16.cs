@@ -1,22 +1,17 @@
-using EllaTec.Codes.BLL;
 using EllaTec.Codes.Common;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.DingZhi;
-using EllaTec.Codes.DingZhi.CodeIsolationPart;
-using EllaTec.Codes.DingZhi.resource;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using C1.C1Zip;
 using System.Data.SQLite;
 using Dapper;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.LoginFrm;
 using System.Threading.Tasks;
 using EllaTec.Codes.JsonEntity.SecurityProtection;
 
@@ -89,59 +84,6 @@ namespace EllaTec.Codes.Bal
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void AddServerLog(object account, object visitorId, EnumMainHandle mainHandle, PribeVan handleSub, object recvid, object content)
         { DaoLogServer.AddLog((string)(account), (string)(visitorId), mainHandle, handleSub, (string)(recvid), (string)(content)); }
-        /// <summary>
-        /// This overload accepts placeholders {0} and {1} only; {2} or above throws
-        /// FormatException.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object FormatString(object arg0, object arg1, object arg2) { return string.Format((string)(arg0), arg1, arg2); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetSyncItemLeftTipJson(object syncItem) => ((ModSwtPoolSyncItem)(syncItem)).GetLeftTipJson();
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetChatLeftTipJson(object chatItem) => ((ModChatItem)(chatItem)).GetJsonForSwtLeftTipChat();
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetSystemTrackTotalCount() { return SystemPara.TrackTotalCount; }
-        /// <summary>
-        /// Expression.Not needs a non-null operand, or it throws ArgumentNullException. The operand
-        /// must be boolean or integral, or have a user-defined ! operator; for booleans the result
-        /// is logical NOT and for integers bitwise complement.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object ExpressionNot(object exp) { return System.Linq.Expressions.Expression.Not((System.Linq.Expressions.Expression)(exp)); }
-        /// <summary>
-        /// RuntimeHelpers.InitializeArray copies a field's static data block into the array. The
-        /// array's element type and length must match that block, or the call throws.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void InitializeArrayData(object values, RuntimeFieldHandle fieldHandle) { System.Runtime.CompilerServices.RuntimeHelpers.InitializeArray((Array)(values), fieldHandle); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiJiaVisitor(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiJiaVisitor;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiJiaOperator(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiJiaOperator;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiaoHaoVisitor(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiaoHaoVisitor;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiaoHaoOperator(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiaoHaoOperator;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeYiBanVisitor(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_YiBanVisitor;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeYiBanOperator(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_YiBanOperator;
-        /// <summary>
-        /// This overload accepts placeholder {0} only, so a format using {1} throws
-        /// FormatException.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object FormatString(object format, object arg0) { return string.Format((string)(format), arg0); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetChatItemFromList(object chatList, object chatId) => ((ModChatList)(chatList)).GetChatItem((string)(chatId));
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsCanReleaseBaiduZhiNengTiRobot(object chatItem) { return DaoBdtgServer.CheckIsCanReleaseBaiduZhiNengTiRobot((ModChatItem)(chatItem)); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsHasReleasedBaiduZhiNengTiRobot(object chatItem) { return DaoBdtgServer.CheckIsHasReleasedBaiduZhiNengTiRobot((ModChatItem)(chatItem)); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetVisitorInfo3(object visitorInfo) => ((ModSwtVisitorInfo)(visitorInfo)).Info3;
-        /// <summary>
-        /// JsonConvert.SerializeObject of null returns the text "null", not an empty string, so
-        /// callers testing for emptiness see a non-empty result.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object SerializeToJson(object visitorBaiduGeTiInfo_procTime) { return JsonConvert.SerializeObject(visitorBaiduGeTiInfo_procTime); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object InvokeBdtgServer(object arg0, object arg1, object arg2, object arg3, object arg4) { return DaoBdtgServer.JUqe3rBEhL(arg0, arg1, arg2, arg3, arg4); }
-        /// <summary>
-        /// JObject.Property returns null when no property has this name, so callers must test for
-        /// null before reading Value.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetJObjectProperty(object jObject, object name) => ((JObject)(jObject)).Property((string)(name));
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object CheckString(object value) { return CheckDataUtil.Check_String(value); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool Is360TGVisitor360ChatNew(object chatItem) { return Dao360TGServerPlus.Is360TGVisitor_360ChatNew((ModChatItem)(chatItem)); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsCanReleaseQuDaoZhiNengKFRobot(object chatItem) { return Dao360TGServerPlus.CheckIsCanReleaseQuDaoZhiNengKFRobot((ModChatItem)(chatItem)); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsHasReleasedQuDaoZhiNengKFRobot(object chatItem) { return Dao360TGServerPlus.CheckIsHasReleasedQuDaoZhiNengKFRobot((ModChatItem)(chatItem)); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetTG360Info(object chatItem) => ((ModChatItem)(chatItem)).TG360Info;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetQuDaoSid(object tgInfo) => ((Mod360TGInfo)(tgInfo)).QuDaoSid;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetQuDaoSidList(object tgInfo) => ((Mod360TGInfo)(tgInfo)).QuDaoSidList;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetQuDaoUid(object tgInfo) => ((Mod360TGInfo)(tgInfo)).QuDaoUid;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetQuDaoCookie(object chatItem) => ((ModChatItem)(chatItem)).qudaoCookie;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool Invoke360TGServerFirst(object target, object item, object orgmsgdata) { return Dao360TGServerPlus.mwS6P6Ujil(target, item, orgmsgdata); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsQuDaoZhiNengKFRobot(object chatItem) { return Dao360TGServerPlus.CheckIsQuDaoZhiNengKFRobot((ModChatItem)(chatItem)); }

@@ -1,10 +1,7 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -18,7 +15,6 @@ using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Tool;
 
 namespace EllaTec.Codes.Bal
 {

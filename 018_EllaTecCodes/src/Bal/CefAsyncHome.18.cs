@@ -4,8 +4,7 @@ using System.Text;
 using EllaTec.Codes.Pool;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using Net.HtmlUI.ChromiumCore;
-using EllaTec.Codes.Visual;
+using Net.HtmlUI;
 using EllaTec.Codes.Model.Enum;
 using Chromium.Remote;
 

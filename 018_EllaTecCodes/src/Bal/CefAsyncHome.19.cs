@@ -6,33 +6,21 @@ using Newtonsoft.Json.Linq;
 using System.Xml.Serialization;
 using EllaTec.Codes;
 
-using Chromium.WebBrowser;
-using Net.HtmlUI.ChromiumCore;
-using Sunisoft.IrisSkin;
+using Net.HtmlUI;
 using System.Security.Cryptography;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Model.Back;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Pool;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Control.MsgBoxes;
 using System.Net.NetworkInformation;
-using EllaTec.Codes.Data;
-using EllaTec.Codes.DAL;
-using EllaTec.Codes.BLL;
 using Dapper;
-using Net.HtmlUI.ExtensionMethods;
 using EllaTec.Codes.Dal;
 using Chromium.Remote.Event;
 using Chromium.Remote;
 using System.Data.SQLite;
 using System.Web.Security;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
-using EllaTec.Controls.VoxWeb;
-using EllaTec.Codes.Function;
 
 namespace EllaTec.Codes.Bal
 {

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.helper;
 
 namespace EllaTec.Codes.Bal
 {

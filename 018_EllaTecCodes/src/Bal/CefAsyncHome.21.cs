@@ -1,12 +1,10 @@
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Bll;
 using EllaTec.Codes.Model.Enum;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Common;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

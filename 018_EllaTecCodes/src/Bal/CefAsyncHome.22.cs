@@ -1,6 +1,6 @@
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncHome : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncHome : Net.HtmlUI.JSObject
     {
         private sealed partial class Accessors
         {

@@ -4,16 +4,11 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DataHandle.Dao;
-using EllaTec.Codes.Model.Chat;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using Net.HtmlUI.ChromiumCore;
-using EllaTec.Codes.DataHandle;
+using Net.HtmlUI;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Service;    
-using EllaTec.Codes.Bal.TagHelper;
 
 
 namespace EllaTec.Codes.Bal
@@ -178,7 +173,7 @@ namespace EllaTec.Codes.Bal
             List<ModQuickWordsItem> listQuickWordsItem = QuickWordsGroup.FindGroup(ModRightPanelItem.CurrentGroupId);
             if (listQuickWordsItem == null)
                 return;
-            MainUIDispatcher.BeginInvoke(Net.HtmlUI.ChromiumCore.AsyncNodes.QuickWords, new { ruleReply = AsApplication.WebSetting.LangSettings.Enable, words = listQuickWordsItem.ToArray() });
+            MainUIDispatcher.BeginInvoke(Net.HtmlUI.AsyncNodes.QuickWords, new { ruleReply = AsApplication.WebSetting.LangSettings.Enable, words = listQuickWordsItem.ToArray() });
         }
 
         /// <summary>
@@ -215,7 +210,7 @@ namespace EllaTec.Codes.Bal
         /// </summary>
         public void getState()
         {
-            MainUIDispatcher.BeginInvoke(Net.HtmlUI.ChromiumCore.AsyncNodes.State, new { state = EllaTec.Codes.Common.SeatState.Count });
+            MainUIDispatcher.BeginInvoke(Net.HtmlUI.AsyncNodes.State, new { state = EllaTec.Codes.Common.SeatState.Count });
         }
 
 
@@ -243,7 +238,7 @@ namespace EllaTec.Codes.Bal
                 };
             });
 
-            MainUIDispatcher.BeginInvoke(Net.HtmlUI.ChromiumCore.AsyncNodes.UserHistory, new
+            MainUIDispatcher.BeginInvoke(Net.HtmlUI.AsyncNodes.UserHistory, new
             {
                 user_chat_time = _user_chat_time,
                 userid = userid,
@@ -276,7 +271,7 @@ namespace EllaTec.Codes.Bal
             // empty what is sent.
             if (_user_data_list != null)
                 _user_data_list.Clear();
-            MainUIDispatcher.BeginInvoke(Net.HtmlUI.ChromiumCore.AsyncNodes.QueryResComplete, queryData);
+            MainUIDispatcher.BeginInvoke(Net.HtmlUI.AsyncNodes.QueryResComplete, queryData);
         }
 
         /// <summary>
@@ -293,7 +288,7 @@ namespace EllaTec.Codes.Bal
                     {
                         // The page still receives QueryResComplete, with the post data, before the
                         // message box appears.
-                        MainUIDispatcher.BeginInvoke(Net.HtmlUI.ChromiumCore.AsyncNodes.QueryResComplete, post);
+                        MainUIDispatcher.BeginInvoke(Net.HtmlUI.AsyncNodes.QueryResComplete, post);
                         MessageBox.Show("加载历史聊天失败!");
                     }
                     else
@@ -303,7 +298,7 @@ namespace EllaTec.Codes.Bal
 
                         RecordQueryState record_state = this.getQueryPostData<RecordQueryState>();
                         this.bindSessions(record_state);
-                        MainUIDispatcher.BeginInvoke(Net.HtmlUI.ChromiumCore.AsyncNodes.QueryUserHistory, new
+                        MainUIDispatcher.BeginInvoke(Net.HtmlUI.AsyncNodes.QueryUserHistory, new
                         {
                             data = _user_data_list.ConvertAll<object>(chat =>
                             {
@@ -364,7 +359,7 @@ namespace EllaTec.Codes.Bal
         {
             // The page's seat count is read synchronously and stored in the shared SeatState.Count
             // that getState reports.
-            int seat_num = MainUIDispatcher.Invoke<int>(Net.HtmlUI.ChromiumCore.AsyncNodes.SeatState);
+            int seat_num = MainUIDispatcher.Invoke<int>(Net.HtmlUI.AsyncNodes.SeatState);
             EllaTec.Codes.Common.SeatState.Count = seat_num;
         }
 

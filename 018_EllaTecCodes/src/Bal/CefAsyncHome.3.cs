@@ -5,14 +5,11 @@ using System.Threading;
 using System.Windows.Forms;
 using Chromium.Remote;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Tool;
-using EllaTec.Codes.UI;
 
 namespace EllaTec.Codes.Bal
 {

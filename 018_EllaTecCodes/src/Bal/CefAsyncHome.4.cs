@@ -4,16 +4,12 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Bal.PublicMode;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Besin;
-using EllaTec.Codes.Cef;
-using EllaTec.Codes.Uti;
 
 namespace EllaTec.Codes.Bal
 {

@@ -7,7 +7,7 @@ using EllaTec.Codes.JsonEntity.ShenMaTG;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncHome : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncHome : Net.HtmlUI.JSObject
     {
         private void JsSearchNew(object a)
         {

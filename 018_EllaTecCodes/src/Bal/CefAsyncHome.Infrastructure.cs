@@ -1,4 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Model.Mod;
 using System;
 using System.Collections.Generic;

@@ -7,14 +7,12 @@ using System.Threading;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.Utils;
-using EllaTec.Codes.Da;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;

@@ -1,6 +1,5 @@
 using Microsoft.VisualBasic;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -8,12 +7,9 @@ using System.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Model.ChatMsg;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.QItemMod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.UI.CommonService;
 
 namespace EllaTec.Codes.Bal
 {

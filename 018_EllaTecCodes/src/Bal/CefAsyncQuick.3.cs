@@ -7,14 +7,13 @@ using EllaTec.Codes.Bal;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Model.Db;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncQuick : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncQuick : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Runs on a worker thread and always finishes by posting one JSON reply to the page: a

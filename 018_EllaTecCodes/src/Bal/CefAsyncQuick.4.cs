@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -11,10 +11,8 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Pool;
 using Dapper;
-using EllaTec.Codes.Json.Tencent;
 using EllaTec.Codes.Bal;
 using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
-using EllaTec.Codes.JsonEntity.Web;
 namespace EllaTec.Codes.Bal
 {
     /// <summary>

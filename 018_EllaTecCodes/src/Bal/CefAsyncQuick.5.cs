@@ -5,15 +5,13 @@ using System.Runtime.CompilerServices;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Pool.Cache;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Obj;
 
 namespace EllaTec.Codes.Bal
 {

@@ -1,7 +1,7 @@
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Microsoft.CSharp.RuntimeBinder;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;

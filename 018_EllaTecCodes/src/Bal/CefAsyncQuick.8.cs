@@ -1,13 +1,11 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Bal;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.Model.Config;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Sys;
 using EllaTec.Codes.Model.Enum;
 using System.Web;
 using EllaTec.Codes.DingZhi.LORRARIA;

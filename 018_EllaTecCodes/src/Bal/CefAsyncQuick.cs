@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
@@ -13,7 +13,6 @@ using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Tool;
 
 namespace EllaTec.Codes.Bal {
     public partial class CefAsyncQuick : JSObject {

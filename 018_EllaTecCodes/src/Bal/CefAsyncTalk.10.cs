@@ -8,7 +8,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncTalk : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalk : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Runs in the background and always reports to the page through CefSendTalkResult, even

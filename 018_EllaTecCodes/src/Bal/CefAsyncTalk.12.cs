@@ -8,7 +8,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncTalk : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalk : Net.HtmlUI.JSObject
 	{
 		#region 发送，并取结果进行判断
 		/// <summary>

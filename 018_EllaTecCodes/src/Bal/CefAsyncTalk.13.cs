@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;

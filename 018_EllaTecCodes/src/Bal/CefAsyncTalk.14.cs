@@ -11,17 +11,15 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Biz;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.JsonEntity;
 using EllaTec.Codes.JsonEntity.ShenMaTG;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Security.Cryptography;
 using System.Collections.Concurrent;
-using EllaTec.Codes.Model.Enum.ChatRai;
 namespace EllaTec.Codes.Bal
 {
     public partial class CefAsyncTalk : JSObject

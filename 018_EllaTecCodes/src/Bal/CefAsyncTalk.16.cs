@@ -1,5 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
-using Net.Util;
+using Net.HtmlUI;
 using System;
 using System.IO;
 using System.Threading;

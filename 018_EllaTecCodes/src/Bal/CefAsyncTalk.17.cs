@@ -1,17 +1,13 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Config;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Jm;
-using EllaTec.Codes.Model.Mobile;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.MyZoos;
 
 namespace EllaTec.Codes.Bal
 {

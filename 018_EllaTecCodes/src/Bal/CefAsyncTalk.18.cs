@@ -1,4 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -10,15 +10,9 @@ using System.Windows.Forms;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Common.SwtBusiness;
-using EllaTec.Codes.Common.PeldetraBusiness;
-using EllaTec.Codes.Model.Com.Consts;
-using EllaTec.Codes.Model.DBwgt;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Swt;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.PublicDefine;
-using EllaTec.Models;
 
 namespace EllaTec.Codes.Bal
 {

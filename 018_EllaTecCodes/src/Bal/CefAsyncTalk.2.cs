@@ -1,11 +1,8 @@
-using Chromium;
 using Chromium.Event;
+using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
-using HtmlUiTest;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -15,12 +12,9 @@ using System.Windows.Forms;
 using EllaTec.Codes.Bal;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Forms;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Res;
 using EllaTec.Codes.Pool;
-using EllaTec.Common;
 
 namespace EllaTec.Codes.Bal
 {

@@ -2,15 +2,7 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity.DouYin;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Socket;
-using EllaTec.Codes.Util;
-using EllaTec.Codes.Bal.JsZip;
-using EllaTec.PlugInterface;
-using EllaTec.Controls;
-using EllaTec.Controls.ChromiumAsync;
-using EllaTec.Forms;
 using EllaTec.Properties;
-using C1.C1Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -19,7 +11,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Web;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Dapper;
 
 namespace EllaTec.Codes.Bal

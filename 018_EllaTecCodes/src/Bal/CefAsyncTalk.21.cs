@@ -1,4 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace EllaTec.Codes.Bal
 {

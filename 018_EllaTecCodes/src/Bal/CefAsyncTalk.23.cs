@@ -1,4 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -7,8 +7,6 @@ using System.Threading;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity;
-using EllaTec.Codes.JsonEntity.BaiDuTG;
-using EllaTec.Codes.JsonEntity.HuaShuTG;
 using EllaTec.Codes.JsonEntity.ShenMaTG;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;

@@ -1,9 +1,6 @@
 using System;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Ionic;
+using Net.HtmlUI;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore.ViewHandler;
-using Net.HtmlUI.UISite;
 
 using System.Data;
 
@@ -16,12 +13,11 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 using System.Collections.Generic;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Bll;
 using System.Linq;
 
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncTalk : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalk : Net.HtmlUI.JSObject
     {
         void doRobotReply(object param)
         {

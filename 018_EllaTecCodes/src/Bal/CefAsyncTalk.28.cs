@@ -3,20 +3,16 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Bal.AdapterServices.ChatServices;
-using EllaTec.Codes.Bal.AdapterServices.KmServices;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.HtmlUIHelp;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.UC;
 
 namespace EllaTec.Codes.Bal
 {
     /// <summary>
     /// 异步调用业务类。如：网络请求等，统一以：“JA_”开头
     /// </summary>
-    public partial class CefAsyncTalk : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalk : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// 发送图片

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Bal;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi;
@@ -17,11 +17,6 @@ using EllaTec.Codes.JsonEntity.DouYin;
 using EllaTec.Codes.JsonEntity.XiaoHS;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Pub;
-using EllaTec.Pub.Codes.UserControls.JiaHao;
-using EllaTec.Pub.DataAccess;
-using EllaTec.Pub.Entity.JiaHao.JsonEntity.Rep;
-using EllaTec.Pub.Json;
 
 namespace EllaTec.Codes.Bal {
     public partial class CefAsyncTalk : JSObject {

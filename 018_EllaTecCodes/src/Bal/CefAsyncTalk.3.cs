@@ -4,12 +4,11 @@ using Chromium.Remote.Event;
 using System.Threading;
 using Chromium;
 using Chromium.Remote;
-using EllaTec.Codes.Bal.Bllv2;
 using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncTalk : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalk : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// 退出浏览器

@@ -6,13 +6,11 @@ using System.Windows.Forms;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.ENM;
 using EllaTec.Codes.JsonEntity.DouYin;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Pipe;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Dal;
 

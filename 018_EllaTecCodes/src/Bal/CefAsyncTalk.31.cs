@@ -8,19 +8,13 @@ using System.Web;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using Chromium;			//chromium
-using Chromium.WebBrowser;
 using Chromium.Remote.Event;		//ProcessMessage
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.DAL;
 using EllaTec.Codes.Pool;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote;
-using EllaTec.Codes.Model.Event;
 using Newtonsoft.Json;
-using EllaTec.Codes.Utils;
-using EllaTec.Codes.DAO;
 using EllaTec.Codes.DingZhi;
 
 namespace EllaTec.Codes.Bal

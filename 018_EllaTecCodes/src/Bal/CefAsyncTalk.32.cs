@@ -1,5 +1,5 @@
 using EllaTec.Codes.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -15,8 +15,6 @@ using EllaTec.Codes.Pool;
 using System.Threading.Tasks;
 using EllaTec.Codes.Dal;
 using System.Xml;
-using EllaTec.Codes.Model.Ext;
-using EllaTec.Codes.Common.Ext;
 
 namespace EllaTec.Codes.Bal
 {

@@ -5,14 +5,13 @@ using System.Linq;
 using System.Threading;
 using System.Web;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Model.Local;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 

@@ -1,38 +1,22 @@
 using System;
 using System.Linq;
 using System.Threading;
-using LrWork;
-using EllaTec.Codes.Abstract;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Core;
-using EllaTec.Codes.Grid;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Mark;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Nst;
-using EllaTec.Codes.Model.PDA;
-using EllaTec.Codes.Model.Replay;
-using EllaTec.Codes.Model.Res;
-using EllaTec.Codes.Net.API;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Print;
-using EllaTec.GetCouponService;
 using EllaTec.Properties;
-using CR;
 using System.Web;
 using System.Windows.Forms;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Management;
 using System.Data;
-using EllaTec.Codes.Model.Print;
-using EllaTec.Codes.Net.Req;
 
 
 

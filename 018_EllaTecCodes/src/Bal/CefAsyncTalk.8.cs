@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace EllaTec.Codes.Bal
 {
-    public partial class CefAsyncTalk : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalk : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// Every handler of this shape differs only in the callback it queues; a change to the

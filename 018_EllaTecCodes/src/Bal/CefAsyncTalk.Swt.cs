@@ -7,24 +7,16 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.JsonEntity.ShenMaTG;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.JsonEntity.QQTG;
-using EllaTec.Codes.JsonEntity.Weixin;
 
-using EllaTec.Codes.Pool.NetSocket;
-using EllaTec.Codes.Dal.ProperiesSQLite;
 using System.Threading.Tasks;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Bal.Tool;
-using EllaTec.Codes.Bal.Android;
 using System.Threading;
 using System.Data.SQLite;
 using Dapper;
-using EllaTec.Codes.JsonEntity.Twitter;
-using EllaTec.Codes.JsonEntity.Bilibili;
 using System.Diagnostics;
 
 namespace EllaTec.Codes.Bal

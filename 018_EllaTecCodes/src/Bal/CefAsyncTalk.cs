@@ -1,16 +1,10 @@
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System.Collections.Generic;
 using System.IO.Compression;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Windows.Forms;
-using EllaTec.Config;
-using EllaTec.Models;
-using EllaTec.Models.DataManager;
-using EllaTec.Models.User;
-using EllaTec.Modules.AIHelp;
-using EllaTec.Win;
 
 namespace EllaTec.Codes.Bal
 {

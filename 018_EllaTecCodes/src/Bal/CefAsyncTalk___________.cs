@@ -1,8 +1,7 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using System;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Db.BLL;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 

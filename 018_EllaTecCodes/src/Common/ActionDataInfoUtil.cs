@@ -4,13 +4,11 @@ using System.IO;
 using System.Linq;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Dal.Pub;
 using EllaTec.Codes.Pool;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.LrComments;
 using System.Threading;
 
 namespace EllaTec.Codes.Common

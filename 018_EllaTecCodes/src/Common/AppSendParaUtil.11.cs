@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Selmerio.Common;
-using Selmerio.Common.Extend;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,7 +7,6 @@ using System.IO;
 using System.Linq;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Sys;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Common

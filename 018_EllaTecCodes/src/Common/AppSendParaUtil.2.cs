@@ -3,8 +3,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using EllaTec.Codes.Houyi;
-using EllaTec.Codes.LrEntLib;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;

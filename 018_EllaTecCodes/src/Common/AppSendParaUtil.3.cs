@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using Net.HandlerHtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Drawing;
@@ -11,17 +10,12 @@ using System.Windows.Forms;
 using System.Web;
 using System.Runtime.InteropServices;
 using Net.HtmlUI;
-using Net.Sgoliver.NRtfTree.Core;
-using C1.Win.C1Zip;
 using EllaTec.Codes;
-using EllaTec.Codes.Dao;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.ClassLib;
 using Dapper;
-using Net.HtmlUI.HandlerUI;
 using EllaTec.Codes.Common;
 
 namespace EllaTec.Codes.Common

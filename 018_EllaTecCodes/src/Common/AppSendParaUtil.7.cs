@@ -11,7 +11,7 @@ using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Common
 {
-    public class AppSendParaUtil
+    public partial class AppSendParaUtil
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ModRunHistoryRecordInitData GetHistoryInitPara(ModSwtPoolSyncItem swtItem, EnumOtherAppName appType)

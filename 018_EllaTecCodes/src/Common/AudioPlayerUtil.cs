@@ -3,7 +3,6 @@ using System.Text;
 using System.Media;
 using System.Runtime.InteropServices;
 using EllaTec.Codes.Pool;
-using EllaTec.Controls;
 
 namespace EllaTec.Codes.Common
 {

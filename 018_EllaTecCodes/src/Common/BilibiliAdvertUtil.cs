@@ -7,21 +7,11 @@ using System.Web;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using EllaTec.Codes.Log;
-using EllaTec.Codes.Model.LeaRun;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Log;
-using EllaTec.Codes.Model.Serialize;
-using EllaTec.Codes.Redis;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Utility;
-using EllaTec.Codes.Model.HttpPost;
 using Newtonsoft.Json.Linq;
-using static EllaTec.Codes.Model.Serialize.cMsgJson;
 using System.Data.SqlTypes;
-using EllaTec.Codes.BLL;
-using static EllaTec.Codes.Model.Serialize.cMsgTPSales;
 
 
 namespace EllaTec.Codes.Common

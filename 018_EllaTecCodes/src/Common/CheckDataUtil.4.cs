@@ -8,7 +8,6 @@ using System.Web;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using C1.C1Zip;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
 

@@ -2,17 +2,13 @@ using System;
 using System.Management;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using C1.C1Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.CaChe;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.DingZhi.DRAVONIA;
-using EllaTec.Codes.GmFun;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.OutData;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Common

@@ -15,18 +15,13 @@ using System.Linq.Expressions;
 using System.Timers;
 using System.Threading.Tasks;
 using EllaTec.Codes.DingZhi.VELNENO;
-using EllaTec.Codes.UITask;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.CustomControl;
-using EllaTec.Codes.MyWindows;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.SwtManager;
 using Timer = System.Timers.Timer;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using Task = System.Threading.Tasks.Task;
-using EllaTec.Codes.Listener;
 using System.Runtime.CompilerServices;
 
 namespace EllaTec.Codes.Common

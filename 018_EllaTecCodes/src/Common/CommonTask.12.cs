@@ -6,11 +6,8 @@ using Newtonsoft.Json.Linq;
 using System.Web;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.DB;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Dal.Webscoket;
-using EllaTec.Codes.Dal.XmlProfes;
 
 namespace EllaTec.Codes.Common
 {

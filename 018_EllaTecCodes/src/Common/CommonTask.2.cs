@@ -1,7 +1,6 @@
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.SwtTrackerAPI;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using EllaTec.Codes.Have;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;

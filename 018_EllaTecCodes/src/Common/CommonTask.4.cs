@@ -10,19 +10,10 @@ using System.Security.Cryptography;
 using System.Web;
 using System.Windows.Forms;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Dal.Swt;
-using EllaTec.Codes.Dal.SwtDataBase;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Mod.PayBack;
-using EllaTec.Codes.Model.Mod.Position;
-using EllaTec.Codes.Model.Mod.QuickApp;
-using EllaTec.Codes.Model.Mod.System;
-using EllaTec.Codes.Model.Mod.Zzcg;
-using EllaTec.Codes.Model.Mod.Zzcg.Export;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Tools.Log;
 
 namespace EllaTec.Codes.Common
 {

@@ -9,7 +9,6 @@ using System.Threading;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.UIModel;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Common

@@ -7,7 +7,6 @@ using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
 using System.Web;
-using EllaTec.Codes.Dto;
 
 namespace EllaTec.Codes.Common
 {

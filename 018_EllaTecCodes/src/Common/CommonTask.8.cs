@@ -3,34 +3,13 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using EllaTec.Codes.Manage;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.OEMSetting;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Utils.Extend;
 using System.Data;
-using EllaTec.Codes.Model.Mod.CloudApi;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Pool.OEM;
 using Microsoft.Win32;
-using static EllaTec.Codes.Model.Enum.EnumCloudApiEventName;
-using static EllaTec.Codes.Model.Enum.EnumCloudApiType;
-using EllaTec.Codes.Utils;
-using static EllaTec.Codes.Model.Mod.Report.ModReportList;
 using System.Web;
-using static EllaTec.Codes.Pool.ChatPool;
-using static EllaTec.Codes.Pool.GroupChatPool;
-using EllaTec.Codes.Model.Enum.OEM;
-using static EllaTec.Codes.Model.Enum.OEM.EnumBussPlatform;
-using EllaTec.Codes.Pool.OEM.Basis;
-using EllaTec.Codes.Page.CodeHelperNew;
-using EllaTec.Codes.Event;
-using static EllaTec.Codes.Pool.OEM.LandPagePool.LandPageManage;
-using static EllaTec.Codes.Pool.OEM.SwtPool.SwtTaskManage;
-using static EllaTec.Codes.Pool.OEM.MemoryManagePool.MemoryManageManage;
-using static EllaTec.Codes.Pool.OEM.GroupPool;
-using EllaTec.Codes.IM;
 
 namespace EllaTec.Codes.Common
 {

@@ -4,14 +4,10 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using System.Windows.Forms;
-using EllaTec.Codes.Dto;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Spe;
 
 using System.Security.Cryptography;
-using EllaTec.Codes.Spe.jz;
 
 namespace EllaTec.Codes.Common
 {

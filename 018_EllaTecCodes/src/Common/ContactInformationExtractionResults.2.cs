@@ -5,7 +5,7 @@ namespace EllaTec.Codes.Common
     /// <summary>
     /// 联系方式提取结果
     /// </summary>
-    public class ContactInformationExtractionResults
+    public partial class ContactInformationExtractionResults
     {
         /// <summary>
         /// 电子邮箱

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using EllaTec.Properties;
-using EllaTec.Views.Option;
 
 /// <summary>
 ///命名空间详解:
@@ -15,18 +14,8 @@ namespace EllaTec.Codes.Common
     /// <summary>
     /// 数据值类：访客联系方式提取结果
     /// </summary>
-    public class ContactInformationExtractionResults
+    public partial class ContactInformationExtractionResults
     {
-        /// <summary>
-        /// 判断是否存在结果
-        /// </summary>
-        [Ignore]
-        public bool HasContact
-        {
-            // True when at least one list holds an entry. The [Ignore] attribute leaves this
-            // computed value out wherever that attribute is honoured.
-            get { return EmailCount + PhoneCount + QQCount + WeiXinCount > 0; }
-        }
 
         /// <summary>
         /// 邮箱数量 *

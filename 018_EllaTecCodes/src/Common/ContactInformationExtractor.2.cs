@@ -9,7 +9,7 @@ namespace EllaTec.Codes.Common
     /// Runs fixed patterns in a fixed order and removes each match from a working copy of the text,
     /// so a later pattern never sees what an earlier one took.
     /// </summary>
-    public class ContactInformationExtractor
+    public partial class ContactInformationExtractor
     {
         static string emailRegex = "(\\w+([-+.]\\w+)*@\\w+([-.]\\w+)*\\.\\w+([-.]\\w+)*)";
         /// <summary>

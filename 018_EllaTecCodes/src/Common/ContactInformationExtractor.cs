@@ -4,9 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using EllaTec.Codes.Model.Val;
 using EllaTec.Properties;
-using EllaTec.Views.Option;
 
 /// <summary>
 ///命名空间详解:
@@ -20,7 +18,7 @@ namespace EllaTec.Codes.Common
     /// <summary>
     /// 功能类: 访客联系方式提取
     /// </summary>
-    public class ContactInformationExtractor
+    public partial class ContactInformationExtractor
     {
 
         #region 私有方法
@@ -141,42 +139,6 @@ namespace EllaTec.Codes.Common
         #endregion
         #region 对外方法
 
-        /// <summary>
-        /// 功能方法: 提取联系方式
-        /// </summary>
-        /// <param name="src"></param>
-        /// <param name="checkEmail"></param>
-        /// <param name="checkPhone"></param>
-        /// <param name="checkQQ"></param>
-        /// <param name="checkWeiXin"></param>
-        public static ContactInformationExtractionResults DoExtraction(string src, bool checkEmail, bool checkPhone, bool checkQQ, bool checkWeiXin)
-        {
-            ContactInformationExtractionResults result = new ContactInformationExtractionResults();
-            // For null, empty or whitespace-only input, every list stays null, and the Count
-            // properties then report 0.
-            if (string.IsNullOrEmpty(src) || string.IsNullOrWhiteSpace(src))
-            {
-                return result;
-            }
-            if (checkEmail)
-            {
-                // A kind whose flag is false keeps a null list rather than an empty one.
-                result.Email = GetEMailInfo(src);
-            }
-            if (checkPhone)
-            {
-                result.Phone = GetPhoneInfo(src);
-            }
-            if (checkQQ)
-            {
-                result.QQ = GetQQInfo(src);
-            }
-            if (checkWeiXin)
-            {
-                result.WeiXin = GetWeiXinInfo(src);
-            }
-            return result;
-        }
         #endregion
     }
 }

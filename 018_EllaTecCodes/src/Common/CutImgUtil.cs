@@ -4,12 +4,9 @@ using System.IO;
 using System.Diagnostics;
 using System.Web;
 using System.Windows.Forms;
-using EllaTec.CrossCutting;
 using Newtonsoft.Json.Linq;
-using EllaTec.Property;
 using EllaTec.Codes.Pool;
 using System.Runtime.CompilerServices;
-using EllaTec.CrossCutting.EntLib.Logger;
 
 namespace EllaTec.Codes.Common
 {

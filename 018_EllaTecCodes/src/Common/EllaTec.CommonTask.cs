@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 
 using EllaTec;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Enum;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;

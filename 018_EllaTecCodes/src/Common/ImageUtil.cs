@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.CompilerServices;
-using EllaTec.Test;
 
 namespace EllaTec.Codes.Common
 {

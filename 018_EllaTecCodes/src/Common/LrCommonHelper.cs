@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.ConstTable;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Common

@@ -6,7 +6,7 @@ namespace EllaTec.Codes.Common
     public class LrException : Exception
     {
 
-        private LrException(string msg)
+        public LrException(string msg)
             : base(msg)
         {
         }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Zoos.ZipCode;
-using EllaTec.CrossCutting;
-using EllaTec.CrossCutting.EntLib.Logger;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 

@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Runtime.CompilerServices;
-using EllaTec.CrossCutting;
-using EllaTec.CrossCutting.EntLib.Logger;
 
 namespace EllaTec.Codes.Common
 {

@@ -2,8 +2,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using EllaTec.Codes.Common.SwtBusiness;
-using EllaTec.Codes.Common.Peldetra;
-using EllaTec.Codes.DAL.Manage;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;

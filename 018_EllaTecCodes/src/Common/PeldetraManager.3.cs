@@ -1,7 +1,5 @@
 using EllaTec.Codes.Common;
-using EllaTec.Codes.EtityLib;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Kemai;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 using System;
@@ -10,14 +8,9 @@ using Dapper;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Bll.Admin.Mod;
 using EllaTec.Codes;
 using System.Text.RegularExpressions;
 using System.Web;
-using EllaTec.Codes.Bll.Admin.Kemai;
-using EllaTec.Codes.Common.Kemai;
-using EllaTec.Codes.Model.Core;
-using EllaTec.Codes.Bll;
 
 namespace EllaTec.Codes.Common
 {

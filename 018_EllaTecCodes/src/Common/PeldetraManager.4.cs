@@ -9,7 +9,7 @@ namespace EllaTec.Codes.Common
     /// Static helpers that read raw chat text. Failures come back as empty strings or false instead
     /// of exceptions.
     /// </summary>
-    public class PeldetraManager
+    public partial class PeldetraManager
     {
 
         #region 百度推广

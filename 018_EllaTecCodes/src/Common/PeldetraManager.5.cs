@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Security.Cryptography;
 using EllaTec.Codes.Common.SwtBusiness;
-using EllaTec.Codes.Config;
 
 namespace EllaTec.Codes.Common
 {

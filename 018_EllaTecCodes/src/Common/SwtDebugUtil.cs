@@ -13,9 +13,6 @@ using System.Security.Cryptography;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Handle;
-using EllaTec.Codes.Handle.LiveOption;
-using EllaTec.Codes.Handle.LiveMatch;
 using System.Threading.Tasks;
 
 namespace EllaTec.Codes.Common

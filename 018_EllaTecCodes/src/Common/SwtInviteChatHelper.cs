@@ -1,4 +1,3 @@
-using EllaTec.Codes.Business;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;

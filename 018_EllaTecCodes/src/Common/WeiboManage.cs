@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LrCore.Cef.src;
 
 
 namespace EllaTec.Codes.Common

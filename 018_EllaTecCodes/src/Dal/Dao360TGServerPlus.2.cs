@@ -5,21 +5,11 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Business.Http;
-using EllaTec.Codes.Config;
-using EllaTec.Codes.DataBase;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.IO;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Model;
-using EllaTec.Codes.Model.Service;
-using EllaTec.Codes.Mvc;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Text;
-using EllaTec.Codes.Utils;
-using EllaTec.Codes.Web;
 
 namespace EllaTec.Codes.Dal
 {

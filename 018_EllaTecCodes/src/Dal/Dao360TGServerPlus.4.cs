@@ -1,14 +1,9 @@
 using System;
-using EllaTec.Codes.Service;
-using EllaTec.Codes.Builder;
 using System.Net.NetworkInformation;
 using System.IO.Compression;
 using Newtonsoft.Json;
-using EllaTec.Codes.Model.Obj;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Dal.Base;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Util;
 namespace EllaTec.Codes.Dal
 {
     public partial class Dao360TGServerPlus

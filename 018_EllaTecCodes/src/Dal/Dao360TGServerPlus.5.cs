@@ -1,13 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting;
-using EllaTec.Codes.BLL;
-using EllaTec.Codes.Dal.Data;
-using EllaTec.Codes.View.Data;
 using EllaTec.Codes.Model.Mod;
 using static System.Collections.Specialized.BitVector32;
-using static EllaTec.Codes.Dal.RemoteServerApi.Remote360TGApi;
-using static EllaTec.Codes.Util.HttpHelper;
 using EllaTec.Codes.Model.Enum;
 
 namespace EllaTec.Codes.Dal

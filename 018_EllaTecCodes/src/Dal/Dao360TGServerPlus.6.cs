@@ -5,24 +5,9 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.BaiDuAPI;
-using EllaTec.Codes.Common.CommenMethod;
-using EllaTec.Codes.Common.CommenMethod.DataTimeHelp;
-using EllaTec.Codes.Common.CommenMethod.Net;
-using EllaTec.Codes.Common.CommenMethod.Net.Http;
-using EllaTec.Codes.Common.FileClass;
-using EllaTec.Codes.Common.Gp8;
-using EllaTec.Codes.Common.KFCommon;
 using EllaTec.Codes.Common.SwtBusiness;
-using EllaTec.Codes.Common.TempCode;
-using EllaTec.Codes.Common.TG;
-using EllaTec.Codes.Common.TG.Model;
-using EllaTec.Codes.Common.ThreadClass;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.ImplicitReference;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.ShengChanBaoZhang;
-using EllaTec.Codes.Model.ShopCross;
 
 namespace EllaTec.Codes.Dal
 {

@@ -1,28 +1,12 @@
 using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.EncryptUtil;
-using EllaTec.Codes.GalaSoft.MvvmLight.Messaging;
-using EllaTec.Codes.GalaSoft.MvvmLight.Threading;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Dialog;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Mod.TG.Msg;
-using EllaTec.Codes.Model.Mod.WaitInviteDialog;
-using EllaTec.Codes.Model.SWT_COMMON;
-using EllaTec.Codes.Web;
 using EllaTec.Properties;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Model.Response;
-using EllaTec.Codes.Model.SWT_COMMON.Quick;
 using EllaTec.Codes.Common.SwtBusiness;
-using EllaTec.Codes.Common.NetWorker.Quick;
-using EllaTec.Codes.Model.Request;
-using EllaTec.Codes.Model.Request.LogInReq;
-using EllaTec.Codes.Model.Response.VisitorInfo;
-using EllaTec.Codes.Model.Mod.SwtDelMsg;
-using EllaTec.Codes.Common.Skin;
 
 namespace EllaTec.Codes.Dal
 {

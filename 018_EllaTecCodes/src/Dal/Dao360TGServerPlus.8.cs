@@ -3,25 +3,13 @@ using System.Text;
 using EllaTec.Codes;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using EllaTec.Tools;
 using System.Text.RegularExpressions;
-using EllaTec.Codes.Delegate;
-using EllaTec.Frm;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.ModJson;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.BackService;
-using EllaTec.Plugins;
-using EllaTec.Despatcher;
-using EllaTec.Codes.Service;
-using EllaTec.Codes.Api;
-using EllaTec.Global;
-using EllaTec.Types;
 using System.Windows.Forms;
-using EllaTec.Model;
 using System.Web;
 
 namespace EllaTec.Codes.Dal
@@ -31,37 +19,8 @@ namespace EllaTec.Codes.Dal
     /// </summary>
     public partial class Dao360TGServerPlus
     {
-        public static bool Is360TGVisitor_360Chat(ModChatItem chatItem)
-        {
-            // Accepts either the search-channel client or a robot visitor, but only in the
-            // search-channel work window and only when search-channel info is attached.
-            return (chatItem.AppType == EnumAppType.The360TGExe || chatItem.AppType == EnumAppType.RobotTheVisitor) && chatItem.ChatWindow == EnumChatWindowType.Work360TG && chatItem.TG360Info != null;
-        }
 
-        public static bool Is360TGVisitor_360ChatNew(ModChatItem chatItem)
-        {
-            // Requires a positive numeric session ID and a visitor ID bound to this installation's
-            // local key; a visitor from another installation is rejected even when every other
-            // field matches.
-            return (chatItem.AppType == EnumAppType.The360TGExe || chatItem.AppType == EnumAppType.RobotTheVisitor) && chatItem.ChatWindow == EnumChatWindowType.Work360TG && chatItem.SwtVisitorInfo != null && CheckDataUtil.Check_Int(chatItem.SessionID) > 0 && Is360TGVisitor_360ChatNew(DaoSystem.GetSystemLocalKeyValue(), chatItem.SwtVisitorInfo.VisitorID);
-        }
 
-        public static bool Is360TGVisitor_360ChatNew(string appKey, string visitorID)
-        {
-            if (string.IsNullOrEmpty(visitorID)) return false;
-
-            // The visitor ID has the form prefix@appKey@...; only the text between the first and
-            // second '@' is compared, so extra segments after it are ignored. The IndexOf check
-            // always holds once StartsWith has matched.
-            if (visitorID.StartsWith(ConstKey.ColourCottonID360ChatNew + "@") && visitorID.IndexOf("@", StringComparison.Ordinal) > 0)
-            {
-                var userKey = visitorID.Split('@');
-
-                return userKey[1] == appKey;
-            }
-
-            return false;
-        }
 
         /// <summary>
         /// 检查组长权限

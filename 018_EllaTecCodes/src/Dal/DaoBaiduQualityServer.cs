@@ -17,8 +17,6 @@ using EllaTec.Codes.JsonEntity.BaiduQuality;
 using EllaTec.Codes.Model.Mod;
 using System.Text.RegularExpressions;
 
-using EllaTec.Codes.Util.Helper;
-using EllaTec.Codes.Helper;
 
 namespace EllaTec.Codes.Dal
 {

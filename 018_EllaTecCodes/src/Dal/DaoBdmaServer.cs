@@ -5,7 +5,6 @@ using System.Text;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.Pdo;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 

@@ -6,15 +6,11 @@ using System.Data;
 using System.Security.Cryptography;
 using System.Text;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.Chat;
-using EllaTec.Codes.Dal.OriginPortal;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.JsonEntity.BaiduAI;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Tables;
-using static EllaTec.Codes.Global;
 
 namespace EllaTec.Codes.Dal
 {
@@ -475,11 +471,6 @@ namespace EllaTec.Codes.Dal
         }
         #endregion 获取聊天列表
 
-        #region 是否百度智能机器人（根据robot kfid来断定，如果有已经分配坐席座席，那就是以及转入人工，否则就是机器人）
-        internal static bool CheckIsBaiduZhiNengTiRobot(ModChatItem chatItem)
-        => Dao_BDTG_SendDBSql.CheckIsBaiduRobot(chatItem);
-
-        #endregion 是否百度智能机器人（根据robot kfid来断定，如果有已经分配坐席座席，那就是以及转入人工，否则就是机器人）
 
         #endregion 新ai会话接口
     }

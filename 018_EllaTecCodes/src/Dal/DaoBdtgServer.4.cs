@@ -5,11 +5,8 @@ using System.Web;
 using Dapper;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DBFactory;
-using EllaTec.Codes.Info;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.XmlDB;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
 

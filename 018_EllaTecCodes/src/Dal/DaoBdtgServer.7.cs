@@ -6,7 +6,6 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Mod.ModBaidu;
 using EllaTec.Codes.Pool;
 namespace EllaTec.Codes.Dal
 {

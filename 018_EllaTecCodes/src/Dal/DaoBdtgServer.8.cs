@@ -7,8 +7,6 @@ using System.Web;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.Http.HttpRequest;
-using EllaTec.Codes.Model.Action;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 

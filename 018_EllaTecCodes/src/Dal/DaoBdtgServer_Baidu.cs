@@ -5,7 +5,6 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Pool.AsApplication;
 
 namespace EllaTec.Codes.Dal
 {

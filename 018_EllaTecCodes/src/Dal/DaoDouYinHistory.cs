@@ -2,7 +2,6 @@ using System;
 using EllaTec.Codes.Pool;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.SQLite;
 using EllaTec.Codes.Common;
 using System.Data.SQLite;
 using EllaTec.Codes.Model.Mod;

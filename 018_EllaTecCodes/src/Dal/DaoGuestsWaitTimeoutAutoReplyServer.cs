@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.SQLite;
 using System.Data;
-using EllaTec.Codes.SQLite;
 using EllaTec.Codes.Http;
 using System.Linq;
 

@@ -1,6 +1,4 @@
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Config;
-using EllaTec.Codes.MoXing;
 
 namespace EllaTec.Codes.Dal
 {

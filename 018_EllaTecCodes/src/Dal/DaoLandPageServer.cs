@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Dapper;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Factory;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Model.Mod;

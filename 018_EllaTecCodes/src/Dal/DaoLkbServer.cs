@@ -9,14 +9,8 @@ using Newtonsoft.Json;
 using EllaTec.Codes.Model;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Model.Model;
-using EllaTec.Codes.Common.Pinyin;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Pool.Sweet;
-using EllaTec.Codes.Model.Search;
-using EllaTec.CMP;
-using EllaTec.Codes.Pool.Cache;
 using Dapper;
 
 namespace EllaTec.Codes.Dal

@@ -6,8 +6,6 @@ using System.Linq;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using System.Net;
-using EllaTec.Codes.Mui.Ctrl;
-using EllaTec.Codes.Helper;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Http;

@@ -3,18 +3,12 @@ using Newtonsoft.Json.Linq;
 using System;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi.VELNENO;
-using EllaTec.Codes.Enums;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.TCP;
 using EllaTec.Codes.Model.Mod;
-using static EllaTec.Codes.Model.TCP.TcpManageRig.MsgQueueElement;
 using EllaTec.Codes.Pool;
 using System.Data.SQLite;
-using EllaTec.Codes.Common.DaoManage;
-using EllaTec.TestData;
 using EllaTec.TestDatas;
-using EllaTec.Codes.FaZhanBUZhou;
 using System.Windows.Forms;
 
 namespace EllaTec.Codes.Dal

@@ -10,7 +10,6 @@ using System.Security.Permissions;
 using System.Security.Policy;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Info;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 

@@ -1,17 +1,13 @@
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
-using LR.Model;
-using ModelEx;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using Dapper;
 using System.Data.SQLite;
-using EllaTec.Codes.Cache;
 using EllaTec.Codes.Pool;
 using System.Data.SqlClient;
 using System.Net;
-using EllaTec.Codes.ThreadDLL;
 
 namespace EllaTec.Codes.Dal
 {

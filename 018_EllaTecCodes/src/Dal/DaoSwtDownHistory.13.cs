@@ -9,7 +9,6 @@ using EllaTec.Codes.ChatSQL0020Model;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Model.Entity;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Properties;

@@ -4,18 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SQLite;
 using EllaTec.Codes.ChatSQL0020Model;
-using EllaTec.Codes.ChatSQL0020Sqlite;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.ChatManage;
 using Dapper;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model.Enum;
 using System.Text.RegularExpressions;
-using EllaTec.Codes.ChatHttpServices;
 using System.Web;
-using EllaTec.Codes.Model.PeldetraV5;
-using EllaTec.Codes.ChatSQL0020Model.VisitStat;
-using EllaTec.Codes.ChatSQL0020Sqlite.VisitStat;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtDownHistory
@@ -184,10 +178,6 @@ namespace EllaTec.Codes.Dal
         internal static object GetRobotTipTip(object model) => ((RobotTipsSQLiteParameterModel)model).pm5_tip;
         internal static object PeldetraManagerConvert(object value) => PeldetraManager.uV044tSt6Mg(value);
         internal static object ByteDanceTGManageConvert(object value) => ByteDanceTGManage.E8ZHlO92KL(value);
-        /// <summary>
-        /// A null string throws NullReferenceException here rather than returning 0.
-        /// </summary>
-        internal static int GetStringLength(object text) => ((string)text).Length;
         /// <summary>
         /// startIndex equal to the length gives an empty string, while anything larger throws
         /// ArgumentOutOfRangeException.

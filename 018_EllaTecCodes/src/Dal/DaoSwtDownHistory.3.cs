@@ -4,12 +4,9 @@ using System.Text;
 using Dapper;
 using System.Data;
 using System.Data.SQLite;
-using C1.Zip;
 using System.IO;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Normal;
-using EllaTec.Codes.Tools;
 using System.Data.Common;
 
 namespace EllaTec.Codes.Dal

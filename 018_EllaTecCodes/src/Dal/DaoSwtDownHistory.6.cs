@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Sys;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 

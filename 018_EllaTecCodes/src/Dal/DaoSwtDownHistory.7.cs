@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using Dapper;
 using System.Runtime.CompilerServices;
-using EllaTec.Core.Db;
 using System.Data.SQLite;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.SwtMain;
 using EllaTec.Codes.Model.Enum;
 
 namespace EllaTec.Codes.Dal

@@ -4,7 +4,6 @@ using System.Data.SQLite;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Enums;
 using EllaTec.Codes.Model.Mod;
 using System.Linq;
 

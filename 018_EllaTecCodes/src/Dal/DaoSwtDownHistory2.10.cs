@@ -1,5 +1,3 @@
-using EllaTec.Codes.Model.Dto;
-using EllaTec.Codes.DB;
 using Dapper;
 using System.Linq;
 using System.Web;
@@ -8,7 +6,7 @@ using EllaTec.Codes.Model.Mod;
 
 namespace EllaTec.Codes.Dal
 {
-    public class DaoSwtDownHistory2
+    public partial class DaoSwtDownHistory2
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void GetSessionInfoForInfoHtml(V_visitors visitor, string ipfrom1, string ipfrom2, ref VisitorInfo visitorInfo

@@ -2,7 +2,6 @@ using System;
 using System.Data.SQLite;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Services;
 
 namespace EllaTec.Codes.Dal
 {

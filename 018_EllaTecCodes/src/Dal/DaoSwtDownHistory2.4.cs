@@ -7,8 +7,6 @@ using System.Text;
 using System.Windows;
 using System.Web;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Dal.Db;
-using EllaTec.Codes.Dal.Mod;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Mod;
 using System.Runtime.CompilerServices;
@@ -19,7 +17,7 @@ namespace EllaTec.Codes.Dal
     /// ServerUrl, runs its statements and returns "SUCCESS" or "FAIL". It returns null when no path
     /// is given.
     /// </summary>
-    public class DaoSwtDownHistory2
+    public partial class DaoSwtDownHistory2
     {
         //保存登录时间
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
-using EllaTec.Codes.Util;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;

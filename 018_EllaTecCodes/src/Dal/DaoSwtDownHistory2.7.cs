@@ -7,13 +7,9 @@ using System.Runtime.CompilerServices;
 using Dapper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Bll.Pop.Cache.Helper;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Dal.DatabaseHelper;
-using EllaTec.Codes.Dal.LocalData.Model;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Helper.JsonHelper;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Properties;
 

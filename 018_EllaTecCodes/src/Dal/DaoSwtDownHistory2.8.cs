@@ -9,7 +9,6 @@ using System.Data.SQLite;
 using System.Web;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Entry;
 using Dapper;
 namespace EllaTec.Codes.Dal
 {

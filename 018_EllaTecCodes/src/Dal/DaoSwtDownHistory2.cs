@@ -4,11 +4,10 @@ using System.Data.SQLite;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using Dapper;
-using ssm;
 using System.Runtime.CompilerServices;
 
 namespace EllaTec.Codes.Dal {
-    public class DaoSwtDownHistory2 {
+    public partial class DaoSwtDownHistory2 {
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static void FixTableVisitorsField(ModSwtPoolSyncItem swtItem) {
 

@@ -1,11 +1,8 @@
 using System;
 using System.Web;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DbAccount;
-using EllaTec.Codes.Dal.ZoosMod.Base;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Safety;
 
 
 namespace EllaTec.Codes.Dal

@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Pool;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using Tool;
 using EllaTec.Codes.JsonEntity.SecurityProtection;
 
 namespace EllaTec.Codes.Dal

@@ -1,20 +1,13 @@
 using System;
 using System.IO;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.CommVisitor;
-using EllaTec.Codes.Config;
-using EllaTec.Codes.Control;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.SysMo;
-using EllaTec.Codes.Template;
-using EllaTec.Codes.Windows;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.SQLite;
-using EllaTec.Codes.SqlLite;
 
 namespace EllaTec.Codes.Dal
 {
@@ -129,7 +122,7 @@ namespace EllaTec.Codes.Dal
                                 string templateConnStr = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(templateFile, SwtHost.LREncrypt.Decrypt("", SystemPara.EncryptKey));
                                 CustomLog.AddDevLog(CustomLog.LogChannel.DBUpgrade, "" + historyFile);
                                 CustomLog.AddDevLog(CustomLog.LogChannel.DBUpgrade, "" + templateFile);
-                                EllaTec.Codes.ChatSQL0020Upgrader.Upgrader upgrader = new EllaTec.Codes.ChatSQL0020Upgrader.Upgrader(historyConnStr, templateConnStr);
+                                ChatSQL0020Upgrader.Upgrader upgrader = new ChatSQL0020Upgrader.Upgrader(historyConnStr, templateConnStr);
                                 // Item1 is true when the history schema differs from the template.
                                 // Item2 carries the comparison text.
                                 Tuple<bool, string> difference = upgrader.IsDataBaseHasDifference();

@@ -9,7 +9,6 @@ using EllaTec.Codes.Http;
 using System.Web;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Cmd;
 
 namespace EllaTec.Codes.Dal
 {

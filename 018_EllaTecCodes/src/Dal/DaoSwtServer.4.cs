@@ -5,12 +5,11 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json;
-using EllaTec.Codes.Model.UI;
 using EllaTec.Codes.Common;
 
 namespace EllaTec.Codes.Dal
 {
-    public class DaoSwtServer
+    public partial class DaoSwtServer
     {
         /// <summary>
         /// 设置visitor_type【eg：任务接待人员、班组接待人员】(嘘寒问暖信息)

@@ -8,22 +8,17 @@ using System.Web;
 
 using EllaTec;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DbInterface;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Pool.AsApplication;
-using EllaTec.Codes.SwtLrSoft;
-using EllaTec.Codes.SystemSetting;
-using EllaTec.Codes.Tools;
 
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.DingZhi;
 
 namespace EllaTec.Codes.Dal
 {
-    public class DaoSwtServer
+    public partial class DaoSwtServer
     {
         /// <summary>
         /// 邀请评价

@@ -6,8 +6,6 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using LREncrypt = EllaTec.Codes.Common.SwtHost.LREncrypt;
-using EllaTec.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Database;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using Dapper;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Db;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.JsonEntity;
 using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;

@@ -11,11 +11,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Model.Entity;
 using System.Text.RegularExpressions;
-using EllaTec.Codes.LocalExceptionAPI;
-using EllaTec.Codes.JaEntity;
-using EllaTec.Codes.JsonEntity.Baidu;
 using System.Runtime.Serialization.Json;
 
 namespace EllaTec.Codes.Dal

@@ -4,14 +4,9 @@ using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 using System.Web;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.db_sqlite3;
-using EllaTec.Codes.Dialog;
-using EllaTec.Codes.Form;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.util;
-using EllaTec.Code;
 
 namespace EllaTec.Codes.Dal
 {

@@ -1,9 +1,7 @@
 using System;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.DingZhi.KTU67534220;
 using System.Data.SQLite;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.View;
 using System.Threading.Tasks;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi.VELNENO;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using EllaTec.Code;
 using Dapper;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Model;

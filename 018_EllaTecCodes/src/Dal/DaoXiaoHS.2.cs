@@ -1,10 +1,8 @@
 using System;
 using System.Net;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Dao;
 using Dapper;
 using System.Data.SQLite;
 using Newtonsoft.Json;
@@ -12,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Linq;
 using EllaTec;
-using EllaTec.Codes.Config;
 
 namespace EllaTec.Codes.Dal
 {

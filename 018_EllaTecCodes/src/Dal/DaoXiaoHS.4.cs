@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Net.Data;
 
 namespace EllaTec.Codes.Dal
 {

@@ -6,14 +6,8 @@ using EllaTec.Codes.Pool;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
-using EllaTec.Codes.MyCookie;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.WeChat.WeChatWork;
-using EllaTec.Codes.Model.WeChat.WeChatWork;
-using EllaTec.Codes.WeChat.WeChatWorkBiz.WeChatWorkBizMessage;
-using EllaTec.Codes.WeChat.WeChatMessage;
 using EllaTec.Codes.JsonEntity;
-using EllaTec.Codes.JsonEntity.WxWork;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.JsonEntity.XiaoHS;
 

@@ -76,7 +76,7 @@ namespace EllaTec.Codes.Dal
                         op.Success = true;
                         break;
                     }
-                    op.Msg = jt["msg"].ToString();
+                    op.ErrorMsg = jt["msg"].ToString();
                     TaskProcess_WriteLog("萧红书哭啦【发消息】" + jo.ToString() + "<br/>" + op.ToJsonString());
                     TaskProcess_WriteLog("萧红书【发消息】返回：" + res);
                     count += 1;
@@ -84,7 +84,7 @@ namespace EllaTec.Codes.Dal
             }
             catch (Exception ex)
             {
-                op.Msg = ex.ToString();
+                op.ErrorMsg = ex.ToString();
                 ErrorLog.AddErrorLog(ex, "萧红书【发消息】错误:" + jo.ToString());
                 ErrorLog.AddErrorLog(ex, "萧红书【发消息】参数：");
             }

@@ -5,7 +5,7 @@ using EllaTec.Codes.Http;
 
 namespace EllaTec.Codes.Dal
 {
-    public class DaoSwtDownHistory
+    public partial class DaoSwtDownHistory
     {
         /// <summary>
         /// 更新访客分组时间，不存在则插入

@@ -3,12 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Web;
-using EllaTec.Codes.Mode2;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Util;
-using EllaTec.Uctls.ChatRightUctl;
 
 namespace EllaTec.Codes.DingZhi
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EllaTec.Models;
-using EllaTec.Public;
 
 namespace EllaTec.Codes.DingZhi
 {

@@ -2,8 +2,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using MayiCrm.DataModel.DB;
-using Uni.DB;
 
 namespace EllaTec
 {

@@ -1,10 +1,10 @@
+using Chromium.Event;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Windows.Forms;
 using Chromium;
-using Chromium.Event;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
 using Newtonsoft.Json;

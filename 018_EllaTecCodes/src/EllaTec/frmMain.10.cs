@@ -1,4 +1,3 @@
-using C1.C1Zip;
 using Dapper;
 using System.Data.SQLite;
 using Net.HtmlUI;
@@ -22,7 +21,7 @@ namespace EllaTec
     /// casts it, so passing the wrong type throws InvalidCastException at the cast, not at the
     /// caller.
     /// </summary>
-    public class frmMain : HtmlUIForm
+    public partial class frmMain : HtmlUIForm
     {
         /// <summary>
         /// NoInlining keeps each helper as its own call frame, so it shows up by name in stack

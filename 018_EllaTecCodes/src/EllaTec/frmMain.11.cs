@@ -20,7 +20,7 @@ namespace EllaTec
 	/// argument type fails only at run time, with InvalidCastException, and never at compile time.
 	/// Each helper is marked NoInlining, so it stays a separate call frame.
 	/// </summary>
-	public class frmMain : HtmlUIForm
+	public partial class frmMain : HtmlUIForm
 	{
 		/// <summary>
 		/// ClassStyle is read from the CreateParams passed in, so it only reflects the value in the

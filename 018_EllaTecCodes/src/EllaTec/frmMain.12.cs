@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Core;
 using EllaTec.Codes.Dal;
 namespace EllaTec
 {

@@ -1,9 +1,9 @@
+using Chromium.Event;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Chromium;
-using Chromium.Event;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes;

@@ -1,5 +1,4 @@
 using Chromium.Event;
-using Microsoft.VisualBasic.CompilerServices;
 using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 
-using Cfg = EllaTec.Codes.Config;
 using AP = EllaTec.Codes.Pool.AsApplication;
 using CC = EllaTec.Codes.Common;
 using EllaTec.Codes.Common;

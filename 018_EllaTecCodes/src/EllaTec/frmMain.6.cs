@@ -1,10 +1,7 @@
+using Chromium.Event;
 using System;
 using System.Web;
 using System.Data;
-using EllaTec.BLL;
-using EllaTec.Model;
-using EllaTec.Common;
-using EllaTec.Codes.Api;
 using EllaTec.Codes.Pool;
 using System.Drawing;
 using Net.HtmlUI;
@@ -15,8 +12,6 @@ using System.Net.Sockets;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Chromium;
-using Chromium.Event;
-using Chromium.WebBrowser;
 
 namespace EllaTec
 {

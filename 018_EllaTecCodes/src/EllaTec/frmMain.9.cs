@@ -1,3 +1,4 @@
+using Chromium.Event;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,23 +7,18 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using EllaTec.Codes;
-using EllaTec.Codes.Busi;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Common.ScreenLayout;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.DbGz;
 using EllaTec.Codes.DingZhi;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Safe;
 using EllaTec.Codes.Pool;
 using Chromium;
-using Chromium.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

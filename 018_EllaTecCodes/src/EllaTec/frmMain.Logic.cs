@@ -11,7 +11,7 @@ namespace EllaTec
     /// InvalidCastException, and a null model throws NullReferenceException. No helper catches
     /// either one.
     /// </summary>
-    public class frmMain : HtmlUIForm
+    public partial class frmMain : HtmlUIForm
     {
         /// <summary>
         /// NoInlining stops the JIT from inlining this accessor, so every call stays a real call

@@ -1,3 +1,4 @@
+using Chromium.Event;
 using Dapper;
 using Microsoft.Win32;
 using Net.HtmlUI;
@@ -12,18 +13,14 @@ using System.Text;
 using System.Windows.Forms;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DataAccess;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Tbl;
 using EllaTec.Codes.Pool;
-using Chromium.WebBrowser;
 using Chromium;
 using Chromium.Remote.Event;
 using Chromium.Remote;
-using Chromium.Event;
 using static EllaTec.Codes.Common.OSVersionUtil;
 
 namespace EllaTec {

@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.UserControl;
 
 namespace EllaTec
 {

@@ -1,5 +1,5 @@
-using Chromium;
 using Chromium.Event;
+using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;

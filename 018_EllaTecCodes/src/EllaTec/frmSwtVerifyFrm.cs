@@ -1,3 +1,4 @@
+using Chromium.Event;
 using System;
 using System.Web;
 using System.Drawing;
@@ -7,19 +8,13 @@ using System.Windows.Forms;
 using EllaTec.Codes;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.NetUtils;
-using EllaTec.Codes.Controls;
-using EllaTec.Models.Common;
-using EllaTec.Models.DataBase;
 
 using System.Data.SQLite;
 
 using Chromium;
-using Chromium.Event;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 
 namespace EllaTec
 {

@@ -1,5 +1,4 @@
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Model.Zoos.Qudao;
 
 namespace Model
 {

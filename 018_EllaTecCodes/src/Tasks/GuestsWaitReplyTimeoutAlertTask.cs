@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using EllaTec.Codes.CallBack.SwtSetting.SetKey.AddValues;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Extensions;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;

@@ -6,7 +6,6 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Pool.AsApplication;
 
 namespace EllaTec.Codes.Tasks
 {

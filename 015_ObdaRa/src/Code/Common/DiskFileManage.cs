@@ -147,10 +147,11 @@ namespace ObdaRa.Code.Common
 
                     if (!b)
                     {
-                        // A path with an extension is cut just after its last backslash, so
-                        // "C:\data\chat.db" gives "C:\data\" with the trailing separator kept. A
-                        // path without one is taken to be a folder and returned unchanged.
-                        sResult = sPhysicsPath.Substring(0, sPhysicsPath.LastIndexOf("\\") + 1);
+                        // A path with an extension is cut just after its last separator (a
+                        // backslash, or the slash of Path.Combine on Mono), so "C:\data\chat.db"
+                        // gives "C:\data\" with the trailing separator kept. A path without one
+                        // is taken to be a folder and returned unchanged.
+                        sResult = sPhysicsPath.Substring(0, sPhysicsPath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                     }
                     else
                     {

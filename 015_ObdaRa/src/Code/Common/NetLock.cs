@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using System.Web;
 using System.Threading;
 using System.Runtime.CompilerServices;

@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using Newtonsoft.Json;
 using System;
 using System.Data;

@@ -1,3 +1,4 @@
+using EllaTec.Codes;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -62,7 +62,7 @@ namespace ObdaRa.Code.Common {
             string exectime = "";
             int delaymiao = 60;
             try {
-                var orderRelayTable = new LRWarehouseDAL.DataAccess.DP_tbchat(true, true);
+                var orderRelayTable = new DP_tbchat(true, true);
                 if (orderRelayTable != null && orderRelayTable._DataProvide != null) {
                     dlatable = orderRelayTable.GetDBTableStructure();
                     if (dlatable != null) {
@@ -105,7 +105,7 @@ namespace ObdaRa.Code.Common {
             string exectime = "";
             int delaymiao = 60;
             try {
-                var orderRelayTable = new LRWarehouseDAL.DataAccess.DP_tbchatmessage(true, true);
+                var orderRelayTable = new DP_tbchatmessage(true, true);
                 if (orderRelayTable != null && orderRelayTable._DataProvide != null) {
                     dlatable = orderRelayTable.GetDBTableStructure();
                     if (dlatable != null) {
@@ -144,7 +144,7 @@ namespace ObdaRa.Code.Common {
             string exectime = "";
             int delaymiao = 60;
             try {
-                var historyMessageRelayTable = new LRWarehouseDAL.DataAccess.DP_tbcustomer(true, true);
+                var historyMessageRelayTable = new DP_tbcustomer(true, true);
                 if (historyMessageRelayTable != null && historyMessageRelayTable._DataProvide != null) {
                     dlatable = historyMessageRelayTable.GetDBTableStructure();
                     if (dlatable != null) {

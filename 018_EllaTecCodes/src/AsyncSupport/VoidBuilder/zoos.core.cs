@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using Net.HtmlUI;
-using Net.HtmlUI.Utilities;
 using System.Collections.Concurrent;
 
 namespace AsyncSupport.VoidBuilder {

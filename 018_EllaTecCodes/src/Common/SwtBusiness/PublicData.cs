@@ -6,9 +6,6 @@ using System.Web.UI;
 using EllaTec.Codes.Model.Enum;
 using Newtonsoft.Json;
 using EllaTec.Codes.Model;
-using EllaTec.Codes.Model.Cache;
-using EllaTec.Codes.Api;
-using EllaTec.Codes.UI;
 
 namespace EllaTec.Codes.Common.SwtBusiness
 {

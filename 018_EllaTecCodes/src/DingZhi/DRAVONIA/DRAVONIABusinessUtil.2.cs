@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DataBus;
-using EllaTec.Codes.JsonBus;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
@@ -16,7 +14,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
     /// <summary>
     /// 企业服务-360广告-客户标识：DRAVONIA
     /// </summary>
-    public static class DRAVONIABusinessUtil
+    public static partial class DRAVONIABusinessUtil
     {
         /// <summary>
         /// 根据聊天的信息，生成JS信息

@@ -5,7 +5,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Model.Message;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model.Enum;
 

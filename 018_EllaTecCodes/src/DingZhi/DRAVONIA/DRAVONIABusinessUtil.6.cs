@@ -7,11 +7,7 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DingZhi.DRAVONIA.Common;
-using EllaTec.Codes.DingZhi.DRAVONIA.Mod;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Mod;
-using EllaTec.Codes.Mod.Ser;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.DingZhi.DRAVONIA

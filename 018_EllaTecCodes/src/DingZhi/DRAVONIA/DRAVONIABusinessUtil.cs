@@ -1,5 +1,4 @@
 using System;
-using DVT.Net.HTML;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
@@ -10,7 +9,6 @@ using System.Collections.Concurrent;
 using System.Web;
 using System.Management;
 using Newtonsoft.Json;
-using C1.C1Zip;
 using System.Runtime.CompilerServices;
 using System.Resources;
 using EllaTec.Codes.Model.Mod;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web.UI;
 using EllaTec.Codes.Common;
-using static EllaTec.Codes.Pool.AuthorizationData;
 using System.Windows.Forms;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Model.Mod;

@@ -1,5 +1,3 @@
-using EllaTec.Codes.Tag;
-using EllaTec.Codes.Tag.Chat;
 using System;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
@@ -7,9 +5,6 @@ using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.PlatformPELDETRA.Base;
-using EllaTec.Codes.PlatformPELDETRA.VELNENO;
-using EllaTec.Codes.PlatformPELDETRA.VELNENO.Business;
 
 namespace EllaTec.Codes.DingZhi.VELNENO
 {

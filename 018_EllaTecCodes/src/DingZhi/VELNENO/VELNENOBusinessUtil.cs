@@ -16,17 +16,9 @@ namespace EllaTec.Codes.DingZhi.VELNENO
     /// Customer-service add-on for site VELNENO: forwards visitor details and sends or
     /// schedules robot script messages.
     /// </summary>
-    public class VELNENOBusinessUtil
+    public partial class VELNENOBusinessUtil
     {
         #region  对外方法处理
-        /// <summary>
-        /// 匹配企业名称
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsSiteMatch(string siteId)
-        {
-            return siteId == "VELNENO";
-        }
 
         /// <summary>
         /// 当访客/客服访问动态页面时，自动发送访客信息发送到访客集合,供POST接口调研返回。
@@ -38,16 +30,6 @@ namespace EllaTec.Codes.DingZhi.VELNENO
             TransferHttpUtil.SendVisitorInfo(chatItem);
         }
 
-        /// <summary>
-        /// 获取json对话数组By Chat
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static JArray GetMsgList(ModChatItem chatItem)
-        {
-            // Always returns an empty array.
-            JArray msgarray = new JArray();
-            return msgarray;
-        }
         #endregion
 
         #region 1202机器人

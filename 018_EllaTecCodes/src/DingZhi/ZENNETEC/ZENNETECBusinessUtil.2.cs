@@ -9,7 +9,6 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Service.Swt;
 
 namespace EllaTec.Codes.DingZhi.ZENNETEC
 {

@@ -4,12 +4,10 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Core;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Queues;
-using EllaTec.Codes.Global;
 
 namespace EllaTec.Codes.DingZhi.ZENNETEC
 {

@@ -1,12 +1,9 @@
-using LrHelper.Extend;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.CommonBusiness;
-using EllaTec.Codes.CommonBusiness.ExpandKeyWord;
 using EllaTec.Codes.Model.Mod;
 
 namespace EllaTec.Codes.DingZhi.ZENNETEC

@@ -12,12 +12,10 @@ using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Config;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Queues;
-using EllaTec.Codes.Common.SQLite;
 
 namespace EllaTec.Codes.DingZhi.ZENNETEC
 {
@@ -332,8 +330,6 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         internal static object GetSendBodyUrl(object a) => ((ModSendBody)a).url;
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCustomerTag(object a) => ((ModSendBody)a).customerTag;
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetMsgList(object a) => ((ModSendBody)a).msgList;
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsEmptyString(object a) => BelnoRix.IsEmpty((string)a);
         [MethodImpl(MethodImplOptions.NoInlining)]

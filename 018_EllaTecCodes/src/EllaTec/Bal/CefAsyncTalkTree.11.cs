@@ -1,9 +1,6 @@
 using EllaTec.Codes;
-using EllaTec.Codes.Comm;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Junon.Requests.Parameters;
-using EllaTec.Codes.Model.Const;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
@@ -11,8 +8,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Net.HtmlUI.ChromiumCore;
-using Net.HtmlUI.Net;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

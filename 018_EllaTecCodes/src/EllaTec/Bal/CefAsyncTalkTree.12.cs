@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.DialogForm;
-using EllaTec.Codes.Entity;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 namespace EllaTec.Bal

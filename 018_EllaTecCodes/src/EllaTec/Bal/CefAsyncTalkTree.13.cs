@@ -6,7 +6,7 @@ using System.Web;
 using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes;

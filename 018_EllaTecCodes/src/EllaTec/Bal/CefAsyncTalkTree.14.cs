@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Chromium.Remote;
 using Microsoft.CSharp.RuntimeBinder;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;

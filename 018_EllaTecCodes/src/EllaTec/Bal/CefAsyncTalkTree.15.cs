@@ -1,9 +1,7 @@
 using System.Web;
-using EllaTec.PageFrm.AliwwTabControl;
 using System.Windows.Forms;
 using Net.HtmlUI;
 using EllaTec.Codes;
-using EllaTec.Codes.Localdb;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
@@ -11,26 +9,15 @@ using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Timers;
-using Net.HtmlUI.ChromiumCore;
-using EllaTec.Codes.Plugins;
-using EllaTec.Codes.Api.CsToSales;
 using System.Threading;
 using Timer = System.Timers.Timer;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.CompilerServices;
-using EllaTec.Codes.JsonEntity.Interface;
-using EllaTec.Codes.JsonEntity.Sale;
-using EllaTec.Codes.Api;
-using EllaTec.Codes.JsonEntity.Cs;
-using EllaTec.Codes.JsonEntity.Client;
-using EllaTec.Codes.JsonEntity.Client.Web;
-using EllaTec.Codes.JsonEntity.Client.Pc;
 using EllaTec.Codes.JsonEntity;
-using EllaTec.Codes.JsonEntity.Internal;
 
 namespace EllaTec.Bal
 {
-    public partial class CefAsyncTalkTree : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class CefAsyncTalkTree : Net.HtmlUI.JSObject
     {
 
         #region 字节跳动

@@ -1,10 +1,7 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
@@ -12,8 +9,6 @@ using System.Windows.Forms;
 using EllaTec.Codes;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity;
-using EllaTec.Codes.LrCache;
-using EllaTec.Codes.LrException;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 

@@ -1,13 +1,9 @@
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
-using Chromium.WebBrowser.Event;
-using HtmlUserInterface;
 using Microsoft.Win32;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
-using Svr7_GuoNei.A_ct.xshare;
 using System;
 using System.Data;
 using System.Linq;
@@ -19,9 +15,7 @@ using System.Windows.Forms;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Sys;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Service;
 
 namespace EllaTec.Bal
 {

@@ -1,5 +1,5 @@
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -7,12 +7,9 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Control;
-using EllaTec.Codes.Control.ControlDefineSwt;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Result;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Bal
@@ -97,7 +94,7 @@ namespace EllaTec.Bal
                         // stored.
                         if (fillValue.Count > 0)
                         {
-                            Net.HtmlUI.ChromiumCore.Frame.FillFile(filepath, fillValue);
+                            Net.HtmlUI.Frame.FillFile(filepath, fillValue);
                         }
                         
                         suc = true;
@@ -173,7 +170,7 @@ namespace EllaTec.Bal
                         // written to the file.
                         if (fillValue.Count > 0)
                         {
-                            Net.HtmlUI.ChromiumCore.Frame.FillFile(filepath, fillValue);
+                            Net.HtmlUI.Frame.FillFile(filepath, fillValue);
                         }
 
                         suc = true;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Net.HtmlUI.ChromiumCore;
 using System.Windows.Forms;
 using Net.HtmlUI;
 using EllaTec.Codes;
@@ -8,11 +7,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.ConfigManage;
-using EllaTec.Codes.Dao;
 using EllaTec.Codes.Model.Mod;
 using System.Threading;
-using Chromium.WebBrowser.Event;
 using Chromium.Remote.Event;
 
 namespace EllaTec.Bal

@@ -10,14 +10,11 @@ using Newtonsoft.Json.Linq;
 
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Control;
-using EllaTec.Codes.Logic;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 
 namespace EllaTec.Bal
 {

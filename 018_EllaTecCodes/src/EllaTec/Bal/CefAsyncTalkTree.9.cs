@@ -1,4 +1,4 @@
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Web;
 using EllaTec.Codes;
-using EllaTec.Codes.Api;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity;
@@ -16,10 +15,6 @@ using EllaTec.Codes.JsonEntity.ShenMaTG;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Modle;
-using EllaTec.Codes.zapi;
-using EllaTec.Codes.zr;
-using EllaTec.Bal.FSMJ;
 namespace EllaTec.Bal
 {
     public partial class CefAsyncTalkTree : JSObject

@@ -13,7 +13,7 @@ namespace EllaTec.TestDatas
     /// live for the life of the process, so each set is filled at most once while its dictionary
     /// stays non-empty.
     /// </summary>
-    public class TestRobotServerResultData
+    public partial class TestRobotServerResultData
     {
         /*
          * 花树类型4、5、6用，第1类环节数据，Key――HuanJieDataID value――环节数据字符串

@@ -7,7 +7,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 通道推广基类
     /// </summary>
     [Serializable]
-    public class BaseChannelTG
+    public partial class BaseChannelTG
     {
         /// <summary>
         /// 通道消费关键字

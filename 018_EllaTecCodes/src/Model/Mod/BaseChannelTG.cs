@@ -6,7 +6,7 @@ namespace EllaTec.Codes.Model.Mod
     /// JSON model whose lowercase property names are fixed by the attributes, so renaming a C#
     /// property leaves the serialized keys unchanged.
     /// </summary>
-    public class BaseChannelTG
+    public partial class BaseChannelTG
     {
         [Newtonsoft.Json.JsonProperty("channeltype")]
         public string ChannelType { get; set; }
@@ -20,11 +20,7 @@ namespace EllaTec.Codes.Model.Mod
         [Newtonsoft.Json.JsonProperty("channelplanid")]
         public string ChannelPlanId { get; set; }
 
-        [Newtonsoft.Json.JsonProperty("channelsearchkey")]
-        public string ChannelSearchKey { get; set; }
 
-        [Newtonsoft.Json.JsonProperty("channelbuykey")]
-        public string ChannelBuyKey { get; set; }
         /// <summary>
         /// The JSON key differs from the property name, so payloads must use "qudaoagentname".
         /// </summary>

@@ -10,7 +10,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 类备注:360 来源推广管理信息
     /// </summary>
     [Serializable]
-    public class Mod360TGInfo
+    public partial class Mod360TGInfo
     {
         /// <summary>
         /// 360渠道ID

@@ -1,10 +1,10 @@
+using static EllaTec.Codes.Model.Enum.Enum360TG;
 using System;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Model.Enum.Enum360TG;
 
 namespace EllaTec.Codes.Model.Mod
 {
-	public class Mod360TGInfo : BaseChannelTG
+	public partial class Mod360TGInfo : BaseChannelTG
 	{
 		public Enum360TGSourceType SourceType
 		{
@@ -12,23 +12,8 @@ namespace EllaTec.Codes.Model.Mod
 			set;
 		}
 
-		public string QuDaoUid
-		{
-			get;
-			set;
-		}
 
-		public string QuDaoSid
-		{
-			get;
-			set;
-		}
 
-		public string QuDaoSidList
-		{
-			get;
-			set;
-		}
 
 		public string QuDaoAccountId
 		{

@@ -1,9 +1,9 @@
-using EllaTec.Codes.Model.Enum;
+﻿using EllaTec.Codes.Model.Enum;
 using System;
 
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModBaiDuTuiGuangInfo
+    public partial class ModBaiDuTuiGuangInfo
     {
         /// <summary>
         /// MinValue means no expiration has been set. Callers compare against it before using the
@@ -17,6 +17,6 @@ namespace EllaTec.Codes.Model.Mod
         /// paired with false by default.
         /// </summary>
         public bool IsBaiduNingMengAiMei { get; set; } = false;
-        public EnumBaiduNingMengAiMeiSourceType BaiduNingMengAiMeiSourceType { get; set; } = EnumBaiduNingMengAiMeiSourceType.UnKnown;
+        public string BaiduNingMengAiMeiSourceType { get; set; } = string.Empty;
     }
 }

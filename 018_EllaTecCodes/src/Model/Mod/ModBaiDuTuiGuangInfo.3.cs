@@ -9,7 +9,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 类备注: 第三方推广管理信息
     /// </summary>
     [Serializable]
-    public class ModBaiDuTuiGuangInfo
+    public partial class ModBaiDuTuiGuangInfo
     {
         /// <summary>
         /// 消费关键字

@@ -11,7 +11,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 百度推广model
     /// </summary>
-    public class ModBaiDuTuiGuangInfo : BaseChannelTG
+    public partial class ModBaiDuTuiGuangInfo : BaseChannelTG
     {
         private const string PeldetraNoticePrefix = "XSTNOTICE_PREFIX";
 
@@ -19,15 +19,7 @@ namespace EllaTec.Codes.Model.Mod
 
         private const string SupportInviteValue = "SUPPORT_INVITE";
 
-        /// <summary>
-        /// 唤醒标记  1代表已经弹出过窗口 0代表未弹出窗体
-        /// </summary>
-        public int AwakeFlag { get; set; }
 
-        /// <summary>
-        /// 唤醒过期时间
-        /// </summary>
-        public System.DateTime AwakeExpiration { get; set; }
 
         /// <summary>
         /// 访客地区
@@ -70,20 +62,8 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public string BaiduUID { get; set; }
 
-        /// <summary>
-        /// 百度宁盟艾美化广告账户
-        /// </summary>
-        public string IsBaiduNingMengAiMei { get; set; }
 
-        /// <summary>
-        /// 百度宁盟艾美化广告源
-        /// </summary>
-        public string BaiduNingMengAiMeiSourceType { get; set; }
 
-        /// <summary>
-        /// 访客ip6
-        /// </summary>
-        public string IPV6 { get; internal set; }
         /// <summary>
         /// 是否使用搜索关键词标记
         /// </summary>       
@@ -103,14 +83,6 @@ namespace EllaTec.Codes.Model.Mod
         /// 广告账户ID
         /// </summary>
         public string AdUserID { get; set; }
-        /// <summary>
-        /// 搜索词(关键词)
-        /// </summary>
-        public string SearchKey { get; set; }
-        /// <summary>
-        /// 购买词(关键词)
-        /// </summary>
-        public string BuyKey { get; set; }
         /// <summary>
         /// 渠道参数Uid
         /// </summary>

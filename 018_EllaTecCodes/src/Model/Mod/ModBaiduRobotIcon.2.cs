@@ -1,9 +1,8 @@
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Model.Zoos.Baidu;
 
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModBaiduRobotIcon
+    public partial class ModBaiduRobotIcon
     {
         /// <summary>
         /// Off by default, so a robot icon is shown only when enabled explicitly. The URLs default

@@ -4,7 +4,7 @@ namespace EllaTec.Codes.Model.Mod
     /// Defaults allow agent messages, leave the robot type empty and the visitor limit at zero.
     /// BaiduRobotInfoJsonString is not set here, so it starts null.
     /// </summary>
-    public class ModBaiduRobotInfoItem
+    public partial class ModBaiduRobotInfoItem
     {
         public ModBaiduRobotInfoItem()
         {

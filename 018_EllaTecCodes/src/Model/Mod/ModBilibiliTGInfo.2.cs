@@ -8,7 +8,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 类备注:Bilibili推广管理信息
     /// </summary>
     [Serializable]
-    public class ModBilibiliTGInfo
+    public partial class ModBilibiliTGInfo
     {
         /// <summary>
         /// Bilibili消费关键字

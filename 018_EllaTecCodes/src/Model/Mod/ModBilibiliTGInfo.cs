@@ -11,7 +11,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 哔哩哔哩站点的信息
     /// </summary>
-    public class ModBilibiliTGInfo : BaseChannelTG
+    public partial class ModBilibiliTGInfo : BaseChannelTG
     {
         /// <summary>
         /// 商户的来源
@@ -23,17 +23,9 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool IsBilibiliTGVisitor { get; set; }
         
-        /// <summary>
-        /// bilibili搜索关键词
-        /// </summary>
-        public string BilibiliQueryKeyWord { get; set; }
 
        
 
-        /// <summary>
-        /// bilibili购买关键词
-        /// </summary>
-        public string BilibiliBuyKeyWord { get; set; }
 
         /// <summary>
         /// bilibili自动回复ID

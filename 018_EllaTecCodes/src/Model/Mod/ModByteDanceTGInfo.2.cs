@@ -3,7 +3,7 @@ using System;
 
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModByteDanceTGInfo
+    public partial class ModByteDanceTGInfo
     {
         /// <summary>
         /// MinValue means no expiration has been set, matching the Baidu model.

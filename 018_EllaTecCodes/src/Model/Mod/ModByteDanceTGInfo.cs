@@ -10,7 +10,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 字节跳动建站
     /// </summary>
-    public class ModByteDanceTGInfo : BaseChannelTG
+    public partial class ModByteDanceTGInfo : BaseChannelTG
     {
         #region 建站全字段数据
 
@@ -160,25 +160,9 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public string CurrentVisitorRecvCSAvatarUrl { get; set; }
 
-        /// <summary>
-        /// 唤醒标识（0:无，1:需唤醒）
-        /// </summary>
-        public int AwakeFlag { get; set; }
 
-        /// <summary>
-        /// 重新访问间隔时间
-        /// </summary>
-        public int ReVisitIntervalTime { get; set; }
 
-        /// <summary>
-        /// 唤醒过期时间
-        /// </summary>
-        public DateTime AwakeExpiration { get; set; }
 
-        /// <summary>
-        /// 是否已发送系统唤醒消息（0:未发送,1:已发送）
-        /// </summary>
-        public int IsHasSendAwakeMsg { get; set; }
 
         /// <summary>
         /// 是否暂停收线-分配为空

@@ -1,14 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.TCP;
-using EllaTec.Codes.Model.Tuoguan;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Tag;
-using EllaTec.Codes.Tag.Chat;
-using EllaTec.Codes.Tag.Exception;
-using EllaTec.Codes.Tag.Message;
-using EllaTec.Codes.Tuoguan;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -193,14 +193,6 @@ namespace EllaTec.Codes.Model.Mod
         }
 
         private bool isChangeOperator = false;
-        /// <summary>
-        /// 该对话是否转让过
-        /// </summary>
-        public bool IsChangeOperator
-        {
-            get { return isChangeOperator; }
-            set { isChangeOperator = value; }
-        }
 
         private string operatorName = string.Empty;
         /// <summary>
@@ -285,14 +277,6 @@ namespace EllaTec.Codes.Model.Mod
         }
 
         private int maliceVisit = 0;
-        /// <summary>
-        /// 恶意访客数
-        /// </summary>
-        public int MaliceVisit
-        {
-            get { return maliceVisit; }
-            set { maliceVisit = value; }
-        }
 
         /// <summary>
         /// Only 0 to 3 carry meaning, but the setter does no validation.
@@ -337,20 +321,6 @@ namespace EllaTec.Codes.Model.Mod
         public string LastCSInputingInfo = "";
 
         private bool isRemove = false;
-        /// <summary>
-        /// 这个客户信息是否所有操作员都不在了，如果不在了就移除该客户信息 暂时未用
-        /// </summary>
-        public bool IsRemove
-        {
-            get
-            {
-                return isRemove;
-            }
-            set
-            {
-                isRemove = value;
-            }
-        }
 
         public string LastAutoMsgInfo = string.Empty;
 
@@ -441,14 +411,6 @@ namespace EllaTec.Codes.Model.Mod
         /// conversation has not yet been formally received.
         /// </summary>
         private DateTime firstTime = System.DateTime.MinValue;
-        /// <summary>
-        /// 开始正式接待的时间
-        /// </summary>
-        public DateTime FirstTime
-        {
-            get { return firstTime; }
-            set { firstTime = value; }
-        }
 
         /// <summary>
         /// Starts at DateTime.MaxValue rather than MinValue. Any "is now later than this"
@@ -581,20 +543,6 @@ namespace EllaTec.Codes.Model.Mod
 
         private string needSendTemplateNoticeInfoId = string.Empty;
 
-        /// <summary>
-        /// 满意度信息测评时，需要发送的客服满意度调查模板的ID
-        /// </summary>
-        public string NeedSendTemplateNoticeInfoId
-        {
-            get
-            {
-                return needSendTemplateNoticeInfoId;
-            }
-            set
-            {
-                needSendTemplateNoticeInfoId = value;
-            }
-        }
 
         /// <summary>
         /// This is the backing field for LastRefuseTime, declared further down. MinValue means the
@@ -677,7 +625,6 @@ namespace EllaTec.Codes.Model.Mod
 
         public string InputCaoGaoContent = string.Empty;
 
-        public string InputingInfo = string.Empty;
 
         public bool IsMini;
 
@@ -775,10 +722,6 @@ namespace EllaTec.Codes.Model.Mod
 
         public ModChatMsgList ChatMsgList = new ModChatMsgList();
 
-        /// <summary>
-        /// DateTime.MinValue means no first response has been recorded yet.
-        /// </summary>
-        public DateTime FirstResponseTime = DateTime.MinValue;
 
         public int RobotSendCount = 0;
 

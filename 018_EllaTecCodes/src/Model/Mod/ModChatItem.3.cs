@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using EllaTec.Codes.Model.ModDataEntity;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.ChatServer.Maker;
 using Newtonsoft.Json.Linq;
 using System.Collections.Concurrent;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Softwareleftbottom.Bj.roborBj;
-using EllaTec.Codes.Model.chatserver.Rl;
-using EllaTec.Codes.HtmlControl;
 
 namespace EllaTec.Codes.Model.Mod
 {
@@ -35,15 +30,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public string ServerKind { get; set; }
 
-        /// <summary>
-        /// 访客输入中
-        /// </summary>
-        public string InputingInfo { get; set; }
 
-        /// <summary>
-        /// 上次访客输入中信息
-        /// </summary>
-        public string LastCSInputingInfo { get; set; }
 
         #endregion
 
@@ -67,35 +54,11 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool IsMsgNotice { get; set; }
 
-        /// <summary>
-        /// 最后退出会话时间
-        /// </summary>
-        public DateTime VisitEndTime { get; set; }
 
-        /// <summary>
-        /// 访客首次会话时间
-        /// </summary>
-        public DateTime FirstResponseTime { get; set; }
 
-        /// <summary>
-        /// 退出会话的类型
-        /// </summary>
-        public EnumEndChatType EndChatType { get; set; }
 
-        /// <summary>
-        /// 会话客服接收计数
-        /// </summary>
-        public int RobotReceive { get; set; }
 
-        /// <summary>
-        /// 判断机器人是否已停止自动辅助计数发送
-        /// </summary>
-        public bool StopRobotAutoMsgFlag { get; set; }
 
-        /// <summary>
-        /// 会话是否已收到客服端有对应的高定基础设置,锁住监控页自动发送访客话术计数
-        /// </summary>
-        public bool IsHasSWTSettingAutoMsgFlag { get; set; }
 
         /// <summary>
         /// 会话对应的sessionid
@@ -103,10 +66,6 @@ namespace EllaTec.Codes.Model.Mod
         public string Lkb_Swt_Sessionid { get; set; }
 
 
-        /// <summary>
-        /// 缓存内容
-        /// </summary>
-        public string InputCaoGaoContent { get; set; }
 
 
         /// <summary>
@@ -114,10 +73,6 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool IsNewVisitorAlreadyNotice { get; set; }
 
-        /// <summary>
-        /// 机器人回复后访客状态
-        /// </summary>
-        public bool RobotReceiveInWaitAnswer { get; set; }
 
         /// <summary>
         /// 44类型回传信息
@@ -168,16 +123,8 @@ namespace EllaTec.Codes.Model.Mod
             return result;
         }
 
-        /// <summary>
-        /// 迷你浮窗
-        /// </summary>
-        public bool IsMini { get; set; }
 
 
-        /// <summary>
-        /// 上次辅助框的描述，用于上次辅助框是为空，当前辅助框内有值（且与缓存一样不是优秀素材中的）情况下，提示是否发送上次辅助框的描述
-        /// </summary>
-        public string LastAutoMsgInfo { get; set; }
 
         /// <summary>
         /// 上次客人在等待时间到的时候，机器人自动回复的内容 对应的ID（为了客人无任何回应的时候，只自动回复一次用的）
@@ -190,10 +137,6 @@ namespace EllaTec.Codes.Model.Mod
         public string BusinessID { get; set; }
 
 
-        /// <summary>
-        /// 判断会话是否为落地页会话（传入kind44=9 or 3时 为落地页客人）
-        /// </summary>
-        public bool IsLandPageVisitor { get; set; }
 
         /// <summary>
         /// 消息脚标 //脚标的计数为会话消消息列表的个数  //目的是对应到某个位置的消息显示出来
@@ -216,15 +159,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public ModChatMsgList MsgList { get; set; }
 
-        /// <summary>
-        /// 会话对应访客信息
-        /// </summary>
-        public ModSwtVisitorInfo SwtVisitorInfo { get; set; }
 
-        /// <summary>
-        /// 微博推广渠道信息
-        /// </summary>
-        public ModWeiboInfo WeiboInfo { get; set; }
 
         /// <summary>
         /// 百度推广信息
@@ -241,45 +176,13 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public ModByteDanceTGInfo ByteDanceTuiGuangInfo { get; set; }
 
-        /// <summary>
-        /// 搜狗推广信息
-        /// </summary>
-        public ModSoGouTGInfo SoGouTGInfo { get; set; }
 
-        /// <summary>
-        /// 神马推广信息
-        /// </summary>
-        public ModShenMaTGInfo ShenMaTGInfo { get; set; }
 
-        /// <summary>
-        /// 腾讯推广信息
-        /// </summary>
-        public ModTencentTGInfo TencentTGInfo { get; set; }
 
-        /// <summary>
-        /// 哔哩哔哩推广信息
-        /// </summary>
-        public ModBilibiliTGInfo BilibiliTGInfo { get; set; }  
 
-        /// <summary>
-        /// 小红书推广信息
-        /// </summary>
-        public ModXiaoHongShuTGInfo XiaoHongShuTGInfo { get; set; }
 
-        /// <summary>
-        /// 快手推广信息
-        /// </summary>
-        public ModKuaiShouTGInfo KuaiShouTGInfo { get; set; }
 
-       /// <summary>
-       /// 抖音推广信息
-       /// </summary>
-        public ModDouYinTGInfo DouYinTGInfo { get; set; }
 
-        /// <summary>
-        /// 巨量推广信息
-        /// </summary>
-        public ModJuLiangTGInfo JuLiangTGInfo { get; set; }
 
         /// <summary>
         /// 访客轨迹 
@@ -350,10 +253,6 @@ namespace EllaTec.Codes.Model.Mod
             }
         }
 
-        /// <summary>
-        /// 机器人关键词自动回复是否被处理过
-        /// </summary>
-        public bool IsKeyWordAutoReplaySent { get; set; }
 
         /// <summary>
         /// 会话是否以访客消息开始

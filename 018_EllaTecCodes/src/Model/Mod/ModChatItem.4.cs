@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Log;
 
 namespace EllaTec.Codes.Model.Mod;
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Extend;
-using EllaTec.Codes.Model.Abs;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 

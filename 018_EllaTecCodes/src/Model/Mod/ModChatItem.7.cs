@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.New.Helper;
-using FleckOld;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -6,7 +6,6 @@ namespace EllaTec.Codes.Model.Mod
 {
     public partial class ModChatItem
     {
-        public ModSwtVisitorInfo SwtVisitorInfo { get; set; }
         public string GetSourceType()
         {
             string sourceType = "";

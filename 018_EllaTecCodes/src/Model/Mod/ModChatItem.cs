@@ -10,7 +10,6 @@ namespace EllaTec.Codes.Model.Mod
     public partial class ModChatItem
     {
         private string segmentResult;
-        private EnumAppType appType;
         private EnumChatWindowType chatWindowType;
         private string ipRegion;
         private string sourceRemark;
@@ -48,7 +47,6 @@ namespace EllaTec.Codes.Model.Mod
         /// moment.
         /// </summary>
         private DateTime createTime;
-        private DateTime startTime;
         private DateTime firstVisitorMessageTime;
         private DateTime lastVisitorMessageTime;
         private DateTime firstAgentMessageTime;
@@ -139,10 +137,6 @@ namespace EllaTec.Codes.Model.Mod
         private bool onlineChecked;
         private string weiboChatId;
         private ModBaiduRobotInfoItem baiduRobotInfo;
-        /// <summary>
-        /// Public field, open to direct assignment like ChatTypes.
-        /// </summary>
-        public ModBaiduRobotIcon BaiduRobotIcon;
         private string initialTrackUrl;
         private string weiboSource;
         /// <summary>

@@ -12,7 +12,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 类备注: chat访客连线池集合
     /// </summary>
     [Serializable]
-    public class ModChatList:AbsSwtChatMsgBroder
+    public partial class ModChatList:AbsSwtChatMsgBroder
     {
         /// <summary>
         /// 更新访客的恶意访问标识

@@ -10,7 +10,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 说明：Chat聊天消息类
     /// </summary>
     [Serializable]
-    public class ModChatMsgItem
+    public partial class ModChatMsgItem
     {
         /// <summary>
         /// 消息来源类型-访客或客服

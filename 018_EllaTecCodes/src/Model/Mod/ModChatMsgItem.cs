@@ -11,7 +11,7 @@ using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModChatMsgItem
+    public partial class ModChatMsgItem
     {
         public ModChatMsgItem()
         {
@@ -40,25 +40,9 @@ namespace EllaTec.Codes.Model.Mod
         }
         #region 属性
         /// <summary>
-        /// 消息ID
-        /// </summary>
-        public string MsgID { get; set; }
-        /// <summary>
-        /// 是否已读
-        /// </summary>
-        public bool IsRead { get; set; }
-        /// <summary>
-        /// 访客是否读取客服消息
-        /// </summary>
-        public bool IsVisitorReadKfMsg { get; set; }
-        /// <summary>
         /// 消息状态标记------为布受控 撤回
         /// </summary>
         public bool IsCheHui { get; set; }
-        /// <summary>
-        /// 消息 是否可以撤回
-        /// </summary>
-        public bool IsCanCheHui { get; set; }
         /// <summary>
         /// 是否托管回复
         /// </summary>
@@ -69,87 +53,27 @@ namespace EllaTec.Codes.Model.Mod
         /// 是否下载：用于文件消息
         /// </summary>
         public bool IsDownLoad { get; set; }
-        /// <summary>
-        /// 是否已经提交知识库
-        /// </summary>
-        public bool IsSubmitZhiShiKu { get; set; }
 
 
-        /// <summary>
-        /// 消息来源:0 访客 1 客服 2 离线
-        /// </summary>
-        public EnumMsgSource MsgSource { get; set; }
-        /// <summary>
-        /// 消息类型:0 文本 1 图片 2 文件 3 视频 4 语音 5 飘屏 6 小视频 7 位置 8 文章 9网页 10 商品 11 互动   19 互动游戏
-        ///30 播报消息 视讯消息
-        /// 100系统广播 200 系统内部 201 回路控制消息
-        /// </summary>
-        public EnumMsgType MsgType { get; set; }
         /// <summary>
         /// 消息内容
         /// </summary>
         public string MsgContent { get; set; }
         /// <summary>
-        /// 消息时间---服务器发送的时间
-        /// </summary>
-        public DateTime MsgTime { get; set; }
-        /// <summary>
         /// 客户端的消息时间
         /// </summary>
         public DateTime ClientSideTime { get; set; }
         /// <summary>
-        /// 发送人标识
-        /// </summary>
-        public string MsgOperator { get; set; }
-        /// <summary>
-        /// 消息类型   5种类型的消息
-        /// 基本类型   100
-        /// 系统提示   200
-        /// 智能识别   210
-        /// 文件消息   301
-        /// 客户发起的消息类型  400
-        /// </summary>
-        public int MsgKind { get; set; }
-        /// <summary>
-        /// 视频ID
-        /// </summary>
-        public string VideoID { get; set; }
-        /// <summary>
-        /// 视频语音转文字
-        /// </summary>
-        public string VideoToText { get; set; }
-        /// <summary>
         /// 视频时长
         /// </summary>
         public int VideoTimeLength { get; set; }
-        /// <summary>
-        /// 是否系统自动发送的消息   系统发送的消息
-        /// </summary>
-        public bool IsSystemAutoMsg { get; set; }
 
         //============================================内部字段，供系统内部处理使用
-        public string Ticks { get; set; }
-        /// <summary>
-        /// 用于对应到左右侧消息框
-        /// </summary>
-        public string Lkb_Swt { get; set; }
-        /// <summary>
-        /// 是否当前柜手操作消息
-        /// </summary>
-        public bool IsCurrentGuiShuOpeartorMsg { get; set; }
         //==========================================扩展属性-需要时实现，不影响老的属性返回
         /// <summary>
         /// 是否机器人
         /// </summary>
         public bool IsRobot { get; set; }
-        /// <summary>
-        /// 是否chatGPT生成
-        /// </summary>
-        public bool IsChatGPT { get; set; }
-        /// <summary>
-        /// 隐藏发送消息内容：只存储在访客端的缓存文件中-发送失败时用于填入输入框中
-        /// </summary>
-        public string HiddenContent { get; set; }
         #endregion
 
         #region 外部可调用方法

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using CalbelioLib;
 
 namespace EllaTec.Codes.Model.Mod
 {
@@ -7,12 +6,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 当前聊天信息
     /// ModCurrentChatInfo
     /// </summary>
-    public class ModCurrentChatInfo
+    public partial class ModCurrentChatInfo
     {
-        /// <summary>
-        /// Empty or null when no chat is selected. Callers reading it through
-        /// GetCurrentChatSessionID should check for that.
-        /// </summary>
-        public string SessionID { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Threading;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
-using EllaTec.Codes.DingZhi.DouYinKF;
 
 namespace EllaTec.Codes.Model.Mod
 {
@@ -96,21 +95,6 @@ namespace EllaTec.Codes.Model.Mod
                     this._TuoGuanChatTimer.Cancel();
                 }
                 this._TuoGuanChatTimer = value;
-            }
-        }
-        /// <summary>
-        /// 会话ID
-        /// </summary>
-        public string SSId
-        {
-            get
-            {
-                return _SSId;
-            }
-
-            set
-            {
-                this._SSId = value;
             }
         }
     }
@@ -272,23 +256,6 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModChatItem
     {
-        public ModXiaoHongShuTGInfo XiaoHongShuTGInfo
-        {
-            get
-            {
-                return _XiaoHongShuTGInfo;
-            }
-            set
-            {
-                _XiaoHongShuTGInfo = value;
-                // An ACT_PELDETRA system message is processed as soon as it is assigned, using this
-                // chat's QQHao; assigning null or any other message only stores it.
-                if (value != null && value.MsgType == "SystemMsg" && value.Kind == "ACT_PELDETRA")
-                {
-                    _XiaoHongShuTGInfo.DealACT_PELDETRASystemMsg(this.QQHao);
-                }
-            }
-        }
     }
     public partial class ModChatItem
     {
@@ -320,53 +287,6 @@ namespace EllaTec.Codes.Model.Mod
                 return DouBaoConfig.DouBaoSettings.GetClientID();
             }
         }
-        /// <summary>
-        /// RobotChatFenPei
-        /// </summary>
-        public string RobotChatFenPei
-        {
-            get
-            {
-                return _RobotChatFenPei;
-            }
-            set
-            {
-                _RobotChatFenPei = value;
-                // Each assignment refreshes the kind type from the current DouBao settings,
-                // overwriting any value set earlier.
-                RobotChatFenPeiKindType = DouBaoConfig.DouBaoSettings.GetFenPeiKindType();
-            }
-        }
-        /// <summary>
-        /// RobotChatFenPei
-        /// </summary>
-        public string RobotChatFenPeiKindType
-        {
-            get
-            {
-                return _RobotChatFenPeiKindType;
-            }
-            set
-            {
-                _RobotChatFenPeiKindType = value;
-
-            }
-        }
         public int QQKFHuiFangCountLimit { get; set; }
-        /// <summary>
-        /// QQKFHuiFangCount
-        /// </summary>
-        public int QQKFHuiFangCount
-        {
-            get
-            {
-                return _QQKFHuiFangCount;
-            }
-            set
-            {
-                _QQKFHuiFangCount = value;
-
-            }
-        }
     }
 }

@@ -5,7 +5,7 @@ namespace EllaTec.Codes.Model.Mod;
 /// <summary>
 /// Session details of the logged-in account.
 /// </summary>
-public class ModLoginUserInfo
+public partial class ModLoginUserInfo
 {
     public string AccountUserID { get; set; }
 

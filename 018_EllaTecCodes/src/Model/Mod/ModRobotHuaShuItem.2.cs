@@ -11,7 +11,7 @@ namespace EllaTec.Codes.Model.Mod
     /// public member of this class.
     /// </summary>
     [Serializable]
-    public class ModRobotHuaShuItem
+    public partial class ModRobotHuaShuItem
     {
         /// <summary>
         /// Holds the cancellation for a pending AI reply request for this visitor. It stays null

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 
 using EllaTec.Codes.Pool;
 
@@ -8,8 +8,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 类名：ModRobotHuaShuItem
     /// 类备注: 机器人滑梭面对象
     /// </summary>
-    [Serializable]
-    public class ModRobotHuaShuItem
+    public partial class ModRobotHuaShuItem
     {
         /// <summary>
         /// 机器人滑梭信息序号(简单的全部语句)
@@ -42,13 +41,6 @@ namespace EllaTec.Codes.Model.Mod
             HuaShuIndex++;
         }
 
-        /// <summary>
-        /// 还原滑梭索引
-        /// </summary>
-        public void ResetHuaShuIndex()
-        {
-            HuaShuIndex = 0;
-        }
 
         /// <summary>
         /// 特殊判断机器人访问
@@ -60,37 +52,17 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool Swt_IsRobot_ZhuDaoChangedServer = false;
 
-        /// <summary>
-        /// 示否需要，年货补充 需要访客在请求一次
-        /// </summary>
-        public bool IsNeedRequestHuaShu = false;
 
         /// <summary>
         /// 年货补充语句
         /// </summary>
 
-        public string RequestHuaShuText = "";
         /// <summary>
         /// 年货补充语句ID
         /// </summary>
 
-        public string RequestHuaShuId = "";
 
 
-        /// <summary>
-        /// 用户滑梭总次数
-        /// </summary>
-        public int GetHuaShuTimes
-        {
-            set {
-                // GetHuaShuTimes is an alias over the public SerchHuaShuTimes field, so writing
-                // either one changes both.
-                SerchHuaShuTimes = value;
-            }
-            get {
-                return SerchHuaShuTimes;
-            }
-        }
 
         /// <summary>
         /// 存储 GetHuaShuTimes值

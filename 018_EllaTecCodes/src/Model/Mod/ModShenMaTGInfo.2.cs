@@ -6,11 +6,10 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json;
-using EllaTec.NETBase.Library;
 
 namespace EllaTec.Codes.Model.Mod
 {
-	public class ModShenMaTGInfo : BaseChannelTG
+	public partial class ModShenMaTGInfo : BaseChannelTG
 	{
 		public EnumShenMaTG.EnumShenMaTGSourceType SourceType { get; set; }
 

@@ -8,18 +8,10 @@ namespace EllaTec.Codes.Model.Mod
     /// 类备注:神马推广管理信息
     /// </summary>
     [Serializable]
-    public class ModShenMaTGInfo
+    public partial class ModShenMaTGInfo
     {
-        /// <summary>
-        /// 神马消费关键字
-        /// </summary>
-        public string ShenMaBuyKeyWord { set; get; }
 
 
-        /// <summary>
-        /// 神马搜索关键字
-        /// </summary>
-        public string ShenMaQueryKeyWord { set; get; }
 
     }
 }

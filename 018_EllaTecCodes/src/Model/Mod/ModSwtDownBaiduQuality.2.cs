@@ -10,15 +10,12 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using EllaTec.Codes.HtmlUI;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.Lab;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.Jsinvoke;
 using EllaTec.Codes.JsonEntity.BaiduQuality;
 
 namespace EllaTec.Codes.Model.Mod
@@ -26,7 +23,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 百度质量数据同步
     /// </summary>
-    public class ModSwtDownBaiduQuality
+    public partial class ModSwtDownBaiduQuality
     {
         /// <summary>
         /// 访问实例

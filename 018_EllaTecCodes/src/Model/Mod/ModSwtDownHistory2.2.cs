@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Microsoft.VisualBasic.CompilerServices;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Model.Mod

@@ -6,11 +6,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity;
 using EllaTec.Codes.JsonEntity.SwtDownHistory;
-using C1.C1Zip;
-using EllaTec.Codes.JsonEntity.Result;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Dao.Ado;
-using EllaTec.Codes.Dao;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 

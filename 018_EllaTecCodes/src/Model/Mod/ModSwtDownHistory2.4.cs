@@ -11,7 +11,6 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Common.SwtHost;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.JsonEntity.Base;
 using EllaTec.Codes.JsonEntity.SwtDownHistory;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.ChatSQL0020Upgrader;
+using ChatSQL0020Upgrader;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity.SwtDownHistory;

@@ -5,7 +5,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// Flag table indexed by the EnumSwtFunctionAuth value; index 0 is never set.
     /// </summary>
-    public class ModSwtFunctionAuthList
+    public partial class ModSwtFunctionAuthList
     {
         /// <summary>
         /// 第0位是不存在的
@@ -41,10 +41,5 @@ namespace EllaTec.Codes.Model.Mod
             return result;
         }
 
-        public bool IsAuth(EnumSwtFunctionAuth key)
-        {
-            // A key outside 0 to 255 throws IndexOutOfRangeException.
-            return this.authList[(int)key];
-        }
     }
 }

@@ -6,7 +6,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 功能验证开关
     /// </summary>
-    public class ModSwtFunctionAuthList : PoolListBase<ModSwtFunctionAuthItem>
+    public partial class ModSwtFunctionAuthList : PoolListBase<ModSwtFunctionAuthItem>
     {
         /// <summary>
         /// 获取项

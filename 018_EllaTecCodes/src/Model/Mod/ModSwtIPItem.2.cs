@@ -5,7 +5,7 @@ namespace EllaTec.Codes.Model.Mod {
     /// Visitor IP record. IP1 and IP2 are longs while IP3, IP4 and OIP are strings, so the two
     /// groups are not interchangeable.
     /// </summary>
-    public class ModSwtIPItem {
+    public partial class ModSwtIPItem {
         public int ID { get; set; }
         public long IP1 { get; set; }
         public long IP2 { get; set; }

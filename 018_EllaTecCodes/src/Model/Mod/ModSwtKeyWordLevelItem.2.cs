@@ -1,6 +1,6 @@
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModSwtKeyWordLevelItem
+    public partial class ModSwtKeyWordLevelItem
     {
         public int ID
         {

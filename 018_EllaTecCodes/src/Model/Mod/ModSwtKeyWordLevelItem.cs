@@ -7,7 +7,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 类名：ModSwtKeyWordLevelItem
     /// 类备注:关键字降级集合项类
     /// </summary>
-    public class ModSwtKeyWordLevelItem
+    public partial class ModSwtKeyWordLevelItem
     {
         /// <summary>
         /// 网站URL
@@ -24,20 +24,12 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public int Grade;
 
-        /// <summary>
-        /// 推广key标签
-        /// </summary>
-        public string KeyWord = "";
 
         /// <summary>
         /// 关键词Hash_Key
         /// </summary>
         public string HashKeyWord = "";
 
-        /// <summary>
-        /// 推广出来国双的等级
-        /// </summary>
-        public string Icons = "";
 
         /// <summary>
         /// 反推的国双等级

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModSwtKeyWordLevelList : PoolListBase<ModSwtKeyWordLevelItem>
+    public partial class ModSwtKeyWordLevelList : PoolListBase<ModSwtKeyWordLevelItem>
     {
 
         public ModSwtKeyWordLevelItem GetByUrlAndKeyWord(string url, string keyword)

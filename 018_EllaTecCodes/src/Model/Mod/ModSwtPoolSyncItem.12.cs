@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Input;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Model.Mod

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using EllaTec.Codes.Model.ExtObj;
 using EllaTec.Codes.Model.Enum;
 using Newtonsoft.Json;
-using EllaTec.Codes.Model.Info;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Pool;
 

@@ -11,7 +11,6 @@ using System.Linq.Expressions;
 using Newtonsoft.Json.Linq;
 using Dapper;
 using System.Data.SQLite;
-using EllaTec.Codes.Control;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -292,12 +292,6 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object StringSubstringFrom(object text, int startIndex) => ((string)text).Substring(startIndex);
 
-        /// <summary>
-        /// A null text throws NullReferenceException. Check with IsEmptyString first when the value
-        /// may be missing.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetStringLength(object text) => ((string)text).Length;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTrackText(object track, object value) => ((ModSwtTrackInfo)track).TrackText = (string)value;
@@ -458,14 +452,6 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetAdUserId(object info, object value) => ((ModBaiDuTuiGuangInfo)info).AdUserID = (string)value;
 
-        /// <summary>
-        /// The chat must be a ModChatItem, or the cast throws before the check runs.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsLandPageVisitor(object chat)
-        {
-            return EllaTec.Codes.Common.LandPageManage.IsLandPageVisitor((ModChatItem)chat);
-        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object PeldetraVisitorExplanBefore(bool encodeType, bool isLandingPage)
@@ -513,12 +499,6 @@ namespace EllaTec.Codes.Model.Mod
             return EllaTec.Codes.Common.PeldetraManager.BuildValue(first, second, third);
         }
 
-        /// <summary>
-        /// With StringSplitOptions.RemoveEmptyEntries, adjacent separators produce no empty items.
-        /// For example, "a;;b" split on ";" gives {"a", "b"}, while None gives {"a", "", "b"}.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object SplitString(object text, object separators, System.StringSplitOptions options) => ((string)text).Split((string[])separators, options);
 
         /// <summary>
         /// Only {0} and {1} are valid in the format here.

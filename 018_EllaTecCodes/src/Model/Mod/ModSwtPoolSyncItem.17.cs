@@ -4,19 +4,13 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.DataBase;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Pool;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Control;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Library;
 using System.Threading.Tasks;
 using System.IO;
 using System.Threading;
-using EllaTec.Codes.Control.Chat;
 using EllaTec.Codes.Http;
-using EllaTec.Codes.Model.Control.Chat;
 
 namespace EllaTec.Codes.Model.Mod
 {
@@ -379,11 +373,6 @@ namespace EllaTec.Codes.Model.Mod
 			return ((ModCurrentChatInfo)a).SiteID;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static int GetChatStatus (object a)
-		{
-			return ((ModCurrentChatInfo)a).Status;
-		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsSeeInputting (object a)
@@ -458,13 +447,6 @@ namespace EllaTec.Codes.Model.Mod
 			return ((ModSwtSetting)a).Remind_LostConnection_ShowWarning;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object StartNewTask (object a, object c)
-		{
-			// StartNew runs the action on the default scheduler and returns the Task. Exceptions
-			// stay inside the Task until it is observed.
-			return ((TaskFactory)a).StartNew ((Action)c);
-		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetChatInputMsgContent (object a)

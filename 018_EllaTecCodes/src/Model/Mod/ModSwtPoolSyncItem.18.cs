@@ -261,12 +261,6 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetOperatorIsCurrentUserId(object item) => ((ModSwtOperatorStatesItem)item).IsCurrentUserID;
 
-        /// <summary>
-        /// Ordinal, case-sensitive comparison. The receiving text must not be null or the call
-        /// throws NullReferenceException. A null other returns false.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool StringEquals(object text, object other) => ((string)text).Equals((string)other);
 
         /// <summary>
         /// Same as StringEquals, except the caller picks culture and case rules through the

@@ -4,23 +4,14 @@ using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi.VELNENO;
 using EllaTec.Codes.DingZhi.GARRIREN;
-using EllaTec.Codes.DingZhi.JALVONEX;
 using EllaTec.Codes.Model.Enum;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.JsonEntity.ChatSetting;
-using EllaTec.Codes.Common.XianShiTian;
-using EllaTec.Codes.JsonEntity.MiddleData;
-using EllaTec.Codes.Model.Interface;
 using EllaTec.Codes.Common.SwtBusiness;
 using EllaTec.Codes.DingZhi.ZENNETEC;
 using EllaTec.Codes.Queues;
 using EllaTec.Codes.JsonEntity;
 using EllaTec.Codes.Dal;
-using EllaTec.Codes.JsonEntity.Chat;
 using EllaTec.Codes.JsonEntity.ShenMaTG;
-using EllaTec.Codes.JsonEntity.TencentTG;
-using EllaTec.Codes.JsonEntity.BilibiliTG;
-using EllaTec.Codes.JsonEntity._63522_360;
 
 namespace EllaTec.Codes.Model.Mod
 {

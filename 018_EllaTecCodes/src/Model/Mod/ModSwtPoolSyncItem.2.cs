@@ -2,23 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.DingZhi.SWT.JsonEntity;
-using EllaTec.Codes.JsonEntity.SocketMessage;
 using EllaTec.Codes.JsonEntity.DouYin;
-using EllaTec.Codes.JsonEntity.KwaiShou;
 using Newtonsoft.Json;
 using EllaTec.Codes.JsonEntity.Tecent;
-using EllaTec.Codes.JsonEntity.Tecent.ShiPin;
 using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
-using EllaTec.Codes.JsonEntity.DingZhi.XiaoHongShu;
-using EllaTec.Codes.JsonEntity.OPPO;
 using System.Threading;
-using OsDBA;
-using EllaTec.Codes.JsonEntity.Huawei;
-using EllaTec.Codes.DingZhi.SWT;
 using EllaTec.Codes.DingZhi.ZENNETEC;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Utility;
 
 
 namespace EllaTec.Codes.Model.Mod

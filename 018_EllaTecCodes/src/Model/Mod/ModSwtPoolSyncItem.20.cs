@@ -2,20 +2,13 @@ using System;
 using System.Text;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi;
-using EllaTec.Codes.DingZhi.VELRETIA;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.Model.Mod.HomePage;
 using EllaTec.Codes.Pool;
 using System.Text.RegularExpressions;
 using EllaTec.Codes.DingZhi.ZENNETEC;
-using EllaTec.Codes.DingZhi.PELNETRO;
-using EllaTec.Codes.DingZhi.BELVETOR;
 using EllaTec.Codes.Dal;
 using System.Drawing.Printing;
-using EllaTec.Codes.DingZhi.BRIDEZO;
-using EllaTec.Codes.Model.Mod.VisitorArchives;
-using EllaTec.Codes.UserMain.ChildControl;
 using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Model.Mod {
@@ -416,18 +409,6 @@ namespace EllaTec.Codes.Model.Mod {
         internal static object GetCaptureValue(object a)
         {
             return ((global::System.Text.RegularExpressions.Capture)a).Value;
-        }
-        internal static object RemoveHtmlTag(object a)
-        {
-            return StringUtil.RemoveHtmlTag((string)a);
-        }
-        /// <summary>
-        /// The static string.Equals does an ordinal, case-sensitive comparison and accepts nulls.
-        /// Two nulls are equal, and null never equals a non-null string.
-        /// </summary>
-        internal static bool StringEquals(object a, object c)
-        {
-            return string.Equals((string)a, (string)c);
         }
         /// <summary>
         /// object.Equals returns true when both arguments are null or are the same reference.

@@ -1,14 +1,11 @@
 using EllaTec.Codes;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity;
-using EllaTec.Codes.JsonEntity.BaiDu;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Http;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Model.Msg;
-using EllaTec.Codes.Model.Val;
 using EllaTec.Codes.JsonEntity.ShenMaTG;
 
 /// <summary>

@@ -3,7 +3,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 池同步项
     /// </summary>
-    public class ModSwtPoolSyncItem
+    public partial class ModSwtPoolSyncItem
     {
         /// <summary>
         /// Key is always stored as a string; the factories turn a null key into the text "null", so

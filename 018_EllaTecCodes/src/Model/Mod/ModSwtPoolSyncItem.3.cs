@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Network;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Network.HttpNetwork;
-using EllaTec.Controls.Models;
-using EllaTec.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Websocket;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -2,21 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.Browser;
-using EllaTec.Codes.Common.Http;
-using EllaTec.Codes.Common.ImageCheck;
-using EllaTec.Codes.Common.PDD;
-using EllaTec.Codes.Common.PDD.Http;
 using EllaTec.Codes.Common.SwtBusiness;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Model.Mod.MFSet;
-using EllaTec.Codes.Model.Mod.PDDConversation;
-using EllaTec.Codes.Model.Mod.SwtPoint;
-using EllaTec.Codes.Model.Mod.YZPageTurn;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.Pool.AsLocal;
-using EllaTec.Codes.View.SwtShop;
-using QuabeVel;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -118,7 +118,6 @@ public partial class ModSwtPoolSyncItem
 
     public DateTime LastHeartbeatTime { get; set; }
 
-    public ModServiceCenterNoticeInfoList ServiceCenterNoticeInfoList { get; set; }
 
     /// <summary>
     /// Robot settings kept as raw key/value strings, next to the typed SwtRobotSettings below.

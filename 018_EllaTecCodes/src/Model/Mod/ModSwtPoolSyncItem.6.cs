@@ -5,14 +5,10 @@ using System.Data;
 using System.Linq;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.Pool.JsonModel;
 using System.Runtime.InteropServices;
 using EllaTec.Codes.Model;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.JsonEntity.Chat;
-using EllaTec.Codes.JsonEntity.RequestParamsJson;
 using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
-using EllaTec.Codes.Model.Common.SwtSendMessageManager;
 using EllaTec.Codes.Model.Mod;
 
 namespace EllaTec.Codes.Model.Mod

@@ -18,7 +18,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Data.SQLite;
 using System.IO.Compression;
-using C1.C1Zip;
 using Dapper;
 using Color = System.Drawing.Color;
 using System.Data.SqlTypes;

@@ -13,13 +13,11 @@ using System.Web;
 using System.Windows.Forms;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Core;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using EllaTec.Codes.ServiceClientProxy;
 
 namespace EllaTec.Codes.Model.Mod
 {
@@ -698,7 +696,7 @@ namespace EllaTec.Codes.Model.Mod
                             bool flag55 = errMsg.Length > 0;
                             if (flag55)
                             {
-                                ModServiceCenterNoticeLog modServiceCenterNoticeLog = this.serviceCenterNoticeLogs.LastOrDefault((ModServiceCenterNoticeLog x) => x.EnumType == EnumServiceCenterNoticeType.AccountLoginException);
+                                ModServiceCenterNoticeLog modServiceCenterNoticeLog = this.serviceCenterNoticeLogs.LastOrDefault((ModServiceCenterNoticeLog x) => x.NoticeType == EnumServiceCenterNoticeType.AccountLoginException);
                                 bool flag56 = modServiceCenterNoticeLog == null;
                                 if (flag56)
                                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Func;
 using EllaTec.Codes.Pool;
 
 namespace EllaTec.Codes.Model.Mod
@@ -13,7 +12,7 @@ namespace EllaTec.Codes.Model.Mod
     /// Timespan은 LimitTimeSpan을 통해 리미트 설정 가능
     /// LimitTimeSpan 시간 기준으로 MESSAGE를 종합하여 CriticalValue 횟수를 초과했을 때 로그인 시도를 차단함
     /// </summary>
-    public class ModSwtPoolSyncItemBreaker
+    public partial class ModSwtPoolSyncItemBreaker
     {
         /// <summary>
         /// CriticalValue 에러를 허용하는 값

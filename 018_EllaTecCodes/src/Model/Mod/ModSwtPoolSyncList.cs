@@ -4,7 +4,6 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Common.SwtHost;
 using EllaTec.Codes.Dal;
 using Newtonsoft.Json.Linq;
-using EllaTec.Codes.Pool.AsApplication;
 using EllaTec.Codes.Model.Enum;
 using System.Linq;
 

@@ -7,7 +7,7 @@ using EllaTec.Codes.Model.Enum;
 namespace EllaTec.Codes.Model.Mod
 {
     //客户端，SWT设置集合
-    public class ModSwtSetting
+    public partial class ModSwtSetting
     {
         #region 私有变量
 

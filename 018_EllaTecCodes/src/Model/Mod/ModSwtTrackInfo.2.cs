@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 namespace EllaTec.Codes.Model.Mod
 {
     //[浏览信息]
-    public class ModSwtTrackInfo
+    public partial class ModSwtTrackInfo
     {
         //[当前URL]
         public string PageUrl { get; set; }

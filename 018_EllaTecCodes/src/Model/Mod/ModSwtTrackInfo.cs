@@ -11,7 +11,7 @@ namespace EllaTec.Codes.Model.Mod
     /// 功能：实现访客轨迹数据管理
     /// </summary>
     [Serializable]
-    public class ModSwtTrackInfo
+    public partial class ModSwtTrackInfo
     {
         /// <summary>
         /// 轨迹位置TEXTURL
@@ -21,10 +21,6 @@ namespace EllaTec.Codes.Model.Mod
         /// Write-only field: the class never returns the URL.
         /// </summary>
         private string textUrl = "";
-        /// <summary>
-        /// URL浏览所在时段
-        /// </summary>
-        public string TimeText { set { timeText = value; } get { return timeText; } }
         private string timeText = "";
     }
 }

@@ -106,23 +106,6 @@ namespace EllaTec.Codes.Model.Mod
     }
         public partial class ModChatItem
         {
-            public string ChatType
-            {
-                get
-                {
-                    return this._ChatType;
-                }
-                set
-                {
-                    this._ChatType = value;
-                    // The chat type is saved only when a visitor record is attached, and it is
-                    // keyed by QQHao rather than SSId.
-                    if (this.VisitorItem != null)
-                    {
-                        this.VisitorItem.ModChatList.UpdateSwtCustomerChatType(this.AccountUserID, this.QQHao, DateTime.Now);
-                    }
-                }
-            }
         }
         public partial class ModChatItem
         {

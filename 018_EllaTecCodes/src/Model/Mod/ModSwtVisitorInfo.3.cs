@@ -6,7 +6,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 访客决策端过来的访客信息
     /// </summary>
-    public class ModSwtVisitorInfo
+    public partial class ModSwtVisitorInfo
     {
         #region Model
         private string _VisitorID;
@@ -52,14 +52,6 @@ namespace EllaTec.Codes.Model.Mod
         {
             set { _VisiteCounts = value; }
             get { return _VisiteCounts; }
-        }
-        /// <summary>
-        /// 一唉淘来访用按钮标记
-        /// </summary>
-        public string YiAiTao
-        {
-            set { _YiAiTao = value; }
-            get { return _YiAiTao; }
         }
         /// <summary>
         /// 一客通来访用按钮标记
@@ -110,44 +102,12 @@ namespace EllaTec.Codes.Model.Mod
             get { return _AdminNote; }
         }
         /// <summary>
-        /// 访客真名
-        /// </summary>
-        public string UserName
-        {
-            set { _UserName = value; }
-            get { return _UserName; }
-        }
-        /// <summary>
-        /// 访客备注
-        /// </summary>
-        public string UserNote
-        {
-            set { _UserNote = value; }
-            get { return _UserNote; }
-        }
-        /// <summary>
         /// 访问类型
         /// </summary>
         public int VisitorType
         {
             set { _VisitorType = value; }
             get { return _VisitorType; }
-        }
-        /// <summary>
-        /// 小红手标识
-        /// </summary>
-        public bool XiaoHSKos
-        {
-            set { _XiaoHSKos = value; }
-            get { return _XiaoHSKos; }
-        }
-        /// <summary>
-        /// 访问类型名称
-        /// </summary>
-        public string VisitorTypeName
-        {
-            set { _VisitorTypeName = value; }
-            get { return _VisitorTypeName; }
         }
         /// <summary>
         /// 首次访问标题_url

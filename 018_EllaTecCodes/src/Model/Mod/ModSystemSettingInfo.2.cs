@@ -1,14 +1,12 @@
-using EllaTec.Codes.JsonEntity.ChatSetting;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.JsonEntity;
-using EllaTec.Codes.Model.Interface;
 
 namespace EllaTec.Codes.Model.Mod
 {
     /// <summary>
     /// 当前登录人 员工的权限配置
     /// </summary>
-    public class ModSystemSettingInfo
+    public partial class ModSystemSettingInfo
     {
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 系统设置
     /// </summary>
-    public class ModSystemSettingInfo
+    public partial class ModSystemSettingInfo
     {       
         /// <summary>
         /// Sets every default. Properties not assigned here, such as
@@ -478,14 +478,6 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public int SystemParaSetting_ChattingOrderKind { get; set; }
         public int SystemParaSetting_ListColorStyle { get; set; }
-        /// <summary> 
-        /// 新会话直接进入托管中
-        /// </summary>
-        public bool SystemParaSetting_NewCHat_InTo_TuoGuan { get; set; }//newchatjoin_tgz
-        /// <summary> 
-        /// 打开系统自动进入托管状态
-        /// </summary>
-        public bool SystemParaSetting_Newchat_Open_Into_TuoguanSwitch { get; set; }//tuoguanrobot_switch
         /// <summary>
         /// 开启托管机器人知识库问答
         /// </summary>

@@ -8,47 +8,15 @@ namespace EllaTec.Codes.Model.Mod
     /// 系统设置选项
     /// ModSystemSettingInfo
     /// </summary>
-    public class ModSystemSettingInfo
+    public partial class ModSystemSettingInfo
     {
-        /// <summary>
-        /// App筛选
-        /// </summary>
-        public string SessionFilter_AppType { get; set; }
 
-        /// <summary>
-        /// 站点号筛选
-        /// </summary>
-        public string SessionFilter_SiteID { get; set; }
 
-        /// <summary>
-        /// 忽略微信筛选
-        /// </summary>
-        public string SessionFilter_IgnoreWechatTtpe { get; set; }
 
-        /// <summary>
-        /// 忽略抖音筛选
-        /// </summary>
-        public string SessionFilter_IgnoreDouyinTtpe { get; set; }
 
-        /// <summary>
-        /// 忽略快手筛选
-        /// </summary>
-        public string SessionFilter_IgnoreKuaishouTtpe { get; set; }
 
-        /// <summary>
-        /// 忽略巨量筛选
-        /// </summary>
-        public string SessionFilter_ignoreJuliangTtpe { get; set; }
 
-        /// <summary>
-        /// 忽略无词推广客户 G0
-        /// </summary>
-        public bool SessionFilter_IgnoreNoWord { get; set; }
 
-        /// <summary>
-        /// 忽略无词推广客户类型
-        /// </summary>
-        public string SessionFilter_IgnoreNoWordType { get; set; }
 
         /// <summary>
         /// 根据类型获取忽略无词推广延迟时间
@@ -117,49 +85,13 @@ namespace EllaTec.Codes.Model.Mod
             return rtn;
         }
 
-        /// <summary>
-        /// 过滤24小时访客
-        /// </summary>
-        public bool SessionFilter_ShowVisitingOnly { get; set; }
 
-        /// <summary>
-        /// 访问持续时间
-        /// </summary>
-        public int SessionFilter_VisitingTime { get; set; }
 
-        /// <summary>
-        /// 终止访客聊天时间
-        /// </summary>
-        public int SessionFilter_TerminatedTime { get; set; }
 
-        /// <summary>
-        /// 累计最大访问次数
-        /// </summary>
-        public int SessionFilter_MaxCumulativeVisiteCount { get; set; }
 
-        /// <summary>
-        /// 访问最小时间
-        /// </summary>
-        public int SessionFilter_VisitMinTime { get; set; }
 
-        /// <summary>
-        /// 访问最大时间
-        /// </summary>
-        public int SessionFilter_VisitMaxTime { get; set; }
 
-        /// <summary>
-        /// IPs
-        /// </summary>
-        public string SessionFilter_IPs { get; set; }
 
-        /// <summary>
-        /// 高级筛选
-        /// </summary>
-        public string SessionFilter_AdvancedFilter { get; set; }
 
-        /// <summary>
-        /// 其它 - 聊天等待接待时间类型：0:显示剩余时间,1:显示等待时间
-        /// </summary>
-        public int Others_ChatWaitTimeType { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
 
 namespace EllaTec.Codes.Model.Mod
 {
-    public class ModTencentTGInfo: BaseChannelTG
+    public partial class ModTencentTGInfo: BaseChannelTG
     {
         public Enum.EnumTencentTG.EnumTencentTGSourceType SourceType { get; set; }
 
@@ -125,12 +125,7 @@ namespace EllaTec.Codes.Model.Mod
         /// 是否开启腾讯广链
         /// </summary>
 
-        public bool TecentLeadsEnabled { get; set; }
         
-        /// <summary>
-        /// 广链数据
-        /// </summary>
-        public LeadsInfo LeadsInfo { get; set; }
 
 
         #region  解析URL

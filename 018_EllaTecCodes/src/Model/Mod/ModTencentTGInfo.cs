@@ -8,16 +8,8 @@ namespace EllaTec.Codes.Model.Mod
     /// 类备注:腾讯推广管理信息
     /// </summary>
     [Serializable]
-    public class ModTencentTGInfo
+    public partial class ModTencentTGInfo
     {
-        /// <summary>
-        /// 腾讯ES消费关键字
-        /// </summary>
-        public string TencentBuyKeyWord { set; get; }
 
-        /// <summary>
-        /// 腾讯ES搜索关键字
-        /// </summary>
-        public string TencentQueryKeyWord { set; get; }
     }
 }

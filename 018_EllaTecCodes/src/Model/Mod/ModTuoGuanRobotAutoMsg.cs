@@ -1,5 +1,4 @@
 using System;
-using EllaTec.Codes.Mod;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -5,7 +5,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 托管机器人使用话术数据的描述内容
     /// </summary>
-    public class ModTuoGuanRobotCurrentUseHuaShuInfo
+    public partial class ModTuoGuanRobotCurrentUseHuaShuInfo
     {
         #region==========多话术数据表============
 

@@ -1,54 +1,14 @@
 namespace EllaTec.Codes.Model.Mod
 {
-	public class ModTuoGuanRobotCurrentUseHuaShuInfo
+	public partial class ModTuoGuanRobotCurrentUseHuaShuInfo
 	{
-		public int CurrentHuaShuJuBenType
-		{
-			get;
-			set;
-		}
 
-		public bool CurrentIsQuDaoHuaShu
-		{
-			get;
-			set;
-		}
 
-		public int CurrentQuDaoKind
-		{
-			get;
-			set;
-		}
 
-		public int CurrentHuaShuType
-		{
-			get;
-			set;
-		}
 
-		public string CurrentHuaShuDataID
-		{
-			get;
-			set;
-		}
 
-		public string CurrentGetInfoID
-		{
-			get;
-			set;
-		}
 
-		public string CurrentGetPhoneID
-		{
-			get;
-			set;
-		}
 
-		public string CurrentPhoneObtainedID
-		{
-			get;
-			set;
-		}
 
 		/// <summary>
 		/// The IDs start as empty strings rather than null, so callers can compare or concatenate

@@ -1,10 +1,6 @@
 using System;
 using System.Windows.Forms;
-using EllaTec.Codes.CacheBase;
-using EllaTec.Codes.Common.Helper;
-using EllaTec.Codes.Model.Entity;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.Codes.WinFrm;
 
 namespace EllaTec.Codes.Model.Mod
 {

@@ -1,5 +1,4 @@
 using System;
-using LrTrans;
 using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Model.Mod

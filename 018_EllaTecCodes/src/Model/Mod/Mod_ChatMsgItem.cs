@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using CalbelioLib;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Common.PublicReference;
 using EllaTec.Codes.Model.Enum;
 using System.Management;
 

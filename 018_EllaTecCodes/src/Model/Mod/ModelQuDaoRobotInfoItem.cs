@@ -2,7 +2,7 @@ using System;
 
 namespace EllaTec.Codes.Model.Mod
 {
-	public class ModelQuDaoRobotInfoItem
+	public partial class ModelQuDaoRobotInfoItem
 	{
 		public string qudaorobottype { get; set; }
 

@@ -5,7 +5,6 @@ using System.Web;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
-using EllaTec.Codes.View.Swt;
 
 namespace EllaTec.Codes.Model.Strategy.DealBroadcastCommandStrategy
 {
