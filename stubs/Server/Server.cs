@@ -34,6 +34,8 @@ namespace StandIn
         public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         /// <summary>Headers of the answer (some callers read their result from a header such as "r").</summary>
         public NameValueCollection ReplyHeaders = new NameValueCollection();
+        /// <summary>Headers of the call (some callers send their data in request headers).</summary>
+        public NameValueCollection Headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
         /// <summary>A binary answer body; when set it is sent instead of the returned text.</summary>
         public byte[] ReplyBody;
         public string this[string name] => Values[name] ?? (Json as JObject)?[name]?.ToString();
@@ -92,6 +94,7 @@ namespace StandIn
             var raw = new MemoryStream();
             context.Request.InputStream.CopyTo(raw);
             request.Body = Encoding.UTF8.GetString(raw.ToArray());
+            request.Headers.Add(context.Request.Headers);
             request.Values.Add(HttpUtility.ParseQueryString(context.Request.Url.Query));
             var body = request.Body.Trim();
             var type = context.Request.ContentType ?? "";
