@@ -19,11 +19,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Browser host used to reach the "main" frame when reporting a failure back to the page;
-        /// it must be set before any async worker can hit its catch block.
-        /// </summary>
-        private object pForm;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AsyncSetCategoriesSpeech_WXPublic(object param)

@@ -9,7 +9,6 @@ namespace ZalneZo
 
     internal partial class MisaTo : JSObject
     {
-        private object pForm;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveXHSPublicparaNew(object sender, CfrV8HandlerExecuteEventArgs e)

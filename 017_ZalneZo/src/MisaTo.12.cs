@@ -19,12 +19,6 @@ namespace ZalneZo
 {
 	internal partial class MisaTo : JSObject   // 小红书
 	{
-		/// <summary>
-		/// Reached only by reflection, through a public property named "browser", so whatever
-		/// object is stored here must expose that property or every catch block below throws again
-		/// on a worker thread.
-		/// </summary>
-		private object pForm;
 
 		//*  异步抓取小红书 文章类型
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,16 +5,13 @@ using Chromium.Remote.Event;
 using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using System.Web;
+using HistoryRecord.Common.Http;
 
 namespace ZalneZo
     {
     internal partial class MisaTo : JSObject
         {
-        /// <summary>
-        /// Holds the owning form. The error paths cast it to MainForm to reach the "main" frame, so
-        /// it must be a MainForm before any worker fails.
-        /// </summary>
-        private object pForm;
 
         #region 快团团小绿书-私域标签
         /// <summary>
@@ -39,27 +36,25 @@ namespace ZalneZo
                     {
                     title = obj["requestId"].ToString();
                     obj.Remove("requestId");
-                    PublicMethod.Operation(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, title);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, title);
                     }
 
-                HttpHandler http = new HttpHandler();
-                http.Method = RequestMethod.POST;
-                http.IsJson = true;
+                wwHttp http = new wwHttp();
                 // The backend reads the target, payload, type and time from headers rather than
                 // the body. Each value is read from the shared public data at request time.
-                http.AddHeader("collect-url", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Url);
+                http.AddHeader("collect-url", PublicData.Instance.CollectConfig.Url);
                 // The JSON is URL-encoded because raw JSON with quotes, line breaks or non-ASCII
                 // text cannot travel as a plain header value.
-                http.AddHeader("collect-data", TextEncoding.ToUrlEncode(obj.ToString()));
-                http.AddHeader("collect-type", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Type);
+                http.AddHeader("collect-data", HttpUtility.UrlEncode(obj.ToString()));
+                http.AddHeader("collect-type", PublicData.Instance.CollectConfig.Type);
                 // The timestamp is taken from UTC, so the value does not depend on the machine's
                 // time zone.
-                http.AddHeader("collect-time", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                http.AddHeader("collect-time", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 string url = string.Format("{0}/setPrivatePublicCategories", SystemPara.XHS_URL);
-                json = http.Request(url);
+                json = http.GetUrl(url);
 
-                bool hasError = http.HasError;
+                bool hasError = http.Error;
                 if (!hasError)
                     {
                     // The body is trimmed before parsing so surrounding whitespace or line breaks
@@ -72,7 +67,7 @@ namespace ZalneZo
                     // On a transport failure the result takes the same shape as a reply, with data
                     // false and msg holding the handler's error text.
                     result["data"] = false;
-                    result["msg"] = http.ErrorMessage;
+                    result["msg"] = http.ErrorMsg;
                     }
                 }
             catch (Exception ex)
@@ -80,8 +75,8 @@ namespace ZalneZo
                 // Any exception on this worker thread, whether from parsing, casting or the
                 // request, is logged with this label. The page then shows a localized generic
                 // message instead of the detail.
-                PublicMethod.Logging("XHS-添加话术" + ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + PublicMethod.GetLanguageText("OperationError") + "');");
+                MyDebug.debug("XHS-添加话术" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "OperationError" + "');");
                 }
             }
 
@@ -99,7 +94,7 @@ namespace ZalneZo
 
             // When the app name is "zf" in any letter case, nothing is queued and no request is
             // sent.
-            bool isZf = ((PublicData)PublicMethod.GetPublicData()).APPName.EqualsIgnoreCase("zf");
+            bool isZf = string.Equals(PublicData.Instance.APPName, "zf", StringComparison.OrdinalIgnoreCase);
             if (isZf)
                 return;
 
@@ -123,18 +118,16 @@ namespace ZalneZo
                 {
                 // This sends the page's argument unchanged as collect-data. Unlike the add
                 // handler, it removes no requestId and records no operation.
-                HttpHandler http = new HttpHandler();
-                http.Method = RequestMethod.POST;
-                http.IsJson = true;
-                http.AddHeader("collect-url", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Url);
-                http.AddHeader("collect-data", TextEncoding.ToUrlEncode(param.ToString()));
-                http.AddHeader("collect-type", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Type);
-                http.AddHeader("collect-time", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp http = new wwHttp();
+                http.AddHeader("collect-url", PublicData.Instance.CollectConfig.Url);
+                http.AddHeader("collect-data", HttpUtility.UrlEncode(param.ToString()));
+                http.AddHeader("collect-type", PublicData.Instance.CollectConfig.Type);
+                http.AddHeader("collect-time", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 string url = string.Format("{0}/setPrivatePublicCategoriesSpeech", SystemPara.XHS_URL);
-                json = http.Request(url);
+                json = http.GetUrl(url);
 
-                bool hasError = http.HasError;
+                bool hasError = http.Error;
                 if (!hasError)
                     {
                     result = (JObject)JsonConvert.DeserializeObject(json.Trim());
@@ -142,14 +135,14 @@ namespace ZalneZo
                 else
                     {
                     result["data"] = false;
-                    result["msg"] = http.ErrorMessage;
+                    result["msg"] = http.ErrorMsg;
                     }
                 }
             catch (Exception ex)
                 {
                 // The label identifies which handler failed in the shared log.
-                PublicMethod.Logging("XHS-添加终控话术" + ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + PublicMethod.GetLanguageText("OperationError") + "');");
+                MyDebug.debug("XHS-添加终控话术" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "OperationError" + "');");
                 }
             }
 
@@ -164,7 +157,7 @@ namespace ZalneZo
             // Same gating and argument rules as the add handler. Only the endpoint differs.
             string param = null;
 
-            bool isZf = ((PublicData)PublicMethod.GetPublicData()).APPName.EqualsIgnoreCase("zf");
+            bool isZf = string.Equals(PublicData.Instance.APPName, "zf", StringComparison.OrdinalIgnoreCase);
             if (isZf)
                 return;
 
@@ -184,18 +177,16 @@ namespace ZalneZo
                 {
                 // The request is built the same way as the add handler, with the payload forwarded
                 // verbatim.
-                HttpHandler http = new HttpHandler();
-                http.Method = RequestMethod.POST;
-                http.IsJson = true;
-                http.AddHeader("collect-url", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Url);
-                http.AddHeader("collect-data", TextEncoding.ToUrlEncode(param.ToString()));
-                http.AddHeader("collect-type", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Type);
-                http.AddHeader("collect-time", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp http = new wwHttp();
+                http.AddHeader("collect-url", PublicData.Instance.CollectConfig.Url);
+                http.AddHeader("collect-data", HttpUtility.UrlEncode(param.ToString()));
+                http.AddHeader("collect-type", PublicData.Instance.CollectConfig.Type);
+                http.AddHeader("collect-time", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 string url = string.Format("{0}/delPrivatePublicCategoriesSpeech", SystemPara.XHS_URL);
-                json = http.Request(url);
+                json = http.GetUrl(url);
 
-                bool hasError = http.HasError;
+                bool hasError = http.Error;
                 if (!hasError)
                     {
                     result = (JObject)JsonConvert.DeserializeObject(json.Trim());
@@ -203,13 +194,13 @@ namespace ZalneZo
                 else
                     {
                     result["data"] = false;
-                    result["msg"] = http.ErrorMessage;
+                    result["msg"] = http.ErrorMsg;
                     }
                 }
             catch (Exception ex)
                 {
-                PublicMethod.Logging("XHS-删除终控话术" + ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + PublicMethod.GetLanguageText("OperationError") + "');");
+                MyDebug.debug("XHS-删除终控话术" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "OperationError" + "');");
                 }
             }
 
@@ -222,7 +213,7 @@ namespace ZalneZo
             {
             string param = null;
 
-            bool isZf = ((PublicData)PublicMethod.GetPublicData()).APPName.EqualsIgnoreCase("zf");
+            bool isZf = string.Equals(PublicData.Instance.APPName, "zf", StringComparison.OrdinalIgnoreCase);
             if (isZf)
                 return;
 
@@ -242,18 +233,16 @@ namespace ZalneZo
                 {
                 // The headers match the other handlers. The backend tells the calls apart only by
                 // the endpoint path.
-                HttpHandler http = new HttpHandler();
-                http.Method = RequestMethod.POST;
-                http.IsJson = true;
-                http.AddHeader("collect-url", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Url);
-                http.AddHeader("collect-data", TextEncoding.ToUrlEncode(param.ToString()));
-                http.AddHeader("collect-type", ((PublicData)PublicMethod.GetPublicData()).CollectConfig.Type);
-                http.AddHeader("collect-time", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp http = new wwHttp();
+                http.AddHeader("collect-url", PublicData.Instance.CollectConfig.Url);
+                http.AddHeader("collect-data", HttpUtility.UrlEncode(param.ToString()));
+                http.AddHeader("collect-type", PublicData.Instance.CollectConfig.Type);
+                http.AddHeader("collect-time", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 string url = string.Format("{0}/setXHSHuaShuSwitch", SystemPara.XHS_URL);
-                json = http.Request(url);
+                json = http.GetUrl(url);
 
-                bool hasError = http.HasError;
+                bool hasError = http.Error;
                 if (!hasError)
                     {
                     result = (JObject)JsonConvert.DeserializeObject(json.Trim());
@@ -261,13 +250,13 @@ namespace ZalneZo
                 else
                     {
                     result["data"] = false;
-                    result["msg"] = http.ErrorMessage;
+                    result["msg"] = http.ErrorMsg;
                     }
                 }
             catch (Exception ex)
                 {
-                PublicMethod.Logging("XHS-设置花束" + ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + PublicMethod.GetLanguageText("OperationError") + "');");
+                MyDebug.debug("XHS-设置花束" + ex);
+                ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "OperationError" + "');");
                 }
             }
         #endregion

@@ -9,7 +9,6 @@ namespace ZalneZo
 
     internal partial class MisaTo : JSObject
     {
-        private object pForm;
 
         private void DelCategoriesData_XHS(object sender, CfrV8HandlerExecuteEventArgs e)
         {

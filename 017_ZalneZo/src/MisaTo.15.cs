@@ -13,11 +13,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Typed as object and cast to MainForm in each catch block; if it holds anything else, the
-        /// cast throws inside the catch and the page gets no message.
-        /// </summary>
-        private object pForm;
 
         /// <summary>
         /// NoInlining keeps this handler as its own frame. Every handler here follows the same

@@ -12,7 +12,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-		private object pForm;
 		/// <summary>
 		/// Runs on a thread-pool thread. The request sends the raw argument string URL-encoded as
 		/// "data", together with the token, user id and machine code. The parsed reply is kept only

@@ -10,11 +10,6 @@ namespace ZalneZo
     partial class MisaTo : JSObject
 	{
 		
-		/// <summary>
-		/// The form whose browser every background job uses to send its result back to the page.
-		/// Jobs run on pool threads and reach the page only through this field.
-		/// </summary>
-		private object pForm;
 
 		/// <summary>
 		/// 保存抖音平台入驻号参数

@@ -18,11 +18,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Host form for the browser page; error paths cast it to HtmlUIForm and run script in its
-        /// "main" frame, so it must be set to that type before any worker runs.
-        /// </summary>
-        private object pForm;
 
         #region 分支绑定授权模块
 

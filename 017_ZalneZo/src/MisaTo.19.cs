@@ -14,11 +14,6 @@ namespace ZalneZo
     /// </summary>
     internal partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Cast to NetHtmlForm wherever a result or error is shown, so it must hold that form
-        /// before any queued worker runs.
-        /// </summary>
-        private object pForm;//窗口对象
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AsyncSetPrivatePublicCategoriesSpeechDYData(object param)
         {

@@ -13,10 +13,6 @@ namespace ZalneZo
     /// </summary>
     internal partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Every async handler below posts its result to the page through this object.
-        /// </summary>
-        private object pForm;
 
         /// <summary>
         /// 删除文章配置键数据

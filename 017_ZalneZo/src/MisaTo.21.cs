@@ -12,7 +12,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        private object pForm;
 
         //异步设置分组数据 jl
         [MethodImpl(MethodImplOptions.NoInlining)]

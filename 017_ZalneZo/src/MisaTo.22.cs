@@ -15,10 +15,6 @@ namespace ZalneZo
     partial class MisaTo : JSObject
     {
         /// <summary>
-        /// The owning form; rtbLogs is looked up through it on every report.
-        /// </summary>
-        object pForm;
-        /// <summary>
         /// Runs on a thread-pool thread. para must be the text of a JSON object; otherwise the cast
         /// or parse throws and only the generic failure line is logged.
         /// </summary>

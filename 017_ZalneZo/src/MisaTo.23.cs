@@ -6,11 +6,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Host form for the embedded page. Every method casts it to HtmlUIForm to run script in
-        /// the "main" frame, so it must be set to an HtmlUIForm before any of these methods runs.
-        /// </summary>
-        private object pForm;
 
         /// <summary>
         /// 获取巨量引擎数据

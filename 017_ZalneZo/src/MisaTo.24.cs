@@ -14,7 +14,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        private object pForm;
 
         /// <summary>
         /// Handler for a page call that forwards the first script argument as the Para header to

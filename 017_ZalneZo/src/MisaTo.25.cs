@@ -8,7 +8,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        object pForm;
 
         //响应数据 此处不支持参数传递：解决方案是异步开线程
         private void AsyncSetSwitchData_SG(object param)

@@ -11,7 +11,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        private object pForm;//对象引用主窗体
         #region 百度语音播音员切换
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AsyncDeleteKeyWordHuaShuMsg_SG(object param)

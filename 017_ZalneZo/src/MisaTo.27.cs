@@ -14,7 +14,6 @@ namespace ZalneZo
 
     internal partial class MisaTo : Net.HtmlUI.JSObject
     {
-        private object pForm;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AsyncDomainBilibiliHuaShuMsgConfigData(object param)

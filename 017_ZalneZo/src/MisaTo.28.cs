@@ -10,11 +10,6 @@ namespace ZalneZo
 {
 	internal partial class MisaTo : JSObject
 	{
-		/// <summary>
-		/// This holds the owning form. It is converted to MisaToForm whenever a status message
-		/// must be shown.
-		/// </summary>
-		private object pForm;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetCategoriesSpeech_Bilibili(object sender, CfrV8HandlerExecuteEventArgs e)

@@ -14,11 +14,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// pForm is cast to MainForm on every reply. It must hold a MainForm whose browser has a
-        /// frame named "main".
-        /// </summary>
-        private object pForm;
 
         /// <summary>
         /// B站异步 删除分类数据

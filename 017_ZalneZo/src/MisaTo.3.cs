@@ -4,6 +4,7 @@ using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using HistoryRecord.Common.Http;
 
 namespace ZalneZo
 {
@@ -15,12 +16,12 @@ namespace ZalneZo
         private void SetZhiHuiBaoSwitchData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string itemgroups;
-            HttpHandler baiduHttp;
+            wwHttp baiduHttp;
             string url;
             bool isSuccess;
             // Every handler exits at once when the app name starts with "BAIDU", before any
             // argument check, so no request is sent from those builds.
-            if (PublicData.APPName.StartsWith("BAIDU"))
+            if (PublicData.Instance.APPName.StartsWith("BAIDU"))
             {
                 return;
             }
@@ -34,37 +35,36 @@ namespace ZalneZo
                     return;
                 }
                 itemgroups = ((object[])e.Arguments)[0].ToString();
-                baiduHttp = new HttpHandler();
+                baiduHttp = new wwHttp();
                 // Every handler posts the same four fields: username, the payload, token and
                 // pc_mac. userinfo and loginConfig must already be set by login, or the null
                 // access lands in the catch.
-                baiduHttp.SetMethod(2);
-                baiduHttp.SetIsPost(true);
+                baiduHttp.PostMode = 2;
 
-                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                baiduHttp.AddPostKey("username", PublicData.Instance.InitData.Userid);
                 // The page string is posted unchanged; no JSON parsing or validation is done on
                 // this side.
-                baiduHttp.AddParam("godCoinData", (string)itemgroups);
-                baiduHttp.AddParam("token", PublicData.userinfo.token);
-                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+                baiduHttp.AddPostKey("godCoinData", (string)itemgroups);
+                baiduHttp.AddPostKey("token", PublicData.Instance.sn);
+                baiduHttp.AddPostKey("pc_mac", config.loginConfig.PCMac.ToString());
 
                 // BdToZoos_URL is expected to end with a path separator, since the endpoint is
                 // appended directly.
                 url = SystemPara.BdToBriretro_URL + "online/syncGodCoinSetting";
-                baiduHttp.request(url);
+                string response = baiduHttp.GetUrl(url);
                 // Only a successful call is logged. A failed call returns silently, with no retry
                 // and no report back to the page.
-                isSuccess = baiduHttp.isSuccess();
+                isSuccess = !baiduHttp.Error;
                 if (isSuccess)
                 {
-                    LOGHelper.WriteLog("智汇宝宝贝 数据22:" + baiduHttp.getResponse().ToString());
+                    MyDebug.debug("智汇宝宝贝 数据22:" + response);
                 }
             }
             catch (Exception ex)
             {
                 // Any exception, including from argument casts or the network call, ends here, so
                 // the page never sees an error from this handler.
-                ex.ExceptionHandle();
+                MyDebug.debug(ex);
             }
         }
         //分值话术
@@ -74,10 +74,10 @@ namespace ZalneZo
             string information;
             string type = "";
             JObject json;
-            HttpHandler baiduHttp;
+            wwHttp baiduHttp;
             string url;
             bool isSuccess;
-            if (PublicData.APPName.StartsWith("BAIDU"))
+            if (PublicData.Instance.APPName.StartsWith("BAIDU"))
             {
                 return;
             }
@@ -101,33 +101,32 @@ namespace ZalneZo
                     json.Remove("snapshotid");
                     // The operation log entry is written as soon as snapshotid is found, before
                     // the request is sent, so it is recorded even when the call later fails.
-                    OperationRecordHandler.SaveLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, type);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, type);
                 }
                 
 
                 #endregion
-                baiduHttp = new HttpHandler();
-                baiduHttp.SetMethod(2);
-                baiduHttp.SetIsPost(true);
+                baiduHttp = new wwHttp();
+                baiduHttp.PostMode = 2;
 
-                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                baiduHttp.AddPostKey("username", PublicData.Instance.InitData.Userid);
                 // This sends the re-serialized object, not the raw page string. Formatting can
                 // differ from what the page sent even when no snapshotid was removed.
-                baiduHttp.AddParam("diversionTalkJson", (string)json.ToString());
-                baiduHttp.AddParam("token", PublicData.userinfo.token);
-                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+                baiduHttp.AddPostKey("diversionTalkJson", (string)json.ToString());
+                baiduHttp.AddPostKey("token", PublicData.Instance.sn);
+                baiduHttp.AddPostKey("pc_mac", config.loginConfig.PCMac.ToString());
 
                 url = SystemPara.BdToBriretro_URL + "online/updateDiversionTalkLibraryByCategory";
-                baiduHttp.request(url);
-                isSuccess = baiduHttp.isSuccess();
+                string response = baiduHttp.GetUrl(url);
+                isSuccess = !baiduHttp.Error;
                 if (isSuccess)
                 {
-                    LOGHelper.WriteLog("智汇宝宝贝 话题数据22:" + baiduHttp.getResponse().ToString());
+                    MyDebug.debug("智汇宝宝贝 话题数据22:" + response);
                 }
             }
             catch (Exception ex)
             {
-                ex.ExceptionHandle();
+                MyDebug.debug(ex);
             }
         }
         //分值话术-删除
@@ -135,10 +134,10 @@ namespace ZalneZo
         private void DelCategoriesData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string itemgroups;
-            HttpHandler baiduHttp;
+            wwHttp baiduHttp;
             string url;
             bool isSuccess;
-            if (PublicData.APPName.StartsWith("BAIDU"))
+            if (PublicData.Instance.APPName.StartsWith("BAIDU"))
             {
                 return;
             }
@@ -149,27 +148,26 @@ namespace ZalneZo
                     return;
                 }
                 itemgroups = ((object[])e.Arguments)[0].ToString();
-                baiduHttp = new HttpHandler();
-                baiduHttp.SetMethod(2);
-                baiduHttp.SetIsPost(true);
+                baiduHttp = new wwHttp();
+                baiduHttp.PostMode = 2;
 
-                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                baiduHttp.AddPostKey("username", PublicData.Instance.InitData.Userid);
                 // The id list is passed through exactly as the page formatted it.
-                baiduHttp.AddParam("diversionTalkIds", itemgroups);
-                baiduHttp.AddParam("token", PublicData.userinfo.token);
-                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+                baiduHttp.AddPostKey("diversionTalkIds", itemgroups);
+                baiduHttp.AddPostKey("token", PublicData.Instance.sn);
+                baiduHttp.AddPostKey("pc_mac", config.loginConfig.PCMac.ToString());
 
                 url = SystemPara.BdToBriretro_URL + "online/deldiversionTalkLibraryByIds";
-                baiduHttp.request(url);
-                isSuccess = baiduHttp.isSuccess();
+                string response = baiduHttp.GetUrl(url);
+                isSuccess = !baiduHttp.Error;
                 if (isSuccess)
                 {
-                    LOGHelper.WriteLog("智汇宝宝贝 话题数据44:" + baiduHttp.getResponse().ToString());
+                    MyDebug.debug("智汇宝宝贝 话题数据44:" + response);
                 }
             }
             catch (Exception ex)
             {
-                ex.ExceptionHandle();
+                MyDebug.debug(ex);
             }
         }
         //分值音频
@@ -177,10 +175,10 @@ namespace ZalneZo
         private void SetCategoriesSpeech(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string information;
-            HttpHandler baiduHttp;
+            wwHttp baiduHttp;
             string url;
             bool isSuccess;
-            if (PublicData.APPName.StartsWith("BAIDU"))
+            if (PublicData.Instance.APPName.StartsWith("BAIDU"))
             {
                 return;
             }
@@ -192,26 +190,25 @@ namespace ZalneZo
                 }
                 information = ((object[])e.Arguments)[0].ToString();
 
-                baiduHttp = new HttpHandler();
-                baiduHttp.SetMethod(2);
-                baiduHttp.SetIsPost(true);
+                baiduHttp = new wwHttp();
+                baiduHttp.PostMode = 2;
 
-                baiduHttp.AddParam("username", PublicData.userinfo.username);
-                baiduHttp.AddParam("diversionTalkVoiceJson", (string)information);
-                baiduHttp.AddParam("token", PublicData.userinfo.token);
-                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+                baiduHttp.AddPostKey("username", PublicData.Instance.InitData.Userid);
+                baiduHttp.AddPostKey("diversionTalkVoiceJson", (string)information);
+                baiduHttp.AddPostKey("token", PublicData.Instance.sn);
+                baiduHttp.AddPostKey("pc_mac", config.loginConfig.PCMac.ToString());
 
                 url = SystemPara.BdToBriretro_URL + "online/updateDiversionTalkVoiceByCategory";
-                baiduHttp.request(url);
-                isSuccess = baiduHttp.isSuccess();
+                string response = baiduHttp.GetUrl(url);
+                isSuccess = !baiduHttp.Error;
                 if (isSuccess)
                 {
-                    LOGHelper.WriteLog("智汇宝宝贝 话题数据44:" + baiduHttp.getResponse().ToString());
+                    MyDebug.debug("智汇宝宝贝 话题数据44:" + response);
                 }
             }
             catch (Exception ex)
             {
-                ex.ExceptionHandle();
+                MyDebug.debug(ex);
             }
         }
         //分值音频-删除
@@ -219,10 +216,10 @@ namespace ZalneZo
         private void DelCategoriesSpeech(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string itemgroups;
-            HttpHandler baiduHttp;
+            wwHttp baiduHttp;
             string url;
             bool isSuccess;
-            if (PublicData.APPName.StartsWith("BAIDU"))
+            if (PublicData.Instance.APPName.StartsWith("BAIDU"))
             {
                 return;
             }
@@ -233,28 +230,27 @@ namespace ZalneZo
                     return;
                 }
                 itemgroups = ((object[])e.Arguments)[0].ToString();
-                baiduHttp = new HttpHandler();
-                baiduHttp.SetMethod(2);
-                baiduHttp.SetIsPost(true);
+                baiduHttp = new wwHttp();
+                baiduHttp.PostMode = 2;
 
-                baiduHttp.AddParam("username", PublicData.userinfo.username);
+                baiduHttp.AddPostKey("username", PublicData.Instance.InitData.Userid);
                 // The field name differs from the script deletion's diversionTalkIds; the two
                 // endpoints are not interchangeable.
-                baiduHttp.AddParam("autoVoiceIds", (string)itemgroups);
-                baiduHttp.AddParam("token", PublicData.userinfo.token);
-                baiduHttp.AddParam("pc_mac", config.loginConfig.PCMac.ToString());
+                baiduHttp.AddPostKey("autoVoiceIds", (string)itemgroups);
+                baiduHttp.AddPostKey("token", PublicData.Instance.sn);
+                baiduHttp.AddPostKey("pc_mac", config.loginConfig.PCMac.ToString());
 
                 url = SystemPara.BdToBriretro_URL + "online/deldiversionTalkVoiceByIds";
-                baiduHttp.request(url);
-                isSuccess = baiduHttp.isSuccess();
+                string response = baiduHttp.GetUrl(url);
+                isSuccess = !baiduHttp.Error;
                 if (isSuccess)
                 {
-                    LOGHelper.WriteLog("智汇宝宝贝 话题数据66:" + baiduHttp.getResponse().ToString());
+                    MyDebug.debug("智汇宝宝贝 话题数据66:" + response);
                 }
             }
             catch (Exception ex)
             {
-                ex.ExceptionHandle();
+                MyDebug.debug(ex);
             }
         }
       

@@ -20,7 +20,6 @@ namespace ZalneZo
 {
 	internal partial class MisaTo : JSObject
 	{
-		private object pForm;
 
 		/// <summary>
 		/// Page-side failures surface only through showErrorMsg in the core_main frame; the jObject

@@ -270,6 +270,5 @@ namespace ZalneZo
 			ThreadPool.QueueUserWorkItem(new WaitCallback(this.AsyncGetData_Tecent), param);
 		}
 
-		private object pForm;
 	}
 }

@@ -13,7 +13,6 @@ namespace ZalneZo
 {
 	internal partial class MisaTo : JSObject
 	{
-		private object pForm;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AsyncGetData_Tecent(object sender)

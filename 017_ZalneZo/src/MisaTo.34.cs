@@ -14,7 +14,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : Net.HtmlUI.JSObject
     {
-        private MainForm pForm;
 
 
         #region 类目数据维护

@@ -13,10 +13,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
 {
-    /// <summary>
-    /// Held as dynamic, so Handle is resolved at run time on whatever form is assigned.
-    /// </summary>
-    private dynamic pForm;
 
 
 

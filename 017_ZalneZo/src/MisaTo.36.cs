@@ -15,7 +15,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-        object pForm;
         #region Tecent
 
         /// <summary>

@@ -11,12 +11,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : Net.HtmlUI.JSObject
     {
-        /// <summary>
-        /// Results reach the page by calling the EvaluateScript method on this object through
-        /// reflection. The object must therefore expose a public EvaluateScript that takes a single
-        /// string.
-        /// </summary>
-        private object pForm;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AsyncSetData_ShenMa(object para)
         {

@@ -13,7 +13,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : Net.HtmlUI.JSObject
     {
-        object pForm;
 
         /// <summary>
         /// Saves the domain-level reply script. The page JSON is forwarded to the backend and the

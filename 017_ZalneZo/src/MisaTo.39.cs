@@ -14,10 +14,6 @@ namespace ZalneZo
 {
 	internal partial class MisaTo : JSObject
 	{
-		/// <summary>
-		/// Used only to reach the browser for the failure alert.
-		/// </summary>
-		private object pForm;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetCategoriesSpeech_ShenMa(object sender, CfrV8HandlerExecuteEventArgs e)

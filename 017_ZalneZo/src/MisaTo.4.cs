@@ -15,7 +15,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        private object pForm;//host
 
         #region BaiduRobotDomainHuaShuMsgConfigData(object sender, CfrV8HandlerExecuteEventArgs e)
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -16,7 +16,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-        private object pForm;
         #region 神马
         /// <summary>
         /// Sends the data type to the ShenMa general-data endpoint. The parsed reply is not passed

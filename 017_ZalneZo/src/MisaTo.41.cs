@@ -17,7 +17,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        private object pForm;
         #region 语音文案分类
 
         /// <summary>

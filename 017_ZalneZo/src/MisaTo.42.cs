@@ -10,11 +10,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// This is the owning form, reached late-bound through CallMethod to get the HTML view. It
-        /// must be set before any worker can reach its catch block.
-        /// </summary>
-        private object pForm;
 
         /// <summary>
         /// This is the page-callable entry point. It returns at once and does the network work on

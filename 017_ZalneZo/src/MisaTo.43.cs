@@ -19,11 +19,6 @@ namespace ZalneZo
 {
 	internal partial class MisaTo : JSObject
 	{
-		/// <summary>
-		/// Host form for these handlers, used only through reflection to call back into the
-		/// embedded page.
-		/// </summary>
-		private object pForm;
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AsyncSetRobotTemplateHuaShuData_JL(object param)
 		{

@@ -301,10 +301,5 @@ namespace ZalneZo
             }
         }
 
-        /// <summary>
-        /// Owner handed to AppHelper.GetMessageOwner for the error dialogs raised on worker
-        /// threads.
-        /// </summary>
-        private object pForm;
     }
 }

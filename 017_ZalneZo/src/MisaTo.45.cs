@@ -14,11 +14,6 @@ namespace ZalneZo
 {
     internal partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Used here only to reach the embedded browser, so that errors from background requests
-        /// can be shown in the page.
-        /// </summary>
-        private MainForm pForm;
 
         //设置 私域分类
         //360 设置 私域分类

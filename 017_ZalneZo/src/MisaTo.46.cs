@@ -11,11 +11,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Held as object and cast to MainForm at each use; every error path and callback depends
-        /// on it being a MainForm, or the cast throws.
-        /// </summary>
-        object pForm;
 
         /// <summary>
         /// Runs on the page's script call; only reads the first argument and hands the network work

@@ -10,6 +10,7 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Reflection;
+using HistoryRecord.Common.Http;
 
 namespace ZalneZo
 {
@@ -41,15 +42,15 @@ namespace ZalneZo
           return string.Format((string)format, arg);
         }
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object HandlerGetUrl(object handler, object url) => ((HttpHandler)handler).GetUrl((string)url);
+        internal static object HandlerGetUrl(object handler, object url) => ((wwHttp)handler).GetUrl((string)url);
         /// <summary>
         /// Check this after HandlerGetUrl returns and before using its result, since the handler
         /// reports failure through this flag rather than by throwing.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static bool HandlerHasError(object handler) => ((HttpHandler)handler).Error;
+        internal static bool HandlerHasError(object handler) => ((wwHttp)handler).Error;
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object HandlerErrorMsg(object handler) => ((HttpHandler)handler).ErrorMsg;
+        internal static object HandlerErrorMsg(object handler) => ((wwHttp)handler).ErrorMsg;
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object Concat2(object first, object second) {
           // Casting null to string is allowed and concatenation treats null as empty, so ("a",

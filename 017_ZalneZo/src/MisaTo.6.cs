@@ -12,7 +12,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        private object pForm;
 
         /// <summary>
         /// 异步查询数据

@@ -14,12 +14,6 @@ namespace ZalneZo
     /// </summary>
     partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Holds the host window. Every method casts it to Form and MyForm and looks for a control
-        /// named MyBrowser, so it must be set to a MyForm that contains that control before any
-        /// handler runs.
-        /// </summary>
-        private object pForm;
 
 
         //======================================落地页=====================================

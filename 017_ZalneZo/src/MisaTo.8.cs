@@ -11,7 +11,6 @@ namespace ZalneZo
     /// </summary>
     internal partial class MisaTo : JSObject
     {
-        private object pForm;
         private void AsyncGetBDApp(object param)
         {
             JObject jObject = new JObject();

@@ -17,7 +17,6 @@ namespace ZalneZo
     partial class MisaTo : Net.HtmlUI.JSObject
     {
         #region 设置
-        private object pForm;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetAuthData(string authID)

@@ -12,11 +12,6 @@ namespace ZalneZo
 {
     partial class MisaTo : JSObject
     {
-        /// <summary>
-        /// Holds the hosting form as object; every callback casts it to HtmlUIForm, so it must be
-        /// set to one before any request is queued.
-        /// </summary>
-        private object pForm;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AsyncGetBilibiliData(object sender)

@@ -10,10 +10,6 @@ namespace ZalneZo
 
     internal partial class MisaTo : Net.HtmlUI.JSObject
     {
-        /// <summary>
-        /// This is only resolved to reach the log helper when a worker call fails.
-        /// </summary>
-        private object pForm;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AsyncSetPrivatePublicCategoriesWXPublicData(object param)

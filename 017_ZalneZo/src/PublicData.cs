@@ -8,7 +8,7 @@ namespace ZalneZo
     /// <summary>
     /// Shared session state, reached through Instance.
     /// </summary>
-    public class PublicData
+    public partial class PublicData
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private ZalneZo.RobotInitData acm;

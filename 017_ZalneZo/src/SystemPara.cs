@@ -26,7 +26,7 @@ namespace ZalneZo
         public static string ProcessName = "CYRINO_LR6Robot ";
 
         //百度点击URL
-        public static string BdToBriretro_URL = "http://telbezo.zoossoft.com/api/";            //百度
+        public static string BdToBriretro_URL = System.Configuration.ConfigurationManager.AppSettings["BdToBriretro_URL"] ?? "http://telbezo.zoossoft.com/api/";            //百度
         //头条点击URL
         public static string TtToBriretro_URL = "http://lrtt.zoossoft.com/api/";
 
@@ -81,7 +81,7 @@ namespace ZalneZo
         public static string ShenMa_URL = "http://leavingservice-heibu.zoossoft.com/api/";
 
         //小红书域名
-        public static string XHS_URL = "http://leavingservice-kh.zoossoft.com/api/";
+        public static string XHS_URL = System.Configuration.ConfigurationManager.AppSettings["XHS_URL"] ?? "http://leavingservice-kh.zoossoft.com/api/";
 
         /// <summary>
         /// Being const, this value is copied into any assembly that uses it, so changing it

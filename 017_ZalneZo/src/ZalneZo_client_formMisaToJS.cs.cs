@@ -242,6 +242,5 @@ namespace ZalneZo
 			}
 		}
 
-		private object pForm;
 	}
 }

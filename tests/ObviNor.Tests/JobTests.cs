@@ -56,21 +56,21 @@ public class HistoryTests
         }
     }
 
+    /// <summary>The JSON string that a worker callback such as GetChatWithPagingBack("...") carries.</summary>
+    public static JObject Back(string line) => JObject.Parse((string)JToken.Parse(line.Substring(line.IndexOf('(') + 1).TrimEnd(')')));
+
     [Fact]
     public void SearchIsPagedAndFiltersByPhone()
     {
         using (var page = Seed.Synced())
         {
-            string Search(string mobile, int size) => DaoHistorical.GetChatWithPaging(new JObject
-            {
-                ["beginDate"] = "2026-11-01", ["endDate"] = "2026-12-31", ["area"] = "", ["fsex"] = "", ["fname"] = "", ["trail"] = "", ["keyWord"] = "",
-                ["fage"] = "", ["fwechat"] = "", ["fqq"] = "", ["femail"] = "", ["fmobile"] = mobile, ["ftel"] = "", ["fremark"] = "", ["cuspara"] = "",
-                ["pageTotal"] = size, ["currPage"] = 1, ["fnostatus"] = "", ["ssourceid"] = "", ["bsourceid"] = "", ["fquestion"] = ""
-            }.ToString());
-            var all = JObject.Parse(Search("", 2));
+            // The page's 21 filters: dates, area .. cuspara, page size, page number, fnostatus, ssourceid, bsourceid, fquestion.
+            string Search(string mobile, int size) => page.Call("HistoricalRecordBLL.GetChatWithPaging(\"2026-11-01\",\"2026-12-31\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\""
+                + mobile + "\",\"\",\"\",\"\",\"" + size + "\",\"1\",\"\",\"\",\"\",\"\")", "GetChatWithPagingBack(");
+            var all = Back(Search("", 2));
             Assert.Equal("3", (string)all["total"]);
             Assert.Equal(2, ((JArray)all["list"]).Count);
-            var one = JObject.Parse(Search("0002", 10));
+            var one = Back(Search("0002", 10));
             Assert.Equal("g2", (string)one["list"][0]["guid"]);
         }
     }
@@ -80,10 +80,23 @@ public class HistoryTests
     {
         using (var page = Seed.Synced())
         {
-            var ok = JObject.Parse(DaoHistorical.SetChatContent("{\"guid\":\"g2\",\"fremark\":\"明天到院\",\"jsonpara\":\"\",\"recontent\":\"\",\"from\":\"list\"}"));
-            Assert.True((bool)ok["success"]);
+            Assert.True((bool)Back(page.Call("HistoricalRecordBLL.SetChatContent(\"g2\",\"明天到院\",\"\",\"\",\"list\")", "SetChatContentBack("))["success"]);
             Assert.Equal(1, page.Count("select count(*) from tblChatHistory where guid='g2' and fremark='明天到院'"));
-            Assert.False((bool)JObject.Parse(DaoHistorical.SetChatContent("{\"guid\":\"nope\",\"fremark\":\"x\",\"jsonpara\":\"\",\"recontent\":\"\",\"from\":\"list\"}"))["success"]);
+            Assert.Contains("明天到院", File.ReadAllText(Path.Combine(page.Data, "fs_chats.json")));
+            Assert.False((bool)Back(page.Call("HistoricalRecordBLL.SetChatContent(\"nope\",\"x\",\"\",\"\",\"list\")", "SetChatContentBack("))["success"]);
+        }
+    }
+
+    [Fact]
+    public void HistoryRequestedAsOneJsonComesBackAsTheSearchList()
+    {
+        using (var page = Seed.Synced())
+        {
+            var filters = new JObject();
+            foreach (var k in "area fsex fname trail keyWord fage fwechat fqq femail fmobile ftel fremark cuspara fnostatus ssourceid bsourceid fquestion".Split(' ')) filters[k] = "";
+            filters["beginDate"] = "2026-12-01"; filters["endDate"] = "2026-12-31"; filters["pageTotal"] = 10; filters["currPage"] = 1;
+            var back = Back(page.Call("HistoricalRecordBLL.GetHisData(" + Page.Quote(filters.ToString()) + ")", "GetChatWithPagingBack("));
+            Assert.Equal("2", (string)back["total"]);
         }
     }
 
@@ -137,6 +150,56 @@ public class ChannelTests
             Assert.Contains("百度SEM", list);
             Assert.DoesNotContain("抖音", list);
             Assert.Contains("http://a/f1", page.Call("ChannelSettingBLL.GetGroupSubList(" + Page.Quote("[{\"groupId\":\"1\"},{\"begintime\":\"\"},{\"endtime\":\"\"},{\"periodType\":\"day\"}]") + ")", "OnGetGroupSubList("));
+        }
+    }
+
+    // Groups and forms on the server; the chats (formid f1, f1, f2 in Seed) and the visit (f1) are counted per id.
+    const string Groups = "[{\"siteId\":\"FS1001\",\"groupId\":\"f1\",\"groupName\":\"百度\",\"groupTrend\":\"up\"},{\"siteId\":\"FS1001\",\"groupId\":\"f2\",\"groupName\":\"抖音\"},{\"siteId\":\"FS1001\",\"groupId\":\"f3\",\"groupName\":\"微信\"}]";
+
+    static JObject Report(Page page, string call, string callback)
+    {
+        var line = page.Call(call, callback);
+        return JObject.Parse(line.Substring(line.IndexOf('(') + 1).TrimEnd(';').TrimEnd(')'));
+    }
+
+    [Fact]
+    public void GroupReportCountsTheChatsOfEachGroupInTheRange()
+    {
+        using (var page = Seed.Synced())
+        {
+            File.WriteAllText(Path.Combine(page.Data, "fs_groups.json"), Groups);
+            var data = Report(page, "ChannelSettingBLL.GetGroupListGroupBy(" + Page.Quote("[{\"begintime\":\"2026-12-01\"},{\"endtime\":\"2026-12-31\"}]") + ")", "OnGetGroupListGroupBy(")["data"];
+            Assert.Equal(1, (int)data[0]["count"]);   // g3 of f1 is from November
+            Assert.Equal(1, (int)data[1]["count"]);
+            Assert.Null(data[2]["count"]);
+        }
+    }
+
+    [Fact]
+    public void FormReportCountsChatsAndVisitsOfEachForm()
+    {
+        using (var page = Seed.Synced())
+        {
+            File.WriteAllText(Path.Combine(page.Data, "fs_subgroups.json"), "[{\"siteId\":\"FS1001\",\"groupId\":\"1\",\"subId\":\"f1\",\"formName\":\"表单1\",\"formSrc\":\"\"},{\"siteId\":\"FS1001\",\"groupId\":\"1\",\"subId\":\"f2\",\"formName\":\"表单2\",\"formSrc\":\"\"}]");
+            var data = Report(page, "ChannelSettingBLL.GetGroupSubListGroupBy(" + Page.Quote("[{\"groupId\":\"1\"},{\"begintime\":\"\"},{\"endtime\":\"\"},{\"begintime\":\"2026-11-01\"},{\"endtime\":\"2026-12-31\"}]") + ")", "OnGetGroupSubListGroupBy(")["data"];
+            Assert.Equal(2, (int)data[0]["count"]);
+            Assert.Equal(1, (int)data[0]["visitcount"]);
+            Assert.Equal(1, (int)data[1]["count"]);
+            Assert.Null(data[1]["visitcount"]);
+        }
+    }
+
+    [Fact]
+    public void TrendListsTheGroupsChatsWithTheServersTrendAndAShortRequestIsAnError()
+    {
+        using (var page = Seed.Synced())
+        {
+            File.WriteAllText(Path.Combine(page.Data, "fs_groups.json"), Groups);
+            var r = Report(page, "ChannelSettingBLL.GetGroupHistorical(" + Page.Quote("[{\"begintime\":\"2026-11-01\"},{\"endtime\":\"2026-12-31\"},{\"pageTotal\":\"1\"},{\"currPage\":\"2\"},{\"groupId\":\"f1\"}]") + ")", "OnGetGroupHistorical(");
+            Assert.Equal("2", (string)r["trend"]);
+            Assert.Equal("g3", (string)r["data"][0]["guid"]);
+            Assert.Equal("up", (string)r["data"][0]["groupTrend"]);
+            Assert.Contains("Error(", page.Call("ChannelSettingBLL.GetGroupHistorical(" + Page.Quote("[{\"begintime\":\"2026-11-01\"}]") + ")", "MainFrame> Error("));
         }
     }
 }

@@ -93,7 +93,10 @@ public sealed class Page : IDisposable
     string[] Lines()
     {
         var entries = new List<string>();
-        foreach (var l in File.Exists(log) ? File.ReadAllLines(log) : new string[0])
+        string text = "";
+        if (File.Exists(log))   // shared, as the page stand-in writes it
+            using (var r = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))) text = r.ReadToEnd();
+        foreach (var l in text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
             if (System.Text.RegularExpressions.Regex.IsMatch(l, @"^[\w-]+> ") || entries.Count == 0) entries.Add(l);
             else entries[entries.Count - 1] += "\n" + l;
         return entries.ToArray();

@@ -213,4 +213,19 @@ public class MessageDashboardSettingsTests
             Assert.DoesNotContain("\"success\": false", run.Log);
         }
     }
+
+    [Fact]
+    public void ABindingIsAddedOnceListedAndDeletedOnce()
+    {
+        using (var run = new Run(new[] { "wait 300",
+            "SetBindInfoBLL.setBindInfo(\"Front desk\", \"entrance\", \"g1\", \"agent1\", \"\", \"0\")", "wait 800",
+            "SetBindInfoBLL.setBindInfo(\"Front desk\", \"entrance\", \"g1\", \"agent1\", \"\", \"0\")", "wait 800",
+            "SetBindInfoBLL.deleteBindInfo(\"g1\")", "wait 800", "SetBindInfoBLL.deleteBindInfo(\"g1\")", "wait 1000" }))
+        {
+            Assert.Contains("\"error\": \"binding g1 exists\"", run.Log);
+            Assert.Contains("DeleteBindInfoSyn({\n  \"success\": true", run.Log.Replace("\r", ""));
+            Assert.Contains("\"error\": \"no binding g1\"", run.Log);
+            Assert.Equal("[]", run.ServerFile("tr_binds").Trim());
+        }
+    }
 }

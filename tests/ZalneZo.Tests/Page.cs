@@ -83,8 +83,14 @@ public sealed class Page : IDisposable
 
     static bool IsScript(string line, string callback) => !line.StartsWith("call> ") && line.Contains(callback + "(");
 
-    string[] Lines() => File.Exists(log) ? File.ReadAllText(log).Replace("\r", "").Split(new[] { "\n" }, StringSplitOptions.None)
+    // the page stand-in writes the log as it goes: read it shared (File.ReadAllText collides with its writes under Mono)
+    string[] Lines() => File.Exists(log) ? Shared(log).Replace("\r", "").Split(new[] { "\n" }, StringSplitOptions.None)
         .Aggregate(new System.Collections.Generic.List<string>(), (a, l) => { if (l.Contains("> ") && !l.StartsWith(" ")) a.Add(l); else if (a.Count > 0) a[a.Count - 1] += l; return a; }).ToArray() : new string[0];
+
+    static string Shared(string file)
+    {
+        using (var r = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))) return r.ReadToEnd();
+    }
 
     public void Dispose()
     {

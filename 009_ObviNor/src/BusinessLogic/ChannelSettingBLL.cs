@@ -707,8 +707,8 @@ namespace ObviNor.BusinessLogic
                 JArray _aRequestParameter = JArray.Parse(_para);
 
                 var jGroupBypara = new JObject();
-                jGroupBypara.Add("begintime", _aRequestParameter[0]["begintime"].ToString());
-                jGroupBypara.Add("endtime", _aRequestParameter[1]["endtime"].ToString());
+                jGroupBypara.Add("beginDate", _aRequestParameter[0]["begintime"].ToString());
+                jGroupBypara.Add("endDate", _aRequestParameter[1]["endtime"].ToString());
                 // Only the site, user and sn go to the server here. The page's begin and end times
                 // go solely to the local chat query, so the server list is never limited by time.
                 string sPara = jPara.ToString(Newtonsoft.Json.Formatting.None);
@@ -735,19 +735,19 @@ namespace ObviNor.BusinessLogic
                         // not.
                         string sMask = DaoHistorical.GetChatWithPagingGroupBy(jGroupBypara.ToString());
                         jMask = JObject.Parse(sMask);
-                        var mData = JArray.Parse(jMask["data"].ToString());
+                        var mData = JArray.Parse(jMask["list"].ToString());
                         aData = JArray.Parse(jSub["data"].ToString());
                         for (int i = 0; i < aData.Count; i++)
                         {
                             for (int j = 0; j < mData.Count; j++)
                             {
-                                // Matching is by groupId compared as strings, so a numeric 5 and a
-                                // string "5" match. When several local rows share a groupId, the
-                                // last one wins. A server row with no match gets no "count" key at
+                                // Each local chat row whose formid equals the groupId (compared as
+                                // strings, so a numeric 5 and a string "5" match) adds one to the
+                                // group's count. A server row with no match gets no "count" key at
                                 // all, so the page must treat a missing count as zero.
-                                if (mData[j]["groupId"].ToString() == aData[i]["groupId"].ToString())
+                                if (mData[j]["formid"].ToString() == aData[i]["groupId"].ToString())
                                 {
-                                    aData[i]["count"] = mData[j]["count"];
+                                    aData[i]["count"] = ((int?)aData[i]["count"] ?? 0) + 1;
                                 }
                             }
                         }
@@ -814,8 +814,8 @@ namespace ObviNor.BusinessLogic
                 var jGroupBypara = new JObject();
                 // Elements 3 and 4 are a second time range used only for the local chat and visit
                 // counts. Elements 1 and 2 go to the server, so the two ranges can differ.
-                jGroupBypara.Add("begintime", _aRequestParameter[3]["begintime"].ToString());
-                jGroupBypara.Add("endtime", _aRequestParameter[4]["endtime"].ToString());
+                jGroupBypara.Add("beginDate", _aRequestParameter[3]["begintime"].ToString());
+                jGroupBypara.Add("endDate", _aRequestParameter[4]["endtime"].ToString());
 
                 string sPara = jPara.ToString(Newtonsoft.Json.Formatting.None);
 
@@ -836,22 +836,22 @@ namespace ObviNor.BusinessLogic
                     }
                     else
                     {
-                        // The local chat counts are matched on subId and written to "count". Visit
-                        // counts are matched afterwards and written to "visitcount", so the two
-                        // merges never overwrite each other.
+                        // The local chat rows are matched on formid = subId and counted in "count".
+                        // Visit rows are counted afterwards in "visitcount", so the two merges
+                        // never overwrite each other.
                         string sMask = DaoHistorical.GetChatWithPagingGroupByF(jGroupBypara.ToString());
                         jMask = JObject.Parse(sMask);
-                        var mData = JArray.Parse(jMask["data"].ToString());
+                        var mData = JArray.Parse(jMask["list"].ToString());
                         aData = JArray.Parse(jSub["data"].ToString());
                         for (int i = 0; i < aData.Count; i++)
                         {
                             for (int j = 0; j < mData.Count; j++)
                             {
-                                // As in the group report, the last local row with a given subId
-                                // wins, and an entry without a match gets no "count" key.
-                                if (mData[j]["subId"].ToString() == aData[i]["subId"].ToString())
+                                // As in the group report, an entry without a match gets no "count"
+                                // key.
+                                if (mData[j]["formid"].ToString() == aData[i]["subId"].ToString())
                                 {
-                                    aData[i]["count"] = mData[j]["count"];
+                                    aData[i]["count"] = ((int?)aData[i]["count"] ?? 0) + 1;
                                 }
                             }
                         }
@@ -859,14 +859,14 @@ namespace ObviNor.BusinessLogic
                         // same period as the chat counts.
                         string sVist = DaoHistorical.GetChannelFormVisitPagingGroupByF(jGroupBypara.ToString());
                         jVist = JObject.Parse(sVist);
-                        var vData = JArray.Parse(jVist["data"].ToString());
+                        var vData = JArray.Parse(jVist["list"].ToString());
                         for (int i = 0; i < aData.Count; i++)
                         {
                             for (int j = 0; j < vData.Count; j++)
                             {
-                                if (vData[j]["subId"].ToString() == aData[i]["subId"].ToString())
+                                if (vData[j]["formid"].ToString() == aData[i]["subId"].ToString())
                                 {
-                                    aData[i]["visitcount"] = vData[j]["count"];
+                                    aData[i]["visitcount"] = ((int?)aData[i]["visitcount"] ?? 0) + 1;
                                 }
                             }
                         }
@@ -929,15 +929,15 @@ namespace ObviNor.BusinessLogic
                 jPara.Add("userName", SystemPara.UserName);
                 jPara.Add("sn", SystemPara.SN);
 
-                // Elements 0 to 4 must hold begintime, endtime, periodType, searchText and
-                // groupId, in that order.
+                // Elements 0 to 4 must hold begintime, endtime, pageTotal, currPage and
+                // groupId, in that order (the filters that DaoHistorical's trend query reads).
                 var _aRequestParameter = JArray.Parse(_para);
                 var jGroupBypara = new JObject();
-                jGroupBypara.Add("begintime", _aRequestParameter[0]["begintime"].ToString());
-                jGroupBypara.Add("endtime", _aRequestParameter[1]["endtime"].ToString());
-                jGroupBypara.Add("periodType", _aRequestParameter[2]["periodType"].ToString());
-                jGroupBypara.Add("searchText", _aRequestParameter[3]["searchText"].ToString());
-                jGroupBypara.Add("groupId", _aRequestParameter[4]["groupId"].ToString());
+                jGroupBypara.Add("beginDate", _aRequestParameter[0]["begintime"].ToString());
+                jGroupBypara.Add("endDate", _aRequestParameter[1]["endtime"].ToString());
+                jGroupBypara.Add("pageTotal", _aRequestParameter[2]["pageTotal"].ToString());
+                jGroupBypara.Add("currPage", _aRequestParameter[3]["currPage"].ToString());
+                jGroupBypara.Add("formid", _aRequestParameter[4]["groupId"].ToString());
                 string sPara = jPara.ToString(Newtonsoft.Json.Formatting.None);
                 //调用服务器
                 string sResult = HttpUtil.SendHttpPost(WebServiceUrl.GetGroupList, sPara);
@@ -960,18 +960,18 @@ namespace ObviNor.BusinessLogic
                         // gets only the site, user and sn.
                         string sMask = DaoHistorical.GetChatWithPagingGroupByTrend(jGroupBypara.ToString());
                         jMask = JObject.Parse(sMask);
-                        trend = jMask["trend"].ToString();
-                        bData = JArray.Parse(jMask["data"].ToString());
+                        trend = jMask["total"].ToString();
+                        bData = JArray.Parse(jMask["list"].ToString());
                         aData = JArray.Parse(jSub["data"].ToString());
                         for (int i = 0; i < aData.Count; i++)
                         {
                             // The merge runs the opposite way from the other reports. Each local
-                            // row takes "groupTrend" from the server group with the same groupId.
-                            // A local row with no matching server group keeps whatever it already
-                            // had.
+                            // row takes "groupTrend" from the server group whose groupId the rows
+                            // were selected by (formid). With no matching server group the rows
+                            // keep whatever they already had.
                             for (int j = 0; j < bData.Count; j++)
                             {
-                                if (bData[j]["groupId"].ToString() == aData[i]["groupId"].ToString())
+                                if (jGroupBypara["formid"].ToString() == aData[i]["groupId"].ToString())
                                 {
                                     bData[j]["groupTrend"] = aData[i]["groupTrend"];
                                 }

@@ -49,70 +49,56 @@ namespace ObviNor.BusinessLogic
             // Only a non-empty argument list is checked, yet indexes 0 to 20 are read, so the page
             // must always pass all 21 values in this fixed order.
             if (e.Arguments != null && e.Arguments.Length > 0)
-            {   //访问人的id
-                string userId = e.Arguments[0].ToString();
-                //开始时间
-                string startTime = e.Arguments[1].ToString();
-                //结束时间
-                string endTime = e.Arguments[2].ToString();
-                //列表类型
-                string active = e.Arguments[3].ToString();
-                //留言状态
-                string status = e.Arguments[4].ToString();
-                //留言指派, 
-                string assignment = e.Arguments[5].ToString();
-                //访问人分组
-                string VisitGroup = e.Arguments[6].ToString();
-                //访客IP
-                string ClientIP = e.Arguments[7].ToString();
-                //客户来源
-                string UrlSrc = e.Arguments[8].ToString();
-                //来访类型
-                string Type = e.Arguments[9].ToString();
-                //来源搜索引擎
-                string SEFrom = e.Arguments[10].ToString();
-                //访问次数
-                string VisitorTimes = e.Arguments[11].ToString();
-                //访问页数
-                string VisitPages = e.Arguments[12].ToString();
-                //按留言ID搜索
-                string guestmsgid = e.Arguments[13].ToString();
-                string ChatType = e.Arguments[14].ToString();
-                string filterType = e.Arguments[15].ToString();
-                // int.Parse runs outside the try below, so a non-numeric skip or take throws here
-                // instead of reaching the alert.
-                int skip = int.Parse(e.Arguments[16].ToString());
-                int take = int.Parse(e.Arguments[17].ToString());
-                string sourceFrom = e.Arguments[18].ToString();
-                // 公司id
-                string company_Id = e.Arguments[19].ToString();
-                string extendPara = e.Arguments[20].ToString();
+            {   // The page passes DaoHistorical.GetChatWithPaging's filters in its order.
+                string beginDate = e.Arguments[0].ToString();
+                string endDate = e.Arguments[1].ToString();
+                string area = e.Arguments[2].ToString();
+                string fsex = e.Arguments[3].ToString();
+                string fname = e.Arguments[4].ToString();
+                string trail = e.Arguments[5].ToString();
+                string keyWord = e.Arguments[6].ToString();
+                string fage = e.Arguments[7].ToString();
+                string fwechat = e.Arguments[8].ToString();
+                string fqq = e.Arguments[9].ToString();
+                string femail = e.Arguments[10].ToString();
+                string fmobile = e.Arguments[11].ToString();
+                string ftel = e.Arguments[12].ToString();
+                string fremark = e.Arguments[13].ToString();
+                string cuspara = e.Arguments[14].ToString();
+                // int.Parse runs outside the try below, so a non-numeric page size or page number
+                // throws here instead of reaching the alert.
+                int pageTotal = int.Parse(e.Arguments[15].ToString());
+                int currPage = int.Parse(e.Arguments[16].ToString());
+                string fnostatus = e.Arguments[17].ToString();
+                string ssourceid = e.Arguments[18].ToString();
+                string bsourceid = e.Arguments[19].ToString();
+                string fquestion = e.Arguments[20].ToString();
                 try
                 {
                     // Key names and casing must match what DaoHistorical.GetChatWithPaging reads
-                    // from the JSON; "companyID" differs from the argument name.
+                    // from the JSON.
                     JObject data = new JObject();
-                    data.Add("userId", userId);
-                    data.Add("startTime", startTime);
-                    data.Add("endTime", endTime);
-                    data.Add("active", active);
-                    data.Add("status", status);
-                    data.Add("assignment", assignment);
-                    data.Add("VisitGroup", VisitGroup);
-                    data.Add("ClientIP", ClientIP);
-                    data.Add("UrlSrc", UrlSrc);
-                    data.Add("Type", Type);
-                    data.Add("SEFrom", SEFrom);
-                    data.Add("VisitorTimes", VisitorTimes);
-                    data.Add("VisitPages", VisitPages);
-                    data.Add("guestmsgid", guestmsgid);
-                    data.Add("ChatType", ChatType);
-                    data.Add("filterType", filterType);
-                    data.Add("skip", skip);
-                    data.Add("take", take);
-                    data.Add("sourceFrom", sourceFrom);
-                    data.Add("companyID", company_Id);
-                    data.Add("extendPara", extendPara);
+                    data.Add("beginDate", beginDate);
+                    data.Add("endDate", endDate);
+                    data.Add("area", area);
+                    data.Add("fsex", fsex);
+                    data.Add("fname", fname);
+                    data.Add("trail", trail);
+                    data.Add("keyWord", keyWord);
+                    data.Add("fage", fage);
+                    data.Add("fwechat", fwechat);
+                    data.Add("fqq", fqq);
+                    data.Add("femail", femail);
+                    data.Add("fmobile", fmobile);
+                    data.Add("ftel", ftel);
+                    data.Add("fremark", fremark);
+                    data.Add("cuspara", cuspara);
+                    data.Add("pageTotal", pageTotal);
+                    data.Add("currPage", currPage);
+                    data.Add("fnostatus", fnostatus);
+                    data.Add("ssourceid", ssourceid);
+                    data.Add("bsourceid", bsourceid);
+                    data.Add("fquestion", fquestion);
                     ModThreadBack modback = new ModThreadBack();
                     modback.TaskName = "GetChatWithPaging";
                     modback.RequestPara = data.ToString();
@@ -145,22 +131,19 @@ namespace ObviNor.BusinessLogic
             // Arguments 0 to 4 are read although only length > 0 is checked; an empty call is
             // ignored silently, unlike the other handlers.
             if (e.Arguments != null && e.Arguments.Length > 0)
-            {  //guestmsgid
-                string guestmsgid = e.Arguments[0].ToString();
-                //LeaveMessageStatus
-                string LeaveMessageStatus = e.Arguments[1].ToString();
-                //Assignment
-                string Assignment = e.Arguments[2].ToString();
-                //VisitorGroupID
-                string VisitorGroupID = e.Arguments[3].ToString();
-                //公司ID
-                string company_id = e.Arguments[4].ToString();
+            {  // The chat's guid, the visitor's answer, and the jsonpara, recontent and from that
+               // DaoHistorical.SetChatContent reads and posts.
+                string guid = e.Arguments[0].ToString();
+                string fremark = e.Arguments[1].ToString();
+                string jsonpara = e.Arguments[2].ToString();
+                string recontent = e.Arguments[3].ToString();
+                string from = e.Arguments[4].ToString();
                 JObject data = new JObject();
-                data.Add("guestmsgid", guestmsgid);
-                data.Add("LeaveMessageStatus", LeaveMessageStatus);
-                data.Add("Assignment", Assignment);
-                data.Add("VisitorGroupID", VisitorGroupID);
-                data.Add("company_id", company_id);
+                data.Add("guid", guid);
+                data.Add("fremark", fremark);
+                data.Add("jsonpara", jsonpara);
+                data.Add("recontent", recontent);
+                data.Add("from", from);
                 ModThreadBack modback = new ModThreadBack();
                 modback.TaskName = "SetChatContent";
                 modback.RequestPara = data.ToString();

@@ -168,6 +168,7 @@ namespace ObviNor.BusinessLogic
                             strBack = JsonConvert.SerializeObject(DaoArchive.UpdateArchive(modtask.RequestPara));
                             pForm.Chromium.Browser.GetFrame("index8").ExecuteJavaScript("UpdateArchiveCallBack(" + "\"" + HttpUtility.JavaScriptStringEncode(strBack) + "\"" + ")");
                             break;
+                        case "GetHisData":/*获取历史数据: the page's own JSON of the search filters*/
                         case "GetChatWithPaging":/*查询聊天记录*/
                             strBack = DaoHistorical.GetChatWithPaging(modtask.RequestPara);
                             pForm.Chromium.Browser.GetFrame("index8").ExecuteJavaScript("GetChatWithPagingBack(" + "\"" + HttpUtility.JavaScriptStringEncode(strBack) + "\"" + ")");

@@ -31,5 +31,7 @@ namespace ZalneZo
     internal static class TimeHelper
     {
         internal static string ConvertIso8601String(DateTime t) => t.ToString("yyyy-MM-ddTHH:mm:ss");
+        /// <summary>The time stamp that the MisaTo pieces send with a request (their callers pass UTC): seconds since 1970-01-01.</summary>
+        internal static long GetTimeStamp(DateTime utc) => (long)(utc - new DateTime(1970, 1, 1)).TotalSeconds;
     }
 }

@@ -30,6 +30,7 @@ namespace ZalneZo
             GlobalObject.Add("Keyword", new Keyword(this));
             GlobalObject.Add("CategoriesSpeech", new CategoriesSpeech(this));
             GlobalObject.Add("Speech", new Speech(this));
+            GlobalObject.Add("MisaTo", new MisaTo(this));
             GlobalObject.AddFunction("ShowDevTools").Execute += new CfrV8HandlerExecuteEventHandler(ShowDevTools);
             GlobalObject.AddFunction("GetAuthMaxTime").Execute += new CfrV8HandlerExecuteEventHandler(GetAuthMaxTime);
             GlobalObject.AddFunction("GetKnowledgeCount").Execute += new CfrV8HandlerExecuteEventHandler(GetKnowledgeCount);
