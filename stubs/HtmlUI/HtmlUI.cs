@@ -246,7 +246,9 @@ namespace Net.HtmlUI
             Log("call", line);
             var m = callPattern.Match(line ?? "");
             if (!m.Success) { Log("error", "not a call: " + line); return null; }
-            var function = Chromium.Roots().Select(r => r.Find(m.Groups[1].Value, m.Groups[2].Value)).FirstOrDefault(f => f != null);
+            var function = Chromium.Roots().Select(r => r.Find(m.Groups[1].Value, m.Groups[2].Value)).FirstOrDefault(f => f != null)
+                // a function put on the page under a dotted name ("Cache.GetAll") is called as it is written
+                ?? (m.Groups[1].Success ? Chromium.Roots().Select(r => r.Find("", m.Groups[1].Value + "." + m.Groups[2].Value)).FirstOrDefault(f => f != null) : null);
             if (function == null) { Log("error", "no such function: " + m.Groups[1].Value + "." + m.Groups[2].Value); return null; }
             try
             {
