@@ -38,6 +38,8 @@ namespace EllaTec.Codes.Bal
     {
         internal static string GetString(int number) => Dec.vws40V4hwNo(number);
         internal static string g29ZaMFKE0gw0UNyYBQI(int number) => Dec.vws40V4hwNo(number);
+        // CefAsyncTalk.4 calls it as this.GetText(n): an instance member
+        internal string GetText(int number) => Dec.vws40V4hwNo(number);
     }
 }
 

@@ -149,7 +149,7 @@ namespace EllaTec.Codes.Bal
                                         allowed = item.IsAdmin || !item.IsHasRight(EnumOperatorPurview.k63);
                                         // The chat owner may always add to the group, overriding
                                         // both the admin check and the purview flag.
-                                        if (chatItem.OwnerId == item.UserId)
+                                        if (chatItem.OwnerId == item.UserID)
                                         {
                                             allowed = true;
                                         }

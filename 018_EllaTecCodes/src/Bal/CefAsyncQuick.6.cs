@@ -144,7 +144,7 @@ namespace EllaTec.Codes.Bal
                     }
 
                     NetResult mOpenChat = ApiServiceInterfaceBusiness.ChatArchives((int)mChat.AppType, mSwtItem.TaskAccount,
-                        mSwtItem.Websiteno, mSwtItem.UserId, mSiteNo, mArchives);
+                        mSwtItem.Websiteno, mSwtItem.UserID, mSiteNo, mArchives);
 
                     if (mOpenChat.IsSuccess())
                     {
@@ -199,7 +199,7 @@ namespace EllaTec.Codes.Bal
                         else if (mChat.AppType == EnumAppType.WeChat)
                         {
                             string mDomain = mChat.SoftWareExtendDomain("ToUserName");
-                            TecentLeadsCollectionBusiness.HandleWxChat(mSwtItem.TaskAccount, mSwtItem.Websiteno, mSwtItem.UserId, mDomain, mArchives);
+                            TecentLeadsCollectionBusiness.HandleWxChat(mSwtItem.TaskAccount, mSwtItem.Websiteno, mSwtItem.UserID, mDomain, mArchives);
                         }
                         else if (mChat.AppType == EnumAppType.KUAISHOU)
                         {

@@ -181,7 +181,7 @@ namespace EllaTec.Codes.Bal
                 sResult = string.Format("{0}_{1}_{2}", modSwtPoolSyncItem, sParam, dtTime.Ticks.ToString());
                 // The format always contains two underscores, so whenever this line is reached the
                 // result is non-empty.
-                blResult = sResult.IsNotNullOrEmpty();
+                blResult = sResult.IsNotEmpty();
             }
             catch (LrException ee)
             {
@@ -264,7 +264,7 @@ namespace EllaTec.Codes.Bal
                     strText = strText.Trim();
                     // Text that is empty after trimming is not placed in the input box and reports
                     // false.
-                    if (strText.IsNotNullOrEmpty())
+                    if (strText.IsNotEmpty())
                     {
                         HostForm.SetInputText(strText);
                         blResult = true;

@@ -138,81 +138,81 @@ namespace EllaTec.Codes.Bal
 						if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.LKB)
 						{
 							JObject fileJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(27944), cVgLLnFKcWLhs3HMEiEZ(filePath));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(642248), cVgLLnFKcWLhs3HMEiEZ(fileName));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), cVgLLnFKcWLhs3HMEiEZ(g29ZaMFKE0gw0UNyYBQI(642258)));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(27944), ModChatItem.StringToToken(filePath));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(642248), ModChatItem.StringToToken(fileName));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(app)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(piiCKqFnokrgcs7Fc4KR(share)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
 							// LKB sends "0" under this key, while the other platforms send "1".
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ("0"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ("2"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("0"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
 							rMNOfAFzuejifB6yxjwh(postJson);
 						}
 						else if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.WKB)
 						{
 							JObject fileJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), cVgLLnFKcWLhs3HMEiEZ(filePath));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(642298), cVgLLnFKcWLhs3HMEiEZ(fileName));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), cVgLLnFKcWLhs3HMEiEZ(g29ZaMFKE0gw0UNyYBQI(642258)));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), ModChatItem.StringToToken(filePath));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(642298), ModChatItem.StringToToken(fileName));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(app)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(piiCKqFnokrgcs7Fc4KR(share)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ("1"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("1"));
 							// A fresh Guid is made on every call, so the value differs even when
 							// the same file is sent twice.
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(120304), cVgLLnFKcWLhs3HMEiEZ(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ("2"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
 							// Only the WKB payload carries this setting, and it is read from
 							// app.SwtSettingInfo at send time.
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(642330), cVgLLnFKcWLhs3HMEiEZ(p6DLlSFs4yCcmTjBSLN2(app.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642330), ModChatItem.StringToToken(p6DLlSFs4yCcmTjBSLN2(app.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName)));
 							XDj799Fz4AhVpfuSlav4(postJson);
 						}
 						else if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.TouTiao || eOsL3jFJdplitSf5KKWI(share) == EnumAppType.DouYin)
 						{
 							JObject fileJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), cVgLLnFKcWLhs3HMEiEZ(filePath));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(642298), cVgLLnFKcWLhs3HMEiEZ(fileName));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), cVgLLnFKcWLhs3HMEiEZ(g29ZaMFKE0gw0UNyYBQI(642258)));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), ModChatItem.StringToToken(filePath));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(642298), ModChatItem.StringToToken(fileName));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(app)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(piiCKqFnokrgcs7Fc4KR(share)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
 							// TouTiao sends 0 and DouYin sends 1. This is the only field that
 							// differs between the two platforms in this branch.
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(399444), JNaTCZFnCtj1lG0kIfWp(eOsL3jFJdplitSf5KKWI(share) == EnumAppType.TouTiao ? 0 : 1));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ("1"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(120304), cVgLLnFKcWLhs3HMEiEZ(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ("2"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(399444), JNaTCZFnCtj1lG0kIfWp(eOsL3jFJdplitSf5KKWI(share) == EnumAppType.TouTiao ? 0 : 1));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("1"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
 							PTKYBnFz9GUkcYlv80wN(postJson);
 						}
 						else if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.BDMA)
 						{
 							JObject fileJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), cVgLLnFKcWLhs3HMEiEZ(filePath));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(642298), cVgLLnFKcWLhs3HMEiEZ(fileName));
-							iLmEPaFKgVSpZSqB8XAc(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), cVgLLnFKcWLhs3HMEiEZ(g29ZaMFKE0gw0UNyYBQI(642258)));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), ModChatItem.StringToToken(filePath));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(642298), ModChatItem.StringToToken(fileName));
+							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(app)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(piiCKqFnokrgcs7Fc4KR(share)));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ("1"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(120304), cVgLLnFKcWLhs3HMEiEZ(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ("2"));
-							iLmEPaFKgVSpZSqB8XAc(postJson, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("1"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
 							nw6mEhFzycPy49NFvpTK(postJson);
 						}
 

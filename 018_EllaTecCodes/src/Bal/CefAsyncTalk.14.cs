@@ -257,13 +257,13 @@ namespace EllaTec.Codes.Bal
                         string byteDanceMsg = "案例：" + msgCase;
                         // The recipient shown on the platform comes from the conversation by
                         // default.
-                        string visitUser = chatItem.ByteDanceTgInfo.ServerUserName;
-                        string visitNickName = chatItem.ByteDanceTgInfo.ServerNickName;
-                        string visitHeadImg = chatItem.ByteDanceTgInfo.ServerHeadImg;
+                        string visitUser = chatItem.ByteDanceTGInfo.ServerUserName;
+                        string visitNickName = chatItem.ByteDanceTGInfo.ServerNickName;
+                        string visitHeadImg = chatItem.ByteDanceTGInfo.ServerHeadImg;
 
                         // When the recorded recipient is not real or has no user name, the agent's
                         // own account identity is sent instead.
-                        if (!chatItem.ByteDanceTgInfo.CurrentVisitorRecvIsReal || string.IsNullOrEmpty(visitUser))
+                        if (!chatItem.ByteDanceTGInfo.CurrentVisitorRecvIsReal || string.IsNullOrEmpty(visitUser))
                         {
                             visitUser = swtItem.SwtUID;
 
@@ -292,8 +292,8 @@ namespace EllaTec.Codes.Bal
                             {"rFiEs6No", chatItem.VisitUID},
                             {"GcqODLBN", chatItem.BefriendTime.Value()},
                             {"LtjLgLJE", chatItem.SessionUID},
-                            {"RYKUwYhq",chatItem.ByteDanceTgInfo.ConversationShortID},
-                            {"hUxwIIhn",chatItem.ByteDanceTgInfo.ConversationType},
+                            {"RYKUwYhq",chatItem.ByteDanceTGInfo.ConversationShortID},
+                            {"hUxwIIhn",chatItem.ByteDanceTGInfo.ConversationType},
                             {"DcLtfSqO",visitUser},
                             {"jcgEHsfc",visitNickName},
                             {"rgOJLxUM",visitHeadImg},

@@ -80,13 +80,13 @@ namespace EllaTec.Codes.Bal
 							if (opnBcV7a2mnRlNbqBXbB(modChatItem) != null)
 							{
 								JObject lkbMessage = new JObject();
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(item)));
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(chatId));
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(23964), cVgLLnFKcWLhs3HMEiEZ(message));
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ(0.ToString()));
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ(0.ToString()));
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(item)));
-								iLmEPaFKgVSpZSqB8XAc(lkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(0.ToString()));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
 								success = rMNOfAFzuejifB6yxjwh(lkbMessage);
 							}
 							break;
@@ -104,17 +104,17 @@ namespace EllaTec.Codes.Bal
 						case EnumAppType.WKB:
 						{
 							JObject wkbMessage = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(item)));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(chatId));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(23964), cVgLLnFKcWLhs3HMEiEZ(message));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
 							// Unlike LKB, this channel also sends a formatted send time, and this
 							// field is set to 1 where LKB sends 0.
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ(1.ToString()));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(120304), cVgLLnFKcWLhs3HMEiEZ(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ(0.ToString()));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(item)));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642330), cVgLLnFKcWLhs3HMEiEZ(p6DLlSFs4yCcmTjBSLN2(item.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName)));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(1.ToString()));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642330), ModChatItem.StringToToken(p6DLlSFs4yCcmTjBSLN2(item.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName)));
 							success = XDj799Fz4AhVpfuSlav4(wkbMessage);
 							break;
 						}
@@ -122,57 +122,57 @@ namespace EllaTec.Codes.Bal
 						case EnumAppType.DouYin:
 						{
 							JObject byteDanceMessage = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(item)));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(chatId));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
 							// This one field tells the two channels apart, 0 for TouTiao and 1 for
 							// DouYin. Both share every other field.
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(399444), JNaTCZFnCtj1lG0kIfWp(eOsL3jFJdplitSf5KKWI(modChatItem) == EnumAppType.TouTiao ? 0 : 1));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(23964), cVgLLnFKcWLhs3HMEiEZ(message));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ(1.ToString()));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(120304), cVgLLnFKcWLhs3HMEiEZ(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ(0.ToString()));
-							iLmEPaFKgVSpZSqB8XAc(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(item)));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(399444), JNaTCZFnCtj1lG0kIfWp(eOsL3jFJdplitSf5KKWI(modChatItem) == EnumAppType.TouTiao ? 0 : 1));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(1.ToString()));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
 							success = PTKYBnFz9GUkcYlv80wN(byteDanceMessage);
 							break;
 						}
 						case EnumAppType.BDMA:
 						{
 							JObject bdmaMessage = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(NmURPnFJpdGxcwen6l4G(item)));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(5586), cVgLLnFKcWLhs3HMEiEZ(chatId));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(24420), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(23964), cVgLLnFKcWLhs3HMEiEZ(message));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(33236), cVgLLnFKcWLhs3HMEiEZ(1.ToString()));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(120304), cVgLLnFKcWLhs3HMEiEZ(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(20826), cVgLLnFKcWLhs3HMEiEZ(0.ToString()));
-							iLmEPaFKgVSpZSqB8XAc(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(642272), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(item)));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(1.ToString()));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
 							success = nw6mEhFzycPy49NFvpTK(bdmaMessage);
 							break;
 						}
 						case EnumAppType.BDTG:
 						{
 							JObject bdtgMessage = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(30964), cVgLLnFKcWLhs3HMEiEZ(message));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(fIg2bdFKkbTHBn7vaSSe(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(33612), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(6546), cVgLLnFKcWLhs3HMEiEZ(piiCKqFnokrgcs7Fc4KR(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(37210), cVgLLnFKcWLhs3HMEiEZ(vTCwjLFsGMSqQZldlFpn(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5756), JNaTCZFnCtj1lG0kIfWp((int)PjvfTMFshjrplKMJ1LN2(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(24054), cVgLLnFKcWLhs3HMEiEZ(u7XOqaFskj0EByrhyW74(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(30964), ModChatItem.StringToToken(message));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(fIg2bdFKkbTHBn7vaSSe(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(33612), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(6546), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(37210), ModChatItem.StringToToken(vTCwjLFsGMSqQZldlFpn(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5756), JNaTCZFnCtj1lG0kIfWp((int)PjvfTMFshjrplKMJ1LN2(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
 							// The same fixed value 8 is sent here and in the ByteDanceTG message.
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(100130), JNaTCZFnCtj1lG0kIfWp(8));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(98696), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(item)));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5740), cVgLLnFKcWLhs3HMEiEZ(FXvRvKFKjMENS61Use4f(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139902), cVgLLnFKcWLhs3HMEiEZ(WhOxfh7olNdmYNeC5S13(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(100130), JNaTCZFnCtj1lG0kIfWp(8));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(FXvRvKFKjMENS61Use4f(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139902), ModChatItem.StringToToken(WhOxfh7olNdmYNeC5S13(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
 							// These two fields are sent as empty strings on purpose, so the
 							// receiver always sees the keys.
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139922), cVgLLnFKcWLhs3HMEiEZ(string.Empty));
-							iLmEPaFKgVSpZSqB8XAc(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(136006), cVgLLnFKcWLhs3HMEiEZ(string.Empty));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139922), ModChatItem.StringToToken(string.Empty));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(136006), ModChatItem.StringToToken(string.Empty));
 							// The send is queued through a WaitCallback and not awaited. Success
 							// is set right away, so this channel is never retried and delivery
 							// errors never reach the page.
-							B2MLDwFJvlfLb3Xdc082(new WaitCallback(DaoBdtgServer.rOuelPIK0d), bdtgMessage);
+							ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.rOuelPIK0d), bdtgMessage);
 							success = true;
 							break;
 						}
@@ -208,20 +208,20 @@ namespace EllaTec.Codes.Bal
 								}
 							}
 							JObject tgMessage = new JObject();
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(9798), cVgLLnFKcWLhs3HMEiEZ(fIg2bdFKkbTHBn7vaSSe(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(99896), cVgLLnFKcWLhs3HMEiEZ(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(99924), cVgLLnFKcWLhs3HMEiEZ(piiCKqFnokrgcs7Fc4KR(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(99952), cVgLLnFKcWLhs3HMEiEZ(b5QmoLFs9sGls4MeO9wb(LyH5TwFsjDU4wt7Zlsm6(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(99992), cVgLLnFKcWLhs3HMEiEZ(DKFEpdFsyJ9fSR0C5dYZ(LyH5TwFsjDU4wt7Zlsm6(modChatItem))));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(100032), cVgLLnFKcWLhs3HMEiEZ(senderId));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(100056), cVgLLnFKcWLhs3HMEiEZ(senderName));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(100092), cVgLLnFKcWLhs3HMEiEZ(senderImage));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(98954), JNaTCZFnCtj1lG0kIfWp((int)PjvfTMFshjrplKMJ1LN2(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(24054), cVgLLnFKcWLhs3HMEiEZ(u7XOqaFskj0EByrhyW74(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(100130), JNaTCZFnCtj1lG0kIfWp(8));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(98696), cVgLLnFKcWLhs3HMEiEZ(cTOHbgFsRKQwpqcx1tgR(item)));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(5740), cVgLLnFKcWLhs3HMEiEZ(FXvRvKFKjMENS61Use4f(modChatItem)));
-							iLmEPaFKgVSpZSqB8XAc(tgMessage, g29ZaMFKE0gw0UNyYBQI(120578), cVgLLnFKcWLhs3HMEiEZ(message));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(fIg2bdFKkbTHBn7vaSSe(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99896), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99924), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99952), ModChatItem.StringToToken(b5QmoLFs9sGls4MeO9wb(LyH5TwFsjDU4wt7Zlsm6(modChatItem))));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99992), ModChatItem.StringToToken(DKFEpdFsyJ9fSR0C5dYZ(LyH5TwFsjDU4wt7Zlsm6(modChatItem))));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100032), ModChatItem.StringToToken(senderId));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100056), ModChatItem.StringToToken(senderName));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100092), ModChatItem.StringToToken(senderImage));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98954), JNaTCZFnCtj1lG0kIfWp((int)PjvfTMFshjrplKMJ1LN2(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100130), JNaTCZFnCtj1lG0kIfWp(8));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(FXvRvKFKjMENS61Use4f(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(120578), ModChatItem.StringToToken(message));
 							CQjMpA7aJ1tjMXjrOKtD(tgMessage);
 							success = true;
 							// The track list is pushed to the page only when the chat currently
@@ -229,7 +229,7 @@ namespace EllaTec.Codes.Bal
 							if (!qG9VylFJ5QqWmBB92nFG(jLnV7yFK15AbIb6H3Q0w(AsApplication.CurrentChatInfo)) && rK8Tl9FKn2lyOwCPRr70(jLnV7yFK15AbIb6H3Q0w(AsApplication.CurrentChatInfo), piiCKqFnokrgcs7Fc4KR(modChatItem)))
 							{
 								JObject trackResult = new JObject();
-								iLmEPaFKgVSpZSqB8XAc(trackResult, g29ZaMFKE0gw0UNyYBQI(99316), yeoA8H7mVY8CiSWGDHvQ(modChatItem, item));
+								ModChatItem.AddJsonValue(trackResult, g29ZaMFKE0gw0UNyYBQI(99316), yeoA8H7mVY8CiSWGDHvQ(modChatItem, item));
 								JArray trackArray = new JArray();
 								List<ModSwtTrackInfo> swtTrackInfos = modChatItem.SwtTrackInfos;
 								// A null track list still sends an empty array, so the page always
@@ -239,8 +239,8 @@ namespace EllaTec.Codes.Bal
 									foreach (ModSwtTrackInfo modSwtTrackInfo in swtTrackInfos)
 									{
 										JObject trackEntry = new JObject();
-										iLmEPaFKgVSpZSqB8XAc(trackEntry, g29ZaMFKE0gw0UNyYBQI(99342), cVgLLnFKcWLhs3HMEiEZ(QfrHRbFJHgyYVvWglJyb(jFf1On7mdFwUccLoj2VX(modSwtTrackInfo))));
-										iLmEPaFKgVSpZSqB8XAc(trackEntry, g29ZaMFKE0gw0UNyYBQI(99366), cVgLLnFKcWLhs3HMEiEZ(SWkVam7mQJtDr0B5Vsmg(modSwtTrackInfo)));
+										ModChatItem.AddJsonValue(trackEntry, g29ZaMFKE0gw0UNyYBQI(99342), ModChatItem.StringToToken(QfrHRbFJHgyYVvWglJyb(jFf1On7mdFwUccLoj2VX(modSwtTrackInfo))));
+										ModChatItem.AddJsonValue(trackEntry, g29ZaMFKE0gw0UNyYBQI(99366), ModChatItem.StringToToken(SWkVam7mQJtDr0B5Vsmg(modSwtTrackInfo)));
 										IQWeLyFKKY50SsoyVd0X(trackArray, trackEntry);
 									}
 								}
@@ -288,7 +288,7 @@ namespace EllaTec.Codes.Bal
 			// This runs on every path, so the page always gets exactly one completion call per
 			// request.
 			BPRuPgFKipr6fnLFR4j9(result, g29ZaMFKE0gw0UNyYBQI(9620), IyZEk5FJAvi0ap2xyCP4(success));
-			BPRuPgFKipr6fnLFR4j9(result, g29ZaMFKE0gw0UNyYBQI(12008), cVgLLnFKcWLhs3HMEiEZ(errorMessage));
+			BPRuPgFKipr6fnLFR4j9(result, g29ZaMFKE0gw0UNyYBQI(12008), ModChatItem.StringToToken(errorMessage));
 			Kau1wNFJWMAlAkdVaDe7(wNd4XdjOANl, TviLtSFKSkPkkyMHHKwc(g29ZaMFKE0gw0UNyYBQI(647672), ybrmWeFKJEkWN7yvuLGE(result, Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
 		}
 	}

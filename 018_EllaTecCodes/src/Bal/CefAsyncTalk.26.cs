@@ -37,7 +37,7 @@ namespace EllaTec.Codes.Bal
                 LrCommonHelper.VerifyChatAndSite(text5, out var chatInfo, out var swtSiteInfo);
                 // With an empty title every match pass and the repeat check are skipped, so the
                 // reply flag stays false.
-                if (text6.IsNotNullOrEmpty())
+                if (text6.IsNotEmpty())
                 {
                     List<ModRobotZhiShiKuItem> list2 = new List<ModRobotZhiShiKuItem>();
                     List<ModRobotZhiShiKuItem> list4 = swtSiteInfo.RobotZhiShiKuList.GetList();

@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Bal
                     // under the verified site's ID, instead of the chat's own entry.
                     if (targetSiteID.IsNotEmpty())
                     {
-                        syncInfo = LrSwtHelper.GetSyncItem(AsApplication.SwtTaskList, syncInfo.SiteID, targetSiteID);
+                        syncInfo = LrSwtHelper.GetSyncItem(AsApplication.SwtTaskList, syncInfo.SiteId, targetSiteID);
                     }
                     if (syncInfo.GroupPicPath.IsEmpty())
                     {
@@ -167,7 +167,7 @@ namespace EllaTec.Codes.Bal
                     // The array is passed as an encoded JSON string, so the page must parse it;
                     // the first value is the sync entry's site ID, the second the one the page
                     // asked for.
-                    context.ExecuteJavascript(string.Concat(new string[] { "LisEmojiCallback('", HttpUtility.JavaScriptStringEncode(syncInfo.SiteID), "','", HttpUtility.JavaScriptStringEncode(siteID), "','", HttpUtility.JavaScriptStringEncode(_ja.ToString(Newtonsoft.Json.Formatting.None)), "')" }), "JA_LisEmoji");
+                    context.ExecuteJavascript(string.Concat(new string[] { "LisEmojiCallback('", HttpUtility.JavaScriptStringEncode(syncInfo.SiteId), "','", HttpUtility.JavaScriptStringEncode(siteID), "','", HttpUtility.JavaScriptStringEncode(_ja.ToString(Newtonsoft.Json.Formatting.None)), "')" }), "JA_LisEmoji");
                 }
             }
             catch (Exception ex)

@@ -372,7 +372,7 @@ namespace EllaTec.Codes.Bal
 
                                     modswtpoolsyncitem.SessionId = sessionid;
                                     modswtpoolsyncitem.SessionType = SessionType.USER_TO_ROBOT;
-                                    modswtpoolsyncitem.SiteID = SiteID;
+                                    modswtpoolsyncitem.SiteId = SiteID;
                                     modswtpoolsyncitem.MessageType = RequestMessageType.ROBOT_CONNECT;
 
                                     #endregion

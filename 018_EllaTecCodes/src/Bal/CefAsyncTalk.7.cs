@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
 using EllaTec.Codes.Common;
@@ -18,91 +19,91 @@ namespace EllaTec.Codes.Bal
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument1(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
+			object[] args = (object[])c.Arguments;
 			// Length is tested first so args[0] is never indexed on an empty list. With no
 			// argument or a null first value, nothing is queued and no return value is set.
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
 			// The string is made here on the calling thread, so the worker receives an independent
 			// string rather than the original script value.
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
 			// Queued, not run inline, so the handler returns to the script at once. The worker's
 			// outcome is never reported back through this call.
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(yFj4XkaUXvU), data);
+			ThreadPool.QueueUserWorkItem(new WaitCallback(yFj4XkaUXvU), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument2(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(pgB4Yeq18Yr), data);
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
+			ThreadPool.QueueUserWorkItem(new WaitCallback(pgB4Yeq18Yr), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument3(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(PaX4YjV9l1R), data);
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
+			ThreadPool.QueueUserWorkItem(new WaitCallback(PaX4YjV9l1R), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument4(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(WuC4YHrM2XO), data);
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
+			ThreadPool.QueueUserWorkItem(new WaitCallback(WuC4YHrM2XO), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument5(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(NaZ4YiKiDFh), data);
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
+			ThreadPool.QueueUserWorkItem(new WaitCallback(NaZ4YiKiDFh), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument6(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(ySm4YzwrL6w), data);
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
+			ThreadPool.QueueUserWorkItem(new WaitCallback(ySm4YzwrL6w), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueStringArgument7(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			string data = YWSPX4FK33TOqDINTPyu(args[0]).ToString();
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(CBX4XbtRHMn), data);
+			string data = ((CfrV8Value)args[0]).StringValue.ToString();
+			ThreadPool.QueueUserWorkItem(new WaitCallback(CBX4XbtRHMn), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -141,124 +142,124 @@ namespace EllaTec.Codes.Bal
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument1(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
 			// The first argument's value is read again here rather than reused from the null
 			// check. The check and the queued object come from two separate calls.
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(S254Xl61V39), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(S254Xl61V39), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument2(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(LCW4XPqV2pD), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(LCW4XPqV2pD), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument3(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(BWM4XS2lG8K), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(BWM4XS2lG8K), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument4(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(FMj4XLrrYo4), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(FMj4XLrrYo4), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument5(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(oOO4X38ZrFE), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(oOO4X38ZrFE), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument6(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(peJ4XwcaPVM), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(peJ4XwcaPVM), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument7(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(wGY4Xq5vf2O), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(wGY4Xq5vf2O), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument8(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(Bba4XpLYP2s), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(Bba4XpLYP2s), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument9(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(ddh4XxG2sT6), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(ddh4XxG2sT6), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument10(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(iVm4XW0dLu9), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(iVm4XW0dLu9), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QueueValueArgument11(object a, CfrV8HandlerExecuteEventArgs c)
 		{
-			object[] args = (object[])pt1fvjFKQqNkS2GXkkUy(c);
-			if (args.Length == 0 || YWSPX4FK33TOqDINTPyu(args[0]) == null)
+			object[] args = (object[])c.Arguments;
+			if (args.Length == 0 || ((CfrV8Value)args[0]).StringValue == null)
 			{
 				return;
 			}
-			B2MLDwFJvlfLb3Xdc082(new WaitCallback(mtJ4XyaJKnM), YWSPX4FK33TOqDINTPyu(args[0]));
+			ThreadPool.QueueUserWorkItem(new WaitCallback(mtJ4XyaJKnM), ((CfrV8Value)args[0]).StringValue);
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace EllaTec.Codes.Common
                 var kindInfoList = BelnoRix.ToJArray(AsApplication.SystemSettingInfo.OtherUnDisplayFunList, false);
                 // Only an ObjectMode 1 login whose UserId equals SystemHelper.AppBuildId counts as
                 // the current application; a null login always takes the lookup branch.
-                var isCurrentApp = swtLoginInfo != null && swtLoginInfo.ObjectMode == 1 && swtLoginInfo.UserId == SystemHelper.AppBuildId;
+                var isCurrentApp = swtLoginInfo != null && swtLoginInfo.ObjectMode == 1 && swtLoginInfo.UserID == SystemHelper.AppBuildId;
                 if (isCurrentApp)
                 {
                     for (int i = 0; i < kindInfoList.Count; i++)

@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Common
                     // The open-info entry for this app name must contain the site id and user id
                     // joined with no separator to count as the same user.
                     bool isSameUser = AsApplication.DicOtherAppOpenInfo.ContainsKey(appName.ToString())
-                        && AsApplication.DicOtherAppOpenInfo[appName.ToString()].Contains(modSwtPoolSyncItem.SiteId + modSwtPoolSyncItem.UserId);
+                        && AsApplication.DicOtherAppOpenInfo[appName.ToString()].Contains(modSwtPoolSyncItem.SiteId + modSwtPoolSyncItem.UserID);
                     if (isSameUser)
                     {
                         IntPtr intPtr = process.MainWindowHandle;

@@ -14,13 +14,13 @@ namespace EllaTec.Codes.Common
 		
 			try
 			{
-				if (mKXEWJFD1bg0bZIQXbjR(_url))
+				if (string.IsNullOrEmpty(_url))
 				{
 					return null;
 				}
 				// Five fixed fragments are stripped before any matching, so every pattern below
 				// runs against the reduced address and must be written for that form.
-				_url = (string)hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(_url, qs6i9uFDkMuvUhyReFgp(145290), ""), qs6i9uFDkMuvUhyReFgp(143566), ""), qs6i9uFDkMuvUhyReFgp(214294), ""), qs6i9uFDkMuvUhyReFgp(214300), ""), qs6i9uFDkMuvUhyReFgp(214306), "");
+				_url = (string)((string)((string)((string)((string)((string)_url).Replace((string)qs6i9uFDkMuvUhyReFgp(145290), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(143566), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214294), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214300), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214306), "");
 				string searchKeyBaidu;
 				Regex r;
 				Match m;
@@ -30,7 +30,7 @@ namespace EllaTec.Codes.Common
 				{
 					string baiduClick = (string)qs6i9uFDkMuvUhyReFgp(484806);
 
-					if (!mKXEWJFD1bg0bZIQXbjR(_url) && !mKXEWJFD1bg0bZIQXbjR(baiduClick))
+					if (!string.IsNullOrEmpty(_url) && !string.IsNullOrEmpty(baiduClick))
 					{
 						// The first branch compares the two values after the same transform and
 						// the second is a case-insensitive substring test; either way the same
@@ -50,44 +50,44 @@ namespace EllaTec.Codes.Common
 				// The address is transformed once more after the rewrite and may come back empty,
 				// which is treated like missing input.
 				_url = (string)CI1dMWFLqLQTyivnNhM1(_url);
-				if (mKXEWJFD1bg0bZIQXbjR(_url)) return null;
+				if (string.IsNullOrEmpty(_url)) return null;
 				// Only addresses containing one of these three fragments try this pattern first;
 				// if no encoding is found they fall through to the general pattern below rather
 				// than returning.
-				if (mTaFWZFLA7Wr1Y04SK7D(_url, qs6i9uFDkMuvUhyReFgp(484888)) || mTaFWZFLA7Wr1Y04SK7D(_url, qs6i9uFDkMuvUhyReFgp(484932)) || mTaFWZFLA7Wr1Y04SK7D(_url, qs6i9uFDkMuvUhyReFgp(484978)))
+				if (_url.Contains((string)qs6i9uFDkMuvUhyReFgp(484888)) || _url.Contains((string)qs6i9uFDkMuvUhyReFgp(484932)) || _url.Contains((string)qs6i9uFDkMuvUhyReFgp(484978)))
 				{
 					r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485008), RegexOptions.IgnoreCase);
-					m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-					if (VrLVAPFDuYLgK0QwPgwo(m))//匹配google key
+					m = (Match)r.Match(_url);
+					if (m.Success)//匹配google key
 					{
 						// The captured value is taken from the group named by this key and then
 						// transformed before decoding.
-						searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+						searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 						Encoding enc = (Encoding)OdlGMDFLX8aDCFF7HasJ(searchKeyBaidu);
 						// Returning here only when an encoding was resolved leaves unresolved
 						// cases to the later patterns.
-						if (enc != null) return (string)IvsZLbFDGSjTyQtwUeUo(cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, enc));
+						if (enc != null) return (string)IvsZLbFDGSjTyQtwUeUo(System.Web.HttpUtility.UrlDecode(searchKeyBaidu, enc));
 					}
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485062), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配google key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配google key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 					// A match with an empty phrase returns a fixed value only when the address
 					// also contains this fragment; otherwise decoding goes on with the empty
 					// phrase.
-					if (mKXEWJFD1bg0bZIQXbjR(searchKeyBaidu) && zy4OcuFLDZryBN9TvATY(_url, qs6i9uFDkMuvUhyReFgp(485642)) > -1)
+					if (string.IsNullOrEmpty(searchKeyBaidu) && _url.IndexOf((string)qs6i9uFDkMuvUhyReFgp(485642)) > -1)
 					{
 						return (string)qs6i9uFDkMuvUhyReFgp(114520);
 					}
 					// When the address names its own encoding, that encoding is tried first.
 					r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485660), RegexOptions.IgnoreCase);
-					m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-					if (VrLVAPFDuYLgK0QwPgwo(m))
+					m = (Match)r.Match(_url);
+					if (m.Success)
 					{
-						Encoding e1 = (Encoding)OdlGMDFLX8aDCFF7HasJ(YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142))));
-						string searchKey = (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, e1);
+						Encoding e1 = (Encoding)OdlGMDFLX8aDCFF7HasJ(m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value);
+						string searchKey = (string)System.Web.HttpUtility.UrlDecode(searchKeyBaidu, e1);
 						// The decoded text is kept only if encoding it back in the same encoding
 						// gives the raw value again (case-insensitive); a mismatch means the named
 						// encoding was wrong.
@@ -98,151 +98,151 @@ namespace EllaTec.Codes.Common
 					}
 					// Fallback when no encoding is named or the round trip fails: the encoding is
 					// guessed from the raw value itself.
-					return (string)IvsZLbFDGSjTyQtwUeUo(cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu)));//尝试将不匹配的百度字符转换
+					return (string)IvsZLbFDGSjTyQtwUeUo(System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu)));//尝试将不匹配的百度字符转换
 				}
 				// This branch always returns, either a decoded phrase or the fixed value, so no
 				// pattern after it is tried for addresses containing this fragment.
-				if (zy4OcuFLDZryBN9TvATY(_url, qs6i9uFDkMuvUhyReFgp(485706)) > -1)
+				if (_url.IndexOf((string)qs6i9uFDkMuvUhyReFgp(485706)) > -1)
 				{
 					r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485726), RegexOptions.IgnoreCase);
-					m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-					if (VrLVAPFDuYLgK0QwPgwo(m))//匹配google key
+					m = (Match)r.Match(_url);
+					if (m.Success)//匹配google key
 					{
-						searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+						searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 						r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485660), RegexOptions.IgnoreCase);
-						m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-						if (VrLVAPFDuYLgK0QwPgwo(m))
+						m = (Match)r.Match(_url);
+						if (m.Success)
 						{
-							string enStr = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+							string enStr = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 							// One encoding name is swapped for another before lookup, so that name
 							// is never looked up as given.
 							if (qFjf6eFLR5j2rPXWKT7m(enStr, qs6i9uFDkMuvUhyReFgp(484444), StringComparison.OrdinalIgnoreCase))
 								enStr = (string)qs6i9uFDkMuvUhyReFgp(484456);
 							Encoding enc = (Encoding)OdlGMDFLX8aDCFF7HasJ(enStr);
-							if (enc != null) return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, enc);
+							if (enc != null) return (string)System.Web.HttpUtility.UrlDecode(searchKeyBaidu, enc);
 						}
 						// Reached when no encoding name matched or it resolved to null; the
 						// encoding is then guessed from the value.
-						return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
 					}
 					return (string)qs6i9uFDkMuvUhyReFgp(114520);
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485796), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 windows.realplayer.yahoo的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 windows.realplayer.yahoo的key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(486512), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 Yandex的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 Yandex的key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 					// This engine's value goes through its own decoder instead of the shared
 					// encoding lookup.
 					string result = (string)CSMpLuFL2EmVlTRVrixR(searchKeyBaidu);
 					return result;
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(486658), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 sm.cn的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 sm.cn的key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 
 					// The value is decoded with one fixed encoding first; a non-empty result that
 					// the check below flags is decoded again with a second fixed encoding.
-					string smResult = (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(484456)));
+					string smResult = (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484456)));
 					if (k2hPAHFDKxljUwka4MNs(smResult) > 0 && nQ4cDKFLhIaGGA04YZvA(smResult))//判断是否被urlEncode
 					{
-						return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(484504)));
+						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484504)));
 					}
 
 					return smResult;
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(486868), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 seznam.cz的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 seznam.cz的key
 				{
 					// Unlike the other engines, this capture uses a different group key.
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(101492)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(101492)].Value;
 
-					string seznamResult = (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(484456)));
+					string seznamResult = (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484456)));
 					if (k2hPAHFDKxljUwka4MNs(seznamResult) > 0 && nQ4cDKFLhIaGGA04YZvA(seznamResult))//判断是否被urlEncode
 					{
-						return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(484504)));
+						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484504)));
 					}
 
 					return seznamResult;
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(487032), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 rambler的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 rambler的key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 					r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485660), RegexOptions.IgnoreCase);
-					m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-					if (VrLVAPFDuYLgK0QwPgwo(m))
+					m = (Match)r.Match(_url);
+					if (m.Success)
 					{
-						Encoding e1 = (Encoding)OdlGMDFLX8aDCFF7HasJ(YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142))));
-						if (e1 != null) return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, e1);
+						Encoding e1 = (Encoding)OdlGMDFLX8aDCFF7HasJ(m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value);
+						if (e1 != null) return (string)System.Web.HttpUtility.UrlDecode(searchKeyBaidu, e1);
 					}
 					// Without a usable named encoding this engine falls back to a fixed one, not
 					// to guessing.
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(487096)));
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(487096)));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(487112), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 go.mail.ru的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 go.mail.ru的key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(487726), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 baidu的searchKey
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 baidu的searchKey
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(487878)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(487878)));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(487900), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 soso
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 soso
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(487096)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(487096)));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(488110), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 youdao
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 youdao
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(488698)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(488698)));
 				}
 
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(488714), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 aol sb1key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 aol sb1key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(qs6i9uFDkMuvUhyReFgp(325864)));
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(325864)));
 				}
 
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(488822), RegexOptions.IgnoreCase);
-				m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-				if (VrLVAPFDuYLgK0QwPgwo(m))//匹配 QIHU的key
+				m = (Match)r.Match(_url);
+				if (m.Success)//匹配 QIHU的key
 				{
-					searchKeyBaidu = (string)YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)));
+					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 					// A second pattern supplies the encoding name from the address itself; when it
 					// matches, that name overrides guessing.
 					r = new Regex((string)qs6i9uFDkMuvUhyReFgp(489104), RegexOptions.IgnoreCase);
-					m = (Match)ptOCNvFDInKqCUKBMP6o(r, _url);
-					if (VrLVAPFDuYLgK0QwPgwo(m))//如果是超链接，强制转码
+					m = (Match)r.Match(_url);
+					if (m.Success)//如果是超链接，强制转码
 					{
-						return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, f9Q1ISFDtTcZuS3cbQp4(YNu9KGFDS7ErI7QE87hj(L1gjL2FDnw95QAYWYTSS(nHvooHFDJ5by8VOoQEoC(m),qs6i9uFDkMuvUhyReFgp(250142)))));
+						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value));
 					}
-					return (string)cH2lg2FDYiRrgNymxKJb(searchKeyBaidu, zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
 				}
 			}
 			catch {
@@ -264,7 +264,7 @@ namespace EllaTec.Codes.Common
                 {
                     returnvalue = (Int64)_o;
                 }
-                else if (mKXEWJFD1bg0bZIQXbjR(_o.ToString()))
+                else if (string.IsNullOrEmpty(_o.ToString()))
                 {
                     returnvalue = 0;
                 }
@@ -287,7 +287,7 @@ namespace EllaTec.Codes.Common
             try
             {
                 if (_o == null) return returnvalue;
-                if (mKXEWJFD1bg0bZIQXbjR(_o.ToString()))
+                if (string.IsNullOrEmpty(_o.ToString()))
                 {
                     returnvalue = false;
                 }
@@ -320,7 +320,7 @@ namespace EllaTec.Codes.Common
 			{
 				string aaabl = _o.ToString();
 				int a;
-				if (mKXEWJFD1bg0bZIQXbjR(aaabl))
+				if (string.IsNullOrEmpty(aaabl))
 				{
 					_v = 0;
 				}
@@ -353,7 +353,7 @@ namespace EllaTec.Codes.Common
         {
            string _v="";
             if (_o == null) return _v;
-            if (mKXEWJFD1bg0bZIQXbjR(_o.ToString()))
+            if (string.IsNullOrEmpty(_o.ToString()))
                 _v = "";
             else
                 _v = _o.ToString();
@@ -367,7 +367,7 @@ namespace EllaTec.Codes.Common
             try
             {
                 if (_o == null) return _v;
-                if (mKXEWJFD1bg0bZIQXbjR(_o.ToString()))
+                if (string.IsNullOrEmpty(_o.ToString()))
                 {
                     _v = 0.0M;
                 }

@@ -20,7 +20,7 @@ namespace EllaTec.Codes.Common
 			string text = string.Empty;
 			try
 			{
-				if (mKXEWJFD1bg0bZIQXbjR(itemContent))
+				if (string.IsNullOrEmpty(itemContent))
 				{
 					return text;
 				}
@@ -53,7 +53,7 @@ namespace EllaTec.Codes.Common
 			string result;
 			try
 			{
-				if (mKXEWJFD1bg0bZIQXbjR(strOriginal) || mKXEWJFD1bg0bZIQXbjR(str))
+				if (string.IsNullOrEmpty(strOriginal) || string.IsNullOrEmpty(str))
 				{
 					// An empty source or an empty pattern argument gives back the original text
 					// untouched.
@@ -78,13 +78,13 @@ namespace EllaTec.Codes.Common
 			string text = string.Empty;
 			try
 			{
-				if (mKXEWJFD1bg0bZIQXbjR(itemContent))
+				if (string.IsNullOrEmpty(itemContent))
 				{
 					return text;
 				}
 				// This step may leave nothing, so emptiness is checked again before going further.
 				itemContent = (string)sXfabmFRxe0tCuoBBlOy(itemContent, 1);
-				if (!mKXEWJFD1bg0bZIQXbjR(itemContent))
+				if (!string.IsNullOrEmpty(itemContent))
 				{
 					if (tUcIqvFLaRgnt4ZIKqGV(itemContent, qs6i9uFDkMuvUhyReFgp(103158)) || tUcIqvFLaRgnt4ZIKqGV(itemContent, qs6i9uFDkMuvUhyReFgp(103188)))
 					{
@@ -93,12 +93,12 @@ namespace EllaTec.Codes.Common
 						itemContent = (string)hN4njgFDWNu0YTo5PKG3(itemContent, qs6i9uFDkMuvUhyReFgp(312074), "");
 					}
 					// The branch above can empty the content, hence this second check.
-					if (!mKXEWJFD1bg0bZIQXbjR(itemContent))
+					if (!string.IsNullOrEmpty(itemContent))
 					{
 						itemContent = (string)yCBmeNFR5RggpBfbOYXJ(itemContent);
-						itemContent = (string)hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(itemContent, qs6i9uFDkMuvUhyReFgp(199940), qs6i9uFDkMuvUhyReFgp(24254)), qs6i9uFDkMuvUhyReFgp(364330), qs6i9uFDkMuvUhyReFgp(24254)), qs6i9uFDkMuvUhyReFgp(364346), qs6i9uFDkMuvUhyReFgp(24254));
+						itemContent = (string)((string)((string)((string)itemContent).Replace((string)qs6i9uFDkMuvUhyReFgp(199940), qs6i9uFDkMuvUhyReFgp(24254))).Replace((string)qs6i9uFDkMuvUhyReFgp(364330), qs6i9uFDkMuvUhyReFgp(24254))).Replace((string)qs6i9uFDkMuvUhyReFgp(364346), qs6i9uFDkMuvUhyReFgp(24254));
 						itemContent = (string)G6MKAwFRtPdPNjsNDmpp(itemContent, qs6i9uFDkMuvUhyReFgp(493552));
-						itemContent = (string)hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(hsWfMsFDrMhJVfnL1Bwa(itemContent, qs6i9uFDkMuvUhyReFgp(145290), ""), qs6i9uFDkMuvUhyReFgp(214294), ""), qs6i9uFDkMuvUhyReFgp(214300), ""), qs6i9uFDkMuvUhyReFgp(214306), "");
+						itemContent = (string)((string)((string)((string)((string)itemContent).Replace((string)qs6i9uFDkMuvUhyReFgp(145290), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214294), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214300), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214306), "");
 					}
 				}
 				text = itemContent;
@@ -119,11 +119,11 @@ namespace EllaTec.Codes.Common
 			try
 			{
 				// Both markers must be present, or the result stays empty and no notice is shown.
-				if (!mKXEWJFD1bg0bZIQXbjR(sourceText) && mTaFWZFLA7Wr1Y04SK7D(sourceText, qs6i9uFDkMuvUhyReFgp(129790)) && mTaFWZFLA7Wr1Y04SK7D(sourceText, qs6i9uFDkMuvUhyReFgp(130280)))
+				if (!string.IsNullOrEmpty(sourceText) && sourceText.Contains((string)qs6i9uFDkMuvUhyReFgp(129790)) && sourceText.Contains((string)qs6i9uFDkMuvUhyReFgp(130280)))
 				{
 					// The marker is removed, then the rest is split on '|': field 0 is the name
 					// and field 1 an optional flag.
-					string[] array = (string[])LdKjhrFDcaqmHUydje6S(hsWfMsFDrMhJVfnL1Bwa(sourceText, qs6i9uFDkMuvUhyReFgp(130280), ""), new char[1]
+					string[] array = (string[])LdKjhrFDcaqmHUydje6S(((string)sourceText).Replace((string)qs6i9uFDkMuvUhyReFgp(130280), ""), new char[1]
 					{
 						'|'
 					});
@@ -148,7 +148,7 @@ namespace EllaTec.Codes.Common
 						}
 						// An empty name yields an empty string rather than a notice with a blank
 						// name.
-						if (!mKXEWJFD1bg0bZIQXbjR(name) && !mKXEWJFD1bg0bZIQXbjR(msgText))
+						if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(msgText))
 						{
 							text = (string)jHGx5vFL9YbCG7VJSsTl(Pdk7OZFRBQ0sHD6n5f57(), name, msgText);
 						}
@@ -169,11 +169,11 @@ namespace EllaTec.Codes.Common
 			string text = string.Empty;
 			try
 			{
-				if (!mKXEWJFD1bg0bZIQXbjR(sourceText) && mTaFWZFLA7Wr1Y04SK7D(sourceText, qs6i9uFDkMuvUhyReFgp(129790)) && mTaFWZFLA7Wr1Y04SK7D(sourceText, qs6i9uFDkMuvUhyReFgp(130442)))
+				if (!string.IsNullOrEmpty(sourceText) && sourceText.Contains((string)qs6i9uFDkMuvUhyReFgp(129790)) && sourceText.Contains((string)qs6i9uFDkMuvUhyReFgp(130442)))
 				{
 					// After the marker is removed, the fields are: 0 the transfer type, 1 and 2
 					// optional values that default to empty.
-					string[] array = (string[])LdKjhrFDcaqmHUydje6S(hsWfMsFDrMhJVfnL1Bwa(sourceText, qs6i9uFDkMuvUhyReFgp(130442), ""), new char[1]
+					string[] array = (string[])LdKjhrFDcaqmHUydje6S(((string)sourceText).Replace((string)qs6i9uFDkMuvUhyReFgp(130442), ""), new char[1]
 					{
 						'|'
 					});
@@ -211,7 +211,7 @@ namespace EllaTec.Codes.Common
 							// method returns an empty string.
 							msgText = string.Empty;
 						}
-						if (!mKXEWJFD1bg0bZIQXbjR(msgText))
+						if (!string.IsNullOrEmpty(msgText))
 						{
 							text = (string)q2p5QKFL4DHvLJDWUGd8(XrVDAdFRZg663oD9PHvF(), msgText);
 						}
@@ -234,9 +234,9 @@ namespace EllaTec.Codes.Common
 			string result;
 			// Precedence: username together with cname, else username alone, else cname alone,
 			// else a name built from id.
-			if (!mKXEWJFD1bg0bZIQXbjR(username))
+			if (!string.IsNullOrEmpty(username))
 			{
-				if (!mKXEWJFD1bg0bZIQXbjR(cname))
+				if (!string.IsNullOrEmpty(cname))
 				{
 					result = (string)C4r1oVFRgpJ4M3d3lgfj(username, qs6i9uFDkMuvUhyReFgp(6106), cname, qs6i9uFDkMuvUhyReFgp(96092));
 				}
@@ -245,7 +245,7 @@ namespace EllaTec.Codes.Common
 					result = username;
 				}
 			}
-			else if (!mKXEWJFD1bg0bZIQXbjR(cname))
+			else if (!string.IsNullOrEmpty(cname))
 			{
 				result = cname;
 			}

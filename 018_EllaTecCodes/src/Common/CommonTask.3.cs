@@ -105,7 +105,7 @@ namespace EllaTec.Codes.Common
                             {
                                 if (swtList.Count > 0)
                                 {
-                                    var siteList = swtList.Select(o => o.siteid).ToList();
+                                    var siteList = swtList.Select(o => o.SiteId).ToList();
                                     // Visitor chats are those on a listed site with servicesstate
                                     // 6, counted without copying the list.
                                     chatcount = EllaTec.Codes.Pool.AsApplication.ChatList.GetCountByWhere(o => siteList.Contains(o.siteid) && o.servicesstate == 6);

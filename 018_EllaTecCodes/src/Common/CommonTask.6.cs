@@ -26,7 +26,7 @@ namespace EllaTec.Codes.Common
             g.isSendMsg = isSendMsg;
             try
             {
-                bool isWaiting = ((ModRobotHuaShuItem)GetHuaShuItem(g.chatItem)).IsWaitingForBaiduAI;
+                bool isWaiting = ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).IsWaitingForBaiduAI;
                 if (!isWaiting)
                 {
                     new TaskFactory().StartNew(new Action(g.SendMsg));
@@ -55,10 +55,10 @@ namespace EllaTec.Codes.Common
             // The wait happens only when the knowledge type is the AI knowledge base and a
             // cancellation source already exists. Without a source there is nothing that could end
             // the wait early, so the scripted path runs instead.
-            if (GetKnowledgeType(GetHuaShuItem(g.chatItem)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge
-                && ((ModRobotHuaShuItem)GetHuaShuItem(g.chatItem)).CancelTokenSourceForBaiduAIRobotMsg != null)
+            if (GetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge
+                && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).CancelTokenSourceForBaiduAIRobotMsg != null)
             {
-                CancellationToken token = GetCancellationToken(((ModRobotHuaShuItem)GetHuaShuItem(g.chatItem)).CancelTokenSourceForBaiduAIRobotMsg);
+                CancellationToken token = GetCancellationToken(((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).CancelTokenSourceForBaiduAIRobotMsg);
                 // Cancelling the source runs OnCanceled, which lets an AI answer that arrives
                 // during the delay end the wait.
                 token.Register(new Action(g.OnCanceled));
@@ -67,13 +67,13 @@ namespace EllaTec.Codes.Common
                 logParts[0] = (string)GetString(496924);
                 logParts[1] = (string)GetChatId(g.chatItem);
                 logParts[2] = (string)GetString(496940);
-                logParts[3] = (string)GetHuaShuKey(GetHuaShuItem(g.chatItem));
+                logParts[3] = (string)GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem));
                 logParts[4] = (string)GetString(171728);
-                bool state = GetHuaShuState(GetHuaShuItem(g.chatItem));
+                bool state = GetHuaShuState(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem));
                 logParts[5] = state.ToString();
                 WriteCustomLog(CustomLog.LogChannel.托管, ConcatTexts(logParts));
 
-                ((ModRobotHuaShuItem)GetHuaShuItem(g.chatItem)).IsWaitingForBaiduAI = true;
+                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).IsWaitingForBaiduAI = true;
                 // The wait is capped at SecondsToWaitForBaiduAIRobotMsg seconds; for example, 8
                 // gives a delay of 8000 ms.
                 Task waitTask = (Task)DelayTask(DaoRobot_BaiduAI.SecondsToWaitForBaiduAIRobotMsg * 1000, token);
@@ -81,33 +81,33 @@ namespace EllaTec.Codes.Common
                 // This blocks the calling thread until the delay ends or the token is cancelled.
                 WaitTask(waitTask);
 
-                object huaShuItem = GetHuaShuItem(g.chatItem);
+                object huaShuItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem);
                 DateTime now = GetNow();
                 // The next send is pushed back by the last step interval in seconds; for example,
                 // an interval of 5 gives now plus 5000 ms. This path always returns without
                 // sending anything itself.
-                SetNextSendTime(huaShuItem, now.AddMilliseconds((double)(((ModRobotHuaShuItem)GetHuaShuItem(g.chatItem)).LastMsgInterval * 1000)));
+                SetNextSendTime(huaShuItem, now.AddMilliseconds((double)(((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).LastMsgInterval * 1000)));
                 return;
             }
 
-            if (HasText(GetBranchHuaShu(GetHuaShuItem(g.chatItem))))
+            if (HasText(GetBranchHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem))))
             {
-                SetHuaShuType(GetHuaShuItem(g.chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
-                msg = (string)BuildReplyMsg(GetRobotConfig(swtItem), g.chatItem, GetBranchHuaShu(GetHuaShuItem(g.chatItem)), GetHuaShuKey(GetHuaShuItem(g.chatItem)));
+                SetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
+                msg = (string)BuildReplyMsg(GetRobotConfig(swtItem), g.chatItem, GetBranchHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)), GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)));
             }
 
-            if (IsEmptyText(msg) && HasText(GetDefaultHuaShu(GetHuaShuItem(g.chatItem))))
+            if (IsEmptyText(msg) && HasText(GetDefaultHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem))))
             {
                 // The branch text is cleared when falling back to the default script, so a branch
                 // that gave no message is not used again on the next turn.
-                SetBranchHuaShu(GetHuaShuItem(g.chatItem), "");
-                SetHuaShuType(GetHuaShuItem(g.chatItem), ModRobotHuaShuItem.EnumHuaShuType.Default);
-                msg = (string)BuildReplyMsg(GetRobotConfig(swtItem), g.chatItem, GetDefaultHuaShu(GetHuaShuItem(g.chatItem)), GetHuaShuKey(GetHuaShuItem(g.chatItem)));
+                SetBranchHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem), "");
+                SetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem), ModRobotHuaShuItem.EnumHuaShuType.Default);
+                msg = (string)BuildReplyMsg(GetRobotConfig(swtItem), g.chatItem, GetDefaultHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)), GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)));
             }
 
             // The no-answer reply is used only when the caller asked to send and the chat has a
             // script key. Silent mode or AI-knowledge mode then drops it again.
-            if (isSendMsg && IsEmptyText(msg) && HasText(GetHuaShuKey(GetHuaShuItem(g.chatItem))))
+            if (isSendMsg && IsEmptyText(msg) && HasText(GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem))))
             {
                 msg = (string)GetRobotSettingValue(swtItem, EnumRobotSettingKey.NoAnswerRecv);
                 WriteDebug(ConcatThreeTexts(GetVisitorName(g.chatItem), GetString(496970), msg));
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Common
                 {
                     msg = string.Empty;
                 }
-                if (GetKnowledgeType(GetHuaShuItem(g.chatItem)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge)
+                if (GetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge)
                 {
                     msg = string.Empty;
                 }
@@ -182,24 +182,24 @@ namespace EllaTec.Codes.Common
             try
             {
                 JArray items = BelnoRix.ToJArray((string)stepItemsJson, false);
-                if (items != null && ((ModRobotHuaShuItem)GetHuaShuItem(chatItem)).GetCurrentIndex(stepType, (string)GetIndexKey(GetHuaShuItem(chatItem))) != 999)
+                if (items != null && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).GetCurrentIndex(stepType, (string)GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))) != 999)
                 {
                     foreach (JToken item in items)
                     {
                         int index = TokenToInt(GetTokenValue(item, GetString(150556)));
-                        if (index <= ((ModRobotHuaShuItem)GetHuaShuItem(chatItem)).GetCurrentIndex(stepType, (string)GetIndexKey(GetHuaShuItem(chatItem))))
+                        if (index <= ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).GetCurrentIndex(stepType, (string)GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))))
                         {
                             continue;
                         }
 
                         // The last item is stored as 999 instead of its index, so the step counts
                         // as finished; for example, with 4 items, index 3 is stored as 999.
-                        SetCurrentIndex(GetHuaShuItem(chatItem), stepType, GetIndexKey(GetHuaShuItem(chatItem)), index == GetTokenCount(items) - 1 ? 999 : index);
-                        SetStepValue(GetHuaShuItem(chatItem), TokenToValue(GetTokenValue(item, GetString(335312))));
-                        object huaShuItem = GetHuaShuItem(chatItem);
+                        SetCurrentIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), stepType, GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), index == GetTokenCount(items) - 1 ? 999 : index);
+                        SetStepValue(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), TokenToValue(GetTokenValue(item, GetString(335312))));
+                        object huaShuItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem);
                         DateTime now = GetNow();
                         SetNextSendTime(huaShuItem, now.AddSeconds((double)TokenToNumber(GetTokenValue(item, GetString(335336)))));
-                        ((ModRobotHuaShuItem)GetHuaShuItem(chatItem)).LastMsgInterval = TokenToNumber(GetTokenValue(item, GetString(335336)));
+                        ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).LastMsgInterval = TokenToNumber(GetTokenValue(item, GetString(335336)));
 
                         // When the item's condition check holds, this item is skipped and the
                         // method calls itself for the next item. The index has already moved on,
@@ -232,7 +232,7 @@ namespace EllaTec.Codes.Common
                                 // is logged and skipped.
                                 WriteCustomLog(CustomLog.LogChannel.托管, FormatText(GetString(335408), new object[]
                                 {
-                                    GetIndexKey(GetHuaShuItem(chatItem)),
+                                    GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)),
                                     stepType,
                                     index,
                                     item.ToString(Formatting.None)
@@ -256,12 +256,12 @@ namespace EllaTec.Codes.Common
                                 // group's items start from index 0.
                                 if (setting != null
                                     && IsAutoSwitchEnabled(setting)
-                                    && GetSwitchCount(GetHuaShuItem(chatItem)) < GetMaxSwitchCount(setting))
+                                    && GetSwitchCount(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)) < GetMaxSwitchCount(setting))
                                 {
-                                    ModChangeHuaShuDataByHuanJie_Single changeData = (ModChangeHuaShuDataByHuanJie_Single)BuildChangeHuaShuData(chatItem, ChangeHuaShuHuanJieModeEnum.AutoPoolTaoDian, stepType, GetHuaShuGroup(GetHuaShuItem(chatItem)), context, false, false);
+                                    ModChangeHuaShuDataByHuanJie_Single changeData = (ModChangeHuaShuDataByHuanJie_Single)BuildChangeHuaShuData(chatItem, ChangeHuaShuHuanJieModeEnum.AutoPoolTaoDian, stepType, GetHuaShuGroup(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), context, false, false);
                                     ApplyChangeHuaShuData(changeData);
-                                    SetCurrentIndex(GetHuaShuItem(chatItem), stepType, GetIndexKey(GetHuaShuItem(chatItem)), -1);
-                                    object switchItem = GetHuaShuItem(chatItem);
+                                    SetCurrentIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), stepType, GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), -1);
+                                    object switchItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem);
                                     SetSwitchCount(switchItem, GetSwitchCount(switchItem) + 1);
                                 }
                                 else
@@ -273,7 +273,7 @@ namespace EllaTec.Codes.Common
                             {
                                 // Once the phone-obtained step is finished, the pending text is
                                 // cleared.
-                                SetPendingText(GetHuaShuItem(chatItem), "");
+                                SetPendingText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), "");
                                 WriteCustomLog(CustomLog.LogChannel.托管, GetString(335586));
                             }
                         }

@@ -11,6 +11,7 @@ using System.Resources;
 using System.Linq;
 using System.Web;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Common
 {
     public partial class RecordSoundUtil
@@ -649,8 +650,8 @@ namespace EllaTec.Codes.Common
             Newtonsoft.Json.Linq.JObject jarr = null;
             try
             {
-                EllaTec.Codes.Http.HttpHandler http = new Http.HttpHandler(false);
-                // The PostMode value of 2 is passed on to HttpHandler as it stands.
+                EllaTec.Codes.Http.wwHttp http = new Http.wwHttp(false);
+                // The PostMode value of 2 is passed on to wwHttp as it stands.
                 http.PostMode = 2;
                 http.KeepAlive = true;//保持连接
                 http.AddPostKey("grant_type", "client_credentials");

@@ -11,6 +11,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
 	public partial class Dao360TGServerPlus
@@ -33,7 +34,7 @@ namespace EllaTec.Codes.Dal
 				{
 					result = false;
 				}
-				else if (!dlg1Id.IsNotNullOrEmpty() || !dlr1Id.IsNotNullOrEmpty())
+				else if (!dlg1Id.IsNotEmpty() || !dlr1Id.IsNotEmpty())
 				{
 					result = false;
 				}
@@ -58,24 +59,24 @@ namespace EllaTec.Codes.Dal
 							// A new handler is built on each pass so a retry does not carry form
 							// fields or error state from the earlier attempt. The session cookies
 							// are shared through the pool item's container.
-							HttpHandler selHttp = new HttpHandler(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
+							wwHttp selHttp = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
 							selHttp.IsBack = true;
 							selHttp.Method = RequestMethods.Post;
-							selHttp.Add("Charset", "");
-							selHttp.Add("UserAgent", HttpHelper.FormatUserAgent(HttpHelper.GetUserAgent()));
-							selHttp.Add("GroupId", dlg1Id);
-							selHttp.Add("UserGroupId", dlr1Id);
-							selHttp.Add("Words", dlg1Words);
-							selHttp.Add("CreateTime", dlg1PassBackParam);
-							selHttp.Add("WordType", dlr1PassBackParam);
-							selHttp.Add("AccountNumber", atMemberAccount);
-							selHttp.Add("MobilePhone", atMobilePhone);
-							selHttp.Add("NickName", atMemberRemark);
-							selHttp.Add("WordQueryClass", value.ToBase64Safe());
-							selHttp.Add("ChatKind", swtDlgType);
-							selHttp.Add("CurrentUserFriendlyName", cnName);
-							selHttp.Add("Dynamic", usrDlgIds);
-							selHttp.Add("CreateTimeSwift", Uri.EscapeDataString(DateTimeExtends.GetNowString()));
+							selHttp.AddPostKey("Charset", "");
+							selHttp.AddPostKey("UserAgent", HttpHelper.FormatUserAgent(HttpHelper.GetUserAgent()));
+							selHttp.AddPostKey("GroupId", dlg1Id);
+							selHttp.AddPostKey("UserGroupId", dlr1Id);
+							selHttp.AddPostKey("Words", dlg1Words);
+							selHttp.AddPostKey("CreateTime", dlg1PassBackParam);
+							selHttp.AddPostKey("WordType", dlr1PassBackParam);
+							selHttp.AddPostKey("AccountNumber", atMemberAccount);
+							selHttp.AddPostKey("MobilePhone", atMobilePhone);
+							selHttp.AddPostKey("NickName", atMemberRemark);
+							selHttp.AddPostKey("WordQueryClass", value.ToBase64Safe());
+							selHttp.AddPostKey("ChatKind", swtDlgType);
+							selHttp.AddPostKey("CurrentUserFriendlyName", cnName);
+							selHttp.AddPostKey("Dynamic", usrDlgIds);
+							selHttp.AddPostKey("CreateTimeSwift", Uri.EscapeDataString(DateTimeExtends.GetNowString()));
 							long ticks = DateTimeExtends.Now.Ticks;
 							// Each value in the signed string is followed by this separator, the
 							// last one included. The values must stay in the same order as the
@@ -104,7 +105,7 @@ namespace EllaTec.Codes.Dal
 							string text = selHttp.SendAndGetResString(url);
 							// A transport error on the first attempt retries at once. On the
 							// second, the handler's state is serialized into the log.
-							if (selHttp.HasError)
+							if (selHttp.Error)
 							{
 								if (!flag)
 								{
@@ -119,7 +120,7 @@ namespace EllaTec.Codes.Dal
 							else
 							{
 								JObject jobject = null;
-								if (text.IsNotNullOrEmpty())
+								if (text.IsNotEmpty())
 								{
 									try
 									{
@@ -189,21 +190,21 @@ namespace EllaTec.Codes.Dal
 						bool flag = false;
 						while (true)
 						{
-							HttpHandler selHttp = new HttpHandler(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
+							wwHttp selHttp = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
 							selHttp.IsBack = true;
 							selHttp.Method = RequestMethods.Post;
-							selHttp.Add("Charset", "");
-							selHttp.Add("UserAgent", HttpHelper.FormatUserAgent(HttpHelper.GetUserAgent()));
-							selHttp.Add("GroupId", dlg1Id);
-							selHttp.Add("UserGroupId", dlr1Id);
-							selHttp.Add("CreateTime", dlg1PassBackParam);
-							selHttp.Add("WordType", dlr1PassBackParam);
+							selHttp.AddPostKey("Charset", "");
+							selHttp.AddPostKey("UserAgent", HttpHelper.FormatUserAgent(HttpHelper.GetUserAgent()));
+							selHttp.AddPostKey("GroupId", dlg1Id);
+							selHttp.AddPostKey("UserGroupId", dlr1Id);
+							selHttp.AddPostKey("CreateTime", dlg1PassBackParam);
+							selHttp.AddPostKey("WordType", dlr1PassBackParam);
 							// The image field is also written into the signed string, so the whole
 							// encoded image is encrypted on every attempt.
-							selHttp.Add("BigImgFile", bigImgFileBase64Safe);
-							selHttp.Add("ChatKind", swtDlgType);
-							selHttp.Add("Dynamic", usrDlgIds);
-							selHttp.Add("CreateTimeSwift", Uri.EscapeDataString(DateTimeExtends.GetNowString()));
+							selHttp.AddPostKey("BigImgFile", bigImgFileBase64Safe);
+							selHttp.AddPostKey("ChatKind", swtDlgType);
+							selHttp.AddPostKey("Dynamic", usrDlgIds);
+							selHttp.AddPostKey("CreateTimeSwift", Uri.EscapeDataString(DateTimeExtends.GetNowString()));
 							long ticks = DateTimeExtends.Now.Ticks;
 							char c = '\u0015';
 							StringBuilder stringBuilder = new StringBuilder();
@@ -219,7 +220,7 @@ namespace EllaTec.Codes.Dal
 							stringBuilder.Append(Uri.EscapeDataString(DateTimeExtends.GetNowString())).Append(c);
 							string url = string.Format("{0}?t={1}", "https://service.example", ticks, Uri.EscapeDataString(SyvoNo.Encrypt(stringBuilder.ToString())));
 							string text = selHttp.SendAndGetResString(url);
-							if (selHttp.HasError)
+							if (selHttp.Error)
 							{
 								if (!flag)
 								{
@@ -234,7 +235,7 @@ namespace EllaTec.Codes.Dal
 							else
 							{
 								JObject jobject = null;
-								if (text.IsNotNullOrEmpty())
+								if (text.IsNotEmpty())
 								{
 									try
 									{
@@ -345,26 +346,26 @@ namespace EllaTec.Codes.Dal
 						bool flag = false;
 						while (true)
 						{
-							HttpHandler selHttp2 = new HttpHandler(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
+							wwHttp selHttp2 = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
 							selHttp2.IsBack = true;
 							selHttp2.Method = RequestMethods.Post;
-							selHttp2.Add("Charset", "");
-							selHttp2.Add("UserAgent", HttpHelper.FormatUserAgent(HttpHelper.GetUserAgent()));
-							selHttp2.Add("GroupId", dlg1Id);
-							selHttp2.Add("UserGroupId", dlr1Id);
-							selHttp2.Add("CreateTime", dlg1PassBackParam);
-							selHttp2.Add("SmallFile", smallFileBase64Safe);
-							selHttp2.Add("WordType", dlr1PassBackParam);
-							selHttp2.Add("AccountNumber", atMemberAccount);
-							selHttp2.Add("BigFile", bigFileBase64Safe);
-							selHttp2.Add("FileKind", fileKind);
+							selHttp2.AddPostKey("Charset", "");
+							selHttp2.AddPostKey("UserAgent", HttpHelper.FormatUserAgent(HttpHelper.GetUserAgent()));
+							selHttp2.AddPostKey("GroupId", dlg1Id);
+							selHttp2.AddPostKey("UserGroupId", dlr1Id);
+							selHttp2.AddPostKey("CreateTime", dlg1PassBackParam);
+							selHttp2.AddPostKey("SmallFile", smallFileBase64Safe);
+							selHttp2.AddPostKey("WordType", dlr1PassBackParam);
+							selHttp2.AddPostKey("AccountNumber", atMemberAccount);
+							selHttp2.AddPostKey("BigFile", bigFileBase64Safe);
+							selHttp2.AddPostKey("FileKind", fileKind);
 							// The raw code string is sent as well, unchanged from the caller.
-							selHttp2.Add("BigFileName", chatKindCodes);
-							selHttp2.Add("BigFileExt", value.ToBase64Safe());
-							selHttp2.Add("ImageOrFile", fileData);
-							selHttp2.Add("SendTimeInterval", value2);
-							selHttp2.Add("ChatKind", swtDlgType);
-							selHttp2.Add("CreateTimeSwift", Uri.EscapeDataString(DateTimeExtends.GetNowString()));
+							selHttp2.AddPostKey("BigFileName", chatKindCodes);
+							selHttp2.AddPostKey("BigFileExt", value.ToBase64Safe());
+							selHttp2.AddPostKey("ImageOrFile", fileData);
+							selHttp2.AddPostKey("SendTimeInterval", value2);
+							selHttp2.AddPostKey("ChatKind", swtDlgType);
+							selHttp2.AddPostKey("CreateTimeSwift", Uri.EscapeDataString(DateTimeExtends.GetNowString()));
 							long ticks = DateTimeExtends.Now.Ticks;
 							char c = '\u0015';
 							StringBuilder stringBuilder = new StringBuilder();
@@ -385,7 +386,7 @@ namespace EllaTec.Codes.Dal
 							stringBuilder.Append(Uri.EscapeDataString(DateTimeExtends.GetNowString())).Append(c);
 							string url = string.Format("{0}?t={1}", "https://service.example", ticks, Uri.EscapeDataString(SyvoNo.Encrypt(stringBuilder.ToString())));
 							string text4 = selHttp2.SendAndGetResString(url);
-							if (selHttp2.HasError)
+							if (selHttp2.Error)
 							{
 								if (!flag)
 								{
@@ -400,7 +401,7 @@ namespace EllaTec.Codes.Dal
 							else
 							{
 								JObject jobject2 = null;
-								if (text4.IsNotNullOrEmpty())
+								if (text4.IsNotEmpty())
 								{
 									try
 									{

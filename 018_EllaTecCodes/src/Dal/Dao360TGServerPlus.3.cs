@@ -6,6 +6,7 @@ using System.Text;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class Dao360TGServerPlus
@@ -62,23 +63,23 @@ namespace EllaTec.Codes.Dal
                 {
                     // A fresh handler is built on every attempt from the task's login result.
                     // Because of this, each attempt also gets new ticks and a new signature.
-                    var http = new HttpHandler((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp((string)swtTask.SwtLoginResult);
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
-                    http.AddPostParameter("CallBack", "");
-                    http.AddPostParameter("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
-                    http.AddPostParameter("NoticeOpmNum", loginOpmCode);
-                    http.AddPostParameter("LoginCookieValue", loginCookieValue);
-                    http.AddPostParameter("MySiteId", mySiteId);
-                    http.AddPostParameter("VisitorUserId", visitorUserId);
-                    http.AddPostParameter("VisitorId", visitorId);
-                    http.AddPostParameter("CurrentOpmId", currentOpmId);
-                    http.AddPostParameter("CurrentUserTelNum", currentUserTelNum);
-                    http.AddPostParameter("CurrentUserWeiXinNum", currentUserWeiXinNum);
-                    http.AddPostParameter("CurrentUserWeiXinQRCode", currentUserWeiXinQRCode);
-                    http.AddPostParameter("SqlCommandAppId", sqlCommandAppId);
-                    http.AddPostParameter("ClientId", clientId);
-                    http.AddPostParameter("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
+                    http.AddPostKey("CallBack", "");
+                    http.AddPostKey("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
+                    http.AddPostKey("NoticeOpmNum", loginOpmCode);
+                    http.AddPostKey("LoginCookieValue", loginCookieValue);
+                    http.AddPostKey("MySiteId", mySiteId);
+                    http.AddPostKey("VisitorUserId", visitorUserId);
+                    http.AddPostKey("VisitorId", visitorId);
+                    http.AddPostKey("CurrentOpmId", currentOpmId);
+                    http.AddPostKey("CurrentUserTelNum", currentUserTelNum);
+                    http.AddPostKey("CurrentUserWeiXinNum", currentUserWeiXinNum);
+                    http.AddPostKey("CurrentUserWeiXinQRCode", currentUserWeiXinQRCode);
+                    http.AddPostKey("SqlCommandAppId", sqlCommandAppId);
+                    http.AddPostKey("ClientId", clientId);
+                    http.AddPostKey("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
                     // These ticks come from local time, not UTC. The same value is sent as
                     // RequestTime, while the hashed text below uses ticks + 10. The receiver has
                     // to add the same 10 before it hashes, or the signature will not match.
@@ -173,17 +174,17 @@ namespace EllaTec.Codes.Dal
                 var containerResult = string.Empty;
                 while (true)
                 {
-                    var http = new HttpHandler((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp((string)swtTask.SwtLoginResult);
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
-                    http.AddPostParameter("CallBack", "");
-                    http.AddPostParameter("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
-                    http.AddPostParameter("NoticeOpmNum", loginOpmCode);
-                    http.AddPostParameter("LoginCookieValue", loginCookieValue);
-                    http.AddPostParameter("MySiteId", mySiteId);
-                    http.AddPostParameter("VisitorId", visitorId);
-                    http.AddPostParameter("ClientId", clientId);
-                    http.AddPostParameter("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
+                    http.AddPostKey("CallBack", "");
+                    http.AddPostKey("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
+                    http.AddPostKey("NoticeOpmNum", loginOpmCode);
+                    http.AddPostKey("LoginCookieValue", loginCookieValue);
+                    http.AddPostKey("MySiteId", mySiteId);
+                    http.AddPostKey("VisitorId", visitorId);
+                    http.AddPostKey("ClientId", clientId);
+                    http.AddPostKey("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
                     var ticks = DateTime.Now.Ticks;
                     var requestString = new StringBuilder();
                     // The hashed fields are ticks + 10, version, opm code, cookie, site, visitor,
@@ -257,18 +258,18 @@ namespace EllaTec.Codes.Dal
                 var containerResult = string.Empty;
                 while (true)
                 {
-                    var http = new HttpHandler((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp((string)swtTask.SwtLoginResult);
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
-                    http.AddPostParameter("CallBack", "");
-                    http.AddPostParameter("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
-                    http.AddPostParameter("NoticeOpmNum", loginOpmCode);
-                    http.AddPostParameter("LoginCookieValue", loginCookieValue);
-                    http.AddPostParameter("MySiteId", mySiteId);
-                    http.AddPostParameter("VisitorId", visitorId);
-                    http.AddPostParameter("ToOpmNum", toOpmNum);
-                    http.AddPostParameter("ClientId", clientId);
-                    http.AddPostParameter("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
+                    http.AddPostKey("CallBack", "");
+                    http.AddPostKey("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
+                    http.AddPostKey("NoticeOpmNum", loginOpmCode);
+                    http.AddPostKey("LoginCookieValue", loginCookieValue);
+                    http.AddPostKey("MySiteId", mySiteId);
+                    http.AddPostKey("VisitorId", visitorId);
+                    http.AddPostKey("ToOpmNum", toOpmNum);
+                    http.AddPostKey("ClientId", clientId);
+                    http.AddPostKey("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
                     var ticks = DateTime.Now.Ticks;
                     var requestString = new StringBuilder();
                     // ToOpmNum is hashed between visitorId and clientId, which matches its
@@ -344,18 +345,18 @@ namespace EllaTec.Codes.Dal
                 var containerResult = string.Empty;
                 while (true)
                 {
-                    var http = new HttpHandler((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp((string)swtTask.SwtLoginResult);
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
-                    http.AddPostParameter("CallBack", "");
-                    http.AddPostParameter("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
-                    http.AddPostParameter("NoticeOpmNum", loginOpmCode);
-                    http.AddPostParameter("LoginCookieValue", loginCookieValue);
-                    http.AddPostParameter("OpmNum", opmNum);
-                    http.AddPostParameter("ClientId", clientId);
-                    http.AddPostParameter("CurrentUserFriendlyName", currentUserFriendlyName);
-                    http.AddPostParameter("StatusType", statusType);
-                    http.AddPostParameter("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
+                    http.AddPostKey("CallBack", "");
+                    http.AddPostKey("ClientVersion", Codes.Pool.AsApplication.ClientVersion.ToString());
+                    http.AddPostKey("NoticeOpmNum", loginOpmCode);
+                    http.AddPostKey("LoginCookieValue", loginCookieValue);
+                    http.AddPostKey("OpmNum", opmNum);
+                    http.AddPostKey("ClientId", clientId);
+                    http.AddPostKey("CurrentUserFriendlyName", currentUserFriendlyName);
+                    http.AddPostKey("StatusType", statusType);
+                    http.AddPostKey("LoginSessionId", Codes.Pool.AsApplication.GetMachineCode().ToUpper());
                     var ticks = DateTime.Now.Ticks;
                     var requestString = new StringBuilder();
                     // The hashed order here is opmNum, clientId, friendly name, then statusType.

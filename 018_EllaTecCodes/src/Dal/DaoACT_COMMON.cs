@@ -9,6 +9,7 @@ using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Common;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public static class DaoACT_COMMON
@@ -27,7 +28,7 @@ namespace EllaTec.Codes.Dal
             string tx = "";
             int k = 1;
             string host = "";
-            HttpHandler sp = null;
+            wwHttp sp = null;
             bool boPostOK = false;
             string strPost = "";
 
@@ -49,7 +50,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A new handler is built on each attempt, so no state from a failed post
                     // carries into the retry.
-                    sp = new HttpHandler(modSwtPoolSyncItem.SwtLoginResult.IsCdnHttp);
+                    sp = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.IsCdnHttp);
                     sp.PostMode = 2;
                     sp.KeepAlive = true;
                     sp.HandleCookies = false;

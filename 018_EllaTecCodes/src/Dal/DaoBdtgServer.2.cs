@@ -35,14 +35,14 @@ namespace EllaTec.Codes.Dal
                     return;
                 }
 
-                gSwtAppID = BelnoRix.ToStr(oKeyObj["appId"]);
-                gSourceUserId = BelnoRix.ToStr(oKeyObj["userId"]);
-                gSourceFrom = BelnoRix.ToStr(oKeyObj["robot"]);
-                gChatId = BelnoRix.ToStr(oKeyObj["openid"]);
-                gChatUid = BelnoRix.ToStr(oKeyObj["fromuser"]);
-                gSourceVersion = BelnoRix.ToStr(oKeyObj["version"]);
-                gTaskId = BelnoRix.ToStr(oKeyObj["taskid"]);
-                gFileUrl = BelnoRix.ToStr(oKeyObj["url"]);
+                gSwtAppID = BelnoRix.ToObjectString(oKeyObj["appId"]);
+                gSourceUserId = BelnoRix.ToObjectString(oKeyObj["userId"]);
+                gSourceFrom = BelnoRix.ToObjectString(oKeyObj["robot"]);
+                gChatId = BelnoRix.ToObjectString(oKeyObj["openid"]);
+                gChatUid = BelnoRix.ToObjectString(oKeyObj["fromuser"]);
+                gSourceVersion = BelnoRix.ToObjectString(oKeyObj["version"]);
+                gTaskId = BelnoRix.ToObjectString(oKeyObj["taskid"]);
+                gFileUrl = BelnoRix.ToObjectString(oKeyObj["url"]);
 
                 // The app id, openid and fromuser are required. The robot, user id, version, task
                 // id and url may be empty and are passed on as they are.
@@ -71,27 +71,27 @@ namespace EllaTec.Codes.Dal
                 // Unlike the file and visit handlers, which need an actual JObject, this one takes
                 // the string form of obj1 and parses it, so a JSON string payload is accepted
                 // here.
-                JObject oKeyObj = BelnoRix.ToJObject(BelnoRix.ToStr(obj1), false);
+                JObject oKeyObj = BelnoRix.ToJObject(BelnoRix.ToObjectString(obj1), false);
                 if (oKeyObj == null)
                 {
                     return;
                 }
 
-                string gSourceReceviceMsgId = BelnoRix.ToStr(oKeyObj["msgid"]);
-                string gSwtAppID = BelnoRix.ToStr(oKeyObj["appId"]);
-                string gSourceFrom = BelnoRix.ToStr(oKeyObj["robot"]);
-                string gChatId = BelnoRix.ToStr(oKeyObj["openid"]);
-                string gChatUid = BelnoRix.ToStr(oKeyObj["fromuser"]);
-                string gSourceVersion = BelnoRix.ToStr(oKeyObj["version"]);
-                string gSABtype = BelnoRix.ToStr(oKeyObj["sabtype"]);
-                string gTaskId = BelnoRix.ToStr(oKeyObj["taskid"]);
-                string gMsgType = BelnoRix.ToStr(oKeyObj["msgtype"]);
-                string gSceneId = BelnoRix.ToStr(oKeyObj["sceneid"]);
-                string gSourceUserId = BelnoRix.ToStr(oKeyObj["userId"]);
-                string gMsgContent = BelnoRix.ToStr(oKeyObj["content"]);
-                string gMsgExtend = BelnoRix.ToStr(oKeyObj["extend"]);
-                string gClickKey = BelnoRix.ToStr(oKeyObj["key"]);
-                string gMid = BelnoRix.ToStr(oKeyObj["mid"]);
+                string gSourceReceviceMsgId = BelnoRix.ToObjectString(oKeyObj["msgid"]);
+                string gSwtAppID = BelnoRix.ToObjectString(oKeyObj["appId"]);
+                string gSourceFrom = BelnoRix.ToObjectString(oKeyObj["robot"]);
+                string gChatId = BelnoRix.ToObjectString(oKeyObj["openid"]);
+                string gChatUid = BelnoRix.ToObjectString(oKeyObj["fromuser"]);
+                string gSourceVersion = BelnoRix.ToObjectString(oKeyObj["version"]);
+                string gSABtype = BelnoRix.ToObjectString(oKeyObj["sabtype"]);
+                string gTaskId = BelnoRix.ToObjectString(oKeyObj["taskid"]);
+                string gMsgType = BelnoRix.ToObjectString(oKeyObj["msgtype"]);
+                string gSceneId = BelnoRix.ToObjectString(oKeyObj["sceneid"]);
+                string gSourceUserId = BelnoRix.ToObjectString(oKeyObj["userId"]);
+                string gMsgContent = BelnoRix.ToObjectString(oKeyObj["content"]);
+                string gMsgExtend = BelnoRix.ToObjectString(oKeyObj["extend"]);
+                string gClickKey = BelnoRix.ToObjectString(oKeyObj["key"]);
+                string gMid = BelnoRix.ToObjectString(oKeyObj["mid"]);
 
                 // Whitespace-only ids are rejected here, while the other handlers use
                 // IsNullOrEmpty and would let them through.
@@ -178,7 +178,7 @@ namespace EllaTec.Codes.Dal
                         // A null result or a missing key skips the send and the second save.
                         if (oQrcodeResult != null && oQrcodeResult.ContainsKey("success") && BelnoRix.ToBool(oQrcodeResult["success"]))
                         {
-                            string tmpQrcodeUrl = BelnoRix.ToStr(oQrcodeResult["url"]);
+                            string tmpQrcodeUrl = BelnoRix.ToObjectString(oQrcodeResult["url"]);
                             // The task id is "QRCode:" plus the returned url, for example
                             // "QRCode:" + "u1" gives "QRCode:u1". It is passed by ref, so the
                             // value used in the later save is whatever the send leaves in it.
@@ -241,12 +241,12 @@ namespace EllaTec.Codes.Dal
                     return;
                 }
 
-                gSwtAppID = BelnoRix.ToStr(oKeyObj["appId"]);
-                gSourceFrom = BelnoRix.ToStr(oKeyObj["robot"]);
-                gSourceUserId = BelnoRix.ToStr(oKeyObj["userId"]);
-                gChatId = BelnoRix.ToStr(oKeyObj["openid"]);
-                gChatUid = BelnoRix.ToStr(oKeyObj["fromuser"]);
-                gEventKey = BelnoRix.ToStr(oKeyObj["eventkey"]);
+                gSwtAppID = BelnoRix.ToObjectString(oKeyObj["appId"]);
+                gSourceFrom = BelnoRix.ToObjectString(oKeyObj["robot"]);
+                gSourceUserId = BelnoRix.ToObjectString(oKeyObj["userId"]);
+                gChatId = BelnoRix.ToObjectString(oKeyObj["openid"]);
+                gChatUid = BelnoRix.ToObjectString(oKeyObj["fromuser"]);
+                gEventKey = BelnoRix.ToObjectString(oKeyObj["eventkey"]);
 
                 // The event key may be empty. Only the app id, openid and fromuser are required.
                 if (string.IsNullOrEmpty(gSwtAppID) || string.IsNullOrEmpty(gChatId) || string.IsNullOrEmpty(gChatUid))

@@ -9,6 +9,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoBdtgServer
@@ -58,19 +59,19 @@ namespace EllaTec.Codes.Dal
                 // a new timestamp and a new request id.
                 while (true)
                 {
-                    HttpHandler httpHandler = new HttpHandler(modSwtPoolSyncItem.SwtLoginResult);
+                    wwHttp httpHandler = new wwHttp(modSwtPoolSyncItem.SwtLoginResult);
                     httpHandler.IsPost = true;
                     httpHandler.PostType = 2;
-                    httpHandler.AddField("cmd", "");
-                    httpHandler.AddField("siteid", Convert.ToString(AsApplication.SiteId));
-                    httpHandler.AddField("visitorid", visitorid);
-                    httpHandler.AddField("sessionid", sessionid);
-                    httpHandler.AddField("agent", agent);
-                    httpHandler.AddField("msg", msg);
-                    httpHandler.AddField("loginname", modSwtPoolSyncItem.LoginName);
+                    httpHandler.AddPostKey("cmd", "");
+                    httpHandler.AddPostKey("siteid", Convert.ToString(AsApplication.SiteId));
+                    httpHandler.AddPostKey("visitorid", visitorid);
+                    httpHandler.AddPostKey("sessionid", sessionid);
+                    httpHandler.AddPostKey("agent", agent);
+                    httpHandler.AddPostKey("msg", msg);
+                    httpHandler.AddPostKey("loginname", modSwtPoolSyncItem.LoginName);
                     // Each call to NewRequestId gives the form field and the payload their own
                     // "rnd" values, generated separately.
-                    httpHandler.AddField("rnd", HttpUtility.UrlEncode(LrCommonHelper.NewRequestId()));
+                    httpHandler.AddPostKey("rnd", HttpUtility.UrlEncode(LrCommonHelper.NewRequestId()));
 
                     DateTime now = DateTime.Now;
                     long ticks = now.Ticks;
@@ -92,8 +93,8 @@ namespace EllaTec.Codes.Dal
                         .Append(modSwtPoolSyncItem.LoginName).Append(separator)
                         .Append(HttpUtility.UrlEncode(LrCommonHelper.NewRequestId())).Append(separator);
                     string url = string.Format("{0}/sendmsg?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(LrCommonHelper.EncryptMsg(builder.ToString())));
-                    string text = httpHandler.Start(url);
-                    if (!httpHandler.IsError)
+                    string text = httpHandler.GetUrl(url);
+                    if (!httpHandler.Error)
                     {
                         return;
                     }
@@ -193,20 +194,20 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    HttpHandler httpHandler = new HttpHandler(modSwtPoolSyncItem.SwtLoginResult);
+                    wwHttp httpHandler = new wwHttp(modSwtPoolSyncItem.SwtLoginResult);
                     httpHandler.IsPost = true;
                     httpHandler.PostType = 2;
-                    httpHandler.AddField("cmd", "");
-                    httpHandler.AddField("siteid", siteid);
-                    httpHandler.AddField("loginname", loginname);
-                    httpHandler.AddField("peldetra", peldetra);
-                    httpHandler.AddField("sessionid", sessionid);
-                    httpHandler.AddField("visitorid", visitorid);
-                    httpHandler.AddField("operators", operators);
-                    httpHandler.AddField("operatetype", Convert.ToString((object)operatetype));
-                    httpHandler.AddField("visitid", visitid);
-                    httpHandler.AddField("content", msg);
-                    httpHandler.AddField("rnd", HttpUtility.UrlEncode(LrCommonHelper.NewRequestId()));
+                    httpHandler.AddPostKey("cmd", "");
+                    httpHandler.AddPostKey("siteid", siteid);
+                    httpHandler.AddPostKey("loginname", loginname);
+                    httpHandler.AddPostKey("peldetra", peldetra);
+                    httpHandler.AddPostKey("sessionid", sessionid);
+                    httpHandler.AddPostKey("visitorid", visitorid);
+                    httpHandler.AddPostKey("operators", operators);
+                    httpHandler.AddPostKey("operatetype", Convert.ToString((object)operatetype));
+                    httpHandler.AddPostKey("visitid", visitid);
+                    httpHandler.AddPostKey("content", msg);
+                    httpHandler.AddPostKey("rnd", HttpUtility.UrlEncode(LrCommonHelper.NewRequestId()));
 
                     DateTime now = DateTime.Now;
                     long ticks = now.Ticks;
@@ -228,9 +229,9 @@ namespace EllaTec.Codes.Dal
                         .Append(msg.EscapInvalidChar()).Append(separator)
                         .Append(HttpUtility.UrlEncode(LrCommonHelper.NewRequestId())).Append(separator);
                     string url = string.Format("{0}/invite?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(LrCommonHelper.EncryptMsg(builder.ToString())));
-                    string response = httpHandler.Start(url);
+                    string response = httpHandler.GetUrl(url);
 
-                    if (!httpHandler.IsError)
+                    if (!httpHandler.Error)
                     {
                         // Details go to the log only when the pool item has debug logging turned
                         // on.
@@ -240,7 +241,7 @@ namespace EllaTec.Codes.Dal
                             {
                                 url,
                                 response,
-                                httpHandler.IsError,
+                                httpHandler.Error,
                                 httpHandler.HttpStatusCode,
                                 logBuilder.ToString()
                             }));
@@ -259,7 +260,7 @@ namespace EllaTec.Codes.Dal
                             {
                                 url,
                                 response,
-                                httpHandler.IsError,
+                                httpHandler.Error,
                                 httpHandler.HttpStatusCode,
                                 logBuilder.ToString()
                             }));

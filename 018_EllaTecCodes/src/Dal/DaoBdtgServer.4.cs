@@ -10,6 +10,7 @@ using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -89,15 +90,15 @@ namespace EllaTec.Codes.Dal
                 {
                     // A new handler is built on each pass so the retry does not reuse form fields
                     // or error state from the failed attempt.
-                    HttpHandler http = new HttpHandler(swtTaskItem.SwtLoginResult.Cookie);
+                    wwHttp http = new wwHttp(swtTaskItem.SwtLoginResult.Cookie);
                     http.KeepAlive = true;
                     http.SetContentType(EHttpHandlerDataType.Form);
-                    http.SetData(X[""], "");
-                    http.SetData(X["ɴɬɟɟɨ"], siteid);
-                    http.SetData(X[""], loginname);
-                    http.SetData(X[""], visitorid);
-                    http.SetData(X[""], sessionid);
-                    http.SetData(X[""], DateTime.Now.ToString(PeldetraManager.peldetraFullDateTimeFormat));
+                    http.AddPostKey(X[""], "");
+                    http.AddPostKey(X["ɴɬɟɟɨ"], siteid);
+                    http.AddPostKey(X[""], loginname);
+                    http.AddPostKey(X[""], visitorid);
+                    http.AddPostKey(X[""], sessionid);
+                    http.AddPostKey(X[""], DateTime.Now.ToString(PeldetraManager.peldetraFullDateTimeFormat));
 
                     // 当前时间
                     var date = DateTime.Now;
@@ -121,7 +122,7 @@ namespace EllaTec.Codes.Dal
                     string httpResult = http.GetHttpResultString(url);
 
                     // 请求失败时重试一次
-                    bool failed = http.IsError || !httpResult.Contains(X[""]);
+                    bool failed = http.Error || !httpResult.Contains(X[""]);
                     // A transport error and a response body without the expected marker both count
                     // as failure.
                     if (failed && !isRetried)
@@ -133,7 +134,7 @@ namespace EllaTec.Codes.Dal
                     if (swtTaskItem.IsDebug)
                     {
                         LogX.Save(string.Format("url={0} data={1} resulttext={2} dateticks={3} userParameter={4}",
-                          url, httpResult, http.IsError, http.ErrorMessage, postbody.ToString()));
+                          url, httpResult, http.Error, http.ErrorMsg, postbody.ToString()));
                     }
 
                     // Failure returns false only after the debug log is written, so failed calls
@@ -172,22 +173,22 @@ namespace EllaTec.Codes.Dal
                     return result;
                 }
 
-                HttpHandler httpHandler;
+                wwHttp httpHandler;
                 String requestURL;
                 String httpResult;
                 bool isRetried = false;
                 while (true)
                 {
-                    httpHandler = new HttpHandler(swtTaskItem.SwtLoginResult.Cookie);
+                    httpHandler = new wwHttp(swtTaskItem.SwtLoginResult.Cookie);
                     httpHandler.KeepAlive = true;
                     httpHandler.SetContentType(EHttpHandlerDataType.Form);
-                    httpHandler.SetData(X[""], "");
-                    httpHandler.SetData(X["ɴɬɟɟɨ"], siteid);
-                    httpHandler.SetData(X[""], loginname);
-                    httpHandler.SetData(X[""], visitorid);
-                    httpHandler.SetData(X[""], sessionid);
-                    httpHandler.SetData(X[""], userid);
-                    httpHandler.SetData(X[""], DateTime.Now.ToString(PeldetraManager.peldetraFullDateTimeFormat));
+                    httpHandler.AddPostKey(X[""], "");
+                    httpHandler.AddPostKey(X["ɴɬɟɟɨ"], siteid);
+                    httpHandler.AddPostKey(X[""], loginname);
+                    httpHandler.AddPostKey(X[""], visitorid);
+                    httpHandler.AddPostKey(X[""], sessionid);
+                    httpHandler.AddPostKey(X[""], userid);
+                    httpHandler.AddPostKey(X[""], DateTime.Now.ToString(PeldetraManager.peldetraFullDateTimeFormat));
 
                     DateTime date = DateTime.Now;
                     long dateTicks = date.Ticks;
@@ -207,7 +208,7 @@ namespace EllaTec.Codes.Dal
 
                     // Success stops at once; the raw response is returned to the caller alongside
                     // the status.
-                    if (!httpHandler.IsError && httpResult.Contains(X[""]))
+                    if (!httpHandler.Error && httpResult.Contains(X[""]))
                     {
                         result[X["ʬʀʩʄʯʏ"]] = X["ʭʟʀʿ"];
                         result[X[""]] = httpResult;
@@ -227,7 +228,7 @@ namespace EllaTec.Codes.Dal
                 // Logged on every completed call, not only in debug mode; only the last attempt is
                 // recorded.
                 LogX.Save(CustomLog.LogChannel.百度质检, string.Format("url={0} data={1} resulttext={2} dateticks={3} userParameter={4}",
-                  requestURL, httpResult, httpHandler.IsError, httpHandler.ErrorMessage, ""));
+                  requestURL, httpResult, httpHandler.Error, httpHandler.ErrorMsg, ""));
             }
             catch (Exception ee)
             {

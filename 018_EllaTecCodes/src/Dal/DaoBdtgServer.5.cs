@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoBdtgServer
@@ -85,7 +86,7 @@ namespace EllaTec.Codes.Dal
                     {
 
                         //完成签名
-                        HttpHandler httpHandler = new HttpHandler(swtItem.SwtLoginResult);
+                        wwHttp httpHandler = new wwHttp(swtItem.SwtLoginResult);
 
                         httpHandler.IsSwtData = true;
                         httpHandler.ReqMode = 2;
@@ -374,7 +375,7 @@ namespace EllaTec.Codes.Dal
                 {
 
                     //完成签名
-                    HttpHandler httpHandler = new HttpHandler(swtItem.SwtLoginResult);
+                    wwHttp httpHandler = new wwHttp(swtItem.SwtLoginResult);
                     httpHandler.IsSwtData = true;
                     httpHandler.ReqMode = 2;
                     httpHandler.AddHeader("access-token", "");

@@ -10,6 +10,7 @@ using EllaTec.Codes.JsonEntity.BaiduAI;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 #endregion
 
 
@@ -111,21 +112,21 @@ namespace EllaTec.Codes.Dal
                 // second timeout, is logged and ends the loop.
                 while (true)
                 {
-                    var request = new HttpHandler(GetLoginUrl(model.SwtLoginResult));
+                    var request = new wwHttp(GetLoginUrl(model.SwtLoginResult));
                     request.IsPost = true;
                     request.RetryCount = 2;
-                    request.AddParam("token", "");
-                    request.AddParam("chat_code", Inserializable_Data);
-                    request.AddParam("issueNumber", answerArr[0]);
-                    request.AddParam("masterIdentification", masterIdentification);
-                    request.AddParam("version", version);
-                    request.AddParam("nonceStr", nonceStr);
-                    request.AddParam("MacAddress", macAddress);
-                    request.AddParam("resultId", resultId);
-                    request.AddParam("appUID", appUID);
-                    request.AddParam("moduleIdentification", type);
-                    request.AddParam("answer", answerArr[1]);
-                    request.AddParam("t0", GetTimeStamp().ToString());
+                    request.AddPostKey("token", "");
+                    request.AddPostKey("chat_code", Inserializable_Data);
+                    request.AddPostKey("issueNumber", answerArr[0]);
+                    request.AddPostKey("masterIdentification", masterIdentification);
+                    request.AddPostKey("version", version);
+                    request.AddPostKey("nonceStr", nonceStr);
+                    request.AddPostKey("MacAddress", macAddress);
+                    request.AddPostKey("resultId", resultId);
+                    request.AddPostKey("appUID", appUID);
+                    request.AddPostKey("moduleIdentification", type);
+                    request.AddPostKey("answer", answerArr[1]);
+                    request.AddPostKey("t0", GetTimeStamp().ToString());
 
                     DateTime dt = DateTime.Now;
                     // Ticks counts 100-nanosecond intervals from year 1 in local time, not seconds
@@ -149,7 +150,7 @@ namespace EllaTec.Codes.Dal
 
                     var url = string.Format("{0}/answer?t={1}&sign={2}", PeldetraManager.peldetraKFMsgDomain, unixTS,
                         CreateSignStr(signData.ToString()).ToString());
-                    var result = request.Post(url);
+                    var result = request.GetUrl(url);
                     if (request.IsTimeout && !retried)
                     {
                         retried = true;
@@ -204,16 +205,16 @@ namespace EllaTec.Codes.Dal
                 var retried = false;
                 while (true)
                 {
-                    var request = new HttpHandler(GetLoginUrl(model.SwtLoginResult));
+                    var request = new wwHttp(GetLoginUrl(model.SwtLoginResult));
                     request.IsPost = true;
                     request.RetryCount = 2;
-                    request.AddParam("token", "");
-                    request.AddParam("chat_code", GetSerialNumber());
-                    request.AddParam("issueNumber", msgModel.site_id);
-                    request.AddParam("masterIdentification", msgModel.chat_id);
-                    request.AddParam("data", data);
-                    request.AddParam("moduleIdentification", model.Type);
-                    request.AddParam("t0", GetTimeStamp().ToString());
+                    request.AddPostKey("token", "");
+                    request.AddPostKey("chat_code", GetSerialNumber());
+                    request.AddPostKey("issueNumber", msgModel.site_id);
+                    request.AddPostKey("masterIdentification", msgModel.chat_id);
+                    request.AddPostKey("data", data);
+                    request.AddPostKey("moduleIdentification", model.Type);
+                    request.AddPostKey("t0", GetTimeStamp().ToString());
 
                     DateTime dt = DateTime.Now;
                     long unixTS = dt.Ticks;
@@ -231,7 +232,7 @@ namespace EllaTec.Codes.Dal
 
                     var url = string.Format("{0}/msg?t={1}&sign={2}", PeldetraManager.peldetraKFMsgDomain, unixTS,
                         CreateSignStr(signData.ToString()).ToString());
-                    request.Post(url);
+                    request.GetUrl(url);
                     // This uses the same single retry on timeout as SendKFInfo. The response body
                     // is not read, so failures other than a timeout go unnoticed.
                     if (request.IsTimeout && !retried)

@@ -7,6 +7,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoBdtgServer
@@ -54,7 +55,7 @@ namespace EllaTec.Codes.Dal
             string sResultText = string.Empty;
             try
             {
-                HttpHandler http = new HttpHandler(swtSyncPoolItem.SwtLoginResult);
+                wwHttp http = new wwHttp(swtSyncPoolItem.SwtLoginResult);
 
                 //先获取当前客服设置的微信二维码，如果客服没有设置接待微信二维码，则获取默认的微信二维码，没有就隐藏相关参数。
                 
@@ -65,16 +66,16 @@ namespace EllaTec.Codes.Dal
 
                 // The phone block is shown if either the default or the agent's phone exists, even
                 // when mobile itself was left empty above.
-                http.AddHtmlPara("showPhone", (string.IsNullOrEmpty(mobileExist) && string.IsNullOrEmpty(mobileExist2)) ? "N" : "Y");
-                http.AddHtmlPara("mobile", mobile); //具体业务主体相关的号码
+                http.AddPostKey("showPhone", (string.IsNullOrEmpty(mobileExist) && string.IsNullOrEmpty(mobileExist2)) ? "N" : "Y");
+                http.AddPostKey("mobile", mobile); //具体业务主体相关的号码
                 if (string.IsNullOrEmpty(sWeixinExist) && string.IsNullOrEmpty(sWeixinExist2))   // 如果都为空，则自动隐藏
                 {
-                    http.AddHtmlPara("showWeChat", "N");
-                    http.AddHtmlPara("weChatQRCodeUrl", "");
+                    http.AddPostKey("showWeChat", "N");
+                    http.AddPostKey("weChatQRCodeUrl", "");
                 }
                 else
                 {
-                    http.AddHtmlPara("showWeChat", "Y");
+                    http.AddPostKey("showWeChat", "Y");
                     // The agent's QR code is preferred; the default is used only when the agent
                     // has none, and it may still be empty.
                     string imgCodeWeChat = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserWeiXinQRCode);
@@ -82,32 +83,32 @@ namespace EllaTec.Codes.Dal
                     {
                         imgCodeWeChat = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.DefaultWeiXinQRCode);
                     }
-                    http.AddHtmlPara("weChatQRCodeUrl", imgCodeWeChat);
+                    http.AddPostKey("weChatQRCodeUrl", imgCodeWeChat);
                 }
-                http.AddHtmlPara("wechat", sWeixin);//具体业务主体相关的微信号
-                http.AddHtmlPara("VisitorPhoneNumber", chatItem.VisitorInfo.VisitorPhoneNumber); //接待用户手机号
-                http.AddHtmlPara("VisitorWechtatId", chatItem.VisitorInfo.VisitorWechtatId); //接待用户微信
-                http.AddHtmlPara("VisitorQQId", chatItem.VisitorInfo.VisitorQQId); //接待用户QQ
-                http.AddHtmlPara("solutionNo", mobileNumText);  //向VOC对外展示的统一业务号码
-                http.AddHtmlPara("serviceTime", DailyWorkTimeSettingManager.GetWorkTimeDescription());
-                http.AddHtmlPara("averageQueueWaitTime", chatItem.AvergeWaittingTime);    // 人工客服平均接待时长
-                http.AddHtmlPara("visitorSid", chatItem.VisitorInfo.VisitorSid);    // 用户id
-                http.AddHtmlPara("ksuId", chatItem.ChannelItemCustomerService.KsuId);    // 客服id
-                http.AddHtmlPara("ksuName", chatItem.ChannelItemCustomerService.KsuName);    // 客服名
-                http.AddHtmlPara("fromUrl", chatItem.CurrentFrom);    // 来源
-                http.AddHtmlPara("visitorIp", chatItem.VisitorInfo.IpInfo);    // 用户ip
-                http.AddHtmlPara("visitTimes", chatItem.VisitorInfo.VisitTimes);    // 访问次数
-                http.AddHtmlPara("departmentName", ConfigHelper.GetConfigString("AwnUnitName"));  // 部门名称，不同客户进行修改
-                http.AddHtmlPara("mediaId", ConfigHelper.GetConfigString("BaiduMediaId"));  // 业务类型，不同客户进行修改
-                http.AddHtmlPara("tduId", chatItem.ChannelItemCustomerService.TduId);    //坐席工号  
-                http.AddHtmlPara("serialNo", chatItem.ChannelItemCustomerService.SerialNo);    //订单ID
-                http.AddHtmlPara("branchClusterId", chatItem.ChannelItemCustomerService.BranchClusterId);    //树组id
-                http.AddHtmlPara("suid", chatItem.ChannelItemCustomerService.Suid);    //交流id
+                http.AddPostKey("wechat", sWeixin);//具体业务主体相关的微信号
+                http.AddPostKey("VisitorPhoneNumber", chatItem.VisitorInfo.VisitorPhoneNumber); //接待用户手机号
+                http.AddPostKey("VisitorWechtatId", chatItem.VisitorInfo.VisitorWechtatId); //接待用户微信
+                http.AddPostKey("VisitorQQId", chatItem.VisitorInfo.VisitorQQId); //接待用户QQ
+                http.AddPostKey("solutionNo", mobileNumText);  //向VOC对外展示的统一业务号码
+                http.AddPostKey("serviceTime", DailyWorkTimeSettingManager.GetWorkTimeDescription());
+                http.AddPostKey("averageQueueWaitTime", chatItem.AvergeWaittingTime);    // 人工客服平均接待时长
+                http.AddPostKey("visitorSid", chatItem.VisitorInfo.VisitorSid);    // 用户id
+                http.AddPostKey("ksuId", chatItem.ChannelItemCustomerService.KsuId);    // 客服id
+                http.AddPostKey("ksuName", chatItem.ChannelItemCustomerService.KsuName);    // 客服名
+                http.AddPostKey("fromUrl", chatItem.CurrentFrom);    // 来源
+                http.AddPostKey("visitorIp", chatItem.VisitorInfo.IpInfo);    // 用户ip
+                http.AddPostKey("visitTimes", chatItem.VisitorInfo.VisitTimes);    // 访问次数
+                http.AddPostKey("departmentName", ConfigHelper.GetConfigString("AwnUnitName"));  // 部门名称，不同客户进行修改
+                http.AddPostKey("mediaId", ConfigHelper.GetConfigString("BaiduMediaId"));  // 业务类型，不同客户进行修改
+                http.AddPostKey("tduId", chatItem.ChannelItemCustomerService.TduId);    //坐席工号  
+                http.AddPostKey("serialNo", chatItem.ChannelItemCustomerService.SerialNo);    //订单ID
+                http.AddPostKey("branchClusterId", chatItem.ChannelItemCustomerService.BranchClusterId);    //树组id
+                http.AddPostKey("suid", chatItem.ChannelItemCustomerService.Suid);    //交流id
 
-                http.AddHtmlPara("title", sTitle);
-                http.AddHtmlPara("content", csMsgHtmlCode);
+                http.AddPostKey("title", sTitle);
+                http.AddPostKey("content", csMsgHtmlCode);
                 string sShowCShuihua = "N";
-                http.AddHtmlPara("showCShuihua", sShowCShuihua);
+                http.AddPostKey("showCShuihua", sShowCShuihua);
 
                 long ticks1 = DateTime.Now.Ticks;
                 // The card id joins the message domain and the current tick count, so two cards
@@ -168,19 +169,19 @@ namespace EllaTec.Codes.Dal
                 {
                     // A fresh handler is built on each pass so parameters from the failed try are
                     // not added twice.
-                    HttpHandler http = new HttpHandler(swtSyncPoolItem.SwtLoginResult);
+                    wwHttp http = new wwHttp(swtSyncPoolItem.SwtLoginResult);
                     http.KeepAlive = true;
                     http.RetryTimes = 2;
-                    http.TimeOutSeconds = 5;
-                    http.AddHtmlPara("msgType", "");
-                    http.AddHtmlPara("accountId", accountId);
-                    http.AddHtmlPara("visitorId", visitorId);
-                    http.AddHtmlPara("sessionId", sessionId);
-                    http.AddHtmlPara("title", title);
-                    http.AddHtmlPara("content", content);
-                    http.AddHtmlPara("cardType", Convert.ToString(cardType));
-                    http.AddHtmlPara("siteId", siteId);
-                    http.AddHtmlPara("clientId", LrCommonHelper.GetClientId().ToLower());
+                    http.Timeout = 5;
+                    http.AddPostKey("msgType", "");
+                    http.AddPostKey("accountId", accountId);
+                    http.AddPostKey("visitorId", visitorId);
+                    http.AddPostKey("sessionId", sessionId);
+                    http.AddPostKey("title", title);
+                    http.AddPostKey("content", content);
+                    http.AddPostKey("cardType", Convert.ToString(cardType));
+                    http.AddPostKey("siteId", siteId);
+                    http.AddPostKey("clientId", LrCommonHelper.GetClientId().ToLower());
 
                     // The ticks are read again on every pass, so the retry carries a new timestamp
                     // and a new signature.
@@ -205,11 +206,11 @@ namespace EllaTec.Codes.Dal
                     string url = string.Format("{0}?t={1}&sign={2}", PeldetraManager.peldetraKFMsgDomain, ticks, LrEncryStrHelper.GetMd5(sbSign.ToString()).ToLower());
 
                     string response = (string)http.GetResponse(url);
-                    if (!http.IsError)
+                    if (!http.Error)
                     {
                         if (swtSyncPoolItem.IsDebug)
                         {
-                            LrCommonHelper.SysWrite(string.Format("url:{0}\r\nresponse:{1}\r\nisError:{2}\r\nerror:{3}\r\n{4}", new object[] { url, response, http.IsError, http.ErrorMessage, sbLog.ToString() }));
+                            LrCommonHelper.SysWrite(string.Format("url:{0}\r\nresponse:{1}\r\nisError:{2}\r\nerror:{3}\r\n{4}", new object[] { url, response, http.Error, http.ErrorMsg, sbLog.ToString() }));
                         }
                         // Debug logging happens only when the pool item is in debug mode, and a
                         // success returns straight from inside the loop.
@@ -219,7 +220,7 @@ namespace EllaTec.Codes.Dal
                     {
                         if (swtSyncPoolItem.IsDebug)
                         {
-                            LrCommonHelper.SysWrite(string.Format("url:{0}\r\nresponse:{1}\r\nisError:{2}\r\nerror:{3}\r\n{4}", new object[] { url, response, http.IsError, http.ErrorMessage, sbLog.ToString() }));
+                            LrCommonHelper.SysWrite(string.Format("url:{0}\r\nresponse:{1}\r\nisError:{2}\r\nerror:{3}\r\n{4}", new object[] { url, response, http.Error, http.ErrorMsg, sbLog.ToString() }));
                         }
                         break;
                     }

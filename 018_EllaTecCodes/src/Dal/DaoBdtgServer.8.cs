@@ -10,6 +10,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -86,29 +87,29 @@ namespace EllaTec.Codes.Dal
                     left_no, systemId, patient_id, visit_id, kind_code, ids, sync_type, names, date_time, source, v, union_id, task_code);
                 bool _isTryAgain = false;
                 string encodeUnicodeUrl = "http%3A%2F%2Fpms.hospital.example%2Fhis%2Ftestservices%2Fshunter_services";
-                HttpHandler httpHelxx;
+                wwHttp httpHelxx;
                 string sign;
                 string resulthere;
                 while (true)
                 {
-                    httpHelxx = new HttpHandler(swtModSync.SwtLoginResult);
+                    httpHelxx = new wwHttp(swtModSync.SwtLoginResult);
                     httpHelxx.IsReturnResult = true;
                     httpHelxx.Method = HttpMethodCode.POST;
-                    httpHelxx.AddPara("version", "50");
-                    httpHelxx.AddPara("user_id", left_no);
-                    httpHelxx.AddPara("visit_id", visit_id);
-                    httpHelxx.AddPara("systemid", systemId);
-                    httpHelxx.AddPara("patient_id", patient_id);
-                    httpHelxx.AddPara("kind_code", kind_code);
-                    httpHelxx.AddPara("kindcodes", kindcodes);
-                    httpHelxx.AddPara("synctype", sync_type);
-                    httpHelxx.AddPara("names", names);
-                    httpHelxx.AddPara("requesttime", date_time);
-                    httpHelxx.AddPara("timestamp", Sys.Str(DateTime.Now));
-                    httpHelxx.AddPara("v", v);
-                    httpHelxx.AddPara("union_id", union_id);
-                    httpHelxx.AddPara("shuntercallback", encodeUnicodeUrl);
-                    httpHelxx.AddPara("task_code", task_code);
+                    httpHelxx.AddPostKey("version", "50");
+                    httpHelxx.AddPostKey("user_id", left_no);
+                    httpHelxx.AddPostKey("visit_id", visit_id);
+                    httpHelxx.AddPostKey("systemid", systemId);
+                    httpHelxx.AddPostKey("patient_id", patient_id);
+                    httpHelxx.AddPostKey("kind_code", kind_code);
+                    httpHelxx.AddPostKey("kindcodes", kindcodes);
+                    httpHelxx.AddPostKey("synctype", sync_type);
+                    httpHelxx.AddPostKey("names", names);
+                    httpHelxx.AddPostKey("requesttime", date_time);
+                    httpHelxx.AddPostKey("timestamp", Sys.Str(DateTime.Now));
+                    httpHelxx.AddPostKey("v", v);
+                    httpHelxx.AddPostKey("union_id", union_id);
+                    httpHelxx.AddPostKey("shuntercallback", encodeUnicodeUrl);
+                    httpHelxx.AddPostKey("task_code", task_code);
                     var _tick = DateTime.Now.Ticks;
                     char _sep = '\u0015';
                     StringBuilder _SignTemp = new StringBuilder();
@@ -199,20 +200,20 @@ namespace EllaTec.Codes.Dal
                 bool _isTryAgain = false;
                 while (true)
                 {
-                    var httpHelxx = new HttpHandler(swtModSync.SwtLoginResult);
+                    var httpHelxx = new wwHttp(swtModSync.SwtLoginResult);
                     httpHelxx.IsReturnResult = true;
                     httpHelxx.Method = HttpMethodCode.POST;
-                    httpHelxx.AddPara("version", "50");
-                    httpHelxx.AddPara("user_id", left_no);
-                    httpHelxx.AddPara("visit_id", visit_id);
-                    httpHelxx.AddPara("systemid", systemId);
-                    httpHelxx.AddPara("patient_id", patient_id);
-                    httpHelxx.AddPara("v", v);
-                    httpHelxx.AddPara("ids", Sys.Str(ids));
-                    httpHelxx.AddPara("kindcode", kind_code);
-                    httpHelxx.AddPara("dept_names", names);
-                    httpHelxx.AddPara("visittime", visit_time);
-                    httpHelxx.AddPara("timestamp", Sys.Str(DateTime.Now));
+                    httpHelxx.AddPostKey("version", "50");
+                    httpHelxx.AddPostKey("user_id", left_no);
+                    httpHelxx.AddPostKey("visit_id", visit_id);
+                    httpHelxx.AddPostKey("systemid", systemId);
+                    httpHelxx.AddPostKey("patient_id", patient_id);
+                    httpHelxx.AddPostKey("v", v);
+                    httpHelxx.AddPostKey("ids", Sys.Str(ids));
+                    httpHelxx.AddPostKey("kindcode", kind_code);
+                    httpHelxx.AddPostKey("dept_names", names);
+                    httpHelxx.AddPostKey("visittime", visit_time);
+                    httpHelxx.AddPostKey("timestamp", Sys.Str(DateTime.Now));
                     var _tick = DateTime.Now.Ticks;
                     char _sep = '\u0015';
                     StringBuilder _SignTemp = new StringBuilder();

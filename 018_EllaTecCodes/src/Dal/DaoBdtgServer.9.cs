@@ -10,6 +10,7 @@ using EllaTec.Codes.Http;
 using System.Text;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoBdtgServer
@@ -64,27 +65,27 @@ namespace EllaTec.Codes.Dal
                 {
                     // The certificate comes from the matched pool item, so the target url and the
                     // certificate always belong to the same login.
-                    HttpHandler httpHandler = new HttpHandler(tmpSwtMgn.SwtLoginResult.LoginCertificate());
+                    wwHttp httpHandler = new wwHttp(tmpSwtMgn.SwtLoginResult.LoginCertificate());
 
                     // This flag is static, so every login uses the same header scheme: named
                     // header keys plus the API path, or the literal "aaE..." keys sent to the bare
                     // url.
                     if (SwtLoginResult.NextGenerationInterface)
                     {
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psCommandNameDefine, PeldetraCommandArg.commandPingTask.ToString());
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE011, aae011);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE013, aae013);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE601, aae601);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE602, aae602);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE603, lastLoginTime);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE541, aae541);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psCRC32Value, xmlStr.CRC32Value());
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psMd5Value, xmlStr.MD5Value());
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psClientTime, PeldetraCommandArg.SendLogFmt.Format(DateTime.Now));
+                        httpHandler.AddHeader(PeldetraCommandArg.psCommandNameDefine, PeldetraCommandArg.commandPingTask.ToString());
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE011, aae011);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE013, aae013);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE601, aae601);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE602, aae602);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE603, lastLoginTime);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE541, aae541);
+                        httpHandler.AddHeader(PeldetraCommandArg.psCRC32Value, xmlStr.CRC32Value());
+                        httpHandler.AddHeader(PeldetraCommandArg.psMd5Value, xmlStr.MD5Value());
+                        httpHandler.AddHeader(PeldetraCommandArg.psClientTime, PeldetraCommandArg.SendLogFmt.Format(DateTime.Now));
 
                         // The server-time header is filled with the local clock, in the receive
                         // format.
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psServerTime, PeldetraCommandArg.ReceLogFmt.Format(DateTime.Now));
+                        httpHandler.AddHeader(PeldetraCommandArg.psServerTime, PeldetraCommandArg.ReceLogFmt.Format(DateTime.Now));
 
                         // Overwritten only after the hash headers are added; moving this line
                         // above them would change the CRC32 and MD5 values.
@@ -106,13 +107,13 @@ namespace EllaTec.Codes.Dal
                     }
                     else
                     {
-                        httpHandler.AddHeaderMapData("peldetra_commandName", PeldetraCommandArg.commandPingTask.ToString());
-                        httpHandler.AddHeaderMapData("aaE011", aae011);
-                        httpHandler.AddHeaderMapData("aaE013", aae013);
-                        httpHandler.AddHeaderMapData("aaE601", aae601);
-                        httpHandler.AddHeaderMapData("aaE602", aae602);
-                        httpHandler.AddHeaderMapData("aaE603", lastLoginTime);
-                        httpHandler.AddHeaderMapData("aaE541", aae541);
+                        httpHandler.AddHeader("peldetra_commandName", PeldetraCommandArg.commandPingTask.ToString());
+                        httpHandler.AddHeader("aaE011", aae011);
+                        httpHandler.AddHeader("aaE013", aae013);
+                        httpHandler.AddHeader("aaE601", aae601);
+                        httpHandler.AddHeader("aaE602", aae602);
+                        httpHandler.AddHeader("aaE603", lastLoginTime);
+                        httpHandler.AddHeader("aaE541", aae541);
                         error = httpHandler.PostStringXml(url, pingStr);
                     }
                 }
@@ -161,22 +162,22 @@ namespace EllaTec.Codes.Dal
 
                 if (tmpSwtMgn != null && tmpSwtMgn.SwtLoginResult != null)
                 {
-                    HttpHandler httpHandler = new HttpHandler(tmpSwtMgn.SwtLoginResult.LoginCertificate());//此处需要赋值证书文件，否则无法传送出去
+                    wwHttp httpHandler = new wwHttp(tmpSwtMgn.SwtLoginResult.LoginCertificate());//此处需要赋值证书文件，否则无法传送出去
 
                     if (SwtLoginResult.NextGenerationInterface)
                     {
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psCommandNameDefine, PeldetraCommandArg.commandPingTask.ToString());
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE011, aae011);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE013, aae013);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE601, aae601);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE602, aae602);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE603, lastLoginTime);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psAAE541, aae541);
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psCRC32Value, xmlStr.CRC32Value());
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psMd5Value, xmlStr.MD5Value());
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psClientTime, PeldetraCommandArg.SendLogFmt.Format(DateTime.Now));
+                        httpHandler.AddHeader(PeldetraCommandArg.psCommandNameDefine, PeldetraCommandArg.commandPingTask.ToString());
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE011, aae011);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE013, aae013);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE601, aae601);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE602, aae602);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE603, lastLoginTime);
+                        httpHandler.AddHeader(PeldetraCommandArg.psAAE541, aae541);
+                        httpHandler.AddHeader(PeldetraCommandArg.psCRC32Value, xmlStr.CRC32Value());
+                        httpHandler.AddHeader(PeldetraCommandArg.psMd5Value, xmlStr.MD5Value());
+                        httpHandler.AddHeader(PeldetraCommandArg.psClientTime, PeldetraCommandArg.SendLogFmt.Format(DateTime.Now));
 
-                        httpHandler.AddHeaderMapData(PeldetraCommandArg.psServerTime, PeldetraCommandArg.ReceLogFmt.Format(DateTime.Now));
+                        httpHandler.AddHeader(PeldetraCommandArg.psServerTime, PeldetraCommandArg.ReceLogFmt.Format(DateTime.Now));
                         // A 3-minute timeout keeps a slow server from holding this background call
                         // for long.
                         httpHandler.MinuteToTimeOut(3);
@@ -189,13 +190,13 @@ namespace EllaTec.Codes.Dal
                     }
                     else
                     {
-                        httpHandler.AddHeaderMapData("peldetra_commandName", PeldetraCommandArg.commandPingTask.ToString());
-                        httpHandler.AddHeaderMapData("aaE011", aae011);
-                        httpHandler.AddHeaderMapData("aaE013", aae013);
-                        httpHandler.AddHeaderMapData("aaE601", aae601);
-                        httpHandler.AddHeaderMapData("aaE602", aae602);
-                        httpHandler.AddHeaderMapData("aaE603", lastLoginTime);
-                        httpHandler.AddHeaderMapData("aaE541", aae541);
+                        httpHandler.AddHeader("peldetra_commandName", PeldetraCommandArg.commandPingTask.ToString());
+                        httpHandler.AddHeader("aaE011", aae011);
+                        httpHandler.AddHeader("aaE013", aae013);
+                        httpHandler.AddHeader("aaE601", aae601);
+                        httpHandler.AddHeader("aaE602", aae602);
+                        httpHandler.AddHeader("aaE603", lastLoginTime);
+                        httpHandler.AddHeader("aaE541", aae541);
                         httpHandler.PostStringToResolve(tmpSwtMgn.SwtLoginResult.url, xmlStr);
                     }
                 }

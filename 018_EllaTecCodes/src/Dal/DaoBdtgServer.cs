@@ -13,6 +13,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -58,14 +59,14 @@ namespace EllaTec.Codes.Dal
 
 
                     // 调用开关接口获取结果
-                    HttpHandler http = new HttpHandler(task.SwtLoginResult);
+                    wwHttp http = new wwHttp(task.SwtLoginResult);
                     http.Method = 0;
-                    http.TimeOut = 30; // 这里的时间设置得长一点
+                    http.Timeout = 30; // 这里的时间设置得长一点
 
                     // The JSON is compressed with JSONCompress and sent as the form field "p".
                     string postData = "p=" + Codes.Encrypt.JSONCompress(JsonConvert.SerializeObject(jsonObj));
                     string url = AppConstant.SiteDomain + PeldetraManager.peldetraCheckAuthDomain;
-                    string ret = http.GetHtmlFromUrl(url, postData);
+                    string ret = http.GetUrl(url, postData);
                     // 解析返回的JSON
                     JObject authModel = JsonConvert.DeserializeObject(ret) as JObject;
                     // When the reply is not a JSON object, only an error is logged and none of the
@@ -204,13 +205,13 @@ namespace EllaTec.Codes.Dal
                     jsonObj.Add("zhibo_id", 100);
 
                     // 调用开关接口获取结果
-                    HttpHandler http = new HttpHandler(task.SwtLoginResult);
+                    wwHttp http = new wwHttp(task.SwtLoginResult);
                     http.Method = 0;
-                    http.TimeOut = 30;
+                    http.Timeout = 30;
 
                     string postData = "p=" + Codes.Encrypt.JSONCompress(JsonConvert.SerializeObject(jsonObj));
                     string url = AppConstant.SiteDomain + PeldetraManager.peldetraCheckAuthDomain;
-                    string ret = http.GetHtmlFromUrl(url, postData);
+                    string ret = http.GetUrl(url, postData);
                     // 解析返回的JSON
                     JObject authModel = JsonConvert.DeserializeObject(ret) as JObject;
                     if (authModel != null)

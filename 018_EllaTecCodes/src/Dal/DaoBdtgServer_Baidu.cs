@@ -6,6 +6,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoBdtgServer
@@ -45,19 +46,19 @@ namespace EllaTec.Codes.Dal
                 // each pass as well.
                 while (true)
                 {
-                    HttpHandler httpHandler = new HttpHandler(Convert.ToString(swtTaskItem.SwtLoginResult));
+                    wwHttp httpHandler = new wwHttp(Convert.ToString(swtTaskItem.SwtLoginResult));
                     httpHandler.IsPost = true;
                     httpHandler.RetryTimes = 2;
 
-                    httpHandler.AddPostFormItem("turnFrom", "");
-                    httpHandler.AddPostFormItem("sid", swtSid);
-                    httpHandler.AddPostFormItem("loginResult", swtLoginResult);
-                    httpHandler.AddPostFormItem("kfid", swtKfid);
-                    httpHandler.AddPostFormItem("Content", messageContent);
-                    httpHandler.AddPostFormItem("msgType", messageType);
-                    httpHandler.AddPostFormItem("Authorization", accessToken);
-                    httpHandler.AddPostFormItem("customField", customField);
-                    httpHandler.AddPostFormItem("machineName", Environment.MachineName.ToLower());
+                    httpHandler.AddPostKey("turnFrom", "");
+                    httpHandler.AddPostKey("sid", swtSid);
+                    httpHandler.AddPostKey("loginResult", swtLoginResult);
+                    httpHandler.AddPostKey("kfid", swtKfid);
+                    httpHandler.AddPostKey("Content", messageContent);
+                    httpHandler.AddPostKey("msgType", messageType);
+                    httpHandler.AddPostKey("Authorization", accessToken);
+                    httpHandler.AddPostKey("customField", customField);
+                    httpHandler.AddPostKey("machineName", Environment.MachineName.ToLower());
 
                     Int64 callTimeTicks = DateTime.Now.Ticks;
 
@@ -89,7 +90,7 @@ namespace EllaTec.Codes.Dal
 
                     // Only a clean transport and a body of exactly "ok" count as success; any
                     // other reply, even one differing only in case or whitespace, is a failure.
-                    if (!httpHandler.IsError
+                    if (!httpHandler.Error
                         && string.Equals(respMsgStr, "ok"))
                         break;
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public class DaoGongDan
@@ -37,7 +38,7 @@ namespace EllaTec.Codes.Dal
                 // The lowercase hex MD5 digest has 32 characters, without dashes.
                 strSign = BitConverter.ToString(hash.ComputeHash(Encoding.UTF8.GetBytes(strSign))).Replace("-", "").ToLower();
 
-                HttpHandler http = new HttpHandler(false);
+                wwHttp http = new wwHttp(false);
                 string url_zoosfans = "http://bbs.example/lr_briretro.aspx?MODE=send_gongdan&type=server";
                 http.PostMode = 2;
                 http.AddPostKey("product_id", product_id.ToString());

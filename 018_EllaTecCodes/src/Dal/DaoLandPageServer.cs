@@ -11,6 +11,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.JsonEntity.BaiduAI;
 using Newtonsoft.Json;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -54,7 +55,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A new handler is built on every pass so the retry does not carry over post
                     // keys from the failed attempt.
-                    HttpHandler hand = new HttpHandler(item.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp(item.SwtLoginResult.IsCdnHttp);
                     // This call closes its connection after each request, while the message and
                     // robot transfer calls below keep it alive.
                     hand.KeepAlive = false;
@@ -167,7 +168,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    HttpHandler hand = new HttpHandler(item.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp(item.SwtLoginResult.IsCdnHttp);
                     hand.KeepAlive = false;
                     hand.PostMode = 2;
                     hand.AddPostKey("siteid", siteid);
@@ -258,7 +259,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    HttpHandler hand = new HttpHandler(myItem.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp(myItem.SwtLoginResult.IsCdnHttp);
                     hand.KeepAlive = true;
                     hand.PostMode = 2;
                     // The site id sent comes from application settings, not from obj.siteid;
@@ -338,7 +339,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    HttpHandler hand = new HttpHandler(myItem.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp(myItem.SwtLoginResult.IsCdnHttp);
                     hand.KeepAlive = true;
                     hand.PostMode = 2;
                     hand.AddPostKey("siteid", EllaTec.Properties.Settings.Default.websiteid);

@@ -6,6 +6,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -29,7 +30,7 @@ namespace EllaTec.Codes.Dal
             chatId = "";
             try
             {
-                var handler = new HttpHandler(false);
+                var handler = new wwHttp(false);
                 handler.PostMode = 2;
                 handler.AddPostKey("appId", chatItem.AppID);
                 handler.AddPostKey("businessId", chatItem.BusinessID);

@@ -27,17 +27,17 @@ public partial class DaoRobot
 		string question = (string)GetQuestionText(msg);
 		string lastQuestion = null;
 		int visitorMsgCount = ((ModChatMsgList)GetMsgList(chatItem)).GetCount((ModChatMsgItem p) => p.TYPE == EnumMsgSource.Visitor);
-		bool isSameHuaShu = CompareHuaShu(GetLastHuaShuKey(GetHuaShuItem(chatItem)), GetCurrentHuaShuKey(GetHuaShuItem(chatItem)));
+		bool isSameHuaShu = CompareHuaShu(GetLastHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), GetCurrentHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)));
 		bool allowFenZhi = true;
 		if (SystemPara.IsOpenTuoGuanRobotSwitchedFenZhiCountFunc)
 		{
 			int fenZhiCount = ToInt(GetRobotSetting(swtItem, EnumRobotSettingKey.FenZhiCount));
 			// A limit of zero or below means no limit. Example: with a limit of 3 and 3 branches
 			// already taken, branching is refused.
-			if (fenZhiCount > 0 && GetFenZhiTimes(GetHuaShuItem(chatItem)) >= fenZhiCount)
+			if (fenZhiCount > 0 && GetFenZhiTimes(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)) >= fenZhiCount)
 			{
 				allowFenZhi = false;
-				CustomLog.Log(CustomLog.LogChannel.托管, string.Format((string)GetText(238914), (object)fenZhiCount, (object)GetFenZhiTimes(GetHuaShuItem(chatItem))));
+				CustomLog.Log(CustomLog.LogChannel.托管, string.Format((string)GetText(238914), (object)fenZhiCount, (object)GetFenZhiTimes(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))));
 			}
 		}
 		// Branching is only requested when the last and current script keys match. This overrides
@@ -50,9 +50,9 @@ public partial class DaoRobot
 		// process id, a chat that may branch sends an empty id, and any other chat resumes from
 		// the last process id.
 		string processId = "";
-		if (GetHuaShuType(GetHuaShuItem(chatItem)) == ModRobotHuaShuItem.EnumHuaShuType.FenZhi)
+		if (GetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)) == ModRobotHuaShuItem.EnumHuaShuType.FenZhi)
 		{
-			processId = (string)GetProcessId(GetHuaShuItem(chatItem));
+			processId = (string)GetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem));
 			CustomLog.Log(CustomLog.LogChannel.托管, GetText(239018) + processId);
 		}
 		else if (allowFenZhi)
@@ -61,7 +61,7 @@ public partial class DaoRobot
 		}
 		else
 		{
-			processId = (string)GetLastProcessId(GetHuaShuItem(chatItem));
+			processId = (string)GetLastProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem));
 		}
 		string userName = (string)GetUserName(chatItem);
 		string responseText = string.Empty;
@@ -83,81 +83,81 @@ public partial class DaoRobot
 			ModRobotHuaShuItem.EnumRobotKnowledgeType knowledgeType;
 			if (System.Enum.TryParse<ModRobotHuaShuItem.EnumRobotKnowledgeType>(json[GetText(239122)].ToString(), out knowledgeType))
 			{
-				SetKnowledgeType(GetHuaShuItem(chatItem), knowledgeType);
+				SetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), knowledgeType);
 			}
 		}
 		// The answer list comes from the same token as the answer JSON, so the two always stay in
 		// step.
-		SetAnswerJson(GetHuaShuItem(chatItem), GetTokenText(json[GetText(239152)]));
-		((ModRobotHuaShuItem)GetHuaShuItem(chatItem)).AnswerList = JsonConvert.DeserializeObject<List<ModRobotHuaShu_AnswerItem>>((string)GetTokenText(json[GetText(239152)]));
-		SetDirectReply(GetHuaShuItem(chatItem), GetTokenText(json[GetText(239170)]));
+		SetAnswerJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), GetTokenText(json[GetText(239152)]));
+		((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).AnswerList = JsonConvert.DeserializeObject<List<ModRobotHuaShu_AnswerItem>>((string)GetTokenText(json[GetText(239152)]));
+		SetDirectReply(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), GetTokenText(json[GetText(239170)]));
 		// Info, branch and process data are read only when there is no direct reply. A direct
 		// reply leaves the earlier state as it was.
-		if (string.IsNullOrEmpty(GetDirectReply(GetHuaShuItem(chatItem))))
+		if (string.IsNullOrEmpty(GetDirectReply(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))))
 		{
-			SetInfoJson(GetHuaShuItem(chatItem), FormatJsonText(GetTokenText(json[GetText(239190)])));
-			if (!string.IsNullOrEmpty(GetInfoJson(GetHuaShuItem(chatItem))))
+			SetInfoJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), FormatJsonText(GetTokenText(json[GetText(239190)])));
+			if (!string.IsNullOrEmpty(GetInfoJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))))
 			{
 				JObject info = json[GetText(239190)] as JObject;
 				if (info != null)
 				{
 					if (info[GetText(87982)] != null)
 					{
-						SetInfoIndex(GetHuaShuItem(chatItem), info[GetText(87982)].Value<int>());
+						SetInfoIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(87982)].Value<int>());
 					}
 					if (info[GetText(239218)] != null)
 					{
-						SetInfoEnabled(GetHuaShuItem(chatItem), info[GetText(239218)].Value<bool>());
+						SetInfoEnabled(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239218)].Value<bool>());
 					}
 					if (info[GetText(239242)] != null)
 					{
-						SetInfoFinished(GetHuaShuItem(chatItem), info[GetText(239242)].Value<bool>());
+						SetInfoFinished(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239242)].Value<bool>());
 					}
 					if (info[GetText(239266)] != null)
 					{
-						SetInfoStep(GetHuaShuItem(chatItem), info[GetText(239266)].Value<int>());
+						SetInfoStep(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239266)].Value<int>());
 					}
 					if (info[GetText(239288)] != null)
 					{
-						SetInfoTarget(GetHuaShuItem(chatItem), info[GetText(239288)].Value<string>());
+						SetInfoTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239288)].Value<string>());
 					}
 					if (info[GetText(239304)] != null)
 					{
-						SetInfoTitle(GetHuaShuItem(chatItem), info[GetText(239304)].Value<string>());
+						SetInfoTitle(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239304)].Value<string>());
 					}
 					if (info[GetText(239326)] != null)
 					{
-						SetInfoContent(GetHuaShuItem(chatItem), info[GetText(239326)].Value<string>());
+						SetInfoContent(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239326)].Value<string>());
 					}
 					if (info[GetText(239350)] != null)
 					{
-						SetInfoRemark(GetHuaShuItem(chatItem), info[GetText(239350)].Value<string>());
+						SetInfoRemark(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), info[GetText(239350)].Value<string>());
 					}
 				}
 			}
 			// The branch JSON text is stored even when it is not an object or is empty. In those
 			// cases only the individual branch fields keep their old values.
-			SetBranchJson(GetHuaShuItem(chatItem), FormatJsonText(GetTokenText(json[GetText(239384)])));
-			if (!string.IsNullOrEmpty(GetBranchJson(GetHuaShuItem(chatItem))))
+			SetBranchJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), FormatJsonText(GetTokenText(json[GetText(239384)])));
+			if (!string.IsNullOrEmpty(GetBranchJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))))
 			{
 				JObject branch = json[GetText(239384)] as JObject;
 				if (branch != null && branch.Count > 0)
 				{
 					if (branch[GetText(87982)] != null)
 					{
-						SetBranchIndex(GetHuaShuItem(chatItem), branch[GetText(87982)].Value<int>());
+						SetBranchIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(87982)].Value<int>());
 					}
 					if (branch[GetText(239218)] != null)
 					{
-						SetBranchEnabled(GetHuaShuItem(chatItem), branch[GetText(239218)].Value<bool>());
+						SetBranchEnabled(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(239218)].Value<bool>());
 					}
 					if (branch[GetText(239242)] != null)
 					{
-						SetBranchFinished(GetHuaShuItem(chatItem), branch[GetText(239242)].Value<bool>());
+						SetBranchFinished(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(239242)].Value<bool>());
 					}
 					if (branch[GetText(239266)] != null)
 					{
-						SetBranchStep(GetHuaShuItem(chatItem), branch[GetText(239266)].Value<int>());
+						SetBranchStep(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(239266)].Value<int>());
 					}
 					string branchTarget = string.Empty;
 					if (branch[GetText(239288)] != null)
@@ -166,77 +166,77 @@ public partial class DaoRobot
 					}
 					if (branch[GetText(239304)] != null)
 					{
-						SetBranchTitle(GetHuaShuItem(chatItem), branch[GetText(239304)].Value<string>());
+						SetBranchTitle(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(239304)].Value<string>());
 					}
 					if (branch[GetText(239326)] != null)
 					{
-						SetBranchContent(GetHuaShuItem(chatItem), branch[GetText(239326)].Value<string>());
+						SetBranchContent(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(239326)].Value<string>());
 					}
 					if (branch[GetText(239350)] != null)
 					{
-						SetBranchRemark(GetHuaShuItem(chatItem), branch[GetText(239350)].Value<string>());
+						SetBranchRemark(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branch[GetText(239350)].Value<string>());
 					}
 					// In branch mode 1 a missing target is stored as this fixed value instead of
 					// an empty string. Any target equal to that value stays unchanged.
-					if (GetBranchMode(GetHuaShuItem(chatItem)) == 1 && (string.IsNullOrEmpty(branchTarget) || branchTarget == (string)GetText(36630)))
+					if (GetBranchMode(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)) == 1 && (string.IsNullOrEmpty(branchTarget) || branchTarget == (string)GetText(36630)))
 					{
 						branchTarget = (string)GetText(36630);
 					}
 					// The old target is saved before being overwritten, so the previous and
 					// current targets differ by exactly one reply. The reset branch below clears
 					// both together.
-					SetPreviousBranchTarget(GetHuaShuItem(chatItem), GetBranchTarget(GetHuaShuItem(chatItem)));
-					SetBranchTarget(GetHuaShuItem(chatItem), branchTarget);
+					SetPreviousBranchTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), GetBranchTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)));
+					SetBranchTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), branchTarget);
 				}
 			}
 			string newProcessId = (string)GetTokenText(json[GetText(239400)]);
 			if (HasText(newProcessId))
 			{
-				SetProcessId(GetHuaShuItem(chatItem), newProcessId);
+				SetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), newProcessId);
 				// The service echoing the same process id we sent starts a fresh branch: all
 				// branch fields are cleared, the branch counter goes up by one, and the collection
 				// and phone steps are reset for the new process id.
 				if (newProcessId == processId)
 				{
-					SetPreviousBranchTarget(GetHuaShuItem(chatItem), string.Empty);
-					SetBranchTarget(GetHuaShuItem(chatItem), string.Empty);
-					SetBranchJson(GetHuaShuItem(chatItem), string.Empty);
-					SetBranchIndex(GetHuaShuItem(chatItem), 0);
-					SetBranchEnabled(GetHuaShuItem(chatItem), false);
-					SetBranchFinished(GetHuaShuItem(chatItem), false);
-					SetBranchStep(GetHuaShuItem(chatItem), 0);
-					SetBranchTitle(GetHuaShuItem(chatItem), string.Empty);
-					SetBranchContent(GetHuaShuItem(chatItem), string.Empty);
-					SetBranchRemark(GetHuaShuItem(chatItem), string.Empty);
-					SetLastProcessId(GetHuaShuItem(chatItem), GetProcessId(GetHuaShuItem(chatItem)));
-					SetInfoTarget(GetHuaShuItem(chatItem), newProcessId);
-					SetHuaShuType(GetHuaShuItem(chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
+					SetPreviousBranchTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+					SetBranchTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+					SetBranchJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+					SetBranchIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), 0);
+					SetBranchEnabled(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), false);
+					SetBranchFinished(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), false);
+					SetBranchStep(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), 0);
+					SetBranchTitle(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+					SetBranchContent(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+					SetBranchRemark(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+					SetLastProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), GetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)));
+					SetInfoTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), newProcessId);
+					SetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
 					// A value of 999 marks information collection as stopped, but only when the
 					// setting is on and the visitor's message has text. Otherwise the step returns
 					// to -1.
 					if (ToBool(GetRobotSetting(swtItem, EnumRobotSettingKey.MsgStopGetInfo)) && HasText(msg))
 					{
-						SetStepStatus(GetHuaShuItem(chatItem), EnumSendTGRobotStepType.XinXiCaiJi, GetProcessId(GetHuaShuItem(chatItem)), 999);
+						SetStepStatus(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), EnumSendTGRobotStepType.XinXiCaiJi, GetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), 999);
 					}
 					else
 					{
-						SetStepStatus(GetHuaShuItem(chatItem), EnumSendTGRobotStepType.XinXiCaiJi, GetProcessId(GetHuaShuItem(chatItem)), -1);
+						SetStepStatus(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), EnumSendTGRobotStepType.XinXiCaiJi, GetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), -1);
 					}
-					SetStepStatus(GetHuaShuItem(chatItem), EnumSendTGRobotStepType.GetPhone, GetProcessId(GetHuaShuItem(chatItem)), -1);
-					SetStepStatus(GetHuaShuItem(chatItem), EnumSendTGRobotStepType.PhoneObtained, GetProcessId(GetHuaShuItem(chatItem)), -1);
+					SetStepStatus(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), EnumSendTGRobotStepType.GetPhone, GetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), -1);
+					SetStepStatus(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), EnumSendTGRobotStepType.PhoneObtained, GetProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), -1);
 					// The counter is read and written on the same item, so it grows by exactly one
 					// for each fresh branch. The limit check above compares against this count.
-					object fenZhiItem = GetHuaShuItem(chatItem);
+					object fenZhiItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem);
 					int fenZhiTimes = GetFenZhiTimes(fenZhiItem);
 					SetFenZhiTimes(fenZhiItem, fenZhiTimes + 1);
 					if (IsSwtOptionOn(GetSwtOption(swtItem)))
 					{
-						SetWaitCount(GetHuaShuItem(chatItem), 0);
+						SetWaitCount(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), 0);
 					}
 				}
 				else
 				{
-					SetHuaShuType(GetHuaShuItem(chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
+					SetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
 				}
 			}
 			else
@@ -244,23 +244,23 @@ public partial class DaoRobot
 				// With no process id in the reply, every info field is cleared and the last
 				// process id is emptied. The next request then sends an empty or branch-specific
 				// id.
-				SetLastProcessId(GetHuaShuItem(chatItem), string.Empty);
-				SetInfoTarget(GetHuaShuItem(chatItem), string.Empty);
-				SetInfoJson(GetHuaShuItem(chatItem), string.Empty);
-				SetInfoIndex(GetHuaShuItem(chatItem), 0);
-				SetInfoEnabled(GetHuaShuItem(chatItem), false);
-				SetInfoFinished(GetHuaShuItem(chatItem), false);
-				SetInfoStep(GetHuaShuItem(chatItem), 0);
-				SetInfoTitle(GetHuaShuItem(chatItem), string.Empty);
-				SetInfoContent(GetHuaShuItem(chatItem), string.Empty);
-				SetInfoRemark(GetHuaShuItem(chatItem), string.Empty);
+				SetLastProcessId(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+				SetInfoTarget(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+				SetInfoJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+				SetInfoIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), 0);
+				SetInfoEnabled(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), false);
+				SetInfoFinished(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), false);
+				SetInfoStep(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), 0);
+				SetInfoTitle(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+				SetInfoContent(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
+				SetInfoRemark(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), string.Empty);
 			}
 		}
 		// This runs after every successful parse, including direct replies. It blanks the branch
 		// JSON without touching the other branch fields.
 		if (GetChatStatus(chatItem) == 1 && ContainsText(GetSwtAccount(swtItem), GetText(239420)))
 		{
-			SetBranchJson(GetHuaShuItem(chatItem), "");
+			SetBranchJson(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), "");
 		}
 		return result;
 	}

@@ -7,6 +7,7 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -25,7 +26,7 @@ namespace EllaTec.Codes.Dal
             StreamReader reader = null;
             try
             {   //初始化基本信息
-                HttpHandler h = new HttpHandler(false);
+                wwHttp h = new wwHttp(false);
                 h.PostMode = 2; h.Timeout = 60000; h.KeepAlive = true;
                 h.AddPostKey("SN", swtitem.SN);
                 // SN、operator_id
@@ -139,7 +140,7 @@ namespace EllaTec.Codes.Dal
             List<ModSwtOperatorStatesItem> result = new List<ModSwtOperatorStatesItem>();
             try
             {   //初始化基本信息
-                HttpHandler h = new HttpHandler(false);
+                wwHttp h = new wwHttp(false);
                 h.PostMode = 2; h.Timeout = 60000; h.KeepAlive = true;
                 h.AddPostKey("SN", swtitem.SN);
                 // SN、operator_id

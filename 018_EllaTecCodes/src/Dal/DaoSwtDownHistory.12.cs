@@ -9,6 +9,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -30,8 +31,8 @@ namespace EllaTec.Codes.Dal
             string result = string.Empty;
             try
             {
-                HttpHandler hc = new HttpHandler(false);
-                hc.TimeOut = 2;
+                wwHttp hc = new wwHttp(false);
+                hc.Timeout = 2;
                 hc.IsDecode = true;
                 using (MemoryStream stream60 = new MemoryStream())
                 {

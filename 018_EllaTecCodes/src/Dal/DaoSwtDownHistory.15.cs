@@ -11,6 +11,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtDownHistory
@@ -76,15 +77,15 @@ namespace EllaTec.Codes.Dal
         /// </summary>
         internal static void
             SetHttpPostMode(object handler, int value) =>
-            ((HttpHandler)handler).PostMode = value;
+            ((wwHttp)handler).PostMode = value;
 
         internal static void
             SetHttpKeepAlive(object handler, bool value) =>
-            ((HttpHandler)handler).KeepAlive = value;
+            ((wwHttp)handler).KeepAlive = value;
 
         internal static void
             SetHttpTimeout(object handler, int value) =>
-            ((HttpHandler)handler).Timeout = value;
+            ((wwHttp)handler).Timeout = value;
 
         /// <summary>
         /// string.Concat treats null arguments as empty strings, so a missing part shortens the
@@ -95,7 +96,7 @@ namespace EllaTec.Codes.Dal
             (object)string.Concat((string)first, (string)second, (string)third, (string)fourth);
 
         internal static object FetchUrl(object handler, object url) =>
-            ((HttpHandler)handler).GetUrl((string)url);
+            ((wwHttp)handler).GetUrl((string)url);
 
         internal static EnumChatState GetChatStatus(object chat) =>
             ((ModChatItem)chat).Status;

@@ -5,6 +5,7 @@ using System.Linq;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtDownHistory2
@@ -15,10 +16,10 @@ namespace EllaTec.Codes.Dal
             string retSt = string.Empty;
             try
             {
-                HttpHandler httphandler = new HttpHandler(iscdn);
+                wwHttp httphandler = new wwHttp(iscdn);
                 httphandler.decodestringtwice = 2;
                 httphandler.IsEncoder = true;
-                httphandler.TimeOut = 10;
+                httphandler.Timeout = 10;
                 // The ticks value makes each request URL unique so a cached reply is not reused.
                 retSt = httphandler.Get("http://chat.example/webvisitor/GetURLHistory?siteId=" + siteId + "&time=" + DateTime.Now.Ticks.ToString());
             }

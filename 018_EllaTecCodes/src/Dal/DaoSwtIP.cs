@@ -14,6 +14,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public class DaoSwtIP
@@ -116,8 +117,8 @@ namespace EllaTec.Codes.Dal
                     return;
                 }
                 string url = "";
-                HttpHandler httpHandler = null;
-                HttpHandler handler = new HttpHandler(swtItem.SwtLoginResult.IsCdnHttp);
+                wwHttp httpHandler = null;
+                wwHttp handler = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
                 handler.PostMode = 2;
                 handler.KeepAlive = true;
                 httpHandler = handler;

@@ -13,6 +13,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.DingZhi;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -144,7 +145,7 @@ namespace EllaTec.Codes.Dal
 
                 if (task == null || BelnoRix.IsEmpty(task.SiteId)) return;
                 StreamReader stream = null;
-                HttpHandler http = new HttpHandler(task.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp(task.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sncode", task.SN);
@@ -264,7 +265,7 @@ namespace EllaTec.Codes.Dal
                 // response body is empty.
                 if (task == null || BelnoRix.IsEmpty(task.SiteId)) return null;
                 StreamReader stream = null;
-                HttpHandler http = new HttpHandler(task.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp(task.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sncode", task.SN);

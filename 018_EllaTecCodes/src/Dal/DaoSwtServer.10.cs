@@ -19,6 +19,7 @@ using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 using EllaTec.Properties;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
 	public partial class DaoSwtServer
@@ -355,7 +356,7 @@ namespace EllaTec.Codes.Dal
 
 		internal static object GetHttpHeaders(object a)
 		{
-			return ((HttpHandler)a).Headers;
+			return ((wwHttp)a).Headers;
 		}
 
 		internal static object GetHeaderValue(object a, object c)
@@ -443,7 +444,7 @@ namespace EllaTec.Codes.Dal
 
 		internal static bool CallAddPostFile(object a, object c, object e)
 		{
-			return ((HttpHandler)a).AddPostFile((string)c, (string)e);
+			return ((wwHttp)a).AddPostFile((string)c, (string)e);
 		}
 
 		internal static object CallUploadNewFileServer(object a, int filetype, object c)

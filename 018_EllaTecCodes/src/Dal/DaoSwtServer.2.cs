@@ -10,6 +10,7 @@ using System.Web;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtServer
@@ -47,19 +48,19 @@ namespace EllaTec.Codes.Dal
                     {
                         return;
                     }
-                    HttpHandler http = new HttpHandler(item.SwtLoginResult.Cookies);
+                    wwHttp http = new wwHttp(item.SwtLoginResult.Cookies);
                     http.RetryTimes = 2;
                     http.KeepAlive = true;
-                    http.AddParam("str_9862", item.Token);
-                    http.AddParam("str_386282", "");
-                    http.AddParam("str_386308", "");
-                    http.AddParam("str_386338", "");
-                    http.AddParam("str_386370", "");
-                    http.AddParam("str_386400", "");
+                    http.AddPostKey("str_9862", item.Token);
+                    http.AddPostKey("str_386282", "");
+                    http.AddPostKey("str_386308", "");
+                    http.AddPostKey("str_386338", "");
+                    http.AddPostKey("str_386370", "");
+                    http.AddPostKey("str_386400", "");
                     // Only the first three characters of the site id go into the URL. A site id
                     // shorter than three characters makes Substring throw.
-                    http.Post(item.ServerUrl + "str_386438" + item.Sid + "str_380980" + siteId.Substring(0, 3) + "str_386480");
-                    if (http.HasError)
+                    http.GetUrl(item.ServerUrl + "str_386438" + item.Sid + "str_380980" + siteId.Substring(0, 3) + "str_386480");
+                    if (http.Error)
                     {
                         // A transport error is retried twice. On the third failure it is thrown
                         // and only logged below, so the site is left without auth info.
@@ -114,13 +115,13 @@ namespace EllaTec.Codes.Dal
             url = string.Empty;
             try
             {
-                HttpHandler http = new HttpHandler(swtitem.SwtLoginResult.Cookies);
+                wwHttp http = new wwHttp(swtitem.SwtLoginResult.Cookies);
                 http.RetryTimes = 2;
                 http.KeepAlive = true;
-                http.AddParam("str_9862", swtitem.Token);
-                http.AddParam("str_9798", swtitem.SiteId.Substring(0, 3));
-                http.AddParam("str_9814", swtitem.WorkerId);
-                http.AddParam("str_6546", sessionid);
+                http.AddPostKey("str_9862", swtitem.Token);
+                http.AddPostKey("str_9798", swtitem.SiteId.Substring(0, 3));
+                http.AddPostKey("str_9814", swtitem.WorkerId);
+                http.AddPostKey("str_6546", sessionid);
                 int imgIndex = 0;
                 if (jaImg != null && jaImg.Count > 0)
                 {
@@ -163,10 +164,10 @@ namespace EllaTec.Codes.Dal
                         imgIndex++;
                     }
                 }
-                http.AddParam("str_17696", html);
+                http.AddPostKey("str_17696", html);
                 CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "str_386730" + html);
-                url = http.Post(swtitem.ServerUrl + "str_386754" + swtitem.Sid);
-                if (http.HasError)
+                url = http.GetUrl(swtitem.ServerUrl + "str_386754" + swtitem.Sid);
+                if (http.Error)
                 {
                     throw new Exception(http.ErrorMsg);
                 }

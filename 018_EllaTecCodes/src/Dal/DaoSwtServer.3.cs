@@ -5,6 +5,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     using System.IO;
@@ -39,7 +40,7 @@ namespace EllaTec.Codes.Dal
                             File.Copy(filepath, cachefile, true);
                         }
                     }
-                    var http = new HttpHandler(swtitem.SwtLoginResult)
+                    var http = new wwHttp(swtitem.SwtLoginResult)
                     {
                         HttpMethod = HttpMethod.Post,
                         UseKmsRetry = true
@@ -51,11 +52,11 @@ namespace EllaTec.Codes.Dal
                         swtitem.SwtUser(), f.LastWriteTime, f.Name, filetype, swtitem.SwtSiteId, f.Name);
                     CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "上传地址:" + serverurl + query);
                     // On success the caller receives the server's raw reply text.
-                    result = (string)http.Start(serverurl + query);
+                    result = (string)http.GetUrl(serverurl + query);
                     CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "返回:" + result);
-                    if (http.GetIsError())
+                    if (http.Error)
                     {
-                        throw new Exception(http.GetErrorMessage());
+                        throw new Exception(http.ErrorMsg);
                     }
                     // A reply equal to the upload URL itself means the server stored nothing, so
                     // the method returns an empty string and skips the success log.
@@ -85,7 +86,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     // Only the first three characters of the login user are sent. A user shorter
                     // than three characters makes Substring throw; that is caught and logged, and
@@ -95,10 +96,10 @@ namespace EllaTec.Codes.Dal
                     http.PostData("sessionid", sid);
                     // Closing uses the same TransferChatFixed endpoint as a transfer. It sends our
                     // own id as other_userid and no fromuserid.
-                    http.Start(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
-                    if (http.GetIsError())
+                    http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.Error)
                     {
-                        throw new Exception(http.GetErrorMessage());
+                        throw new Exception(http.ErrorMsg);
                     }
                     string res = (string)http.GetResJson()["code"];
                     // Only code "1" counts as success. Any other code fills errormsg from the
@@ -147,7 +148,7 @@ namespace EllaTec.Codes.Dal
                     {
                         assignid = swtitem.SwtSiteId;
                     }
-                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     // Here the three-character sender id is encrypted with SystemPara.EncryptKey,
                     // whereas CloseChat and AcceptTransferChat send it as plain text.
@@ -155,10 +156,10 @@ namespace EllaTec.Codes.Dal
                     http.PostData("clientsiteid", assignid);
                     http.PostData("other_userid", to_operator);
                     http.PostData("sessionid", sessionid);
-                    http.Start(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
-                    if (http.GetIsError())
+                    http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.Error)
                     {
-                        throw new Exception(http.GetErrorMessage());
+                        throw new Exception(http.ErrorMsg);
                     }
                     string res = (string)http.GetResJson()["code"];
                     // Local state changes only after the server confirms. The chat's operator is
@@ -188,7 +189,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.SwtUser().Substring(0, 3), SystemPara.EncryptKey));
                     // For a cross-site transfer, the current site is always sent as the source,
@@ -201,10 +202,10 @@ namespace EllaTec.Codes.Dal
                     http.PostData("visitor_lookmsg", visitor_lookmsg);
                     http.PostData("operator_lookmsg", operator_lookmsg);
                     http.PostData("sessionid", sessionid);
-                    http.Start(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
-                    if (http.GetIsError())
+                    http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.Error)
                     {
-                        throw new Exception(http.GetErrorMessage());
+                        throw new Exception(http.ErrorMsg);
                     }
                     string res = (string)http.GetResJson()["code"];
                     // Unlike a same-site transfer, success here changes no local chat data.
@@ -230,7 +231,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new HttpHandler(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     http.PostData("sessionid", sessionid);
                     // The name parameter is sent as clientsiteid.
@@ -238,10 +239,10 @@ namespace EllaTec.Codes.Dal
                     http.PostData("other_userid", swtitem.SwtUser().Substring(0, 3));
                     // Acceptance posts to the separate AccpetTransferChatFixed endpoint, spelled
                     // as it stands.
-                    http.Start(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());
-                    if (http.GetIsError())
+                    http.GetUrl(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());
+                    if (http.Error)
                     {
-                        throw new Exception(http.GetErrorMessage());
+                        throw new Exception(http.ErrorMsg);
                     }
                     string res = (string)http.GetResJson()["code"];
                     // Only code "1" counts as accepted. Other codes, HTTP errors and exceptions

@@ -7,6 +7,7 @@ using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json;
 using EllaTec.Codes.Common;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtServer
@@ -27,28 +28,28 @@ namespace EllaTec.Codes.Dal
             bool result = false;
             try
             {
-                HttpHandler handle = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp handle = new wwHttp(swtitem.SwtLoginResult);
                 handle.RequestType = HttpRequestType.Json;
 
                 // The login id, agent session and encoded user id go with every call. The target
                 // session id is passed in the query string, not in the body.
                 handle.BasicAuthen = true;
-                handle.SetData("loginid", swtitem.LoginID);
-                handle.SetData("sessionid", sessionid);
-                handle.SetData("visitor", swtitem.GetAgentSessionID());
-                handle.SetData("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
+                handle.AddPostKey("loginid", swtitem.LoginID);
+                handle.AddPostKey("sessionid", sessionid);
+                handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
+                handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
 
-                handle.SetData("visitor_type", visitor_type);
-                handle.SetData("visitor_typename", visitor_typename);
-                handle.SetData("visitorid", visitorid);
+                handle.AddPostKey("visitor_type", visitor_type);
+                handle.AddPostKey("visitor_typename", visitor_typename);
+                handle.AddPostKey("visitorid", visitorid);
 
                 // A transport failure is turned into an exception so that it reaches the same
                 // catch and log path as a bad reply.
                 handle.Get(swtitem.ServerUrl + "/api/visitor?id=" + swtitem.SessionID);
 
-                if (handle.HasError)
+                if (handle.Error)
                 {
-                    throw new Exception(handle.ErrorMessage);
+                    throw new Exception(handle.ErrorMsg);
                 }
 
                 // A missing "first_resp" gives null, which does not equal "0", so it counts as
@@ -85,21 +86,21 @@ namespace EllaTec.Codes.Dal
             bool result = false;
             try
             {
-                HttpHandler handle = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp handle = new wwHttp(swtitem.SwtLoginResult);
                 handle.RequestType = HttpRequestType.Json;
                 handle.BasicAuthen = true;
 
-                handle.SetData("loginid", swtitem.LoginID);
-                handle.SetData("sessionid", sessionid);
-                handle.SetData("visitor", swtitem.GetAgentSessionID());
-                handle.SetData("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
-                handle.SetData("chattype", chattype);
+                handle.AddPostKey("loginid", swtitem.LoginID);
+                handle.AddPostKey("sessionid", sessionid);
+                handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
+                handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
+                handle.AddPostKey("chattype", chattype);
 
                 handle.Get(swtitem.ServerUrl + "/api/consultation?id=" + swtitem.SessionID);
 
-                if (handle.HasError)
+                if (handle.Error)
                 {
-                    throw new Exception(handle.ErrorMessage);
+                    throw new Exception(handle.ErrorMsg);
                 }
 
                 string b_json = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");
@@ -114,26 +115,26 @@ namespace EllaTec.Codes.Dal
                 else
                 {
                     //设置不成功，改用另一接口重新设置
-                    handle = new HttpHandler(swtitem.SwtLoginResult);
+                    handle = new wwHttp(swtitem.SwtLoginResult);
                     handle.RequestType = HttpRequestType.Json;
                     handle.BasicAuthen = true;
 
-                    handle.SetData("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
-                    handle.SetData("visitor", swtitem.GetAgentSessionID());
-                    handle.SetData("chat_type", chattype);
-                    handle.SetData("sessionid", sessionid);
+                    handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
+                    handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
+                    handle.AddPostKey("chat_type", chattype);
+                    handle.AddPostKey("sessionid", sessionid);
                     // The ticks travel as their decimal text form, for example 638000000000000000
                     // becomes "638000000000000000".
-                    handle.SetData("ticks", ticks.ToString());
-                    handle.SetData("loginid", swtitem.LoginID);
+                    handle.AddPostKey("ticks", ticks.ToString());
+                    handle.AddPostKey("loginid", swtitem.LoginID);
 
                     handle.Get(swtitem.ServerUrl + "/api/chattype?id=" + swtitem.SessionID);
 
                     // A transport error on the fallback is logged under "SetChatType" like one on
                     // the first call.
-                    if (handle.HasError)
+                    if (handle.Error)
                     {
-                        throw new Exception(handle.ErrorMessage);
+                        throw new Exception(handle.ErrorMsg);
                     }
 
                     b_json = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");
@@ -169,7 +170,7 @@ namespace EllaTec.Codes.Dal
 
             try
             {
-                HttpHandler handle = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp handle = new wwHttp(swtitem.SwtLoginResult);
                 handle.RequestType = HttpRequestType.Json;
                 handle.BasicAuthen = true;
 
@@ -188,19 +189,19 @@ namespace EllaTec.Codes.Dal
                 CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer url:" + url);
                 CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer," + JsonConvert.SerializeObject(mydic));
 
-                handle.SetData("loginid", swtitem.LoginID);
-                handle.SetData("sessionid", sessionid);
-                handle.SetData("visitor", swtitem.GetAgentSessionID());
-                handle.SetData("password", Utility.SecretUtil.Decrypt(SwtUtil.Base64(swtitem.UserID, 0, 3), SystemPara.EncryptKey));
+                handle.AddPostKey("loginid", swtitem.LoginID);
+                handle.AddPostKey("sessionid", sessionid);
+                handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
+                handle.AddPostKey("password", Utility.SecretUtil.Decrypt(SwtUtil.Base64(swtitem.UserID, 0, 3), SystemPara.EncryptKey));
 
                 handle.Get(url);
 
-                if (handle.HasError)
+                if (handle.Error)
                 {
-                    CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer error:" + handle.ErrorMessage);
+                    CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer error:" + handle.ErrorMsg);
                     // The error is logged to the transfer channel first, then thrown so the
                     // general error log records it as well.
-                    throw new Exception(handle.ErrorMessage);
+                    throw new Exception(handle.ErrorMsg);
                 }
 
                 string b_response = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");

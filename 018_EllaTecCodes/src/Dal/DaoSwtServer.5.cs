@@ -8,6 +8,7 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 
+using HistoryRecord.Common.Http;
 #nullable disable 
 
 namespace EllaTec.Codes.Dal
@@ -48,21 +49,21 @@ namespace EllaTec.Codes.Dal
             try
             {
                 ModSwtPoolSyncItem swtitem = (ModSwtPoolSyncItem)swtItem;
-                HttpHandler httpHandler = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp httpHandler = new wwHttp(swtitem.SwtLoginResult);
                 httpHandler.Method = HttpMethod.POST;
                 httpHandler.HasAuth = true;
-                HttpHandler entity = httpHandler;
+                wwHttp entity = httpHandler;
 
-                entity.AddParameter("Operator", swtitem.UserID);
-                entity.AddParameter("SVID", chat.SVID);
-                entity.AddParameter("Token", swtitem.Token);
+                entity.AddPostKey("Operator", swtitem.UserID);
+                entity.AddPostKey("SVID", chat.SVID);
+                entity.AddPostKey("Token", swtitem.Token);
                 // The key is the first three characters of SwtUserCode, encrypted. A user code
                 // shorter than three characters makes Substring throw, which the catch below logs.
-                entity.AddParameter("Key", CryptoHelper.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
+                entity.AddPostKey("Key", CryptoHelper.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
                 entity.Url = swtitem.SwtServerIP + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
-                if (entity.HasError())
+                if (entity.Error())
                 {
-                    throw new Exception(entity.ErrorMessage);
+                    throw new Exception(entity.ErrorMsg);
                 }
                 // Only the exact string "200" counts as success. Any other code is logged through
                 // GetCodeMessage and returns false.
@@ -102,16 +103,16 @@ namespace EllaTec.Codes.Dal
             string text;
             try
             {
-                HttpHandler httpHandler = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp httpHandler = new wwHttp(swtitem.SwtLoginResult);
                 httpHandler.Method = HttpMethod.POST;
                 httpHandler.HasAuth = true;
-                HttpHandler httpHandler2 = httpHandler;
-                httpHandler2.AddParameter("Operator", swtitem.UserID);
-                httpHandler2.AddParameter("Token", swtitem.Token);
+                wwHttp httpHandler2 = httpHandler;
+                httpHandler2.AddPostKey("Operator", swtitem.UserID);
+                httpHandler2.AddPostKey("Token", swtitem.Token);
                 // This sends SwtUserCode from index 3 onward, while the other calls send the first
                 // three characters. For example, "ABC123" gives "123" here and "ABC" at the other
                 // calls.
-                httpHandler2.AddParameter("userid", swtitem.SwtUserCode.Substring(3));
+                httpHandler2.AddPostKey("userid", swtitem.SwtUserCode.Substring(3));
                 // Maps 3 to leave, 2 to busy, 1 to online, and 0 or -1 to offline.
                 if (state == 3)
                 {
@@ -130,9 +131,9 @@ namespace EllaTec.Codes.Dal
                     httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorOffline" + swtitem.SwtOutletPath;
                 }
 
-                if (httpHandler2.HasError())
+                if (httpHandler2.Error())
                 {
-                    throw new Exception(httpHandler2.ErrorMessage);
+                    throw new Exception(httpHandler2.ErrorMsg);
                 }
                 text = JsonHelper.GetValue(httpHandler2.ResponseText, "code");
                 if (text == "200")
@@ -170,28 +171,28 @@ namespace EllaTec.Codes.Dal
                 string cityview = Convert.ToString(jobject["cityview"]);
                 string visiterName = Convert.ToString(jobject["VisiterName"]);
                 
-                HttpHandler httpHandler = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp httpHandler = new wwHttp(swtitem.SwtLoginResult);
                 httpHandler.Method = HttpMethod.POST;
                 httpHandler.HasAuth = true;
-                HttpHandler httpHandler2 = httpHandler;
-                httpHandler2.AddParameter("Operator", swtitem.UserID);
-                httpHandler2.AddParameter("SVID", svid);
-                httpHandler2.AddParameter("Token", swtitem.Token);
-                httpHandler2.AddParameter("userid", swtitem.SwtUserCode.Substring(0, 3));
-                httpHandler2.AddParameter("GUID", guid);
+                wwHttp httpHandler2 = httpHandler;
+                httpHandler2.AddPostKey("Operator", swtitem.UserID);
+                httpHandler2.AddPostKey("SVID", svid);
+                httpHandler2.AddPostKey("Token", swtitem.Token);
+                httpHandler2.AddPostKey("userid", swtitem.SwtUserCode.Substring(0, 3));
+                httpHandler2.AddPostKey("GUID", guid);
 
                 // cityview is sent only when it has a value. An empty value leaves the parameter
                 // out entirely.
                 if (!String.IsNullOrEmpty (cityview) ) {
-                    httpHandler2.AddParameter("cityview", cityview);
+                    httpHandler2.AddPostKey("cityview", cityview);
                 }
 
-                httpHandler2.AddParameter("NameValue", visiterName);
+                httpHandler2.AddPostKey("NameValue", visiterName);
                 httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetVisitorNoteName" + swtitem.SwtOutletPath;
 
-                if (httpHandler2.HasError())
+                if (httpHandler2.Error())
                 {
-                    throw new Exception(httpHandler2.ErrorMessage);
+                    throw new Exception(httpHandler2.ErrorMsg);
                 }
 
                 string code = JsonHelper.GetValue(httpHandler2.ResponseText, "code");

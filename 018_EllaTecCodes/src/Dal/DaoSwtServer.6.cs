@@ -10,6 +10,7 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using EllaTec.Codes.Pool;
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtServer
@@ -21,19 +22,19 @@ namespace EllaTec.Codes.Dal
             bool issendsucc = false;
             try
             {
-                HttpHandler client = new HttpHandler(swtitem.SwtLoginResult.CookieContainer);
+                wwHttp client = new wwHttp(swtitem.SwtLoginResult.CookieContainer);
                 client.SetTimeout(2);
                 client.EnableRedirect = true;
-                client.PostParameter("token", swtitem.Token);
-                client.PostParameter("ouid", swtitem.Ouid);
-                client.PostParameter("oname", oname);
+                client.AddPostKey("token", swtitem.Token);
+                client.AddPostKey("ouid", swtitem.Ouid);
+                client.AddPostKey("oname", oname);
                 // Substring(0, 3) throws when Ssid is shorter than three characters. The exception
                 // is caught below, so the call just returns false.
-                client.PostParameter("ssid", swtitem.Ssid.Substring(0, 3));
-                client.PostParameter("lng", lng);
+                client.AddPostKey("ssid", swtitem.Ssid.Substring(0, 3));
+                client.AddPostKey("lng", lng);
                 requesturl = swtitem.ServerUrl + "/OperatoToOperato?" + swtitem.UrlParams;
-                client.Post(requesturl);
-                if (client.IsError) { throw new Exception(client.GetAllResultForReport()); }
+                client.GetUrl(requesturl);
+                if (client.Error) { throw new Exception(client.GetAllResultForReport()); }
                 status = client.ResultJson.Value<string>("result");
                 issendsucc = status == "success";
                 // Any result other than "success", including a missing one, returns false without
@@ -48,7 +49,7 @@ namespace EllaTec.Codes.Dal
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool SendFile(ModSwtPoolSyncItem swtitem, string sessionid, string note, string filepath, bool isserverfile, ref string resultSendFile)
         {
-            bool issucc = false; HttpHandler client = null; StringBuilder sb = null; string requesturl = string.Empty; string status = string.Empty;
+            bool issucc = false; wwHttp client = null; StringBuilder sb = null; string requesturl = string.Empty; string status = string.Empty;
             sb = new StringBuilder("[SendFile]");
             sb.Append(string.Format("[sessionid][{0}] [filepath][{1}] [isserverfile][{2}]", sessionid, filepath, isserverfile));
             try
@@ -67,19 +68,19 @@ namespace EllaTec.Codes.Dal
                 {
                     File.Copy(filepath, localfile, true);
                 }
-                client = new HttpHandler(swtitem.SwtLoginResult.CookieContainer);
+                client = new wwHttp(swtitem.SwtLoginResult.CookieContainer);
                 client.SetTimeout(2);
                 client.EnableRedirect = true;
-                client.PostParameter("token", swtitem.Token);
+                client.AddPostKey("token", swtitem.Token);
                 if (isserverfile)
                 {
-                    client.PostParameter("sessionid", sessionid);
-                    client.PostParameter("oname", swtitem.Ouid);
-                    client.PostParameter("note", note);
-                    client.PostParameter("ssid", swtitem.Ssid.Remove(3));
-                    client.PostParameter("filepath", filepath);
+                    client.AddPostKey("sessionid", sessionid);
+                    client.AddPostKey("oname", swtitem.Ouid);
+                    client.AddPostKey("note", note);
+                    client.AddPostKey("ssid", swtitem.Ssid.Remove(3));
+                    client.AddPostKey("filepath", filepath);
                     requesturl = swtitem.ServerUrl + "/SendFile?" + swtitem.UrlParams;
-                    resultSendFile = client.Post(requesturl);
+                    resultSendFile = client.GetUrl(requesturl);
                 }
                 else
                 {
@@ -93,11 +94,11 @@ namespace EllaTec.Codes.Dal
                         + "&ssid=" + swtitem.Ssid.Remove(3)
                         + "&note=" + note
                         + "&sessionid=" + sessionid;
-                    resultSendFile = client.Post(requesturl);
+                    resultSendFile = client.GetUrl(requesturl);
                 }
                 sb.Append("[requesturl]" + requesturl);
                 sb.Append("[resultSendFile]" + resultSendFile);
-                if (client.IsError) { throw new Exception(client.GetAllResultForReport()); }
+                if (client.Error) { throw new Exception(client.GetAllResultForReport()); }
                 status = client.ResultJson.Value<string>("result");
                 if (status == "success")
                 {
@@ -136,16 +137,16 @@ namespace EllaTec.Codes.Dal
                 {
                     return;
                 }
-                HttpHandler client = new HttpHandler(item.SwtLoginResult.CookieContainer);
+                wwHttp client = new wwHttp(item.SwtLoginResult.CookieContainer);
                 client.SetTimeout(2);
                 client.EnableRedirect = true;
                 // Remove(3) keeps the first three characters, the same as Substring(0, 3) in the
                 // methods above.
-                client.PostParameter("ssid", sessionid.Remove(3));
-                client.PostParameter("oname", usessionid);
-                client.PostParameter("token", item.Token);
+                client.AddPostKey("ssid", sessionid.Remove(3));
+                client.AddPostKey("oname", usessionid);
+                client.AddPostKey("token", item.Token);
                 StreamReader reader = client.PostStream(item.ServerUrl + "/LoadOperatorFiles?" + item.UrlParams);
-                if (client.IsError) { return; }
+                if (client.Error) { return; }
                 string status = client.ResultJson.Value<string>("result");
                 if (status != "success") { return; }
                 // The list is cleared only after the server reports success, so a failed or

@@ -16,6 +16,7 @@ using EllaTec.Codes.Model.Mod;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.DingZhi;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtServer
@@ -33,7 +34,7 @@ namespace EllaTec.Codes.Dal
             errormsg = "";
             try
             {
-                var http = new HttpHandler(swtitem.SwtLoginResult.IsCdnHttp);
+                var http = new wwHttp(swtitem.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", swtitem.SN);
@@ -79,7 +80,7 @@ namespace EllaTec.Codes.Dal
             error = string.Empty;
             try
             {
-                var http= new HttpHandler(swtitem.SwtLoginResult.IsCdnHttp);
+                var http= new wwHttp(swtitem.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 1;
                 http.KeepAlive= true;
                 http.AddPostKey("siteid", swtitem.SiteId.Substring(3));
@@ -165,7 +166,7 @@ namespace EllaTec.Codes.Dal
             ModSwtPoolSyncItem swtItem = (ModSwtPoolSyncItem)swtObj;
             try
             {              
-            var http = new HttpHandler(swtItem.SwtLoginResult.IsCdnHttp);
+            var http = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
             http.PostMode = 2;
             http.KeepAlive = true;
             http.AddPostKey("sn", swtItem.SN);

@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     /// <summary>
@@ -30,7 +31,7 @@ namespace EllaTec.Codes.Dal
             JObject obj = new JObject();
             try
             {
-                HttpHandler http = new HttpHandler(false);
+                wwHttp http = new wwHttp(false);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("act", "sms/send");
@@ -89,7 +90,7 @@ namespace EllaTec.Codes.Dal
             JObject obj = new JObject();
             try
             {
-                HttpHandler http = new HttpHandler(false);
+                wwHttp http = new wwHttp(false);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("act", "sms/check");
@@ -154,7 +155,7 @@ namespace EllaTec.Codes.Dal
                     throw new Exception("SwtReceviceData 找不到对应SWT通道");
 
                 // Each request takes its CDN flag from the channel's login result.
-                HttpHandler http = new HttpHandler(item.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp(item.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", item.SN);
@@ -204,7 +205,7 @@ namespace EllaTec.Codes.Dal
             errormsg = "";
             try
             {
-                HttpHandler http = new HttpHandler(swtItem.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 2;
                 http.KeepAlive = true;
 
@@ -254,7 +255,7 @@ namespace EllaTec.Codes.Dal
             errormsg = "";
             try
             {
-                HttpHandler http = new HttpHandler(swtItem.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", swtItem.SN);

@@ -9,6 +9,7 @@ using EllaTec.Codes.Pool;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtServer
@@ -33,7 +34,7 @@ namespace EllaTec.Codes.Dal
                 // the encoded text.
                 msgContent = string.Format("{0}", HttpUtility.UrlEncode(msgContent));
 
-                HttpHandler http = new HttpHandler(swtitem.SwtLoginResult);
+                wwHttp http = new wwHttp(swtitem.SwtLoginResult);
                 http.PostMode = 2;
                 http.KeepAlive = true;
 

@@ -59,9 +59,9 @@ namespace EllaTec.Codes.Dal {
                     if (!isHasCannCai) { continue; }
 
                     ModAddressXiuZhengItem item = new ModAddressXiuZhengItem();
-                    item.SourceAddress = Dou.UnEscape(nowAuthArr2[0]);
-                    item.TargetAddress = Dou.UnEscape(nowAuthArr2[1]);
-                    item.Percent = Dou.Cint(nowAuthArr2[2]);
+                    item.SourceAddress = Uri.UnescapeDataString(nowAuthArr2[0]);
+                    item.TargetAddress = Uri.UnescapeDataString(nowAuthArr2[1]);
+                    item.Percent = nowAuthArr2[2].ToIntZero();
                     // A percent outside 0 to 100, including a non-numeric field if Cint yields a
                     // value outside that range, is treated as 100. For example, 150 becomes 100
                     // and 35 stays 35.
@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Dal {
 
                     bool isHasCannCai2 = nowAuthArr2.Length > 3;
                     if (isHasCannCai2) { //判断是查单还是查多资质的
-                        item.MatchType = Dou.Cint(nowAuthArr2[3]);
+                        item.MatchType = nowAuthArr2[3].ToIntZero();
                         // Match types above 2 fall back to 0. Negative values are not clamped
                         // here. When there is no fourth field, MatchType keeps the default set by
                         // ModAddressXiuZhengItem.
@@ -84,7 +84,7 @@ namespace EllaTec.Codes.Dal {
             }
 
             //获取常用邀请语
-            string strInvitePath = Dou.GetDataPath() + strSiteID + "\\";
+            string strInvitePath = (SystemPara.LocalDataPath + "\\") + strSiteID + "\\";
             // The per-site data folder is created on first login so later saves of these files
             // have a directory to write into.
             if (!Directory.Exists(strInvitePath)) {
@@ -94,7 +94,7 @@ namespace EllaTec.Codes.Dal {
             if (File.Exists(strInvitePath)) {
                 // The file holds an ArrayList of strings. Nothing is set if the file is missing,
                 // unreadable as null, or empty, so earlier phrases stay in place.
-                ArrayList cannArr = (ArrayList)Dou.ReadObjectFromFile(strInvitePath);
+                ArrayList cannArr = (ArrayList)FileUtil.DeserializeFileToObject(strInvitePath);
                 if (cannArr != null && cannArr.Count > 0) {
                     List<string> viewcannList = new List<string>();
                     foreach (string cc in cannArr) { viewcannList.Add(cc); }
@@ -102,7 +102,7 @@ namespace EllaTec.Codes.Dal {
                 }
             }
 
-            string strCannUrlPath = Dou.GetDataPath() + strSiteID + "\\";
+            string strCannUrlPath = (SystemPara.LocalDataPath + "\\") + strSiteID + "\\";
             if (!Directory.Exists(strCannUrlPath)) {
                 Directory.CreateDirectory(strCannUrlPath);
             }
@@ -110,7 +110,7 @@ namespace EllaTec.Codes.Dal {
             if (File.Exists(strCannUrlPath)) {
                 // The cast assumes the file was written as List<ModSwtCannUrlItem>. An empty or
                 // null list leaves the current link list unchanged.
-                List<ModSwtCannUrlItem> cannUrlList = (List<ModSwtCannUrlItem>)Dou.ReadObjectFromFile(strCannUrlPath);
+                List<ModSwtCannUrlItem> cannUrlList = (List<ModSwtCannUrlItem>)FileUtil.DeserializeFileToObject(strCannUrlPath);
                 if (cannUrlList != null && cannUrlList.Count > 0) {
                     EllaTec.Codes.Pool.AsApplication.SwtTaskList.SetSwtCannUrlItemList(strSiteID, strUserId, cannUrlList);
                 }

@@ -7,6 +7,7 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public class DaoSwtTranslator
@@ -40,7 +41,7 @@ namespace EllaTec.Codes.Dal
                         key = p.Value;//密钥
                     }
                 }
-                HttpHandler http = new HttpHandler(false);
+                wwHttp http = new wwHttp(false);
                 http.PostMode = 1;
                 http.HandleCookies = false;
                 http.KeepAlive = false;

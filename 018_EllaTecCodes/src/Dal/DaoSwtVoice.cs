@@ -8,6 +8,7 @@ using System.IO;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Http;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public class DaoSwtVoice
@@ -100,7 +101,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 StreamReader sr = null;
-                HttpHandler res = new HttpHandler(swtitem.SwtLoginResult.IsCdnHttp) { PostMode = 2, KeepAlive = true };
+                wwHttp res = new wwHttp(swtitem.SwtLoginResult.IsCdnHttp) { PostMode = 2, KeepAlive = true };
                 res.AddPostKey("swt_sn", swtitem.SN);
                 res.AddPostKey("swt_user", swtitem.UserID);
                 // The first three characters of SiteId are dropped before sending, so SiteId must
@@ -137,7 +138,7 @@ namespace EllaTec.Codes.Dal
 
             try
             {
-                HttpHandler req = new HttpHandler(false);
+                wwHttp req = new wwHttp(false);
                 req.PostMode = 2;
                 req.KeepAlive = true;
                 req.AddPostKey("grant_type", "client_credentials");

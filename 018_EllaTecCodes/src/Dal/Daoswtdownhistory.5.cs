@@ -3,6 +3,7 @@ using System.Data;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
 {
     public partial class DaoSwtDownHistory
@@ -241,13 +242,13 @@ namespace EllaTec.Codes.Dal
             string url = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler(iscdn);
+                wwHttp handler = new wwHttp(iscdn);
                 handler.BY = 2;
                 handler.SYNC = true;
                 handler.TT = 10;
                 // The current tick count is appended to the query string, so each request URL is
                 // different.
-                url = handler.HTTPGetString(string.Concat("https://downhistory.example/api/", siteId, "?tick=", DateTime.Now.Ticks.ToString()));
+                url = handler.GetUrl(string.Concat("https://downhistory.example/api/", siteId, "?tick=", DateTime.Now.Ticks.ToString()));
             }
             catch (Exception ex)
             {

@@ -6,6 +6,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec
 {
     public partial class frmEditPassword : Form
@@ -215,7 +216,7 @@ namespace EllaTec
                     sn = item.SN;
                 }
 
-                HttpHandler http = new HttpHandler(false);
+                wwHttp http = new wwHttp(false);
                 http.PostMode = 1;
                 http.KeepAlive = true;
                 // Drops the first 3 chars of the site ID, so IDs under 3 chars throw and end up as

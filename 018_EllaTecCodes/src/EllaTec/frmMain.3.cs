@@ -160,9 +160,9 @@ namespace EllaTec {
                                     // Invite entries are left out for ByteDanceTG. BDTG and
                                     // SouGouTG get them only for Normal-source chats. SWT gets
                                     // them only when its setting allows invites.
-                                    if ((GetAppType(chat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(chat)) == EnumBdtgSourceType.Normal) && (GetAppType(chat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(chat)) == EnumSouGouSourceType.Normal) && GetAppType(chat) != EnumAppType.ByteDanceTG)
+                                    if ((ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(chat)) == EnumBdtgSourceType.Normal) && (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(chat)) == EnumSouGouSourceType.Normal) && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG)
                                     {
-                                        if (GetAppType(chat) != EnumAppType.SWT || IsInviteEnabled(task.SwtSettingInfo))
+                                        if (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT || IsInviteEnabled(task.SwtSettingInfo))
                                         {
                                             if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k49))
                                             {
@@ -208,7 +208,7 @@ namespace EllaTec {
                                     // ALiOcpcTG, QQAdvert and Bilibili. For TG360 it is allowed
                                     // when the chat is a consult or a message; any other app type
                                     // is excluded.
-                                    bool canEnd = !(GetAppType(chat) != EnumAppType.SWT && GetAppType(chat) != EnumAppType.BDTG && GetAppType(chat) != EnumAppType.ByteDanceTG && GetAppType(chat) != EnumAppType.SouGouTG && GetAppType(chat) != EnumAppType.ALiOcpcTG && GetAppType(chat) != EnumAppType.QQAdvert && GetAppType(chat) != EnumAppType.Bilibili && (GetAppType(chat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(chat)))) || (GetAppType(chat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(chat)));
+                                    bool canEnd = !(ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.QQAdvert && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.Bilibili && (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(chat)))) || (ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(chat)));
                                     if (canEnd)
                                     {
                                         if (IsAdmin(task) || CheckRight(task, EnumOperatorPurview.k41))
@@ -229,7 +229,7 @@ namespace EllaTec {
                                 }
                                 // The current operator id is compared here, not the task's
                                 // operator id used in the other ownership checks.
-                                if ((GetAppType(chat) == EnumAppType.BDTG || GetAppType(chat) == EnumAppType.ByteDanceTG || GetAppType(chat) == EnumAppType.SouGouTG || GetAppType(chat) == EnumAppType.TG360) && (GetChatState(chat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (GetChatState(chat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
@@ -257,7 +257,7 @@ namespace EllaTec {
                                 // is SWT, BDTG, ByteDanceTG, SouGouTG, ALiOcpcTG or TG360. It can
                                 // end up next to the separator added just above; the pass at the
                                 // end of the method collapses such runs.
-                                if (!(!canBlock && GetAppType(chat) != EnumAppType.SWT && GetAppType(chat) != EnumAppType.BDTG && GetAppType(chat) != EnumAppType.ByteDanceTG && GetAppType(chat) != EnumAppType.SouGouTG && GetAppType(chat) != EnumAppType.ALiOcpcTG) || GetAppType(chat) == EnumAppType.TG360)
+                                if (!(!canBlock && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360)
                                 {
                                     AddMenuSeparator(GetMenuModel(args));
                                 }
@@ -267,7 +267,7 @@ namespace EllaTec {
                                 }
                                 // The clue entries need site purview k22 and an app type among
                                 // SWT, BDTG, ByteDanceTG, SouGouTG, ALiOcpcTG or TG360.
-                                if (HasSitePurview(GetSitePurviews(task.SwtLoginResult), EnumSitePurview.k22) && (!(GetAppType(chat) != EnumAppType.SWT && GetAppType(chat) != EnumAppType.BDTG && GetAppType(chat) != EnumAppType.ByteDanceTG && GetAppType(chat) != EnumAppType.SouGouTG && GetAppType(chat) != EnumAppType.ALiOcpcTG) || GetAppType(chat) == EnumAppType.TG360))
+                                if (HasSitePurview(GetSitePurviews(task.SwtLoginResult), EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360))
                                 {
                                     // Entry 49 is offered only while the chat has no clues. Entry
                                     // 19 needs only the k31 right.
@@ -323,9 +323,9 @@ namespace EllaTec {
                                         AddMenuItem(GetMenuModel(args), 11, DecodeString(15482));
                                         AddMenuItem(GetMenuModel(args), 25, DecodeString(15496));
                                     }
-                                    if ((GetAppType(visitorChat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.Normal) && (GetAppType(visitorChat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(visitorChat)) == EnumSouGouSourceType.Normal) && GetAppType(visitorChat) != EnumAppType.ByteDanceTG)
+                                    if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.Normal) && (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(visitorChat)) == EnumSouGouSourceType.Normal) && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG)
                                     {
-                                        if (GetAppType(visitorChat) != EnumAppType.SWT || IsInviteEnabled(visitorTask.SwtSettingInfo))
+                                        if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT || IsInviteEnabled(visitorTask.SwtSettingInfo))
                                         {
                                             if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k49))
                                             {
@@ -365,7 +365,7 @@ namespace EllaTec {
                                     }
                                     // This is the same end rule as the chat branch: the listed app
                                     // types, plus TG360 when the chat is a consult or a message.
-                                    bool visitorCanEnd = !(GetAppType(visitorChat) != EnumAppType.SWT && GetAppType(visitorChat) != EnumAppType.BDTG && GetAppType(visitorChat) != EnumAppType.ByteDanceTG && GetAppType(visitorChat) != EnumAppType.SouGouTG && GetAppType(visitorChat) != EnumAppType.ALiOcpcTG && GetAppType(visitorChat) != EnumAppType.QQAdvert && GetAppType(visitorChat) != EnumAppType.Bilibili && (GetAppType(visitorChat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(visitorChat)))) || (GetAppType(visitorChat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(visitorChat)));
+                                    bool visitorCanEnd = !(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.QQAdvert && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.Bilibili && (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(visitorChat)))) || (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(visitorChat)));
                                     if (visitorCanEnd)
                                     {
                                         if (IsAdmin(visitorTask) || CheckRight(visitorTask, EnumOperatorPurview.k41))
@@ -378,14 +378,14 @@ namespace EllaTec {
                                 // be active or transferred and owned by the agent or seen by an
                                 // admin. It must not be held by the given operator id, and its
                                 // extra flag must equal the compared value.
-                                if (GetAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && IsEqual(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && IsEqual(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
                                 {
                                     AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
                                 }
                                 // Entries 53 and 54 depend on the TG360 extra flag having
                                 // different values. Entry 53 needs the form to be ready and not
                                 // yet sent; entry 54 needs it ready and already sent.
-                                if (GetAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -395,7 +395,7 @@ namespace EllaTec {
                                         }
                                     }
                                 }
-                                if (GetAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -414,7 +414,7 @@ namespace EllaTec {
                                         AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
                                     }
                                 }
-                                if ((GetAppType(visitorChat) == EnumAppType.BDTG || GetAppType(visitorChat) == EnumAppType.ByteDanceTG || GetAppType(visitorChat) == EnumAppType.SouGouTG || GetAppType(visitorChat) == EnumAppType.TG360) && (GetChatState(visitorChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (GetChatState(visitorChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
@@ -436,7 +436,7 @@ namespace EllaTec {
                                 bool visitorCanBlock = IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k36);
                                 // The separator rule is the same as the chat branch: blocking
                                 // allowed, or one of the listed app types, or TG360.
-                                if (!(!visitorCanBlock && GetAppType(visitorChat) != EnumAppType.SWT && GetAppType(visitorChat) != EnumAppType.BDTG && GetAppType(visitorChat) != EnumAppType.ByteDanceTG && GetAppType(visitorChat) != EnumAppType.SouGouTG && GetAppType(visitorChat) != EnumAppType.ALiOcpcTG) || GetAppType(visitorChat) == EnumAppType.TG360)
+                                if (!(!visitorCanBlock && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360)
                                 {
                                     AddMenuSeparator(GetMenuModel(args));
                                 }
@@ -446,7 +446,7 @@ namespace EllaTec {
                                 }
                                 // The visitor branch uses a different type set from the chat
                                 // branch: the listed types, which include TG360, plus QQAdvert.
-                                if (HasSitePurview(GetSitePurviews(visitorTask.SwtLoginResult), EnumSitePurview.k22) && (!(GetAppType(visitorChat) != EnumAppType.SWT && GetAppType(visitorChat) != EnumAppType.BDTG && GetAppType(visitorChat) != EnumAppType.ByteDanceTG && GetAppType(visitorChat) != EnumAppType.SouGouTG && GetAppType(visitorChat) != EnumAppType.ALiOcpcTG && GetAppType(visitorChat) != EnumAppType.TG360) || GetAppType(visitorChat) == EnumAppType.QQAdvert))
+                                if (HasSitePurview(GetSitePurviews(visitorTask.SwtLoginResult), EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360) || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.QQAdvert))
                                 {
                                     if (GetClueCount(visitorChat) == 0 && visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
                                     {
@@ -478,7 +478,7 @@ namespace EllaTec {
                                 // A terminated chat counts as closed unless its app type is in
                                 // this list. For the listed types, recall can still be offered
                                 // after the chat has ended.
-                                bool isClosedChat = GetChatState(recallChat) == EnumChatState.Terminated && !System.Linq.Enumerable.Contains<EnumAppType>(new EnumAppType[] { EnumAppType.WeChat, EnumAppType.WKB, EnumAppType.LKB, EnumAppType.BDMA, EnumAppType.TouTiao, EnumAppType.DouYinKF }, GetAppType(recallChat));
+                                bool isClosedChat = GetChatState(recallChat) == EnumChatState.Terminated && !System.Linq.Enumerable.Contains<EnumAppType>(new EnumAppType[] { EnumAppType.WeChat, EnumAppType.WKB, EnumAppType.LKB, EnumAppType.BDMA, EnumAppType.TouTiao, EnumAppType.DouYinKF }, ModSwtPoolSyncItem.GetChatAppType(recallChat));
                                 // Recall is hidden if any single clause holds. These are: the chat
                                 // is closed, or the chat is being invited. A chat being served by
                                 // the given operator id hides it without the k58 right. A visiting
@@ -491,9 +491,9 @@ namespace EllaTec {
                                     || (GetChatState(recallChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
                                     || (GetChatState(recallChat) == EnumChatState.Visiting && !recallTask.IsHasRight(EnumOperatorPurview.k49, true))
                                     || (NotEqual(GetChatOperatorId(recallChat), GetTaskOperatorId(recallTask)) && NotEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
-                                    || (GetAppType(recallChat) == EnumAppType.BDTG && GetChatState(recallChat) == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
-                                    || (GetAppType(recallChat) == EnumAppType.SouGouTG && GetChatState(recallChat) == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
-                                    || (GetAppType(recallChat) == EnumAppType.ByteDanceTG && GetChatState(recallChat) == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.BDTG && GetChatState(recallChat) == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.SouGouTG && GetChatState(recallChat) == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.ByteDanceTG && GetChatState(recallChat) == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
                                 if (!hideRecall)
                                 {
                                     AddMenuItem(GetMenuModel(args), 32, DecodeString(15948));

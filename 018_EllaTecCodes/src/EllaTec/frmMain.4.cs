@@ -11,6 +11,7 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Web;
+using Microsoft.VisualBasic.CompilerServices;
 using System.Windows.Forms;
 using EllaTec.Codes;
 using EllaTec.Codes.Common;

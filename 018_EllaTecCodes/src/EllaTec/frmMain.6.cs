@@ -202,7 +202,7 @@ namespace EllaTec
                         {
                             // Every pending task is uploaded on each pass. If one upload throws,
                             // the remaining items are skipped until the next minute.
-                            AsApplication.SwtTaskList.Upload(item.SiteId, item.UserId);
+                            AsApplication.SwtTaskList.Upload(item.SiteId, item.UserID);
                         }
                     }
                 }
@@ -325,7 +325,7 @@ namespace EllaTec
             );
             if (item != null)
             {
-                SwtPoolWndManager.StartMainProcOpenBindPromptFrame(item.SiteId, item.UserId);
+                SwtPoolWndManager.StartMainProcOpenBindPromptFrame(item.SiteId, item.UserID);
             }
 
             System.Collections.Generic.List<EllaTec.Codes.Model.Mod.ModHotKeyItem> modHotKeys = EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Get_GlobalParaSetting_HotKeys();

@@ -215,7 +215,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                         }
                         // Only the first non-empty resolved ID is used, in SwtTrackInfos order. If
                         // no track entry is a kefu, or none resolves, ChatUSERID is null.
-                        result.ChatUSERID = alladId.Where(x => x.IsNotNullOrEmpty()).FirstOrDefault();
+                        result.ChatUSERID = alladId.Where(x => x.IsNotEmpty()).FirstOrDefault();
                     }
                 }
 

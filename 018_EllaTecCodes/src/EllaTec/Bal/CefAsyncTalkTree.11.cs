@@ -142,7 +142,7 @@ namespace EllaTec.Bal
 
                 var swtItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.QuerySwtItem(chatItem.ChatSourceType, userClass);
 
-                if (swtItem == null || swtItem.Id.IsNullOrEmpty())
+                if (swtItem == null || swtItem.ID.IsNullOrEmpty())
                 {
                     throw new LrException(string.Format(LrErrorMsg.NoSite, userClass));
                 }

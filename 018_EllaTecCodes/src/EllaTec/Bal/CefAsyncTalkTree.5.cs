@@ -63,7 +63,7 @@ namespace EllaTec.Bal
                         }
 
                         JObject node = new JObject();
-                        node.Add(GetText(6514), task.Id);
+                        node.Add(GetText(6514), task.ID);
                         node.Add(GetText(5696), task.SiteId);
                         node.Add(GetText(5710), 1);
                         node.Add(GetText(96950), enable);
@@ -93,7 +93,7 @@ namespace EllaTec.Bal
                         if (task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot))
                         {
                             JObject robot = new JObject();
-                            robot.Add(GetText(6514), task.Id);
+                            robot.Add(GetText(6514), task.ID);
                             robot.Add(GetText(5696), task.SiteId);
                             robot.Add(GetText(5710), 1);
                             robot.Add(GetText(5728), GetText(6918));
@@ -191,7 +191,7 @@ namespace EllaTec.Bal
                         children.Add(new { name = GetText(97160), state = -1, enable = true, isGroup = true, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false });
                     }
 
-                    dynamic tree = new { weibo = task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.WeiBo), id = task.Id, siteId = task.SiteId, operatorName = task.OperatorName, children = children, expand = true };
+                    dynamic tree = new { weibo = task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.WeiBo), id = task.ID, siteId = task.SiteId, operatorName = task.OperatorName, children = children, expand = true };
                     // Round-trips through a JSON string because the anonymous objects cannot be
                     // added to a JArray directly.
                     trees.Add(JObject.Parse(JsonConvert.SerializeObject(tree)));

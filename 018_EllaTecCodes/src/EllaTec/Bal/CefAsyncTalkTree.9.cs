@@ -82,7 +82,7 @@ namespace EllaTec.Bal
                     var f = new JObject();
                     f[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
                     f[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
-                    f[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.Chatid;
+                    f[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     f[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.GetCurrentSwtUserName();
                     f[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
                     f[TConstHelper.ReadApiAddVisitor__visitor] = visitor;
@@ -139,7 +139,7 @@ namespace EllaTec.Bal
                     var h = new JObject();
                     h[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
                     h[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
-                    h[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.Chatid;
+                    h[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     h[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.GetCurrentSwtUserName();
                     h[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
                     h[TConstHelper.ReadApiAddVisitor__visitor] = strVisitor_lbid;
@@ -176,7 +176,7 @@ namespace EllaTec.Bal
                     var i = new JObject();
                     i[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
                     i[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
-                    i[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.Chatid;
+                    i[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     // This payload uses the AddConversion key names for clickid, visitor and
                     // customername, while the other fields use the AddVisitor names. Both key sets
                     // come from TConstHelper.
@@ -215,7 +215,7 @@ namespace EllaTec.Bal
                     var l = new ShenMaTGTransferInfo();
                     l.Acount = chatItem.GetSwtAccountName();
                     l.Todepart = chatItem.GetCurrentDepartId();
-                    l.Chatid = chatItem.Chatid;
+                    l.Chatid = chatItem.ChatId;
                     l.Fromurl = chatItem.GetShenMaTG_FromUrl();
                     l.PageFirstFromUrl = chatItem.GetShenMaTG_PageFirstFromUrl();
                     l.Visitor = strPvid_gdtvid;
@@ -251,7 +251,7 @@ namespace EllaTec.Bal
                     var b = new JObject();
                     b[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
                     b[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
-                    b[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.Chatid;
+                    b[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     // The click id is read through the SouGouTG getter.
                     b[TConstHelper.ReadApiAddConversion__clickid] = chatItem.GetSouGouTG_ClickId().ToString();
                     b[TConstHelper.ReadApiAddConversion__visitor] = strQihooId;
@@ -312,7 +312,7 @@ namespace EllaTec.Bal
                     // This payload uses the DepartId and ChatId key constants, not the todepart
                     // and chatid keys of the other branches.
                     d[TConstHelper.ReadApiAddVisitor__DepartId] = chatItem.GetCurrentDepartId();
-                    d[TConstHelper.ReadApiAddVisitor__ChatId] = chatItem.Chatid;
+                    d[TConstHelper.ReadApiAddVisitor__ChatId] = chatItem.ChatId;
                     d[TConstHelper.ReadApiAddVisitor__AesEncryptBase64String] = chatItem.GetByteDanceTG_AesEncryptBase64String();
                     d[TConstHelper.ReadApiAddVisitor__ImeiMd5] = chatItem.GetByteDanceTG_ImeiMd5();
                     d[TConstHelper.ReadApiAddVisitor__CurrentVisitorPhoneNum] = strCurrentVisitorPhoneNum;
@@ -354,7 +354,7 @@ namespace EllaTec.Bal
                     var strTencentTG_TencentAdvertiseSite = chatItem.GetTencentTG_TencentAdvertiseSite();
                     // Unlike the queued branches, this call runs synchronously on this thread. An
                     // exception it throws turns into an error reply, and isok stays false.
-                    DaoQQDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.Chatid, strTencentTG_TencentAdvertiseSite, strTencentTG_GdtClickId, strPvid_gdtvid, "");
+                    DaoQQDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.ChatId, strTencentTG_TencentAdvertiseSite, strTencentTG_GdtClickId, strPvid_gdtvid, "");
                     isok = true;
                 }
                 else if (chatItem.ApptypeInfo == EnumAppType.Bilibili && chatItem.GetBilibiliTG_SourceType() == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
@@ -383,7 +383,7 @@ namespace EllaTec.Bal
                     var strBilibiliTG_BilibiliAdvertiseSite = chatItem.GetBilibiliTG_BilibiliAdvertiseSite();
                     // This is also synchronous and takes the same argument order as the Tencent
                     // call: site, click id, visitor id, and an empty last argument.
-                    DaoBilibiliDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.Chatid, strBilibiliTG_BilibiliAdvertiseSite, strBilibiliTG_GdtClickId, strPvid_gdtvid, "");
+                    DaoBilibiliDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.ChatId, strBilibiliTG_BilibiliAdvertiseSite, strBilibiliTG_GdtClickId, strPvid_gdtvid, "");
                     isok = true;
                 }
                 else if (chatItem.ApptypeInfo == EnumAppType.DouYinKF)

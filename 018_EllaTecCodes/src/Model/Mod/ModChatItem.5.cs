@@ -149,7 +149,7 @@ namespace EllaTec.Codes.Model.Mod
                                 case EnumChatState.Chating:
                                 case EnumChatState.Transfering:
                                 case EnumChatState.Transfered:
-                                    if (Operator.IsNotNullOrEmpty())
+                                    if (Operator.IsNotEmpty())
                                     {
                                         if (Operator == robotOperator)
                                         {
@@ -339,7 +339,7 @@ namespace EllaTec.Codes.Model.Mod
 
                     #region 会话搜索框中非当前会话客户的判断
                     //会话搜索框中非当前会话客户的判断
-                    if (AsApplication.TalkPageSearchSessionKey != null && AsApplication.TalkPageSearchSessionKey.IsNotNullOrEmpty() &&
+                    if (AsApplication.TalkPageSearchSessionKey != null && AsApplication.TalkPageSearchSessionKey.IsNotEmpty() &&
                         !this.GetCName().Contains(AsApplication.TalkPageSearchSessionKey) &&
                         !this.SwtVisitorInfo.getCName().Contains(AsApplication.TalkPageSearchSessionKey) &&
                         !this.MsgList.IsContainKeyWord(AsApplication.TalkPageSearchSessionKey) &&
@@ -819,7 +819,7 @@ namespace EllaTec.Codes.Model.Mod
                                     case EnumChatState.Chating:
                                     case EnumChatState.Transfering:
                                     case EnumChatState.Transfered:
-                                        if (Operator.IsNotNullOrEmpty())
+                                        if (Operator.IsNotEmpty())
                                         {
                                             if (Operator == robotOperator)
                                             {
@@ -952,7 +952,7 @@ namespace EllaTec.Codes.Model.Mod
                         if (AsApplication.SystemSettingInfo.ForbiddenIps.IsNotNullOrEmpty())
                         {
                             var ip = GetIP();
-                            if (ip.IsNotNullOrEmpty() && AsApplication.SystemSettingInfo.ForbiddenIps.Contains(ip))
+                            if (ip.IsNotEmpty() && AsApplication.SystemSettingInfo.ForbiddenIps.Contains(ip))
                             {
                                 logMsg = string.Format("访客IP命中禁止接待IP:{0}", AsApplication.SystemSettingInfo.ForbiddenIps);
                                 return false;
@@ -973,7 +973,7 @@ namespace EllaTec.Codes.Model.Mod
                                 // unless IsCheckChating is set.
                                 if ((bool)ruleJson["Visitor"]["IsCheckChating"] || Status != EnumChatState.Chating)
                                 {
-                                    if (visitorKeywords.IsNotNullOrEmpty())
+                                    if (visitorKeywords.IsNotEmpty())
                                     {
                                         // Mode 0 is a whitelist: at least one keyword must appear.
                                         // Any other mode is a blacklist: any keyword that appears
@@ -1030,7 +1030,7 @@ namespace EllaTec.Codes.Model.Mod
                                 if (Status != EnumChatState.Chating || Operator == robotOperator)
                                 {
                                     var trackKeywords = BelnoRix.ToObjectString(ruleJson["Track"]["Value"]);
-                                    if (trackKeywords.IsNotNullOrEmpty())
+                                    if (trackKeywords.IsNotEmpty())
                                     {
                                         var isTrackWhiteList = (int)ruleJson["Track"]["Mode"] == 0;
                                         var trackText = new StringBuilder();

@@ -85,7 +85,7 @@ namespace EllaTec.Codes.Model.Mod
                 joSwtBodyChat.Add(JKey.visitorName, this.SwtVisitorInfo.visitorName.URLEncode());
                 joSwtBodyChat.Add(JKey.fromCRM, this.IsInvited ? 1 : 0);
                 joSwtBodyChat.Add(JKey.isRenGong, swtsyncitem.SwtFunctionAuthList.Exists(t => t.FunctionAuthId == EllaTec.Codes.Model.Enum.EnumSwtFunctionAuth.Robot) ? 1 : 0);
-                joSwtBodyChat.Add(JKey.openTime, this.OpenTime.ToString("yyyyMMdd").URLEncode());
+                joSwtBodyChat.Add(JKey.openTime, this.OpenTime.ToString("yyyyMMdd").ToUrlEncode());
                 // The voice checks below run in order and each matching one overwrites the value,
                 // so the last matching rule wins. ByteDanceTG and the 360 Chat_360 source always
                 // end at 0, and QQKF always ends at 1. Moving one check changes the result for
@@ -139,14 +139,14 @@ namespace EllaTec.Codes.Model.Mod
                 joSwtBodyChat.Add(JKey.robotReceive, CommonUtil.ToJsonString(this.RobotReceive)); 
                 joSwtBodyChat.Add(JKey.leadPage, this.IsLandPageVisitor.URLEncode()); 
                 joSwtBodyChat.Add(JKey.isInChat, CommonUtil.ToJsonString(this.IsInChat?1:0));
-                joSwtBodyChat.Add(JKey.inputCaoGaoContent, this.InputCaoGaoContent.URLEncode()); 
+                joSwtBodyChat.Add(JKey.inputCaoGaoContent, this.InputCaoGaoContent.ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.hasMessages, CommonUtil.ToJsonString(this.SwtVisitorInfo.IsHasMessages() ? 1 : 0)); 
                 joSwtBodyChat.Add(JKey.groupName, this.SwtVisitorInfo.groupname.URLEncode()); 
-                joSwtBodyChat.Add(JKey.sessionId, this.SessionID.URLEncode()); 
+                joSwtBodyChat.Add(JKey.sessionId, this.SessionID.ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.waiTaiId, CommonUtil.ToJsonString((this.SwtVisitorInfo.robotid > 0 ? 0 : 1)));  //外呼
                 joSwtBodyChat.Add(JKey.mayin, CommonUtil.ToJsonString((!string.IsNullOrEmpty(XianSuoTong) ? 1 : 0)));  //是否有来自云呼的线索
                 joSwtBodyChat.Add(JKey.liuJieCT4, this.SwtVisitorInfo.visitorStatus.URLEncode()); 
-                joSwtBodyChat.Add(JKey.cName, this.GetCName().URLEncode()); 
+                joSwtBodyChat.Add(JKey.cName, this.GetCName().ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.rEncrypt, this.SwtVisitorInfo.rencrypt.URLEncode()); 
                 joSwtBodyChat.Add(JKey.link, this.SwtVisitorInfo.GetRegionLink().URLEncode()); 
                 joSwtBodyChat.Add(JKey.IsLeavingPhoneTurely, this.IsLeavingPhoneTurely.URLEncode());
@@ -201,16 +201,16 @@ namespace EllaTec.Codes.Model.Mod
                 joSwtBodyChat.Add(JKey.IsOpenReceipt, this.SysSettingValue(swtsyncitem.SwtSettingInfo, EnumSwtSettingParaKey.IsOpenMsgRead).URLEncode());
                 // The typing hint is blanked while chatting, terminated or inviting, and sent only
                 // in the other states.
-                joSwtBodyChat.Add(JKey.InputingDesc, ((this.Status == EnumChatState.Chating || this.Status == EnumChatState.Terminated || this.Status == EnumChatState.Inviting) ? "" : this.InputingInfo).URLEncode());
+                joSwtBodyChat.Add(JKey.InputingDesc, ((this.Status == EnumChatState.Chating || this.Status == EnumChatState.Terminated || this.Status == EnumChatState.Inviting) ? "" : this.InputingInfo).ToUrlEncode());
                 // This is written before the ByteDance one-minute check below, which may still
                 // change Status. The packet therefore carries the state as it was at this point.
                 joSwtBodyChat.Add(JKey.istatus, CommonUtil.ToJsonString((int)this.Status)); 
                 //UI2_appid,UI2_sessionid,UI2_user 主要是为了好挂停。挂停是按照appid,sessionid,user,category来判断的旧任务里面。
-                joSwtBodyChat.Add(JKey.appId, this.AppID.URLEncode()); 
+                joSwtBodyChat.Add(JKey.appId, this.AppID.ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.QQKFHuiFangCount, CommonUtil.ToJsonString(this.QQKFHuiFangCount));
-                joSwtBodyChat.Add(JKey.AppUserId, this.AppUserId.URLEncode());
+                joSwtBodyChat.Add(JKey.AppUserId, this.AppUserId.ToUrlEncode());
                 joSwtBodyChat.Add(JKey.AppType, CommonUtil.ToJsonString((int)this.AppType));
-                joSwtBodyChat.Add(JKey.operatorId, this.Operator.URLEncode());
+                joSwtBodyChat.Add(JKey.operatorId, this.Operator.ToUrlEncode());
                 joSwtBodyChat.Add(JKey.isOperatorOnline, CommonUtil.ToJsonString((!string.IsNullOrEmpty(this.Lkb_Swt_Sessionid) && this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SWT)?1:0));
 
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.LKB && this.Kind44Info != null)

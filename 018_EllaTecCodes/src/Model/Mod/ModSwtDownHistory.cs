@@ -17,6 +17,7 @@ using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     /// <summary>
@@ -512,7 +513,7 @@ namespace EllaTec.Codes.Model.Mod
                     }
 
                     ModSwtPoolSyncItem item = DownInstance.SwtItem;
-                    HttpHandler http = null;
+                    wwHttp http = null;
 
                     // With both bounds unset there is no month to compute, so the run ends as
                     // cancelled and the completion handler does nothing further.
@@ -624,7 +625,7 @@ namespace EllaTec.Codes.Model.Mod
 
                         if (http == null)
                         {
-                            http = new HttpHandler(item.SwtLoginResult.IsCdnHttp);
+                            http = new wwHttp(item.SwtLoginResult.IsCdnHttp);
                             http.Timeout = 60;
                             http.PostMode = 2;
                             http.KeepAlive = true;

@@ -10,6 +10,7 @@ using EllaTec.Codes.Pool;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     public partial class ModSwtDownHistory2
@@ -29,7 +30,7 @@ namespace EllaTec.Codes.Model.Mod
                     SetDoWorkResult(e, new DoWorkResultDto("", DateTime.Now));
                     return;
                 }
-                HttpHandler myHttpHandler = null;
+                wwHttp myHttpHandler = null;
                 if (StartTime == DateTime.MinValue && EndTime == DateTime.MinValue)
                 {
                     e.Cancel = true;

@@ -15,12 +15,13 @@ using EllaTec.Codes.JsonEntity.SwtDownHistory;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     public partial class ModSwtDownHistory2
     {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Tuple<bool, DoWorkResultDto> DoDown(ModSwtPoolSyncItem item, ref HttpHandler http, ref StreamReader rs, DateTime staticsTime, string fileMark, string act, ref DownHistoryProcessAuditInfo auditInfo)
+		private Tuple<bool, DoWorkResultDto> DoDown(ModSwtPoolSyncItem item, ref wwHttp http, ref StreamReader rs, DateTime staticsTime, string fileMark, string act, ref DownHistoryProcessAuditInfo auditInfo)
         {
             bool result = false;
             DoWorkResultDto doWorkResultDto = new DoWorkResultDto();
@@ -31,7 +32,7 @@ namespace EllaTec.Codes.Model.Mod
             auditInfo.EndTime = EndTime;
             if (http == null)
             {
-                http = new HttpHandler(item.SwtLoginResult.IsCdnHttp) { Timeout = 60, PostMode = HttpHandler.PostModeEnum.Zip, KeepAlive = true };
+                http = new wwHttp(item.SwtLoginResult.IsCdnHttp) { Timeout = 60, PostMode = wwHttp.PostModeEnum.Zip, KeepAlive = true };
             }
             else
             {

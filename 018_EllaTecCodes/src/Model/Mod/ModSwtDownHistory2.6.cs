@@ -12,12 +12,12 @@ using EllaTec.Codes.Dal;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.JsonEntity.SwtDownHistory;
 using EllaTec.Codes.Model.Enum;
-using EllaTec.MainUI.F;
 using System.Collections.Specialized;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net;
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     /// <summary>
@@ -323,7 +323,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             // The handler reports failure through this flag instead of throwing, so callers must
             // check it before using the response.
-            return ((HttpHandler)handler).Error;
+            return ((wwHttp)handler).Error;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -335,7 +335,7 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHttpErrorMsg(object handler)
         {
-            return ((HttpHandler)handler).ErrorMsg;
+            return ((wwHttp)handler).ErrorMsg;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -347,7 +347,7 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHttpHeaders(object handler)
         {
-            return ((HttpHandler)handler).Headers;
+            return ((wwHttp)handler).Headers;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -408,7 +408,7 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHttpWebResponse(object handler)
         {
-            return ((HttpHandler)handler).WebResponse;
+            return ((wwHttp)handler).WebResponse;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

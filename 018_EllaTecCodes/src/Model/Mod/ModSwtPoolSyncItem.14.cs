@@ -15,12 +15,12 @@ namespace EllaTec.Codes.Model.Mod {
             try {
                 // Any failure from here on, including a bad payload that won't parse, is logged in
                 // the catch below and never rethrown, so the caller never sees it.
-                JObject Jo = BelnoRix.ToJObject((string)uqxYUeBgWLy4ohP4rBC(obj), true);
-                string chatID = (string)uqxYUeBgWLy4ohP4rBC(Jo[(string)pwYWIuBq8tRtNmqW81a(6546)]);
-                var aid = (string)uqxYUeBgWLy4ohP4rBC(Jo[(string)pwYWIuBq8tRtNmqW81a(134192)]);
+                JObject Jo = BelnoRix.ToJObject((string)ToObjectString(obj), true);
+                string chatID = (string)ToObjectString(Jo[(string)pwYWIuBq8tRtNmqW81a(6546)]);
+                var aid = (string)ToObjectString(Jo[(string)pwYWIuBq8tRtNmqW81a(134192)]);
                 // Both values from the payload must pass this check before the chat is looked up.
                 // A message missing either one is dropped without a log entry.
-                if (WBSJ4eBOe1CCWB2s6he(chatID) || WBSJ4eBOe1CCWB2s6he(aid)) return;
+                if (IsNullOrEmptyText(chatID) || IsNullOrEmptyText(aid)) return;
                 // The chat is looked up by the id from the payload. Input for a chat not in the
                 // list is ignored.
                 ModChatItem chatItem = (ModChatItem)AsApplication.ChatList[chatID];
@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Model.Mod {
                                 if (gioMGxlY41x6BuqFI8h(chatItem) != null) {
                                     freeword = (string)UU6RIOg9MiYL3q0hmeA(gioMGxlY41x6BuqFI8h(chatItem));
                                 }
-                                if (WBSJ4eBOe1CCWB2s6he(freeword) || WBSJ4eBOe1CCWB2s6he(chatID)) return;
+                                if (IsNullOrEmptyText(freeword) || IsNullOrEmptyText(chatID)) return;
                                 // Each branch builds its own payload with its own key set. The
                                 // Baidu and Sogou payloads differ in one key taken from the
                                 // platform-specific object.
@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Model.Mod {
                                 json.Add((string)pwYWIuBq8tRtNmqW81a(33612), freeword);
                                 json.Add((string)pwYWIuBq8tRtNmqW81a(6546), chatID);
                                 json.Add((string)pwYWIuBq8tRtNmqW81a(139902), oChNVUWCCceYtYZwTxA(zJuT5TlOPwhBFFwtFhV(chatItem)));
-                                json.Add((string)pwYWIuBq8tRtNmqW81a(5756), (string)uqxYUeBgWLy4ohP4rBC(uebUyCBaAVUE61vqYCj(chatItem)));
+                                json.Add((string)pwYWIuBq8tRtNmqW81a(5756), (string)ToObjectString(uebUyCBaAVUE61vqYCj(chatItem)));
                                 json.Add((string)pwYWIuBq8tRtNmqW81a(30964), aid);
                                 json.Add((string)pwYWIuBq8tRtNmqW81a(98696), UserID);
                                 // The send runs on a pool thread after this method has returned.
@@ -75,14 +75,14 @@ namespace EllaTec.Codes.Model.Mod {
                                 if (gioMGxlY41x6BuqFI8h(chatItem) != null) {
                                     freeword = (string)UU6RIOg9MiYL3q0hmeA(gioMGxlY41x6BuqFI8h(chatItem));
                                 }
-                                if (WBSJ4eBOe1CCWB2s6he(freeword) || WBSJ4eBOe1CCWB2s6he(chatID)) return;
+                                if (IsNullOrEmptyText(freeword) || IsNullOrEmptyText(chatID)) return;
                                 JObject clone = new JObject();
                                 clone.Add((string)pwYWIuBq8tRtNmqW81a(9798), phSmlHZZZ2aAUADvvU1(chatItem));
                                 clone.Add((string)pwYWIuBq8tRtNmqW81a(33612), freeword);
                                 clone.Add((string)pwYWIuBq8tRtNmqW81a(6546), chatID);
-                                clone.Add((string)pwYWIuBq8tRtNmqW81a(98876), (string)uqxYUeBgWLy4ohP4rBC(qSy520K3uOFPb1Qwmct(wOaY5QZB0peyCxIOPlU(chatItem))));
+                                clone.Add((string)pwYWIuBq8tRtNmqW81a(98876), (string)ToObjectString(qSy520K3uOFPb1Qwmct(wOaY5QZB0peyCxIOPlU(chatItem))));
                                 clone.Add((string)pwYWIuBq8tRtNmqW81a(30964), aid);
-                                clone.Add((string)pwYWIuBq8tRtNmqW81a(5756), (string)uqxYUeBgWLy4ohP4rBC(uebUyCBaAVUE61vqYCj(chatItem)));
+                                clone.Add((string)pwYWIuBq8tRtNmqW81a(5756), (string)ToObjectString(uebUyCBaAVUE61vqYCj(chatItem)));
                                 clone.Add((string)pwYWIuBq8tRtNmqW81a(98696), UserID);
                                 clone.Add((string)pwYWIuBq8tRtNmqW81a(5740), heSy3rgVCp9NYrEPEFK(chatItem));
                                 ThreadPool.QueueUserWorkItem(DaoSoGouTGServer.kmeQyWoGvk, clone);
@@ -100,7 +100,7 @@ namespace EllaTec.Codes.Model.Mod {
                                 if (gioMGxlY41x6BuqFI8h(chatItem) != null) {
                                     CS_Url = (string)UU6RIOg9MiYL3q0hmeA(gioMGxlY41x6BuqFI8h(chatItem));
                                 }
-                                if (WBSJ4eBOe1CCWB2s6he(CS_Url) || WBSJ4eBOe1CCWB2s6he(chatID)) return;
+                                if (IsNullOrEmptyText(CS_Url) || IsNullOrEmptyText(chatID)) return;
                                 // The ShenMa branch sends a typed object instead of a JObject. Its
                                 // fields mirror the other platforms' payloads.
                                 ShenMaTGCSInputState CsInput = new ShenMaTGCSInputState {
@@ -127,13 +127,13 @@ namespace EllaTec.Codes.Model.Mod {
                             if (gioMGxlY41x6BuqFI8h(chatItem) != null) {
                                 freeword = (string)UU6RIOg9MiYL3q0hmeA(gioMGxlY41x6BuqFI8h(chatItem));
                             }
-                            if (WBSJ4eBOe1CCWB2s6he(freeword) || WBSJ4eBOe1CCWB2s6he(chatID)) return;
+                            if (IsNullOrEmptyText(freeword) || IsNullOrEmptyText(chatID)) return;
                             // The sync item is fetched from the shared task list by chat value and
                             // UserID rather than using this instance. If none is registered, the
                             // input is dropped silently.
                             var objModSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[phSmlHZZZ2aAUADvvU1(chatItem), UserID];
                             if (objModSwtPoolSyncItem != null) {
-                                HPTT12maTKiFn38BDTyK(objModSwtPoolSyncItem, freeword, chatID, KNt50VKxGUHJAyck3mb(Wu5OECZxvM4qNU056rl(chatItem)), fQZ1n6KcvF96OXseP47(Wu5OECZxvM4qNU056rl(chatItem)), aid, uqxYUeBgWLy4ohP4rBC(uebUyCBaAVUE61vqYCj(chatItem)));
+                                HPTT12maTKiFn38BDTyK(objModSwtPoolSyncItem, freeword, chatID, KNt50VKxGUHJAyck3mb(Wu5OECZxvM4qNU056rl(chatItem)), fQZ1n6KcvF96OXseP47(Wu5OECZxvM4qNU056rl(chatItem)), aid, ToObjectString(uebUyCBaAVUE61vqYCj(chatItem)));
                             }
                         }
                     }
@@ -147,12 +147,12 @@ namespace EllaTec.Codes.Model.Mod {
                             if (gioMGxlY41x6BuqFI8h(chatItem) != null) {
                                 freeword = (string)UU6RIOg9MiYL3q0hmeA(gioMGxlY41x6BuqFI8h(chatItem));
                             }
-                            if (WBSJ4eBOe1CCWB2s6he(freeword) || WBSJ4eBOe1CCWB2s6he(chatID)) return;
+                            if (IsNullOrEmptyText(freeword) || IsNullOrEmptyText(chatID)) return;
                             // This lookup matches the Tencent branch: the item comes from the
                             // shared task list, and nothing is sent when none is found.
                             var objModSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[phSmlHZZZ2aAUADvvU1(chatItem), UserID];
                             if (objModSwtPoolSyncItem != null) {
-                                NYOpWKmappKulOv0GkWs(objModSwtPoolSyncItem, freeword, chatID, kKEuYxKtuZ88GfcorIb(NYhOUjZ5uhYxa8ms9vw(chatItem)), P5nbv0KOKIvYsmQgLov(NYhOUjZ5uhYxa8ms9vw(chatItem)), aid, uqxYUeBgWLy4ohP4rBC(uebUyCBaAVUE61vqYCj(chatItem)));
+                                NYOpWKmappKulOv0GkWs(objModSwtPoolSyncItem, freeword, chatID, kKEuYxKtuZ88GfcorIb(NYhOUjZ5uhYxa8ms9vw(chatItem)), P5nbv0KOKIvYsmQgLov(NYhOUjZ5uhYxa8ms9vw(chatItem)), aid, ToObjectString(uebUyCBaAVUE61vqYCj(chatItem)));
                             }
                         }
                     }

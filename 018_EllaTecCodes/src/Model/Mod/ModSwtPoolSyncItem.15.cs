@@ -25,7 +25,7 @@ namespace EllaTec.Codes.Model.Mod
 
             try
             {
-                bool isSkipped = WBSJ4eBOe1CCWB2s6he(oldCity);
+                bool isSkipped = IsNullOrEmptyText(oldCity);
                 if (isSkipped)
                 {
                     return newCity;
@@ -184,20 +184,20 @@ namespace EllaTec.Codes.Model.Mod
             for (int rowIndex = 0; rowIndex < ds0r1FY76eiE53FPlBP(pqFMNgYHO7yMj7UPDmA(table)); rowIndex++)
             {
                 DataRow row = (DataRow)y8AeejYV2Qrdc2JWcFb(pqFMNgYHO7yMj7UPDmA(table), rowIndex);
-                string serviceCode = (string)uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "ServiceCode"));
-                int sid = fyeyIMYTn30yX3iAtn6(uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "sid")));
-                string sfcName = (string)uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "sfcname"));
+                string serviceCode = (string)ToObjectString(row["ServiceCode"]);
+                int sid = fyeyIMYTn30yX3iAtn6(ToObjectString(row["sid"]));
+                string sfcName = (string)ToObjectString(row["sfcname"]);
                 // gjCid is URL-decoded before conversion, since the column may hold an encoded
                 // value.
-                int gjCid = fyeyIMYTn30yX3iAtn6(UrlDecodeString(uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "gjCid"))));
+                int gjCid = fyeyIMYTn30yX3iAtn6(UrlDecodeString(ToObjectString(row["gjCid"])));
                 DateTime loginTime = BTxYvCBNRhtGGHB3EVj();
 
                 // Rows without a positive LoginTime keep the default time from
                 // BTxYvCBNRhtGGHB3EVj, and z9VxsebLhn is moved only when the check against a
                 // parsed time holds.
-                if (nhJ3PwYUSynHhpB0hl7(row, "LoginTime") != null && VWc0HxBBbI2brl2d0QI(uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "LoginTime"))) > 0)
+                if (row["LoginTime"] != null && VWc0HxBBbI2brl2d0QI(ToObjectString(row["LoginTime"])) > 0)
                 {
-                    loginTime = gKtRQmYpcjWE16eGn2Q(nhJ3PwYUSynHhpB0hl7(row, "LoginTime"));
+                    loginTime = gKtRQmYpcjWE16eGn2Q(row["LoginTime"]);
                     if (j1kibXrc2AAfA2dAeyI(z9VxsebLhn, loginTime))
                     {
                         z9VxsebLhn = loginTime;
@@ -218,15 +218,15 @@ namespace EllaTec.Codes.Model.Mod
             for (int rowIndex = 0; rowIndex < ds0r1FY76eiE53FPlBP(pqFMNgYHO7yMj7UPDmA(table)); rowIndex++)
             {
                 DataRow row = (DataRow)y8AeejYV2Qrdc2JWcFb(pqFMNgYHO7yMj7UPDmA(table), rowIndex);
-                string serviceCode = (string)uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "ServiceCode"));
-                int sid = fyeyIMYTn30yX3iAtn6(uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "sid")));
-                string sfcName = (string)uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "sfcname"));
-                int gjCid = fyeyIMYTn30yX3iAtn6(UrlDecodeString(uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "gjCid"))));
+                string serviceCode = (string)ToObjectString(row["ServiceCode"]);
+                int sid = fyeyIMYTn30yX3iAtn6(ToObjectString(row["sid"]));
+                string sfcName = (string)ToObjectString(row["sfcname"]);
+                int gjCid = fyeyIMYTn30yX3iAtn6(UrlDecodeString(ToObjectString(row["gjCid"])));
                 DateTime loginTime = BTxYvCBNRhtGGHB3EVj();
 
-                if (nhJ3PwYUSynHhpB0hl7(row, "LoginTime") != null && VWc0HxBBbI2brl2d0QI(uqxYUeBgWLy4ohP4rBC(nhJ3PwYUSynHhpB0hl7(row, "LoginTime"))) > 0)
+                if (row["LoginTime"] != null && VWc0HxBBbI2brl2d0QI(ToObjectString(row["LoginTime"])) > 0)
                 {
-                    loginTime = gKtRQmYpcjWE16eGn2Q(nhJ3PwYUSynHhpB0hl7(row, "LoginTime"));
+                    loginTime = gKtRQmYpcjWE16eGn2Q(row["LoginTime"]);
                     if (j1kibXrc2AAfA2dAeyI(z9VxsebLhn, loginTime))
                     {
                         z9VxsebLhn = loginTime;

@@ -12,6 +12,7 @@ using System.IO;
 using System.Threading;
 using EllaTec.Codes.Http;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     /// <summary>
@@ -336,13 +337,13 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetHttpPostMode (object a, int value)
 		{
-			((HttpHandler)a).PostMode = value;
+			((wwHttp)a).PostMode = value;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetHttpKeepAlive (object a, bool value)
 		{
-			((HttpHandler)a).KeepAlive = value;
+			((wwHttp)a).KeepAlive = value;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -356,7 +357,7 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddHttpPostKey (object a, object c, object e)
 		{
-			((HttpHandler)a).AddPostKey ((string)c, (string)e);
+			((wwHttp)a).AddPostKey ((string)c, (string)e);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -389,7 +390,7 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetHttpUrlStream (object a, object c)
 		{
-			return ((HttpHandler)a).GetUrlStream ((string)c);
+			return ((wwHttp)a).GetUrlStream ((string)c);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -407,7 +408,7 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsHttpError (object a)
 		{
-			return ((HttpHandler)a).Error;
+			return ((wwHttp)a).Error;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -426,13 +427,13 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetHttpErrorMsg (object a)
 		{
-			return ((HttpHandler)a).ErrorMsg;
+			return ((wwHttp)a).ErrorMsg;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetHttpErrorMsg (object a, object c)
 		{
-			((HttpHandler)a).ErrorMsg = (string)c;
+			((wwHttp)a).ErrorMsg = (string)c;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -465,7 +466,7 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetHttpHeaders (object a)
 		{
-			return ((HttpHandler)a).Headers;
+			return ((wwHttp)a).Headers;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -517,7 +518,7 @@ namespace EllaTec.Codes.Model.Mod
 		{
 			// The noz flag is passed straight to jieya_Stream, and the handler decides what it
 			// means.
-			return ((HttpHandler)a).jieya_Stream ((StreamReader)c, noz);
+			return ((wwHttp)a).jieya_Stream ((StreamReader)c, noz);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -49,7 +49,7 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 // An empty tracking string skips all processing, including the explanatory message
                 // and the sound alert.
-                if (!StringManageUtil.IsNullOrEmpty(_content))
+                if (!string.IsNullOrEmpty(_content))
                 {
                     // The isPlaySnd argument is overwritten here, so the caller's value has no
                     // effect once tracking data is present.
@@ -73,8 +73,8 @@ namespace EllaTec.Codes.Model.Mod
                         if (strContentArr.Length > 1)
                         {
                             RoadMatchUrl = StringManageUtil.TrimAll(strContentArr[1]);
-                            if (!StringManageUtil.IsNullOrEmpty(RoadMatchUrl) &&
-                                StringManageUtil.IsNullOrEmpty(TgKeyWordValue))
+                            if (!string.IsNullOrEmpty(RoadMatchUrl) &&
+                                string.IsNullOrEmpty(TgKeyWordValue))
                             {
                                 // When field 0 is blank, the route match URL stands in as the
                                 // advertising keyword.
@@ -95,7 +95,7 @@ namespace EllaTec.Codes.Model.Mod
                         {
                             if (string.IsNullOrEmpty(cItem.CurKeyWord))
                             {
-                                if (!StringManageUtil.IsNullOrEmpty(TgKeyWordValue))
+                                if (!string.IsNullOrEmpty(TgKeyWordValue))
                                 {
                                     cItem.SwtBussinessMemberInfo.TgKeyWordValue = TgKeyWordValue;
                                     // For keywords that must be checked, the original value is
@@ -110,13 +110,13 @@ namespace EllaTec.Codes.Model.Mod
                             }
                             else
                             {
-                                if (!StringManageUtil.IsNullOrEmpty(TgKeyWordValue))
+                                if (!string.IsNullOrEmpty(TgKeyWordValue))
                                 {
                                     if (cItem.CurKeyWord != TgKeyWordValue)
                                     {
                                         bool hasVisitTitle = false;
                                         string visitUrl = Convert.ToString(cItem.SwtBussinessMemberInfo.VisitUrl);
-                                        if (!StringManageUtil.IsNullOrEmpty(visitUrl))
+                                        if (!string.IsNullOrEmpty(visitUrl))
                                         {
                                             string visitTitle = RegexUtil.GetUrlTitleFromUrl(visitUrl);
                                             if (!string.IsNullOrEmpty(visitTitle))
@@ -141,7 +141,7 @@ namespace EllaTec.Codes.Model.Mod
                             // Auto-reply is allowed only for a non-empty keyword that was taken
                             // from the visit page, when the shop has no keyword trigger and the
                             // visit level, as an int, is 3 or more.
-                            if (!StringManageUtil.IsNullOrEmpty(TgKeyWordValue) &&
+                            if (!string.IsNullOrEmpty(TgKeyWordValue) &&
                                 cItem.SwtBussinessMemberInfo.IsVisitPageAdd2KeyWord == 1 &&
                                 !cItem.CurrentShopInfo.IsContainsKeyWordTrigger)
                             {
@@ -184,7 +184,7 @@ namespace EllaTec.Codes.Model.Mod
                             IsCanAwake = StringManageUtil.TrimAll(strContentArr[6]);
                         }
                         // When field 6 is missing or blank, the global default awake flag is used.
-                        if (StringManageUtil.IsNullOrEmpty(IsCanAwake))
+                        if (string.IsNullOrEmpty(IsCanAwake))
                         {
                             IsCanAwake = PeldetraManager.defaultPELDETRAAwakeFlag;
                         }
@@ -196,7 +196,7 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         // When field 7 is missing, the score info is derived from the back message
                         // in field 2.
-                        if (StringManageUtil.IsNullOrEmpty(visiterShopScoreInfoInit))
+                        if (string.IsNullOrEmpty(visiterShopScoreInfoInit))
                         {
                             visiterShopScoreInfoInit = ClassifyEnumUtil.GetName(bBaiduTGInfoBackMSGSWT);
                         }
@@ -218,7 +218,7 @@ namespace EllaTec.Codes.Model.Mod
 
                         // The origin URL is written once, if it is still empty, even when the
                         // branch above skipped it.
-                        if (StringManageUtil.IsNullOrEmpty(cItem.CurrentShopInfo.OriginVisitUrl) && strContentArr.Length > 8)
+                        if (string.IsNullOrEmpty(cItem.CurrentShopInfo.OriginVisitUrl) && strContentArr.Length > 8)
                         {
                             cItem.CurrentShopInfo.OriginVisitUrl = StringManageUtil.TrimAll(strContentArr[8]);
                         }
@@ -230,12 +230,12 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         // When field 8 is missing or blank, the chat's own current visit URL is
                         // used. It also becomes the origin URL when none has been set yet.
-                        if (StringManageUtil.IsNullOrEmpty(curVisitUrl))
+                        if (string.IsNullOrEmpty(curVisitUrl))
                         {
                             curVisitUrl = cItem.CurVisitUrl;
                         }
                         cItem.CurrentShopInfo.CurVisitUrl = curVisitUrl;
-                        if (StringManageUtil.IsNullOrEmpty(cItem.CurrentShopInfo.OriginVisitUrl))
+                        if (string.IsNullOrEmpty(cItem.CurrentShopInfo.OriginVisitUrl))
                         {
                             cItem.CurrentShopInfo.OriginVisitUrl = curVisitUrl;
                         }
@@ -248,7 +248,7 @@ namespace EllaTec.Codes.Model.Mod
                             try
                             {
                                 string _TitleMatch = strContentArr[10];
-                                if (!StringManageUtil.IsNullOrEmpty(_TitleMatch))
+                                if (!string.IsNullOrEmpty(_TitleMatch))
                                 {
                                     dicTitleMatch = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(_TitleMatch);
                                 }
@@ -270,7 +270,7 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         // The city is written only when it is non-empty and differs from the
                         // stored one, so a blank field never clears a known city.
-                        if (!StringManageUtil.IsNullOrEmpty(CurUserLocalCity)
+                        if (!string.IsNullOrEmpty(CurUserLocalCity)
                             && cItem.CurrentShopInfo.LocalCityOrg != CurUserLocalCity)
                         {
                             cItem.CurrentShopInfo.LocalCityOrg = CurUserLocalCity;
@@ -284,7 +284,7 @@ namespace EllaTec.Codes.Model.Mod
                         // All note rewriting, keyword handling and location updating below runs
                         // only when a non-empty client source text was built. The explanatory
                         // message and the alert further down do not depend on it.
-                        if (!StringManageUtil.IsNullOrEmpty(clientSourceInfo))
+                        if (!string.IsNullOrEmpty(clientSourceInfo))
                         {
                             if (cItem.IsOpenTrackTitle)
                             {
@@ -315,7 +315,7 @@ namespace EllaTec.Codes.Model.Mod
                                         if (sourceEndIndex > -1)
                                         {
                                             string oldSource = sourceInfo.Substring(0, sourceEndIndex);
-                                            if (!StringManageUtil.IsNullOrEmpty(oldSource))
+                                            if (!string.IsNullOrEmpty(oldSource))
                                             {
                                                 // If the title already shows the expected source
                                                 // heading, every occurrence of the old source text
@@ -419,7 +419,7 @@ namespace EllaTec.Codes.Model.Mod
                                             string curSwtTrackTitle = cItem.CurrentShopInfo.TrackTitle;
 
                                             int curIndex = -1;
-                                            if (!StringManageUtil.IsNullOrEmpty(curSwtTrackTitle))
+                                            if (!string.IsNullOrEmpty(curSwtTrackTitle))
                                             {
                                                 curIndex = curSwtTrackTitle.IndexOf(keyWordInstruction);
                                             }
@@ -460,7 +460,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                 replaceQQ = qqValueCur;
                                                                 qqEndIndex = 0;
                                                             }
-                                                            if (!StringManageUtil.IsNullOrEmpty(replaceQQ))
+                                                            if (!string.IsNullOrEmpty(replaceQQ))
                                                             {
                                                                 // A block whose content already holds qqInfo has
                                                                 // been processed before and is left as is. This
@@ -494,7 +494,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                         {
                                                                             string replaceRes1 = curTextInfoByQQ.Substring(0, endIndexTextQq);
                                                                             string replaceRes = StringManageUtil.RemoveHtml(replaceRes1);
-                                                                            if (!StringManageUtil.IsNullOrEmpty(replaceRes))
+                                                                            if (!string.IsNullOrEmpty(replaceRes))
                                                                             {
                                                                                 if (replaceRes.Contains(""))
                                                                                 {
@@ -516,10 +516,10 @@ namespace EllaTec.Codes.Model.Mod
                                                                                         {
                                                                                             qqText = StringManageUtil.GetSafeSubString(replaceRes, "【QQ#替换为：");
                                                                                         }
-                                                                                        if (!StringManageUtil.IsNullOrEmpty(qqText))
+                                                                                        if (!string.IsNullOrEmpty(qqText))
                                                                                         {
                                                                                             qqNo = StringManageUtil.TrimSymbol(qqText);
-                                                                                            if (!StringManageUtil.IsNullOrEmpty(qqNo))
+                                                                                            if (!string.IsNullOrEmpty(qqNo))
                                                                                             {
                                                                                                 // The cleaned number is looked up in the JSON map
                                                                                                 // from field 10. A hit with a non-empty value marks
@@ -532,7 +532,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                                                     {
                                                                                                         isFind = true;
                                                                                                         txt = StringManageUtil.TrimAll(dicTitleMatch[qqNo]);
-                                                                                                        if (!StringManageUtil.IsNullOrEmpty(txt))
+                                                                                                        if (!string.IsNullOrEmpty(txt))
                                                                                                         {
                                                                                                             alreadyReplace = true;
                                                                                                         }
@@ -560,13 +560,13 @@ namespace EllaTec.Codes.Model.Mod
                                                                                                     phoneText = StringManageUtil.RemoveHtml(replaceQQ11);
                                                                                                 }
                                                                                             }
-                                                                                            if (!StringManageUtil.IsNullOrEmpty(phoneText) && phoneText.Contains("【电话#"))
+                                                                                            if (!string.IsNullOrEmpty(phoneText) && phoneText.Contains("【电话#"))
                                                                                             {
                                                                                                 string replaceQQ12 = StringManageUtil.GetSafeSubString(phoneText, "【电话#");
-                                                                                                if (!StringManageUtil.IsNullOrEmpty(replaceQQ12))
+                                                                                                if (!string.IsNullOrEmpty(replaceQQ12))
                                                                                                 {
                                                                                                     qqNo = StringManageUtil.TrimSymbol(replaceQQ12);
-                                                                                                    if (!StringManageUtil.IsNullOrEmpty(qqNo))
+                                                                                                    if (!string.IsNullOrEmpty(qqNo))
                                                                                                     {
                                                                                                         if (dicTitleMatch != null && dicTitleMatch.Count > 0)
                                                                                                         {
@@ -574,7 +574,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                                                             {
                                                                                                                 isFind = true;
                                                                                                                 txt = StringManageUtil.TrimAll(dicTitleMatch[qqNo]);
-                                                                                                                if (!StringManageUtil.IsNullOrEmpty(txt))
+                                                                                                                if (!string.IsNullOrEmpty(txt))
                                                                                                                 {
                                                                                                                     alreadyReplace = true;
                                                                                                                 }
@@ -619,11 +619,11 @@ namespace EllaTec.Codes.Model.Mod
                                                                             if (replaceQQ.Contains("http://") || replaceQQ.Contains("https://") || replaceQQ.Contains("【IP#"))
                                                                             {
                                                                                 string curKeyWord = cItem.CurKeyWord;
-                                                                                if (StringManageUtil.IsNullOrEmpty(curKeyWord))
+                                                                                if (string.IsNullOrEmpty(curKeyWord))
                                                                                 {
                                                                                     curKeyWord = TgKeyWordValue;
                                                                                 }
-                                                                                if (!StringManageUtil.IsNullOrEmpty(curKeyWord))
+                                                                                if (!string.IsNullOrEmpty(curKeyWord))
                                                                                 {
                                                                                     txt = curKeyWord;
                                                                                     int beginIndex = curIndexSub;
@@ -650,19 +650,19 @@ namespace EllaTec.Codes.Model.Mod
                                                                     // when a trigger matched and the result is
                                                                     // non-empty. A failure here is swallowed, and the
                                                                     // block scan carries on.
-                                                                    if (isReplaceDeal && !StringManageUtil.IsNullOrEmpty(dest))
+                                                                    if (isReplaceDeal && !string.IsNullOrEmpty(dest))
                                                                     {
                                                                         try
                                                                         {
                                                                             string remainTrackTitle = cItem.CurrentShopInfo.TrackTitle;
                                                                             int destIndex = -1;
-                                                                            if (!StringManageUtil.IsNullOrEmpty(remainTrackTitle))
+                                                                            if (!string.IsNullOrEmpty(remainTrackTitle))
                                                                             {
                                                                                 destIndex = remainTrackTitle.IndexOf(dest);
                                                                                 if (destIndex > -1)
                                                                                 {
                                                                                     remainTrackTitle = remainTrackTitle.Substring(destIndex + dest.Length);
-                                                                                    if (!StringManageUtil.IsNullOrEmpty(remainTrackTitle))
+                                                                                    if (!string.IsNullOrEmpty(remainTrackTitle))
                                                                                     {
                                                                                         int nextInstructionIndex = -1;
                                                                                         nextInstructionIndex = remainTrackTitle.IndexOf(keyWordInstruction);
@@ -670,11 +670,11 @@ namespace EllaTec.Codes.Model.Mod
                                                                                         {
                                                                                             remainTrackTitle = remainTrackTitle.Substring(0, nextInstructionIndex);
                                                                                         }
-                                                                                        if (!StringManageUtil.IsNullOrEmpty(remainTrackTitle))
+                                                                                        if (!string.IsNullOrEmpty(remainTrackTitle))
                                                                                         {
                                                                                             bool isContainsKeyWordTrigger = false;
                                                                                             string matchBussinessKeyWordResult = PeldetraManager.ReplaceKeyWordAutoReplyInfo(SiteId, UserID, remainTrackTitle, txt, ref isContainsKeyWordTrigger);
-                                                                                            if (isContainsKeyWordTrigger && !StringManageUtil.IsNullOrEmpty(matchBussinessKeyWordResult))
+                                                                                            if (isContainsKeyWordTrigger && !string.IsNullOrEmpty(matchBussinessKeyWordResult))
                                                                                             {
                                                                                                 cItem.CurrentShopInfo.TrackTitle = cItem.CurrentShopInfo.TrackTitle.Replace(remainTrackTitle, matchBussinessKeyWordResult);
                                                                                             }
@@ -729,7 +729,7 @@ namespace EllaTec.Codes.Model.Mod
                                         try
                                         {
                                             bool canAutoReply = bUseVisitPage2AddSwtBusinesCenter;
-                                            if (canAutoReply && !StringManageUtil.IsNullOrEmpty(TgKeyWordValue)
+                                            if (canAutoReply && !string.IsNullOrEmpty(TgKeyWordValue)
                                                 && !PeldetraManager.IsStopAutoReplyKeyWord(AsApplication.SystemSettingInfo))
                                             {
                                                 // Each "|" in the configured reply template is
@@ -737,7 +737,7 @@ namespace EllaTec.Codes.Model.Mod
                                                 // "about |" with keyword "kw" gives "about kw". An
                                                 // empty template after that produces no reply.
                                                 string autoReplayKeyWordMsg = SwtSettingInfo.GetSettingParaValueByKey(EnumSwtSettingParaKey.KeyWordAutoReplay).Replace("|", StringManageUtil.TrimAll(TgKeyWordValue));
-                                                if (!StringManageUtil.IsNullOrEmpty(autoReplayKeyWordMsg))
+                                                if (!string.IsNullOrEmpty(autoReplayKeyWordMsg))
                                                 {
                                                     string matchReplyKeyWordResult = string.Concat(new string[] { "", time.ToString(""), "", autoReplayKeyWordMsg, "", AutoCreateIDUtil.GetSerialNumOfTwoCount(), "" });
                                                     // The reply is assigned to TrackTitle, and the flag
@@ -779,7 +779,7 @@ namespace EllaTec.Codes.Model.Mod
                                         if (sourceEndIndex > -1)
                                         {
                                             string oldSource = sourceInfo.Substring(0, sourceEndIndex);
-                                            if (!StringManageUtil.IsNullOrEmpty(oldSource))
+                                            if (!string.IsNullOrEmpty(oldSource))
                                             {
                                                 if (memberTrackInfo.Contains(clientSourceTitle))
                                                 {
@@ -901,7 +901,7 @@ namespace EllaTec.Codes.Model.Mod
                                                             replaceQQ = qqValueCur;
                                                             qqEndIndex = 0;
                                                         }
-                                                        if (!StringManageUtil.IsNullOrEmpty(replaceQQ) && !replaceQQ.Contains(qqInfo))
+                                                        if (!string.IsNullOrEmpty(replaceQQ) && !replaceQQ.Contains(qqInfo))
                                                         {
                                                             bool alreadyReplace = false;
                                                             bool canKishi = true;
@@ -916,7 +916,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                 {
                                                                     string replaceRes1 = curTextInfoByQQ.Substring(0, endIndexTextQq);
                                                                     string replaceRes = StringManageUtil.RemoveHtml(replaceRes1);
-                                                                    if (!StringManageUtil.IsNullOrEmpty(replaceRes) && replaceRes.Contains(""))
+                                                                    if (!string.IsNullOrEmpty(replaceRes) && replaceRes.Contains(""))
                                                                     {
                                                                         string urlInfo = RegexUtil.GetUrlTitleFromUrl(replaceRes);
                                                                         urlInfo = StringManageUtil.TrimAll(StringManageUtil.TrimAll(urlInfo));
@@ -932,16 +932,16 @@ namespace EllaTec.Codes.Model.Mod
                                                                             {
                                                                                 qqText = StringManageUtil.GetSafeSubString(replaceRes, "【QQ#替换为：");
                                                                             }
-                                                                            if (!StringManageUtil.IsNullOrEmpty(qqText))
+                                                                            if (!string.IsNullOrEmpty(qqText))
                                                                             {
                                                                                 qqNo = StringManageUtil.TrimSymbol(qqText);
-                                                                                if (!StringManageUtil.IsNullOrEmpty(qqNo)
+                                                                                if (!string.IsNullOrEmpty(qqNo)
                                                                                     && dicTitleMatch != null && dicTitleMatch.Count > 0
                                                                                     && dicTitleMatch.ContainsKey(qqNo))
                                                                                 {
                                                                                     isFind = true;
                                                                                     txt = StringManageUtil.TrimAll(dicTitleMatch[qqNo]);
-                                                                                    if (!StringManageUtil.IsNullOrEmpty(txt))
+                                                                                    if (!string.IsNullOrEmpty(txt))
                                                                                     {
                                                                                         alreadyReplace = true;
                                                                                     }
@@ -961,19 +961,19 @@ namespace EllaTec.Codes.Model.Mod
                                                                                         phoneText = StringManageUtil.RemoveHtml(replaceQQ11);
                                                                                     }
                                                                                 }
-                                                                                if (!StringManageUtil.IsNullOrEmpty(phoneText) && phoneText.Contains("【电话#"))
+                                                                                if (!string.IsNullOrEmpty(phoneText) && phoneText.Contains("【电话#"))
                                                                                 {
                                                                                     string replaceQQ12 = StringManageUtil.GetSafeSubString(phoneText, "【电话#");
-                                                                                    if (!StringManageUtil.IsNullOrEmpty(replaceQQ12))
+                                                                                    if (!string.IsNullOrEmpty(replaceQQ12))
                                                                                     {
                                                                                         qqNo = StringManageUtil.TrimSymbol(replaceQQ12);
-                                                                                        if (!StringManageUtil.IsNullOrEmpty(qqNo)
+                                                                                        if (!string.IsNullOrEmpty(qqNo)
                                                                                             && dicTitleMatch != null && dicTitleMatch.Count > 0
                                                                                             && dicTitleMatch.ContainsKey(qqNo))
                                                                                         {
                                                                                             isFind = true;
                                                                                             txt = StringManageUtil.TrimAll(dicTitleMatch[qqNo]);
-                                                                                            if (!StringManageUtil.IsNullOrEmpty(txt))
+                                                                                            if (!string.IsNullOrEmpty(txt))
                                                                                             {
                                                                                                 alreadyReplace = true;
                                                                                             }
@@ -996,11 +996,11 @@ namespace EllaTec.Codes.Model.Mod
                                                                 else if (replaceQQ.Contains("http://") || replaceQQ.Contains("https://") || replaceQQ.Contains("【IP#"))
                                                                 {
                                                                     string curKeyWord = cItem.CurKeyWord;
-                                                                    if (StringManageUtil.IsNullOrEmpty(curKeyWord))
+                                                                    if (string.IsNullOrEmpty(curKeyWord))
                                                                     {
                                                                         curKeyWord = TgKeyWordValue;
                                                                     }
-                                                                    if (!StringManageUtil.IsNullOrEmpty(curKeyWord))
+                                                                    if (!string.IsNullOrEmpty(curKeyWord))
                                                                     {
                                                                         int beginIndex = curIndexSub;
                                                                         int lastIndex = trackItem.TrackInfo.Substring(0, curIndexSub).LastIndexOf("");
@@ -1037,7 +1037,7 @@ namespace EllaTec.Codes.Model.Mod
                                 // With no known address, the address is built from the client
                                 // source and the IP. When the client source is hidden, only the IP
                                 // is used.
-                                if (StringManageUtil.IsNullOrEmpty(cItem.ClientAddress))
+                                if (string.IsNullOrEmpty(cItem.ClientAddress))
                                 {
                                     try
                                     {
@@ -1061,7 +1061,7 @@ namespace EllaTec.Codes.Model.Mod
                                     {
                                         try
                                         {
-                                            if (!StringManageUtil.IsNullOrEmpty(CurUserClientSource))
+                                            if (!string.IsNullOrEmpty(CurUserClientSource))
                                             {
                                                 string newArea = StringManageUtil.TrimAll(CurUserClientSource);
                                                 // The location is split on spaces and needs at least
@@ -1078,7 +1078,7 @@ namespace EllaTec.Codes.Model.Mod
                                                     // the old area does not already contain the new one.
                                                     // For example, an old area "Guangdong Shenzhen" with
                                                     // a new area "Shenzhen" is kept.
-                                                    if (StringManageUtil.IsNullOrEmpty(oldArea))
+                                                    if (string.IsNullOrEmpty(oldArea))
                                                     {
                                                         needUpdate = true;
                                                     }
@@ -1089,7 +1089,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         {
                                                             isAreaChanged = false;
                                                         }
-                                                        else if (StringManageUtil.IsNullOrEmpty(locationArr[2])
+                                                        else if (string.IsNullOrEmpty(locationArr[2])
                                                             || StringManageUtil.TrimAll(locationArr[2]) != PeldetraManager.UpdateLocationUseBaiduDataInstruction)
                                                         {
                                                             isAreaChanged = true;

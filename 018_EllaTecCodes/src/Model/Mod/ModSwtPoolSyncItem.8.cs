@@ -19,6 +19,7 @@ using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     public partial class ModSwtPoolSyncItem
@@ -34,7 +35,7 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // The handler is created once, on the first pass, and reused afterwards. Its
                 // cookies and keep-alive connection therefore carry over between polls.
-                HttpHandler loHttp = null;
+                wwHttp loHttp = null;
                 this.s_startTime = DateTime.Now;
                 while (this.IsRunning)
                 {
@@ -43,7 +44,7 @@ namespace EllaTec.Codes.Model.Mod
                     // later pass waits IntervalTime milliseconds before polling.
                     if (loHttp == null)
                     {
-                        HttpHandler httpHandler = new HttpHandler(this.SwtLoginResult.Cookies);
+                        wwHttp httpHandler = new wwHttp(this.SwtLoginResult.Cookies);
                         httpHandler.RetryCount = 2;
                         httpHandler.KeepAlive = true;
                         loHttp = httpHandler;

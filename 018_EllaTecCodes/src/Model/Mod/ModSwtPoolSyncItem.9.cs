@@ -8,6 +8,7 @@ using EllaTec.Codes.DingZhi.DRAVONIA;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
 
+using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Model.Mod
 {
     /// <summary>
@@ -27,7 +28,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             try
             {
-                HttpHandler http = null;
+                wwHttp http = null;
                 xEdqB0JyY6 = DateTime.Now;
                 while (true)
                 {
@@ -38,8 +39,8 @@ namespace EllaTec.Codes.Model.Mod
                     }
                     if (http == null)
                     {
-                        http = new HttpHandler(SwtLoginResult.CookieContainer);
-                        http.TimeOut = 2;
+                        http = new wwHttp(SwtLoginResult.CookieContainer);
+                        http.Timeout = 2;
                         http.IsAutoReleaseConnect = true;
                     }
                     else

@@ -1,5 +1,4 @@
 using EllaTec.Codes.Model.Mod;
-using EllaTec.MainUI.F;
 using EllaTec.Codes.Common;
 using System.Windows.Forms;
 using EllaTec.Codes.JsonEntity.SwtDownHistory;
