@@ -105,6 +105,9 @@ CREATE TABLE visitors(
   "extendfield13" TEXT,
   "extendfield14" TEXT,
   "extendfield15" TEXT,
+  "extendfield16" TEXT,
+  "websiteid" TEXT,
+  "vtm" TEXT,
   "extendfield19" TEXT,
   "extendfield31" TEXT,
   "extendfield41" TEXT,
@@ -131,9 +134,16 @@ CREATE TABLE visitors(
   "extendfield24" TEXT,
   "extendfield25" TEXT);
 CREATE VIEW V_visitors AS SELECT * FROM visitors;
-CREATE TABLE visitorchats(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, customerid TEXT, CName TEXT, AdminNote TEXT, Score TEXT, Push TEXT, Remarks TEXT, IsBlock INTEGER, SidKind INTEGER);
+CREATE TABLE visitorchats(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, customerid TEXT, CName TEXT, AdminNote TEXT, Score TEXT, Push TEXT, Remarks TEXT, IsBlock INTEGER, SidKind TEXT, StartTime datetime, EndTime datetime, Colors INTEGER, ColorNames TEXT);
 CREATE TABLE visitormessages(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, SidKind INTEGER, CTime datetime);
 CREATE TABLE privatechats(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, SidKind INTEGER, CreateTime datetime);
 CREATE TABLE privatemessages(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, SidKind INTEGER, CreateTime datetime);
 CREATE TABLE SearchRecord(id INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL, starttime datetime NOT NULL, endtime datetime NOT NULL, urlparam text NOT NULL, visitortotal int NOT NULL);
 CREATE TABLE ReportCategory(CategoryID INTEGER PRIMARY KEY AUTOINCREMENT, CategoryName TEXT, istrue TEXT, OrderNumber INTEGER);
+-- The visitor detail (HistoryDetailInfoBLL.3) reads view_visitors (a visit by ID), view_qurl (its pages by Sessionid =
+-- the visit's id) and view_lsjl (its chat lines by ID); the plain template holds the last two as tables of the columns read.
+CREATE VIEW view_visitors AS SELECT * FROM visitors;
+CREATE TABLE view_qurl(Sessionid INTEGER, pid INTEGER, url TEXT, refer TEXT, searchkey TEXT, vtime datetime, ptitle TEXT, rtitle TEXT);
+CREATE TABLE view_lsjl(ID INTEGER, Sid TEXT, Sessionid TEXT, Cname TEXT, Vtime datetime, Endtime datetime, Kind INTEGER, Amendtime datetime, Text TEXT, Operator TEXT, wsid TEXT, wcid TEXT);
+-- Baidu quality-check scores of a visit (read when the personal setting disabled_baidu_quality is off).
+CREATE TABLE History_Baidu_Quality_Info_Detail(ID INTEGER PRIMARY KEY AUTOINCREMENT, Visitors_Id INTEGER, SyncDataDay datetime, Operator TEXT, service_score NUMERIC, quality_score NUMERIC, Remark TEXT);

@@ -36,9 +36,13 @@ namespace HistoryRecord
             GlobalObject.AddFunction("GetSpBiData").Execute += CEF_GetSpBiDataHandler;
             GlobalObject.AddFunction("ClipboardCopy").Execute += CEF_ClipboardCopyHandler;
             GlobalObject.AddFunction("CheckDebugButton").Execute += CEF_CheckDebugButtonHandler;
+            new FrmMain.CacheJSObject(this, HttpBll);   // puts "Cache.GetAll" and "Cache.UpdateVisitChat" on the page itself
             GlobalObject.Add("hostFrm", new Bll.JSObject(this, HttpBll));
             GlobalObject.Add("SetCommonReport", new BusinessLogic.HistoryRecord.SetCommonReportBLL(this, HttpBll));
             GlobalObject.Add("SetCustomerReport", new BusinessLogic.HistoryRecord.SetCustomerReportBLL(this, HttpBll));
+            GlobalObject.Add("SetChatCategory", new BusinessLogic.HistoryRecord.SetChatCategoryBLL(this, HttpBll));
+            GlobalObject.Add("HistoryDetailInfo", new BusinessLogic.HistoryRecord.HistoryDetailInfoBLL(this, HttpBll));
+            GlobalObject.Add("LeaveMsgManagement", new Forms.LeaveMsgManagement(this, HttpBll));
             GlobalObject.Add("SetChatScore", new BusinessLogic.HistoryRecord.SetChatScoreBLL(this, HttpBll));
             GlobalObject.Add("SetCutomerInfo", new BusinessLogic.HistoryRecord.SetCutomerInfoBLL(this, HttpBll));
             GlobalObject.Add("SetBlock", new BusinessLogic.HistoryRecord.SetBlockBLL(this, HttpBll));

@@ -53,11 +53,28 @@ namespace HistoryRecord.Tests
             for (int i = 0; i < 30; i++)
             {
                 if (File.Exists(Log))
-                    foreach (var line in File.ReadAllLines(Log))
-                        if (line.Contains(text)) return line;
+                {
+                    // The page stand-in writes the log while the program runs: read it shared (not ReadAllLines).
+                    string all;
+                    using (var r = new StreamReader(new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))) all = r.ReadToEnd();
+                    foreach (var line in all.Split('\n'))
+                        if (line.Contains(text)) return line.TrimEnd('\r');
+                }
+                // Handlers that await resume on the form's thread (this one): let them run.
+                System.Windows.Forms.Application.DoEvents();
                 System.Threading.Thread.Sleep(100);
             }
             return null;
+        }
+
+        /// <summary>A free local port for a server stand-in of one test.</summary>
+        public static int FreePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
         }
 
         public Site()
@@ -73,10 +90,10 @@ namespace HistoryRecord.Tests
             {
                 c.Open();
                 var cmd = c.CreateCommand();
-                cmd.CommandText = "CREATE TABLE visitors(id INTEGER PRIMARY KEY AUTOINCREMENT, cid TEXT, cname TEXT, ip TEXT, vtime TEXT);" +
+                cmd.CommandText = "CREATE TABLE visitors(id INTEGER PRIMARY KEY AUTOINCREMENT, cid TEXT, cname TEXT, ip TEXT, vtime TEXT, sid TEXT, sidkind TEXT, peldetra_id TEXT);" +
                     "CREATE VIEW V_visitors AS SELECT * FROM visitors;" +
                     "CREATE TABLE SearchRecord(id INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL, starttime datetime NOT NULL, endtime datetime NOT NULL, urlparam text NOT NULL, visitortotal int NOT NULL);" +
-                    "CREATE TABLE visitorchats(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, customerid TEXT, CName TEXT, AdminNote TEXT, IsBlock INTEGER, Score TEXT, Push TEXT, Remarks TEXT, SidKind INTEGER);" +
+                    "CREATE TABLE visitorchats(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT, customerid TEXT, CName TEXT, AdminNote TEXT, IsBlock INTEGER, Score TEXT, Push TEXT, Remarks TEXT, SidKind TEXT, StartTime datetime, EndTime datetime);" +
                     "INSERT INTO visitorchats(vid, sid, customerid, SidKind) VALUES('v1', 's1', 'c1', 1);" +
                     "INSERT INTO visitors(cid, cname, ip, vtime) VALUES('c1', 'Alice', '1.2.3.4', '2026-12-01 10:00:00');" +
                     "CREATE TABLE ReportCategory(CategoryID INTEGER PRIMARY KEY AUTOINCREMENT, CategoryName TEXT, istrue TEXT, OrderNumber INTEGER);";
@@ -237,13 +254,14 @@ namespace HistoryRecord.Tests
             {
                 var bin = Path.GetDirectoryName(new Uri(typeof(HistoryFrm).Assembly.CodeBase).LocalPath);
                 var data = Path.Combine(site.Folder, "server");
-                using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" 18022 \"" + data + "\"")
+                var port = Site.FreePort();
+                using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + data + "\"")
                     { UseShellExecute = false, RedirectStandardOutput = true }))
                 {
                     try
                     {
                         server.StandardOutput.ReadLine();   // listening
-                        PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:18022/";
+                        PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:" + port + "/";
                         site.Form.Call("SetChatScore.SetChatScore(\"{\\\"chatid\\\":\\\"s1\\\",\\\"visitorid\\\":\\\"v1\\\",\\\"score\\\":\\\"8\\\",\\\"remark\\\":\\\"good\\\",\\\"chatdate\\\":\\\"2026-12-01 10:00:00\\\"}\")");
                         Assert.Equal("f_chatdetails> SetChatscoreCallback(1);", site.WaitForPage("SetChatscoreCallback"));
                         var saved = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_scores.json")));

@@ -279,5 +279,16 @@ namespace HistoryRecord.Common
                 fileName = fileName.Substring(1);
             return fileName;
         }
+
+        /// <summary>
+        /// The address of a voice message stored in a chat line ("&lt;SOUNDTYPE&gt;path|seconds"), as the page's PlayVoice
+        /// takes it: a full http(s) address is kept, a path is taken on the site's history server (serverurl).
+        /// </summary>
+        public static string DealSoundHttpPath(string soundPath)
+        {
+            if (string.IsNullOrEmpty(soundPath)) return string.Empty;
+            if (soundPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || soundPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) return soundPath;
+            return PublicData.Instance.HistoryInitData.serverurl.TrimEnd('/') + "/" + soundPath.TrimStart('/');
+        }
     }
 }

@@ -1169,5 +1169,11 @@ namespace HistoryRecord.Common
 
         #endregion
         #endregion
+
+        /// <summary>The address of a page on the site's history server (serverurl + "/" + page).</summary>
+        public static string ServerHttpPath(string page)
+        {
+            return PublicData.Instance.HistoryInitData.serverurl.TrimEnd('/') + "/" + page;
+        }
     }
 }

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
+using JAP = ZalneZo.JAP;
 
 namespace HistoryRecord.Common
 {
@@ -1407,5 +1408,30 @@ namespace HistoryRecord.Common
         }
 
         #endregion
+
+        /// <summary>The start data of the page's malicious-visitor panel (it holds no fields).</summary>
+        public static Model.Jsons.SerachMaliceVisitor.SearchMaliceVisitor_json_output GetInitMaliceData()
+        {
+            return new Model.Jsons.SerachMaliceVisitor.SearchMaliceVisitor_json_output();
+        }
+
+        /// <summary>
+        /// The Baidu quality-check scores of the chat (table History_Baidu_Quality_Info_Detail), one row each, in the
+        /// table style of the other detail blocks; no rows give an empty block.
+        /// </summary>
+        public static string MakeBaiduQualityHtml(List<HistoryDetailSystemsAnalysis.BaiduQualityDetailData> qualityList)
+        {
+            StringBuilder strbld = new StringBuilder();
+            if (qualityList == null || qualityList.Count == 0) return string.Empty;
+            strbld.Append(@" <table class=""content-table"" border=""0"" cellspacing=""0"" cellpadding=""0""><tbody><tr><td class=""bg"" nowrap=""nowrap"" colspan=""5""><strong>质检</strong></td></tr>");
+            foreach (var item in qualityList)
+            {
+                strbld.AppendFormat(@"<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td></tr>",
+                    CheckData.DateTime_ToString(item.SyncDataDay, "yyyy-MM-dd"), HttpUtility.HtmlEncode(item.Operator),
+                    item.service_score, item.quality_score, HttpUtility.HtmlEncode(item.Remark));
+            }
+            strbld.Append("</tbody></table>");
+            return strbld.ToString();
+        }
     }
 }

@@ -142,7 +142,7 @@ namespace HistoryRecord.Resources
 
 namespace HistoryRecord.Model.SqliteModel.Chart
 {
-    /// <summary>One row of the table visitors as SetCutomerInfoBLL reads it (vtime as a date).</summary>
+    /// <summary>One row of the table visitors as SetCutomerInfoBLL and SetChatCategoryBLL read it (vtime as a date).</summary>
     public class Visitors
     {
         public int id { get; set; }
@@ -150,6 +150,7 @@ namespace HistoryRecord.Model.SqliteModel.Chart
         public string cname { get; set; }
         public string adminnote { get; set; }
         public DateTime? vtime { get; set; }
+        public string sidkind { get; set; }
     }
 }
 

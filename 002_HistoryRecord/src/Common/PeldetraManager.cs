@@ -1397,5 +1397,81 @@ namespace HistoryRecord.Common
             if (item is BaiduNM_DiaryBookData d) return "[" + infoType + "] " + Newtonsoft.Json.JsonConvert.SerializeObject(d);
             return "[" + infoType + "]";
         }
+
+        /// <summary>Whether a chat came in through the Baidu channel: such a visitor carries a peldetra_id (SetChatCategoryBLL).</summary>
+        public static bool IsPeldetraVisitor(string peldetraId) => !string.IsNullOrEmpty(peldetraId);
+
+        /// <summary>
+        /// Submits the agent's audit of a Baidu chat (category, audit state, source and keyword: a JObject, queued by
+        /// SetChatCategoryBLL) to the message centre; a failure is only logged.
+        /// </summary>
+        public static void SubmitAuditData(object state)
+        {
+            try
+            {
+                HistoryRecord.Common.Http.HttpUtil.SendHttpPost(peldetraKFMsgDomain + "audit", ((JObject)state).ToString(Formatting.None));
+            }
+            catch (Exception ex)
+            {
+                Logger.debug("SubmitAuditData", ex);
+            }
+        }
+    
+        #region heads and names of chat lines (MakeRightDetailsHtml)
+        // The prefixes that mark system, invitation and auto-reply lines in a stored chat, and the display names of those
+        // senders: a table of the code's strings moved out of sight, answered as "#PeldetraManager.<name>" like the others
+        // (Common/HiddenStringTables.cs); a line that starts with none of them is shown as plain chat text.
+        public static readonly string CallTelTemp = "#PeldetraManager.CallTelTemp";
+        public static readonly string CommonReplayConfig = "#PeldetraManager.CommonReplayConfig";
+        public static readonly string GuestFileBegin = "#PeldetraManager.GuestFileBegin";
+        public static readonly string MsgChatToHtmlAllBtnHead = "#PeldetraManager.MsgChatToHtmlAllBtnHead";
+        public static readonly string MsgChatToHtmlNoBtnHead = "#PeldetraManager.MsgChatToHtmlNoBtnHead";
+        public static readonly string QQGameToAskFriedTagHead = "#PeldetraManager.QQGameToAskFriedTagHead";
+        public static readonly string RestoreScreenFileBegin = "#PeldetraManager.RestoreScreenFileBegin";
+        public static readonly string YSKAutoMsgName = "#PeldetraManager.YSKAutoMsgName";
+        public static readonly string YunYingAutoMsgName = "#PeldetraManager.YunYingAutoMsgName";
+        public static readonly string YunYingVisitorInviteMsgFlagHeadForAutoAnswer = "#PeldetraManager.YunYingVisitorInviteMsgFlagHeadForAutoAnswer";
+        public static readonly string autoCallTelOnlyCanUseOnPcClientHeadFlag = "#PeldetraManager.autoCallTelOnlyCanUseOnPcClientHeadFlag";
+        public static readonly string autoChangeBlackOrWhiteListen = "#PeldetraManager.autoChangeBlackOrWhiteListen";
+        public static readonly string autoReplayForAutoBackChatContext = "#PeldetraManager.autoReplayForAutoBackChatContext";
+        public static readonly string autoReplayForAutoBackChatContextChange = "#PeldetraManager.autoReplayForAutoBackChatContextChange";
+        public static readonly string autoReplayForTopVisitCountInit = "#PeldetraManager.autoReplayForTopVisitCountInit";
+        public static readonly string autoReplayForWhiteListForMemDataBaseClearExpired = "#PeldetraManager.autoReplayForWhiteListForMemDataBaseClearExpired";
+        public static readonly string baiduVisitorInviteMsgFlagHeadForAutoAnswer = "#PeldetraManager.baiduVisitorInviteMsgFlagHeadForAutoAnswer";
+        public static readonly string cniaofangInviteTagHead = "#PeldetraManager.cniaofangInviteTagHead";
+        public static readonly string invitationConnectErrMsgHead = "#PeldetraManager.invitationConnectErrMsgHead";
+        public static readonly string invitationMsgFlagHead = "#PeldetraManager.invitationMsgFlagHead";
+        public static readonly string invitationMsgFlagHeadOperatorRevoke = "#PeldetraManager.invitationMsgFlagHeadOperatorRevoke";
+        public static readonly string invitationMsgFlagHeadOperatorRevokeForAuto = "#PeldetraManager.invitationMsgFlagHeadOperatorRevokeForAuto";
+        public static readonly string inviteVoiceMsgFlagHead = "#PeldetraManager.inviteVoiceMsgFlagHead";
+        public static readonly string jsAndJqueryErrMsgHead = "#PeldetraManager.jsAndJqueryErrMsgHead";
+        public static readonly string mangerBeShortNameForServer = "#PeldetraManager.mangerBeShortNameForServer";
+        public static readonly string messageForQQBrowser = "#PeldetraManager.messageForQQBrowser";
+        public static readonly string messageForRecordVisit = "#PeldetraManager.messageForRecordVisit";
+        public static readonly string messageForTu = "#PeldetraManager.messageForTu";
+        public static readonly string msgSubmitTbnAccountName = "#PeldetraManager.msgSubmitTbnAccountName";
+        public static readonly string msgToKefu = "#PeldetraManager.msgToKefu";
+        public static readonly string qudaoVisitorInviteMsgFlagHeadForAutoAnswer = "#PeldetraManager.qudaoVisitorInviteMsgFlagHeadForAutoAnswer";
+        public static readonly string redInfoFromVisitorMessageHead = "#PeldetraManager.redInfoFromVisitorMessageHead";
+        public static readonly string sendAutoMessageMsgFlagHead = "#PeldetraManager.sendAutoMessageMsgFlagHead";
+        public static readonly string visitExpressionMsgFlagHeadForPELDETRAOpActionAutoAnswer = "#PeldetraManager.visitExpressionMsgFlagHeadForPELDETRAOpActionAutoAnswer";
+        public static readonly string visitMulxstOpDefAutoMsgFlagHeadForPELDETRAOpActionAutoAnswer = "#PeldetraManager.visitMulxstOpDefAutoMsgFlagHeadForPELDETRAOpActionAutoAnswer";
+        public static readonly string visitPicMsgFlagHeadForPELDETRAOpActionAutoAnswer = "#PeldetraManager.visitPicMsgFlagHeadForPELDETRAOpActionAutoAnswer";
+        public static readonly string visitorInviteMsgFlagHeadForAutoAnswer = "#PeldetraManager.visitorInviteMsgFlagHeadForAutoAnswer";
+        public static readonly string visitorInviteMsgFlagHeadForAutoAnswerForClickSend = "#PeldetraManager.visitorInviteMsgFlagHeadForAutoAnswerForClickSend";
+        public static readonly string visitorInviteMsgFlagHeadForNoLongerSendEmail = "#PeldetraManager.visitorInviteMsgFlagHeadForNoLongerSendEmail";
+        public static readonly string visitorInviteMsgFlagHeadForNoLongerSendEmailForOFFLINE = "#PeldetraManager.visitorInviteMsgFlagHeadForNoLongerSendEmailForOFFLINE";
+        public static readonly string visitorInviteMsgFlagHeadForYSKAutoAnswer = "#PeldetraManager.visitorInviteMsgFlagHeadForYSKAutoAnswer";
+        public static readonly string visitxstOpDefAutoMsgFlagHeadForPELDETRAOpActionAutoAnswer = "#PeldetraManager.visitxstOpDefAutoMsgFlagHeadForPELDETRAOpActionAutoAnswer";
+        #endregion
+
+        /// <summary>
+        /// The card of a Baidu NM item sent in a chat (v1 product, v2 coupon, v3 diary book), as one block of the chat
+        /// HTML: its one-line text (GetNMAMResultItemMsgText), HTML-encoded.
+        /// </summary>
+        public static string MakeBaiduNMCardHtml(string cardType, object item)
+        {
+            return "<div class=\"nm-card nm-card-" + HttpUtility.HtmlEncode(cardType) + "\">" + HttpUtility.HtmlEncode(GetNMAMResultItemMsgText(cardType, item)) + "</div>";
+        }
     }
 }

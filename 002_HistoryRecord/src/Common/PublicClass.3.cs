@@ -438,5 +438,12 @@ namespace HistoryRecord.Common
             }
             return re;
         }
+
+        /// <summary>Whether a malicious-visit rule is switched on: its position in Settings.MaliceVisitRules holds "1".</summary>
+        public static bool CheckMaliceIsOpent(PublicEnum.MaliceVisitRulesType rule)
+        {
+            var rules = Settings.Default.MaliceVisitRules;
+            return rules != null && rules.Count > (int)rule && rules[(int)rule] == "1";
+        }
     }
 }

@@ -757,5 +757,37 @@ namespace HistoryRecord.Common
 
         /// <summary>The "explain" column of a Sogou visitor: shown as stored (see checkType).</summary>
         public static string SoGouGetExplain(string explain) => explain;
+
+        /// <summary>Whether a chat is one of the Sogou assistant (its visitor identity carries SoGouTGZNZXVisitorIdentityPrefix).</summary>
+        public static bool IsTGChat(string cid, string sid) =>
+            !string.IsNullOrEmpty(cid) && cid.StartsWith(SoGouTGZNZXVisitorIdentityPrefix, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>Submits the agent's audit of a Sogou assistant chat (a JObject queued by SetChatCategoryBLL).</summary>
+        public static void subtgAuditInfo(System.Object state) => SubmitAudit("subtgAuditInfo", state);
+
+        /// <summary>Submits the agent's audit of another Sogou chat (a JObject queued by SetChatCategoryBLL).</summary>
+        public static void subTianruoAudit(System.Object state) => SubmitAudit("subTianruoAudit", state);
+
+        /// <summary>
+        /// Posts the audit to the Sogou address signed as CommitUserVisitorSoGou signs its request (that address and
+        /// its format are the hidden string _Param.CheckSum); a failure is only logged.
+        /// </summary>
+        private static void SubmitAudit(string name, System.Object state)
+        {
+            try
+            {
+                string json = ((JObject)state).ToString(Formatting.None);
+                HistoryRecord.Common.Http.wwHttp http = new HistoryRecord.Common.Http.wwHttp();
+                http.PostMode = 2;
+                http.AddPostKey("jsonstr", HttpUtility.UrlEncode(json));
+                long reqTime = DateTime.Now.Ticks;
+                http.GetUrl(string.Format(_Param.CheckSum, SoGouTGRandomID, reqTime, SHA1((reqTime + 10L) + "\u0015" + json).ToLower()));
+                if (http.Error) Logger.debug(name + " " + http.ErrorMsg);
+            }
+            catch (Exception exc)
+            {
+                Logger.debug(name, exc);
+            }
+        }
     }
 }

@@ -235,7 +235,7 @@ namespace HistoryRecord.FrmMain
                             // Forwarding happens only after the local update succeeded; one branch
                             // goes to other logged-in sessions, the other to the search-promotion
                             // service, never both.
-                            if (HistoryRecord.Common.PeldetraManager.K2XQWW13oo(thisInputModel.peldetra_id))
+                            if (HistoryRecord.Common.PeldetraManager.IsPeldetraVisitor(thisInputModel.peldetra_id))
                             {
                                 string sGuid = "";
                                 string sGsid = "";
@@ -285,16 +285,16 @@ namespace HistoryRecord.FrmMain
                                 jpost.Add("GSID", sGsid);
                                 // Forwarding is queued on the thread pool and not awaited, so its
                                 // failures never reach the page or the catch below.
-                                ThreadPool.QueueUserWorkItem(new WaitCallback(PeldetraManager.wVUFLJRyUp), jpost);
+                                ThreadPool.QueueUserWorkItem(new WaitCallback(PeldetraManager.SubmitAuditData), jpost);
 
                             }
                             else
                             {
                                 //是否开启搜狗推广
-                                if (HistoryRecord.Common.SoGouTGManage.YtiFtj4dlc(thisInputModel.RjPgbyoOxS))
+                                if (HistoryRecord.Common.SoGouTGManage.IsSoGouTGDataSource(thisInputModel.RjPgbyoOxS))
                                 {
                                     //是否是SeS函数存储
-                                    if (HistoryRecord.Common.SoGouTGManage.WmQF1jtwI4(thisInputModel.cid, thisInputModel.sid))
+                                    if (HistoryRecord.Common.SoGouTGManage.IsTGChat(thisInputModel.cid, thisInputModel.sid))
                                     {
                                         JObject jpost = new JObject
                                         {
@@ -310,7 +310,7 @@ namespace HistoryRecord.FrmMain
                                             { "subdate", thisInputModel.LSbgK88qZc },
                                             { "loginname",PublicData.Instance.HistoryInitData.loginname }
                                         };
-                                        ThreadPool.QueueUserWorkItem(new WaitCallback(HistoryRecord.Common.SoGouTGManage.rF3FRMNSqG), jpost);
+                                        ThreadPool.QueueUserWorkItem(new WaitCallback(HistoryRecord.Common.SoGouTGManage.subtgAuditInfo), jpost);
                                     }
                                     else
                                     {
@@ -327,7 +327,7 @@ namespace HistoryRecord.FrmMain
                                             { "subdate", thisInputModel.LSbgK88qZc }
                                         };
 
-                                        ThreadPool.QueueUserWorkItem(new WaitCallback(HistoryRecord.Common.SoGouTGManage.afmFflXYKx), jpost);
+                                        ThreadPool.QueueUserWorkItem(new WaitCallback(HistoryRecord.Common.SoGouTGManage.subTianruoAudit), jpost);
                                     }
 
                                 }

@@ -413,9 +413,11 @@ namespace HistoryRecord.Services
                     string getPrivateChatListsql = @"select vid from privatechats where vid in @vids";
                     string getPrivateMesgListsql = @"select vid from privatemessages where vid in @vids";
 
-                    result = result + await conn.ExecuteAsync(getChatListsql, vidParam, trans) + await conn.ExecuteAsync(getMessageListsql, vidParam, trans);
+                    // The rows to delete are counted by reading them (ExecuteAsync of a select counts none, so the
+                    // delete below never matched and was always rolled back).
+                    result = result + (await conn.QueryAsync<string>(getChatListsql, vidParam, trans)).Count() + (await conn.QueryAsync<string>(getMessageListsql, vidParam, trans)).Count();
                   
-                    result = result + await conn.ExecuteAsync(getPrivateChatListsql, vidParam, trans) + await conn.ExecuteAsync(getPrivateMesgListsql, vidParam, trans);
+                    result = result + (await conn.QueryAsync<string>(getPrivateChatListsql, vidParam, trans)).Count() + (await conn.QueryAsync<string>(getPrivateMesgListsql, vidParam, trans)).Count();
 
                     if (await conn.ExecuteAsync(sql, vidParam, trans) == result)
                     {

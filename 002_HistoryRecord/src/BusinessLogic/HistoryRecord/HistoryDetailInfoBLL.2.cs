@@ -35,13 +35,13 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
 
             sw_timekepper.Start();
 
-            Logger.AddDevLog(SWTLanguageType.Static.GetLanguageByString("开始查询"));
+            Logger.AddDevLog(LanguageHelper.GetValue("开始查询"));
 
             HistoryDetailSystemsAnalysis_json_input json_intput = new HistoryDetailSystemsAnalysis_json_input();
 
             try
             {
-                     PublicClass.ExecuteJS("WinFormGlobalInit.JsHelper.openLoading()", _jsChart);
+                     PublicClass.ExecuteJS("WinFormGlobalInit.JsHelper.openLoading()", _historyFrmDeep);
                  
 
                     if (e.Arguments != null && e.Arguments.Length > 0 && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
@@ -74,7 +74,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
 
                     string sql_fromInfo = SWTQuery.GetSql_GetVisitorsListById(queryType, _cidOrIp);
 
-                var list_visitId = await _UOW.GetList<V_visitors>(SWTDBType.历史记录, sql_fromInfo, new DynamicParameters());
+                var list_visitId = await _iDal.GetList<V_visitors>(SWTDBType.历史记录, sql_fromInfo, new DynamicParameters(new { cidOrIp = _cidOrIp }));
 
                 List<int> idList = list_visitId.Select(l => l.id).ToList() ;
 
@@ -95,7 +95,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
 
                 string result = JsonConvert.SerializeObject(info_json_output);
 
-                PublicClass.ExecuteJS($"HistoryScript.Details.ShowOtherHtml({result})", _jsChart);
+                PublicClass.ExecuteJS($"HistoryScript.Details.ShowOtherHtml({result})", _historyFrmDeep);
             }
             catch (Exception ex)
             {
@@ -103,8 +103,8 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
             }
             finally
             {
-                PublicClass.ExecuteJS($"WinFormGlobalInit.JsHelper.closeLoading()", _jsChart);
-                PublicClass.ExecuteJS($"ShowNextOperateHtml.onResume() ", _jsChart);
+                PublicClass.ExecuteJS($"WinFormGlobalInit.JsHelper.closeLoading()", _historyFrmDeep);
+                PublicClass.ExecuteJS($"ShowNextOperateHtml.onResume() ", _historyFrmDeep);
             }
             sw_timekepper.Stop();
 
@@ -129,7 +129,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
 
                 DetailedInformationDataListForHtml detailedData = null;
 
-                detailedData = await GetDetailedInformationDataList(idList, cannview, cid);
+                detailedData = await GetHistoryDetailInfoBySql(idList, cannview);
 
                     result.SystemAnlysisRecord = MakeRightDetailsHtml.MakeSystemHtml(detailedData.HtmlDataForSystem);
                     result.VisitorInfoRecord = MakeRightDetailsHtml.MakeInforHtml(detailedData.VisitorInfoList);
@@ -145,7 +145,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
 
                     string sql = $@"SELECT * FROM [History_Baidu_Quality_Info_Detail] t WHERE t.visitors_id in ({paramIds});";
 
-                    detailedData.baiduQualityDataList = await _UOW.GetList<BaiduQualityDetailData>(SWTDBType.历史记录, sql, new DynamicParameters());
+                    detailedData.baiduQualityDataList = await _iDal.GetList<BaiduQualityDetailData>(SWTDBType.历史记录, sql, new DynamicParameters());
 
                     var count = detailedData.baiduQualityDataList.Count;
 

@@ -22,7 +22,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
         /// </summary>
         /// <param name="idList">记录的ID列表</param>
         /// <returns></returns>
-        public async Task<DetailedInformationDataListForHtml> GetHistoryDetailInfoBySql(List<int> idList)
+        public async Task<DetailedInformationDataListForHtml> GetHistoryDetailInfoBySql(List<int> idList, bool cannView)
         {
             DetailedInformationDataListForHtml dataList = new DetailedInformationDataListForHtml();
             List<TrackInfo> trackInfoList = new List<TrackInfo>();
@@ -68,7 +68,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                     var visitorInfoSql = @"SELECT * FROM view_visitors WHERE ID = @cid";
                     var visitorInfoParameters = new Dapper.DynamicParameters();
                     visitorInfoParameters.Add("cid", cid);
-                    var visitorInfo = await readXml.GetList<V_visitors>(CommonEnum.SWTDBType.历史记录, visitorInfoSql, visitorInfoParameters);
+                    var visitorInfo = await _iDal.GetList<V_visitors>(CommonEnum.SWTDBType.历史记录, visitorInfoSql, visitorInfoParameters);
                     foreach (var visitorInfoModel in visitorInfo)
                     {
                         var trackInfo =
@@ -78,7 +78,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                         // query embeds id as an integer, not cid.
                         trackInfoList =
                             await
-                                readXml.GetList<TrackInfo>(CommonEnum.SWTDBType.历史记录,
+                                _iDal.GetList<TrackInfo>(CommonEnum.SWTDBType.历史记录,
                                     trackInfo,
                                     new Dapper.DynamicParameters());
 
@@ -233,9 +233,9 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                             }
 
                             //2)对话效果
-                            var startType = visitorInfoModel.startkind.Value;
-                            var chatKind = visitorInfoModel.chatkind.Value;
-                            var EndKind = visitorInfoModel.endkind.Value;
+                            var startType = CheckData.Check_Int(visitorInfoModel.startkind);
+                            var chatKind = CheckData.Check_Int(visitorInfoModel.chatkind);
+                            var EndKind = CheckData.Check_Int(visitorInfoModel.endkind);
                             Visit_AccumulativeTime += 1;
 
                             var wordsCount = CheckData.Check_Int(visitorInfoModel.cpv);
@@ -347,7 +347,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                     var chatRecordParameters = new Dapper.DynamicParameters();
                     chatRecordParameters.Add("cid", cid);
                     var chatRecords = await
-                                    readXml.GetList<ChatRecord>(CommonEnum.SWTDBType.历史记录, chatrecord_sql,
+                                    _iDal.GetList<ChatRecord>(CommonEnum.SWTDBType.历史记录, chatrecord_sql,
                                     chatRecordParameters);
 
                     DateTime chatDate = DateTime.MinValue;
@@ -404,7 +404,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                             // rest after the prefix is expected to be a JSON array whose first
                             // element holds "message". If parsing fails, the prefix is stripped
                             // and the raw remainder is shown.
-                            if (value.Contains("http://piccache.baidu.com/sitedetail") && kind == MessageKind.SpeekText.ToString("D") && value.StartsWith("http://piccache.baidu.com/sitedetail"))
+                            if (value.Contains("http://piccache.baidu.com/sitedetail") && kind == Common.Enums.ChatWordKind.OperatorWord.ToString("D") && value.StartsWith("http://piccache.baidu.com/sitedetail"))
                             {
                                 operato += "（机器人代回复）";
                                 //百度客户质量保障体系接入数据存储使用

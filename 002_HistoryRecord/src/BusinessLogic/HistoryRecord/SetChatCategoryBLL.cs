@@ -180,7 +180,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                                         }
                                         else
                                         {
-                                            if (SoGouTGManage.IsTGVisitorSource(jsonData.visitorsource))
+                                            if (SoGouTGManage.IsSoGouTGDataSource(jsonData.visitorsource))
                                             {
                                                 if (SoGouTGManage.IsTGChat(jsonData.Cid, jsonData.Sid))
                                                 {
@@ -357,7 +357,7 @@ namespace HistoryRecord.BusinessLogic.HistoryRecord
                                             }
                                             else
                                             {
-                                                if (SoGouTGManage.IsTGVisitorSource(jsonData.visitorsource))
+                                                if (SoGouTGManage.IsSoGouTGDataSource(jsonData.visitorsource))
                                                 {
                                                     if (SoGouTGManage.IsTGChat(jsonData.Cid, jsonData.Sid))
                                                     {

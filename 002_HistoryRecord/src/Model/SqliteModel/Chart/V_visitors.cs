@@ -107,6 +107,7 @@ namespace HistoryRecord.Model.SqliteModel.Chart
         public string extendfield13 { get; set; }
         public string extendfield14 { get; set; }
         public string extendfield15 { get; set; }
+        public string extendfield16 { get; set; }
         public string extendfield19 { get; set; }
         public string extendfield31 { get; set; }
         public string extendfield41 { get; set; }
