@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Bal
                             // matches or the current chat's lookup found nothing.
                             if (item == null)
                             {
-                                item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(chatItem.SiteId, chatItem.AppID);
+                                item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(chatItem.AppID, chatItem.AppID);
                             }
 
                             if (item != null)

@@ -27,7 +27,7 @@ namespace EllaTec.Codes.Bal
             string chatId = e.Arguments[0].StringValue;
             try
             {
-                ModChatItem item = AsApplication.ChatList.GetItem(chatId);
+                ModChatItem item = AsApplication.ChatList.GetChatItem(chatId);
                 if (item != null && !string.IsNullOrEmpty(item.LastMessage))
                 {
                     string prefix = "";

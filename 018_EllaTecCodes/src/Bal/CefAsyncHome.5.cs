@@ -146,7 +146,7 @@ namespace EllaTec.Codes.Bal
                     // For WB and DouYinKF the channel call's result overwrites the PlugInMsg
                     // result, so success there depends only on the channel call; for the other
                     // channels PlugInMsg alone decides.
-                    if ((_modChatItem.EnumAppType == EnumAppType.WB))
+                    if ((_modChatItem.AppType == EnumAppType.WB))
                     {
 
                         //发送微博到舆情管理
@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Bal
                             _resultBool = true;
                         }
                     }
-                    else if ((_modChatItem.EnumAppType == EnumAppType.BDTG))
+                    else if ((_modChatItem.AppType == EnumAppType.BDTG))
                     {
                         // BDTG only queues its chat record after PlugInMsg succeeded, so a failed
                         // attempt pushes nothing and the next attempt may try again.
@@ -178,7 +178,7 @@ namespace EllaTec.Codes.Bal
                             _jObject.Add("uid", _bizExtParams);
                             _jObject.Add("data", _content1);
                             _jObject.Add("version", 1);
-                            _jObject.Add("platformType", (int)_modChatItem.EnumAppType);
+                            _jObject.Add("platformType", (int)_modChatItem.AppType);
                             // The casts assume MarkInfo.Baidu holds a JSBaiduTGAccountInfo for a
                             // BDTG site; any other type raises InvalidCastException, which lands
                             // in the generic catch and is logged.
@@ -193,7 +193,7 @@ namespace EllaTec.Codes.Bal
                             ThreadPool.QueueUserWorkItem(DaoBdtgServer.PushChatRecord, _paramJObj);
                         }
                     }
-                    else if ((_modChatItem.EnumAppType == EnumAppType.SouGouTG))
+                    else if ((_modChatItem.AppType == EnumAppType.SouGouTG))
                     {
                         //接待来源
                         if (_modChatItem.SwtInSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
@@ -209,7 +209,7 @@ namespace EllaTec.Codes.Bal
                             _jObject.Add("data", _content1);
                             _jObject.Add("uid", _bizExtParams);
                             _jObject.Add("pid", _modChatItem.MfProxySvrId);
-                            _jObject.Add("platformType", (int)_modChatItem.EnumAppType);
+                            _jObject.Add("platformType", (int)_modChatItem.AppType);
                             _jObject.Add("seller", _modSwtPoolSyncItem.SwtNick);
                             _jObject.Add("siteId", _siteId);
 
@@ -230,7 +230,7 @@ namespace EllaTec.Codes.Bal
                             _jObject.Add("data", _content1);
                             _jObject.Add("fromUserId", _modChatItem.MfUserId);
                             _jObject.Add("uid", _bizExtParams);
-                            _jObject.Add("platformType", (int)_modChatItem.EnumAppType);
+                            _jObject.Add("platformType", (int)_modChatItem.AppType);
                             _jObject.Add("sourceId", _modChatItem.SourceId);
                             // In the ZNZX source the seller is the SouGou account user name, while
                             // the Swt source above uses SwtNick.
@@ -241,7 +241,7 @@ namespace EllaTec.Codes.Bal
                             ThreadPool.QueueUserWorkItem(DaoSoGouTGServer.PushChatRecordOfZNZX, _paramJObj);
                         }
                     }
-                    else if ((_modChatItem.EnumAppType == EnumAppType.ALiOcpcTG))
+                    else if ((_modChatItem.AppType == EnumAppType.ALiOcpcTG))
                     {
                         // Only the ZNZX source queues a record for ALiOcpcTG; other sources rely
                         // on PlugInMsg alone.
@@ -256,7 +256,7 @@ namespace EllaTec.Codes.Bal
                             _shenMaTGMark.Pid = _modSwtPoolSyncItem.SwtId;
                             // FromUserId carries the numeric app type as text and UserId is left
                             // empty for this record.
-                            _shenMaTGMark.FromUserId = ((int)_modChatItem.EnumAppType).ToString();
+                            _shenMaTGMark.FromUserId = ((int)_modChatItem.AppType).ToString();
                             _shenMaTGMark.UserId = String.Empty;
                             _shenMaTGMark.SellerName = _modChatItem.MfNickName;
                             _shenMaTGMark.Data = _content1;
@@ -265,7 +265,7 @@ namespace EllaTec.Codes.Bal
                             ThreadPool.QueueUserWorkItem(DaoShenMaTGServer.PushChatRecordOfZNZX, _shenMaTGMark);
                         }
                     }
-                    else if ((_modChatItem.EnumAppType == EnumAppType.DouYinKF))
+                    else if ((_modChatItem.AppType == EnumAppType.DouYinKF))
                     {
                         string _result1 = LrSwtBllHelpder.AddChatDouYinTaskMsg(_modChatItem.MfNickName, _modChatItem.EnumPlatformType,
                            _modChatItem.MfEncUserId,

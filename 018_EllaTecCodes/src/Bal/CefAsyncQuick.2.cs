@@ -35,7 +35,7 @@ namespace EllaTec.Codes.Bal
 
             try
             {
-                ModChatItem modChat = (ModChatItem)AsApplication.ChatList.GetOne(requStr);
+                ModChatItem modChat = (ModChatItem)AsApplication.ChatList.GetChatItem(requStr);
                 if (modChat == null)
                 {
                     // An unknown chat key ends with an empty errorMsg, so the front end sees ret
@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Bal
                 }
                 {
                     JObject innerJobject1 = new JObject();
-                    innerJobject1.Add("key", modChat.GetEnumAppType().ToString());
+                    innerJobject1.Add("key", modChat.AppType.ToString());
                     innerJobject1.Add("type", 0);
                     innerJobject1.Add("icon", "icon-app");
                     pushDataRec.Add(innerJobject1);
@@ -80,7 +80,7 @@ namespace EllaTec.Codes.Bal
 
                 // WeChat chats skip this row because their visit count comes from the tag info
                 // JSON further down.
-                if (modChat.GetEnumAppType() != EnumAppType.WeChat)
+                if (modChat.AppType != EnumAppType.WeChat)
                 {
                     JObject innerJobject1 = new JObject();
                     innerJobject1.Add("key", "第" + modChat.VisitInfo.VisitCount.ToString() + "访");
@@ -273,7 +273,7 @@ namespace EllaTec.Codes.Bal
                 // The track, device, group, remark and ad-campaign rows appear only for the web
                 // chat and paid-promotion channels listed here. Any other channel, except WeChat,
                 // goes straight to the message counts.
-                if (modChat.GetEnumAppType() == EnumAppType.SWT || modChat.GetEnumAppType() == EnumAppType.BDTG || modChat.GetEnumAppType() == EnumAppType.ByteDanceTG || modChat.GetEnumAppType() == EnumAppType.SouGouTG || modChat.GetEnumAppType() == EnumAppType.ALiOcpcTG || modChat.GetEnumAppType() == EnumAppType.TG360)
+                if (modChat.AppType == EnumAppType.SWT || modChat.AppType == EnumAppType.BDTG || modChat.AppType == EnumAppType.ByteDanceTG || modChat.AppType == EnumAppType.SouGouTG || modChat.AppType == EnumAppType.ALiOcpcTG || modChat.AppType == EnumAppType.TG360)
                 {
                     {
                         JObject innerJobject1 = new JObject();
@@ -409,7 +409,7 @@ namespace EllaTec.Codes.Bal
                         }
                     }
                 }
-                else if (modChat.GetEnumAppType() == EnumAppType.WeChat && modChat.GetTagInfoJson() != null)
+                else if (modChat.AppType == EnumAppType.WeChat && modChat.GetTagInfoJson() != null)
                 {
                     if (JsonHelper.HaveProperty(modChat.GetTagInfoJson(), "nickname"))
                     {

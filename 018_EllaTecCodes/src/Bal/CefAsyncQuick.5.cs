@@ -169,19 +169,19 @@ namespace EllaTec.Codes.Bal
                     // left set only if all three fail.
                     for (int retry = 0; retry < 3; retry++)
                     {
-                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserName, poolSyncItem.Token, visitorArchivesId, (int)chatItem.GetAppType());
+                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserName, poolSyncItem.Token, visitorArchivesId, (int)chatItem.AppType);
                         if (netResult.IsSuccess)
                         {
                             visitorArchivesItem = netResult.Data;
                             // QQKF chats fill in sex from the chat's own data when the server
                             // returns neither 1 nor 2.
-                            if (chatItem.GetAppType() == EnumAppType.QQKF && visitorArchivesItem.Sex != 1 && visitorArchivesItem.Sex != 2)
+                            if (chatItem.AppType == EnumAppType.QQKF && visitorArchivesItem.Sex != 1 && visitorArchivesItem.Sex != 2)
                             {
                                 visitorArchivesItem.Sex = chatItem.GetExtendValue("sex").Int();
                             }
                             // DouYinKF chats use the chat's visitor name when the profile has
                             // none.
-                            if (chatItem.GetAppType() == EnumAppType.DouYinKF && string.IsNullOrEmpty(visitorArchivesItem.Name))
+                            if (chatItem.AppType == EnumAppType.DouYinKF && string.IsNullOrEmpty(visitorArchivesItem.Name))
                             {
                                 visitorArchivesItem.Name = chatItem.VisitorName;
                             }
@@ -220,7 +220,7 @@ namespace EllaTec.Codes.Bal
                 }
                 // This flag is true only for QQAdvert chats, separately from the leadsEnabled
                 // check below.
-                archivesJO.Add("IsChatTecentLeadsEnabled", chatItem.GetAppType() == EnumAppType.QQAdvert);
+                archivesJO.Add("IsChatTecentLeadsEnabled", chatItem.AppType == EnumAppType.QQAdvert);
                 var leadsEnabled = chatItem.IsChatTecentLeadsEnabled(poolSyncItem);
                 responseJO["leadsEnabled"] = leadsEnabled.Item1;
                 if (leadsEnabled.Item1)

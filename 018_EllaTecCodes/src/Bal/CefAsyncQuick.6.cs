@@ -91,7 +91,7 @@ namespace EllaTec.Codes.Bal
 
                 // These locals are captured before any later step can throw, so the LrException
                 // log below can name the client, site and visitor.
-                mSite = mChat.SiteId;
+                mSite = mChat.AppID;
                 mVClient = mChat.ChatInfo.ClientId;
                 mVisitorId = mArchives.VisitorId;
                 string mSiteNo = mSwtItem.Websiteno;
@@ -152,7 +152,7 @@ namespace EllaTec.Codes.Bal
                             EnumArchivesHandleSub.EllaTec,
                             mArchives);
                         BaseBusiness.LogSwtBusiness(String.Concat(LrMsgKey.Chat.OpenWindow,
-                            mChat.ChatInfo.ClientId, "软件", mChat.SiteId, "访问",
+                            mChat.ChatInfo.ClientId, "软件", mChat.AppID, "访问",
                             mArchives.VisitorId));
                         mCef.AsyncCallAsJson(LrMsgKey.Chat.OpenWindowSuccess);
 
@@ -185,7 +185,7 @@ namespace EllaTec.Codes.Bal
                             JObject mNoteInfoJson = new JObject();
                             mNoteInfoJson.Add(JKeys.APP_ID, mChat.ChatId);
                             mNoteInfoJson.Add(JKeys.APP_NO, mChat.ClientNo);
-                            mNoteInfoJson.Add(JKeys.SITEID, mChat.SiteId);
+                            mNoteInfoJson.Add(JKeys.SITEID, mChat.AppID);
                             mNoteInfoJson.Add(JKeys.VISITOR_ID, mArchives.VisitorId);
                             mNoteInfoJson.Add(JKeys.IDINFO_VISITORFIRSTURL, mArchives.SiteFirstUrl);
                             mNoteInfoJson.Add(JKeys.USER_ID, mArchives.OperId);
@@ -270,7 +270,7 @@ namespace EllaTec.Codes.Bal
                             string mReferer = string.Empty;
 
                             TecentLeadsCollectionBusiness.InstallQQChat(mSwtItem,
-                                mChat.ChatInfo.ClientId, mChat.SiteId, mChat.TagInfo.AccountId,
+                                mChat.ChatInfo.ClientId, mChat.AppID, mChat.TagInfo.AccountId,
                                 mChat.TagInfo.PfUinId, mChatPTId, mSoftType, mReferer, mArchives.VisitorId,
                                 mArchives.StatParamers,
                                 mArchives.SourceIP, mArchives.KeywordQQ, mArchives.SiteFirst);
@@ -283,7 +283,7 @@ namespace EllaTec.Codes.Bal
                             JObject mNoteInfoJson = new JObject();
                             mNoteInfoJson.Add(JKeys.APP_ID, mChat.ChatId);
                             mNoteInfoJson.Add(JKeys.APP_NO, mChat.ClientNo);
-                            mNoteInfoJson.Add(JKeys.SITEID, mChat.SiteId);
+                            mNoteInfoJson.Add(JKeys.SITEID, mChat.AppID);
                             mNoteInfoJson.Add(JKeys.VISITOR_ID, mArchives.VisitorId);
                             mNoteInfoJson.Add(JKeys.IDINFO_VISITORFIRSTURL, mArchives.SiteFirstUrl);
                             mNoteInfoJson.Add(JKeys.USER_ID, mArchives.OperId);
@@ -329,7 +329,7 @@ namespace EllaTec.Codes.Bal
                         break;
                     }
 
-                    BaseBusiness.LogSwtBusiness(String.Concat("打开对话失败", mChat.ChatInfo.ClientId, "软件", mChat.SiteId, "访问", mArchives.VisitorId, "，原因：", mOpenChat.result_msg));
+                    BaseBusiness.LogSwtBusiness(String.Concat("打开对话失败", mChat.ChatInfo.ClientId, "软件", mChat.AppID, "访问", mArchives.VisitorId, "，原因：", mOpenChat.result_msg));
                     mErrMsg = mOpenChat.result_msg;
                 }
 
@@ -337,7 +337,7 @@ namespace EllaTec.Codes.Bal
                 // succeeded or not; this is skipped when an exception left the try block.
                 if (LrApplication.IsZENNETECAccount(mSwtItem.TaskAccount))
                 {
-                    var mParamersObj = new { VisitorClientNo = mChat.SiteId };
+                    var mParamersObj = new { VisitorClientNo = mChat.AppID };
                     mCef.AsyncCallAsJson("reloadArray", mParamersObj.ToJson(), LrMsgKey.WebScoketId.OpenSwtChat);
                 }
             }

@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Bal {
                 ModChatItem mItem = FindChatItem(AsApplication.ChatList, param);
                 bool find1 = mItem == null;
                 if (!find1) {
-                    ModSwtPoolSyncItem sItem = FindPoolSyncItem(AsApplication.SwtTaskList, mItem.SiteId, mItem.VisitorId);
+                    ModSwtPoolSyncItem sItem = FindPoolSyncItem(AsApplication.SwtTaskList, mItem.AppID, mItem.VisitorId);
                     bool find2 = sItem == null;
                     if (!find2) {
                         // The pool item's tag object is returned as it stands, not as a copy, and

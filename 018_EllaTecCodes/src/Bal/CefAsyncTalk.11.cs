@@ -141,7 +141,7 @@ namespace EllaTec.Codes.Bal
 
                 // The inviter list is keyed by the chat's site_id as a string, taken from the chat
                 // rather than from the request.
-                jb["list"] = m_swtitem.NewestInviterJSON(chatItem.site_id.ToString());
+                jb["list"] = m_swtitem.NewestInviterJSON(chatItem.AppID.ToString());
                 is_success = true;
             }
             catch (LrException ex)
@@ -188,7 +188,7 @@ namespace EllaTec.Codes.Bal
                 string visitorId = (string)jObject["visitor_id"];
                 string actionType = (string)jObject["action_type"];
 
-                ModChatItem chatItem = (ModChatItem)AsApplication.ChatList.FindItem(chatId);
+                ModChatItem chatItem = (ModChatItem)AsApplication.ChatList.GetChatItem(chatId);
                 ModSwtPoolSyncItem swtPool;
                 // A chat item with an empty chat_id is treated the same as a missing one.
                 if (chatItem == null || string.IsNullOrEmpty(chatItem.chat_id))
@@ -247,9 +247,9 @@ namespace EllaTec.Codes.Bal
                     case LrWs_Type.MASK_CHAT:
                         // Only one mask entry is kept per site_id. A second mask on the same site
                         // leaves the first cid in place.
-                        if (!AsApplication.ShieldChatList.ContainsKey(chatItem.site_id.ToString()))
+                        if (!AsApplication.ShieldChatList.ContainsKey(chatItem.AppID.ToString()))
                         {
-                            AsApplication.ShieldChatList.Add(chatItem.site_id.ToString(), chatItem.cid);
+                            AsApplication.ShieldChatList.Add(chatItem.AppID.ToString(), chatItem.cid);
                         }
                         swtPool = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.FindItem(chatItem.company_id, visitorId);
                         if (swtPool != null)
@@ -268,7 +268,7 @@ namespace EllaTec.Codes.Bal
                                 JObject noticeObject = new JObject();
                                 noticeObject["oid"] = GetString(641068) + swtPool.m_operatorName + GetString(641078);
                                 noticeObject["community"] = GetString(641106);
-                                noticeObject["time"] = chatItem.cid + GetString(36680) + chatItem.site_id.ToString();
+                                noticeObject["time"] = chatItem.cid + GetString(36680) + chatItem.AppID.ToString();
                                 // DateTime.Now.ToString() uses the current culture's format, so
                                 // the text of this timestamp depends on the machine's settings.
                                 noticeObject["content"] = GetString(253752) + swtPool.m_operatorID + GetString(641118) + DateTime.Now.ToString() + GetString(641128);

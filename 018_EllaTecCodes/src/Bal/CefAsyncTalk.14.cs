@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Bal
                 //消息中所带的案例信息
                 string msgCase = String.Empty;
                 //真正要发送的消息
-                string truMsg = (chatItem.ChatState == EnumChatState.OoChating) ? chatItem.SessionUID + chatItem.VisitUID.Substring(0, 3) : chatItem.SessionUID;
+                string truMsg = (chatItem.Status == EnumChatState.OoChating) ? chatItem.SessionUID + chatItem.VisitUID.Substring(0, 3) : chatItem.SessionUID;
 
                 string swtMsg = "";
 
@@ -209,7 +209,7 @@ namespace EllaTec.Codes.Bal
                     chatItem.ChangeChatState(EnumChatState.AlreadyResponse);
 
                     //如果成功发送 、且当前状态为等待应答，则修改为已应答 
-                    if (chatItem.ChatState == EnumChatState.WaitResponse)
+                    if (chatItem.Status == EnumChatState.WaitResponse)
                     {
                         // Updates the chat-list entry in the page for this session.
                         ExecuteScriptMethod("SetChatListItemStateToAlReadyRes('" + chatItem.SessionUID + "')");
@@ -237,7 +237,7 @@ namespace EllaTec.Codes.Bal
                             {"BUzPvGSF", chatItem.BefriendTime.Value()},
                             {"sessionUID", chatItem.SessionUID},
                             {"nGdWPktG",chatItem.BdtgParameter.AppInfoType.Value()},
-                            {"lhfLLCIG",(int)chatItem.ChatState},
+                            {"lhfLLCIG",(int)chatItem.Status},
                             {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
                             {"egBKUeZX",1},
                             {"swtUID",swtItem.SwtUID},
@@ -297,7 +297,7 @@ namespace EllaTec.Codes.Bal
                             {"DcLtfSqO",visitUser},
                             {"jcgEHsfc",visitNickName},
                             {"rgOJLxUM",visitHeadImg},
-                            {"chatState",(int)chatItem.ChatState},
+                            {"chatState",(int)chatItem.Status},
                             {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
                             {"egBKUeZX",4},
                             {"swtUID",swtItem.SwtUID},
@@ -314,7 +314,7 @@ namespace EllaTec.Codes.Bal
                         string soGouMsg = "案例：" + msgCase;
                         // Only the two source types handled here are forwarded. Any other Sogou
                         // source sends nothing.
-                        if (chatItem.SoGouTGParameter.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
+                        if (chatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                         {
                             Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                             parObj.Add("rFiEs6No", chatItem.VisitUID);
@@ -325,14 +325,14 @@ namespace EllaTec.Codes.Bal
                             // the other path, with different extra fields.
                             parObj.Add("msgState", 0);
                             parObj.Add("egBKUeZX", 1);
-                            parObj.Add("zecsOZlE", chatItem.SoGouTGParameter.MsgType);
-                            parObj.Add("pslaMLXt", chatItem.SoGouTGParameter.MsgContentType);
-                            parObj.Add("smICkCRr", chatItem.SoGouTGParameter.MsgFrom);
+                            parObj.Add("zecsOZlE", chatItem.SoGouTGInfo.MsgType);
+                            parObj.Add("pslaMLXt", chatItem.SoGouTGInfo.MsgContentType);
+                            parObj.Add("smICkCRr", chatItem.SoGouTGInfo.MsgFrom);
                             parObj.Add("swtUID", swtItem.SwtUID);
                             parObj.Add("hajIoLno", chatItem.FromUrl);
                             System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.TRNQpg1VCJ), parObj);
                         }
-                        else if (chatItem.SoGouTGParameter.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                        else if (chatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                         {
                             Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                             parObj.Add("rFiEs6No", chatItem.VisitUID);
@@ -340,7 +340,7 @@ namespace EllaTec.Codes.Bal
                             parObj.Add("sessionUID", chatItem.SessionUID);
                             // The order number is sent as text so the receiver can look the order
                             // up.
-                            parObj.Add("KlFLGAPn", chatItem.SoGouTGParameter.orderNo.ToString());   //消费订单编号（接收方查询用）
+                            parObj.Add("KlFLGAPn", chatItem.SoGouTGInfo.orderNo.ToString());   //消费订单编号（接收方查询用）
                             parObj.Add("msgState", 1);
                             parObj.Add("egBKUeZX", 1);
                             parObj.Add("QMPSReVL", swtMsgResult);
@@ -357,7 +357,7 @@ namespace EllaTec.Codes.Bal
                         var aliOcpc = "案例：" + msgCase;
 
                         //阿里本地资讯转粉统计
-                        if (chatItem.ShenMaTGParameter.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                        if (chatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                         {
                             //发消息的时候有消耗统计
                             ShenMaTGMsg shenMa = new ShenMaTGMsg();
@@ -367,8 +367,8 @@ namespace EllaTec.Codes.Bal
                             shenMa.swtUID = swtItem.SwtUID;
                             shenMa.blockDate = chatItem.BefriendTime.Value();
                             shenMa.sessionUID = chatItem.SessionUID;
-                            shenMa.keyword = chatItem.ShenMaTGParameter.orderNo;
-                            shenMa.visitName = chatItem.ShenMaTGParameter.VisitName;
+                            shenMa.keyword = chatItem.ShenMaTGInfo.orderNo;
+                            shenMa.visitName = chatItem.ShenMaTGInfo.VisitName;
                             shenMa.msgType = 1.ToString();
                             shenMa.orienType = 1.ToString();
                             shenMa.swtMsgResult = swtMsgResult;
@@ -378,7 +378,7 @@ namespace EllaTec.Codes.Bal
                     }
 
                     //发送消息成功后，如果是机器人则回访是否满意
-                    if (chatItem.RefusalsAwait == 1 && (chatItem.AppType == EnumAppType.SWT || (chatItem.AppType == EnumAppType.BDTG && (int)chatItem.BdtgParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.SouGouTG && (int)chatItem.SoGouTGParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.QQAdvert && (int)chatItem.QQAdvertParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.Bilibili && (int)chatItem.BilibiliParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.ALiOcpcTG) || (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Parameter.IsSwtSource || chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Parameter.IsZnzxSource)) && !chatItem.IsRobotReplyOff)
+                    if (chatItem.RefusalsAwait == 1 && (chatItem.AppType == EnumAppType.SWT || (chatItem.AppType == EnumAppType.BDTG && (int)chatItem.BdtgParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.SouGouTG && (int)chatItem.SoGouTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.QQAdvert && (int)chatItem.QQAdvertParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.Bilibili && (int)chatItem.BilibiliParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.ALiOcpcTG) || (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Parameter.IsSwtSource || chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Parameter.IsZnzxSource)) && !chatItem.IsRobotReplyOff)
                     {
                         // The robot follow-up runs only when RefusalsAwait is 1, robot replies are
                         // not switched off, and the app type and source match the list above.

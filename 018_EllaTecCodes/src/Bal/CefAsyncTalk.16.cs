@@ -107,7 +107,7 @@ namespace EllaTec.Codes.Bal
                         else
                         {
                             string videoTxt = "";
-                            ModChatMsgItem item = chatItem.ChatMsgPoolList.GetItem(m => m.VideoID == videoid);
+                            ModChatMsgItem item = chatItem.MsgList.GetItem(m => m.VideoID == videoid);
                             if (item != null)
                             {
                                 // Text already stored on the message is reused only for WB chats.
@@ -124,7 +124,7 @@ namespace EllaTec.Codes.Bal
                             if (videoTxt.LrIsNull() 
                                 && DaoSwtVoice.VideoToText(siteItem.SwtLoginResult.BaiduAppKey, savePath, out videoTxt))
                             {
-                                chatItem.ChatMsgPoolList.UpdateVideoTXT(videoid, videoTxt);
+                                chatItem.MsgList.UpdateVideoTXT(videoid, videoTxt);
                                 siteItem.UpdateChat(ChatID, CPath, videoTxt);
                                 if (((EnumAppType)chatItem.AppType == EnumAppType.WB) && !((string)Json(jo["ChatVideoID"])).LrIsNull())
                                 {
@@ -146,7 +146,7 @@ namespace EllaTec.Codes.Bal
                         }
                         // This runs for both CType branches, even when no text was produced.
                         // Length is 0 when the conversion to ".json" failed.
-                        chatItem.ChatMsgPoolList.ChangeToTxt(videoid, fileLength);
+                        chatItem.MsgList.ChangeToTxt(videoid, fileLength);
                         blok = true;
                     }
                 }
@@ -190,7 +190,7 @@ namespace EllaTec.Codes.Bal
                 LrCommonHelper.VerifyChat(ChatID, out chatItem);
                 // When no message matches videoid, Data stays false and Msg stays empty. The page
                 // can tell "not found" apart from an error this way.
-                ModChatMsgItem item = chatItem.ChatMsgPoolList.GetItem(m => m.VideoID == videoid);
+                ModChatMsgItem item = chatItem.MsgList.GetItem(m => m.VideoID == videoid);
                 if (item != null)
                 {
                     VideoTXT = item.VideoTXT;

@@ -238,7 +238,7 @@ namespace EllaTec.Codes.Bal
                 SwtReceive.InsertChatMsg(modChatMsg);
 
                 // An active chat is sent as 0; every other chat state is sent as 1.
-                int intChatState = modChatItem.ChatState == EnumChatState.Chating ? 0 : 1;
+                int intChatState = modChatItem.Status == EnumChatState.Chating ? 0 : 1;
 
                 //send
                 for (int i = 0; i < 5; i++)

@@ -99,7 +99,7 @@ namespace EllaTec.Codes.Bal
                                 case (int)EnumMsgUserType.Client:
                                     // For chats of this app type, a name that contains this marker
                                     // is blanked before the item is built.
-                                    if (chatItem.GetAppType() == EnumAppType.WB
+                                    if (chatItem.AppType == EnumAppType.WB
                                         && sendname.Contains("@#$%line%$#@"))
                                     {
                                         sendname = (string)"";
@@ -123,7 +123,7 @@ namespace EllaTec.Codes.Bal
                                     bool isShowTime =
                                         site.IsAdmin() ||
                                         site.GetUserPurview(EnumOperatorPurview.k54);
-                                    sendname = ChatUtil.AparseMsgTime(sendname, sendTime, chatItem.VisitorInfo.AppVirtualType, isShowTime);
+                                    sendname = ChatUtil.AparseMsgTime(sendname, sendTime, chatItem.SwtVisitorInfo.AppVirtualType, isShowTime);
                                     p1 = site.GetMsgItem(uType, sendname, content, sendId.ToString(), sendTime, chatItem, false, EnumMsgType.Text, false);
                                     break;
                                 case (int)EnumMsgUserType.Admin:
@@ -493,7 +493,7 @@ namespace EllaTec.Codes.Bal
                                         // QQ customer-service markers are interpreted only for
                                         // chats of the matching app type. For other app types msg
                                         // stays empty and the row is dropped.
-                                        if (chatItem.GetAppType() == EnumAppType.QQKF)
+                                        if (chatItem.AppType == EnumAppType.QQKF)
                                         {
                                             var tmp = sendname.Substring(PeldetraConst.botQQKFName.Length);
                                             if (!string.IsNullOrEmpty(tmp))
@@ -536,7 +536,7 @@ namespace EllaTec.Codes.Bal
                                                 }
                                             }
                                         }
-                                        else if (chatItem.GetAppType() == EnumAppType.QQAdvert)
+                                        else if (chatItem.AppType == EnumAppType.QQAdvert)
                                         {
                                             var tmp = sendname.Substring(PeldetraConst.botQQKFName.Length);
                                             if (!string.IsNullOrEmpty(tmp))
@@ -578,7 +578,7 @@ namespace EllaTec.Codes.Bal
                                     {
                                         // Line feeds are converted to HTML only for chats of the
                                         // matching app type. Otherwise the row is dropped.
-                                        if (chatItem.GetAppType() == EnumAppType.DouYinKF)
+                                        if (chatItem.AppType == EnumAppType.DouYinKF)
                                         {
                                             msg = sendname.Replace(PeldetraConst.botDouYinKF, "").replaceLineFeedToHtml();
                                         }
@@ -614,7 +614,7 @@ namespace EllaTec.Codes.Bal
                         JObject o = (JObject)item;
                         // WeChat chats use the WeChat face conversion. Every other app type uses
                         // the general one.
-                        bool isWx = chatItem.GetAppType() == EnumAppType.WeChat;
+                        bool isWx = chatItem.AppType == EnumAppType.WeChat;
                         if (isWx)
                         {
                             o[ParamConst.Content] = WXFaceHelper.ReplaceWXFaceToHtml(o[ParamConst.Content].ToString(), false);

@@ -127,7 +127,7 @@ namespace EllaTec.Codes.Bal
 
                     }
 
-                    result = LrCommonHelper.GetSiteUrl(siteItem, siteUrls, chatItemTypePostSite.site_id.ToString());
+                    result = LrCommonHelper.GetSiteUrl(siteItem, siteUrls, chatItemTypePostSite.AppID.ToString());
 
                     // When no URL is found for the site, CheckRouteSite is given a message naming
                     // the interface key.

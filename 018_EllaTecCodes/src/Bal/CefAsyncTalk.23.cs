@@ -47,7 +47,7 @@ namespace EllaTec.Codes.Bal
 				// questions are not asked after the transfer.
 				if (modChatItem.Purview_Robot_HuaShu_UpQuestions())
 				{
-					if (DaoACT_COMMON.swt_tuoguanrobot(modChatItem.uid, modChatItem.userid, modChatItem.siteid, modChatItem.pagecodes, "", "", "", "", "", 99999999))
+					if (DaoACT_COMMON.swt_tuoguanrobot(modChatItem.uid, modChatItem.userid, modChatItem.AppID, modChatItem.pagecodes, "", "", "", "", "", 99999999))
 					{
 						DaoSwtServer.SwtReceviceData(modChatItem.uid, modChatItem.userid, key, "", out text);
 						modChatItem.Last_Dialog_Dt = DateTime.Now;
@@ -56,7 +56,7 @@ namespace EllaTec.Codes.Bal
 				}
 				// The order of these checks matters. A chat that fits several conditions is
 				// handled only by the first one, and later branches never run for it.
-				if (modChatItem.ppAPPType == EnumAppType.BDTG && (modChatItem.BdtgInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun || modChatItem.BdtgInfo.SourceType == EnumBdtgSourceType.BaiduBox))
+				if (modChatItem.AppType == EnumAppType.BDTG && (modChatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun || modChatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.BaiduBox))
 				{
 					flag = SearchWordLpC.Search_GetJson(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modSwtPoolSyncItem.cgobjectid());
 					// These early replies carry the handler's own result. The errmsg is still
@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Bal
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.ppAPPType == EnumAppType.SouGouTG && modChatItem.SouGouInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+				if (modChatItem.AppType == EnumAppType.SouGouTG && modChatItem.SouGouInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
 				{
 					JObject obj = new JObject
 					{
@@ -102,14 +102,14 @@ namespace EllaTec.Codes.Bal
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.ppAPPType == EnumAppType.ALiOcpcTG && modChatItem.ShenMaInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+				if (modChatItem.AppType == EnumAppType.ALiOcpcTG && modChatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
 				{
 					ShenMaTGTransferInfo shenMaTGTransferInfo = new ShenMaTGTransferInfo();
 					shenMaTGTransferInfo.searchEngine = modChatItem.uid;
 					shenMaTGTransferInfo.accountId = modChatItem.Visitor.aid;
 					shenMaTGTransferInfo.userKey = key;
-					shenMaTGTransferInfo.alsc_click_id = modChatItem.ShenMaInfo.alsc_click_id;
-					shenMaTGTransferInfo.alsc_gid = modChatItem.ShenMaInfo.alsc_gid;
+					shenMaTGTransferInfo.alsc_click_id = modChatItem.ShenMaTGInfo.alsc_click_id;
+					shenMaTGTransferInfo.alsc_gid = modChatItem.ShenMaTGInfo.alsc_gid;
 					shenMaTGTransferInfo.pageKey = modSwtPoolSyncItem.cgobjectid();
 					ShenMaTGTransferInfo t = shenMaTGTransferInfo;
 					flag = PostData_ShenmaTG_Alsc_Pool(t);
@@ -118,7 +118,7 @@ namespace EllaTec.Codes.Bal
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.ppAPPType == EnumAppType.TG360 && modChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
+				if (modChatItem.AppType == EnumAppType.TG360 && modChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
 				{
 					JObject obj2 = new JObject
 					{
@@ -150,7 +150,7 @@ namespace EllaTec.Codes.Bal
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.ppAPPType == EnumAppType.ByteDanceTG)
+				if (modChatItem.AppType == EnumAppType.ByteDanceTG)
 				{
 					flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
 					jObject.AddValue(LrDict.result, flag);

@@ -97,7 +97,7 @@ namespace EllaTec.Codes.Bal
             {
                 string appid = (string)c.Arguments[0];
                 EllaTec.Codes.Model.Mod.ModChatItem item = null;
-                item = (EllaTec.Codes.Model.Mod.ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.GetItem(appid);
+                item = (EllaTec.Codes.Model.Mod.ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.GetChatItem(appid);
                 // The trend chart exists only for BDTG rooms; every other app type gets an empty
                 // result.
                 if (item != null && item.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG)

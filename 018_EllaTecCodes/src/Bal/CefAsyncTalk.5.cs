@@ -279,7 +279,7 @@ namespace EllaTec.Codes.Bal
                 // Site settings are stored encoded and are decoded with the user name and the
                 // current system key on each call.
                 string settings = LrPoint.DeString(AsApplication.SystemSettingInfo.SiteSettings, AsApplication.UserInfo.UserName, EnumLrPointKey.CurrentSystemKey);
-                ModChatItem chatItem = AsApplication.ChatList.GetChat(swtId);
+                ModChatItem chatItem = AsApplication.ChatList.GetChatItem(swtId);
                 if (chatItem == null)
                 {
                     args.SetReturnValue(CfrV8Value.CreateString(""));

@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Bal
                     // the first three characters of the Swt ID, so that form is sent. Substring(0,
                     // 3) throws if GetSwtID() returns fewer than three characters, and the general
                     // catch then reports LrErrorMsg.Error.
-                    var oldChatID = modChatItem.ChatState == EnumChatState.OoChating
+                    var oldChatID = modChatItem.Status == EnumChatState.OoChating
                         ? $"{chatID}{modChatItem.GetSwtID().Substring(0, 3)}" : chatID;
                     //请求关闭
                     if (DaoSwtServer.CloseChat(modSwtPoolSyncItem, oldChatID, out resultErrorInfo))

@@ -228,7 +228,8 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                String strfile = Application.StartupPath + "/Plugin/LR_DownConfig/4_tool_exepath.txt";
+                // BrariRel.exe is started directly (no tool launcher reads 4_tool_exepath.txt); the check below is on it.
+                String strfile = Application.StartupPath + "/BrariRel.exe";
 
                 // The lock check is repeated once when the file exists; a file that does not exist
                 // also counts as locked, and either case ends with the "file lost" message.
@@ -270,12 +271,19 @@ namespace EllaTec.Codes.Common
                         JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
                         JoEncrypt.Add("KindString0", string.Join(",", item.SwtLoginResult.ColorKind0));
                         JoEncrypt.Add("KindString1", string.Join(",", item.SwtLoginResult.ColorKind1));
+                        // The keys BrariRel's Main reads; Visitors (visitor types paired with SendAppid) is not held here.
+                        JoEncrypt.Add("SendAppid", JoEncrypt["PlatID"]);
+                        JoEncrypt.Add("Siteid", siteid);
+                        JoEncrypt.Add("Userid", item.SwtLoginResult.UID);
+                        JoEncrypt.Add("SN", item.SN);
+                        JoEncrypt.Add("Host", item.Host);
+                        JoEncrypt.Add("Visitors", "");
 
-                        string eninfo = JoEncrypt.ToString(Formatting.None)
-                            .EnString(EnumOtherAppName.BrariRel.ToString(), EnumLrPointKey.CurrentSystemKey);
-                        string command = AppOpenConstant.ApplicationLoginName + "\r" + eninfo;
+                        // BrariRel decodes "lr_link <arg>" with its own LrPoint (link key, its IV), then URL-decodes.
+                        string eninfo = global::BrariRel.Codes.Common.LrPoint.EnString(System.Web.HttpUtility.UrlEncode(JoEncrypt.ToString(Formatting.None)), "<LINK_KEY>");
+                        string command = "lr_link " + eninfo;
 
-                        AsFileOperate.Current.AddText(strfile, command);
+                        Process.Start(strfile, command);
 
                         result = true;
                     }

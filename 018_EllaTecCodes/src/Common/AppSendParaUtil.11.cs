@@ -154,13 +154,17 @@ namespace EllaTec.Codes.Common
                     { "SiteName",swtLoginInfo.SiteName},
                     { "DeviceId",ClientCommunicationHelper.GetDeviceManagerUUId()},
                     { "UseSqliteToClient",swtLoginInfo.UseSqliteToClient ? 1 : 0},
-                    { "ProcessId",Process.GetCurrentProcess().Id.ToString()}
+                    { "ProcessId",Process.GetCurrentProcess().Id.ToString()},
+                    { "SN",swtLoginInfo.SN},
+                    { "IsAdmin",swtLoginInfo.IsAdmin ? 1 : 0},
+                    { "LrDataPath",SystemPara.LocalDataPath},
+                    { "MainAppVersion",System.Windows.Forms.Application.ProductVersion}
                 };
                 LogHelper.Info("------------ open form para:" + parms.ToString(Formatting.None));
 
                 // The parameters are Base64 encoded, then passed through LrPoint.EnString with the
                 // target app name, and sent after "-p".
-                string json = CommonHelper.EnBase64(parms.ToString(Formatting.None));
+                string json = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(parms.ToString(Formatting.None)));
                 string startPara = "-p " + LrPoint.EnString(json, EnumOtherAppName.DorreBex.ToString(), EnumLrPointKey.CurrentSystemKey);
                 LogHelper.Info("------------ open form cmd:" + startPara);
                 Process.Start(runlrpath, startPara);
@@ -182,7 +186,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                var runlrpath = AsApplication.EnvironmentPath + @"\EllaTec.FormSystem.exe";
+                var runlrpath = AsApplication.EnvironmentPath + @"\ObviNor.exe";
                 var isReleased = false;
                 // Same rule as the management centre: one release attempt, then a failure.
                 while (!File.Exists(runlrpath))
@@ -267,10 +271,23 @@ namespace EllaTec.Codes.Common
         { "SiteBigJson", AsApplication.SiteBigJson},
         { "IsSwtLogin",swtLoginInfo.SwtLoginResult.IsSuccess ? 1 : 0},
         { "CmdType",swtLoginInfo.CmdType},
-        { "SysFunctionAuth",swtLoginInfo.SwtFunctionAuthList.FirstOrDefault(t=>t.FunctionName== EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem formAuth?JObject.FromObject(formAuth):new JObject()}
+        { "SysFunctionAuth",swtLoginInfo.SwtFunctionAuthList.FirstOrDefault(t=>t.FunctionName== EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem formAuth?JObject.FromObject(formAuth):new JObject()},
+        // The keys ObviNor's Main reads; isMfjgMzfz (报到即挂号 1 / 分诊再挂号 0) is not held here and goes as 0.
+        { "siteid",swtLoginInfo.SiteId},
+        { "sn",swtLoginInfo.SN},
+        { "sendappid",Process.GetCurrentProcess().MainWindowHandle.ToString()},
+        { "from",swtLoginInfo.SiteName},
+        { "error",SystemPara.LocalDataPath + "\\"},
+        { "cdnhttp",swtLoginInfo.SwtLoginResult.IsCdnHttp ? "true" : "false"},
+        { "SWT_SERVER_HOST",swtLoginInfo.Host},
+        { "CustomerTypeList",new JArray(customerColorList.Select(c => new JObject { { "colorIndex", c.ColorKind0 }, { "colorName", c.ColorKind1 } })).ToString(Formatting.None)},
+        { "SwtArchivesServerurl",SystemPara.SWT_ARCHIVES_SERVER_HOST},
+        { "Medicinestation",swtLoginInfo.SwtFunctionAuthList.FirstOrDefault(t=>t.FunctionName== EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem msAuth?new JObject { { "expdate", msAuth.AuthMaxTime.ToString("yyyy-MM-dd") }, { "isjk", msAuth.Isopen } }.ToString(Formatting.None):""},
+        { "isMfjgMzfz","0"}
     };
-                    var pathjson = CommonHelper.EnBase64(parms.ToString(Formatting.None));
-                    var startPara = "-p " + LrPoint.EnString(pathjson, EnumOtherAppName.ObviNor.ToString(), EnumLrPointKey.CurrentSystemKey);
+                    // ObviNor URL-decodes after decrypting with its own LrPoint (key "ObviNor", its IV), so both are used here.
+                    var pathjson = System.Web.HttpUtility.UrlEncode(parms.ToString(Formatting.None));
+                    var startPara = "-p " + global::ObviNor.Common.LrPoint.EnString(pathjson, EnumOtherAppName.ObviNor.ToString());
                     Process.Start(runlrpath, startPara);
 
                     result = true;

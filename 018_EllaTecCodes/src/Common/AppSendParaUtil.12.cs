@@ -120,28 +120,31 @@ namespace EllaTec.Codes.Common
                 JObject jo = new JObject();
                 // VersionNo carries this process's main window handle as a decimal string, not a
                 // version number.
-                jo.Add("VersionNo", Process.GetCurrentProcess().MainWindowHandle.ToString());
+                // The keys are named as ObdaRa's Main reads them (SendAppid, SiteID, UserID, SN, IsAdmin, MainServerHost, ArchivesHost, AuthInfo).
+                jo.Add("SendAppid", Process.GetCurrentProcess().MainWindowHandle.ToString());
 
-                jo.Add("SiteId", loginInfo.SiteId);
-                jo.Add("UserId", loginInfo.UserID);
-                jo.Add("Token", loginInfo.SN);
+                jo.Add("SiteID", loginInfo.SiteId);
+                jo.Add("UserID", loginInfo.UserID);
+                jo.Add("SN", loginInfo.SN);
                 jo.Add("IsAdmin", loginInfo.IsAdmin ? 1 : 0);
                 // The color list is nested as a JSON string inside the JSON object, so the
                 // receiver has to parse it a second time.
                 jo.Add("SequenceNoRemark", JsonConvert.SerializeObject(liStColor));
-                jo.Add("SwtArchivesServerHost", SystemPara.SWT_ARCHIVES_SERVER_HOST);
+                jo.Add("ArchivesHost", SystemPara.SWT_ARCHIVES_SERVER_HOST);
+                jo.Add("MainServerHost", loginInfo.Host);
                 jo.Add("SwtSecurityProtectionHost", SystemPara.SWT_SecurityProtection_HOST);
 
                 //账号的权限
-                jo.Add("FunctionAuthInfo", loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF) == null ? new JObject() : loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF).ToJsonObject());
+                var qqkfAuth = loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF) as ModSwtFunctionAuthItem;
+                jo.Add("AuthInfo", qqkfAuth == null ? "{}" : new JObject { { "IsAuth", qqkfAuth.Isopen == 1 }, { "AuthMaxTime", qqkfAuth.AuthMaxTime.ToString("yyyy-MM-dd HH:mm:ss") } }.ToString(Newtonsoft.Json.Formatting.None));
                 string strpara = jo.ToString(Newtonsoft.Json.Formatting.None);
                 Console.WriteLine("微信客服工具启动参数已生成，长度：" + strpara.Length);
 
                 //加密传参
                 string encStr = HttpUtility.UrlEncode(strpara);
                 string ssw = LrPoint.EnString(encStr, EnumOtherAppName.ObdaRa.ToString(), EnumLrPointKey.CurrentSystemKey);
-                // The client reads its parameters from the single LR6SUN= argument.
-                string finalEncodeStr = $"LR6SUN={ssw}";
+                // ObdaRa reads two arguments: "Auth" and the encrypted parameters.
+                string finalEncodeStr = $"Auth {ssw}";
                 Process.Start(WEClientFilePath, finalEncodeStr);
                 #endregion
 

@@ -1,3 +1,4 @@
+extern alias IxreDorExe;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -34,8 +35,8 @@ namespace EllaTec.Codes.Common
             {
                 // The path comes from the entry-point registry; an unresolved or absent file is
                 // reported through Other.ExistsFileFail.
-                string fullFilePath = (string)RuntimeBridge.CloudEqYNClient.LrPoint.GetEntryPath(LrPoint.AppName.LRZOOS_EXE);
-                if (IOFile.ExistsFile(fullFilePath))
+                string fullFilePath = System.Windows.Forms.Application.StartupPath + "\\IxreDor.exe";
+                if (System.IO.File.Exists(fullFilePath))
                 {
                     //查询登陆状态
                     int tryNum = 0;
@@ -82,6 +83,20 @@ namespace EllaTec.Codes.Common
                                 }
 
                                 jobject.Add(Houyi.CBase.FUNCTIONAUTH, modSwtFunctionAuthItem.ToString());
+                                // The keys IxreDor's Main reads are hidden strings of IxreDor (its S_L table), written as their
+                                // placeholders: #7 site, #8 login, #14 window handle, #15 sn, #16 server, #17 cdn, #18 history-DB
+                                // password, #19 admin, #23 opened function, #2 leaving messages.
+                                ModRunHistoryRecordInitData quickInit = AsApplication.GetRunHistoryRecordInitData(modSwtPoolSyncItem, EnumOtherAppName.IxreDor);
+                                jobject["#7"] = siteid;
+                                jobject["#8"] = userid;
+                                jobject["#14"] = Process.GetCurrentProcess().MainWindowHandle.ToString();
+                                jobject["#15"] = modSwtPoolSyncItem.SN;
+                                jobject["#16"] = modSwtPoolSyncItem.Host;
+                                jobject["#17"] = quickInit.cdn ? 1 : 0;
+                                jobject["#18"] = quickInit.dbHistoryPWD;
+                                jobject["#19"] = modSwtPoolSyncItem.IsAdmin ? "1" : "0";
+                                jobject["#23"] = modSwtFunctionAuthItem.Isopen == 1 ? "1" : "";
+                                jobject["#2"] = leavingmessagecount;
 
                                 DateTime? ExpireDate = null;
                                 // Sites other than Houyi.CBase.AutoPlayer get an end date 1001
@@ -113,8 +128,10 @@ namespace EllaTec.Codes.Common
                                 // The encryption key name is the enum name of LRZOOS_EXE. The
                                 // receiving tool must decrypt with the same name, so renaming the
                                 // enum member changes the parameter.
-                                string runPara = (string)Houyi.CLink.EnString((string)jsonPara, Enum.GetName(typeof(SPara.EnumOtherAppName), (SPara.EnumOtherAppName)SPara.EnumOtherAppName.LRZOOS_EXE), Houyi.CLink.SelectMode.OnlySet);
-                                SystemShellUtil.ShellRunFormAndRedrawLocationAndSetRunPara(fullFilePath, runPara);
+                                // IxreDor reads two arguments, the marker (#11) and the URL-encoded JSON made with its own
+                                // LrPoint (key #10, IV type 1; extern alias IxreDorExe: its LrPoint is in the global namespace).
+                                string runPara = IxreDorExe::LrPoint.EnString(System.Web.HttpUtility.UrlEncode(jsonPara), "#10", 1);
+                                Process.Start(fullFilePath, "\"#11\" " + runPara);
                                 isRunWeight = true;
                             }
                             // A pool item was found, so the loop ends whether or not the tool was
@@ -160,8 +177,8 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                string fullFilePath = (string)RuntimeBridge.CloudEqYNClient.LrPoint.GetEntryPath(LrPoint.AppName.TalleRel);
-                if (IOFile.ExistsFile(fullFilePath))
+                string fullFilePath = System.Windows.Forms.Application.StartupPath + "\\TalleRel.exe";
+                if (System.IO.File.Exists(fullFilePath))
                 {
                     Process[] processList = null;
                     Process oldProcess = null;
@@ -237,6 +254,16 @@ namespace EllaTec.Codes.Common
                                     }
 
                                     jobject.Add(Houyi.CBase.FUNCTIONAUTH, modSwtFunctionAuthItem.ToString());
+                                    // The keys TalleRel's Main reads from its second argument.
+                                    jobject["siteid"] = siteid;
+                                    jobject["sendappid"] = Process.GetCurrentProcess().MainWindowHandle.ToString();
+                                    jobject["sn"] = modSwtPoolSyncItem.SN;
+                                    jobject["userid"] = userid;
+                                    jobject["lrdata"] = SystemPara.LocalDataPath;
+                                    jobject["swtfunctionauth"] = new JObject { { "isopen", modSwtFunctionAuthItem.Isopen }, { "authmaxtime", modSwtFunctionAuthItem.AuthMaxTime.ToString("yyyy-MM-dd") } };
+                                    jobject["isadmin"] = modSwtPoolSyncItem.IsAdmin ? 1 : 0;
+                                    jobject["leavingmessagecount"] = leavingmessagecount;
+                                    jobject["issuccessopenfunction"] = modSwtFunctionAuthItem.Isopen == 1 ? "1" : "0";
 
                                     DateTime? ExpireDate = null;
                                     if (siteid.ToLower() != Houyi.CBase.AutoPlayer)
@@ -257,10 +284,10 @@ namespace EllaTec.Codes.Common
                                     // The key name is the executable name from the configured
                                     // path, not an enum name as in RunQuickAppForm. A missing
                                     // dictionary entry throws here and is caught below.
-                                    string runPara = (string)Houyi.CLink.EnString((string)jsonPara, AsApplication.DicOtherAppOpenInfo[EnumOtherAppName.TalleRel.ToString()].Replace("\\", "/").Split('/')[(AsApplication.DicOtherAppOpenInfo[EnumOtherAppName.TalleRel.ToString()].Replace("\\", "/").Split('/').Length - 1)],
-                                        Houyi.CLink.SelectMode.OnlySet);
+                                    // TalleRel decodes its second argument with 009's LrPoint and the exe name "TalleRel" as key.
+                                    string runPara = global::ObviNor.Common.LrPoint.EnString(jsonPara, EnumOtherAppName.TalleRel.ToString());
 
-                                    SystemShellUtil.ShellRunFormAndRedrawLocationAndSetRunPara(fullFilePath, runPara);
+                                    Process.Start(fullFilePath, EnumOtherAppName.TalleRel.ToString() + " " + runPara);
                                     isRunOtherForm = true;
                                 }
                                 break;

@@ -46,12 +46,10 @@ namespace EllaTec.Codes.Common
                 try
                 {
                     string filePathName = EnumConfigchat.FilePath.VirtualGetValue("SystemPara") + "WeiBoManage.chat";
-                    // The parameter file must already exist; this method only overwrites it and
-                    // never creates it, so a missing file stops the launch.
+                    // A missing parameter file is created here; ZenteTo.exe reads it below.
                     if (!File.Exists(filePathName))
                     {
-                        errorMsg = "初始化参数为空！";
-                        break;
+                        File.WriteAllText(filePathName, "");
                     }
 
                     EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem modswtitem = AsApplication.SwtTaskList.SingleAndDefault(siteid, userid);
@@ -127,6 +125,8 @@ namespace EllaTec.Codes.Common
                     string filecontent = LrPoint.EnString(jsonpara, EnumOtherAppName.ZenteTo.ToString(), EnumLrPointKey.CurrentSystemKey);
 
                     File.WriteAllText(filePathName, filecontent);
+                    // ZenteTo.exe takes the parameter file's path as its one argument.
+                    Process.Start(Application.StartupPath + "\\ZenteTo.exe", "\"" + filePathName + "\"");
                     result = true;
                 }
                 catch (Exception ex)
@@ -156,10 +156,10 @@ namespace EllaTec.Codes.Common
             try
             {
                 string filePathName = EnumConfigchat.FilePath.VirtualGetValue("SystemPara") + "BDChat.chat";
+                // A missing parameter file is created here; ObdaNor.exe is started with the same text below.
                 if (!File.Exists(filePathName))
                 {
-                    errorMsg = "秘语客户端初始化参数为空！";
-                    return false;
+                    File.WriteAllText(filePathName, "");
                 }
 
                 EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem modswtitem = AsApplication.SwtTaskList.SingleAndDefault(siteid, userid);
@@ -279,17 +279,26 @@ namespace EllaTec.Codes.Common
                 }
 
                 jobj.Add("funauthresult", AppSwtUtil.CheckOpenFunAuth(siteid, EnumSwtFunctionAuth.BaiDuXiaoChengXu, modswtfunauth));
+                // The keys ObdaNor's Main reads (siteid, userid, sn, sendappid, leavingmessagecount, swtfunctionauth{isopen,authmaxtime}, isadmin, issuccessopenfunction).
+                jobj.Add("siteid", siteid);
+                jobj.Add("sn", modswtitem.SN);
+                jobj.Add("sendappid", Process.GetCurrentProcess().MainWindowHandle.ToString());
+                jobj.Add("leavingmessagecount", leavingmessagecount);
+                jobj.Add("swtfunctionauth", modswtfunauth == null ? new JObject() : new JObject { { "isopen", modswtfunauth.Isopen }, { "authmaxtime", BelnoRix.ToDateTimeFormat_YMD_String(modswtfunauth.AuthMaxTime) } });
+                jobj.Add("issuccessopenfunction", modswtfunauth != null && modswtfunauth.Isopen == 1 ? 1 : 0);
 
                 #region 客户端分组相关
                 jobj.Add("ugid", frmmain.GetUserGroupInfoJobj());
                 #endregion
 
                 string jsonpara = JsonConvert.SerializeObject(jobj, Newtonsoft.Json.Formatting.None);
-                string filecontent = LrPoint.EnString(jsonpara, EnumOtherAppName.ObdaNor.ToString(), EnumLrPointKey.CurrentSystemKey);
+                // ObdaNor URL-decodes after decrypting, so the JSON is URL-encoded first.
+                string filecontent = LrPoint.EnString(HttpUtility.UrlEncode(jsonpara), EnumOtherAppName.ObdaNor.ToString(), EnumLrPointKey.CurrentSystemKey);
 
                 // The file is overwritten in place; a failed write is caught below and returns
                 // false with the exception message.
                 File.WriteAllText(filePathName, filecontent);
+                Process.Start(Application.StartupPath + "\\ObdaNor.exe", "lrnew " + filecontent);
                 result = true;
             }
             catch (Exception ex)

@@ -4,6 +4,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.NetworkInformation;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
@@ -157,6 +158,25 @@ namespace EllaTec.Codes.Common
                 // The file is written last, so a throw in any earlier step leaves the previous
                 // file contents unchanged.
                 CommSave.SaveString(tempfile, obj.ToString(Newtonsoft.Json.Formatting.None));
+                // ZalneZo.exe reads "<marker> <arg>": the marker and the start keys are ZalneZo's hidden strings (the same
+                // decryptor calls as its Main), the arg is its own encoder over the URL-encoded JSON (product name, NewSwtKey).
+                JObject start = new JObject();
+                start[EncryptedStrings.Get(2848)] = siteid;
+                start[EncryptedStrings.Get(53180)] = swtItem.SwtLoginResult.UserId;
+                start[EncryptedStrings.Get(96480)] = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle.ToString();
+                start[EncryptedStrings.Get(96502)] = JArray.FromObject(colortypelist);
+                start[EncryptedStrings.Get(87814)] = swtItem.SN;
+                start[EncryptedStrings.Get(96538)] = swtItem.Host;
+                start[EncryptedStrings.Get(96550)] = EllaTec.Codes.Pool.SystemPara.SWT_ARCHIVES_SERVER_HOST;
+                start[EncryptedStrings.Get(96594)] = swtItem.SwtLoginResult.IsCdnHttp ? EncryptedStrings.Get(7678) : "0";
+                start[EncryptedStrings.Get(69460)] = "zh";
+                start[EncryptedStrings.Get(91290)] = leavingmessagecount;
+                start[EncryptedStrings.Get(91350)] = sodo1 != null && sodo1.Isopen == 1 ? 1 : 0;
+                start[EncryptedStrings.Get(91332)] = swtItem.IsAdmin ? EncryptedStrings.Get(7678) : "0";
+                start[EncryptedStrings.Get(96604)] = swtItem.SwtLoginResult.PurviewNewStr;
+                start[EncryptedStrings.Get(96822)] = sodo1 == null ? new JObject() : new JObject { { EncryptedStrings.Get(96856), sodo1.AuthMaxTime.ToString("yyyy-MM-dd HH:mm:ss") }, { EncryptedStrings.Get(58954), (int)sodo1.AuthKey } };
+                string robotArg = global::ZalneZo.PublicClass.EnString(System.Web.HttpUtility.UrlEncode(start.ToString(Newtonsoft.Json.Formatting.None)), EnumOtherAppName.ZalneZo.ToString(), global::ZalneZo.EnumLrPointKey.NewSwtKey);
+                System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "\\ZalneZo.exe", "\"" + EncryptedStrings.Get(96398) + "\" " + robotArg);
                 bRunSuc = true;
             }
             catch (Exception ex)
@@ -270,6 +290,13 @@ namespace EllaTec.Codes.Common
                 obj["otherpara"] = GetAnalysisOtherPara(swtItem);
                 // As in the robot case, the file is only written after every field is built.
                 CommSave.SaveString(tempfile, obj.ToString(Newtonsoft.Json.Formatting.None));
+                // CymeRia.exe reads "-k f0#f1#...#f12" (URL-encoded fields: site, login, password, history file, server,
+                // sn, cdn, language, title, main window title, export right, word-count thresholds (its defaults), data folder).
+                ModRunHistoryRecordInitData initData = AsApplication.GetRunHistoryRecordInitData(swtItem, EnumOtherAppName.CymeRia);
+                string kpara = string.Join("#", new string[] { initData.websiteid, initData.loginname, initData.dbHistoryPWD, initData.dbHistoryFileName, initData.serverurl, initData.sn }.Select(x => System.Web.HttpUtility.UrlEncode(x)))
+                    + "#" + (initData.cdn ? "1" : "0") + "#" + initData.lng + "#" + EnumOtherAppName.CymeRia.ToString() + "#" + System.Web.HttpUtility.UrlEncode(frmmain.Text)
+                    + "#" + (initData.canExport ? "1" : "0") + "#" + "#" + System.Web.HttpUtility.UrlEncode(initData.dataPath + "\\");
+                System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "\\CymeRia.exe", "-k \"" + kpara + "\"");
                 bRunSuc = true;
             }
             catch (Exception ex)

@@ -100,7 +100,8 @@ namespace EllaTec.Codes.Common
                 string strLrJson = HttpUtility.UrlEncode(JsonConvert.SerializeObject(modRunHistoryRecordInitData, Formatting.None));
                 string strCommandLine = string.Concat(new string[]
                 {
-                    LrPoint.EnString(strLrJson, EnumOtherAppName.HistoryRecord.ToString(), EnumLrPointKey.CurrentSystemKey),
+                    // HistoryRecord decodes with 010's LrPoint (its own IV), so the argument is made with it too.
+                    LRHistoryRecordExtend.Common.LrPoint.EnString(strLrJson, EnumOtherAppName.HistoryRecord.ToString()),
                     " ",
                     appName.ToString(),
                     " ",

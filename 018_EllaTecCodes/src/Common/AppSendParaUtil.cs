@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                string text = Application.StartupPath + "\\WXLoginx.exe";
+                string text = Application.StartupPath + "\\SyvoNo.exe";
                 int num = 0;
                 // The loop runs at most twice. If the exe is missing, one release is tried. If the
                 // file is still missing after that, or the release fails, the method returns
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Common
                     return true;
                 }
                 JObject jObject = new JObject();
-                jObject.Add("siteid", SystemPara.GetSwtAsPrefix() + "SWT_AS_SITEID");
+                jObject.Add("siteid", siteid);
                 jObject.Add("swtserverhost", SystemPara.SWT_WXVERIFY_SERVER_HOST);
                 jObject.Add("k2k_siteid", LrPoint.GetSiteid());
                 jObject.Add("k2k_userid", LrPoint.GetUserid());
@@ -136,12 +136,39 @@ namespace EllaTec.Codes.Common
                 jObject.Add("swtkey", TaskExtension.GetSwtLoginResult(swtTaskItem.SwtLoginResult).ToString());
                 jObject.Add("mainformvisible", frmmain.Visible);
                 jObject.Add("bkpcsitemsg", ScanTaskForm.BindSiteitemMsg(LrPoint.GetBkpcSiteid(), SiteGroupExtension.GetSwtLoginxctorHost(swtTaskItem)));
+                // The keys SyvoNo's Program.LRParaInit reads (siteid above); values EllaTec does not hold go empty/0.
+                jObject.Add("userid", userid);
+                jObject.Add("isadmin", swtTaskItem.IsAdmin ? "1" : "0");
+                jObject.Add("lrdata", SystemPara.LocalDataPath);
+                jObject.Add("host", swtTaskItem.Host);
+                jObject.Add("webShowHost", swtTaskItem.WebShowHost);
+                jObject.Add("lrstartpath", Application.StartupPath);
+                jObject.Add("sn", swtTaskItem.SN);
+                jObject.Add("lng", "");
+                jObject.Add("sitepv", "0");
+                jObject.Add("cdn", swtTaskItem.SwtLoginResult.IsCdnHttp ? "1" : "0");
+                jObject.Add("isyiaitaouser", "0");
+                jObject.Add("operatorpurview", swtTaskItem.SwtLoginResult.Purview.ToString());
+                jObject.Add("sendappid", Process.GetCurrentProcess().MainWindowHandle.ToString());
+                jObject.Add("wxverify_appid", SystemPara.WXVerify_AppID);
+                jObject.Add("swt_internal_server", "");
+                jObject.Add("swt_wxverify_server_host", SystemPara.SWT_WXVERIFY_SERVER_HOST);
+                jObject.Add("accountsn", "");
+                jObject.Add("accountuserid", "");
+                jObject.Add("isforcewxbind", "0");
+                jObject.Add("kfverison", "");
+                jObject.Add("ismoresite", (AsApplication.SwtTaskList.GetList().Count > 1).ToString());
+                jObject.Add("pagetype", pagetype ?? "");
+                jObject.Add("swt_archives_server_host", SystemPara.SWT_ARCHIVES_SERVER_HOST);
+                jObject.Add("swt_securityprotection_host", SystemPara.SWT_SecurityProtection_HOST);
+                jObject.Add("userpurview", swtTaskItem.SwtLoginResult.Purview.ToString());
+                jObject.Add("userpurviewnew", swtTaskItem.SwtLoginResult.PurviewNewStr ?? "");
                 Debug.WriteLine("SwtSettingPara:" + jObject.ToString(Formatting.None, new JsonConverter[0]));
                 string text2 = StringUtil.ReplaceSpecialChar(jObject.ToString(Formatting.None, new JsonConverter[0]));
-                // The JSON is encrypted with the SyvoNo app name as key text. It is
-                // prefixed with "AsSwtSettingPara|", so the receiving program has to split on the
-                // first '|'.
-                string text3 = "AsSwtSettingPara|" + LrPoint.EnString(text2, enumOtherAppName.ToString(), EnumLrPointKey.CurrentSystemKey);
+                // The JSON is URL-encoded, then encrypted with the SyvoNo app name as key text
+                // (SyvoNo decodes with 006's LRPoint, NewSwtKey = this CurrentSystemKey), and sent
+                // as the second of the two arguments "lr <enc>" that SyvoNo's Main reads.
+                string text3 = "lr " + LrPoint.EnString(System.Web.HttpUtility.UrlEncode(text2), enumOtherAppName.ToString(), EnumLrPointKey.CurrentSystemKey);
                 // A true result only means Process.Start returned without throwing. It does not
                 // mean the settings window came up.
                 Process.Start(text, text3);

@@ -354,13 +354,13 @@ namespace EllaTec.Codes.Common
                                     }
                                     // Only chats still waiting for a response on this exact
                                     // account are sent back.
-                                    List<ModChatItem> waitChats = AsApplication.ChatList.GetList().Where(o => o.NumberID == swtItem.NumberID.ToString() && o.M_Account == swtItem.M_Account && o.ChatState == EnumChatState.WaitResponse).ToList();
+                                    List<ModChatItem> waitChats = AsApplication.ChatList.GetList().Where(o => o.NumberID == swtItem.NumberID.ToString() && o.M_Account == swtItem.M_Account && o.Status == EnumChatState.WaitResponse).ToList();
                                     if (waitChats == null || waitChats.Count <= 0)
                                     {
                                         continue;
                                     }
                                     string rebackError;
-                                    if (!DaoSwtServer.SetRebackWaitInvite(swtItem, string.Join(GetString(6568), waitChats.Select(o => o.SessionId)), out rebackError))
+                                    if (!DaoSwtServer.SetRebackWaitInvite(swtItem, string.Join(GetString(6568), waitChats.Select(o => o.SessionID)), out rebackError))
                                     {
                                         // A failed return is only logged. The same chats will be
                                         // tried again on the next tick while they still wait.
@@ -420,7 +420,7 @@ namespace EllaTec.Codes.Common
                             // A chat is removed only once it is terminated or revisited with a
                             // real end time. Example: with 30 minutes, a chat that ended at 10:00
                             // is removed after 10:30.
-                            List<string> sessionIds = chatList.Where(o => (o.ChatState == EnumChatState.Terminated || o.ChatState == EnumChatState.ReVisit) && o.EndTime != DateTime.MinValue && o.EndTime < DateTime.Now.AddMinutes(-AsApplication.SystemSettingInfo.RemoveEndedChatMinutes)).Select(o => o.SessionId).ToList();
+                            List<string> sessionIds = chatList.Where(o => (o.Status == EnumChatState.Terminated || o.Status == EnumChatState.ReVisit) && o.EndTime != DateTime.MinValue && o.EndTime < DateTime.Now.AddMinutes(-AsApplication.SystemSettingInfo.RemoveEndedChatMinutes)).Select(o => o.SessionId).ToList();
                             if (sessionIds.Count > 0)
                             {
                                 AsApplication.ChatList.RemoveSessionBySessionids(sessionIds);
@@ -440,7 +440,7 @@ namespace EllaTec.Codes.Common
                                 // WaitResponse and RobotReception counts below are therefore
                                 // always zero, and only the visiting and terminated limits can
                                 // match.
-                                List<ModChatItem> chatItems = chatList.Where(o => o.ChatState == EnumChatState.Terminated || o.ChatState == EnumChatState.Visiting).ToList();
+                                List<ModChatItem> chatItems = chatList.Where(o => o.Status == EnumChatState.Terminated || o.Status == EnumChatState.Visiting).ToList();
                                 if (chatItems != null && chatItems.Count > 0)
                                 {
                                     foreach (ModChatItem chatItem in chatItems)
@@ -453,7 +453,7 @@ namespace EllaTec.Codes.Common
                                         // account matches the chat.
                                         if (!chatItem.IsShowChat(loginItems.Where(x => x.NumberID.ToString() == chatItem.NumberID && x.M_Account == chatItem.M_Account).FirstOrDefault(), true, false))
                                         {
-                                            mainForm.ExecuteScript(GetString(143206) + chatItem.SessionId + GetString(495358), GetString(5848));
+                                            mainForm.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
                                             continue;
                                         }
                                         ModSwtPoolSyncItem swtItem = AsApplication.SwtTaskList.GetItem(chatItem.NumberID, chatItem.M_Account);
@@ -461,10 +461,10 @@ namespace EllaTec.Codes.Common
                                         {
                                             continue;
                                         }
-                                        int waitResponseCount = chatItems.Count(o => o.ChatState == EnumChatState.WaitResponse);
-                                        int visitingCount = chatItems.Count(o => o.ChatState == EnumChatState.Visiting);
-                                        int terminatedCount = chatItems.Count(o => o.ChatState == EnumChatState.Terminated);
-                                        int robotReceptionCount = chatItems.Count(o => o.ChatState == EnumChatState.RobotReception);
+                                        int waitResponseCount = chatItems.Count(o => o.Status == EnumChatState.WaitResponse);
+                                        int visitingCount = chatItems.Count(o => o.Status == EnumChatState.Visiting);
+                                        int terminatedCount = chatItems.Count(o => o.Status == EnumChatState.Terminated);
+                                        int robotReceptionCount = chatItems.Count(o => o.Status == EnumChatState.RobotReception);
                                         // A limit applies when it is positive and the count of
                                         // that state is between 1 and the limit. In that case the
                                         // chat's show JSON is pushed to the page.
@@ -475,7 +475,7 @@ namespace EllaTec.Codes.Common
                                         {
                                             mainForm.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
-                                        if (chatItem.ChatState == EnumChatState.Visiting && AsApplication.SystemSettingInfo.VisitingHideSeconds != 0
+                                        if (chatItem.Status == EnumChatState.Visiting && AsApplication.SystemSettingInfo.VisitingHideSeconds != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.VisitingHideSeconds) < DateTime.Now
                                             && chatItem.IsShowChat(swtItem, true, false))
                                         {
@@ -485,7 +485,7 @@ namespace EllaTec.Codes.Common
                                             if (!chatItem.IsNoticed && (swtItem.IsManager || !swtItem.HasPurview(EnumOperatorPurview.k20)))
                                             {
                                                 chatItem.IsNoticed = true;
-                                                AsApplication.NoticeMsgList.Add(chatItem.NumberID, chatItem.SessionId, EnumSwtNoticeMsgType.ChatTimeout, chatItem.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
+                                                AsApplication.NoticeMsgList.Add(chatItem.NumberID, chatItem.SessionID, EnumSwtNoticeMsgType.ChatTimeout, chatItem.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
                                                 mainForm.FlashNotice(swtItem);
                                             }
                                             mainForm.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
@@ -493,10 +493,10 @@ namespace EllaTec.Codes.Common
                                         // Terminated chats are hidden once their last message is
                                         // older than TerminatedHideSeconds. The check repeats on
                                         // each tick.
-                                        if (chatItem.ChatState == EnumChatState.Terminated && AsApplication.SystemSettingInfo.TerminatedHideSeconds != 0
+                                        if (chatItem.Status == EnumChatState.Terminated && AsApplication.SystemSettingInfo.TerminatedHideSeconds != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.TerminatedHideSeconds) < DateTime.Now)
                                         {
-                                            mainForm.ExecuteScript(GetString(143206) + chatItem.SessionId + GetString(495534), GetString(5848));
+                                            mainForm.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495534), GetString(5848));
                                         }
                                     }
                                 }

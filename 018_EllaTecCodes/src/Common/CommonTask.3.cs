@@ -108,7 +108,7 @@ namespace EllaTec.Codes.Common
                                     var siteList = swtList.Select(o => o.SiteId).ToList();
                                     // Visitor chats are those on a listed site with servicesstate
                                     // 6, counted without copying the list.
-                                    chatcount = EllaTec.Codes.Pool.AsApplication.ChatList.GetCountByWhere(o => siteList.Contains(o.siteid) && o.servicesstate == 6);
+                                    chatcount = EllaTec.Codes.Pool.AsApplication.ChatList.GetCountByWhere(o => siteList.Contains(o.AppID) && o.servicesstate == 6);
                                 }
                                 cTWWggF6pVlo4NPWEIuU(chatcount > 0, EnumPageShowChatType.VisitingChat);
                             }

@@ -80,13 +80,13 @@ namespace EllaTec.Codes.Common
                             // The database call reports whether the hosting flag actually changed;
                             // only then is the chat marked hosted locally, so a chat already taken
                             // by another pass is not switched twice.
-                            var isReviceMsg = DaoACT_COMMON.swt_tuoguanrobot(chatItem.SiteId, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "InTo_Group_UserGlobalID" + $"{times}", "", "", "", "", 99999999);
+                            var isReviceMsg = DaoACT_COMMON.swt_tuoguanrobot(chatItem.AppID, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "InTo_Group_UserGlobalID" + $"{times}", "", "", "", "", 99999999);
                             if (isReviceMsg)//如果值改变，会触发触发器
                             {
                                 chatItem.IsTuoGuanRobot = true;
                                 // The command text carries the wait in seconds, for example
                                 // "Set_Status_To_TuoGuanRobot30" for a 30 second setting.
-                                DaoSwtServer.SwtReceviceData(chatItem.SiteId, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_TuoGuanRobot" + $"{times}", out msg);//触发后会更新im_chatlist中 托管状态 
+                                DaoSwtServer.SwtReceviceData(chatItem.AppID, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_TuoGuanRobot" + $"{times}", out msg);//触发后会更新im_chatlist中 托管状态 
                                 chatItem.LastTuoGuanTime = DateTime.Now;
                             }
                             continue;
@@ -127,12 +127,12 @@ namespace EllaTec.Codes.Common
                             continue;
 
                         //检查此账号对应的会话是否已回复,若未回复则将托管状态设置为托管中
-                        var isChanged = DaoACT_COMMON.swt_tuoguanrobot(chatItem.SiteId, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "InTo_Group_UserGlobalID" + $"{noAnswerTimes}", "", "", "", "", 99999999);
+                        var isChanged = DaoACT_COMMON.swt_tuoguanrobot(chatItem.AppID, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "InTo_Group_UserGlobalID" + $"{noAnswerTimes}", "", "", "", "", 99999999);
                         if (!isChanged)
                             continue;
 
                         chatItem.IsTuoGuanRobot = true;
-                        DaoSwtServer.SwtReceviceData(chatItem.SiteId, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_TuoGuanRobot" + $"{noAnswerTimes}", out msg);//触发后会更新im_chatlist中 托管状态 
+                        DaoSwtServer.SwtReceviceData(chatItem.AppID, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_TuoGuanRobot" + $"{noAnswerTimes}", out msg);//触发后会更新im_chatlist中 托管状态 
                         chatItem.LastTuoGuanTime = DateTime.Now;
                         CustomLog.WriteLog(string.Format(toCustomerFirstMsg
                             ? "TuoGuan first msg: times={0} operator={1} status={2} msgId={3} time={4} type={5} content={6}"
@@ -313,10 +313,10 @@ namespace EllaTec.Codes.Common
                         // failed call is retried on a later pass.
                         if (chatItem.RobotHuaShu.Command == "End")
                         {
-                            if (DaoACT_COMMON.swt_tuoguanrobot(chatItem.SiteId, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "Out_Group_UserGlobalID", "", "", "", "", 99999999))
+                            if (DaoACT_COMMON.swt_tuoguanrobot(chatItem.AppID, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "Out_Group_UserGlobalID", "", "", "", "", 99999999))
                             {
                                 chatItem.RobotHuaShu.IsEnabled = false;
-                                DaoSwtServer.SwtReceviceData(chatItem.SiteId, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_Operator", out msg);
+                                DaoSwtServer.SwtReceviceData(chatItem.AppID, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_Operator", out msg);
                                 chatItem.LastTuoGuanTime = DateTime.Now;
                                 chatItem.RobotHuaShu.Command = "";
                                 chatItem.RobotHuaShu.FollowUpQuestions.Clear();

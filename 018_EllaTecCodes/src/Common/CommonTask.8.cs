@@ -139,14 +139,14 @@ namespace EllaTec.Codes.Common
                         #endregion
                         // A 360 visitor in the 360 chat window with the 360 auto reply turned off
                         // is skipped, so no timeout reply goes to that window.
-                        is360 = chatItem.GetAppType() == EnumAppType.TG360 && chatItem.GetBussSubclassByChatWindowType() == EnumChatWindowType.Chat360ChatWindow;
+                        is360 = chatItem.AppType == EnumAppType.TG360 && chatItem.GetBussSubclassByChatWindowType() == EnumChatWindowType.Chat360ChatWindow;
                         if (is360 && chatItem.IsChatWithChatWindow() && !chatItem.Is360AutoReplyOpen())
                         {
                             continue;
                         }
                         //找对应时间内容
-                        swtItem = itemArray.FirstOrDefault(x => x.SiteId == chatItem.SiteId);
-                        var wTimeAndContFirst = waitTimeAndContnetArray.FirstOrDefault(x => x.SiteId == chatItem.SiteId);
+                        swtItem = itemArray.FirstOrDefault(x => x.SiteId == chatItem.AppID);
+                        var wTimeAndContFirst = waitTimeAndContnetArray.FirstOrDefault(x => x.SiteId == chatItem.AppID);
                         // A site with no settings entry, or a wait time of zero or less (including
                         // text that does not parse), gets no timeout reply.
                         if (wTimeAndContFirst == null || wTimeAndContFirst.WaitingTimes <= 0) continue;
@@ -173,7 +173,7 @@ namespace EllaTec.Codes.Common
                         {
                             continue;
                         }
-                        appType = chatItem.GetAppType();
+                        appType = chatItem.AppType;
                         value = appType.ToString();
                         keyWord = chatItem.KeyWord;
                         // Text without "&" is sent to every visitor. Text with "&" holds two

@@ -416,7 +416,7 @@ namespace EllaTec.Codes.Dal
                 if (chatItem.AppType != EllaTec.Codes.Model.Enum.EnumAppType.TG360) return result;
                 // Among TG360 chats, only the Chat360ChatWindow window type counts. Other window
                 // types of the same app return false.
-                var isP2PChat = (chatItem.ChatWindowType == EllaTec.Codes.Model.Enum.EnumChatWindowType.Chat360ChatWindow);
+                var isP2PChat = (chatItem.ChatWindow == EllaTec.Codes.Model.Enum.EnumChatWindowType.Chat360ChatWindow);
                 if (isP2PChat) result = true;
             }
             catch { }

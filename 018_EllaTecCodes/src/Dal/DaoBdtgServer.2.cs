@@ -120,7 +120,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A chat missing from the pool leaves tmpEnabled false, so no QR code is
                     // requested.
-                    ModChatItem mChatItem = (ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.PoolGetValue(gChatUid);
+                    ModChatItem mChatItem = (ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.GetChatItem(gChatUid);
 
                     //--->>>>>>>>按钮启用
                     bool tmpEnabled = false;

@@ -53,7 +53,7 @@ namespace EllaTec.Codes.Dal
                 {
                     return;
                 }
-                var currentYourChat = AsApplication.ChatList.TryGet(u2);
+                var currentYourChat = AsApplication.ChatList.GetChatItem(u2);
                 // BaiduTGInfo is only overwritten when it already holds a value. A chat with empty
                 // info keeps it empty.
                 if (currentYourChat != null && !string.IsNullOrWhiteSpace(currentYourChat.BaiduTGInfo))

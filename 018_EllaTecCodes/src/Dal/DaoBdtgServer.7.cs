@@ -86,18 +86,18 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("weChatQRCodeUrl", imgCodeWeChat);
                 }
                 http.AddPostKey("wechat", sWeixin);//具体业务主体相关的微信号
-                http.AddPostKey("VisitorPhoneNumber", chatItem.VisitorInfo.VisitorPhoneNumber); //接待用户手机号
-                http.AddPostKey("VisitorWechtatId", chatItem.VisitorInfo.VisitorWechtatId); //接待用户微信
-                http.AddPostKey("VisitorQQId", chatItem.VisitorInfo.VisitorQQId); //接待用户QQ
+                http.AddPostKey("VisitorPhoneNumber", chatItem.SwtVisitorInfo.VisitorPhoneNumber); //接待用户手机号
+                http.AddPostKey("VisitorWechtatId", chatItem.SwtVisitorInfo.VisitorWechtatId); //接待用户微信
+                http.AddPostKey("VisitorQQId", chatItem.SwtVisitorInfo.VisitorQQId); //接待用户QQ
                 http.AddPostKey("solutionNo", mobileNumText);  //向VOC对外展示的统一业务号码
                 http.AddPostKey("serviceTime", DailyWorkTimeSettingManager.GetWorkTimeDescription());
                 http.AddPostKey("averageQueueWaitTime", chatItem.AvergeWaittingTime);    // 人工客服平均接待时长
-                http.AddPostKey("visitorSid", chatItem.VisitorInfo.VisitorSid);    // 用户id
+                http.AddPostKey("visitorSid", chatItem.SwtVisitorInfo.VisitorSid);    // 用户id
                 http.AddPostKey("ksuId", chatItem.ChannelItemCustomerService.KsuId);    // 客服id
                 http.AddPostKey("ksuName", chatItem.ChannelItemCustomerService.KsuName);    // 客服名
                 http.AddPostKey("fromUrl", chatItem.CurrentFrom);    // 来源
-                http.AddPostKey("visitorIp", chatItem.VisitorInfo.IpInfo);    // 用户ip
-                http.AddPostKey("visitTimes", chatItem.VisitorInfo.VisitTimes);    // 访问次数
+                http.AddPostKey("visitorIp", chatItem.SwtVisitorInfo.IpInfo);    // 用户ip
+                http.AddPostKey("visitTimes", chatItem.SwtVisitorInfo.VisitTimes);    // 访问次数
                 http.AddPostKey("departmentName", ConfigHelper.GetConfigString("AwnUnitName"));  // 部门名称，不同客户进行修改
                 http.AddPostKey("mediaId", ConfigHelper.GetConfigString("BaiduMediaId"));  // 业务类型，不同客户进行修改
                 http.AddPostKey("tduId", chatItem.ChannelItemCustomerService.TduId);    //坐席工号  

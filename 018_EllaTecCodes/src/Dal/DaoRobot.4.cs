@@ -77,7 +77,7 @@ namespace EllaTec.Codes.Dal
 			}
 			catch (Exception ex)
 			{
-				LrMsgSender.SendRobotMsg("错误:DaoRobot.GetCurrentUseHuaShuParamInfo() 位置1,5fa6af53-e99e-4a57-9e30-03562147ada1 错误:" + "\r\n" + chatItem.SiteId.ToSafeString() + chatItem.LastChatMessage + ex);
+				LrMsgSender.SendRobotMsg("错误:DaoRobot.GetCurrentUseHuaShuParamInfo() 位置1,5fa6af53-e99e-4a57-9e30-03562147ada1 错误:" + "\r\n" + chatItem.AppID.ToSafeString() + chatItem.LastChatMessage + ex);
 			}
 			return result;
 		}
@@ -139,7 +139,7 @@ namespace EllaTec.Codes.Dal
 				{
 					return result;
 				}
-				siteId = chatItem.SiteId.ToSafeString();
+				siteId = chatItem.AppID.ToSafeString();
 				text = chatItem.LastChatMessage;
 				bool flag2 = string.IsNullOrWhiteSpace(text);
 				if (flag2)
@@ -210,7 +210,7 @@ namespace EllaTec.Codes.Dal
 									bool flag13 = chatMsgSource == 15;
 									if (flag13)
 									{
-										bool flag14 = siteIndex == 999 || GetIsBuyerSource(chatItem.SiteId.ToSafeString(), chatItem.LastChatMessage);
+										bool flag14 = siteIndex == 999 || GetIsBuyerSource(chatItem.AppID.ToSafeString(), chatItem.LastChatMessage);
 										if (flag14)
 										{
 											result = 7;

@@ -50,7 +50,7 @@ namespace EllaTec.Codes.Dal
                             // OoChating state. Substring(0, 3) throws if SessionID has fewer than
                             // three characters; the catch below logs it and the method returns
                             // empty tables.
-                            SQLiteParameter paramPre = new SQLiteParameter("@SESSIONIDPRE3", chatItem.ChatState == EnumChatState.OoChating ? chatItem.OuName.Trim() + chatItem.SessionID.Substring(0, 3) : chatItem.OuName.Trim());
+                            SQLiteParameter paramPre = new SQLiteParameter("@SESSIONIDPRE3", chatItem.Status == EnumChatState.OoChating ? chatItem.OuName.Trim() + chatItem.SessionID.Substring(0, 3) : chatItem.OuName.Trim());
                             sqlcmdmark.Parameters.Add(paramPre);
                             // Times are passed as "yyyy-MM-dd HH:mm:ss" text so the >= and <=
                             // comparisons work on the stored strings, for example "2020-01-05
@@ -142,7 +142,7 @@ namespace EllaTec.Codes.Dal
                         sqlconn.Open();
                         using (SQLiteCommand sqlcmd = new SQLiteCommand(sqlconn))
                         {
-                            SQLiteParameter param = new SQLiteParameter("@SESSIONIDPRE3", chatItem.ChatState == EnumChatState.OoChating ? chatItem.OuName.Trim() + chatItem.SessionID.Substring(0, 3) : chatItem.OuName.Trim());
+                            SQLiteParameter param = new SQLiteParameter("@SESSIONIDPRE3", chatItem.Status == EnumChatState.OoChating ? chatItem.OuName.Trim() + chatItem.SessionID.Substring(0, 3) : chatItem.OuName.Trim());
                             sqlcmd.Parameters.Add(param);
                             string addstr = "";
                             if (chatItem.HistoryChatLoadIDList.Count != 0)

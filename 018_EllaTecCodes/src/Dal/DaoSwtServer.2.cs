@@ -185,7 +185,7 @@ namespace EllaTec.Codes.Dal
                     }
                     AsApplication.CurrentChatInfo.SendCount++;
                     // The session leaves the pending chat list only after a confirmed send.
-                    AsApplication.ChatList.Remove(sessionid);
+                    AsApplication.ChatList.DeleteByWhere(x => x.SessionID == sessionid);
                     hassend = true;
                 }
             }

@@ -99,7 +99,7 @@ namespace EllaTec
                     {
                         string text3 = Conversions.ToString(jObject[DecodeString(15384)]);
                         string text4 = Conversions.ToString(jObject[DecodeString(6546)]);
-                        ModChatItem modChatItem = (ModChatItem)AsApplication.ChatList.Get(text4);
+                        ModChatItem modChatItem = (ModChatItem)AsApplication.ChatList.GetChatItem(text4);
                         if (modChatItem == null)
                         {
                             // A return here leaves the whole handler. That is the same as a break,
@@ -170,7 +170,7 @@ namespace EllaTec
                     case EnumContextMenuType.ViewVisitorInfo:
                         if (jObject != null)
                         {
-                            ModChatItem modChatItem2 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                            ModChatItem modChatItem2 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                             if (modChatItem2 != null)
                             {
                                 // Only the machine id and the debug module version are sent. The
@@ -179,11 +179,11 @@ namespace EllaTec
                                 {
                                     {
                                         DecodeString(16774),
-                                        modChatItem2.VisitorInfo.MachineIdentifyId
+                                        modChatItem2.SwtVisitorInfo.MachineIdentifyId
                                     },
                                     {
                                         DecodeString(16788),
-                                        modChatItem2.VisitorInfo.MachineDebugMoudleVersion
+                                        modChatItem2.SwtVisitorInfo.MachineDebugMoudleVersion
                                     }
                                 };
                                 ExecuteJavascript(DecodeString(16810) + Conversions.ToString(jObject[DecodeString(6546)]) + DecodeString(12134) + JsonConvert.SerializeObject(jObject8, Formatting.None) + DecodeString(11890), DecodeString(5848));
@@ -193,7 +193,7 @@ namespace EllaTec
                     case EnumContextMenuType.ClassifyVisitor:
                         if (jObject != null)
                         {
-                            ModChatItem modChatItem3 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                            ModChatItem modChatItem3 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                             if (modChatItem3 != null)
                             {
                                 JObject jObject9 = new JObject
@@ -214,7 +214,7 @@ namespace EllaTec
                                 // The format string receives the visitor id as {0} and the JSON of
                                 // the source, custom id and account key as {1}. The placeholders
                                 // must stay in that order.
-                                RunUiCommand(string.Format(DecodeString(16894), modChatItem3.VisitorInfo.VisitorID, JsonConvert.SerializeObject(jObject9, Formatting.None)));
+                                RunUiCommand(string.Format(DecodeString(16894), modChatItem3.SwtVisitorInfo.VisitorID, JsonConvert.SerializeObject(jObject9, Formatting.None)));
                             }
                         }
                         break;
@@ -242,23 +242,23 @@ namespace EllaTec
                     case EnumContextMenuType.BlackList:
                         if (jObject != null)
                         {
-                            ModChatItem modChatItem4 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                            ModChatItem modChatItem4 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                             if (modChatItem4 != null)
                             {
                                 JObject jObject10 = new JObject
                                 {
                                     {
                                         DecodeString(17054),
-                                        modChatItem4.VisitorInfo.MachineIdentifyId
+                                        modChatItem4.SwtVisitorInfo.MachineIdentifyId
                                     }
                                 };
                                 string text = "";
-                                if (!string.IsNullOrEmpty(modChatItem4.VisitorInfo.CurPageUrl))
+                                if (!string.IsNullOrEmpty(modChatItem4.SwtVisitorInfo.CurPageUrl))
                                 {
                                     // The stored page URL can be followed by other text separated
                                     // by spaces, so only the first token is kept. A string with no
                                     // space keeps the whole string.
-                                    string[] array = modChatItem4.VisitorInfo.CurPageUrl.Split(new char[] { ' ' });
+                                    string[] array = modChatItem4.SwtVisitorInfo.CurPageUrl.Split(new char[] { ' ' });
                                     if (array.Length != 0)
                                     {
                                         text = array[0];
@@ -322,7 +322,7 @@ namespace EllaTec
                                         }
                                     }
                                 }
-                                ModChatItem modChatItem5 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                                ModChatItem modChatItem5 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                                 if (modChatItem5 != null)
                                 {
                                     int num9 = 0;
@@ -383,7 +383,7 @@ namespace EllaTec
                     {
                         string text11 = Conversions.ToString(jObject[DecodeString(15384)]);
                         string text12 = Conversions.ToString(jObject[DecodeString(6546)]);
-                        ModChatItem modChatItem6 = (ModChatItem)AsApplication.ChatList.Get(text12);
+                        ModChatItem modChatItem6 = (ModChatItem)AsApplication.ChatList.GetChatItem(text12);
                         if (modChatItem6 == null)
                         {
                             return;
@@ -414,7 +414,7 @@ namespace EllaTec
                     {
                         string text14 = Conversions.ToString(jObject[DecodeString(15384)]);
                         string text15 = Conversions.ToString(jObject[DecodeString(6546)]);
-                        ModChatItem modChatItem7 = (ModChatItem)AsApplication.ChatList.Get(text15);
+                        ModChatItem modChatItem7 = (ModChatItem)AsApplication.ChatList.GetChatItem(text15);
                         if (modChatItem7 == null)
                         {
                             return;
@@ -428,7 +428,7 @@ namespace EllaTec
                         // so InTime must also be a local time.
                         TimeSpan elapsed = DateTime.Now - modChatItem7.InTime;
                         int waitSeconds;
-                        if (!modChatItem7.VisitorInfo.IsMobile)
+                        if (!modChatItem7.SwtVisitorInfo.IsMobile())
                         {
                             waitSeconds = modSwtPoolSyncItem6.SwtLoginResult.swt_chat_maxduration;
                         }
@@ -450,7 +450,7 @@ namespace EllaTec
                     {
                         string text16 = Conversions.ToString(jObject[DecodeString(15384)]);
                         string text17 = Conversions.ToString(jObject[DecodeString(6546)]);
-                        ModChatItem modChatItem8 = (ModChatItem)AsApplication.ChatList.Get(text17);
+                        ModChatItem modChatItem8 = (ModChatItem)AsApplication.ChatList.GetChatItem(text17);
                         if (modChatItem8 == null)
                         {
                             return;
@@ -462,7 +462,7 @@ namespace EllaTec
                         }
                         TimeSpan elapsed2 = DateTime.Now - modChatItem8.InTime;
                         int waitSeconds2;
-                        if (!modChatItem8.VisitorInfo.IsMobile)
+                        if (!modChatItem8.SwtVisitorInfo.IsMobile())
                         {
                             waitSeconds2 = modSwtPoolSyncItem7.SwtLoginResult.swt_chat_maxduration;
                         }
@@ -542,7 +542,7 @@ namespace EllaTec
                         if (jObject != null)
                         {
                             string text21 = Conversions.ToString(jObject[DecodeString(6546)]);
-                            ModChatItem modChatItem9 = (ModChatItem)AsApplication.ChatList.Get(text21);
+                            ModChatItem modChatItem9 = (ModChatItem)AsApplication.ChatList.GetChatItem(text21);
                             if (modChatItem9 != null && !string.IsNullOrEmpty(modChatItem9.CustomID))
                             {
                                 modChatItem9.IsTop = !modChatItem9.IsTop;
@@ -555,7 +555,7 @@ namespace EllaTec
                         if (jObject != null)
                         {
                             string text22 = Conversions.ToString(jObject[DecodeString(6546)]);
-                            ModChatItem modChatItem10 = (ModChatItem)AsApplication.ChatList.Get(text22);
+                            ModChatItem modChatItem10 = (ModChatItem)AsApplication.ChatList.GetChatItem(text22);
                             if (modChatItem10 != null && !string.IsNullOrEmpty(modChatItem10.CustomID))
                             {
                                 // The page receives the opposite of the current notice state,
@@ -658,7 +658,7 @@ namespace EllaTec
                             ModSwtPoolSyncItem modSwtPoolSyncItem8 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(Conversions.ToString(jObject[DecodeString(9798)]), Conversions.ToString(jObject[DecodeString(15384)]));
                             if (modSwtPoolSyncItem8 != null)
                             {
-                                ModChatItem modChatItem11 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                                ModChatItem modChatItem11 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                                 if (modChatItem11 != null)
                                 {
                                     JObject jObject13 = new JObject
@@ -679,7 +679,7 @@ namespace EllaTec
                             ModSwtPoolSyncItem modSwtPoolSyncItem9 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(Conversions.ToString(jObject[DecodeString(9798)]), Conversions.ToString(jObject[DecodeString(15384)]));
                             if (modSwtPoolSyncItem9 != null)
                             {
-                                ModChatItem modChatItem12 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                                ModChatItem modChatItem12 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                                 if (modChatItem12 != null)
                                 {
                                     // The page receives 1 when the chat is currently hosted and 0
@@ -731,7 +731,7 @@ namespace EllaTec
                             string customId = "";
                             try
                             {
-                                ModChatItem modChatItem13 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                                ModChatItem modChatItem13 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                                 if (modChatItem13 == null)
                                 {
                                     return;
@@ -822,7 +822,7 @@ namespace EllaTec
                             string customId2 = "";
                             try
                             {
-                                ModChatItem modChatItem14 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                                ModChatItem modChatItem14 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                                 if (modChatItem14 == null)
                                 {
                                     return;
@@ -899,7 +899,7 @@ namespace EllaTec
                             string customId3 = "";
                             try
                             {
-                                ModChatItem modChatItem15 = (ModChatItem)AsApplication.ChatList.Get(Conversions.ToString(jObject[DecodeString(6546)]));
+                                ModChatItem modChatItem15 = (ModChatItem)AsApplication.ChatList.GetChatItem(Conversions.ToString(jObject[DecodeString(6546)]));
                                 if (modChatItem15 == null)
                                 {
                                     return;

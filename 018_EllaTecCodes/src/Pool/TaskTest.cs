@@ -96,7 +96,7 @@ namespace EllaTec.Codes.Pool
                 }
                 // While the shared chat list holds 10000 or more items, the worker keeps sleeping
                 // and checking instead of stopping.
-                bool flag = AsApplication.ChatList.Count >= 10000;
+                bool flag = AsApplication.ChatList.GetCountAll() >= 10000;
                 if (flag)
                 {
                     continue;

@@ -52,10 +52,10 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                 result.ChatId = chatItem.ChatId;
                 result.VisitorID = chatItem.VisitorId;
 
-                result.SiteID = chatItem.SiteId;
+                result.SiteID = chatItem.AppID;
                 // The enum's numeric value is sent as a string, not its name.
                 result.ScreenWindow = ((int)chatItem.ChatWindowLocation).ToString();
-                switch (chatItem.ChatWindowType)
+                switch (chatItem.ChatWindow)
                 {
                     case EnumChatWindowType.SWTChatWindow:
                         result.ChatClass = "Chat_Swt";
@@ -86,15 +86,15 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                             break;
                         case Model.Enum.EnumAppType.BDTG:
                             //4、百度：通过Swt来的需要返回Chat_Swt，其余返回SelfDefine
-                            if ((chatItem.BdtgInfo.BdtgSourceType == Model.Enum.EnumBdtgSourceType.Swt))
+                            if ((chatItem.BaiduTuiGuangInfo.BdtgSourceType == Model.Enum.EnumBdtgSourceType.Swt))
                             {
                                 result.ChatClass = "Chat_Swt";
                             }
-                            else if ((chatItem.BdtgInfo.BdtgSourceType == Model.Enum.EnumBdtgSourceType.ZhiNengZiXun))
+                            else if ((chatItem.BaiduTuiGuangInfo.BdtgSourceType == Model.Enum.EnumBdtgSourceType.ZhiNengZiXun))
                             {
                                 result.ChatClass = "SelfDefine";
                             }
-                            else if ((chatItem.BdtgInfo.BdtgSourceType == Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun))
+                            else if ((chatItem.BaiduTuiGuangInfo.BdtgSourceType == Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun))
                             {
                                 result.ChatClass = "SelfDefine";
                             }
@@ -105,33 +105,33 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                             break;
                         case Model.Enum.EnumAppType.ALiOcpcTG:
                             //5.1、阿里：通过Swt来的返回Chat_Swt，通过智能咨询来的返回SelfDefine
-                            if ((chatItem.AlOcpcTGInfo.ALOcpcTGSourceType == Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_Swt))
+                            if ((chatItem.ShenMaTGInfo.SourceType == Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_Swt))
                             {
                                 result.ChatClass = "Chat_Swt";
                             }
-                            else if ((chatItem.AlOcpcTGInfo.ALOcpcTGSourceType == Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX))
+                            else if ((chatItem.ShenMaTGInfo.SourceType == Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX))
                             {
                                 result.ChatClass = "SelfDefine";
                             }
                             break;
                         case Model.Enum.EnumAppType.QQAdvert:
                             //5.1、腾讯：通过Swt来的返回Chat_Swt，通过智能咨询来的返回SelfDefine
-                            if ((chatItem.QQAdvertInfo.QQAdvertTGSourceType == Model.Enum.EnumTencentTG.EnumTencentTGSourceType.Chat_Swt))
+                            if ((chatItem.TencentTGInfo.SourceType == Model.Enum.EnumTencentTG.EnumTencentTGSourceType.Chat_Swt))
                             {
                                 result.ChatClass = "Chat_Swt";
                             }
-                            else if ((chatItem.QQAdvertInfo.QQAdvertTGSourceType == Model.Enum.EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX))
+                            else if ((chatItem.TencentTGInfo.SourceType == Model.Enum.EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX))
                             {
                                 result.ChatClass = "SelfDefine";
                             }
                             break;
                         case Model.Enum.EnumAppType.TG360:
                             //通过Swt来的需要返回Chat_Swt，通过360来的返回SelfDefine
-                            if ((chatItem.TG360.TG360SourceType == Enum360TG.Enum360TGSourceType.Chat_Swt))
+                            if ((chatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_Swt))
                             {
                                 result.ChatClass = "Chat_Swt";
                             }
-                            else if ((chatItem.TG360.TG360SourceType == Enum360TG.Enum360TGSourceType.Chat_360))
+                            else if ((chatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360))
                             {
                                 result.ChatClass = "SelfDefine";
                             }
@@ -276,41 +276,41 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                 // including the value derived from SearchWord. VisitUrl is cleared to an empty
                 // string for every platform except ByteDanceTG. A platform whose info object is
                 // null keeps the generic values.
-                if (chatItem.AppType == EnumAppType.BDTG && chatItem.BdtgInfo != null)
+                if (chatItem.AppType == EnumAppType.BDTG && chatItem.BaiduTuiGuangInfo != null)
                 {
-                    result.VisitEngine = chatItem.BdtgInfo.ReferCT;
-                    result.VisitKeyword = chatItem.BdtgInfo.Word;
+                    result.VisitEngine = chatItem.BaiduTuiGuangInfo.ReferCT;
+                    result.VisitKeyword = chatItem.BaiduTuiGuangInfo.Word;
                     result.VisitUrl = "";
                     result.VisitTitle = "";
-                    result.VisitARQID = chatItem.BdtgInfo.AdPriceSign;
-                    result.VisitPlanID = chatItem.BdtgInfo.AdPlanId.ToString();
+                    result.VisitARQID = chatItem.BaiduTuiGuangInfo.AdPriceSign;
+                    result.VisitPlanID = chatItem.BaiduTuiGuangInfo.AdPlanId.ToString();
                 }
-                else if (chatItem.AppType == EnumAppType.ALiOcpcTG && chatItem.AlOcpcTGInfo != null)
+                else if (chatItem.AppType == EnumAppType.ALiOcpcTG && chatItem.ShenMaTGInfo != null)
                 {
-                    result.VisitEngine = chatItem.AlOcpcTGInfo.ReferCT;
-                    result.VisitKeyword = chatItem.AlOcpcTGInfo.KeyWord;
+                    result.VisitEngine = chatItem.ShenMaTGInfo.ReferCT;
+                    result.VisitKeyword = chatItem.ShenMaTGInfo.KeyWord;
                     result.VisitUrl = "";
-                    result.VisitTitle = chatItem.AlOcpcTGInfo.TitleName;
-                    result.VisitARQID = chatItem.AlOcpcTGInfo.CreativtId.ToString();
-                    result.VisitPlanID = chatItem.AlOcpcTGInfo.PlanId.ToString();
+                    result.VisitTitle = chatItem.ShenMaTGInfo.TitleName;
+                    result.VisitARQID = chatItem.ShenMaTGInfo.CreativtId.ToString();
+                    result.VisitPlanID = chatItem.ShenMaTGInfo.PlanId.ToString();
                 }
-                else if (chatItem.AppType == EnumAppType.QQAdvert && chatItem.QQAdvertInfo != null)
+                else if (chatItem.AppType == EnumAppType.QQAdvert && chatItem.TencentTGInfo != null)
                 {
-                    result.VisitEngine = chatItem.QQAdvertInfo.ReferCT;
-                    result.VisitKeyword = chatItem.QQAdvertInfo.Word;
+                    result.VisitEngine = chatItem.TencentTGInfo.ReferCT;
+                    result.VisitKeyword = chatItem.TencentTGInfo.Word;
                     result.VisitUrl = "";
-                    result.VisitTitle = chatItem.QQAdvertInfo.TitleName;
-                    result.VisitARQID = chatItem.QQAdvertInfo.CreativeId;
-                    result.VisitPlanID = chatItem.QQAdvertInfo.AdAccoutPlanId;
+                    result.VisitTitle = chatItem.TencentTGInfo.TitleName;
+                    result.VisitARQID = chatItem.TencentTGInfo.CreativeId;
+                    result.VisitPlanID = chatItem.TencentTGInfo.AdAccoutPlanId;
                 }
-                else if (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360 != null)
+                else if (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info != null)
                 {
-                    result.VisitEngine = chatItem.TG360.ReferCT;
-                    result.VisitKeyword = chatItem.TG360.Words;
+                    result.VisitEngine = chatItem.TG360Info.ReferCT;
+                    result.VisitKeyword = chatItem.TG360Info.Words;
                     result.VisitUrl = "";
-                    result.VisitTitle = chatItem.TG360.TitleName;
-                    result.VisitARQID = chatItem.TG360.IdeaId.ToString();
-                    result.VisitPlanID = chatItem.TG360.PlanId.ToString();
+                    result.VisitTitle = chatItem.TG360Info.TitleName;
+                    result.VisitARQID = chatItem.TG360Info.IdeaId.ToString();
+                    result.VisitPlanID = chatItem.TG360Info.PlanId.ToString();
                 }
                 else if (chatItem.AppType == EnumAppType.ByteDanceTG && chatItem.ByteDanceTGChatInfo != null)
                 {
@@ -356,7 +356,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                 // ActionType is fixed to End; EventType goes into CsResult.
                 result.ActionType = "End";
                 result.ChatId = chatItem.ChatId;
-                result.SiteID = chatItem.SiteId;
+                result.SiteID = chatItem.AppID;
                 result.VisitorID = chatItem.VisitorId;
                 result.ScreenLocation = chatItem.ChatWindowLocation.GetCurrentRightScreenWindow();
                 result.CsResult = EventType;

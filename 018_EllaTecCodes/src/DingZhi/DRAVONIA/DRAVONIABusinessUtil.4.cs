@@ -23,7 +23,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
             string send_wxuin = TransferHttpUtil.SendWxuinFormatValueToRequestValue(chatItem.SendWxuin);          
             // A null order id is sent as an empty string.
             string waimaiorderid_id = !string.IsNullOrEmpty(chatItem.WaimaiOrderId) ? chatItem.WaimaiOrderId : string.Empty;
-            EnumChatState chatState = chatItem.ChatState;
+            EnumChatState chatState = chatItem.Status;
             // createTime and created_at are the same value sent under two names, formatted to the
             // second in local time.
             string createTime = chatItem.CreateTime.ToString("yyyy-MM-dd HH:mm:ss");

@@ -185,7 +185,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
                     var notice = new JObject();
                     notice["chatGuid"] = chatItem.ChatGuid;
-                    notice["siteId"] = chatItem.SiteId;
+                    notice["siteId"] = chatItem.AppID;
                     notice["visitorId"] = chatItem.VisitorId;
                     notice["visitorName"] = archivesItem.VisitorName;
                     notice["mobile"] = archivesItem.Mobile;

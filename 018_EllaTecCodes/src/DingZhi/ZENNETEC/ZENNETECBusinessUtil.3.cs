@@ -21,7 +21,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
             HttpRequestItem httpRequestItem = null;
             // Nothing is built unless the visitor has a nickname or a name, and the method then
             // returns null.
-            bool isSend = !string.IsNullOrEmpty(chatItem.VisitorInfo.NickName) || !string.IsNullOrEmpty(chatItem.VisitorInfo.Name);
+            bool isSend = !string.IsNullOrEmpty(chatItem.SwtVisitorInfo.NickName) || !string.IsNullOrEmpty(chatItem.SwtVisitorInfo.Name);
             if (isSend)
             {
                 ModSendBody sendBody = new ModSendBody();
@@ -30,18 +30,18 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 sendBody.send_time = chatItem.VisTime.ToString("yyyy-MM-dd HH:mm:ss");
                 sendBody.adviser_name = chatItem.ServiceName;
                 sendBody.chatType = "XIAOHS";
-                sendBody.platform = chatItem.APPType.ToString();
+                sendBody.platform = chatItem.AppType.ToString();
                 // This fills uid and tries to find a contact in the chat. If that finds nothing,
                 // the contact stored on the visitor is used instead.
                 FillVisitorContact(chatItem, sendBody);
                 if (string.IsNullOrWhiteSpace(sendBody.visitor_phone))
                 {
-                    sendBody.visitor_phone = chatItem.VisitorInfo.Contact;
+                    sendBody.visitor_phone = chatItem.SwtVisitorInfo.Contact;
                 }
                 sendBody.conversation_id = chatItem.ConversationId;
                 // The nickname takes priority and the name is the fallback. The guard above
                 // ensures at least one of them is non-empty.
-                sendBody.visitorName = string.IsNullOrEmpty(chatItem.VisitorInfo.NickName) ? chatItem.VisitorInfo.Name : chatItem.VisitorInfo.NickName;
+                sendBody.visitorName = string.IsNullOrEmpty(chatItem.SwtVisitorInfo.NickName) ? chatItem.SwtVisitorInfo.Name : chatItem.SwtVisitorInfo.NickName;
                 // The archive item is looked up by the conversation's user key. It is also passed
                 // to the background task, where it may be null.
                 var archivesItem = AsApplication.VisitorArchivesList.GetItem(chatItem.ConversationInfo.UserKey);
@@ -118,7 +118,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         private static void FillVisitorContact(ModChatItem chatItem, ModSendBody sendBody)
         {
             string logInfo = string.Empty;
-            switch (chatItem.APPType)
+            switch (chatItem.AppType)
             {
                 case EnumAppType.DouYin:
                 case EnumAppType.DouYinKF:
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 // fixed order: wechat, then phone, then qq. The first non-empty result wins.
                 if (string.IsNullOrEmpty(sendBody.visitor_phone))
                 {
-                    switch (chatItem.APPType)
+                    switch (chatItem.AppType)
                     {
                         case EnumAppType.DouYin:
                             sendBody.visitor_phone = GetContactFromChat(chatItem, "wechat");

@@ -38,7 +38,7 @@ namespace  EllaTec.Codes.DingZhi.ZENNETEC
 
             // Messages from web_swt are handed to the shared handler and never reach the keyword
             // or tag logic below.
-            if (chatItem.AppType == ModChatItem.EnumAppType.web_swt)
+            if (chatItem.AppType == ModChatItem.AppType.web_swt)
             {
                 Functions.GetInstance().ReceiveChat(chatItem);
                 return;

@@ -73,7 +73,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                     resindex = int.Parse(joMessage["resindex"].ToString());
                     messageParams = GetMessageParams(joMessage);
                     // For app_jshgkj, a negative itemtype is raised to 0.
-                    if (chatItem.AppType == ModChatItem.EnumAppType.app_jshgkj && itemtype < 0)
+                    if (chatItem.AppType == ModChatItem.AppType.app_jshgkj && itemtype < 0)
                     {
                         itemtype = 0;
                     }

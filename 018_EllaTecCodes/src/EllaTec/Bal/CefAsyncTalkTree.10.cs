@@ -65,7 +65,7 @@ namespace EllaTec.Bal
                         if (swtItem.VisitorCodeCorrespondRecvIsMatch(code))//检查是否连接成功
                         {
                             #region 百度推广——importYsbToShowApi
-                            if (modChatItem.Type == EnumAppType.BDTG)
+                            if (modChatItem.AppType == EnumAppType.BDTG)
                             {
                                 JObject requireBody = new JObject();
                                 requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
@@ -83,7 +83,7 @@ namespace EllaTec.Bal
                             }
                             #endregion 百度推广——importYsbToShowApi
                             #region 今日头条推广——develop/action/importcoreyto
-                            else if (modChatItem.Type == EnumAppType.ByteDanceTG)
+                            else if (modChatItem.AppType == EnumAppType.ByteDanceTG)
                             {
                                 string huaTiId = ((ModByteDanceTGInfo)modChatItem).HuaTiID;
                                 string userName = ((ModByteDanceTGInfo)modChatItem).UserName;
@@ -130,7 +130,7 @@ namespace EllaTec.Bal
                             }
                             #endregion 今日头条推广——develop/action/importcoreyto
                             #region 搜狗推广——importYsbToShowApi
-                            else if (modChatItem.Type == EnumAppType.SouGouTG)
+                            else if (modChatItem.AppType == EnumAppType.SouGouTG)
                             {
                                 // Only the Chat_Swt and Chat_SoGouZNZX sources send a report. Any
                                 // other Sogou source sends nothing.
@@ -159,7 +159,7 @@ namespace EllaTec.Bal
                             }
                             #endregion 搜狗推广——importYsbToShowApi
                             #region 阿里巴巴采购网站推广——importYsbToShowApi
-                            else if (modChatItem.Type == EnumAppType.ALiOcpcTG)
+                            else if (modChatItem.AppType == EnumAppType.ALiOcpcTG)
                             {
                                 // Only the Chat_ShenMaZNZX source is reported. Other sources of
                                 // this type send nothing.
@@ -180,7 +180,7 @@ namespace EllaTec.Bal
                             }
                             #endregion 阿里巴巴采购网站推广——importYsbToShowApi
                             #region 360推广——importYsbToShowApi
-                            else if (modChatItem.Type == EnumAppType.TG360)
+                            else if (modChatItem.AppType == EnumAppType.TG360)
                             {
                                 if (((Mod360TGInfo)modChatItem).IsGetHistory)
                                 {//从历史记录里面获取推广数据；（需要推广数据，但又查不到自己的服务器上面相关数据）
@@ -272,7 +272,7 @@ namespace EllaTec.Bal
                             }
                             #endregion 360推广——importYsbToShowApi
                             #region 腾讯广点通 从智能咨询从进来的 保存推广信息
-                            else if (modChatItem.Type == EnumAppType.QQAdvert)
+                            else if (modChatItem.AppType == EnumAppType.QQAdvert)
                             {
                                 // Only chats that come in through the Tencent intelligent-consult
                                 // source are reported.
@@ -292,7 +292,7 @@ namespace EllaTec.Bal
                             }
                             #endregion
                             #region QQ客服——pushQQKFEvent
-                            else if (modChatItem.Type == EnumAppType.QQKF)
+                            else if (modChatItem.AppType == EnumAppType.QQKF)
                             {
                                 LogControl.GlobalPublicFun_CreateCompressionLogFileAccordingPeriodType(modChatItem);
                                 QQNetFactory qQNetFactory = new QQNetFactory();
@@ -302,7 +302,7 @@ namespace EllaTec.Bal
                             }
                             #endregion QQ客服——pushQQKFEvent
                             #region Bilibili——pushBilibiliEvent
-                            else if (modChatItem.Type == EnumAppType.Bilibili)
+                            else if (modChatItem.AppType == EnumAppType.Bilibili)
                             {
                                 // Only the Chat_BilibiliZNZX source is reported. Other Bilibili
                                 // sources send nothing.

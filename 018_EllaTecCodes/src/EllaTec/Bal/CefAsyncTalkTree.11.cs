@@ -172,12 +172,12 @@ namespace EllaTec.Bal
 
                     if (chatItem.AppType == EnumAppType.BDTG)
                     {
-                        var sourceBaiduTgType = chatItem.BdtgInfo.SourceType;
+                        var sourceBaiduTgType = chatItem.BaiduTuiGuangInfo.SourceType;
                         // Only BaiduBox and NewZhiNengZiXun sources with a PT value also need the
                         // separate Baidu request.
-                        if ((sourceBaiduTgType == EnumBdtgSourceType.BaiduBox || sourceBaiduTgType == EnumBdtgSourceType.NewZhiNengZiXun) && !string.IsNullOrWhiteSpace(chatItem.BdtgInfo.PT))
+                        if ((sourceBaiduTgType == EnumBdtgSourceType.BaiduBox || sourceBaiduTgType == EnumBdtgSourceType.NewZhiNengZiXun) && !string.IsNullOrWhiteSpace(chatItem.BaiduTuiGuangInfo.PT))
                         {
-                            if (!chatItem.BdtgInfo.IsOpenSourceOut)
+                            if (!chatItem.BaiduTuiGuangInfo.IsOpenSourceOut)
                             {
                                 state = false;
                                 retErr = LrErrorMsg.BdtgSourceOutClosed;
@@ -209,7 +209,7 @@ namespace EllaTec.Bal
                                 // true even if this request fails.
                                 Task.Factory.StartNew(new Action(() =>
                                 {
-                                    ConstPool.InviteBaiduRq(chatItem.Id, chatItem.BdtgInfo.PT, inviteText, PlayerRouter.RelPlayerWay, swtItem.OpenSwtId, out inviteRet, inviteKind == 2);
+                                    ConstPool.InviteBaiduRq(chatItem.Id, chatItem.BaiduTuiGuangInfo.PT, inviteText, PlayerRouter.RelPlayerWay, swtItem.OpenSwtId, out inviteRet, inviteKind == 2);
                                 }));
                             }
                         }

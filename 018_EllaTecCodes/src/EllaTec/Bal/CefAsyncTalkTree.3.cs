@@ -50,7 +50,7 @@ namespace EllaTec.Bal
 					return;
 				}
 					
-                ModChatItem chatItem = AsApplication.ChatList.GetItemBySessionId(sessionid);
+                ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
 				// Phrases are changed only for a chat found by session id that also passes
 				// IsAccess.
 				if (chatItem != null && chatItem.IsAccess())
@@ -137,7 +137,7 @@ namespace EllaTec.Bal
                     return;
                 }
 
-                ModChatItem chatItem = AsApplication.ChatList.GetItemBySessionId(sessionid);
+                ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
                 if (chatItem != null && chatItem.IsAccess())
                 {
                     ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.GetItemBySeatIdAndAgentId(chatItem.KeHuId, chatItem.AgentId);
@@ -203,7 +203,7 @@ namespace EllaTec.Bal
                 // at all rather than an empty array.
                 if (e.Arguments.Length == 0 || e.Arguments[0] == null) return;
                 string sessionid = (string)e.Arguments[0];
-                ModChatItem chatItem = AsApplication.ChatList.GetItemBySessionId(sessionid);
+                ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
                 if (chatItem != null && chatItem.IsAccess())
                 {
                     ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.GetItemBySeatIdAndAgentId(chatItem.KeHuId, chatItem.AgentId);

@@ -94,7 +94,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoLandPageServer.TransferVisitorToCS), f);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.BDTG && chatItem.PageNameInfo.SourceType != EnumBDTG.EnumBDTGSourceType.Normal)
+                else if (chatItem.AppType == EnumAppType.BDTG && chatItem.PageNameInfo.SourceType != EnumBDTG.EnumBDTGSourceType.Normal)
                 {
                     var strVisitor_lbid = string.Empty;
                     var strVisitor_unitid = string.Empty;
@@ -150,7 +150,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.TransferVisitorToCS), h);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.SouGouTG && chatItem.GetSouGouTG_SourceType() == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                else if (chatItem.AppType == EnumAppType.SouGouTG && chatItem.GetSouGouTG_SourceType() == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                 {
                     // A stored Pvid wins. The track-entry chain is only used when Pvid is empty.
                     var strPvid_gdtvid = (string)chatItem.GetSouGouTG_Pvid();
@@ -188,7 +188,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.AddSearchSoGouTGConversion), i);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.ALiOcpcTG && chatItem.GetShenMaTG_SourceType() == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                else if (chatItem.AppType == EnumAppType.ALiOcpcTG && chatItem.GetShenMaTG_SourceType() == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                 {
                     var strPvid_gdtvid = (string)chatItem.GetShenMaTG_Pvid();
                     if (strPvid_gdtvid.IsNullOrEmptyEx())
@@ -224,7 +224,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoShenMaTGServer.AddSearchShenMaTGConversion), l);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.TG360 && chatItem.GetTG360_SourceType() == Enum360TG.Enum360TGSourceType.Chat_360)
+                else if (chatItem.AppType == EnumAppType.TG360 && chatItem.GetTG360_SourceType() == Enum360TG.Enum360TGSourceType.Chat_360)
                 {
                     // The id starts as null, so the check below always passes and the value always
                     // comes from the track entries.
@@ -261,7 +261,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(Dao360TGServer.AddSearch360TGConversion), b);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.ByteDanceTG)
+                else if (chatItem.AppType == EnumAppType.ByteDanceTG)
                 {
                     // This app type has no stored id to prefer. The visitor value always comes
                     // from the track entries, or stays empty.
@@ -328,7 +328,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoByteDanceServer.TransferVisitorToCS), d);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.QQAdvert && chatItem.GetTencentTG_SourceType() == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
+                else if (chatItem.AppType == EnumAppType.QQAdvert && chatItem.GetTencentTG_SourceType() == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                 {
                     var strPvid_gdtvid = (string)chatItem.GetTencentTG_Gdt_Vid();
                     if (strPvid_gdtvid.IsNullOrEmptyEx())
@@ -357,7 +357,7 @@ namespace EllaTec.Bal
                     DaoQQDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.ChatId, strTencentTG_TencentAdvertiseSite, strTencentTG_GdtClickId, strPvid_gdtvid, "");
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.Bilibili && chatItem.GetBilibiliTG_SourceType() == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
+                else if (chatItem.AppType == EnumAppType.Bilibili && chatItem.GetBilibiliTG_SourceType() == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                 {
                     var strPvid_gdtvid = (string)chatItem.GetBilibiliTG_GdtVid();
                     if (strPvid_gdtvid.IsNullOrEmptyEx())
@@ -386,31 +386,31 @@ namespace EllaTec.Bal
                     DaoBilibiliDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.ChatId, strBilibiliTG_BilibiliAdvertiseSite, strBilibiliTG_GdtClickId, strPvid_gdtvid, "");
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.DouYinKF)
+                else if (chatItem.AppType == EnumAppType.DouYinKF)
                 {
                     // The account name here comes from the site sync item, not the chat item.
                     // These calls run synchronously with false as the last flag.
                     DaoDouYinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.KUAISHOU)
+                else if (chatItem.AppType == EnumAppType.KUAISHOU)
                 {
                     DaoKuaiShouKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.JULIANG)
+                else if (chatItem.AppType == EnumAppType.JULIANG)
                 {
                     DaoJuLiangZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), chatItem.SpecialProps.SpecialAd_SiteName, chatItem.SpecialProps.SpecialAd_Campaign, chatItem.SpecialProps.SpecialAd_Ad, swtSyncItem.GetCurrentSwtUserName(), false);
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.XIAOHS)
+                else if (chatItem.AppType == EnumAppType.XIAOHS)
                 {
                     // This is the only branch that passes a fixed page-name string. Change it only
                     // together with whatever that value is matched against.
                     DaoWeiXinKFZX_WX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false, "Page-05\\盟略-企业全托-小荷树");
                     isok = true;
                 }
-                else if (chatItem.ApptypeInfo == EnumAppType.WeChat)
+                else if (chatItem.AppType == EnumAppType.WeChat)
                 {
                     DaoWeiXinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false);
                     isok = true;

@@ -23,7 +23,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             // An unknown cid yields null and the update is skipped silently, so no error reaches
             // the caller.
-            ModChatItem item = SwtPoolInfo.GetByCid(cid);
+            ModChatItem item = GetItem(x => x.Cid.ToString() == cid);
             if (item != null)
             {
                 // The value is stored as given, with no range check.

@@ -61,9 +61,6 @@ namespace EllaTec.Codes.Model.Mod
         public string Data { get; set; }
     }
 
-    /// <summary>Base of the chat lists that relay chat messages (ModChatList).</summary>
-    public abstract class AbsSwtChatMsgBroder { }
-
     public class DouYinKFVisitorExplan { }
 
     /// <summary>How a robot script changes its step (ModChatItem.BuildChangeHuaShuDataByHuanJie_Single stores it as int).</summary>

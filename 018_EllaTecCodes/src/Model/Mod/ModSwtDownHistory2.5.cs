@@ -158,8 +158,8 @@ namespace EllaTec.Codes.Model.Mod
         private bool IsActiveChatOfSite(ModChatItem aChat)
         {
             return !aChat.IsDeleted
-                   && aChat.SiteId == SwtItem.SiteId
-                   && aChat.ChatState != Enum.EnumChatState.Terminated;
+                   && aChat.AppID == SwtItem.SiteId
+                   && aChat.Status != Enum.EnumChatState.Terminated;
         }
     }
 }

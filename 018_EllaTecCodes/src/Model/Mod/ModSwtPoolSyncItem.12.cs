@@ -36,7 +36,7 @@ namespace EllaTec.Codes.Model.Mod
             var temp = new ModChatMsgItem();
             try
             {
-                if (chatitem.ChatState == EnumChatState.OoChating)
+                if (chatitem.Status == EnumChatState.OoChating)
                 {
                     // During an active chat, text in the form "operators|label" keeps only the
                     // label. If the first part names this chat's operator, the message is treated
@@ -762,7 +762,7 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 // A visitor message whose operator matches both the guideline and the chat
                 // operator during an active chat is shown as an operator message.
-                if (temp.Operator.Contains(chatitem.CustomerCompareGuideLine) && temp.Source == EnumMsgSource.Visitor && chatitem.ChatState == EnumChatState.OoChating && temp.Operator.Contains(chatitem.Operator))
+                if (temp.Operator.Contains(chatitem.CustomerCompareGuideLine) && temp.Source == EnumMsgSource.Visitor && chatitem.Status == EnumChatState.OoChating && temp.Operator.Contains(chatitem.Operator))
                 {
                     temp.Source = EnumMsgSource.Operator;
                 }

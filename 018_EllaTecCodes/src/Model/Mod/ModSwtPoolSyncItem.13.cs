@@ -77,7 +77,7 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     frKiD = row["FrKiD"].ToString();
 
-                    chat = AsApplication.ChatList.GetValueOrDefault(frKiD) as ModChatItem;
+                    chat = AsApplication.ChatList.GetChatItem(frKiD) as ModChatItem;
 
                     if ((chat == null) || String.IsNullOrEmpty(chat.KiD))
                     {
@@ -106,7 +106,7 @@ namespace EllaTec.Codes.Model.Mod
                     }
 
                     //如果是聊天中状态或者转接中状态 继续,否则就停止
-                    if ((chat.ChatState() == EnumChatState.Chating) || (chat.ChatState() == EnumChatState.Transfered))
+                    if ((chat.Status == EnumChatState.Chating) || (chat.Status == EnumChatState.Transfered))
                     {
                         // The serialized chat is inserted into the script text as is, so it must
                         // be a valid JavaScript object literal.

@@ -118,7 +118,7 @@ namespace EllaTec.Codes.Model.Mod
                         if (sendKeywords.IsNotEmpty())
                         {
                             string shuoMing = sendKeywords.ToHtmlText();
-                            List<ModChatMsgItem> tGShuoMingMsg = chat.AllMsgList.GetTGShuoMingMsg(shuoMing);
+                            List<ModChatMsgItem> tGShuoMingMsg = chat.MsgList.GetTGShuoMingMsg(shuoMing);
                             // The keyword message is added only if no message with the same text
                             // already exists, so repeated source data does not duplicate it.
                             if (tGShuoMingMsg == null || tGShuoMingMsg.Count == 0)
@@ -127,7 +127,7 @@ namespace EllaTec.Codes.Model.Mod
                                 addUserMsg(0, shuoMing, fromUser, mesgForReturn, time, chat, false, EnumMsgType.Text, "", false);
                             }
                         }
-                        chat.AllMsgList.UpdateTrackMsgKeyword(chat.LabelName);
+                        chat.MsgList.UpdateTrackMsgKeyword(chat.LabelName);
                         if (PeldetraManager.isOpenReplaceSWTZXKeyWord)
                         {
                             try
@@ -136,7 +136,7 @@ namespace EllaTec.Codes.Model.Mod
                                 // one's first label is cut at the separator and looked up in
                                 // DicPeldetraAndWordInfo. Messages with no label, no entry, an empty
                                 // keyword or no configured reply text are left unchanged.
-                                List<ModChatMsgItem> notDealMsgs = chat.AllMsgList.GetTGNotDealKeyWordAutoReplyMsg();
+                                List<ModChatMsgItem> notDealMsgs = chat.MsgList.GetTGNotDealKeyWordAutoReplyMsg();
                                 if (notDealMsgs != null && notDealMsgs.Count > 0)
                                 {
                                     JArray replies = new JArray();

@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Model.Mod
                     // effect once tracking data is present.
                     isPlaySnd = true;
                     cItem.AppType = EnumAppType.BDTG;
-                    cItem.ChatWindowType = EnumChatWindowType.SWTChatWindow;
+                    cItem.ChatWindow = EnumChatWindowType.SWTChatWindow;
                     // Pipe-separated fields, each read only when present: 0 keyword, 1 route match
                     // URL, 2 back message, 3 city, 4 client source, 5 title match, 6 awake flag, 7
                     // score info, 8 visit URL, 10 JSON map, 11 referrer URL, 12 referrer search.
