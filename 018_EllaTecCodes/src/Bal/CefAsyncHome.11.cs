@@ -288,7 +288,7 @@ namespace EllaTec.Codes.Bal
                         UpdateSwtMaliciousVisitor(objChat, swt);
 
                         // The login's ZTalkID is passed in two argument positions here.
-                        DaoACT_COMMON.BlockMaliciousVisitor(swt.CompanyIDReal.ToString(), swt.ZTalkID, objctalkID, swt.ZTalkID, objChat.CurrentURL, vs.SYS_MESSAGE);
+                        DaoACT_COMMON.BlockMaliciousVisitor(swt.CompanyIDReal.ToString(), swt.ZTalkID, objctalkID, swt.ZTalkID, objChat.GetCurrentUrl(), vs.SYS_MESSAGE);
 
                         string message = string.Format(Language.Srt("OpenTalking2000Hint1"), objctalkID, objztalkID, vs.SYS_MESSAGE);
                         LogService.AddLogService(swt.CompanyIDReal.ToString(), swt.ZTalkID, EnumMainHandle.EllaTec, PribeVan.SetMaliciousVisitor, message, message);
@@ -351,7 +351,7 @@ namespace EllaTec.Codes.Bal
                         UpdateSwtMaliciousVisitor(objChat, swt);
 
                         // An empty message is passed where Set passes vs.SYS_MESSAGE.
-                        DaoACT_COMMON.BlockMaliciousVisitor(swt.CompanyIDReal.ToString(), swt.ZTalkID, objctalkID, swt.ZTalkID, objChat.CurrentURL, "");
+                        DaoACT_COMMON.BlockMaliciousVisitor(swt.CompanyIDReal.ToString(), swt.ZTalkID, objctalkID, swt.ZTalkID, objChat.GetCurrentUrl(), "");
                         string message = string.Format(Language.Srt("OpenTalking2000Hint5"), objctalkID, objChat.UserName);
                         LogService.AddLogService(swt.CompanyIDReal.ToString(), swt.ZTalkID, EnumMainHandle.EllaTec, PribeVan.SetMaliciousVisitor, message, message);
                     }

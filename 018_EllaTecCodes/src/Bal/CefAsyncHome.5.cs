@@ -231,7 +231,7 @@ namespace EllaTec.Codes.Bal
                             _jObject.Add("fromUserId", _modChatItem.MfUserId);
                             _jObject.Add("uid", _bizExtParams);
                             _jObject.Add("platformType", (int)_modChatItem.AppType);
-                            _jObject.Add("sourceId", _modChatItem.SourceId);
+                            _jObject.Add("sourceId", _modChatItem.SourceID);
                             // In the ZNZX source the seller is the SouGou account user name, while
                             // the Swt source above uses SwtNick.
                             _jObject.Add("seller", ((JSSoGouTGAccountInfo)_modSwtPoolSyncItem.MarkInfo.SougouTG).UserName);
@@ -251,7 +251,7 @@ namespace EllaTec.Codes.Bal
 
                             _shenMaTGMark.SellId = _modChatItem.MfUserId;
                             _shenMaTGMark.IsReceive = 1;
-                            _shenMaTGMark.ChatReceiveId = _modChatItem.SourceId;
+                            _shenMaTGMark.ChatReceiveId = _modChatItem.SourceID;
                             _shenMaTGMark.BizExtParam = ((JSAliOcpcAccountStatus)_modSwtPoolSyncItem.MarkInfo.AliOcpc).sourceid;
                             _shenMaTGMark.Pid = _modSwtPoolSyncItem.SwtId;
                             // FromUserId carries the numeric app type as text and UserId is left

@@ -132,7 +132,7 @@ namespace EllaTec.Codes.Bal
                                     jChatPoolCache["CID"] = (string)siteItem.CID;
                                     jChatPoolCache["AppType"] = chatItem.AppType.ToString();
                                     jChatPoolCache["VideoID"] = (string)chatItem.VideoID;
-                                    jChatPoolCache["UID"] = (string)chatItem.UID;
+                                    jChatPoolCache["UID"] = (string)chatItem.uid;
                                     jChatPoolCache["Answer"] = (string)videoTxt;
                                     jChatPoolCache["ChatVideoID"] = (string)chatItem.ChatVideoID;
                                     jChatPoolCache["IsShield"] = (string)Json(jo["ChatVideoID"]);

@@ -174,7 +174,7 @@ namespace EllaTec.Codes.Bal
                                             // the marker is found. Any change to this marker's
                                             // layout must keep this offset in step.
                                             msg = msg.Substring(msg.IndexOf(PeldetraConst.Info_TransferToOperator) + 3);
-                                            msg = string.Concat(new string[] { PeldetraConst.Tips_TransferHead, chatItem.GetVisitorName(), PeldetraConst.Tips_TransferToOperator, msg, PeldetraConst.Tips_TransferEnd });
+                                            msg = string.Concat(new string[] { PeldetraConst.Tips_TransferHead, chatItem.VisitorName, PeldetraConst.Tips_TransferToOperator, msg, PeldetraConst.Tips_TransferEnd });
                                         }
                                         else if (msg.StartsWith(PeldetraConst.Info_TransferToGroup))
                                         {
@@ -186,7 +186,7 @@ namespace EllaTec.Codes.Bal
                                         }
                                         else
                                         {
-                                            msg = string.Concat(new string[] { PeldetraConst.Tips_TransferHead, chatItem.GetVisitorName(), PeldetraConst.Tips_TransferToOther, msg, PeldetraConst.Tips_TransferEnd });
+                                            msg = string.Concat(new string[] { PeldetraConst.Tips_TransferHead, chatItem.VisitorName, PeldetraConst.Tips_TransferToOther, msg, PeldetraConst.Tips_TransferEnd });
                                         }
                                     }
                                     else if (sendname.StartsWith(PeldetraConst.Info_BackSetGroup))

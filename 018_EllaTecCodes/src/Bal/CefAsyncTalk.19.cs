@@ -47,7 +47,7 @@ namespace EllaTec.Codes.Bal
                 // Only sets the error text; execution goes on, and boolResult is set to true
                 // below, so a mismatched app type still reports success. A null ModSwtPoolSyncItem
                 // reaches the permission check further down.
-                if (ModSwtPoolSyncItem == null || item.OwnerAppType != EnumAppType.DouYinKF)
+                if (ModSwtPoolSyncItem == null || item.AppType != EnumAppType.DouYinKF)
                 {
                     boolResult = false;
                     strErr = LrErrorMsg.AppTypeIsDifferent;
@@ -166,7 +166,7 @@ namespace EllaTec.Codes.Bal
                 ModSwtPoolSyncItem ModSwtPoolSyncItem;
                 LrCommonHelper.VerifyChatAndSite(clientinfo, out item, out ModSwtPoolSyncItem);
                 // Only sets the error; processing and the success flag continue regardless.
-                if (item.OwnerAppType != EnumAppType.XIAOHS)
+                if (item.AppType != EnumAppType.XIAOHS)
                 {
                     boolResult = false;
                     strErr = LrErrorMsg.AppTypeIsDifferent;

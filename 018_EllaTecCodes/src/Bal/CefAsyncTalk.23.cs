@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Bal
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.AppType == EnumAppType.SouGouTG && modChatItem.SouGouInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+				if (modChatItem.AppType == EnumAppType.SouGouTG && modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
 				{
 					JObject obj = new JObject
 					{
@@ -84,7 +84,7 @@ namespace EllaTec.Codes.Bal
 						},
 						{
 							LrDict.sefrom_account,
-							(string)modChatItem.SouGouInfo.sefrom_account
+							(string)modChatItem.SoGouTGInfo.sefrom_account
 						},
 						{
 							LrDict.pageKey,

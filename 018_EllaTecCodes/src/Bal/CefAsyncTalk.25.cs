@@ -51,7 +51,7 @@ namespace EllaTec.Codes.Bal
                 // without a null check.
                 LrCommonHelper.VerifyChatAndSite(chatguid, out chatItem, out poolSyncItem);
                 if (
-                     chatItem.ChatAppType == EnumAppType.BDTG && !string.IsNullOrEmpty(chatItem.RoutePtpId)
+                     chatItem.AppType == EnumAppType.BDTG && !string.IsNullOrEmpty(chatItem.RoutePtpId)
                     )
                 {
                     try

@@ -111,7 +111,7 @@ namespace EllaTec.Codes.Bal
                 {
                     JObject joList = new JObject();
                     joList["appid"] = chatInfo.AppID;
-                    joList["userid"] = chatInfo.UserID;
+                    joList["userid"] = chatInfo.userid;
                     joList["belongsiteid"] = syncInfo.BelongSiteID;
                     joRes = joList;
                     // The visitor ID is encoded for a quoted literal; the JSON object is passed

@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Common
                                     var listSessionid = list.Select(o => o.sessionid).Distinct().ToList();
                                     if (listSessionid != null && listSessionid.Count > 0)
                                     {
-                                        var msglist = AsApplication.ChatList.GetList().Where(o => listSessionid.Contains(o.sessionid)).ToList();
+                                        var msglist = AsApplication.ChatList.GetList().Where(o => listSessionid.Contains(o.SessionID)).ToList();
                                         if (msglist != null && msglist.Count > 0)
                                         {
                                             // chatcount holds the number of chats whose session id

@@ -175,7 +175,7 @@ namespace EllaTec.Codes.Common
                         }
                         appType = chatItem.AppType;
                         value = appType.ToString();
-                        keyWord = chatItem.KeyWord;
+                        keyWord = chatItem.Keyword;
                         // Text without "&" is sent to every visitor. Text with "&" holds two
                         // variants: the first for visitors without a keyword, the second for
                         // visitors with one.

@@ -126,7 +126,7 @@ namespace EllaTec.Codes.Dal
                     bool tmpEnabled = false;
                     // Only BDTG chats from BaiduBox or NewZhiNengZiXun qualify. Every other source
                     // is explicitly turned off.
-                    if (mChatItem != null && mChatItem.ChatAppType == EnumAppType.BDTG)
+                    if (mChatItem != null && mChatItem.AppType == EnumAppType.BDTG)
                     {
                         switch (mChatItem.ChatSource.ChatFrom)
                         {

@@ -74,7 +74,7 @@ namespace EllaTec.Codes.Dal
                     // The transfer is recorded locally only after the gateway confirms it, so the
                     // local record never shows a transfer the server refused.
                     DaoACT_COMMON.AutoTransfer(chat.Extend5,
-                        chat.GUID,
+                        chat.Guid,
                         chat.SVID,
                         "Gateway/AutoTransfer",
                         swtitem.Token,

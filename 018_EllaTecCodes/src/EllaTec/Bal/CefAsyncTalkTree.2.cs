@@ -267,7 +267,7 @@ namespace EllaTec.Bal
                 ModChatItem mci = (ModChatItem)LrCommonHelper.ConstainsChatObject(AsApplication.ChatList, chat_id);
                 if (null != mci && (LrCommonHelper.GetGuestSource(mci) == EnumGuestSource.COM))
                 {
-                    ModSwtPoolSyncItem so = (ModSwtPoolSyncItem)LrCommonHelper.ContainsOperator(AsApplication.SwtTaskList, mci.CompanyId, mci.UserId);
+                    ModSwtPoolSyncItem so = (ModSwtPoolSyncItem)LrCommonHelper.ContainsOperator(AsApplication.SwtTaskList, mci.company_id, mci.userid);
                     if (null != so && so.ChangYongInviteMessage.Length > 0)
                     {
                         foreach (string item in so.ChangYongInviteMessage)

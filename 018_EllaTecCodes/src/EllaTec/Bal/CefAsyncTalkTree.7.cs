@@ -69,7 +69,7 @@ namespace EllaTec.Bal
                             oname,
                             content = string.Format("^^说good--,,客服回复了消息,,回复客户:{2},,来自站点:[演示网客服] ({0}),,来自站点群组:{1}", oname, siteName, content),
                             openid = chat.toUid,
-                            dyid = chat.userId,
+                            dyid = chat.userid,
                         };
                         // The notice goes out on a separate task and its result is never read, so
                         // a slow or failed notice does not hold up the reply to the page or change

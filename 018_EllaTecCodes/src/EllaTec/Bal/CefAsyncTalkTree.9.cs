@@ -84,7 +84,7 @@ namespace EllaTec.Bal
                     f[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     f[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     f[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.GetCurrentSwtUserName();
-                    f[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
+                    f[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     f[TConstHelper.ReadApiAddVisitor__visitor] = visitor;
                     f[TConstHelper.ReadApiAddVisitor__inviteid] = String.Empty;
                     f[TConstHelper.ReadApiAddVisitor__customername] = customername;
@@ -141,7 +141,7 @@ namespace EllaTec.Bal
                     h[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     h[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     h[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.GetCurrentSwtUserName();
-                    h[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
+                    h[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     h[TConstHelper.ReadApiAddVisitor__visitor] = strVisitor_lbid;
                     h[TConstHelper.ReadApiAddVisitor__inviteid] = "";
                     h[TConstHelper.ReadApiAddVisitor__customername] = strVisitor_unitid;
@@ -184,7 +184,7 @@ namespace EllaTec.Bal
                     i[TConstHelper.ReadApiAddConversion__visitor] = strPvid_gdtvid;
                     i[TConstHelper.ReadApiAddConversion__customername] = "";
                     i[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.GetCurrentSwtUserName();
-                    i[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
+                    i[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.AddSearchSoGouTGConversion), i);
                     isok = true;
                 }
@@ -257,7 +257,7 @@ namespace EllaTec.Bal
                     b[TConstHelper.ReadApiAddConversion__visitor] = strQihooId;
                     b[TConstHelper.ReadApiAddConversion__customername] = "";
                     b[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.GetCurrentSwtUserName();
-                    b[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
+                    b[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(Dao360TGServer.AddSearch360TGConversion), b);
                     isok = true;
                 }
@@ -322,7 +322,7 @@ namespace EllaTec.Bal
                     // A fixed value is always sent for this flag in this branch.
                     d[TConstHelper.ReadApiAddVisitor__CurrentVisitorIsRealWhite] = 10;
                     d[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.GetCurrentSwtUserName();
-                    d[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.GetFromUrl();
+                    d[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     d[TConstHelper.ReadApiAddVisitor__visitor] = strPvid_gdtvid;
                     d[TConstHelper.ReadApiAddVisitor__inviteid] = "";
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoByteDanceServer.TransferVisitorToCS), d);

@@ -293,7 +293,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public string GetFileUploadType()
         {
-            return this.FileUploadType;
+            return this.GetFileUploadType();
         }
     }
 }

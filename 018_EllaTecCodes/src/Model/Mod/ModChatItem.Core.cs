@@ -94,5 +94,45 @@ namespace EllaTec.Codes.Model.Mod
         public Dictionary<string, string> Contact { get; set; }
 
         public List<string> ContactList { get; set; }
+
+        public string Description { get; set; }
+        public string ClientNo { get; set; }
+        public string Account { get; set; }
+        public string TheSite { get; set; }
+        public string RoutePtpId { get; set; }
+        public string MsgListJson { get; set; }
+        public string ChatRobotID { get; set; }
+        public string ChatRobotUid { get; set; }
+        public string ChatRobotKey { get; set; }
+        public string BaiduTGInfo { get; set; }
+        public string Destination { get; set; }
+        public string VisitSource { get; set; }
+        public string HiddenPrompt { get; set; }
+        public string SentBy { get; set; }
+        public string WaimaiOrderId { get; set; }
+        public string AppRecvData { get; set; }
+        public string TalkKey { get; set; }
+        public string CustomerServiceKey1 { get; set; }
+        public string CustomerServiceKey2 { get; set; }
+        public string VisitorChatMsg { get; set; }
+        public string ClientAddress { get; set; }
+        public string chat_id { get; set; }
+
+        public int ShowMsgCount { get; set; }
+        public int ShowCount { get; set; }
+        public int pivotype { get; set; }
+        public int ImSiteTourisIsCommunication { get; set; }
+        public int CountOfOnce { get; set; }
+
+        public bool IsSafetyProtection { get; set; }
+        public bool IsNoticed { get; set; }
+        public bool IsSupportQuDaoRobotRelease { get; set; }
+        public bool IsUseQuDaoRobot { get; set; }
+        public bool HasSeLAndKWInDB { get; set; }
+        public bool Is360ZhiNengKF { get; set; }
+        public bool IsRobotReception { get; set; }
+        public bool COSessionState { get; set; }
+
+        public DateTime InTime { get; set; }
     }
 }

@@ -30,5 +30,82 @@ namespace EllaTec.Codes.Model.Mod
         {
             return GetItem(x => x.SessionID == sessionId);
         }
+
+        /// <summary>The chat whose visitor is visitorId, null when the pool holds none.</summary>
+        public ModChatItem GetChatItemByVisitorID(string visitorId)
+        {
+            return GetItem(x => x.VisitorId == visitorId);
+        }
+
+        // The updates below change the one chat of the session in the pool; an unknown session is skipped.
+
+        public void UpdateVisitEndTime(string sessionId, DateTime visitendtime)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.VisitEndTime = visitendtime;
+            }
+        }
+
+        public void UpdateNewTime(string sessionId, DateTime newtime, DateTime statechangetime)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.NewTime = newtime;
+                item.StateChangeTime = statechangetime;
+            }
+        }
+
+        public void UpdateIsMini(string sessionId, bool ismini)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.IsMini = ismini;
+            }
+        }
+
+        public void SetTop(string sessionId, bool isTop)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.IsTop = isTop;
+            }
+        }
+
+        public void UpdateLkb_Swt_Sessionid(string sessionId, string lkbSwtSessionid)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.Lkb_Swt_Sessionid = lkbSwtSessionid;
+            }
+        }
+
+        /// <summary>Notes that the history chat loadId of the session has been loaded.</summary>
+        public void AddHistoryChatLoadID(string sessionId, string loadId)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                if (item.HistoryChatLoadIDList == null)
+                {
+                    item.HistoryChatLoadIDList = new List<string>();
+                }
+                item.HistoryChatLoadIDList.Add(loadId);
+            }
+        }
+
+        public void ClearHistoryChatLoadID(string sessionId)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null && item.HistoryChatLoadIDList != null)
+            {
+                item.HistoryChatLoadIDList.Clear();
+            }
+        }
     }
 }

@@ -65,9 +65,9 @@ namespace EllaTec.Codes.Model.Mod
             }
             // A chat already under trusteeship is not handed over again; the flag is cleared and
             // the call ends.
-            if (chat.IsTuoguan)
+            if (chat.IsTuoGuanRobot)
             {
-                chat.IsTuoguan = false;
+                chat.IsTuoGuanRobot = false;
                 EllaTec.Codes.Pool.AsApplication.LogDebugger("机器人自动托管取消,会话已托管");
                 return;
             }

@@ -864,9 +864,9 @@ namespace EllaTec.Codes.Model.Mod
                 if (time >= this.SiteLoginTime)
                 {
 
-                    if (chatitem.COCustomerID.IsEqualsIgnoreCase(AsApplication.CurrentChatInfo.OperatorId) && chatitem.IsRobot && !chatitem.COSessionState)
+                    if (chatitem.COCustomerID.IsEqualsIgnoreCase(AsApplication.CurrentChatInfo.OperatorId) && chatitem.IsRobotFlag && !chatitem.COSessionState)
                     {
-                        chatitem.IsRobot = false;
+                        chatitem.IsRobotFlag = false;
                     }
                     // The contact hint is written only while Telephone is empty, so the first hint
                     // stays until it is cleared.
