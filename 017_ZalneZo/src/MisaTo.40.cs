@@ -11,6 +11,7 @@ using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.XWPF.UserModel;
+using HistoryRecord.Common.Http;
 
 namespace ZalneZo
 {
@@ -30,23 +31,22 @@ namespace ZalneZo
             {
                 jobject = new JObject();
                 text = string.Empty;
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.协议类型 = 2;
-                httpHandler.隧道代理 = true;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
                 httpHandler.AddHeader("datatype", param.ToString());
-                httpHandler.AddHeader("names", (PublicData.Get_PublicData() as PublicData).AppDataName);
+                httpHandler.AddHeader("names", PublicData.Instance.LRDataName);
                 // The app data name and the registry code go as headers with every request in this
                 // region.
                 httpHandler.AddHeader("code", RegeditHelper.CreateInstance().Get_SafeCode());
 
                 string url = SystemPara.ShenMa_URL + "ShenMaTYData";
 
-                text = (string)httpHandler.GetHtml(url);
+                text = httpHandler.GetUrl(url);
 
-                if (httpHandler.请求错误)
+                if (httpHandler.Error)
                 {
                     jobject["code"] = false;
-                    jobject["msg"] = httpHandler.错误信息;
+                    jobject["msg"] = httpHandler.ErrorMsg;
                     // On a request error the method returns without reloading the page. The error
                     // details stay in the local object only.
                     return;
@@ -57,9 +57,9 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                ExceptionLogHelper.Get_ExceptionLog(ex);
+                MyDebug.debug(ex);
                 // The reload is issued from the thread-pool thread that ran this request.
-                UIPageHelper.Get_UIPage(this.pForm.ToControl().Parent, "index.html?page=蓝蓝SEO").Reload();
+                ((HtmlUIForm)this.pForm).LoadUrl(EncryptedStrings.Get(100416) + "://index.html?page=蓝蓝SEO");
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -85,7 +85,7 @@ namespace ZalneZo
                 text = e.Arguments[0].ToString();
             }
             // Under an app name containing this text the call is ignored and nothing is queued.
-            if ((PublicData.Get_PublicData() as PublicData).APPName.Contains("蓝蓝SEO"))
+            if (PublicData.Instance.APPName.Contains("蓝蓝SEO"))
             {
                 return;
             }
@@ -103,28 +103,27 @@ namespace ZalneZo
                 jobject = new JObject();
                 text = string.Empty;
 
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.协议类型 = 2;
-                httpHandler.隧道代理 = true;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
                 httpHandler.AddHeader("datatype", param.ToString());
-                httpHandler.AddHeader("names", (PublicData.Get_PublicData() as PublicData).AppDataName);
+                httpHandler.AddHeader("names", PublicData.Instance.LRDataName);
                 httpHandler.AddHeader("code", RegeditHelper.CreateInstance().Get_SafeCode());
 
                 string url = SystemPara.ShenMa_URL + "ShenMaBakData";
-                text = (string)httpHandler.GetHtml(url);
+                text = httpHandler.GetUrl(url);
 
-                if (httpHandler.请求错误)
+                if (httpHandler.Error)
                 {
                     jobject["code"] = false;
-                    jobject["msg"] = httpHandler.错误信息;
+                    jobject["msg"] = httpHandler.ErrorMsg;
                     return;
                 }
                 jobject = (JObject)JsonConvert.DeserializeObject(text);
             }
             catch (Exception value)
             {
-                ExceptionLogHelper.Get_ExceptionLog(value);
-                UIPageHelper.Get_UIPage(this.pForm.ToControl().Parent, "index.html?page=蓝蓝SEO").Reload();
+                MyDebug.debug(value);
+                ((HtmlUIForm)this.pForm).LoadUrl(EncryptedStrings.Get(100416) + "://index.html?page=蓝蓝SEO");
             }
         }
 
@@ -151,7 +150,7 @@ namespace ZalneZo
             {
                 text = e.Arguments[0].ToString();
             }
-            if ((PublicData.Get_PublicData() as PublicData).APPName.Contains("蓝蓝SEO"))
+            if (PublicData.Instance.APPName.Contains("蓝蓝SEO"))
             {
                 return;
             }
@@ -166,21 +165,20 @@ namespace ZalneZo
             {
                 jobject = new JObject();
                 text = string.Empty;
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.协议类型 = 2;
-                httpHandler.隧道代理 = true;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
                 httpHandler.AddHeader("datatype", param.ToString());
-                httpHandler.AddHeader("names", (PublicData.Get_PublicData() as PublicData).AppDataName);
+                httpHandler.AddHeader("names", PublicData.Instance.LRDataName);
                 httpHandler.AddHeader("code", RegeditHelper.CreateInstance().Get_SafeCode());
 
                 string url = SystemPara.ShenMa_URL + "ShenMaNewBakData";
 
-                text = (string)httpHandler.GetHtml(url);
+                text = httpHandler.GetUrl(url);
 
-                if (httpHandler.请求错误)
+                if (httpHandler.Error)
                 {
                     jobject["code"] = false;
-                    jobject["msg"] = httpHandler.错误信息;
+                    jobject["msg"] = httpHandler.ErrorMsg;
                     return;
                 }
                 jobject = (JObject)JsonConvert.DeserializeObject(text);
@@ -189,7 +187,7 @@ namespace ZalneZo
             {
                 // Unlike the other switch handler, this one only logs on failure and never reloads
                 // the page.
-                ExceptionLogHelper.Get_ExceptionLog(ex);
+                MyDebug.debug(ex);
             }
         }
 
@@ -219,7 +217,7 @@ namespace ZalneZo
             }
             // Under an app name containing this text nothing is queued, so the split is neither
             // saved locally nor sent.
-            if ((PublicData.Get_PublicData() as PublicData).APPName.Contains("蓝蓝SEO"))
+            if (PublicData.Instance.APPName.Contains("蓝蓝SEO"))
             {
                 return;
             }
@@ -246,24 +244,23 @@ namespace ZalneZo
                     // sent. Only the remaining keys reach the cloud header. The local save happens
                     // first, so it is kept even if the request below fails.
                     json.Remove("私有板块划分");
-                    LRAppDataManager.AlterOperationData(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, text2);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, text2);
                 }
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.协议类型 = 2;
-                httpHandler.隧道代理 = true;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
                 // The whole remaining JSON travels as a header value, not a request body.
-                httpHandler.AddHeader("datatype", json.ToString());
-                httpHandler.AddHeader("names", (PublicData.Get_PublicData() as PublicData).AppDataName);
+                httpHandler.AddHeader("datatype", json.ToString(Formatting.None));
+                httpHandler.AddHeader("names", PublicData.Instance.LRDataName);
                 httpHandler.AddHeader("code", RegeditHelper.CreateInstance().Get_SafeCode());
 
                 string url = SystemPara.BdToBriretro_URL + "SetPrivatePublicCategoriesData";
 
-                text = (string)httpHandler.GetHtml(url);
+                text = httpHandler.GetUrl(url);
 
-                if (httpHandler.请求错误)
+                if (httpHandler.Error)
                 {
                     jobject["code"] = false;
-                    jobject["msg"] = httpHandler.错误信息;
+                    jobject["msg"] = httpHandler.ErrorMsg;
                     // Returning inside the try skips the catch. A request error is only recorded
                     // in the local object, and the page is not reloaded.
                     return;
@@ -274,10 +271,10 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                ExceptionLogHelper.Get_ExceptionLog(ex);
+                MyDebug.debug(ex);
                 // Any failure in parsing, the local save or the request reloads the supplementary
                 // settings page so it shows the stored state again.
-                UIPageHelper.Get_UIPage(this.pForm.ToControl().Parent, "index.html?page=补充设置").Reload();
+                ((HtmlUIForm)this.pForm).LoadUrl(EncryptedStrings.Get(100416) + "://index.html?page=补充设置");
             }
             finally
             {
@@ -307,7 +304,7 @@ namespace ZalneZo
             {
                 text = e.Arguments[0].ToString();
             }
-            if ((PublicData.Get_PublicData() as PublicData).APPName.Contains("蓝蓝SEO"))
+            if (PublicData.Instance.APPName.Contains("蓝蓝SEO"))
             {
                 return;
             }

@@ -12,6 +12,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Web.UI.WebControls;
 using System.Windows.Forms;
+using HistoryRecord.Common.Http;
 
 namespace ZalneZo
 {
@@ -32,23 +33,22 @@ namespace ZalneZo
 
             try
             {
-                HttpHandler http = new HttpHandler();
-                http.m_iHttpType = 2;
-                http.isJson = true;
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
                 // The stamp, unitKey and robotid fields are posted with every request in this
                 // file. Here the robot id is the current one from PublicData.
-                http.SetPostElement("stamp", PublicData.getHTTP13Now());
-                http.SetPostElement("unitKey", PublicData.UnitKey);
-                http.SetPostElement("robotid", PublicData.getRobotid().ToString());
+                http.AddPostKey("stamp", PublicData.getHTTP13Now());
+                http.AddPostKey("unitKey", PublicData.UnitKey);
+                http.AddPostKey("robotid", PublicData.getRobotid().ToString());
                 
                     string url = SystemPara.BdToBriretro_URL + "speech_voice_empower/Category/Robot_delete";
-                    httpResult = (string)http.Post(url);
+                    httpResult = http.GetUrl(url);
                     // When the handler reports an error, its message is copied into a failure
                     // object shaped like a backend reply, with "success" set to false.
-                    if (http.isError)
+                    if (http.Error)
                     {
                         result.Add("success", false);
-                        result.Add("msg", http.m_sMsg);
+                        result.Add("msg", http.ErrorMsg);
                     }
                     else
                     {
@@ -61,7 +61,7 @@ namespace ZalneZo
             }
             catch (Exception e)
             {
-                Logger.Debug(e);
+                MyDebug.debug(e);
                 // The message template contains the placeholders "000" and "111". They are
                 // replaced with the action name and the exception text, in that order.
                 MessageBox.Show(Const.This_Handle_Have_Error.Replace("000", Const.TXT_Del).Replace("111", e.Message), "提示");
@@ -82,13 +82,13 @@ namespace ZalneZo
             // The page must pass at least one argument. A missing, null or empty first argument
             // ends the call before any work is queued.
             if (e.Arguments.Length == 0) return;
-            if (e.Arguments[0] == null || e.Arguments[0].ToString().IsNullOrEmpty()) return;
+            if (e.Arguments[0] == null || string.IsNullOrEmpty(e.Arguments[0].ToString())) return;
 
             string requestData;
             requestData = e.Arguments[0].ToString();
             // When the application name contains Const.LRName, the handler returns without queuing
             // work, so the backend never receives the request and no message is shown.
-            bool isDebugMode = PublicData.APPName.ContainsIgnoreCase(Const.LRName);
+            bool isDebugMode = PublicData.Instance.APPName.IndexOf(Const.LRName, StringComparison.OrdinalIgnoreCase) >= 0;
             if (!isDebugMode)
             {
                 //异步删除语音话术数据
@@ -107,19 +107,18 @@ namespace ZalneZo
 
             try
             {
-                HttpHandler http = new HttpHandler();
-                http.m_iHttpType = 2;
-                http.isJson = true;
-                http.SetPostElement("stamp", PublicData.getHTTP13Now());
-                http.SetPostElement("unitKey", PublicData.UnitKey);
-                http.SetPostElement("robotid", PublicData.getRobotid().ToString());
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.AddPostKey("stamp", PublicData.getHTTP13Now());
+                http.AddPostKey("unitKey", PublicData.UnitKey);
+                http.AddPostKey("robotid", PublicData.getRobotid().ToString());
                
                     string url = SystemPara.BdToBriretro_URL + "speech_voice_empower/Category/Chatbot_delete";
-                    httpResult = (string)http.Post(url);
-                    if (http.isError)
+                    httpResult = http.GetUrl(url);
+                    if (http.Error)
                     {
                         result.Add("success", false);
-                        result.Add("msg", http.m_sMsg);
+                        result.Add("msg", http.ErrorMsg);
                     }
                     else
                     {
@@ -129,7 +128,7 @@ namespace ZalneZo
             }
             catch (Exception e)
             {
-                Logger.Debug(e);
+                MyDebug.debug(e);
                 // Same template as above: "000" becomes the delete action name and "111" the
                 // exception message.
                 MessageBox.Show(Const.This_Handle_Have_Error.Replace("000", Const.TXT_Del).Replace("111", e.Message), "提示");
@@ -143,12 +142,12 @@ namespace ZalneZo
         private void SetPrivatePublicCategoriesSpeechData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             if (e.Arguments.Length == 0) return;
-            if (e.Arguments[0] == null || e.Arguments[0].ToString().IsNullOrEmpty()) return;
+            if (e.Arguments[0] == null || string.IsNullOrEmpty(e.Arguments[0].ToString())) return;
 
             string jsonData = e.Arguments[0].ToString();
             // Same mode check as the delete handler: in that mode the edit request is silently
             // dropped.
-            bool isDebugMode = PublicData.APPName.ContainsIgnoreCase(Const.LRName);
+            bool isDebugMode = PublicData.Instance.APPName.IndexOf(Const.LRName, StringComparison.OrdinalIgnoreCase) >= 0;
             if (!isDebugMode)
             {
                 //异步设置语音话术数据
@@ -168,19 +167,18 @@ namespace ZalneZo
 
             try
             {
-                HttpHandler http = new HttpHandler();
-                http.m_iHttpType = 2;
-                http.isJson = true;
-                http.SetPostElement("stamp", PublicData.getHTTP13Now());
-                http.SetPostElement("unitKey", PublicData.UnitKey);
-                http.SetPostElement("robotid", PublicData.getRobotid().ToString());
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.AddPostKey("stamp", PublicData.getHTTP13Now());
+                http.AddPostKey("unitKey", PublicData.UnitKey);
+                http.AddPostKey("robotid", PublicData.getRobotid().ToString());
                
                     string url = SystemPara.BdToBriretro_URL + "speech_voice_empower/Category/Chatbot_edit";
-                    httpResult = (string)http.Post(url);
-                    if (http.isError)
+                    httpResult = http.GetUrl(url);
+                    if (http.Error)
                     {
                         result.Add("success", false);
-                        result.Add("msg", http.m_sMsg);
+                        result.Add("msg", http.ErrorMsg);
                     }
                     else
                     {
@@ -190,7 +188,7 @@ namespace ZalneZo
             }
             catch (Exception e)
             {
-                Logger.Debug(e);
+                MyDebug.debug(e);
                 // Here "000" becomes the set action name instead of the delete action name.
                 MessageBox.Show(Const.This_Handle_Have_Error.Replace("000", Const.TXT_Set).Replace("111", e.Message), "提示");
             }
@@ -208,11 +206,11 @@ namespace ZalneZo
         private void SetRobotTemplateHuaShuData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             if (e.Arguments.Length == 0) return;
-            if (e.Arguments[0] == null || e.Arguments[0].ToString().IsNullOrEmpty()) return;
+            if (e.Arguments[0] == null || string.IsNullOrEmpty(e.Arguments[0].ToString())) return;
 
             string jsonData = e.Arguments[0].ToString();
             // In that mode no series change is sent to the backend.
-            bool isDebugMode = PublicData.APPName.ContainsIgnoreCase(Const.LRName);
+            bool isDebugMode = PublicData.Instance.APPName.IndexOf(Const.LRName, StringComparison.OrdinalIgnoreCase) >= 0;
             if (!isDebugMode)
             {
                 //异步设置机器人模板数据
@@ -239,28 +237,27 @@ namespace ZalneZo
                 // If the request has no "type" or "robotid" key, the indexer returns null and
                 // ToString() throws. The catch handles this, so nothing is posted.
                 string type = suqueryCondition["type"].ToString();
-                HttpHandler http = new HttpHandler();
-                http.m_iHttpType = 2;
-                http.isJson = true;
-                http.SetPostElement("stamp", PublicData.getHTTP13Now());
-                http.SetPostElement("unitKey", PublicData.UnitKey);
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.AddPostKey("stamp", PublicData.getHTTP13Now());
+                http.AddPostKey("unitKey", PublicData.UnitKey);
                 // Unlike the category and speech requests, the robot id comes from the request
                 // JSON here, not from PublicData.getRobotid(), so the page chooses which robot's
                 // series is switched.
-                http.SetPostElement("robotid", suqueryCondition["robotid"].ToString());
+                http.AddPostKey("robotid", suqueryCondition["robotid"].ToString());
                 // The "cmd" field in the body carries the timestamp value, while the series
                 // command itself goes in the URL query.
-                http.SetPostElement("cmd", PublicData.getHTTP13Now());
+                http.AddPostKey("cmd", PublicData.getHTTP13Now());
               
                     // The series command comes from the request's "type" value and is appended to
                     // the query string as it is, so the backend receives it in the URL, not in the
                     // posted body.
                     string url = SystemPara.BdToBriretro_URL +  "meta_robot/opera/robot_series_change?cmd=" + type + "";
-                    httpResult = (string)http.Post(url);
-                    if (http.isError)
+                    httpResult = http.GetUrl(url);
+                    if (http.Error)
                     {
                         result.Add("success", false);
-                        result.Add("msg", http.m_sMsg);
+                        result.Add("msg", http.ErrorMsg);
                     }
                     else
                     {
@@ -271,9 +268,9 @@ namespace ZalneZo
             catch (Exception ex)
             {
                 // Unlike the handlers above, this writes the full exception text, including the
-                // stack trace, through Logger.writeLog.
+                // stack trace, through MyDebug.debug.
                 string msg = "Except : " + (ex == null ? "null" : ex.ToString());
-                Logger.writeLog(msg);
+                MyDebug.debug(msg);
                 MessageBox.Show(Const.This_Handle_Have_Error.Replace("000", Const.TXT_Set).Replace("111", ex.Message), "提示");
             }
         }
@@ -285,11 +282,11 @@ namespace ZalneZo
         private void SetRobotTemplateHuaShuData_LDY(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             if (e.Arguments.Length == 0) return;
-            if (e.Arguments[0] == null || e.Arguments[0].ToString().IsNullOrEmpty()) return;
+            if (e.Arguments[0] == null || string.IsNullOrEmpty(e.Arguments[0].ToString())) return;
 
             string jsonData = e.Arguments[0].ToString();
             // In that mode no series change is sent to the landing service either.
-            bool isDebugMode = PublicData.APPName.ContainsIgnoreCase(Const.LRName);
+            bool isDebugMode = PublicData.Instance.APPName.IndexOf(Const.LRName, StringComparison.OrdinalIgnoreCase) >= 0;
             if (!isDebugMode)
             {
                 //异步设置机器人模板数据
@@ -315,22 +312,21 @@ namespace ZalneZo
                 JObject suqueryCondition = (JObject)JsonConvert.DeserializeObject(param.ToString());
 
                 string type = suqueryCondition["type"].ToString();
-                HttpHandler http = new HttpHandler();
-                http.m_iHttpType = 2;
-                http.isJson = true;
-                http.SetPostElement("stamp", PublicData.getHTTP13Now());
-                http.SetPostElement("unitKey", PublicData.UnitKey);
-                http.SetPostElement("robotid", suqueryCondition["robotid"].ToString());
-                http.SetPostElement("cmd", PublicData.getHTTP13Now());
+                wwHttp http = new wwHttp();
+                http.PostMode = 2;
+                http.AddPostKey("stamp", PublicData.getHTTP13Now());
+                http.AddPostKey("unitKey", PublicData.UnitKey);
+                http.AddPostKey("robotid", suqueryCondition["robotid"].ToString());
+                http.AddPostKey("cmd", PublicData.getHTTP13Now());
 
                 // This uses the landing service base URL instead of BdToZoos_URL. Its path ends
                 // with a slash before the query, while the other series change URL has none.
                 string urls = SystemPara.LandingBriretro_URL + "pgcprovider/old_robot_v3/robot_series_change/?cmd=" + type + "";
-                httpResult = (string)http.Post(urls);
-                if (http.isError)
+                httpResult = http.GetUrl(urls);
+                if (http.Error)
                     {
                         result.Add("success", false);
-                        result.Add("msg", http.m_sMsg);
+                        result.Add("msg", http.ErrorMsg);
                     }
                     else
                     {
@@ -341,7 +337,7 @@ namespace ZalneZo
             catch (Exception e)
             {
                 string msg = "Except : " + (e == null ? "null" : e.ToString());
-                Logger.writeLog(msg);
+                MyDebug.debug(msg);
                 MessageBox.Show(Const.This_Handle_Have_Error.Replace("000", Const.TXT_Set).Replace("111", e.Message), "提示");
             }
         }

@@ -33,7 +33,7 @@ namespace ZalneZo
         //留言拨打万能的URL
         public const string ServerMessage = "http://leavingmsg.robotsvc.example/";
         //落地页带入的巨量ipa包
-        public static string LandingBriretro_URL = "https://jsipa.leisu88.cn/api/";
+        public static string LandingBriretro_URL = System.Configuration.ConfigurationManager.AppSettings["LandingBriretro_URL"] ?? "https://jsipa.leisu88.cn/api/";
         //小程序域名
         public const string HXTBriretro_URL = "https://bdxiaochengxu.robotsvc.example/api/";
         //小程序域名
@@ -78,7 +78,7 @@ namespace ZalneZo
         /// </summary>
         public static string Tecent_URL = "http://leavingservice.zoossoft.com/api/";
 
-        public static string ShenMa_URL = "http://leavingservice-heibu.zoossoft.com/api/";
+        public static string ShenMa_URL = System.Configuration.ConfigurationManager.AppSettings["ShenMa_URL"] ?? "http://leavingservice-heibu.zoossoft.com/api/";
 
         //小红书域名
         public static string XHS_URL = System.Configuration.ConfigurationManager.AppSettings["XHS_URL"] ?? "http://leavingservice-kh.zoossoft.com/api/";

@@ -22,6 +22,16 @@ namespace ZalneZo
             AddFunction(GetString(11710)).Execute += SetXHSHuaShuSwitch;
             AddFunction(GetString(12024)).Execute += SetPrivatePublicCategoriesSpeechXHSData;
             AddFunction(GetString(12176)).Execute += DelPrivatePublicCategoriesSpeechXHSData;
+            // MisaTo.41: robot template scripts (Baidu robot, landing pages) and the voice scripts of the private/public categories
+            AddFunction(GetString(16494)).Execute += SetRobotTemplateHuaShuData;
+            AddFunction(GetString(16550)).Execute += SetRobotTemplateHuaShuData_LDY;
+            AddFunction(GetString(17216)).Execute += SetPrivatePublicCategoriesSpeechData;
+            AddFunction(GetString(17730)).Execute += DelPrivatePublicCategoriesSpeechData;
+            // MisaTo.40: ShenMa ZhiHuiBao switches, private/public categories
+            AddFunction(GetString(8392)).Execute += DelPrivatePublicCategoriesData;
+            AddFunction(GetString(15898)).Execute += SetZhiHuiBaoSwitchData_ShenMa;
+            AddFunction(GetString(16062)).Execute += SetZhiHuiBaoSwitchDataNew_ShenMa;
+            AddFunction(GetString(16128)).Execute += SetPrivatePublicCategoriesData;
         }
     }
 }
