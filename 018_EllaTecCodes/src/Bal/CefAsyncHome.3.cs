@@ -152,7 +152,7 @@ namespace EllaTec.Codes.Bal
                 foreach (var item in departmentList)
                 {
                     bool flag2 = item == null;
-                    flag = !flag2 && item.IsOperatorPurview(Model.Enum.EnumOperatorPurview.k35);
+                    flag = !flag2 && EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(item, Model.Enum.EnumOperatorPurview.k35);
                     if (flag)
                     {
                         break;

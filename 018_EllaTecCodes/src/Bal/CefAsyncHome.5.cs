@@ -253,7 +253,7 @@ namespace EllaTec.Codes.Bal
                             _shenMaTGMark.IsReceive = 1;
                             _shenMaTGMark.ChatReceiveId = _modChatItem.SourceID;
                             _shenMaTGMark.BizExtParam = ((JSAliOcpcAccountStatus)_modSwtPoolSyncItem.MarkInfo.AliOcpc).sourceid;
-                            _shenMaTGMark.Pid = _modSwtPoolSyncItem.SwtId;
+                            _shenMaTGMark.Pid = _modSwtPoolSyncItem.ID;
                             // FromUserId carries the numeric app type as text and UserId is left
                             // empty for this record.
                             _shenMaTGMark.FromUserId = ((int)_modChatItem.AppType).ToString();
@@ -269,7 +269,7 @@ namespace EllaTec.Codes.Bal
                     {
                         string _result1 = LrSwtBllHelpder.AddChatDouYinTaskMsg(_modChatItem.MfNickName, _modChatItem.EnumPlatformType,
                            _modChatItem.MfEncUserId,
-                            _modChatItem.MfProxySvrId, _content1, _modSwtPoolSyncItem.SwtId);
+                            _modChatItem.MfProxySvrId, _content1, _modSwtPoolSyncItem.ID);
                         if (!_result1.Contains("ok"))
                         {
                             _resultBool = false;

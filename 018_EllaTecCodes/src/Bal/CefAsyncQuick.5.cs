@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Bal
                     // left set only if all three fail.
                     for (int retry = 0; retry < 3; retry++)
                     {
-                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserName, poolSyncItem.Token, visitorArchivesId, (int)chatItem.AppType);
+                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserID, poolSyncItem.Token, visitorArchivesId, (int)chatItem.AppType);
                         if (netResult.IsSuccess)
                         {
                             visitorArchivesItem = netResult.Data;

@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Bal
                 // A zero or negative page size falls back to 10, so a caller that sends 0 still
                 // gets a page rather than an empty query.
                 if (pageSize <= 0) pageSize = 10;
-                string result = HistoryQuery.GetHistory(company_id, visitor_id, site_name, visitor_name, begin_time, end_time, m_swtitem.m_operatorID, pageSize);
+                string result = HistoryQuery.GetHistory(company_id, visitor_id, site_name, visitor_name, begin_time, end_time, m_swtitem.m_OperatorId, pageSize);
                 // Only a result that starts with the GetString(205178) prefix counts as success.
                 // Anything else is passed to the page unchanged as the error text.
                 if (result.StartsWith(GetString(205178)))
@@ -228,7 +228,7 @@ namespace EllaTec.Codes.Bal
                                     // This comparison is case-sensitive. When the pool's own
                                     // operator matches it is placed first; otherwise it is
                                     // appended.
-                                    if (item.m_operatorID == swtPool.m_operatorID)
+                                    if (item.m_operatorID == swtPool.m_OperatorId)
                                     {
                                         jArray.Insert(0, item.m_operatorID);
                                     }
@@ -271,7 +271,7 @@ namespace EllaTec.Codes.Bal
                                 noticeObject["time"] = chatItem.cid + GetString(36680) + chatItem.AppID.ToString();
                                 // DateTime.Now.ToString() uses the current culture's format, so
                                 // the text of this timestamp depends on the machine's settings.
-                                noticeObject["content"] = GetString(253752) + swtPool.m_operatorID + GetString(641118) + DateTime.Now.ToString() + GetString(641128);
+                                noticeObject["content"] = GetString(253752) + swtPool.m_OperatorId + GetString(641118) + DateTime.Now.ToString() + GetString(641128);
                                 EllaTec.Codes.Dal.DaoServiceCenter.SendTemplateMsg(pool, templateId, service_type, noticeObject.ToString(Newtonsoft.Json.Formatting.None));
                             }
                         }

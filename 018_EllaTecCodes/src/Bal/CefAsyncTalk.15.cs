@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Bal
                 returnObj["AreaList"] = jArray;
                 // Chat view, tracks and ownership are added only when the site task has an id;
                 // otherwise the page gets only AreaList.
-                if (modTermN != null && modTermN.SwtId.IsValued())
+                if (modTermN != null && modTermN.ID.IsValued())
                 {
                     if (modTermN.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.CustomPage))
                     {

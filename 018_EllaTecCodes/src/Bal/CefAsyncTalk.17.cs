@@ -138,7 +138,7 @@ namespace EllaTec.Codes.Bal
                 postJson.Add("SwtId", modChatItem.SwtIdList ?? "");
                 postJson.Add("SwtName", LrService.Module.CurSession.CurGroup.RealName);
                 postJson.Add("CreateType", StringDefine.h_auto.ToString());
-                postJson.Add("MessageId", modSwtPoolSync.SwtId);
+                postJson.Add("MessageId", modSwtPoolSync.ID);
                 string backJsonStr = SiteRequestHelper.RequestSessionAgain(postJson, out strError);
                 // Success depends only on a non-blank response body. Otherwise strError keeps
                 // whatever the request set.
@@ -245,7 +245,7 @@ namespace EllaTec.Codes.Bal
                 {
                     // Each attempt resends the same unescaped text. An exception thrown here
                     // leaves the loop at once, so there are no further retries.
-                    if (DaoWeChatServer.SendMessage(modSwtPoolSync.SiteId.ToString(), modSwtPoolSync.SwtId, modChatItem.SwtId, AccountPublic.GetTransformName(modChatItem.UserName), strContent, intChatState, strSrcSwtId ?? LrService.Module.CurSession.OperationSwtId))
+                    if (DaoWeChatServer.SendMessage(modSwtPoolSync.SiteId.ToString(), modSwtPoolSync.ID, modChatItem.SwtId, AccountPublic.GetTransformName(modChatItem.UserName), strContent, intChatState, strSrcSwtId ?? LrService.Module.CurSession.OperationSwtId))
                     {
                         bretFlag = true;
                         break;

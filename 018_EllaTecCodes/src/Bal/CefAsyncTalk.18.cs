@@ -73,7 +73,7 @@ namespace EllaTec.Codes.Bal
                 {
                     // Rebuilding history requires admin rights or permission k8. Without either,
                     // the request fails with a readable error.
-                    if (!site.IsAdmin() && !site.GetUserPurview(EnumOperatorPurview.k8))
+                    if (!site.IsAdmin() && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(site, EnumOperatorPurview.k8))
                     {
                         throw new LrException("当前访客无权限主动拉聊");
                     }
@@ -122,7 +122,7 @@ namespace EllaTec.Codes.Bal
                                     // admin rights or permission k54.
                                     bool isShowTime =
                                         site.IsAdmin() ||
-                                        site.GetUserPurview(EnumOperatorPurview.k54);
+                                        EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(site, EnumOperatorPurview.k54);
                                     sendname = ChatUtil.AparseMsgTime(sendname, sendTime, chatItem.SwtVisitorInfo.AppVirtualType, isShowTime);
                                     p1 = site.GetMsgItem(uType, sendname, content, sendId.ToString(), sendTime, chatItem, false, EnumMsgType.Text, false);
                                     break;

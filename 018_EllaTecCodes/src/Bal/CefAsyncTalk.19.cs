@@ -60,7 +60,7 @@ namespace EllaTec.Codes.Bal
                 // permission is checked just for that path.
                 if (listhist.Count == 0)
                 {
-                    if (!ModSwtPoolSyncItem.IsSuperPermission && !ModSwtPoolSyncItem.HasPermission(EnumOperatorPurview.k8))
+                    if (!ModSwtPoolSyncItem.IsSuperPermission && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(ModSwtPoolSyncItem, EnumOperatorPurview.k8))
                     {
                         LrCommonHelper.ThrowErr(LrErrorMsg.NotHasPermission);
                     }
@@ -175,7 +175,7 @@ namespace EllaTec.Codes.Bal
                 item.LoadedMsgCount += listhist.Count;
                 if (listhist.Count == 0)
                 {
-                    if (!ModSwtPoolSyncItem.IsSuperPermission && !ModSwtPoolSyncItem.HasPermission(EnumOperatorPurview.k8))
+                    if (!ModSwtPoolSyncItem.IsSuperPermission && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(ModSwtPoolSyncItem, EnumOperatorPurview.k8))
                     {
                         LrCommonHelper.ThrowErr(LrErrorMsg.NotHasPermission);
                     }
@@ -273,7 +273,7 @@ namespace EllaTec.Codes.Bal
                 ModChatItem item;
                 ModSwtPoolSyncItem ModSwtPoolSyncItem;
                 LrCommonHelper.VerifyChatAndSite(clientinfo, out item, out ModSwtPoolSyncItem);
-                if (!ModSwtPoolSyncItem.IsSuperPermission && !ModSwtPoolSyncItem.HasPermission(EnumOperatorPurview.k8))
+                if (!ModSwtPoolSyncItem.IsSuperPermission && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(ModSwtPoolSyncItem, EnumOperatorPurview.k8))
                 {
                     LrCommonHelper.ThrowErr(LrErrorMsg.NotHasPermission);
                 }

@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Bal
 				// drop to the URL notice below, because flag2 stays false.
 				if (modChatItem.pivotype == 1)
 				{
-					if (SwtNodePivotsProcess(modSwtPoolSyncItem.swtname, key, modChatItem.Visitor.aid))
+					if (SwtNodePivotsProcess(modSwtPoolSyncItem.SwtName, key, modChatItem.Visitor.aid))
 					{
 						flag2 = true;
 						flag = true;
@@ -276,7 +276,7 @@ namespace EllaTec.Codes.Bal
 					if (modServiceCenterNoticeInfoItem != null)
 					{
 						JObject jObject4 = new JObject();
-						jObject4.Add("title", "|" + modSwtPoolSyncItem.swtname + "门店营销转换");
+						jObject4.Add("title", "|" + modSwtPoolSyncItem.SwtName + "门店营销转换");
 						jObject4.Add("url", "http://aibang.huodong.tg.swt.360.cn/baike/danye?from=invite&type=418");
 						jObject4.Add("picUrl", modChatItem.imgdomain + "" + modChatItem.Visitor.aid);
 						// The current time stamp is added to the landing-page value, so every

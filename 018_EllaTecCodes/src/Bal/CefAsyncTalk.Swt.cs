@@ -91,7 +91,7 @@ namespace EllaTec.Codes.Bal
                             // sender.
                             if (!((ModByteDanceTGInfo)modChatItem.ByteDanceTGInfo).CurrentVisitorRecvIsReal || string.IsNullOrEmpty(preSiteSender))
                             {
-                                preSiteSender = modSwtPoolSyncItem.GetSwtID();
+                                preSiteSender = modSwtPoolSyncItem.ID;
                                 if (modSwtPoolSyncItem != null)
                                 {
                                     preSiteAvatar = modSwtPoolSyncItem.SwtSettingInfo.Get(EnumSwtSettingParaKey.CurrentUserFriendlyName);
@@ -106,7 +106,7 @@ namespace EllaTec.Codes.Bal
                                 // the field is never sent empty from this branch.
                                 if (string.IsNullOrEmpty(preSiteAvatar))
                                 {
-                                    preSiteAvatar = modSwtPoolSyncItem.GetSwtID();
+                                    preSiteAvatar = modSwtPoolSyncItem.ID;
                                 }
                             }
                             var jo = new JObject();
@@ -163,7 +163,7 @@ namespace EllaTec.Codes.Bal
                             {
                                 var shenMaMsg = new ShenMaTGMsg();
                                 shenMaMsg.ChatID = modChatItem.GetSwtID();
-                                shenMaMsg.SiteID = modSwtPoolSyncItem.GetSwtID();
+                                shenMaMsg.SiteID = modSwtPoolSyncItem.ID;
                                 shenMaMsg.Receiver = modChatItem.GetUserIDNoName();
                                 shenMaMsg.DialogID = chatID;
                                 shenMaMsg.Title = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Title;

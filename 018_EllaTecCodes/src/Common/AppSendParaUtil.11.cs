@@ -75,7 +75,7 @@ namespace EllaTec.Codes.Common
             }
             // The key joins app name, site and user name with no separator, so each organisation
             // and user has its own recorded window.
-            var appKey = appName + swtLoginInfo.SiteId + swtLoginInfo.UserName;
+            var appKey = appName + swtLoginInfo.SiteId + swtLoginInfo.UserID;
             // A missing entry or a handle of zero or less means no window was recorded for this
             // key.
             if (!AsApplication.DicOtherAppOpenInfo.ContainsKey(appKey) || Convert.ToInt32(AsApplication.DicOtherAppOpenInfo[appKey]) <= 0)

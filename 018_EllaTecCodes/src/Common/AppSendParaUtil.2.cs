@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Common
                                 JObject jobject = new JObject();
                                 jobject.Add(Houyi.CBase.LEAVINGMESSAGECOUNT, leavingmessagecount);
                                 jobject.Add(Houyi.CBase.USERID, modSwtPoolSyncItem.SwtLoginResult);
-                                jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserName);
+                                jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserID);
                                 jobject.Add(Houyi.CBase.ALIASNAME, modSwtPoolSyncItem.AliasName);
                                 jobject.Add(Houyi.CBase.LANDID, modSwtPoolSyncItem.LandKey);
                                 jobject.Add(Houyi.CBase.IS_USER_AUTO_SCREEN, (modSwtPoolSyncItem.IsAutoScreen ? 1 : 0));
@@ -233,7 +233,7 @@ namespace EllaTec.Codes.Common
                                 {
                                     JObject jobject = new JObject();
                                     jobject.Add(Houyi.CBase.USERID, modSwtPoolSyncItem.SwtLoginResult);
-                                    jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserName);
+                                    jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserID);
                                     jobject.Add(Houyi.CBase.ALIASNAME, modSwtPoolSyncItem.AliasName);
                                     jobject.Add(Houyi.CBase.LANDNAME, modSwtPoolSyncItem.LoginUserKey.ToString());
                                     jobject.Add(Houyi.CBase.LEAVINGMESSAGECOUNT, leavingmessagecount);

@@ -51,8 +51,8 @@ namespace EllaTec.Codes.Common
                 // LeaveMsg needs purview k10 and every other app name needs k8; admins pass either
                 // way.
                 bool hasPurview = appName == EnumOtherAppName.LeaveMsg
-                    ? modSwtPoolSyncItem.IsAdmin || modSwtPoolSyncItem.HasPurview(EnumOperatorPurview.k10)
-                    : modSwtPoolSyncItem.IsAdmin || modSwtPoolSyncItem.HasPurview(EnumOperatorPurview.k8);
+                    ? modSwtPoolSyncItem.IsAdmin || EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(modSwtPoolSyncItem, EnumOperatorPurview.k10)
+                    : modSwtPoolSyncItem.IsAdmin || EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(modSwtPoolSyncItem, EnumOperatorPurview.k8);
                 if (!hasPurview)
                 {
                     errorMsg = "没有打开【" + item + "】的权限";

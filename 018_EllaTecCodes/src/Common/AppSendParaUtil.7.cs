@@ -61,7 +61,7 @@ namespace EllaTec.Codes.Common
             modRecordInitData.HistoryDbFileName = SystemPara.HistoryDbFileName;
             modRecordInitData.SwtName = swtItem.SwtName;
             modRecordInitData.SecretKey = SystemPara.EncryptKey;
-            modRecordInitData.ServerUrl = swtItem.ServerUrl;
+            modRecordInitData.ServerUrl = swtItem.Host;
             modRecordInitData.ccVideoServerID = swtItem.SwtLoginResult.ccVideoServerID;
             modRecordInitData.LoginName = swtItem.LoginName;
             #endregion

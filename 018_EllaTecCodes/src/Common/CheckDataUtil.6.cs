@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Common
                 string NumSrt = "●";
                 // If the permission check or anything before it throws, the text is returned
                 // unmasked.
-                if (!swtItem.CanOperatorAction(EnumOperatorPurview.k54))
+                if (!EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.k54))
                 {
                     //没查看手机号的权限        
                     num_text = Regex.Replace(num_text, @"[1-9]\d*\.?\d*", NumSrt);

@@ -168,23 +168,23 @@ namespace EllaTec.Codes.Common
                             }
                             if (string.Concat(item.SwtLoginResult).Contains(GetString(494584)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.NumberID.ToString(), GetString(204826), item.M_Account, GetString(494624) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494624) });
                             }
                             if (string.Concat(item.SwtLoginResult).Contains(GetString(135120)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.NumberID.ToString(), GetString(204826), item.M_Account, GetString(494650) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494650) });
                             }
                             if (string.Concat(item.SwtLoginResult).Contains(GetString(135154)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.NumberID.ToString(), GetString(204826), item.M_Account, GetString(494688) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494688) });
                             }
                             if (string.Concat(item.SwtLoginResult).Contains(GetString(135190)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.NumberID.ToString(), GetString(204826), item.M_Account, GetString(494726) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494726) });
                             }
                             if (string.Concat(item.SwtLoginResult).Contains(GetString(161592)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.NumberID.ToString(), GetString(204826), item.M_Account, GetString(494784) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494784) });
                             }
                             // Only one login-exception notice per account is ever stored. Once one
                             // exists, later errors do not update its content, even if the text
@@ -213,7 +213,7 @@ namespace EllaTec.Codes.Common
                                 watcherJson.Add(GetString(33236), GetString(494826));
                                 EllatecWatcherUtil.Instance.SendAction(EllatecWatcherUtil.EnumAction.LoginResult, watcherJson);
                             }
-                            if (IsAlarmAccount(item.NumberID.ToString()) && !string.IsNullOrEmpty(item.SwtLoginResult))
+                            if (IsAlarmAccount(item.ID.ToString()) && !string.IsNullOrEmpty(item.SwtLoginResult))
                             {
                                 PlayAlarmSound();
                             }
@@ -277,7 +277,7 @@ namespace EllaTec.Codes.Common
                                     if (noticeInfo != null)
                                     {
                                         JObject msgJson = new JObject();
-                                        msgJson.Add(GetString(253738), string.Format(GetString(495060), item.NumberID.ToString(), item.M_Account, AsApplication.SystemSettingInfo.AutoAwayMinutes));
+                                        msgJson.Add(GetString(253738), string.Format(GetString(495060), item.ID.ToString(), item.UserID, AsApplication.SystemSettingInfo.AutoAwayMinutes));
                                         msgJson.Add(GetString(253796), GetString(36294));
                                         msgJson.Add(GetString(253832), DateTime.Now.ToString());
                                         DaoServiceCenter.SendTemplateMsg(item, GetString(253086), 1, msgJson.ToString(Formatting.None), "", "", "", null, false);
@@ -285,10 +285,10 @@ namespace EllaTec.Codes.Common
                                     // The final argument true marks this as an automatic switch.
                                     // The return path below only restores accounts with
                                     // IsAutoSwitchState, so a manual away is never undone.
-                                    AsApplication.SwtTaskList.SetLoginState(item.NumberID.ToString(), item.M_Account, 1, true);
+                                    AsApplication.SwtTaskList.SetLoginState(item.ID.ToString(), item.UserID, 1, true);
                                     JObject json = new JObject();
                                     json.Add("isSuccess", true);
-                                    json.Add("interfaceEventKey", item.NumberID.ToString());
+                                    json.Add("interfaceEventKey", item.ID.ToString());
                                     json.Add("loginById", 1);
                                     mainForm.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
@@ -317,10 +317,10 @@ namespace EllaTec.Codes.Common
                                     }
                                     // Passing false clears the automatic marker, so the same
                                     // account is not switched twice.
-                                    AsApplication.SwtTaskList.SetLoginState(item.NumberID.ToString(), item.M_Account, 3, false);
+                                    AsApplication.SwtTaskList.SetLoginState(item.ID.ToString(), item.UserID, 3, false);
                                     JObject json = new JObject();
                                     json.Add("isSuccess", true);
-                                    json.Add("interfaceEventKey", item.NumberID.ToString());
+                                    json.Add("interfaceEventKey", item.ID.ToString());
                                     json.Add("loginById", 3);
                                     mainForm.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
@@ -354,7 +354,7 @@ namespace EllaTec.Codes.Common
                                     }
                                     // Only chats still waiting for a response on this exact
                                     // account are sent back.
-                                    List<ModChatItem> waitChats = AsApplication.ChatList.GetList().Where(o => o.NumberID == swtItem.NumberID.ToString() && o.M_Account == swtItem.M_Account && o.Status == EnumChatState.WaitResponse).ToList();
+                                    List<ModChatItem> waitChats = AsApplication.ChatList.GetList().Where(o => o.NumberID == swtItem.ID.ToString() && o.M_Account == swtItem.UserID && o.Status == EnumChatState.WaitResponse).ToList();
                                     if (waitChats == null || waitChats.Count <= 0)
                                     {
                                         continue;
@@ -384,7 +384,7 @@ namespace EllaTec.Codes.Common
                         {
                             try
                             {
-                                string cachePath = GetChatCachePath(item.NumberID.ToString());
+                                string cachePath = GetChatCachePath(item.ID.ToString());
                                 if (cachePath != null && Directory.Exists(cachePath))
                                 {
                                     string[] files = Directory.GetFiles(cachePath);
@@ -432,7 +432,7 @@ namespace EllaTec.Codes.Common
                         }
                         // The hide pass runs when auto-hide is on and at least one hide or limit
                         // setting is positive.
-                        if (AsApplication.SystemSettingInfo.IsAutoHideChat == 1 && (!(AsApplication.SystemSettingInfo.VisitingHideSeconds <= 0 && AsApplication.SystemSettingInfo.TerminatedHideSeconds <= 0 && AsApplication.SystemSettingInfo.MaxWaitResponseCount <= 0 && AsApplication.SystemSettingInfo.MaxVisitingCount <= 0 && AsApplication.SystemSettingInfo.MaxRobotReceptionCount <= 0) || AsApplication.SystemSettingInfo.MaxTerminatedCount > 0))
+                        if (AsApplication.SystemSettingInfo.IsAutoHideChat == 1 && (!(AsApplication.SystemSettingInfo.SessionFilter_VisitingTime <= 0 && AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime <= 0 && AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount <= 0 && AsApplication.SystemSettingInfo.SessionFilter_VisitingMaxCount <= 0 && AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount <= 0) || AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount > 0))
                         {
                             try
                             {
@@ -451,7 +451,7 @@ namespace EllaTec.Codes.Common
                                         // A chat the account may not show gets a hide script and
                                         // is skipped. The lookup may return null when no logged-in
                                         // account matches the chat.
-                                        if (!chatItem.IsShowChat(loginItems.Where(x => x.NumberID.ToString() == chatItem.NumberID && x.M_Account == chatItem.M_Account).FirstOrDefault(), true, false))
+                                        if (!chatItem.IsShowChat(loginItems.Where(x => x.ID.ToString() == chatItem.NumberID && x.UserID == chatItem.M_Account).FirstOrDefault(), true, false))
                                         {
                                             mainForm.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
                                             continue;
@@ -468,21 +468,21 @@ namespace EllaTec.Codes.Common
                                         // A limit applies when it is positive and the count of
                                         // that state is between 1 and the limit. In that case the
                                         // chat's show JSON is pushed to the page.
-                                        if ((AsApplication.SystemSettingInfo.MaxWaitResponseCount > 0 && waitResponseCount > 0 && AsApplication.SystemSettingInfo.MaxWaitResponseCount >= waitResponseCount)
-                                            || (AsApplication.SystemSettingInfo.MaxVisitingCount > 0 && visitingCount > 0 && AsApplication.SystemSettingInfo.MaxVisitingCount >= visitingCount)
-                                            || (AsApplication.SystemSettingInfo.MaxTerminatedCount > 0 && terminatedCount > 0 && AsApplication.SystemSettingInfo.MaxTerminatedCount >= terminatedCount)
-                                            || (AsApplication.SystemSettingInfo.MaxRobotReceptionCount > 0 && robotReceptionCount > 0 && AsApplication.SystemSettingInfo.MaxRobotReceptionCount >= robotReceptionCount))
+                                        if ((AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount > 0 && waitResponseCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount >= waitResponseCount)
+                                            || (AsApplication.SystemSettingInfo.SessionFilter_VisitingMaxCount > 0 && visitingCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_VisitingMaxCount >= visitingCount)
+                                            || (AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount > 0 && terminatedCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount >= terminatedCount)
+                                            || (AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount > 0 && robotReceptionCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount >= robotReceptionCount))
                                         {
                                             mainForm.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
-                                        if (chatItem.Status == EnumChatState.Visiting && AsApplication.SystemSettingInfo.VisitingHideSeconds != 0
-                                            && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.VisitingHideSeconds) < DateTime.Now
+                                        if (chatItem.Status == EnumChatState.Visiting && AsApplication.SystemSettingInfo.SessionFilter_VisitingTime != 0
+                                            && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_VisitingTime) < DateTime.Now
                                             && chatItem.IsShowChat(swtItem, true, false))
                                         {
                                             // The timeout notice is raised only once per chat. It
                                             // goes to managers, or to operators without the k20
                                             // permission.
-                                            if (!chatItem.IsNoticed && (swtItem.IsManager || !swtItem.HasPurview(EnumOperatorPurview.k20)))
+                                            if (!chatItem.IsNoticed && (swtItem.IsManager || !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.k20)))
                                             {
                                                 chatItem.IsNoticed = true;
                                                 AsApplication.NoticeMsgList.Add(chatItem.NumberID, chatItem.SessionID, EnumSwtNoticeMsgType.ChatTimeout, chatItem.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
@@ -493,8 +493,8 @@ namespace EllaTec.Codes.Common
                                         // Terminated chats are hidden once their last message is
                                         // older than TerminatedHideSeconds. The check repeats on
                                         // each tick.
-                                        if (chatItem.Status == EnumChatState.Terminated && AsApplication.SystemSettingInfo.TerminatedHideSeconds != 0
-                                            && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.TerminatedHideSeconds) < DateTime.Now)
+                                        if (chatItem.Status == EnumChatState.Terminated && AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime != 0
+                                            && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime) < DateTime.Now)
                                         {
                                             mainForm.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495534), GetString(5848));
                                         }

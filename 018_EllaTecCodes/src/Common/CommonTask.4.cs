@@ -234,7 +234,7 @@ namespace EllaTec.Codes.Common
                     // one text before parsing, so each must be a fragment that still parses as a
                     // JArray once joined.
                     JArray site_array = BelnoRix.ToJArray(string.Join(VarTool.VarSiteSplit, dao
-                        .Where(o => o.IsManager || o.HasPurview(EnumOperatorPurview.k10))
+                        .Where(o => o.IsManager || EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(o, EnumOperatorPurview.k10))
                         .Select(o => o.KeepSite)));
                     if (site_array != null && site_array.Count > 0)
                     {

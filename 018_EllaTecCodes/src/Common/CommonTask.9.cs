@@ -207,8 +207,8 @@ namespace EllaTec.Codes.Common
                 // An empty or missing setting leaves its placeholder in the text as it is.
                 string lowerMsg = msg.ToLower();
                 string result = msg;
-                string phoneNum = swtItem.GetSettingPara(EnumSwtSettingParaKey.CurrentUserPhoneNum);
-                string weiXinNum = swtItem.GetSettingPara(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
+                string phoneNum = swtItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserPhoneNum);
+                string weiXinNum = swtItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
                 //对手机号进行替换
                 if (lowerMsg.Contains(@"{phone}") && string.IsNullOrEmpty(value) is false)
                 {

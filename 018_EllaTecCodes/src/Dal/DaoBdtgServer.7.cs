@@ -28,25 +28,25 @@ namespace EllaTec.Codes.Dal
             }
             string mobile = string.Empty;
             string sTitle = string.Empty;
-            string sWeixin = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.DefaultWeiXinNum);
+            string sWeixin = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.DefaultWeiXinNum);
             string mobileNumText = sWeixin;
             // The phone branch is used only when the no-reply transfer flag is not "0" and the
             // current agent has a phone number; otherwise the card falls back to asking the
             // visitor to use the seat number.
-            if ((string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.OpmChatNoReplyTransfered) == "0" || string.IsNullOrEmpty((string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserPhoneNum)))
+            if ((string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.OpmChatNoReplyTransfered) == "0" || string.IsNullOrEmpty((string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserPhoneNum)))
             {
 				// 未设置转移后不联系用户的提醒
                 mobile = string.Empty;
                 sTitle = "请通过您的坐席号联系我哦~";
                 // The agent's own WeChat number wins, and the default one is used only when the
                 // agent has none.
-                sWeixin = string.IsNullOrEmpty((string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserWeiXinNum)) ? (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.DefaultWeiXinNum) : (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
+                sWeixin = string.IsNullOrEmpty((string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserWeiXinNum)) ? (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.DefaultWeiXinNum) : (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
             }
             else
             {
-                mobile = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserPhoneNum);
-                sTitle = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.OpmChatNoReplyTransferedNotice);
-                sWeixin = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
+                mobile = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserPhoneNum);
+                sTitle = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.OpmChatNoReplyTransferedNotice);
+                sWeixin = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
                 // In this branch the solution number shown to the visitor becomes the agent's
                 // WeChat number rather than the default one.
                 mobileNumText = sWeixin;
@@ -59,10 +59,10 @@ namespace EllaTec.Codes.Dal
 
                 //先获取当前客服设置的微信二维码，如果客服没有设置接待微信二维码，则获取默认的微信二维码，没有就隐藏相关参数。
                 
-                string mobileExist = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.DefaultPhoneNum);
-                string mobileExist2 = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserPhoneNum);
-                string sWeixinExist = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.DefaultWeiXinNum);
-                string sWeixinExist2 = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
+                string mobileExist = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.DefaultPhoneNum);
+                string mobileExist2 = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserPhoneNum);
+                string sWeixinExist = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.DefaultWeiXinNum);
+                string sWeixinExist2 = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserWeiXinNum);
 
                 // The phone block is shown if either the default or the agent's phone exists, even
                 // when mobile itself was left empty above.
@@ -78,10 +78,10 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("showWeChat", "Y");
                     // The agent's QR code is preferred; the default is used only when the agent
                     // has none, and it may still be empty.
-                    string imgCodeWeChat = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.CurrentUserWeiXinQRCode);
+                    string imgCodeWeChat = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserWeiXinQRCode);
                     if (string.IsNullOrEmpty(imgCodeWeChat))
                     {
-                        imgCodeWeChat = (string)swtSyncPoolItem.GetParaValue(EnumSwtSettingParaKey.DefaultWeiXinQRCode);
+                        imgCodeWeChat = (string)swtSyncPoolItem.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.DefaultWeiXinQRCode);
                     }
                     http.AddPostKey("weChatQRCodeUrl", imgCodeWeChat);
                 }

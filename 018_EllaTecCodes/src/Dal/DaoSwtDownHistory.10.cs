@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Dal
                     // Admins and operators holding k57 get the stored ipfrom1 plus the first part
                     // of the new one. Other operators get only the first part, which replaces any
                     // stored value.
-                    if (swtItem.IsAdmin || swtItem.HasPurview(EnumOperatorPurview.k57))
+                    if (swtItem.IsAdmin || EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.k57))
                     {
                         if (!string.IsNullOrWhiteSpace(visitor.ipfrom1)) visitorInfo.ipfrom1 = visitor.ipfrom1;
                         if (swtItem.SwtType == "" || swtItem.SwtType == "" || swtItem.SwtType == "")
@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Dal
                 // Same rights rule as ipfrom1, but ipfrom2 is used whole and never split.
                 if (!string.IsNullOrWhiteSpace(ipfrom2))
                 {
-                    if (swtItem.IsAdmin || swtItem.HasPurview(EnumOperatorPurview.k57))
+                    if (swtItem.IsAdmin || EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.k57))
                     {
                         if (!string.IsNullOrWhiteSpace(visitor.ipfrom2)) visitorInfo.ipfrom2 = visitor.ipfrom2.IndexOf("") > -1 ? "" : visitor.ipfrom2;
                         visitorInfo.ipfrom2 += "" + ipfrom2;

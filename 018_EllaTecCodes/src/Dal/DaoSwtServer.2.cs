@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("str_386400", "");
                     // Only the first three characters of the site id go into the URL. A site id
                     // shorter than three characters makes Substring throw.
-                    http.GetUrl(item.ServerUrl + "str_386438" + item.Sid + "str_380980" + siteId.Substring(0, 3) + "str_386480");
+                    http.GetUrl(item.Host + "str_386438" + item.Sid + "str_380980" + siteId.Substring(0, 3) + "str_386480");
                     if (http.Error)
                     {
                         // A transport error is retried twice. On the third failure it is thrown
@@ -166,7 +166,7 @@ namespace EllaTec.Codes.Dal
                 }
                 http.AddPostKey("str_17696", html);
                 CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "str_386730" + html);
-                url = http.GetUrl(swtitem.ServerUrl + "str_386754" + swtitem.Sid);
+                url = http.GetUrl(swtitem.Host + "str_386754" + swtitem.Sid);
                 if (http.Error)
                 {
                     throw new Exception(http.ErrorMsg);

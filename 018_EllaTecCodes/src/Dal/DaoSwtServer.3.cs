@@ -34,7 +34,7 @@ namespace EllaTec.Codes.Dal
                         // For filetype 1, a copy is kept in the upload cache for this user and
                         // site. An existing cached file with the same name is left untouched, so
                         // the first copy under that name wins.
-                        string cachefile = LrCommonHelper.GetUploadCacheDir(swtitem.SwtUser(), swtitem.SwtSiteId) + f.Name;
+                        string cachefile = LrCommonHelper.GetUploadCacheDir(swtitem.UserID, swtitem.SiteId) + f.Name;
                         if (!File.Exists(cachefile))
                         {
                             File.Copy(filepath, cachefile, true);
@@ -49,7 +49,7 @@ namespace EllaTec.Codes.Dal
                     CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "源文件:" + filepath);
                     string serverurl = swtitem.SwtLoginResult.GetServerUploadUrl();
                     string query = string.Format("?username={0}&password={1}&filename={2}&filetype={3}&clientsiteid={4}&name={5}",
-                        swtitem.SwtUser(), f.LastWriteTime, f.Name, filetype, swtitem.SwtSiteId, f.Name);
+                        swtitem.UserID, f.LastWriteTime, f.Name, filetype, swtitem.SiteId, f.Name);
                     CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "上传地址:" + serverurl + query);
                     // On success the caller receives the server's raw reply text.
                     result = (string)http.GetUrl(serverurl + query);
@@ -91,8 +91,8 @@ namespace EllaTec.Codes.Dal
                     // Only the first three characters of the login user are sent. A user shorter
                     // than three characters makes Substring throw; that is caught and logged, and
                     // the method returns false.
-                    http.PostData("other_userid", swtitem.SwtUser().Substring(0, 3));
-                    http.PostData("clientsiteid", swtitem.SwtSiteId);
+                    http.PostData("other_userid", swtitem.UserID.Substring(0, 3));
+                    http.PostData("clientsiteid", swtitem.SiteId);
                     http.PostData("sessionid", sid);
                     // Closing uses the same TransferChatFixed endpoint as a transfer. It sends our
                     // own id as other_userid and no fromuserid.
@@ -146,13 +146,13 @@ namespace EllaTec.Codes.Dal
                     }
                     else
                     {
-                        assignid = swtitem.SwtSiteId;
+                        assignid = swtitem.SiteId;
                     }
                     var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     // Here the three-character sender id is encrypted with SystemPara.EncryptKey,
                     // whereas CloseChat and AcceptTransferChat send it as plain text.
-                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.SwtUser().Substring(0, 3), SystemPara.EncryptKey));
+                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
                     http.PostData("clientsiteid", assignid);
                     http.PostData("other_userid", to_operator);
                     http.PostData("sessionid", sessionid);
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Dal
                     {
                         result = true;
                         UpdateChatOperator(swtitem, sessionid, to_operator);
-                        DaoACT_COMMON.AutoTransfer(swtitem.SwtUser(), swtitem.SwtSiteId, sessionid, "手动分配", assignid, swtitem.SwtSiteId);
+                        DaoACT_COMMON.AutoTransfer(swtitem.UserID, swtitem.SiteId, sessionid, "手动分配", assignid, swtitem.SiteId);
                     }
                 }
                 catch (Exception e)
@@ -191,10 +191,10 @@ namespace EllaTec.Codes.Dal
                 {
                     var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
-                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.SwtUser().Substring(0, 3), SystemPara.EncryptKey));
+                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
                     // For a cross-site transfer, the current site is always sent as the source,
                     // even when the chat was assigned from elsewhere.
-                    http.PostData("clientsiteid", swtitem.SwtSiteId);
+                    http.PostData("clientsiteid", swtitem.SiteId);
                     http.PostData("other_siteid", other_siteid);
                     http.PostData("other_userid", other_userid);
                     // These two texts are forwarded as given: one for the visitor, one for the
@@ -236,7 +236,7 @@ namespace EllaTec.Codes.Dal
                     http.PostData("sessionid", sessionid);
                     // The name parameter is sent as clientsiteid.
                     http.PostData("clientsiteid", name);
-                    http.PostData("other_userid", swtitem.SwtUser().Substring(0, 3));
+                    http.PostData("other_userid", swtitem.UserID.Substring(0, 3));
                     // Acceptance posts to the separate AccpetTransferChatFixed endpoint, spelled
                     // as it stands.
                     http.GetUrl(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());

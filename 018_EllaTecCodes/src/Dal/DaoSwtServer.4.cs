@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Dal
 
                 // A transport failure is turned into an exception so that it reaches the same
                 // catch and log path as a bad reply.
-                handle.Get(swtitem.ServerUrl + "/api/visitor?id=" + swtitem.SessionID);
+                handle.Get(swtitem.Host + "/api/visitor?id=" + swtitem.SessionId);
 
                 if (handle.Error)
                 {
@@ -96,7 +96,7 @@ namespace EllaTec.Codes.Dal
                 handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
                 handle.AddPostKey("chattype", chattype);
 
-                handle.Get(swtitem.ServerUrl + "/api/consultation?id=" + swtitem.SessionID);
+                handle.Get(swtitem.Host + "/api/consultation?id=" + swtitem.SessionId);
 
                 if (handle.Error)
                 {
@@ -128,7 +128,7 @@ namespace EllaTec.Codes.Dal
                     handle.AddPostKey("ticks", ticks.ToString());
                     handle.AddPostKey("loginid", swtitem.LoginID);
 
-                    handle.Get(swtitem.ServerUrl + "/api/chattype?id=" + swtitem.SessionID);
+                    handle.Get(swtitem.Host + "/api/chattype?id=" + swtitem.SessionId);
 
                     // A transport error on the fallback is logged under "SetChatType" like one on
                     // the first call.
@@ -183,7 +183,7 @@ namespace EllaTec.Codes.Dal
                 mydic.Add("visitor", swtitem.GetAgentSessionID());
                 mydic.Add("password", Utility.SecretUtil.Decrypt(SwtUtil.Base64(swtitem.UserID, 0, 3), SystemPara.EncryptKey));
 
-                string url = swtitem.ServerUrl + "/api/transfer?id=" + swtitem.SessionID;
+                string url = swtitem.Host + "/api/transfer?id=" + swtitem.SessionId;
                 // The URL and the fields are logged before the request, so a hang or failure still
                 // leaves a trace of what was sent.
                 CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer url:" + url);

@@ -60,7 +60,7 @@ namespace EllaTec.Codes.Dal
                 // The key is the first three characters of SwtUserCode, encrypted. A user code
                 // shorter than three characters makes Substring throw, which the catch below logs.
                 entity.AddPostKey("Key", CryptoHelper.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
-                entity.Url = swtitem.SwtServerIP + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
+                entity.Url = swtitem.Host + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
                 if (entity.Error())
                 {
                     throw new Exception(entity.ErrorMsg);
@@ -116,19 +116,19 @@ namespace EllaTec.Codes.Dal
                 // Maps 3 to leave, 2 to busy, 1 to online, and 0 or -1 to offline.
                 if (state == 3)
                 {
-                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorLeave" + swtitem.SwtOutletPath;
+                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorLeave" + swtitem.SwtOutletPath;
                 }
                 else if (state == 2)
                 {
-                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorBusy" + swtitem.SwtOutletPath;
+                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorBusy" + swtitem.SwtOutletPath;
                 }
                 else if (state == 1)
                 {
-                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorOnline" + swtitem.SwtOutletPath;
+                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorOnline" + swtitem.SwtOutletPath;
                 }
                 else if (state == 0 || state == -1)
                 {
-                    httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetOperatorOffline" + swtitem.SwtOutletPath;
+                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorOffline" + swtitem.SwtOutletPath;
                 }
 
                 if (httpHandler2.Error())
@@ -188,7 +188,7 @@ namespace EllaTec.Codes.Dal
                 }
 
                 httpHandler2.AddPostKey("NameValue", visiterName);
-                httpHandler2.Url = swtitem.SwtServerIP + "/GatewayApi/SetVisitorNoteName" + swtitem.SwtOutletPath;
+                httpHandler2.Url = swtitem.Host + "/GatewayApi/SetVisitorNoteName" + swtitem.SwtOutletPath;
 
                 if (httpHandler2.Error())
                 {

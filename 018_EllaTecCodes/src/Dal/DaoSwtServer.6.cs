@@ -32,7 +32,7 @@ namespace EllaTec.Codes.Dal
                 // is caught below, so the call just returns false.
                 client.AddPostKey("ssid", swtitem.Ssid.Substring(0, 3));
                 client.AddPostKey("lng", lng);
-                requesturl = swtitem.ServerUrl + "/OperatoToOperato?" + swtitem.UrlParams;
+                requesturl = swtitem.Host + "/OperatoToOperato?" + swtitem.UrlParams;
                 client.GetUrl(requesturl);
                 if (client.Error) { throw new Exception(client.GetAllResultForReport()); }
                 status = client.ResultJson.Value<string>("result");
@@ -79,7 +79,7 @@ namespace EllaTec.Codes.Dal
                     client.AddPostKey("note", note);
                     client.AddPostKey("ssid", swtitem.Ssid.Remove(3));
                     client.AddPostKey("filepath", filepath);
-                    requesturl = swtitem.ServerUrl + "/SendFile?" + swtitem.UrlParams;
+                    requesturl = swtitem.Host + "/SendFile?" + swtitem.UrlParams;
                     resultSendFile = client.GetUrl(requesturl);
                 }
                 else
@@ -88,7 +88,7 @@ namespace EllaTec.Codes.Dal
                     // its details in the query string, with the tick count making each URL unique.
                     bool sendsucc = client.PostByForm("briretro_file", filepath);
                     if (!sendsucc) { throw new Exception(client.GetAllResultForReport()); }
-                    requesturl = swtitem.ServerUrl + "/SendFile?" + swtitem.UrlParams
+                    requesturl = swtitem.Host + "/SendFile?" + swtitem.UrlParams
                         + "&t=" + DateTime.Now.Ticks.ToString()
                         + "&ouid=" + swtitem.Ouid
                         + "&ssid=" + swtitem.Ssid.Remove(3)
@@ -145,7 +145,7 @@ namespace EllaTec.Codes.Dal
                 client.AddPostKey("ssid", sessionid.Remove(3));
                 client.AddPostKey("oname", usessionid);
                 client.AddPostKey("token", item.Token);
-                StreamReader reader = client.PostStream(item.ServerUrl + "/LoadOperatorFiles?" + item.UrlParams);
+                StreamReader reader = client.PostStream(item.Host + "/LoadOperatorFiles?" + item.UrlParams);
                 if (client.Error) { return; }
                 string status = client.ResultJson.Value<string>("result");
                 if (status != "success") { return; }

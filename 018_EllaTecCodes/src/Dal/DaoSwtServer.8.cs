@@ -166,7 +166,7 @@ namespace EllaTec.Codes.Dal
                 http.AddPostKey("siteid", item.SiteId.Remove(0, 3));
                 http.AddPostKey("data", data);
 
-                string html = (string)http.GetUrl(item.GetSwtServerUrl() + "/receViceData?_=" + item.GetCdnQuery());
+                string html = (string)http.GetUrl(item.Host + "/receViceData?_=" + item.GetCdnQuery());
                 if (http.Error)
                     throw new Exception(http.ErrorMsg);
                 // Only the exact body "1" counts as delivered; every other body is logged together
@@ -264,7 +264,7 @@ namespace EllaTec.Codes.Dal
                 http.AddPostKey("sids", sids);
                 http.AddPostKey("oname", swtItem.OName);
 
-                http.GetUrl(swtItem.GetSwtServerUrl() + "/rollbackwaitinvite?_=" + swtItem.GetCdnQuery());
+                http.GetUrl(swtItem.Host + "/rollbackwaitinvite?_=" + swtItem.GetCdnQuery());
                 if (http.Error)
                     throw new Exception(http.ErrorMsg);
 

@@ -312,7 +312,7 @@ namespace EllaTec
                                         // The account's own user name is moved to the front of the
                                         // list, so the page can offer it first. Every other
                                         // operator keeps the order the list gave.
-                                        if (current3.UserName.ToLower() == modSwtPoolSyncItem4.UserName.ToLower())
+                                        if (current3.UserName.ToLower() == modSwtPoolSyncItem4.UserID.ToLower())
                                         {
                                             jArray3.Insert(0, current3.UserName);
                                         }
@@ -363,7 +363,7 @@ namespace EllaTec
                                     // The ownership test compares the user names exactly, so names
                                     // differing only in case count as not owned. The operator
                                     // filter above ignores case, so the two rules differ.
-                                    int isOwnChat = string.Equals(modSwtPoolSyncItem4.UserName, modChatItem5.OperatorName) ? 1 : 0;
+                                    int isOwnChat = string.Equals(modSwtPoolSyncItem4.UserID, modChatItem5.OperatorName) ? 1 : 0;
                                     // The format string expects the chat id as {0}, the operator
                                     // array as {1}, the window flag as {2} and the ownership flag
                                     // as {3}.

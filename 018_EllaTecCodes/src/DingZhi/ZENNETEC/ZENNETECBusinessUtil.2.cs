@@ -44,7 +44,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                             // if the lookup fails, so a later call finds it and skips the lookup.
                             AsApplication.VisitorArchivesList.Add(archive);
 
-                            var archiveResult = DaoArchives.GetVisitorArchives(swtItem.SwtGroup, swtItem.SwtUser, swtItem.SwtCrm, chatItem.ChatId, (int)chatItem.AppType);
+                            var archiveResult = DaoArchives.GetVisitorArchives(swtItem.SiteId, swtItem.UserID, swtItem.Token, chatItem.ChatId, (int)chatItem.AppType);
 
                             if (archiveResult.IsSuccess)
                             {
@@ -93,7 +93,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                             // tag means no keyword matched and nothing is saved.
                             if (result.Item1 != null)
                             {
-                                CustomLog.AddChatLog(swtItem.SwtGroup, swtItem.SwtUser, chatItem.VisitorId, string.Concat("关键词：", result.Item2, "，标签：", result.Item1.Name));
+                                CustomLog.AddChatLog(swtItem.SiteId, swtItem.UserID, chatItem.VisitorId, string.Concat("关键词：", result.Item2, "，标签：", result.Item1.Name));
 
                                 if (string.IsNullOrEmpty(archive.Tags))
                                 {
@@ -170,18 +170,18 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
             {
                 jo.Add("tags", archivesItem.Tags);
 
-                var result = DaoArchives.UpdateVisitorArchives((int)chatItem.AppType, swtItem.SwtGroup, swtItem.SwtUser, swtItem.SwtCrm, swtItem.SwtUser, archivesItem);
+                var result = DaoArchives.UpdateVisitorArchives((int)chatItem.AppType, swtItem.SiteId, swtItem.UserID, swtItem.Token, swtItem.UserID, archivesItem);
 
                 if (result.IsSuccess)
                 {
                     // The handle log, cache update, chat sync, notice and visitor sync run only
                     // after the store accepted the update, so none of them reflect an unsaved
                     // archive.
-                    DaoArchives.AddArchivesHandleLog(swtItem.SwtGroup, swtItem.SwtUser, EnumArchivesHandleSub.EllaTec, archivesItem);
+                    DaoArchives.AddArchivesHandleLog(swtItem.SiteId, swtItem.UserID, EnumArchivesHandleSub.EllaTec, archivesItem);
 
                     AsApplication.VisitorArchivesList.Update(archivesItem);
 
-                    SyncChatArchive(swtItem.SwtUser, chatItem, archivesItem);
+                    SyncChatArchive(swtItem.UserID, chatItem, archivesItem);
 
                     var notice = new JObject();
                     notice["chatGuid"] = chatItem.ChatGuid;

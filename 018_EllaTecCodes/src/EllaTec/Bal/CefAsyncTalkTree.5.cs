@@ -53,7 +53,7 @@ namespace EllaTec.Bal
                     operators.Insert(0, task.OperatorName);
                     // Admins are always enabled. Other accounts are enabled only when they lack
                     // purview k20.
-                    bool enable = task.IsAdmin || !task.HasPurview(EnumOperatorPurview.k20);
+                    bool enable = task.IsAdmin || !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(task, EnumOperatorPurview.k20);
 
                     foreach (string name in operators)
                     {
@@ -182,7 +182,7 @@ namespace EllaTec.Bal
 
                     // Uses the same enable rule as LoadTalkTree, so both views agree on whether
                     // this node is usable.
-                    children.Add(new { name = GetText(6974), state = -1, enable = task.IsAdmin || !task.HasPurview(EnumOperatorPurview.k20), isGroup = true, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false });
+                    children.Add(new { name = GetText(6974), state = -1, enable = task.IsAdmin || !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(task, EnumOperatorPurview.k20), isGroup = true, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false });
                     // These two group nodes appear only when the account has a site id or is an
                     // admin.
                     if (!string.IsNullOrWhiteSpace(task.SiteId) || task.IsAdmin)

@@ -114,17 +114,17 @@ namespace EllaTec.Bal
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             i++;
                         }
-                        else if (chatItem.State == EnumChatState.WaitResponse && pi < AsApplication.SystemSettingInfo.GetWaitResponseChatMaxCount())
+                        else if (chatItem.State == EnumChatState.WaitResponse && pi < AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount)
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             pi++;
                         }
-                        else if (chatItem.State == EnumChatState.Terminated && n < AsApplication.SystemSettingInfo.GetTerminatedChatMaxCount())
+                        else if (chatItem.State == EnumChatState.Terminated && n < AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount)
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             n++;
                         }
-                        else if (chatItem.State == EnumChatState.RobotReception && m < AsApplication.SystemSettingInfo.GetReceiveChatMaxCount())
+                        else if (chatItem.State == EnumChatState.RobotReception && m < AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount)
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             m++;

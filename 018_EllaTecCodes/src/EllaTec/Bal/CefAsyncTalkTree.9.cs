@@ -83,7 +83,7 @@ namespace EllaTec.Bal
                     f[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
                     f[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     f[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
-                    f[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.GetCurrentSwtUserName();
+                    f[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.UserID;
                     f[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     f[TConstHelper.ReadApiAddVisitor__visitor] = visitor;
                     f[TConstHelper.ReadApiAddVisitor__inviteid] = String.Empty;
@@ -140,7 +140,7 @@ namespace EllaTec.Bal
                     h[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
                     h[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     h[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
-                    h[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.GetCurrentSwtUserName();
+                    h[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.UserID;
                     h[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     h[TConstHelper.ReadApiAddVisitor__visitor] = strVisitor_lbid;
                     h[TConstHelper.ReadApiAddVisitor__inviteid] = "";
@@ -183,7 +183,7 @@ namespace EllaTec.Bal
                     i[TConstHelper.ReadApiAddConversion__clickid] = chatItem.GetSouGouTG_ClickId().ToString();
                     i[TConstHelper.ReadApiAddConversion__visitor] = strPvid_gdtvid;
                     i[TConstHelper.ReadApiAddConversion__customername] = "";
-                    i[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.GetCurrentSwtUserName();
+                    i[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.UserID;
                     i[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.AddSearchSoGouTGConversion), i);
                     isok = true;
@@ -220,7 +220,7 @@ namespace EllaTec.Bal
                     l.PageFirstFromUrl = chatItem.GetShenMaTG_PageFirstFromUrl();
                     l.Visitor = strPvid_gdtvid;
                     l.Customername = "";
-                    l.Sitename = swtSyncItem.GetCurrentSwtUserName();
+                    l.Sitename = swtSyncItem.UserID;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoShenMaTGServer.AddSearchShenMaTGConversion), l);
                     isok = true;
                 }
@@ -256,7 +256,7 @@ namespace EllaTec.Bal
                     b[TConstHelper.ReadApiAddConversion__clickid] = chatItem.GetSouGouTG_ClickId().ToString();
                     b[TConstHelper.ReadApiAddConversion__visitor] = strQihooId;
                     b[TConstHelper.ReadApiAddConversion__customername] = "";
-                    b[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.GetCurrentSwtUserName();
+                    b[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.UserID;
                     b[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(Dao360TGServer.AddSearch360TGConversion), b);
                     isok = true;
@@ -291,7 +291,7 @@ namespace EllaTec.Bal
                     // Replacing them together keeps them from mixing two sources.
                     if (!objChatItemByteDanceTgInfo.CurrentVisitorRecvIsReal || strCurrentVisitorPhoneNum.IsNullOrEmptyEx())
                     {
-                        strCurrentVisitorPhoneNum = (string)swtSyncItem.GetCurrentSwtUserName();
+                        strCurrentVisitorPhoneNum = (string)swtSyncItem.UserID;
                         // If the friendly name is empty, it falls back to the account user name
                         // below.
                         strCurrentVisitorEncryptName = (string)swtSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.CurrentUserFriendlyName);
@@ -304,7 +304,7 @@ namespace EllaTec.Bal
                         }
                         if (strCurrentVisitorEncryptName.IsNullOrEmptyEx())
                         {
-                            strCurrentVisitorEncryptName = (string)swtSyncItem.GetCurrentSwtUserName();
+                            strCurrentVisitorEncryptName = (string)swtSyncItem.UserID;
                         }
                     }
                     var d = new JObject();
@@ -321,7 +321,7 @@ namespace EllaTec.Bal
                     d[TConstHelper.ReadApiAddVisitor__CurrentVisitorLevel] = (Int32)chatItem.GetByteDanceTG_CurrentVisitorRecvLevel();
                     // A fixed value is always sent for this flag in this branch.
                     d[TConstHelper.ReadApiAddVisitor__CurrentVisitorIsRealWhite] = 10;
-                    d[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.GetCurrentSwtUserName();
+                    d[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.UserID;
                     d[TConstHelper.ReadApiAddVisitor__fromurl] = chatItem.FromUrl;
                     d[TConstHelper.ReadApiAddVisitor__visitor] = strPvid_gdtvid;
                     d[TConstHelper.ReadApiAddVisitor__inviteid] = "";
@@ -390,29 +390,29 @@ namespace EllaTec.Bal
                 {
                     // The account name here comes from the site sync item, not the chat item.
                     // These calls run synchronously with false as the last flag.
-                    DaoDouYinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false);
+                    DaoDouYinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.KUAISHOU)
                 {
-                    DaoKuaiShouKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false);
+                    DaoKuaiShouKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.JULIANG)
                 {
-                    DaoJuLiangZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), chatItem.SpecialProps.SpecialAd_SiteName, chatItem.SpecialProps.SpecialAd_Campaign, chatItem.SpecialProps.SpecialAd_Ad, swtSyncItem.GetCurrentSwtUserName(), false);
+                    DaoJuLiangZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), chatItem.SpecialProps.SpecialAd_SiteName, chatItem.SpecialProps.SpecialAd_Campaign, chatItem.SpecialProps.SpecialAd_Ad, swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.XIAOHS)
                 {
                     // This is the only branch that passes a fixed page-name string. Change it only
                     // together with whatever that value is matched against.
-                    DaoWeiXinKFZX_WX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false, "Page-05\\盟略-企业全托-小荷树");
+                    DaoWeiXinKFZX_WX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false, "Page-05\\盟略-企业全托-小荷树");
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.WeChat)
                 {
-                    DaoWeiXinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.GetCurrentSwtUserName(), false);
+                    DaoWeiXinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else
@@ -425,7 +425,7 @@ namespace EllaTec.Bal
                     {
                         // Each attempt overwrites msg. On final failure the reply carries the
                         // message from the fifth attempt.
-                        isok = DaoRobot.ToCustomer(swtSyncItem.GetSwtAccountName(), chatid, swtSyncItem.GetCurrentSwtUserName(), out msg);
+                        isok = DaoRobot.ToCustomer(swtSyncItem.GetSwtAccountName(), chatid, swtSyncItem.UserID, out msg);
                         if (isok)
                         {
                             break;

@@ -579,15 +579,15 @@ namespace EllaTec.Codes.Model.Mod
                         #region 允许接待的渠道与AppID
                         // The channel type is matched by its integer value, wrapped in commas so
                         // "1" does not match "11". An empty AllowAppTypes refuses every channel.
-                        if (!("," + AsApplication.SystemSettingInfo.AllowAppTypes + ",").Contains("," + ((int)AppType).ToString() + ",") ||
-                            AsApplication.SystemSettingInfo.AllowAppTypes.Length == 0)
+                        if (!("," + AsApplication.SystemSettingInfo.SessionFilter_AppType + ",").Contains("," + ((int)AppType).ToString() + ",") ||
+                            AsApplication.SystemSettingInfo.SessionFilter_AppType.Length == 0)
                         {
                             logMsg = "当前渠道类型不在允许接待的渠道范围内";
                             return false;
                         }
                         // AppIDs are matched the same way. An empty AllowAppIds refuses every
                         // AppID except an empty one.
-                        if (!("," + AsApplication.SystemSettingInfo.AllowAppIds + ",").Contains("," + AppID + ","))
+                        if (!("," + AsApplication.SystemSettingInfo.SessionFilter_SiteID + ",").Contains("," + AppID + ","))
                         {
                             logMsg = "当前AppID不在允许接待的范围内";
                             return false;
@@ -913,48 +913,48 @@ namespace EllaTec.Codes.Model.Mod
 
                         // OoChating conversations are exempt from the visit limit. A setting of 0
                         // turns it off.
-                        if (Status != EnumChatState.OoChating && AsApplication.SystemSettingInfo.MaxVisitTimes != 0)
+                        if (Status != EnumChatState.OoChating && AsApplication.SystemSettingInfo.SessionFilter_MaxCumulativeVisiteCount != 0)
                         {
                             // The comparison is strict. With a maximum of 3, a third visit passes
                             // and a fourth is refused.
-                            if (SwtVisitorInfo != null && SwtVisitorInfo.VisitTimes > AsApplication.SystemSettingInfo.MaxVisitTimes)
+                            if (SwtVisitorInfo != null && SwtVisitorInfo.VisitTimes > AsApplication.SystemSettingInfo.SessionFilter_MaxCumulativeVisiteCount)
                             {
-                                logMsg = string.Format("访客访问次数超过{0}次,不允许接待", AsApplication.SystemSettingInfo.MaxVisitTimes);
+                                logMsg = string.Format("访客访问次数超过{0}次,不允许接待", AsApplication.SystemSettingInfo.SessionFilter_MaxCumulativeVisiteCount);
                                 return false;
                             }
                         }
 
-                        if (AsApplication.SystemSettingInfo.MinStaySeconds > 0)
+                        if (AsApplication.SystemSettingInfo.SessionFilter_VisitMinTime > 0)
                         {
                             // The stay time is measured from FirstTime and truncated to whole
                             // seconds. For example, 59.9 seconds counts as 59, so it does not meet
                             // a minimum of 60.
                             var staySeconds = (int)(DateTime.Now - FirstTime).TotalSeconds;
-                            if (staySeconds < AsApplication.SystemSettingInfo.MinStaySeconds)
+                            if (staySeconds < AsApplication.SystemSettingInfo.SessionFilter_VisitMinTime)
                             {
-                                logMsg = string.Format("访客停留时间未达到{0}秒(当前{1}秒),不允许接待", AsApplication.SystemSettingInfo.MinStaySeconds, staySeconds);
+                                logMsg = string.Format("访客停留时间未达到{0}秒(当前{1}秒),不允许接待", AsApplication.SystemSettingInfo.SessionFilter_VisitMinTime, staySeconds);
                                 return false;
                             }
                         }
 
-                        if (AsApplication.SystemSettingInfo.MaxStaySeconds > 0)
+                        if (AsApplication.SystemSettingInfo.SessionFilter_VisitMaxTime > 0)
                         {
                             var staySeconds = (int)(DateTime.Now - FirstTime).TotalSeconds;
-                            if (staySeconds > AsApplication.SystemSettingInfo.MaxStaySeconds)
+                            if (staySeconds > AsApplication.SystemSettingInfo.SessionFilter_VisitMaxTime)
                             {
-                                logMsg = string.Format("访客停留时间超过{0}秒(当前{1}秒),不允许接待", AsApplication.SystemSettingInfo.MaxStaySeconds, staySeconds);
+                                logMsg = string.Format("访客停留时间超过{0}秒(当前{1}秒),不允许接待", AsApplication.SystemSettingInfo.SessionFilter_VisitMaxTime, staySeconds);
                                 return false;
                             }
                         }
 
                         // The visitor IP is searched for inside the ForbiddenIps setting text as a
                         // plain substring. An empty IP is never refused.
-                        if (AsApplication.SystemSettingInfo.ForbiddenIps.IsNotNullOrEmpty())
+                        if (AsApplication.SystemSettingInfo.SessionFilter_IPs.IsNotNullOrEmpty())
                         {
                             var ip = GetIP();
-                            if (ip.IsNotEmpty() && AsApplication.SystemSettingInfo.ForbiddenIps.Contains(ip))
+                            if (ip.IsNotEmpty() && AsApplication.SystemSettingInfo.SessionFilter_IPs.Contains(ip))
                             {
-                                logMsg = string.Format("访客IP命中禁止接待IP:{0}", AsApplication.SystemSettingInfo.ForbiddenIps);
+                                logMsg = string.Format("访客IP命中禁止接待IP:{0}", AsApplication.SystemSettingInfo.SessionFilter_IPs);
                                 return false;
                             }
                         }

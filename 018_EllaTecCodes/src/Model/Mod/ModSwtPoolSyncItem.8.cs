@@ -499,7 +499,7 @@ namespace EllaTec.Codes.Model.Mod
                                                 // operators with right k10. newVisitorCount is
                                                 // filled during processing, since it is reset at the
                                                 // start of each poll.
-                                                bool flag40 = this.newVisitorCount > 0 && (IsAdmin || this.HasRight(EnumOperatorPurview.k10));
+                                                bool flag40 = this.newVisitorCount > 0 && (IsAdmin || EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(this, EnumOperatorPurview.k10));
                                                 if (flag40)
                                                 {
                                                     // VisitorsId adds up new visitors across polls. The
