@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Data.SQLite;
@@ -10,6 +11,9 @@ using CymeRia.Code;
 using CymeRia.Code.ReportData;
 using Newtonsoft.Json.Linq;
 using Xunit;
+
+// The tests build forms (Mono WinForms is not thread-safe) and share PublicClass's statics: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// One site's start data, as Program.Main sets them from "-k": a history database in a temporary folder (the
@@ -52,11 +56,11 @@ public class Site : IDisposable
             c.Open();
             const string scores = "service_score,quality_score,aver_time_score,first_time_score,max_time_score,lose_num_score,service_bad_score," +
                                   "service_negative_score,service_satisfied_score,reply_duplicate_score,reply_more_contact_score,reply_invalid_score,reply_satisfied_score";
-            new SQLiteCommand("CREATE TABLE BaiduQuality(vtime TEXT," + scores + ");" +
-                "INSERT INTO BaiduQuality VALUES ('2024-01-02 10:00:00',90,80,70,60,50,40,1,2,3,4,5,6,7)," +
-                "('2024-01-02 15:00:00',70,60,50,40,30,20,1,0,1,0,1,0,1)," +
-                "('2024-01-05 11:00:00',100,100,100,100,100,100,0,0,0,0,0,0,0)," +
-                "('not-a-date',1,1,1,1,1,1,1,1,1,1,1,1,1);" +
+            new SQLiteCommand("CREATE TABLE BaiduQuality(vtime TEXT," + scores + ",ipfrom TEXT);" +
+                "INSERT INTO BaiduQuality VALUES ('2024-01-02 10:00:00',90,80,70,60,50,40,1,2,3,4,5,6,7,'北京海淀')," +
+                "('2024-01-02 15:00:00',70,60,50,40,30,20,1,0,1,0,1,0,1,'上海')," +
+                "('2024-01-05 11:00:00',100,100,100,100,100,100,0,0,0,0,0,0,0,'北京朝阳')," +
+                "('not-a-date',1,1,1,1,1,1,1,1,1,1,1,1,1,'');" +
                 "CREATE TABLE Report_OperatorFirst(kdate DATETIME, firstoperator TEXT, yxtalkcount INTEGER, talkcount INTEGER, pcount INTEGER, hcount INTEGER, jcount INTEGER);" +
                 "INSERT INTO Report_OperatorFirst VALUES ('2024-01-02 00:00:00','alice',5,6,1,0,2),('2024-01-03 00:00:00','alice',3,3,0,1,0)," +
                 "('2024-01-03 00:00:00','bob',7,8,2,2,1),('2024-01-04 00:00:00','',9,9,9,9,9);", c).ExecuteNonQuery();
@@ -107,6 +111,30 @@ public class ReportTests
         DateTime from = new DateTime(2024, 1, 1), to = new DateTime(2024, 1, 31, 23, 59, 59);
         report.StartSyncOperatorFirstData(from, to, worker);
         Assert.Equal("[[\"alice\",8,9,1,1,2],[\"bob\",7,8,2,2,1]]", report.GetOperatorFirstJSON(from, to));
+    }
+
+    [Fact]
+    public void PromotionQualityByAreaJoinsCityDistrictsUnderTheirCity()
+    {
+        var worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+        var report = new BaiduQuality();
+        DateTime from = new DateTime(2024, 1, 1), to = new DateTime(2024, 1, 31, 23, 59, 59);
+        report.StartSyncBaiduQualityAreaData(from, to, worker);
+        var areas = (JArray)JObject.Parse(report.GetBaiduQualityAreaJSON(from, to, worker))["data"];
+
+        Assert.Equal(2, areas.Count);
+        var beijing = areas.Single(a => (string)a["area"] == "北京市");
+        Assert.Equal("2", (string)beijing["totalnum"]);
+        Assert.Equal("190", (string)beijing["service_score"]);
+        Assert.Equal("1", (string)areas.Single(a => (string)a["area"] == "上海市")["totalnum"]);
+    }
+
+    [Fact]
+    public void FirstResponseAdvancedQuerySumsEachAgentOverTheRange()
+    {
+        var worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+        DateTime from = new DateTime(2024, 1, 1), to = new DateTime(2024, 1, 31, 23, 59, 59);
+        Assert.Equal("[\"alice\",8,9,1,1,2],[\"bob\",7,8,2,2,1]", new OperatorFirstData().GetAdvancedQueryData(from, to, "", "", "", worker));
     }
 
     [Fact]

@@ -550,6 +550,7 @@ namespace CymeRia.Code.ReportData
                 using (var conn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     conn.Open();
+                    new SQLiteCommand("PRAGMA synchronous = OFF", conn).ExecuteScalar();
                     var tran = conn.BeginTransaction();
                     // The caller gets "" on cancel, the same value as no data or an error.
                     if (worker.CancellationPending)
@@ -561,8 +562,6 @@ namespace CymeRia.Code.ReportData
                     using (var command = new SQLiteCommand(conn))
                     {
                         command.Transaction = tran;
-                        command.CommandText = "PRAGMA synchronous = OFF";
-                        command.ExecuteScalar();
                         command.CommandType = CommandType.Text;
                         command.CommandText = data.ToString();
                         DateTime dtDay = dtStart;
