@@ -72,7 +72,7 @@ public class JobTests
             pageIndex = 1, pageSize = 10, keyword = "", cityCode = "440100", syncData = true,
             param = new { var = new { managerCityOrRegion = "", unitName = "", comment = "", nickName = "", cusPhone = "", wechatID = "", cusType = "", friendCount = "", cusCreateTime = "", addCusTime = "" } }
         };
-        var at = site.Page("TelneFenClientManger.un_getCustomerList(" + Json(request) + ")");
+        var at = site.Sync(() => site.Page("TelneFenClientManger.un_getCustomerList(" + Json(request) + ")"));   // once for all tests
         var back = Arg(site.WaitFor(at, "main> KFCommon.BackInfo(", 60));
         Assert.Equal("1", (string)back["isSucess"]);
         site.WaitFor(at, "main> showSyncMsg('数据同步结束')");   // the last progress line

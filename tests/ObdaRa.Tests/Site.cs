@@ -31,13 +31,13 @@ public class Site : IDisposable
         Directory.CreateDirectory(server);
         var month = DateTime.Now.ToString("yyyy-MM");
         File.WriteAllText(Path.Combine(server, "kf_customers.json"), "[" +
-            "{'SiteID':'S1001','id':'c1','externaluserid':'wm1','nickname':'Alice','ticks':101}," +
-            "{'SiteID':'S1001','id':'c2','externaluserid':'wm2','nickname':'Bob','ticks':102}," +
+            "{'SiteID':'S1001','id':'c1','externaluserid':'wm1','nickname':'Alice','guishu':'440100','ticks':101}," +
+            "{'SiteID':'S1001','id':'c2','externaluserid':'wm2','nickname':'Bob','guishu':'440300','ticks':102}," +
             "{'SiteID':'OTHER','id':'c9','nickname':'Eve','ticks':103}]");
         File.WriteAllText(Path.Combine(server, "kf_chats.json"), "[{'SiteID':'S1001','id':'chat1','customerid':'c1','starttime':'" + month + "-02 10:00:00','ticks':201}]");
         File.WriteAllText(Path.Combine(server, "kf_msgs.json"), "[" +
             "{'SiteID':'S1001','id':'m1','chatid':'chat1','content':'hello','sendtime':'" + month + "-02 10:00:05','ticks':301}," +
-            "{'SiteID':'S1001','id':'m2','chatid':'chat1','content':'hi','sendtime':'" + month + "-02 10:00:09','ticks':302}]");
+            "{'SiteID':'S1001','id':'m2','chatid':'chat1','content':'hi','msgsource':1,'name':'kf01','sendtime':'" + month + "-02 10:00:09','ticks':302}]");
         File.WriteAllText(Path.Combine(server, "kf_accounts.json"), "[{'SiteID':'S1001','id':'1','kfaccount':'kf01'}]");
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
@@ -86,6 +86,14 @@ public class Site : IDisposable
                 if (line.StartsWith(prefix)) return line.Substring(prefix.Length).TrimEnd('\r');
         }
         throw new TimeoutException("no '" + prefix + "' in the page log");
+    }
+
+    long? synced;
+
+    /// <summary>Runs the sync call once for all tests (a second sync of the same rows stops on a message box) and returns its log offset.</summary>
+    public long Sync(Func<long> call)
+    {
+        lock (this) return (synced = synced ?? call()).Value;
     }
 
     public void Dispose()

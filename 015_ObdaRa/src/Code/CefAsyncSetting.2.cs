@@ -93,15 +93,15 @@ namespace ObdaRa.Code
                 if (BelnoRix.IsNotEmpty(keyword))
                 {
                     querywhere = querywhere
-                          + " and ( AliasX like '%" + EscapeSqlValue(keyword) + "%'"
+                          + " and ( remarkname like '%" + EscapeSqlValue(keyword) + "%'"
                           + " or NickName like '%" + EscapeSqlValue(keyword) + "%'"
-                          + " or WechatID like '%" + EscapeSqlValue(keyword) + "%')";
+                          + " or wxcode like '%" + EscapeSqlValue(keyword) + "%')";
 
                 }
                 var cityCode = (string)jOData["cityCode"];
                 if (BelnoRix.IsNotEmpty(cityCode))
                 {
-                    querywhere = querywhere + " and CityCode = '" + EscapeSqlValue(cityCode) + "'";
+                    querywhere = querywhere + " and guishu = '" + EscapeSqlValue(cityCode) + "'";
                 }
                 else
                 {
@@ -119,7 +119,7 @@ namespace ObdaRa.Code
                         // Strips the trailing comma. For example, "'a','b'," becomes "'a','b'"
                         // inside in(...).
                         citycodestr = citycodestr.Substring(0, citycodestr.Length - 1);
-                        querywhere += " and CityCode in(" + citycodestr + ")";
+                        querywhere += " and guishu in(" + citycodestr + ")";
                     }
                     else
                     {
@@ -231,7 +231,7 @@ namespace ObdaRa.Code
                 }// 添加时间
 
                 int outcount;
-                DataTable userData = ((DP_tbcustomer)m_Environment).GetDBPageList(pageIndex, pageSize, querywhere, " order by id desc ", out outcount);
+                DataTable userData = ((DP_tbcustomer)m_Environment).GetDBPageList(pageIndex, pageSize, "1=1" + querywhere, "id desc", out outcount);
                 // A null result becomes an empty table so the page always gets a tableData field.
                 if (userData == null)
                 {

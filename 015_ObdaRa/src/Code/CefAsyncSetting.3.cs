@@ -316,14 +316,14 @@ namespace ObdaRa.Code
                     dt = new DataTable();
                 }
 
-                // Only rows sent by the agent side get the account name put in front of the group
-                // name, e.g. account "A" and group "G" give "A-G".
+                // Only rows sent by the agent side (msgsource) get the account name put in front of the
+                // sender name, e.g. account "A" and name "G" give "A-G".
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    int sendtype = dt.Rows[i]["sendtype"].ToInt();
+                    int sendtype = dt.Rows[i]["msgsource"].ToInt();
                     if (sendtype == (int)ESendType.客服方)
                     {
-                        dt.Rows[i]["groupname"] = MemoryCacheHelper.GetCacheItem(CacheKeys.AccountName) + "-" + dt.Rows[i]["groupname"]?.ToString();
+                        dt.Rows[i]["name"] = MemoryCacheHelper.GetCacheItem(CacheKeys.AccountName) + "-" + dt.Rows[i]["name"]?.ToString();
                     }
                 }
 
