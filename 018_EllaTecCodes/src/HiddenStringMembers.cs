@@ -82,6 +82,7 @@ namespace EllaTec.Codes.Dal
     public partial class DaoSwtDownHistory2
     {
         internal static string tOtNlXaLAfbhroZvwOes(int number) => Dec.vws40V4hwNo(number);
+        internal static string Trim(int number) => Dec.vws40V4hwNo(number);
     }
 }
 

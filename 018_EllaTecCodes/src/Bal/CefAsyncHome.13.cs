@@ -250,16 +250,16 @@ namespace EllaTec.Codes.Bal
                 switch (appType)
                 {
                     case EnumAppType.LKB:
-                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.QuickApp);
+                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.QuickApp);
                         break;
                     case EnumAppType.WKB:
-                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
+                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
                         break;
                     case EnumAppType.BDMA:
-                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
+                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
                         break;
                     case EnumAppType.JQR:
-                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot);
+                        authorized = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot);
                         break;
                 }
 

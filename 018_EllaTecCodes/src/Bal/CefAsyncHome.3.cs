@@ -38,40 +38,40 @@ namespace EllaTec.Codes.Bal
             switch (functionName)
             {
                 case "QuickApp":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.QuickApp);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.QuickApp);
                     break;
                 case "WeiXinXiaoChengXu":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.WeiXinXiaoChengXu);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.WeiXinXiaoChengXu);
                     break;
                 case "TouTiaoDouYinXiaoChengXu": //字节跳动小程序事件（抖音）
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu);
                     break;
                 case "QQKF"://QQ客服
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.QQKF);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.QQKF);
                     break;
                 case "KuaiShou":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.KuaiShou);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.KuaiShou);
                     break;
                 case "DouYin":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.DouYin);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.DouYin);
                     break;
                 case "XiaoHS":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.XiaoHS);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.XiaoHS);
                     break;
                 case "WeiBo":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.WeiBo);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.WeiBo);
                     break;
                 case "BaiDuXiaoChengXu":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.BaiDuXiaoChengXu);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.BaiDuXiaoChengXu);
                     break;
                 case "Robot":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.Robot);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.Robot);
                     break;
                 case "FormSystem":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.FormSystem);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.FormSystem);
                     break;
                 case "WeChat":
-                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.Contains(Model.Enum.EnumSwtFunctionAuth.WeChat);
+                    AuthEnumItem = modSwtPoolSyncItem.SwtFunctionAuthList.IsAuth(Model.Enum.EnumSwtFunctionAuth.WeChat);
                     break;
                 default:
                     AuthEnumItem = true;

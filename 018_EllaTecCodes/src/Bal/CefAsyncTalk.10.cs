@@ -108,7 +108,7 @@ namespace EllaTec.Codes.Bal
 
                 // Both the chat key and the sending account are required. DealThrowNewLrException
                 // throws, so the steps below never run with empty input.
-                if (sMessage.IsNullOrEmpty() || sSendAccount.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(sMessage) || string.IsNullOrEmpty(sSendAccount))
                 {
                     LrCommonHelper.DealThrowNewLrException(LrErrorMsg.ParamerEmpty);
                 }
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Bal
                 // If dtTime is missing or cannot be cast to DateTime, the cast throws and the
                 // error goes to the generic catch, not to the LrException catch.
                 DateTime dtTime = (DateTime)reqobj["dtTime"];
-                if (sMessage.IsNullOrEmpty() || sParam.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(sMessage) || string.IsNullOrEmpty(sParam))
                 {
                     LrCommonHelper.DealThrowNewLrException(LrErrorMsg.ParamerEmpty);
                 }
@@ -217,7 +217,7 @@ namespace EllaTec.Codes.Bal
                 string sMessage = reqobj[General_Tel].ToString();
                 string strMsgID = reqobj[General_UserName].ToString();
                 string strContent = reqobj["content"].ToString();
-                if (sMessage.IsNullOrEmpty() || strMsgID.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(sMessage) || string.IsNullOrEmpty(strMsgID))
                 {
                     LrCommonHelper.DealThrowNewLrException(LrErrorMsg.ParamerEmpty);
                 }
@@ -230,7 +230,7 @@ namespace EllaTec.Codes.Bal
                 // message has empty MsgText.
                 if (modChatMsgItem == null || modChatMsgItem.MsgText.IsNullOrEmpty())
                 {
-                    if (HttpUtility.UrlDecode(strContent).IsNullOrEmpty())
+                    if (string.IsNullOrEmpty(HttpUtility.UrlDecode(strContent)))
                     {
                         LrCommonHelper.DealThrowNewLrException(LrErrorMsg.NoChatMsg);
                     }

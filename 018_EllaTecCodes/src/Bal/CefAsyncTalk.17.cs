@@ -219,7 +219,7 @@ namespace EllaTec.Codes.Bal
 
                 // Unescaping happens after the empty check, so text that only becomes empty once
                 // unescaped is still stored and sent.
-                strContent = strContent.Unescape();
+                strContent = Uri.UnescapeDataString(strContent);
 
                 //插入消息记录
                 ModChatMsgItem modChatMsg = new ModChatMsgItem

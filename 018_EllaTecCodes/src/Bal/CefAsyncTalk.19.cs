@@ -37,7 +37,7 @@ namespace EllaTec.Codes.Bal
             {
                 JObject objData = BelnoRix.ToJObject((String)objClient, true);
                 string clientinfo = (string)objData[JsonAppCmdKey.clientinfo];
-                if (clientinfo.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(clientinfo))
                 {
                     LrCommonHelper.ThrowErr(LrErrorMsg.ParamerEmpty);
                 }
@@ -158,7 +158,7 @@ namespace EllaTec.Codes.Bal
             {
                 JObject objData = BelnoRix.ToJObject((String)objClient, true);
                 string clientinfo = (string)objData[JsonAppCmdKey.clientinfo];
-                if (clientinfo.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(clientinfo))
                 {
                     LrCommonHelper.ThrowErr(LrErrorMsg.ParamerEmpty);
                 }
@@ -266,7 +266,7 @@ namespace EllaTec.Codes.Bal
                 pageIndex = (int)objData[JsonAppCmdKey.pageindex];
                 startTime = objData[JsonAppCmdKey.starttime].TriToDatetime();
                 endTime = objData[JsonAppCmdKey.endtime].TriToDatetime();
-                if (clientinfo.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(clientinfo))
                 {
                     LrCommonHelper.ThrowErr(LrErrorMsg.ParamerEmpty);
                 }

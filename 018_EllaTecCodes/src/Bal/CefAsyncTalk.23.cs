@@ -61,8 +61,8 @@ namespace EllaTec.Codes.Bal
 					flag = SearchWordLpC.Search_GetJson(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modSwtPoolSyncItem.cgobjectid());
 					// These early replies carry the handler's own result. The errmsg is still
 					// empty here unless the robot step above set it.
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
@@ -97,8 +97,8 @@ namespace EllaTec.Codes.Bal
 					};
 					JObject value = obj;
 					flag = Post_SoGouZnzx_Info(value);
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
@@ -113,8 +113,8 @@ namespace EllaTec.Codes.Bal
 					shenMaTGTransferInfo.pageKey = modSwtPoolSyncItem.cgobjectid();
 					ShenMaTGTransferInfo t = shenMaTGTransferInfo;
 					flag = PostData_ShenmaTG_Alsc_Pool(t);
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
@@ -145,32 +145,32 @@ namespace EllaTec.Codes.Bal
 					};
 					JObject value2 = obj2;
 					flag = Post_360Jlkf_Info(value2);
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.AppType == EnumAppType.ByteDanceTG)
 				{
 					flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.Purview_ZiXun_ShengYiBao())
 				{
 					flag = ShengYiBao_SendToRiLi_Info(modSwtPoolSyncItem, modChatItem.Visitor.aid, modChatItem.pagecodes, modChatItem.ShengYiBaoInfo.UserKey, modChatItem.ShengYiBaoInfo.AppKey);
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.Robot_LandingPage_Action())
 				{
 					flag = Robot_LandingPage_Action(modSwtPoolSyncItem, modChatItem.Visitor.aid, modChatItem.pagecodes, modChatItem.RobotLandingPage.Key, modChatItem.RobotLandingPage.ReText);
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
@@ -182,8 +182,8 @@ namespace EllaTec.Codes.Bal
 					{
 						flag = Post_LandPage_ChangeToRobot(modChatItem.uid, modChatItem.Visitor.aid, key, modSwtPoolSyncItem.cgobjectid(), modChatItem.userid);
 					}
-					jObject.AddValue(LrDict.result, flag);
-					jObject.AddValue(LrDict.errmsg, text);
+					jObject.Add(LrDict.result, flag);
+					jObject.Add(LrDict.errmsg, text);
 					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
@@ -306,8 +306,8 @@ namespace EllaTec.Codes.Bal
 			}
 			// Only the fall-through path and the exception paths reach this reply. The platform
 			// branches have already replied and returned.
-			jObject.AddValue(LrDict.result, flag);
-			jObject.AddValue(LrDict.errmsg, text);
+			jObject.Add(LrDict.result, flag);
+			jObject.Add(LrDict.errmsg, text);
 			browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 		}
 
@@ -334,10 +334,10 @@ namespace EllaTec.Codes.Bal
 					throw new LrException(LrErrorMsg.ParamerEmpty);
 				}
 				LrCommonHelper.VerifyChatAndSite(key, out ModChatItem modChatItem, out ModSwtPoolSyncItem modSwtPoolSyncItem);
-				jObject.AddValue(LrDict.id, num2.AsJToken());
+				jObject.Add(LrDict.id, num2.AsJToken());
 				// info is added even when the fetch reports an error. The page should rely on
 				// result, not on whether info is present.
-				jObject.AddValue(LrDict.info, DaoBdtgServer.GetBaiduNMData(modSwtPoolSyncItem, 2, num2, text2, 1, intmode, out text));
+				jObject.Add(LrDict.info, DaoBdtgServer.GetBaiduNMData(modSwtPoolSyncItem, 2, num2, text2, 1, intmode, out text));
 				// Success is judged only by the error text being empty, not by the data returned.
 				flag = text.IsEmpty();
 			}
@@ -350,8 +350,8 @@ namespace EllaTec.Codes.Bal
 				text = LrErrorMsg.Error;
 				ErrorLog.AddErrorLog(ex2, "Cef_BaiDu_NM_Upload_CallJS_Auto");
 			}
-			jObject.AddValue(LrDict.result, flag);
-			jObject.AddValue(LrDict.errmsg, text);
+			jObject.Add(LrDict.result, flag);
+			jObject.Add(LrDict.errmsg, text);
 			browser.ExecuteJavascript("jsTalkAutoMail" + jObject.ToString(Formatting.None) + "", "");
 		}
 	}

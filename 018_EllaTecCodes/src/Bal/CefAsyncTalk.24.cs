@@ -35,7 +35,7 @@ namespace EllaTec.Codes.Bal
                     string chatGlobalID = (string)jsonObj["ChatGlobalID"];
                     int Type = (int)jsonObj["Type"];
                     string ReceiveID = (string)jsonObj["ReceiveID"];
-                    if (chatGlobalID.IsNullOrEmpty()) LrErrorMsg.ParamerEmpty.Throw();
+                    if (string.IsNullOrEmpty(chatGlobalID)) LrErrorMsg.ParamerEmpty.Throw();
                     // Only types 1 and 2 are accepted. Any other value is rejected with an
                     // authorization message.
                     if (Type != 1 && Type != 2) "类型不正确,用户还没有相关授权".Throw();
@@ -48,7 +48,7 @@ namespace EllaTec.Codes.Bal
                     kvTip.Add("WordLikeListTypeData", DaoBdtgServer.GetBaiduNMItemListTypeData(swtItem, Type, ReceiveID, out msg));
                     // Success depends only on the lookup leaving msg empty. The data key may
                     // already be present when result is false.
-                    result = msg.IsNullOrEmpty();
+                    result = string.IsNullOrEmpty(msg);
                 }
                 catch (LrException rd) { msg = rd; }
                 catch (Exception ex)
@@ -87,7 +87,7 @@ namespace EllaTec.Codes.Bal
                     ModSwtPoolSyncItem swtItem = null;
                     LrCommonHelper.VerifyChatAndSite(chatGlobalID, out chatItem, out swtItem);
                     kvTip.Add("WordSegMenList", DaoRobot.GetBaiduQieCi(swtItem.Site, ReceiveID, out msg));
-                    result = msg.IsNullOrEmpty();
+                    result = string.IsNullOrEmpty(msg);
                 }
                 catch (LrException rd) { msg = rd; }
                 catch (Exception ex)
@@ -119,8 +119,8 @@ namespace EllaTec.Codes.Bal
                     string ReceiveID = (string)jsonObj["ReceiveID"];
                     string ResponseReceiveID = (string)jsonObj["ResponseReceiveID"];
                     string EvaluateID = (string)jsonObj["EvaluateID"];
-                    if ((chatGlobalID.IsNullOrEmpty() || ReceiveID.IsNullOrEmpty())
-                        || ChildID.IsNullOrEmpty()) LrErrorMsg.ParamerEmpty.Throw();
+                    if ((string.IsNullOrEmpty(chatGlobalID) || string.IsNullOrEmpty(ReceiveID))
+                        || string.IsNullOrEmpty(ChildID)) LrErrorMsg.ParamerEmpty.Throw();
                     ModChatItem chatItem = null;
                     ModSwtPoolSyncItem swtItem = null;
                     LrCommonHelper.VerifyChatAndSite(chatGlobalID, out chatItem, out swtItem);

@@ -39,7 +39,7 @@ namespace EllaTec.Codes.Bal
 
                 vstInputMsg = jobjdata["keyword"].ToString();
                 visitorMsg = jobjdata["visitormessages"].ToString();
-                int nRobotType = LrConvert.Value2Int(jobjdata["robottype"]);
+                int nRobotType = BelnoRix.ToIntZero(jobjdata["robottype"]);
 
                 // A missing chat ID raises LrException, whose message is sent to the page as
                 // roboterror.
@@ -70,7 +70,7 @@ namespace EllaTec.Codes.Bal
                 }
                 // An empty keyword, or a site without the Robot function, still reports success
                 // with no data.
-                if (LrString.IsNotEmpty(vstInputMsg) && poolSyncItem.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot))
+                if (LrString.IsNotEmpty(vstInputMsg) && poolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot))
                 {
                     List<ModRobotZhiShiKuItem> bstKuItem = new List<ModRobotZhiShiKuItem>();
                     var dt = poolSyncItem.RobotZhiShiKuList.GetList();
@@ -85,7 +85,7 @@ namespace EllaTec.Codes.Bal
                                 if (bstKuItem.Count == nMaxCount)
                                     break;
 
-                                int nKeywordType = LrConvert.Value2Int(dt[i].KeywordType);
+                                int nKeywordType = BelnoRix.ToIntZero(dt[i].KeywordType);
                                 JArray arrKeyword1 = (dt[i].Keyword).ToString().ToJArray(false);
                                 bool bMatch = false;
                                 if (nKeywordType == 0)//0 初始值
@@ -123,7 +123,7 @@ namespace EllaTec.Codes.Bal
                                     if (bstKuItem.Count == nMaxCount)
                                         break;
 
-                                    int nKeywordType = LrConvert.Value2Int(dt[i].KeywordType);
+                                    int nKeywordType = BelnoRix.ToIntZero(dt[i].KeywordType);
                                     JArray arrKeyword1 = (dt[i].Keyword).ToString().ToJArray(true);
                                     bool bMatch = false;
                                     foreach (var key in arrKeyword1)
@@ -164,7 +164,7 @@ namespace EllaTec.Codes.Bal
                                     if (bstKuItem.Count == nMaxCount)
                                         break;
 
-                                    bool bChkTitle = settingInfo.ContainsKey(EnumRobotSettingKey.byTitle.ToString()) && LrConvert.Value2Bool(settingInfo[EnumRobotSettingKey.byTitle.ToString()]);
+                                    bool bChkTitle = settingInfo.ContainsKey(EnumRobotSettingKey.byTitle.ToString()) && BelnoRix.ToBool(settingInfo[EnumRobotSettingKey.byTitle.ToString()]);
                                     bool bMatch = false;
                                     // A title hit counts whenever byTitle is on. A DicName hit
                                     // counts only when byContent is on. Missing setting keys are
@@ -172,7 +172,7 @@ namespace EllaTec.Codes.Bal
                                     if (bChkTitle && !string.IsNullOrEmpty(dt[i].Title) && vstInputMsg.Contains(dt[i].Title))
                                         bMatch = true;
                                     else if (vstInputMsg.Contains(dt[i].DicName))
-                                        bMatch = settingInfo.ContainsKey(EnumRobotSettingKey.byContent.ToString()) && LrConvert.Value2Bool(settingInfo[EnumRobotSettingKey.byContent.ToString()]);
+                                        bMatch = settingInfo.ContainsKey(EnumRobotSettingKey.byContent.ToString()) && BelnoRix.ToBool(settingInfo[EnumRobotSettingKey.byContent.ToString()]);
                                     if (bMatch)
                                         bstKuItem.Add(dt[i]);
                                 }
@@ -188,7 +188,7 @@ namespace EllaTec.Codes.Bal
                                     if (bstKuItem.Count == nMaxCount)
                                         break;
 
-                                    bool bChkTitle = settingInfo.ContainsKey(EnumRobotSettingKey.byTitle.ToString()) && LrConvert.Value2Bool(settingInfo[EnumRobotSettingKey.byTitle.ToString()]);
+                                    bool bChkTitle = settingInfo.ContainsKey(EnumRobotSettingKey.byTitle.ToString()) && BelnoRix.ToBool(settingInfo[EnumRobotSettingKey.byTitle.ToString()]);
                                     bool bMatch = false;
                                     // This pass reverses the containment test: the input must
                                     // appear inside the title or DicName. It catches short inputs
@@ -196,7 +196,7 @@ namespace EllaTec.Codes.Bal
                                     if (bChkTitle && !string.IsNullOrEmpty(dt[i].Title) && dt[i].Title.Contains(vstInputMsg))
                                         bMatch = true;
                                     else if (dt[i].DicName.Contains(vstInputMsg))
-                                        bMatch = settingInfo.ContainsKey(EnumRobotSettingKey.byContent.ToString()) && LrConvert.Value2Bool(settingInfo[EnumRobotSettingKey.byContent.ToString()]);
+                                        bMatch = settingInfo.ContainsKey(EnumRobotSettingKey.byContent.ToString()) && BelnoRix.ToBool(settingInfo[EnumRobotSettingKey.byContent.ToString()]);
                                     if (bMatch)
                                         bstKuItem.Add(dt[i]);
                                 }
@@ -221,8 +221,8 @@ namespace EllaTec.Codes.Bal
                             // Keyword text must equal the input exactly when byContent is on, and
                             // DicName must equal it when byTitle is on. Both settings are read
                             // with the indexer, without a ContainsKey check.
-                            Func<ModRobotZhiShiKuItem, bool> ChkContentAndTitleIssame = o => (LrConvert.Value2Bool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byContent.ToString()]) && o.Keyword.ToString().Equals(vstInputMsg)) ||
-                                        (LrConvert.Value2Bool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byTitle.ToString()]) && o.DicName.ToString().Equals(vstInputMsg));
+                            Func<ModRobotZhiShiKuItem, bool> ChkContentAndTitleIssame = o => (BelnoRix.ToBool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byContent.ToString()]) && o.Keyword.ToString().Equals(vstInputMsg)) ||
+                                        (BelnoRix.ToBool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byTitle.ToString()]) && o.DicName.ToString().Equals(vstInputMsg));
                             dt = dt.Where(ChkContentAndTitleIssame).ToList();
                             foreach (var item1 in dt)
                             {

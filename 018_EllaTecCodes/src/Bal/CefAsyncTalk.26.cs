@@ -28,7 +28,7 @@ namespace EllaTec.Codes.Bal
                 string text5 = jObject3["chatid"].ToString();
                 text2 = jObject3["_table"].ToString();
                 string text6 = jObject3["title"].ToString();
-                if (text5.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(text5))
                 {
                     LrModShowErr(LrErrorMsg.ParamerEmpty);
                 }
@@ -223,7 +223,7 @@ namespace EllaTec.Codes.Bal
                         {
                             // A repeated last visitor message turns auto-send on only when the
                             // chat already has an agent id; with no agent the flag stays false.
-                            flag = !chatInfo.AgentId.IsNullOrEmpty();
+                            flag = !string.IsNullOrEmpty(chatInfo.AgentId);
                         }
                     }
                 }

@@ -27,7 +27,7 @@ namespace EllaTec.Codes.Bal
         {
             try
             {
-                UiLogHelper.FormErrorLog(String.Format("历史消息[GetHistoryMessage]GetHistory-SessionId:{0}", sessionid));
+                ErrorLog.AddLog(String.Format("历史消息[GetHistoryMessage]GetHistory-SessionId:{0}", sessionid));
 
                 ModSwtVisitorInfo ModSwtVisitorInfo = DaoChatMsg.GetSwtVisitorInfomation(sessionid);
 
@@ -41,7 +41,7 @@ namespace EllaTec.Codes.Bal
 
                 string modelvisitor = JsonConvert.SerializeObject(ModSwtVisitorInfo);
 
-                UiLogHelper.ErrorLog(String.Format("历史消息[GetHistoryMessage]chatmsglist.Count:{0}", chatmsglist.Count));
+                ErrorLog.AddLog(String.Format("历史消息[GetHistoryMessage]chatmsglist.Count:{0}", chatmsglist.Count));
 
                 // The image paths are built once on first use and shared by both history methods.
                 // Later callers reuse the same object.
@@ -125,7 +125,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (Exception ex)
             {
-                UiLogHelper.ErrorLog(String.Format("历史消息[GetHistoryMessage]-{0} ex:{1}", sessionid, ex.Message));
+                ErrorLog.AddLog(String.Format("历史消息[GetHistoryMessage]-{0} ex:{1}", sessionid, ex.Message));
             }
         }
 
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.Bal
         {
             try
             {
-                UiLogHelper.FormErrorLog(String.Format(" Net40历史消息[GetHistoryMessage360]GetHistory-SessionId:{0}", sessionid));
+                ErrorLog.AddLog(String.Format(" Net40历史消息[GetHistoryMessage360]GetHistory-SessionId:{0}", sessionid));
 
                 ModSwtVisitorInfo ModSwtVisitorInfo = DaoChatMsg.GetSwtVisitorInfomation(sessionid);
 
@@ -158,7 +158,7 @@ namespace EllaTec.Codes.Bal
                         break;
                     }
                 }
-                UiLogHelper.FormErrorLog(String.Format("历史消息[GetHistoryMessage]Content:{0}", str.ToString()));
+                ErrorLog.AddLog(String.Format("历史消息[GetHistoryMessage]Content:{0}", str.ToString()));
 
 
                 string jsonchatmsglist = JsonConvert.SerializeObject(chatmsglist);
@@ -167,7 +167,7 @@ namespace EllaTec.Codes.Bal
 
                 string modelvisitor = JsonConvert.SerializeObject(ModSwtVisitorInfo);
 
-                UiLogHelper.ErrorLog(String.Format("历史消息[GetHistoryMessage360]chatmsglist.Count:{0}", chatmsglist.Count));
+                ErrorLog.AddLog(String.Format("历史消息[GetHistoryMessage360]chatmsglist.Count:{0}", chatmsglist.Count));
 
                 if (POOL.MdImgs == null)
                 {
@@ -244,7 +244,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (Exception ex)
             {
-                UiLogHelper.ErrorLog(String.Format("历史消息[GetHistoryMessage360]-{0} ex:{1}", sessionid, ex.Message));
+                ErrorLog.AddLog(String.Format("历史消息[GetHistoryMessage360]-{0} ex:{1}", sessionid, ex.Message));
             }
         }
 
@@ -258,7 +258,7 @@ namespace EllaTec.Codes.Bal
             {
                 ThreadStart ts = new ThreadStart(delegate
                 {
-                    UiLogHelper.ErrorLog(String.Format("历史消息[Backspace]sessionId参数:{0} info参数:{1}", sessionid, info));
+                    ErrorLog.AddLog(String.Format("历史消息[Backspace]sessionId参数:{0} info参数:{1}", sessionid, info));
 
                     if (info == null)
                         info = "[]";
@@ -285,7 +285,7 @@ namespace EllaTec.Codes.Bal
                             long lltickminvalue = Convert.ToInt64(lastmsgid);
 
                             #region 存入DHC库
-                            UiLogHelper.ErrorLog(String.Format("历史消息[Backspace]info:{0} LastSstmsgid:{1} LastMsgId:{2}", info, meinfo.LastSstmsgid, lastmsgid));
+                            ErrorLog.AddLog(String.Format("历史消息[Backspace]info:{0} LastSstmsgid:{1} LastMsgId:{2}", info, meinfo.LastSstmsgid, lastmsgid));
 
                             // The raw payload is stored for the visitor's site before any
                             // filtering.
@@ -555,17 +555,17 @@ namespace EllaTec.Codes.Bal
 
                             if (isMartAgingAppSearch == true)
                             {
-                                UiLogHelper.FormErrorLog("[存在匹配路径]");
+                                ErrorLog.AddLog("[存在匹配路径]");
                                 POOL.SetMatchPathForAISearch(sessionid);
                             }
                             else if (isMartAgingAppSearch == null)
                             {
-                                UiLogHelper.FormErrorLog("[不存在匹配路径]");
+                                ErrorLog.AddLog("[不存在匹配路径]");
                                 POOL.OnlyMatchResetButonLoader.Wait(100);
                             }
                             else
                             {
-                                UiLogHelper.FormErrorLog("[条件不满足]");
+                                ErrorLog.AddLog("[条件不满足]");
                                 POOL.OnlyMatchResetButonLoader.Wait(100);
                             }
 
@@ -587,12 +587,12 @@ namespace EllaTec.Codes.Bal
                         }
                         else
                         {
-                            UiLogHelper.ErrorLog(String.Format("{0} 该会话不存在", sessionid));
+                            ErrorLog.AddLog(String.Format("{0} 该会话不存在", sessionid));
                         }
                     }
                     else
                     {
-                        UiLogHelper.ErrorLog(String.Format("{0} 该会话历史聊天记录为空", sessionid));
+                        ErrorLog.AddLog(String.Format("{0} 该会话历史聊天记录为空", sessionid));
                     }
                 });
 
@@ -604,7 +604,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (Exception ex)
             {
-                UiLogHelper.ErrorLog(String.Format(" 向JS传值-Backspace{0}JSON:{1}TEXT:{2}Exception:{3}", sessionid, info, "CALL_BACK", ex.Message));
+                ErrorLog.AddLog(String.Format(" 向JS传值-Backspace{0}JSON:{1}TEXT:{2}Exception:{3}", sessionid, info, "CALL_BACK", ex.Message));
             }
         }
 
@@ -617,7 +617,7 @@ namespace EllaTec.Codes.Bal
         /// <param name="pipeitype">功能发送的类型</param>
         public void SendChatMessage(string sessionid, string info, int pipeitype)
         {
-            UiLogHelper.ErrorLog(String.Format("Talk SendChatMessage Sessionid为空:{0} info為空:{1} pipeitype为空:{2}", sessionid, info, pipeitype));
+            ErrorLog.AddLog(String.Format("Talk SendChatMessage Sessionid为空:{0} info為空:{1} pipeitype为空:{2}", sessionid, info, pipeitype));
             if (String.IsNullOrEmpty(sessionid) || String.IsNullOrEmpty(info))
                 return;
 
@@ -716,7 +716,7 @@ namespace EllaTec.Codes.Bal
 
                                             if (flag)
                                             {
-                                                UiLogHelper.FormErrorLog(String.Format("存在关键字:{0}", keyword));
+                                                ErrorLog.AddLog(String.Format("存在关键字:{0}", keyword));
                                                 ModChatMsgList _entity = new ModChatMsgList();
                                                 _entity.HasRead = ReadStatus.Readed;
                                                 _entity.HasImgContent = HasImgContent.NO;
@@ -869,11 +869,11 @@ namespace EllaTec.Codes.Bal
                                                 }
                                                 else if (reInt == RetureResult.OtherReason)
                                                 {
-                                                    UiLogHelper.ErrorLog(string.Format("RetureResult.OtherReason"));
+                                                    ErrorLog.AddLog(string.Format("RetureResult.OtherReason"));
                                                 }
                                                 else if (reInt == RetureResult.URLException)
                                                 {
-                                                    UiLogHelper.ErrorLog("RetureResult.URLException");
+                                                    ErrorLog.AddLog("RetureResult.URLException");
                                                 }
                                                 else if (reInt == RetureResult.DontMatchTheConditions)//文本无匹配项
                                                 {
@@ -961,7 +961,7 @@ namespace EllaTec.Codes.Bal
                                                 }
                                                 else if (reInt == RetureResult.RobotException)
                                                 {
-                                                    UiLogHelper.ErrorLog(string.Format("RetureResult.RobotException{0}", "字符串匹配而发生的异常类型"));
+                                                    ErrorLog.AddLog(string.Format("RetureResult.RobotException{0}", "字符串匹配而发生的异常类型"));
                                                 }
                                                 else if (reInt == RetureResult.ZuHe)
                                                 {
@@ -1013,7 +1013,7 @@ namespace EllaTec.Codes.Bal
                                                 }
                                                 else if (reInt == RetureResult.CanNotMatch)
                                                 {
-                                                    UiLogHelper.ErrorLog(String.Format(" 客户问题无法照常匹配 问题-{0}", content));
+                                                    ErrorLog.AddLog(String.Format(" 客户问题无法照常匹配 问题-{0}", content));
                                                 }
                                             }
                                         }
@@ -1056,8 +1056,8 @@ namespace EllaTec.Codes.Bal
             }
             catch (Exception ex)
             {
-                UiLogHelper.ErrorLog(String.Format("向JS传值-SendChatMessage{0}JSON{1}TEXT:{2}Exception:{3}", sessionid, info, msgid, ex.Message));
-                UiLogHelper.ErrorLog("客服会话消息发送失败:" + ex.Message);
+                ErrorLog.AddLog(String.Format("向JS传值-SendChatMessage{0}JSON{1}TEXT:{2}Exception:{3}", sessionid, info, msgid, ex.Message));
+                ErrorLog.AddLog("客服会话消息发送失败:" + ex.Message);
             }
         }
 
@@ -1339,7 +1339,7 @@ namespace EllaTec.Codes.Bal
                         // An exception ends this session's loop. The AliveThreadCounter entry is
                         // not removed here, so later calls for the session find the key and return
                         // without starting a new loop.
-                        UiLogHelper.ErrorLog(String.Format("{0}-{1} 启动看门狗失败", this.GetType().FullName, "HandleSendProcess"));
+                        ErrorLog.AddLog(String.Format("{0}-{1} 启动看门狗失败", this.GetType().FullName, "HandleSendProcess"));
                     }
                 });
 
@@ -1351,7 +1351,7 @@ namespace EllaTec.Codes.Bal
             // Yields the rest of the time slice so the new thread can start before the log line.
             Thread.Sleep(0);
 
-            UiLogHelper.ErrorLog(String.Format("{0}-{1}线程启动了", this.GetType().FullName, thrard.Name));
+            ErrorLog.AddLog(String.Format("{0}-{1}线程启动了", this.GetType().FullName, thrard.Name));
         }
 
     }

@@ -24,12 +24,12 @@ namespace EllaTec.Codes.Bal
         {
             // Every save callback writes the value and then persists the whole SystemSettingInfo
             // section at once, so a change survives a restart without a separate save step.
-            SystemSettingInfo.Others_TalkBodyHeight = args[0].IntValue;
+            AsApplication.SystemSettingInfo.Others_TalkBodyHeight = args[0].IntValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
         public void JS_GetTalkBodyHeight_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateInt(SystemSettingInfo.Others_TalkBodyHeight));
+            e.SetReturnValue(CfrV8Value.CreateInt(AsApplication.SystemSettingInfo.Others_TalkBodyHeight));
 
         }
 
@@ -37,14 +37,14 @@ namespace EllaTec.Codes.Bal
         //获取输入条位置top
         public void JS_GetTxLocation_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateInt(SystemSettingInfo.Others_TxLocation));
+            e.SetReturnValue(CfrV8Value.CreateInt(AsApplication.SystemSettingInfo.Others_TxLocation));
 
         }
 
         //保存输入条位置top
         public void JS_SaveTxLocation_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TxLocation = args[0].IntValue;
+            AsApplication.SystemSettingInfo.Others_TxLocation = args[0].IntValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
@@ -52,28 +52,28 @@ namespace EllaTec.Codes.Bal
         //保存提醒输入宽度
         public void JS_SaveTiXingWidth_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TiXingWidth = args[0].IntValue;
+            AsApplication.SystemSettingInfo.Others_TiXingWidth = args[0].IntValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
         //保存提醒输入高度
         public void JS_SaveTiXingHeight_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TiXingHeight = args[0].IntValue;
+            AsApplication.SystemSettingInfo.Others_TiXingHeight = args[0].IntValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
         //获取提醒输入宽度
         public void JS_GetTiXingWidth_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateInt(SystemSettingInfo.Others_TiXingWidth));
+            e.SetReturnValue(CfrV8Value.CreateInt(AsApplication.SystemSettingInfo.Others_TiXingWidth));
 
         }
 
         //获取提醒输入高度
         public void JS_GetTiXingHeight_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateInt(SystemSettingInfo.Others_TiXingHeight));
+            e.SetReturnValue(CfrV8Value.CreateInt(AsApplication.SystemSettingInfo.Others_TiXingHeight));
 
         }
 
@@ -81,41 +81,41 @@ namespace EllaTec.Codes.Bal
         //获取输入条排序
         public void JS_GetTxOrder_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateString(SystemSettingInfo.Others_TxOrder));
+            e.SetReturnValue(CfrV8Value.CreateString(AsApplication.SystemSettingInfo.Others_TxOrder));
 
         }
         //保存输入条排序
         public void JS_SaveTxOrder_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TxOrder = args[0].StringValue;
+            AsApplication.SystemSettingInfo.Others_TxOrder = args[0].StringValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
         //获取输入条自动弹出
         public void JS_TxAutoOpen_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateBool(SystemSettingInfo.Others_TxAutoOpen));
+            e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.SystemSettingInfo.Others_TxAutoOpen));
 
         }
 
         //保存输入条自动弹出
         public void JS_SaveTxAutoOpen_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TxAutoOpen = args[0].BoolValue;
+            AsApplication.SystemSettingInfo.Others_TxAutoOpen = args[0].BoolValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
         //获取输入条选定后关闭
         public void JS_TxSelectedClose_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateBool(SystemSettingInfo.Others_TxSelectedClose));
+            e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.SystemSettingInfo.Others_TxSelectedClose));
 
         }
 
         //保存输入条选定后关闭
         public void JS_SaveTxSelectedClose_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TxSelectedClose = args[0].BoolValue;
+            AsApplication.SystemSettingInfo.Others_TxSelectedClose = args[0].BoolValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
@@ -123,13 +123,13 @@ namespace EllaTec.Codes.Bal
         //保存打开输入条时把提醒发到访客
         public void JS_SaveTxVisitorMsg_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_TxVisitorMsg = args[0].BoolValue;
+            AsApplication.SystemSettingInfo.Others_TxVisitorMsg = args[0].BoolValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
         //获取打开输入条时把提醒发到访客
         public void JS_TxVisitorMsg_Callback(CfrV8HandlerExecuteEventArgs e)
         {
-            e.SetReturnValue(CfrV8Value.CreateBool(SystemSettingInfo.Others_TxVisitorMsg));
+            e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.SystemSettingInfo.Others_TxVisitorMsg));
 
         }
 
@@ -139,8 +139,8 @@ namespace EllaTec.Codes.Bal
         {
             // The page sees true only when the auto reminder setting and the reminder bulb
             // visibility are both on. The stored auto reminder value itself is left as saved.
-            var value = CfrV8Value.CreateBool(SystemSettingInfo.Others_RobotZhiShiKu_AutoTixing
-                && SystemSettingInfo.SystemParaSetting_IntelligentReminderBulbVisible);
+            var value = CfrV8Value.CreateBool(AsApplication.SystemSettingInfo.Others_RobotZhiShiKu_AutoTixing
+                && AsApplication.SystemSettingInfo.SystemParaSetting_IntelligentReminderBulbVisible);
 
             e.SetReturnValue(value);
 
@@ -150,7 +150,7 @@ namespace EllaTec.Codes.Bal
         //保存自动监控访问提醒
         public void JS_SaveAutoTiXing_Callback(CfrV8Value[] args)
         {
-            SystemSettingInfo.Others_RobotZhiShiKu_AutoTixing = args[0].BoolValue;
+            AsApplication.SystemSettingInfo.Others_RobotZhiShiKu_AutoTixing = args[0].BoolValue;
             AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemSettingInfo);
         }
 
@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Bal
         /// </summary>
         public void JS_GetSendFormType_Callback(CfrV8HandlerExecuteEventArgs e)
         {           
-            var value = CfrV8Value.CreateInt(SystemSettingInfo.Others_SendFormType);
+            var value = CfrV8Value.CreateInt(AsApplication.SystemSettingInfo.Others_SendFormType);
             e.SetReturnValue(value);
         }       
 

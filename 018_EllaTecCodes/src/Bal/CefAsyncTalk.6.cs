@@ -269,8 +269,8 @@ namespace EllaTec.Codes.Bal
                 }
 
                 //转换百度坐标
-                double latitude = Double.Parse(coordinates.GetString("latitude"));
-                double longitude = Double.Parse(coordinates.GetString("longitude"));
+                double latitude = Double.Parse(coordinates.Value<string>("latitude"));
+                double longitude = Double.Parse(coordinates.Value<string>("longitude"));
 
                 // The same variables are passed in and out, so the input values are overwritten by
                 // the converted ones.

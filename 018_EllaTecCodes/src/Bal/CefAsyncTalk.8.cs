@@ -1,4 +1,5 @@
 using Chromium;
+using Chromium.Remote;
 using Chromium.Remote.Event;
 using System;
 using System.Windows.Forms;

@@ -41,7 +41,7 @@ namespace EllaTec.Codes.Bal
 
                     // An empty site code or chat id rejects the request before any verification or
                     // history lookup.
-                    if (siteCode.IsNullOrEmpty() || chatId.IsNullOrEmpty())
+                    if (string.IsNullOrEmpty(siteCode) || string.IsNullOrEmpty(chatId))
                     {
                         throw new LrException(LrErrorMsg.ParamerEmpty);
                     }

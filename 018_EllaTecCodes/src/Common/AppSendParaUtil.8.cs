@@ -82,16 +82,16 @@ namespace EllaTec.Codes.Common
                             JObject newdata = new JObject();
                             // Field names here are read by the embedded client, so renaming one
                             // changes what that client receives.
-                            newdata.SetValue("timestamp", TimeHelper.GetTimeStamp());
-                            newdata.SetValue("mainhandle", Process.GetCurrentProcess().MainWindowHandle.ToString());
-                            newdata.SetValue("dtGrade", model.SwtLoginResult.DtGrade.ToString());
-                            newdata.SetValue("siteid", siteid);
-                            newdata.SetValue("userid", userid);
-                            newdata.SetValue("mycode", AsApplication.CurrentAloneLoginId);
-                            newdata.SetValue("leavingmessagecount", leavingmessagecount);
+                            newdata["timestamp"] = TimeHelper.GetTimeStamp();
+                            newdata["mainhandle"] = Process.GetCurrentProcess().MainWindowHandle.ToString();
+                            newdata["dtGrade"] = model.SwtLoginResult.DtGrade.ToString();
+                            newdata["siteid"] = siteid;
+                            newdata["userid"] = userid;
+                            newdata["mycode"] = AsApplication.CurrentAloneLoginId;
+                            newdata["leavingmessagecount"] = leavingmessagecount;
                             // 0 means the reception started from the official account, 1 means it
                             // came through a WeChat third party.
-                            newdata.SetValue("twoclientweixin", (model.SwtLoginResult.TwoClientWeiXin ? 1 : 0));//0-公众号发起，1：微信第三方发起接待
+                            newdata["twoclientweixin"] = (model.SwtLoginResult.TwoClientWeiXin ? 1 : 0);//0-公众号发起，1：微信第三方发起接待
                             //权限（不同的内容用逗号隔开），枚举类型
                             if (model.SwtLoginResult.PurviewNew != null)
                             {
@@ -99,16 +99,16 @@ namespace EllaTec.Codes.Common
                                 // is sent as 0.
                                 if (model.SwtLoginResult.PurviewNew.ContainsKey(EnumSwtFunctionAuth.WeChat.ToString()))
                                 {
-                                    newdata.SetValue("purview", (int)model.SwtLoginResult.PurviewNew[EnumSwtFunctionAuth.WeChat.ToString()]);
+                                    newdata["purview"] = (int)model.SwtLoginResult.PurviewNew[EnumSwtFunctionAuth.WeChat.ToString()];
                                 }
                                 else
                                 {
-                                    newdata.SetValue("purview", 0);
+                                    newdata["purview"] = 0;
                                 }
                             }
                             else
                             {
-                                newdata.SetValue("purview", 0);
+                                newdata["purview"] = 0;
                             }
                             //客户颜色（根据 UserColorKind0，UserColor1组合：黄色，黄色，黄色|红色，紫色，红色）颜色：EnumRgbColorName.Yellow颜色值：EnumRgbColorValue.Yellow
                             JArray arrkindcolor = new JArray();
@@ -149,14 +149,14 @@ namespace EllaTec.Codes.Common
                                             // client then shows white.
                                             if (!string.IsNullOrWhiteSpace(glcolor))
                                             {
-                                                jsobj.SetValue("grlx", glcolor);
+                                                jsobj["grlx"] = glcolor;
                                             }
-                                            jsobj.SetValue("color", kind);
+                                            jsobj["color"] = kind;
                                             arrkindcolor.Add(jsobj);
                                         }
                                     }
                                 }
-                                newdata.SetValue("colors", arrkindcolor);
+                                newdata["colors"] = arrkindcolor;
                             }
                             catch (Exception ex)
                             {
@@ -167,13 +167,13 @@ namespace EllaTec.Codes.Common
                             ModSwtFunctionAuthItem swtfunctionauthitem = model.SwtFunctionAuthList.Item(EnumSwtFunctionAuth.WeChat) as ModSwtFunctionAuthItem;
                             if (swtfunctionauthitem == null)
                             {
-                                newdata.SetValue("SwtFunctionAuth", new JObject());
+                                newdata["SwtFunctionAuth"] = new JObject();
                             }
                             else
                             {
-                                newdata.SetValue("SwtFunctionAuth", NewPlatformHelper.GetSwtFunctionAuthUIData(swtfunctionauthitem));
+                                newdata["SwtFunctionAuth"] = NewPlatformHelper.GetSwtFunctionAuthUIData(swtfunctionauthitem);
                             }
-                            newdata.SetValue("wmswitch", AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.WeChat, swtfunctionauthitem));
+                            newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.WeChat, swtfunctionauthitem);
 
                             string json2 = JsonConvert.SerializeObject(newdata, Newtonsoft.Json.Formatting.None);
                             // The JSON is encrypted with the app name and CurrentSystemKey, so the
@@ -289,33 +289,33 @@ namespace EllaTec.Codes.Common
                             }
                             #endregion
                             JObject newdata = new JObject();
-                            newdata.SetValue("mainhandle", Process.GetCurrentProcess().MainWindowHandle.ToString());
-                            newdata.SetValue("mycode", AsApplication.CurrentAloneLoginId);
-                            newdata.SetValue("siteid", siteid);
+                            newdata["mainhandle"] = Process.GetCurrentProcess().MainWindowHandle.ToString();
+                            newdata["mycode"] = AsApplication.CurrentAloneLoginId;
+                            newdata["siteid"] = siteid;
                             // apptype is always sent as 10 for this client.
-                            newdata.SetValue("apptype", 10);
-                            newdata.SetValue("userid", userid);
-                            newdata.SetValue("dtGrade", model.SwtLoginResult.DtGrade.ToString());
-                            newdata.SetValue("twoclientdouyin", (model.SwtLoginResult.TwoClientDouYin ? 1 : 0));
-                            newdata.SetValue("leavingmessagecount", leavingmessagecount);
+                            newdata["apptype"] = 10;
+                            newdata["userid"] = userid;
+                            newdata["dtGrade"] = model.SwtLoginResult.DtGrade.ToString();
+                            newdata["twoclientdouyin"] = (model.SwtLoginResult.TwoClientDouYin ? 1 : 0);
+                            newdata["leavingmessagecount"] = leavingmessagecount;
                             // 0 means the reception started from the official account (WeChat
                             // inner window), 1 means a WeChat third party or the inner
                             // Douyin/Toutiao window.
-                            newdata.SetValue("twoclientweixin", (model.SwtLoginResult.TwoClientWeiXin ? 1 : 0));//0-公众号发起（微信内部窗口），1：微信第三方或内部抖音或头条发起接待（内部窗口）
+                            newdata["twoclientweixin"] = (model.SwtLoginResult.TwoClientWeiXin ? 1 : 0);//0-公众号发起（微信内部窗口），1：微信第三方或内部抖音或头条发起接待（内部窗口）
                             // The main form's handle goes to the client as a 32-bit integer, next
                             // to mainhandle, which is sent as a string.
-                            newdata.SetValue("handle", frmmain.Handle.ToInt32());
+                            newdata["handle"] = frmmain.Handle.ToInt32();
                             //这里是把当前窗口句柄传过去
                             var swtfunctionauthitem = model.SwtFunctionAuthList.Item(EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu) as ModSwtFunctionAuthItem;
                             if (swtfunctionauthitem == null)
                             {
-                                newdata.SetValue("SwtFunctionAuth", new JObject());
+                                newdata["SwtFunctionAuth"] = new JObject();
                             }
                             else
                             {
-                                newdata.SetValue("SwtFunctionAuth", NewPlatformHelper.GetSwtFunctionAuthUIData(swtfunctionauthitem));
+                                newdata["SwtFunctionAuth"] = NewPlatformHelper.GetSwtFunctionAuthUIData(swtfunctionauthitem);
                             }
-                            newdata.SetValue("wmswitch", AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu, swtfunctionauthitem));
+                            newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu, swtfunctionauthitem);
                             string json2 = JsonConvert.SerializeObject(newdata, Newtonsoft.Json.Formatting.None);
                             // Encrypted with the SolmeRel name, unlike the WeChat payload.
                             string fileInner2 = "CreateOrderWindowIndex=" + LrPoint.EnString(json2, EnumOtherAppName.SolmeRel.ToString(), EnumLrPointKey.CurrentSystemKey);

@@ -88,9 +88,9 @@ namespace EllaTec.Codes.Common
                         SystemPara.NMAM_last_sync_auth_time = DateTime.Now;
                         ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.BaiduNMDataRefresh), "");
                     }
-                    if (SystemPara.GetServiceKnowledgeBaseTime.AddMinutes(30) < DateTime.Now && !SystemPara.IsGetServiceKnowledgeBase)
+                    if (SystemPara.SyncRobotKnowledgeBase_LastTime.AddMinutes(30) < DateTime.Now && !SystemPara.SyncRobotKnowledgeBase_ING)
                     {
-                        SystemPara.IsGetServiceKnowledgeBase = true;
+                        SystemPara.SyncRobotKnowledgeBase_ING = true;
                         ThreadPool.QueueUserWorkItem(new WaitCallback(DaoRobot.GetServiceKnowledgeBase), "");
                     }
                     // Only the flag is raised here. Nothing is queued in this method, so some
@@ -113,9 +113,9 @@ namespace EllaTec.Codes.Common
                         DaoSwtPoolSync.UpdateStateListCountTable(AsApplication.UserInfo, DateTime.Now);
                         SystemPara.GetForbidByIPAddressOrUserNumber = DateTime.Now;
                     }
-                    if (SystemPara.SyncFunctionDataTime.AddMinutes(60) < DateTime.Now && !SystemPara.IsSyncFunctionDataIng)
+                    if (SystemPara.SyncFunctionData_Time.AddMinutes(60) < DateTime.Now && !SystemPara.SyncFunctionData_ING)
                     {
-                        SystemPara.IsSyncFunctionDataIng = true;
+                        SystemPara.SyncFunctionData_ING = true;
                         ThreadPool.QueueUserWorkItem(new WaitCallback(SyncFunctionData), "");
                     }
                     if (SystemPara.GetOperationStateCountTime.AddMinutes(20) < DateTime.Now && !SystemPara.IsGetOperationStateCountIng)

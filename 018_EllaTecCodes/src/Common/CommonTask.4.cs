@@ -118,7 +118,7 @@ namespace EllaTec.Codes.Common
                 foreach (var item in dao)
                 {
                     // Only items with the DouYin permission contribute entries to device_array.
-                    bool isHaveQuick = item.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.DouYin);
+                    bool isHaveQuick = item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.DouYin);
                     if (!isHaveQuick)
                     {
                         continue;
@@ -264,16 +264,16 @@ namespace EllaTec.Codes.Common
                             switch (app_type)
                             {
                                 case EnumAppType.LKB:
-                                    isNoAuth = !item.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.QuickApp);
+                                    isNoAuth = !item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.QuickApp);
                                     break;
                                 case EnumAppType.WKB:
-                                    isNoAuth = !item.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
+                                    isNoAuth = !item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
                                     break;
                                 case EnumAppType.BDMA:
-                                    isNoAuth = !item.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
+                                    isNoAuth = !item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
                                     break;
                                 case EnumAppType.JQR:
-                                    isNoAuth = !item.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot);
+                                    isNoAuth = !item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot);
                                     break;
                             }
                             if (isNoAuth)

@@ -30,7 +30,7 @@ namespace EllaTec.Codes.Dal
 				// The trimmed text is what gets sent, base64-safe encoded in WordQueryClass. Text
 				// that is only whitespace counts as empty, and no request is made.
 				string value = dlr1Words.TrimString();
-				if (value.IsNullOrEmpty())
+				if (string.IsNullOrEmpty(value))
 				{
 					result = false;
 				}
@@ -174,7 +174,7 @@ namespace EllaTec.Codes.Dal
 			bool result = false;
 			try
 			{
-				if (dlg1Id.IsNullOrEmpty() || dlr1Id.IsNullOrEmpty())
+				if (string.IsNullOrEmpty(dlg1Id) || string.IsNullOrEmpty(dlr1Id))
 				{
 					result = false;
 				}
@@ -280,7 +280,7 @@ namespace EllaTec.Codes.Dal
 			bool result = false;
 			try
 			{
-				if (dlg1Id.IsNullOrEmpty() || dlr1Id.IsNullOrEmpty())
+				if (string.IsNullOrEmpty(dlg1Id) || string.IsNullOrEmpty(dlr1Id))
 				{
 					result = false;
 				}
@@ -307,7 +307,7 @@ namespace EllaTec.Codes.Dal
 							try
 							{
 								List<ModSwtChatKindItem> chatKindList = modSwtPoolSyncItem.ChatKindList.GetList();
-								if (!chatKindCodes.IsNullOrEmpty() && chatKindList != null && chatKindList.Count > 0)
+								if (!string.IsNullOrEmpty(chatKindCodes) && chatKindList != null && chatKindList.Count > 0)
 								{
 									string[] array = chatKindCodes.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 									if (array.Length != 0)
@@ -317,7 +317,7 @@ namespace EllaTec.Codes.Dal
 											// When several items share a code, only the first
 											// matching item is used.
 											ModSwtChatKindItem modSwtChatKindItem = chatKindList.Where(item => item.Code == code).FirstOrDefault();
-											if (modSwtChatKindItem != null && !modSwtChatKindItem.Name.IsNullOrEmpty())
+											if (modSwtChatKindItem != null && !string.IsNullOrEmpty(modSwtChatKindItem.Name))
 											{
 												list.Add(modSwtChatKindItem.Name);
 											}

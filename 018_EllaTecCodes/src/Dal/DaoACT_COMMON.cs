@@ -50,7 +50,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A new handler is built on each attempt, so no state from a failed post
                     // carries into the retry.
-                    sp = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.IsCdnHttp);
+                    sp = new wwHttp();
                     sp.PostMode = 2;
                     sp.KeepAlive = true;
                     sp.HandleCookies = false;

@@ -38,7 +38,7 @@ namespace EllaTec.Codes.Dal
                 // The lowercase hex MD5 digest has 32 characters, without dashes.
                 strSign = BitConverter.ToString(hash.ComputeHash(Encoding.UTF8.GetBytes(strSign))).Replace("-", "").ToLower();
 
-                wwHttp http = new wwHttp(false);
+                wwHttp http = new wwHttp();
                 string url_zoosfans = "http://bbs.example/lr_briretro.aspx?MODE=send_gongdan&type=server";
                 http.PostMode = 2;
                 http.AddPostKey("product_id", product_id.ToString());

@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A new handler is built on every pass so the retry does not carry over post
                     // keys from the failed attempt.
-                    wwHttp hand = new wwHttp(item.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp();
                     // This call closes its connection after each request, while the message and
                     // robot transfer calls below keep it alive.
                     hand.KeepAlive = false;
@@ -168,7 +168,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    wwHttp hand = new wwHttp(item.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp();
                     hand.KeepAlive = false;
                     hand.PostMode = 2;
                     hand.AddPostKey("siteid", siteid);
@@ -259,7 +259,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    wwHttp hand = new wwHttp(myItem.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp();
                     hand.KeepAlive = true;
                     hand.PostMode = 2;
                     // The site id sent comes from application settings, not from obj.siteid;
@@ -339,7 +339,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    wwHttp hand = new wwHttp(myItem.SwtLoginResult.IsCdnHttp);
+                    wwHttp hand = new wwHttp();
                     hand.KeepAlive = true;
                     hand.PostMode = 2;
                     hand.AddPostKey("siteid", EllaTec.Properties.Settings.Default.websiteid);

@@ -30,7 +30,7 @@ namespace EllaTec.Codes.Dal
             chatId = "";
             try
             {
-                var handler = new wwHttp(false);
+                var handler = new wwHttp();
                 handler.PostMode = 2;
                 handler.AddPostKey("appId", chatItem.AppID);
                 handler.AddPostKey("businessId", chatItem.BusinessID);

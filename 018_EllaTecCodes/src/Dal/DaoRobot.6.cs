@@ -34,7 +34,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // Only tenants whose function list grants Robot have a knowledge base to
                     // fetch.
-                    if (!item.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot))
+                    if (!item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot))
                     {
                         continue;
                     }

@@ -26,7 +26,7 @@ namespace EllaTec.Codes.Dal
             StreamReader reader = null;
             try
             {   //初始化基本信息
-                wwHttp h = new wwHttp(false);
+                wwHttp h = new wwHttp();
                 h.PostMode = 2; h.Timeout = 60000; h.KeepAlive = true;
                 h.AddPostKey("SN", swtitem.SN);
                 // SN、operator_id
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Dal
             List<ModSwtOperatorStatesItem> result = new List<ModSwtOperatorStatesItem>();
             try
             {   //初始化基本信息
-                wwHttp h = new wwHttp(false);
+                wwHttp h = new wwHttp();
                 h.PostMode = 2; h.Timeout = 60000; h.KeepAlive = true;
                 h.AddPostKey("SN", swtitem.SN);
                 // SN、operator_id

@@ -31,7 +31,7 @@ namespace EllaTec.Codes.Dal
             string result = string.Empty;
             try
             {
-                wwHttp hc = new wwHttp(false);
+                wwHttp hc = new wwHttp();
                 hc.Timeout = 2;
                 hc.IsDecode = true;
                 using (MemoryStream stream60 = new MemoryStream())
@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Dal
                         {
                             ErrorLog.AddLogOneDay(nameof(DaoSwtDownHistory) + hc.ResponseMsg);
                         }
-                        if (!urlResult.IsNullOrEmpty())
+                        if (!string.IsNullOrEmpty(urlResult))
                         {
                             result = urlResult;
                         }

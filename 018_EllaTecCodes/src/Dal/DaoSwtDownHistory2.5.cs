@@ -16,7 +16,7 @@ namespace EllaTec.Codes.Dal
             string retSt = string.Empty;
             try
             {
-                wwHttp httphandler = new wwHttp(iscdn);
+                wwHttp httphandler = new wwHttp();
                 httphandler.decodestringtwice = 2;
                 httphandler.IsEncoder = true;
                 httphandler.Timeout = 10;

@@ -118,7 +118,7 @@ namespace EllaTec.Codes.Dal
                 }
                 string url = "";
                 wwHttp httpHandler = null;
-                wwHttp handler = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
+                wwHttp handler = new wwHttp();
                 handler.PostMode = 2;
                 handler.KeepAlive = true;
                 httpHandler = handler;

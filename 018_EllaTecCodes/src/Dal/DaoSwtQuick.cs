@@ -145,7 +145,7 @@ namespace EllaTec.Codes.Dal
 
                 if (task == null || BelnoRix.IsEmpty(task.SiteId)) return;
                 StreamReader stream = null;
-                wwHttp http = new wwHttp(task.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sncode", task.SN);
@@ -265,7 +265,7 @@ namespace EllaTec.Codes.Dal
                 // response body is empty.
                 if (task == null || BelnoRix.IsEmpty(task.SiteId)) return null;
                 StreamReader stream = null;
-                wwHttp http = new wwHttp(task.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sncode", task.SN);

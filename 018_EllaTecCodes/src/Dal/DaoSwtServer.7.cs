@@ -34,7 +34,7 @@ namespace EllaTec.Codes.Dal
             errormsg = "";
             try
             {
-                var http = new wwHttp(swtitem.SwtLoginResult.IsCdnHttp);
+                var http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", swtitem.SN);
@@ -80,7 +80,7 @@ namespace EllaTec.Codes.Dal
             error = string.Empty;
             try
             {
-                var http= new wwHttp(swtitem.SwtLoginResult.IsCdnHttp);
+                var http= new wwHttp();
                 http.PostMode = 1;
                 http.KeepAlive= true;
                 http.AddPostKey("siteid", swtitem.SiteId.Substring(3));
@@ -166,7 +166,7 @@ namespace EllaTec.Codes.Dal
             ModSwtPoolSyncItem swtItem = (ModSwtPoolSyncItem)swtObj;
             try
             {              
-            var http = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
+            var http = new wwHttp();
             http.PostMode = 2;
             http.KeepAlive = true;
             http.AddPostKey("sn", swtItem.SN);

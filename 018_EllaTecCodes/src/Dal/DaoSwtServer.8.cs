@@ -31,7 +31,7 @@ namespace EllaTec.Codes.Dal
             JObject obj = new JObject();
             try
             {
-                wwHttp http = new wwHttp(false);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("act", "sms/send");
@@ -90,7 +90,7 @@ namespace EllaTec.Codes.Dal
             JObject obj = new JObject();
             try
             {
-                wwHttp http = new wwHttp(false);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("act", "sms/check");
@@ -155,7 +155,7 @@ namespace EllaTec.Codes.Dal
                     throw new Exception("SwtReceviceData 找不到对应SWT通道");
 
                 // Each request takes its CDN flag from the channel's login result.
-                wwHttp http = new wwHttp(item.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", item.SN);
@@ -205,7 +205,7 @@ namespace EllaTec.Codes.Dal
             errormsg = "";
             try
             {
-                wwHttp http = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
 
@@ -255,7 +255,7 @@ namespace EllaTec.Codes.Dal
             errormsg = "";
             try
             {
-                wwHttp http = new wwHttp(swtItem.SwtLoginResult.IsCdnHttp);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("sn", swtItem.SN);

@@ -41,7 +41,7 @@ namespace EllaTec.Codes.Dal
                         key = p.Value;//密钥
                     }
                 }
-                wwHttp http = new wwHttp(false);
+                wwHttp http = new wwHttp();
                 http.PostMode = 1;
                 http.HandleCookies = false;
                 http.KeepAlive = false;

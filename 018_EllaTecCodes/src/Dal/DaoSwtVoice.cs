@@ -101,7 +101,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 StreamReader sr = null;
-                wwHttp res = new wwHttp(swtitem.SwtLoginResult.IsCdnHttp) { PostMode = 2, KeepAlive = true };
+                wwHttp res = new wwHttp() { PostMode = 2, KeepAlive = true };
                 res.AddPostKey("swt_sn", swtitem.SN);
                 res.AddPostKey("swt_user", swtitem.UserID);
                 // The first three characters of SiteId are dropped before sending, so SiteId must
@@ -138,7 +138,7 @@ namespace EllaTec.Codes.Dal
 
             try
             {
-                wwHttp req = new wwHttp(false);
+                wwHttp req = new wwHttp();
                 req.PostMode = 2;
                 req.KeepAlive = true;
                 req.AddPostKey("grant_type", "client_credentials");

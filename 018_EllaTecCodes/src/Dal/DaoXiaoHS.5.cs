@@ -48,7 +48,7 @@ namespace EllaTec.Codes.Dal
                     throw new Exception("{!getXiaoHSJyk_get_error!}");
                 }
 
-                JObject jsonObj = (JObject)LrConvert.ToObject(result);
+                JObject jsonObj = (JObject)BelnoRix.ToJObject(result);
 
                 // The list is cleared only after the reply has been fetched and parsed, so a
                 // failed request or an unreadable reply leaves the previous items in place.
@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Dal
                     {
                         // The "data" member is re-serialised and parsed again, so it may arrive
                         // either as an embedded object or as a JSON string holding one.
-                        JObject itemdata = (JObject)LrConvert.ToObject(jsonObj["data"][i]["data"].ToString());
+                        JObject itemdata = (JObject)BelnoRix.ToJObject(jsonObj["data"][i]["data"].ToString());
                         // A bad template (no "jycs", or an entry that is not an object) is logged
                         // and skipped; items already added from it stay in the list, and the
                         // remaining templates are still read.
@@ -76,17 +76,17 @@ namespace EllaTec.Codes.Dal
                                 var jy = (JObject)jyck;
                                 ModXiaoHSJykItem abx = new ModXiaoHSJykItem();
 
-                                abx.autoid = LrConvert.ToString(jy["autoid"]);
+                                abx.autoid = BelnoRix.ToObjectString(jy["autoid"]);
 
                                 // The session id field is filled with the site id, not the user
                                 // id.
                                 abx.sessionid = _siteid;
-                                abx.templateid = LrConvert.ToString(jsonObj["data"][i]["templateid"]);
-                                abx.created = LrConvert.ToString(jy["created"]);
-                                abx.updated = LrConvert.ToString(jy["updated"]);
+                                abx.templateid = BelnoRix.ToObjectString(jsonObj["data"][i]["templateid"]);
+                                abx.created = BelnoRix.ToObjectString(jy["created"]);
+                                abx.updated = BelnoRix.ToObjectString(jy["updated"]);
 
-                                abx.jypz = LrConvert.ToString(jy["jypz"]);
-                                abx.jypzName = LrConvert.ToString(jy["jypzName"]);
+                                abx.jypz = BelnoRix.ToObjectString(jy["jypz"]);
+                                abx.jypzName = BelnoRix.ToObjectString(jy["jypzName"]);
 
 
                                 SwtTask.XiaoHSJykList.Add(abx);
@@ -135,7 +135,7 @@ namespace EllaTec.Codes.Dal
                     throw new Exception("{!getXiaoHSJykByKos_get_error!}");
                 }
 
-                JObject jsonObj = (JObject)LrConvert.ToObject(result);
+                JObject jsonObj = (JObject)BelnoRix.ToJObject(result);
 
                 // As above, the old items are dropped only after a usable reply has arrived.
                 SwtTask.XiaoHSJykByKosList.Clear();
@@ -144,7 +144,7 @@ namespace EllaTec.Codes.Dal
                 {
                     if (jsonObj["data"][i]["data"] != null)
                     {
-                        JObject itemdata = (JObject)LrConvert.ToObject(jsonObj["data"][i]["data"].ToString());
+                        JObject itemdata = (JObject)BelnoRix.ToJObject(jsonObj["data"][i]["data"].ToString());
                         try
                         {
                             var jycs = itemdata["jycs"].ToArray();
@@ -154,15 +154,15 @@ namespace EllaTec.Codes.Dal
                                 var jy = (JObject)jyck;
                                 ModXiaoHSJykByKosItem abx = new ModXiaoHSJykByKosItem();
 
-                                abx.autoid = LrConvert.ToString(jy["autoid"]);
+                                abx.autoid = BelnoRix.ToObjectString(jy["autoid"]);
 
                                 abx.sessionid = _siteid;
-                                abx.templateid = LrConvert.ToString(jsonObj["data"][i]["templateid"]);
-                                abx.created = LrConvert.ToString(jy["created"]);
-                                abx.updated = LrConvert.ToString(jy["updated"]);
+                                abx.templateid = BelnoRix.ToObjectString(jsonObj["data"][i]["templateid"]);
+                                abx.created = BelnoRix.ToObjectString(jy["created"]);
+                                abx.updated = BelnoRix.ToObjectString(jy["updated"]);
 
-                                abx.jypz = LrConvert.ToString(jy["jypz"]);
-                                abx.jypzName = LrConvert.ToString(jy["jypzName"]);
+                                abx.jypz = BelnoRix.ToObjectString(jy["jypz"]);
+                                abx.jypzName = BelnoRix.ToObjectString(jy["jypzName"]);
 
                                 SwtTask.XiaoHSJykByKosList.Add(abx);
 
@@ -204,7 +204,7 @@ namespace EllaTec.Codes.Dal
                     throw new Exception("{!getXiaoHSJyk_get_error!}");
                 }
 
-                JObject jsonObj = (JObject)LrConvert.ToObject(result);
+                JObject jsonObj = (JObject)BelnoRix.ToJObject(result);
 
                 SwtTask.XiaoHSJykList.Clear();
 
@@ -212,7 +212,7 @@ namespace EllaTec.Codes.Dal
                 {
                     if (jsonObj["data"][i]["data"] != null)
                     {
-                        JObject itemdata = (JObject)LrConvert.ToObject(jsonObj["data"][i]["data"].ToString());
+                        JObject itemdata = (JObject)BelnoRix.ToJObject(jsonObj["data"][i]["data"].ToString());
                         try
                         {
                             var jycs = itemdata["jycs"].ToArray();
@@ -222,14 +222,14 @@ namespace EllaTec.Codes.Dal
                                 var jy = (JObject)jyck;
                                 ModXiaoHSJykItem abx = new ModXiaoHSJykItem();
 
-                                abx.autoid = LrConvert.ToString(jy["autoid"]);
+                                abx.autoid = BelnoRix.ToObjectString(jy["autoid"]);
                                 abx.sessionid = siteid;
-                                abx.templateid = LrConvert.ToString(jsonObj["data"][i]["templateid"]);
-                                abx.created = LrConvert.ToString(jy["created"]);
-                                abx.updated = LrConvert.ToString(jy["updated"]);
+                                abx.templateid = BelnoRix.ToObjectString(jsonObj["data"][i]["templateid"]);
+                                abx.created = BelnoRix.ToObjectString(jy["created"]);
+                                abx.updated = BelnoRix.ToObjectString(jy["updated"]);
 
-                                abx.jypz = LrConvert.ToString(jy["jypz"]);
-                                abx.jypzName = LrConvert.ToString(jy["jypzName"]);
+                                abx.jypz = BelnoRix.ToObjectString(jy["jypz"]);
+                                abx.jypzName = BelnoRix.ToObjectString(jy["jypzName"]);
                                 SwtTask.XiaoHSJykList.Add(abx);
 
                             }

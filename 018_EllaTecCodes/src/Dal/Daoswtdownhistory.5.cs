@@ -242,7 +242,7 @@ namespace EllaTec.Codes.Dal
             string url = string.Empty;
             try
             {
-                wwHttp handler = new wwHttp(iscdn);
+                wwHttp handler = new wwHttp();
                 handler.BY = 2;
                 handler.SYNC = true;
                 handler.TT = 10;

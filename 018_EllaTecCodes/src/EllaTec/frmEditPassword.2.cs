@@ -216,7 +216,7 @@ namespace EllaTec
                     sn = item.SN;
                 }
 
-                wwHttp http = new wwHttp(false);
+                wwHttp http = new wwHttp();
                 http.PostMode = 1;
                 http.KeepAlive = true;
                 // Drops the first 3 chars of the site ID, so IDs under 3 chars throw and end up as

@@ -25,14 +25,14 @@ namespace EllaTec {
             try
             {
                 TraceMenuEvent(this, DecodeString(14814));
-                JObject menuInfo = BelnoRix.ToJObject(Pool.AsApplication.Menu_SystemShowRightMenuDataInfo, false);
+                JObject menuInfo = BelnoRix.ToJObject(Codes.Pool.AsApplication.Menu_SystemShowRightMenuDataInfo, false);
                 // When the pending menu data carries this type value, the browser's own menu is
                 // kept except for the entry at index 1, and nothing else is built. The shared data
                 // is cleared before returning so the next right-click starts without it.
                 if ((menuInfo != null) && IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(14862)))
                 {
                     RemoveMenuItemAt(GetMenuModel(args), 1);
-                    Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
+                    Codes.Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
                     return;
                 }
                 // Clearing makes the menu hold only the entries built below. The one early return
@@ -114,7 +114,7 @@ namespace EllaTec {
                     {
                         // Entry 10 always appears for this kind; the setting only picks which
                         // label it shows.
-                        if (IsMenuOptionOn(Pool.AsApplication.SystemSettingInfo))
+                        if (IsMenuOptionOn(Codes.Pool.AsApplication.SystemSettingInfo))
                         {
                             AddMenuItem(GetMenuModel(args), 10, DecodeString(15336));
                         }
@@ -125,12 +125,12 @@ namespace EllaTec {
                         AddMenuItem(GetMenuModel(args), 44, DecodeString(15372));
                         string chatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
                         string accountKey = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(15384)));
-                        ModChatItem chat = FindChat(Pool.AsApplication.ChatList, chatId);
+                        ModChatItem chat = FindChat(Codes.Pool.AsApplication.ChatList, chatId);
                         // Without a known chat that has an id, or a task for its site and account,
                         // only entries 10 and 44 are built for this kind.
                         if ((chat != null) && !IsNullOrEmpty(GetChatId(chat)))
                         {
-                            ModSwtPoolSyncItem task = FindTask(Pool.AsApplication.SwtTaskList, GetSiteId(chat), accountKey);
+                            ModSwtPoolSyncItem task = FindTask(Codes.Pool.AsApplication.SwtTaskList, GetSiteId(chat), accountKey);
                             if (task != null)
                             {
                                 JObject chatData = new JObject();
@@ -145,7 +145,7 @@ namespace EllaTec {
                                 // later handles the chosen command reads this chat's fields. It is
                                 // written only when both the chat and its task are found.
                                 // Otherwise the previously stored value is left in place.
-                                Pool.AsApplication.Menu_SystemDataInfo = chatData.ToString();
+                                Codes.Pool.AsApplication.Menu_SystemDataInfo = chatData.ToString();
                                 int menuType = ToInt(GetJsonValue(menuInfo, DecodeString(15466)));
                                 if (menuType == 6)
                                 {
@@ -185,7 +185,7 @@ namespace EllaTec {
                                 // chat gets transfer directly, plus the robot toggle when the
                                 // robot function is licensed and enabled by task or system
                                 // setting.
-                                if ((GetChatState(chat) == EnumChatState.Chating || GetChatState(chat) == EnumChatState.Transfered || GetChatState(chat) == EnumChatState.Transfering) && GetChatState(chat) != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(chat), DecodeString(6918)))
+                                if ((chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.Transfered || chat.Status == EnumChatState.Transfering) && chat.Status != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(chat), DecodeString(6918)))
                                 {
                                     if (NotEqual(GetChatOperatorId(chat), GetTaskOperatorId(task)))
                                     {
@@ -197,7 +197,7 @@ namespace EllaTec {
                                     else
                                     {
                                         AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
-                                        if (ContainsFunctionAuth(task.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(task) || IsRobotEnabled(Pool.AsApplication.SystemSettingInfo)))
+                                        if (ContainsFunctionAuth(task.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(task) || IsRobotEnabled(Codes.Pool.AsApplication.SystemSettingInfo)))
                                         {
                                             // The robot entry always uses id 47. Only its label
                                             // follows whether the robot is serving now.
@@ -220,7 +220,7 @@ namespace EllaTec {
                                 // Menu types 6, 2 and 3 each add their own entries. An unknown
                                 // type adds none of those, but the shared entries below still
                                 // follow.
-                                if (menuType == 3 && (GetChatState(chat) == EnumChatState.Chating || GetChatState(chat) == EnumChatState.OoChating || GetChatState(chat) == EnumChatState.Transfered))
+                                if (menuType == 3 && (chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.OoChating || chat.Status == EnumChatState.Transfered))
                                 {
                                     if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k38))
                                     {
@@ -229,7 +229,7 @@ namespace EllaTec {
                                 }
                                 // The current operator id is compared here, not the task's
                                 // operator id used in the other ownership checks.
-                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (GetChatState(chat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && IsEqual(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
@@ -285,7 +285,7 @@ namespace EllaTec {
                     }
                     else if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15782)))
                     {
-                        if (IsMenuOptionOn(Pool.AsApplication.SystemSettingInfo))
+                        if (IsMenuOptionOn(Codes.Pool.AsApplication.SystemSettingInfo))
                         {
                             AddMenuItem(GetMenuModel(args), 10, DecodeString(15336));
                         }
@@ -297,10 +297,10 @@ namespace EllaTec {
                         string visitorChatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
                         string visitorAccountKey = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(15384)));
 
-                        ModChatItem visitorChat = FindChat(Pool.AsApplication.ChatList, visitorChatId);
+                        ModChatItem visitorChat = FindChat(Codes.Pool.AsApplication.ChatList, visitorChatId);
                         if ((visitorChat != null) && !IsNullOrEmpty(GetChatId(visitorChat)))
                         {
-                            ModSwtPoolSyncItem visitorTask = FindTask(Pool.AsApplication.SwtTaskList, GetSiteId(visitorChat), visitorAccountKey);
+                            ModSwtPoolSyncItem visitorTask = FindTask(Codes.Pool.AsApplication.SwtTaskList, GetSiteId(visitorChat), visitorAccountKey);
                             if (visitorTask != null)
                             {
                                 JObject visitorData = new JObject();
@@ -311,11 +311,11 @@ namespace EllaTec {
                                 AddJsonProperty(visitorData, DecodeString(15400), ToJsonValue(GetChatOperatorId(visitorChat)));
                                 AddJsonProperty(visitorData, DecodeString(15420), ToJsonNumber(ToTimeStamp(GetChatStartTime(visitorChat))));
                                 AddJsonProperty(visitorData, DecodeString(15446), ToJsonValue(GetVisitorName(visitorChat)));
-                                Pool.AsApplication.Menu_SystemDataInfo = visitorData.ToString();
+                                Codes.Pool.AsApplication.Menu_SystemDataInfo = visitorData.ToString();
                                 // Invite entries appear here only for a visitor who is still
                                 // browsing, and they follow the same app-type and right rules as
                                 // menu type 6.
-                                if (GetChatState(visitorChat) == EnumChatState.Visiting)
+                                if (visitorChat.Status == EnumChatState.Visiting)
                                 {
                                     AddMenuSeparator(GetMenuModel(args));
                                     if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k13))
@@ -342,11 +342,11 @@ namespace EllaTec {
                                 // after it is; empty runs of items of the same type are collapsed
                                 // at the end.
                                 AddMenuSeparator(GetMenuModel(args));
-                                if (GetChatState(visitorChat) == EnumChatState.WaitResponse)
+                                if (visitorChat.Status == EnumChatState.WaitResponse)
                                 {
                                     AddMenuItem(GetMenuModel(args), 28, DecodeString(15532));
                                 }
-                                if ((GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered || GetChatState(visitorChat) == EnumChatState.Transfering) && GetChatState(visitorChat) != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)))
+                                if ((visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered || visitorChat.Status == EnumChatState.Transfering) && visitorChat.Status != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)))
                                 {
                                     if (NotEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)))
                                     {
@@ -358,7 +358,7 @@ namespace EllaTec {
                                     else
                                     {
                                         AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
-                                        if (ContainsFunctionAuth(visitorTask.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(visitorTask) || IsRobotEnabled(Pool.AsApplication.SystemSettingInfo)))
+                                        if (ContainsFunctionAuth(visitorTask.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(visitorTask) || IsRobotEnabled(Codes.Pool.AsApplication.SystemSettingInfo)))
                                         {
                                             AddMenuItem(GetMenuModel(args), 47, IsRobotServing(visitorChat) ? DecodeString(15574) : DecodeString(15560));
                                         }
@@ -378,14 +378,14 @@ namespace EllaTec {
                                 // be active or transferred and owned by the agent or seen by an
                                 // admin. It must not be held by the given operator id, and its
                                 // extra flag must equal the compared value.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && IsEqual(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && IsEqual(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
                                 {
                                     AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
                                 }
                                 // Entries 53 and 54 depend on the TG360 extra flag having
                                 // different values. Entry 53 needs the form to be ready and not
                                 // yet sent; entry 54 needs it ready and already sent.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -395,7 +395,7 @@ namespace EllaTec {
                                         }
                                     }
                                 }
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -407,14 +407,14 @@ namespace EllaTec {
                                 }
                                 // In the visitor branch, entry 24 needs the agent to own the chat.
                                 // The chat branch gates it on menu type 3 instead.
-                                if (IsEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)) && (GetChatState(visitorChat) == EnumChatState.Chating || GetChatState(visitorChat) == EnumChatState.OoChating || GetChatState(visitorChat) == EnumChatState.Transfered))
+                                if (IsEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.OoChating || visitorChat.Status == EnumChatState.Transfered))
                                 {
                                     if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k38))
                                     {
                                         AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
                                     }
                                 }
-                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (GetChatState(visitorChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && IsEqual(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
@@ -465,20 +465,20 @@ namespace EllaTec {
                         // The type key is removed before the data is stored, so the stored copy
                         // holds the remaining fields but not the menu kind.
                         RemoveJsonProperty(menuInfo, DecodeString(14842));
-                        Pool.AsApplication.Menu_SystemDataInfo = menuInfo.ToString();
+                        Codes.Pool.AsApplication.Menu_SystemDataInfo = menuInfo.ToString();
                         string recallChatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
-                        ModChatItem recallChat = FindChat(Pool.AsApplication.ChatList, recallChatId);
+                        ModChatItem recallChat = FindChat(Codes.Pool.AsApplication.ChatList, recallChatId);
                         if ((recallChat != null) && !IsNullOrEmpty(GetChatId(recallChat)))
                         {
                             // The task is found here by the chat's own account id, not by an
                             // account key taken from the menu data as in the other two branches.
-                            ModSwtPoolSyncItem recallTask = FindTaskByAccount(Pool.AsApplication.SwtTaskList, GetSiteId(recallChat), GetAccountId(recallChat));
+                            ModSwtPoolSyncItem recallTask = FindTaskByAccount(Codes.Pool.AsApplication.SwtTaskList, GetSiteId(recallChat), GetAccountId(recallChat));
                             if (recallTask != null)
                             {
                                 // A terminated chat counts as closed unless its app type is in
                                 // this list. For the listed types, recall can still be offered
                                 // after the chat has ended.
-                                bool isClosedChat = GetChatState(recallChat) == EnumChatState.Terminated && !System.Linq.Enumerable.Contains<EnumAppType>(new EnumAppType[] { EnumAppType.WeChat, EnumAppType.WKB, EnumAppType.LKB, EnumAppType.BDMA, EnumAppType.TouTiao, EnumAppType.DouYinKF }, ModSwtPoolSyncItem.GetChatAppType(recallChat));
+                                bool isClosedChat = recallChat.Status == EnumChatState.Terminated && !System.Linq.Enumerable.Contains<EnumAppType>(new EnumAppType[] { EnumAppType.WeChat, EnumAppType.WKB, EnumAppType.LKB, EnumAppType.BDMA, EnumAppType.TouTiao, EnumAppType.DouYinKF }, ModSwtPoolSyncItem.GetChatAppType(recallChat));
                                 // Recall is hidden if any single clause holds. These are: the chat
                                 // is closed, or the chat is being invited. A chat being served by
                                 // the given operator id hides it without the k58 right. A visiting
@@ -487,13 +487,13 @@ namespace EllaTec {
                                 // visitors from a non-Normal source hide it. So does a ByteDanceTG
                                 // revisit whose revisit and reply flags are both 1.
                                 bool hideRecall = isClosedChat
-                                    || GetChatState(recallChat) == EnumChatState.Inviting
-                                    || (GetChatState(recallChat) == EnumChatState.Chating && IsEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
-                                    || (GetChatState(recallChat) == EnumChatState.Visiting && !recallTask.IsHasRight(EnumOperatorPurview.k49, true))
+                                    || recallChat.Status == EnumChatState.Inviting
+                                    || (recallChat.Status == EnumChatState.Chating && IsEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
+                                    || (recallChat.Status == EnumChatState.Visiting && !recallTask.IsHasRight(EnumOperatorPurview.k49, true))
                                     || (NotEqual(GetChatOperatorId(recallChat), GetTaskOperatorId(recallTask)) && NotEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
-                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.BDTG && GetChatState(recallChat) == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
-                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.SouGouTG && GetChatState(recallChat) == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
-                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.ByteDanceTG && GetChatState(recallChat) == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.BDTG && recallChat.Status == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.SouGouTG && recallChat.Status == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.ByteDanceTG && recallChat.Status == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
                                 if (!hideRecall)
                                 {
                                     AddMenuItem(GetMenuModel(args), 32, DecodeString(15948));
@@ -505,7 +505,7 @@ namespace EllaTec {
                     // The pending menu data is cleared once any of the three kinds has been
                     // handled, and also when none matched. This stops a later right-click without
                     // fresh data from rebuilding an old chat's entries.
-                    Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
+                    Codes.Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
                 }
 
                 if (Pool.SystemPara.IsDebug)

@@ -63,6 +63,11 @@ namespace EllaTec.Codes.Pool
 
         public static Tuple<bool, string> AccountPlatformLoginResult = null;
         public static bool isNeedForcePropModifyPWD = false;
+        // read by their callers: frmMain (layout restore), ModChatItem.8 (custom notices), AppSendParaUtil.3/.8
+        public static Dictionary<string, FormLayoutInfo> psScreenLayout = new Dictionary<string, FormLayoutInfo>();
+        public static Newtonsoft.Json.Linq.JObject DingZhiData = new Newtonsoft.Json.Linq.JObject();
+        public static string CurrentAloneLoginId = string.Empty;
+        public static DateTime LastLoginTime = DateTime.MinValue;
 
         /// <summary>
         /// 系统初始化加载数据

@@ -654,6 +654,18 @@ namespace EllaTec.Codes.Pool
         public static DateTime LaseVerifyAccountTime = DateTime.Now;
         public static DateTime GetServiceVisitorArchivesTime = DateTime.Now;
         public static DateTime LastCleanFrontEndChatListTime = DateTime.Now;
+        // the timer's own clocks and busy flags (CommonTask.2 reads and sets them)
+        public static DateTime SystemSetting_LastGetTime = DateTime.MinValue;
+        public static bool IsSystemSettingGeting = false;
+        public static DateTime LastCheckServiceVerTime = DateTime.MinValue;
+        public static DateTime GetSessionChatTime = DateTime.MinValue;
+        public static bool IsgetSessionChat = false;
+        public static DateTime GetOperationStateCountTime = DateTime.MinValue;
+        public static bool IsGetOperationStateCountIng = false;
+        public static DateTime AutoOpenConverenceTime = DateTime.MinValue;
+        public static bool AutoOpenConverenceIng = false;
+        public static DateTime ChatCacheCheckTime = DateTime.MinValue;
+        public static DateTime GetForbidByIPAddressOrUserNumber = DateTime.MinValue;
         public static string ActionInfoFileName = "";
         public static string WXVerify_AppID = "";
         public static string WXVerify_OldAppID = "YOUR_OLD_WX_APP_ID";

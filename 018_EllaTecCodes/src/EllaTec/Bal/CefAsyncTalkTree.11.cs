@@ -41,12 +41,12 @@ namespace EllaTec.Bal
                 var userClass = paraJobject["userclass"].ToString();
                 var targetUserClass = paraJobject["userclassto"].ToString();
 
-                if (chatId.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(chatId))
                 {
                     throw new LrException("cid参数不能为空。");
                 }
 
-                if (userClass.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(userClass))
                 {
                     throw new LrException("userclass参数不能为空。");
                 }
@@ -129,7 +129,7 @@ namespace EllaTec.Bal
 
                 // userclass and cid are not checked here; VerifyChat and the site lookup below
                 // reject what they cannot resolve.
-                if (inviteMsg.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(inviteMsg))
                 {
                     throw new LrException("msg参数不能为空。");
                 }
@@ -142,7 +142,7 @@ namespace EllaTec.Bal
 
                 var swtItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.QuerySwtItem(chatItem.ChatSourceType, userClass);
 
-                if (swtItem == null || swtItem.ID.IsNullOrEmpty())
+                if (swtItem == null || string.IsNullOrEmpty(swtItem.ID))
                 {
                     throw new LrException(string.Format(LrErrorMsg.NoSite, userClass));
                 }
@@ -227,7 +227,7 @@ namespace EllaTec.Bal
                 }
 
                 // Gives a failure a message when the server returned none.
-                if (!state && retErr.IsNullOrEmpty())
+                if (!state && string.IsNullOrEmpty(retErr))
                 {
                     retErr = "邀请失败。";
                 }

@@ -69,7 +69,7 @@ namespace EllaTec.Bal
                         node.Add(GetText(96950), enable);
                         node.Add(GetText(5728), name);
                         node.Add(GetText(5740), name);
-                        node.Add(GetText(96986), task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.WeiBo) ? 1 : 0);
+                        node.Add(GetText(96986), task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiBo) ? 1 : 0);
 
                         ModSwtOperatorStatesItem item = task.SwtOperatorList.Get(name);
                         // An entry with an empty name counts as missing, so the node falls back to
@@ -90,7 +90,7 @@ namespace EllaTec.Bal
                     // It is added after that account's operators.
                     if (AsApplication.SystemSettingInfo.RobotEnabled == 1)
                     {
-                        if (task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot))
+                        if (task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot))
                         {
                             JObject robot = new JObject();
                             robot.Add(GetText(6514), task.ID);
@@ -157,7 +157,7 @@ namespace EllaTec.Bal
                     // State -1 marks a node that carries no online state.
                     List<object> children = new List<object>
                     {
-                        new { name = GetText(6918), state = -1, enable = AsApplication.SystemSettingInfo.RobotEnabled == 1 && task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.Robot), isGroup = false, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false },
+                        new { name = GetText(6918), state = -1, enable = AsApplication.SystemSettingInfo.RobotEnabled == 1 && task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot), isGroup = false, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false },
                         new { name = GetText(6932), state = -1, enable = true, isGroup = false, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false },
                         new { name = task.OperatorName, state = task.OperatorState, enable = true, isGroup = true, isOperator = true, isSelf = true, isFixed = true, canChat = true, canTransfer = true, canInvite = true }
                     };
@@ -191,7 +191,7 @@ namespace EllaTec.Bal
                         children.Add(new { name = GetText(97160), state = -1, enable = true, isGroup = true, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false });
                     }
 
-                    dynamic tree = new { weibo = task.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.WeiBo), id = task.ID, siteId = task.SiteId, operatorName = task.OperatorName, children = children, expand = true };
+                    dynamic tree = new { weibo = task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiBo), id = task.ID, siteId = task.SiteId, operatorName = task.OperatorName, children = children, expand = true };
                     // Round-trips through a JSON string because the anonymous objects cannot be
                     // added to a JArray directly.
                     trees.Add(JObject.Parse(JsonConvert.SerializeObject(tree)));

@@ -34,7 +34,7 @@ namespace EllaTec.Bal
                 string chatId = jObject["chatId"].Str();
 
                 string content = jObject["content"].Str();
-                if (content.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(content))
                 {
                     throw new LrException("内容为空");
                 }
@@ -129,7 +129,7 @@ namespace EllaTec.Bal
                 string autoReply = jObject["autoReply"].Str();
                 string msgId = jObject["msgId"].Str();
 
-                if (siteGroup.IsNullOrEmpty() || content.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(siteGroup) || string.IsNullOrEmpty(content))
                 {
                     throw new LrException(LrErrorMsg.Error);
                 }
@@ -212,7 +212,7 @@ namespace EllaTec.Bal
                 string siteGroup = jObject["siteGroup"].Str();
                 string chatId = jObject["chatId"].Str();
 
-                if (siteGroup.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(siteGroup))
                 {
                     throw new LrException(LrErrorMsg.Error);
                 }

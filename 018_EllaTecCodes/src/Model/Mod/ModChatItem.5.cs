@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (isCheckVisitor)
                     {
                         //当访客不属于某个终端的时候，禁止发消息 一般情况下为访客访问客户的website
-                        if (SwtVisitorInfo.CustomID.IsNullOrEmpty() || SwtVisitorInfo.CName.IsNullOrEmpty())
+                        if (string.IsNullOrEmpty(SwtVisitorInfo.CustomID) || string.IsNullOrEmpty(SwtVisitorInfo.CName))
                         {
                             logMsg = "当访客不属于某个终端的时候，禁止发消息 一般情况下为访客访问客户的website或者SDK没接入";
                             return false;
@@ -808,7 +808,7 @@ namespace EllaTec.Codes.Model.Mod
                                 switch (Status)
                                 {
                                     case EnumChatState.Visiting:
-                                        if (Operator.IsNullOrEmpty())
+                                        if (string.IsNullOrEmpty(Operator))
                                         {
                                             stateCode = 3;
                                         }

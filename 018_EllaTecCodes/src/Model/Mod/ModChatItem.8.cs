@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Model.Mod
                                 isCanAdd = true;
                             if (!isCanAdd)
                                 continue;
-                            jsonChatKindList.Add(CommonUtil.ToJson(modSwtChatKindItem));
+                            jsonChatKindList.Add(Newtonsoft.Json.JsonConvert.SerializeObject(modSwtChatKindItem));
                         }
                     }
                 }
@@ -81,7 +81,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (modSwtKeyWordLevelItem != null && !string.IsNullOrEmpty(modSwtKeyWordLevelItem.GroupId) && modSwtKeyWordLevelItem.GroupId.Contains(","))
                         groupId = int.Parse(modSwtKeyWordLevelItem.GroupId.Split(new char[] { ',' })[0]);
                 }
-                joSwtBodyChat.Add(JKey.groupId, CommonUtil.ToJsonString(groupId));
+                joSwtBodyChat.Add(JKey.groupId, Newtonsoft.Json.JsonConvert.SerializeObject(groupId));
                 joSwtBodyChat.Add(JKey.visitorName, this.SwtVisitorInfo.visitorName.URLEncode());
                 joSwtBodyChat.Add(JKey.fromCRM, this.IsInvited ? 1 : 0);
                 joSwtBodyChat.Add(JKey.isRenGong, swtsyncitem.SwtFunctionAuthList.Exists(t => t.FunctionAuthId == EllaTec.Codes.Model.Enum.EnumSwtFunctionAuth.Robot) ? 1 : 0);
@@ -132,19 +132,19 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     isSupporttovoice = 0;
                 }
-                joSwtBodyChat.Add(JKey.isSupporttovoice, CommonUtil.ToJsonString(isSupporttovoice)); 
+                joSwtBodyChat.Add(JKey.isSupporttovoice, Newtonsoft.Json.JsonConvert.SerializeObject(isSupporttovoice)); 
                 //============================================ +
                 var isSupporttorobot = 0;
-                joSwtBodyChat.Add(JKey.isSupporttorobot, CommonUtil.ToJsonString(isSupporttorobot)); 
-                joSwtBodyChat.Add(JKey.robotReceive, CommonUtil.ToJsonString(this.RobotReceive)); 
+                joSwtBodyChat.Add(JKey.isSupporttorobot, Newtonsoft.Json.JsonConvert.SerializeObject(isSupporttorobot)); 
+                joSwtBodyChat.Add(JKey.robotReceive, Newtonsoft.Json.JsonConvert.SerializeObject(this.RobotReceive)); 
                 joSwtBodyChat.Add(JKey.leadPage, this.IsLandPageVisitor.URLEncode()); 
-                joSwtBodyChat.Add(JKey.isInChat, CommonUtil.ToJsonString(this.IsInChat?1:0));
+                joSwtBodyChat.Add(JKey.isInChat, Newtonsoft.Json.JsonConvert.SerializeObject(this.IsInChat?1:0));
                 joSwtBodyChat.Add(JKey.inputCaoGaoContent, this.InputCaoGaoContent.ToUrlEncode()); 
-                joSwtBodyChat.Add(JKey.hasMessages, CommonUtil.ToJsonString(this.SwtVisitorInfo.IsHasMessages() ? 1 : 0)); 
+                joSwtBodyChat.Add(JKey.hasMessages, Newtonsoft.Json.JsonConvert.SerializeObject(this.SwtVisitorInfo.IsHasMessages() ? 1 : 0)); 
                 joSwtBodyChat.Add(JKey.groupName, this.SwtVisitorInfo.groupname.URLEncode()); 
                 joSwtBodyChat.Add(JKey.sessionId, this.SessionID.ToUrlEncode()); 
-                joSwtBodyChat.Add(JKey.waiTaiId, CommonUtil.ToJsonString((this.SwtVisitorInfo.robotid > 0 ? 0 : 1)));  //外呼
-                joSwtBodyChat.Add(JKey.mayin, CommonUtil.ToJsonString((!string.IsNullOrEmpty(XianSuoTong) ? 1 : 0)));  //是否有来自云呼的线索
+                joSwtBodyChat.Add(JKey.waiTaiId, Newtonsoft.Json.JsonConvert.SerializeObject((this.SwtVisitorInfo.robotid > 0 ? 0 : 1)));  //外呼
+                joSwtBodyChat.Add(JKey.mayin, Newtonsoft.Json.JsonConvert.SerializeObject((!string.IsNullOrEmpty(XianSuoTong) ? 1 : 0)));  //是否有来自云呼的线索
                 joSwtBodyChat.Add(JKey.liuJieCT4, this.SwtVisitorInfo.visitorStatus.URLEncode()); 
                 joSwtBodyChat.Add(JKey.cName, this.GetCName().ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.rEncrypt, this.SwtVisitorInfo.rencrypt.URLEncode()); 
@@ -168,7 +168,7 @@ namespace EllaTec.Codes.Model.Mod
                         bool isExistYHCallResult = !this.SwtVisitorInfo.yhCallResult.IsNullOrEmpty();
                         if (!isExistYHCallResult)
                         {
-                            joSwtBodyChat.Add(JKey.CallResult, CommonUtil.JsonDeserializeObject<JObject>(CommonUtil.JsonSerializeObject(EllaTec.Codes.Common.CommonUtil.GetCallResultDefault(this.SwtVisitorInfo.companyid, this.SwtVisitorInfo.uid))).Value<String>(JKey.CName));
+                            joSwtBodyChat.Add(JKey.CallResult, CommonUtil.JsonDeserializeObject<JObject>(Newtonsoft.Json.JsonConvert.SerializeObject(EllaTec.Codes.Common.CommonUtil.GetCallResultDefault(this.SwtVisitorInfo.companyid, this.SwtVisitorInfo.uid))).Value<String>(JKey.CName));
                         }
                         else
                         {
@@ -204,28 +204,28 @@ namespace EllaTec.Codes.Model.Mod
                 joSwtBodyChat.Add(JKey.InputingDesc, ((this.Status == EnumChatState.Chating || this.Status == EnumChatState.Terminated || this.Status == EnumChatState.Inviting) ? "" : this.InputingInfo).ToUrlEncode());
                 // This is written before the ByteDance one-minute check below, which may still
                 // change Status. The packet therefore carries the state as it was at this point.
-                joSwtBodyChat.Add(JKey.istatus, CommonUtil.ToJsonString((int)this.Status)); 
+                joSwtBodyChat.Add(JKey.istatus, Newtonsoft.Json.JsonConvert.SerializeObject((int)this.Status)); 
                 //UI2_appid,UI2_sessionid,UI2_user 主要是为了好挂停。挂停是按照appid,sessionid,user,category来判断的旧任务里面。
                 joSwtBodyChat.Add(JKey.appId, this.AppID.ToUrlEncode()); 
-                joSwtBodyChat.Add(JKey.QQKFHuiFangCount, CommonUtil.ToJsonString(this.QQKFHuiFangCount));
+                joSwtBodyChat.Add(JKey.QQKFHuiFangCount, Newtonsoft.Json.JsonConvert.SerializeObject(this.QQKFHuiFangCount));
                 joSwtBodyChat.Add(JKey.AppUserId, this.AppUserId.ToUrlEncode());
-                joSwtBodyChat.Add(JKey.AppType, CommonUtil.ToJsonString((int)this.AppType));
+                joSwtBodyChat.Add(JKey.AppType, Newtonsoft.Json.JsonConvert.SerializeObject((int)this.AppType));
                 joSwtBodyChat.Add(JKey.operatorId, this.Operator.ToUrlEncode());
-                joSwtBodyChat.Add(JKey.isOperatorOnline, CommonUtil.ToJsonString((!string.IsNullOrEmpty(this.Lkb_Swt_Sessionid) && this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SWT)?1:0));
+                joSwtBodyChat.Add(JKey.isOperatorOnline, Newtonsoft.Json.JsonConvert.SerializeObject((!string.IsNullOrEmpty(this.Lkb_Swt_Sessionid) && this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SWT)?1:0));
 
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.LKB && this.Kind44Info != null)
                 {
 
-                    joSwtBodyChat.Add(JKey.LKB_chatuid, this.Kind44Info.GetString(JKey.LKB_chatuid).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_openid, this.Kind44Info.GetString(JKey.LKB_openid).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_opentoken, this.Kind44Info.GetString(JKey.LKB_opentoken).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_mobile, this.Kind44Info.GetString(JKey.LKB_mobile).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_appname, this.Kind44Info.GetString(JKey.LKB_appname).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_appicon, this.Kind44Info.GetString(JKey.LKB_appicon).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_customerId, this.Kind44Info.GetString(JKey.LKB_customerId).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_msg_Extend1, this.Kind44Info.GetString(JKey.LKB_msg_Extend1).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_msg_Extend2, this.Kind44Info.GetString(JKey.LKB_msg_Extend2).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_msg_Extend3, this.Kind44Info.GetString(JKey.LKB_msg_Extend3).URLEncode());
+                    joSwtBodyChat.Add(JKey.LKB_chatuid, this.Kind44Info.Value<string>(JKey.LKB_chatuid).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_openid, this.Kind44Info.Value<string>(JKey.LKB_openid).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_opentoken, this.Kind44Info.Value<string>(JKey.LKB_opentoken).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_mobile, this.Kind44Info.Value<string>(JKey.LKB_mobile).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_appname, this.Kind44Info.Value<string>(JKey.LKB_appname).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_appicon, this.Kind44Info.Value<string>(JKey.LKB_appicon).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_customerId, this.Kind44Info.Value<string>(JKey.LKB_customerId).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend1, this.Kind44Info.Value<string>(JKey.LKB_msg_Extend1).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend2, this.Kind44Info.Value<string>(JKey.LKB_msg_Extend2).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend3, this.Kind44Info.Value<string>(JKey.LKB_msg_Extend3).ToUrlEncode());
 
 
                 }
@@ -242,19 +242,19 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WKB && this.Kind44Info != null)//WKB
                 {
-                    var toUserName = this.Kind44Info.GetString(JKey.WKB_toUserName);
+                    var toUserName = this.Kind44Info.Value<string>(JKey.WKB_toUserName);
                     // An empty toUserName is replaced by the WKB default.
-                    joSwtBodyChat.Add(JKey.WKB_toUserName, (toUserName.IsNullOrEmpty() ? JKey.WKB_default : toUserName).URLEncode());
-                    joSwtBodyChat.Add(JKey.WKB_poClass, this.Kind44Info.GetString(JKey.WKB_poClass).ToInt());
-                    joSwtBodyChat.Add(JKey.WKB_itemCode, this.Kind44Info.GetString(JKey.WKB_itemCode).URLEncode());
-                    joSwtBodyChat.Add(JKey.WKB_itemKind, this.Kind44Info.GetString(JKey.WKB_itemKind).URLEncode());
-                    joSwtBodyChat.Add(JKey.WKB_orgName, this.Kind44Info.GetString(JKey.WKB_orgName).URLEncode());
-                    joSwtBodyChat.Add(JKey.WKB_userName, this.Kind44Info.GetString(JKey.WKB_userName).URLEncode());
+                    joSwtBodyChat.Add(JKey.WKB_toUserName, (string.IsNullOrEmpty(toUserName) ? JKey.WKB_default : toUserName).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.WKB_poClass, this.Kind44Info.Value<string>(JKey.WKB_poClass).ToInt());
+                    joSwtBodyChat.Add(JKey.WKB_itemCode, this.Kind44Info.Value<string>(JKey.WKB_itemCode).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.WKB_itemKind, this.Kind44Info.Value<string>(JKey.WKB_itemKind).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.WKB_orgName, this.Kind44Info.Value<string>(JKey.WKB_orgName).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.WKB_userName, this.Kind44Info.Value<string>(JKey.WKB_userName).ToUrlEncode());
                     // A failure reading the members value is logged and leaves only WKB_members
                     // out, and the build continues.
                     try
                     {
-                        joSwtBodyChat.Add(JKey.WKB_members, this.Kind44Info.GetString(JKey.WKB_members).URLEncode());
+                        joSwtBodyChat.Add(JKey.WKB_members, this.Kind44Info.Value<string>(JKey.WKB_members).ToUrlEncode());
                     }
                     catch(Exception ex)
                     {
@@ -263,12 +263,12 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDMA && this.Kind44Info != null)//百度MA
                 {
-                    joSwtBodyChat.Add(JKey.BDMA_from, this.Kind44Info.GetString(JKey.BDMA_from).URLEncode());
-                    joSwtBodyChat.Add(JKey.BDMA_token, this.Kind44Info.GetString(JKey.BDMA_token).URLEncode());
-                    joSwtBodyChat.Add(JKey.BDMA_secret, this.Kind44Info.GetString(JKey.BDMA_secret).URLEncode());
-                    joSwtBodyChat.Add(JKey.BDMA_aud, this.Kind44Info.GetString(JKey.BDMA_aud).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_msg_Extend2, this.Kind44Info.GetString(JKey.LKB_msg_Extend2).URLEncode());
-                    joSwtBodyChat.Add(JKey.LKB_msg_Extend3, this.Kind44Info.GetString(JKey.LKB_msg_Extend3).URLEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_from, this.Kind44Info.Value<string>(JKey.BDMA_from).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_token, this.Kind44Info.Value<string>(JKey.BDMA_token).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_secret, this.Kind44Info.Value<string>(JKey.BDMA_secret).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.BDMA_aud, this.Kind44Info.Value<string>(JKey.BDMA_aud).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend2, this.Kind44Info.Value<string>(JKey.LKB_msg_Extend2).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.LKB_msg_Extend3, this.Kind44Info.Value<string>(JKey.LKB_msg_Extend3).ToUrlEncode());
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.WB)//微博私信
                 {
@@ -325,12 +325,12 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ByteDanceTG)
                 {
-                    joSwtBodyChat.Add(JKey.ByteDanceTG_source, this.Kind44Info.GetString(JKey.ByteDanceTG_source).URLEncode());
-                    joSwtBodyChat.Add(JKey.ByteDanceTG_msgfrom, this.Kind44Info.GetString(JKey.ByteDanceTG_msgfrom).URLEncode());
-                    joSwtBodyChat.Add(JKey.ByteDanceTG_device, this.Kind44Info.GetString(JKey.ByteDanceTG_device).URLEncode());
-                    joSwtBodyChat.Add(JKey.ByteDanceTG_chcid, this.Kind44Info.GetString(JKey.ByteDanceTG_chcid).URLEncode());
-                    joSwtBodyChat.Add(JKey.ByteDanceTG_aid, this.Kind44Info.GetString(JKey.ByteDanceTG_aid).URLEncode());
-                    joSwtBodyChat.Add(JKey.ByteDanceTG_appname, this.Kind44Info.GetString(JKey.ByteDanceTG_appname).URLEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_source, this.Kind44Info.Value<string>(JKey.ByteDanceTG_source).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_msgfrom, this.Kind44Info.Value<string>(JKey.ByteDanceTG_msgfrom).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_device, this.Kind44Info.Value<string>(JKey.ByteDanceTG_device).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_chcid, this.Kind44Info.Value<string>(JKey.ByteDanceTG_chcid).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_aid, this.Kind44Info.Value<string>(JKey.ByteDanceTG_aid).ToUrlEncode());
+                    joSwtBodyChat.Add(JKey.ByteDanceTG_appname, this.Kind44Info.Value<string>(JKey.ByteDanceTG_appname).ToUrlEncode());
                     joSwtBodyChat.Add(JKey.ByteDanceTG_enteredfrom, this.ByteDanceTuiGuangInfo.IsTGRobot);
                     joSwtBodyChat.Add(JKey.ByteDanceTG_robotFirstMsg, this.ByteDanceTuiGuangInfo.bIsRobotVisitorFirstChat);
                     isTGBack = 0;
@@ -349,9 +349,9 @@ namespace EllaTec.Codes.Model.Mod
                     }
                     isTGBack = this.ByteDanceTuiGuangInfo.IsOneMin;
                 }
-                joSwtBodyChat.Add(JKey.IsTGBack, CommonUtil.ToJsonString(isTGBack));
+                joSwtBodyChat.Add(JKey.IsTGBack, Newtonsoft.Json.JsonConvert.SerializeObject(isTGBack));
                 joSwtBodyChat.Add(JKey.isCanHuiFang, this.IsCanHuiFang);
-	            joSwtBodyChat.Add(JKey.QueueIndex, CommonUtil.ToJsonString(this.SwtVisitorInfo.QueueIndex));
+	            joSwtBodyChat.Add(JKey.QueueIndex, Newtonsoft.Json.JsonConvert.SerializeObject(this.SwtVisitorInfo.QueueIndex));
 	            joSwtBodyChat.Add(JKey.weiboconlinestatus, this.WeiboInfo.getconnection());
 	            joSwtBodyChat.Add(JKey.weiboviptype, this.WeiboInfo.getvipType());
 	            joSwtBodyChat.Add(JKey.weibovipLevel, this.WeiboInfo.getvipLevel());
@@ -392,7 +392,7 @@ namespace EllaTec.Codes.Model.Mod
                         // When the region link is empty, the full common-page list is kept. In
                         // that case the first common page is still appended whenever the list is
                         // not empty.
-                        if (!RegionLinkForChat.IsNullOrEmpty())
+                        if (!string.IsNullOrEmpty(RegionLinkForChat))
                             vpCommonPage = vpCommonPage.FindAll(o => o.VPCOMMONPAGE_FIRST == RegionLinkForChat);
                         if (vpCommonPage.Count > 0)
                         {
@@ -415,13 +415,13 @@ namespace EllaTec.Codes.Model.Mod
                     // either side, so the page is sent without it.
                     SourcePage = SourcePage.Replace(" 常用页面：" + DeepCloneUtil.DeepCloneObject2(SwtVisitorInfo).regionaddress_name, "");
                     SourcePage = SourcePage.Replace(DeepCloneUtil.DeepCloneObject2(SwtVisitorInfo).regionaddress_name + " 常用页面：", "");
-                    joSwtBodyChat.Add(JKey.SourcePage, CommonUtil.ToJsonString(SourcePage.ToSafeKey()));
-                    joSwtBodyChat.Add(JKey.Content, CommonUtil.ToJsonString(content));
-                    joSwtBodyChat.Add(JKey.RegionLinkForChat, CommonUtil.ToJsonString(RegionLinkForChat));
-                    joSwtBodyChat.Add(JKey.SourcePageDomain, CommonUtil.ToJsonString(SourcePageDomain));
-                    joSwtBodyChat.Add(JKey.SourcePageName, CommonUtil.ToJsonString(SourcePageName.ToSafeKey()));
-                    joSwtBodyChat.Add(JKey.sessionTitle, CommonUtil.ToJsonString(sessionTitle.ToSafeKey()));
-                    joSwtBodyChat.Add(JKey.wtext, CommonUtil.ToJsonString(wtext.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.SourcePage, Newtonsoft.Json.JsonConvert.SerializeObject(SourcePage.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.Content, Newtonsoft.Json.JsonConvert.SerializeObject(content));
+                    joSwtBodyChat.Add(JKey.RegionLinkForChat, Newtonsoft.Json.JsonConvert.SerializeObject(RegionLinkForChat));
+                    joSwtBodyChat.Add(JKey.SourcePageDomain, Newtonsoft.Json.JsonConvert.SerializeObject(SourcePageDomain));
+                    joSwtBodyChat.Add(JKey.SourcePageName, Newtonsoft.Json.JsonConvert.SerializeObject(SourcePageName.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.sessionTitle, Newtonsoft.Json.JsonConvert.SerializeObject(sessionTitle.ToSafeKey()));
+                    joSwtBodyChat.Add(JKey.wtext, Newtonsoft.Json.JsonConvert.SerializeObject(wtext.ToSafeKey()));
                     joSwtBodyChat.Add(JKey.HasCommonPageUrlTip, hasRegionLink);
                 }
                 catch (Exception ex)

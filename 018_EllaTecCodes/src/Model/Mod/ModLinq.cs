@@ -180,7 +180,7 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     return string.Empty;
                 }
-                if (this.VisitorChatMsg.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(this.VisitorChatMsg))
                 {
                     return string.Empty;
                 }

@@ -625,7 +625,7 @@ namespace EllaTec.Codes.Model.Mod
 
                         if (http == null)
                         {
-                            http = new wwHttp(item.SwtLoginResult.IsCdnHttp);
+                            http = new wwHttp();
                             http.Timeout = 60;
                             http.PostMode = 2;
                             http.KeepAlive = true;

@@ -32,7 +32,7 @@ namespace EllaTec.Codes.Model.Mod
             auditInfo.EndTime = EndTime;
             if (http == null)
             {
-                http = new wwHttp(item.SwtLoginResult.IsCdnHttp) { Timeout = 60, PostMode = wwHttp.PostModeEnum.Zip, KeepAlive = true };
+                http = new wwHttp() { Timeout = 60, PostMode = wwHttp.PostModeEnum.Zip, KeepAlive = true };
             }
             else
             {

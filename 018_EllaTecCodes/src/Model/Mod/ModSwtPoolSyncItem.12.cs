@@ -569,7 +569,7 @@ namespace EllaTec.Codes.Model.Mod
                     locationArray.RemoveAt(0);
                     for (int i = 0; i < locationArray.Count; i++)
                     {
-                        locationArray[i] = locationArray[i].Unescape();
+                        locationArray[i] = Uri.UnescapeDataString(locationArray[i]);
                     }
                     JObject locationJson = new JObject();
                     locationJson["label"] = locationArray[0];
@@ -584,7 +584,7 @@ namespace EllaTec.Codes.Model.Mod
 
                     // Removes the prefix and unescapes the rest, which is then used as the picture
                     // URL.
-                    var pictureUrl = text.Remove(0, "<CODE>![IMGMM".Length).Unescape();
+                    var pictureUrl = Uri.UnescapeDataString(text.Remove(0, "<CODE>![IMGMM".Length));
                     if (chatitem.AppType == EnumAppType.QQAdvert)
                     {
                         JObject ComMsg = new JObject();
@@ -672,7 +672,7 @@ namespace EllaTec.Codes.Model.Mod
                         msgtype = EnumMsgType.Text;
                         // A fixed number of leading characters (here 2) is dropped before
                         // unescaping, whatever the position of the matched marker.
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                         //抖音标签显示
                         text = text.DYTag();
                     }
@@ -683,7 +683,7 @@ namespace EllaTec.Codes.Model.Mod
                     else if (text.Contains("#4$"))
                     {
                         msgtype = EnumMsgType.DouYinKFEmojo;
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                     }
                     if (chatitem.AppType == EnumAppType.DouYinKF)
                     {
@@ -691,22 +691,22 @@ namespace EllaTec.Codes.Model.Mod
                         {
                             msgtype = EnumMsgType.DouyinMiniCard;
                             // The card markers in this group drop 5 leading characters.
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                         else if (text.Contains("#100$"))
                         {
                             msgtype = EnumMsgType.KeepFundsCard;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                         else if (text.Contains("#110$"))
                         {
                             msgtype = EnumMsgType.QuestionCard;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                         else if (text.Contains("#120$"))
                         {
                             msgtype = EnumMsgType.QrCard;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
 
                     }
@@ -717,7 +717,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (text.Contains("#6$"))
                     {
                         msgtype = EnumMsgType.KfCard;
-                        text = text.Remove(0, 6).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 6));
 
                     }
                 }
@@ -727,12 +727,12 @@ namespace EllaTec.Codes.Model.Mod
                     if (text.Contains("#2$"))
                     {
                         msgtype = EnumMsgType.JuliangliuZI;
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                     }
                     else if (text.Contains("#10$"))
                     {
                         msgtype = EnumMsgType.JuliangQcard;
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                     }
 
                 }
@@ -754,7 +754,7 @@ namespace EllaTec.Codes.Model.Mod
                 temp.IsSystemAutoMsg = issystemautomsg;
                 // An empty operator name falls back to the chat's operator. The robot check
                 // requires both names to match.
-                temp.Operator = operatorname.IsNullOrEmpty() ? chatitem.Operator : operatorname;
+                temp.Operator = string.IsNullOrEmpty(operatorname) ? chatitem.Operator : operatorname;
                 temp.IsRobot = chatitem.Operator.Contains("robot") && chatitem.Operator.Contains(temp.Operator);
 
                 if (temp.ContentTypeEnum == EnumMsgType.CiteMsg)
@@ -775,7 +775,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (text.Contains("#11$"))
                     {
                         msgtype = EnumMsgType.Text;
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                         text = text.DYTag();
                         temp.Source = EnumMsgSource.Operator;
                         temp.Operator = "DYAutobot";
@@ -784,7 +784,7 @@ namespace EllaTec.Codes.Model.Mod
                     else if (text.Contains("#12$"))
                     {
                         msgtype = EnumMsgType.Text;
-                        text = text.Remove(0, 7).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 7));
                         text = text.DYTag();
                         temp.Source = EnumMsgSource.Operator;
                         temp.Operator = "CommodyCard";
@@ -793,7 +793,7 @@ namespace EllaTec.Codes.Model.Mod
                     else if (text.Contains("#13$"))
                     {
                         msgtype = EnumMsgType.Text;
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                         text = text.DYTag();
                         temp.Source = EnumMsgSource.Operator;
                         temp.Content = text;
@@ -801,7 +801,7 @@ namespace EllaTec.Codes.Model.Mod
                     else if (text.Contains("#7$"))
                     {
                         temp.Type = EnumMsgType.Video;
-                        text = text.Remove(0, 2).Unescape();
+                        text = Uri.UnescapeDataString(text.Remove(0, 2));
                         temp.Content = text;
                     }
                 }
@@ -820,22 +820,22 @@ namespace EllaTec.Codes.Model.Mod
                         if (text.Contains("#6$"))
                         {
                             msgtype = EnumMsgType.XiaoHSCard;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                         else if (text.Contains("#2$"))
                         {
                             msgtype = EnumMsgType.XiaoHSLiuZi;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                         else if (text.Contains("#1$"))
                         {
                             msgtype = EnumMsgType.XiaoHSLuoDi;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                         else if (text.Contains("#5$"))
                         {
                             msgtype = EnumMsgType.XiaoHSJyk;
-                            text = text.Remove(0, 5).Unescape();
+                            text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                     }
                     // Content and Type are rewritten so that the XIAOHS card conversions take
@@ -870,15 +870,15 @@ namespace EllaTec.Codes.Model.Mod
                     }
                     // The contact hint is written only while Telephone is empty, so the first hint
                     // stays until it is cleared.
-                    if (temp.Source == EnumMsgSource.LeaveTelephone && chatitem.Telephone.IsNullOrEmpty())//设置坐席未获取信息
+                    if (temp.Source == EnumMsgSource.LeaveTelephone && string.IsNullOrEmpty(chatitem.Telephone))//设置坐席未获取信息
                     {
                         chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
                     }
-                    else if (temp.Source == EnumMsgSource.LeaveMsg && chatitem.Telephone.IsNullOrEmpty())
+                    else if (temp.Source == EnumMsgSource.LeaveMsg && string.IsNullOrEmpty(chatitem.Telephone))
                     {
                         chatitem.Telephone = "留下了微信号码：" + temp.ImgDetail.ToJsonCharStr();
                     }
-                    else if (temp.Source == EnumMsgSource.Visitor && chatitem.Telephone.IsNullOrEmpty())
+                    else if (temp.Source == EnumMsgSource.Visitor && string.IsNullOrEmpty(chatitem.Telephone))
                     {
                         var noticeItem = ServiceCenterNoticeInfoList.GetItem(e => e.ID == text.Trim());
                         if (text.JsStringLXFJ().IsSpecialUrl())
@@ -919,7 +919,7 @@ namespace EllaTec.Codes.Model.Mod
                             chatitem.Telephone = "消息内容:" + temp.ImgDetail.ToJsonCharStr();
                         }
                     }
-                    else if (temp.Source == EnumMsgSource.Operator && temp.Operator.IsEqualsIgnoreCase("0lZToken") && !chatitem.Telephone.IsNullOrEmpty())//机器人还原 设置坐席未获取信息
+                    else if (temp.Source == EnumMsgSource.Operator && temp.Operator.IsEqualsIgnoreCase("0lZToken") && !string.IsNullOrEmpty(chatitem.Telephone))//机器人还原 设置坐席未获取信息
                     {
                         chatitem.Telephone = "";
                     }

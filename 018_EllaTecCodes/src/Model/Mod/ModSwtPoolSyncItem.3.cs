@@ -53,7 +53,7 @@ namespace EllaTec.Codes.Model.Mod
                         if (parts.Length > 1)
                         {
                             text2 = parts[1].Trim();
-                            if (text2.IsNotEmpty() && value.IsNullOrEmpty())
+                            if (text2.IsNotEmpty() && string.IsNullOrEmpty(value))
                             {
                                 value = text2;
                             }
@@ -77,13 +77,13 @@ namespace EllaTec.Codes.Model.Mod
                                 }
                                 else
                                 {
-                                    if (!value.IsNullOrEmpty())
+                                    if (!string.IsNullOrEmpty(value))
                                     {
                                         if (Convert.ToString(chat.Customer.ToSend) != value)
                                         {
                                             bool hasLabel = false;
                                             string customerLabel = Convert.ToString(chat.Customer.Label);
-                                            if (!customerLabel.IsNullOrEmpty())
+                                            if (!string.IsNullOrEmpty(customerLabel))
                                             {
                                                 string labelText = customerLabel.GetLabelText();
                                                 if (!string.IsNullOrWhiteSpace(labelText))
@@ -481,11 +481,11 @@ namespace EllaTec.Codes.Model.Mod
                                         {
                                             string city = addressParts[1].Trim();
                                             bool needUpdate = false;
-                                            if (city.IsNullOrEmpty())
+                                            if (string.IsNullOrEmpty(city))
                                             {
                                                 needUpdate = true;
                                             }
-                                            else if (addressParts[2].IsNullOrEmpty() || addressParts[2].Trim() != PeldetraManager.UpdateLocationUseBaiduDataInstruction || (city != location && !city.Contains(location)))
+                                            else if (string.IsNullOrEmpty(addressParts[2]) || addressParts[2].Trim() != PeldetraManager.UpdateLocationUseBaiduDataInstruction || (city != location && !city.Contains(location)))
                                             {
                                                 needUpdate = true;
                                             }

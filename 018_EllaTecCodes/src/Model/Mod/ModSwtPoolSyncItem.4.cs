@@ -493,7 +493,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                         if (endIndexTextQq > -1)
                                                                         {
                                                                             string replaceRes1 = curTextInfoByQQ.Substring(0, endIndexTextQq);
-                                                                            string replaceRes = StringManageUtil.RemoveHtml(replaceRes1);
+                                                                            string replaceRes = StringUtil.RemoveHtmlTag(replaceRes1);
                                                                             if (!string.IsNullOrEmpty(replaceRes))
                                                                             {
                                                                                 if (replaceRes.Contains(""))
@@ -557,7 +557,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                                                     // The added 4 is the length of "#QQ#", so the cut
                                                                                                     // keeps the marker itself.
                                                                                                     string replaceQQ11 = curTextInfoByQQ1.Substring(0, qqEndIndex2 + 4);
-                                                                                                    phoneText = StringManageUtil.RemoveHtml(replaceQQ11);
+                                                                                                    phoneText = StringUtil.RemoveHtmlTag(replaceQQ11);
                                                                                                 }
                                                                                             }
                                                                                             if (!string.IsNullOrEmpty(phoneText) && phoneText.Contains("【电话#"))
@@ -849,7 +849,7 @@ namespace EllaTec.Codes.Model.Mod
                                             // In this branch the rebuilt info replaces the stored
                                             // value only when the stored value is non-empty and
                                             // does not already contain it.
-                                            if (StringManageUtil.IsNotNullOrEmpty(cItem.SwtBussinessMemberInfo.KeyWordTrackInfo) && cItem.SwtBussinessMemberInfo.KeyWordTrackInfo.IndexOf(newTrackInfo) == -1)
+                                            if (!string.IsNullOrEmpty(cItem.SwtBussinessMemberInfo.KeyWordTrackInfo) && cItem.SwtBussinessMemberInfo.KeyWordTrackInfo.IndexOf(newTrackInfo) == -1)
                                             {
                                                 cItem.SwtBussinessMemberInfo.KeyWordTrackInfo = newTrackInfo;
                                             }
@@ -915,7 +915,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                 if (endIndexTextQq > -1)
                                                                 {
                                                                     string replaceRes1 = curTextInfoByQQ.Substring(0, endIndexTextQq);
-                                                                    string replaceRes = StringManageUtil.RemoveHtml(replaceRes1);
+                                                                    string replaceRes = StringUtil.RemoveHtmlTag(replaceRes1);
                                                                     if (!string.IsNullOrEmpty(replaceRes) && replaceRes.Contains(""))
                                                                     {
                                                                         string urlInfo = RegexUtil.GetUrlTitleFromUrl(replaceRes);
@@ -958,7 +958,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                                     if (qqEndIndex2 > -1)
                                                                                     {
                                                                                         string replaceQQ11 = curTextInfoByQQ1.Substring(0, qqEndIndex2 + 4);
-                                                                                        phoneText = StringManageUtil.RemoveHtml(replaceQQ11);
+                                                                                        phoneText = StringUtil.RemoveHtmlTag(replaceQQ11);
                                                                                     }
                                                                                 }
                                                                                 if (!string.IsNullOrEmpty(phoneText) && phoneText.Contains("【电话#"))
@@ -1149,7 +1149,7 @@ namespace EllaTec.Codes.Model.Mod
                         // added only when no matching message exists yet, so it is logged once per
                         // chat.
                         string trackTitle = StringManageUtil.TrimAll(cItem.CurrentShopInfo.TrackTitle);
-                        if (StringManageUtil.IsNotNullOrEmpty(trackTitle))
+                        if (!string.IsNullOrEmpty(trackTitle))
                         {
                             string shuoMingInfo = SwtKeyWordMatchRule.GetTrackShuoMingInfo(trackTitle);
                             List<ModChatMsgItem> lstShuoMingMsg = cItem.MsgList.GetTGShuoMingMsg(shuoMingInfo);

@@ -256,10 +256,10 @@ namespace EllaTec.Codes.Model.Mod
                                                 bool flag20 = array.Length < 5;
                                                 if (!flag20)
                                                 {
-                                                    string text7 = array[0].Unescape();
-                                                    int num2 = Convert.ToInt32(array[1].Unescape());
+                                                    string text7 = Uri.UnescapeDataString(array[0]);
+                                                    int num2 = Convert.ToInt32(Uri.UnescapeDataString(array[1]));
                                                     string text8 = array[2];
-                                                    int num3 = Convert.ToInt32(array[3].Unescape());
+                                                    int num3 = Convert.ToInt32(Uri.UnescapeDataString(array[3]));
                                                     DateTime now2 = DateTime.Now;
                                                     // The fifth field is read as raw DateTime ticks. A
                                                     // value of zero or less keeps the current time
@@ -348,7 +348,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         // This value is parsed from the SiteId column. It is
                                                         // passed on as the fourth SortContact argument and
                                                         // compared with the last msgid of the same session.
-                                                        int int2 = dataRow2["SiteId"].ToString().Unescape().GetInt();
+                                                        int int2 = Uri.UnescapeDataString(dataRow2["SiteId"].ToString()).GetInt();
                                                         DateTime now3 = DateTime.Now;
                                                         bool flag27 = dataRow2["ctime"] != null && dataRow2["ctime"].ToString().Length > 0;
                                                         if (flag27)
@@ -386,7 +386,7 @@ namespace EllaTec.Codes.Model.Mod
                                                             string session_id2 = dataRow3["sessionid"].ToString();
                                                             int num8 = dataRow3["status"].ToString().GetInt();
                                                             string text10 = dataRow3["nickname"].ToString();
-                                                            int int3 = dataRow3["SiteId"].ToString().Unescape().GetInt();
+                                                            int int3 = Uri.UnescapeDataString(dataRow3["SiteId"].ToString()).GetInt();
                                                             DateTime now4 = DateTime.Now;
                                                             bool flag31 = dataRow3["ctime"] != null && dataRow3["ctime"].ToString().Length > 0;
                                                             if (flag31)

@@ -47,7 +47,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         Thread.Sleep(D8mqsZ4yCB);
                     }
-                    if (SiteId.IsNullOrEmpty() || UserID.IsNullOrEmpty() || SN.IsNullOrEmpty() || M_IsFirstInitChatListIng)
+                    if (string.IsNullOrEmpty(SiteId) || string.IsNullOrEmpty(UserID) || string.IsNullOrEmpty(SN) || M_IsFirstInitChatListIng)
                         continue;
                     try
                     {
