@@ -210,9 +210,15 @@ namespace Net.HtmlUI
             var file = Environment.GetEnvironmentVariable("HTMLUI_LOG");
             if (!string.IsNullOrEmpty(file))
                 lock (fileLock)
-                    // shared for reading: a test or a person may read the log while it grows
-                    using (var stream = new FileStream(file, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
-                    using (var writer = new StreamWriter(stream)) writer.WriteLine(line);
+                    for (int attempt = 0; ; attempt++)
+                        try
+                        {
+                            // shared for reading: a test or a person may read the log while it grows
+                            using (var stream = new FileStream(file, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
+                            using (var writer = new StreamWriter(stream)) writer.WriteLine(line);
+                            break;
+                        }
+                        catch (IOException) when (attempt < 50) { Thread.Sleep(10); }   // a reader holds it for a moment
             OnUi(() => log.AppendText(line + Environment.NewLine));
         }
 

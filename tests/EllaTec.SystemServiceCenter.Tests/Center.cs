@@ -67,7 +67,7 @@ public class Center : IDisposable
     {
         for (int i = 0; i < 100; i++)
         {
-            var line = File.ReadAllLines(log).Skip(after).FirstOrDefault(l => l.StartsWith("main> try{" + function + "{"));
+            var line = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)).ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Skip(after).FirstOrDefault(l => l.StartsWith("main> try{" + function + "{"));
             if (line != null)
             {
                 var rest = line.Substring(("main> try{" + function).Length);
@@ -82,7 +82,7 @@ public class Center : IDisposable
         throw new TimeoutException("no callback " + function);
     }
 
-    public int LogLines => File.ReadAllLines(log).Length;
+    public int LogLines => new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)).ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length;
 
     /// <summary>Sends the window a WM_COPYDATA message as EllaTec does: the JSON URL-encoded, then LrPoint-encoded.</summary>
     public void Message(string workId, JObject metaData)

@@ -67,7 +67,7 @@ public sealed class PageFixture : IDisposable
         string log = "";
         while (DateTime.Now < until)
         {
-            log = File.Exists(LogFile) ? File.ReadAllText(LogFile) : "";
+            log = File.Exists(LogFile) ? new StreamReader(new FileStream(LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)).ReadToEnd() : "";
             if (log.Contains(text)) break;
             Thread.Sleep(200);
         }

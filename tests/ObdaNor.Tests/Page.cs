@@ -89,7 +89,7 @@ public sealed class Page : IDisposable
     string[] Lines()
     {
         var entries = new System.Collections.Generic.List<string>();
-        foreach (var l in File.Exists(log) ? File.ReadAllLines(log) : new string[0])
+        foreach (var l in File.Exists(log) ? new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)).ReadToEnd().Split('\n') : new string[0])
             if (System.Text.RegularExpressions.Regex.IsMatch(l, @"^[\w-]+> ") || entries.Count == 0) entries.Add(l);
             else entries[entries.Count - 1] += "\n" + l;
         return entries.ToArray();
