@@ -63,8 +63,10 @@ namespace Net.HtmlUI
         public void RunAsyncJSMethod(string name, object value)
         {
             var text = value?.ToString() ?? "";
-            var json = value is string || text.StartsWith("{") || text.StartsWith("[") ? text.TrimStart().StartsWith("{") || text.TrimStart().StartsWith("[") ? text
-                : new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(text) : new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(value);
+            bool IsJsonText(string t) => t.StartsWith("{") || t.StartsWith("[");
+            var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+            var json = !(value is string || IsJsonText(text)) ? serializer.Serialize(value)
+                : IsJsonText(text.TrimStart()) ? text : serializer.Serialize(text);
             Browser?.Browser.MainFrame.ExecuteJavaScript(name + "(" + json + ")");
         }
 
