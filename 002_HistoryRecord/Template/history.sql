@@ -41,6 +41,7 @@ CREATE TABLE visitors(
   "refer" TEXT,
   "searchkey" TEXT,
   "vtime" TEXT,
+  "vmobile" INTEGER,
   "useragent" TEXT,
   "ipfrom" TEXT,
   "ipfrom1" TEXT,
@@ -147,3 +148,7 @@ CREATE TABLE view_qurl(Sessionid INTEGER, pid INTEGER, url TEXT, refer TEXT, sea
 CREATE TABLE view_lsjl(ID INTEGER, Sid TEXT, Sessionid TEXT, Cname TEXT, Vtime datetime, Endtime datetime, Kind INTEGER, Amendtime datetime, Text TEXT, Operator TEXT, wsid TEXT, wcid TEXT);
 -- Baidu quality-check scores of a visit (read when the personal setting disabled_baidu_quality is off).
 CREATE TABLE History_Baidu_Quality_Info_Detail(ID INTEGER PRIMARY KEY AUTOINCREMENT, Visitors_Id INTEGER, SyncDataDay datetime, Operator TEXT, service_score NUMERIC, quality_score NUMERIC, Remark TEXT);
+-- Chat lines of a visit as the export reads them (ExportFrmBLL.7 by Vid: Amendtime, Text, Kind, Operator, Cname; ExportFrmBLL.9
+-- by visitoridsort as ChatWords: kind, amendtime, text, cw_operator); the pages of a visitor's visits are read from track_<cid>
+-- (ExportFrmBLL.7: pid, cid, vid, url, refer, rdomain, searchkey, ptitle, rtitle, vtime, amendtime, createtime), one table a visitor.
+CREATE TABLE chatwords(id INTEGER PRIMARY KEY AUTOINCREMENT, pid INTEGER, Vid INTEGER, visitoridsort INTEGER, Kind INTEGER, Amendtime datetime, Text TEXT, Operator TEXT, cw_operator TEXT, Cname TEXT);

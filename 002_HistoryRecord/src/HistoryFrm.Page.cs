@@ -43,11 +43,15 @@ namespace HistoryRecord
             GlobalObject.Add("SetChatCategory", new BusinessLogic.HistoryRecord.SetChatCategoryBLL(this, HttpBll));
             GlobalObject.Add("HistoryDetailInfo", new BusinessLogic.HistoryRecord.HistoryDetailInfoBLL(this, HttpBll));
             GlobalObject.Add("LeaveMsgManagement", new Forms.LeaveMsgManagement(this, HttpBll));
+            GlobalObject.Add("ExportFrm", new BusinessLogic.ExportFrmBLL(this, HttpBll));
             GlobalObject.Add("SetChatScore", new BusinessLogic.HistoryRecord.SetChatScoreBLL(this, HttpBll));
             GlobalObject.Add("SetCutomerInfo", new BusinessLogic.HistoryRecord.SetCutomerInfoBLL(this, HttpBll));
             GlobalObject.Add("SetBlock", new BusinessLogic.HistoryRecord.SetBlockBLL(this, HttpBll));
             GlobalObject.Add("DeleteHistory", new JsBridge.DeleteHistoryJsObject(this, HttpBll));
             GlobalObject.Add("BaiduNM", new BLL.BaiduNM.BaiduNMBLL(this, HttpBll));
+            GlobalObject.Add("TecentTG", new BLL.Tecent.TecentTGBLL(this, HttpBll));
+            GlobalObject.Add("HistoryApi", new QmtInterop.HistoryApiJSObject(this, HttpBll));
+            GlobalObject.Add("SwtUpload", new DingZhi.DRAVONIA.SwtUploadJSObject(this, HttpBll));
             GlobalObject.Add("BilibiliTG", new BLL.Bilibili.BilibiliTGBLL(this, HttpBll));
             Net.HtmlUI.HtmlUILauncher.RegisterEmbeddedScheme(typeof(HistoryFrm).Assembly, "local", "historyrecord");
             LoadUrl("local://historyrecord/" + Common.PublicData.Instance.HtmlPage);

@@ -195,11 +195,11 @@ namespace SyvoNo
                 // foldPath and isCancel are complete before Invoke returns.
                 fm.Invoke(new Action(() =>
                 {
-                    FolderBrowserDialog fb = new FolderBrowserDialog();
-                    fb.Description = "";
-                    fb.RootFolder = Environment.SpecialFolder.MyComputer;
+                    // A file is chosen (the sheet that Sys_ExportQuickReply writes): NPOIHelper.Import cannot read a folder.
+                    OpenFileDialog fb = new OpenFileDialog();
+                    fb.Filter = "2007格式 (*.xlsx)|*.xlsx|(*.xls)|*.xls";
                     if (fb.ShowDialog() == DialogResult.OK)
-                        foldPath = fb.SelectedPath;
+                        foldPath = fb.FileName;
                     else
                         isCancel = true;
                 }));

@@ -430,9 +430,8 @@ namespace SyvoNo
             List<string> list = new List<string>();
             JObject jsonObject = new JObject();
 
-            // This method reads the ActList file (LoadActListLogs.config), not the login log file
-            // that SearchLocal uses.
-            if ((filepath = GetFile(true)) == null)
+            // The logins are read from the login log file, where savelogins writes them.
+            if ((filepath = GetFilelog(true)) == null)
             {
                 MyDeBug.debug("SearchLocal1 sqlpath null");
                 return jsonObject;

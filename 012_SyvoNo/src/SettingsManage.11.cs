@@ -141,7 +141,7 @@ namespace SyvoNo
                     // id throws, but by then bolOk and the local flag are already set, so the
                     // catch reports success true.
                     processMessage.sendid = Convert.ToInt32(LRPara.SITEID.Remove(0, 3)).ToString();
-                    SendProcessMessage.Send(processMessage);
+                    global::SyvoNo.SendProcessMessage.Send(processMessage);
                 }
                 jpResult.Add("success", bolOk);
                 jpResult.Add("msg", strMsg);

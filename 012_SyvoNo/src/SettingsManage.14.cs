@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using NPOIHelper = ObviNor.Common.NPOIHelper;
 using ObdaNor;
 using Net.HtmlUI;
@@ -271,12 +272,12 @@ namespace SyvoNo
 
         internal static object GetUrlStream2(object a, object b)
         {
-            return ((HttpHandler)a).GetUrlStream((string)b);
+            return ((wwHttp)a).GetUrlStream((string)b);
         }
 
         internal static object DecompressStream(object a, object b, bool noz)
         {
-            return ((HttpHandler)a).jieya_Stream((System.IO.StreamReader)b, noz);
+            return ((wwHttp)a).jieya_Stream((System.IO.StreamReader)b, noz);
         }
 
         internal static System.Data.XmlReadMode ReadDataSetXml(object a, object b)
@@ -349,7 +350,7 @@ namespace SyvoNo
 
         internal static bool AddPostZipFile2(object a, object b, object e)
         {
-            return ((HttpHandler)a).AddPostZipFile((string)b, (System.IO.Stream)e);
+            return ((wwHttp)a).AddPostZipFile((string)b, (System.IO.Stream)e);
         }
 
         internal static System.Guid NewGuid()
@@ -390,7 +391,7 @@ namespace SyvoNo
 
         internal static bool AddPostFile2(object a, object b, object e)
         {
-            return ((HttpHandler)a).AddPostFile((string)b, (string)e);
+            return ((wwHttp)a).AddPostFile((string)b, (string)e);
         }
 
         internal static bool StringContains(object a, object b)
@@ -509,7 +510,7 @@ namespace SyvoNo
 
         internal static void SetHttpTimeout(object a, int value)
         {
-            ((HttpHandler)a).Timeout = value;
+            ((wwHttp)a).Timeout = value;
         }
 
         internal static object GetProductVersion()

@@ -166,11 +166,11 @@ namespace SyvoNo
                 string retVal = string.Empty;
                 StreamReader ssr;
                 MemoryStream ms;
-                // The server is queried with only the first three characters of the site id; an id
-                // shorter than three throws and the method returns null.
+                // The server is queried with the site id less its first three characters, as the other
+                // operator-list requests send it; an id shorter than three throws and the method returns null.
                 if (LRPara.SITEID != "")
                 {
-                    siteIdPrefix = LRPara.SITEID.Substring(0, 3);
+                    siteIdPrefix = LRPara.SITEID.Remove(0, 3);
                 }
                 httpH = new wwHttp();
                 // Two retries are set so a passing network failure need not lose the operator

@@ -2,8 +2,11 @@
 // (AsApplication.WechatServerUrl, appSettings key WechatServerUrl), over the data folder, rows per site (sid):
 // obvino_binds (bound accounts: id, app_id, nick_name, head_portrait, service_type_info, kefu), obvino_automsg,
 // obvino_keywords, obvino_material (auto-replies, keywords, materials), obvino_templates (the account's templates),
-// obvino_templatesends (template messages sent), obvino_highmass (mass sends). Answers {code, errmsg, data}; code 0 is done.
-// No message reaches WeChat: a sent template or mass message is stored, and a template sync reads back the stored list.
+// obvino_templatesends (template messages sent), obvino_highmass (mass sends), obvino_history (chat history rows: id,
+// wxname = the account's app_id, visitorname, chattype = type codes "3,9", phone, wx1..wx3, passtime, adminname,
+// pullvisitorname, keywords, pkfname, customtag). Answers {code, errmsg, data}; code 0 is done.
+// No message reaches WeChat: a sent template or mass message is stored, a template sync reads back the stored list, and a
+// history or follower sync finds the stored history rows (their count).
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -111,6 +114,18 @@ namespace StandIn
                 case "pelnotiaal.member.MemberTemplate.TemplataList": return Answer(0, "", Find(Rows("obvino_templatesends", sid), body));
                 case "v3/company.do?method=saveHighMassMsg": return Add("obvino_highmass", sid, body);
                 case "v3/company.do?method=getHighMassMsg": return Answer(0, "", Find(Rows("obvino_highmass", sid), body));
+                case "SyncHistoryMsg": return Answer(0, "", new JObject { ["count"] = Rows("obvino_history", sid).Count });
+                case "SyncFansData":
+                    return Answer(0, "", new JObject { ["count"] = Rows("obvino_history", sid).Count(x => (string)x["wxname"] == (string)body["appid"]) });
+                case "GetHistoryList":
+                {
+                    // one page (page from 1, limit rows) of the rows of one account (openID) or of all, and their count
+                    var rows = Find(Rows("obvino_history", sid), body).Children<JObject>()
+                        .Where(x => string.IsNullOrEmpty((string)body["openID"]) || (string)x["wxname"] == (string)body["openID"]).ToList();
+                    int page = (int?)body["page"] ?? 1, limit = (int?)body["limit"] ?? rows.Count;
+                    return Answer(0, "", new JObject { ["count"] = rows.Count, ["list"] = new JArray(rows.Skip((page - 1) * limit).Take(limit)) });
+                }
+                case "setpararesult": return Update("obvino_history", sid, body);
             }
             return Answer(1, "unknown action " + action, null);
         }

@@ -45,4 +45,15 @@ public class WindowMessageTests
         }
         finally { Environment.SetEnvironmentVariable("HTMLUI_LOG", null); }
     }
+
+    [Fact]
+    public void NewSerialNumberFromEllaTecReplacesTheSitesSn()
+    {
+        try
+        {
+            Deliver(new frmMain(), "EllaTec", new JObject { ["action"] = "GetNewSnCallBack", ["text"] = "{'sn':'SN2'}" });
+            Assert.Equal("SN2", LRPara.SN);
+        }
+        finally { LRPara.SN = "SN1"; }
+    }
 }

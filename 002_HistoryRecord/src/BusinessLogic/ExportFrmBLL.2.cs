@@ -10,6 +10,7 @@ using System.Linq;
 using System.Web;
 using System.Runtime.CompilerServices;
 using System.Text;
+using JAP = ZalneZo.JAP;
 
 namespace HistoryRecord.BusinessLogic
 {

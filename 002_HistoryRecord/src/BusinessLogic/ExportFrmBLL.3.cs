@@ -441,7 +441,7 @@ namespace HistoryRecord.BusinessLogic
                             }
                             if (msg.StartsWith("forAgentBanCopyOrZzdq$reply$"))
                             {
-                                ExportHtmlChatwordsAndVisitor quoteWord = chatwordsList.Where(x => x.AmendTime == amendtime).FirstOrDefault();
+                                ExportHtmlChatwordsAndVisitor quoteWord = chatwordsList.Where(x => x.Amendtime == amendtime).FirstOrDefault();
                                 if (quoteWord != null)
                                 {
                                     string[] quoteInfo = quoteWord.Text.Split('|');

@@ -55,7 +55,7 @@ namespace HistoryRecord.BusinessLogic
                         // comparison with vtime uses dash-separated dates.
                         dcp2.Add("@stime", sTime.Replace(".", "-"), null, null, null);
                         dcp2.Add("@etime", eTime.Replace(".", "-"), null, null, null);
-                        List<ChatWords> cwlst = await ywX2Zmhp3q.GetList<ChatWords>(CommonEnum.SWTDBType.历史记录, sql2, dcp2);
+                        List<ChatWords> cwlst = await _dal.GetList<ChatWords>(CommonEnum.SWTDBType.历史记录, sql2, dcp2);
                         List<ChatWords> newcwlst = new List<ChatWords>();
                         foreach (ChatWords cw in cwlst)
                         {
@@ -84,7 +84,7 @@ namespace HistoryRecord.BusinessLogic
                         // The sequence number restarts at 1 for every visitor. The first cell
                         // repeats the visitor id on each of that visitor's rows.
                         int num = 1;
-                        string str3 = CheckData.Check_String(vItem.id, true);
+                        string str3 = CheckData.Check_String(vItem.id);
                         for (int j = 0; j < newcwlst.Count; j++)
                         {
                             // Rows continue from where the previous visitor ended, so visitors
@@ -101,21 +101,21 @@ namespace HistoryRecord.BusinessLogic
                                 row.CreateCell(colIndex).SetCellValue("离线消息");
                                 colIndex++;
                             }
-                            row.CreateCell(colIndex).SetCellValue(newcwlst[j].name);
+                            row.CreateCell(colIndex).SetCellValue(newcwlst[j].cw_operator);
                             colIndex++;
-                            row.CreateCell(colIndex).SetCellValue(newcwlst[j].time);
+                            row.CreateCell(colIndex).SetCellValue(newcwlst[j].amendtime);
                             colIndex++;
                             // Kind 1 rows get two extra cells, the visitor id and the name, which
                             // shifts the later cells again.
                             if (newcwlst[j].kind == 1)
                             {
-                                row.CreateCell(colIndex).SetCellValue(vItem.visitorid);
+                                row.CreateCell(colIndex).SetCellValue(vItem.cid);
                                 colIndex++;
                             }
                             if (newcwlst[j].kind == 1)
                             {
 
-                                row.CreateCell(colIndex).SetCellValue(vItem.name);
+                                row.CreateCell(colIndex).SetCellValue(vItem.cname);
                                 colIndex++;
                             }
 
@@ -125,14 +125,14 @@ namespace HistoryRecord.BusinessLogic
                             }
                             else
                             {
-                                row.CreateCell(colIndex).SetCellValue(CheckData.Check_String(vItem.name));
+                                row.CreateCell(colIndex).SetCellValue(CheckData.Check_String(vItem.cname));
                             }
                             colIndex++;
                             // The time is written a second time, after the sender column.
-                            row.CreateCell(colIndex).SetCellValue(newcwlst[j].time);
+                            row.CreateCell(colIndex).SetCellValue(newcwlst[j].amendtime);
                             colIndex++;
 
-                            row.CreateCell(colIndex).SetCellValue(BeforeImport.instance.SetEmotionTextWithUnderline(newcwlst[j].text));
+                            row.CreateCell(colIndex).SetCellValue(PublicClass.RemoveHtmlTag(newcwlst[j].text));
 
 
                             num++;
@@ -146,7 +146,7 @@ namespace HistoryRecord.BusinessLogic
                     ISheet sheet2 = poiHelper.Workbook.CreateSheet(xlxTitle);
                     int row2 = 0;
 
-                    List<HistoryMainTableColumn> list = this.GetHistoryHead(PublicData.Html_VisitDetail).Where(c => c.visible && PublicClass.CanExportThisColum(c.field)).ToList<HistoryMainTableColumn>();
+                    List<HistoryMainTableColumn> list = this.GetHistoryHead(PublicData.Instance.DefaultReportName).Where(c => c.visible && PublicClass.CanExportThisColum(c.field)).ToList<HistoryMainTableColumn>();
 
                     for (int n = 0; n < list.Count; n++)
                     {
@@ -161,37 +161,37 @@ namespace HistoryRecord.BusinessLogic
                     // through the catch. Lines starting with "替换|" have the form
                     // 替换|match|replacement. For example, "替换|abc|X" turns any referpage containing
                     // "abc" into "X".
-                    using var sr = new StreamReader(PublicData.AppDir + @"\plugins\online_channel.txt");
+                    using var sr = new StreamReader(Application.StartupPath + @"\plugins\online_channel.txt");
                     var emailList = (await sr.ReadToEndAsync())?.Split(new[] { "\n" }, StringSplitOptions.RemoveEmptyEntries)
                         .ToList();
 
                     foreach (V_visitors vM2 in vList)
                     {
-                        V_visitorsOutputDto vM = vM2 as V_visitorsOutputDto;
+                        V_visitorsOutputDto vM = AutoMapper.Mapper.Map<V_visitorsOutputDto>(vM2);
                         // Starts at 3, so only column indexes 2 and up get data cells. The first
                         // two header columns stay without values.
                         for (int i2 = 3; i2 <= list.Count; i2++)
                         {
                             if (list[i2 - 1].title == "在线渠道")
                             {
-                                bool isReplace = !string.IsNullOrEmpty(vM.referpage) &&
+                                bool isReplace = !string.IsNullOrEmpty(vM.refer) &&
                                                  emailList.Where(x => x.StartsWith("替换|")).Any(x =>
-                                                     vM.referpage.Contains(x.Split('|')[1]));
+                                                     vM.refer.Contains(x.Split('|')[1]));
 
                                 if (isReplace)
                                 {
                                     // When several rules match, the first one in file order
                                     // supplies the replacement.
-                                    vM.referpage = emailList.Where(x => x.StartsWith("替换|"))
-                                        .Where(x => vM.referpage.Contains(x.Split('|')[1])).Select(x => x.Split('|')[2])
+                                    vM.refer = emailList.Where(x => x.StartsWith("替换|"))
+                                        .Where(x => vM.refer.Contains(x.Split('|')[1])).Select(x => x.Split('|')[2])
                                         .FirstOrDefault();
                                 }
 
                                 // This runs after the file rules, so it also applies to a value a
                                 // rule has just produced.
-                                if (!string.IsNullOrEmpty(vM.referpage) && vM.referpage.Contains("book.partner.example"))
+                                if (!string.IsNullOrEmpty(vM.refer) && vM.refer.Contains("book.partner.example"))
                                 {
-                                    vM.referpage = "示例渠道";
+                                    vM.refer = "示例渠道";
                                 }
                             }
 
@@ -199,9 +199,9 @@ namespace HistoryRecord.BusinessLogic
                             // Concatenating with "" turns a null value into an empty string.
                             string val4 = typeof(V_visitorsOutputDto).GetProperty(list[i2 - 1].field).GetValue(vM, null) + "";
                             // Fields whose name contains "time" are written as they are. All other
-                            // values pass through BaseObjectDeEncryption first. Data rows start at
+                            // values are URL-decoded first (as .9 does for word/referurl). Data rows start at
                             // row 1, directly under the header.
-                            poiHelper.WriteToCell(NPOIHelper.GetExcelColumn(i2 - 1) + (row4 + 7), row2 + row4, i2 - 1, (list[i2 - 1].field.Contains("time") ? val4 : val4.BaseObjectDeEncryption()));
+                            poiHelper.WriteToCell(NPOIHelper.GetExcelColumn(i2 - 1) + (row4 + 7), row2 + row4, i2 - 1, (list[i2 - 1].field.Contains("time") ? val4 : System.Web.HttpUtility.UrlDecode(val4)));
                             ExportFrmBLL.WriteTagCell(poiHelper, row2, row4, vM, i2 - 1, val4, list[i2 - 1]);
                         }
                         row4++;
@@ -263,7 +263,7 @@ namespace HistoryRecord.BusinessLogic
 			try
 			{
 				List<ReportXMLModel> allReport = ComReportConfig.GetAllReport();
-                ReportXMLModel reportXMLModel = allReport.Where(m => m.reportName == reportName).FirstOrDefault();
+                ReportXMLModel reportXMLModel = allReport.Where(m => m.name == reportName).FirstOrDefault();
                 System.Reflection.PropertyInfo[] properties = typeof(V_visitorsOutputDto).GetProperties();
                 foreach (Colunm colunm in reportXMLModel.ColumnList)
 				{
@@ -329,10 +329,10 @@ namespace HistoryRecord.BusinessLogic
 			}
 			try
 			{
-				exportHtmlOrExcelInitCondition_input = JsonConvert.DeserializeObject<HistoryRecord.Model.Jsons.ExportHtmlOrExcel.ExportHtmlOrExcelInitCondition_input>(text);
+				exportHtmlOrExcelInitCondition_input = JsonConvert.DeserializeObject<global::HistoryRecord.Model.Jsons.ExportHtmlOrExcel.ExportHtmlOrExcelInitCondition_input>(text);
 				if (exportHtmlOrExcelInitCondition_input == null)
 				{
-					exportHtmlOrExcelInitCondition_input = new HistoryRecord.Model.Jsons.ExportHtmlOrExcel.ExportHtmlOrExcelInitCondition_input();
+					exportHtmlOrExcelInitCondition_input = new global::HistoryRecord.Model.Jsons.ExportHtmlOrExcel.ExportHtmlOrExcelInitCondition_input();
 				}
 			}
 			catch (Exception ex)
@@ -353,7 +353,7 @@ namespace HistoryRecord.BusinessLogic
         {
             try
             {
-                global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.notiyIosExportStatus(0)", MAK2lddSE4);
+                global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.notiyIosExportStatus(0)", historyForm);
                 string text = string.Empty;
                 string cid = string.Empty;
                 if (e.Arguments != null && e.Arguments.Length != 0 && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
@@ -365,7 +365,7 @@ namespace HistoryRecord.BusinessLogic
                     DynamicParameters dynamicParameters = new DynamicParameters();
                     string sql = "select * from HisTab_WordContent where sid=@sid  order by amendtime asc";
                     dynamicParameters.Add("@sid", text, null, null, null);
-                    List<ChatWords> list = await this.ywX2Zmhp3q.GetList<ChatWords>(CommonEnum.SWTDBType.历史记录, sql, dynamicParameters);
+                    List<ChatWords> list = await this._dal.GetList<ChatWords>(CommonEnum.SWTDBType.历史记录, sql, dynamicParameters);
 
                     ExportRobotLearn exportRobotLearn = new ExportRobotLearn();
                     // Messages containing this marker string are left out of the learning data.
@@ -518,7 +518,7 @@ namespace HistoryRecord.BusinessLogic
                     }
                     else
                     {
-                        global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.notiyIosExportStatus(2)", MAK2lddSE4);
+                        global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.notiyIosExportStatus(2)", historyForm);
                     }
                 }
             }
@@ -526,12 +526,12 @@ namespace HistoryRecord.BusinessLogic
             {
                 Logger.debug("16+", ex);
                 // The exception message is placed inside the JS call text as it is.
-                global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.jsonStrForCmdLine('{failCause:" + ex.Message + "},{CMD:'EXPORTROBOTLEARNFAIL'}')", MAK2lddSE4);
+                global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.jsonStrForCmdLine('{failCause:" + ex.Message + "},{CMD:'EXPORTROBOTLEARNFAIL'}')", historyForm);
             }
             finally
             {
                 // Runs after success, cancel or failure, so the page always gets the end status.
-                global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.notiyIosExportStatus(1)", MAK2lddSE4);
+                global::HistoryRecord.Common.PublicClass.ExecuteJS("HistoryUiTool.notiyIosExportStatus(1)", historyForm);
             }
         }
         #endregion

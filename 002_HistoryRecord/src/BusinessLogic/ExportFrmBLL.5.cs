@@ -1,5 +1,6 @@
 using Chromium.Remote.Event;
 using HistoryRecord.Common;
+using HistoryRecord.Common.WechatMP;
 using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Enum;
@@ -28,7 +29,7 @@ namespace HistoryRecord.BusinessLogic
         {
             string responseContent = string.Empty;
             string out_errmsg = "";
-            ExportHtmlOrExcelInitCondition_input in_params = InitExportConditionToObj(e);//初始化导出条件
+            ExportHtmlOrExcelInitCondition_input in_params = GetExportInitCondition(e);//初始化导出条件
             string defaultFileName = GetDefaultFileName("ExportHisExcel", in_params, ".xlsx");//默认文件名
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter = "流量mini审计日志(*.xlsx)|*.xlsx";
@@ -37,7 +38,7 @@ namespace HistoryRecord.BusinessLogic
             {//打开文件存储路径选择框，并且用户选择了文件名确定保存后才导出
                 try
                 {
-                    PublicClass.ExecuteJS($"showLoadingByName('msgLoading','正在导出Excel，请稍候','60%','30%');", ChromiumWebBrowser);//打开loading提示
+                    PublicClass.ExecuteJS($"showLoadingByName('msgLoading','正在导出Excel，请稍候','60%','30%');", historyForm);//打开loading提示
                     // Permission is checked only after the user has chosen a file, so a user
                     // without permission still sees the dialog. No file is created in that case.
                     bool export_limit = PublicData.Instance.HistoryInitData.canExport;//是否拥有导出权限
@@ -53,7 +54,7 @@ namespace HistoryRecord.BusinessLogic
                         // Passing 0 and 0 as the paging arguments is how the full filtered set is
                         // requested here. The 50000 cap below is checked only after every row has
                         // been loaded into memory.
-                        Tuple<List<V_visitors>, int> getData = await dbHelper.GetListWithPageAndSort<V_visitors>(SWTDBType.历史记录, "v_visitors_column", whereSql, 0, 0, PublicData.Instance.SortProperty, PublicData.Instance.SortDirection);
+                        Tuple<List<V_visitors>, int> getData = await _dal.GetListWithPageAndSort<V_visitors>(SWTDBType.历史记录, "v_visitors_column", whereSql, 0, 0, PublicData.Instance.SortProperty, PublicData.Instance.SortDirection);
                         List<V_visitors> data = getData.Item1.ToList();
                         // An empty result creates no file, even though the user has already picked
                         // a path in the dialog.
@@ -69,9 +70,9 @@ namespace HistoryRecord.BusinessLogic
                         {
                             // The last two arguments differ per method (false,0 here; true,1 for
                             // the full-history export; true,0 for a single record). Keep them as
-                            // they are per entry point, since they change what ExportVisitorData
+                            // they are per entry point, since they change what ConverSearchChatHistoryToHtmlAndExport
                             // writes.
-                            await ExportVisitorData(npoi, data, in_params.StartTime.ToString(), in_params.EndTime.ToString(), false, 0);//导出
+                            await ConverSearchChatHistoryToHtmlAndExport(0, npoi, data, false, in_params.StartTime.ToString(), in_params.EndTime.ToString());//导出
                             // The workbook is written to disk only here, after all rows are added.
                             // The log entry, the push and Process.Start therefore run only after a
                             // successful save.
@@ -107,10 +108,10 @@ namespace HistoryRecord.BusinessLogic
                     // This runs on every path, including the permission-denied and empty-data
                     // ones, because out_errmsg is set in each branch. It stays an empty script
                     // only if none of the branches set it before an exception outside the try.
-                    PublicClass.ExecuteJS(out_errmsg, ChromiumWebBrowser);//报错信息显示在提示框里
+                    PublicClass.ExecuteJS(out_errmsg, historyForm);//报错信息显示在提示框里
                     // The loading box is removed after the message is written, so the message
                     // script must run first or it finds no element to update.
-                    PublicClass.ExecuteJS($"if(document.getElementById('outerloading')) document.getElementById('outerloading').remove();", ChromiumWebBrowser);//关闭loading提示
+                    PublicClass.ExecuteJS($"if(document.getElementById('outerloading')) document.getElementById('outerloading').remove();", historyForm);//关闭loading提示
                 }
             }
         }
@@ -121,7 +122,7 @@ namespace HistoryRecord.BusinessLogic
         public async void ExportHistoryRecordHtml(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string responseContent = string.Empty;
-            ExportHtmlOrExcelInitCondition_input in_params = InitExportConditionToObj(e);//初始化导出条件
+            ExportHtmlOrExcelInitCondition_input in_params = GetExportInitCondition(e);//初始化导出条件
             // This export also saves as .xlsx, even though the method name says Html.
             string defaultFileName = GetDefaultFileName("ExportHis", in_params, ".xlsx");//默认文件名
             SaveFileDialog saveFileDialog = new SaveFileDialog();
@@ -131,7 +132,7 @@ namespace HistoryRecord.BusinessLogic
             {//打开文件存储路径选择框，并且用户选择了文件名确定保存后才导出
                 try
                 {
-                    PublicClass.ExecuteJS($"showLoadingByName('msgLoading','正在导出Excel，请稍候','60%','30%');", ChromiumWebBrowser);//打开loading提示
+                    PublicClass.ExecuteJS($"showLoadingByName('msgLoading','正在导出Excel，请稍候','60%','30%');", historyForm);//打开loading提示
                     bool export_limit = PublicData.Instance.HistoryInitData.canExport;//是否拥有导出权限
                     if (export_limit)
                     {//拥有导出权限则执行导出
@@ -140,19 +141,19 @@ namespace HistoryRecord.BusinessLogic
                         npoi.SaveFile = responseContent;
                         Tuple<int, int> msg = PublicClass.GetSearchConditionByReportName(PublicData.Instance.DefaultReportName);
                         string whereSql = PublicClass.InitHisWhereSql(in_params.StartTime, in_params.EndTime, msg.Item2, msg.Item1);
-                        Tuple<List<V_visitors>, int> getData = await dbHelper.GetListWithPageAndSort<V_visitors>(SWTDBType.历史记录, "v_visitors_column", whereSql, 0, 0, PublicData.Instance.SortProperty, PublicData.Instance.SortDirection);
+                        Tuple<List<V_visitors>, int> getData = await _dal.GetListWithPageAndSort<V_visitors>(SWTDBType.历史记录, "v_visitors_column", whereSql, 0, 0, PublicData.Instance.SortProperty, PublicData.Instance.SortDirection);
                         List<V_visitors> data = getData.Item1.ToList();
                         if (data.Count == 0)
                         {//导出空数据
-                            PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"未取到数据，不进行导出\";", ChromiumWebBrowser);
+                            PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"未取到数据，不进行导出\";", historyForm);
                         }
                         else if (data.Count > 50000)
                         {//限制导出数
-                            PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"导出数据量超出50000条<br/>请设置查询条件缩小查询量\";", ChromiumWebBrowser);
+                            PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"导出数据量超出50000条<br/>请设置查询条件缩小查询量\";", historyForm);
                         }
                         else
                         {
-                            await ExportVisitorData(npoi, data, in_params.StartTime.ToString(), in_params.EndTime.ToString(), true, 1);//导出
+                            await ConverSearchChatHistoryToHtmlAndExport(1, npoi, data, true, in_params.StartTime.ToString(), in_params.EndTime.ToString());//导出
                             npoi.SaveAsFile();
                             string optLogContent = "导出Excel：" + in_params.StartTime.ToString("yyyy年MM月dd日HH时mm分ss秒") + " ~ " + in_params.EndTime.ToString("yyyy年MM月dd日HH时mm分ss秒") + " 的记录 成功！";
                             OnLineOptLog.AddPubOperationLog(OnLineOptLog.PubOperationType.Add, OnLineOptLog.PubOperationContent.HisExportHtml, optLogContent, optLogContent);//记录操作日志
@@ -164,7 +165,7 @@ namespace HistoryRecord.BusinessLogic
                     }
                     else
                     {//没有导出权限
-                        PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"没有导出权限\";", ChromiumWebBrowser);
+                        PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"没有导出权限\";", historyForm);
                     }
                 }
                 catch (Exception ex)
@@ -173,7 +174,7 @@ namespace HistoryRecord.BusinessLogic
                 }
                 finally
                 {
-                    PublicClass.ExecuteJS($"if(document.getElementById('outerloading')) document.getElementById('outerloading').remove();", ChromiumWebBrowser);//关闭loading提示
+                    PublicClass.ExecuteJS($"if(document.getElementById('outerloading')) document.getElementById('outerloading').remove();", historyForm);//关闭loading提示
                 }
             }
         }
@@ -195,7 +196,7 @@ namespace HistoryRecord.BusinessLogic
                 V_visitorsOutputDto visitor = JsonConvert.DeserializeObject<V_visitorsOutputDto>(param);//反序列化
                 string responseContent = string.Empty;
                 // in_params is built but not used by the single-record export.
-                ExportHtmlOrExcelInitCondition_input in_params = InitExportConditionToObj(e);//初始化导出条件
+                ExportHtmlOrExcelInitCondition_input in_params = GetExportInitCondition(e);//初始化导出条件
                 string defaultFileName = "ExportHisExcel-详情-" + visitor.cid + ".xlsx";//默认文件名
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = "流量mini审计日志(*.xlsx)|*.xlsx";
@@ -204,7 +205,7 @@ namespace HistoryRecord.BusinessLogic
                 {//打开文件存储路径选择框，并且用户选择了文件名确定保存后才导出
                     try
                     {
-                        PublicClass.ExecuteJS($"showLoadingByName('msgLoading','正在导出Excel，请稍候','60%','30%');", ChromiumWebBrowser);//打开loading提示
+                        PublicClass.ExecuteJS($"showLoadingByName('msgLoading','正在导出Excel，请稍候','60%','30%');", historyForm);//打开loading提示
                         bool export_limit = PublicData.Instance.HistoryInitData.canExport;//是否拥有导出权限
                         if (export_limit)
                         {//拥有导出权限再继续操作
@@ -216,10 +217,10 @@ namespace HistoryRecord.BusinessLogic
                             // The row is looked up by id, while the file name and log use cid.
                             // There is no empty-result or row-cap check, so a missing id still
                             // saves a workbook with no data rows.
-                            List<V_visitors> data = await dbHelper.GetList<V_visitors>(SWTDBType.历史记录, "select * from v_visitors where id=@id", id_param);
+                            List<V_visitors> data = await _dal.GetList<V_visitors>(SWTDBType.历史记录, "select * from v_visitors where id=@id", id_param);
                             // Empty start and end strings are passed because one record has no
                             // query time range.
-                            await ExportVisitorData(npoi, data, "", "", true, 0);//导出网页信息（包含完整的网页）
+                            await ConverSearchChatHistoryToHtmlAndExport(0, npoi, data, true, "", "");//导出网页信息（包含完整的网页）
                             npoi.SaveAsFile();
                             string optLogContent = "导出Excel：会话" + visitor.cid + " 成功！";
                             OnLineOptLog.AddPubOperationLog(OnLineOptLog.PubOperationType.Add, OnLineOptLog.PubOperationContent.HisExportHtml, optLogContent, optLogContent);//记录操作日志
@@ -228,7 +229,7 @@ namespace HistoryRecord.BusinessLogic
                         }
                         else
                         {//没有导出权限
-                            PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"没有导出权限\";", ChromiumWebBrowser);
+                            PublicClass.ExecuteJS("if(document.getElementById('msgLoading')) document.getElementById('msgLoading').innerHTML=\"没有导出权限\";", historyForm);
                         }
                     }
                     catch (Exception ex)
@@ -237,7 +238,7 @@ namespace HistoryRecord.BusinessLogic
                     }
                     finally
                     {
-                        PublicClass.ExecuteJS($"if(document.getElementById('outerloading')) document.getElementById('outerloading').remove();", ChromiumWebBrowser);//关闭loading提示
+                        PublicClass.ExecuteJS($"if(document.getElementById('outerloading')) document.getElementById('outerloading').remove();", historyForm);//关闭loading提示
                     }
                 }
             }

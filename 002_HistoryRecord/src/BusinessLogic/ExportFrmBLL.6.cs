@@ -4,6 +4,7 @@ using AutoMapper;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using HistoryRecord.Common;
+using HistoryRecord.Common.WechatMP;
 using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
@@ -32,12 +33,12 @@ public partial class ExportFrmBLL : JSObject
     /// </summary>
     public async void ExportWebPage(CfrV8HandlerExecuteEventArgs e)
     {
-        PublicClass.ExecuteJS(Strings.Decoder.Get(6488), browser);
+        PublicClass.ExecuteJS(Strings.Decoder.Get(6488), historyForm);
         var rgex = string.Empty;
-        var exportHtmlOrExcelInitConditionInput = GetExportCondition(e);
+        var exportHtmlOrExcelInitConditionInput = GetExportInitCondition(e);
         var num = 1;
         var rowsCount = 0;
-        var filename = MakeExportFileName(Strings.Decoder.Get(145136),
+        var filename = GetDefaultFileName(Strings.Decoder.Get(145136),
             exportHtmlOrExcelInitConditionInput, Strings.Decoder.Get(146000));
         try
         {
@@ -53,8 +54,8 @@ public partial class ExportFrmBLL : JSObject
                     msq.Type = Strings.Decoder.Get(146012);
                     msq.Message = Strings.Decoder.Get(146020);
                     PublicClass.ExecuteJS(
-                        Strings.Decoder.Get(10600) + msq +
-                        Strings.Decoder.Get(146070), browser);
+                        Strings.Decoder.Get(10600) + Newtonsoft.Json.JsonConvert.SerializeObject(msq) +
+                        Strings.Decoder.Get(146070), historyForm);
                     return;
                 }
 
@@ -65,8 +66,8 @@ public partial class ExportFrmBLL : JSObject
                     msq.Type = Strings.Decoder.Get(146012);
                     msq.Message = Strings.Decoder.Get(146082);
                     PublicClass.ExecuteJS(
-                        Strings.Decoder.Get(10600) + msq +
-                        Strings.Decoder.Get(146070), browser);
+                        Strings.Decoder.Get(10600) + Newtonsoft.Json.JsonConvert.SerializeObject(msq) +
+                        Strings.Decoder.Get(146070), historyForm);
                     return;
                 }
 
@@ -81,7 +82,7 @@ public partial class ExportFrmBLL : JSObject
                     // throws, which the catch logs.
                     text = text.Remove(text.LastIndexOf(Strings.Decoder.Get(8566)));
                     text += Strings.Decoder.Get(146196);
-                    var gridview = GetReportColumns(PublicData.Instance.DefaultReportName);
+                    var gridview = GetHistoryHead(PublicData.Instance.DefaultReportName);
                     var text2 = MakeHtmlHeaderColName(gridview);
                     var searchConditionByReportName =
                         PublicClass.GetSearchConditionByReportName(PublicData.Instance.DefaultReportName);
@@ -91,7 +92,7 @@ public partial class ExportFrmBLL : JSObject
                     // The page count comes from this fresh count of the filtered rows, not from
                     // the RowsCount sent by the page, which only gates the limit check and appears
                     // in each header.
-                    var nums = await dataAccess.GetListCount(SWTDBType.历史记录,
+                    var nums = await _dal.GetListCount(SWTDBType.历史记录,
                         Strings.Decoder.Get(125104), strWhere);
                     var num2 = nums;
                     // Page count is the ceiling of the queried row count over PageSize, e.g. 2501
@@ -115,7 +116,7 @@ public partial class ExportFrmBLL : JSObject
                                 Strings.Decoder.Get(14216));
                         }
 
-                        var listWithPageAndSort = await dataAccess.GetListWithPageAndSort<V_visitors>(
+                        var listWithPageAndSort = await _dal.GetListWithPageAndSort<V_visitors>(
                             SWTDBType.历史记录, Strings.Decoder.Get(125104),
                             strWhere, num3, pageSize, PublicData.Instance.SortProperty,
                             PublicData.Instance.SortDirection);
@@ -217,7 +218,7 @@ public partial class ExportFrmBLL : JSObject
             {
                 // Without export permission only a script is run; no dialog is shown and no file
                 // is written.
-                PublicClass.ExecuteJS(Strings.Decoder.Get(145602), browser);
+                PublicClass.ExecuteJS(Strings.Decoder.Get(145602), historyForm);
             }
         }
         catch (Exception ex)
@@ -228,7 +229,7 @@ public partial class ExportFrmBLL : JSObject
         }
         finally
         {
-            PublicClass.ExecuteJS(Strings.Decoder.Get(6552), browser);
+            PublicClass.ExecuteJS(Strings.Decoder.Get(6552), historyForm);
         }
     }
 }

@@ -1,5 +1,7 @@
 using Dapper;
 using HistoryRecord.Common;
+using HistoryRecord.Common.Enums;
+using HistoryRecord.Common.MakeHtml;
 using HistoryRecord.Model;
 using HistoryRecord.Model.Dtos;
 using HistoryRecord.Model.Jsons.ExportHtmlOrExcel;
@@ -40,7 +42,7 @@ namespace HistoryRecord.BusinessLogic
                 {
                     sql_0 = "select id,vtime,cid,sid from visitors where cid=@cid and (del is null or del='') ";
                 }
-                visitor = await repository.GetList<VisItorIdAndVtime>(CommonEnum.SWTDBType.历史记录, sql_0, parameters_0);
+                visitor = await _dal.GetList<VisItorIdAndVtime>(CommonEnum.SWTDBType.历史记录, sql_0, parameters_0);
                 foreach (var item in visitor)
                 {
                     int iNnerKindsCount = 0;
@@ -48,7 +50,7 @@ namespace HistoryRecord.BusinessLogic
                     StringBuilder oneMsg = new StringBuilder();
 
                     string sql_1 = "select Amendtime,Text,Kind,`Operator`,0 as sessionDelCLSTagFlag, 0 VisitorNameCLSTagFlag,Cname from chatwords where Vid=" + item.id + " and Kind<>31 ";
-                    var chat = await repository.GetList<ExportHtmlChatwordsAndVisitor>(CommonEnum.SWTDBType.历史记录, sql_1, new DynamicParameters());
+                    var chat = await _dal.GetList<ExportHtmlChatwordsAndVisitor>(CommonEnum.SWTDBType.历史记录, sql_1, new DynamicParameters());
 
                     foreach (var itemChat in chat)
                     {
@@ -69,7 +71,7 @@ namespace HistoryRecord.BusinessLogic
                             var itemChat_OperatorOrCname = HttpUtility.UrlDecode(itemChat.Operator);
                             string itemChat_Text = itemChat.Text;
 
-                            if (itemChat_Kind == ((int)CommonEnum.ChatKind.聊天_访客对话).ToString())
+                            if (itemChat_Kind == ((int)ChatWordKind.VisitorWord).ToString())
                             {
                                 //聊天_访客对话 ,内容敏感字符转换
                                 itemChat_Text = SwtAntiInjectionUtil.TextConvert(itemChat_Text, false);
@@ -84,7 +86,7 @@ namespace HistoryRecord.BusinessLogic
                             if (itemChat_Text.Contains("%%UE%%FF"))
                             {
                                  
-                                if (itemChat.Kind == (int)CommonEnum.ChatKind.聊天_坐席发送对话 && itemChat_Text.StartsWith("%%UE%%FF"))
+                                if (itemChat.Kind == (int)ChatWordKind.OperatorWord && itemChat_Text.StartsWith("%%UE%%FF"))
                                 {
                                     //%%FF开头是调查问卷消息
                                     itemChat_OperatorOrCname += ( "-来自PC客户端");
@@ -100,7 +102,7 @@ namespace HistoryRecord.BusinessLogic
                                 }
                             }
 
-                                if (itemChat_Kind == ((int)CommonEnum.ChatKind.聊天_访客话语).ToString() && itemChat_Text.StartsWith("%%form%%"))
+                                if (itemChat_Kind == ((int)ChatWordKind.VisitorWord).ToString() && itemChat_Text.StartsWith("%%form%%"))
                                 {
                                     string searchkeyValue = string.Empty;
                                     string url = itemChat_Text.Replace("%%form%%", "");
@@ -167,7 +169,7 @@ namespace HistoryRecord.BusinessLogic
                                     "");
 
                             //访客消息"__Source=Quote_CiteMsg|123||{abc}__" 引用消息，单独处理
-                            if (itemChat_Kind == ((int)CommonEnum.ChatKind.聊天_访客话语).ToString() && itemChat_Text.StartsWith("__Source=Quote_CiteMsg|"))
+                            if (itemChat_Kind == ((int)ChatWordKind.VisitorWord).ToString() && itemChat_Text.StartsWith("__Source=Quote_CiteMsg|"))
                             {
                                 try
                                 {
@@ -257,7 +259,7 @@ namespace HistoryRecord.BusinessLogic
                 foreach (var visitor in visitors)
                 {
                     string sql_track = string.Format("select * from track_{1} where vid={0} group by vtime order by vtime,amendtime,createtime asc", visitor.id, visitor.cid);
-                    var tracks = await repository.GetList<Track>(CommonEnum.SWTDBType.历史记录, sql_track, new DynamicParameters());
+                    var tracks = await _dal.GetList<Track>(CommonEnum.SWTDBType.历史记录, sql_track, new DynamicParameters());
                     foreach (var track in tracks)
                     {
                         StringBuilder oneTrack = new StringBuilder();

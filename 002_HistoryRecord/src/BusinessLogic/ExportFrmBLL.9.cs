@@ -31,7 +31,7 @@ namespace HistoryRecord.BusinessLogic
             {
                 List<V_visitorsOutputDto> visitorsList = Mapper.Map<List<V_visitors>, List<V_visitorsOutputDto>>(vList);
 
-                List<HistoryMainTableColumn> mainTableColumn = GetMainTableColumns(PublicData.Instance.DefaultReportName);
+                List<HistoryMainTableColumn> mainTableColumn = GetHistoryHead(PublicData.Instance.DefaultReportName);
                 int sheetNo = 0;
                 int rowNo = 0;
 
@@ -95,7 +95,7 @@ namespace HistoryRecord.BusinessLogic
                     foreach (HistoryMainTableColumn l in mainTableColumn
                                                         .Where(l => l.visible && PublicClass.CanExportThisColum(l.field)))
                     {
-                        ExportExcelDataCellStyle(poiHelper, sheetNo, rowNo, v, j, ik, l);
+                        WriteTagCell(poiHelper, sheetNo, rowNo, v, j, ik, l);
                         // GetProperty returns null for a field name that is not a property of
                         // V_visitorsOutputDto, and the chained GetValue then throws. That
                         // exception ends the whole export through the outer catch.
@@ -173,7 +173,7 @@ namespace HistoryRecord.BusinessLogic
                                         }
                                     }
                                     ik = CheckData.CleanHtmlFormat(keyword);
-                                    ik = HtmlEntityCodeHelper.Decode(ik);
+                                    ik = HttpUtility.HtmlDecode(ik);
                                     // A keyword containing this landing-page address is blanked
                                     // entirely, not trimmed.
                                     if (ik.Contains("https://landing.example/default/splitScreen?referrer=https%3A%2F%2Fwww.baidu.com%2Fbaidu.php"))
@@ -339,7 +339,7 @@ namespace HistoryRecord.BusinessLogic
                         p2.Add("visitoridsort", v.id, null, null, null);
                         // Chat lines are queried once per visitor, so the export costs one
                         // database round trip per exported visitor.
-                        List<ChatWords> chatWordsList = await sqliteHelper.GetList<ChatWords>(SWTDBType.历史记录, sql, p2);
+                        List<ChatWords> chatWordsList = await _dal.GetList<ChatWords>(SWTDBType.历史记录, sql, p2);
 
 
                         // With type 0, each message gets its own row below the visitor row: time

@@ -289,7 +289,7 @@ namespace HistoryRecord.BusinessLogic
                 stringBuilder.AppendLine("    <td height=\"35\">&nbsp;</td>");
                 // Columns whose show flag is false are skipped, so the exported headings follow
                 // the on-screen visible set in list order.
-                foreach (var col in colums.Where(s => s.show))
+                foreach (var col in colums.Where(s => s.visible))
                 {
                     // The title is inserted as written, with no encoding, inside a white 9pt font
                     // on a dark cell.

@@ -69,5 +69,14 @@ namespace HistoryRecord.Common
         /// the stored text is shown as it is.
         /// </summary>
         public static string QTTGetExplain(string explain) => explain;
+
+        /// <summary>
+        /// A ByteDance keyword without the mark that the channel puts at its start (the export's keyword column). The
+        /// mark is not in the repo: the keyword is kept as stored.
+        /// </summary>
+        public static string RemoveKeywordWordBeginMd(string keyword) => keyword;
+
+        /// <summary>The same for the mark at the keyword's end (not in the repo either: kept as stored).</summary>
+        public static string RemoveKeywordWordEndMd(string keyword) => keyword;
     }
 }

@@ -86,6 +86,19 @@ namespace HistoryRecord
         public static readonly string color_utm_term = "#Constants.color_utm_term";
     }
 
+    /// <summary>The DRAVONIA upload's strings (SwtDataUploadJob: the leave-message form's field names, the attachment marker, log texts).</summary>
+    public static class CommonStr
+    {
+        public static readonly string attachment_parse_conditions = "#CommonStr.attachment_parse_conditions";
+        public static readonly string save_msg_excption = "#CommonStr.save_msg_excption";
+        public static readonly string guest_name_other = "#CommonStr.guest_name_other";
+        public static readonly string telephone_other = "#CommonStr.telephone_other";
+        public static readonly string cellphone_other = "#CommonStr.cellphone_other";
+        public static readonly string email_other = "#CommonStr.email_other";
+        public static readonly string leave_message = "#CommonStr.leave_message";
+        public static readonly string save_leavemsg_exception = "#CommonStr.save_leavemsg_exception";
+    }
+
     public static class DBStr
     {
         public static readonly string DBFileName_LeaveMessage = "#DBStr.DBFileName_LeaveMessage";

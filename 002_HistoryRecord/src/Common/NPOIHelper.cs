@@ -75,6 +75,21 @@ namespace HistoryRecord.Common
 		/// <summary>
 		/// 创建新的表格文件
 		/// </summary>
+        /// <summary>The workbook being written (ExportFrmBLL.4 creates its sheets on it).</summary>
+        public HSSFWorkbook Workbook
+        {
+            get { return _xssfworkbook; }
+        }
+
+        /// <summary>Excel column letters of a 0-based column index: 0 -> "A", 25 -> "Z", 26 -> "AA".</summary>
+        public static string GetExcelColumn(int index)
+        {
+            string name = "";
+            for (int n = index + 1; n > 0; n = (n - 1) / 26)
+                name = (char)('A' + (n - 1) % 26) + name;
+            return name;
+        }
+
 		public NPOIHelper()
 		{
 			_Company = "";

@@ -41,6 +41,17 @@ namespace HistoryRecord.Common
         /// 百度自动回复客服姓名
         /// </summary>
         public static string baiduAutoMsgName = "系统回复";
+
+        /// <summary>
+        /// A Baidu keyword without the course information that the channel puts in parentheses at its start:
+        /// "(课程A)(课程B)英语培训" -> "英语培训" (half- and full-width parentheses; the export's keyword column).
+        /// </summary>
+        public static string RemoveAllCourseInfoInBeginParentheses(string keyword) =>
+            string.IsNullOrEmpty(keyword) ? keyword : Regex.Replace(keyword, @"^\s*([\(（][^\)）]*[\)）]\s*)+", "");
+
+        /// <summary>The same for course information in brackets at the start: "【课程】[2]英语培训" -> "英语培训".</summary>
+        public static string RemoveAllCourseInfoInBeginBrackets(string keyword) =>
+            string.IsNullOrEmpty(keyword) ? keyword : Regex.Replace(keyword, @"^\s*([\[【][^\]】]*[\]】]\s*)+", "");
         /// <summary>
         /// 百度智能体回复客服姓名
         /// </summary>
@@ -1116,7 +1127,7 @@ namespace HistoryRecord.Common
             return isValid;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static string GetMD5(string str)
+        internal static string GetMD5(string str)
         {
             try
             {

@@ -758,6 +758,21 @@ namespace HistoryRecord.Common
         /// <summary>The "explain" column of a Sogou visitor: shown as stored (see checkType).</summary>
         public static string SoGouGetExplain(string explain) => explain;
 
+        /// <summary>
+        /// Whether extendfield3 carries the Sogou ad-word mark (the export then cleans the keyword). The mark is not in the
+        /// repo (as for checkType), so no visitor is taken for one and the cleaners below keep the keyword as stored.
+        /// </summary>
+        public static bool CheckHasQuanziGuanggaoWord(string extendfield3) => false;
+
+        /// <summary>Whether a chat came from the Sogou mobile ad channel (its mark is not in the repo: see above).</summary>
+        public static bool IsQuanzishouji(string cid, string sid) => false;
+
+        /// <summary>The keyword without the Sogou channel's title (not in the repo: kept as stored).</summary>
+        public static string removeSougouQuanziTitle(string keyword) => keyword;
+
+        /// <summary>The keyword without the Sogou channel's end mark (not in the repo: kept as stored).</summary>
+        public static string removeEndMd(string keyword) => keyword;
+
         /// <summary>Whether a chat is one of the Sogou assistant (its visitor identity carries SoGouTGZNZXVisitorIdentityPrefix).</summary>
         public static bool IsTGChat(string cid, string sid) =>
             !string.IsNullOrEmpty(cid) && cid.StartsWith(SoGouTGZNZXVisitorIdentityPrefix, StringComparison.OrdinalIgnoreCase);

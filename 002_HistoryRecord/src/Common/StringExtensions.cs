@@ -9,6 +9,20 @@ namespace HistoryRecord
     /// </summary>
     public static class StringExtensions
     {
+        /// <summary>
+        /// The hidden block that a chat message carries its attachment in, <c>&lt;body style="background:X"&gt;&lt;!--Y--&gt;</c>:
+        /// (X, Y) of the first one, null when there is none (SwtDataUploadJob takes Y as the attachment).
+        /// </summary>
+        public static Tuple<string, string> FetchHtmlHiddenContent(this string html)
+        {
+            var m = Regex.Match(html, @"<body\s+style=""background:([^""]+)""><\!--(.*?)-->");
+            return m.Success ? new Tuple<string, string>(m.Groups[1].Value, m.Groups[2].Value) : null;
+        }
+
+        /// <summary>The message without its hidden blocks (see FetchHtmlHiddenContent).</summary>
+        public static string RemoveHtmlHiddenContent(this string html) =>
+            Regex.Replace(html, @"<body\s+style=""background:([^""]+)""><\!--(.*?)-->", "", RegexOptions.IgnoreCase);
+
         public static bool IsNullOrEmpty(this string s) => string.IsNullOrEmpty(s);
 
         public static bool IsEmpty(this string s) => string.IsNullOrEmpty(s);

@@ -39,7 +39,7 @@ namespace HistoryRecord.DAL
                 // switch changes two behaviours.
                 if (!PublicData.Instance.IsShowDebugButton)
                 {
-                    return "https://swt.dorverel.com/"; 
+                    return System.Configuration.ConfigurationManager.AppSettings["SWT_TXTGGG_HOST"] ?? "https://swt.dorverel.com/"; 
                 }
                 else
                 {

@@ -1,5 +1,6 @@
 using HistoryRecord;
 using HistoryRecord.Caches;
+using HistoryRecord.DAL;
 using HistoryRecord.Common;
 using static HistoryRecord.Common.CommonEnum;
 using HistoryRecord.Common.Extensions;
@@ -251,7 +252,7 @@ namespace HistoryRecord.QmtInterop
 						{"cnote", visitorData.adminnote},
 						{"vtime", visitorData.vtime},
 						{"visitortimes", visitorData.visitcount},
-						{"lastrenchi", visitorData.lastoperator},
+						{"lastrenchi", visitorData.Operator},
 						{"purl", visitorData.refer},
 						{"furl", visitorData.firstURl},
 						{"lasturl", visitorData.pageurl},
@@ -667,7 +668,7 @@ namespace HistoryRecord.QmtInterop
 						result.frist = CheckData.DateTime_ToString(visitTime, "MM-dd HH:mm:ss") + "[{}]";
 						compareUrl.Append(CheckData.DateTime_ToString(visitTime, "MM-dd HH:mm:ss") + "[{}]");
 					}
-					string searchkey = HistoryRecord.Common.JAP.JAPDecode((item.searchkey == null) ? "" : item.searchkey);
+					string searchkey = ZalneZo.JAP.JAPDecode((item.searchkey == null) ? "" : item.searchkey);
 					bool isAdmin = PublicData.Instance.HistoryInitData.isAdmin;
 					bool canViewOrigin = PublicData.Instance.HistoryInitData.canViewOrigin;
 					bool canViewSearchKeyWord = PublicData.Instance.HistoryInitData.canViewSearchKeyWord;
@@ -680,21 +681,21 @@ namespace HistoryRecord.QmtInterop
 							bool flag6 = canViewOrigin;
 							if (flag6)
 							{
-								string ORDomain = CheckData.Getdomain(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString()));
-								string searchengine = CheckData.GetSearchEngine(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString()));
+								string ORDomain = CheckData.Getdomain(ZalneZo.JAP.JAPDecode(item.refer.ToString()));
+								string searchengine = CheckData.GetSearchEngine(ZalneZo.JAP.JAPDecode(item.refer.ToString()));
 								bool flag7 = string.IsNullOrEmpty(searchengine);
 								if (flag7)
 								{
 									result.from.fristName = "";
-									result.from.titile = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-									result.from.linkUrl = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
+									result.from.titile = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+									result.from.linkUrl = ZalneZo.JAP.JAPDecode(item.refer.ToString());
 									result.from.value = (string.IsNullOrEmpty(item.rtitle) ? ORDomain : item.rtitle.ToString());
 								}
 								else
 								{
 									result.from.fristName = string.Format("{0}", "搜索|");
-									result.from.titile = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-									result.from.linkUrl = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
+									result.from.titile = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+									result.from.linkUrl = ZalneZo.JAP.JAPDecode(item.refer.ToString());
 									result.from.value = (string.IsNullOrEmpty(item.rtitle) ? ORDomain : item.rtitle.ToString());
 								}
 							}
@@ -710,7 +711,7 @@ namespace HistoryRecord.QmtInterop
 									bool flag10 = string.IsNullOrEmpty(searchkey) || searchkey == "(空)" || searchkey == "无搜索词" || searchkey == "(not set)" || searchkey.Contains("（未提供）");
 									if (flag10)
 									{
-										string _currentkeyword = CheckData.GetSearchKey(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString()));
+										string _currentkeyword = CheckData.GetSearchKey(ZalneZo.JAP.JAPDecode(item.refer.ToString()));
 										bool flag11 = !string.IsNullOrEmpty(_currentkeyword);
 										if (flag11)
 										{
@@ -726,32 +727,32 @@ namespace HistoryRecord.QmtInterop
 									if (flag13)
 									{
 										result.from.fristName = string.Format("{0}", searchkey);
-										result.from.titile = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-										result.from.linkUrl = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-										result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.Getdomain(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
+										result.from.titile = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+										result.from.linkUrl = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+										result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.Getdomain(ZalneZo.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
 									}
 									else
 									{
 										result.from.fristName = "搜索|";
-										result.from.titile = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-										result.from.linkUrl = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-										result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.Getdomain(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
+										result.from.titile = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+										result.from.linkUrl = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+										result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.Getdomain(ZalneZo.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
 									}
 								}
 								else
 								{
 									result.from.fristName = "";
-									result.from.titile = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-									result.from.linkUrl = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-									result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.GetLastUrl(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
+									result.from.titile = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+									result.from.linkUrl = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+									result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.GetLastUrl(ZalneZo.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
 								}
 							}
 							else
 							{
 								result.from.fristName = "";
-								result.from.titile = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-								result.from.linkUrl = HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString());
-								result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.GetLastUrl(HistoryRecord.Common.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
+								result.from.titile = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+								result.from.linkUrl = ZalneZo.JAP.JAPDecode(item.refer.ToString());
+								result.from.value = (string.IsNullOrEmpty(item.rtitle) ? CheckData.GetLastUrl(ZalneZo.JAP.JAPDecode(item.refer.ToString())) : item.rtitle);
 							}
 						}
 					}

@@ -16,6 +16,10 @@ namespace HistoryRecord.Model.SqliteModel.Chart
         public string sid { get; set; }
         public string cname { get; set; }
         public string cname_real { get; set; }
+        /// <summary>How the visitor's message came in when no agent took it (ExportFrmBLL.4 marks such rows "离线消息"); the view has no such column, so it stays empty.</summary>
+        public string lostway { get; set; }
+        /// <summary>Whether the visit came from a mobile device (the DRAVONIA upload's device field; column vmobile of visitors).</summary>
+        public int vmobile { get; set; }
         public string adminnote { get; set; }
         public string chatkind { get; set; }
         public int colors { get; set; }

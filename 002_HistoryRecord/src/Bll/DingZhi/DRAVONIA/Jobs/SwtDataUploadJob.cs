@@ -67,10 +67,12 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
 
                     do
                     {
-                        // The time values go into the SQL text without quotes, so the filter
-                        // depends on how the query layer treats this literal. Ordering by id keeps
-                        // page boundaries stable between page reads.
-                        var WhereString = "where vtime > " + argument.StartTime.ToString("yyyy-MM-dd HH:mm:ss") + " and vtime < " + argument.EndTime.ToString("yyyy-MM-dd HH:mm:ss") + " order by id asc";
+                        // The time values are quoted text of the same form as vtime (without quotes the
+                        // query failed at the time's space). GetListWithPage adds "from <table> where 1=1"
+                        // itself, so the table is named plainly and the condition starts with "and" (the
+                        // call passed "FROM V_visitors" and "where ...": "from FROM ... where 1=1 where").
+                        // Ordering by id keeps page boundaries stable between page reads.
+                        var WhereString = "and vtime > '" + argument.StartTime.ToString("yyyy-MM-dd HH:mm:ss") + "' and vtime < '" + argument.EndTime.ToString("yyyy-MM-dd HH:mm:ss") + "' order by id asc";
 
                         Tuple<List<V_visitors>, int> tuple =null;
 
@@ -79,7 +81,7 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
                         if (!string.IsNullOrEmpty(WhereString))
                         {
                             tuple = IDal.GetListWithPage<V_visitors>(SWTDBType.历史记录,
-                       "FROM V_visitors  ", WhereString, argument.Current, pagesize).Result;
+                       "V_visitors", WhereString, argument.Current, pagesize).Result;
                         }
                         if (tuple != null)
                         {
@@ -165,7 +167,9 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
             {
                 //访问来路信息
                 string WhereTrack = "where vid=" + v.id.ToString();
-                var tracks = IDal.GetList<Track>(SWTDBType.历史记录, WhereTrack, new DynamicParameters()).Result;
+                // GetList takes a whole query: the visitor's pages stand in track_<cid> (as ExportFrmBLL.7 reads
+                // them); the call passed only the condition.
+                var tracks = IDal.GetList<Track>(SWTDBType.历史记录, "select * from track_" + v.cid + " " + WhereTrack, new DynamicParameters()).Result;
                     if (tracks != null && tracks.Count > 0)
                     {
                         TrackModel TrackModel = new TrackModel();
@@ -179,7 +183,7 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
                         TrackModel.sid = v.sid;
                         // The open time is sent as a Unix timestamp, while SyncTime is the local
                         // time when this request was built.
-                        TrackModel.OpenTimestamp = TimestampHelper.DateTimeToUnix(v.vtime);
+                        TrackModel.OpenTimestamp = TimestampHelper.DateTimeToUnix(CheckData.Check_DateTime(v.vtime));
                         TrackModel.SyncTime = DateTime.Now;
                         TrackModel.TrackList = new List<TrackItem>();
 
@@ -242,7 +246,8 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
 
                 //会话
                 string WhereChat = " where vid=" + string.Format("{0}", v.id);
-                var chats = IDal.GetList<ChatWords>(SWTDBType.历史记录, WhereChat, new DynamicParameters()).Result;
+                // GetList takes a whole query: the chat lines stand in chatwords (the call passed only the condition).
+                var chats = IDal.GetList<ChatWords>(SWTDBType.历史记录, "select * from chatwords" + WhereChat, new DynamicParameters()).Result;
 
                 // A visitor with no chat rows sends no UpMsg request and no left messages.
                 if (chats != null && chats.Count > 0)
@@ -255,7 +260,7 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
                     MsgModel.SiteId = PublicData.Instance.HistoryInitData.websiteid;
                     MsgModel.cid = v.cid;
                     MsgModel.sid = v.sid;
-                    MsgModel.OpenTimestamp = TimestampHelper.DateTimeToUnix(v.vtime);
+                    MsgModel.OpenTimestamp = TimestampHelper.DateTimeToUnix(CheckData.Check_DateTime(v.vtime));
                     MsgModel.SyncTime = DateTime.Now;
 
                     foreach (var c in chats)
@@ -277,7 +282,7 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
                             // The message id is an MD5 of site, cid, sid, text and the send time
                             // truncated to whole seconds. Identical text from the same session in
                             // the same second therefore gets the same id.
-                            MsgItemModel.MsgId = BaseSignHttpUtil.GetMd5Value(MsgModel.SiteId + MsgModel.cid + MsgModel.sid + c.text +
+                            MsgItemModel.MsgId = PeldetraManager.GetMD5(MsgModel.SiteId + MsgModel.cid + MsgModel.sid + c.text +
                                 TimestampHelper.DateTimeToUnix(new DateTime(c.amendtime.Year, c.amendtime.Month, c.amendtime.Day, c.amendtime.Hour, c.amendtime.Minute, c.amendtime.Second)));
 
                             // Kinds 1, 26, 31 and 58 map to source "0", kind 2 to "1" and kind 3
@@ -448,7 +453,7 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
                                 model.SiteId = PublicData.Instance.HistoryInitData.websiteid;
                                 model.cid = v.cid;
                                 model.sid = v.sid;
-                                model.OpenTimestamp = TimestampHelper.DateTimeToUnix(v.vtime);
+                                model.OpenTimestamp = TimestampHelper.DateTimeToUnix(CheckData.Check_DateTime(v.vtime));
                                 model.SyncTime = DateTime.Now;
                                 model.MsgTime = c.amendtime;
 
@@ -594,14 +599,14 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
             // branch on AppType and SourceType.
             SwiEnum(v, model);
 
-                model.OpenTime = v.vtime;
+                model.OpenTime = CheckData.Check_DateTime(v.vtime);
 
                 DateTime dt;
                 // With no chat time, the open time is used instead.
-                if (v.chattime.HasValue)
-                    model.ChatTime = v.chattime.Value;
+                if (!string.IsNullOrEmpty(v.chattime))
+                    model.ChatTime = CheckData.Check_DateTime(v.chattime);
                 else
-                    model.ChatTime = v.vtime;
+                    model.ChatTime = CheckData.Check_DateTime(v.vtime);
 
                 // An end time that cannot be parsed is sent as DateTime.MinValue rather than left
                 // out.
@@ -617,7 +622,7 @@ namespace HistoryRecord.BLL.DingZhi.DRAVONIA.Jobs
                     model.FirstOperator = v.Operators.Split('|')[0];
 
                 model.Operators = v.Operators;//客服
-                model.LastOName = v.lastoperator;
+                model.LastOName = v.Operator;
 
                 model.SearchKey = v.searchkey;
 

@@ -1,0 +1,156 @@
+// 017 (ZalneZo), chat history (GetChat, issue 16 job 2): the robot server's chat calls (WTBotUrl) and the archives
+// server's submit (the start JSON's archives url). Data folder: zalnezo_chatedits (one row a conversation marked as
+// edited: siteid, sessionid, visitorid, consultid, new_message_flag), zalnezo_hiddentels (rows tel_id, nums: the
+// numbers behind masked phone numbers; put there by hand), zalnezo_clientsigns (the tag pairs a page sends),
+// zalnezo_archives (the archives as the client posts them: h, r; r stays encrypted); zalnezo_history (the robot's
+// conversations, rows as ModChat: Siteid, Sid, Tick, Cid, Keyword, CreateTime "yyyy-MM-dd HH:mm:ss", ...; put there by
+// hand), answered by bot/chat (history sync, job 3) gzip-compressed as base64, as the client reads it.
+// AI settings (BaiduAISettings, job 7; the client posts to WTBotUrl + "/api/ai/...", so the paths carry "api" twice):
+// zalnezo_ai (one object a type: the settings saved last, userid inside), zalnezo_aimodes (one array a type: the
+// models open to the account; put there by hand). A call without a token answers "token 无效".
+// The landing-page channel's robot package type (setting LandingBriretro_URL + "/api/Remote/InsertRobotLog", the data
+// in request headers): zalnezo_packagetypes (rows: channel, packageType, requestSystem); no access_token: errcode 40001.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn
+{
+    public static class ZalneZoChat
+    {
+        static string J(JObject o) => o.ToString(Formatting.None);
+
+        [Route("/api/wtbot_v_sendsessionedittor")]
+        static string EditSession(Request r)
+        {
+            if (string.IsNullOrEmpty(r["sessionid"]) || string.IsNullOrEmpty(r["visitorid"]))
+                return J(new JObject { ["success"] = false, ["msg"] = "sessionid and visitorid are required" });
+            var rows = (JArray)Store.Read("zalnezo_chatedits");
+            rows.Add(new JObject
+            {
+                ["siteid"] = r["siteid"], ["sessionid"] = r["sessionid"], ["visitorid"] = r["visitorid"],
+                ["consultid"] = r["consultid"], ["new_message_flag"] = r["new_message_flag"]
+            });
+            Store.Write("zalnezo_chatedits", rows);
+            return J(new JObject { ["success"] = true });
+        }
+
+        [Route("/api/http_get_hidden_tel_v")]
+        static string HiddenTel(Request r)
+        {
+            var row = ((JArray)Store.Read("zalnezo_hiddentels")).Children<JObject>().FirstOrDefault(o => (string)o["tel_id"] == r["tel_id"]);
+            return row == null
+                ? J(new JObject { ["code"] = 1, ["msg"] = "no such number" })
+                : J(new JObject { ["code"] = 0, ["data"] = new JObject { ["nums"] = row["nums"] } });
+        }
+
+        [Route("/api/AddClientSign")]
+        static string AddClientSign(Request r)
+        {
+            if (!(r.Json is JArray pair) || pair.Count == 0)
+                return J(new JObject { ["success"] = false });
+            var rows = (JArray)Store.Read("zalnezo_clientsigns");
+            rows.Add(pair);
+            Store.Write("zalnezo_clientsigns", rows);
+            return J(new JObject { ["success"] = true });
+        }
+
+        [Route("/archivesSubmitAsync")]
+        static string ArchivesSubmit(Request r)
+        {
+            if (string.IsNullOrEmpty(r["r"]))
+                return J(new JObject { ["RetCode"] = "400" });
+            var rows = (JArray)Store.Read("zalnezo_archives");
+            rows.Add(new JObject { ["h"] = r["h"], ["r"] = r["r"] });
+            Store.Write("zalnezo_archives", rows);
+            return J(new JObject { ["RetCode"] = "200" });
+        }
+    
+        /// <summary>The site's conversations of the month of "tick" (yyyy/MM/dd) from that day on and after maxtick:
+        /// {Success, Error, List}, "No Data." when there are none; gzip + base64.</summary>
+        [Route("/api/bot/chat")]
+        static string BotChat(Request r)
+        {
+            DateTime from;
+            if (!DateTime.TryParse(r["tick"], out from))
+                return Zip(J(new JObject { ["Success"] = false, ["Error"] = "bad tick", ["List"] = new JArray() }));
+            long after; long.TryParse(r["maxtick"], out after);
+            var rows = ((JArray)Store.Read("zalnezo_history")).Children<JObject>().Where(o =>
+            {
+                DateTime t;
+                return string.Equals((string)o["Siteid"], r["siteid"], StringComparison.OrdinalIgnoreCase)
+                    && DateTime.TryParse((string)o["CreateTime"], out t) && t >= from && t.Year == from.Year && t.Month == from.Month
+                    && ((long?)o["Tick"] ?? 0) > after;
+            }).ToArray();
+            return Zip(J(rows.Length == 0
+                ? new JObject { ["Success"] = false, ["Error"] = "No Data.", ["List"] = new JArray() }
+                : new JObject { ["Success"] = true, ["Error"] = "", ["List"] = new JArray(rows) }));
+        }
+
+        static string Zip(string text)
+        {
+            using (var ms = new MemoryStream())
+            {
+                using (var gz = new GZipStream(ms, CompressionMode.Compress))
+                {
+                    var data = Encoding.UTF8.GetBytes(text);
+                    gz.Write(data, 0, data.Length);
+                }
+                return Convert.ToBase64String(ms.ToArray());
+            }
+        }
+    
+        static string NoToken(Request r) =>
+            string.IsNullOrEmpty(r["token"]) ? J(new JObject { ["success"] = false, ["msg"] = "token 无效" }) : null;
+
+        [Route("/api/api/ai/settings")]
+        static string AiSettings(Request r)
+        {
+            var bad = NoToken(r); if (bad != null) return bad;
+            var all = Store.Read("zalnezo_ai", new JObject()) as JObject ?? new JObject();
+            var rows = all[r["type"] ?? ""];
+            return rows == null
+                ? J(new JObject { ["success"] = false, ["msg"] = "no settings for type " + r["type"] })
+                : J(new JObject { ["success"] = true, ["msg"] = "", ["rows"] = rows });
+        }
+
+        [Route("/api/api/ai/savesettings")]
+        static string AiSaveSettings(Request r)
+        {
+            var bad = NoToken(r); if (bad != null) return bad;
+            if (!((r.Json as JObject)?["settings"] is JObject settings) || string.IsNullOrEmpty(r["type"]))
+                return J(new JObject { ["success"] = false, ["msg"] = "type and settings are required" });
+            var all = Store.Read("zalnezo_ai", new JObject()) as JObject ?? new JObject();
+            all[r["type"]] = settings;
+            Store.Write("zalnezo_ai", all);
+            return J(new JObject { ["success"] = true, ["msg"] = "" });
+        }
+
+        [Route("/api/api/query")]
+        static string AiModes(Request r)
+        {
+            var bad = NoToken(r); if (bad != null) return bad;
+            var all = Store.Read("zalnezo_aimodes", new JObject()) as JObject ?? new JObject();
+            return J(new JObject { ["success"] = true, ["msg"] = "", ["rows"] = all[r["type"] ?? ""] ?? new JArray() });
+        }
+    
+        [Route("/api/ldy/api/Remote/InsertRobotLog")]
+        static string LandingPackageType(Request r)
+        {
+            if (string.IsNullOrEmpty(r.Headers["access_token"]))
+                return J(new JObject { ["errcode"] = "40001", ["code"] = "40001" });
+            var rows = (JArray)Store.Read("zalnezo_packagetypes");
+            rows.Add(new JObject
+            {
+                ["channel"] = "landing", ["packageType"] = System.Web.HttpUtility.UrlDecode(r.Headers["DataUisObject"] ?? ""),
+                ["requestSystem"] = r.Headers["requestSystem"]
+            });
+            Store.Write("zalnezo_packagetypes", rows);
+            return J(new JObject { ["errcode"] = "0", ["code"] = "0" });
+        }
+    }
+}
