@@ -493,7 +493,6 @@ namespace ObdaNor
                 using (SQLiteConnection conn = new SQLiteConnection("data source=" + dbpath12))
                 {
                     conn.Open();
-                    using (SQLiteTransaction transaction = conn.BeginTransaction())
                     {
                         using (SQLiteCommand cmd = new SQLiteCommand(conn))
                         {
@@ -521,7 +520,7 @@ namespace ObdaNor
                             commandtext.Append(" ifnull(sum((case when client.tb_clients.gender = '2' and client.tb_clients.cid IN(select cid from tb_chat where createtime > @dtmonthstart AND createtime < @dtmonthend ) then 1 else 0 end)),0) AS monthwomancount");
                             commandtext.Append(" from client.tb_clients ");
                             cmd.CommandText = commandtext.ToString();
-                            SQLiteParameter param1 = new SQLiteParameter("@path", dbpath10);
+                            SQLiteParameter param1 = new SQLiteParameter("@path", System.IO.Path.GetFullPath(dbpath10));   // the full path, as SQLiteConnection makes of its own data source
                             SQLiteParameter param2 = new SQLiteParameter("@dtweekfist", System.Convert.ToDateTime(weekStart));
                             SQLiteParameter param3 = new SQLiteParameter("@dtweeklast", System.Convert.ToDateTime(weekEnd));
                             SQLiteParameter param4 = new SQLiteParameter("@dtmonthstart", System.Convert.ToDateTime(monthStart));
@@ -544,7 +543,6 @@ namespace ObdaNor
                                     jarr.Add(jsubdata10);
                                 }
                             }
-                            transaction.Commit();
                         }
 
                     }

@@ -33,7 +33,7 @@ namespace ObdaNor
             data = Encoding.UTF8.GetBytes(str);
             key = Encoding.UTF8.GetBytes(mykey);
             byte[] buffer = DESCodex1.Encrypt(key, iv, data);
-            strcode = Base64Codex1.Encode(buffer);
+            strcode = Base64Codex.Encode(buffer);
             return strcode;
         }
 
@@ -91,7 +91,7 @@ namespace ObdaNor
             string returnstr = null;
             iv = Encoding.UTF8.GetBytes("ZOOS.FEEDBACK.NEW#*()!~");
 
-            data = Base64Codex1.Decode(str);
+            data = Base64Codex.Decode(str);
             key = Encoding.UTF8.GetBytes(mykey);
 
             byte[] buffer = DESCodex1.Decrypt(key,iv, data);

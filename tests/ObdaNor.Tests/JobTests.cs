@@ -184,6 +184,17 @@ public class SettingsTests
     }
 
     [Fact]
+    public void AQrImageThatCannotBeFetchedIsReportedWithoutADialog()
+    {
+        using (var page = new Page())
+        {
+            var answer = page.GetData("downLoadImg", "{\"imgurl\":\"" + LRPara.ServerHost + "/nosuch.jpg\",\"name\":\"\"}", "downLoadImgCallBack");
+            Assert.Contains("二维码图片地址错误", answer);
+            Assert.Contains("\\\"success\\\":false", answer);
+        }
+    }
+
+    [Fact]
     public void QrCodesAreAddedEditedAndDeleted()
     {
         using (var page = new Page())
@@ -212,6 +223,20 @@ public class DashboardTests
             Assert.Contains("\\\"totalcall\\\":\\\"3\\\"", home);
             Assert.Contains("\\\"validtalk\\\":\\\"2\\\"", home);
             Assert.Contains("\\\"invalidtalk\\\":\\\"1\\\"", home);
+        }
+    }
+
+    [Fact]
+    public void CheckUpCountsThisWeeksChatsByGenderAcrossBothDatabases()
+    {
+        using (var page = Seed.Synced())
+        {
+            // one chat of this week, by the woman of the two visitors (the seeded chats are older)
+            SqliteHelper.ExecuteNonQuery(page.Db("baiduapp.config"), "insert into tb_chat(sid, cid, createtime) values('9100', 'c2', '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')");
+            var head = page.GetData("GetAysDataHead", null, "GetAysDataHeadCallBack");
+            Assert.Contains("\\\"weektalkcount\\\":\\\"1\\\"", head);
+            Assert.Contains("\\\"weekmancount\\\":\\\"0\\\",\\\"weekwomancount\\\":\\\"1\\\"", head);
+            Assert.Contains("\\\"visitorcount\\\":\\\"2\\\"", head);
         }
     }
 

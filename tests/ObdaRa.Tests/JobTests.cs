@@ -129,6 +129,13 @@ public class JobTests
     }
 
     [Fact]
+    public void SavingAFileWithoutItsAddressOpensNoDialog()
+    {
+        var at = site.Page("SaveFile(\"\")");
+        Assert.Equal("\"false\"", site.WaitFor(at, "return> "));
+    }
+
+    [Fact]
     public void TheHostClientsOperatorListIsTaken()
     {
         var inner = new JObject { ["callend"] = "response", ["data"] = new JObject { ["operators"] = "[{\"id\":\"1\",\"name\":\"kf1\"}]" }.ToString() };
