@@ -19,7 +19,7 @@ namespace CymeRia
     /// access sits behind an internal static method of this form. A member call added inline
     /// elsewhere in the form bypasses this layer.
     /// </summary>
-    public class frmLRReport : Net.HtmlUI.HtmlUIForm
+    public partial class frmLRReport : Net.HtmlUI.HtmlUIForm
     {
         /// <summary>
         /// Day and hour fetches for flux, chat and colligate data all delegate to the ReportData

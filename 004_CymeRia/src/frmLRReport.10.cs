@@ -28,7 +28,7 @@ namespace CymeRia
         {
             try
             {
-                PrepareTracking();
+                PublicClass.ResetParameter();
                 // Invoke runs the rendering on the UI thread and waits for it to finish.
                 this.Invoke(new Action(RunBrowserScriptFlow));
             }

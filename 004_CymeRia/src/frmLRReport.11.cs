@@ -16,7 +16,7 @@ namespace CymeRia
     /// without adding logic. Each keeps exactly the behaviour of the member it wraps, including its
     /// exceptions.
     /// </summary>
-    public class frmLRReport : HtmlUIForm
+    public partial class frmLRReport : HtmlUIForm
     {
         /// <summary>
         /// Runs on the background worker thread, so the data object is used off the UI thread. The

@@ -267,21 +267,22 @@ namespace CymeRia.Code.ReportData
 
     public partial class VoiceData
     {
-        /// <summary>Voice counts by day from what StartSyncVoiceDayTimeData collected: [{"date","visitorcount",...}].</summary>
+        /// <summary>Voice counts by day from what StartSyncVoiceDayTimeData collected (VoiceData.3 fills, per hour in
+        /// time, the calls and their outcomes): [{"date","totall","abandonsec",...}].</summary>
         public string GetVoiceDayJSON(DateTime dtStart, DateTime dtEnd, System.ComponentModel.BackgroundWorker worker)
         {
-            var days = (m_listVoiceDayTime ?? new List<VoiceDayTime>()).Where(d => d.sdate >= dtStart.Date && d.sdate <= dtEnd)
-                .GroupBy(d => d.sdate.Date).OrderBy(g => g.Key)
-                .Select(g => new { date = g.Key.ToString("yyyy-MM-dd"), visitorcount = g.Sum(d => d.visitorcount), talkcount = g.Sum(d => d.talkcount), voicetalkcount = g.Sum(d => d.voicetalkcount), voicecount = g.Sum(d => d.voicecount), playcount = g.Sum(d => d.playcount), callphonecount = g.Sum(d => d.callphonecount), pcount = g.Sum(d => d.pcount), hcount = g.Sum(d => d.hcount), jcount = g.Sum(d => d.jcount) });
+            var days = (m_listVoiceDayTime ?? new List<VoiceDayTime>()).Where(d => d.time >= dtStart.Date && d.time <= dtEnd)
+                .GroupBy(d => d.time.Date).OrderBy(g => g.Key)
+                .Select(g => new { date = g.Key.ToString("yyyy-MM-dd"), totall = g.Sum(d => d.totall), abandonsec = g.Sum(d => d.abandonsec), abandonerr = g.Sum(d => d.abandonerr), abandoncol = g.Sum(d => d.abandoncol), abandonidl = g.Sum(d => d.abandonidl), totalwr = g.Sum(d => d.totalwr), totalyt = g.Sum(d => d.totalyt), seatdial = g.Sum(d => d.seatdial), seatinagent = g.Sum(d => d.seatinagent) });
             return JsonConvert.SerializeObject(days);
         }
 
-        /// <summary>Voice counts by hour of day (0-23) from the same collection.</summary>
+        /// <summary>The same counts by hour of day (0-23).</summary>
         public string GetVoiceTimeJSON(DateTime dtStart, DateTime dtEnd, System.ComponentModel.BackgroundWorker worker)
         {
-            var hours = (m_listVoiceDayTime ?? new List<VoiceDayTime>()).Where(d => d.sdate >= dtStart && d.sdate <= dtEnd)
-                .GroupBy(d => d.sdate.Hour).OrderBy(g => g.Key)
-                .Select(g => new { hour = g.Key, visitorcount = g.Sum(d => d.visitorcount), talkcount = g.Sum(d => d.talkcount), voicetalkcount = g.Sum(d => d.voicetalkcount), voicecount = g.Sum(d => d.voicecount), pcount = g.Sum(d => d.pcount), hcount = g.Sum(d => d.hcount), jcount = g.Sum(d => d.jcount) });
+            var hours = (m_listVoiceDayTime ?? new List<VoiceDayTime>()).Where(d => d.time >= dtStart && d.time <= dtEnd)
+                .GroupBy(d => d.time.Hour).OrderBy(g => g.Key)
+                .Select(g => new { hour = g.Key, totall = g.Sum(d => d.totall), abandonsec = g.Sum(d => d.abandonsec), abandonerr = g.Sum(d => d.abandonerr), abandoncol = g.Sum(d => d.abandoncol), abandonidl = g.Sum(d => d.abandonidl), totalwr = g.Sum(d => d.totalwr), totalyt = g.Sum(d => d.totalyt), seatdial = g.Sum(d => d.seatdial), seatinagent = g.Sum(d => d.seatinagent) });
             return JsonConvert.SerializeObject(hours);
         }
     }

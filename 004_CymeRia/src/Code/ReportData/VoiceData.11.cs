@@ -165,17 +165,7 @@ namespace CymeRia.Code.ReportData
             /// period across all days.
             /// </summary>
             public int stime { get; set; }
-            public int visitorcount { get; set; }
-            public int talkcount { get; set; }
-            public int supportcount { get; set; }//客服对话记录数
-            public int voicetalkcount { get; set; }//有效对话数
-            public int voicecount { get; set; }//主动对话数
-            public int playcount { get; set; }//询问量
-            public int callphonecount { get; set; }//留电量
-            public int pcount { get; set; }//跟踪量
-            public int hcount { get; set; }//转化量
-            public int jcount { get; set; }//对话量
-            public Dictionary<int, int> turneffect { get; set; }//转化效果
+            // The counters visitorcount ... jcount and turneffect stand once, in the piece VoiceData.12.cs.
         }
     }
 }

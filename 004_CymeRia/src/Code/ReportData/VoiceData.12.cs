@@ -13,7 +13,7 @@ namespace CymeRia.Code.ReportData
         /// Per-date row of the voice-chat report; every counter starts at zero and only the
         /// dictionary needs construction, so a new instance is ready to accumulate into.
         /// </summary>
-        private class VoiceTime
+        private partial class VoiceTime
         {
             /// <summary>
             /// 日期

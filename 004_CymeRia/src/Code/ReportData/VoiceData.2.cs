@@ -47,7 +47,7 @@ namespace CymeRia.Code.ReportData
             PTime[1].Value = dtQueryBEnd;
             try
             {
-                using (SQLiteConnection sconn = new SQLiteConnection(PublicClass.historyfile + PublicClass.historyfilepwd))
+                using (SQLiteConnection sconn = new SQLiteConnection(PublicClass.GetSQLiteConnectionString(PublicClass.historyfile, PublicClass.historyfilepwd)))
                 {
                     sconn.Open();
                     if (worker.CancellationPending)
