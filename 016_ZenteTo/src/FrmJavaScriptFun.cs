@@ -182,12 +182,20 @@ namespace ZenteTo
             {
 
 
-                JObject obj = (JObject)JObject.FromObject(e.Result);
+                // The handlers answer JObjects in their own forms ({CallBackApiName, CallBackArgs}, {Success, Data},
+                // {resultcode, retdata}) or JSON text; none carries RUF_HandlerKey, so none reached the page:
+                // those are handed to CallBack as they are.
+                JToken result = e.Result is string text ? JToken.Parse(text) : JToken.FromObject(e.Result);
+                JObject obj = result as JObject;
 
-                bool requestSuccess = obj.Property("RUF_HandlerKey") != null;
+                bool requestSuccess = obj != null && obj.Property("RUF_HandlerKey") != null;
                 if (requestSuccess)
                 {
                     ((HtmlUIForm)parentForm).ExecuteJavascript("CallBack(" + "{RUF_CompanyID:" + obj["RUF_HandlerKey"] + ", RUF_TransferJson:'" + obj["RUF_NSpara"].ToString().Replace(@"\", @"\\") + "'}" + ");");
+                }
+                else
+                {
+                    ((HtmlUIForm)parentForm).ExecuteJavascript("CallBack(" + result.ToString(Formatting.None) + ");");
                 }
 
             }

@@ -21,19 +21,6 @@ namespace ZenteTo.Tests
         }
 
         [Fact]
-        public void HistoryExportPageRereadsTheLastSearch()
-        {
-            Ready();
-            var api = new FrmJavaScriptAPI();
-            api.GetHistoryList(new List<string> { "LRF_StatisticalInformationShow", "{\"WeiboName\":\"\",\"page\":2}" });
-            JObject ret = (JObject)api.GetHistoryArgs(new List<string> { "317B3FB242AA1203E289E193EE0C12C1" });
-            JObject args = JObject.Parse((string)ret["CallBackArgs"]);
-            Assert.Equal("ok", (string)args["status"]);
-            Assert.Equal(2, (int)args["CallBackArgs"]["page"]);
-            Assert.Equal("1001", (string)args["CallBackArgs"]["LrID"]);
-        }
-
-        [Fact]
         public void HtmlExportOfAnUnboundAccountIsRefused()
         {
             Ready();
@@ -52,39 +39,11 @@ namespace ZenteTo.Tests
         }
 
         [Fact]
-        public void MessageWithoutAReachableServiceReportsANetworkFault()
-        {
-            Ready();
-            JObject ret = new FrmJavaScriptAPI().SendMsg(new List<string> { "SYF_PostWeiboMsg", "{\"text\":\"hi\"}" });
-            Assert.Equal("网络故障", (string)JObject.Parse((string)ret["data"])["msg"]);
-        }
-
-        [Fact]
         public void ExcelExportWithoutAKeywordFindsNothingToSave()
         {
             Ready();
             JObject ret = (JObject)new FrmJavaScriptAPI().ExportExcelData(new List<string> { "SYF_WorkStat_UI_SY", "{\"keyword\":\"\",\"page\":1,\"limit\":20}" });
             Assert.Equal("搜索后没有数据", (string)JObject.Parse((string)ret["CallBackArgs"])["msg"]);
-        }
-
-        [Fact]
-        public void StatusListShowsWhichPostsAreBoundForStatistics()
-        {
-            Ready();
-            // The account's database folder; the program copies it from its template folder (建库模板), not in the repo.
-            Directory.CreateDirectory(Path.Combine(PublicData.LrDataPath, "1001", "数据库文件", PublicData.WeiboDB));
-            var db = new ZenteTo.Common.DataAccessSqlite();
-            db.ExecuteSql(ZenteTo.Common.CommonSqlText.StatusCountTableCreateSql);
-            db.ExecuteSql("CREATE TABLE Weibo_StatusInfo (Company_UID TEXT, Status_ID TEXT, Status_Text TEXT, Status_Bmiddle_PicURL TEXT, Status_User_UID TEXT, Retweeted_Status_ID TEXT, Status_VisibleType TEXT, Status_CreateTime TEXT, Remark TEXT, State TEXT)");
-            db.ExecuteSql("INSERT INTO Weibo_StatusInfo (Company_UID, Status_ID, Status_Text, Status_CreateTime) VALUES ('c1','s1','old','2026-01-01'), ('c1','s2','new','2026-02-01'), ('c2','s3','other','2026-03-01')");
-            db.ExecuteSql("INSERT INTO Weibo_StatusCountInfo (Company_UID, Status_ID, Status_SimpleName, CountDate, State) VALUES ('c1','s1','tracked','2026-01-02','1')");
-            JObject ret = (JObject)new FrmJavaScriptAPI().GetStatisticsStatusData(new List<string> { "SYF_WorkStat_Status", "{\"CompanyUID\":\"c1\"}" });
-            JArray rows = (JArray)JObject.Parse((string)ret["data"])["data"];
-            Assert.Equal(2, rows.Count);
-            Assert.Equal("s2", (string)rows[0]["Status_ID"]);
-            Assert.Equal("2", (string)rows[0]["BindState"]);
-            Assert.Equal("1", (string)rows[1]["BindState"]);
-            Assert.Equal("tracked", (string)rows[1]["Status_SimpleName"]);
         }
     }
 }

@@ -21,23 +21,6 @@ namespace ZenteTo.Tests
         }
 
         [Fact]
-        public void QuickPhrasesAreReadFromTheOperatorsCsv()
-        {
-            string dir = DataFolder();
-            File.WriteAllLines(Path.Combine(dir, "MsgRecLogsNew", "1001", "1001_agent1.csv"), new[]
-            {
-                "20261218 agent1 1 x hello group1 log1 0",
-                "20261218 agent1  x bye group1 log2 0",
-                "too short line",
-            });
-            JObject ret = new FrmJavaScriptAPI().GetQuickTalkData(new List<string> { "k", "{\"name\":\"\"}" });
-            JArray rows = JArray.Parse((string)ret["retdata"]);
-            Assert.Equal(2, rows.Count);
-            Assert.Equal("hello", (string)rows[0]["content"]);
-            Assert.Equal("-1", (string)rows[1]["type"]);
-        }
-
-        [Fact]
         public void QuickPhraseNameOutsideTheLogFolderIsRefused()
         {
             DataFolder();

@@ -93,7 +93,7 @@ namespace ZenteTo
                     call_json["CallBackArgs"] = data.ToString().Replace("\r\n", "");
                     return call_json;
                 }
-                new NPOIHelper(SaveExcelFilePath).DataSetToExcelFile(ds);
+                new NPOIHelper(SaveExcelFilePath) { SaveFile = SaveExcelFilePath }.DataSetToExcelFile(ds);
                 data["status"] = "ok";
                 data["msg"] = "已导出";
             }

@@ -11,8 +11,8 @@ namespace ZenteTo
         public frmMain()
         {
             InitializeComponent();
-            // The page object FrmJavaScriptFun joins here, GlobalObject.Add("FrmJavaScriptFun", new FrmJavaScriptFun(this)),
-            // once it is in the build (ZenteTo.csproj says why it is out).
+            // The page bridge: the page calls FrmJavaScriptFun.GetData(key, ...) and the others on this object.
+            GlobalObject.Add("FrmJavaScriptFun", new FrmJavaScriptFun(this));
             LoadUrl(PublicData.MainPageURL);
         }
 
