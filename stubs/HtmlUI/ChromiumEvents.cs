@@ -19,6 +19,8 @@ namespace Chromium
     public class CfxRequestHandler
     {
         public event Event.CfxGetResourceHandlerEventHandler GetResourceHandler;
+        public event Event.CfxOnResourceResponseEventHandler OnResourceResponse;
+        public event Event.CfxOnResourceLoadCompleteEventHandler OnResourceLoadComplete;
     }
 }
 

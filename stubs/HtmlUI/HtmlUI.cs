@@ -124,6 +124,7 @@ namespace Net.HtmlUI
         public JSObject GlobalObject { get; }
         public LoadHandlerStub LoadHandler { get; } = new LoadHandlerStub();
         public CfxRequestHandler RequestHandler { get; } = new CfxRequestHandler();
+        public CfxContextMenuHandler ContextMenuHandler { get; } = new CfxContextMenuHandler();
         public bool IsDisposed => Form.IsDisposed;
         public string Url { get; private set; }
 
@@ -178,6 +179,9 @@ namespace Net.HtmlUI
         public ChromiumWebBrowser ChromiumWebBrowser => Chromium;
         public JSObject GlobalObject => Chromium.GlobalObject;
         public LoadHandlerStub LoadHandler => Chromium.LoadHandler;
+        public CfxRequestHandler RequestHandler => Chromium.RequestHandler;
+        public CfxContextMenuHandler ContextMenuHandler => Chromium.ContextMenuHandler;
+        public bool Resizable { get; set; } = true;
 
         public HtmlUIForm() : this(null) { }
         public HtmlUIForm(string url, bool styled = true)

@@ -7,8 +7,13 @@
 // pullvisitorname, keywords, pkfname, customtag). Answers {code, errmsg, data}; code 0 is done.
 // No message reaches WeChat: a sent template or mass message is stored, a template sync reads back the stored list, and a
 // history or follower sync finds the stored history rows (their count).
+// The archives server (start data SwtArchivesHost + /WXBizBindingAPI): {CODE, ARGS}, ARGS DES-encrypted with the CODE as
+// key (IV "87654321"); SEARCH_CUST_ARCHIVE_OWNER answers RESULT 0 and the archive encrypted with the site id as key,
+// UPDATE_CUST_ARCHIVE_OWNER stores it (RESULT "1"); archives in obvino_archives ({SID: [ {KEYVALUE, NAME, ...} ]}).
 using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -126,8 +131,39 @@ namespace StandIn
                     return Answer(0, "", new JObject { ["count"] = rows.Count, ["list"] = new JArray(rows.Skip((page - 1) * limit).Take(limit)) });
                 }
                 case "setpararesult": return Update("obvino_history", sid, body);
+                case "AddVisitoriInfoLoca": return Add("obvino_visitorinfo", sid, body);
             }
             return Answer(1, "unknown action " + action, null);
+        }
+
+        static byte[] Pad(string s) { var b = new byte[8]; var u = Encoding.UTF8.GetBytes(s ?? ""); Array.Copy(u, b, Math.Min(8, u.Length)); return b; }
+
+        static string Des(string text, string key, bool encrypt)
+        {
+            var des = new DESCryptoServiceProvider { Key = Pad(key), IV = Pad("87654321") };
+            var data = encrypt ? Encoding.UTF8.GetBytes(text) : Convert.FromBase64String(text);
+            var done = (encrypt ? des.CreateEncryptor() : des.CreateDecryptor()).TransformFinalBlock(data, 0, data.Length);
+            return encrypt ? Convert.ToBase64String(done) : Encoding.UTF8.GetString(done);
+        }
+
+        [Route("/WXBizBindingAPI")]
+        static string Archives(Request r)
+        {
+            var code = (string)r.Json?["CODE"];
+            JObject args;
+            try { args = JObject.Parse(Des((string)r.Json?["ARGS"] ?? "", code, false)); }
+            catch (Exception) { return new JObject { ["RESULT"] = "-1", ["MSG"] = "bad ARGS" }.ToString(Formatting.None); }
+            var sid = (string)args["SID"] ?? "";
+            var rows = Rows("obvino_archives", sid);
+            var row = rows.Children<JObject>().FirstOrDefault(x => (string)x["KEYVALUE"] == (string)args["KEYVALUE"]);
+            if (code == "SEARCH_CUST_ARCHIVE_OWNER")
+                return row == null ? new JObject { ["RESULT"] = 1, ["MSG"] = "no archive " + args["KEYVALUE"] }.ToString(Formatting.None)
+                    : new JObject { ["RESULT"] = 0, ["ARGS"] = Des(row.ToString(Formatting.None), sid, true) }.ToString(Formatting.None);
+            if (code != "UPDATE_CUST_ARCHIVE_OWNER") return new JObject { ["RESULT"] = "-1", ["MSG"] = "unknown CODE " + code }.ToString(Formatting.None);
+            if (row == null) rows.Add(row = new JObject());
+            row.Merge(args);
+            Save("obvino_archives", sid, rows);
+            return new JObject { ["RESULT"] = "1" }.ToString(Formatting.None);
         }
     }
 }

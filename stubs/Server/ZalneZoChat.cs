@@ -10,6 +10,17 @@
 // models open to the account; put there by hand). A call without a token answers "token 无效".
 // The landing-page channel's robot package type (setting LandingBriretro_URL + "/api/Remote/InsertRobotLog", the data
 // in request headers): zalnezo_packagetypes (rows: channel, packageType, requestSystem); no access_token: errcode 40001.
+// The DY channel (MisaTo.19, setting DY_URL = .../api/dy): form fields userid, token, timestamp and paramData, the JSON
+// base64-encoded (Robot.Encrypt); answers are base64 JSON too. zalnezo_dy: one object a userid (speechFilter: the
+// filtered copies, settings, huashuSwitch); no token: {"success":false,"message":"token"}.
+// The Tencent ads channel (MisaTo.33, setting Tecent_URL = .../api/tecent/): headers Authorization (token), UserId,
+// Timestamp and, to save, Data (base64 JSON); answers base64 JSON. zalnezo_tecent: one object a user id (data, switch,
+// huashu). The XHS categories (MisaTo.12, XHS_URL + /wx_one/shareapi/czhihui_category/get_txt_list: form fields userid,
+// id, token, timestamp): zalnezo_xhs_categories (rows userid, id); answers base64 JSON {resCode, resMsg}.
+// The ShenMa category scripts (MisaTo.39 posts form fields lrscuid, cuid (the user id, base64), data, timestamp to
+// ShenMa_URL itself): zalnezo_shenma (rows cuid, data); answers {"State":true}, or State false without data.
+// The JL server (MisaTo.22, appSettings key "saat" = .../api/jl): headers X-UserID, X-Token, X-Timestamp, X-Data (the
+// JSON, URL-encoded); answers URL-encoded JSON {success, msg}. zalnezo_jl: rows user, path, data; no token: success false.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -152,5 +163,96 @@ namespace StandIn
             Store.Write("zalnezo_packagetypes", rows);
             return J(new JObject { ["errcode"] = "0", ["code"] = "0" });
         }
+    
+        static string B64(JObject o) => Convert.ToBase64String(Encoding.UTF8.GetBytes(J(o)));
+
+        static string Dy(Request r, Action<JObject, JToken> change)
+        {
+            if (string.IsNullOrEmpty(r["token"])) return B64(new JObject { ["success"] = false, ["message"] = "token" });
+            JToken data;
+            try { data = JToken.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(r["paramData"] ?? ""))); }
+            catch (Exception) { return B64(new JObject { ["success"] = false, ["message"] = "paramData" }); }
+            var all = Store.Read("zalnezo_dy", new JObject()) as JObject ?? new JObject();
+            var user = all[r["userid"] ?? ""] as JObject ?? new JObject();
+            change(user, data);
+            all[r["userid"] ?? ""] = user;
+            Store.Write("zalnezo_dy", all);
+            return B64(new JObject { ["success"] = true, ["message"] = "" });
+        }
+
+        [Route("/api/dy/content/api/filter-setting/speech/bcl")]
+        static string DyFilterAdd(Request r) => Dy(r, (u, d) => { var l = u["speechFilter"] as JArray ?? new JArray(); l.Add(d); u["speechFilter"] = l; });
+
+        [Route("/api/dy/content/api/filter-setting/speech")]
+        static string DyFilterRemove(Request r) => Dy(r, (u, d) =>
+        {
+            var l = u["speechFilter"] as JArray ?? new JArray();
+            foreach (var t in l.Where(x => JToken.DeepEquals(x, d)).ToList()) t.Remove();
+            u["speechFilter"] = l;
+        });
+
+        [Route("/api/dy/content/api/douyin/setting")]
+        static string DySetting(Request r) => Dy(r, (u, d) => u["settings"] = d);
+
+        [Route("/api/dy/content/api/douyin/huashu-switch")]
+        static string DyHuaShuSwitch(Request r) => Dy(r, (u, d) => u["huashuSwitch"] = d);
+    
+        static string Tecent(Request r, string key)
+        {
+            if (string.IsNullOrEmpty(r.Headers["Authorization"])) return B64(new JObject { ["b_result"] = false, ["s_result"] = "token" });
+            var all = Store.Read("zalnezo_tecent", new JObject()) as JObject ?? new JObject();
+            var user = all[r.Headers["UserId"] ?? ""] as JObject ?? new JObject();
+            if (key != null)
+            {
+                try { user[key] = JToken.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(r.Headers["Data"] ?? r["Data"] ?? ""))); }
+                catch (Exception) { return B64(new JObject { ["b_result"] = false, ["s_result"] = "Data" }); }
+                all[r.Headers["UserId"] ?? ""] = user;
+                Store.Write("zalnezo_tecent", all);
+            }
+            return B64(new JObject { ["b_result"] = true, ["s_result"] = "", ["data"] = user["data"] });
+        }
+
+        [Route("/api/tecent/tecent/getdata")] static string TecentGet(Request r) => Tecent(r, null);
+        [Route("/api/tecent/tecent/setdata")] static string TecentSet(Request r) => Tecent(r, "data");
+        [Route("/api/tecent/tecent/setswitch")] static string TecentSwitch(Request r) => Tecent(r, "switch");
+        [Route("/api/tecent/tecent/savehuashu")] static string TecentHuaShu(Request r) => Tecent(r, "huashu");
+
+        [Route("/api/xhs/wx_one/shareapi/czhihui_category/get_txt_list")]
+        static string XhsCategories(Request r)
+        {
+            if (string.IsNullOrEmpty(r["token"])) return B64(new JObject { ["resCode"] = false, ["resMsg"] = "token" });
+            var rows = (JArray)Store.Read("zalnezo_xhs_categories");
+            rows.Add(new JObject { ["userid"] = r["userid"], ["id"] = r["id"] });
+            Store.Write("zalnezo_xhs_categories", rows);
+            return B64(new JObject { ["resCode"] = true, ["resMsg"] = "" });
+        }
+    
+        [Route("/api/shenma/")]
+        static string ShenMaCategories(Request r)
+        {
+            if (string.IsNullOrEmpty(r["data"])) return J(new JObject { ["State"] = false, ["Code"] = "data" });
+            string cuid;
+            try { cuid = Encoding.UTF8.GetString(Convert.FromBase64String(r["cuid"] ?? "")); }
+            catch (Exception) { return J(new JObject { ["State"] = false, ["Code"] = "cuid" }); }
+            var rows = (JArray)Store.Read("zalnezo_shenma");
+            rows.Add(new JObject { ["cuid"] = cuid, ["data"] = System.Web.HttpUtility.UrlDecode(r["data"]) });
+            Store.Write("zalnezo_shenma", rows);
+            return J(new JObject { ["State"] = true });
+        }
+    
+        static string Jl(Request r, string what)
+        {
+            if (string.IsNullOrEmpty(r.Headers["X-Token"]))
+                return System.Web.HttpUtility.UrlEncode(J(new JObject { ["success"] = false, ["msg"] = "token" }));
+            var rows = (JArray)Store.Read("zalnezo_jl");
+            rows.Add(new JObject { ["user"] = r.Headers["X-UserID"], ["what"] = what, ["data"] = System.Web.HttpUtility.UrlDecode(r.Headers["X-Data"] ?? "") });
+            Store.Write("zalnezo_jl", rows);
+            return System.Web.HttpUtility.UrlEncode(J(new JObject { ["success"] = true, ["msg"] = "" }));
+        }
+
+        [Route("/api/jl/api/baidu/juliang")] static string JlData(Request r) => Jl(r, "data");
+        [Route("/api/jl/api/baidu/juliang/apikeys")] static string JlSwitch(Request r) => Jl(r, "huashuSwitch");
+        [Route("/api/jl/api/baidu/juliang/https")] static string JlDelCategories(Request r) => Jl(r, "delCategories");
+        [Route("/api/jl/api/sogou/juliang/https")] static string JlDelSpeech(Request r) => Jl(r, "delSpeech");
     }
 }
