@@ -983,8 +983,8 @@ public class SystemBackgroundThread
                     var WakeUpEDate = Convert.ToString(WakeUpTPDate["enddate"]).Replace("-", "");
                     var WakeUpDateTimeStart = Convert.ToDateTime(WakeUpSDate);
                     var WakeUpDateTimeEnd = Convert.ToDateTime(WakeUpEDate);
-                    // The null test is on the parsed Para, not the server result. A null
-                    // WakeUpDateStatistic makes .Count throw, and the outer catch logs it.
+                    // The null test is on the parsed Para, not the server result, which is an
+                    // empty list when the server cannot be read: every day then shows no figures.
                     if (WakeUpTPDate == null || WakeUpDateStatistic.Count == 0)
                     {
                         while (System.DateTime.Compare(WakeUpDateTimeStart, WakeUpDateTimeEnd) <= 0)
@@ -1145,10 +1145,10 @@ public class SystemBackgroundThread
                     if (!string.IsNullOrEmpty(CustomsMassInfoLogLoad))
                     {
                         var SwitchsearjtagInfo = JObject.Parse(CustomsMassInfoLogLoad);
-                        // The (string) cast requires "content" to be a JSON string that holds an
-                        // array. A real array token here throws.
-                        var CustomsMassLogList = JArray.Parse(((string)SwitchsearjtagInfo["content"]).ToString());
-                        string OnTotalLog = (string)SwitchsearjtagInfo["totalCount"];
+                        // GetMessageRecordData answers {Result, Data, Records, Count}: the rows are the
+                        // "Records" array and the total is "Count".
+                        var CustomsMassLogList = (JArray)SwitchsearjtagInfo["Records"];
+                        string OnTotalLog = (string)SwitchsearjtagInfo["Count"];
                         // With a total of "0" the code waits 500 ms before calling back.
                         if (OnTotalLog == "0")
                         {
@@ -1178,8 +1178,8 @@ public class SystemBackgroundThread
                     if (!string.IsNullOrEmpty(CustomsMassInfoLogLoadGao))
                     {
                         var SwitchsearjtagInfo = JObject.Parse(CustomsMassInfoLogLoadGao);
-                        var CustomsMassLogList = JArray.Parse(((string)SwitchsearjtagInfo["content"]).ToString());
-                        string OnTotalLog = (string)SwitchsearjtagInfo["totalCount"];
+                        var CustomsMassLogList = (JArray)SwitchsearjtagInfo["Records"];
+                        string OnTotalLog = (string)SwitchsearjtagInfo["Count"];
                         FrmMain.Chromium.Browser.GetFrame("main").ExecuteJavaScript("callBackFrmSearchLog(" + CustomsMassLogList + ",JSON.parse(" + JsonConvert.SerializeObject(OnTotalLog) + "));");
                     }
                     else
@@ -1194,8 +1194,8 @@ public class SystemBackgroundThread
                     if (!string.IsNullOrEmpty(CustomsMassInfoHigh))
                     {
                         var SwitchHigh = JObject.Parse(CustomsMassInfoHigh);
-                        var CustomsMassLogHigh = JArray.Parse(((string)SwitchHigh["content"]).ToString());
-                        string OnTotalHigh = (string)SwitchHigh["totalCount"];
+                        var CustomsMassLogHigh = (JArray)SwitchHigh["Records"];
+                        string OnTotalHigh = (string)SwitchHigh["Count"];
 
                         FrmMain.Chromium.Browser.GetFrame("main").ExecuteJavaScript("callBackFrmSearchLog(" + CustomsMassLogHigh + ",JSON.parse(" + JsonConvert.SerializeObject(OnTotalHigh) + "));");
                     }

@@ -86,6 +86,27 @@ public class JobTests
         Assert.DoesNotContain("another visitor", log);
     }
 
+    // Job 4, the return-visit messages of a session (the pushed ones, page 1) and the copy to the clipboard.
+    [Fact]
+    public void ReturnVisitMessagesAreThePushedOnesAndCopiedTextIsDecoded()
+    {
+        var file = PublicClass.GetTordeLioDataPath(page.Site + "Chat", "FastClientsTemp.db");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        using (var con = new SQLiteConnection("Data Source=" + file))
+        {
+            con.Open();
+            new SQLiteCommand(@"create table chat(cid, crtime, content, vistype, ticks, page);
+                insert into chat values('c8','2026-12-05 10:00:00','we miss you','1','11','1');
+                insert into chat values('c8','2026-12-05 09:00:00','a chat line','1','10','0');", con).ExecuteNonQuery();
+        }
+        page.Call("GetChatBLL.getReturnVisitMessage(\"c8\")");
+        var log = page.WaitFor("getReturnVisitMessageCallback");
+        Assert.Contains("we miss you", log);
+        Assert.DoesNotContain("a chat line", log);
+        page.Call("GetChatBLL.copyTextToClipboard(\"a%2Bb%20c\")");
+        Assert.Contains("mainframe> OpenNotifyMessage(\"已复制成功！\");", page.WaitFor("OpenNotifyMessage"));
+    }
+
     // Job 5: visitor archive update reaches the server, read back there by cid.
     [Fact]
     public void ArchiveUpdateIsPostedToTheServer()
@@ -160,6 +181,29 @@ public class JobTests
         Directory.CreateDirectory(folder);
         var answer = IxreDor.BusinessLogic.GetChatBLL.SetExcelGaoMessageServer("{\"btime\":\"2026-12-01\",\"etime\":\"2026-12-18\"}", folder);
         Assert.Contains(answer, new[] { "Error", "Lack" });
+    }
+
+    // Job 10, leaving messages: the list of the period from the local table s_leaving (made by the hidden table
+    // texts; made here as its own SQL reads it), unanswered first.
+    [Fact]
+    public void LeavingMessagesOfThePeriodAreListedUnansweredFirst()
+    {
+        var file = PublicClass.GetTordeLioDataPath(page.Site + "U", "FastChatAndMsg.db");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        using (var con = new SQLiteConnection("Data Source=" + file))
+        {
+            con.Open();
+            new SQLiteCommand(@"create table s_leaving(id, stime, content, result, opertime, state, opman, huifang, isno, ticks, fansno);
+                insert into s_leaving values(1,'2026-12-03 09:00:00','answered one','','','1','Bob','1','0',1,'');
+                insert into s_leaving values(2,'2026-12-04 09:00:00','call me back','','','0','','0','0',2,'');
+                insert into s_leaving values(3,'2026-11-20 09:00:00','too early','','','0','','0','0',3,'');", con).ExecuteNonQuery();
+        }
+        page.Call("ClientVisitBLL.CheckInitChatLogMssList(\"{\\\"stime\\\":\\\"2026-12-01\\\",\\\"etime\\\":\\\"2026-12-18\\\",\\\"pindex\\\":1,\\\"psize\\\":10}\")");
+        var log = page.WaitFor("callBackFrmSearchLog");
+        Assert.Contains("main> callBackFrmSearchLog(", log);
+        Assert.True(log.IndexOf("call me back") < log.IndexOf("answered one"));
+        Assert.DoesNotContain("too early", log);
+        Assert.Contains(",JSON.parse(\"2\"));", log);
     }
 
     // Job 10: blacklist: add, delete, and deleting one that is not there.

@@ -87,6 +87,9 @@ public sealed class PageFixture : IDisposable
         var prefix = personal + "\\IxreDor\\" + Site;
         foreach (var f in Directory.GetFiles(Path.GetDirectoryName(personal) ?? "/"))
             if (f.StartsWith(prefix)) File.Delete(f);
+        // With MONO_IOMAP the same paths are folders under Documents/IxreDor: remove this run's.
+        var folder = Path.Combine(personal, "IxreDor");
+        if (Directory.Exists(folder)) foreach (var d in Directory.GetDirectories(folder, Site + "*")) Directory.Delete(d, true);
     }
 }
 

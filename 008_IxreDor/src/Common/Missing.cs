@@ -55,7 +55,7 @@ namespace IxreDor.Common
         public const string CUSTOMSMASS = "customsmass";
         public const string CUSTOMSMASSSENDDETIAL = "customsmasssenddetial";
         public const string CLIENTSTABLENAME = "clients";
-        public const string LEAVING = "leaving";
+        public const string LEAVING = "s_leaving";
         public const string ADVICE = "advice";
         public const string MAINFRAME = "mainframe";
     }
