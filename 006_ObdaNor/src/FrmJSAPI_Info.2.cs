@@ -1,3 +1,4 @@
+extern alias IxreDorExe;
 using System;
 using System.Collections.Generic;
 
@@ -513,7 +514,7 @@ namespace ObdaNor
                             //处理表情
                             if (dr["msgtype"].ToString().Equals("0"))
                             {
-                                contents = EmojiHelper.GetEmojiString(contents);
+                                contents = IxreDorExe::IxreDor.Common.EmojiHelper.GetEmojiString(contents);
                             }
                             content.Add("content", contents);
                             content.Add("source", dr["source"].ToString());

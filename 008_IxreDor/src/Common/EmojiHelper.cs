@@ -4,7 +4,7 @@ using System.Web;
 
 namespace IxreDor.Common
 {
-    class EmojiHelper
+    public class EmojiHelper
     {
         private static Dictionary<string, string> dicEmoji = new Dictionary<string, string>()
         {
