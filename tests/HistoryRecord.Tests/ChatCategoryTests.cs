@@ -41,33 +41,11 @@ namespace HistoryRecord.Tests
             }
         }
 
-        /// <summary>Runs the body with the server stand-in (bin/Server.exe) on a free port as the site's serverurl.</summary>
-        static void WithServer(Site site, Action<string> body)
-        {
-            var bin = Path.GetDirectoryName(new Uri(typeof(HistoryFrm).Assembly.CodeBase).LocalPath);
-            var data = Path.Combine(site.Folder, "server");
-            var port = Site.FreePort();
-            using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + data + "\"")
-                { UseShellExecute = false, RedirectStandardOutput = true }))
-            {
-                try
-                {
-                    server.StandardOutput.ReadLine();   // listening
-                    PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:" + port + "/";
-                    body(data);
-                }
-                finally
-                {
-                    server.Kill();
-                }
-            }
-        }
-
         [Fact]
         public void Category_is_saved_on_the_server_then_in_the_database()
         {
             using (var site = NewSite())
-                WithServer(site, data =>
+                site.WithServer(data =>
                 {
                     site.Form.Call("SetChatCategory.inittagvisitor(\"{\\\"Id\\\":7}\")");
                     var list = JArray.Parse(site.WaitForPage("initAutoCompleteSwitch").Split(new[] { "initAutoCompleteSwitch(" }, StringSplitOptions.None)[1].TrimEnd(';', ')'));
@@ -85,7 +63,7 @@ namespace HistoryRecord.Tests
         public void An_unchanged_category_is_not_written_again()
         {
             using (var site = NewSite())
-                WithServer(site, data =>
+                site.WithServer(data =>
                 {
                     site.Form.Call("SetChatCategory.inittagvisitor(\"{\\\"Id\\\":7}\")");
                     Assert.NotNull(site.WaitForPage("initAutoCompleteSwitch"));

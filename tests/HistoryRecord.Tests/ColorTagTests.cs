@@ -48,36 +48,23 @@ namespace HistoryRecord.Tests
         {
             using (var site = NewSite())
             {
-                var bin = Path.GetDirectoryName(new Uri(typeof(HistoryFrm).Assembly.CodeBase).LocalPath);
-                var data = Path.Combine(site.Folder, "server");
-                var port = Site.FreePort();
-                using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + data + "\"")
-                    { UseShellExecute = false, RedirectStandardOutput = true }))
+                site.WithServer(data =>
                 {
-                    try
+                    site.Form.Call("Cache.UpdateVisitChat(\"{\\\"cid\\\":\\\"c1\\\",\\\"sid\\\":\\\"s1\\\",\\\"vtime\\\":\\\"2026-12-01 10:00:00\\\",\\\"MTXgmkH8VG\\\":\\\"3\\\",\\\"tmxgaGH7N9\\\":\\\"asked\\\"}\")");
+                    Assert.Equal("main> Cache.updateVisitChatBack('',1);", site.WaitForPage("updateVisitChatBack"));
+                    var saved = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_colors.json")));
+                    Assert.Equal("asked", (string)saved["12345678"]["c1"]["tag"]);
+                    using (var c = new SQLiteConnection(DBConn.GetSQLiteConnectionString(DBConn.GetLRDataPath("LRW12345678901", "history.db"), "pw1")))
                     {
-                        server.StandardOutput.ReadLine();   // listening
-                        PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:" + port + "/";
-                        site.Form.Call("Cache.UpdateVisitChat(\"{\\\"cid\\\":\\\"c1\\\",\\\"sid\\\":\\\"s1\\\",\\\"vtime\\\":\\\"2026-12-01 10:00:00\\\",\\\"MTXgmkH8VG\\\":\\\"3\\\",\\\"tmxgaGH7N9\\\":\\\"asked\\\"}\")");
-                        Assert.Equal("main> Cache.updateVisitChatBack('',1);", site.WaitForPage("updateVisitChatBack"));
-                        var saved = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_colors.json")));
-                        Assert.Equal("asked", (string)saved["12345678"]["c1"]["tag"]);
-                        using (var c = new SQLiteConnection(DBConn.GetSQLiteConnectionString(DBConn.GetLRDataPath("LRW12345678901", "history.db"), "pw1")))
-                        {
-                            c.Open();
-                            var cmd = c.CreateCommand();
-                            cmd.CommandText = "select Colors || ' ' || ColorNames from visitorchats where customerid='c1'";
-                            Assert.Equal("3 asked", Convert.ToString(cmd.ExecuteScalar()));
-                        }
-                        File.Delete(site.Log);
-                        site.Form.Call("Cache.UpdateVisitChat(\"{\\\"cid\\\":\\\"c1\\\",\\\"sid\\\":\\\"s1\\\",\\\"vtime\\\":\\\"2026-12-01 10:00:00\\\",\\\"MTXgmkH8VG\\\":\\\"x\\\",\\\"tmxgaGH7N9\\\":\\\"asked\\\"}\")");
-                        Assert.Equal("main> Cache.updateVisitChatBack('设置标签失败',2);", site.WaitForPage("updateVisitChatBack"));
+                        c.Open();
+                        var cmd = c.CreateCommand();
+                        cmd.CommandText = "select Colors || ' ' || ColorNames from visitorchats where customerid='c1'";
+                        Assert.Equal("3 asked", Convert.ToString(cmd.ExecuteScalar()));
                     }
-                    finally
-                    {
-                        server.Kill();
-                    }
-                }
+                    File.Delete(site.Log);
+                    site.Form.Call("Cache.UpdateVisitChat(\"{\\\"cid\\\":\\\"c1\\\",\\\"sid\\\":\\\"s1\\\",\\\"vtime\\\":\\\"2026-12-01 10:00:00\\\",\\\"MTXgmkH8VG\\\":\\\"x\\\",\\\"tmxgaGH7N9\\\":\\\"asked\\\"}\")");
+                    Assert.Equal("main> Cache.updateVisitChatBack('设置标签失败',2);", site.WaitForPage("updateVisitChatBack"));
+                });
             }
         }
     }

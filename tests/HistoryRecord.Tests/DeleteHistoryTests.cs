@@ -34,29 +34,16 @@ namespace HistoryRecord.Tests
                     "CREATE TABLE privatemessages(id INTEGER PRIMARY KEY AUTOINCREMENT, vid TEXT, sid TEXT);" +
                     "INSERT INTO visitorchats(vid, sid, customerid) VALUES('v2', '', 'c2');" +
                     "INSERT INTO visitormessages(vid, sid) VALUES('v1', 's1');");
-                var bin = Path.GetDirectoryName(new Uri(typeof(HistoryFrm).Assembly.CodeBase).LocalPath);
-                var data = Path.Combine(site.Folder, "server");
-                var port = Site.FreePort();
-                using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + data + "\"")
-                    { UseShellExecute = false, RedirectStandardOutput = true }))
+                site.WithServer(data =>
                 {
-                    try
-                    {
-                        server.StandardOutput.ReadLine();   // listening
-                        PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:" + port + "/";
-                        // v2 has no sid: the server refuses it (retflag 0), so the result is partial.
-                        site.Form.Call("DeleteHistory.#115728(\"[{\\\"id\\\":\\\"v1\\\",\\\"sid\\\":\\\"s1\\\",\\\"vtime\\\":\\\"2026-12-01 10:00:00\\\"},{\\\"id\\\":\\\"v2\\\",\\\"sid\\\":\\\"\\\",\\\"vtime\\\":\\\"2026-12-02 11:00:00\\\"}]\")");
-                        Assert.Equal("#5696> #159226\"#159124\",#35548)", site.WaitForPage("#159226"));
-                        var deleted = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_deleted.json")));
-                        Assert.Equal("s1|" + new DateTime(2026, 12, 1, 10, 0, 0).Ticks, (string)deleted["12345678"][0]);
-                        Assert.Equal("v2", Convert.ToString(Sql("select group_concat(vid) from visitorchats")));
-                        Assert.Equal(0L, Sql("select count(*) from visitormessages"));
-                    }
-                    finally
-                    {
-                        server.Kill();
-                    }
-                }
+                    // v2 has no sid: the server refuses it (retflag 0), so the result is partial.
+                    site.Form.Call("DeleteHistory.#115728(\"[{\\\"id\\\":\\\"v1\\\",\\\"sid\\\":\\\"s1\\\",\\\"vtime\\\":\\\"2026-12-01 10:00:00\\\"},{\\\"id\\\":\\\"v2\\\",\\\"sid\\\":\\\"\\\",\\\"vtime\\\":\\\"2026-12-02 11:00:00\\\"}]\")");
+                    Assert.Equal("#5696> #159226\"#159124\",#35548)", site.WaitForPage("#159226"));
+                    var deleted = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_deleted.json")));
+                    Assert.Equal("s1|" + new DateTime(2026, 12, 1, 10, 0, 0).Ticks, (string)deleted["12345678"][0]);
+                    Assert.Equal("v2", Convert.ToString(Sql("select group_concat(vid) from visitorchats")));
+                    Assert.Equal(0L, Sql("select count(*) from visitormessages"));
+                });
             }
         }
     }

@@ -67,6 +67,28 @@ namespace HistoryRecord.Tests
             return null;
         }
 
+        /// <summary>Runs the body with the server stand-in (bin/Server.exe) on a free port as the site's serverurl.</summary>
+        public void WithServer(Action<string> body)
+        {
+            var bin = Path.GetDirectoryName(new Uri(typeof(HistoryFrm).Assembly.CodeBase).LocalPath);
+            var data = Path.Combine(Folder, "server");
+            var port = FreePort();
+            using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + data + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                try
+                {
+                    server.StandardOutput.ReadLine();   // listening
+                    PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:" + port + "/";
+                    body(data);
+                }
+                finally
+                {
+                    server.Kill();
+                }
+            }
+        }
+
         /// <summary>A free local port for a server stand-in of one test.</summary>
         public static int FreePort()
         {
@@ -252,33 +274,20 @@ namespace HistoryRecord.Tests
         {
             using (var site = new Site())
             {
-                var bin = Path.GetDirectoryName(new Uri(typeof(HistoryFrm).Assembly.CodeBase).LocalPath);
-                var data = Path.Combine(site.Folder, "server");
-                var port = Site.FreePort();
-                using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" " + port + " \"" + data + "\"")
-                    { UseShellExecute = false, RedirectStandardOutput = true }))
+                site.WithServer(data =>
                 {
-                    try
+                    site.Form.Call("SetChatScore.SetChatScore(\"{\\\"chatid\\\":\\\"s1\\\",\\\"visitorid\\\":\\\"v1\\\",\\\"score\\\":\\\"8\\\",\\\"remark\\\":\\\"good\\\",\\\"chatdate\\\":\\\"2026-12-01 10:00:00\\\"}\")");
+                    Assert.Equal("f_chatdetails> SetChatscoreCallback(1);", site.WaitForPage("SetChatscoreCallback"));
+                    var saved = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_scores.json")));
+                    Assert.Equal(8, (int)saved["12345678"]["s1"]["score"]);
+                    using (var c = new SQLiteConnection(DBConn.GetSQLiteConnectionString(DBConn.GetLRDataPath("LRW12345678901", "history.db"), "pw1")))
                     {
-                        server.StandardOutput.ReadLine();   // listening
-                        PublicData.Instance.HistoryInitData.serverurl = "http://127.0.0.1:" + port + "/";
-                        site.Form.Call("SetChatScore.SetChatScore(\"{\\\"chatid\\\":\\\"s1\\\",\\\"visitorid\\\":\\\"v1\\\",\\\"score\\\":\\\"8\\\",\\\"remark\\\":\\\"good\\\",\\\"chatdate\\\":\\\"2026-12-01 10:00:00\\\"}\")");
-                        Assert.Equal("f_chatdetails> SetChatscoreCallback(1);", site.WaitForPage("SetChatscoreCallback"));
-                        var saved = JObject.Parse(File.ReadAllText(Path.Combine(data, "historyrecord_scores.json")));
-                        Assert.Equal(8, (int)saved["12345678"]["s1"]["score"]);
-                        using (var c = new SQLiteConnection(DBConn.GetSQLiteConnectionString(DBConn.GetLRDataPath("LRW12345678901", "history.db"), "pw1")))
-                        {
-                            c.Open();
-                            var cmd = c.CreateCommand();
-                            cmd.CommandText = "select Score from visitorchats where vid='v1' and sid='s1'";
-                            Assert.Equal("8", Convert.ToString(cmd.ExecuteScalar()));
-                        }
+                        c.Open();
+                        var cmd = c.CreateCommand();
+                        cmd.CommandText = "select Score from visitorchats where vid='v1' and sid='s1'";
+                        Assert.Equal("8", Convert.ToString(cmd.ExecuteScalar()));
                     }
-                    finally
-                    {
-                        server.Kill();
-                    }
-                }
+                });
             }
         }
     
