@@ -46,7 +46,7 @@ namespace TalleRel
 
                 if (args.Length != 0)
                 {
-                    JObject JOb = JObject.Parse(System.Web.HttpUtility.UrlDecode(LrPoint.DeString(args[1], "TalleRel")));
+                    JObject JOb = JObject.Parse(System.Web.HttpUtility.UrlDecode(LrPoint.DeString(args[1], Assembly.GetExecutingAssembly().GetName().Name)));
 
                     SystemPara.Siteid = JOb["siteid"].ToString();
                     SystemPara.SendappId = JOb["sendappid"].ToString();

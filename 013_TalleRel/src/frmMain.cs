@@ -1,3 +1,5 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -13,15 +15,12 @@ using IxreDor.Common;
 using TalleRel.BusinessLogic;
 using TalleRel.Common;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net;
 using System.Web;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using TalleRel.Bean;
-using TalleRel.EchartsClass;
 
 namespace TalleRel
 
@@ -33,8 +32,27 @@ namespace TalleRel
         /// results go back to the page as JavaScript calls.
         /// </summary>
         public frmMain()
+            : base("embedded://solmerel/index.html")
         {
             InitializeComponent();
+            PublicData.Instance.InitData.ProcessingTasks = new ProcessingTasksThread { pForm = this };
+            PublicData.Instance.InitData.ProcessingTasks.StartThread();
+            GlobalObject.Add("JsFrmMainObject", new JsFrmMainObject(this));
+            GlobalObject.Add("AsycDataBLL", new AsycDataBLL(this));
+            GlobalObject.Add("HistoricalRecordBLL", new HistoricalRecordBLL(this));
+            GlobalObject.Add("ArchiveBLL", new ArchiveBLL(this));
+            GlobalObject.Add("ReturnVisitRecord", new ReturnVisitRecord(this));
+            GlobalObject.Add("MessageRecordDataBLL", new MessageRecordDataBLL(this));
+            GlobalObject.Add("HomeDataBLL", new HomeDataBLL(this));
+            GlobalObject.Add("AnalysisDataBLL", new AnalysisDataBLL(this));
+            GlobalObject.Add("SetCompanyInfo", new SetCompanyInfo(this));
+            GlobalObject.Add("OtherSettings", new OtherSettings(this));
+            GlobalObject.Add("SetBindInfoBLL", new SetBindInfoBLL(this));
+            GlobalObject.Add("RobotBLL", new RobotBLL(this));
+            GlobalObject.AddFunction("SaveqQrImage").Execute += new CfrV8HandlerExecuteEventHandler(SaveqQrImage);
+            GlobalObject.AddFunction("CopentyCont").Execute += new CfrV8HandlerExecuteEventHandler(CopentyCont);
+            GlobalObject.AddFunction("SaveEchartsImage").Execute += new CfrV8HandlerExecuteEventHandler(SaveEchartsImage);
+            GlobalObject.AddFunction("ShowDevTools").Execute += new CfrV8HandlerExecuteEventHandler(ShowDevTools);
         }
 
         private void frmMain_Load(object sender, EventArgs e)
@@ -136,7 +154,7 @@ namespace TalleRel
             try
             {
                 bytes = null;
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl(url));
                 WebResponse response = request.GetResponse();
                 System.IO.Stream stream = response.GetResponseStream();
 

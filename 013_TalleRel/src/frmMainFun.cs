@@ -1,12 +1,9 @@
 using Chromium;
 using Chromium.Remote.Event;
-using Chromium.WebBrowser;
 using TalleRel.BusinessLogic;
 using TalleRel.Common;
 using TalleRel.Model;
-using NDuktape;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

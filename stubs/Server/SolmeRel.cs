@@ -30,6 +30,15 @@ namespace StandIn
             return null;
         }
 
+        // Toutiao's mini-program code (third-party platform, SolmeRel's binding QR code): a PNG; no token, Toutiao's error
+        [Route("/tallerel/api/apps/qrcode")]
+        static string TtQrCode(Request r)
+        {
+            if (string.IsNullOrEmpty(r["access_token"])) return new JObject { ["errcode"] = 40002, ["errmsg"] = "bad access_token" }.ToString();
+            r.ReplyBody = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+            return null;
+        }
+
         // DownLoadSDK (https://sdk.vendor.example/DYAppletsSDK.rar), read back from the data folder
         [Route("/tallerel/DYAppletsSDK.rar")]
         static string Sdk(Request r)

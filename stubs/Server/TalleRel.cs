@@ -48,6 +48,8 @@ namespace StandIn
                     Store.Write("tr_clients", clients);
                     return Ok().ToString();
                 }
+                case "getcompanyappid":
+                    return SolmeRelServer.CompanyAppid(r);
                 case "isopen":      // the site's licence state: never authorised here
                     return Fail("not authorised");
                 case "getclientinfor":
@@ -265,7 +267,10 @@ namespace StandIn
         [Route("/tallerel/api/postmsgapi.ashx")]
         static string PostMsg(Request r)
         {
-            var j = JObject.Parse(Decrypt(r.Body, r["apptype"] + "YOUR_SIGN_SALT" + r["appid"], "<DES_IV_PLACEHOLDER>"));
+            // 014 signs with its salt placeholder, 013 (SolmeRel) with its own
+            JObject j;
+            try { j = JObject.Parse(Decrypt(r.Body, r["apptype"] + "YOUR_SIGN_SALT" + r["appid"], "<DES_IV_PLACEHOLDER>")); }
+            catch (Exception) { j = JObject.Parse(Decrypt(r.Body, r["apptype"] + "YOUR_KEY_SALT" + r["appid"], "<DES_IV_PLACEHOLDER>")); }
             var messages = (JArray)Store.Read("tr_messages");
             if (r["act"] == "synchistory")
             {

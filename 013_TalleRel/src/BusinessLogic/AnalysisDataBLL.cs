@@ -1,16 +1,13 @@
 using System;
 using System.Runtime.CompilerServices;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote.Event;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using TalleRel.Common;
 using TalleRel.Model;
 using System.Windows.Forms;
-using TalleRel.DAL;
 using System.Data.SQLite;
-using TalleRel.Forms;
 
 namespace TalleRel.BusinessLogic
 {

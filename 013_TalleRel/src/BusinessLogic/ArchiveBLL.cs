@@ -8,9 +8,7 @@ using Chromium.Remote;
 using Chromium.Remote.Event;
 using Chromium;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json;
-using TalleRel.Views.Archive;
 using TalleRel.Model.Jsons;
 using TalleRel.Model.Jsons.AsycArchiveData;
 
@@ -58,7 +56,7 @@ namespace TalleRel.BusinessLogic
                 int count = 0;//查询到的数据总条数
                 // The database file is chosen per site, so records from other sites are never
                 // read.
-                string dbPath = Common.PublicClass.GetTordeLioDataPath(Common.SystemPara.Siteid, PublicClass.clientsDbFileName);
+                string dbPath = Common.PublicClass.GetTordeLioDataPath(Common.SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
                 string constring = "data source=" + dbPath;//数据库连接字符串
                 try
                 {

@@ -2,7 +2,7 @@ using Chromium.Remote.Event;
 using TalleRel.Common;
 using TalleRel.Model;
 using TalleRel.Model.Jsons.AsycArchiveData;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -13,7 +13,7 @@ using System.Text;
 namespace TalleRel.BusinessLogic
 {
     //同步数据
-    public class AsycDataBLL : JSObject
+    public partial class AsycDataBLL : JSObject
     {
         #region 成员属性
 
@@ -134,7 +134,7 @@ namespace TalleRel.BusinessLogic
         private int SaveMsgData(List<MsgModel> msgDataList)
         {
             if (msgDataList == null || msgDataList.Count == 0) return 0;
-            var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tinyprogram.config");
+            var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tinyprogram.config");
             SQLiteDataHelper sqlserver = (SQLiteDataHelper)SQLiteDataHelper.GetSqlServer("data source=" + path);
             LockHistoryClass.LockFlagEnter();
             try
@@ -172,7 +172,7 @@ namespace TalleRel.BusinessLogic
         private int SaveArchiveData(List<Model.Jsons.AsycArchiveData.ArchiveModel> archiveDataList)
         {
             if (archiveDataList == null || archiveDataList.Count == 0) return 0;
-            var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tb_clients.config");
+            var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tb_clients.config");
             SQLiteDataHelper sqlserver = (SQLiteDataHelper)SQLiteDataHelper.GetSqlServer("data source=" + path);
             LockHistoryClass.LockFlagEnter();
             try
@@ -218,7 +218,7 @@ namespace TalleRel.BusinessLogic
         private int SaveChatData(List<ChatModel> chatDataList)
         {
             if (chatDataList == null || chatDataList.Count == 0) return 0;
-            var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tinyprogram.config");
+            var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tinyprogram.config");
             SQLiteDataHelper sqlserver = (SQLiteDataHelper)SQLiteDataHelper.GetSqlServer("data source=" + path);
             MyDebug.debug("SaveChatData 同步数据为：" + (chatDataList == null ? null : chatDataList.ToString()));
             LockHistoryClass.LockFlagEnter();
@@ -233,9 +233,9 @@ namespace TalleRel.BusinessLogic
                         + "','" + SqlEscape(item.Cid) + "','" + item.CreateTime.Replace("'", "")
                         + "','" + item.EndTime.Replace("'", "") + "','" + item.IP.Replace("'", "")
                         + "','" + item.IPMark.Replace("'", "") + "','" + item.Trails.Replace("'", "")
-                        + "','" + SqlEscape(item.LastCustomerName) + "','" + SqlEscape(item.Nowcusname) + "','" + item.CusMsgCount.ToString()
+                        + "','" + SqlEscape(item.Lastcusname) + "','" + SqlEscape(item.Nowcusname) + "','" + item.CusMsgCount.ToString()
                         + "','" + item.VisMsgCount.ToString() + "','" + SqlEscape(item.Sysmsgcount) + "','" + item.VisitCount.ToString()
-                        + "','" + SqlEscape(item.Ots) + "','" + SqlEscape(item.Siteid) + "','" + SqlEscape(item.Source) + "'),");
+                        + "','" + SqlEscape(item.Ots) + "','" + SqlEscape(item.Siteid) + "','" + SqlEscape(item.Source) + "','" + SqlEscape(item.Xcxtype) + "'),");
                     strwhere.Append("'" + SqlEscape(item.Sid) + "',");
                 }
                 // Same shape as client records, keyed by sid.
@@ -283,7 +283,7 @@ namespace TalleRel.BusinessLogic
             string path = "";
             if (true)
             {
-                path = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tb_clients.config");
+                path = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tb_clients.config");
                 maxTick = this.GetMaxTick("tb_clients", path);
             }
             bool result = true;
@@ -337,7 +337,7 @@ namespace TalleRel.BusinessLogic
             string path = "";
             if (true)
             {
-                path = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tinyprogram.config");
+                path = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tinyprogram.config");
             }
             string maxTick = this.GetMaxTick(time, "tb_chat", path);
             bool result = true;
@@ -411,7 +411,7 @@ namespace TalleRel.BusinessLogic
                 }
                 if (sql.Length > 0)
                 {
-                    var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tb_clients.config");
+                    var path = @PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tb_clients.config");
                     SQLiteDataHelper sqlserver = (SQLiteDataHelper)SQLiteDataHelper.GetSqlServer("data source=" + path);
 
                     sqlserver.QueryExecuteNonQuery(sql);
@@ -429,7 +429,7 @@ namespace TalleRel.BusinessLogic
             string path = "";
             if (true)
             {
-                path = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tinyprogram.config");
+                path = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tinyprogram.config");
             }
             string maxTick = this.GetMaxTick(time, "tb_msg", path);
             bool result = true;

@@ -17,7 +17,7 @@ namespace TalleRel.BusinessLogic
     /// <summary>
     /// 历史记录业务
     /// </summary>
-    public partial class HistoricalRecordBLL : Net.HtmlUI.ChromiumCore.JSObject
+    public partial class HistoricalRecordBLL : Net.HtmlUI.JSObject
     {
         /// <summary>
         /// 构造函数
@@ -97,6 +97,8 @@ namespace TalleRel.BusinessLogic
                     objpara.Add("issavemobile", issave);
                     objpara.Add("PageSize", pagesize);
                     objpara.Add("PageIndex", pageIndex);
+                    // DaoHistorical (the copy this program builds) also filters by these; this page gives none of them
+                    foreach (string key in new[] { "lastcusname", "nowcusname", "vsicount", "cuscount", "xcxtype" }) objpara.Add(key, "");
 
                     var model = new ModThreadBack();
                     model.TaskName = "GetChatWithPaging";

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using TalleRel.Common;
 using TalleRel.Model;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using System.Runtime.CompilerServices;

@@ -2,7 +2,6 @@ using Chromium.Remote.Event;
 using IxreDor.Common;
 using TalleRel.Common;
 using Net.HtmlUI;
-using Net.HtmlUI.ChromiumCore;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Windows.Forms;

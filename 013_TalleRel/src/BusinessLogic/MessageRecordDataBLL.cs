@@ -3,7 +3,7 @@ using TalleRel.Model;
 using Newtonsoft.Json.Linq;
 using Chromium.Remote.Event;
 using TalleRel.Common;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace TalleRel.BusinessLogic
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Chromium.Remote.Event;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using TalleRel.Common;
 
 namespace TalleRel.BusinessLogic

@@ -1,7 +1,7 @@
 using Chromium.Remote.Event;
 using TalleRel.Common;
 using TalleRel.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using System;
 using Newtonsoft.Json.Converters;

@@ -1,11 +1,11 @@
 using Chromium.Remote.Event;
 using TalleRel.Common;
 using TalleRel.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace TalleRel.BusinessLogic
 {
-    internal class RobotBLL:JSObject
+    internal partial class RobotBLL:JSObject
     {
         private frmMain pForm;
         /// <summary>

@@ -3,7 +3,7 @@ using Chromium.Remote;
 using Chromium.Remote.Event;
 using TalleRel.Common;
 using TalleRel.Model;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -3,7 +3,7 @@ using Chromium.Remote.Event;
 using TalleRel.Common;
 using TalleRel.Model;
 using Newtonsoft.Json.Linq;
-using Net.HtmlUI.ChromiumCore;
+using Net.HtmlUI;
 
 namespace TalleRel.BusinessLogic
 {

@@ -1,7 +1,4 @@
 using TalleRel.Common;
-using TalleRel.Common.Setting;
-using TalleRel.dao;
-using TalleRel.Model.Dao;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Threading;

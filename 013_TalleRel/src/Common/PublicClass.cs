@@ -113,12 +113,12 @@ namespace TalleRel.Common
             string dataPath = "";
             try
             {
-                path = GetTordeLioDataPath(websiteid, fileName);
+                path = GetTordeLioDataPath(websiteid + "\\TinyProgram", fileName);
                 //检查数据库文件是否存在
                 if (!File.Exists(path))
                 {
                     //检查该目录是否存在，如果不存在新建
-                    dataPath = GetTordeLioDataPath(websiteid, "");
+                    dataPath = GetTordeLioDataPath(websiteid + "\\TinyProgram", "");
                     if (!Directory.Exists(dataPath))
                     {
                         Directory.CreateDirectory(dataPath);

@@ -1,7 +1,3 @@
-using SolmeRel.Model;
-using SolmeRel.Model.Jsons.CheckClientLoginResult;
-using SolmeRel.Model.Jsons.UpdateClientVersion;
-using TalleRel.Common.SQLite;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -13,6 +9,21 @@ namespace TalleRel.Common
     /// </summary>
     public class SystemPara
     {
+        /// <summary>
+        /// Where the servers that the code names are answered (appSettings "ServerHost", e.g. the stand-in
+        /// on 127.0.0.1 with a path prefix); empty = the addresses as the code names them.
+        /// </summary>
+        public static string ServerHost = System.Configuration.ConfigurationManager.AppSettings["ServerHost"];
+
+        /// <summary>
+        /// A server address as the code names it, moved to ServerHost when that is set; otherwise as it is.
+        /// </summary>
+        public static string ServerUrl(string url)
+        {
+            if (string.IsNullOrEmpty(ServerHost))
+                return url;
+            return ServerHost.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
 
         /// <summary>
         /// 版本

@@ -27,8 +27,11 @@ namespace TalleRel.Common
                 else
                 {
                     bool blRlst;
-                    // Nothing ever appends to sqlLine here, so a found structure always returns
-                    // true without executing SQL.
+                    // tb_chat.xcxtype (the visitor kind that DaoHistorical reads and filters by) is made by no CREATE text
+                    if (ds.Tables[0].TableName == "tb_chat" && !ds.Tables[0].Columns.Contains("xcxtype"))
+                    {
+                        sqlLine.Append("alter table tb_chat add COLUMN xcxtype TEXT;");
+                    }
                     if (sqlLine.Length <= 0)
                     {
                         blRlst = true;

@@ -96,8 +96,8 @@ namespace TalleRel.Dal
                 string qrimgstr = paraobj["qrimglist"].ToString();
                 string userstr = paraobj["userlist"].ToString();
 
-                string chatdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.chatAndMsgDbFileName);
-                string clidentdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                string chatdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.chatAndMsgDbFileName);
+                string clidentdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
 
                 //优质访客
                 string qrusewhere = "";
@@ -358,8 +358,8 @@ namespace TalleRel.Dal
             {
                 LockHistoryClass.LockFlagEnter();
 
-                string chatdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.chatAndMsgDbFileName);
-                string clidentdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                string chatdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.chatAndMsgDbFileName);
+                string clidentdbdbpath = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
 
                 // Today's date at midnight, rebuilt from parts. DateTime.Now.Date gives the same
                 // instant without a culture-dependent parse.

@@ -2,18 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using TalleRel.Model.Jsons.UpQuickReply;
 using TalleRel.Model.Jsons.UploadImage;
-using TalleRel.Model.Orm;
 using Newtonsoft.Json;
-using TalleRel.Model.Jsons.Set;
-using TalleRel.Model.Jsons.Get;
 using TalleRel.Common;
 using TalleRel.Model.Jsons.SetCompanyInfo;
-using TalleRel.Model.Jsons.GetCompanyInfo;
 using TalleRel.Model.Jsons.SetParameter;
-using TalleRel.CommonV3;
-using TalleRel.Properties;
 namespace TalleRel.Dal
 {
     public class DaoCompany

@@ -125,8 +125,8 @@ namespace TalleRel.Dal
                             // ending exactly at endtime is excluded.
                             sbSqlstrB.Append(" where createtime > @starttime and endtime < @endtime ");
                             cmd.CommandText = sbSqlstrB.ToString();
-                            var param0 = new SQLiteParameter("@startTime",Convert.ToDateTime(starttime));
-                            var param1 = new SQLiteParameter("@endTime",Convert.ToDateTime(endtime));
+                            var param0 = new SQLiteParameter("@starttime",Convert.ToDateTime(starttime));
+                            var param1 = new SQLiteParameter("@endtime",Convert.ToDateTime(endtime));
                             cmd.Parameters.Add(param0);
                             cmd.Parameters.Add(param1);
                             using (var reader = (SQLiteDataReader)cmd.ExecuteReader())

@@ -1,9 +1,10 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using System;
 using System.Text;
 using System.Data.SQLite;
 using Newtonsoft.Json.Linq;
 using TalleRel.Common;
-using TalleRel.JSON;
 using IxreDor.Common;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
@@ -34,7 +35,7 @@ namespace TalleRel.Dal
                 string messagestatus = inforObject["messagestatus"].ToString();
                 string messageinpmesexplain = inforObject["messageinpmesexplain"].ToString();
                 string messageRemark = inforObject["messageRemark"].ToString();
-                string dataBasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                string dataBasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
                 using (SQLiteConnection sqlcon = new SQLiteConnection("data source=" + dataBasePath))
                 {
                     sqlcon.Open();
@@ -218,7 +219,7 @@ namespace TalleRel.Dal
             long ticks = 0;
             bool allSaved = true;
             JObject returnObject = new JObject();
-            string proname = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tb_clients.config");
+            string proname = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tb_clients.config");
             try
             {
                 // The month list comes back as comma-separated year-month values with a trailing
@@ -406,7 +407,7 @@ namespace TalleRel.Dal
                 JArray array = (JArray)JArray.Parse((string)para);
                 if (array.Count != 0)
                 {
-                    string dataPath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid, "tb_clients.config");
+                    string dataPath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", "tb_clients.config");
                     SQLiteDataHelper dataBase = SQLiteDataHelper.GetSqlServer("data source=" + dataPath);
                     // Taken before the insert and not released in this method.
                     LockHistoryClass.LockFlagEnter();
@@ -591,7 +592,7 @@ namespace TalleRel.Dal
             {
                 JObject jsonObj = (JObject)JObject.Parse((string)para);
                 string id = jsonObj["id"].ToString();
-                string dataBasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                string dataBasePath = (string)PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
                 using (SQLiteConnection sqlcon = new SQLiteConnection("data source=" + dataBasePath))
                 {
                     sqlcon.Open();

@@ -67,7 +67,7 @@ namespace TalleRel.Dal
                             // Exit paired, or other users of the lock stay blocked.
                             LockHistoryClass.LockFlagEnter();
 
-                            string dbFileName = PublicClass.GetTordeLioDataPath(SystemPara.Siteid, PublicClass.clientsDbFileName);
+                            string dbFileName = PublicClass.GetTordeLioDataPath(SystemPara.Siteid + "\\TinyProgram", PublicClass.clientsDbFileName);
                             conn = new SQLiteConnection("data source=" + dbFileName);
                             conn.Open();
                             SQLiteCommand cmd = new SQLiteCommand(conn);

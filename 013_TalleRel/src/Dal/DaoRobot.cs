@@ -1,3 +1,5 @@
+extern alias ObviNorExe;
+using LrPoint = ObviNorExe::ObviNor.Common.LrPoint;
 using TalleRel.Common;
 using TalleRel.Model;
 using Newtonsoft.Json.Linq;
@@ -33,7 +35,7 @@ namespace TalleRel.Dal
 				HttpWebResponse httpWebResponse = null;
 				try
 				{
-					httpWebRequest = (HttpWebRequest)WebRequest.Create("http://auth.vendor.example/api/open.ashx?action=getpc");
+					httpWebRequest = (HttpWebRequest)WebRequest.Create(SystemPara.ServerUrl("http://auth.vendor.example/api/open.ashx?action=getpc"));
 					httpWebRequest.Method = "POST";
 					httpWebRequest.ContentType = "application/json";
 					byte[] bytes = Encoding.UTF8.GetBytes(jObject2.ToString(Formatting.None, new JsonConverter[0]));

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using TalleRel.Model.Jsons.AppBind;
 using TalleRel.Model.Jsons;
 using System.Drawing;
 using System.Drawing.Imaging;
