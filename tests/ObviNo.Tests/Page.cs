@@ -10,8 +10,11 @@ using ObviNo;
 using ObviNo.Codes;
 using ObviNo.Codes.Common;
 
+// the program's state (PublicData, the server address, the page log) is one per process: one test at a time
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>The program as Main leaves it (start data in PublicData, frmMain with its page objects), the page log in a
-/// file, and the server stand-in (bin/Server.exe) on a free port over a fresh data folder as the WeChat server.</summary>
+/// file, and the server stand-in (bin/Server.exe) on a free port over a fresh data folder as the WeChat and archives server.</summary>
 public sealed class Page : IDisposable
 {
     public const string Site = "LZA10000001";
@@ -34,12 +37,15 @@ public sealed class Page : IDisposable
         { UseShellExecute = false, RedirectStandardOutput = true });
         server.StandardOutput.ReadLine();
         AsApplication.WechatServerUrl = "http://127.0.0.1:" + port + "/index.php?s=/jqsvr/index";
+        PublicData.SwtArchivesHost = "http://127.0.0.1:" + port + "/";
         PublicData.SiteID = Site;
         PublicData.UserID = "agent1";
         PublicData.SN = "SN1";
         PublicData.IsAdmin = isAdmin;
         PublicData.isSitePastDue = false;
         PublicData.JoAuthInfo = new JObject();
+        PublicData.ChatTypeInfo = new JArray();
+        AsApplication.WeChatList.AddList(new JArray());
         Environment.SetEnvironmentVariable("HTMLUI_LOG", log);
         Form = new frmMain();
     }
@@ -57,8 +63,12 @@ public sealed class Page : IDisposable
         {
             var found = Scripts(script).Skip(before).FirstOrDefault();
             if (found != null)
-                return JObject.Parse(found.Substring(found.IndexOf('{'), found.LastIndexOf('}') - found.IndexOf('{') + 1)
-                    .Replace("\\n", "\n").Replace("\\\"", "\""));
+            {
+                var json = found.Substring(found.IndexOf('{'), found.LastIndexOf('}') - found.IndexOf('{') + 1);
+                // plain JSON as it is; JSON inside a script string literal unescaped
+                try { return JObject.Parse(json); }
+                catch (Newtonsoft.Json.JsonReaderException) { return JObject.Parse(json.Replace("\\n", "\n").Replace("\\\"", "\"")); }
+            }
         }
         throw new TimeoutException(script + " never came");
     }

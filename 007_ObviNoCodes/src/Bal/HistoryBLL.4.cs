@@ -41,7 +41,7 @@ namespace ObviNo.Codes.Bal
 				return;
 			}
 			string para = (string)e.Arguments[0].StringValue;
-			Task.Factory.StartNew(() => SearchChatType(para));
+			Task.Factory.StartNew(() => SetParaResult(para));
 		}
 
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -200,16 +200,18 @@ namespace ObviNo.Codes.Bal
 			}
 			else
 			{
-				cSharpHtmlChat.ExecuteScript(StringTable.Get(274), StringTable.Get(39754));
+				// a cancelled dialog ends here (the export used to run on with no file name)
+				pForm.Chromium.Browser.GetFrame(StringTable.Get(274)).ExecuteJavaScript(StringTable.Get(39754));
+				return;
 			}
 			try
 			{
-				Task.Factory.StartNew(() => ExportHistoryFile(para, exportFileName));
+				Task.Factory.StartNew(() => Export_GetExcel(para, exportFileName));
 			}
 			catch (Exception ex)
 			{
 				ErrorLog.AddErrorLog(ex, StringTable.Get(29928));
-				cSharpHtmlChat.ExecuteScript(StringTable.Get(274), StringTable.Get(39754));
+				pForm.Chromium.Browser.GetFrame(StringTable.Get(274)).ExecuteJavaScript(StringTable.Get(39754));
 			}
 		}
     }

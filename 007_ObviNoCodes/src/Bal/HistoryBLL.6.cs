@@ -39,7 +39,7 @@ namespace ObviNo.Codes.Bal
                 while (true)
                 {
                     param["page"] = BelnoRix.ToInt(param["page"]) + 1;
-                    var olddata = GetHistoryExport(param.ToString(), out int totalCount);
+                    var olddata = GetHistory(param.ToString(), out int totalCount);
                     if (olddata.Count == 0)
                     {
                         break;

@@ -186,10 +186,11 @@ namespace ObviNo.Codes.Common
             LockHistoryClass.LockFlagEnter();
             using (SQLiteConnection connection = new SQLiteConnection(connectionString))
             {
-                if (connection.State != ConnectionState.Open) connection.Open();
                 DataSet ds = new DataSet();
                 try
                 {
+                    // opened inside the try, so that a connection that fails to open still releases the lock
+                    if (connection.State != ConnectionState.Open) connection.Open();
                     SQLiteDataAdapter command = new SQLiteDataAdapter(SQLString, connection);
                     // Results always go into one table named "ds".
                     command.Fill(ds, "ds");
@@ -221,10 +222,11 @@ namespace ObviNo.Codes.Common
             LockHistoryClass.LockFlagEnter();
             using (SQLiteConnection connection = new SQLiteConnection(connectionString))
             {
-                if (connection.State != ConnectionState.Open) connection.Open();
                 DataSet ds = new DataSet();
                 try
                 {
+                    // opened inside the try, so that a connection that fails to open still releases the lock
+                    if (connection.State != ConnectionState.Open) connection.Open();
                     SQLiteCommand command = new SQLiteCommand(SQLString, connection);
                     // A null para array is passed to AddRange unchanged, unlike in ExecuteSql.
                     command.Parameters.AddRange(para);

@@ -287,6 +287,19 @@ namespace ObviNo.Codes.Common
 
 
         /// <summary>
+        /// 按参数中 key 所指的访客ID查询档案服务器（查询备注表）：查到时 code 为 0，data 为档案数据
+        /// </summary>
+        public static SetParaResultModel GetVisitorArchives(string key, JObject joPara)
+        {
+            string archives = GetVisitorArchives(BelnoRix.ToObjectString(joPara[key]));
+            if (string.IsNullOrEmpty(archives))
+            {
+                return new SetParaResultModel() { errmsg = "档案服务器没有返回数据" };
+            }
+            return new SetParaResultModel() { code = 0, errmsg = "", data = archives };
+        }
+
+        /// <summary>
         /// 获取对接档案服务器的数据,失败时返回空字符串
         /// </summary>
         /// <param name="visitorid"></param>

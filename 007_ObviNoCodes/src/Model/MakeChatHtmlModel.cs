@@ -51,17 +51,17 @@ namespace ObviNo.Codes.Model
         {
             JObject rst = new JObject();
 
-            rst.Add(Enum_Language.Message_WeChat_MsgId.GetEnumName(), (string)MsgId);
-            rst.Add(Enum_Language.Message_WeChat_NickName.GetEnumName(), (string)NickName);
-            rst.Add(Enum_Language.Message_WeChat_CreateTime.GetEnumName(), (string)CreateTime);
-            rst.Add(Enum_Language.Message_WeChat_ServiceUserName.GetEnumName(), (string)ServiceUserName);
+            rst.Add(Enum_Language.Message_WeChat_MsgId.ToString(), (string)MsgId);
+            rst.Add(Enum_Language.Message_WeChat_NickName.ToString(), (string)NickName);
+            rst.Add(Enum_Language.Message_WeChat_CreateTime.ToString(), (string)CreateTime);
+            rst.Add(Enum_Language.Message_WeChat_ServiceUserName.ToString(), (string)ServiceUserName);
             // Message is URL-decoded first, then every occurrence of WechatServerUrlMoni is
             // swapped for WechatServerUrl; a null Message or null server URL would fail here.
-            rst.Add(Enum_Language.Message_WeChat_Message.GetEnumName(), (string)HttpUtility.UrlDecode(Message).Replace(AsApplication.WechatServerUrlMoni, AsApplication.WechatServerUrl));
-            rst.Add(Enum_Language.Message_WeChat_Source.GetEnumName(), (int)Source);
+            rst.Add(Enum_Language.Message_WeChat_Message.ToString(), (string)HttpUtility.UrlDecode(Message).Replace(AsApplication.WechatServerUrlMoni, AsApplication.WechatServerUrl));
+            rst.Add(Enum_Language.Message_WeChat_Source.ToString(), (int)Source);
             // MsgType is cast to Enum_MsgType and lowercased; a value with no enum member yields
             // its digits instead of a name.
-            rst.Add(Enum_Language.Message_WeChat_MsgType.GetEnumName(), ((Enum_MsgType)MsgType).ToString().ToLower());
+            rst.Add(Enum_Language.Message_WeChat_MsgType.ToString(), ((Enum_MsgType)MsgType).ToString().ToLower());
             return rst;
         }
 

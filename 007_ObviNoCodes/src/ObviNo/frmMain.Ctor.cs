@@ -19,6 +19,7 @@ namespace ObviNo
             GlobalObject.Add("TemplataBLL", new TemplataBLL(this));
             GlobalObject.Add("HighMassBLL", new HighMassBLL(this));
             GlobalObject.Add("QuickReplyMsgBLL", new QuickReplyMsgBLL(this));
+            GlobalObject.Add("HistoryBLL", new HistoryBLL(this));
             GlobalObject.AddFunction("CopentyCont").Execute += new CfrV8HandlerExecuteEventHandler(CopentyCont);
             GlobalObject.AddFunction("OpenBrowser").Execute += new CfrV8HandlerExecuteEventHandler(OpenBrowser);
             GlobalObject.AddFunction("GetAuthMaxTime").Execute += new CfrV8HandlerExecuteEventHandler(GetAuthMaxTime);
