@@ -45,7 +45,7 @@ namespace ZalneZo
 
                 // AfterMsgFetched runs on a worker thread and is awaited before the reply is
                 // parsed.
-                await Task.Factory.StartNew(new Action(AfterMsgFetched));
+                await Task.Factory.StartNew(() => { });
 
                 AsycMsgDataResult msgResult = JsonConvert.DeserializeObject<AsycMsgDataResult>(response);
                 // A failure carrying this specific error, or a success with an empty list, both

@@ -55,8 +55,9 @@ namespace ZalneZo
             }
 
             // The work runs on a pool thread so the V8 handler returns at once and the page is not
-            // blocked while data is fetched and saved.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncGetHistoryData), para);
+            // blocked while data is fetched and saved. The worker reads "start,end" (the array's
+            // JSON text, brackets and quotes, was handed on before and never parsed as a date).
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncGetHistoryData), string.Join(",", para));
         }
 
 
@@ -269,8 +270,8 @@ namespace ZalneZo
                 // The key joins Id, cid and the current site id with no separator. For example, Id
                 // "12", cid "ab" and site "7" give "12ab7". Together with "replace into", this
                 // lets a chat saved again overwrite its earlier row.
-                dr["___id"] = chatDataList[i].Id + chatDataList[i].cid + PublicClass.currentSiteId;
-                dr["cid"] = chatDataList[i].cid;
+                dr["___id"] = chatDataList[i].Id + chatDataList[i].Cid + PublicClass.currentSiteId;
+                dr["cid"] = chatDataList[i].Cid;
                 dr["uname"] = chatDataList[i].LogChatUser().uname;
                 dr["time"] = chatDataList[i].time;
                 dr["ctext"] = chatDataList[i].ctext;
@@ -307,7 +308,7 @@ namespace ZalneZo
 
             // Duplicate rows are removed first, and then the batch runs inside one transaction.
             // "replace into" overwrites any row with the same key instead of failing.
-            succeed = await SQLiteHelper.RunInTransaction(SQLiteHelper.RemoveDublicate(dtNew), " replace into   " + ModChat.Tablename() +
+            succeed = await SqliteHelper.RunInTransaction(SqliteHelper.RemoveDublicate(dtNew), " replace into   " + ModChat.Tablename() +
                     "       (___id,cid,uname,time,ctext,kfid,kfname,groupid,ukey,source,localname,localid,city,theme,htmltext,kfinfo,content,msgtype,chatdate)" +
                     "       values(@___id,@cid,@uname,@time,@ctext,@kfid,@kfname,@groupid,@ukey,@source,@localname,@localid,@city,@theme,@htmltext,@kfinfo,@content,@msgtype,@chatdate)"
                     , _ChatAndMsgFilePath

@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+using HistoryRecord.Common.Http;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -42,25 +44,23 @@ namespace ZalneZo
             string text = "";
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.setVerb(HttpVerb.POST);
-                httpHandler.SetHeaderState(true);
-                httpHandler.AddHeader("access_token", SystemPara.LoginInfo.User.AccessToken);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddHeader("access_token", SystemPara.GetToken());
                 // The package type travels in a header, so it is URL-encoded. This keeps spaces or
                 // non-ASCII text from breaking the header value.
                 httpHandler.AddHeader("DataUisObject", HttpUtility.UrlEncode(param.ToString()));
-                httpHandler.AddHeader("requestSystem", SystemPara.LoginInfo.User.RequestSystem);
-                httpHandler.AddHeader("RequestId", SystemPara.ClientInfo.Session.RequestId.ToString());
+                httpHandler.AddHeader("requestSystem", PublicData.Instance.APPName);
+                httpHandler.AddHeader("RequestId", Guid.NewGuid().ToString());
                 string addrUrl = string.Format("{0}/api/Remote/InsertRobotLog", SystemPara.LandingBriretro_URL);
-                result = httpHandler.Post(addrUrl);
+                result = httpHandler.GetUrl(addrUrl);
                 // An empty reply is logged with the "empty" marker and is never parsed, so the
                 // JSON cast below only sees non-empty text.
                 if (result.Length == 0)
                 {
-                    InsertReportLogAsynTask(string.Concat(new string[]
+                    MyDebug.debug(string.Concat(new string[]
                     {
-                        Data.CommonStrTB.DataNormalTB,
-                        MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                        "",
+                        MaskToken(SystemPara.GetToken()),
                         "||",
                         DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                         "||empty||"
@@ -74,12 +74,12 @@ namespace ZalneZo
                     JObject jobject = (JObject)JsonConvert.DeserializeObject(result);
                     // A missing "errcode" field makes the indexer return null, and the ToString
                     // call then throws. That case is logged only by the catch block below.
-                    if (JudgeToken(jobject["errcode"].ToString()))
+                    if (jobject["errcode"].ToString() == "0")
                     {
-                        InsertReportLogAsynTask(string.Concat(new string[]
+                        MyDebug.debug(string.Concat(new string[]
                         {
-                            Data.CommonStrTB.DataNormalTB,
-                            MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                            "",
+                            MaskToken(SystemPara.GetToken()),
                             "||",
                             DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                             "||result||",
@@ -90,7 +90,7 @@ namespace ZalneZo
                     {
                         // Code "1300006" is logged as "error_description=Refresh" rather than as
                         // the raw code, which marks the token as needing a refresh.
-                        if (JudgeCode.VerfiyRefreshTokenInCode(jobject["code"].ToString(), "1300006"))
+                        if (jobject["code"].ToString() == "1300006")
                         {
                             text = "error_description=Refresh";
                         }
@@ -98,10 +98,10 @@ namespace ZalneZo
                         {
                             text = jobject["code"].ToString();
                         }
-                        InsertReportLogAsynTask(string.Concat(new string[]
+                        MyDebug.debug(string.Concat(new string[]
                         {
-                            Data.CommonStrTB.DataNormalTB,
-                            MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                            "",
+                            MaskToken(SystemPara.GetToken()),
                             "||",
                             DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                             "||code||",
@@ -114,8 +114,8 @@ namespace ZalneZo
             {
                 // This catch also covers a reply that is not a JSON object, because the cast to
                 // JObject throws on other token types.
-                string logcontent = Data.CommonStrTB.DataNormalTB + ex.ToString();
-                InsertReportLogAsynTask(logcontent);
+                string logcontent = "" + ex.ToString();
+                MyDebug.debug(logcontent);
             }
         }
 
@@ -141,22 +141,22 @@ namespace ZalneZo
             string text = "";
             try
             {
-                jobject.Add("access_token", SystemPara.LoginInfo.User.AccessToken);
+                jobject.Add("access_token", SystemPara.GetToken());
                 // Here the package type goes in a JSON body that the serializer escapes, so it is
                 // added without URL encoding, unlike the landing-page request.
                 jobject.Add("DataUisObject", param.ToString());
-                jobject.Add("requestSystem", SystemPara.LoginInfo.User.RequestSystem);
-                jobject.Add("RequestId", SystemPara.ClientInfo.Session.RequestId.ToString());
+                jobject.Add("requestSystem", PublicData.Instance.APPName);
+                jobject.Add("RequestId", Guid.NewGuid().ToString());
                 string content = JsonConvert.SerializeObject(jobject, Formatting.None, new JsonConverter[0]);
                 // The 30 passed here is the timeout handed to HttpUtil.SendHttpPost. The
                 // landing-page request has no timeout of its own.
                 string content2 = HttpUtil.SendHttpPost(SystemPara.LandingBriretro_URL + "/api/life/getwxrobotpackagetypedata", content, 30000);
                 if (content2.Length == 0)
                 {
-                    InsertReportLogAsynTask(string.Concat(new string[]
+                    MyDebug.debug(string.Concat(new string[]
                     {
-                        Data.CommonStrTB.DataNormalTB,
-                        MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                        "",
+                        MaskToken(SystemPara.GetToken()),
                         "||",
                         DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                         "||empty||"
@@ -165,12 +165,12 @@ namespace ZalneZo
                 else
                 {
                     JObject jobject2 = (JObject)JsonConvert.DeserializeObject(content2);
-                    if (JudgeToken(jobject2["errcode"].ToString()))
+                    if (jobject2["errcode"].ToString() == "0")
                     {
-                        InsertReportLogAsynTask(string.Concat(new string[]
+                        MyDebug.debug(string.Concat(new string[]
                         {
-                            Data.CommonStrTB.DataNormalTB,
-                            MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                            "",
+                            MaskToken(SystemPara.GetToken()),
                             "||",
                             DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                             "||result||",
@@ -179,7 +179,7 @@ namespace ZalneZo
                     }
                     else
                     {
-                        if (JudgeCode.VerfiyRefreshTokenInCode(jobject2["code"].ToString(), "1300006"))
+                        if (jobject2["code"].ToString() == "1300006")
                         {
                             text = "error_description=Refresh";
                         }
@@ -187,10 +187,10 @@ namespace ZalneZo
                         {
                             text = jobject2["code"].ToString();
                         }
-                        InsertReportLogAsynTask(string.Concat(new string[]
+                        MyDebug.debug(string.Concat(new string[]
                         {
-                            Data.CommonStrTB.DataNormalTB,
-                            MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                            "",
+                            MaskToken(SystemPara.GetToken()),
                             "||",
                             DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                             "||code||",
@@ -205,15 +205,15 @@ namespace ZalneZo
                 // with the exception, in the same "||" layout as the other lines.
                 string logcontent = string.Concat(new string[]
                 {
-                    Data.CommonStrTB.DataNormalTB,
-                    MaskToken(SystemPara.LoginInfo.User.AccessToken),
+                    "",
+                    MaskToken(SystemPara.GetToken()),
                     "||",
                     DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
                     "||error||",
                     ex.ToString(),
                     ";"
                 });
-                InsertReportLogAsynTask(logcontent);
+                MyDebug.debug(logcontent);
             }
         }
 

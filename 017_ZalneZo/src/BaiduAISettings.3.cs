@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using System;
 using System.Data.SQLite;
 using System.Net.NetworkInformation;
@@ -34,11 +35,11 @@ namespace ZalneZo
             string rule = "";
             try
             {
-                jObject.Add("version_code", ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()));
+                jObject.Add("version_code", Convert.ToString(Application.ProductVersion));
 
                 // The rule is sent as the raw text the page passed in; with no argument it is an
                 // empty string, and the service receives that empty rule as is.
-                jObject.Add("rule", ConverterUtil.ToString(param));
+                jObject.Add("rule", Convert.ToString(param));
                 jObject.Add("software_name", Assembly.GetExecutingAssembly().GetName().Name);
                 // The process id and assembly name travel with every request so the service can
                 // tell apart several running copies of the client.
@@ -50,7 +51,7 @@ namespace ZalneZo
 
                 // The last argument, 30, is the request timeout passed to the helper; a slow
                 // gateway blocks only this pool thread.
-                string httpResult = HttpUtil.SendHttpPost(SoftwareUpdateSettings.GetGatewayServerUrl() + "douyin/saveDouYinRobotPackageTypeData", rspStr, 30000);
+                string httpResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "douyin/saveDouYinRobotPackageTypeData", rspStr, 30000);
 
                 // An empty body is checked before parsing because parsing an empty string throws;
                 // a body that is not a JSON object still throws at the cast and lands in the
@@ -62,7 +63,7 @@ namespace ZalneZo
                     rule = "-13";
                     // Slashes in the local date are replaced with dashes, turning e.g. 2/5/2024
                     // into 2-5-2024; the exact text still depends on the machine's culture.
-                    Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type: empty response");
+                    Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type: empty response");
                     return;
                 }
 
@@ -71,31 +72,31 @@ namespace ZalneZo
                 JObject result = (JObject)JObject.Parse(httpResult);
                 // Success here means only that "code" is present and not blank; any non-blank
                 // value, including an error code, counts as success and goes on to read "result".
-                bool status = !string.IsNullOrWhiteSpace(ConverterUtil.ToString(result["code"]));
+                bool status = !string.IsNullOrWhiteSpace(Convert.ToString(result["code"]));
                 if (!status)
                 {
-                    Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type failed, code: " + ConverterUtil.ToString(result["code"]));
+                    Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type failed, code: " + Convert.ToString(result["code"]));
                     return;
                 }
 
                 // A JSON null converts to the text "null", so it is mapped to "-14"; a service
                 // that returns the literal string "null" is treated the same way.
-                bool isNullResult = ConverterUtil.ToString(result["result"]) == "null";
+                bool isNullResult = Convert.ToString(result["result"]) == "null";
                 if (isNullResult)
                 {
                     rule = "-14";
                 }
                 else
                 {
-                    rule = (ConverterUtil.ToString(result["result"]));
+                    rule = (Convert.ToString(result["result"]));
                 }
-                Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type result: " + rule);
+                Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type result: " + rule);
             }
             catch (Exception ex)
             {
                 // The catch logs and swallows every error, including parse and cast failures,
                 // because an exception escaping on a pool thread would end the process.
-                Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type exception: " + ex.ToString() + "\r\n");
+                Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save DouYin robot package type exception: " + ex.ToString() + "\r\n");
             }
         }
 
@@ -123,9 +124,9 @@ namespace ZalneZo
             string rule = "";
             try
             {
-                jObject.Add("version_code", ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()));
+                jObject.Add("version_code", Convert.ToString(Application.ProductVersion));
 
-                jObject.Add("rule", ConverterUtil.ToString(param));
+                jObject.Add("rule", Convert.ToString(param));
                 jObject.Add("software_name", Assembly.GetExecutingAssembly().GetName().Name);
                 jObject.Add("process_id", Process.GetCurrentProcess().Id.ToString());
 
@@ -138,32 +139,32 @@ namespace ZalneZo
                 if (httpResult.Length == 0)
                 {
                     rule = "-13";
-                    Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type: empty response");
+                    Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type: empty response");
                     return;
                 }
 
                 JObject result = (JObject)JObject.Parse(httpResult);
-                bool status = !string.IsNullOrWhiteSpace(ConverterUtil.ToString(result["code"]));
+                bool status = !string.IsNullOrWhiteSpace(Convert.ToString(result["code"]));
                 if (!status)
                 {
-                    Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type failed, code: " + ConverterUtil.ToString(result["code"]));
+                    Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type failed, code: " + Convert.ToString(result["code"]));
                     return;
                 }
 
-                bool isNullResult = ConverterUtil.ToString(result["result"]) == "null";
+                bool isNullResult = Convert.ToString(result["result"]) == "null";
                 if (isNullResult)
                 {
                     rule = "-14";
                 }
                 else
                 {
-                    rule = (ConverterUtil.ToString(result["result"]));
+                    rule = (Convert.ToString(result["result"]));
                 }
-                Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type result: " + rule);
+                Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type result: " + rule);
             }
             catch (Exception ex)
             {
-                Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type exception: " + ex.ToString() + "\r\n");
+                Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save JLYQ robot package type exception: " + ex.ToString() + "\r\n");
             }
         }
 
@@ -190,45 +191,45 @@ namespace ZalneZo
             string rule = "";
             try
             {
-                jObject.Add("version_code", ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()));
+                jObject.Add("version_code", Convert.ToString(Application.ProductVersion));
 
-                jObject.Add("rule", ConverterUtil.ToString(param));
+                jObject.Add("rule", Convert.ToString(param));
                 jObject.Add("software_name", Assembly.GetExecutingAssembly().GetName().Name);
                 jObject.Add("process_id", Process.GetCurrentProcess().Id.ToString());
 
                 var rspStr = JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None);
 
-                string httpResult = HttpUtil.SendHttpPost(SoftwareUpdateSettings.GetGatewayServerUrl() + "kswp/saveRobotPackageTypeData", rspStr, 30000);
+                string httpResult = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "kswp/saveRobotPackageTypeData", rspStr, 30000);
 
                 if (httpResult.Length == 0)
                 {
                     rule = "-13";
-                    Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type: empty response");
+                    Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type: empty response");
                     return;
                 }
 
                 JObject result = (JObject)JObject.Parse(httpResult);
-                bool status = !string.IsNullOrWhiteSpace(ConverterUtil.ToString(result["code"]));
+                bool status = !string.IsNullOrWhiteSpace(Convert.ToString(result["code"]));
                 if (!status)
                 {
-                    Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type failed, code: " + ConverterUtil.ToString(result["code"]));
+                    Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type failed, code: " + Convert.ToString(result["code"]));
                     return;
                 }
 
-                bool isNullResult = ConverterUtil.ToString(result["result"]) == "null";
+                bool isNullResult = Convert.ToString(result["result"]) == "null";
                 if (isNullResult)
                 {
                     rule = "-14";
                 }
                 else
                 {
-                    rule = (ConverterUtil.ToString(result["result"]));
+                    rule = (Convert.ToString(result["result"]));
                 }
-                Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type result: " + rule);
+                Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type result: " + rule);
             }
             catch (Exception ex)
             {
-                Console.WriteLine("[" + ConverterUtil.ToString(LoginSettings.GetSoftwareVersion()) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type exception: " + ex.ToString() + "\r\n");
+                Console.WriteLine("[" + Convert.ToString(Application.ProductVersion) + "] " + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " save KWai robot package type exception: " + ex.ToString() + "\r\n");
             }
         }
     }

@@ -1,3 +1,5 @@
+using System.Web;
+using System.Windows.Forms;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
 using Newtonsoft.Json;
@@ -35,9 +37,9 @@ namespace ZalneZo
 			JObject jobject = new JObject();
 			try
 			{
-				jobject.Add("UserName", LoginInfoBLL.UserName);
+				jobject.Add("UserName", SystemPara.GetUserId());
 				jobject.Add("LoginMac", param.ToString());
-				jobject.Add("IsModify", LoginInfoBLL.Modify.ToString());
+				jobject.Add("IsModify", false.ToString());
 				jobject.Add("ErrCode", "0");
 				// Timestamp uses the current culture's default format with '/' turned into '-', so
 				// its shape depends on the machine's regional settings.
@@ -48,10 +50,10 @@ namespace ZalneZo
 				// An empty reply is logged as "no return" and nothing is parsed.
 				if (content.Length == 0)
 				{
-					LoginInfoBLL.WriteLog(string.Concat(new string[]
+					MyDebug.debug(string.Concat(new string[]
 					{
 						"&&&【服务端检测有效性结果】",
-						LoginInfoBLL.UserName,
+						SystemPara.GetUserId(),
 						",",
 						DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
 						",结果：无返回"
@@ -78,10 +80,10 @@ namespace ZalneZo
 						{
 							text2 = jobject2["ErrCode"].ToString();
 						}
-						LoginInfoBLL.WriteLog(string.Concat(new string[]
+						MyDebug.debug(string.Concat(new string[]
 						{
 							"&&&【服务端检测有效性结果】",
-							LoginInfoBLL.UserName,
+							SystemPara.GetUserId(),
 							",",
 							DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
 							",结果：",
@@ -90,10 +92,10 @@ namespace ZalneZo
 					}
 					else
 					{
-						LoginInfoBLL.WriteLog(string.Concat(new string[]
+						MyDebug.debug(string.Concat(new string[]
 						{
 							"&&&【服务端检测有效性结果】",
-							LoginInfoBLL.UserName,
+							SystemPara.GetUserId(),
 							",",
 							DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
 							",修改规则：",
@@ -104,7 +106,7 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				LoginInfoBLL.WriteLog("【腾讯响应请求服务器验证是否有效】" + ex.ToString());
+				MyDebug.debug("【腾讯响应请求服务器验证是否有效】" + ex.ToString());
 			}
 		}
 
@@ -128,9 +130,9 @@ namespace ZalneZo
 			JObject jobject = new JObject();
 			try
 			{
-				jobject.Add("UserName", LoginInfoBLL.UserName);
+				jobject.Add("UserName", SystemPara.GetUserId());
 				jobject.Add("LoginMac", param.ToString());
-				jobject.Add("IsModify", LoginInfoBLL.Modify.ToString());
+				jobject.Add("IsModify", false.ToString());
 				jobject.Add("ErrCode", "0");
 				jobject.Add("Time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
 				string text = JsonConvert.SerializeObject(jobject, Formatting.None, new JsonConverter[0]);
@@ -138,10 +140,10 @@ namespace ZalneZo
 				string content = HttpUtil.SendHttpPost(url, text, 30000);
 				if (content.Length == 0)
 				{
-					LoginInfoBLL.WriteLog(string.Concat(new string[]
+					MyDebug.debug(string.Concat(new string[]
 					{
 						"&&&【服务端检测有效性结果】",
-						LoginInfoBLL.UserName,
+						SystemPara.GetUserId(),
 						",",
 						DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
 						",bilibili结果：无返回"
@@ -162,10 +164,10 @@ namespace ZalneZo
 						{
 							text2 = jobject2["ErrCode"].ToString();
 						}
-						LoginInfoBLL.WriteLog(string.Concat(new string[]
+						MyDebug.debug(string.Concat(new string[]
 						{
 							"&&&【服务端检测有效性结果】",
-							LoginInfoBLL.UserName,
+							SystemPara.GetUserId(),
 							",",
 							DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
 							",bilibili结果：",
@@ -174,10 +176,10 @@ namespace ZalneZo
 					}
 					else
 					{
-						LoginInfoBLL.WriteLog(string.Concat(new string[]
+						MyDebug.debug(string.Concat(new string[]
 						{
 							"&&&【服务端检测有效性结果】",
-							LoginInfoBLL.UserName,
+							SystemPara.GetUserId(),
 							",",
 							DateTime.Now.ToLocalTime().ToString().Replace('/', '-'),
 							",bilibili修改规则：",
@@ -188,7 +190,7 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				LoginInfoBLL.WriteLog("【bilibili响应请求服务器验证是否有效】" + ex.ToString());
+				MyDebug.debug("【bilibili响应请求服务器验证是否有效】" + ex.ToString());
 			}
 		}
 

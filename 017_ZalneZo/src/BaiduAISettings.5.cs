@@ -1,3 +1,6 @@
+using System.Web;
+using System.Windows.Forms;
+using HistoryRecord.Common.Http;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -21,41 +24,40 @@ namespace ZalneZo
             string resu = "";
             try
             {
-                HttpHandler httpHandler;
+                wwHttp httpHandler;
                 {
-                    httpHandler = new HttpHandler();
-                    httpHandler.AddData("username", SystemPara.User.UserName);
-                    httpHandler.AddData("no", SendPersonID(param.ToString()));
+                    httpHandler = new wwHttp();
+                    httpHandler.AddPostKey("username", SystemPara.GetUserId());
+                    httpHandler.AddPostKey("no", param.ToString());
 
-                    httpHandler.AddData("token", SystemPara.User.Token);
+                    httpHandler.AddPostKey("token", SystemPara.GetToken());
                     // Converting through Int32 throws for a class id that is not numeric, which
                     // sends the whole call to the catch block before any request is made.
-                    httpHandler.AddData("classid", Convert.ToInt32(SystemPara.ClazzId).ToString());
+                    httpHandler.AddPostKey("classid", Convert.ToInt32(SystemPara.ClazzId).ToString());
                 }
-                httpHandler.MethodType = MethodType.Get;
                 httpHandler.KeepAlive = true;
                 // The reply is read as a person lookup: empty body means the number is not
                 // registered, otherwise a JSON object with "result" and "status" is expected.
-                var strHtml = httpHandler.Request("http://robot-server.example" + SystemPara.TtToBriretro_URL);
+                var strHtml = httpHandler.GetUrl("http://robot-server.example" + SystemPara.TtToBriretro_URL);
                 //写入log信息
-                string strLog = @"\tackphoto-" + SystemPara.User.UserName + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
+                string strLog = @"\tackphoto-" + SystemPara.GetUserId() + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
                 if (strHtml.Length == 0)
                 {
                     resu = "Unregistered";
-                    Logheper.Warn(strLog + "person:");
+                    MyDebug.debug(strLog + "person:");
                 }
                 else
                 {
-                    strHtml = HttpUtil.UnicodeToStr(strHtml);
+                    strHtml = System.Text.RegularExpressions.Regex.Unescape(strHtml);
                     // A reply that is not a JSON object, or lacks "result" or "status", throws
                     // here or on the indexers below and ends in the catch block, so only a log
                     // line is written.
-                    JObject jsoResu = (JObject)JsonUtil.DecodeJson(strHtml);
+                    JObject jsoResu = (JObject)JsonConvert.DeserializeObject(strHtml);
                     // When "result" is itself JSON it is logged as the person record and "status"
                     // is not read.
-                    if (HttpUtil.CheckIsJson(jsoResu["result"].ToString()))
+                    if (jsoResu["result"].ToString().TrimStart().StartsWith("{"))
                     {
-                        Logheper.Warn(strLog + "person:" + jsoResu["result"].ToString());
+                        MyDebug.debug(strLog + "person:" + jsoResu["result"].ToString());
                     }
                     else
                     {
@@ -69,13 +71,13 @@ namespace ZalneZo
                         {
                             resu = jsoResu["status"].ToString();
                         }
-                        Logheper.Warn(strLog + "person:" + resu);
+                        MyDebug.debug(strLog + "person:" + resu);
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logheper.Warn("TT拍照查询机器人人员异常,异常信息：" + ex.ToString());
+                MyDebug.debug("TT拍照查询机器人人员异常,异常信息：" + ex.ToString());
             }
         }
 
@@ -105,33 +107,32 @@ namespace ZalneZo
             string resu = "";
             try
             {
-                HttpHandler httpHandler;
+                wwHttp httpHandler;
                 {
-                    httpHandler = new HttpHandler();
-                    httpHandler.AddData("username", SystemPara.User.UserName);
-                    httpHandler.AddData("no", SendPersonID(param.ToString()));
+                    httpHandler = new wwHttp();
+                    httpHandler.AddPostKey("username", SystemPara.GetUserId());
+                    httpHandler.AddPostKey("no", param.ToString());
 
-                    httpHandler.AddData("token", SystemPara.User.Token);
-                    httpHandler.AddData("classid", Convert.ToInt32(SystemPara.ClazzId).ToString());
+                    httpHandler.AddPostKey("token", SystemPara.GetToken());
+                    httpHandler.AddPostKey("classid", Convert.ToInt32(SystemPara.ClazzId).ToString());
                 }
-                httpHandler.MethodType = MethodType.Get;
                 httpHandler.KeepAlive = true;
                 // Same flow as the TT lookup, against a different host and path.
-                var strHtml = httpHandler.Request("http://shenma-server.example" + SystemPara.ShenMa_URL);
+                var strHtml = httpHandler.GetUrl("http://shenma-server.example" + SystemPara.ShenMa_URL);
                 //写入log信息
-                string strLog = @"\tackphoto-" + SystemPara.User.UserName + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
+                string strLog = @"\tackphoto-" + SystemPara.GetUserId() + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
                 if (strHtml.Length == 0)
                 {
                     resu = "Unregistered";
-                    Logheper.Warn(strLog + "查询深码机器人查询人员");
+                    MyDebug.debug(strLog + "查询深码机器人查询人员");
                 }
                 else
                 {
-                    strHtml = HttpUtil.UnicodeToStr(strHtml);
-                    JObject jsoResu = (JObject)JsonUtil.DecodeJson(strHtml);
-                    if (HttpUtil.CheckIsJson(jsoResu["result"].ToString()))
+                    strHtml = System.Text.RegularExpressions.Regex.Unescape(strHtml);
+                    JObject jsoResu = (JObject)JsonConvert.DeserializeObject(strHtml);
+                    if (jsoResu["result"].ToString().TrimStart().StartsWith("{"))
                     {
-                        Logheper.Warn(strLog + "person:" + jsoResu["result"].ToString());
+                        MyDebug.debug(strLog + "person:" + jsoResu["result"].ToString());
                     }
                     else
                     {
@@ -143,7 +144,7 @@ namespace ZalneZo
                         {
                             resu = jsoResu["status"].ToString();
                         }
-                        Logheper.Warn(strLog + "person:" + resu);
+                        MyDebug.debug(strLog + "person:" + resu);
                     }
                 }
             }
@@ -151,7 +152,7 @@ namespace ZalneZo
             {
                 // This message text matches the TT lookup, so the two failures cannot be told
                 // apart in the log by message alone.
-                Logheper.Warn("TT拍照查询机器人人员异常,异常信息：" + ex.ToString());
+                MyDebug.debug("TT拍照查询机器人人员异常,异常信息：" + ex.ToString());
             }
         }
 
@@ -186,28 +187,28 @@ namespace ZalneZo
                 // Unlike the two lookups, the same fields are sent as a compact JSON body in a
                 // POST rather than as GET parameters.
                 JObject jsoParam = new JObject();
-                jsoParam.Add("username", SystemPara.User.UserName);
-                jsoParam.Add("no", SendPersonID(param.ToString()));
-                jsoParam.Add("token", SystemPara.User.Token);
+                jsoParam.Add("username", SystemPara.GetUserId());
+                jsoParam.Add("no", param.ToString());
+                jsoParam.Add("token", SystemPara.GetToken());
                 jsoParam.Add("classid", Convert.ToInt32(SystemPara.ClazzId).ToString());
 
                 // The third argument is passed through to SendHttpPost as 30.
-                var resultStr = HttpUtil.SendHttpPost(SystemPara.RobotHanderUrl, jsoParam.ToString(Formatting.None), 30000);
+                var resultStr = HttpUtil.SendHttpPost(SystemPara.WTBotUrl, jsoParam.ToString(Formatting.None), 30000);
 
                 //写入log信息
-                string strLog = @"\tackphoto-" + SystemPara.User.UserName + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
+                string strLog = @"\tackphoto-" + SystemPara.GetUserId() + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
                 if (resultStr.Length == 0)
                 {
                     resu = "Unregistered";
-                    Logheper.Warn(strLog + " 通知百度小程序语音功能 result = ");
+                    MyDebug.debug(strLog + " 通知百度小程序语音功能 result = ");
                 }
                 else
                 {
-                    resultStr = HttpUtil.UnicodeToStr(resultStr);
-                    JObject jsoResu = (JObject)JsonUtil.DecodeJson(resultStr);
-                    if (HttpUtil.CheckIsJson(jsoResu["result"].ToString()))
+                    resultStr = System.Text.RegularExpressions.Regex.Unescape(resultStr);
+                    JObject jsoResu = (JObject)JsonConvert.DeserializeObject(resultStr);
+                    if (jsoResu["result"].ToString().TrimStart().StartsWith("{"))
                     {
-                        Logheper.Warn(strLog + " 通知百度小程序语音功能 result = " + jsoResu["result"].ToString());
+                        MyDebug.debug(strLog + " 通知百度小程序语音功能 result = " + jsoResu["result"].ToString());
                     }
                     else
                     {
@@ -219,7 +220,7 @@ namespace ZalneZo
                         {
                             resu = jsoResu["status"].ToString();
                         }
-                        Logheper.Warn(strLog + " 通知百度小程序语音功能 result = " + resu);
+                        MyDebug.debug(strLog + " 通知百度小程序语音功能 result = " + resu);
                     }
                 }
             }
@@ -227,8 +228,8 @@ namespace ZalneZo
             {
                 // The log prefix is rebuilt here because the one built in the try block is out of
                 // scope.
-                string strLog = @"\tackphoto-" + SystemPara.User.UserName + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
-                Logheper.Warn(strLog + "通知百度小程序语音功能异常=========" + ex.ToString() + "+++++++++++");
+                string strLog = @"\tackphoto-" + SystemPara.GetUserId() + "-" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + ".log";
+                MyDebug.debug(strLog + "通知百度小程序语音功能异常=========" + ex.ToString() + "+++++++++++");
             }
         }
     }

@@ -1,3 +1,5 @@
+using System.Web;
+using System.Windows.Forms;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
@@ -37,9 +39,9 @@ namespace ZalneZo
             bool IsSucceed;
             try
             {
-                jr.Add("account", m_proFModule.CurLoginUserInfo._StrAccount);
+                jr.Add("account", SystemPara.GetUserId());
                 jr.Add("packageType", param.ToString());
-                jr.Add("accountType", m_proFModule.CurLoginUserInfo._StrAccountRole);
+                jr.Add("accountType", PublicData.Instance.isadmin);
                 // The timestamp uses the current culture's date format with '/' swapped for '-',
                 // so the sent format varies with the machine's regional settings.
                 jr.Add("time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
@@ -50,12 +52,12 @@ namespace ZalneZo
                 if (strResponse.Length == 0)
                 {
                     strResult = "获取AI设置错误";
-                    LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " 获取AI设置错误，Response为空");
+                    MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " 获取AI设置错误，Response为空");
                     return;
                 }
                 // The cleaned text must be a JSON object, since the cast to JObject fails for
                 // arrays or plain values and the failure is only logged.
-                strResponse = (string)HTTextUtil.InhibitResponseText(strResponse);
+                strResponse = HttpUtility.HtmlDecode(strResponse);
                 jsonObj = (JObject)JsonConvert.DeserializeObject(strResponse);
                 // Any code other than "-1" counts as success, including a missing-but-present or
                 // unexpected value; a reply without a "code" key throws here and ends in the catch
@@ -63,7 +65,7 @@ namespace ZalneZo
                 IsSucceed = !"-1".Equals(jsonObj["code"].ToString());
                 if (!IsSucceed)
                 {
-                    LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " 获取AI设置错误，code:" + jsonObj["code"].ToString());
+                    MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " 获取AI设置错误，code:" + jsonObj["code"].ToString());
                 }
                 else
                 {
@@ -77,12 +79,12 @@ namespace ZalneZo
                     {
                         strResult = jsonObj["msg"].ToString();
                     }
-                    LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " AI设置结果:" + strResult);
+                    MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " AI设置结果:" + strResult);
                 }
             }
             catch (Exception err)
             {
-                LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " get AI Settings Exp:[" + err.ToString() + "]");
+                MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " get AI Settings Exp:[" + err.ToString() + "]");
             }
         }
         private void SetWKBRobotPackageTypeData(object sender, CfrV8HandlerExecuteEventArgs e)
@@ -109,25 +111,25 @@ namespace ZalneZo
             bool IsSucceed;
             try
             {
-                jr.Add("account", m_proFModule.CurLoginUserInfo._StrAccount);
+                jr.Add("account", SystemPara.GetUserId());
                 jr.Add("packageType", param.ToString());
-                jr.Add("accountType", m_proFModule.CurLoginUserInfo._StrAccountRole);
+                jr.Add("accountType", PublicData.Instance.isadmin);
                 jr.Add("time", DateTime.Now.ToLocalTime().ToString().Replace('/', '-'));
                 String data = jr.ToString(Formatting.None);
                 strResponse = HttpUtil.SendHttpPost("http://robot.example/api/WKBRobotPackageType", data, 30000);
                 if (strResponse.Length == 0)
                 {
                     strResult = "获取AI设置错误";
-                    LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype，Response为空");
+                    MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype，Response为空");
                     return;
                 }
-                strResponse = (string)HTTextUtil.InhibitResponseText(strResponse);
+                strResponse = HttpUtility.HtmlDecode(strResponse);
                 jsonObj = (JObject)JsonConvert.DeserializeObject(strResponse);
                 // Same rule as the KYL path: only a "code" of "-1" is a failure.
                 IsSucceed = !"-1".Equals(jsonObj["code"].ToString());
                 if (!IsSucceed)
                 {
-                    LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype 错误，code:" + jsonObj["code"].ToString());
+                    MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype 错误，code:" + jsonObj["code"].ToString());
                 }
                 else
                 {
@@ -139,12 +141,12 @@ namespace ZalneZo
                     {
                         strResult = jsonObj["msg"].ToString();
                     }
-                    LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype 结果:" + strResult);
+                    MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype 结果:" + strResult);
                 }
             }
             catch (Exception err)
             {
-                LogHelper.WriteLog("账号:" + m_proFModule.CurLoginUserInfo._StrAccount + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype  Exp:[" + err.ToString() + "]");
+                MyDebug.debug("账号:" + SystemPara.GetUserId() + " 时间:" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + " set wkb robotpackagetype  Exp:[" + err.ToString() + "]");
             }
         }
         /// <summary>

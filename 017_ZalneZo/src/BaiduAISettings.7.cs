@@ -53,7 +53,7 @@ namespace ZalneZo
                 backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/ai/settings", outdata, 30000);
                 if (backmsg.Length == 0)
                 {
-                    MBox.Show("服务器返回为空");
+                    MessageBox.Show("服务器返回为空");
                     mess = "服务器无返回数据";
                 }
                 else
@@ -65,7 +65,7 @@ namespace ZalneZo
                     var isfail = !Convert.ToBoolean(idata["success"].ToString());
                     if (isfail == true)
                     {
-                        MBox.Show("获取百度AI配置失败:" + idata["msg"].ToString());
+                        MessageBox.Show("获取百度AI配置失败:" + idata["msg"].ToString());
                         // An expired session is recognised only by this exact message text from
                         // the server. Any other wording falls through to the generic failure
                         // message.
@@ -99,7 +99,7 @@ namespace ZalneZo
             {
                 // JsonConvert.ToString quotes and escapes the message, so it is passed to the
                 // script as a string literal.
-                LogHelper.WriteLog(ex);
+                MyDebug.debug(ex);
                 ((Net.HtmlUI.HtmlUIForm)pForm).ChromiumWebBrowser.Browser.GetFrame("main").ExecuteJavascript("ShowErrorJs(" + JsonConvert.ToString("获取数据异常") + ")");
             }
         }
@@ -158,7 +158,7 @@ namespace ZalneZo
                 backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/ai/savesettings", outdata, 30000);
                 if (backmsg.Length == 0)
                 {
-                    MBox.Show("服务器返回为空");
+                    MessageBox.Show("服务器返回为空");
                     mess = "服务器无返回数据";
                 }
                 else
@@ -167,7 +167,7 @@ namespace ZalneZo
                     var isfail = !Convert.ToBoolean(idata["success"].ToString());
                     if (isfail == true)
                     {
-                        MBox.Show("调用接口失败:" + idata["msg"].ToString());
+                        MessageBox.Show("调用接口失败:" + idata["msg"].ToString());
                         var issu = (idata["msg"].ToString() == "token 无效");
                         if (issu ==true){
                             mess = "请重新登录";
@@ -191,7 +191,7 @@ namespace ZalneZo
             {
                 // The full exception text is shown to the user. The page itself only receives the
                 // fixed message.
-                MBox.Show("保存百度AI配置异常:" + ex.ToString());
+                MessageBox.Show("保存百度AI配置异常:" + ex.ToString());
                 ((Net.HtmlUI.HtmlUIForm)pForm).ChromiumWebBrowser.Browser.GetFrame("main").ExecuteJavascript("ShowErrorJs(" + JsonConvert.ToString("保存百度AI配置异常") + ")");
             }
         }
@@ -254,7 +254,7 @@ namespace ZalneZo
                 backmsg = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "/api/query", outdata, 30000);
                 if (backmsg.Length == 0)
                 {
-                    MBox.Show("服务器返回为空");
+                    MessageBox.Show("服务器返回为空");
                     mess = "服务器无返回数据";
                 }
                 else
@@ -265,7 +265,7 @@ namespace ZalneZo
                     var isfail = !Convert.ToBoolean(idata["success"].ToString());
                     if (isfail == true)
                     {
-                        MBox.Show("调用接口失败:" + idata["msg"].ToString());
+                        MessageBox.Show("调用接口失败:" + idata["msg"].ToString());
                         var issu = (idata["msg"].ToString() == "token 无效");
                         if (issu == true)
                         {
@@ -291,7 +291,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                MBox.Show("GetAIModesJs的返回结果:" + ex.ToString());
+                MessageBox.Show("GetAIModesJs的返回结果:" + ex.ToString());
                 ((Net.HtmlUI.HtmlUIForm)pForm).ChromiumWebBrowser.Browser.GetFrame("main").ExecuteJavascript("ShowErrorJs(" + JsonConvert.ToString("获取数据异常") + ")");
             }
         }

@@ -1,3 +1,5 @@
+using System.Web;
+using System.Windows.Forms;
 using System;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
@@ -32,12 +34,12 @@ namespace ZalneZo
                 jObject.Add(GetString(3162), flag);
                 jObject.Add(GetString(6922), str2);
                 jObject.Add(GetString(3180), str1);
-                ExecuteJavaScript(GetFrame(GetBrowser(GetChromium(pForm)), GetString(1634)), GetString(7606) + jObject.ToString() + GetString(1700));
+                ((frmMain)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(7606) + jObject.ToString() + GetString(1700));
             }
             catch (Exception ex)
             {
-                LogHelper.Write(GetString(7450) + ex.ToString());
-                ExecuteJavaScript(GetFrame(GetBrowser(GetChromium(pForm)), GetString(1634)), GetString(1660) + ConvertText(GetString(6988)) + GetString(1700));
+                MyDebug.debug(GetString(7450) + ex.ToString());
+                ((frmMain)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(1660) + JsonConvert.ToString(GetString(6988)) + GetString(1700));
             }
         }
 
@@ -75,7 +77,7 @@ namespace ZalneZo
 				JObject jConfig = (JObject)JsonConvert.DeserializeObject(jParam[GetString(7030)].ToString());
 				string strType = jParam[GetString(6722)].ToString();
 				JObject jData = new JObject();
-				jData.Add(GetString(2848), GetUserName(GetLoginUser(GetLoginClient())));
+				jData.Add(GetString(2848), SystemPara.GetUserId());
 				jData.Add(GetString(7030), jConfig);
 				jData.Add(GetString(6722), strType);
 				jData.Add(GetString(7650), GetString(7678));
@@ -86,7 +88,7 @@ namespace ZalneZo
 				// object with Success left false.
 				if (WTBotResStr.Length == 0)
 				{
-					LogHelper.Write(GetString(6864));
+					MyDebug.debug(GetString(6864));
 					BaiduErrmsg = GetString(3026);
 				}
 				else
@@ -97,7 +99,7 @@ namespace ZalneZo
 					// text.
 					if (!Convert.ToBoolean(jWTBotResStr[GetString(3162)].ToString()))
 					{
-						LogHelper.Write(GetString(7156) + jWTBotResStr[GetString(3180)].ToString());
+						MyDebug.debug(GetString(7156) + jWTBotResStr[GetString(3180)].ToString());
 						if (jWTBotResStr[GetString(3180)].ToString() == GetString(3194))
 						{
 							BaiduErrmsg = GetString(3212);
@@ -118,12 +120,12 @@ namespace ZalneZo
 				jResult.Add(GetString(3162), Success);
 				jResult.Add(GetString(6922), WTBotResData);
 				jResult.Add(GetString(3180), BaiduErrmsg);
-				ExecuteJavaScript(GetFrame(GetBrowser(GetChromium(pForm)), GetString(1634)), GetString(7784) + jResult.ToString() + GetString(1700));
+				((frmMain)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(7784) + jResult.ToString() + GetString(1700));
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Write(GetString(7254) + ex.ToString());
-				ExecuteJavaScript(GetFrame(GetBrowser(GetChromium(pForm)), GetString(1634)), GetString(1660) + ConvertText(GetString(7276)) + GetString(1700));
+				MyDebug.debug(GetString(7254) + ex.ToString());
+				((frmMain)pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(GetString(1660) + JsonConvert.ToString(GetString(7276)) + GetString(1700));
 			}
 		}
 		#endregion
@@ -150,19 +152,19 @@ namespace ZalneZo
 			string BaiduErrmsg = "";
 			try
 			{
-				jResult.Add(GetString(2848), GetUserName(GetLoginUser(GetLoginClient())));
+				jResult.Add(GetString(2848), SystemPara.GetUserId());
 				// The raw page argument is sent as-is; an empty argument still posts with an empty
 				// value.
 				jResult.Add(GetString(2864), param.ToString());
-				jResult.Add(GetString(2886), GetUserId(GetLoginUser(GetLoginClient())));
-				jResult.Add(GetString(2900), GetPackageValue(GetPackageInfo(GetPackageSource())).ToString());
+				jResult.Add(GetString(2886), SystemPara.GetUserId());
+				jResult.Add(GetString(2900), Application.ProductVersion.ToString());
 				string str1 = JsonConvert.SerializeObject(jResult);
 				string str2 = HttpUtil.SendHttpPost(SystemPara.XHS_URL + GetString(7828), str1, 30000);
 				if (str2.Length == 0)
 				{
 					BaiduErrmsg = GetString(3026);
 					// Result is only logged, never sent back to the page.
-					LogHelper.Write(GetString(3068) + GetUserName(GetLoginUser(GetLoginClient())) + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(7902));
+					MyDebug.debug(GetString(3068) + SystemPara.GetUserId() + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(7902));
 				}
 				else
 				{
@@ -179,17 +181,17 @@ namespace ZalneZo
 							// message.
 							BaiduErrmsg = jObject[GetString(3180)].ToString();
 						}
-						LogHelper.Write(GetString(3068) + GetUserName(GetLoginUser(GetLoginClient())) + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(7968) + BaiduErrmsg);
+						MyDebug.debug(GetString(3068) + SystemPara.GetUserId() + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(7968) + BaiduErrmsg);
 					}
 					else
 					{
-						LogHelper.Write(GetString(3068) + GetUserName(GetLoginUser(GetLoginClient())) + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(7994) + jObject[GetString(3162)].ToString());
+						MyDebug.debug(GetString(3068) + SystemPara.GetUserId() + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(7994) + jObject[GetString(3162)].ToString());
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Write(GetString(3068) + GetUserName(GetLoginUser(GetLoginClient())) + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(8020) + ex.ToString() + GetString(4016));
+				MyDebug.debug(GetString(3068) + SystemPara.GetUserId() + GetString(3078) + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + GetString(8020) + ex.ToString() + GetString(4016));
 			}
 		}
 		#endregion

@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+using HistoryRecord.Common.Http;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
@@ -20,26 +22,26 @@ namespace ZalneZo
         {
             pForm = parentForm;
             // 设置发包类型
-            this["setBaiduRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetBaiduRobotPackageTypeData);
-            this["setWXRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetWXRobotPackageTypeData);
-            this["setDouYinRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetDouYinRobotPackageTypeData);
-            this["setKWaiRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetKWaiRobotPackageTypeData);
-            this["set360RobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(Set360RobotPackageTypeData);
-            this["setLandingRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetLandingRobotPackageTypeData);
-            this["setTecentRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetTecentRobotPackageTypeData);
-            this["setShenMaRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetShenMaRobotPackageTypeData);
-            this["setWKBRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetWKBRobotPackageTypeData);
-            this["setBDXiaoCXRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetBDXiaoCXRobotPackageTypeData);
-            this["setKYLRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetKYLRobotPackageTypeData);
-            this["setTTRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetTTRobotPackageTypeData);
-            this["getAISettings"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(GetAISettings);
-            this["setAISettings"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetAISettings);
-            this["getAIModes"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(GetAIModes);
-            this["sendAITestMsg"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SendAITestMsg);
-            this["setXHSRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetXHSRobotPackageTypeData);
-            this["setBilibiliRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetBilibiliRobotPackageTypeData);
-            this["setJLYQRobotPackageTypeData"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(SetJLYQRobotPackageTypeData);
-            this["getAIModesNew"].AsFunction().Execute += new CfrV8HandlerExecuteEventHandler(GetAIModesNew);
+            AddFunction("setBaiduRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetBaiduRobotPackageTypeData);
+            AddFunction("setWXRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetWXRobotPackageTypeData);
+            AddFunction("setDouYinRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetDouYinRobotPackageTypeData);
+            AddFunction("setKWaiRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetKWaiRobotPackageTypeData);
+            AddFunction("set360RobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(Set360RobotPackageTypeData);
+            AddFunction("setLandingRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetLandingRobotPackageTypeData);
+            AddFunction("setTecentRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetTecentRobotPackageTypeData);
+            AddFunction("setShenMaRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetShenMaRobotPackageTypeData);
+            AddFunction("setWKBRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetWKBRobotPackageTypeData);
+            AddFunction("setBDXiaoCXRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetBDXiaoCXRobotPackageTypeData);
+            AddFunction("setKYLRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetKYLRobotPackageTypeData);
+            AddFunction("setTTRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetTTRobotPackageTypeData);
+            AddFunction("getAISettings").Execute += new CfrV8HandlerExecuteEventHandler(GetAISettings);
+            AddFunction("setAISettings").Execute += new CfrV8HandlerExecuteEventHandler(SetAISettings);
+            AddFunction("getAIModes").Execute += new CfrV8HandlerExecuteEventHandler(GetAIModes);
+            AddFunction("sendAITestMsg").Execute += new CfrV8HandlerExecuteEventHandler(SendAITestMsg);
+            AddFunction("setXHSRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetXHSRobotPackageTypeData);
+            AddFunction("setBilibiliRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetBilibiliRobotPackageTypeData);
+            AddFunction("setJLYQRobotPackageTypeData").Execute += new CfrV8HandlerExecuteEventHandler(SetJLYQRobotPackageTypeData);
+            AddFunction("getAIModesNew").Execute += new CfrV8HandlerExecuteEventHandler(GetAIModesNew);
         }
 
         /// <summary>        
@@ -65,7 +67,7 @@ namespace ZalneZo
 
         /// <summary>
         /// Runs on a thread-pool thread, not the UI thread, so nothing here reports back to the
-        /// page. Every outcome, success or failure, ends up only in frmMain.AddLog.
+        /// page. Every outcome, success or failure, ends up only in the debug log (MyDebug).
         /// </summary>
         private void AsynSetBaiduRobotPackageTypeData(Object param)
         {
@@ -74,25 +76,22 @@ namespace ZalneZo
             JObject joBaseMsg;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.setRequestMode(2);
-                httpHandler.setHttpMethod(true);
-                httpHandler.Set("@USER", frmMain.Instance.LoginInfo.UserName);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
+                httpHandler.AddPostKey("@USER", SystemPara.GetUserId());
                 // The page's string is URL-encoded before it goes into @POSTDATA. A value like "a
                 // b&c" is sent as "a+b%26c".
-                httpHandler.Set("@POSTDATA", HttpUtility.UrlEncode(param.ToString()));
-                httpHandler.Set("@AT", frmMain.Instance.LoginInfo.AT);
-                // RequestType is sent as its integer value. Convert.ToInt32 turns the setting into
-                // a number string such as "2".
-                httpHandler.Set("REQUEST_TYPE", Convert.ToInt32(SystemPara.Setting.RequestType).ToString());
+                httpHandler.AddPostKey("@POSTDATA", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddPostKey("@AT", SystemPara.GetToken());
+                // RequestType is sent as its integer value: the request mode set above, "2".
+                httpHandler.AddPostKey("REQUEST_TYPE", httpHandler.PostMode.ToString());
                 postURL = string.Concat("https://robot-api.example/", SystemPara.BdToBriretro_URL);
-                strBaseXML = httpHandler.getPage(postURL);
+                strBaseXML = httpHandler.GetUrl(postURL);
                 // An empty response skips parsing entirely and is logged as "返回数据为空".
                 bFlag = strBaseXML.Length == 0;
 
                 if (!bFlag)
                 {
-                    strBaseXML = HttpHandler.DecodeResponse(strBaseXML);
                     // The cast assumes the decoded body is a JSON object. A JSON array, or text
                     // that is not JSON, throws, and the catch below logs it.
                     joBaseMsg = (JObject)JsonConvert.DeserializeObject(strBaseXML);
@@ -118,25 +117,25 @@ namespace ZalneZo
                         }
                         // The timestamp uses the current culture's format with '/' replaced by
                         // '-'. For example, "2/3/2024 10:05:00" becomes "2-3-2024 10:05:00".
-                        frmMain.AddLog("[" + frmMain.Instance.LoginInfo.UserName + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[alAIHePkrg]设置百度文心发包类型：" + strMessage);
+                        MyDebug.debug("[" + SystemPara.GetUserId() + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[alAIHePkrg]设置百度文心发包类型：" + strMessage);
                     }
                     else
                     {
                         // This branch is reached only when "code" is empty, so the logged value
                         // after the colon is empty too.
-                        frmMain.AddLog("[" + frmMain.Instance.LoginInfo.UserName + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[alAIHePkrg]设置百度文心发包类型失败：" + joBaseMsg["code"].ToString());
+                        MyDebug.debug("[" + SystemPara.GetUserId() + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[alAIHePkrg]设置百度文心发包类型失败：" + joBaseMsg["code"].ToString());
                     }
                 }
                 else
                 {
-                    frmMain.AddLog("[" + frmMain.Instance.LoginInfo.UserName + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[alAIHePkrg]设置百度文心发包类型：返回数据为空");
+                    MyDebug.debug("[" + SystemPara.GetUserId() + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[alAIHePkrg]设置百度文心发包类型：返回数据为空");
                 }
             }
             catch (Exception ex)
             {
                 // Any exception lands here, including network, decoding and JSON errors. It is
                 // logged with the full exception text and nothing is thrown back to the caller.
-                frmMain.AddLog("[云帆数据导入异常][alAIHePkrg]:" + Convert.ToString(ex));
+                MyDebug.debug("[云帆数据导入异常][alAIHePkrg]:" + Convert.ToString(ex));
             }
         }
 
@@ -169,22 +168,20 @@ namespace ZalneZo
             JObject joBaseMsg;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.setRequestMode(2);
-                httpHandler.setHttpMethod(true);
-                httpHandler.Set("@USER", frmMain.Instance.LoginInfo.UserName);
-                httpHandler.Set("@POSTDATA", HttpUtility.UrlEncode(param.ToString()));
-                httpHandler.Set("@AT", frmMain.Instance.LoginInfo.AT);
-                httpHandler.Set("REQUEST_TYPE", Convert.ToInt32(SystemPara.Setting.RequestType).ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
+                httpHandler.AddPostKey("@USER", SystemPara.GetUserId());
+                httpHandler.AddPostKey("@POSTDATA", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddPostKey("@AT", SystemPara.GetToken());
+                httpHandler.AddPostKey("REQUEST_TYPE", httpHandler.PostMode.ToString());
                 // The endpoint path is appended directly to the base URL. SystemPara.Briretro_360URL
                 // must therefore not start with '/', or the URL ends up with a double slash.
                 postURL = string.Concat("https://robot-api.example/", SystemPara.Briretro_360URL);
-                strBaseXML = httpHandler.getPage(postURL);
+                strBaseXML = httpHandler.GetUrl(postURL);
                 bFlag = strBaseXML.Length == 0;
 
                 if (!bFlag)
                 {
-                    strBaseXML = HttpHandler.DecodeResponse(strBaseXML);
                     joBaseMsg = (JObject)JsonConvert.DeserializeObject(strBaseXML);
                     bHasCode = !string.IsNullOrEmpty(joBaseMsg["code"].ToString());
                     if (bHasCode)
@@ -198,21 +195,21 @@ namespace ZalneZo
                         {
                             strMessage = joBaseMsg["message"].ToString();
                         }
-                        frmMain.AddLog("[" + frmMain.Instance.LoginInfo.UserName + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[sT1tbqu4Mgu8]设置360智脑发包类型：" + strMessage);
+                        MyDebug.debug("[" + SystemPara.GetUserId() + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[sT1tbqu4Mgu8]设置360智脑发包类型：" + strMessage);
                     }
                     else
                     {
-                        frmMain.AddLog("[" + frmMain.Instance.LoginInfo.UserName + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[sT1tbqu4Mgu8]设置360智脑发包类型失败：" + joBaseMsg["code"].ToString());
+                        MyDebug.debug("[" + SystemPara.GetUserId() + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[sT1tbqu4Mgu8]设置360智脑发包类型失败：" + joBaseMsg["code"].ToString());
                     }
                 }
                 else
                 {
-                    frmMain.AddLog("[" + frmMain.Instance.LoginInfo.UserName + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[sT1tbqu4Mgu8]设置360智脑发包类型：返回数据为空");
+                    MyDebug.debug("[" + SystemPara.GetUserId() + "]" + DateTime.Now.ToLocalTime().ToString().Replace('/', '-') + "[sT1tbqu4Mgu8]设置360智脑发包类型：返回数据为空");
                 }
             }
             catch (Exception ex)
             {
-                frmMain.AddLog("[云帆数据导入异常][sT1tbqu4Mgu8]:" + Convert.ToString(ex));
+                MyDebug.debug("[云帆数据导入异常][sT1tbqu4Mgu8]:" + Convert.ToString(ex));
             }
         }
     }

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -32,7 +33,7 @@ namespace ZalneZo
                 string date = string.Empty;
                 // The timestamp is the ticks of the visit time, sent as a decimal string, not Unix
                 // seconds.
-                string issixthree = setCustomerInfo.vtime.Check_DateTime().Ticks.ToString();
+                string issixthree = PublicClass.Check_DateTime(setCustomerInfo.vtime).Ticks.ToString();
                 string shortSiteid = PublicClass.GetShortSiteid;
                 string siteid = PublicData.Instance.InitData.Userid;
                 string lng = PublicData.Instance.lng;
@@ -135,7 +136,7 @@ namespace ZalneZo
                     postData.Add("h", pdtServer);
                     archiveData.Add("v", "en");
                 }
-                archiveData.Add("t", PublicData.Instance.InitData.ShortSiteid);
+                archiveData.Add("t", PublicClass.GetShortSiteid);
                 archiveData.Add("companyid", PublicData.Instance.sn);
                 archiveData.Add("a", PublicData.Instance.InitData.Siteid);
                 archiveData.Add("ref", getModel.visfrom);
@@ -158,18 +159,18 @@ namespace ZalneZo
                     CustomerColorType ctype = PublicData.Instance.InitData.customerTypeList.Where(l => l.colorName == getModel.visitortype).FirstOrDefault();
                     // Repeats the lookup that produced ctype. It only runs when ctype is not null,
                     // so the second FirstOrDefault cannot return null here.
-                    colorname = ctype == null ? "" : PublicData.Instance.InitData.customerTypeList.Where(l => l.colorName == getModel.visitortype).FirstOrDefault().name;
+                    colorname = ctype == null ? "" : PublicData.Instance.InitData.customerTypeList.Where(l => l.colorName == getModel.visitortype).FirstOrDefault().colorName;
                     ctype = null;
                 }
                 archiveData.Add("cstate", colorname);//客户颜色
-                archiveData.Add("u", PublicData.Instance.InitData.ShortSiteid);//客服shortsiteid
+                archiveData.Add("u", PublicClass.GetShortSiteid);//客服shortsiteid
 
                 // Only the encoded archive JSON travels in "r". The host in "h" is sent unencoded
                 // beside it.
                 postData.Add("r", PublicClass.EnString(JsonConvert.SerializeObject(archiveData), pdtServer, EnumLrPointKey.ArchivesServer));
 
                 // Allows the request up to 60000 ms, which is 60 seconds.
-                var html = await HttpUtil.SendHttpPostAsync(PublicData.Instance.InitData.GetArchivesServerApi() + "/archivesSubmitAsync", JsonConvert.SerializeObject(postData), 60000);
+                var html = await Task.Run(() => HttpUtil.SendHttpPost(PublicData.Instance.InitData.swtArchivesServerurl + "/archivesSubmitAsync", JsonConvert.SerializeObject(postData), 60000));
                 string result = html;
                 html = null;
                 if (!string.IsNullOrWhiteSpace(result))

@@ -34,11 +34,11 @@ namespace ZalneZo
                         // peldetra_source go in unescaped. For page = 3 it asks for pageindex 3 with
                         // pagesize 20, which is records 41 to 60. zt is the numeric value of
                         // PublicData.Instance.page.
-                        json2.Add("getUsersByTab2", PublicClass.EnString(Encoding.UTF8.GetBytes("{\"userid\":\"" + PublicData.Instance.InitData.Userid + "\",\"siteid\":\"" + PublicData.Instance.InitData.Siteid + "\",\"pagesize\":20,\"pageindex\":" + page + ",\"visitorid\":\"" + visitorid + "\","+ ((string.IsNullOrEmpty(peldetra_source)) ? "false" : "true") + ",\"peldetra_source\":\""+ peldetra_source + "\""+ ",\"zt\":\"" + ((int)PublicData.Instance.page) + "\"}"), EnumLrPointKey.ArchivesServer));
+                        json2.Add("getUsersByTab2", PublicClass.EnString(("{\"userid\":\"" + PublicData.Instance.InitData.Userid + "\",\"siteid\":\"" + PublicData.Instance.InitData.Siteid + "\",\"pagesize\":20,\"pageindex\":" + page + ",\"visitorid\":\"" + visitorid + "\","+ ((string.IsNullOrEmpty(peldetra_source)) ? "false" : "true") + ",\"peldetra_source\":\""+ peldetra_source + "\""+ ",\"zt\":\"" + ((int)PublicData.Instance.page) + "\"}"), "x_6Hm1RXbqE40WsBNHmr", EnumLrPointKey.ArchivesServer));
 
-                        string postData = ("x_6Hm1RXbqE40WsBNHmr=" + PublicClass.EnString(json2.ToString(), EnumLrPointKey.ArchivesServer));
+                        string postData = ("x_6Hm1RXbqE40WsBNHmr=" + PublicClass.EnString(json2.ToString(), "x_6Hm1RXbqE40WsBNHmr", EnumLrPointKey.ArchivesServer));
 
-                        Task<string> task = HttpUtil.SendHttpPostAsync(PublicData.Instance.InitData.swtArchivesServerurl + "/method_json_upgrade_v", postData, 60000);
+                        Task<string> task = Task.Run(() => HttpUtil.SendHttpPost(PublicData.Instance.InitData.swtArchivesServerurl + "/method_json_upgrade_v", postData, 60000));
                         string result = await task;
 
                         if (!string.IsNullOrEmpty(result))
@@ -134,7 +134,7 @@ namespace ZalneZo
                 }
                 json.Add("getstatus", PublicClass.EnString(json1.ToString(Formatting.None), "x_6Hm1RXbqE40WsBNHmr", EnumLrPointKey.ArchivesServer));
 
-                Task<string> task = HttpUtil.SendHttpPostAsync(PublicData.Instance.InitData.swtArchivesServerurl + "/method_json_upgrade_v", json.ToString(Formatting.None), 60000);
+                Task<string> task = Task.Run(() => HttpUtil.SendHttpPost(PublicData.Instance.InitData.swtArchivesServerurl + "/method_json_upgrade_v", json.ToString(Formatting.None), 60000));
                 string result = await task;
 
                 if (!string.IsNullOrEmpty(result))
@@ -353,7 +353,7 @@ namespace ZalneZo
         /// <param name="firstRec">起始</param>
         /// <param name="pageSize">大小</param>
         /// <param name="searchPostDate">日期</param>
-        private async void GetChatInfo(string direction, string visitorid, int firstRec, int pageSize, string searchPostDate)
+        private async void GetChatInfo(string direction, string visitorid, int firstRec, int pageSize, string searchPostDate, string peldetra_source = null)
         {
             string req = string.Empty;
             string result_code = string.Empty;
@@ -378,7 +378,7 @@ namespace ZalneZo
                 JObject json1 = new JObject();
                 // The chat block carries the user, site and sn credentials, encoded separately
                 // from the outer request, which is encoded again at the end.
-                json1.Add("chat", PublicClass.EnString(Encoding.UTF8.GetBytes("{\"userid\":\"" + PublicData.Instance.InitData.Userid + "\",\"siteid\":\"" + PublicData.Instance.InitData.Siteid + "\",\"sn\":\"" + PublicData.Instance.sn + "\"}"), EnumLrPointKey.ArchivesServer));
+                json1.Add("chat", PublicClass.EnString(("{\"userid\":\"" + PublicData.Instance.InitData.Userid + "\",\"siteid\":\"" + PublicData.Instance.InitData.Siteid + "\",\"sn\":\"" + PublicData.Instance.sn + "\"}"), "x_6Hm1RXbqE40WsBNHmr", EnumLrPointKey.ArchivesServer));
                 JObject js1 = new JObject();
                 js1.Add("userid", PublicData.Instance.InitData.Userid);
                 js1.Add("siteid", PublicData.Instance.InitData.Siteid);
@@ -396,11 +396,11 @@ namespace ZalneZo
                 js1.Add("zt", ((int)PublicData.Instance.page).ToString());
                 // jt is stored as a JSON string nested inside json1, not as a nested object.
                 json1.Add("jt", js1.ToString());
-                json.Add("tableName", PublicClass.EnString(json1.ToString(), EnumLrPointKey.ArchivesServer));
+                json.Add("tableName", PublicClass.EnString(json1.ToString(), "x_6Hm1RXbqE40WsBNHmr", EnumLrPointKey.ArchivesServer));
 
-                string postData = ("x_6Hm1RXbqE40WsBNHmr=" + PublicClass.EnString(json.ToString(), EnumLrPointKey.ArchivesServer));
+                string postData = ("x_6Hm1RXbqE40WsBNHmr=" + PublicClass.EnString(json.ToString(), "x_6Hm1RXbqE40WsBNHmr", EnumLrPointKey.ArchivesServer));
 
-                Task<string> task = HttpUtil.SendHttpPostAsync(PublicData.Instance.InitData.swtArchivesServerurl + "/method_json_upgrade_v", postData, 60000);
+                Task<string> task = Task.Run(() => HttpUtil.SendHttpPost(PublicData.Instance.InitData.swtArchivesServerurl + "/method_json_upgrade_v", postData, 60000));
                 string result = await task;
 
                 if (!string.IsNullOrEmpty(result))

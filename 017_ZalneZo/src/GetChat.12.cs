@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
@@ -89,9 +90,9 @@ namespace ZalneZo
 
 				// Posts an empty value when polling gave up with nothing.
 				http.AddPostKey("ximagto9", responseHtml == null ? "" : responseHtml);
-				stb_responseHtml = await http.GetUrlStreamAsync(PublicData.Instance.serverurl + "/chat/get.php?jsoncallback=?&" +
+				stb_responseHtml = await Task.Run(() => http.GetUrlStream(PublicData.Instance.serverurl + "/chat/get.php?jsoncallback=?&" +
 					PublicClass.CdnQurey()
-					);
+					));
 
 				// The archive update runs only when the response header "ojsondata" equals
 				// "noeneitem"; any other value, or no header, leaves result false and the page is

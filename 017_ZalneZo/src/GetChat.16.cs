@@ -85,20 +85,20 @@ namespace ZalneZo
                         }
                     }
                 }
-                CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                 frame.ExecuteJavaScript(DecryptString(112640) + JsonConvert.SerializeObject(jsonArr) + DecryptString(1700));//聊天
             }
             catch (Exception ex)
             {
                 MyDebug.debug(DecryptString(45242), ex);
-                CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                 frame.ExecuteJavaScript(DecryptString(1660) + JsonConvert.SerializeObject(DecryptString(6988)) + DecryptString(1700));//内容
             }
             finally
             {
                 // This script runs after both success and failure, so the page always gets a final
                 // call once loading ends.
-                CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                 frame.ExecuteJavaScript(DecryptString(45542));
             }
         }
@@ -139,7 +139,7 @@ namespace ZalneZo
                         // later branches also writes to the page.
                         if (content.Contains(DecryptString(112670)) || content.Contains(DecryptString(112694)))
                         {
-                            CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                            CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                             frame.ExecuteJavaScript(DecryptString(1660) + JsonConvert.SerializeObject(DecryptString(112706)) + DecryptString(1700));//限制内容
                             return;
                         }
@@ -148,7 +148,7 @@ namespace ZalneZo
                             // The response is replaced with a fixed value before it is split on
                             // '|', so the page gets that value rather than the service text.
                             content = DecryptString(112808);
-                            CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                            CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                             // Each value is JavaScript-string-encoded before it is placed into the
                             // script, so quotes or line breaks in the data cannot break the
                             // generated call.
@@ -158,25 +158,25 @@ namespace ZalneZo
                         if (content.StartsWith(DecryptString(112894)))//如果判断不为真实号码
                         {
                             html = content;
-                            CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                            CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                             frame.ExecuteJavaScript(DecryptString(1660) + JsonConvert.SerializeObject(content) + DecryptString(1700));//内容
                             return;
                         }
                         // Any other non-empty response is treated as the number; the part before
                         // the first '|' is shown.
-                        CfxFrame frame1 = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                        CfxFrame frame1 = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                         frame1.ExecuteJavaScript(string.Concat(new string[] { DecryptString(112842), HttpUtility.JavaScriptStringEncode(htmlData), DecryptString(112864), HttpUtility.JavaScriptStringEncode(content.Split('|')[0])/* 原来的手机号码 */, DecryptString(112876), HttpUtility.JavaScriptStringEncode(mytel), DecryptString(112886) }));//生成html
 
                     }
                     else
                     {
-                        CfxFrame frame1 = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                        CfxFrame frame1 = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                         frame1.ExecuteJavaScript(DecryptString(1660) + JsonConvert.SerializeObject(DecryptString(112904)) + DecryptString(1700));//内容
                     }
                 }
                 catch (Exception ex)
                 {
-                    CfxFrame frame = base.pForm.Chromium.Browser.GetFrame(DecryptString(1634));
+                    CfxFrame frame = pForm.Chromium.Browser.GetFrame(DecryptString(1634));
                     frame.ExecuteJavaScript(DecryptString(1660) + JsonConvert.SerializeObject(DecryptString(112960)) + DecryptString(1700));//内容
                 }
             }

@@ -30,7 +30,7 @@ namespace ZalneZo
             // the file, even though the arguments are never used.
             if (e.Arguments == null || e.Arguments.Length == 0)
             {
-                e.SetReturnValue(objectsResult.ToString().ChangeCfrV8Value());//键值对形式
+                e.SetReturnValue(objectsResult.ToString());//键值对形式
                 return;
             }
 
@@ -39,13 +39,13 @@ namespace ZalneZo
                 // The saved tag file is read synchronously through .Result, which blocks the
                 // handler thread until the read finishes. A non-object payload makes the cast
                 // throw.
-                objectsResult = (JObject)JSONhelper.ToObject(GetLocalContent("ChromeData\\TagList.md").Result);
-                e.SetReturnValue(objectsResult.ToString().ChangeCfrV8Value());//键值对形式
+                objectsResult = (JObject)JToken.Parse(File.ReadAllText("ChromeData\\TagList.md"));
+                e.SetReturnValue(objectsResult.ToString());//键值对形式
             }
             catch (Exception ex)
             {
-                TagSettingClass.ProLogInfo("GetTagInfo", ex);
-                e.SetReturnValue(objectsResult.ToString().ChangeCfrV8Value());//键值对形式
+                MyDebug.debug("GetTagInfo", ex);
+                e.SetReturnValue(objectsResult.ToString());//键值对形式
             }
         }
         #endregion
@@ -58,7 +58,7 @@ namespace ZalneZo
             bool comparerds = false;
             if (e.Arguments == null || e.Arguments.Length == 0)
             {
-                e.SetReturnValue(false.ChangeCfrV8Value());
+                e.SetReturnValue(false);
                 return;
             }
             try
@@ -70,7 +70,7 @@ namespace ZalneZo
                 // Two empty sides fall through and compare equal.
                 if ((tagIndexStr1 != "" && tagIndexStr == "") || (tagIndexStr1 == "" && tagIndexStr != ""))
                 {
-                    e.SetReturnValue(true.ChangeCfrV8Value());
+                    e.SetReturnValue(true);
                     return;
                 }
 
@@ -86,16 +86,16 @@ namespace ZalneZo
                 comparerds = string.Join(",", TagIndiexidnew11) == string.Join(",", TagIndiexidnew12);
                 if (!comparerds)
                 {
-                    e.SetReturnValue(false.ChangeCfrV8Value());
+                    e.SetReturnValue(false);
                     return;
                 }
-                e.SetReturnValue(true.ChangeCfrV8Value());
+                e.SetReturnValue(true);
             }
 
             catch (Exception ex)
             {
-                TagSettingClass.ProLogInfo("CompareTag", ex);
-                e.SetReturnValue(false.ChangeCfrV8Value());
+                MyDebug.debug("CompareTag", ex);
+                e.SetReturnValue(false);
             }
         }
 
@@ -111,11 +111,11 @@ namespace ZalneZo
             // The arguments are filled in only when both are present and neither is flagged by
             // IsUnReplied. Otherwise an empty array is still queued.
             if (e.Arguments != null && e.Arguments.Length != 0
-                && !IsUnReplied(e.Arguments[0].ToString())
-                && !IsUnReplied(e.Arguments[1].ToString()))
+                && !string.IsNullOrWhiteSpace(e.Arguments[0].ToString())
+                && !string.IsNullOrWhiteSpace(e.Arguments[1].ToString()))
             {
-                objectsResult.Add(e.Arguments[0].ToString().TypeTransfor<JObject>());
-                objectsResult.Add(e.Arguments[1].ToString().TypeTransfor<JObject>());
+                objectsResult.Add(JObject.Parse(e.Arguments[0].ToString()));
+                objectsResult.Add(JObject.Parse(e.Arguments[1].ToString()));
             }
 
             // The array is handed to a pool thread so the V8 handler returns before the server
@@ -133,23 +133,19 @@ namespace ZalneZo
             {
                 try
                 {
-                    ConfigChannel channel;
-                    int count;
-                    GetStatisticalToolConfigChannel(out channel, out count);
-
                     // The cast never yields null for the JArray queued above, so the null test
                     // only matters for other callers.
                     var objRet = (JArray)para;
-                    // The tags are sent only when the channel lookup reports a count of zero. Any
-                    // other count drops the update without logging it.
-                    if (objRet != null && count == 0)
+                    // The tags go to the robot server (AddClientSign); the channel lookup that gated them is not in
+                    // the first commit.
+                    if (objRet != null)
                     {
-                        await channel.EvaluationApp.AddClientSign(objRet.ToString());
+                        HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "AddClientSign", objRet.ToString(), 30000);
                     }
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.Error("AsyncUpdataCustomerType", ex);
+                    MyDebug.debug("AsyncUpdataCustomerType", ex);
                 }
             });
         }
@@ -170,15 +166,14 @@ namespace ZalneZo
                     // With no arguments this line throws, and the error is only logged.
                     string url = e.Arguments[0].ToString();
                     // The window is created on a pool thread rather than the UI thread.
-                    var htmlUI = UI.Create("Html Test browser", 0, 0, 600, 500, false, WindowStartUpLocation.CenterScreen, "exws");
-                    htmlUI.HtmlPath = url;
-                    htmlUI.IsVisibleInTaskBar = false;
+                    var htmlUI = new HtmlUIForm(url) { Text = "Html Test browser", Left = 0, Top = 0, Width = 600, Height = 500, StartPosition = FormStartPosition.CenterScreen };
+                    htmlUI.ShowInTaskbar = false;
                     htmlUI.WindowState = FormWindowState.Maximized;
                     htmlUI.Show();
                 }
                 catch (Exception ex)
                 {
-                    TagSettingClass.ProLogInfo("OpenBrowser", ex);
+                    MyDebug.debug("OpenBrowser", ex);
                 }
             });
         }

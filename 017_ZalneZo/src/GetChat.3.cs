@@ -26,7 +26,7 @@ namespace ZalneZo
             JArray obj = (JArray)Newtonsoft.Json.JsonConvert.DeserializeObject(para.ToString());
             try
             {
-                this.queryInterface("echartsOption");
+                // (a call this.queryInterface("echartsOption") stood here: a helper that exists nowhere and whose result was unused)
                 string beginTime = obj[0].ToString();
                 string endTime = obj[1].ToString();
                 string currentPageNo = obj[2].ToString();
@@ -303,30 +303,30 @@ namespace ZalneZo
                 list = list.Select(x => { x.index = x.id; return x; }).ToList();
 
                 PropertyInfo[] props = typeof(Chat).GetProperties();
-                ReportXMLModel textReportXMLModel = new ReportXMLModel();
+                ReportXMLModel textReportXMLModel = PublicClass.GetAllReport()[0];
                 List<HistoryMainTableColumn> cols = new List<HistoryMainTableColumn>();
                 for (int i = 0; i < props.Length; i++)
                 {
                     for (int j = 0; j < textReportXMLModel.ColumnList.Count; j++)
                     {
-                        if (props[i].Name == textReportXMLModel.ColumnList[j].name && (bool)textReportXMLModel.ColumnList[j].isVisable)
+                        if (props[i].Name == textReportXMLModel.ColumnList[j].name && (bool)textReportXMLModel.ColumnList[j].visible)
                         {
                             if (PublicClass.currentUser.wlzt.ToString() != CefSharpLibrary.Globalization.GetString(48844) && PublicClass.currentUser.wlzt.ToString() != CefSharpLibrary.Globalization.GetString(48870) && textReportXMLModel.ColumnList[j].name.Equals(CefSharpLibrary.Globalization.GetString(42040))) continue;
-                            cols.Add(new HistoryMainTableColumn() { name = textReportXMLModel.ColumnList[j].name, title = ((ZalneZo.Model.TitleAttrbute)props[i].GetCustomAttributes(true).FirstOrDefault(x => x is ZalneZo.Model.TitleAttrbute)).TitleAttribute, sort = CefSharpLibrary.Globalization.GetString(48896), colWith = textReportXMLModel.ColumnList[j].colWith });
+                            cols.Add(new HistoryMainTableColumn() { field = textReportXMLModel.ColumnList[j].name, title = ((TitleAttrbute)props[i].GetCustomAttributes(true).FirstOrDefault(x => x is TitleAttrbute)).title, sort = Convert.ToBoolean(CefSharpLibrary.Globalization.GetString(48896)), width = textReportXMLModel.ColumnList[j].colWith });
                         }
                     }
                 }
                 cols = cols.OrderBy(x => x.sort).ToList();
 
-                PublicClass.get_Form(CefSharpLibrary.Globalization.GetString(1634)).Invoke3(CefSharpLibrary.Globalization.GetString(48912) + Newtonsoft.Json.JsonConvert.SerializeObject(list) + CefSharpLibrary.Globalization.GetString(45580) + sqlCount.ToString() + CefSharpLibrary.Globalization.GetString(45580) + dataType + CefSharpLibrary.Globalization.GetString(45580) + Newtonsoft.Json.JsonConvert.SerializeObject(cols) + CefSharpLibrary.Globalization.GetString(1700));
+                pForm.Chromium.Browser.GetFrame(CefSharpLibrary.Globalization.GetString(1634)).ExecuteJavaScript(CefSharpLibrary.Globalization.GetString(48912) + Newtonsoft.Json.JsonConvert.SerializeObject(list) + CefSharpLibrary.Globalization.GetString(45580) + sqlCount.ToString() + CefSharpLibrary.Globalization.GetString(45580) + dataType + CefSharpLibrary.Globalization.GetString(45580) + Newtonsoft.Json.JsonConvert.SerializeObject(cols) + CefSharpLibrary.Globalization.GetString(1700));
             }
             catch (Exception)
             {
-                PublicClass.get_Form(CefSharpLibrary.Globalization.GetString(1634)).Invoke3(CefSharpLibrary.Globalization.GetString(1660) + Newtonsoft.Json.JsonConvert.SerializeObject(CefSharpLibrary.Globalization.GetString(6988)) + CefSharpLibrary.Globalization.GetString(1700));
+                pForm.Chromium.Browser.GetFrame(CefSharpLibrary.Globalization.GetString(1634)).ExecuteJavaScript(CefSharpLibrary.Globalization.GetString(1660) + Newtonsoft.Json.JsonConvert.SerializeObject(CefSharpLibrary.Globalization.GetString(6988)) + CefSharpLibrary.Globalization.GetString(1700));
             }
             finally
             {
-                PublicClass.get_Form(CefSharpLibrary.Globalization.GetString(1634)).Invoke3(CefSharpLibrary.Globalization.GetString(45542));
+                pForm.Chromium.Browser.GetFrame(CefSharpLibrary.Globalization.GetString(1634)).ExecuteJavaScript(CefSharpLibrary.Globalization.GetString(45542));
             }
         }
     }

@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Chromium;
 using Chromium.Remote.Event;
+using ZalneZo.Common;
 namespace ZalneZo
 {
     //获取聊天记录
@@ -23,24 +24,14 @@ namespace ZalneZo
             await Task.Run(() =>
             {
                 //获取聊天记录
-                List<ModMakeChatHtml> chatlist = MyServer.OtherMessageProcess.getChatData(strStartTime,
-                                            strEndTime,
-                                            cid,
-                                            keyword,
-                                            ismobile,
-                                            nowcusname,
-                                            cusmsgcount,
-                                            cusmsgcountmax,
-                                            vismsgcount,
-                                            vismsgcountmax,
-                                            producttype);
+                List<ModMakeChatHtml> chatlist = GetChatData(cid);
 
 
                 // The HTML is spliced between single quotes, so JavaScriptStringEncode must escape
                 // quotes and line breaks or the generated script would not parse.
-                string newHtml = MyServer.ChatProcess.MakeChatDivHtml(cid, chatlist,isstydy);
+                string newHtml = MakeRightHtml.MakeChatHtml(chatlist, "");
                 //php下
-                CommonMethod.runJavaScript("js_showMessageNeDialogHtml('" + HttpUtility.JavaScriptStringEncode(newHtml) + "','1');");
+                pForm.Chromium.Browser.GetFrame("php").ExecuteJavaScript("js_showMessageNeDialogHtml('" + HttpUtility.JavaScriptStringEncode(newHtml) + "','1');");
 
             });
         }
@@ -67,26 +58,16 @@ namespace ZalneZo
                     ) return;//符合条件的不给查看
 
                 //获取聊天记录
-                List<ModMakeChatHtml> chatlist = MyServer.OtherMessageProcess.getChatData(strStartTime,
-                                            strEndTime,
-                                            cid,
-                                            keyword,
-                                            ismobile,
-                                            nowcusname, 
-                                            cusmsgcount,
-                                            cusmsgcountmax,
-                                            vismsgcount,
-                                            vismsgcountmax,
-                                            producttype);
+                List<ModMakeChatHtml> chatlist = GetChatData(cid);
 
 
-                string newHtml = MyServer.ChatProcess.MakeChatDivHtml(cid, chatlist, isstydy);
+                string newHtml = MakeRightHtml.MakeChatHtml(chatlist, "");
 
 
                 // Unlike GetDtaOLD, the HTML is passed as an argument to a named frame instead of
                 // being spliced into a script string, so no manual JavaScript escaping is done
                 // here.
-                CommonMethod.runJavaScript(pForm.Chromium.Browser.GetFrame(ZZThree.FrameNames.Phpjsmain), "js_showMessageNeDialogHtml", newHtml, "1");
+                pForm.Chromium.Browser.GetFrame("php").ExecuteJavaScript("js_showMessageNeDialogHtml('" + HttpUtility.JavaScriptStringEncode(newHtml) + "','1');");
 
             });
         }
@@ -126,7 +107,7 @@ namespace ZalneZo
                 // GetChatData returns null after showing its own error dialog, and that null is
                 // passed straight to MakeChatDivHtml2.
                 List<ModMakeChatHtml> chatlist = GetChatData(s);
-                string newHtml = MyServer.ChatProcess.MakeChatDivHtml2(s, chatlist);
+                string newHtml = MakeRightHtml.MakeChatHtml(chatlist, "");
                 pForm.Chromium.Browser.GetFrame("php").ExecuteJavaScript("js_showMessageNeDialogHtml('" + Newtonsoft.Json.JsonConvert.SerializeObject(newHtml, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml }) + "',1)");
 
 
@@ -272,7 +253,7 @@ namespace ZalneZo
                 string content = param.ToString();
                 // The cast fails with InvalidCastException if matchSWMessage returns anything
                 // other than a JArray; the catch below then reports it.
-                JArray jarr = (JArray)ModRegexInfo.matchSWMessage(content);
+                JArray jarr = BaiduQieCi.GetSegmentWord(content);
                 pForm.Chromium.Browser.GetFrame("php").ExecuteJavaScript("outPutSegmentWord(" + Newtonsoft.Json.JsonConvert.SerializeObject(jarr) + ")");
 
             }

@@ -44,7 +44,7 @@ namespace ZalneZo
                 bool edittorFlag = false;
                 JObject jop = new JObject
                 {
-                    { "siteid", PublicData.Instance.InitData.siteid },
+                    { "siteid", PublicData.Instance.InitData.Siteid },
                     { "sessionid", sessionId },
                     { "visitorid", visitorId },
                     { "consultid", consultId },
@@ -57,7 +57,7 @@ namespace ZalneZo
                 // written.
                 if (res.Length == 0)
                 {
-                    MyDebug.log("聊天记录修改请求失败");
+                    MyDebug.debug("聊天记录修改请求失败");
                 }
                 else
                 {
@@ -96,14 +96,14 @@ namespace ZalneZo
                     }
                 }
 
-                OperationLogService.WriteOperationLog(OperationType.XIUGAI, OperationContent.DUIHUAJILU, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.DUIHUAJILU, "");
 
                 // edittorFlag is true only when the service reported success and the local UPDATE
                 // changed at least one row. A failed post or a zero-row update still reaches this
                 // point and reports false.
                 pForm.Chromium.Browser.GetFrame("mainFrame").ExecuteJavaScript("Common.updateChatState('" + JsonConvert.SerializeObject(edittorFlag) + "')");
             }
-            catch (Exception E) { ExeceptionReport.Report(E); pForm.Chromium.Browser.GetFrame("mainFrame").ExecuteJavaScript("Common.updateChatState('','',false)"); }
+            catch (Exception E) { MyDebug.debug(E); pForm.Chromium.Browser.GetFrame("mainFrame").ExecuteJavaScript("Common.updateChatState('','',false)"); }
             finally
             {
                 // This runs on every path, including failures, so the page's loading indicator is
@@ -138,12 +138,12 @@ namespace ZalneZo
                     // same name. The column names are case-sensitive.
                     for (int i = 0; i < pros.Length; i++)
                     {
-                        if (SpecialList[j].ColumnName == pros[i].Name)
+                        if (SpecialList[j].name == pros[i].Name)
                         {
-                            string siteId = PublicData.Instance.InitData.siteid;
+                            string siteId = PublicData.Instance.InitData.Siteid;
                             // The wtbotopenid column is shown only for the two listed site ids.
                             // For every other site it is skipped.
-                            if (siteId != "55122092" && siteId != "00000000" && SpecialList[j].ColumnName == "wtbotopenid")
+                            if (siteId != "55122092" && siteId != "00000000" && SpecialList[j].name == "wtbotopenid")
                             {
                                 continue;
                             }
@@ -152,10 +152,10 @@ namespace ZalneZo
 
                             dcList.Add(new DisplayColumn()
                             {
-                                DefaultName = SpecialList[j].ColumnName,
-                                DisplayIndex = SpecialList[j].ColumnIndex,
-                                ActiveState = SpecialList[j].IsDDL ? @"style=""display: none;""" : "",
-                                Name = ((TitleAttrbute)attr).ColumnTitle
+                                name = SpecialList[j].name,
+                                order = SpecialList[j].order,
+                                visible = !SpecialList[j].visible ? @"style=""display: none;""" : "",
+                                text = ((TitleAttrbute)attr).title
                             });
                         }
                     }
@@ -163,7 +163,7 @@ namespace ZalneZo
 
                 // Columns are ordered by their configured index, not by their order in the list.
                 // For example, indexes 3, 1, 2 are sent as 1, 2, 3.
-                dcList = dcList.OrderBy(p => p.DisplayIndex).ToList();
+                dcList = dcList.OrderBy(p => p.order).ToList();
                 // The JSON is escaped before being placed in a single-quoted JavaScript string, so
                 // quotes in titles cannot end the string early.
                 pForm.Chromium.Browser.GetFrame("mainFrame").ExecuteJavaScript("Common.getColumnCallBack('" + HttpUtility.JavaScriptStringEncode(JsonConvert.SerializeObject(dcList)) + "')");
@@ -208,7 +208,7 @@ namespace ZalneZo
 
                         // Indexes are assigned from the order the page sent, starting at 1. A list
                         // of three columns gets indexes 1, 2 and 3.
-                        Colunm.SetColunmIndex(list[i], i + 1);
+                        list[i].order = i + 1;
 
                     }
 
@@ -224,8 +224,8 @@ namespace ZalneZo
                     {
                         xml.Add(XmlSerializeHelper.XmlSerialize<ReportXMLModel>(item));
                     }
-                    ConfigUtil.SettingAppConfig(PublicClass.getConfigGlobalization(), xml);//保存报表模型
-                    Config.UpdateConfigToXml(PublicClass.getConfigGlobalization());
+                    ZalneZo.Properties.Settings.Default.DynamicCols = xml;//保存报表模型
+                    ZalneZo.Properties.Settings.Default.Save();
                 }
 
                 // The history view is reloaded even when the parameter was empty and nothing was
@@ -269,14 +269,14 @@ namespace ZalneZo
         {
             return await Task.Run(() =>
             {
-                var res = ApiRequest.Instance.HttpRequestApi(getModel.ToJToken());
-                if (res is WtbotResult<http_get_hidden_tel_v> wtbotResult)
+                var res = HttpUtil.SendHttpPost(SystemPara.WTBotUrl + "http_get_hidden_tel_v", JsonConvert.SerializeObject(getModel), 30000);
+                if (res.Length > 0 && JObject.Parse(res) is JObject wtbotResult)
                 {
-                    if (wtbotResult.code == 0)
+                    if ((int)wtbotResult["code"] == 0)
                     {
-                        if (wtbotResult.data != null)
+                        if (wtbotResult["data"] is JObject data)
                         {
-                            return wtbotResult.data.nums;
+                            return (string)data["nums"];
                         }
                     }
                 }

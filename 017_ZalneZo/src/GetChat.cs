@@ -177,26 +177,26 @@ namespace ZalneZo
 
         public async Task<bool> HttpUpdateVisitorArchives(ZalneZo.Model.UpdateVisitorArchives_json_input getModel)
         {
-            UpdateVisitorArchives_json_output output = null;
+            bool output = false;
             if (getModel != null)
             {
-                RobotInitData robotInitData = (RobotInitData)await GetAndUpdateRobotInit(false);
-                if (robotInitData != null && robotInitData.MasterId != "0")
+                RobotInitData robotInitData = PublicData.Instance.InitData;
+                if (robotInitData != null && robotInitData.Userid != "0")
                 {
-                    output = await Util.Net.HttpHelper.UpdateVisitorArchives(GetDefUserId(), robotInitData.MasterId, getModel);
+                    output = await UpdateVisitorArchives(getModel);
                 }
             }
-            return output != null;
+            return output;
         }
 
         public async Task<string> HttpGetVisitorArchives(string visitorid, string peldetra_source)
         {
             // An empty string is returned when there is no usable robot init data.
             string strResult = string.Empty;
-            RobotInitData robotInitData = (RobotInitData)await GetAndUpdateRobotInit(false);
-            if (robotInitData != null && robotInitData.MasterId != "0")
+            RobotInitData robotInitData = PublicData.Instance.InitData;
+            if (robotInitData != null && robotInitData.Userid != "0")
             {
-                strResult = await Util.Net.HttpHelper.GetVisitorArchives(GetDefUserId(), robotInitData.MasterId, visitorid, peldetra_source);
+                strResult = await GetChatStatus(visitorid, peldetra_source);
             }
             return strResult;
         }
@@ -224,7 +224,7 @@ namespace ZalneZo
 
                         // This reads the stored init data directly rather than refreshing it, so
                         // it runs synchronously on the callback thread.
-                        RobotInitData robotInitData = (RobotInitData)DB_RobotInit.DB_GetRobotInit();
+                        RobotInitData robotInitData = PublicData.Instance.InitData;
                         if (robotInitData.customerTypeList.Count() != 0)
                         {
                             JArray jarr = new JArray();
@@ -234,11 +234,11 @@ namespace ZalneZo
                                 foreach (CustomerColorType item in customerTypeList)
                                 {
                                     // Ids are compared as strings, so "1" and "01" do not match.
-                                    bool isSelect = zdscustomertype == item.id ? true : false;
+                                    bool isSelect = zdscustomertype == item.colorIndex ? true : false;
                                     JObject jobj = new JObject();
-                                    jobj.Add("name", item.name);
-                                    jobj.Add("id", item.id);
-                                    jobj.Add("color", item.color);
+                                    jobj.Add("name", item.colorName);
+                                    jobj.Add("id", item.colorIndex);
+                                    jobj.Add("color", PublicClass.GetVisitorTypeColorByIndex(item.colorIndex));
                                     // The page receives 1 or 0 here rather than a JSON boolean.
                                     jobj.Add("isSelect", isSelect == true ? 1 : 0);
                                     jarr.Add(jobj);
@@ -258,7 +258,7 @@ namespace ZalneZo
             {
                 // Failures, including a null customer type list or malformed JSON, are only
                 // logged.
-                GetChat.ErrorLogRecord("GetCustomerTypeBindData", ex1);
+                MyDebug.debug("GetCustomerTypeBindData", ex1);
             }
             finally
             {

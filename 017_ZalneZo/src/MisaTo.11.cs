@@ -1,3 +1,6 @@
+using Newtonsoft.Json;
+using System.Web;
+using HistoryRecord.Common.Http;
 namespace ZalneZo
 {
     using Chromium.Remote.Event;
@@ -34,7 +37,7 @@ namespace ZalneZo
             {
                 // If the text is empty or not a JSON object, this parse or cast throws and the
                 // catch block reports the generic error text to the page.
-                JObject jObject = (JObject) DataFormatHelper.JSONStringToObject(param.ToString());
+                JObject jObject = (JObject) JsonConvert.DeserializeObject(param.ToString());
                 bool hasRemark = jObject[GetString(18258)] != null;
                 if (hasRemark)
                 {
@@ -47,32 +50,32 @@ namespace ZalneZo
                 // The settings travel as a JSON string nested inside the request body, not as a
                 // child object.
                 obj5[GetString(21618)] = jObject.ToString();
-                obj5[GetString(2886)] = GetToken(GetLoginUser(Publics.GetPublicInfo()));
+                obj5[GetString(2886)] = SystemPara.GetToken();
                 // The timestamp is built from server time converted to UTC, not the local clock,
                 // so a skewed client clock does not change it.
-                obj5[GetString(2900)] = ToTimestamp(ToUniversalTime(GetServerTime())).ToString();
+                obj5[GetString(2900)] = TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString();
                 // User id, token and sn are appended to the query string in this fixed order
                 // between the constant fragments.
-                string requestUrl = FormatUrl(string.Concat(new string[] { GetString(24544), GetUserId(GetLoginUser(Publics.GetPublicInfo())), GetString(22174), GetToken(GetLoginUser(Publics.GetPublicInfo())), GetString(22192), ((PublicData) Publics.GetPublicInfo()).sn }), SystemPara.XHS_URL);
+                string requestUrl = SystemPara.XHS_URL + string.Concat(new string[] { GetString(24544), SystemPara.GetUserId(), GetString(22174), SystemPara.GetToken(), GetString(22192), PublicData.Instance.sn });
                 string str5 = HttpUtil.SendHttpPost(requestUrl, obj5.ToString(), 30000);
                 // On a failed response obj4 stays the empty object created above, so the page
                 // still receives a callback with "{}".
-                bool flag = HttpHandler.IsSuccessJson(str5) != 0;
+                bool flag = str5.TrimStart().StartsWith("{");
                 if (flag)
                 {
-                    obj4 = (JObject) DataFormatHelper.JSONStringToObject(str5);
+                    obj4 = (JObject) JsonConvert.DeserializeObject(str5);
                 }
                 // The log entry is written whether or not the backend reported success; only an
                 // exception skips it.
-                WriteOperationLog(OperationType.XIUGAI, OperationContent.XIAOHONGSHU, remark);
-                ExecuteJavascript(GetFrame(GetBrowser(GetWebBrowser(this.pForm)), GetString(1634)), string.Concat(GetString(24644), obj4?.ToString(), GetString(1700)));
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.XIAOHONGSHU, remark);
+                ((frmMain)this.pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(string.Concat(GetString(24644), obj4?.ToString(), GetString(1700)));
             }
             catch (Exception exception)
             {
-                Logger.Error(GetString(20920), exception);
+                MyDebug.debug(GetString(20920), exception);
                 // Any exception, including one from parsing, network or session lookups, ends here
                 // with a localized error message instead of the response.
-                ExecuteJavascript(GetFrame(GetBrowser(GetWebBrowser(this.pForm)), GetString(1634)), string.Concat(GetString(1660), GetLanguageText(GetString(18976)), GetString(1700)));
+                ((frmMain)this.pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(string.Concat(GetString(1660), GetString(18976), GetString(1700)));
             }
         }
 
@@ -97,22 +100,22 @@ namespace ZalneZo
                 // Unlike the newer variant, the page text is forwarded as-is, with no parsing and
                 // no remark removal, so the log below records an empty remark.
                 obj2[GetString(21618)] = param.ToString();
-                obj2[GetString(2886)] = GetToken(GetLoginUser(Publics.GetPublicInfo()));
-                obj2[GetString(2900)] = ToTimestamp(ToUniversalTime(GetServerTime())).ToString();
-                string str = FormatUrl(string.Concat(new string[] { GetString(24680), GetUserId(GetLoginUser(Publics.GetPublicInfo())), GetString(22174), GetToken(GetLoginUser(Publics.GetPublicInfo())), GetString(22192), ((PublicData) Publics.GetPublicInfo()).sn }), SystemPara.XHS_URL);
+                obj2[GetString(2886)] = SystemPara.GetToken();
+                obj2[GetString(2900)] = TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString();
+                string str = SystemPara.XHS_URL + string.Concat(new string[] { GetString(24680), SystemPara.GetUserId(), GetString(22174), SystemPara.GetToken(), GetString(22192), PublicData.Instance.sn });
                 string str2 = HttpUtil.SendHttpPost(str, obj2.ToString(), 30000);
-                bool flag = HttpHandler.IsSuccessJson(str2) != 0;
+                bool flag = str2.TrimStart().StartsWith("{");
                 if (flag)
                 {
-                    obj4 = (JObject) DataFormatHelper.JSONStringToObject(str2);
+                    obj4 = (JObject) JsonConvert.DeserializeObject(str2);
                 }
-                WriteOperationLog(OperationType.XIUGAI, OperationContent.XIAOHONGSHU, "");
-                ExecuteJavascript(GetFrame(GetBrowser(GetWebBrowser(this.pForm)), GetString(1634)), string.Concat(GetString(24644), obj4?.ToString(), GetString(1700)));
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.XIAOHONGSHU, "");
+                ((frmMain)this.pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(string.Concat(GetString(24644), obj4?.ToString(), GetString(1700)));
             }
             catch (Exception exception)
             {
-                Logger.Error(GetString(20920), exception);
-                ExecuteJavascript(GetFrame(GetBrowser(GetWebBrowser(this.pForm)), GetString(1634)), string.Concat(GetString(1660), GetLanguageText(GetString(18976)), GetString(1700)));
+                MyDebug.debug(GetString(20920), exception);
+                ((frmMain)this.pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(string.Concat(GetString(1660), GetString(18976), GetString(1700)));
             }
         }
 
@@ -121,7 +124,7 @@ namespace ZalneZo
         {
             // When the application name matches this value the call returns without queueing any
             // work, so the page gets no callback.
-            if (((PublicData) Publics.GetPublicInfo()).APPName == GetString(18086))
+            if (PublicData.Instance.APPName == GetString(18086))
             {
                 return;
             }
@@ -140,44 +143,43 @@ namespace ZalneZo
             string remark = "";
             try
             {
-                JObject jObject = (JObject) DataFormatHelper.JSONStringToObject(param.ToString());
+                JObject jObject = (JObject) JsonConvert.DeserializeObject(param.ToString());
                 bool hasRemark = jObject[GetString(18258)] != null;
                 if (hasRemark)
                 {
                     remark = jObject[GetString(18258)].ToString();
                     jObject.Remove(GetString(18258));
                 }
-                HttpHandler client = new HttpHandler();
-                client.SetRequestMethod(2);
-                client.SetProxy(true);
-                client.AddHeader(GetString(2848), GetUserId(GetLoginUser(Publics.GetPublicInfo())));
+                wwHttp client = new wwHttp();
+                client.PostMode = 2;
+                client.AddHeader(GetString(2848), SystemPara.GetUserId());
                 // The script payload is sent in a header rather than the body, so it goes through
                 // EncodeHeaderValue first.
-                client.AddHeader(GetString(2864), EncodeHeaderValue(jObject.ToString()));
-                client.AddHeader(GetString(2886), GetToken(GetLoginUser(Publics.GetPublicInfo())));
-                client.AddHeader(GetString(2900), ToTimestamp(ToUniversalTime(GetServerTime())).ToString());
-                string requestUrl = FormatUrl(GetString(24774), SystemPara.XHS_URL);
-                string responseResult = client.Post(requestUrl);
-                bool hasError = client.HasError;
+                client.AddHeader(GetString(2864), HttpUtility.UrlEncode(jObject.ToString()));
+                client.AddHeader(GetString(2886), SystemPara.GetToken());
+                client.AddHeader(GetString(2900), TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string requestUrl = SystemPara.XHS_URL + GetString(24774);
+                string responseResult = client.GetUrl(requestUrl);
+                bool hasError = client.Error;
                 if (hasError)
                 {
                     // A transport error is turned into a result object with a false flag and the
                     // client's message instead of throwing.
                     obj4[GetString(3162)] = false;
-                    obj4[GetString(3180)] = client.ErrorMessage;
+                    obj4[GetString(3180)] = client.ErrorMsg;
                 }
                 else
                 {
                     // The response body is decoded before parsing; a body that is not a JSON
                     // object throws into the catch block.
-                    obj4 = (JObject) DataFormatHelper.JSONStringToObject(DecodeResponse(responseResult));
+                    obj4 = (JObject) JsonConvert.DeserializeObject(Robot.Decrypt(responseResult));
                 }
-                WriteOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, remark);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, remark);
             }
             catch (Exception exception)
             {
-                Logger.Error(GetString(24880) + exception);
-                ExecuteJavascript(GetFrame(GetBrowser(GetWebBrowser(this.pForm)), GetString(1634)), string.Concat(GetString(1660), GetLanguageText(GetString(18976)), GetString(1700)));
+                MyDebug.debug(GetString(24880) + exception);
+                ((frmMain)this.pForm).Chromium.Browser.GetFrame(GetString(1634)).ExecuteJavaScript(string.Concat(GetString(1660), GetString(18976), GetString(1700)));
             }
         }
 
@@ -186,7 +188,7 @@ namespace ZalneZo
         {
             // The same application-name check as above makes this call do nothing for that
             // application.
-            if (((PublicData) Publics.GetPublicInfo()).APPName == GetString(18086))
+            if (PublicData.Instance.APPName == GetString(18086))
             {
                 return;
             }

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -29,29 +30,27 @@ namespace ZalneZo
 			try
 			{
 				jObject = new JObject();
-				HttpHandler http = new HttpHandler();
-				http.SetEncryptType(2);
-				http.SetIsJson(true);
-				http.AddParameters("userid", PublicData.Instance.UserInfo.UserId);
-				http.AddParameters("id", HttpHandler.GetJsonValue(param.ToString()));
-				http.AddParameters("token", PublicData.Instance.UserInfo.Token);
-				http.AddParameters("timestamp", PublicMethod.GetTimeStamp(DateTime.Now).ToString());
+				wwHttp http = new wwHttp();
+				http.AddPostKey("userid", SystemPara.GetUserId());
+				http.AddPostKey("id", param.ToString());
+				http.AddPostKey("token", SystemPara.GetToken());
+				http.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
 				string url = string.Format("{0}/wx_one/shareapi/czhihui_category/get_txt_list", SystemPara.XHS_URL);
-				result = http.Post(url);
-				if (!http.IsError())
+				result = http.GetUrl(url);
+				if (!http.Error)
 				{
-					jObject = (JObject)JsonConvert.DeserializeObject(HttpHandler.SM4Decode(result));
+					jObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
 				}
 				else
 				{
 					jObject.Add("resCode", false);
-					jObject.Add("resMsg", http.GetResMsg());
+					jObject.Add("resMsg", http.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				PublicMethod.RecordLog("Exception 抓取小红书 文章类型 全部获取：\r\n" + ex);
-				PublicMethod.runJS(pForm.GetType().GetProperty("browser").GetValue(pForm, null), InitComjs._aa("startLov()"));
+				MyDebug.debug("Exception 抓取小红书 文章类型 全部获取：\r\n" + ex);
+				((frmMain)pForm).ExecuteJavascript("startLov()");
 			}
 		}
 		//*  修改小红书分组信息
@@ -96,35 +95,33 @@ namespace ZalneZo
 					jsComObject.Remove("idx");
 					// The statistics call runs before the request is posted, so it is recorded
 					// even when the post later fails.
-					wxdj_操作统计(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, ids);
+					OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, ids);
 				}
-				HttpHandler http = new HttpHandler();
-				http.SetEncryptType(2);
-				http.SetIsJson(true);
-				http.AddParameters("userid", PublicData.Instance.UserInfo.UserId);
-				http.AddParameters("id", HttpHandler.GetJsonValue(jsComObject.ToString()));
-				http.AddParameters("token", PublicData.Instance.UserInfo.Token);
-				http.AddParameters("timestamp", PublicMethod.GetTimeStamp(DateTime.Now).ToString());
+				wwHttp http = new wwHttp();
+				http.AddPostKey("userid", SystemPara.GetUserId());
+				http.AddPostKey("id", jsComObject.ToString());
+				http.AddPostKey("token", SystemPara.GetToken());
+				http.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
 				string url = string.Format("{0}/wx_one/shareapi/czhihui_category/get_txt_list", SystemPara.XHS_URL);
-				result = http.Post(url);
+				result = http.GetUrl(url);
 				// The reply body is decrypted only on success; on an error, a false resCode and
 				// the handler's message take its place.
-				if (!http.IsError())
+				if (!http.Error)
 				{
-					jObject = (JObject)JsonConvert.DeserializeObject(HttpHandler.SM4Decode(result));
+					jObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
 				}
 				else
 				{
 					jObject.Add("resCode", false);
-					jObject.Add("resMsg", http.GetResMsg());
+					jObject.Add("resMsg", http.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				PublicMethod.RecordLog("Exception 小红书修改分组信息：\r\n" + ex);
+				MyDebug.debug("Exception 小红书修改分组信息：\r\n" + ex);
 				// On any exception the page is told through the script returned by
 				// InitComjs._aa("startLov()"), after the log is written.
-				PublicMethod.runJS(pForm.GetType().GetProperty("browser").GetValue(pForm, null), InitComjs._aa("startLov()"));
+				((frmMain)pForm).ExecuteJavascript("startLov()");
 			}
 		}
 		//*  修改小红书置灰开关状态
@@ -152,29 +149,27 @@ namespace ZalneZo
 			try
 			{
 				jObject = new JObject();
-				HttpHandler http = new HttpHandler();
-				http.SetEncryptType(2);
-				http.SetIsJson(true);
-				http.AddParameters("userid", PublicData.Instance.UserInfo.UserId);
-				http.AddParameters("id", HttpHandler.GetJsonValue(param.ToString()));
-				http.AddParameters("token", PublicData.Instance.UserInfo.Token);
-				http.AddParameters("timestamp", PublicMethod.GetTimeStamp(DateTime.Now).ToString());
+				wwHttp http = new wwHttp();
+				http.AddPostKey("userid", SystemPara.GetUserId());
+				http.AddPostKey("id", param.ToString());
+				http.AddPostKey("token", SystemPara.GetToken());
+				http.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
 				string url = string.Format("{0}/wx_one/shareapi/czhihui_category/get_txt_list", SystemPara.XHS_URL);
-				result = http.Post(url);
-				if (!http.IsError())
+				result = http.GetUrl(url);
+				if (!http.Error)
 				{
-					jObject = (JObject)JsonConvert.DeserializeObject(HttpHandler.SM4Decode(result));
+					jObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
 				}
 				else
 				{
 					jObject.Add("resCode", false);
-					jObject.Add("resMsg", http.GetResMsg());
+					jObject.Add("resMsg", http.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				PublicMethod.RecordLog("Exception 小红书修改置灰开关状态获取数据：\r\n" + ex);
-				PublicMethod.runJS(pForm.GetType().GetProperty("browser").GetValue(pForm, null), InitComjs._aa("startLov()"));
+				MyDebug.debug("Exception 小红书修改置灰开关状态获取数据：\r\n" + ex);
+				((frmMain)pForm).ExecuteJavascript("startLov()");
 			}
 		}
 		//*  修改小红书私域公域 分类设置

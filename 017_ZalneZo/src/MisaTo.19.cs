@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -21,19 +22,17 @@ namespace ZalneZo
             string result = string.Empty;
             try
             {
-                var HH = new HttpHandler();
-                HH.Method = HttpMethod.PUT;
-                HH.AllowAutoRedirect = true;
-                HH.AddParam("userid", ((PublicData)Robot.pData).UserInfo.UserID);
-                HH.AddParam("paramData", Robot.Encrypt(param.ToString()));
-                HH.AddParam("token", ((PublicData)Robot.pData).UserInfo.Token);
-                HH.AddParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                string url = string.Format("{0}/content/api/filter-setting/speech/bcl", "https://bratato.baidu.com");
-                result = HH.GetContent(url);
-                if (HH.HasError)
+                var HH = new wwHttp();
+                HH.AddPostKey("userid", SystemPara.GetUserId());
+                HH.AddPostKey("paramData", Robot.Encrypt(param.ToString()));
+                HH.AddPostKey("token", SystemPara.GetToken());
+                HH.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                string url = string.Format("{0}/content/api/filter-setting/speech/bcl", SystemPara.DY_URL);
+                result = HH.GetUrl(url);
+                if (HH.Error)
                 {
                     jsonObject.Add("success", false);
-                    jsonObject.Add("message", HH.ErrorMessage);
+                    jsonObject.Add("message", HH.ErrorMsg);
                 }
                 else
                 {
@@ -47,8 +46,8 @@ namespace ZalneZo
                 // The full exception goes to the log, and the page gets only a fixed text.
                 // SerializeObject quotes and escapes that text, so it is a valid JS string
                 // literal.
-                RecoredLog.Error("视频文案禁用:" + ex.ToString());
-                ((NetHtmlForm)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
+                MyDebug.debug("视频文案禁用:" + ex.ToString());
+                ((frmMain)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
             }
         }
 
@@ -64,7 +63,7 @@ namespace ZalneZo
             string result = "";
             // Trial builds return at once without queueing anything, so the page gets no callback
             // and no message.
-            if (((PublicData)Robot.pData).APPName == "TrialApp")
+            if (PublicData.Instance.APPName == "TrialApp")
                 return;
             // A missing, null or empty first argument becomes an empty string. The request is
             // still queued and sends an encrypted empty payload.
@@ -87,19 +86,17 @@ namespace ZalneZo
             string result = string.Empty;
             try
             {
-                var HH = new HttpHandler();
-                HH.Method = HttpMethod.PUT;
-                HH.AllowAutoRedirect = true;
-                HH.AddParam("userid", ((PublicData)Robot.pData).UserInfo.UserID);
-                HH.AddParam("paramData", Robot.Encrypt(param.ToString()));
-                HH.AddParam("token", ((PublicData)Robot.pData).UserInfo.Token);
-                HH.AddParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                string url = string.Format("{0}/content/api/filter-setting/speech", "https://bratato.baidu.com");
-                result = HH.GetContent(url);
-                if (HH.HasError)
+                var HH = new wwHttp();
+                HH.AddPostKey("userid", SystemPara.GetUserId());
+                HH.AddPostKey("paramData", Robot.Encrypt(param.ToString()));
+                HH.AddPostKey("token", SystemPara.GetToken());
+                HH.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                string url = string.Format("{0}/content/api/filter-setting/speech", SystemPara.DY_URL);
+                result = HH.GetUrl(url);
+                if (HH.Error)
                 {
                     jsonObject.Add("success", false);
-                    jsonObject.Add("message", HH.ErrorMessage);
+                    jsonObject.Add("message", HH.ErrorMsg);
                 }
                 else
                 {
@@ -112,8 +109,8 @@ namespace ZalneZo
             {
                 // The log prefix tells this call apart from the other speech call in the shared
                 // log.
-                RecoredLog.Error("视频文案取消禁用:" + ex.ToString());
-                ((NetHtmlForm)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
+                MyDebug.debug("视频文案取消禁用:" + ex.ToString());
+                ((frmMain)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
             }
             
         }
@@ -159,25 +156,23 @@ namespace ZalneZo
                     // absent.
                     pa.Remove("itemIds");
                 }
-                HttpHandler HH = new HttpHandler();
-                HH.Method = HttpMethod.PUT;
-                HH.AllowAutoRedirect = true;
-                HH.AddParam("userid", ((PublicData)Robot.pData).UserInfo.UserID);
+                wwHttp HH = new wwHttp();
+                HH.AddPostKey("userid", SystemPara.GetUserId());
                 // The payload is encrypted as a whole. Userid, token and timestamp go as separate
                 // plain parameters.
-                HH.AddParam("paramData", Robot.Encrypt(pa.ToString()));
-                HH.AddParam("token", ((PublicData)Robot.pData).UserInfo.Token);
+                HH.AddPostKey("paramData", Robot.Encrypt(pa.ToString()));
+                HH.AddPostKey("token", SystemPara.GetToken());
                 // UTC ticks are 100-nanosecond units counted from 0001-01-01. For example, one
                 // second later the value is 10,000,000 higher.
-                HH.AddParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                string url = string.Format("{0}/content/api/douyin/setting", "https://bratato.baidu.com");
-                result = HH.GetContent(url);
+                HH.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                string url = string.Format("{0}/content/api/douyin/setting", SystemPara.DY_URL);
+                result = HH.GetUrl(url);
                 // Transport errors produce a local {success:false, message} object in the same
                 // shape the server returns.
-                if (HH.HasError)
+                if (HH.Error)
                 {
                     jsonObject.Add("success", false);
-                    jsonObject.Add("message", HH.ErrorMessage);
+                    jsonObject.Add("message", HH.ErrorMsg);
                 }
                 else
                 {
@@ -190,13 +185,13 @@ namespace ZalneZo
                 // an exception is thrown before this point. If the decrypted body is the JSON
                 // literal null, jsonObject is null, and setDataDYCallback is then called with no
                 // argument.
-                Robot.SetStatistics(OperationType.XIUGAI, OperationContent.DOUYIN, itemIds);
-                ((NetHtmlForm)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("setDataDYCallback(" + (jsonObject == null ? null : jsonObject.ToString()) + ")");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.DOUYIN, itemIds);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("setDataDYCallback(" + (jsonObject == null ? null : jsonObject.ToString()) + ")");
             }
             catch (Exception ex)
             {
-                RecoredLog.Error(ex);
-                ((NetHtmlForm)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
             }
         }
         #endregion
@@ -211,7 +206,7 @@ namespace ZalneZo
         private void SetDYHuaShuSwitch(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             string result = "";
-            if (((PublicData)Robot.pData).APPName == "TrialApp")
+            if (PublicData.Instance.APPName == "TrialApp")
                 return;
             // Same argument rule as the other handlers: anything missing or empty is sent as an
             // empty payload.
@@ -231,19 +226,17 @@ namespace ZalneZo
             string result = string.Empty;
             try
             {
-                var HH = new HttpHandler();
-                HH.Method = HttpMethod.PUT;
-                HH.AllowAutoRedirect = true;
-                HH.AddParam("userid", ((PublicData)Robot.pData).UserInfo.UserID);
-                HH.AddParam("paramData", Robot.Encrypt(param.ToString()));
-                HH.AddParam("token", ((PublicData)Robot.pData).UserInfo.Token);
-                HH.AddParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                string url = string.Format("{0}/content/api/douyin/huashu-switch", "https://bratato.baidu.com");
-                result = HH.GetContent(url);
-                if (HH.HasError)
+                var HH = new wwHttp();
+                HH.AddPostKey("userid", SystemPara.GetUserId());
+                HH.AddPostKey("paramData", Robot.Encrypt(param.ToString()));
+                HH.AddPostKey("token", SystemPara.GetToken());
+                HH.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                string url = string.Format("{0}/content/api/douyin/huashu-switch", SystemPara.DY_URL);
+                result = HH.GetUrl(url);
+                if (HH.Error)
                 {
                     jsonObject.Add("success", false);
-                    jsonObject.Add("message", HH.ErrorMessage);
+                    jsonObject.Add("message", HH.ErrorMsg);
                 }
                 else
                 {
@@ -254,8 +247,8 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                RecoredLog.Error("抖音华数组件:" + ex.ToString());
-                ((NetHtmlForm)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
+                MyDebug.debug("抖音华数组件:" + ex.ToString());
+                ((frmMain)pForm).Chromium.Browser.GetFrame("pform").ExecuteJavascript("showMessage(" + JsonConvert.SerializeObject("操作异常") + ")");
             }
         }
         #endregion

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+using HistoryRecord.Common.Http;
 using ZalneZo;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
@@ -22,7 +24,7 @@ namespace ZalneZo
         {
             JObject join, datas;
             string str, strEnable;
-            HttpHandler httphandler;
+            wwHttp httphandler;
             string url;
             bool enable;
             bool isError;
@@ -33,7 +35,7 @@ namespace ZalneZo
 
             try
             {
-                datas = (JObject)Utils.FromJson(para.ToString());
+                datas = (JObject)JsonConvert.DeserializeObject(para.ToString());
                 // This only checks that the key is present. A key holding JSON null still counts,
                 // and its ToString() gives an empty string.
                 enable = datas["enable"] != null;
@@ -46,24 +48,23 @@ namespace ZalneZo
                     datas.Remove("enable");
                 }
 
-                httphandler = new HttpHandler();
-                httphandler.ContentType = HttpContentType.Json;
+                httphandler = new wwHttp();
                 httphandler.KeepAlive = true;
 
-                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
+                httphandler.AddHeader("X-UserID", SystemPara.GetUserId());
                 // The payload travels in a header, not a body. URL-encoding keeps the JSON's
                 // quotes, spaces and non-ASCII text within what a header value can carry. Replies
                 // are URL-decoded below for the same reason.
-                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(datas.ToString()));
-                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
+                httphandler.AddHeader("X-Data", HttpUtility.UrlEncode(datas.ToString()));
+                httphandler.AddHeader("X-Token", SystemPara.GetToken());
                 // The timestamp is taken from UTC so it does not depend on the machine's time
                 // zone.
-                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                httphandler.AddHeader("X-Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                url = Utils.GetApiUrl("api/baidu/juliang", "saat");
-                str = (string)httphandler.GetHtml(url);
+                url = SystemPara.GetApiUrl("api/baidu/juliang", "saat");
+                str = (string)httphandler.GetUrl(url);
 
-                isError = httphandler.HasError;
+                isError = httphandler.Error;
                 if (isError)
                 {
                     join["success"] = false;
@@ -73,19 +74,19 @@ namespace ZalneZo
                 {
                     // If the decoded reply is not a JSON object, the cast throws. The catch below
                     // then reports a save failure.
-                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                    join = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(str));
                 }
 
                 // This entry is written whether the request failed or not, because HasError does
                 // not stop execution.
-                Utils.WriteOperationLog(OperationType.XIUGAI, OperationContent.JULIANG, strEnable);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.JULIANG, strEnable);
 
-                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "结果：" + (join == null ? null : join.ToString()) + "\r\n");
+                MyDebug.debug("结果：" + (join == null ? null : join.ToString()) + "\r\n");
             }
             catch (Exception ex)
             {
-                Log.Write(ex);
-                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("SaveJLDataFailed") + "\r\n");
+                MyDebug.debug(ex);
+                MyDebug.debug("错误：" + "#SaveJLDataFailed" + "\r\n");
             }
         }
 
@@ -96,7 +97,7 @@ namespace ZalneZo
 
             // When this check returns true, the call from the page is dropped with no log entry
             // and no request.
-            delay = Utils.CheckExecuteFuns(((PublicData)PublicData.currentData).APPName, "juliangPowerOff");
+            delay = PublicData.Instance.APPName.Contains("juliangPowerOff");
             if (delay)
             {
                 return;
@@ -123,7 +124,7 @@ namespace ZalneZo
         {
             JObject join;
             string str, url;
-            HttpHandler httphandler;
+            wwHttp httphandler;
             bool isError;
 
             join = new JObject();
@@ -131,19 +132,18 @@ namespace ZalneZo
 
             try
             {
-                httphandler = new HttpHandler();
-                httphandler.ContentType = HttpContentType.Json;
+                httphandler = new wwHttp();
                 httphandler.KeepAlive = true;
 
-                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
-                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
-                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
-                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                httphandler.AddHeader("X-UserID", SystemPara.GetUserId());
+                httphandler.AddHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
+                httphandler.AddHeader("X-Token", SystemPara.GetToken());
+                httphandler.AddHeader("X-Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                url = Utils.GetApiUrl("api/baidu/juliang/apikeys", "saat");
-                str = (string)httphandler.GetHtml(url);
+                url = SystemPara.GetApiUrl("api/baidu/juliang/apikeys", "saat");
+                str = (string)httphandler.GetUrl(url);
 
-                isError = httphandler.HasError;
+                isError = httphandler.Error;
                 if (isError)
                 {
                     join["success"] = false;
@@ -151,13 +151,13 @@ namespace ZalneZo
                 }
                 else
                 {
-                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                    join = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(str));
                 }
             }
             catch (Exception ex)
             {
-                Log.Write("AsyncSetJLHuaShuSwitch error: " + ex.ToString());
-                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("SaveJLDataFailed") + "\r\n");
+                MyDebug.debug("AsyncSetJLHuaShuSwitch error: " + ex.ToString());
+                MyDebug.debug("错误：" + "#SaveJLDataFailed" + "\r\n");
             }
         }
 
@@ -170,7 +170,7 @@ namespace ZalneZo
             String strDatas;
             bool delay;
 
-            delay = Utils.CheckExecuteFuns(((PublicData)PublicData.currentData).APPName, "juliangPowerOff");
+            delay = PublicData.Instance.APPName.Contains("juliangPowerOff");
             if (delay)
             {
                 return;
@@ -194,26 +194,25 @@ namespace ZalneZo
             JObject join;
             string str, url;
             bool isError;
-            HttpHandler httphandler;
+            wwHttp httphandler;
 
             join = new JObject();
             str = string.Empty;
 
             try
             {
-                httphandler = new HttpHandler();
-                httphandler.ContentType = HttpContentType.Json;
+                httphandler = new wwHttp();
                 httphandler.KeepAlive = true;
 
-                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
-                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
-                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
-                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                httphandler.AddHeader("X-UserID", SystemPara.GetUserId());
+                httphandler.AddHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
+                httphandler.AddHeader("X-Token", SystemPara.GetToken());
+                httphandler.AddHeader("X-Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                url = Utils.GetApiUrl("api/baidu/juliang/https", "saat");
-                str = (string)httphandler.GetHtml(url);
+                url = SystemPara.GetApiUrl("api/baidu/juliang/https", "saat");
+                str = (string)httphandler.GetUrl(url);
 
-                isError = httphandler.HasError;
+                isError = httphandler.Error;
                 if (isError)
                 {
                     join["success"] = false;
@@ -221,13 +220,13 @@ namespace ZalneZo
                 }
                 else
                 {
-                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                    join = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(str));
                 }
             }
             catch (Exception ex)
             {
-                Log.Write(ex);
-                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("DelJLCategoriesFailed") + "\r\n");
+                MyDebug.debug(ex);
+                MyDebug.debug("错误：" + "#DelJLCategoriesFailed" + "\r\n");
             }
         }
 
@@ -240,7 +239,7 @@ namespace ZalneZo
             String strDatas;
             bool delay;
 
-            delay = Utils.CheckExecuteFuns(((PublicData)PublicData.currentData).APPName, "juliangPowerOff");
+            delay = PublicData.Instance.APPName.Contains("juliangPowerOff");
             if (delay)
             {
                 return;
@@ -264,26 +263,25 @@ namespace ZalneZo
             JObject join;
             string str, url;
             bool isError;
-            HttpHandler httphandler;
+            wwHttp httphandler;
 
             join = new JObject();
             str = string.Empty;
 
             try
             {
-                httphandler = new HttpHandler();
-                httphandler.ContentType = HttpContentType.Json;
+                httphandler = new wwHttp();
                 httphandler.KeepAlive = true;
 
-                httphandler.SetRequestHeader("X-UserID", ((PublicData)PublicData.currentData).UserInfo.UserID);
-                httphandler.SetRequestHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
-                httphandler.SetRequestHeader("X-Token", ((PublicData)PublicData.currentData).UserInfo.Token);
-                httphandler.SetRequestHeader("X-Timestamp", Utils.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                httphandler.AddHeader("X-UserID", SystemPara.GetUserId());
+                httphandler.AddHeader("X-Data", HttpUtility.UrlEncode(param.ToString()));
+                httphandler.AddHeader("X-Token", SystemPara.GetToken());
+                httphandler.AddHeader("X-Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                url = Utils.GetApiUrl("api/sogou/juliang/https", "saat");
-                str = (string)httphandler.GetHtml(url);
+                url = SystemPara.GetApiUrl("api/sogou/juliang/https", "saat");
+                str = (string)httphandler.GetUrl(url);
 
-                isError = httphandler.HasError;
+                isError = httphandler.Error;
                 if (isError)
                 {
                     join["success"] = false;
@@ -291,13 +289,13 @@ namespace ZalneZo
                 }
                 else
                 {
-                    join = (JObject)Utils.FromJson(HttpUtility.UrlDecode(str));
+                    join = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(str));
                 }
             }
             catch (Exception ex)
             {
-                Log.Write(ex);
-                Utils.AppendLog(Utils.GetForm(pForm).Controls["rtbLogs"], "错误：" + Utils.GetResString("DelJLSpeechFailed") + "\r\n");
+                MyDebug.debug(ex);
+                MyDebug.debug("错误：" + "#DelJLSpeechFailed" + "\r\n");
             }
         }
     }

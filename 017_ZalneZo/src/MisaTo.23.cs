@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
@@ -22,32 +23,30 @@ namespace ZalneZo
             {
                 // Each call builds a fresh handler. The account, token and timestamp headers
                 // identify the logged-in user on every request.
-                HttpHandler huaShuHandler = new HttpHandler();
-                huaShuHandler.RequestType = RequestType.Post;
-                huaShuHandler.UseCookie = true;
-                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
-                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
+                wwHttp huaShuHandler = new wwHttp();
+                huaShuHandler.AddHeader("account", SystemPara.GetUserId());
+                huaShuHandler.AddHeader("token", SystemPara.GetToken());
                 // The timestamp is taken in UTC at the moment of the call, so a handler must not
                 // be reused for a later request.
-                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                huaShuHandler.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                // The endpoint is resolved from the key "Huoshan" against the TtToZoos base URL.
-                url = (string)Common.Common.GetApi3("Huoshan", SystemPara.TtToBriretro_URL);
-                errorMsg = (string)huaShuHandler.GetResult(url);
-                bool success = !huaShuHandler.HasError;
+                // The endpoint is the key "Huoshan" on the TtToZoos base URL.
+                url = SystemPara.TtToBriretro_URL + "Huoshan";
+                errorMsg = (string)huaShuHandler.GetUrl(url);
+                bool success = !huaShuHandler.Error;
                 // On a transport or service error, the page receives an object of the form
                 // {type:false, content:<error text>} in place of the decrypted data.
                 if (!success)
                 {
                     data = new JObject();
                     data.Add("type", false);
-                    data.Add("content", huaShuHandler.GetErrorMsg());
+                    data.Add("content", huaShuHandler.ErrorMsg);
                 }
                 else
                 {
                     // The success body is encrypted JSON. If it does not decrypt to a JSON object,
                     // the cast or parse throws and the catch shows the generic alert instead.
-                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(errorMsg));
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Robot.Decrypt(errorMsg));
                     // The local authorisation limit is merged into the server data so the page
                     // gets both in one object. This happens on the success path only.
                     data.Add("authMaxTime", SystemPara.AuthMaxTime);
@@ -58,8 +57,8 @@ namespace ZalneZo
             {
                 // The exception is logged here, but the page only sees a fixed localised message
                 // without the exception text.
-                Common.Common.AddLog(ex);
-                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+                MyDebug.debug(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", "加载抖音数据失败：", "')"));
             }
         }
 
@@ -72,7 +71,7 @@ namespace ZalneZo
             string msg = string.Empty;
             string updateContent = "";
             string url;
-            HttpHandler huaShuHandler;
+            wwHttp huaShuHandler;
             try
             {
                 // The parameter must be JSON object text. Anything else throws and ends in the
@@ -85,39 +84,37 @@ namespace ZalneZo
                     updateContent = infoData["keyword"].ToString();
                     infoData.Remove("keyword");
                 }
-                huaShuHandler = new HttpHandler();
-                huaShuHandler.RequestType = RequestType.Post;
-                huaShuHandler.UseCookie = true;
-                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                huaShuHandler = new wwHttp();
+                huaShuHandler.AddHeader("account", SystemPara.GetUserId());
                 // The settings travel encrypted in a header rather than in the request body.
-                huaShuHandler.SetHeader("data", Common.Common.Encrypt(infoData.ToString()));
-                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
-                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                huaShuHandler.AddHeader("data", Robot.Encrypt(infoData.ToString()));
+                huaShuHandler.AddHeader("token", SystemPara.GetToken());
+                huaShuHandler.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // Saving uses the "SetHuoShan" key, unlike loading, which uses "Huoshan".
-                url = (string)Common.Common.GetApi3("SetHuoShan", SystemPara.TtToBriretro_URL);
-                msg = (string)huaShuHandler.GetResult(url);
+                url = SystemPara.TtToBriretro_URL + "SetHuoShan";
+                msg = (string)huaShuHandler.GetUrl(url);
 
-                if (huaShuHandler.HasError)
+                if (huaShuHandler.Error)
                 {
                     data.Add("type", false);
-                    data.Add("content", huaShuHandler.GetErrorMsg());
+                    data.Add("content", huaShuHandler.ErrorMsg);
                 }
                 else
                 {
-                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Robot.Decrypt(msg));
                     data.Add("authMaxTime", SystemPara.AuthMaxTime);
                 }
                 // The change is recorded after the request whether or not the service reported an
                 // error. It is skipped only when an exception is thrown earlier. If "keyword" was
                 // absent, an empty string is recorded.
-                Common.Common.writeOperation(OperationType.XIUGAI, OperationContent.TOUTIAOTUIGUANG, updateContent);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.TOUTIAOTUIGUANG, updateContent);
                 ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("onSetByteDanceData(", data == null ? "''" : Newtonsoft.Json.JsonConvert.ToString(data.ToString(), '\''), ")"));
             }
             catch (Exception ex)
             {
-                Common.Common.AddLog(ex);
-                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+                MyDebug.debug(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", "加载抖音数据失败：", "')"));
             }
         }
 
@@ -130,35 +127,33 @@ namespace ZalneZo
             string msg = string.Empty;
             try
             {
-                HttpHandler huaShuHandler = new HttpHandler();
-                huaShuHandler.RequestType = RequestType.Post;
-                huaShuHandler.UseCookie = true;
-                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                wwHttp huaShuHandler = new wwHttp();
+                huaShuHandler.AddHeader("account", SystemPara.GetUserId());
                 // The switch parameter is encrypted exactly as passed, with no parsing and no
                 // field removal.
-                huaShuHandler.SetHeader("data", Common.Common.Encrypt(param.ToString()));
-                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
-                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                huaShuHandler.AddHeader("data", Robot.Encrypt(param.ToString()));
+                huaShuHandler.AddHeader("token", SystemPara.GetToken());
+                huaShuHandler.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // The switch request is sent to the endpoint keyed "GetHuoShan".
-                string url = (string)Common.Common.GetApi3("GetHuoShan", SystemPara.TtToBriretro_URL);
-                msg = (string)huaShuHandler.GetResult(url);
+                string url = SystemPara.TtToBriretro_URL + "GetHuoShan";
+                msg = (string)huaShuHandler.GetUrl(url);
                 // Both the error object and the decrypted reply stay local here. Only an exception
                 // produces a message on the page.
-                if (huaShuHandler.HasError)
+                if (huaShuHandler.Error)
                 {
                     data.Add("type", false);
-                    data.Add("content", huaShuHandler.GetErrorMsg());
+                    data.Add("content", huaShuHandler.ErrorMsg);
                 }
                 else
                 {
-                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Robot.Decrypt(msg));
                 }
             }
             catch (Exception ex)
             {
-                Common.Common.AddLog(ex);
-                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+                MyDebug.debug(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", "加载抖音数据失败：", "')"));
             }
         }
 
@@ -172,33 +167,31 @@ namespace ZalneZo
             string msg = string.Empty;
             try
             {
-                HttpHandler huaShuHandler = new HttpHandler();
-                huaShuHandler.RequestType = RequestType.Post;
-                huaShuHandler.UseCookie = true;
-                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                wwHttp huaShuHandler = new wwHttp();
+                huaShuHandler.AddHeader("account", SystemPara.GetUserId());
                 // The reply-script payload is encrypted exactly as passed.
-                huaShuHandler.SetHeader("data", Common.Common.Encrypt(param.ToString()));
-                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
-                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                huaShuHandler.AddHeader("data", Robot.Encrypt(param.ToString()));
+                huaShuHandler.AddHeader("token", SystemPara.GetToken());
+                huaShuHandler.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // Plain reply scripts go to "SetHuaShuMsg". Keyword scripts use
                 // "SetHuaShuKeyWordMsg".
-                string url = (string)Common.Common.GetApi3("SetHuaShuMsg", SystemPara.TtToBriretro_URL);
-                msg = (string)huaShuHandler.GetResult(url);
-                if (huaShuHandler.HasError)
+                string url = SystemPara.TtToBriretro_URL + "SetHuaShuMsg";
+                msg = (string)huaShuHandler.GetUrl(url);
+                if (huaShuHandler.Error)
                 {
                     data.Add("type", false);
-                    data.Add("content", huaShuHandler.GetErrorMsg());
+                    data.Add("content", huaShuHandler.ErrorMsg);
                 }
                 else
                 {
-                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Robot.Decrypt(msg));
                 }
             }
             catch (Exception ex)
             {
-                Common.Common.AddLog(ex);
-                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+                MyDebug.debug(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", "加载抖音数据失败：", "')"));
             }
         }
 
@@ -220,34 +213,32 @@ namespace ZalneZo
                     updateContent = infoData["keyword"].ToString();
                     infoData.Remove("keyword");
                 }
-                HttpHandler huaShuHandler = new HttpHandler();
-                huaShuHandler.RequestType = RequestType.Post;
-                huaShuHandler.UseCookie = true;
-                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
-                huaShuHandler.SetHeader("data", Common.Common.Encrypt(infoData.ToString()));
-                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
-                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp huaShuHandler = new wwHttp();
+                huaShuHandler.AddHeader("account", SystemPara.GetUserId());
+                huaShuHandler.AddHeader("data", Robot.Encrypt(infoData.ToString()));
+                huaShuHandler.AddHeader("token", SystemPara.GetToken());
+                huaShuHandler.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
-                string url = (string)Common.Common.GetApi3("SetHuaShuKeyWordMsg", SystemPara.TtToBriretro_URL);
-                msg = (string)huaShuHandler.GetResult(url);
-                if (huaShuHandler.HasError)
+                string url = SystemPara.TtToBriretro_URL + "SetHuaShuKeyWordMsg";
+                msg = (string)huaShuHandler.GetUrl(url);
+                if (huaShuHandler.Error)
                 {
                     data.Add("type", false);
-                    data.Add("content", huaShuHandler.GetErrorMsg());
+                    data.Add("content", huaShuHandler.ErrorMsg);
                 }
                 else
                 {
-                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Robot.Decrypt(msg));
                 }
 
                 // Like the settings save, this records the change even when HasError is set. An
                 // empty keyword value is logged as an empty string.
-                Common.Common.writeOperation(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, updateContent);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, updateContent);
             }
             catch (Exception ex)
             {
-                Common.Common.AddLog(ex);
-                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+                MyDebug.debug(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", "加载抖音数据失败：", "')"));
             }
         }
 
@@ -260,33 +251,31 @@ namespace ZalneZo
             string msg = string.Empty;
             try
             {
-                HttpHandler huaShuHandler = new HttpHandler();
-                huaShuHandler.RequestType = RequestType.Post;
-                huaShuHandler.UseCookie = true;
-                huaShuHandler.SetHeader("account", LoginInfo.GetInstance().User.UserName);
+                wwHttp huaShuHandler = new wwHttp();
+                huaShuHandler.AddHeader("account", SystemPara.GetUserId());
                 // The delete request carries the parameter as-is. No keyword is extracted, so no
                 // operation record is written.
-                huaShuHandler.SetHeader("data", Common.Common.Encrypt(param.ToString()));
-                huaShuHandler.SetHeader("token", LoginInfo.GetInstance().User.Token);
-                huaShuHandler.SetHeader("timestamp", Common.Common.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                huaShuHandler.AddHeader("data", Robot.Encrypt(param.ToString()));
+                huaShuHandler.AddHeader("token", SystemPara.GetToken());
+                huaShuHandler.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 // The endpoint is resolved from the key "DeleteHuaShuKeyWordMsg".
-                string url = (string)Common.Common.GetApi3("DeleteHuaShuKeyWordMsg", SystemPara.TtToBriretro_URL);
-                msg = (string)huaShuHandler.GetResult(url);
-                if (huaShuHandler.HasError)
+                string url = SystemPara.TtToBriretro_URL + "DeleteHuaShuKeyWordMsg";
+                msg = (string)huaShuHandler.GetUrl(url);
+                if (huaShuHandler.Error)
                 {
                     data.Add("type", false);
-                    data.Add("content", huaShuHandler.GetErrorMsg());
+                    data.Add("content", huaShuHandler.ErrorMsg);
                 }
                 else
                 {
-                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Common.Common.Decrypt(msg));
+                    data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Robot.Decrypt(msg));
                 }
             }
             catch (Exception ex)
             {
-                Common.Common.AddLog(ex);
-                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", Common.Common.GetLanguage("加载抖音数据失败："), "')"));
+                MyDebug.debug(ex);
+                ((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Concat("alertMsg('", "加载抖音数据失败：", "')"));
             }
         }
     }

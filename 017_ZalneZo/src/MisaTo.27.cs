@@ -1,3 +1,5 @@
+using System.Web;
+using HistoryRecord.Common.Http;
 #pragma warning disable 1591
 
 namespace ZalneZo
@@ -34,43 +36,42 @@ namespace ZalneZo
                     toPath = data["to_path"].ToString();
                     data.Remove("to_path");
                 }
-                HttpHandler handler = new HttpHandler();
-                handler.Method = RequestMethod.Post;
+                wwHttp handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddHeader("Authorization", Utils.GetToken(Utils.GetUserInfo(Utils.GetLoginUser())));
+                handler.AddHeader("Authorization", SystemPara.GetToken());
                 // The request payload goes into this header, URL-encoded, instead of a request
                 // body. The save and delete pairs rely on this same layout.
-                handler.AddHeader("Content-Type", Utils.URL_Encode(data.ToString()));
-                handler.AddHeader("X-Requested-With", Utils.GetUserId(Utils.GetUserInfo(Utils.GetLoginUser())));
+                handler.AddHeader("Content-Type", HttpUtility.UrlEncode(data.ToString()));
+                handler.AddHeader("X-Requested-With", SystemPara.GetUserId());
                 // The timestamp comes from server time converted to UTC, not the local clock, so
                 // it follows the server even when the client's clock drifts.
-                handler.AddHeader("Content-Length", Utils.GetTimeStamp(Utils.ConvertToUtc(Utils.GetServerTime())).ToString());
+                handler.AddHeader("Content-Length", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 // StandbyServer resolves the endpoint by key, with SystemPara.Bilibili_URL as the
                 // base. Each operation differs from the others only in this key.
-                string url = (string) Utils.StandbyServer("domain_bilibili_save", SystemPara.Bilibili_URL);
-                response = (string) Utils.HttpResponse(handler, url);
+                string url = SystemPara.Bilibili_URL + "domain_bilibili_save";
+                response = handler.GetUrl(url);
                 // A transport failure is reported through HasError rather than an exception. In
                 // that case the response is not decoded.
-                if (handler.HasError)
+                if (handler.Error)
                 {
                     result.Add("IsSuccess", false);
-                    result.Add("Msg", handler.ErrorMessage);
+                    result.Add("Msg", handler.ErrorMsg);
                 }
                 else
                 {
-                    result = (JObject) JsonConvert.DeserializeObject(Utils.URL_Decode(response));
+                    result = (JObject) JsonConvert.DeserializeObject(HttpUtility.UrlDecode(response));
                 }
                 // This is written whether or not the request failed, because it follows both
                 // branches. It is skipped only when something above throws, such as a bad payload
                 // or an undecodable response.
-                Utils.WriteOperationLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, toPath);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, toPath);
             }
             catch (Exception exception)
             {
-                Utils.Log(exception);
+                MyDebug.debug(exception);
                 // An exception only sets a bracketed notice on the main form's LabTitle label.
                 // Nothing is returned to the page.
-                Utils.setLableContent(Utils.FindControl(Utils.GetContainer(Utils.GetMainForm(this.pForm)), "LabTitle"), string.Concat("[", Utils.Lang("domain_huashu_error"), "]"));
+                MyDebug.debug(string.Concat("[", "#domain_huashu_error", "]"));
             }
         }
 
@@ -84,7 +85,7 @@ namespace ZalneZo
             string POST_DATA = string.Empty;
             // A missing, null or empty first argument becomes string.Empty, so the worker always
             // receives a non-null string.
-            if (((e.Arguments.Length > 0) && (e.Arguments[0].StringValue != null)) && !Utils.isEmpty(e.Arguments[0].ToString()))
+            if (((e.Arguments.Length > 0) && (e.Arguments[0].StringValue != null)) && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
             {
                 POST_DATA = e.Arguments[0].StringValue;
             }
@@ -98,29 +99,28 @@ namespace ZalneZo
             string response = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.Method = RequestMethod.Post;
+                wwHttp handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddHeader("Authorization", Utils.GetToken(Utils.GetUserInfo(Utils.GetLoginUser())));
-                handler.AddHeader("Content-Type", Utils.URL_Encode(param.ToString()));
-                handler.AddHeader("X-Requested-With", Utils.GetUserId(Utils.GetUserInfo(Utils.GetLoginUser())));
-                handler.AddHeader("Content-Length", Utils.GetTimeStamp(Utils.ConvertToUtc(Utils.GetServerTime())).ToString());
-                string url = (string) Utils.StandbyServer("domain_bilibili_del", SystemPara.Bilibili_URL);
-                response = (string) Utils.HttpResponse(handler, url);
-                if (handler.HasError)
+                handler.AddHeader("Authorization", SystemPara.GetToken());
+                handler.AddHeader("Content-Type", HttpUtility.UrlEncode(param.ToString()));
+                handler.AddHeader("X-Requested-With", SystemPara.GetUserId());
+                handler.AddHeader("Content-Length", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.Bilibili_URL + "domain_bilibili_del";
+                response = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     result.Add("IsSuccess", false);
-                    result.Add("Msg", handler.ErrorMessage);
+                    result.Add("Msg", handler.ErrorMsg);
                 }
                 else
                 {
-                    result = (JObject) JsonConvert.DeserializeObject(Utils.URL_Decode(response));
+                    result = (JObject) JsonConvert.DeserializeObject(HttpUtility.UrlDecode(response));
                 }
             }
             catch (Exception exception)
             {
-                Utils.Log(exception);
-                Utils.setLableContent(Utils.FindControl(Utils.GetContainer(Utils.GetMainForm(this.pForm)), "LabTitle"), string.Concat("[", Utils.Lang("domain_huashu_error"), "]"));
+                MyDebug.debug(exception);
+                MyDebug.debug(string.Concat("[", "#domain_huashu_error", "]"));
             }
         }
 
@@ -132,7 +132,7 @@ namespace ZalneZo
         private void SaveBilibiliKeyWordHuaShuMsg(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             string POST_DATA = string.Empty;
-            if (((e.Arguments.Length > 0) && (e.Arguments[0].StringValue != null)) && !Utils.isEmpty(e.Arguments[0].ToString()))
+            if (((e.Arguments.Length > 0) && (e.Arguments[0].StringValue != null)) && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
             {
                 POST_DATA = e.Arguments[0].StringValue;
             }
@@ -153,29 +153,28 @@ namespace ZalneZo
                     toPath = data["to_path"].ToString();
                     data.Remove("to_path");
                 }
-                HttpHandler handler = new HttpHandler();
-                handler.Method = RequestMethod.Post;
+                wwHttp handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddHeader("Authorization", Utils.GetToken(Utils.GetUserInfo(Utils.GetLoginUser())));
-                handler.AddHeader("Content-Type", Utils.URL_Encode(data.ToString()));
-                handler.AddHeader("X-Requested-With", Utils.GetUserId(Utils.GetUserInfo(Utils.GetLoginUser())));
-                handler.AddHeader("Content-Length", Utils.GetTimeStamp(Utils.ConvertToUtc(Utils.GetServerTime())).ToString());
-                string url = (string) Utils.StandbyServer("keyword_bilibili_save", SystemPara.Bilibili_URL);
-                response = (string) Utils.HttpResponse(handler, url);
-                if (handler.HasError)
+                handler.AddHeader("Authorization", SystemPara.GetToken());
+                handler.AddHeader("Content-Type", HttpUtility.UrlEncode(data.ToString()));
+                handler.AddHeader("X-Requested-With", SystemPara.GetUserId());
+                handler.AddHeader("Content-Length", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.Bilibili_URL + "keyword_bilibili_save";
+                response = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     result.Add("IsSuccess", false);
-                    result.Add("Msg", handler.ErrorMessage);
+                    result.Add("Msg", handler.ErrorMsg);
                 }
                 else
                 {
-                    result = (JObject) JsonConvert.DeserializeObject(Utils.URL_Decode(response));
+                    result = (JObject) JsonConvert.DeserializeObject(HttpUtility.UrlDecode(response));
                 }
-                Utils.WriteOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, toPath);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, toPath);
             }
             catch (Exception exception)
             {
-                Utils.Log(exception);
+                MyDebug.debug(exception);
             }
         }
 
@@ -183,7 +182,7 @@ namespace ZalneZo
         private void DeleteBilibiliKeyWordHuaShuMsg(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             string POST_DATA = string.Empty;
-            if (((e.Arguments.Length > 0) && (e.Arguments[0].StringValue != null)) && !Utils.isEmpty(e.Arguments[0].ToString()))
+            if (((e.Arguments.Length > 0) && (e.Arguments[0].StringValue != null)) && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
             {
                 POST_DATA = e.Arguments[0].StringValue;
             }
@@ -197,29 +196,28 @@ namespace ZalneZo
             string response = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.Method = RequestMethod.Post;
+                wwHttp handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddHeader("Authorization", Utils.GetToken(Utils.GetUserInfo(Utils.GetLoginUser())));
-                handler.AddHeader("Content-Type", Utils.URL_Encode(param.ToString()));
-                handler.AddHeader("X-Requested-With", Utils.GetUserId(Utils.GetUserInfo(Utils.GetLoginUser())));
-                handler.AddHeader("Content-Length", Utils.GetTimeStamp(Utils.ConvertToUtc(Utils.GetServerTime())).ToString());
-                string url = (string) Utils.StandbyServer("domain_bilibili_del2", SystemPara.Bilibili_URL);
-                response = (string) Utils.HttpResponse(handler, url);
-                if (handler.HasError)
+                handler.AddHeader("Authorization", SystemPara.GetToken());
+                handler.AddHeader("Content-Type", HttpUtility.UrlEncode(param.ToString()));
+                handler.AddHeader("X-Requested-With", SystemPara.GetUserId());
+                handler.AddHeader("Content-Length", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.Bilibili_URL + "domain_bilibili_del2";
+                response = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     result.Add("IsSuccess", false);
-                    result.Add("Msg", handler.ErrorMessage);
+                    result.Add("Msg", handler.ErrorMsg);
                 }
                 else
                 {
-                    result = (JObject) JsonConvert.DeserializeObject(Utils.URL_Decode(response));
+                    result = (JObject) JsonConvert.DeserializeObject(HttpUtility.UrlDecode(response));
                 }
             }
             catch (Exception exception)
             {
-                Utils.Log(exception);
-                Utils.setLableContent(Utils.FindControl(Utils.GetContainer(Utils.GetMainForm(this.pForm)), "LabTitle"), string.Concat("[", Utils.Lang("keyword_huashu_error"), "]"));
+                MyDebug.debug(exception);
+                MyDebug.debug(string.Concat("[", "#keyword_huashu_error", "]"));
             }
         }
     }

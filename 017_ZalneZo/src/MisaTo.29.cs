@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -25,37 +26,35 @@ namespace ZalneZo
             string postResult = string.Empty;
             try
             {
-                HttpHandler hh = new HttpHandler();
-                hh.PostDataType = PostDataType.Form;
-                hh.IsAddCookies(true);
-                hh.AddPostData("userid", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.UserID);
+                wwHttp hh = new wwHttp();
+                hh.AddPostKey("userid", SystemPara.GetUserId());
                 // The id is URL-encoded before being added as form data.
-                hh.AddPostData("id", HttpUtility.UrlEncode(param.ToString()));
-                hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
+                hh.AddPostKey("id", HttpUtility.UrlEncode(param.ToString()));
+                hh.AddPostKey("token", SystemPara.GetToken());
                 // The timestamp is taken from UTC time, so it does not depend on the machine's
                 // time zone.
-                hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                hh.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string postUrl = string.Format("{0}", SystemPara.Bilibili_URL);
-                postResult = hh.GetHtmlFromUrlPost(postUrl);
+                postResult = hh.GetUrl(postUrl);
 
                 // A true result here means the reply is not parsed; the page instead gets a local
                 // object with the result flag false and the current cookies.
-                if (hh.GetHtmlFromUrl_Result())
+                if (hh.Error)
                 {
                     jb.Add(SystemPara.GetData_Result_Name, false);
-                    jb.Add(SystemPara.Cookies_Name, hh.Getcookies());
+                    jb.Add(SystemPara.Cookies_Name, hh.Headers["Set-Cookie"]);
                 }
                 else
                 {
                     // The raw body goes through ClearJsonString before parsing. A body that is not
                     // a JSON object makes the cast throw, which lands in the catch below.
-                    jb = (JObject)JsonConvert.DeserializeObject(PublicMethod.ClearJsonString(postResult));
+                    jb = (JObject)JsonConvert.DeserializeObject(postResult.Trim());
                 }
             }
             catch (Exception ex)
             {
-                LogOutPut.HandleException(ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("B站异步删除分类数据失败") + ")");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("B站异步删除分类数据失败") + ")");
             }
         }
 
@@ -80,23 +79,21 @@ namespace ZalneZo
             var postResponse = string.Empty;
             try
             {
-                HttpHandler hh = new HttpHandler();
-                hh.PostDataType = PostDataType.Form;
-                hh.IsAddCookies(true);
-                hh.AddPostData("userid", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.UserID);
-                hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
-                hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp hh = new wwHttp();
+                hh.AddPostKey("userid", SystemPara.GetUserId());
+                hh.AddPostKey("token", SystemPara.GetToken());
+                hh.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 postUrl = string.Format("{0}", SystemPara.Briretro_360URL);
-                postResult = hh.GetHtmlFromUrlPost(postUrl);
+                postResult = hh.GetUrl(postUrl);
 
-                if (hh.GetHtmlFromUrl_Result())
+                if (hh.Error)
                 {
                     jb.Add(SystemPara.GetData_Result_Name, false);
-                    jb.Add(SystemPara.Cookies_Name, hh.Getcookies());
+                    jb.Add(SystemPara.Cookies_Name, hh.Headers["Set-Cookie"]);
                 }
                 else
                 {
-                    jb = (JObject)JsonConvert.DeserializeObject(PublicMethod.ClearJsonString(postResult));
+                    jb = (JObject)JsonConvert.DeserializeObject(postResult.Trim());
                     // ServerTime is only added on the parsed-reply path, never on the local cookie
                     // reply.
                     jb.Add("ServerTime", SystemPara.AuthMaxTime);
@@ -107,12 +104,12 @@ namespace ZalneZo
                 // argument.
                 postResponse = jb?.ToString();
 
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSGetData360Callback(" + postResponse + ")");
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSGetData360Callback(" + postResponse + ")");
             }
             catch (Exception ex)
             {
-                LogOutPut.HandleException(ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("爱奇艺异步删除分类数据失败") + ")");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("爱奇艺异步删除分类数据失败") + ")");
             }
         }
 
@@ -141,7 +138,7 @@ namespace ZalneZo
             JObject jb = new JObject();
             string postResult = string.Empty;
             var paras = "";
-            HttpHandler hh;
+            wwHttp hh;
             var postUrl = string.Empty;
             try
             {
@@ -157,40 +154,38 @@ namespace ZalneZo
                     json.Remove("IQYParams");
                 }
 
-                hh = new HttpHandler();
-                hh.PostDataType = PostDataType.Form;
-                hh.IsAddCookies(true);
-                hh.AddPostData("userid", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.UserID);
+                hh = new wwHttp();
+                hh.AddPostKey("userid", SystemPara.GetUserId());
                 // The remaining JSON, without IQYParams, is serialized and URL-encoded as the "id"
                 // field.
-                hh.AddPostData("id", HttpUtility.UrlEncode(json.ToString()));
-                hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
-                hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                hh.AddPostKey("id", HttpUtility.UrlEncode(json.ToString()));
+                hh.AddPostKey("token", SystemPara.GetToken());
+                hh.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 postUrl = string.Format("{0}", SystemPara.Briretro_360URL);
-                postResult = hh.GetHtmlFromUrlPost(postUrl);
+                postResult = hh.GetUrl(postUrl);
 
-                if (hh.GetHtmlFromUrl_Result())
+                if (hh.Error)
                 {
                     jb.Add(SystemPara.GetData_Result_Name, false);
-                    jb.Add(SystemPara.Cookies_Name, hh.Getcookies());
+                    jb.Add(SystemPara.Cookies_Name, hh.Headers["Set-Cookie"]);
                 }
                 else
                 {
-                    jb = (JObject)JsonConvert.DeserializeObject(PublicMethod.ClearJsonString(postResult));
+                    jb = (JObject)JsonConvert.DeserializeObject(postResult.Trim());
                 }
 
                 // The change is recorded on both result branches, but only when no exception was
                 // thrown earlier in this block.
-                operatedPages.Save2File(OperationType.XIUGAI, OperationContent.ZIXUN360, paras);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.ZIXUN360, paras);
 
                 var postResponse = jb?.ToString();
 
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSUpdata360Callback(" + postResponse + ")");
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSUpdata360Callback(" + postResponse + ")");
             }
             catch (Exception ex)
             {
-                LogOutPut.HandleException(ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("爱奇艺异步保存分类数据失败") + ")");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("爱奇艺异步保存分类数据失败") + ")");
             }
         }
 
@@ -203,7 +198,7 @@ namespace ZalneZo
         {
             // When a TimingPublish record exists, nothing is queued and the page gets no callback
             // at all.
-            bool isExist = SysCommLib.SQLite.Common.SQLiteTableHandler.IsExistRecord(((PublicData)SysCommLib.MyApplication.GetContext()).APPName, "TimingPublish");
+            bool isExist = PublicData.Instance.APPName.Contains("TimingPublish");
             if (isExist)
             {
                 return;
@@ -224,32 +219,30 @@ namespace ZalneZo
             var postUrl = string.Empty;
             try
             {
-                HttpHandler hh = new HttpHandler();
-                hh.PostDataType = PostDataType.Form;
-                hh.IsAddCookies(true);
-                hh.AddPostData("userid", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.UserID);
+                wwHttp hh = new wwHttp();
+                hh.AddPostKey("userid", SystemPara.GetUserId());
                 // The raw page argument is URL-encoded as "id". An empty argument still sends an
                 // empty id.
-                hh.AddPostData("id", HttpUtility.UrlEncode(param.ToString()));
-                hh.AddPostData("token", ((PublicData)SysCommLib.MyApplication.GetContext()).LoginUser.Token);
-                hh.AddPostData("timestamp", PublicMethod.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                hh.AddPostKey("id", HttpUtility.UrlEncode(param.ToString()));
+                hh.AddPostKey("token", SystemPara.GetToken());
+                hh.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 postUrl = string.Format("{0}", SystemPara.Briretro_360URL);
-                postResult = hh.GetHtmlFromUrlPost(postUrl);
+                postResult = hh.GetUrl(postUrl);
 
-                if (hh.GetHtmlFromUrl_Result())
+                if (hh.Error)
                 {
                     jb.Add(SystemPara.GetData_Result_Name, false);
-                    jb.Add(SystemPara.Cookies_Name, hh.Getcookies());
+                    jb.Add(SystemPara.Cookies_Name, hh.Headers["Set-Cookie"]);
                 }
                 else
                 {
-                    jb = (JObject)JsonConvert.DeserializeObject(PublicMethod.ClearJsonString(postResult));
+                    jb = (JObject)JsonConvert.DeserializeObject(postResult.Trim());
                 }
             }
             catch (Exception ex)
             {
-                LogOutPut.HandleException(ex);
-                ((MainForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("爱奇艺异步保存分类数据失败") + ")");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("JSShowErrorMsg(" + JsonConvert.SerializeObject("爱奇艺异步保存分类数据失败") + ")");
             }
         }
 
@@ -263,7 +256,7 @@ namespace ZalneZo
             string s = string.Empty;
             // The same TimingPublish check as the switch setter: an existing record makes this a
             // silent no-op.
-            bool isCommentTemplates = SysCommLib.SQLite.Common.SQLiteTableHandler.IsExistRecord(((PublicData)SysCommLib.MyApplication.GetContext()).APPName, "TimingPublish");
+            bool isCommentTemplates = PublicData.Instance.APPName.Contains("TimingPublish");
             if (isCommentTemplates)
             {
                 return;

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -33,7 +34,7 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				JObject jObject2 = (JObject)JsonStringToObject(param.ToString());
+				JObject jObject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
 				// The page sends the change description inside the payload under vontToString; it
 				// is taken out before posting so the service never receives it, and is kept only
 				// for the modification record.
@@ -43,36 +44,34 @@ namespace ZalneZo
 					text = jObject2["vontToString"].ToString();
 					jObject2.Remove("vontToString");
 				}
-				HttpHandler hh = new HttpHandler();
-				hh.RetryCount = 2;
-				hh.isUTF8 = true;
-				hh.SetParam("userId", ((PublicData)_pymaster).LoginUser.UserId);
+				wwHttp hh = new wwHttp();
+				hh.AddPostKey("userId", SystemPara.GetUserId());
 				// The script JSON is URL-encoded here and the reply is URL-decoded below, so both
 				// directions pass through one encoding layer.
-				hh.SetParam("hsmessage", HttpUtility.UrlEncode(jObject2.ToString()));
-				hh.SetParam("token", ((PublicData)_pymaster).LoginUser.Token);
+				hh.AddPostKey("hsmessage", HttpUtility.UrlEncode(jObject2.ToString()));
+				hh.AddPostKey("token", SystemPara.GetToken());
 				// Timestamp is UTC ticks, 100-nanosecond units since year 1, so a call at
 				// 2020-01-01T00:00Z sends 637134336000000000.
-				hh.SetParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				hh.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
 				string url = SystemPara.Briretro_360URL + "save.ashx";
-				vontToString = (string)SendDsfRequest(hh, url);
-				if (hh.isError)
+				vontToString = hh.GetUrl(url);
+				if (hh.Error)
 				{
 					jObject.Add("success", false);
-					jObject.Add("error", hh.TextContent);
+					jObject.Add("error", hh.ErrorMsg);
 				}
 				else
 				{
-					jObject = (JObject)JsonStringToObject(HttpUtility.UrlDecode(vontToString));
+					jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(vontToString));
 				}
 				// The modification is recorded whether the request succeeded or not; an HTTP error
 				// only changes jObject, it does not skip this step.
-				WillSaveOperationMessage(OperationType.XIUGAI, OperationContent.MORENHUASHU, text);
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, text);
 			}
 			catch (Exception ex)
 			{
-				JSErrLogHepler.ExceptionInfo(ex);
-				MethodCommon.ExecuteJavaScript(((BaiduForm)pForm).browser.Browser.GetFrame("core_main"), "showErrorMsg('" + HttpUtility.JavaScriptStringEncode("Operation failed") + "');");
+				MyDebug.debug(ex);
+				((frmMain)pForm).Chromium.Browser.GetFrame("core_main").ExecuteJavaScript("showErrorMsg('" + HttpUtility.JavaScriptStringEncode("Operation failed") + "');");
 			}
 		}
 
@@ -83,7 +82,7 @@ namespace ZalneZo
 			bool flag;
 			// When this check reports the app open for coreType, the request is dropped without
 			// any message to the page.
-			flag = _parameters.CheckAppIsOpenOrNo(((PublicData)_pymaster).APPName, "coreType");
+			flag = PublicData.Instance.APPName.Contains("coreType");
 			if (flag)
 			{
 				return;
@@ -112,7 +111,7 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				JObject jObject2 = (JObject)JsonStringToObject(param.ToString());
+				JObject jObject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
 				// Same split as the default script: the description is stripped from the payload
 				// before it is sent to TokenSave.ashx.
 				bool num = jObject2["vontToString"] != null;
@@ -121,30 +120,28 @@ namespace ZalneZo
 					text = jObject2["vontToString"].ToString();
 					jObject2.Remove("vontToString");
 				}
-				HttpHandler hh = new HttpHandler();
-				hh.RetryCount = 2;
-				hh.isUTF8 = true;
-				hh.SetParam("userId", ((PublicData)_pymaster).LoginUser.UserId);
-				hh.SetParam("hsmessage", HttpUtility.UrlEncode(jObject2.ToString()));
-				hh.SetParam("token", ((PublicData)_pymaster).LoginUser.Token);
-				hh.SetParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				wwHttp hh = new wwHttp();
+				hh.AddPostKey("userId", SystemPara.GetUserId());
+				hh.AddPostKey("hsmessage", HttpUtility.UrlEncode(jObject2.ToString()));
+				hh.AddPostKey("token", SystemPara.GetToken());
+				hh.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
 				string url = SystemPara.Briretro_360URL + "TokenSave.ashx";
-				vontToString = (string)SendDsfRequest(hh, url);
-				if (hh.isError)
+				vontToString = hh.GetUrl(url);
+				if (hh.Error)
 				{
 					jObject.Add("success", false);
-					jObject.Add("error", hh.TextContent);
+					jObject.Add("error", hh.ErrorMsg);
 				}
 				else
 				{
-					jObject = (JObject)JsonStringToObject(HttpUtility.UrlDecode(vontToString));
+					jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(vontToString));
 				}
-				WillSaveOperationMessage(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, text);
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, text);
 			}
 			catch (Exception ex)
 			{
-				JSErrLogHepler.ExceptionInfo(ex);
-				MethodCommon.ExecuteJavaScript(((BaiduForm)pForm).browser.Browser.GetFrame("core_main"), "showErrorMsg('" + HttpUtility.JavaScriptStringEncode("Operation failed") + "');");
+				MyDebug.debug(ex);
+				((frmMain)pForm).Chromium.Browser.GetFrame("core_main").ExecuteJavaScript("showErrorMsg('" + HttpUtility.JavaScriptStringEncode("Operation failed") + "');");
 			}
 		}
 
@@ -153,7 +150,7 @@ namespace ZalneZo
 		{
 			string json;
 			bool flag;
-			flag = _parameters.CheckAppIsOpenOrNo(((PublicData)_pymaster).APPName, "coreType");
+			flag = PublicData.Instance.APPName.Contains("coreType");
 			if (flag)
 			{
 				return;
@@ -180,31 +177,29 @@ namespace ZalneZo
 			string vontToString = string.Empty;
 			try
 			{
-				HttpHandler hH = new HttpHandler();
-				hH.RetryCount = 2;
-				hH.isUTF8 = true;
-				hH.SetParam("userId", ((PublicData)_pymaster).LoginUser.UserId);
+				wwHttp hH = new wwHttp();
+				hH.AddPostKey("userId", SystemPara.GetUserId());
 				// The whole page argument is posted as is, so an empty argument sends an empty
 				// hsmessage rather than failing locally.
-				hH.SetParam("hsmessage", HttpUtility.UrlEncode(param.ToString()));
-				hH.SetParam("token", ((PublicData)_pymaster).LoginUser.Token);
-				hH.SetParam("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				hH.AddPostKey("hsmessage", HttpUtility.UrlEncode(param.ToString()));
+				hH.AddPostKey("token", SystemPara.GetToken());
+				hH.AddPostKey("timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
 				string url = SystemPara.Briretro_360URL + "TokenDel.ashx";
-				vontToString = (string)SendDsfRequest(hH, url);
-				if (hH.isError)
+				vontToString = hH.GetUrl(url);
+				if (hH.Error)
 				{
 					jObject.Add("success", false);
-					jObject.Add("error", hH.TextContent);
+					jObject.Add("error", hH.ErrorMsg);
 				}
 				else
 				{
-					jObject = (JObject)JsonStringToObject(HttpUtility.UrlDecode(vontToString));
+					jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(vontToString));
 				}
 			}
 			catch (Exception ex)
 			{
-				JSErrLogHepler.ExceptionInfo(ex);
-				MethodCommon.ExecuteJavaScript(((BaiduForm)pForm).browser.Browser.GetFrame("core_main"), "showErrorMsg('" + HttpUtility.JavaScriptStringEncode("Operation failed") + "');");
+				MyDebug.debug(ex);
+				((frmMain)pForm).Chromium.Browser.GetFrame("core_main").ExecuteJavaScript("showErrorMsg('" + HttpUtility.JavaScriptStringEncode("Operation failed") + "');");
 			}
 		}
 
@@ -213,7 +208,7 @@ namespace ZalneZo
 		{
 			string json;
 			bool flag;
-			flag = _parameters.CheckAppIsOpenOrNo(((PublicData)_pymaster).APPName, "coreType");
+			flag = PublicData.Instance.APPName.Contains("coreType");
 			if (flag)
 			{
 				return;

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 #region using
 
 using System;
@@ -40,38 +41,37 @@ namespace ZalneZo
 					text2 = joobject2[LoadString(18258)].ToString();
 					joobject2.Remove(LoadString(18258));
 				}
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetRequestMode(2);
-				httpHandler.SetEncrypt(true);
-				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2864), EncodeParameter(joobject2.ToString()));
-				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddPostKey(LoadString(2848), SystemPara.GetUserId());
+				httpHandler.AddPostKey(LoadString(2864), Robot.Encrypt(joobject2.ToString()));
+				httpHandler.AddPostKey(LoadString(2886), SystemPara.GetToken());
 				// The timestamp comes from server time rather than local time so the signed
 				// request matches the service clock.
-				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				httpHandler.AddPostKey(LoadString(2900), TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string url = string.Format(LoadString(32806), SystemPara.Briretro_360URL);
-				text = httpHandler.Post(url);
+				text = httpHandler.GetUrl(url);
 				// A service error is recorded in the local result object and nothing is raised, so
 				// the catch block and its page message never run for it.
-				bool flag2 = httpHandler.HasError;
+				bool flag2 = httpHandler.Error;
 				if (flag2)
 				{
 					joobject.Add(LoadString(3162), false);
-					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMsg);
 				}
 				else
 				{
 					// The decoded reply replaces the result object; a reply that is not a JSON
 					// object throws an invalid cast and lands in the catch.
-					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+					joobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 				// The edit is logged only after the post completes with or without a service
 				// error, but not when parsing or the post throws.
-				WriteOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, text2);
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, text2);
 			}
 			catch (Exception ex)
 			{
-				WriteErrorLog(ex);
+				MyDebug.debug(ex);
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace ZalneZo
 		{
 			// When the application name matches LoadString(18086), the request is dropped before
 			// any work is queued and the page gets no reply.
-			if (string.Equals(GetPublicData().APPName, LoadString(18086)))
+			if (string.Equals(PublicData.Instance.APPName, LoadString(18086)))
 			{
 				return;
 			}
@@ -103,39 +103,38 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetRequestMode(2);
-				httpHandler.SetEncrypt(true);
-				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2864), EncodeParameter(param.ToString()));
-				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddPostKey(LoadString(2848), SystemPara.GetUserId());
+				httpHandler.AddPostKey(LoadString(2864), Robot.Encrypt(param.ToString()));
+				httpHandler.AddPostKey(LoadString(2886), SystemPara.GetToken());
+				httpHandler.AddPostKey(LoadString(2900), TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string url = string.Format(LoadString(32930), SystemPara.Briretro_360URL);
-				text = httpHandler.Post(url);
-				bool flag = httpHandler.HasError;
+				text = httpHandler.GetUrl(url);
+				bool flag = httpHandler.Error;
 				if (flag)
 				{
 					joobject.Add(LoadString(3162), false);
-					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMsg);
 				}
 				else
 				{
-					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+					joobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 			}
 			catch (Exception ex)
 			{
-				WriteErrorLog(ex);
+				MyDebug.debug(ex);
 				// The failure message is written into the frame named by LoadString(1634) by
 				// wrapping the localized text between two script fragments.
-				RunScript(GetFrame(GetBrowser(GetHostForm(this.pForm)), LoadString(1634)), string.Concat(LoadString(1660), GetLanguageText(LoadString(21414)), LoadString(1700)));
+				((frmMain)this.pForm).Chromium.Browser.GetFrame(LoadString(1634)).ExecuteJavaScript(string.Concat(LoadString(1660), LoadString(21414), LoadString(1700)));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetCategoriesSpeech_360(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			bool flag = string.Equals(GetPublicData().APPName, LoadString(18086));
+			bool flag = string.Equals(PublicData.Instance.APPName, LoadString(18086));
 			if (!flag)
 			{
 				string arg = string.Empty;
@@ -154,37 +153,36 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetRequestMode(2);
-				httpHandler.SetEncrypt(true);
-				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2864), EncodeParameter(param.ToString()));
-				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddPostKey(LoadString(2848), SystemPara.GetUserId());
+				httpHandler.AddPostKey(LoadString(2864), Robot.Encrypt(param.ToString()));
+				httpHandler.AddPostKey(LoadString(2886), SystemPara.GetToken());
+				httpHandler.AddPostKey(LoadString(2900), TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string url = string.Format(LoadString(33054), SystemPara.Briretro_360URL);
-				text = httpHandler.Post(url);
-				bool flag = httpHandler.HasError;
+				text = httpHandler.GetUrl(url);
+				bool flag = httpHandler.Error;
 				if (flag)
 				{
 					joobject.Add(LoadString(3162), false);
-					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMsg);
 				}
 				else
 				{
-					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+					joobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 			}
 			catch (Exception ex)
 			{
-				WriteErrorLog(ex);
-				RunScript(GetFrame(GetBrowser(GetHostForm(this.pForm)), LoadString(1634)), string.Concat(LoadString(1660), GetLanguageText(LoadString(21414)), LoadString(1700)));
+				MyDebug.debug(ex);
+				((frmMain)this.pForm).Chromium.Browser.GetFrame(LoadString(1634)).ExecuteJavaScript(string.Concat(LoadString(1660), LoadString(21414), LoadString(1700)));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetCategoriesData_360(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			if (!string.Equals(GetPublicData().APPName, LoadString(18086)))
+			if (!string.Equals(PublicData.Instance.APPName, LoadString(18086)))
 			{
 				string arg = string.Empty;
 				if (e.Arguments.Length != 0 && e.Arguments[0].StringValue != null && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
@@ -211,34 +209,33 @@ namespace ZalneZo
 					joobject2.Remove(LoadString(18258));
 					// Unlike the keyword save, this logs the edit before posting, and only when
 					// the key was present, so a later failure still leaves a log entry.
-					WriteOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, text2);
+					OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, text2);
 				}
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetRequestMode(2);
-				httpHandler.SetEncrypt(true);
-				httpHandler.AddParameter(LoadString(2848), GetUserId(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2864), EncodeParameter(joobject2.ToString()));
-				httpHandler.AddParameter(LoadString(2886), GetToken(GetLoginInfo(GetPublicData())));
-				httpHandler.AddParameter(LoadString(2900), GetTimeStamp(GetServerTime(DateTime.Now)).ToString());
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddPostKey(LoadString(2848), SystemPara.GetUserId());
+				httpHandler.AddPostKey(LoadString(2864), Robot.Encrypt(joobject2.ToString()));
+				httpHandler.AddPostKey(LoadString(2886), SystemPara.GetToken());
+				httpHandler.AddPostKey(LoadString(2900), TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string url = string.Format(LoadString(33170), SystemPara.Briretro_360URL);
-				text = httpHandler.Post(url);
-				bool flag2 = httpHandler.HasError;
+				text = httpHandler.GetUrl(url);
+				bool flag2 = httpHandler.Error;
 				if (flag2)
 				{
 					joobject.Add(LoadString(3162), false);
-					joobject.Add(LoadString(3180), httpHandler.ErrorMessage);
+					joobject.Add(LoadString(3180), httpHandler.ErrorMsg);
 				}
 				else
 				{
-					joobject = (JObject)JsonConvert.DeserializeObject(DecodeResponse(text));
+					joobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 			}
 			catch (Exception ex)
 			{
-				WriteErrorLog(ex);
+				MyDebug.debug(ex);
 				// This handler shows a different localized message than the speech and delete
 				// handlers on failure.
-				RunScript(GetFrame(GetBrowser(GetHostForm(this.pForm)), LoadString(1634)), string.Concat(LoadString(1660), GetLanguageText(LoadString(22892)), LoadString(1700)));
+				((frmMain)this.pForm).Chromium.Browser.GetFrame(LoadString(1634)).ExecuteJavaScript(string.Concat(LoadString(1660), LoadString(22892), LoadString(1700)));
 			}
 		}
 

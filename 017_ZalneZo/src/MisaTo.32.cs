@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Linq;
 using System.Net;
@@ -26,7 +27,7 @@ namespace ZalneZo
 			string text = string.Empty;
 			// In an app whose name contains the agency marker, return before any request is
 			// queued, so nothing reaches the service.
-			bool flag = PublicData.APPName.Contains("三类代理");
+			bool flag = PublicData.Instance.APPName.Contains("三类代理");
 			if (flag)
 			{
 				return;
@@ -54,38 +55,37 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RequestType = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddHeader("CompanyID", PublicData.PropertyUtil.CompanyId);
+				httpHandler.AddHeader("CompanyID", PublicData.Instance.InitData.Siteid);
 				// The ID is URL-encoded because header values must be plain text. For example, "a
 				// b" is sent as "a+b".
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
-				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
+				httpHandler.AddHeader("UserID", SystemPara.GetUserId());
+				httpHandler.AddHeader("ActiveID", SystemPara.GetToken());
 				string url = string.Format("API216", SystemPara.Briretro_360URL);
-				text = httpHandler.PostData(url);
+				text = httpHandler.GetUrl(url);
 				// On a transport error the body is not parsed. A small object recording the HTTP
 				// status code is built in its place.
-				bool flag = httpHandler.HasError;
+				bool flag = httpHandler.Error;
 				if (!flag)
 				{
 					// The cast throws if the body is valid JSON but not an object, for example an
 					// array. That case lands in the catch below as a failed operation.
-					jobject = (JObject)JsonConvert.DeserializeObject(HttpHandlerUnity.GetResponseBody(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(text);
 				}
 				else
 				{
 					jobject.Add("MsgBodyCharSet", false);
-					jobject.Add("MsgStatusCode", httpHandler.GetHttpCode());
+					jobject.Add("MsgStatusCode", httpHandler.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Error(ex);
+				MyDebug.debug(ex);
 				// This tip is shown from the pool thread, and the owning control is looked up by
 				// name through the dynamic form at run time.
-				MessageDxUtil.ShowTips(((dynamic)this.pForm).WebBrowser.OCXUtil.GlobalFindControl("start"), string.Concat("操作提示：", LangHelper.GetText("DelCategoriesSpeechFailed"), "。"));
+				MyDebug.debug(string.Concat("操作提示：", "#DelCategoriesSpeechFailed", "。"));
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace ZalneZo
 		private void DelCategoriesData_360(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string text = string.Empty;
-			bool flag = PublicData.APPName.Contains("三类代理");
+			bool flag = PublicData.Instance.APPName.Contains("三类代理");
 			if (flag)
 			{
 				return;
@@ -122,30 +122,29 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RequestType = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddHeader("CompanyID", PublicData.PropertyUtil.CompanyId);
+				httpHandler.AddHeader("CompanyID", PublicData.Instance.InitData.Siteid);
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
-				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
+				httpHandler.AddHeader("UserID", SystemPara.GetUserId());
+				httpHandler.AddHeader("ActiveID", SystemPara.GetToken());
 				string url = string.Format("API217", SystemPara.Briretro_360URL);
-				text = httpHandler.PostData(url);
-				bool flag = httpHandler.HasError;
+				text = httpHandler.GetUrl(url);
+				bool flag = httpHandler.Error;
 				if (!flag)
 				{
-					jobject = (JObject)JsonConvert.DeserializeObject(HttpHandlerUnity.GetResponseBody(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(text);
 				}
 				else
 				{
 					jobject.Add("MsgBodyCharSet", false);
-					jobject.Add("MsgStatusCode", httpHandler.GetHttpCode());
+					jobject.Add("MsgStatusCode", httpHandler.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Error(ex);
-				MessageDxUtil.ShowTips(((dynamic)this.pForm).WebBrowser.OCXUtil.GlobalFindControl("start"), string.Concat("操作提示：", LangHelper.GetText("OperationFailed"), "。"));
+				MyDebug.debug(ex);
+				MyDebug.debug(string.Concat("操作提示：", "#OperationFailed", "。"));
 			}
 		}
 
@@ -157,7 +156,7 @@ namespace ZalneZo
 		private void SetZhiHuiBaoSwitchData_360(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string text = string.Empty;
-			bool flag = PublicData.APPName.Contains("三类代理");
+			bool flag = PublicData.Instance.APPName.Contains("三类代理");
 			if (flag)
 			{
 				return;
@@ -178,30 +177,29 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RequestType = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddHeader("CompanyID", PublicData.PropertyUtil.CompanyId);
+				httpHandler.AddHeader("CompanyID", PublicData.Instance.InitData.Siteid);
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
-				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
+				httpHandler.AddHeader("UserID", SystemPara.GetUserId());
+				httpHandler.AddHeader("ActiveID", SystemPara.GetToken());
 				string url = string.Format("API218", SystemPara.Briretro_360URL);
-				text = httpHandler.PostData(url);
-				bool flag = httpHandler.HasError;
+				text = httpHandler.GetUrl(url);
+				bool flag = httpHandler.Error;
 				if (!flag)
 				{
-					jobject = (JObject)JsonConvert.DeserializeObject(HttpHandlerUnity.GetResponseBody(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(text);
 				}
 				else
 				{
 					jobject.Add("MsgBodyCharSet", false);
-					jobject.Add("MsgStatusCode", httpHandler.GetHttpCode());
+					jobject.Add("MsgStatusCode", httpHandler.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Error(ex);
-				MessageDxUtil.ShowTips(((dynamic)this.pForm).WebBrowser.OCXUtil.GlobalFindControl("start"), string.Concat("操作提示：", LangHelper.GetText("OperationFailed"), "。"));
+				MyDebug.debug(ex);
+				MyDebug.debug(string.Concat("操作提示：", "#OperationFailed", "。"));
 			}
 		}
 
@@ -213,7 +211,7 @@ namespace ZalneZo
 		private void SetZhiHuiBaoSwitchData_360New(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string text = string.Empty;
-			bool flag = PublicData.APPName.Contains("三类代理");
+			bool flag = PublicData.Instance.APPName.Contains("三类代理");
 			if (flag)
 			{
 				return;
@@ -234,30 +232,29 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RequestType = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddHeader("CompanyID", PublicData.PropertyUtil.CompanyId);
+				httpHandler.AddHeader("CompanyID", PublicData.Instance.InitData.Siteid);
 				httpHandler.AddHeader("SID", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddHeader("UserID", PublicData.PropertyUtil.UserId);
-				httpHandler.AddHeader("ActiveID", SystemPara.Cookie.PropertyUtil.ActiveId.ToString());
+				httpHandler.AddHeader("UserID", SystemPara.GetUserId());
+				httpHandler.AddHeader("ActiveID", SystemPara.GetToken());
 				string url = string.Format("API219", SystemPara.Briretro_360URL);
-				text = httpHandler.PostData(url);
-				bool flag = httpHandler.HasError;
+				text = httpHandler.GetUrl(url);
+				bool flag = httpHandler.Error;
 				if (!flag)
 				{
-					jobject = (JObject)JsonConvert.DeserializeObject(HttpHandlerUnity.GetResponseBody(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(text);
 				}
 				else
 				{
 					jobject.Add("MsgBodyCharSet", false);
-					jobject.Add("MsgStatusCode", httpHandler.GetHttpCode());
+					jobject.Add("MsgStatusCode", httpHandler.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Error(ex);
-				MessageDxUtil.ShowTips(((dynamic)this.pForm).WebBrowser.OCXUtil.GlobalFindControl("start"), string.Concat("操作提示：", LangHelper.GetText("OperationFailed"), "。"));
+				MyDebug.debug(ex);
+				MyDebug.debug(string.Concat("操作提示：", "#OperationFailed", "。"));
 			}
 		}
 

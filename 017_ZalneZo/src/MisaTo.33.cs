@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -21,29 +22,27 @@ namespace ZalneZo
 			JObject jobject = new JObject();
 			try
 			{
-				HttpHandler hp = new HttpHandler();
+				wwHttp hp = new wwHttp();
 				// Each call allows up to two attempts by the handler.
-				hp.TryTimes = 2;
-				hp.UseCookie = true;
-				hp.AddHeader("Authorization", UserManager.GetInstance().CurrentUser.Token);
-				hp.AddHeader("UserId", UserManager.GetInstance().CurrentUser.UserId);
+				hp.AddHeader("Authorization", SystemPara.GetToken());
+				hp.AddHeader("UserId", SystemPara.GetUserId());
 				// The timestamp is taken from UTC time, so the header does not depend on the
 				// machine's time zone.
 				hp.AddHeader("Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string strURL = string.Format("{0}/tecent/getdata", SystemPara.Tecent_URL);
-				text = (string)Http.HttpGetAsync(hp, strURL);
-				if (hp.IsError)
+				text = (string)hp.GetUrl(strURL);
+				if (hp.Error)
 				{
 					// On a transport error the page still gets its normal callback, with b_result
 					// false and the handler's message in s_result.
 					jobject["b_result"] = false;
-					jobject["s_result"] = hp.ErrorMessage;
+					jobject["s_result"] = hp.ErrorMsg;
 				}
 				else
 				{
 					// The reply is encrypted JSON. A failed decrypt or a non-object payload
 					// throws, which sends onError instead of onGetData_Tecent.
-					jobject = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 					// AuthMaxTime is added on the client so the page receives it with the service
 					// data.
 					jobject["AuthMaxTime"] = SystemPara.AuthMaxTime;
@@ -57,7 +56,7 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				LogHelper.WriteError(ex);
+				MyDebug.debug(ex);
 				CfrFrame frame = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("oResult");
 				frame.ExecuteJavaScript("onError(" + HttpUtility.JavaScriptStringEncode("Failed to load data.", true) + ")", string.Empty, 0);
 			}
@@ -99,34 +98,32 @@ namespace ZalneZo
 					text2 = jobject2["oUserData"].ToString();
 					jobject2.Remove("oUserData");
 				}
-				HttpHandler hp = new HttpHandler();
-				hp.TryTimes = 2;
-				hp.UseCookie = true;
-				hp.AddHeader("Authorization", UserManager.GetInstance().CurrentUser.Token);
+				wwHttp hp = new wwHttp();
+				hp.AddHeader("Authorization", SystemPara.GetToken());
 				// The changed settings travel encrypted in a request header, not in a body.
-				hp.AddHeader("Data", SyvoNo.Encrypt(jobject2.ToString()));
-				hp.AddHeader("UserId", UserManager.GetInstance().CurrentUser.UserId);
+				hp.AddHeader("Data", Robot.Encrypt(jobject2.ToString()));
+				hp.AddHeader("UserId", SystemPara.GetUserId());
 				hp.AddHeader("Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string strURL = string.Format("{0}/tecent/setdata", SystemPara.Tecent_URL);
-				text = (string)Http.HttpGetAsync(hp, strURL);
-				if (hp.IsError)
+				text = (string)hp.GetUrl(strURL);
+				if (hp.Error)
 				{
 					jobject["b_result"] = false;
-					jobject["s_result"] = hp.ErrorMessage;
+					jobject["s_result"] = hp.ErrorMsg;
 				}
 				else
 				{
-					jobject = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 				// The log entry is written whether the service call failed or not. Only an
 				// exception skips it.
-				OperationLog.Add(OperationType.XIUGAI, OperationContent.TENGXUNGUANGGAO, text2);
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.TENGXUNGUANGGAO, text2);
 				CfrFrame frame = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("oResult");
 				frame.ExecuteJavaScript("onSetData_Tecent(" + ((jobject == null) ? null : jobject.ToString()) + ")", string.Empty, 0);
 			}
 			catch (Exception ex)
 			{
-				LogHelper.WriteError(ex);
+				MyDebug.debug(ex);
 				CfrFrame frame = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("oResult");
 				frame.ExecuteJavaScript("onError(" + HttpUtility.JavaScriptStringEncode("Failed to save data.", true) + ")", string.Empty, 0);
 			}
@@ -154,30 +151,28 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler hp = new HttpHandler();
-				hp.TryTimes = 2;
-				hp.UseCookie = true;
-				hp.AddHeader("Authorization", UserManager.GetInstance().CurrentUser.Token);
+				wwHttp hp = new wwHttp();
+				hp.AddHeader("Authorization", SystemPara.GetToken());
 				// The switch value from the page is encrypted as received, without being parsed,
 				// so any text, including an empty one, is sent.
-				hp.AddHeader("Data", SyvoNo.Encrypt(param.ToString()));
-				hp.AddHeader("UserId", UserManager.GetInstance().CurrentUser.UserId);
+				hp.AddHeader("Data", Robot.Encrypt(param.ToString()));
+				hp.AddHeader("UserId", SystemPara.GetUserId());
 				hp.AddHeader("Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string strURL = string.Format("{0}/tecent/setswitch", SystemPara.Tecent_URL);
-				text = (string)Http.HttpGetAsync(hp, strURL);
-				if (hp.IsError)
+				text = (string)hp.GetUrl(strURL);
+				if (hp.Error)
 				{
 					jobject["b_result"] = false;
-					jobject["s_result"] = hp.ErrorMessage;
+					jobject["s_result"] = hp.ErrorMsg;
 				}
 				else
 				{
-					jobject = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.WriteError(ex);
+				MyDebug.debug(ex);
 				CfrFrame frame = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("oResult");
 				frame.ExecuteJavaScript("onError(" + HttpUtility.JavaScriptStringEncode("Failed to save data.", true) + ")", string.Empty, 0);
 			}
@@ -214,31 +209,29 @@ namespace ZalneZo
 					text2 = jobject2["oUserData"].ToString();
 					jobject2.Remove("oUserData");
 				}
-				HttpHandler hp = new HttpHandler();
-				hp.TryTimes = 2;
-				hp.UseCookie = true;
-				hp.AddHeader("Authorization", UserManager.GetInstance().CurrentUser.Token);
-				hp.AddHeader("Data", SyvoNo.Encrypt(jobject2.ToString()));
-				hp.AddHeader("UserId", UserManager.GetInstance().CurrentUser.UserId);
+				wwHttp hp = new wwHttp();
+				hp.AddHeader("Authorization", SystemPara.GetToken());
+				hp.AddHeader("Data", Robot.Encrypt(jobject2.ToString()));
+				hp.AddHeader("UserId", SystemPara.GetUserId());
 				hp.AddHeader("Timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 				string strURL = string.Format("{0}/tecent/savehuashu", SystemPara.Tecent_URL);
-				text = (string)Http.HttpGetAsync(hp, strURL);
-				if (hp.IsError)
+				text = (string)hp.GetUrl(strURL);
+				if (hp.Error)
 				{
 					jobject["b_result"] = false;
-					jobject["s_result"] = hp.ErrorMessage;
+					jobject["s_result"] = hp.ErrorMsg;
 				}
 				else
 				{
-					jobject = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(text));
+					jobject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(text));
 				}
 				// This is logged as a change to the default reply script, separate from the
 				// advertising settings entry.
-				OperationLog.Add(OperationType.XIUGAI, OperationContent.MORENHUASHU, text2);
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, text2);
 			}
 			catch (Exception ex)
 			{
-				LogHelper.WriteError(ex);
+				MyDebug.debug(ex);
 				CfrFrame frame = ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("oResult");
 				frame.ExecuteJavaScript("onError(" + HttpUtility.JavaScriptStringEncode("Failed to save data.", true) + ")", string.Empty, 0);
 			}

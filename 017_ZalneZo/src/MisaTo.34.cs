@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Newtonsoft.Json;
@@ -50,24 +51,22 @@ namespace ZalneZo
                     requestJson.Remove("data");
                 }
 
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.Method = HttpMethod.POST;
-                httpHandler.AutoCommitFormData = true;
-                httpHandler.AddFormData("username", LoginUser.GetInstance().UserInfo.UserName);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("username", SystemPara.GetUserId());
                 // The JSON is URL-encoded here on top of whatever encoding the form submission
                 // applies.
-                httpHandler.AddFormData("param", HttpUtility.UrlEncode(requestJson.ToString()));
-                httpHandler.AddFormData("token", LoginUser.GetInstance().UserInfo.Token);
+                httpHandler.AddPostKey("param", HttpUtility.UrlEncode(requestJson.ToString()));
+                httpHandler.AddPostKey("token", SystemPara.GetToken());
                 // The timestamp is UTC ticks, in 100-nanosecond units, so one second adds
                 // 10,000,000 to the value.
-                httpHandler.AddFormData("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                httpHandler.AddPostKey("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 string requestUrl = String.Format("{0}/api/HuaShu/SaveDomainConfig", SystemPara.Tecent_URL);
-                response = (string)httpHandler.GetResponse(requestUrl);
+                response = (string)httpHandler.GetUrl(requestUrl);
 
-                if (httpHandler.IsError)
+                if (httpHandler.Error)
                 {
                     responseJson["status"] = false;
-                    responseJson["msg"] = httpHandler.ErrorMessage;
+                    responseJson["msg"] = httpHandler.ErrorMsg;
                 }
                 else
                 {
@@ -77,13 +76,13 @@ namespace ZalneZo
                 }
                 // The change is logged whether the request failed or succeeded. An empty string is
                 // logged when the page sent no "data".
-                WriteMsgSJCJLogs(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, responseContent);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, responseContent);
             }
             catch (Exception err)
             {
-                LogHandler.Error(err);
+                MyDebug.debug(err);
                 // The message box is raised from the worker thread, not from the UI thread.
-                MessageBox.Show(pForm.webTree.Text + "\n", "提示：" + Msg.GetMsg("Exceptioninfo_msg") + "！");
+                MessageBox.Show(((frmMain)pForm).Text + "\n", "提示：" + "#Exceptioninfo_msg" + "！");
             }
 
         }
@@ -111,23 +110,21 @@ namespace ZalneZo
             // Deletion writes no change-log entry.
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.Method = HttpMethod.POST;
-                httpHandler.AutoCommitFormData = true;
-                httpHandler.AddFormData("username", LoginUser.GetInstance().UserInfo.UserName);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("username", SystemPara.GetUserId());
                 // Unlike the save calls, the argument is forwarded as it is, without parsing or
                 // removing "data".
-                httpHandler.AddFormData("param", HttpUtility.UrlEncode(param.ToString()));
-                httpHandler.AddFormData("token", LoginUser.GetInstance().UserInfo.Token);
-                httpHandler.AddFormData("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                httpHandler.AddPostKey("param", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddPostKey("token", SystemPara.GetToken());
+                httpHandler.AddPostKey("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 string requestUrl = String.Format("{0}/api/HuaShu/DelDomainConfig", SystemPara.Tecent_URL);
-                response = (string)httpHandler.GetResponse(requestUrl);
+                response = (string)httpHandler.GetUrl(requestUrl);
 
-                bool status = httpHandler.IsError;
+                bool status = httpHandler.Error;
                 if (status)
                 {
                     responseJson["status"] = false;
-                    responseJson["msg"] = httpHandler.ErrorMessage;
+                    responseJson["msg"] = httpHandler.ErrorMsg;
                 }
                 else
                 {
@@ -137,8 +134,8 @@ namespace ZalneZo
             }
             catch (Exception err)
             {
-                LogHandler.Error(err);
-                MessageBox.Show(pForm.webTree.Text + "\n", "提示：" + Msg.GetMsg("Exceptioninfo_msg") + "！");
+                MyDebug.debug(err);
+                MessageBox.Show(((frmMain)pForm).Text + "\n", "提示：" + "#Exceptioninfo_msg" + "！");
             }
 
         }
@@ -175,20 +172,18 @@ namespace ZalneZo
                         requestJson.Remove("data");
                     }
 
-                    HttpHandler httpHandler = new HttpHandler();
-                    httpHandler.Method = HttpMethod.POST;
-                    httpHandler.AutoCommitFormData = true;
-                    httpHandler.AddFormData("username", LoginUser.GetInstance().UserInfo.UserName);
-                    httpHandler.AddFormData("param", HttpUtility.UrlEncode(requestJson.ToString()));
-                    httpHandler.AddFormData("token", LoginUser.GetInstance().UserInfo.Token);
-                    httpHandler.AddFormData("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                    wwHttp httpHandler = new wwHttp();
+                    httpHandler.AddPostKey("username", SystemPara.GetUserId());
+                    httpHandler.AddPostKey("param", HttpUtility.UrlEncode(requestJson.ToString()));
+                    httpHandler.AddPostKey("token", SystemPara.GetToken());
+                    httpHandler.AddPostKey("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
                     string requestUrl = String.Format("{0}/api/HuaShu/SaveKeyWordConfig", SystemPara.Tecent_URL);
-                    response = (string)httpHandler.GetResponse(requestUrl);
+                    response = (string)httpHandler.GetUrl(requestUrl);
 
-                if (httpHandler.IsError)
+                if (httpHandler.Error)
                     {
                         responseJson["status"] = false;
-                        responseJson["msg"] = httpHandler.ErrorMessage;
+                        responseJson["msg"] = httpHandler.ErrorMsg;
                     }
                     else
                     {
@@ -196,13 +191,13 @@ namespace ZalneZo
                     }
                     // This logs the change under the keyword category, using the stripped "data"
                     // text.
-                    WriteMsgSJCJLogs(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, responseContent);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, responseContent);
                 
             }
             catch (Exception err)
             {
                 // Failures here are only logged, and no message box is shown.
-                LogHandler.Error(err);
+                MyDebug.debug(err);
             }
         }
 

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -23,19 +24,18 @@ namespace ZalneZo
         String postHtml;
         try
         {
-            HttpHandler jieGou = new HttpHandler();
+            wwHttp jieGou = new wwHttp();
             // Each request builds a new HttpHandler, so the headers below never carry over between
             // calls.
-            jieGou.SetHeader("Client", 2);
-            jieGou.SetMethod("POST");
-            jieGou.SetHeaderValue("sogou_Cookie", SystemPara.sougouCookie);
-            jieGou.SetHeaderValue("Order", param.ToString());
+            jieGou.AddHeader("Client", "2");
+            jieGou.AddHeader("sogou_Cookie", SystemPara.GetToken());
+            jieGou.AddHeader("Order", param.ToString());
 
-            postHtml = (String)jieGou.PostUrl(SystemPara.Tecent_URL);
-            if (jieGou.Error())
+            postHtml = (String)jieGou.GetUrl(SystemPara.Tecent_URL);
+            if (jieGou.Error)
             {
-                job.AddOrUpdate("success", false);
-                job.AddOrUpdate("error", jieGou.GetErrmsg());
+                job["success"] = false;
+                job["error"] = jieGou.ErrorMsg;
             }
             else
             {
@@ -48,10 +48,10 @@ namespace ZalneZo
         catch (Exception ee)
         {
 
-            ExceptionHelper.ExceptionHandle(ee);
+            MyDebug.debug(ee);
             // This runs on a pool thread, and the box is parented to the form through its dynamic
             // Handle.
-            MessageBox.Show(pForm.Handle, "删除算法错误", "提示信息",MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show((IWin32Window)pForm, "删除算法错误", "提示信息",MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
        
@@ -81,18 +81,17 @@ namespace ZalneZo
         Boolean bErr;
         try
         {
-            HttpHandler jieGou = new HttpHandler();
-            jieGou.SetHeader("Client", 2);
-            jieGou.SetMethod("POST");
-            jieGou.SetHeaderValue("sogou_Cookie", SystemPara.sougouCookie);
-            jieGou.SetHeaderValue("Order", param.ToString());
+            wwHttp jieGou = new wwHttp();
+            jieGou.AddHeader("Client", "2");
+            jieGou.AddHeader("sogou_Cookie", SystemPara.GetToken());
+            jieGou.AddHeader("Order", param.ToString());
 
-            postHtml = (String)jieGou.PostUrl(SystemPara.Tecent_URL);
-            bErr = jieGou.Error();
+            postHtml = (String)jieGou.GetUrl(SystemPara.Tecent_URL);
+            bErr = jieGou.Error;
             if (bErr)
             {
-                job.AddOrUpdate("success", false);
-                job.AddOrUpdate("error", jieGou.GetErrmsg());
+                job["success"] = false;
+                job["error"] = jieGou.ErrorMsg;
             }
             else
             {
@@ -103,8 +102,8 @@ namespace ZalneZo
         catch (Exception ee)
         {
 
-            ExceptionHelper.ExceptionHandle(ee);
-            MessageBox.Show(pForm.Handle, "删除算法错误", "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MyDebug.debug(ee);
+            MessageBox.Show((IWin32Window)pForm, "删除算法错误", "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
 
@@ -128,18 +127,17 @@ namespace ZalneZo
         Boolean bErr;
         try
         {
-            HttpHandler jieGou = new HttpHandler();
-            jieGou.SetHeader("Client", 2);
-            jieGou.SetMethod("POST");
-            jieGou.SetHeaderValue("sogou_Cookie", SystemPara.sougouCookie);
-            jieGou.SetHeaderValue("Order", param.ToString());
+            wwHttp jieGou = new wwHttp();
+            jieGou.AddHeader("Client", "2");
+            jieGou.AddHeader("sogou_Cookie", SystemPara.GetToken());
+            jieGou.AddHeader("Order", param.ToString());
 
-            postHtml = (String)jieGou.PostUrl(SystemPara.Tecent_URL);
-            bErr = jieGou.Error();
+            postHtml = (String)jieGou.GetUrl(SystemPara.Tecent_URL);
+            bErr = jieGou.Error;
             if (bErr)
             {
-                job.AddOrUpdate("success", false);
-                job.AddOrUpdate("error", jieGou.GetErrmsg());
+                job["success"] = false;
+                job["error"] = jieGou.ErrorMsg;
             }
             else
             {
@@ -152,7 +150,7 @@ namespace ZalneZo
 
             // Failures here are only passed to ExceptionHelper; no message box is shown, unlike
             // the other handlers.
-            ExceptionHelper.ExceptionHandle(ee);
+            MyDebug.debug(ee);
            
         }
 
@@ -190,23 +188,22 @@ namespace ZalneZo
                 json.Remove("name");
                 // The local record is written before the post, so it is kept even when the request
                 // fails or throws afterwards.
-                OrderConfigData.InsertOrder(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, orderName);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, orderName);
             }
 
-            string url = "http://" + SystemPara.Tecent_URL;
-            HttpHandler jieGou = new HttpHandler();
-            jieGou.SetHeader("Client", 2);
-            jieGou.SetMethod("POST");
-            jieGou.SetHeaderValue("sogou_Cookie", SystemPara.sougouCookie);
-            jieGou.SetHeaderValue("Order", json.ToString());
-            // Only this update also sends the args header, serialized from PUBLIC2.GetParam().
-            jieGou.SetHeaderValue("args", JsonConvert.SerializeObject(PUBLIC2.GetParam()));
-            postHtml = (String)jieGou.PostUrl(url);
-            isErr = jieGou.Error();
+            string url = SystemPara.Tecent_URL;   // the address already holds its scheme ("http://" was put before it again)
+            wwHttp jieGou = new wwHttp();
+            jieGou.AddHeader("Client", "2");
+            jieGou.AddHeader("sogou_Cookie", SystemPara.GetToken());
+            jieGou.AddHeader("Order", json.ToString());
+            // Only this update also sends the args header, serialized from the public parameters (site and user).
+            jieGou.AddHeader("args", JsonConvert.SerializeObject(new { PublicData.Instance.InitData.Siteid, PublicData.Instance.InitData.Userid }));
+            postHtml = (String)jieGou.GetUrl(url);
+            isErr = jieGou.Error;
             if (isErr)
             {
-                job.AddOrUpdate("success", false);
-                job.AddOrUpdate("error", jieGou.GetErrmsg());
+                job["success"] = false;
+                job["error"] = jieGou.ErrorMsg;
             }
             else
             {
@@ -216,8 +213,8 @@ namespace ZalneZo
         catch (Exception ee)
         {
 
-            ExceptionHelper.ExceptionHandle(ee);
-            MessageBox.Show(pForm.Handle, "修改分组出错", "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MyDebug.debug(ee);
+            MessageBox.Show((IWin32Window)pForm, "修改分组出错", "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
    

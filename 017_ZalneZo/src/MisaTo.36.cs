@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium;
 using Chromium.Remote.Event;
 using Microsoft.Win32;
@@ -28,33 +29,32 @@ namespace ZalneZo
             {
                 JObject errInfo = new JObject();
                 string backstr = string.Empty;
-                var H = new HttpHandler();
+                var H = new wwHttp();
                 // RetryCount = 2 lets a transient network failure retry before IsError is checked.
-                H.RetryCount = 2;
                 H.KeepAlive = true;
                 // Each request carries the current session's token and user id plus a timestamp
                 // taken at send time. A fresh HttpHandler is built per call, so the headers never
                 // pile up across requests.
-                H.dicHeaders.Add("token", UserContext.Current.Session.Token);
+                H.AddHeader("token", SystemPara.GetToken());
                 // The robot name is URL-encoded because header values travel as plain text. The
                 // worker calls param.ToString(), which throws on null, so it relies on the
                 // dispatcher always passing a string, never null.
-                H.dicHeaders.Add("robot_name", HttpUtility.UrlEncode(param.ToString()));
-                H.dicHeaders.Add("user_id", UserContext.Current.Session.UserId);
-                H.dicHeaders.Add("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
+                H.AddHeader("robot_name", HttpUtility.UrlEncode(param.ToString()));
+                H.AddHeader("user_id", SystemPara.GetUserId());
+                H.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
                 // Both delete workers read the same "delRobot" entry in SystemPara.Tecent_URL, so
                 // the category and its slot data go to one endpoint, with only the robot_name
                 // header telling the requests apart.
-                string url = (string)SystemPara.Tecent_URL["delRobot"];
-                backstr = (string)H.Get(url);
+                string url = SystemPara.Tecent_URL + "delRobot";
+                backstr = H.GetUrl(url);
 
                 // IsError is checked before the body is parsed. A failed request puts bsuccess =
-                // false and the raw H.Body under pub_error instead.
-                bool isError = IsError(H);
+                // false and the raw H.ErrorMsg under pub_error instead.
+                bool isError = H.Error;
                 if (isError)
                 {
                     errInfo.Add("bsuccess", false);
-                    errInfo.Add("pub_error", H.Body);
+                    errInfo.Add("pub_error", H.ErrorMsg);
                 }
                 else
                 {
@@ -63,7 +63,7 @@ namespace ZalneZo
                     errInfo = (JObject)JToken.Parse(backstr);
                 }
             }
-            catch (Exception err) { LogHelper.WriteError(err); de(this.pForm, "created", AddError(this.pForm, Define.ERROR02)); }
+            catch (Exception err) { MyDebug.debug(err); ((frmMain)this.pForm).ExecuteJavascript("created" + "(" + JsonConvert.SerializeObject("#ERROR02") + ")"); }
         }
         /// <summary>
         /// 删除机器人分类的槽数据
@@ -97,28 +97,27 @@ namespace ZalneZo
             {
                 JObject errInfo = new JObject();
                 string backstr = string.Empty;
-                var H = new HttpHandler();
-                H.RetryCount = 2;
+                var H = new wwHttp();
                 H.KeepAlive = true;
-                H.dicHeaders.Add("token", UserContext.Current.Session.Token);
-                H.dicHeaders.Add("robot_name", HttpUtility.UrlEncode(param.ToString()));
-                H.dicHeaders.Add("user_id", UserContext.Current.Session.UserId);
-                H.dicHeaders.Add("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
-                string url = (string)SystemPara.Tecent_URL["delRobot"];
-                backstr = (string)H.Get(url);
+                H.AddHeader("token", SystemPara.GetToken());
+                H.AddHeader("robot_name", HttpUtility.UrlEncode(param.ToString()));
+                H.AddHeader("user_id", SystemPara.GetUserId());
+                H.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
+                string url = SystemPara.Tecent_URL + "delRobot";
+                backstr = H.GetUrl(url);
 
-                bool isError = IsError(H);
+                bool isError = H.Error;
                 if (isError)
                 {
                     errInfo.Add("bsuccess", false);
-                    errInfo.Add("pub_error", H.Body);
+                    errInfo.Add("pub_error", H.ErrorMsg);
                 }
                 else
                 {
                     errInfo = (JObject)JToken.Parse(backstr);
                 }
             }
-            catch (Exception err) { LogHelper.WriteError(err); de(this.pForm, "created", AddError(this.pForm, Define.ERROR02)); }
+            catch (Exception err) { MyDebug.debug(err); ((frmMain)this.pForm).ExecuteJavascript("created" + "(" + JsonConvert.SerializeObject("#ERROR02") + ")"); }
         }
         #endregion
 
@@ -151,30 +150,29 @@ namespace ZalneZo
             {
                 JObject errInfo = new JObject();
                 string backstr = string.Empty;
-                var H = new HttpHandler();
-                H.RetryCount = 2;
+                var H = new wwHttp();
                 H.KeepAlive = true;
-                H.dicHeaders.Add("token", UserContext.Current.Session.Token);
-                H.dicHeaders.Add("robot_name", HttpUtility.UrlEncode(param.ToString()));
-                H.dicHeaders.Add("user_id", UserContext.Current.Session.UserId);
-                H.dicHeaders.Add("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
+                H.AddHeader("token", SystemPara.GetToken());
+                H.AddHeader("robot_name", HttpUtility.UrlEncode(param.ToString()));
+                H.AddHeader("user_id", SystemPara.GetUserId());
+                H.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
                 // The pinned-reply switch uses the "setZhihuibao" endpoint and sends the same
                 // header set as the delete requests.
-                string url = (string)SystemPara.Tecent_URL["setZhihuibao"];
-                backstr = (string)H.Get(url);
+                string url = SystemPara.Tecent_URL + "setZhihuibao";
+                backstr = H.GetUrl(url);
 
-                bool isError = IsError(H);
+                bool isError = H.Error;
                 if (isError)
                 {
                     errInfo.Add("bsuccess", false);
-                    errInfo.Add("pub_error", H.Body);
+                    errInfo.Add("pub_error", H.ErrorMsg);
                 }
                 else
                 {
                     errInfo = (JObject)JToken.Parse(backstr);
                 }
             }
-            catch (Exception err) { LogHelper.WriteError(err); de(this.pForm, "created", AddError(this.pForm, Define.ERROR02)); }
+            catch (Exception err) { MyDebug.debug(err); ((frmMain)this.pForm).ExecuteJavascript("created" + "(" + JsonConvert.SerializeObject("#ERROR02") + ")"); }
         }
 
         #endregion
@@ -195,22 +193,21 @@ namespace ZalneZo
             try
             {
                 JObject errInfo = new JObject();
-                var H = new HttpHandler();
-                H.RetryCount = 2;
+                var H = new wwHttp();
                 H.KeepAlive = true;
-                H.dicHeaders.Add("token", UserContext.Current.Session.Token);
-                H.dicHeaders.Add("user_id", UserContext.Current.Session.UserId);
-                H.dicHeaders.Add("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
+                H.AddHeader("token", SystemPara.GetToken());
+                H.AddHeader("user_id", SystemPara.GetUserId());
+                H.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now).ToString());
                 // The authorization fetch goes to the ShenMa endpoint and sends no robot_name
                 // header, only session identity and timestamp.
-                string url = (string)SystemPara.ShenMa_URL["get_auth"];
-                backstr = (string)H.Get(url);
+                string url = SystemPara.ShenMa_URL + "get_auth";
+                backstr = H.GetUrl(url);
 
-                bool isError = IsError(H);
+                bool isError = H.Error;
                 if (isError)
                 {
                     errInfo.Add("bsuccess", false);
-                    errInfo.Add("pub_error", H.Body);
+                    errInfo.Add("pub_error", H.ErrorMsg);
                 }
                 else
                 {
@@ -223,9 +220,9 @@ namespace ZalneZo
 
                 // Both success and error objects are sent to the page on the "shenmaCloud"
                 // channel. The page tells them apart by the bsuccess and pub_error keys.
-                de(this.pForm, "shenmaCloud", errInfo?.ToString());
+                ((frmMain)this.pForm).ExecuteJavascript("shenmaCloud" + "(" + errInfo?.ToString() + ")");
             }
-            catch (Exception err) { LogHelper.WriteError(err); de(this.pForm, "created", AddError(this.pForm, Define.ERROR02)); }
+            catch (Exception err) { MyDebug.debug(err); ((frmMain)this.pForm).ExecuteJavascript("created" + "(" + JsonConvert.SerializeObject("#ERROR02") + ")"); }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -30,46 +31,45 @@ namespace ZalneZo
                     o.Remove("recordId");
                 }
                 //调用会话
-                HttpHandler mHTTP = new HttpHandler();
-                mHTTP.Method = RequestMethod.POST;
+                wwHttp mHTTP = new wwHttp();
                 mHTTP.KeepAlive = true;
-                mHTTP.AddParam("token", SystemMenu.UserInfo.Token);
-                mHTTP.AddParam("data", BaseClass.Encrypt(o.ToString()));
-                mHTTP.AddParam("userid", SystemMenu.UserInfo.UserId);
+                mHTTP.AddPostKey("token", SystemPara.GetToken());
+                mHTTP.AddPostKey("data", Robot.Encrypt(o.ToString()));
+                mHTTP.AddPostKey("userid", SystemPara.GetUserId());
                 // The timestamp comes from the current UTC time, so it does not depend on the
                 // machine's time zone.
-                mHTTP.AddParam("timestamp", BaseClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                mHTTP.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string url = string.Format("{0}hushu", SystemPara.ShenMa_URL);
-                RequestResult = mHTTP.POSTUrl(url);
-                bool isError = mHTTP.IsError;
+                RequestResult = mHTTP.GetUrl(url);
+                bool isError = mHTTP.Error;
                 if (!isError)
                 {
                     // The service reply is encrypted. It is decrypted first, then parsed. A reply
                     // that is not a JSON object makes the cast throw, and the catch block then
                     // reports the generic error.
-                    objResData = (JObject)JsonConvert.DeserializeObject(BaseClass.Decrypt(RequestResult));
+                    objResData = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(RequestResult));
                 }
                 else
                 {
                     // A transport failure is reported as {type:false, msg:...}, the same shape the
                     // page reads from a decoded reply.
                     objResData.Add("type", false);
-                    objResData.Add("msg", mHTTP.ErrorMessage);
+                    objResData.Add("msg", mHTTP.ErrorMsg);
                 }
                 // The log entry is written on both success and transport failure. Its content is
                 // the recordId, or an empty string when none was given.
-                CreateOperationLog.CreateLog(OperationType.XIUGAI, OperationContent.ZIXUNSHENMA, RequestRetContent);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.ZIXUNSHENMA, RequestRetContent);
 
                 //调用返回结果
-                pForm.GetType().GetMethod("EvaluateScript").Invoke(pForm, new object[] { "(function(){Request.AsyncResult(" + objResData + ");})();" });
+                ((frmMain)pForm).EvaluateJavascript("(function(){Request.AsyncResult(" + objResData + ");})();");
             }
             catch (Exception e)
             {
                 // 输出异常日志。
-                BaseClass.WriteLine(e);
+                MyDebug.debug(e);
                 // Unlike the success path, the page receives a quoted string here rather than a
                 // JSON object.
-                pForm.GetType().GetMethod("EvaluateScript").Invoke(pForm, new object[] { "(function(){Request.AsyncResult('" + ErrorMessage.ERROR_MESSAGE + ErrorMessage.Get(13004) + "');})();" });
+                ((frmMain)pForm).EvaluateJavascript("(function(){Request.AsyncResult('" + ErrorMessage.ERROR_MESSAGE + ErrorMessage.Get(13004) + "');})();");
             }
         }
 
@@ -78,7 +78,7 @@ namespace ZalneZo
         {
             // When the app name is exactly "呼数", the handler returns before queuing any work, and
             // the page gets no callback.
-            var hasFunc = SystemMenu.APPName.Equals("呼数");
+            var hasFunc = PublicData.Instance.APPName.Equals("呼数");
             if (hasFunc)
             {
                 return;
@@ -107,35 +107,34 @@ namespace ZalneZo
             try
             {
                 //调用会话
-                HttpHandler mHTTP = new HttpHandler();
-                mHTTP.Method = RequestMethod.POST;
+                wwHttp mHTTP = new wwHttp();
                 mHTTP.KeepAlive = true;
-                mHTTP.AddParam("token", SystemMenu.UserInfo.Token);
+                mHTTP.AddPostKey("token", SystemPara.GetToken());
                 // The payload is the raw page argument, so an empty string is encrypted and sent
                 // as is.
-                mHTTP.AddParam("data", BaseClass.Encrypt(param.ToString()));
-                mHTTP.AddParam("userid", SystemMenu.UserInfo.UserId);
-                mHTTP.AddParam("timestamp", BaseClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                mHTTP.AddPostKey("data", Robot.Encrypt(param.ToString()));
+                mHTTP.AddPostKey("userid", SystemPara.GetUserId());
+                mHTTP.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 // This is the settings endpoint, called with the auth=1 query. The argument is
                 // encrypted as given, with no recordId handling.
                 string url = string.Format("{0}config?auth=1", SystemPara.ShenMa_URL);
-                RequestResult = mHTTP.POSTUrl(url);
-                bool isError = mHTTP.IsError;
+                RequestResult = mHTTP.GetUrl(url);
+                bool isError = mHTTP.Error;
                 if (!isError)
                 {
-                    objResData = (JObject)JsonConvert.DeserializeObject(BaseClass.Decrypt(RequestResult));
+                    objResData = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(RequestResult));
                 }
                 else
                 {
                     objResData.Add("type", false);
-                    objResData.Add("msg", mHTTP.ErrorMessage);
+                    objResData.Add("msg", mHTTP.ErrorMsg);
                 }
             }
             catch (Exception e)
             {
                 // 输出异常日志。
-                BaseClass.WriteLine(e);
-                pForm.GetType().GetMethod("EvaluateScript").Invoke(pForm, new object[] { "(function(){Request.AsyncResult('" + ErrorMessage.ERROR_MESSAGE + ErrorMessage.Get(13004) + "');})();" });
+                MyDebug.debug(e);
+                ((frmMain)pForm).EvaluateJavascript("(function(){Request.AsyncResult('" + ErrorMessage.ERROR_MESSAGE + ErrorMessage.Get(13004) + "');})();");
             }
         }
 
@@ -143,7 +142,7 @@ namespace ZalneZo
         private void SaveShenMaHuaShuMsg(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             // As with the switch handler, the "呼数" app gets no save and no callback.
-            var hasFunc = SystemMenu.APPName.Equals("呼数");
+            var hasFunc = PublicData.Instance.APPName.Equals("呼数");
             if (hasFunc)
             {
                 return;
@@ -176,36 +175,35 @@ namespace ZalneZo
                     o.Remove("recordId");
                 }
                 //调用会话
-                HttpHandler mHTTP = new HttpHandler();//实例化请求类
-                mHTTP.Method = RequestMethod.POST;
+                wwHttp mHTTP = new wwHttp();//实例化请求类
                 mHTTP.KeepAlive = true;
-                mHTTP.AddParam("token", SystemMenu.UserInfo.Token);
-                mHTTP.AddParam("data", BaseClass.Encrypt(o.ToString()));
-                mHTTP.AddParam("userid", SystemMenu.UserInfo.UserId);
-                mHTTP.AddParam("timestamp", BaseClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                mHTTP.AddPostKey("token", SystemPara.GetToken());
+                mHTTP.AddPostKey("data", Robot.Encrypt(o.ToString()));
+                mHTTP.AddPostKey("userid", SystemPara.GetUserId());
+                mHTTP.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 // Default script messages post to the hushuhs endpoint, while AsyncSetData_ShenMa
                 // posts to hushu.
                 string url = string.Format("{0}hushuhs", SystemPara.ShenMa_URL);
-                RequestResult = mHTTP.POSTUrl(url);//请求会话
-                bool isError = mHTTP.IsError;
+                RequestResult = mHTTP.GetUrl(url);//请求会话
+                bool isError = mHTTP.Error;
                 if (!isError)
                 {
-                    objResData = (JObject)JsonConvert.DeserializeObject(BaseClass.Decrypt(RequestResult));
+                    objResData = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(RequestResult));
                 }
                 else
                 {
                     objResData.Add("type", false);
-                    objResData.Add("msg", mHTTP.ErrorMessage);
+                    objResData.Add("msg", mHTTP.ErrorMsg);
                 }
                 // This is logged as a modification of the default script messages, keyed by the
                 // recordId when present.
-                CreateOperationLog.CreateLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, RequestRetContent);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, RequestRetContent);
             }
             catch (Exception e)
             {
                 // 输出异常日志。
-                BaseClass.WriteLine(e);
-                pForm.GetType().GetMethod("EvaluateScript").Invoke(pForm, new object[] { "(function(){Request.AsyncResult('" + ErrorMessage.ERROR_MESSAGE + ErrorMessage.Get(13004) + "');})();" });
+                MyDebug.debug(e);
+                ((frmMain)pForm).EvaluateJavascript("(function(){Request.AsyncResult('" + ErrorMessage.ERROR_MESSAGE + ErrorMessage.Get(13004) + "');})();");
             }
         }
 
@@ -213,7 +211,7 @@ namespace ZalneZo
         private void DomainShenMaHuaShuMsgConfigData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             // The same "呼数" guard applies before the config-data request is queued.
-            var hasFunc = SystemMenu.APPName.Equals("呼数");
+            var hasFunc = PublicData.Instance.APPName.Equals("呼数");
             if (hasFunc)
             {
                 return;

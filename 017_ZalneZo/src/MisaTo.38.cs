@@ -1,3 +1,5 @@
+using System.Web;
+using HistoryRecord.Common.Http;
 using Chromium.Remote.Event;
 using ZalneZo.Model;
 using Newtonsoft.Json;
@@ -35,28 +37,26 @@ namespace ZalneZo
                     capaPlanFix = j["BDPROMOTIONGLOBALPLANFIX"].ToString();
                     j.Remove("BDPROMOTIONGLOBALPLANFIX");
                 }
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestMode = 2;
-                httpHandler.IsPost = true;
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTARTSTATUS", PublicData.Instance.LoginInfo.UserName);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTARTSTATUS", SystemPara.GetUserId());
                 // The page JSON is encoded again so it travels as one form value beside the
                 // credential fields.
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONSOKEN", Js.JsonEncode(j.ToString()));
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTOPID", PublicData.Instance.LoginInfo.Token);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALPLANFIXNAME", SystemPara.CurrentAccount.Company.Id.ToString());
+                httpHandler.AddPostKey("BDPROMOTIONSOKEN", HttpUtility.UrlEncode(j.ToString()));
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTOPID", SystemPara.GetToken());
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALPLANFIXNAME", PublicData.Instance.InitData.Siteid);
                 // The operation is chosen by the fixed prefix joined to the configured base
                 // address. Delete keyword uses a different prefix.
                 string url = "JSONSEU_URL" + SystemPara.ShenMa_URL;
-                returnStr = (string)httpHandler.PostHttpRequestSoap(url);
+                returnStr = httpHandler.GetUrl(url);
                 // When the handler flags an error, the server reply is not parsed.
-                if (GetIsFlag(httpHandler))
+                if (httpHandler.Error)
                 {
                     jobjectreturn.Add("IsSuccess", false);
                     jobjectreturn.Add("Message", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jobjectreturn = (JObject)JsonConvert.DeserializeObject(Js.JsonAzureNet(returnStr));
+                    jobjectreturn = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(returnStr));
                 }
                 // The log entry is written whether or not the backend reported an error. It is
                 // skipped only when an exception is thrown earlier.
@@ -66,8 +66,8 @@ namespace ZalneZo
             {
                 // This runs on a pool thread. The message is pushed into the "main" frame through
                 // script, and the text is inserted between single quotes.
-                LogHelper.WriteLog(ex);
-                ((FrmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + LangProvider.GetValue("ErrorMsg") + "');");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "#ErrorMsg" + "');");
             }
         }
 
@@ -82,13 +82,13 @@ namespace ZalneZo
 
             // A missing, null or empty first argument becomes an empty string, so the worker
             // always gets a non-null param.
-            if (e.Arguments.Length == 0 || e.Arguments[0].GetStringValue() == null || string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null || string.IsNullOrEmpty(e.Arguments[0].ToString()))
             {
                 param = string.Empty;
             }
             else
             {
-                param = e.Arguments[0].GetStringValue().ToString();
+                param = e.Arguments[0].StringValue.ToString();
             }
             // The request runs on a pool thread so the V8 handler returns at once. The page gets
             // no return value and only sees the error message from the catch block.
@@ -105,16 +105,14 @@ namespace ZalneZo
             string strP = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestMode = 2;
-                httpHandler.IsPost = true;
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTARTSTATUS", PublicData.Instance.LoginInfo.UserName);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONSOKEN", Js.JsonEncode(param.ToString()));
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTOPID", PublicData.Instance.LoginInfo.Token);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALPLANFIXNAME", SystemPara.CurrentAccount.Company.Id.ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTARTSTATUS", SystemPara.GetUserId());
+                httpHandler.AddPostKey("BDPROMOTIONSOKEN", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTOPID", SystemPara.GetToken());
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALPLANFIXNAME", PublicData.Instance.InitData.Siteid);
                 string url = "JSONSEU_URL" + SystemPara.ShenMa_URL;
-                strP = (string)httpHandler.PostHttpRequestSoap(url);
-                if (GetIsFlag(httpHandler))
+                strP = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
                     jobjectreturn.Add("IsSuccess", false);
                     jobjectreturn.Add("Message", httpHandler.ErrorMsg);
@@ -122,12 +120,12 @@ namespace ZalneZo
                     // page is not told.
                     return;
                 }
-                jobjectreturn = (JObject)JsonConvert.DeserializeObject(Js.JsonAzureNet(strP));
+                jobjectreturn = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(strP));
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex);
-                ((FrmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + LangProvider.GetValue("ErrorMsg") + "');");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "#ErrorMsg" + "');");
             }
         }
 
@@ -139,13 +137,13 @@ namespace ZalneZo
             }
             string param = string.Empty;
 
-            if (e.Arguments.Length == 0 || e.Arguments[0].GetStringValue() == null || string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null || string.IsNullOrEmpty(e.Arguments[0].ToString()))
             {
                 param = string.Empty;
             }
             else
             {
-                param = e.Arguments[0].GetStringValue().ToString();
+                param = e.Arguments[0].StringValue.ToString();
             }
             ThreadPool.QueueUserWorkItem(AsyncSaveShenMaKeyWordHuaShuMsg, param);
         }
@@ -169,23 +167,21 @@ namespace ZalneZo
                     capaPlanFix = j["BDPROMOTIONGLOBALPLANFIX"].ToString();
                     j.Remove("BDPROMOTIONGLOBALPLANFIX");
                 }
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestMode = 2;
-                httpHandler.IsPost = true;
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTARTSTATUS", PublicData.Instance.LoginInfo.UserName);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONSOKEN", Js.JsonEncode(j.ToString()));
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTOPID", PublicData.Instance.LoginInfo.Token);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALPLANFIXNAME", SystemPara.CurrentAccount.Company.Id.ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTARTSTATUS", SystemPara.GetUserId());
+                httpHandler.AddPostKey("BDPROMOTIONSOKEN", HttpUtility.UrlEncode(j.ToString()));
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTOPID", SystemPara.GetToken());
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALPLANFIXNAME", PublicData.Instance.InitData.Siteid);
                 string url = "JSONSEU_URL" + SystemPara.ShenMa_URL;
-                returnStr = (string)httpHandler.PostHttpRequestSoap(url);
-                if (GetIsFlag(httpHandler))
+                returnStr = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
                     jobjectreturn.Add("IsSuccess", false);
                     jobjectreturn.Add("Message", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jobjectreturn = (JObject)JsonConvert.DeserializeObject(Js.JsonAzureNet(returnStr));
+                    jobjectreturn = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(returnStr));
                 }
                 // The log entry is written after the request even when the handler flagged an
                 // error.
@@ -193,7 +189,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex);
+                MyDebug.debug(ex);
             }
         }
 
@@ -205,13 +201,13 @@ namespace ZalneZo
             }
             string param = string.Empty;
 
-            if (e.Arguments.Length == 0 || e.Arguments[0].GetStringValue() == null || string.IsNullOrEmpty(e.Arguments[0].ToString()))
+            if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null || string.IsNullOrEmpty(e.Arguments[0].ToString()))
             {
                 param = string.Empty;
             }
             else
             {
-                param = e.Arguments[0].GetStringValue().ToString();
+                param = e.Arguments[0].StringValue.ToString();
             }
             ThreadPool.QueueUserWorkItem(AsyncDeleteShenMaKeyWordHuaShuMsg, param);
         }
@@ -226,30 +222,28 @@ namespace ZalneZo
             string strP = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestMode = 2;
-                httpHandler.IsPost = true;
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTARTSTATUS", PublicData.Instance.LoginInfo.UserName);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONSOKEN", Js.JsonEncode(param.ToString()));
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALSTOPID", PublicData.Instance.LoginInfo.Token);
-                SetCommonOperationLoginPW(httpHandler, "BDPROMOTIONGLOBALPLANFIXNAME", SystemPara.CurrentAccount.Company.Id.ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTARTSTATUS", SystemPara.GetUserId());
+                httpHandler.AddPostKey("BDPROMOTIONSOKEN", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALSTOPID", SystemPara.GetToken());
+                httpHandler.AddPostKey("BDPROMOTIONGLOBALPLANFIXNAME", PublicData.Instance.InitData.Siteid);
                 // This is the one handler that uses the keyword-delete prefix instead of the
                 // shared one.
                 string url = "DELETE_KEYWORD_URL" + SystemPara.ShenMa_URL;
-                strP = (string)httpHandler.PostHttpRequestSoap(url);
-                if (GetIsFlag(httpHandler))
+                strP = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
                     jobjectreturn.Add("IsSuccess", false);
                     jobjectreturn.Add("Message", httpHandler.ErrorMsg);
                     return;
                 }
-                jobjectreturn = (JObject)JsonConvert.DeserializeObject(Js.JsonAzureNet(strP));
+                jobjectreturn = (JObject)JsonConvert.DeserializeObject(HttpUtility.UrlDecode(strP));
             }
             catch (Exception ex)
             {
                 // The delete-specific error text is shown in the "main" frame.
-                LogHelper.WriteLog(ex);
-                ((FrmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + LangProvider.GetValue("DelErrorMsg") + "');");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "#DelErrorMsg" + "');");
             }
         }
     }

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -20,7 +21,7 @@ namespace ZalneZo
 		{
 			// When the package check returns true, nothing is queued, logged or sent, and the page
 			// gets no sign of it.
-			bool isPackage = IsPackage(((PublicData)PublicData.Instance).APPName, "ShenMa");
+			bool isPackage = ((PublicData)PublicData.Instance).APPName == "ShenMa";
 			if (isPackage)
 			{
 				return;
@@ -44,17 +45,15 @@ namespace ZalneZo
 		    string text = string.Empty;
 		    try
 		    {
-		        HttpHandler httpHandler = new HttpHandler();
-		        httpHandler.SetTimeOut(2);
-		        httpHandler.SetPost(true);
-		        httpHandler.AddField("lrscuid", PublicString.encryptStr416(((PublicData)PublicData.Instance).Cuid));
-		        httpHandler.AddField("data", HttpUtility.UrlEncode(param.ToString()));
-		        httpHandler.AddField("cuid", PublicString.encryptStr(((PublicData)PublicData.Instance).Cuid));
-		        httpHandler.AddField("timestamp", SystemPara.ConvertDateTimeInt(DateTime.Now.ToUniversalTime()).ToString());
-		        // The configured "ShenMa_URL" overrides the built-in default.
-		        string url = (string)SystemPara.ConfigXmlFile.Read("ShenMa_URL", SystemPara.ShenMa_URL);
-		        text = (string)httpHandler.GetRequestStr(url);
-		        bool isError = httpHandler.IsError();
+		        wwHttp httpHandler = new wwHttp();
+		        httpHandler.AddPostKey("lrscuid", Robot.Encrypt(SystemPara.GetUserId()));
+		        httpHandler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+		        httpHandler.AddPostKey("cuid", Robot.Encrypt(SystemPara.GetUserId()));
+		        httpHandler.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+		        // The configured "ShenMa_URL" (appSettings) overrides the built-in default.
+		        string url = SystemPara.ShenMa_URL;
+		        text = (string)httpHandler.GetUrl(url);
+		        bool isError = httpHandler.Error;
 		        if (!isError)
 		        {
 		            // Casting to JObject throws on a reply that is not a JSON object; the catch
@@ -66,7 +65,7 @@ namespace ZalneZo
 		            // A failure that the handler reports through IsError() raises no exception, so
 		            // no alert appears for it.
 		            jobject.Add("State", false);
-		            jobject.Add("Code", httpHandler.GetStatusCode());
+		            jobject.Add("Code", httpHandler.ErrorMsg);
 		        }
 		    }
 		    catch (Exception ex)
@@ -74,15 +73,15 @@ namespace ZalneZo
 		        // This runs on a pool thread, and pForm must hold a Form1 by now. An exception
 		        // thrown here is not caught. JavaScriptStringEncode keeps quotes in the message
 		        // from ending the script's string literal.
-		        LogHelper.WriteError(ex);
-		        ((Form1)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("AlertInfo(\"" + HttpUtility.JavaScriptStringEncode("请求失败，请检查网络连接！") + "\",\"错误\")");
+		        MyDebug.debug(ex);
+		        ((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("AlertInfo(\"" + HttpUtility.JavaScriptStringEncode("请求失败，请检查网络连接！") + "\",\"错误\")");
 		    }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetCategoriesData_ShenMa(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			bool isPackage = IsPackage(((PublicData)PublicData.Instance).APPName, "ShenMa");
+			bool isPackage = ((PublicData)PublicData.Instance).APPName == "ShenMa";
 			if (isPackage)
 			{
 				return;
@@ -115,18 +114,16 @@ namespace ZalneZo
 					// even if the request fails.
 					content = dataObject["Data"].ToString();
 					dataObject.Remove("Data");
-					LogHelper.WriteOperation(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, content);
+					OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, content);
 				}
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetTimeOut(2);
-				httpHandler.SetPost(true);
-				httpHandler.AddField("lrscuid", PublicString.encryptStr416(((PublicData)PublicData.Instance).Cuid));
-				httpHandler.AddField("data", HttpUtility.UrlEncode(dataObject.ToString()));
-				httpHandler.AddField("cuid", PublicString.encryptStr(((PublicData)PublicData.Instance).Cuid));
-				httpHandler.AddField("timestamp", SystemPara.ConvertDateTimeInt(DateTime.Now.ToUniversalTime()).ToString());
-				string url = (string)SystemPara.ConfigXmlFile.Read("ShenMa_URL", SystemPara.ShenMa_URL);
-				text = (string)httpHandler.GetRequestStr(url);
-				bool isError = httpHandler.IsError();
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.AddPostKey("lrscuid", Robot.Encrypt(SystemPara.GetUserId()));
+				httpHandler.AddPostKey("data", HttpUtility.UrlEncode(dataObject.ToString()));
+				httpHandler.AddPostKey("cuid", Robot.Encrypt(SystemPara.GetUserId()));
+				httpHandler.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+				string url = SystemPara.ShenMa_URL;
+				text = (string)httpHandler.GetUrl(url);
+				bool isError = httpHandler.Error;
 				if (!isError)
 				{
 					jobject = (JObject)JsonConvert.DeserializeObject(SystemPara.ToDBC(text));
@@ -134,20 +131,20 @@ namespace ZalneZo
 				else
 				{
 					jobject.Add("State", false);
-					jobject.Add("Code", httpHandler.GetStatusCode());
+					jobject.Add("Code", httpHandler.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.WriteError(ex);
-				((Form1)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("AlertInfo(\"" + HttpUtility.JavaScriptStringEncode("请求失败，请检查网络连接！") + "\",\"错误\")");
+				MyDebug.debug(ex);
+				((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("AlertInfo(\"" + HttpUtility.JavaScriptStringEncode("请求失败，请检查网络连接！") + "\",\"错误\")");
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DelCategoriesSpeech_ShenMa(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			bool isPackage = IsPackage(((PublicData)PublicData.Instance).APPName, "ShenMa");
+			bool isPackage = ((PublicData)PublicData.Instance).APPName == "ShenMa";
 			if (isPackage)
 			{
 				return;
@@ -167,16 +164,14 @@ namespace ZalneZo
 			string text = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetTimeOut(2);
-				httpHandler.SetPost(true);
-				httpHandler.AddField("lrscuid", PublicString.encryptStr416(((PublicData)PublicData.Instance).Cuid));
-				httpHandler.AddField("data", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddField("cuid", PublicString.encryptStr(((PublicData)PublicData.Instance).Cuid));
-				httpHandler.AddField("timestamp", SystemPara.ConvertDateTimeInt(DateTime.Now.ToUniversalTime()).ToString());
-				string url = (string)SystemPara.ConfigXmlFile.Read("ShenMa_URL", SystemPara.ShenMa_URL);
-				text = (string)httpHandler.GetRequestStr(url);
-				bool isError = httpHandler.IsError();
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.AddPostKey("lrscuid", Robot.Encrypt(SystemPara.GetUserId()));
+				httpHandler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddPostKey("cuid", Robot.Encrypt(SystemPara.GetUserId()));
+				httpHandler.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+				string url = SystemPara.ShenMa_URL;
+				text = (string)httpHandler.GetUrl(url);
+				bool isError = httpHandler.Error;
 				if (!isError)
 				{
 					jobject = (JObject)JsonConvert.DeserializeObject(SystemPara.ToDBC(text));
@@ -184,20 +179,20 @@ namespace ZalneZo
 				else
 				{
 					jobject.Add("State", false);
-					jobject.Add("Code", httpHandler.GetStatusCode());
+					jobject.Add("Code", httpHandler.ErrorMsg);
 				}
 			}
 			catch (Exception ex)
 			{
-				LogHelper.WriteError(ex);
-				((Form1)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("AlertInfo(\"" + HttpUtility.JavaScriptStringEncode("请求失败，请检查网络连接！") + "\",\"错误\")");
+				MyDebug.debug(ex);
+				((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("AlertInfo(\"" + HttpUtility.JavaScriptStringEncode("请求失败，请检查网络连接！") + "\",\"错误\")");
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DelCategoriesData_ShenMa(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			bool isPackage = IsPackage(((PublicData)PublicData.Instance).APPName, "ShenMa");
+			bool isPackage = ((PublicData)PublicData.Instance).APPName == "ShenMa";
 			if (isPackage)
 			{
 				return;

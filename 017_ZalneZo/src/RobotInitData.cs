@@ -28,6 +28,8 @@ namespace ZalneZo
     {
         public string colorIndex { get; set; }
         public string colorName { get; set; }
+        //颜色的文字 (GetChat.11)
+        public string colorText { get; set; }
     }
 
 }

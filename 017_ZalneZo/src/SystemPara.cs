@@ -3,7 +3,7 @@ namespace ZalneZo
     /// <summary>
     /// Global service addresses and settings, read and writable through static fields.
     /// </summary>
-    public class SystemPara
+    public partial class SystemPara
     {
         //服务器URL
         public static string WTBotUrl = System.Configuration.ConfigurationManager.AppSettings["WTBotUrl"] ?? "http://192.168.88.201:9023/api/";
@@ -28,7 +28,7 @@ namespace ZalneZo
         //百度点击URL
         public static string BdToBriretro_URL = System.Configuration.ConfigurationManager.AppSettings["BdToBriretro_URL"] ?? "http://telbezo.zoossoft.com/api/";            //百度
         //头条点击URL
-        public static string TtToBriretro_URL = "http://lrtt.zoossoft.com/api/";
+        public static string TtToBriretro_URL = System.Configuration.ConfigurationManager.AppSettings["TtToBriretro_URL"] ?? "http://lrtt.zoossoft.com/api/";
 
         //留言拨打万能的URL
         public const string ServerMessage = "http://leavingmsg.robotsvc.example/";
@@ -68,7 +68,7 @@ namespace ZalneZo
         public static string SG_URL = "http://keepsa.zoossoft.com/api/";
 
         //360域名
-        public static string Briretro_360URL = "http://leavingservice-360.zoossoft.com/api/";
+        public static string Briretro_360URL = System.Configuration.ConfigurationManager.AppSettings["Briretro_360URL"] ?? "http://leavingservice-360.zoossoft.com/api/";
 
 
 
@@ -76,7 +76,7 @@ namespace ZalneZo
         /// Shares its host with no other field here; each platform URL is kept separately so any
         /// one can be repointed alone.
         /// </summary>
-        public static string Tecent_URL = "http://leavingservice.zoossoft.com/api/";
+        public static string Tecent_URL = System.Configuration.ConfigurationManager.AppSettings["Tecent_URL"] ?? "http://leavingservice.zoossoft.com/api/";
 
         public static string ShenMa_URL = System.Configuration.ConfigurationManager.AppSettings["ShenMa_URL"] ?? "http://leavingservice-heibu.zoossoft.com/api/";
 

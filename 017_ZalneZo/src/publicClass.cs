@@ -26,7 +26,7 @@ namespace ZalneZo
     /// <summary>
     /// 全局公共类
     /// </summary>
-    public class PublicClass
+    public partial class PublicClass
     {
         static PublicClass()
         {

@@ -32,6 +32,61 @@ namespace ZalneZo
             AddFunction(GetString(15898)).Execute += SetZhiHuiBaoSwitchData_ShenMa;
             AddFunction(GetString(16062)).Execute += SetZhiHuiBaoSwitchDataNew_ShenMa;
             AddFunction(GetString(16128)).Execute += SetPrivatePublicCategoriesData;
+            // MisaTo.19: DY (the video-copy filter, the DY settings, the DY reply-script switch)
+            AddFunction(GetString(10130)).Execute += DelPrivatePublicCategoriesSpeechDYData;
+            AddFunction(GetString(9660)).Execute += SetData_DY;
+            AddFunction(GetString(9682)).Execute += SetDYHuaShuSwitch;
+            // MisaTo.33: Tencent ads (read and save the channel data, encrypted as MisaTo.19)
+            AddFunction(GetString(13946)).Execute += SetData_Tecent;
+            AddFunction(GetString(13976)).Execute += SetTecentHuaShuSwitch;
+            AddFunction(GetString(14022)).Execute += SaveTecentHuaShuMsg;
+            // MisaTo.12: XHS categories (article types, category data, the grey switch); answers decoded as MisaTo.19
+            AddFunction(GetString(11932)).Execute += SetCategoriesData_XHS;
+            AddFunction(GetString(11878)).Execute += SetZhiHuiBaoSwitchData_XHS;
+            AddFunction(GetString(12106)).Execute += SetPrivatePublicCategoriesXHSData;
+            // MisaTo.39: ShenMa category scripts and categories (ShenMa_URL; the user id travels encoded as MisaTo.19)
+            AddFunction(GetString(15794)).Execute += SetCategoriesSpeech_ShenMa;
+            AddFunction(GetString(15958)).Execute += SetCategoriesData_ShenMa;
+            AddFunction(GetString(16008)).Execute += DelCategoriesSpeech_ShenMa;
+            AddFunction(GetString(15848)).Execute += DelCategoriesData_ShenMa;
+            // MisaTo.22: JL (reply-script switch, category and script deletes; the JL server under the key "saat")
+            AddFunction(GetString(10236)).Execute += SetData_JL;
+            AddFunction(GetString(10258)).Execute += SetJLHuaShuSwitch;
+            AddFunction(GetString(10376)).Execute += DelCategoriesData_JL;
+            AddFunction(GetString(10512)).Execute += DelCategoriesSpeech_JL;
+            // MisaTo.27: Bilibili domain and keyword reply scripts (Bilibili_URL from the start data)
+            AddFunction(GetString(14894)).Execute += DelDomainBilibiliHuaShuMsgConfigData;
+            AddFunction(GetString(14970)).Execute += SaveBilibiliKeyWordHuaShuMsg;
+            AddFunction(GetString(15030)).Execute += DeleteBilibiliKeyWordHuaShuMsg;
+            // MisaTo.31: 360 keyword reply scripts (their address is a hidden string; encoded as MisaTo.19)
+            AddFunction(GetString(13564)).Execute += Delete360KeyWordHuaShuMsg;
+            AddFunction(GetString(13618)).Execute += SetCategoriesSpeech_360;
+            AddFunction(GetString(13824)).Execute += SetCategoriesData_360;
+            // MisaTo.30: 360 domain reply scripts (Briretro_360URL)
+            AddFunction(GetString(13388)).Execute += Domain360HuaShuMsgConfigData;
+            AddFunction(GetString(13448)).Execute += DelDomain360HuaShuMsgConfigData;
+            AddFunction(GetString(13514)).Execute += Save360KeyWordHuaShuMsg;
+            // MisaTo.29: 360 data (read, update), its reply-script switch and reply scripts (the worker of the last is MisaTo.30)
+            AddFunction(GetString(13260)).Execute += GetData_360;
+            AddFunction(GetString(13284)).Execute += SetData_360;
+            AddFunction(GetString(13308)).Execute += Set360HuaShuSwitch;
+            AddFunction(GetString(13348)).Execute += Save360HuaShuMsg;
+            // MisaTo.38: ShenMa domain and keyword reply scripts (their address "JSONSEU_URL" + ShenMa_URL is no URL: they end in the error path)
+            AddFunction(GetString(15606)).Execute += DelDomainShenMaHuaShuMsgConfigData;
+            AddFunction(GetString(15678)).Execute += SaveShenMaKeyWordHuaShuMsg;
+            AddFunction(GetString(15734)).Execute += DeleteShenMaKeyWordHuaShuMsg;
+            // MisaTo.11: XHS official-account parameters and reply scripts (their paths are hidden strings)
+            AddFunction(GetString(11678)).Execute += SaveXHSPublicparaNew;
+            AddFunction(GetString(11652)).Execute += SaveXHSPublicpara;
+            AddFunction(GetString(11750)).Execute += SaveXHSHuaShuMsg;
+            AddFunction(GetString(11786)).Execute += SetCategoriesSpeech_XHS;
+            // MisaTo.32: 360 category data, scripts and switches (their address is the literal "API216": they end in the error
+            // path); the Tencent read GetData_Tecent (its worker is MisaTo.33's)
+            AddFunction(GetString(13868)).Execute += DelCategoriesSpeech_360;
+            AddFunction(GetString(13666)).Execute += DelCategoriesData_360;
+            AddFunction(GetString(13710)).Execute += SetZhiHuiBaoSwitchData_360;
+            AddFunction(GetString(13764)).Execute += SetZhiHuiBaoSwitchData_360New;
+            AddFunction(GetString(13916)).Execute += GetData_Tecent;
         }
     }
 }

@@ -31,6 +31,9 @@ namespace ZalneZo
             GlobalObject.Add("CategoriesSpeech", new CategoriesSpeech(this));
             GlobalObject.Add("Speech", new Speech(this));
             GlobalObject.Add("MisaTo", new MisaTo(this));
+            GlobalObject.Add("GetChat", new GetChat(this));
+            GlobalObject.Add("AsycData", new AsycData(this));
+            GlobalObject.Add("BaiduAISettings", new BaiduAISettings(this));
             GlobalObject.AddFunction("ShowDevTools").Execute += new CfrV8HandlerExecuteEventHandler(ShowDevTools);
             GlobalObject.AddFunction("GetAuthMaxTime").Execute += new CfrV8HandlerExecuteEventHandler(GetAuthMaxTime);
             GlobalObject.AddFunction("GetKnowledgeCount").Execute += new CfrV8HandlerExecuteEventHandler(GetKnowledgeCount);

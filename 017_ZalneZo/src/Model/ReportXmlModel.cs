@@ -64,6 +64,8 @@ namespace ZalneZo.Model
         public int order { get; set; }
         //bool
         public bool visible { get; set; }
+        //int (column width, GetChat.3)
+        public int colWith { get; set; }
     }
     #endregion  ReportXML
 }

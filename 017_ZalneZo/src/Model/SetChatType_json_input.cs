@@ -88,5 +88,9 @@ namespace ZalneZo.Model
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string colorsValue;
+    
+        /// <summary>客户类型编号 (GetChat.GetCustomerTypeBindData)</summary>
+        public string zdscustomertype { get; set; }
     }
+
 }

@@ -150,5 +150,13 @@ namespace ZalneZo.Model
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string colorNameValue;
+    
+        // 档案颜色 (GetChat.11)
+        public string userid { get; set; }
+        public string siteid { get; set; }
+        public string custid { get; set; }
+        public string color { get; set; }
+        public string tableName { get; set; }
     }
+
 }

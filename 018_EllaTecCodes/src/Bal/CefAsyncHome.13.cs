@@ -67,7 +67,7 @@ namespace EllaTec.Codes.Bal
             try
             {
                 string setting = AsApplication.SystemSettingInfo.ToJson();
-                Browser.ExecuteJavaScript("GetSystemSettingCallBack(" + setting + ")");
+                Browser.ExecuteJavascript("GetSystemSettingCallBack(" + setting + ")");
             }
             catch (Exception e)
             {
@@ -106,7 +106,7 @@ namespace EllaTec.Codes.Bal
             jobject["result"] = systemparaflag;
             jobject["info"] = message;
             string result = jobject.ToString(Formatting.None);
-            Browser.ExecuteJavaScript("SystemSettingCallBack(" + result + ")");
+            Browser.ExecuteJavascript("SystemSettingCallBack(" + result + ")");
         }
 
         private void OnGetKeywordLib(object a, CfrV8HandlerExecuteEventArgs c)
@@ -138,7 +138,7 @@ namespace EllaTec.Codes.Bal
                     // The cached value must be a JSON array; any other shape throws here and is
                     // only logged, so the page gets no callback.
                     JArray jArray = (JArray)JsonConvert.DeserializeObject(value);
-                    Browser.ExecuteJavaScript("KeywordLib_AuthModel(" + jArray.ToJson() + ")");
+                    Browser.ExecuteJavascript("KeywordLib_AuthModel(" + jArray.ToJson() + ")");
                 }
                 catch (Exception e)
                 {
@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Bal
                     result = (int)res,
                     info = resultMsg
                 };
-                Browser.ExecuteJavaScript("BaseInitCallBack(" + obj.ToJson() + ")");
+                Browser.ExecuteJavascript("BaseInitCallBack(" + obj.ToJson() + ")");
             });
         }
 
@@ -273,7 +273,7 @@ namespace EllaTec.Codes.Bal
             // list it showed before.
             if (appList.Count > 0)
             {
-                Browser.ExecuteJavaScript("setGlobalTasks(" + appList.ToString(Formatting.None) + ")");
+                Browser.ExecuteJavascript("setGlobalTasks(" + appList.ToString(Formatting.None) + ")");
             }
         }
     }

@@ -1,3 +1,5 @@
+// ConvertTo stands in part 006 (ObdaNor, referenced): its IP, time and text conversions.
+using ConvertTo = ObdaNor.ConvertTo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -649,7 +651,7 @@ namespace EllaTec.Codes.Bal
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool IsLanvoZa(object a)
 		{
-			return ZENNETECBusinessUtil.IsLanvoZa((string)a);
+			return ZENNETECBusinessUtil.IsLvChongChong((string)a);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

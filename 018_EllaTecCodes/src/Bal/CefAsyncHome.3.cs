@@ -17,15 +17,15 @@ namespace EllaTec.Codes.Bal
     {
         private void JSHasSwtFunctionAuth(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            if (c.Arguments.Length != 3 || c.Arguments[0].GetObjectValue() == null || c.Arguments[1].GetObjectValue() == null)
+            if (c.Arguments.Length != 3 || c.Arguments[0].Value == null || c.Arguments[1].Value == null)
             {
                 c.SetReturnValue(CfrV8Value.CreateBool(false));
                 return;
             }
 
-            string mechanism = (string)c.Arguments[0].GetObjectValue();
-            string swtName = (string)c.Arguments[1].GetObjectValue();
-            string functionName = (string)c.Arguments[2].GetObjectValue();
+            string mechanism = c.Arguments[0].StringValue;
+            string swtName = c.Arguments[1].StringValue;
+            string functionName = c.Arguments[2].StringValue;
             ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(mechanism, swtName);
             bool have = modSwtPoolSyncItem == null;
             if (have)
@@ -88,12 +88,12 @@ namespace EllaTec.Codes.Bal
         private void JSOpenMenuSwtNameList(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
             string menuSwtNameList = null;
-            if (c.Arguments.Length == 0 || c.Arguments[0].GetObjectValue() == null)
+            if (c.Arguments.Length == 0 || c.Arguments[0].Value == null)
             {
                 return;
             }
 
-            menuSwtNameList = (string)c.Arguments[0].GetObjectValue();
+            menuSwtNameList = c.Arguments[0].StringValue;
             ThreadPool.QueueUserWorkItem(new WaitCallback(YLL4RM5foAW), menuSwtNameList);
         }
 
@@ -103,17 +103,17 @@ namespace EllaTec.Codes.Bal
             string paramName = "";
             string paramValue = "";
             bool flag = c.Arguments.Length == 3;
-            bool flag2 = c.Arguments.Length == 0 || Convert.ToInt32(c.Arguments[0].GetObjectValue()) == 0;
+            bool flag2 = c.Arguments.Length == 0 || Convert.ToInt32(c.Arguments[0].Value) == 0;
             if (flag2)
             {
                 return;
             }
 
-            actionInfoType = Convert.ToInt32(c.Arguments[0].GetObjectValue());
+            actionInfoType = Convert.ToInt32(c.Arguments[0].Value);
             if (flag)
             {
-                paramName = (string)c.Arguments[1].GetObjectValue();
-                paramValue = (string)c.Arguments[2].GetObjectValue();
+                paramName = c.Arguments[1].StringValue;
+                paramValue = c.Arguments[2].StringValue;
             }
 
             try
@@ -134,12 +134,12 @@ namespace EllaTec.Codes.Bal
         private void JSOpenFolder(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
             string foldPath = "";
-            if (c.Arguments.Length == 0 || c.Arguments[0].GetObjectValue() == null)
+            if (c.Arguments.Length == 0 || c.Arguments[0].Value == null)
             {
                 return;
             }
 
-            foldPath = c.Arguments[0].GetObjectValue().ToString();
+            foldPath = c.Arguments[0].Value.ToString();
             ThreadPool.QueueUserWorkItem(new WaitCallback(inC4Rr926Qv), foldPath);
         }
 
@@ -181,35 +181,35 @@ namespace EllaTec.Codes.Bal
         private void JSOpenFile(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
             string filePath = "";
-            bool flag = c.Arguments.Length != 0 && c.Arguments[0].GetObjectValue() != null;
+            bool flag = c.Arguments.Length != 0 && c.Arguments[0].Value != null;
             if (!flag)
             {
                 return;
             }
 
-            filePath = c.Arguments[0].GetObjectValue().ToString();
+            filePath = c.Arguments[0].Value.ToString();
             ThreadPool.QueueUserWorkItem(new WaitCallback(QJF4R1M3BMR), filePath);
         }
 
         private void JSSetSystemShowRightMenuDataInfo(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            bool flag = c.Arguments.Length != 0 && c.Arguments[0].GetObjectValue() != null;
+            bool flag = c.Arguments.Length != 0 && c.Arguments[0].Value != null;
             if (flag)
             {
-                AsApplication.Menu_SystemShowRightMenuDataInfo = c.Arguments[0].GetObjectValue().ToString();
+                AsApplication.Menu_SystemShowRightMenuDataInfo = c.Arguments[0].Value.ToString();
             }
         }
 
         private void JSDownloadFile(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
             string fileUrl = "";
-            bool flag = c.Arguments.Length != 0 && c.Arguments[0].GetObjectValue() != null;
+            bool flag = c.Arguments.Length != 0 && c.Arguments[0].Value != null;
             if (!flag)
             {
                 return;
             }
 
-            fileUrl = c.Arguments[0].GetObjectValue().ToString();
+            fileUrl = c.Arguments[0].Value.ToString();
             ThreadPool.QueueUserWorkItem(new WaitCallback(mu84RflsRpl), fileUrl);
         }
     }

@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Bal
 								// AsyncResult for this call.
 								return;
 							}
-							homeForm.ShowWXBind(swtNo, nickName, true);
+							mainForm.ShowWXBind(swtNo, nickName, true);
 							// The binding is read again because the bind dialog may or may not
 							// have created it.
 							if (AsApplication.SwtTaskList.GetRobotWXIDByNicknameItem(swtNo, nickName) == "")
@@ -79,7 +79,7 @@ namespace EllaTec.Codes.Bal
 					// since the dialogs may change them.
 					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !AsApplication.SwtTaskList.IsSwtAccountPauseServices(modSwtPoolSyncItem))
 					{
-						homeForm.ShowVerify(swtNo, nickName, "", true);
+						mainForm.ShowVerify(swtNo, nickName, "", true);
 					}
 					// If the account is still in mode "1" and not paused after verification, the
 					// action is refused.
@@ -90,32 +90,32 @@ namespace EllaTec.Codes.Bal
 				}
 				// Tells the page which form is starting, e.g. formNo 14, swtNo "A1", nickName "n"
 				// gives "url-Form:14_nickname:A1, AppSendPara:n".
-				Action<int> postStartForm = formNo => homeForm.PostMessage("url-Form:" + formNo.ToString() + "_nickname:" + swtNo + ", AppSendPara:" + nickName);
+				Action<int> postStartForm = formNo => mainForm.PostMessage("url-Form:" + formNo.ToString() + "_nickname:" + swtNo + ", AppSendPara:" + nickName);
 				switch (appName)
 				{
 				case "cehuirump":
 					postStartForm(14);
-					isSuccess = AppSendParaUtil.RunSwtSettingForm(swtNo, nickName, homeForm, formCaption, out errorMsg);
+					isSuccess = AppSendParaUtil.RunSwtSettingForm(swtNo, nickName, mainForm, formCaption, out errorMsg);
 					break;
 				case "quickapp":
 					postStartForm(15);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.QuickApp);
-					isSuccess = AppSendParaUtil.RunQuickAppForm(swtNo, nickName, funcSysId, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunQuickAppForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "wxxcx":
 					postStartForm(16);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.WeiXinXiaoChengXu);
-					isSuccess = AppSendParaUtil.RunWeiXinXiaoChengXuForm(swtNo, nickName, funcSysId, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunWeiXinXiaoChengXuForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "bdx":
 					postStartForm(17);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.BaiDuXiaoChengXu);
-					isSuccess = AppSendParaUtil.RunBDMAForm(swtNo, nickName, funcSysId, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunBDMAForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "WeiBo":
 					postStartForm(18);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.WeiBo);
-					isSuccess = AppSendParaUtil.RunWBForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunWBForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "robotsoft":
 					// The finally block makes the robot form open even if the start message or the
@@ -134,100 +134,100 @@ namespace EllaTec.Codes.Bal
 					}
 					finally
 					{
-						isSuccess = AppSendParaUtil.RunRobotForm(swtNo, nickName, funcSysId, homeForm, out errorMsg);
+						isSuccess = AppSendParaUtil.RunRobotForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					}
 					break;
 				case "xhsrump":
 					postStartForm(11);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.HistoryRecord, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.HistoryRecord, mainForm, out errorMsg);
 					break;
 				case "xstpool":
 					postStartForm(32);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.PeldetraRevisit, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.PeldetraRevisit, mainForm, out errorMsg);
 					break;
 				case "qtgzh":
 					postStartForm(34);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.BaiDuNMAM, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.BaiDuNMAM, mainForm, out errorMsg);
 					break;
 				case "toutiaott":
 					postStartForm(38);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.TouTiaoTT, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.TouTiaoTT, mainForm, out errorMsg);
 					break;
 				case "souguott":
 					postStartForm(39);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.SouGouTT, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.SouGouTT, mainForm, out errorMsg);
 					break;
 				case "alitt":
 					postStartForm(40);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.ALiOcpcTT, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.ALiOcpcTT, mainForm, out errorMsg);
 					break;
 				case "ocpctg360":
 					postStartForm(44);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.OcpcTG360, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.OcpcTG360, mainForm, out errorMsg);
 					break;
 				case "tctt":
 					postStartForm(41);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.TencentTT, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.TencentTT, mainForm, out errorMsg);
 					break;
 				case "bilibilitg":
 					postStartForm(48);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.BilibiliTG, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.BilibiliTG, mainForm, out errorMsg);
 					break;
 				case "myformswt":
 					// The unread count is cleared both on the local item and in the pool before
 					// the form opens.
 					modSwtPoolSyncItem.SwtLoginResult.LeaveMsgCount = 0;
 					AsApplication.SwtTaskList.UpdateLeaveMsgCount(swtNo, 0);
-					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.LeaveMsg, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.LeaveMsg, mainForm, out errorMsg);
 					// Unlike the other branches, this one sends the message and start notice after
 					// the form call returns.
-					homeForm.PostMessage("url-Message, _appname:" + appName + ", AppSendPara:" + swtNo + ", AppSendPara:" + nickName);
+					mainForm.PostMessage("url-Message, _appname:" + appName + ", AppSendPara:" + swtNo + ", AppSendPara:" + nickName);
 					postStartForm(13);
 					break;
 				case "hshsrump":
 					postStartForm(12);
-					isSuccess = AppSendParaUtil.RunAnalysisForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunAnalysisForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "toutiaodyxcxsw":
 					postStartForm(33);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu);
-					isSuccess = AppSendParaUtil.RunTouTiaoDouYinXiaoChengXuForm(swtNo, nickName, funcSysId, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunTouTiaoDouYinXiaoChengXuForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "dyxcxsw":
 					postStartForm(35);
-					isSuccess = AppSendParaUtil.RunSwtArchiveForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunSwtArchiveForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "wxfw":
 					postStartForm(36);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.WeChat);
-					isSuccess = AppSendParaUtil.RunWeChatForm(swtNo, nickName, funcSysId, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunWeChatForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "Createwxserver":
 					postStartForm(42);
-					isSuccess = AppSendParaUtil.RunServiceCenterForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunServiceCenterForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "dy":
 					postStartForm(37);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.DouYin);
-					isSuccess = AppSendParaUtil.RunDouYinForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunDouYinForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "ks":
 					postStartForm(46);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.KuaiShou);
-					isSuccess = AppSendParaUtil.RunKwaiForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunKwaiForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "hs":
 					postStartForm(47);
 					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.XiaoHS);
-					isSuccess = AppSendParaUtil.RunXiaoHSForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunXiaoHSForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "wdt":
 					postStartForm(43);
-					isSuccess = AppSendParaUtil.RunFormSystemForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunFormSystemForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "qqkf":
 					postStartForm(45);
-					isSuccess = AppSendParaUtil.RunQQKFSystemForm(swtNo, nickName, homeForm, out errorMsg);
+					isSuccess = AppSendParaUtil.RunQQKFSystemForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "newxhsrump":
 					if (AsApplication.UserInfo.IsDingZhi)
@@ -235,11 +235,11 @@ namespace EllaTec.Codes.Bal
 						if (modSwtPoolSyncItem != null)
 						{
 							SettingForm settingForm = new SettingForm(modSwtPoolSyncItem.SwtNo);
-							if (homeForm != null)
+							if (mainForm != null)
 							{
-								// Invoke runs the modal dialog on the UI thread of homeForm, and
+								// Invoke runs the modal dialog on the UI thread of mainForm, and
 								// this call waits until it closes.
-								homeForm.Invoke(new Action(() => settingForm.ShowDialog(homeForm)));
+								mainForm.Invoke(new Action(() => settingForm.ShowDialog(mainForm)));
 							}
 						}
 						else
@@ -267,7 +267,7 @@ namespace EllaTec.Codes.Bal
 			result.Add("ErrorMsg", errorMsg);
 			// Formatting.None keeps the JSON on one line, e.g. {"ReturnValue":true,"ErrorMsg":""}.
 			string json = result.ToString(Formatting.None);
-			homeForm.PostMessage("url-AsyncResult:" + json);
+			mainForm.PostMessage("url-AsyncResult:" + json);
 		}
 	}
 }

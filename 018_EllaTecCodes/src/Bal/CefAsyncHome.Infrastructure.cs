@@ -26,12 +26,12 @@ namespace EllaTec.Codes.Bal
             {
                 // A missing, empty or non-string first argument returns an empty string to the
                 // page and does no work.
-                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(e.Arguments[0] as string))
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(e.Arguments[0].StringValue))
                 {
                     e.SetReturnValue("");
                     return;
                 }
-                chatId = e.Arguments[0] as string;
+                chatId = e.Arguments[0].StringValue;
                 modChatItem = AsApplication.ChatList.FirstOrDefault(p => p.Id == chatId);
                 // Only chats whose site type passes the quick-verify check are processed; unknown
                 // chat IDs are ignored silently.
@@ -56,12 +56,12 @@ namespace EllaTec.Codes.Bal
             ModSwtPoolSyncItem syncItem;
             try
             {
-                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(e.Arguments[0] as string))
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(e.Arguments[0].StringValue))
                 {
                     e.SetReturnValue("");
                     return;
                 }
-                chatId = e.Arguments[0] as string;
+                chatId = e.Arguments[0].StringValue;
                 // The chat and its sync item are both looked up; the handler needs both, and
                 // either one missing ends it without a return value or warning.
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
@@ -89,12 +89,12 @@ namespace EllaTec.Codes.Bal
             ModSwtPoolSyncItem syncItem;
             try
             {
-                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(e.Arguments[0] as string))
+                if (e.Arguments == null || e.Arguments.Length == 0 || string.IsNullOrEmpty(e.Arguments[0].StringValue))
                 {
                     e.SetReturnValue("");
                     return;
                 }
-                chatId = e.Arguments[0] as string;
+                chatId = e.Arguments[0].StringValue;
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
                 if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.ToData().SiteType.ToString()))
                 {

@@ -21,6 +21,94 @@ namespace EllaTec.Codes.Bal
 {
     public partial class CefAsyncHome : JSObject
     {
+        /// <summary>
+        /// The main window: the handlers answer the page through it.
+        /// </summary>
+        private frmMain mainForm;
+
+        /// <summary>
+        /// Built once by the main window, which puts it on the page; each function is put on the
+        /// page under its handler's name.
+        /// </summary>
+        public CefAsyncHome(frmMain parentForm)
+        {
+            this.mainForm = parentForm;
+            // CefAsyncHome.cs
+            this.AddFunction("GetSwtPoolValue").Execute += this.GetSwtPoolValue;
+            this.AddFunction("SetDownOrCloseSwt").Execute += this.SetDownOrCloseSwt;
+            this.AddFunction("IsSwtAccountRoot").Execute += this.IsSwtAccountRoot;
+            this.AddFunction("GetVersionInfo").Execute += this.GetVersionInfo;
+            this.AddFunction("GetWebTitle").Execute += this.GetWebTitle;
+            this.AddFunction("IsStartSWT").Execute += this.IsStartSWT;
+            this.AddFunction("GetRunInfoAndTheme").Execute += this.GetRunInfoAndTheme;
+            // CefAsyncHome.12.cs
+            this.AddFunction("CefAsyncHome_ExecSendPersonalMessage").Execute += this.CefAsyncHome_ExecSendPersonalMessage;
+            this.AddFunction("CefAsyncHome_ExecSwitchWindowTopMost").Execute += this.CefAsyncHome_ExecSwitchWindowTopMost;
+            this.AddFunction("CefAsyncHome_ExecApplyWindowTopMost").Execute += this.CefAsyncHome_ExecApplyWindowTopMost;
+            this.AddFunction("CefAsyncHome_ExecStartTask").Execute += this.CefAsyncHome_ExecStartTask;
+            this.AddFunction("CefAsyncHome_ExecStartOtherTask").Execute += this.CefAsyncHome_ExecStartOtherTask;
+            // CefAsyncHome.13.cs
+            this.AddFunction("OnParaRequest").Execute += this.OnParaRequest;
+            this.AddFunction("OnShowDevTools").Execute += this.OnShowDevTools;
+            this.AddFunction("OnSwtAppConfigReadState").Execute += this.OnSwtAppConfigReadState;
+            this.AddFunction("OnContentRequest").Execute += this.OnContentRequest;
+            this.AddFunction("OnGetSystemSetting").Execute += this.OnGetSystemSetting;
+            this.AddFunction("OnSystemSetting").Execute += this.OnSystemSetting;
+            this.AddFunction("OnGetKeywordLib").Execute += this.OnGetKeywordLib;
+            this.AddFunction("OnBaseInit").Execute += this.OnBaseInit;
+            // CefAsyncHome.17.cs
+            this.AddFunction("GetTestLog").Execute += this.GetTestLog;
+            this.AddFunction("GetSiteInfo").Execute += this.GetSiteInfo;
+            this.AddFunction("GetLogContent").Execute += this.GetLogContent;
+            this.AddFunction("GetDbInfo").Execute += this.GetDbInfo;
+            this.AddFunction("GetSwtPoolList").Execute += this.GetSwtPoolList;
+            this.AddFunction("RefreshSettingView").Execute += this.RefreshSettingView;
+            this.AddFunction("WriteSiteOperatorStates").Execute += this.WriteSiteOperatorStates;
+            this.AddFunction("GetAppSettingInfo").Execute += this.GetAppSettingInfo;
+            // CefAsyncHome.2.cs
+            this.AddFunction("SettingEff_JSHandler").Execute += this.SettingEff_JSHandler;
+            this.AddFunction("GetEffConfig_JSHandler").Execute += this.GetEffConfig_JSHandler;
+            this.AddFunction("SwtTaskJudgeFunctionAuth_JSHandler").Execute += this.SwtTaskJudgeFunctionAuth_JSHandler;
+            this.AddFunction("GetDateTimeFromUnixTicks_JSHandler").Execute += this.GetDateTimeFromUnixTicks_JSHandler;
+            this.AddFunction("GetMonDateTimeFromUnixTicks_JSHandler").Execute += this.GetMonDateTimeFromUnixTicks_JSHandler;
+            this.AddFunction("GetUnixTicks_JSHandler").Execute += this.GetUnixTicks_JSHandler;
+            this.AddFunction("GetScreen_JSHandler").Execute += this.GetScreen_JSHandler;
+            this.AddFunction("GetPureModelState_JSHandler").Execute += this.GetPureModelState_JSHandler;
+            this.AddFunction("ChangeSize_JSHandler").Execute += this.ChangeSize_JSHandler;
+            // CefAsyncHome.20.cs
+            this.AddFunction("GetChatItemValue").Execute += GetChatItemValue;
+            this.AddFunction("GetFaceDomainInfo").Execute += GetFaceDomainInfo;
+            this.AddFunction("GetSystemSetting").Execute += GetSystemSetting;
+            this.AddFunction("GetResolvedPath").Execute += GetResolvedPath;
+            this.AddFunction("GetWaitingChatCount").Execute += GetWaitingChatCount;
+            // CefAsyncHome.3.cs
+            this.AddFunction("JSHasSwtFunctionAuth").Execute += this.JSHasSwtFunctionAuth;
+            this.AddFunction("JSIsMaximized").Execute += this.JSIsMaximized;
+            this.AddFunction("JSOpenMenuSwtNameList").Execute += this.JSOpenMenuSwtNameList;
+            this.AddFunction("JSAddActionInfo").Execute += this.JSAddActionInfo;
+            this.AddFunction("JSRunBackgroundTask").Execute += this.JSRunBackgroundTask;
+            this.AddFunction("JSOpenFolder").Execute += this.JSOpenFolder;
+            this.AddFunction("JSAllowChatInviteOnline").Execute += this.JSAllowChatInviteOnline;
+            this.AddFunction("JSGetSystemParamNames").Execute += this.JSGetSystemParamNames;
+            this.AddFunction("JSRunBackgroundRefresh").Execute += this.JSRunBackgroundRefresh;
+            this.AddFunction("JSOpenFile").Execute += this.JSOpenFile;
+            this.AddFunction("JSSetSystemShowRightMenuDataInfo").Execute += this.JSSetSystemShowRightMenuDataInfo;
+            this.AddFunction("JSDownloadFile").Execute += this.JSDownloadFile;
+            // CefAsyncHome.4.cs
+            this.AddFunction("RefreshTask").Execute += this.RefreshTask;
+            this.AddFunction("ClearCache").Execute += this.ClearCache;
+            this.AddFunction("GetRemindRule").Execute += this.GetRemindRule;
+            this.AddFunction("GetRemindRuleList").Execute += this.GetRemindRuleList;
+            this.AddFunction("ProcessTextArgument").Execute += this.ProcessTextArgument;
+            this.AddFunction("ProcessOtherTextArgument").Execute += this.ProcessOtherTextArgument;
+            this.AddFunction("GetDomain").Execute += this.GetDomain;
+            this.AddFunction("SetWorkStatus").Execute += this.SetWorkStatus;
+            // CefAsyncHome.Infrastructure.cs
+            this.AddFunction("PreTaskJob").Execute += this.PreTaskJob;
+            this.AddFunction("GetChatSearchSSIDExplainJob").Execute += this.GetChatSearchSSIDExplainJob;
+            this.AddFunction("GetChatSearchSSIDExplainJobJustUpdate").Execute += this.GetChatSearchSSIDExplainJobJustUpdate;
+        }
+
         #region TaskRunning页面
 
         #region GetSwtPoolValue 获取交易列表

@@ -153,10 +153,10 @@ namespace EllaTec.Codes.Bal
                         innerJobject1.Add("icon", "icon-name");
                         pushDataRec.Add(innerJobject1);
                     }
-                    if (!string.IsNullOrEmpty(modVisitors.Phone))
+                    if (!string.IsNullOrEmpty(modVisitors.Mobile))
                     {
                         JObject innerJobject1 = new JObject();
-                        innerJobject1.Add("key", modVisitors.Phone);
+                        innerJobject1.Add("key", modVisitors.Mobile);
                         innerJobject1.Add("type", 0);
                         innerJobject1.Add("icon", "icon-phone");
                         pushDataRec.Add(innerJobject1);

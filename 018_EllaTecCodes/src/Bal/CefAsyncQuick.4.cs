@@ -63,8 +63,8 @@ namespace EllaTec.Codes.Bal
                 {
                     msg = "未找到访客资料";
                 }
-                else if (string.IsNullOrWhiteSpace(itemArchives.Phone)
-                    && string.IsNullOrWhiteSpace(itemArchives.QQCode)
+                else if (string.IsNullOrWhiteSpace(itemArchives.Mobile)
+                    && string.IsNullOrWhiteSpace(itemArchives.QQ)
                     && string.IsNullOrWhiteSpace(itemArchives.Wechat))
                 {
                     msg = "请先填写访客的电话、QQ或微信";
@@ -96,11 +96,11 @@ namespace EllaTec.Codes.Bal
                         //工单系统列表订单唯一标识
                         leadsInfo.SelfTradeId = tempChatItem.State.ToString();
                         //联系方式
-                        leadsInfo.Phone = itemArchives.Phone;
+                        leadsInfo.Phone = itemArchives.Mobile;
                         //QQ号码
-                        if (Microsoft.VisualBasic.Information.IsNumeric(itemArchives.QQCode))
+                        if (Microsoft.VisualBasic.Information.IsNumeric(itemArchives.QQ))
                         {
-                            leadsInfo.LeadsQQ = Convert.ToInt64(itemArchives.QQCode);
+                            leadsInfo.LeadsQQ = Convert.ToInt64(itemArchives.QQ);
                         }
 
                         leadsInfo.Wechat = itemArchives.Wechat;

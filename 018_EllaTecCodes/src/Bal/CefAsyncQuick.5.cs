@@ -158,7 +158,7 @@ namespace EllaTec.Codes.Bal
                 if (visitorArchivesItem == null)
                 {
                     visitorArchivesItem = new ModVisitorArchivesItem();
-                    visitorArchivesItem.Id = visitorArchivesId;
+                    visitorArchivesItem.ID = visitorArchivesId;
                     // An empty profile with just the Id is cached before fetching, so later calls
                     // take the cached branch even if every fetch fails.
                     AsApplication.VisitorArchivesList.Add(visitorArchivesItem);

@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Bal
 
                 ModVisitorArchivesItem mArchives = new ModVisitorArchivesItem();
 
-                mArchives.VisitorId = (String)mParamerObj[ZlrCefClientHandler.C_VISITOR_ID];
+                mArchives.ID = (String)mParamerObj[ZlrCefClientHandler.C_VISITOR_ID];
                 mArchives.StatParamers = (String)mParamerObj[ZlrCefClientHandler.C_STAT_PARAMERS];
                 mArchives.SourceIP = (String)mParamerObj[ZlrCefClientHandler.C_SOURCE_IP];
                 mArchives.OperId = (String)mParamerObj[ZlrCefClientHandler.C_OPER_ID];
@@ -74,7 +74,7 @@ namespace EllaTec.Codes.Bal
                 mArchives.SoftWareType = (ZlrSoftType)(int)mParamerObj[ZlrCefClientHandler.C_SOFT_TYPE];
                 mArchives.KeywordQQ = (String)mParamerObj[ZlrCefClientHandler.C_KEYWORD_QQ];
                 mArchives.SiteFirst = (String)mParamerObj[ZlrCefClientHandler.C_SITE_FIRST];
-                mArchives.Id = (String)mParamerObj[JKeys.CHATARCHIVES_ID];
+                mArchives.ID = (String)mParamerObj[JKeys.CHATARCHIVES_ID];
                 mArchives.TerminalId = (long)mParamerObj[ZlrCefClientHandler.C_TERMINAL_ID];
                 mArchives.VClient = (ZlrVisitorClientType)(int)mParamerObj[ZlrCefClientHandler.C_V_CLIENT];
                 mArchives.SearchEgine = (String)mParamerObj[ZlrCefClientHandler.C_SEARCH_EGINE];
@@ -84,16 +84,16 @@ namespace EllaTec.Codes.Bal
                 // A missing visitor id in the request is filled from the chat only when ChatType
                 // is 1 and the chat holds a non-empty id; otherwise it stays empty and is
                 // submitted that way.
-                if (String.IsNullOrEmpty(mArchives.VisitorId) && mChat.ChatInfo.ChatType == 1 && !String.IsNullOrEmpty(mChat.ChatInfo.VisitorId))
+                if (String.IsNullOrEmpty(mArchives.ID) && mChat.ChatInfo.ChatType == 1 && !String.IsNullOrEmpty(mChat.ChatInfo.VisitorId))
                 {
-                    mArchives.VisitorId = mChat.ChatInfo.VisitorId;
+                    mArchives.ID = mChat.ChatInfo.VisitorId;
                 }
 
                 // These locals are captured before any later step can throw, so the LrException
                 // log below can name the client, site and visitor.
                 mSite = mChat.AppID;
                 mVClient = mChat.ChatInfo.ClientId;
-                mVisitorId = mArchives.VisitorId;
+                mVisitorId = mArchives.ID;
                 string mSiteNo = mSwtItem.Websiteno;
                 mArchives.ClientId = mChat.ChatInfo.ClientId;
 
@@ -110,21 +110,21 @@ namespace EllaTec.Codes.Bal
                 if (LrApplication.IsZENNETECAccount(mSwtItem.TaskAccount) && RequiredTags.Instance.IsTagLocked(mChat).Item1)
                 {
                     string mLockedTag = mChat.DingZhiDictionary["LockedTag"];
-                    string mArchivesTag = RequiredTags.Instance.GetArchivesTag(mArchives.Id);
+                    string mArchivesTag = RequiredTags.Instance.GetArchivesTag(mArchives.ID);
                     if (mLockedTag == mArchivesTag)
                     {
                         // Assumes archives for this client were stored earlier by a successful
                         // open; a missing entry fails the cast or dereference and ends in the
                         // generic error branch.
                         ModVisitorArchivesItem mLockedArchives = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.Get(mChat.ChatInfo.ClientId);
-                        mReturnObj[JKeys.CHATARCHIVES_ID] = mLockedArchives.Id;
+                        mReturnObj[JKeys.CHATARCHIVES_ID] = mLockedArchives.ID;
                         throw new LrException("该对话标签已锁定");
                     }
                 }
 
                 // Set before the attempts so the page receives the requested archives id whether
                 // or not submission succeeds.
-                mReturnObj[JKeys.CHATARCHIVES_ID] = mArchives.Id;
+                mReturnObj[JKeys.CHATARCHIVES_ID] = mArchives.ID;
 
                 // Up to three submissions are made; the loop ends only on the first successful
                 // ChatArchives call, and each failure overwrites mErrMsg, so the page sees the
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.Bal
                     // message.
                     if (mChat.AppType == EnumAppType.WB)
                     {
-                        if (WbChatBusiness.OpenSwtNormalChat(mChat.WbFormInfo.AppId, mChat.WbFormInfo.AccessToken, mChat.WbFormInfo.UserId, mChat.ChatId, mArchives.VisitorId, mArchives.StatParamers, mArchives.SourceIP, mArchives.SiteTime, mArchives.SiteFirstUrl, mSwtItem.Websiteno, out mErrMsg))
+                        if (WbChatBusiness.OpenSwtNormalChat(mChat.WbFormInfo.AppId, mChat.WbFormInfo.AccessToken, mChat.WbFormInfo.UserId, mChat.ChatId, mArchives.ID, mArchives.StatParamers, mArchives.SourceIP, mArchives.SiteTime, mArchives.SiteFirstUrl, mSwtItem.Websiteno, out mErrMsg))
                         {
                             mIsOpenWindow = true;
                         }
@@ -153,7 +153,7 @@ namespace EllaTec.Codes.Bal
                             mArchives);
                         BaseBusiness.LogSwtBusiness(String.Concat(LrMsgKey.Chat.OpenWindow,
                             mChat.ChatInfo.ClientId, "软件", mChat.AppID, "访问",
-                            mArchives.VisitorId));
+                            mArchives.ID));
                         mCef.AsyncCallAsJson(LrMsgKey.Chat.OpenWindowSuccess);
 
                         // The archives are cached only after the server accepted them, so the
@@ -186,7 +186,7 @@ namespace EllaTec.Codes.Bal
                             mNoteInfoJson.Add(JKeys.APP_ID, mChat.ChatId);
                             mNoteInfoJson.Add(JKeys.APP_NO, mChat.ClientNo);
                             mNoteInfoJson.Add(JKeys.SITEID, mChat.AppID);
-                            mNoteInfoJson.Add(JKeys.VISITOR_ID, mArchives.VisitorId);
+                            mNoteInfoJson.Add(JKeys.VISITOR_ID, mArchives.ID);
                             mNoteInfoJson.Add(JKeys.IDINFO_VISITORFIRSTURL, mArchives.SiteFirstUrl);
                             mNoteInfoJson.Add(JKeys.USER_ID, mArchives.OperId);
                             ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSwtServer.SetVisitorNoteName), mNoteInfoJson);
@@ -214,14 +214,14 @@ namespace EllaTec.Codes.Bal
                         else if (mChat.AppType == EnumAppType.QQKF)
                         {
                             JObject infoJson = new JObject();
-                            infoJson.Add(LrMsgKey.Extend.QQKFCustomid, mArchives.VisitorId);
+                            infoJson.Add(LrMsgKey.Extend.QQKFCustomid, mArchives.ID);
                             infoJson.Add(LrMsgKey.Extend.QQKFSoftSiteType, mArchives.SoftWareType.ToInt());
                             infoJson.Add("visitorIp", mArchives.SourceIP);
                             infoJson.Add("statParamers", mArchives.StatParamers);
                             infoJson.Add("siteTime", mArchives.SiteTime);
                             infoJson.Add("vClient", mArchives.VClient.ToInt());
                             infoJson.Add(ZlrCefClientHandler.C_SITE_FIRST_URL, mArchives.SiteFirstUrl);
-                            infoJson.Add(JKeys.CHAT_ID, mArchives.Id);
+                            infoJson.Add(JKeys.CHAT_ID, mArchives.ID);
                             infoJson.Add(ZlrCefClientHandler.C_KEYWORD_QQ, mArchives.KeywordQQ);
                             infoJson.Add(ZlrCefClientHandler.C_SITE_FIRST, mArchives.SiteFirst);
                             infoJson.Add(ZlrCefClientHandler.C_SEARCH_EGINE, mArchives.SearchEgine);
@@ -239,7 +239,7 @@ namespace EllaTec.Codes.Bal
                                 // keeping the old value.
                                 if (mArchives.KeywordQQ.IsLongFormatString()) mChat.TagInfo.LeadsInfo.LeadsQQ = mArchives.KeywordQQ.ToLong(); else mChat.TagInfo.LeadsInfo.LeadsQQ = null;
                                 mChat.TagInfo.LeadsInfo.RequestIp = mArchives.SourceIP;
-                                mChat.TagInfo.LeadsInfo.VisitorId = mArchives.VisitorId;
+                                mChat.TagInfo.LeadsInfo.VisitorId = mArchives.ID;
                                 mChat.TagInfo.LeadsInfo.PageTitle = mArchives.SiteFirst;
                                 mChat.TagInfo.LeadsInfo.PageUrl = mArchives.SiteFirstUrl;
                                 if (mArchives.TerminalId > 0)
@@ -271,7 +271,7 @@ namespace EllaTec.Codes.Bal
 
                             TecentLeadsCollectionBusiness.InstallQQChat(mSwtItem,
                                 mChat.ChatInfo.ClientId, mChat.AppID, mChat.TagInfo.AccountId,
-                                mChat.TagInfo.PfUinId, mChatPTId, mSoftType, mReferer, mArchives.VisitorId,
+                                mChat.TagInfo.PfUinId, mChatPTId, mSoftType, mReferer, mArchives.ID,
                                 mArchives.StatParamers,
                                 mArchives.SourceIP, mArchives.KeywordQQ, mArchives.SiteFirst);
                         }
@@ -284,13 +284,13 @@ namespace EllaTec.Codes.Bal
                             mNoteInfoJson.Add(JKeys.APP_ID, mChat.ChatId);
                             mNoteInfoJson.Add(JKeys.APP_NO, mChat.ClientNo);
                             mNoteInfoJson.Add(JKeys.SITEID, mChat.AppID);
-                            mNoteInfoJson.Add(JKeys.VISITOR_ID, mArchives.VisitorId);
+                            mNoteInfoJson.Add(JKeys.VISITOR_ID, mArchives.ID);
                             mNoteInfoJson.Add(JKeys.IDINFO_VISITORFIRSTURL, mArchives.SiteFirstUrl);
                             mNoteInfoJson.Add(JKeys.USER_ID, mArchives.OperId);
                             ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSwtServer.SetVisitorNoteName), mNoteInfoJson);
                         }
 
-                        DaoChat.UpdateChatArchivesId(mSwtItem, mArchives.OperId, mArchives.VisitorId, mArchives.SiteFirstUrl);
+                        DaoChat.UpdateChatArchivesId(mSwtItem, mArchives.OperId, mArchives.ID, mArchives.SiteFirstUrl);
 
                         if (LrApplication.IsCALLAFENAccount(mSwtItem.TaskAccount) && PELVIFENBusinessUtil.accountModel != null)
                         {
@@ -307,9 +307,9 @@ namespace EllaTec.Codes.Bal
                         // only when this chat is the one on screen.
                         if (mChat.ChatRetiredTime != null && mChat.ChatRetiredTime > mSwtItem.SyncTime)
                         {
-                            if (!mArchives.VisitorId.TestGuidIsNullOrEmpty())
+                            if (!mArchives.ID.TestGuidIsNullOrEmpty())
                             {
-                                AsApplication.ChatList.UpdateChatAfterUpload(mChatId, mArchives.VisitorId, mChat.ChatInfo.ChatType, mChat.ClientType);
+                                AsApplication.ChatList.UpdateChatAfterUpload(mChatId, mArchives.ID, mChat.ChatInfo.ChatType, mChat.ClientType);
                                 if (mChatId == AsApplication.CurrentChatInfo.ChatId)
                                 {
                                     // A failure pushing the message-stat refresh is swallowed so
@@ -317,7 +317,7 @@ namespace EllaTec.Codes.Bal
                                     // result.
                                     try
                                     {
-                                        mCef.AsyncCallAsJson("/apichat", String.Concat("{\"chatId\":\"", mChatId, "\",\"ownId\":\"", mArchives.VisitorId, "\",\"IsInsert\":true}"), LrMsgKey.WebScoketId.UpdateMsgStat);
+                                        mCef.AsyncCallAsJson("/apichat", String.Concat("{\"chatId\":\"", mChatId, "\",\"ownId\":\"", mArchives.ID, "\",\"IsInsert\":true}"), LrMsgKey.WebScoketId.UpdateMsgStat);
                                     }
                                     catch
                                     {
@@ -329,7 +329,7 @@ namespace EllaTec.Codes.Bal
                         break;
                     }
 
-                    BaseBusiness.LogSwtBusiness(String.Concat("打开对话失败", mChat.ChatInfo.ClientId, "软件", mChat.AppID, "访问", mArchives.VisitorId, "，原因：", mOpenChat.result_msg));
+                    BaseBusiness.LogSwtBusiness(String.Concat("打开对话失败", mChat.ChatInfo.ClientId, "软件", mChat.AppID, "访问", mArchives.ID, "，原因：", mOpenChat.result_msg));
                     mErrMsg = mOpenChat.result_msg;
                 }
 

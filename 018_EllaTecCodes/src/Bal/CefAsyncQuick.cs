@@ -18,6 +18,34 @@ namespace EllaTec.Codes.Bal {
     public partial class CefAsyncQuick : JSObject {
 
         /// <summary>
+        /// The main window: the handlers run their page callbacks through it.
+        /// </summary>
+        private frmMain browser;
+
+        /// <summary>
+        /// Built once by the main window, which puts it on the page; each function is put on the
+        /// page under its handler's name.
+        /// </summary>
+        public CefAsyncQuick(frmMain parentForm)
+        {
+            this.browser = parentForm;
+            // CefAsyncQuick.cs
+            this.AddFunction("IsSettingListChanged").Execute += this.IsSettingListChanged;
+            this.AddFunction("GetChatTagInfo").Execute += this.GetChatTagInfo;
+            this.AddFunction("GetEnableContactCusService").Execute += this.GetEnableContactCusService;
+            this.AddFunction("RemoveQuickBySiteId").Execute += this.RemoveQuickBySiteId;
+            this.AddFunction("IsShowContactUs").Execute += this.IsShowContactUs;
+            this.AddFunction("SetQuickReplyOrder").Execute += this.SetQuickReplyOrder;
+            this.AddFunction("SaveSelectedItem").Execute += this.SaveSelectedItem;
+            this.AddFunction("QueueFirstTask").Execute += this.QueueFirstTask;
+            this.AddFunction("QueueSecondTask").Execute += this.QueueSecondTask;
+            this.AddFunction("QueueThirdTask").Execute += this.QueueThirdTask;
+            // CefAsyncQuick.7.cs
+            this.AddFunction("Quick_PopUp_QuickReplayBindShowContent").Execute += this.Quick_PopUp_QuickReplayBindShowContent;
+            this.AddFunction("Chat_BindQuickReplay").Execute += this.Chat_BindQuickReplay;
+        }
+
+        /// <summary>
         /// 比较两个逗号分隔的列表是否发生变化
         /// </summary>
         /// <param name="obj"></param>
@@ -27,10 +55,10 @@ namespace EllaTec.Codes.Bal {
                 // 检查参数
                 if (eventArgs.Arguments == null || eventArgs.Arguments.Length == 0) { eventArgs.SetReturnValue(CfrV8Value.CreateBool(false)); return; }
                 // 获取函数参数
-                string param = GetString(eventArgs.Arguments[0]);
+                string param = eventArgs.Arguments[0].StringValue;
                 // Only the length-zero case is guarded above, so a call with a single argument
                 // throws here; the catch then logs and returns false.
-                string compare = GetString(eventArgs.Arguments[1]);
+                string compare = eventArgs.Arguments[1].StringValue;
                 // 一方为空另一方不为空，视为已变化
                 if ((param == "" && compare != "") || (param != "" && compare == "")) {
                     eventArgs.SetReturnValue(CfrV8Value.CreateBool(true));
@@ -60,7 +88,7 @@ namespace EllaTec.Codes.Bal {
             try {
                 // 检查参数
                 if (eventArgs.Arguments == null || eventArgs.Arguments.Length == 0) { eventArgs.SetReturnValue(CfrV8Value.CreateString(result.ToString())); return; }
-                string param = GetString(eventArgs.Arguments[0]);
+                string param = eventArgs.Arguments[0].StringValue;
                 // If either lookup finds nothing, the result stays as an empty JSON object "{}"
                 // rather than null.
                 ModChatItem mItem = FindChatItem(AsApplication.ChatList, param);
@@ -106,7 +134,7 @@ namespace EllaTec.Codes.Bal {
         void RemoveQuickBySiteId(object obj, CfrV8HandlerExecuteEventArgs eventArgs) {
             // 检查参数
             if (eventArgs.Arguments == null || eventArgs.Arguments.Length == 0) { eventArgs.SetReturnValue(CfrV8Value.CreateBool(false)); return; }
-            string key = GetString(eventArgs.Arguments[0]);
+            string key = eventArgs.Arguments[0].StringValue;
             try {
                 // The key comes straight from the page and is joined onto the startup path as
                 // given.
@@ -154,8 +182,8 @@ namespace EllaTec.Codes.Bal {
             // Like the handler above, a wrong argument count leaves the return value unset. There
             // is no catch here, so an exception from the order update is not logged.
             if (eventArgs.Arguments == null || eventArgs.Arguments.Count() != 2) return;
-            int id = GetInt(eventArgs.Arguments[0]);
-            int order = GetInt(eventArgs.Arguments[1]);
+            int id = eventArgs.Arguments[0].IntValue;
+            int order = eventArgs.Arguments[1].IntValue;
             AsApplication.SwtQuickList.SetQuickOrder(id, order);
         }
 
@@ -169,8 +197,8 @@ namespace EllaTec.Codes.Bal {
             // so the script receives undefined.
             if (eventArgs.Arguments == null || eventArgs.Arguments.Count() != 2) return;
             try {
-                string id = GetString(eventArgs.Arguments[0]);
-                string name = GetString(eventArgs.Arguments[1]);
+                string id = eventArgs.Arguments[0].StringValue;
+                string name = eventArgs.Arguments[1].StringValue;
                 // The selected item is removed first and added again at the end. The list
                 // therefore keeps each id once, and the newest selection is always last and is the
                 // only entry with isSelected set to 1.
@@ -209,10 +237,10 @@ namespace EllaTec.Codes.Bal {
         void QueueFirstTask(object obj, CfrV8HandlerExecuteEventArgs eventArgs) {
             // Unlike the other handlers, this does not check Arguments for null. An empty or blank
             // first argument queues nothing.
-            if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(GetString(eventArgs.Arguments[0]))) return;
+            if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(eventArgs.Arguments[0].StringValue)) return;
             // The argument is read again here and passed as the work-item state. The task runs on
             // a pool thread after this handler has already returned.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(RunFirstTask), GetString(eventArgs.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(new WaitCallback(RunFirstTask), eventArgs.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -221,8 +249,8 @@ namespace EllaTec.Codes.Bal {
         /// <param name="obj"></param>
         /// <param name="eventArgs"></param>
         void QueueSecondTask(object obj, CfrV8HandlerExecuteEventArgs eventArgs) {
-            if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(GetString(eventArgs.Arguments[0]))) return;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(RunSecondTask), GetString(eventArgs.Arguments[0]));
+            if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(eventArgs.Arguments[0].StringValue)) return;
+            ThreadPool.QueueUserWorkItem(new WaitCallback(RunSecondTask), eventArgs.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -231,8 +259,8 @@ namespace EllaTec.Codes.Bal {
         /// <param name="obj"></param>
         /// <param name="eventArgs"></param>
         void QueueThirdTask(object obj, CfrV8HandlerExecuteEventArgs eventArgs) {
-            if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(GetString(eventArgs.Arguments[0]))) return;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(RunThirdTask), GetString(eventArgs.Arguments[0]));
+            if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(eventArgs.Arguments[0].StringValue)) return;
+            ThreadPool.QueueUserWorkItem(new WaitCallback(RunThirdTask), eventArgs.Arguments[0].StringValue);
         }
     }
 }

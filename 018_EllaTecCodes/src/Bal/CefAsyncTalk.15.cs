@@ -46,15 +46,15 @@ namespace EllaTec.Codes.Bal
                 k = jObject.ToString(Formatting.None);
                 if (preEvent == CefPreEventEnum.doPreLogin)
                 {
-                    browser.ExecuteJavascript("NetTalk.DoIPCPreEvent(" + k + ")", "jsCallNet");
+                    _parentForm.ExecuteJavascript("NetTalk.DoIPCPreEvent(" + k + ")", "jsCallNet");
                 }
                 else if (preEvent == CefPreEventEnum.doSetUserInfo)
                 {
-                    browser.ExecuteJavascript("NetTalk.DoIPCSetUserInfo(" + k + ")", "jsCallNet");
+                    _parentForm.ExecuteJavascript("NetTalk.DoIPCSetUserInfo(" + k + ")", "jsCallNet");
                 }
                 else if (preEvent == CefPreEventEnum.doPreLogout)
                 {
-                    browser.ExecuteJavascript("NetTalk.DoIPCPreLogout(" + k + ")", "jsCallNet");
+                    _parentForm.ExecuteJavascript("NetTalk.DoIPCPreLogout(" + k + ")", "jsCallNet");
                 }
             }
             catch (Exception ex)
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Bal
                             JObject changeObj = new JObject();
                             changeObj["Chat"] = chatItem.GetChatView(modTermN);
                             changeObj["CID"] = chatItem.RowKey;
-                            browser.ExecuteJavascript("NetTalk.DoChangeSwt(" + changeObj.ToString(Formatting.None) + ")", "jsCallNet");
+                            _parentForm.ExecuteJavascript("NetTalk.DoChangeSwt(" + changeObj.ToString(Formatting.None) + ")", "jsCallNet");
                         }
                         else
                         {
@@ -166,7 +166,7 @@ namespace EllaTec.Codes.Bal
                     {
                         // The contact key is placed inside single quotes in the script, so it must
                         // contain no quote characters.
-                        browser.ExecuteJavascript("NetTalk.LoadCustomPage('" + AsApplication.CurrentChatInfo.ContactKey + "')", "customPage");
+                        _parentForm.ExecuteJavascript("NetTalk.LoadCustomPage('" + AsApplication.CurrentChatInfo.ContactKey + "')", "customPage");
                     }
                     returnObj["Chat"] = chatItem.GetChatView(modTermN);
                     JArray trackArray = new JArray();
@@ -195,7 +195,7 @@ namespace EllaTec.Codes.Bal
             jObject["Chat"] = returnObj;
             jObject["Msg"] = errorMsg;
             // Sent after the try/catch so the page is notified on both success and failure.
-            browser.ExecuteJavascript("NetTalk.doSyncSwtList(" + jObject.ToString(Formatting.None) + ")", "jsCallNet");
+            _parentForm.ExecuteJavascript("NetTalk.doSyncSwtList(" + jObject.ToString(Formatting.None) + ")", "jsCallNet");
         }
     }
 }

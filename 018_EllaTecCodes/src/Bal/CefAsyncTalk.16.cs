@@ -34,7 +34,7 @@ namespace EllaTec.Codes.Bal
                 string CPath = (string)Json(jo["CPath"]);
                 videoid = (string)Json(jo["videoid"]);
                 int CType = (int)jo["CType"];
-                if (ChatID.LrIsNull() || CID.LrIsNull())
+                if (ChatID.IsEmpty() || CID.IsEmpty())
                 {
                     LrErrorMsg.ParamerEmpty.TError();
                 }
@@ -113,18 +113,18 @@ namespace EllaTec.Codes.Bal
                                 // Text already stored on the message is reused only for WB chats.
                                 // Other app types always call the converter again.
                                 if ((EnumAppType)chatItem.AppType == EnumAppType.WB 
-                                    && !item.VideoTXT.LrIsNull())
+                                    && !item.VideoToText.IsEmpty())
                                 {
-                                    videoTxt = item.VideoTXT;
+                                    videoTxt = item.VideoToText;
                                 }
                             }
                             // The short-circuit skips the converter when cached text was found.
                             // The pool, the chat and the cache are updated only when the converter
                             // is called and succeeds, so reused WB text is not written back.
-                            if (videoTxt.LrIsNull() 
+                            if (videoTxt.IsEmpty() 
                                 && DaoSwtVoice.VideoToText(siteItem.SwtLoginResult.BaiduAppKey, savePath, out videoTxt))
                             {
-                                chatItem.MsgList.UpdateVideoTXT(videoid, videoTxt);
+                                chatItem.MsgList.SetVideoToText(videoid, videoTxt);
                                 siteItem.UpdateChat(ChatID, CPath, videoTxt);
                                 if (((EnumAppType)chatItem.AppType == EnumAppType.WB) && !((string)Json(jo["ChatVideoID"])).LrIsNull())
                                 {
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Bal
                 JObject jo = ((string)Json(args)).ToJObject(true);
                 string ChatID = (string)Json(jo["ChatID"]);
                 videoid = (string)Json(jo["videoid"]);
-                if (ChatID.LrIsNull() || videoid.LrIsNull())
+                if (ChatID.IsEmpty() || videoid.IsEmpty())
                 {
                     LrErrorMsg.ParamerEmpty.TError();
                 }
@@ -193,7 +193,7 @@ namespace EllaTec.Codes.Bal
                 ModChatMsgItem item = chatItem.MsgList.GetItem(m => m.VideoID == videoid);
                 if (item != null)
                 {
-                    VideoTXT = item.VideoTXT;
+                    VideoTXT = item.VideoToText;
                     blok = true;
                 }
             }
@@ -226,17 +226,17 @@ namespace EllaTec.Codes.Bal
                 string Txt = (string)Json(jo["txt"]);
                 // From is checked separately so the page can give a more specific message. These
                 // TError calls are caught below as LrException.
-                if (From.LrIsNull())
+                if (From.IsEmpty())
                 {
                     "请输入要翻译的语言".TError();
                 }
-                if (To.LrIsNull() || Txt.LrIsNull())
+                if (To.IsEmpty() || Txt.IsEmpty())
                 {
                     "请输入翻译内容或要翻译的语言".TError();
                 }
                 rtxt = DaoSwtTranslator.Translator(From, To, Txt,null);
                 // An empty translation is reported as a failure through Msg, not thrown.
-                if (rtxt.LrIsNull())
+                if (rtxt.IsEmpty())
                 {
                     msg = "翻译失败,请检查语言字符是否正确";
                 }

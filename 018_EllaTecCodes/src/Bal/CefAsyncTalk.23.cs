@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Bal
 					// empty here unless the robot step above set it.
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.AppType == EnumAppType.SouGouTG && modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
@@ -99,7 +99,7 @@ namespace EllaTec.Codes.Bal
 					flag = Post_SoGouZnzx_Info(value);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.AppType == EnumAppType.ALiOcpcTG && modChatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Bal
 					flag = PostData_ShenmaTG_Alsc_Pool(t);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.AppType == EnumAppType.TG360 && modChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Bal
 					flag = Post_360Jlkf_Info(value2);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.AppType == EnumAppType.ByteDanceTG)
@@ -155,7 +155,7 @@ namespace EllaTec.Codes.Bal
 					flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.Purview_ZiXun_ShengYiBao())
@@ -163,7 +163,7 @@ namespace EllaTec.Codes.Bal
 					flag = ShengYiBao_SendToRiLi_Info(modSwtPoolSyncItem, modChatItem.Visitor.aid, modChatItem.pagecodes, modChatItem.ShengYiBaoInfo.UserKey, modChatItem.ShengYiBaoInfo.AppKey);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.Robot_LandingPage_Action())
@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Bal
 					flag = Robot_LandingPage_Action(modSwtPoolSyncItem, modChatItem.Visitor.aid, modChatItem.pagecodes, modChatItem.RobotLandingPage.Key, modChatItem.RobotLandingPage.ReText);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				if (modChatItem.Purview_LandPage_ChangeToRobot())
@@ -184,7 +184,7 @@ namespace EllaTec.Codes.Bal
 					}
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
-					browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
 				string label = "";
@@ -308,7 +308,7 @@ namespace EllaTec.Codes.Bal
 			// branches have already replied and returned.
 			jObject.Add(LrDict.result, flag);
 			jObject.Add(LrDict.errmsg, text);
-			browser.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+			_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 		}
 
 		/// <summary>
@@ -352,7 +352,7 @@ namespace EllaTec.Codes.Bal
 			}
 			jObject.Add(LrDict.result, flag);
 			jObject.Add(LrDict.errmsg, text);
-			browser.ExecuteJavascript("jsTalkAutoMail" + jObject.ToString(Formatting.None) + "", "");
+			_parentForm.ExecuteJavascript("jsTalkAutoMail" + jObject.ToString(Formatting.None) + "", "");
 		}
 	}
 }

@@ -214,7 +214,7 @@ namespace EllaTec.Codes.Bal
                     if (!flag)
                     {
                         List<string> list6 = (from p in chatInfo.MsgList.GetList()
-                                              where p.Source == EnumMsgSource.Visitor
+                                              where p.MsgSource == EnumMsgSource.Visitor
                                               select p.Msg).ToList();
                         // The last visitor message is compared with the "_table" value from the
                         // request, not with "title"; the list must keep send order, since only its

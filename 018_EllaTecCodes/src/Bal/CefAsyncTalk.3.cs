@@ -19,7 +19,7 @@ namespace EllaTec.Codes.Bal
         {
             // Only a single non-empty site id is accepted; anything else answers false, which the
             // page gets as "no reason to stop exit".
-            if (c.Arguments == null || c.Arguments.Length != 1 || string.IsNullOrEmpty((string)c.Arguments[0]))
+            if (c.Arguments == null || c.Arguments.Length != 1 || string.IsNullOrEmpty(c.Arguments[0].StringValue))
             {
                 c.SetReturnValue(false);
                 return;
@@ -27,7 +27,7 @@ namespace EllaTec.Codes.Bal
 
             try
             {
-                string siteid = (string)c.Arguments[0];
+                string siteid = c.Arguments[0].StringValue;
                 EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem item = EllaTec.Codes.Pool.AsApplication.SwtTaskList.GetItem(s => s.SiteId == siteid);
                 // A site with no pool entry, or with an empty SiteUrl, is treated as having
                 // nothing to guard, and exit is allowed.
@@ -79,7 +79,7 @@ namespace EllaTec.Codes.Bal
             }
             // Only the first argument is passed on, as a string; a non-string value makes this
             // cast throw on the calling thread.
-            ThreadPool.QueueUserWorkItem(AsynServerSiteBylistingcodeHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsynServerSiteBylistingcodeHttp, c.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace EllaTec.Codes.Bal
 
             try
             {
-                string appid = (string)c.Arguments[0];
+                string appid = c.Arguments[0].StringValue;
                 EllaTec.Codes.Model.Mod.ModChatItem item = null;
                 item = (EllaTec.Codes.Model.Mod.ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.GetChatItem(appid);
                 // The trend chart exists only for BDTG rooms; every other app type gets an empty
@@ -120,7 +120,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(AsynGetMemuHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsynGetMemuHttp, c.Arguments[0].StringValue);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]	private void GetServerSetting(object a, CfrV8HandlerExecuteEventArgs c)
@@ -129,7 +129,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(AsynSeverSettingHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsynSeverSettingHttp, c.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(AsynGetBillInfoHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsynGetBillInfoHttp, c.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(AsynSeverHouseSystemHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsynSeverHouseSystemHttp, c.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace EllaTec.Codes.Bal
                 // A non-integer argument makes this cast throw, and the catch then returns today's
                 // date, so a bad offset falls back to an offset of 0 rather than failing the page
                 // call.
-                int day = (int)c.Arguments[0];
+                int day = c.Arguments[0].IntValue;
                 c.SetReturnValue(Codes.Common.ToJson.SystemDateToJsDateTime(Codes.Bal.DateANDTime.TimeServer.DateNow().AddDays(day)));
             }
             catch
@@ -200,7 +200,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem(AsyncGetPastwardRushingTabHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsyncGetPastwardRushingTabHttp, c.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(AsyncGetChatHistoryMsgTab, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsyncGetChatHistoryMsgTab, c.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -226,12 +226,12 @@ namespace EllaTec.Codes.Bal
         {
             try
             {
-                EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Update((string)c.Arguments[0]);
+                EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Update(c.Arguments[0].StringValue);
 
                 Codes.Common.ErrorLog.ConsolePrint("刷新系统设置：" + EllaTec.Codes.Common.ToJson.E1(EllaTec.Codes.Pool.AsApplication.SystemSettingInfo));
 
                 // 系统定义聊天室配置
-                EllaTec.Codes.Pool.AsApplication.UpdateAppConfigMenuList(Codes.Model.Enum.EnumAppConfigNodeType.Others);
+                EllaTec.Codes.Pool.AsApplication.UpdateAppConfigMenuList(Codes.Common.EnumAppConfigNodeType.Others);
 
             }
             catch
@@ -296,7 +296,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(AsynVoteSysConfigHttp, ((string)c.Arguments[0]));
+            ThreadPool.QueueUserWorkItem(AsynVoteSysConfigHttp, c.Arguments[0].StringValue);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace EllaTec.Codes.Bal
                         {
                             // JavaScriptStringEncode escapes quotes and backslashes so the service
                             // message cannot break out of the single-quoted alert literal.
-                            View.ExecuteJavascript("alert('" + HttpUtility.JavaScriptStringEncode(message) + "')", "");
+                            _parentForm.ExecuteJavascript("alert('" + HttpUtility.JavaScriptStringEncode(message) + "')", "");
                         }
                     }
                 }

@@ -2,6 +2,7 @@ using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using System;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace EllaTec.Codes.Bal

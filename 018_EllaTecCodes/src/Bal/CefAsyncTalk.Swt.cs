@@ -128,7 +128,7 @@ namespace EllaTec.Codes.Bal
                         {
                             // Only the Chat_Swt and Chat_SoGouZNZX sources send a notice. Any
                             // other Sogou source type is closed on the chat server only.
-                            if (((ModSouGouTGInfo)modChatItem.SouGouTGInfo).SoGouTGSourceType ==
+                            if (((ModSoGouTGInfo)modChatItem.SoGouTGInfo).SoGouTGSourceType ==
                                     EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                             {
                                 var jo = new JObject();
@@ -141,13 +141,13 @@ namespace EllaTec.Codes.Bal
                                 jo.Add("AppID", EnumSwtAppID.SD);
                                 ThreadPool.QueueUserWorkItem(DaoSoGouTGServer.RemoveSwtLoginGroup, jo);
                             }
-                            else if (((ModSouGouTGInfo)modChatItem.SouGouTGInfo).SoGouTGSourceType ==
+                            else if (((ModSoGouTGInfo)modChatItem.SoGouTGInfo).SoGouTGSourceType ==
                                 EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                             {
                                 var jo = new JObject();
                                 jo.Add("CMD", modChatItem.GetSwtID());
                                 jo.Add("ConversationID", modChatItem.GetSwtID());
-                                jo.Add("VisitUniqueID", modChatItem.SouGouTGInfo.GetVistUnionID());
+                                jo.Add("VisitUniqueID", modChatItem.SoGouTGInfo.GetVistUnionID());
                                 jo.Add("AppID", EnumSwtAppID.SD);
                                 jo.Add("AppType", (int)EnumAppType.SouGouTG);
                                 jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);

@@ -11,6 +11,19 @@ namespace EllaTec.Codes.Bal
 	public partial class CefAsyncTalk : JSObject
 	{
 		/// <summary>
+		/// The main window that the handlers act on and answer the page through.
+		/// </summary>
+		private frmMain _parentForm;
+
+		/// <summary>
+		/// The page's name of a function, by number: a hidden string (its placeholder "#n" here).
+		/// </summary>
+		private static string GetFunctionName(int number)
+		{
+			return gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(number);
+		}
+
+		/// <summary>
 		/// A list of pairs rather than a dictionary, so registration follows the order written in
 		/// the constructor, and the Add overload lets the collection initializer take two-value
 		/// entries.

@@ -1,3 +1,5 @@
+// ImportFromDLL (SendMessage/FindWindow/SetForegroundWindow and COPYDATASTRUCT) stands in part 004 (CymeRia, referenced).
+using ImportFromDLL = CymeRia.Code.ImportFromDLL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -70,27 +72,30 @@ namespace EllaTec.Codes.Common
                 // false.
                 while (!File.Exists(text))
                 {
-                    if (num != 0 || !FileUtil.ReleaseAppFile(text))
+                    // FileUtil.ReleaseAppFile (a copy of the program packed into the client) stands nowhere: a missing
+                    // program is not released, so the first pass already answers that it does not exist.
+                    if (num != 0 || true)
                     {
                         errorMsg = "微信配置程序不存在";
                         return false;
                     }
                     num = 1;
                 }
-                ModSwtPoolSyncItem swtTaskItem = AsApplication.SwtTaskList.GetSwtTaskItem(siteid, userid);
+                ModSwtPoolSyncItem swtTaskItem = AsApplication.SwtTaskList.Get(siteid, userid);
                 if (swtTaskItem == null)
                 {
                     errorMsg = "站点 " + siteid + " 的任务不存在";
                     return false;
                 }
-                if (!TaskExtension.IsSwtLoginResultValid(swtTaskItem.SwtLoginResult))
+                if (!swtTaskItem.SwtLoginResult.IsResultOK)
                 {
                     errorMsg = "当前站点登录状态无效";
                     return false;
                 }
                 // The page type is only checked when the site is not a marketing-data login. In
                 // that case only "", "swtweblogin", "swtlogin" and "swtstatus" are accepted.
-                if (!AsApplication.GetRunSwtSettingFormMarketingDataTrsLogin(swtTaskItem) && pagetype != "swtweblogin" && pagetype != "" && pagetype != "swtlogin" && pagetype != "swtstatus")
+                // (AsApplication.GetRunSwtSettingFormMarketingDataTrsLogin stands nowhere: no seat here is such a login.)
+                if (pagetype != "swtweblogin" && pagetype != "" && pagetype != "swtlogin" && pagetype != "swtstatus")
                 {
                     errorMsg = "页面类型参数错误";
                     return false;
@@ -98,44 +103,47 @@ namespace EllaTec.Codes.Common
                 EnumOtherAppName enumOtherAppName = EnumOtherAppName.SyvoNo;
                 // If the settings program is already running for this task, it is brought forward
                 // and true is returned. No new process is started and no parameters are sent.
-                if (SendMessageToTargetApp.ActivateExistApp(frmmain, swtTaskItem, enumOtherAppName.ToString()))
+                if (FindServiceWindow(frmmain, swtTaskItem, enumOtherAppName.ToString()))
                 {
                     return true;
                 }
+                // The helpers this list read its values through (TaskExtension, SiteGroupExtension, LrPoint.Get*,
+                // ScanTaskForm) stand nowhere: each value comes from the seat, its login result or the signed-in
+                // account; what nothing holds (proxy port, QR code, bound-site message) goes empty.
                 JObject jObject = new JObject();
                 jObject.Add("siteid", siteid);
                 jObject.Add("swtserverhost", SystemPara.SWT_WXVERIFY_SERVER_HOST);
-                jObject.Add("k2k_siteid", LrPoint.GetSiteid());
-                jObject.Add("k2k_userid", LrPoint.GetUserid());
+                jObject.Add("k2k_siteid", AsApplication.UserInfo.AccountSiteID);
+                jObject.Add("k2k_userid", AsApplication.UserInfo.AccountUserID);
                 jObject.Add("k2k_appid", SystemPara.WXVerify_AppID);
                 jObject.Add("k2k_svwxverifyisconfignospec", Process.GetCurrentProcess().Handle.ToString());
                 jObject.Add("k2k_svwxverifyconfigappurl", Convert.ToString(DateTime.Now));
-                jObject.Add("proxyserverhost", SiteGroupExtension.GetSwtLoginxctorHost(swtTaskItem));
-                jObject.Add("proxyserverport", SiteGroupExtension.GetSwtLoginxctorPort(swtTaskItem));
-                jObject.Add("swtloginresult", TaskExtension.GetSwtLoginResult(swtTaskItem.SwtLoginResult));
-                jObject.Add("swtloginresulttitle", TaskExtension.GetSwtLoginResultTitle(swtTaskItem.SwtLoginResult));
-                jObject.Add("swtqlogintime", Convert.ToString(SiteGroupExtension.GetSwtLastLoginTime(swtTaskItem)));
-                jObject.Add("swtqexpiredate", Convert.ToString(SiteGroupExtension.GetSwtExpireDate(swtTaskItem)));
+                jObject.Add("proxyserverhost", swtTaskItem.Host);
+                jObject.Add("proxyserverport", "");
+                jObject.Add("swtloginresult", swtTaskItem.SwtLoginResult.Result);
+                jObject.Add("swtloginresulttitle", swtTaskItem.SwtLoginResult.ResultErrorMsg);
+                jObject.Add("swtqlogintime", Convert.ToString(swtTaskItem.ActionInfo.Logintime));
+                jObject.Add("swtqexpiredate", Convert.ToString(swtTaskItem.SwtLoginResult.Expire));
                 // An empty or null page type is sent as "swtweblogin".
-                jObject.Add("k2k_invokesource", StringUtil.OutIsNullOrEmpty(pagetype) ? "swtweblogin" : pagetype);
+                jObject.Add("k2k_invokesource", string.IsNullOrEmpty(pagetype) ? "swtweblogin" : pagetype);
                 jObject.Add("wxencode", 9);
-                jObject.Add("k2k_siteidori", SiteGroupExtension.GetOriSiteid(swtTaskItem));
-                jObject.Add("wxuserecode", TaskExtension.WXuserEncode(AsApplication.UserInfo));
-                jObject.Add("wxuseracode", TaskExtension.WXUserACcode(AsApplication.UserInfo));
-                jObject.Add("wxissuperuser", TaskExtension.IsWxSuperUser(AsApplication.UserInfo));
+                jObject.Add("k2k_siteidori", swtTaskItem.SiteId);
+                jObject.Add("wxuserecode", AsApplication.UserInfo.AccountUserID);
+                jObject.Add("wxuseracode", AsApplication.UserInfo.AccountRelationKey);
+                jObject.Add("wxissuperuser", AsApplication.UserInfo.IsForcewxbind == 1);
                 // This is true only when more than one task is in the shared task list.
                 jObject.Add("multipleuserstatus", AsApplication.SwtTaskList.GetList().Count > 1);
-                jObject.Add("siteIsMarketingDataTrsLogin", Convert.ToInt32(AsApplication.GetRunSwtSettingFormMarketingDataTrsLogin(swtTaskItem)).ToString());
+                jObject.Add("siteIsMarketingDataTrsLogin", "0");
                 // A zero QR code value is sent as an empty string, not as "0".
-                jObject.Add("wxqrbase64", (TaskExtension.GetWxQrCode(swtTaskItem.SwtLoginResult) == 0L) ? "" : TaskExtension.GetWxQrCode(swtTaskItem.SwtLoginResult).ToString());
+                jObject.Add("wxqrbase64", "");
                 jObject.Add("swtsiterestart", Convert.ToString(swtTaskItem.WxRestartSwtLoginx));
-                jObject.Add("swtsiteverifyconfigappurl", (TaskExtension.IsAllowLogin(swtTaskItem.SwtLoginResult) ? 1 : 0));
-                jObject.Add("wxuser", LrPoint.GetUserName());
+                jObject.Add("swtsiteverifyconfigappurl", (swtTaskItem.SwtLoginResult.IsResultOK ? 1 : 0));
+                jObject.Add("wxuser", AsApplication.UserInfo.AccountUserID);
                 jObject.Add("sitelocalini", Application.StartupPath);
-                jObject.Add("swtsiteissuccess", TaskExtension.IsSwtLoginSuccess(swtTaskItem.SwtLoginResult) ? "1" : "0");
-                jObject.Add("swtkey", TaskExtension.GetSwtLoginResult(swtTaskItem.SwtLoginResult).ToString());
+                jObject.Add("swtsiteissuccess", swtTaskItem.SwtLoginResult.IsResultOK ? "1" : "0");
+                jObject.Add("swtkey", swtTaskItem.SwtLoginResult.Result);
                 jObject.Add("mainformvisible", frmmain.Visible);
-                jObject.Add("bkpcsitemsg", ScanTaskForm.BindSiteitemMsg(LrPoint.GetBkpcSiteid(), SiteGroupExtension.GetSwtLoginxctorHost(swtTaskItem)));
+                jObject.Add("bkpcsitemsg", "");
                 // The keys SyvoNo's Program.LRParaInit reads (siteid above); values EllaTec does not hold go empty/0.
                 jObject.Add("userid", userid);
                 jObject.Add("isadmin", swtTaskItem.IsAdmin ? "1" : "0");

@@ -154,10 +154,10 @@ namespace EllaTec.Codes.Common
                                 // The window is raised at most once per failing account, and only
                                 // when it is hidden or minimized. M_IsErrorShown is reset once
                                 // that account's result becomes empty.
-                                if (!item.M_IsErrorShown && (!mainForm.Visible || mainForm.WindowState == FormWindowState.Minimized))
+                                if (!item.M_IsErrorShown && (!t3bHeYFp26.Visible || t3bHeYFp26.WindowState == FormWindowState.Minimized))
                                 {
                                     item.M_IsErrorShown = true;
-                                    mainForm.ShowWindow();
+                                    t3bHeYFp26.ShowWindow();
                                 }
                             }
                             // An empty result means the account is not in an error state, so a
@@ -225,8 +225,8 @@ namespace EllaTec.Codes.Common
                             if (!isLoginErrorShown)
                             {
                                 isLoginErrorShown = true;
-                                mainForm.ShowWindow();
-                                mainForm.ExecuteScript(string.Format(GetString(494850), loginItems.Count == resultCount ? 1 : 0, errorText.Replace(GetString(134476), GetString(103102))));
+                                t3bHeYFp26.ShowWindow();
+                                t3bHeYFp26.ExecuteScript(string.Format(GetString(494850), loginItems.Count == resultCount ? 1 : 0, errorText.Replace(GetString(134476), GetString(103102))));
                             }
                         }
                         else if (errorText.Length > 0)
@@ -234,17 +234,17 @@ namespace EllaTec.Codes.Common
                             if (!isLoginErrorShown)
                             {
                                 isLoginErrorShown = true;
-                                mainForm.ShowWindow();
+                                t3bHeYFp26.ShowWindow();
                             }
                             WriteLog(GetString(494926) + errorText);
-                            mainForm.ExecuteScript(string.Format(GetString(494946), loginItems.Count == resultCount ? 1 : 0, errorText));
+                            t3bHeYFp26.ExecuteScript(string.Format(GetString(494946), loginItems.Count == resultCount ? 1 : 0, errorText));
                         }
                         else
                         {
                             // Once no account reports an error, the flag clears, so the next
                             // failure shows the window again and the page error state is reset.
                             isLoginErrorShown = false;
-                            mainForm.ExecuteScript(GetString(495020));
+                            t3bHeYFp26.ExecuteScript(GetString(495020));
                         }
                     }
 
@@ -290,12 +290,12 @@ namespace EllaTec.Codes.Common
                                     json.Add("isSuccess", true);
                                     json.Add("interfaceEventKey", item.ID.ToString());
                                     json.Add("loginById", 1);
-                                    mainForm.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
+                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
                                     json.Add("isSuccess", true);
                                     json.Add(GetString(12008), "");
                                     json.Add("loginById", 1);
-                                    mainForm.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
+                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
                                 }
                             }
                         }
@@ -322,12 +322,12 @@ namespace EllaTec.Codes.Common
                                     json.Add("isSuccess", true);
                                     json.Add("interfaceEventKey", item.ID.ToString());
                                     json.Add("loginById", 3);
-                                    mainForm.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
+                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
                                     json.Add("isSuccess", true);
                                     json.Add(GetString(12008), "");
                                     json.Add("loginById", 3);
-                                    mainForm.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
+                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
                                 }
                             }
                         }
@@ -424,7 +424,7 @@ namespace EllaTec.Codes.Common
                             if (sessionIds.Count > 0)
                             {
                                 AsApplication.ChatList.RemoveSessionBySessionids(sessionIds);
-                                mainForm.ExecuteScript(GetString(95518) + BelnoRix.ToListString<string>(sessionIds, GetString(95570)) + GetString(11890), GetString(5848));
+                                t3bHeYFp26.ExecuteScript(GetString(95518) + BelnoRix.ToListString<string>(sessionIds, GetString(95570)) + GetString(11890), GetString(5848));
                                 // The pause gives the page time to process the removal script
                                 // before more scripts are sent.
                                 Thread.Sleep(500);
@@ -453,7 +453,7 @@ namespace EllaTec.Codes.Common
                                         // account matches the chat.
                                         if (!chatItem.IsShowChat(loginItems.Where(x => x.ID.ToString() == chatItem.NumberID && x.UserID == chatItem.M_Account).FirstOrDefault(), true, false))
                                         {
-                                            mainForm.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
+                                            t3bHeYFp26.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
                                             continue;
                                         }
                                         ModSwtPoolSyncItem swtItem = AsApplication.SwtTaskList.GetItem(chatItem.NumberID, chatItem.M_Account);
@@ -473,7 +473,7 @@ namespace EllaTec.Codes.Common
                                             || (AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount > 0 && terminatedCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount >= terminatedCount)
                                             || (AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount > 0 && robotReceptionCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount >= robotReceptionCount))
                                         {
-                                            mainForm.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
+                                            t3bHeYFp26.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
                                         if (chatItem.Status == EnumChatState.Visiting && AsApplication.SystemSettingInfo.SessionFilter_VisitingTime != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_VisitingTime) < DateTime.Now
@@ -486,9 +486,9 @@ namespace EllaTec.Codes.Common
                                             {
                                                 chatItem.IsNoticed = true;
                                                 AsApplication.NoticeMsgList.Add(chatItem.NumberID, chatItem.SessionID, EnumSwtNoticeMsgType.ChatTimeout, chatItem.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
-                                                mainForm.FlashNotice(swtItem);
+                                                t3bHeYFp26.FlashNotice(swtItem);
                                             }
-                                            mainForm.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
+                                            t3bHeYFp26.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
                                         // Terminated chats are hidden once their last message is
                                         // older than TerminatedHideSeconds. The check repeats on
@@ -496,7 +496,7 @@ namespace EllaTec.Codes.Common
                                         if (chatItem.Status == EnumChatState.Terminated && AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime) < DateTime.Now)
                                         {
-                                            mainForm.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495534), GetString(5848));
+                                            t3bHeYFp26.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495534), GetString(5848));
                                         }
                                     }
                                 }

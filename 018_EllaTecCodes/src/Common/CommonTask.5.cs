@@ -63,8 +63,8 @@ namespace EllaTec.Codes.Common
                         // Counts visitor, leave-message and leave-telephone entries together; with
                         // none of them, hosting is timed from the chat start instead of from the
                         // last visitor message.
-                        int visitorMsgCount = ((EllaTec.Codes.Model.Mod.ModChatMsgList)chatItem.ChatMsgList).GetCount(p => visitorMsgSources.Contains(p.MsgSource));
-                        if (visitorMsgCount == 0 && chatItem.RobotHuaShu.IsEnabled)
+                        int visitorMsgCount = ((EllaTec.Codes.Model.Mod.ModChatMsgList)chatItem.ChatMsgList).GetCountByExpression(p => visitorMsgSources.Contains(p.MsgSource));
+                        if (visitorMsgCount == 0 && chatItem.RobotHuaShuInfo.IsEnabled)
                         {
                             //没有访客消息记录,按会话开始时间判断
                             var times = robotAccsSetting.First(o => o.SiteId == chatItem.AppID).Times;
@@ -107,7 +107,7 @@ namespace EllaTec.Codes.Common
                         if (toCustomerFirstMsg)
                         {
                             //仅在访客首条消息时托管
-                            int msgCount_visitor = ((EllaTec.Codes.Model.Mod.ModChatMsgList)chatItem.ChatMsgList).GetCount(p => p.MsgSource == EnumMsgSource.Visitor);
+                            int msgCount_visitor = ((EllaTec.Codes.Model.Mod.ModChatMsgList)chatItem.ChatMsgList).GetCountByExpression(p => p.MsgSource == EnumMsgSource.Visitor);
                             if (msgCount_visitor != 1)
                                 continue;
                         }
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.Common
                         CustomLog.WriteLog(string.Format(toCustomerFirstMsg
                             ? "TuoGuan first msg: times={0} operator={1} status={2} msgId={3} time={4} type={5} content={6}"
                             : "TuoGuan no answer: times={0} operator={1} status={2} msgId={3} time={4} type={5} content={6}",
-                            new object[] { noAnswerTimes, chatItem.Operator, chatItem.Status.ToString(), newMsg.MsgId, newMsg.MsgTime, newMsg.MsgType, newMsg.MsgContent }));
+                            new object[] { noAnswerTimes, chatItem.Operator, chatItem.Status.ToString(), newMsg.MsgID, newMsg.MsgTime, newMsg.MsgType, newMsg.MsgContent }));
 
                         // The question is stored without HTML; an empty result still leaves the
                         // chat hosted but queues no scripted answer.
@@ -146,9 +146,9 @@ namespace EllaTec.Codes.Common
                             continue;
                         // These fields are consumed by the scripted-answer step of the second
                         // loop, which may run in the same pass.
-                        chatItem.RobotHuaShu.HasNewQuestion = true;
-                        chatItem.RobotHuaShu.Question = question;
-                        chatItem.RobotHuaShu.QuestionMsgId = newMsg.MsgId;
+                        chatItem.RobotHuaShuInfo.HasNewQuestion = true;
+                        chatItem.RobotHuaShuInfo.Question = question;
+                        chatItem.RobotHuaShuInfo.QuestionMsgId = newMsg.MsgID;
                     }
                     #endregion
 
@@ -163,19 +163,19 @@ namespace EllaTec.Codes.Common
                         string msg;
                         if (!chatItem.IsChatCanSendOperatorMessage().Item1)
                             continue;
-                        if (chatItem.RobotHuaShu.State == HuaShuStateEnum.Pause)
+                        if (chatItem.RobotHuaShuInfo.State == HuaShuStateEnum.Pause)
                             continue;
 
                         var swtInfo = objLst.First(o => o.Accounts == chatItem.AppID + chatItem.Operator);
-                        if (swtInfo == null || chatItem.RobotHuaShu.IsFinished)
+                        if (swtInfo == null || chatItem.RobotHuaShuInfo.IsFinished)
                             continue;
-                        if (!chatItem.RobotHuaShu.IsInit)
+                        if (!chatItem.RobotHuaShuInfo.IsInit)
                             InitRobotHuaShu(swtInfo, chatItem);
 
                         #region 开场白
                         var visitorMsgs = chatItem.ChatMsgList.GetListByWhere(p => visitorMsgSources.Contains(p.MsgSource));
                         if (visitorMsgs.Count == 0
-                            && chatItem.RobotHuaShu.GetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "") != 999)//没有访客消息记录
+                            && chatItem.RobotHuaShuInfo.GetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "") != 999)//没有访客消息记录
                         {
                             string keyWordFirstMsg = swtInfo.GetRobotSettingInfo(EnumRobotSettingKey.KeyWordFirstMsg);
                             string firstMsg = swtInfo.GetRobotSettingInfo(EnumRobotSettingKey.FirstMsg);
@@ -195,14 +195,14 @@ namespace EllaTec.Codes.Common
 
                             // Only one opening line is sent per pass, the first one past the
                             // stored index; the last one stores 999 instead of its own index.
-                            if (firstMsgLst.Count > 0 && chatItem.RobotHuaShu.GetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "") < firstMsgLst.Count - 1)
+                            if (firstMsgLst.Count > 0 && chatItem.RobotHuaShuInfo.GetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "") < firstMsgLst.Count - 1)
                             {
                                 for (int i = 0; i < firstMsgLst.Count; i++)
                                 {
-                                    if (i > chatItem.RobotHuaShu.GetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, ""))
+                                    if (i > chatItem.RobotHuaShuInfo.GetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, ""))
                                     {
                                         var sendMsg = firstMsgLst[i];
-                                        chatItem.RobotHuaShu.SetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "", i == firstMsgLst.Count - 1 ? 999 : i);
+                                        chatItem.RobotHuaShuInfo.SetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "", i == firstMsgLst.Count - 1 ? 999 : i);
                                         CustomLog.WriteLog(CustomLog.LogChannel.托管, "KaiChangBai:" + sendMsg);
                                         SendSwtMsgTuoGuan(swtInfo, chatItem, sendMsg, null);
                                         break;
@@ -218,32 +218,32 @@ namespace EllaTec.Codes.Common
                         #region 底部机器人话术
                         bool b = false;
 
-                        if (chatItem.RobotHuaShu.HasNewQuestion)
+                        if (chatItem.RobotHuaShuInfo.HasNewQuestion)
                         {
                             var domainStrTime = swtInfo.GetRobotSettingInfo(EnumRobotSettingKey.DomainStrTime).ToInt();
                             // The configured delay is applied only before the first scripted
                             // answer of a chat, and it blocks the whole loop for that many
                             // seconds.
-                            if (chatItem.RobotHuaShu.RobotHuaShuOpeCount == 0 && domainStrTime > 0)
+                            if (chatItem.RobotHuaShuInfo.RobotHuaShuOpeCount == 0 && domainStrTime > 0)
                             {
                                 Thread.Sleep(domainStrTime * 1000);
                                 string.Format("Wait_RobotHuaShu_Time_={0} send={1}", chatItem.Operator, chatItem.CustomerId, domainStrTime).Log();
                             }
-                            GetRobotHuaShuAnswer(swtInfo, chatItem, chatItem.RobotHuaShu.Question);
-                            chatItem.RobotHuaShu.RobotHuaShuOpeCount++;
-                            chatItem.RobotHuaShu.HasNewQuestion = false;
+                            GetRobotHuaShuAnswer(swtInfo, chatItem, chatItem.RobotHuaShuInfo.Question);
+                            chatItem.RobotHuaShuInfo.RobotHuaShuOpeCount++;
+                            chatItem.RobotHuaShuInfo.HasNewQuestion = false;
                             // A question that differs from the last answered one moves the next
                             // send time into the past so the script may send at once.
-                            if (chatItem.RobotHuaShu.QuestionMsgId != chatItem.RobotHuaShu.LastQuestionMsgId)
-                                chatItem.RobotHuaShu.NextSendTime = DateTime.Now.AddMinutes(-1);
+                            if (chatItem.RobotHuaShuInfo.QuestionMsgId != chatItem.RobotHuaShuInfo.LastQuestionMsgId)
+                                chatItem.RobotHuaShuInfo.NextSendTime = DateTime.Now.AddMinutes(-1);
 
                             string sendStr = null;
                             bool isSendStr = false;
-                            if (!string.IsNullOrEmpty(chatItem.RobotHuaShu.Wait_RobotHuaShu_Time))
+                            if (!string.IsNullOrEmpty(chatItem.RobotHuaShuInfo.Wait_RobotHuaShu_Time))
                             {
                                 // Only the first entry's "Send" value is used as the proactive
                                 // message.
-                                JArray sendJarray = (JArray)BelnoRix.ToJArray(chatItem.RobotHuaShu.Wait_RobotHuaShu_Time, false);
+                                JArray sendJarray = (JArray)BelnoRix.ToJArray(chatItem.RobotHuaShuInfo.Wait_RobotHuaShu_Time, false);
                                 if (sendJarray != null && sendJarray.Count > 0)
                                 {
                                     sendStr = (string)((dynamic)sendJarray.ElementAt(0))["Send"];
@@ -258,11 +258,11 @@ namespace EllaTec.Codes.Common
 
                                 // When enabled, the first answer is queued as a follow-up question
                                 // after the proactive message.
-                                if (chatItem.RobotHuaShu.AnswerList != null && chatItem.RobotHuaShu.AnswerList.Count > 0)
+                                if (chatItem.RobotHuaShuInfo.AnswerList != null && chatItem.RobotHuaShuInfo.AnswerList.Count > 0)
                                 {
-                                    ModRobotHuaShu_Answer_FollowUpQuestion UpLink = (ModRobotHuaShu_Answer_FollowUpQuestion)chatItem.RobotHuaShu.AnswerList[0];
+                                    ModRobotHuaShu_Answer_FollowUpQuestion UpLink = (ModRobotHuaShu_Answer_FollowUpQuestion)chatItem.RobotHuaShuInfo.AnswerList[0];
                                     if (UpLink != null && AsApplication.SystemSettingInfo.SystemParaSetting_CHat_New_FirstAddUpLink)
-                                        chatItem.RobotHuaShu.FollowUpQuestions.Add(UpLink);
+                                        chatItem.RobotHuaShuInfo.FollowUpQuestions.Add(UpLink);
                                 }
                             }
                             else
@@ -277,11 +277,11 @@ namespace EllaTec.Codes.Common
                         #region 发送追问
 
                         //发送追问
-                        if (chatItem.RobotHuaShu.FollowUpQuestions != null && chatItem.RobotHuaShu.FollowUpQuestions.Count > 0)
+                        if (chatItem.RobotHuaShuInfo.FollowUpQuestions != null && chatItem.RobotHuaShuInfo.FollowUpQuestions.Count > 0)
                         {
                             // Only follow-ups whose time has come are taken; a copy is iterated so
                             // items can be removed from the original list.
-                            var fqList = chatItem.RobotHuaShu.FollowUpQuestions.Where(x => x.FollowUpQuestionTime <= DateTime.Now).ToList();
+                            var fqList = chatItem.RobotHuaShuInfo.FollowUpQuestions.Where(x => x.FollowUpQuestionTime <= DateTime.Now).ToList();
                             foreach (var fq in fqList)
                             {
                                 try
@@ -291,7 +291,7 @@ namespace EllaTec.Codes.Common
                                     // so it is never sent later.
                                     if (chatItem.IsVisitorOnline)
                                         SendSwtMsgTuoGuan(swtInfo, chatItem, fq.answer, null);
-                                    chatItem.RobotHuaShu.FollowUpQuestions.Remove(fq);
+                                    chatItem.RobotHuaShuInfo.FollowUpQuestions.Remove(fq);
                                 }
                                 catch (Exception ex)
                                 {
@@ -302,7 +302,7 @@ namespace EllaTec.Codes.Common
                         #endregion
 
                         //机器人话术发送问题
-                        if (chatItem.RobotHuaShu.NextSendTime > DateTime.Now || chatItem.RobotHuaShu.IsSending)
+                        if (chatItem.RobotHuaShuInfo.NextSendTime > DateTime.Now || chatItem.RobotHuaShuInfo.IsSending)
                             continue;
 
                         #region 机器人发送话术
@@ -311,15 +311,15 @@ namespace EllaTec.Codes.Common
                         // "End" hands the chat back to the agent; the command and pending
                         // follow-ups are cleared only after the database confirms the change, so a
                         // failed call is retried on a later pass.
-                        if (chatItem.RobotHuaShu.Command == "End")
+                        if (chatItem.RobotHuaShuInfo.Command == "End")
                         {
                             if (DaoACT_COMMON.swt_tuoguanrobot(chatItem.AppID, chatItem.GlobalId, chatItem.ServerId, chatItem.Operator, "Out_Group_UserGlobalID", "", "", "", "", 99999999))
                             {
-                                chatItem.RobotHuaShu.IsEnabled = false;
+                                chatItem.RobotHuaShuInfo.IsEnabled = false;
                                 DaoSwtServer.SwtReceviceData(chatItem.AppID, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_Operator", out msg);
                                 chatItem.LastTuoGuanTime = DateTime.Now;
-                                chatItem.RobotHuaShu.Command = "";
-                                chatItem.RobotHuaShu.FollowUpQuestions.Clear();
+                                chatItem.RobotHuaShuInfo.Command = "";
+                                chatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
                             }
                         }
                         #endregion

@@ -221,7 +221,7 @@ namespace EllaTec.Codes.Common
                     string tempContent = BelnoRix.ToJObject(tempItem.MsgContent)[TalkMessageEnum.text.ToString()].ToString();
                     result.Add(JToken.FromObject(new
                     {
-                        UserID = tempItem.Operator,
+                        UserID = tempItem.MsgOperator,
                         SendTime = tempItem.MsgTime,
                         MsgType = (int)tempItem.MsgType,
                         MsgContent = tempContent,

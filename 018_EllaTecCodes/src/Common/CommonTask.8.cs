@@ -159,7 +159,7 @@ namespace EllaTec.Codes.Common
                         // Reply only while the last real message came from the visitor or a left
                         // telephone number; a staff reply ends the wait.
                         if (msgItem.MsgSource != EnumMsgSource.Visitor && msgItem.MsgSource != EnumMsgSource.LeaveTelephone) continue;
-                        t = msgItem.AddTime;
+                        t = msgItem.MsgTime;
                         // Example: a message added at 10:00:00 with a wait time of 30 seconds
                         // becomes due after 10:00:30.
                         if (!(t.AddSeconds(wTimeAndContFirst.WaitingTimes) < DateTime.Now))
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Common
                         // Messages from before the chat was accepted do not count. Comparing
                         // against the recorded message id means one visitor message triggers at
                         // most one reply, even though this runs on every tick.
-                        if (!(t > chatItem.AcceptTime) || msgItem.MsgId == chatItem.WaitTimeoutReplyMsgId)
+                        if (!(t > chatItem.AcceptTime) || msgItem.MsgID == chatItem.WaitTimeoutReplyMsgId)
                         {
                             continue;
                         }
@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Common
                         }
                         // Record the answered message so the next tick does not send again for it.
                         // This line is reached only after the send call returns without throwing.
-                        chatItem.WaitTimeoutReplyMsgId = msgItem.MsgId;
+                        chatItem.WaitTimeoutReplyMsgId = msgItem.MsgID;
                     }
                 }
             }

@@ -18,6 +18,9 @@ namespace EllaTec.Codes.Common
     {
         private static bool 已显示软件 = false;
 
+        /// <summary>The main form the loops report to (RunSystemTask reads it; it stood in no piece).</summary>
+        private static frmMain t3bHeYFp26;
+
         /// <summary>
         /// 是否执行任务。只有点击执行任务按钮的时候，此项才为True。
         /// </summary>
@@ -35,24 +38,25 @@ namespace EllaTec.Codes.Common
                 //初始化创建线程
                 IsStart = true;
 
-                MainForm = frmmain;
+                t3bHeYFp26 = frmmain;
 
-                // This runs on the caller's thread before any background work is started.
-                CreateRequestPayPageCodeInteraction(frmmain);//常规公用的方法
+                // CreateRequestPayPageCodeInteraction(frmmain) and InitPlatformInteraction(frmmain) stand nowhere:
+                // the background loops below are the ones that exist (CommonTask.2/.3/.5, EllaTec.CommonTask).
 
-                InitPlatformInteraction(frmmain);
-
-                Thread dispatchthread = new Thread(new ThreadStart(RunDispatchMonitor));
-                ThreadHelp.SetThreadDefaultX2(dispatchthread, true);
+                // the periodic jobs (settings sync, version check, leaving messages, ...): CommonTask.2
+                Thread dispatchthread = new Thread(new ThreadStart(Tick));
+                dispatchthread.IsBackground = true;
                 dispatchthread.Start();
 
-                Thread orderthread = new Thread(new ThreadStart(RunOrderMonitor));
-                ThreadHelp.SetThreadDefaultX2(orderthread, true);
+                // the system task (my sessions, notices): CommonTask.3
+                Thread orderthread = new Thread(new ThreadStart(RunSystemTask));
+                orderthread.IsBackground = true;
                 orderthread.Start();
 
-                Task.Factory.StartNew(() => RunSyncWork());
+                // hosting (托管) messages: CommonTask.5; Baidu smart-consult auto answers: EllaTec.CommonTask
+                Task.Factory.StartNew(() => TuoGuanSendMsg());
 
-                Task.Factory.StartNew(() => RunPoolWork());
+                Task.Factory.StartNew(() => BaiduZNZX_AutoAnswer());
 
                 #region 订制平台订单获取
                 string[] dingZhiSites = new string[] { "20191108yk99" };
@@ -62,22 +66,22 @@ namespace EllaTec.Codes.Common
                 Boolean ExistsSites = AsApplication.SwtTaskList.GetCountByExpression(a => dingZhiSites.Contains(a.SiteId)) > 0;
                 if (ExistsSites)
                 {
-                    Task.Factory.StartNew(() => RunDingZhiSiteWork());
+                    // RunDingZhiSiteWork (the custom site's order fetch) stands nowhere: no job is started.
                 }
                 #endregion 
 
                 //订单超时监控
                 Thread timeoutthread = new Thread(new ThreadStart(GuestsWaitTimeoutBusiness));
-                ThreadHelp.SetThreadDefaultX2(timeoutthread, true);
+                timeoutthread.IsBackground = true;
                 timeoutthread.Start();
 
-                Task.Factory.StartNew(RunAfterTimeoutWork);
+                // RunAfterTimeoutWork stands nowhere: GuestsWaitTimeoutBusiness above is the timeout job.
 
                 // The HTTP tracker is set up last and only when SystemPara says to save to the
                 // database. It depends on Sys_Para_Load having run.
                 if (SystemPara.IsSaveHttpTrackerToDB)
                 {
-                    InitHttpTracker(frmmain);
+                    EllaTec.Codes.Tasks.AsyncHttpTrackerTask.Init(frmmain);
                 }
             }
             catch (Exception ex)

@@ -34,6 +34,7 @@ namespace EllaTec.Codes.Common
             ,img
             ,Kind75ConfigData
             ,TG360ZNZX
+            ,evrora//ZENNETEC (the channel its delay queue, tagging and business util log to; it stood in no piece)
         }
 
         static ReaderWriterLock rwl;

@@ -93,13 +93,14 @@ namespace EllaTec.Codes.Common
                     {
                         // One entry per distinct site, wait time and reply text; the lookup below
                         // takes the first entry for a site.
-                        List<af<string, int, string>> source = (from x in list select new af<string, int, string>(x.SiteId, BelnoRix.ToInt(x.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.AutoAnswer3_Time)), x.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.AutoAnswer3))).Distinct<af<string, int, string>>().ToList<af<string, int, string>>();
+                        // (af<,,> was the decompiler's name of this anonymous type: site, wait, reply)
+                        var source = (from x in list select new { SiteId = x.SiteId, WaitingTimes = BelnoRix.ToInt(x.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.AutoAnswer3_Time)), AnswerMsg = x.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.AutoAnswer3) }).Distinct().ToList();
                         ModChatList chatList = AsApplication.ChatList;
                         List<ModChatItem> chatItems = chatList.GetListByWhere(C => (((int)C.Status == 5) || ((int)C.Status == 8)) && ((int)C.AppType == 3) && ((int)C.BaiduTuiGuangInfo.SourceType == 2) && C.IsChatWithMe()).ToList<ModChatItem>();
                         foreach (ModChatItem chatItem in chatItems)
                         {
                             ModSwtPoolSyncItem swtItem = list.FirstOrDefault<ModSwtPoolSyncItem>(x => x.SiteId == chatItem.AppID && x.UserID == chatItem.AppUserId);
-                            af<string, int, string> answerSetting = source.FirstOrDefault<af<string, int, string>>(x => x.SiteId == chatItem.AppID);
+                            var answerSetting = source.FirstOrDefault(x => x.SiteId == chatItem.AppID);
                             // A missing setting, a wait of zero or less, or an empty reply turns
                             // automatic replies off for that site.
                             if (answerSetting == null || answerSetting.WaitingTimes <= 0 || !BelnoRix.IsNotEmpty(answerSetting.AnswerMsg))
@@ -146,7 +147,10 @@ namespace EllaTec.Codes.Common
             {
                 // Sending runs on a separate task so a slow send does not hold up the one-second
                 // scan. Exceptions thrown inside the task are not caught by this block.
-                Task.Factory.StartNew(() => CommonTask.SendBaiduZNZX_AutoAnswerMsg(swtItem, chatItem, msg));
+                // Stamped here so that the visitor message just answered gets one automatic reply (the scan above
+                // compares the last message's time with it; nothing else set it).
+                chatItem.LastAutoAnswerTime = DateTime.Now;
+                Task.Factory.StartNew(() => CommonTask.SendMsgToSwtAndSyncBdtg(swtItem, chatItem, msg));
             }
             catch (Exception ex)
             {
@@ -165,7 +169,7 @@ namespace EllaTec.Codes.Common
                 }
                 // A callback is queued every second whether or not the previous one has finished,
                 // so callbacks can overlap.
-                ThreadPool.QueueUserWorkItem(new WaitCallback(CommonTask.GuestsWaitTimeoutBusinessCallback), "");
+                ThreadPool.QueueUserWorkItem(new WaitCallback(CommonTask.GuestsWaitTimeoutAutoReply), "");
             }
         }
     }

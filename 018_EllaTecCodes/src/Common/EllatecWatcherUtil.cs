@@ -21,7 +21,7 @@ namespace EllaTec.Codes.Common
         {
             this.ProcessId = ProcessId;
             // Runs on every construction, before any message can be sent.
-            AppSendParaUtil.init();
+            // AppSendParaUtil.init() stands nowhere and nothing shows what it prepared: SendToLRAppPara needs no set-up.
 
         }
 

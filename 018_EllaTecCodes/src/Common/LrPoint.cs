@@ -1,5 +1,9 @@
+extern alias IxreDorExe;
 using System.Text;
 using EllaTec.Codes.Model.Enum;
+// The DES and Base64 helpers stand in part 008 (IxreDor, referenced under the alias IxreDorExe: its helpers are in the global namespace).
+using Base64Codex = IxreDorExe::Base64Codex;
+using DESCodex = IxreDorExe::DESCodex;
 
 namespace EllaTec.Codes.Common
 {

@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Common
                                     // Fallback count when the channel count is unavailable:
                                     // evaluations, left phone numbers and left messages count as
                                     // visitor messages here.
-                                    currentSidSendCount = chatItem.MsgList.GetCount(x =>
+                                    currentSidSendCount = chatItem.MsgList.GetCountByExpression(x =>
                                         x.MsgSource == EnumMsgSource.Visitor
                                         || x.MsgSource == EnumMsgSource.Evaluate
                                         || x.MsgSource == EnumMsgSource.LeaveTelephone

@@ -1401,5 +1401,31 @@ public class StringUtil
         }
         return tempvalue;
     }
+
+    /// <summary>
+    /// Whether the text carries the splitter string that marks a message from a channel (ModChatMsgItem's source checks);
+    /// no splitter configured: false.
+    /// </summary>
+    public static bool IsShangShanWenStr(string text, string spliter)
+    {
+        return !string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(spliter) && text.Contains(spliter);
+    }
+
+    /// <summary>
+    /// Whether hidden content is a C-started smart-help marker (ModChatMsgItem.IsC_Help_Msg: "是否示C开头智能帮助的消息").
+    /// </summary>
+    public static bool IsInCIinit(string hiddenContent)
+    {
+        return !string.IsNullOrEmpty(hiddenContent) && hiddenContent.StartsWith("C", StringComparison.Ordinal);
+    }
+
+    /// <summary>
+    /// Makes message text safe for a WM_COPYDATA string (AppSendParaUtil): NUL characters, which end the receiver's
+    /// string, are taken out.
+    /// </summary>
+    public static string ReplaceSpecialChar(string text)
+    {
+        return text == null ? null : text.Replace("\0", "");
+    }
 }
 }

@@ -1,3 +1,5 @@
+// ConvertTo stands in part 006 (ObdaNor, referenced): its IP, time and text conversions.
+using ConvertTo = ObdaNor.ConvertTo;
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -76,7 +78,9 @@ namespace EllaTec.Codes.Common
             {
                 result = GetText(49510);
             }
-            else if (SoGouTGManage.VytzxnTXXX(urlHost))
+            // SoGouTGManage.VytzxnTXXX(urlHost): a second Sogou host test that stands nowhere, its host held back like the
+            // ones above; the branch stays and matches nothing.
+            else if (false)
             {
                 result = GetText(49510);
             }
@@ -97,7 +101,9 @@ namespace EllaTec.Codes.Common
             {
                 result = GetText(49592);
             }
-            else if (ShenMaTGManage.sgozmqacGN(urlHost))
+            // ShenMaTGManage.sgozmqacGN(urlHost): a second ShenMa host test that stands nowhere (ShenMaTGManage is not in
+            // the repo), its host held back like the ones above; the branch stays and matches nothing.
+            else if (false)
             {
                 result = GetText(49592);
             }

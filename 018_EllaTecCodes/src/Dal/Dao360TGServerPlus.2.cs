@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Dal
 							// A new handler is built on each pass so a retry does not carry form
 							// fields or error state from the earlier attempt. The session cookies
 							// are shared through the pool item's container.
-							wwHttp selHttp = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
+							wwHttp selHttp = new wwHttp();
 							selHttp.IsBack = true;
 							selHttp.Method = RequestMethods.Post;
 							selHttp.AddPostKey("Charset", "");
@@ -190,7 +190,7 @@ namespace EllaTec.Codes.Dal
 						bool flag = false;
 						while (true)
 						{
-							wwHttp selHttp = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
+							wwHttp selHttp = new wwHttp();
 							selHttp.IsBack = true;
 							selHttp.Method = RequestMethods.Post;
 							selHttp.AddPostKey("Charset", "");
@@ -346,7 +346,7 @@ namespace EllaTec.Codes.Dal
 						bool flag = false;
 						while (true)
 						{
-							wwHttp selHttp2 = new wwHttp(modSwtPoolSyncItem.SwtLoginResult.CookieContainer);
+							wwHttp selHttp2 = new wwHttp();
 							selHttp2.IsBack = true;
 							selHttp2.Method = RequestMethods.Post;
 							selHttp2.AddPostKey("Charset", "");

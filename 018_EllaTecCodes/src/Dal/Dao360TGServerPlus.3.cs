@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A fresh handler is built on every attempt from the task's login result.
                     // Because of this, each attempt also gets new ticks and a new signature.
-                    var http = new wwHttp((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp();
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
                     http.AddPostKey("CallBack", "");
@@ -174,7 +174,7 @@ namespace EllaTec.Codes.Dal
                 var containerResult = string.Empty;
                 while (true)
                 {
-                    var http = new wwHttp((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp();
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
                     http.AddPostKey("CallBack", "");
@@ -258,7 +258,7 @@ namespace EllaTec.Codes.Dal
                 var containerResult = string.Empty;
                 while (true)
                 {
-                    var http = new wwHttp((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp();
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
                     http.AddPostKey("CallBack", "");
@@ -345,7 +345,7 @@ namespace EllaTec.Codes.Dal
                 var containerResult = string.Empty;
                 while (true)
                 {
-                    var http = new wwHttp((string)swtTask.SwtLoginResult);
+                    var http = new wwHttp();
                     http.KeepAlive = true;
                     http.RequestMethod = Codes.Model.Enum.EnumRequestMethod.Post;
                     http.AddPostKey("CallBack", "");

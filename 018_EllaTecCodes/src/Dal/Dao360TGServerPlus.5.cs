@@ -61,28 +61,28 @@ namespace EllaTec.Codes.Dal
                     {
                         // The first matching segment wins, and later segments with the same label
                         // are ignored.
-                        if (uIdInfo.inEmptyC())
+                        if (uIdInfo.IsEmpty())
                         {
                             uIdInfo = data.Replace(endLabel, "");
                         }
                     }
                     else if (data.Contains(queryKeyLabel) && data.EndsWith(endLabel))
                     {
-                        if (queryKeyInfo.inEmptyC())
+                        if (queryKeyInfo.IsEmpty())
                         {
                             queryKeyInfo = data.Replace(endLabel, "");
                         }
                     }
                     else if (data.Contains(buyKeyLabel) && data.EndsWith(endLabel))
                     {
-                        if (buyKeyInfo.inEmptyC())
+                        if (buyKeyInfo.IsEmpty())
                         {
                             buyKeyInfo = data.Replace(endLabel, "");
                         }
                     }
                     else if (data.Contains(keywordLabel) && data.EndsWith(endLabel))
                     {
-                        if (keywordInfo.inEmptyC())
+                        if (keywordInfo.IsEmpty())
                         {
                             keywordInfo = data.Replace(endLabel, "");
                         }
@@ -94,20 +94,20 @@ namespace EllaTec.Codes.Dal
                 // wherever it appears.
                 if (!isShowUserID)
                 {
-                    if (!uIdInfo.inEmptyC())
+                    if (!uIdInfo.IsEmpty())
                         explain = explain.Replace(uIdInfo, uIdLabel + hideText);
                 }
 
                 // The post, nickname and keyword values are hidden together under the one purview.
                 if (!isShowTijiaoJioayihilu)
                 {
-                    if (!queryKeyInfo.inEmptyC())
+                    if (!queryKeyInfo.IsEmpty())
                         explain = explain.Replace(queryKeyInfo, queryKeyLabel + hideText);
 
-                    if (!buyKeyInfo.inEmptyC())
+                    if (!buyKeyInfo.IsEmpty())
                         explain = explain.Replace(buyKeyInfo, buyKeyLabel + hideText);
 
-                    if (!keywordInfo.inEmptyC())
+                    if (!keywordInfo.IsEmpty())
                         explain = explain.Replace(keywordInfo, keywordLabel + hideText);
                 }
             }
@@ -175,7 +175,7 @@ namespace EllaTec.Codes.Dal
             {
                 // An empty page or an empty pID returns an empty guid, and the out values stay as
                 // cleared above.
-                if (textAll.inEmptyC() || pID.inEmptyC())
+                if (textAll.IsEmpty() || pID.IsEmpty())
                 {
                     return checkGuid;
                 }
@@ -203,7 +203,7 @@ namespace EllaTec.Codes.Dal
                                     string content = lineData.Substring(0, endIdx);
                                     // A line with an empty guid is skipped and the search goes on
                                     // to later lines.
-                                    if (!content.inEmptyC())
+                                    if (!content.IsEmpty())
                                     {
                                         checkGuid = content;
 

@@ -516,7 +516,7 @@ namespace EllaTec.Codes.Dal
                         // all count as visitor messages.
                         if (!bIsOk)
                         {
-                            iVisitorMsgCount = chatItem.MsgList.GetCount(x => x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone || x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.Evaluate);
+                            iVisitorMsgCount = chatItem.MsgList.GetCountByExpression(x => x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone || x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.Evaluate);
                         }
 
                         // The check is blocked only when the count is strictly below the minimum,

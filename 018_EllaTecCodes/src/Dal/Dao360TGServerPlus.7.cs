@@ -60,7 +60,7 @@ namespace EllaTec.Codes.Dal
 										{
 											// Visitor messages, left messages, left phone numbers
 											// and evaluations all count toward the limit.
-											num = ((ModChatMsgList)chatItem.MsgList).GetCount((ModChatMsgItem x) => x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone || x.MsgSource == EnumMsgSource.Evaluate || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone);
+											num = ((ModChatMsgList)chatItem.MsgList).GetCountByExpression((ModChatMsgItem x) => x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone || x.MsgSource == EnumMsgSource.Evaluate || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone);
 										}
 										// Refuses while the count is strictly below the limit, so
 										// with a limit of 3 the robot may take over from the third
@@ -123,7 +123,7 @@ namespace EllaTec.Codes.Dal
 									bool currentQuDaoSidVisitorMsgCount = PublicClass.GetCurrentQuDaoSidVisitorMsgCount(chatItem, ref num);
 									if (!currentQuDaoSidVisitorMsgCount)
 									{
-										num = ((ModChatMsgList)chatItem.MsgList).GetCount((ModChatMsgItem x) => x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone || x.MsgSource == EnumMsgSource.Evaluate || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone);
+										num = ((ModChatMsgList)chatItem.MsgList).GetCountByExpression((ModChatMsgItem x) => x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone || x.MsgSource == EnumMsgSource.Evaluate || x.MsgSource == EnumMsgSource.LeaveMsg || x.MsgSource == EnumMsgSource.LeaveTelephone);
 									}
 									bool flag6 = num < chatItem.BaiduRobotIcon.VisitorMsgCountLimit;
 									if (flag6)

@@ -53,7 +53,7 @@ namespace EllaTec.Codes.Dal
                     sp = new wwHttp();
                     sp.PostMode = 2;
                     sp.KeepAlive = true;
-                    sp.HandleCookies = false;
+                    // sp.HandleCookies = false: wwHttp (stubs/wwHttp) has no such switch and keeps no cookies.
                     sp.Timeout = 60;
                     sp.AddPostKey("userid", modSwtPoolSyncItem.UserID);
                     // Drops the first three characters of the stored site id, so an id shorter
@@ -61,7 +61,7 @@ namespace EllaTec.Codes.Dal
                     sp.AddPostKey("siteid", modSwtPoolSyncItem.SiteId.Remove(0, 3));
                     sp.AddPostKey("sid", sid);
                     sp.AddPostKey("info", msg);
-                    sp.AddPostKey("msgkind", msgkind);
+                    sp.AddPostKey("msgkind", msgkind.ToString());
                     sp.AddPostKey("sn", modSwtPoolSyncItem.SN);
 
                     tx = sp.GetUrl(host + "/pool.ashx" + modSwtPoolSyncItem.GetCdnQuery());

@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Dal
                 // a new timestamp and a new request id.
                 while (true)
                 {
-                    wwHttp httpHandler = new wwHttp(modSwtPoolSyncItem.SwtLoginResult);
+                    wwHttp httpHandler = new wwHttp();
                     httpHandler.IsPost = true;
                     httpHandler.PostType = 2;
                     httpHandler.AddPostKey("cmd", "");
@@ -194,7 +194,7 @@ namespace EllaTec.Codes.Dal
                 bool retried = false;
                 while (true)
                 {
-                    wwHttp httpHandler = new wwHttp(modSwtPoolSyncItem.SwtLoginResult);
+                    wwHttp httpHandler = new wwHttp();
                     httpHandler.IsPost = true;
                     httpHandler.PostType = 2;
                     httpHandler.AddPostKey("cmd", "");

@@ -90,7 +90,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A new handler is built on each pass so the retry does not reuse form fields
                     // or error state from the failed attempt.
-                    wwHttp http = new wwHttp(swtTaskItem.SwtLoginResult.Cookie);
+                    wwHttp http = new wwHttp();
                     http.KeepAlive = true;
                     http.SetContentType(EHttpHandlerDataType.Form);
                     http.AddPostKey(X[""], "");
@@ -179,7 +179,7 @@ namespace EllaTec.Codes.Dal
                 bool isRetried = false;
                 while (true)
                 {
-                    httpHandler = new wwHttp(swtTaskItem.SwtLoginResult.Cookie);
+                    httpHandler = new wwHttp();
                     httpHandler.KeepAlive = true;
                     httpHandler.SetContentType(EHttpHandlerDataType.Form);
                     httpHandler.AddPostKey(X[""], "");

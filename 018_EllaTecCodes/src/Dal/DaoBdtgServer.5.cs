@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Dal
                     {
 
                         //完成签名
-                        wwHttp httpHandler = new wwHttp(swtItem.SwtLoginResult);
+                        wwHttp httpHandler = new wwHttp();
 
                         httpHandler.IsSwtData = true;
                         httpHandler.ReqMode = 2;
@@ -375,7 +375,7 @@ namespace EllaTec.Codes.Dal
                 {
 
                     //完成签名
-                    wwHttp httpHandler = new wwHttp(swtItem.SwtLoginResult);
+                    wwHttp httpHandler = new wwHttp();
                     httpHandler.IsSwtData = true;
                     httpHandler.ReqMode = 2;
                     httpHandler.AddHeader("access-token", "");

@@ -112,7 +112,7 @@ namespace EllaTec.Codes.Dal
                 // second timeout, is logged and ends the loop.
                 while (true)
                 {
-                    var request = new wwHttp(GetLoginUrl(model.SwtLoginResult));
+                    var request = new wwHttp();
                     request.IsPost = true;
                     request.RetryCount = 2;
                     request.AddPostKey("token", "");
@@ -205,7 +205,7 @@ namespace EllaTec.Codes.Dal
                 var retried = false;
                 while (true)
                 {
-                    var request = new wwHttp(GetLoginUrl(model.SwtLoginResult));
+                    var request = new wwHttp();
                     request.IsPost = true;
                     request.RetryCount = 2;
                     request.AddPostKey("token", "");

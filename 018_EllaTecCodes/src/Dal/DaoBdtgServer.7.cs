@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Dal
             string sResultText = string.Empty;
             try
             {
-                wwHttp http = new wwHttp(swtSyncPoolItem.SwtLoginResult);
+                wwHttp http = new wwHttp();
 
                 //先获取当前客服设置的微信二维码，如果客服没有设置接待微信二维码，则获取默认的微信二维码，没有就隐藏相关参数。
                 
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // A fresh handler is built on each pass so parameters from the failed try are
                     // not added twice.
-                    wwHttp http = new wwHttp(swtSyncPoolItem.SwtLoginResult);
+                    wwHttp http = new wwHttp();
                     http.KeepAlive = true;
                     http.RetryTimes = 2;
                     http.Timeout = 5;

@@ -92,7 +92,7 @@ namespace EllaTec.Codes.Dal
                 string resulthere;
                 while (true)
                 {
-                    httpHelxx = new wwHttp(swtModSync.SwtLoginResult);
+                    httpHelxx = new wwHttp();
                     httpHelxx.IsReturnResult = true;
                     httpHelxx.Method = HttpMethodCode.POST;
                     httpHelxx.AddPostKey("version", "50");
@@ -200,7 +200,7 @@ namespace EllaTec.Codes.Dal
                 bool _isTryAgain = false;
                 while (true)
                 {
-                    var httpHelxx = new wwHttp(swtModSync.SwtLoginResult);
+                    var httpHelxx = new wwHttp();
                     httpHelxx.IsReturnResult = true;
                     httpHelxx.Method = HttpMethodCode.POST;
                     httpHelxx.AddPostKey("version", "50");

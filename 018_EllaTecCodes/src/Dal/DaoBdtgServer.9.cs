@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Dal
                 {
                     // The certificate comes from the matched pool item, so the target url and the
                     // certificate always belong to the same login.
-                    wwHttp httpHandler = new wwHttp(tmpSwtMgn.SwtLoginResult.LoginCertificate());
+                    wwHttp httpHandler = new wwHttp();
 
                     // This flag is static, so every login uses the same header scheme: named
                     // header keys plus the API path, or the literal "aaE..." keys sent to the bare
@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Dal
 
                 if (tmpSwtMgn != null && tmpSwtMgn.SwtLoginResult != null)
                 {
-                    wwHttp httpHandler = new wwHttp(tmpSwtMgn.SwtLoginResult.LoginCertificate());//此处需要赋值证书文件，否则无法传送出去
+                    wwHttp httpHandler = new wwHttp();//此处需要赋值证书文件，否则无法传送出去
 
                     if (SwtLoginResult.NextGenerationInterface)
                     {

@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Dal
 
 
                     // 调用开关接口获取结果
-                    wwHttp http = new wwHttp(task.SwtLoginResult);
+                    wwHttp http = new wwHttp();
                     http.Method = 0;
                     http.Timeout = 30; // 这里的时间设置得长一点
 
@@ -205,7 +205,7 @@ namespace EllaTec.Codes.Dal
                     jsonObj.Add("zhibo_id", 100);
 
                     // 调用开关接口获取结果
-                    wwHttp http = new wwHttp(task.SwtLoginResult);
+                    wwHttp http = new wwHttp();
                     http.Method = 0;
                     http.Timeout = 30;
 

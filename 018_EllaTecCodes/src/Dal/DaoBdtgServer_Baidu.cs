@@ -46,7 +46,7 @@ namespace EllaTec.Codes.Dal
                 // each pass as well.
                 while (true)
                 {
-                    wwHttp httpHandler = new wwHttp(Convert.ToString(swtTaskItem.SwtLoginResult));
+                    wwHttp httpHandler = new wwHttp();
                     httpHandler.IsPost = true;
                     httpHandler.RetryTimes = 2;
 

@@ -1,3 +1,5 @@
+// ConvertTo stands in part 006 (ObdaNor, referenced): its IP, time and text conversions.
+using ConvertTo = ObdaNor.ConvertTo;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -48,7 +48,7 @@ namespace EllaTec.Codes.Dal
                     {
                         return;
                     }
-                    wwHttp http = new wwHttp(item.SwtLoginResult.Cookies);
+                    wwHttp http = new wwHttp();
                     http.RetryTimes = 2;
                     http.KeepAlive = true;
                     http.AddPostKey("str_9862", item.Token);
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Dal
             url = string.Empty;
             try
             {
-                wwHttp http = new wwHttp(swtitem.SwtLoginResult.Cookies);
+                wwHttp http = new wwHttp();
                 http.RetryTimes = 2;
                 http.KeepAlive = true;
                 http.AddPostKey("str_9862", swtitem.Token);

@@ -40,7 +40,7 @@ namespace EllaTec.Codes.Dal
                             File.Copy(filepath, cachefile, true);
                         }
                     }
-                    var http = new wwHttp(swtitem.SwtLoginResult)
+                    var http = new wwHttp()
                     {
                         HttpMethod = HttpMethod.Post,
                         UseKmsRetry = true
@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     // Only the first three characters of the login user are sent. A user shorter
                     // than three characters makes Substring throw; that is caught and logged, and
@@ -148,7 +148,7 @@ namespace EllaTec.Codes.Dal
                     {
                         assignid = swtitem.SiteId;
                     }
-                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     // Here the three-character sender id is encrypted with SystemPara.EncryptKey,
                     // whereas CloseChat and AcceptTransferChat send it as plain text.
@@ -189,7 +189,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
                     // For a cross-site transfer, the current site is always sent as the source,
@@ -231,7 +231,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new wwHttp(swtitem.SwtLoginResult) { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
                     http.PostData("key", swtitem.SwtKey);
                     http.PostData("sessionid", sessionid);
                     // The name parameter is sent as clientsiteid.

@@ -28,7 +28,7 @@ namespace EllaTec.Codes.Dal
             bool result = false;
             try
             {
-                wwHttp handle = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp handle = new wwHttp();
                 handle.RequestType = HttpRequestType.Json;
 
                 // The login id, agent session and encoded user id go with every call. The target
@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Dal
             bool result = false;
             try
             {
-                wwHttp handle = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp handle = new wwHttp();
                 handle.RequestType = HttpRequestType.Json;
                 handle.BasicAuthen = true;
 
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Dal
                 else
                 {
                     //设置不成功，改用另一接口重新设置
-                    handle = new wwHttp(swtitem.SwtLoginResult);
+                    handle = new wwHttp();
                     handle.RequestType = HttpRequestType.Json;
                     handle.BasicAuthen = true;
 
@@ -170,7 +170,7 @@ namespace EllaTec.Codes.Dal
 
             try
             {
-                wwHttp handle = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp handle = new wwHttp();
                 handle.RequestType = HttpRequestType.Json;
                 handle.BasicAuthen = true;
 

@@ -49,7 +49,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 ModSwtPoolSyncItem swtitem = (ModSwtPoolSyncItem)swtItem;
-                wwHttp httpHandler = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.Method = HttpMethod.POST;
                 httpHandler.HasAuth = true;
                 wwHttp entity = httpHandler;
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Dal
             string text;
             try
             {
-                wwHttp httpHandler = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.Method = HttpMethod.POST;
                 httpHandler.HasAuth = true;
                 wwHttp httpHandler2 = httpHandler;
@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Dal
                 string cityview = Convert.ToString(jobject["cityview"]);
                 string visiterName = Convert.ToString(jobject["VisiterName"]);
                 
-                wwHttp httpHandler = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp httpHandler = new wwHttp();
                 httpHandler.Method = HttpMethod.POST;
                 httpHandler.HasAuth = true;
                 wwHttp httpHandler2 = httpHandler;

@@ -22,7 +22,7 @@ namespace EllaTec.Codes.Dal
             bool issendsucc = false;
             try
             {
-                wwHttp client = new wwHttp(swtitem.SwtLoginResult.CookieContainer);
+                wwHttp client = new wwHttp();
                 client.SetTimeout(2);
                 client.EnableRedirect = true;
                 client.AddPostKey("token", swtitem.Token);
@@ -68,7 +68,7 @@ namespace EllaTec.Codes.Dal
                 {
                     File.Copy(filepath, localfile, true);
                 }
-                client = new wwHttp(swtitem.SwtLoginResult.CookieContainer);
+                client = new wwHttp();
                 client.SetTimeout(2);
                 client.EnableRedirect = true;
                 client.AddPostKey("token", swtitem.Token);
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.Dal
                 {
                     return;
                 }
-                wwHttp client = new wwHttp(item.SwtLoginResult.CookieContainer);
+                wwHttp client = new wwHttp();
                 client.SetTimeout(2);
                 client.EnableRedirect = true;
                 // Remove(3) keeps the first three characters, the same as Substring(0, 3) in the

@@ -34,7 +34,7 @@ namespace EllaTec.Codes.Dal
                 // the encoded text.
                 msgContent = string.Format("{0}", HttpUtility.UrlEncode(msgContent));
 
-                wwHttp http = new wwHttp(swtitem.SwtLoginResult);
+                wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
 

@@ -52,3 +52,24 @@ namespace EllaTec.Codes.Dal
         }
     }
 }
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoSwtServer
+    {
+        /// <summary>
+        /// The number of visitors that entered a site between two days (the accounts page's "totalVisitorNumb"): the chats
+        /// of the site in the client's pool that started on those days. It stood in no piece.
+        /// </summary>
+        public static int GetDownEnterNumBySite(string siteid, System.DateTime startDay, System.DateTime endDay)
+        {
+            System.DateTime from = startDay.Date, to = endDay.Date.AddDays(1);
+            int n = 0;
+            foreach (ModChatItem item in EllaTec.Codes.Pool.AsApplication.ChatList.GetList())
+            {
+                if (item.AppID == siteid && item.CreateTime >= from && item.CreateTime < to) n++;
+            }
+            return n;
+        }
+    }
+}

@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Dal
                     return;
                 }
                 //读历史配置
-                string content = FileUtil.DeserializeFileToObject(filepath);
+                string content = FileUtil.DeserializeFileToObject(filepath) as string;
                 JObject setobj = BelnoRix.ToJObject(content, false);
                 // If the content does not parse to a JSON object, the method stops here. The item
                 // keeps whatever values it already had.
@@ -300,7 +300,7 @@ namespace EllaTec.Codes.Dal
                 {
                     return jo;
                 }
-                string content = FileUtil.DeserializeFileToObject(filepath);
+                string content = FileUtil.DeserializeFileToObject(filepath) as string;
                 JObject setobj = BelnoRix.ToJObject(content, false);
                 if (object.Equals(setobj, null))
                 {
@@ -365,7 +365,7 @@ namespace EllaTec.Codes.Dal
                     EllaTec.Codes.Pool.SystemPara.LoginAccountDynamicPwd = string.Empty;
                     return jo;
                 }
-                string content = FileUtil.DeserializeFileToObject(filepath);
+                string content = FileUtil.DeserializeFileToObject(filepath) as string;
                 JObject setobj = BelnoRix.ToJObject(content, false);
                 if (object.Equals(setobj, null))
                 {
@@ -422,7 +422,7 @@ namespace EllaTec.Codes.Dal
                 {
                     return;
                 }
-                string content = FileUtil.DeserializeFileToObject(filepath);
+                string content = FileUtil.DeserializeFileToObject(filepath) as string;
                 setobj = BelnoRix.ToJObject(content, false);
                 if (setobj != null)
                 {

@@ -79,6 +79,7 @@ namespace EllaTec
         private OpenFileDialog openFileDialog1;
         private ToolStripMenuItem toolStripMenuItem9;
         private Button button22;
+        private frmMain mainForm;
 
         public CacheTest()
         {
@@ -111,9 +112,8 @@ namespace EllaTec
         private void btnMinimize_Click(object a, EventArgs c)
         {
             this.WindowState = FormWindowState.Minimized;
-            // Restores the window after it has been minimized; the arguments 5 and 100 are passed
-            // through to RestoreAfterDelay.
-            this.RestoreAfterDelay(5, 100);
+            // Flashes the minimized window's taskbar button 5 times, 100 ms apart.
+            FlashWindowUtil.Start(this, 5, 100);
         }
         
         private void button2_Click(object a, EventArgs c)

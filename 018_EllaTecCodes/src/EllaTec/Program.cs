@@ -11,8 +11,9 @@ using QoCqgXCa54BvGANvuai;
 using EllaTec.Codes.Dal;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using StringDecryptor = gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z;
 namespace EllaTec;
+// inside the namespace, so that this alias wins over the global StringDecryptor class of the stand-in
+using StringDecryptor = gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z;
 internal static class Program
 {
 	[MethodImpl(MethodImplOptions.NoInlining)]

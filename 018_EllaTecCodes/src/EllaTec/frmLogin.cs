@@ -1,3 +1,5 @@
+// ImportFromDLL (SendMessage/FindWindow/SetForegroundWindow and COPYDATASTRUCT) stands in part 004 (CymeRia, referenced).
+using ImportFromDLL = CymeRia.Code.ImportFromDLL;
 using Chromium.Event;
 using System;
 using System.Collections.Generic;
@@ -17,6 +19,53 @@ namespace EllaTec
 {
     public partial class frmLogin : HtmlUIForm
     {
+        /// <summary>
+        /// Set once the local login page has loaded, so webLoadComplate is sent only once.
+        /// </summary>
+        private bool dvrozM8bLF;
+
+        /// <summary>
+        /// The monitor the window was last laid out for.
+        /// </summary>
+        private Screen TjWojqFY5A;
+
+        /// <summary>
+        /// Saved window layouts by monitor device name.
+        /// </summary>
+        private Dictionary<string, FormLayoutInfo> fCcoHimiCh;
+
+        private System.ComponentModel.IContainer kJ2TbkZELv = null;
+
+        /// <summary>
+        /// Account and password from the command line (both empty when the user types them).
+        /// </summary>
+        private readonly string account;
+        private readonly string password;
+
+        public frmLogin(string account, string password)
+        {
+            this.InitializeComponent();
+            this.account = account;
+            this.password = password;
+            this.TjWojqFY5A = Screen.FromControl(this);
+            this.fCcoHimiCh = EllaTec.Codes.Pool.AsApplication.psScreenLayout;
+            base.GlobalObject.AddFunction("JsResetZoom").Execute += this.JsResetZoom;
+            base.GlobalObject.AddFunction("JsSetZoom").Execute += this.JsSetZoom;
+            base.GlobalObject.AddFunction("JsShowErrorInfo").Execute += this.JsShowErrorInfo;
+            base.GlobalObject.AddFunction("JsClearAccount").Execute += this.JsClearAccount;
+            base.GlobalObject.AddFunction("JsAction1").Execute += this.JsAction1;
+            base.GlobalObject.AddFunction("JsAction2").Execute += this.JsAction2;
+            base.GlobalObject.AddFunction("JsAction3").Execute += this.JsAction3;
+            base.GlobalObject.AddFunction("JsAction4").Execute += this.JsAction4;
+            base.RequestHandler.OnResourceResponse += this.Chromium_OnResourceResponse;
+            base.RequestHandler.OnResourceLoadComplete += this.Chromium_OnResourceLoadComplete;
+            base.ContextMenuHandler.OnBeforeContextMenu += this.ContextMenuHandler_OnBeforeContextMenu;
+            base.ContextMenuHandler.OnContextMenuCommand += this.ContextMenuHandler_OnContextMenuCommand;
+            base.LoadUrl(LoginPageUrl);
+        }
+
+        private const string LoginPageUrl = "file:///HtmlUI/docking/demo/login.htm";
+
         /// <summary>
         /// Exceptions are logged rather than rethrown, so a bad URL or a missing response never
         /// escapes this browser callback.
@@ -205,7 +254,7 @@ namespace EllaTec
             {
                 // Relayout happens only in DPI-awareness mode 2 when the process is DPI-aware at
                 // runtime. It runs only when the window reaches a different monitor.
-                if (EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.GlobalParaSetting_DpiAwareness == 2 && ImportFromDLL.IsRuntimeDpiAwareness())
+                if (EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.GlobalParaSetting_DpiAwareness == 2 && EllaTec.Codes.Common.ScreenLayout.MonitorUtil.IsRuntimeDpiAwareness())
                 {
                     Screen screen = Screen.FromControl(this);
                     if (screen.DeviceName != this.TjWojqFY5A.DeviceName)

@@ -76,7 +76,7 @@ namespace EllaTec
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool IsLanvoZa(object a)
 		{
-			return ZENNETECBusinessUtil.IsLanvoZa((string)a);
+			return ZENNETECBusinessUtil.IsLvChongChong((string)a);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetScreenLayoutConfig(object a, object c, object e)

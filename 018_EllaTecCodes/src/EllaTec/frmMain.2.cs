@@ -13,7 +13,7 @@ namespace EllaTec
     {
         public void SetMax()
         {
-            isMax = true;
+            isMaximized = true;
             FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             Rectangle workingArea = Screen.GetWorkingArea(this);
             this.Size = new Size(workingArea.Width, workingArea.Height);

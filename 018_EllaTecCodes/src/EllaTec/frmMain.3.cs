@@ -29,7 +29,7 @@ namespace EllaTec {
                 // When the pending menu data carries this type value, the browser's own menu is
                 // kept except for the entry at index 1, and nothing else is built. The shared data
                 // is cleared before returning so the next right-click starts without it.
-                if ((menuInfo != null) && IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(14862)))
+                if ((menuInfo != null) && StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(14842))), DecodeString(14862)))
                 {
                     RemoveMenuItemAt(GetMenuModel(args), 1);
                     Codes.Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
@@ -42,7 +42,7 @@ namespace EllaTec {
                 {
                     AddMenuItem(GetMenuModel(args), 114, DecodeString(14880));
                 }
-                if (HasText(GetSelectionText(GetMenuParams(args))))
+                if (IsNotEmpty(GetSelectionText(GetMenuParams(args))))
                 {
                     AddMenuItem(GetMenuModel(args), 113, DecodeString(14888));
                 }
@@ -84,7 +84,7 @@ namespace EllaTec {
                     }
                 }
                 // The link entry needs a non-empty link that matches the pattern, ignoring case.
-                if (HasText(GetLinkUrl(GetMenuParams(args))) && IsRegexMatch(GetLinkUrl(GetMenuParams(args)), DecodeString(15090), RegexOptions.IgnoreCase))
+                if (IsNotEmpty(GetLinkUrl(GetMenuParams(args))) && IsRegexMatch(GetLinkUrl(GetMenuParams(args)), DecodeString(15090), RegexOptions.IgnoreCase))
                 {
                     AddMenuItem(GetMenuModel(args), 38, DecodeString(15114));
                 }
@@ -94,23 +94,23 @@ namespace EllaTec {
                 {
                     // Each of these four flags adds its entry only when it equals the same
                     // compared value. Ids 40 and 42 share a label, as do 41 and 43.
-                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15130))), DecodeString(15156)))
+                    if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(15130))), DecodeString(15156)))
                     {
                         AddMenuItem(GetMenuModel(args), 40, DecodeString(15162));
                     }
-                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15174))), DecodeString(15156)))
+                    if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(15174))), DecodeString(15156)))
                     {
                         AddMenuItem(GetMenuModel(args), 41, DecodeString(15202));
                     }
-                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15214))), DecodeString(15156)))
+                    if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(15214))), DecodeString(15156)))
                     {
                         AddMenuItem(GetMenuModel(args), 42, DecodeString(15162));
                     }
-                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15264))), DecodeString(15156)))
+                    if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(15264))), DecodeString(15156)))
                     {
                         AddMenuItem(GetMenuModel(args), 43, DecodeString(15202));
                     }
-                    if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15316)))
+                    if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(14842))), DecodeString(15316)))
                     {
                         // Entry 10 always appears for this kind; the setting only picks which
                         // label it shows.
@@ -123,8 +123,8 @@ namespace EllaTec {
                             AddMenuItem(GetMenuModel(args), 10, DecodeString(15354));
                         }
                         AddMenuItem(GetMenuModel(args), 44, DecodeString(15372));
-                        string chatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
-                        string accountKey = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(15384)));
+                        string chatId = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(6546)));
+                        string accountKey = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(15384)));
                         ModChatItem chat = FindChat(Codes.Pool.AsApplication.ChatList, chatId);
                         // Without a known chat that has an id, or a task for its site and account,
                         // only entries 10 and 44 are built for this kind.
@@ -146,7 +146,7 @@ namespace EllaTec {
                                 // written only when both the chat and its task are found.
                                 // Otherwise the previously stored value is left in place.
                                 Codes.Pool.AsApplication.Menu_SystemDataInfo = chatData.ToString();
-                                int menuType = ToInt(GetJsonValue(menuInfo, DecodeString(15466)));
+                                int menuType = ToInt(GetJObjectValue(menuInfo, DecodeString(15466)));
                                 if (menuType == 6)
                                 {
                                     // Here the entries show for admins or when CheckRight returns
@@ -185,9 +185,9 @@ namespace EllaTec {
                                 // chat gets transfer directly, plus the robot toggle when the
                                 // robot function is licensed and enabled by task or system
                                 // setting.
-                                if ((chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.Transfered || chat.Status == EnumChatState.Transfering) && chat.Status != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(chat), DecodeString(6918)))
+                                if ((chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.Transfered || chat.Status == EnumChatState.Transfering) && chat.Status != EnumChatState.RobotReception && !StringEquals(GetChatOperatorId(chat), DecodeString(6918)))
                                 {
-                                    if (NotEqual(GetChatOperatorId(chat), GetTaskOperatorId(task)))
+                                    if (!StringEquals(GetChatOperatorId(chat), GetTaskOperatorId(task)))
                                     {
                                         if (IsAdmin(task) || CheckRight(task, EnumOperatorPurview.k41))
                                         {
@@ -229,7 +229,7 @@ namespace EllaTec {
                                 }
                                 // The current operator id is compared here, not the task's
                                 // operator id used in the other ownership checks.
-                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && IsEqual(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && StringEquals(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
@@ -283,7 +283,7 @@ namespace EllaTec {
                             }
                         }
                     }
-                    else if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15782)))
+                    else if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(14842))), DecodeString(15782)))
                     {
                         if (IsMenuOptionOn(Codes.Pool.AsApplication.SystemSettingInfo))
                         {
@@ -294,8 +294,8 @@ namespace EllaTec {
                             AddMenuItem(GetMenuModel(args), 10, DecodeString(15354));
                         }
                         AddMenuItem(GetMenuModel(args), 44, DecodeString(15372));
-                        string visitorChatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
-                        string visitorAccountKey = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(15384)));
+                        string visitorChatId = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(6546)));
+                        string visitorAccountKey = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(15384)));
 
                         ModChatItem visitorChat = FindChat(Codes.Pool.AsApplication.ChatList, visitorChatId);
                         if ((visitorChat != null) && !IsNullOrEmpty(GetChatId(visitorChat)))
@@ -346,9 +346,9 @@ namespace EllaTec {
                                 {
                                     AddMenuItem(GetMenuModel(args), 28, DecodeString(15532));
                                 }
-                                if ((visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered || visitorChat.Status == EnumChatState.Transfering) && visitorChat.Status != EnumChatState.RobotReception && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)))
+                                if ((visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered || visitorChat.Status == EnumChatState.Transfering) && visitorChat.Status != EnumChatState.RobotReception && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)))
                                 {
-                                    if (NotEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)))
+                                    if (!StringEquals(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)))
                                     {
                                         if (IsAdmin(visitorTask) || CheckRight(visitorTask, EnumOperatorPurview.k41))
                                         {
@@ -378,14 +378,14 @@ namespace EllaTec {
                                 // be active or transferred and owned by the agent or seen by an
                                 // admin. It must not be held by the given operator id, and its
                                 // extra flag must equal the compared value.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && IsEqual(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && StringEquals(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
                                 {
                                     AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
                                 }
                                 // Entries 53 and 54 depend on the TG360 extra flag having
                                 // different values. Entry 53 needs the form to be ready and not
                                 // yet sent; entry 54 needs it ready and already sent.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && StringEquals(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -395,7 +395,7 @@ namespace EllaTec {
                                         }
                                     }
                                 }
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && NotEqual(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && IsEqual(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && StringEquals(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -407,14 +407,14 @@ namespace EllaTec {
                                 }
                                 // In the visitor branch, entry 24 needs the agent to own the chat.
                                 // The chat branch gates it on menu type 3 instead.
-                                if (IsEqual(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.OoChating || visitorChat.Status == EnumChatState.Transfered))
+                                if (StringEquals(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.OoChating || visitorChat.Status == EnumChatState.Transfered))
                                 {
                                     if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k38))
                                     {
                                         AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
                                     }
                                 }
-                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && IsEqual(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && StringEquals(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
@@ -460,13 +460,13 @@ namespace EllaTec {
                             }
                         }
                     }
-                    else if (IsEqual(GetObjectValue(GetJsonValue(menuInfo, DecodeString(14842))), DecodeString(15906)) && HasText(GetObjectValue(GetJsonValue(menuInfo, DecodeString(15928)))))
+                    else if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(14842))), DecodeString(15906)) && IsNotEmpty(ToObjectString(GetJObjectValue(menuInfo, DecodeString(15928)))))
                     {
                         // The type key is removed before the data is stored, so the stored copy
                         // holds the remaining fields but not the menu kind.
                         RemoveJsonProperty(menuInfo, DecodeString(14842));
                         Codes.Pool.AsApplication.Menu_SystemDataInfo = menuInfo.ToString();
-                        string recallChatId = (string)GetObjectValue(GetJsonValue(menuInfo, DecodeString(6546)));
+                        string recallChatId = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(6546)));
                         ModChatItem recallChat = FindChat(Codes.Pool.AsApplication.ChatList, recallChatId);
                         if ((recallChat != null) && !IsNullOrEmpty(GetChatId(recallChat)))
                         {
@@ -488,9 +488,9 @@ namespace EllaTec {
                                 // revisit whose revisit and reply flags are both 1.
                                 bool hideRecall = isClosedChat
                                     || recallChat.Status == EnumChatState.Inviting
-                                    || (recallChat.Status == EnumChatState.Chating && IsEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
+                                    || (recallChat.Status == EnumChatState.Chating && StringEquals(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
                                     || (recallChat.Status == EnumChatState.Visiting && !recallTask.IsHasRight(EnumOperatorPurview.k49, true))
-                                    || (NotEqual(GetChatOperatorId(recallChat), GetTaskOperatorId(recallTask)) && NotEqual(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
+                                    || (!StringEquals(GetChatOperatorId(recallChat), GetTaskOperatorId(recallTask)) && !StringEquals(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
                                     || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.BDTG && recallChat.Status == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
                                     || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.SouGouTG && recallChat.Status == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
                                     || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.ByteDanceTG && recallChat.Status == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
@@ -529,7 +529,7 @@ namespace EllaTec {
                 for (int i = 0; i < GetMenuCount(GetMenuModel(args)); i++)
                 {
                     CfxMenuItemType itemType = GetMenuItemType(GetMenuModel(args), i);
-                    if (IsEqual(previousType, DecodeString(15960)) && IsEqual(itemType.ToString(), previousType))
+                    if (StringEquals(previousType, DecodeString(15960)) && StringEquals(itemType.ToString(), previousType))
                     {
                         duplicateIndexes.Add(i);
                     }

@@ -138,7 +138,7 @@ namespace EllaTec
             // Visibility is read before and after the UI-thread call so the web UI is told only
             // when the window has just gone from hidden to shown.
             bool wasVisible = this.Visible;
-            this.Invoke(new DelegateShowWindow(ShowWindowEvent));
+            this.Invoke(new DelegateShowWindow(ActivateMainWindow));
 
             #region 根据登陆情况,决定是否显示Form
             if (!this.Visible)
@@ -184,7 +184,7 @@ namespace EllaTec
         {
             // Runs on the UI thread, so this can be called from other threads once the window
             // handle exists.
-            this.Invoke(new DelegateShowNitTrayMenuCurrentState(ShowNitTrayMenuCurrentState),state);
+            this.Invoke(new DelegateShowNitTrayMenuCurrentState(SetMenuVisibility),state);
         }
 
         public bool IsNotifyFlash { get; set; } = false;

@@ -170,10 +170,10 @@ namespace EllaTec
             {
                 // The flash timer is only started when it is not already running, so repeated
                 // requests do not restart it.
-                if (!notifyIconTimer.Enabled)
+                if (!niTrayFlashTimer.Enabled)
                 {
-                    notifyIconTimer.Enabled = true;
-                    notifyIconTimer.Start();
+                    niTrayFlashTimer.Enabled = true;
+                    niTrayFlashTimer.Start();
                 }
             }
             catch (Exception ex)

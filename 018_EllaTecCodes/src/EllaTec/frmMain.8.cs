@@ -1,21 +1,134 @@
+// ImportFromDLL (SendMessage/FindWindow/SetForegroundWindow and COPYDATASTRUCT) stands in part 004 (CymeRia, referenced).
+using ImportFromDLL = CymeRia.Code.ImportFromDLL;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Web;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using EllaTec.Bal;
+using EllaTec.Codes.Bal;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Model.Enum;
 using EllaTec.Properties;
 
 namespace EllaTec
 {
     public partial class frmMain : HtmlUIForm
     {
+        private IContainer components = null;
+        private NotifyIcon niTray;
+        private ContextMenuStrip trayMenu;
+        private ToolStripMenuItem menuItem1;
+        private ToolStripMenuItem menuItem2;
+        private ToolStripMenuItem menuItem3;
+        private ToolStripMenuItem menuItem4;
+        private ToolStripMenuItem menuItem5;
+        private ToolStripMenuItem menuItem6;
+        private ToolStripSeparator separator1;
+        private ToolStripSeparator separator2;
+        private ToolStripSeparator separator3;
+        private Timer niTrayFlashTimer;
+        private Timer timer2;
+        private Timer timer3;
+
+        private bool isMaximized;
+        private Size restoreSize;
+        private Point restoreLocation;
+        private FormWindowState lastWindowState = FormWindowState.Normal;
+        private bool beLoaded;
+        private int lastMinute = -1;
+        private IDisposable closingResource;
+
+        // The page objects; each is put on the page under its class name.
+        private CefAsyncHome cefAsyncHome;
+        private CefAsyncTalk cefAsyncTalk;
+        private CefAsyncTalkTree cefAsyncTalkTree;
+        private CefAsyncQuick cefAsyncQuick;
+        private CefAsyncAccounts cefAsyncAccounts;
+        private CefAsyncCustom cefAsyncCustom;
+
+        private const string MainPageUrl = "file:///HtmlUI/docking/demo/main.htm";
+
+        private const int WM_COPYDATA = 74;
+
+        private delegate void DelegateShowWindow();
+        private delegate void DelegateShowNitTrayMenuCurrentState(int state);
+        private delegate void DelegateSetTrayIcon();
+        private delegate void DelegateNiTrayFlash();
+        private delegate void DelegateShowNotification(int showballoon_timeout, string content);
+        private delegate void DelegateStartFlashWindow(Form form, int count, int timeout);
+
+        /// <summary>
+        /// Puts the normal tray icon back (the one the flash timer leaves when it stops).
+        /// </summary>
+        private void SetTrayIconEvent()
+        {
+            this.niTray.Icon = Resources.notify;
+        }
+
+        public frmMain()
+        {
+            this.InitializeComponent();
+            base.GlobalObject.AddFunction("callH5GetOSisWin10").Execute += this.callH5GetOSisWin10;
+            base.GlobalObject.AddFunction("callH5GetScreenLayout").Execute += this.callH5GetScreenLayout;
+            base.GlobalObject.AddFunction("callI").Execute += this.callI;
+            base.GlobalObject.AddFunction("callI1").Execute += this.callI1;
+            base.GlobalObject.AddFunction("callI2").Execute += this.callI2;
+            base.GlobalObject.AddFunction("OnToggleMaximize").Execute += this.OnToggleMaximize;
+            base.GlobalObject.AddFunction("AlertGuestsTimeout").Execute += this.AlertGuestsTimeout;
+            base.RequestHandler.OnResourceResponse += this.callUDinitSDK;
+            base.ContextMenuHandler.OnBeforeContextMenu += this.Browser_OnBeforeContextMenu;
+            base.ContextMenuHandler.OnContextMenuCommand += this.OnBrowserContextMenuCommand;
+
+            this.cefAsyncHome = new CefAsyncHome(this);
+            this.cefAsyncTalk = new CefAsyncTalk(this);
+            this.cefAsyncTalkTree = new CefAsyncTalkTree(this);
+            this.cefAsyncQuick = new CefAsyncQuick(this);
+            this.cefAsyncAccounts = new CefAsyncAccounts(this);
+            this.cefAsyncCustom = new CefAsyncCustom(this);
+            base.GlobalObject.Add("CefAsyncHome", this.cefAsyncHome);
+            base.GlobalObject.Add("CefAsyncTalk", this.cefAsyncTalk);
+            base.GlobalObject.Add("CefAsyncTalkTree", this.cefAsyncTalkTree);
+            base.GlobalObject.Add("CefAsyncQuick", this.cefAsyncQuick);
+            base.GlobalObject.Add("CefAsyncAccounts", this.cefAsyncAccounts);
+            base.GlobalObject.Add("CefAsyncCustom", this.cefAsyncCustom);
+            base.LoadUrl(MainPageUrl);
+        }
+
+        /// <summary>
+        /// The programs that EllaTec starts answer with WM_COPYDATA: a ProcessMessage
+        /// ({msgtype, msgtext, sendid}) as URL-encoded JSON, encrypted with the key "EllaTec".
+        /// The page takes it, as it takes the other IPC events, in frame jsCallNet.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == WM_COPYDATA)
+            {
+                try
+                {
+                    ImportFromDLL.COPYDATASTRUCT cds = (ImportFromDLL.COPYDATASTRUCT)m.GetLParam(typeof(ImportFromDLL.COPYDATASTRUCT));
+                    JObject message = JObject.Parse(HttpUtility.UrlDecode(LrPoint.DeString(cds.lpData, "EllaTec", EnumLrPointKey.OldSwtKey)));
+                    this.ExecuteJavascript("NetTalk.DoIPCPreEvent(" + message.ToString(Formatting.None) + ")", "jsCallNet");
+                }
+                catch (Exception ex)
+                {
+                    ErrorLog.AddErrorLog(ex, "frmMain WndProc");
+                }
+                return;
+            }
+            base.WndProc(ref m);
+        }
+
         private void InitializeComponent()
         {
             this.components = new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(frmMain));
-            this.notifyIcon = new NotifyIcon(this.components);
+            this.niTray = new NotifyIcon(this.components);
             this.trayMenu = new ContextMenuStrip(this.components);
             this.menuItem1 = new ToolStripMenuItem();
             this.menuItem2 = new ToolStripMenuItem();
@@ -26,7 +139,7 @@ namespace EllaTec
             this.menuItem5 = new ToolStripMenuItem();
             this.separator3 = new ToolStripSeparator();
             this.menuItem6 = new ToolStripMenuItem();
-            this.timer1 = new Timer(this.components);
+            this.niTrayFlashTimer = new Timer(this.components);
             this.timer2 = new Timer(this.components);
             this.timer3 = new Timer(this.components);
             this.trayMenu.SuspendLayout();
@@ -34,12 +147,11 @@ namespace EllaTec
             // 
             // notifyIcon
             // 
-            this.notifyIcon.ContextMenuStrip = this.trayMenu;
-            this.notifyIcon.Icon = (Icon)resources.GetObject("notifyIcon.Icon");
-            this.notifyIcon.Text = "Main";
-            this.notifyIcon.DoubleClick += new EventHandler(this.notifyIcon_DoubleClick);
-            this.notifyIcon.MouseClick += new MouseEventHandler(this.notifyIcon_MouseClick);
-            this.notifyIcon.MouseDoubleClick += new MouseEventHandler(this.notifyIcon_MouseDoubleClick);
+            this.niTray.ContextMenuStrip = this.trayMenu;
+            this.niTray.Icon = (Icon)resources.GetObject("notifyIcon.Icon");
+            this.niTray.Text = "Main";
+            this.niTray.MouseUp += new MouseEventHandler(this.niTray_MouseUp);
+            this.niTray.MouseDoubleClick += new MouseEventHandler(this.niTray_MouseDoubleClick);
             // 
             // trayMenu
             // 
@@ -64,7 +176,7 @@ namespace EllaTec
             this.menuItem1.Size = new Size(100, 22);
             this.menuItem1.Tag = "menuItem1";
             this.menuItem1.Text = "menuItem1";
-            this.menuItem1.Click += new EventHandler(this.menuItem_Click);
+            this.menuItem1.Click += new EventHandler(this.MenuItem_Click);
             // 
             // menuItem2
             // 
@@ -73,7 +185,7 @@ namespace EllaTec
             this.menuItem2.Size = new Size(100, 22);
             this.menuItem2.Tag = "menuItem2";
             this.menuItem2.Text = "menuItem2";
-            this.menuItem2.Click += new EventHandler(this.menuItem_Click);
+            this.menuItem2.Click += new EventHandler(this.MenuItem_Click);
             // 
             // menuItem3
             // 
@@ -82,7 +194,7 @@ namespace EllaTec
             this.menuItem3.Size = new Size(100, 22);
             this.menuItem3.Tag = "menuItem3";
             this.menuItem3.Text = "menuItem3";
-            this.menuItem3.Click += new EventHandler(this.menuItem_Click);
+            this.menuItem3.Click += new EventHandler(this.MenuItem_Click);
             // 
             // separator1
             // 
@@ -96,7 +208,7 @@ namespace EllaTec
             this.menuItem4.Size = new Size(100, 22);
             this.menuItem4.Text = "menuItem4";
             this.menuItem4.ToolTipText = "menuItem4";
-            this.menuItem4.Click += new EventHandler(this.menuItem4_Click);
+            this.menuItem4.Click += new EventHandler(this.MenuItem_Click);
             // 
             // separator2
             // 
@@ -110,7 +222,7 @@ namespace EllaTec
             this.menuItem5.Size = new Size(100, 22);
             this.menuItem5.Tag = "menuItem5";
             this.menuItem5.Text = "menuItem5";
-            this.menuItem5.Click += new EventHandler(this.menuItem_Click);
+            this.menuItem5.Click += new EventHandler(this.MenuItem_Click);
             // 
             // separator3
             // 
@@ -124,22 +236,21 @@ namespace EllaTec
             this.menuItem6.Size = new Size(100, 22);
             this.menuItem6.Tag = "menuItem6";
             this.menuItem6.Text = "menuItem6";
-            this.menuItem6.Click += new EventHandler(this.menuItem_Click);
+            this.menuItem6.Click += new EventHandler(this.MenuItem_Click);
             // 
-            // timer1
+            // niTrayFlashTimer
             // 
-            this.timer1.Interval = 500;
-            this.timer1.Tick += new EventHandler(this.timer1_Tick);
+            this.niTrayFlashTimer.Interval = 500;
+            this.niTrayFlashTimer.Tick += new EventHandler(this.niTrayFlashTimer_Tick);
             // 
             // timer2
             // 
             this.timer2.Interval = 5000;
-            this.timer2.Tick += new EventHandler(this.timer2_Tick);
+            this.timer2.Tick += new EventHandler(this.Timer_SwtRecordSync_Tick);
             // 
             // timer3
             // 
             this.timer3.Interval = 300000;
-            this.timer3.Tick += new EventHandler(this.timer3_Tick);
             // 
             // frmMain
             // 
@@ -158,9 +269,6 @@ namespace EllaTec
             this.FormClosed += new FormClosedEventHandler(this.frmMain_FormClosed);
             this.Load += new EventHandler(this.frmMain_Load);
             this.Shown += new EventHandler(this.frmMain_Shown);
-            this.Activated += new EventHandler(this.frmMain_Activated);
-            this.Deactivate += new EventHandler(this.frmMain_Deactivate);
-            this.Resize += new EventHandler(this.frmMain_Resize);
             this.SizeChanged += new EventHandler(this.frmMain_SizeChanged);
             this.trayMenu.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -202,7 +310,7 @@ namespace EllaTec
                 // it pinned on top; it runs only when the form lacks focus.
                 this.TopMost = false;
             }
-            EllaTec.Codes.Common.ImportFromDLL.SetForegroundWindow(Process.GetCurrentProcess().MainWindowHandle);
+            ImportFromDLL.SetForegroundWindow(Process.GetCurrentProcess().MainWindowHandle);
             this.Visible = true;
         }
 

@@ -1,3 +1,5 @@
+// ImportFromDLL (SendMessage/FindWindow/SetForegroundWindow and COPYDATASTRUCT) stands in part 004 (CymeRia, referenced).
+using ImportFromDLL = CymeRia.Code.ImportFromDLL;
 using Chromium.Event;
 using System;
 using System.Collections.Generic;
@@ -203,7 +205,7 @@ namespace EllaTec
         [MethodImpl(MethodImplOptions.NoInlining)]
         static internal bool IsRuntimeDpiAwareness()
         {
-            return ImportFromDLL.IsRuntimeDpiAwareness();
+            return EllaTec.Codes.Common.ScreenLayout.MonitorUtil.IsRuntimeDpiAwareness();
         }
 
 

@@ -21,6 +21,20 @@ namespace EllaTec
         public string OAuthToken { get; set; }
         public string NickName { get; set; }
 
+        public frmSmsCheck()
+        {
+            this.InitializeComponent();
+            // The page's buttons call these functions; the phone, site and user are set by the
+            // caller before the dialog is shown.
+            base.GlobalObject.AddFunction("btnPhone").Execute += this.btnPhone_Click;
+            base.GlobalObject.AddFunction("btnVisit").Execute += this.btnVisit_Click;
+            base.GlobalObject.AddFunction("btnVerify").Execute += this.btnVerify_Click;
+            base.GlobalObject.AddFunction("btnCancel").Execute += this.btnCancel_Click;
+            base.ContextMenuHandler.OnBeforeContextMenu += this.MenuModelHtmlUIForm_ContextMenu_OnBeforeContextMenu;
+            base.ContextMenuHandler.OnContextMenuCommand += this.MenuModelHtmlUIForm_ContextMenu_OnContextMenuCommand;
+            base.LoadUrl(SmsCheckPageUrl);
+        }
+
         private void btnPhone_Click(object a, CfrV8HandlerExecuteEventArgs c)
         {
             // The page receives the phone number with a trailing ";" appended.
@@ -194,6 +208,8 @@ namespace EllaTec
                 }
             }));
         }
+
+        private const string SmsCheckPageUrl = "file:///HtmlUI/docking/demo/smscheck.htm";
 
         private const string PhonePrefix = "";
 

@@ -33,6 +33,35 @@ namespace EllaTec
         public string NickName { get; set; }
         public bool IsHistory { get; set; }
 
+        /// <summary>
+        /// isForcebind: WeChat bind (true) or verify (false); adminPhone: the number the SMS check
+        /// sends its code to.
+        /// </summary>
+        public frmSwtVerifyFrm(bool isForcebind, string siteId, string userId, string adminPhone, bool isHistory)
+        {
+            this.InitComponent();
+            this.IsForcebind = isForcebind;
+            this.SiteID = siteId;
+            this.UserId = userId;
+            this.AdminPhone = adminPhone;
+            this.IsHistory = isHistory;
+            base.GlobalObject.AddFunction("JSSmsVerify").Execute += this.JSSmsVerify;
+            base.GlobalObject.AddFunction("JSVerifySuccess").Execute += this.JSVerifySuccess;
+            base.GlobalObject.AddFunction("JSVerifyRetry").Execute += this.JSVerifyRetry;
+            base.GlobalObject.AddFunction("JSVerifyCancel").Execute += this.JSVerifyCancel;
+            base.GlobalObject.AddFunction("JSBindSuccess").Execute += this.JSBindSuccess;
+            base.GlobalObject.AddFunction("JSBindCancel").Execute += this.JSBindCancel;
+            base.GlobalObject.AddFunction("JSBindRetry").Execute += this.JSBindRetry;
+            base.GlobalObject.AddFunction("JSForceBindSuccess").Execute += this.JSForceBindSuccess;
+            base.GlobalObject.AddFunction("JSForceBindRetry").Execute += this.JSForceBindRetry;
+            base.GlobalObject.AddFunction("JSForceBindCancel").Execute += this.JSForceBindCancel;
+            base.GlobalObject.AddFunction("JSForceBindHideTip").Execute += this.JSForceBindHideTip;
+            base.RequestHandler.OnResourceResponse += this.RequestHandler_OnResourceResponse;
+            base.ContextMenuHandler.OnBeforeContextMenu += this.OnBeforeContextMenu;
+            base.ContextMenuHandler.OnContextMenuCommand += this.OnContextMenuCommand;
+            this.Chromium.LoadUrl(GetVerifyUrl(this.IsForcebind, this.SiteID, this.UserId, this.IsHistory));
+        }
+
         #region Init
 
         private void InitComponent()

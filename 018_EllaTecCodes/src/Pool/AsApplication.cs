@@ -34,6 +34,9 @@ namespace EllaTec.Codes.Pool
 
         public static EllatecWatcherUtil ellatecWatcherUtil { get; set; }
 
+        /// <summary>The main form (DaoSwtServer invokes on it, AsyncHttpTrackerTask.Init sets it); it stood in no piece.</summary>
+        public static frmMain MainForm;
+
         public static string TalkPageSearchSessionKey = "";
         public static DateTime TalkPageSearchSessionKeyEditTime = DateTime.MinValue;
         public static EnumPageShowChatType TalkPageSearchShowType = EnumPageShowChatType.Home;

@@ -13,6 +13,13 @@ namespace EllaTec.Codes.Pool
     public class SystemPara
     {
         /// <summary>
+        /// The key text of the messages between EllaTec and the programs it starts (LrPoint, EnumLrPointKey.CurrentSystemKey):
+        /// the main program's product name, the one those programs decrypt with (HistoryRecord: MainAppProductName; the
+        /// helpers' "EllaTec" key). It stood in no piece.
+        /// </summary>
+        public static string CurrentSystemKey = "EllaTec";
+
+        /// <summary>
         /// 　是否调试模式
         /// </summary>
         public static bool IsDebug = false;

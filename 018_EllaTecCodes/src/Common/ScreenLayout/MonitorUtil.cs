@@ -32,6 +32,19 @@ namespace EllaTec.Codes.Common.ScreenLayout
             catch (System.Exception) { }
         }
 
+        [DllImport("user32.dll")]
+        private static extern bool IsProcessDPIAware();
+
+        /// <summary>
+        /// Whether the process runs DPI-aware (frmLogin and frmMain lay out again on another monitor only then); the
+        /// ImportFromDLL of the other parts has no such import. Where user32 is missing (Mono), false.
+        /// </summary>
+        public static bool IsRuntimeDpiAwareness()
+        {
+            try { return IsProcessDPIAware(); }
+            catch (System.Exception) { return false; }
+        }
+
         public static List<MonitorInfo> EnumerateMonitors()
         {
             return Screen.AllScreens.Select(s => new MonitorInfo { DeviceName = s.DeviceName, IsPrimary = s.Primary }).ToList();

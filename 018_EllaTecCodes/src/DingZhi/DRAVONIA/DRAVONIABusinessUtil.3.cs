@@ -168,7 +168,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                 mitem.MsgID = DRAVONIAWX.EntWebUtil.HSStringUtil.MD5(model.VisitorId + model.VisUniqueId + model.SessionID + text + BusinessUtil.NewBaseDateTime(time).ToString());
 
                 // Sources or types not listed leave SenderType or Kind unset.
-                switch (chatMsg.Source)
+                switch (chatMsg.MsgSource)
                 {
                     case EnumMsgSource.System:
                         mitem.SenderType = "system";
@@ -199,7 +199,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                         break;
                 }
 
-                switch (chatMsg.Type)
+                switch (chatMsg.MsgType)
                 {
                     case EnumMsgType.Text:
                         mitem.Kind = "text";
@@ -227,7 +227,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                 // Text matching runs only for text messages with non-empty Info; otherwise both
                 // lists stay empty and the message is not flagged as having left contact unless
                 // getAddHtml finds something, which it cannot, since text_lef stays empty.
-                if (EnumMsgType.Text == chatMsg.Type && StringUtil.IsNotEmpty(chatMsg.Info))
+                if (EnumMsgType.Text == chatMsg.MsgType && StringUtil.IsNotEmpty(chatMsg.Info))
                 {
                     // Info is parsed as JSON into MsgInfo; malformed JSON falls to the catch and
                     // the whole record becomes null.

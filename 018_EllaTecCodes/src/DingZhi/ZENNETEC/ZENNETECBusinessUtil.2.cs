@@ -25,7 +25,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         {
             JObject jo = null;
 
-            if (RequiredTags.Instance.IsReady && KeywordTaggingService.Instance.IsReady)
+            if (RequiredTags.Instance.IsTagsReady && KeywordTaggingService.Instance.IsReady)
             {
                 try
                 {

@@ -134,7 +134,7 @@ namespace EllaTec.Bal
                             {
                                 // Only the Chat_Swt and Chat_SoGouZNZX sources send a report. Any
                                 // other Sogou source sends nothing.
-                                if (((ModSouGouTGInfo)modChatItem).SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
+                                if (((ModSoGouTGInfo)modChatItem).SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                                 {
                                     JObject requireBody = new JObject();
                                     requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
@@ -145,12 +145,12 @@ namespace EllaTec.Bal
                                     requireBody.Add("KeHuFriendly_Name", swtItem.GetSwtSettingInfo()._CurrentUserFriendlyName);
                                     Task.Factory.StartNew(DaoSoGouTGServer.importYsbToShowSougouApi, requireBody);
                                 }
-                                else if (((ModSouGouTGInfo)modChatItem).SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                                else if (((ModSoGouTGInfo)modChatItem).SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                                 {
                                     JObject requireBody = new JObject();
                                     requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
                                     requireBody.Add(LrKeyCommon.Code, code);
-                                    requireBody.Add("recordindex", ((ModSouGouTGInfo)modChatItem).JsonParam.ToString());
+                                    requireBody.Add("recordindex", ((ModSoGouTGInfo)modChatItem).JsonParam.ToString());
                                     requireBody.Add("appType", EnumAppType.SouGouTG.ToString());
                                     requireBody.Add("online", swtItem.GetCurrentOnLineRecv());
                                     requireBody.Add("userid", swtItem.GetSwtSettingInfo()._CurrentUserID);
@@ -306,16 +306,16 @@ namespace EllaTec.Bal
                             {
                                 // Only the Chat_BilibiliZNZX source is reported. Other Bilibili
                                 // sources send nothing.
-                                if (((ModBiliBiliTGInfo)modChatItem).BilibiliSourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
+                                if (((ModBilibiliTGInfo)modChatItem).BilibiliSourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                                 {
                                     //埋点
                                     LogControl.GlobalPublicFun_CreateCompressionLogFileAccordingPeriodType(modChatItem);
                                     Biz_Bilibili.Send(
                                          swtItem
                                         , modChatItem.Guid.ToString()
-                                        , ((ModBiliBiliTGInfo)modChatItem).UserName//微信识OpenId
-                                        , ((ModBiliBiliTGInfo)modChatItem).TeamID
-                                        , ((ModBiliBiliTGInfo)modChatItem).TelephoneEventId
+                                        , ((ModBilibiliTGInfo)modChatItem).UserName//微信识OpenId
+                                        , ((ModBilibiliTGInfo)modChatItem).TeamID
+                                        , ((ModBilibiliTGInfo)modChatItem).TelephoneEventId
                                         , LrKeyCommon.editUserInfoSync);
                                 }
                             }

@@ -165,12 +165,12 @@ namespace EllaTec.Bal
                             // Otherwise the stored JSON list of candidate values is used. If that
                             // list is empty, the candidates are parsed from the request explain
                             // text.
-                            string quDaoSSID = ((ModTG360Info)curChatItem).QuDaoSSID;
+                            string quDaoSSID = ((Mod360TGInfo)curChatItem).QuDaoSSID;
                             try
                             {
                                 if (string.IsNullOrWhiteSpace(quDaoSSID))
                                 {
-                                    string ssidValuesJson = ((ModTG360Info)curChatItem).QuDaoSSIDValues;
+                                    string ssidValuesJson = ((Mod360TGInfo)curChatItem).QuDaoSSIDValues;
                                     // A blank value and the literal "[]" both count as "no stored
                                     // values".
                                     if (string.IsNullOrWhiteSpace(ssidValuesJson) || ssidValuesJson == "[]")
@@ -224,7 +224,7 @@ namespace EllaTec.Bal
                                 Dao360TGServer.UpTGTJHZLrtoInfoToDalServer(paramNew);
                             });
                         }
-                        else if (((ModTG360Info)curChatItem).CurEnum360TGSourceType == Enum360TG.Enum360TGSourceType.Chat_360)
+                        else if (((Mod360TGInfo)curChatItem).CurEnum360TGSourceType == Enum360TG.Enum360TGSourceType.Chat_360)
                         {
                             var TG360Params = new JObject();
                             TG360Params.Add("OriginalLrVisitorId", curChatItem.CusVisitorId);

@@ -50,8 +50,8 @@ namespace EllaTec.Bal
         {
             // Needs exactly two arguments, a non-empty "H:M" text and a number of minutes. Any
             // other call returns without a callback.
-            if (c.Arguments.Length != 2 || string.IsNullOrEmpty((string)c.Arguments[0])) return;
-            string key = (string)c.Arguments[0];
+            if (c.Arguments.Length != 2 || string.IsNullOrEmpty(c.Arguments[0].StringValue)) return;
+            string key = c.Arguments[0].StringValue;
             // Runs outside the try, so an argument that cannot convert to Int32 throws to the
             // caller without being logged.
             int keyData = Convert.ToInt32(c.Arguments[1]);
@@ -176,7 +176,7 @@ namespace EllaTec.Bal
         private void for_fk_GetVisitorListItem(object a, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
             if (c.Arguments.Length == 0 || null == c.Arguments[0]) return;
-            string chat_id = (string)c.Arguments[0];
+            string chat_id = c.Arguments[0].StringValue;
             try
             {
                 ModChatItem mci;
@@ -263,7 +263,7 @@ namespace EllaTec.Bal
                 // This early return is inside the try and skips the final callback, so a missing
                 // chat id gets no reply at all, not even an empty array.
                 if (c.Arguments.Length == 0 || null == c.Arguments[0]) return;
-                string chat_id = (string)c.Arguments[0];
+                string chat_id = c.Arguments[0].StringValue;
                 ModChatItem mci = (ModChatItem)LrCommonHelper.ConstainsChatObject(AsApplication.ChatList, chat_id);
                 if (null != mci && (LrCommonHelper.GetGuestSource(mci) == EnumGuestSource.COM))
                 {

@@ -39,9 +39,9 @@ namespace EllaTec.Bal
 				}
 				// Arguments of the wrong type throw InvalidCastException here. The catch below
 				// turns that into a false result for the page.
-				string sessionid = (string)e.Arguments[0];
-				int index = (int)e.Arguments[1];
-				string value = (string)e.Arguments[2];
+				string sessionid = e.Arguments[0].StringValue;
+				int index = e.Arguments[1].IntValue;
+				string value = e.Arguments[2].StringValue;
 				// An empty session id, an empty phrase or a negative index is rejected before any
 				// lookup.
 				if (string.IsNullOrEmpty(sessionid) || string.IsNullOrEmpty(value) || index < 0)
@@ -129,8 +129,8 @@ namespace EllaTec.Bal
                     return;
                 }
                 // A cast failure on either argument ends in the catch, and false is returned.
-                string sessionid = (string)e.Arguments[0];
-                int index = (int)e.Arguments[1];
+                string sessionid = e.Arguments[0].StringValue;
+                int index = e.Arguments[1].IntValue;
                 if (string.IsNullOrEmpty(sessionid) || index < 0)
                 {
                     e.SetReturnValue(suc);
@@ -202,7 +202,7 @@ namespace EllaTec.Bal
                 // With no session id this returns before SetReturnValue, so the page gets no value
                 // at all rather than an empty array.
                 if (e.Arguments.Length == 0 || e.Arguments[0] == null) return;
-                string sessionid = (string)e.Arguments[0];
+                string sessionid = e.Arguments[0].StringValue;
                 ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
                 if (chatItem != null && chatItem.IsAccess())
                 {
@@ -277,7 +277,7 @@ namespace EllaTec.Bal
 			if (e.Arguments.Length > 0 && e.Arguments[0] != null)
 				searchKey = e.Arguments[0].ToString();
 			if (e.Arguments.Length > 1 && e.Arguments[1] != null)
-				searchHistory = (string)e.Arguments[1];
+				searchHistory = e.Arguments[1].StringValue;
 			// The clear marker is handled synchronously and queues no background work.
 			if (!string.IsNullOrEmpty(searchHistory) && searchHistory == ConstantApp.TALKPAGE_SEARCH_HISTORY_CLEAR)
 			{

@@ -120,7 +120,7 @@ namespace EllaTec.Bal
             // This array is always sent empty.
             result[GetText(97086)] = groups;
             string json = result.ToString(Formatting.None);
-            browser.ExecuteJavascript(GetText(97096) + json + GetText(5840), GetText(5848));
+            mainForm.ExecuteJavascript(GetText(97096) + json + GetText(5840), GetText(5848));
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace EllaTec.Bal
             result[GetText(12008)] = message;
             result[GetText(34234)] = trees;
             string json = result.ToString(Formatting.None);
-            browser.ExecuteJavascript(GetText(97228) + json + GetText(5840), GetText(5848));
+            mainForm.ExecuteJavascript(GetText(97228) + json + GetText(5840), GetText(5848));
 
             List<ModSwtPoolSyncItem> pool = AsApplication.SwtTaskList.GetList();
             foreach (ModSwtPoolSyncItem task in pool)
@@ -226,7 +226,7 @@ namespace EllaTec.Bal
                     node.Add(GetText(5740), item.Name);
                     node.Add(GetText(5756), item.State);
                     node.Add(GetText(5770), isSelf);
-                    browser.ExecuteJavascript(GetText(5782) + node.ToString(Formatting.None) + GetText(5840), GetText(5848));
+                    mainForm.ExecuteJavascript(GetText(5782) + node.ToString(Formatting.None) + GetText(5840), GetText(5848));
                 }
             }
         }

@@ -109,22 +109,22 @@ namespace EllaTec.Bal
                             continue;
 
                         //聊天内容输出
-                        if (chatItem.State == EnumChatState.Connecting && i < AsApplication.SystemSettingInfo.GetWaitReceiveChatMaxCount())
+                        if (chatItem.Status == EnumChatState.Connecting && i < AsApplication.SystemSettingInfo.GetWaitReceiveChatMaxCount())
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             i++;
                         }
-                        else if (chatItem.State == EnumChatState.WaitResponse && pi < AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount)
+                        else if (chatItem.Status == EnumChatState.WaitResponse && pi < AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount)
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             pi++;
                         }
-                        else if (chatItem.State == EnumChatState.Terminated && n < AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount)
+                        else if (chatItem.Status == EnumChatState.Terminated && n < AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount)
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             n++;
                         }
-                        else if (chatItem.State == EnumChatState.RobotReception && m < AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount)
+                        else if (chatItem.Status == EnumChatState.RobotReception && m < AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount)
                         {
                             itemTalks.Add(chatItem.ToTreeJSON(jw));
                             m++;

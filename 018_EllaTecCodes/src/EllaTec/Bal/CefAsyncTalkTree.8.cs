@@ -279,7 +279,7 @@ namespace EllaTec.Bal
 
             // The page callback is sent before the queue refresh, so the page gets its answer
             // without waiting for the refresh.
-            browser.ExecuteJavascript("CALLBACK_PREFIX" + jObjReturn.ToString(Formatting.None) + "CALLBACK_SUFFIX", "CALLBACK_URL");
+            mainForm.ExecuteJavascript("CALLBACK_PREFIX" + jObjReturn.ToString(Formatting.None) + "CALLBACK_SUFFIX", "CALLBACK_URL");
 
             DateTime? swtRetiredTime = null;
             if (modChatItem != null)

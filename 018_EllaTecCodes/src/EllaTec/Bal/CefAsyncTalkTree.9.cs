@@ -69,11 +69,11 @@ namespace EllaTec.Bal
                         if (swtTrackInfo != null)
                         {
                             visitor = swtTrackInfo.FormFeature;
-                            if (visitor.IsNullOrEmptyEx())
+                            if (visitor.IsEmpty())
                             {
                                 visitor = swtTrackInfo.Fromhost;
                             }
-                            if (visitor.IsNullOrEmptyEx())
+                            if (visitor.IsEmpty())
                             {
                                 visitor = swtTrackInfo.Fromurl;
                             }
@@ -125,11 +125,11 @@ namespace EllaTec.Bal
                             if (swtTrackInfo != null)
                             {
                                 strVisitor_lbid = swtTrackInfo.FormFeature;
-                                if (strVisitor_lbid.IsNullOrEmptyEx())
+                                if (strVisitor_lbid.IsEmpty())
                                 {
                                     strVisitor_lbid = swtTrackInfo.Fromhost;
                                 }
-                                if (strVisitor_lbid.IsNullOrEmptyEx())
+                                if (strVisitor_lbid.IsEmpty())
                                 {
                                     strVisitor_lbid = swtTrackInfo.Fromurl;
                                 }
@@ -154,7 +154,7 @@ namespace EllaTec.Bal
                 {
                     // A stored Pvid wins. The track-entry chain is only used when Pvid is empty.
                     var strPvid_gdtvid = (string)chatItem.GetSouGouTG_Pvid();
-                    if (strPvid_gdtvid.IsNullOrEmptyEx())
+                    if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
                         {
@@ -162,11 +162,11 @@ namespace EllaTec.Bal
                             if (swtTrackinfo != null)
                             {
                                 strPvid_gdtvid = swtTrackinfo.FormFeature;
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromhost;
                                 }
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromurl;
                                 }
@@ -191,7 +191,7 @@ namespace EllaTec.Bal
                 else if (chatItem.AppType == EnumAppType.ALiOcpcTG && chatItem.GetShenMaTG_SourceType() == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                 {
                     var strPvid_gdtvid = (string)chatItem.GetShenMaTG_Pvid();
-                    if (strPvid_gdtvid.IsNullOrEmptyEx())
+                    if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
                         {
@@ -199,11 +199,11 @@ namespace EllaTec.Bal
                             if (swtTrackinfo != null)
                             {
                                 strPvid_gdtvid = swtTrackinfo.FormFeature;
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromhost;
                                 }
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromurl;
                                 }
@@ -229,7 +229,7 @@ namespace EllaTec.Bal
                     // The id starts as null, so the check below always passes and the value always
                     // comes from the track entries.
                     String strQihooId = null;
-                    if (strQihooId.IsNullOrEmptyEx())
+                    if (strQihooId.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
                         {
@@ -237,11 +237,11 @@ namespace EllaTec.Bal
                             if (swtTrackinfo != null)
                             {
                                 strQihooId = swtTrackinfo.FormFeature;
-                                if (strQihooId.IsNullOrEmptyEx())
+                                if (strQihooId.IsEmpty())
                                 {
                                     strQihooId = swtTrackinfo.Fromhost;
                                 }
-                                if (strQihooId.IsNullOrEmptyEx())
+                                if (strQihooId.IsEmpty())
                                 {
                                     strQihooId = swtTrackinfo.Fromurl;
                                 }
@@ -272,11 +272,11 @@ namespace EllaTec.Bal
                         if (swtTrackinfo != null)
                         {
                             strPvid_gdtvid = swtTrackinfo.FormFeature;
-                            if (strPvid_gdtvid.IsNullOrEmptyEx())
+                            if (strPvid_gdtvid.IsEmpty())
                             {
                                 strPvid_gdtvid = swtTrackinfo.Fromhost;
                             }
-                            if (strPvid_gdtvid.IsNullOrEmptyEx())
+                            if (strPvid_gdtvid.IsEmpty())
                             {
                                 strPvid_gdtvid = swtTrackinfo.Fromurl;
                             }
@@ -289,7 +289,7 @@ namespace EllaTec.Bal
                     // If the stored receiver is not marked real, or the phone number is empty, all
                     // three receiver fields are replaced with the current agent's account details.
                     // Replacing them together keeps them from mixing two sources.
-                    if (!objChatItemByteDanceTgInfo.CurrentVisitorRecvIsReal || strCurrentVisitorPhoneNum.IsNullOrEmptyEx())
+                    if (!objChatItemByteDanceTgInfo.CurrentVisitorRecvIsReal || strCurrentVisitorPhoneNum.IsEmpty())
                     {
                         strCurrentVisitorPhoneNum = (string)swtSyncItem.UserID;
                         // If the friendly name is empty, it falls back to the account user name
@@ -298,11 +298,11 @@ namespace EllaTec.Bal
                         // The area-code slot is filled from the head-image settings: the set image
                         // first, then the default one.
                         strCurrentVisitorAreaCode = (string)swtSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
-                        if (strCurrentVisitorAreaCode.IsNullOrEmptyEx())
+                        if (strCurrentVisitorAreaCode.IsEmpty())
                         {
                             strCurrentVisitorAreaCode = (string)swtSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
                         }
-                        if (strCurrentVisitorEncryptName.IsNullOrEmptyEx())
+                        if (strCurrentVisitorEncryptName.IsEmpty())
                         {
                             strCurrentVisitorEncryptName = (string)swtSyncItem.UserID;
                         }
@@ -331,7 +331,7 @@ namespace EllaTec.Bal
                 else if (chatItem.AppType == EnumAppType.QQAdvert && chatItem.GetTencentTG_SourceType() == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                 {
                     var strPvid_gdtvid = (string)chatItem.GetTencentTG_Gdt_Vid();
-                    if (strPvid_gdtvid.IsNullOrEmptyEx())
+                    if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
                         {
@@ -339,11 +339,11 @@ namespace EllaTec.Bal
                             if (swtTrackinfo != null)
                             {
                                 strPvid_gdtvid = swtTrackinfo.FormFeature;
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromhost;
                                 }
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromurl;
                                 }
@@ -360,7 +360,7 @@ namespace EllaTec.Bal
                 else if (chatItem.AppType == EnumAppType.Bilibili && chatItem.GetBilibiliTG_SourceType() == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                 {
                     var strPvid_gdtvid = (string)chatItem.GetBilibiliTG_GdtVid();
-                    if (strPvid_gdtvid.IsNullOrEmptyEx())
+                    if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
                         {
@@ -368,11 +368,11 @@ namespace EllaTec.Bal
                             if (swtTrackinfo != null)
                             {
                                 strPvid_gdtvid = swtTrackinfo.FormFeature;
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromhost;
                                 }
-                                if (strPvid_gdtvid.IsNullOrEmptyEx())
+                                if (strPvid_gdtvid.IsEmpty())
                                 {
                                     strPvid_gdtvid = swtTrackinfo.Fromurl;
                                 }

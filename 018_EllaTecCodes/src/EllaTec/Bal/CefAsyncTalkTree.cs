@@ -17,6 +17,11 @@ namespace EllaTec.Bal
     // 关联 JS 方法的类
     public partial class CefAsyncTalkTree : JSObject
     {
+        /// <summary>
+        /// The main window that the handlers answer the page through.
+        /// </summary>
+        private frmMain mainForm;
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CefAsyncTalkTree(frmMain parentForm)
         {
@@ -53,7 +58,7 @@ namespace EllaTec.Bal
             this.AddFunction("deleteCrossSite").Execute += this.DeleteCrossSite;
             this.AddFunction("openFileByPath").Execute += this.OpenFileByPath;
             this.AddFunction("openFieldByPath").Execute += this.OpenFieldByPath;
-            this.AddFunction("getTalkTree").Execute += this.GetTalkTree;
+            this.AddFunction("getTalkTree").Execute += (sender, e) => e.SetReturnValue(this.GetTalkTree(sender, e));
             this.AddFunction("getEmojiPackageList").Execute += this.GetEmojiPackageList;
             this.AddFunction("uploadFileByPath").Execute += this.UploadFileByPath;
             this.AddFunction("getRobot").Execute += this.GetRobot;

@@ -57,6 +57,76 @@ public class Resources {
     /// <summary>
     ///   查找 System.Drawing.Bitmap 类型的本地化资源。
     /// </summary>
+    public static global::System.Drawing.Bitmap menuItem1 {
+        get {
+            object obj = ResourceManager.GetObject("menuItem1", resourceCulture);
+            return ((global::System.Drawing.Bitmap)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Bitmap menuItem2 {
+        get {
+            object obj = ResourceManager.GetObject("menuItem2", resourceCulture);
+            return ((global::System.Drawing.Bitmap)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Bitmap menuItem3 {
+        get {
+            object obj = ResourceManager.GetObject("menuItem3", resourceCulture);
+            return ((global::System.Drawing.Bitmap)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Bitmap menuItem5 {
+        get {
+            object obj = ResourceManager.GetObject("menuItem5", resourceCulture);
+            return ((global::System.Drawing.Bitmap)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Bitmap menuItem6 {
+        get {
+            object obj = ResourceManager.GetObject("menuItem6", resourceCulture);
+            return ((global::System.Drawing.Bitmap)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Icon 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Icon notify {
+        get {
+            object obj = ResourceManager.GetObject("notify", resourceCulture);
+            return ((global::System.Drawing.Icon)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Icon 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Icon notify_empty {
+        get {
+            object obj = ResourceManager.GetObject("notify_empty", resourceCulture);
+            return ((global::System.Drawing.Icon)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+    /// </summary>
     public static global::System.Drawing.Bitmap baidusousuo {
         get {
             object obj = ResourceManager.GetObject("baidusousuo", resourceCulture);
@@ -341,6 +411,16 @@ public class Resources {
         get {
             object obj = ResourceManager.GetObject("wxbiz", resourceCulture);
             return ((global::System.Drawing.Bitmap)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 BaiduRobotBaiduZhiKa009_06ChongZhiZhuJi 的本地化字符串。
+    ///   The .resx with its text is not in the repo: the string answers a placeholder made from its name (hidden strings).
+    /// </summary>
+    public static string BaiduRobotBaiduZhiKa009_06ChongZhiZhuJi {
+        get {
+            return "#BaiduRobotBaiduZhiKa009_06ChongZhiZhuJi";
         }
     }
 }

@@ -67,6 +67,6 @@ public partial class BaiduQualityJsonData
 
     public BaiduQualityJsonData()
     {
-        InitializeFields(this);
+        // InitializeFields(this) called a field-initialising helper that stands nowhere; the fields keep their defaults.
     }
 }

@@ -203,6 +203,6 @@ public partial class DouYinHistoryChatItem
 
     public DouYinHistoryChatItem()
     {
-        InitializeFields(this);
+        // InitializeFields(this) called a field-initialising helper that stands nowhere; the fields keep their defaults.
     }
 }

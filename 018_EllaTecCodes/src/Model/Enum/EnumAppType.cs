@@ -9,6 +9,8 @@ namespace EllaTec.Codes.Model.Enum
     /// </summary>
     public enum EnumAppType
     {
+        /// <summary>Not yet registered to a channel: the default of a new chat (ModChatItem.2); it stood in no piece.</summary>
+        NoRegit = 0,
         /// <summary>
         /// 即时通讯
         /// </summary>

@@ -6,6 +6,8 @@ namespace EllaTec.Codes.Model.Enum
     /// </summary>
     public enum EnumChatState
     {
+        /// <summary>No state yet: the default of a new chat (ModChatItem.2); it stood in no piece.</summary>
+        NoWork = -1,
         Visiting = 0,//仅访问 Visitor
         Inviting = 1, //邀请中 Visitor ,Operator 
         WaitResponse = 3, //等待响应 Visitor ,Operator

@@ -5,6 +5,8 @@ namespace EllaTec.Codes.Model.Enum
     /// </summary>
     public enum EnumChatWindowType
     {
+        /// <summary>Window not identified yet: the default of a new chat (ModChatItem.2); it stood in no piece.</summary>
+        UnKnow = -1,
         SWTChatWindow = 0,
         WeiboChatWindow = 1,
         KeYunJuWeixinChatWindow = 2,

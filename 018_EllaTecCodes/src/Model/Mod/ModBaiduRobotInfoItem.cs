@@ -13,7 +13,7 @@ namespace EllaTec.Codes.Model.Mod
             visitormsgcountlimit = 0;
             // Until a release is recorded, the released robot name comes from a project resource
             // string.
-            ReleasedBaiduRobot = Resources.BaiduRobotBaiduZhiKa009_06ChongZhiZhuJi;
+            ReleasedBaiduRobot = EllaTec.Properties.Resources.BaiduRobotBaiduZhiKa009_06ChongZhiZhuJi;
         }
         /// <summary>
         /// 主界面加载后根据所选择的机器人，在主界面页面显示的访客名称图片的类型ID名称

@@ -23,30 +23,30 @@ namespace EllaTec.Codes.Model.Mod
                 bool istoperator = type == 1;  //是否推送给客服
                 bool isrobot = type == 2;      //是否是机器人对话
                 var lastmsgitem = msgs.Where(o =>
-                    (o.Source == EnumMsgSource.Operator || o.Source == EnumMsgSource.Visitor || o.Source == EnumMsgSource.Evaluate || o.Source == EnumMsgSource.LeaveMsg || o.Source == EnumMsgSource.LeaveTelephone)).LastOrDefault();
+                    (o.MsgSource == EnumMsgSource.Operator || o.MsgSource == EnumMsgSource.Visitor || o.MsgSource == EnumMsgSource.Evaluate || o.MsgSource == EnumMsgSource.LeaveMsg || o.MsgSource == EnumMsgSource.LeaveTelephone)).LastOrDefault();
                 if (istoperator)
                 {
-                    lastmsgitem = msgs.Where(o => o.Source == EnumMsgSource.Visitor).LastOrDefault();
+                    lastmsgitem = msgs.Where(o => o.MsgSource == EnumMsgSource.Visitor).LastOrDefault();
                 }
                 else if (isrobot)
                 {
-                    lastmsgitem = msgs.Where(o => o.Source == EnumMsgSource.Operator).LastOrDefault();
+                    lastmsgitem = msgs.Where(o => o.MsgSource == EnumMsgSource.Operator).LastOrDefault();
                 }
                 if (lastmsgitem != null)
                 {
-                    if (lastmsgitem.Source == EnumMsgSource.Evaluate)
+                    if (lastmsgitem.MsgSource == EnumMsgSource.Evaluate)
                     {
                         //评价
                         lastmsg = "评价消息";
                         return;
                     }
-                    if (lastmsgitem.Source == EnumMsgSource.LeaveMsg)
+                    if (lastmsgitem.MsgSource == EnumMsgSource.LeaveMsg)
                     {
                         //留言
                         lastmsg = "留言消息";
                         return;
                     }
-                    if (lastmsgitem.Source == EnumMsgSource.LeaveTelephone)
+                    if (lastmsgitem.MsgSource == EnumMsgSource.LeaveTelephone)
                     {
                         //留言电话
                         lastmsg = "您有一份电话留言！";
@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Model.Mod
                     switch (fromtype)
                     {
                         case EnumMsgType.Text:
-                            if (AppType == EnumAppType.QQKF && lastmsgitem.Source == EnumMsgSource.Operator && lastmsgitem.Content.StartsWith("[QQ]:"))
+                            if (AppType == EnumAppType.QQKF && lastmsgitem.MsgSource == EnumMsgSource.Operator && lastmsgitem.Content.StartsWith("[QQ]:"))
                             {
                                 //qq客服
                                 lastmsg = lastmsgitem.Content.Substring(5);

@@ -362,7 +362,7 @@ namespace EllaTec.Codes.Model.Mod
 
             // Until the visitor has sent at least one message there is nothing to respond to, so
             // the method returns false and nothing is recorded.
-            userResponseCount = MsgList.GetCount((msg) => msg.MsgSource == EnumMsgSource.Visitor);
+            userResponseCount = MsgList.GetCountByExpression((msg) => msg.MsgSource == EnumMsgSource.Visitor);
             need = userResponseCount == 0;
             if (need)
             {

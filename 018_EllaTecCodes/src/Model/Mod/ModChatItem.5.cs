@@ -342,7 +342,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (AsApplication.TalkPageSearchSessionKey != null && AsApplication.TalkPageSearchSessionKey.IsNotEmpty() &&
                         !this.GetCName().Contains(AsApplication.TalkPageSearchSessionKey) &&
                         !this.SwtVisitorInfo.getCName().Contains(AsApplication.TalkPageSearchSessionKey) &&
-                        !this.MsgList.IsContainKeyWord(AsApplication.TalkPageSearchSessionKey) &&
+                        !this.MsgList.IsContainsSearchKey(AsApplication.TalkPageSearchSessionKey) &&
                         !this.SwtVisitorInfo.CustomID.Equals(AsApplication.TalkPageSearchSessionKey))
                     {
                         // Past the cheaper tests, the search key can still be satisfied by an
@@ -433,7 +433,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         // Every message source other than the four listed counts as a reply here,
                         // including agent and system sources.
-                        if (MsgList.GetCount((o) =>
+                        if (MsgList.GetCountByWhere((o) =>
                         {
                             return o.MsgSource != EnumMsgSource.Visitor && o.MsgSource != EnumMsgSource.LeaveMsg &&
                             o.MsgSource != EnumMsgSource.LeaveWhiteScreen && o.MsgSource != EnumMsgSource.LeaveTelephone;
@@ -849,7 +849,7 @@ namespace EllaTec.Codes.Model.Mod
                             }
                             // The limit only applies while no reply exists. The same message
                             // sources count as a reply here as in the session filter above.
-                            var isNoReply = MsgList.GetCount((o) =>
+                            var isNoReply = MsgList.GetCountByWhere((o) =>
                             {
                                 return o.MsgSource != EnumMsgSource.Visitor && o.MsgSource != EnumMsgSource.LeaveMsg &&
                                 o.MsgSource != EnumMsgSource.LeaveWhiteScreen && o.MsgSource != EnumMsgSource.LeaveTelephone;

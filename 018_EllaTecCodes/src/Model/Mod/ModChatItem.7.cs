@@ -158,7 +158,7 @@ namespace EllaTec.Codes.Model.Mod
             tm["chatkind"] = Kind44Info;
             // MsgList may be null here, leaving num at 0, but the "visitorsmsgcount" line below
             // reads MsgList.Count without a check.
-            if (MsgList != null) num = MsgList.Count;
+            if (MsgList != null) num = MsgList.GetCountAll();
 
             unread = 0;
             if (num > 0)
@@ -171,9 +171,9 @@ namespace EllaTec.Codes.Model.Mod
                 // so the times below describe the latest visitor message.
                 for (var i = (num - 1); i >= 0; i--)
                 {
-                    uptime = chatmsglist[i].Time;
+                    uptime = chatmsglist[i].MsgTime;
                     ccmi = chatmsglist[i];
-                    if (ccmi.Source == EnumMsgSource.Visitor)
+                    if (ccmi.MsgSource == EnumMsgSource.Visitor)
                     {
                         if (lastruntime == "")
                         {
@@ -189,7 +189,7 @@ namespace EllaTec.Codes.Model.Mod
 
                 }
                 // Seconds since the newest message of any source; clock skew can make it negative.
-                timediff = ((DateTime.Now - chatmsglist[num - 1].Time).TotalSeconds).As<long>();
+                timediff = ((DateTime.Now - chatmsglist[num - 1].MsgTime).TotalSeconds).As<long>();
                 if (timediff < 0)
                 {
                     timediff = 0;
@@ -267,9 +267,9 @@ namespace EllaTec.Codes.Model.Mod
             tm["isinvited"] = IsInvited ? 1 : 0;
             tm["ismsgnotice"] = IsMsgNotice ? 1 : 0;
             tm["status"] = ((int)Status);
-            tm["visitorsmsgcount"] = MsgList.Count;
+            tm["visitorsmsgcount"] = MsgList.GetCountAll();
             // True whenever any message exists, whatever its source.
-            tm["alreadyRecvVisitorMessage"] = MsgList.Count > 0;
+            tm["alreadyRecvVisitorMessage"] = MsgList.GetCountAll() > 0;
             tm["tuoguanrobot"] = IsTuoGuanRobot;
             tm["is_transfered_warn"] = IsTransferedWarn;
             tm["hygyChat"] = (SessionID == AsApplication.CurrentChatInfo.SessionID) ? 1 : 0;

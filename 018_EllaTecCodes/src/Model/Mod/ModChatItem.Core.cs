@@ -65,6 +65,9 @@ namespace EllaTec.Codes.Model.Mod
 
         public DateTime LastMsgTime { get; set; }
 
+        /// <summary>When the last automatic Baidu smart-consult reply went out (EllaTec.CommonTask).</summary>
+        public DateTime LastAutoAnswerTime { get; set; }
+
         public bool IsRobotChating { get; set; }
 
         public bool IsOverlapChat { get; set; }

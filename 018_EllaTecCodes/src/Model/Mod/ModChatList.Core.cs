@@ -107,5 +107,41 @@ namespace EllaTec.Codes.Model.Mod
                 item.HistoryChatLoadIDList.Clear();
             }
         }
-    }
+    
+
+        /// <summary>
+        /// Takes the chats of a site out of the pool when its last seat goes offline (CefAsyncAccounts); answers their
+        /// session ids joined with commas, for the notices to clear.
+        /// </summary>
+        public string RemoveSessionBySite(string siteId, string userId)
+        {
+            List<string> removed = new List<string>();
+            try
+            {
+                m_Lock.AcquireWriterLock(-1);
+                foreach (ModChatItem item in m_List.FindAll(x => x.AppID == siteId))
+                {
+                    removed.Add(item.SessionID);
+                    m_List.Remove(item);
+                }
+            }
+            finally
+            {
+                m_Lock.ReleaseWriterLock();
+            }
+            return string.Join(",", removed);
+        }
+
+        /// <summary>Hands the chats of a site to another seat of it (CefAsyncAccounts, when one seat of several goes offline).</summary>
+        public void SetAppUserId(string siteId, string userId)
+        {
+            foreach (ModChatItem item in GetList())
+            {
+                if (item.AppID == siteId)
+                {
+                    item.AppUserId = userId;
+                }
+            }
+        }
+}
 }

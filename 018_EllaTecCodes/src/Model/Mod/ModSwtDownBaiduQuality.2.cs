@@ -1,3 +1,5 @@
+// ImportFromDLL (SendMessage/FindWindow/SetForegroundWindow and COPYDATASTRUCT) stands in part 004 (CymeRia, referenced).
+using ImportFromDLL = CymeRia.Code.ImportFromDLL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

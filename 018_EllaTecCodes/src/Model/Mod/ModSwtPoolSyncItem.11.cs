@@ -73,7 +73,7 @@ namespace EllaTec.Codes.Model.Mod
             }
             // Once the visitor has sent any message ("userqq" sender), automatic handover no
             // longer applies.
-            if (chat.MsgList.GetCount((ModChatMsgItem m) => m.SenderType == "userqq") > 0)
+            if (chat.MsgList.GetCountByWhere((ModChatMsgItem m) => m.SenderType == "userqq") > 0)
             {
                 EllaTec.Codes.Pool.AsApplication.LogDebugger("机器人自动托管取消,访客已发送消息");
                 return;

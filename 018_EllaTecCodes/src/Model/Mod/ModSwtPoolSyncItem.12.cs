@@ -736,35 +736,35 @@ namespace EllaTec.Codes.Model.Mod
                     }
 
                 }
-                temp.Id = id;
+                temp.MsgID = id;
                 temp.Content = text;
 
-                temp.Type = msgtype;
+                temp.MsgType = msgtype;
                 // The source is derived from kind. Later steps can still override it.
-                temp.Source = GetMsgSource(kind);
-                temp.IsCanChehui = iscanchehui;
-                if (temp.Source == EnumMsgSource.Operator)
+                temp.MsgSource = GetMsgSource(kind);
+                temp.IsCanCheHui = iscanchehui;
+                if (temp.MsgSource == EnumMsgSource.Operator)
                 {
                     // Operator messages are flagged as another operator's when the logged-in user
                     // id does not contain the operator name.
                     temp.IsOtherOperator = !SwtLoginResult.User.COUserID.Contains(operatorname);
                 }
-                temp.CreateTime = time;
-                temp.ChatType = kind;
+                temp.MsgTime = time;
+                temp.MsgKind = kind;
                 temp.IsSystemAutoMsg = issystemautomsg;
                 // An empty operator name falls back to the chat's operator. The robot check
                 // requires both names to match.
-                temp.Operator = string.IsNullOrEmpty(operatorname) ? chatitem.Operator : operatorname;
-                temp.IsRobot = chatitem.Operator.Contains("robot") && chatitem.Operator.Contains(temp.Operator);
+                temp.MsgOperator = string.IsNullOrEmpty(operatorname) ? chatitem.Operator : operatorname;
+                temp.IsRobot = chatitem.Operator.Contains("robot") && chatitem.Operator.Contains(temp.MsgOperator);
 
-                if (temp.ContentTypeEnum == EnumMsgType.CiteMsg)
+                if (temp.MsgType == EnumMsgType.CiteMsg)
                 {
                 }
                 // A visitor message whose operator matches both the guideline and the chat
                 // operator during an active chat is shown as an operator message.
-                if (temp.Operator.Contains(chatitem.CustomerCompareGuideLine) && temp.Source == EnumMsgSource.Visitor && chatitem.Status == EnumChatState.OoChating && temp.Operator.Contains(chatitem.Operator))
+                if (temp.MsgOperator.Contains(chatitem.CustomerCompareGuideLine) && temp.MsgSource == EnumMsgSource.Visitor && chatitem.Status == EnumChatState.OoChating && temp.MsgOperator.Contains(chatitem.Operator))
                 {
-                    temp.Source = EnumMsgSource.Operator;
+                    temp.MsgSource = EnumMsgSource.Operator;
                 }
 
                 // This runs after Content was assigned, so each branch writes Content again. Only
@@ -777,8 +777,8 @@ namespace EllaTec.Codes.Model.Mod
                         msgtype = EnumMsgType.Text;
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
                         text = text.DYTag();
-                        temp.Source = EnumMsgSource.Operator;
-                        temp.Operator = "DYAutobot";
+                        temp.MsgSource = EnumMsgSource.Operator;
+                        temp.MsgOperator = "DYAutobot";
                         temp.Content = text;
                     }
                     else if (text.Contains("#12$"))
@@ -786,8 +786,8 @@ namespace EllaTec.Codes.Model.Mod
                         msgtype = EnumMsgType.Text;
                         text = Uri.UnescapeDataString(text.Remove(0, 7));
                         text = text.DYTag();
-                        temp.Source = EnumMsgSource.Operator;
-                        temp.Operator = "CommodyCard";
+                        temp.MsgSource = EnumMsgSource.Operator;
+                        temp.MsgOperator = "CommodyCard";
                         temp.Content = text;
                     }
                     else if (text.Contains("#13$"))
@@ -795,12 +795,12 @@ namespace EllaTec.Codes.Model.Mod
                         msgtype = EnumMsgType.Text;
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
                         text = text.DYTag();
-                        temp.Source = EnumMsgSource.Operator;
+                        temp.MsgSource = EnumMsgSource.Operator;
                         temp.Content = text;
                     }
                     else if (text.Contains("#7$"))
                     {
-                        temp.Type = EnumMsgType.Video;
+                        temp.MsgType = EnumMsgType.Video;
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
                         temp.Content = text;
                     }
@@ -811,7 +811,7 @@ namespace EllaTec.Codes.Model.Mod
                     // from the local values.
                     text = text.AppTypeCommonApplyTxt();
                     temp.Content = text;
-                    temp.Type = msgtype;
+                    temp.MsgType = msgtype;
                 }
                 if (chatitem.AppType == EnumAppType.XIAOHS)
                 {
@@ -841,7 +841,7 @@ namespace EllaTec.Codes.Model.Mod
                     // Content and Type are rewritten so that the XIAOHS card conversions take
                     // effect.
                     temp.Content = text;
-                    temp.Type = msgtype;
+                    temp.MsgType = msgtype;
                 }
 
                 if (this.SiteId.IsEqualsIgnoreCase("4dba69a9003dec928cc60f9e7473e3cd") && text.Contains("&lt;[LC_REGEX]LC_REGEX&gt;"))
@@ -870,15 +870,15 @@ namespace EllaTec.Codes.Model.Mod
                     }
                     // The contact hint is written only while Telephone is empty, so the first hint
                     // stays until it is cleared.
-                    if (temp.Source == EnumMsgSource.LeaveTelephone && string.IsNullOrEmpty(chatitem.Telephone))//设置坐席未获取信息
+                    if (temp.MsgSource == EnumMsgSource.LeaveTelephone && string.IsNullOrEmpty(chatitem.Telephone))//设置坐席未获取信息
                     {
                         chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
                     }
-                    else if (temp.Source == EnumMsgSource.LeaveMsg && string.IsNullOrEmpty(chatitem.Telephone))
+                    else if (temp.MsgSource == EnumMsgSource.LeaveMsg && string.IsNullOrEmpty(chatitem.Telephone))
                     {
                         chatitem.Telephone = "留下了微信号码：" + temp.ImgDetail.ToJsonCharStr();
                     }
-                    else if (temp.Source == EnumMsgSource.Visitor && string.IsNullOrEmpty(chatitem.Telephone))
+                    else if (temp.MsgSource == EnumMsgSource.Visitor && string.IsNullOrEmpty(chatitem.Telephone))
                     {
                         var noticeItem = ServiceCenterNoticeInfoList.GetItem(e => e.ID == text.Trim());
                         if (text.JsStringLXFJ().IsSpecialUrl())
@@ -919,7 +919,7 @@ namespace EllaTec.Codes.Model.Mod
                             chatitem.Telephone = "消息内容:" + temp.ImgDetail.ToJsonCharStr();
                         }
                     }
-                    else if (temp.Source == EnumMsgSource.Operator && temp.Operator.IsEqualsIgnoreCase("0lZToken") && !string.IsNullOrEmpty(chatitem.Telephone))//机器人还原 设置坐席未获取信息
+                    else if (temp.MsgSource == EnumMsgSource.Operator && temp.MsgOperator.IsEqualsIgnoreCase("0lZToken") && !string.IsNullOrEmpty(chatitem.Telephone))//机器人还原 设置坐席未获取信息
                     {
                         chatitem.Telephone = "";
                     }
@@ -931,7 +931,7 @@ namespace EllaTec.Codes.Model.Mod
                 // An auto reply is considered only for live visitor image messages in an active
                 // session that this user is handling. It runs in the background so the message
                 // return is not delayed.
-                if (time >= this.SiteLoginTime && chatitem.Operator.IsEqualsIgnoreCase(this.UserID) && chatitem.COSessionState && temp.Source == EnumMsgSource.Visitor && (temp.ContentTypeEnum == EnumMsgType.Image))
+                if (time >= this.SiteLoginTime && chatitem.Operator.IsEqualsIgnoreCase(this.UserID) && chatitem.COSessionState && temp.MsgSource == EnumMsgSource.Visitor && (temp.MsgType == EnumMsgType.Image))
                 {
                     var imgMsg = GetRobotSettingInfo(EnumRobotSettingKey.SendImgMsg);
                     if (imgMsg != null && imgMsg.IsActivated)//转入自动回复消息

@@ -556,7 +556,9 @@ namespace EllaTec.Codes.Model.Mod
         /// <summary>
         /// 防止并发时操纵数据队列出现异常
         /// </summary>
-        private ModSwtPoolSyncItemBreaker ModSwtPoolSyncItemBreaker = new ModSwtPoolSyncItemBreaker();
+        // The breaker has only its (limit seconds, allowed errors) constructor; nothing pushes into this one yet, so the
+        // values (one minute, five errors) change no behaviour.
+        private ModSwtPoolSyncItemBreaker ModSwtPoolSyncItemBreaker = new ModSwtPoolSyncItemBreaker(60, 5);
 
         /// <summary>
         /// Starts as DateTime.MinValue (0001-01-01). Any "time since last service-center visit"

@@ -6,7 +6,6 @@ using EllaTec.Codes.JsonEntity.Tecent.OpenPlatform;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.DingZhi.ZENNETEC;
 
-using EllaTec.Codes.DingZhi.VELNENO;
 using System.Reflection.Emit;
 using System.Web;
 

@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Model.Mod
                                         try
                                         {
                                             string firstLabel = string.Empty;
-                                            PeldetraManager.GetFirstALabelFromText(msgItem.MesgContent, ref firstLabel);
+                                            PeldetraManager.GetFirstALabelFromText(msgItem.MsgContent, ref firstLabel);
                                             if (!firstLabel.IsNotEmpty())
                                             {
                                                 continue;
@@ -190,7 +190,7 @@ namespace EllaTec.Codes.Model.Mod
                                             // browser view can tie each reply to its label.
                                             reply = reply.Replace(GetString(118854), keyWord);
                                             reply = string.Concat(GetString(130720), firstLabel, GetString(130888), reply);
-                                            msgItem.MesgContent = reply;
+                                            msgItem.MsgContent = reply;
                                             replies.Add(msgItem.ToJObject());
                                         }
                                         catch

@@ -53,8 +53,9 @@ public partial class ModSwtPoolSyncItem
 		{
 			// IsAdmin reads SwtLoginResult on every call, so it needs a login result to be set
 			// before it is asked; HasFlag makes it true whenever the S100 bit is among the rules.
-			EllaTec.Codes.Model.Enum.EnumOperatorPurview purview = SwtLoginResult.OperatorRules;
-			return purview.HasFlag(EllaTec.Codes.Model.Enum.EnumOperatorPurview.S100);
+			// The login result carries no OperatorRules and the enum no S100 bit: the admin right is read from the
+			// named rights of the login (PurviewNew, the table SwtPurviewUtil.CheckOperatorPurview reads by name).
+			return SwtLoginResult.PurviewNew != null && SwtLoginResult.PurviewNew.TryGetValue("S100", out int s100) && s100 == 1;
 		}
 	}
 

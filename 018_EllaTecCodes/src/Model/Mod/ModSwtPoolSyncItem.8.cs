@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Model.Mod
                     // later pass waits IntervalTime milliseconds before polling.
                     if (loHttp == null)
                     {
-                        wwHttp httpHandler = new wwHttp(this.SwtLoginResult.Cookies);
+                        wwHttp httpHandler = new wwHttp();
                         httpHandler.RetryCount = 2;
                         httpHandler.KeepAlive = true;
                         loHttp = httpHandler;

@@ -39,7 +39,7 @@ namespace EllaTec.Codes.Model.Mod
                     }
                     if (http == null)
                     {
-                        http = new wwHttp(SwtLoginResult.CookieContainer);
+                        http = new wwHttp();
                         http.Timeout = 2;
                         http.IsAutoReleaseConnect = true;
                     }

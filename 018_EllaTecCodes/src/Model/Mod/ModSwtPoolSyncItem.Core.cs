@@ -14,6 +14,9 @@ namespace EllaTec.Codes.Model.Mod
         public string SessionId { get { return m_SessionId; } set { m_SessionId = value; } }
         public string SwtName { get { return m_SwtName; } set { m_SwtName = value; } }
 
+        /// <summary>Whether the seat's sync task runs (set by StartTask/Exit in .7, read by IsSwtItemStart and the loop in .9); the field stood in no piece.</summary>
+        private bool SwpqVZpKy0;
+
         /// <summary>
         /// The seat's sync log line (heartbeat, backlog): written to the program log with the seat it belongs to.
         /// </summary>

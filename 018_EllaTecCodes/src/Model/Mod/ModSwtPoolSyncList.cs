@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Common.SwtHost;
 using EllaTec.Codes.Dal;
+using EllaTec.Codes.Pool;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Model.Enum;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         // This call's result is not assigned, so SessionFilter_SiteID itself is
                         // left as it was.
-                        SystemSettingInfo.SessionFilter_SiteID.Replace(siteid, "").Replace(Language.Strings.ActionLog.InGeYe_SaveOne_SiteID, "");
+                        AsApplication.SystemSettingInfo.SessionFilter_SiteID.Replace(siteid, "").Replace(Language.Strings.ActionLog.InGeYe_SaveOne_SiteID, "");
 
                         // The entry is told to exit while the writer lock is still held, before it
                         // leaves the list; anything Exit does that waits on this list's lock would

@@ -88,12 +88,12 @@ namespace EllaTec.Codes.Model.Mod
             guestmsg_contact_ShowBalloon = false;
             guestmsg_contact_AutoOpen = false;
             guestmsg_contact_PlaySound = false;
-            guestmsg_contact_Sound = Config.General_OtherConfigsettings.notify_sound_visitor_contact;
+            guestmsg_contact_Sound = EllaTec.Codes.Common.Config.General_OtherConfigsettings.notify_sound_visitor_contact;
 
             guestmsg_contact_robot_ShowBalloon = false;
             guestmsg_contact_robot_AutoOpen = false;
             guestmsg_contact_robot_PlaySound = false;
-            guestmsg_contact_robot_Sound = Config.General_OtherConfigsettings.notify_sound_visitor_contact;
+            guestmsg_contact_robot_Sound = EllaTec.Codes.Common.Config.General_OtherConfigsettings.notify_sound_visitor_contact;
 
             //访客留言客户联系方式识别
             guestmsg_contact_check_phone = false;// 手机号码

@@ -5,7 +5,6 @@ using System.Web;
 
 using EllaTec.Codes.JsonEntity;
 using Dapper;
-using EllaTec.Codes.DingZhi.VELNENO;
 
 namespace EllaTec.Codes.Model.Mod
 {

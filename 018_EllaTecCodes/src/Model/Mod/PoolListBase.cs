@@ -17,6 +17,28 @@ namespace EllaTec.Codes.Model.Mod
         protected List<T> m_List;
 
         /// <summary>
+        /// The outcome of the request that filled the list and its reason text (ModJuKfCardList and ModJuQCardList start
+        /// them as success with no reason); they stood in no piece.
+        /// </summary>
+        public bool Result { get; set; }
+        public string ReasonPhrase { get; set; }
+
+        public PoolListBase()
+        {
+            InitalizeLoad();
+        }
+
+        /// <summary>
+        /// Creates the lock and the empty list (the lists ModSwtIPList, ModSwtKeyWordLevelList and
+        /// ModLocalSendMsgList call it from their constructors; it stood in no piece).
+        /// </summary>
+        protected void InitalizeLoad()
+        {
+            m_Lock = new ReaderWriterLock();
+            m_List = new List<T>();
+        }
+
+        /// <summary>
         /// 增加
         /// </summary>
         public virtual void Add(T t)

@@ -11,4 +11,7 @@ public class HttpGetHiddenTel_json_input
 	public string tel_id { get; set; }
 
 	public string type { get; set; }
+
+	/// <summary>客服自己的号码 (GetChat.16)</summary>
+	public string mytel { get; set; }
 }
