@@ -178,7 +178,7 @@ namespace EllaTec.Codes.Bal
                             JObject trackJson = new JObject();
                             // Track URLs are URL-decoded before being sent, so the page receives
                             // readable addresses.
-                            trackJson[DecodeString(99342)] = HttpUtility.UrlDecode(track.Url);
+                            trackJson[DecodeString(99342)] = HttpUtility.UrlDecode(track.PageUrl);
                             trackJson[DecodeString(99366)] = track.VisitTime;
                             tracks.Add(trackJson);
                         }

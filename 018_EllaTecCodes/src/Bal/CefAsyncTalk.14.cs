@@ -269,15 +269,15 @@ namespace EllaTec.Codes.Bal
 
                             if (swtItem != null)
                             {
-                                visitNickName = swtItem.SwtSettingInfo.GetParameterValue(EnumSwtSettingParaKey.CurrentUserFriendlyName);
+                                visitNickName = swtItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserFriendlyName);
 
-                                visitHeadImg = swtItem.SwtSettingInfo.GetParameterValue(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
+                                visitHeadImg = swtItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
 
                                 // An empty configured head image falls back to the default head
                                 // image setting.
                                 if (string.IsNullOrEmpty(visitHeadImg))
                                 {
-                                    visitHeadImg = swtItem.SwtSettingInfo.GetParameterValue(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
+                                    visitHeadImg = swtItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
                                 }
                             }
 

@@ -177,7 +177,7 @@ namespace EllaTec.Codes.Bal
                         {
                             JObject trackObj = new JObject();
                             trackObj["Time"] = track.VisitTime.ToString();
-                            trackObj["Url"] = track.Url;
+                            trackObj["Url"] = track.PageUrl;
                             trackArray.Add(trackObj);
                         }
                     }

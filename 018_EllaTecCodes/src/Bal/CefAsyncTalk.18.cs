@@ -243,7 +243,7 @@ namespace EllaTec.Codes.Bal
                                             msg = string.Format("[系统提示] 时间:{0},工号[{1}]的客服超时未接,会话转接给工号[{2}]的客服\n会话来自:{3}",
                                                 sendTime.ToString(),
                                                 parts[1],
-                                                BelnoRix.ToIntArray(site.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.ChatNoReplyTransferedTime), 2, new char[] { '|' })[0],
+                                                BelnoRix.ToIntArray(site.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.ChatNoReplyTransferedTime), 2, new char[] { '|' })[0],
                                                 parts[2]);
                                         }
                                     }

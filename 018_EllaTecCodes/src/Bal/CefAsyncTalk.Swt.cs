@@ -94,12 +94,12 @@ namespace EllaTec.Codes.Bal
                                 preSiteSender = modSwtPoolSyncItem.ID;
                                 if (modSwtPoolSyncItem != null)
                                 {
-                                    preSiteAvatar = modSwtPoolSyncItem.SwtSettingInfo.Get(EnumSwtSettingParaKey.CurrentUserFriendlyName);
-                                    preSiteNickName = modSwtPoolSyncItem.SwtSettingInfo.Get(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
+                                    preSiteAvatar = modSwtPoolSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserFriendlyName);
+                                    preSiteNickName = modSwtPoolSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
 
                                     if (string.IsNullOrEmpty(preSiteNickName))
                                     {
-                                        preSiteNickName = modSwtPoolSyncItem.SwtSettingInfo.Get(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
+                                        preSiteNickName = modSwtPoolSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
                                     }
                                 }
                                 // When settings give no avatar, the site's Swt ID stands in, so

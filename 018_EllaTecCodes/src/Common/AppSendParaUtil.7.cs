@@ -36,8 +36,8 @@ namespace EllaTec.Codes.Common
             if (functionAuthItem != null
                 && functionAuthItem.Status == 1
                 && functionAuthItem.EndTime > DateTime.Now
-                && swtItem.SwtSettingInfo.Exists(EnumSwtSettingParaKey.SubmitArchiveUrl)
-                && swtItem.SwtSettingInfo.Exists(EnumSwtSettingParaKey.IsOpenSubmitArchive)
+                && swtItem.SwtSettingInfo.ContainsKey(EnumSwtSettingParaKey.SubmitArchiveUrl)
+                && swtItem.SwtSettingInfo.ContainsKey(EnumSwtSettingParaKey.IsOpenSubmitArchive)
                 && Convert.ToInt32(swtItem.SwtSettingInfo[EnumSwtSettingParaKey.IsOpenSubmitArchive]) == 1)
             {
                 var archiveUrl = (string)swtItem.SwtSettingInfo[EnumSwtSettingParaKey.SubmitArchiveUrl];

@@ -226,7 +226,7 @@ namespace EllaTec.Codes.Common
                             {
                                 isLoginErrorShown = true;
                                 t3bHeYFp26.ShowWindow();
-                                t3bHeYFp26.ExecuteScript(string.Format(GetString(494850), loginItems.Count == resultCount ? 1 : 0, errorText.Replace(GetString(134476), GetString(103102))));
+                                t3bHeYFp26.ExecuteJavascript(string.Format(GetString(494850), loginItems.Count == resultCount ? 1 : 0, errorText.Replace(GetString(134476), GetString(103102))));
                             }
                         }
                         else if (errorText.Length > 0)
@@ -237,14 +237,14 @@ namespace EllaTec.Codes.Common
                                 t3bHeYFp26.ShowWindow();
                             }
                             WriteLog(GetString(494926) + errorText);
-                            t3bHeYFp26.ExecuteScript(string.Format(GetString(494946), loginItems.Count == resultCount ? 1 : 0, errorText));
+                            t3bHeYFp26.ExecuteJavascript(string.Format(GetString(494946), loginItems.Count == resultCount ? 1 : 0, errorText));
                         }
                         else
                         {
                             // Once no account reports an error, the flag clears, so the next
                             // failure shows the window again and the page error state is reset.
                             isLoginErrorShown = false;
-                            t3bHeYFp26.ExecuteScript(GetString(495020));
+                            t3bHeYFp26.ExecuteJavascript(GetString(495020));
                         }
                     }
 
@@ -290,12 +290,12 @@ namespace EllaTec.Codes.Common
                                     json.Add("isSuccess", true);
                                     json.Add("interfaceEventKey", item.ID.ToString());
                                     json.Add("loginById", 1);
-                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
+                                    t3bHeYFp26.ExecuteJavascript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
                                     json.Add("isSuccess", true);
                                     json.Add(GetString(12008), "");
                                     json.Add("loginById", 1);
-                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
+                                    t3bHeYFp26.ExecuteJavascript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
                                 }
                             }
                         }
@@ -322,12 +322,12 @@ namespace EllaTec.Codes.Common
                                     json.Add("isSuccess", true);
                                     json.Add("interfaceEventKey", item.ID.ToString());
                                     json.Add("loginById", 3);
-                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
+                                    t3bHeYFp26.ExecuteJavascript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
                                     json.Add("isSuccess", true);
                                     json.Add(GetString(12008), "");
                                     json.Add("loginById", 3);
-                                    t3bHeYFp26.ExecuteScript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
+                                    t3bHeYFp26.ExecuteJavascript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840));
                                 }
                             }
                         }
@@ -424,7 +424,7 @@ namespace EllaTec.Codes.Common
                             if (sessionIds.Count > 0)
                             {
                                 AsApplication.ChatList.RemoveSessionBySessionids(sessionIds);
-                                t3bHeYFp26.ExecuteScript(GetString(95518) + BelnoRix.ToListString<string>(sessionIds, GetString(95570)) + GetString(11890), GetString(5848));
+                                t3bHeYFp26.ExecuteJavascript(GetString(95518) + BelnoRix.ToListString<string>(sessionIds, GetString(95570)) + GetString(11890), GetString(5848));
                                 // The pause gives the page time to process the removal script
                                 // before more scripts are sent.
                                 Thread.Sleep(500);
@@ -453,7 +453,7 @@ namespace EllaTec.Codes.Common
                                         // account matches the chat.
                                         if (!chatItem.IsShowChat(loginItems.Where(x => x.ID.ToString() == chatItem.NumberID && x.UserID == chatItem.M_Account).FirstOrDefault(), true, false))
                                         {
-                                            t3bHeYFp26.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
+                                            t3bHeYFp26.ExecuteJavascript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
                                             continue;
                                         }
                                         ModSwtPoolSyncItem swtItem = AsApplication.SwtTaskList.GetItem(chatItem.NumberID, chatItem.M_Account);
@@ -473,7 +473,7 @@ namespace EllaTec.Codes.Common
                                             || (AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount > 0 && terminatedCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount >= terminatedCount)
                                             || (AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount > 0 && robotReceptionCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount >= robotReceptionCount))
                                         {
-                                            t3bHeYFp26.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
+                                            t3bHeYFp26.ExecuteJavascript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
                                         if (chatItem.Status == EnumChatState.Visiting && AsApplication.SystemSettingInfo.SessionFilter_VisitingTime != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_VisitingTime) < DateTime.Now
@@ -488,7 +488,7 @@ namespace EllaTec.Codes.Common
                                                 AsApplication.NoticeMsgList.Add(chatItem.NumberID, chatItem.SessionID, EnumSwtNoticeMsgType.ChatTimeout, chatItem.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
                                                 t3bHeYFp26.FlashNotice(swtItem);
                                             }
-                                            t3bHeYFp26.ExecuteScript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
+                                            t3bHeYFp26.ExecuteJavascript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
                                         // Terminated chats are hidden once their last message is
                                         // older than TerminatedHideSeconds. The check repeats on
@@ -496,7 +496,7 @@ namespace EllaTec.Codes.Common
                                         if (chatItem.Status == EnumChatState.Terminated && AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_TerminatedTime) < DateTime.Now)
                                         {
-                                            t3bHeYFp26.ExecuteScript(GetString(143206) + chatItem.SessionID + GetString(495534), GetString(5848));
+                                            t3bHeYFp26.ExecuteJavascript(GetString(143206) + chatItem.SessionID + GetString(495534), GetString(5848));
                                         }
                                     }
                                 }
@@ -516,7 +516,7 @@ namespace EllaTec.Codes.Common
                             // The setting is parsed into two integers separated by '|': the
                             // no-reply time and the transfer time. A non-positive no-reply time
                             // disables the feature for that account.
-                            int[] noReplyTimes = BelnoRix.ToIntArray(item.SwtSettingInfo.GetParaValue(EnumSwtSettingParaKey.ChatNoReplyTransferedTime), 2, new char[] { '|' });
+                            int[] noReplyTimes = BelnoRix.ToIntArray(item.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.ChatNoReplyTransferedTime), 2, new char[] { '|' });
                             int noReplyTime = noReplyTimes[0];
                             int transferTime = noReplyTimes[1];
                             if (noReplyTime <= 0)

@@ -41,7 +41,7 @@ namespace EllaTec.Codes.Common
                                 // its indicator is hidden.
                                 if (AsApplication.TalkPageSearchShowType != EnumPageShowChatType.MyChat)
                                 {
-                                    var listSessionid = list.Select(o => o.sessionid).Distinct().ToList();
+                                    var listSessionid = list.Select(o => o.SessionID).Distinct().ToList();
                                     if (listSessionid != null && listSessionid.Count > 0)
                                     {
                                         var msglist = AsApplication.ChatList.GetList().Where(o => listSessionid.Contains(o.SessionID)).ToList();
@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Common
                             {
                                 // The my-sessions indicator is only updated when MAC_MODE is 2,
                                 // the same condition that guards the other categories below.
-                                cTWWggF6pVlo4NPWEIuU(chatcount > 0, EnumPageShowChatType.MyChat);
+                                SetJumpType(chatcount > 0, EnumPageShowChatType.MyChat);
                             }
                         }
                         #endregion
@@ -79,11 +79,11 @@ namespace EllaTec.Codes.Common
                                 // Waiting chats are those with servicesstate 1 whose accessstate
                                 // is not 1.
                                 chatcount = AsApplication.ChatList.GetList().Where(o => o.servicesstate == 1 && o.accessstate != 1).Count();
-                                cTWWggF6pVlo4NPWEIuU(chatcount > 0, EnumPageShowChatType.WaitRecept);
+                                SetJumpType(chatcount > 0, EnumPageShowChatType.WaitRecept);
                             }
                             else
                             {
-                                cTWWggF6pVlo4NPWEIuU(false, EnumPageShowChatType.WaitRecept);
+                                SetJumpType(false, EnumPageShowChatType.WaitRecept);
                             }
                             #endregion
                             #region //邀请会话
@@ -93,11 +93,11 @@ namespace EllaTec.Codes.Common
                                 // Counts chats whose operatorid belongs to any listed entry.
                                 // Duplicate ids in operators do not change the count.
                                 chatcount = AsApplication.ChatList.GetList().Where(o => operators.Contains(o.operatorid)).Count();
-                                cTWWggF6pVlo4NPWEIuU(chatcount > 0, EnumPageShowChatType.InviteChat);
+                                SetJumpType(chatcount > 0, EnumPageShowChatType.InviteChat);
                             }
                             else
                             {
-                                cTWWggF6pVlo4NPWEIuU(false, EnumPageShowChatType.InviteChat);
+                                SetJumpType(false, EnumPageShowChatType.InviteChat);
                             }
                             #endregion
                             #region //访客聊天
@@ -110,11 +110,11 @@ namespace EllaTec.Codes.Common
                                     // 6, counted without copying the list.
                                     chatcount = EllaTec.Codes.Pool.AsApplication.ChatList.GetCountByWhere(o => siteList.Contains(o.AppID) && o.servicesstate == 6);
                                 }
-                                cTWWggF6pVlo4NPWEIuU(chatcount > 0, EnumPageShowChatType.VisitingChat);
+                                SetJumpType(chatcount > 0, EnumPageShowChatType.VisitingChat);
                             }
                             else
                             {
-                                cTWWggF6pVlo4NPWEIuU(false, EnumPageShowChatType.VisitingChat);
+                                SetJumpType(false, EnumPageShowChatType.VisitingChat);
                             }
                             #endregion
                             #region//机器人聊天
@@ -123,11 +123,11 @@ namespace EllaTec.Codes.Common
                                 // Robot chats are counted across all chats by servicesstate 3
                                 // alone, not only the listed sites or operators.
                                 chatcount = AsApplication.ChatList.GetList().Where(o => o.servicesstate == 3).Count();
-                                cTWWggF6pVlo4NPWEIuU(chatcount > 0, EnumPageShowChatType.RobotChat);
+                                SetJumpType(chatcount > 0, EnumPageShowChatType.RobotChat);
                             }
                             else
                             {
-                                cTWWggF6pVlo4NPWEIuU(false, EnumPageShowChatType.RobotChat);
+                                SetJumpType(false, EnumPageShowChatType.RobotChat);
                             }
                             #endregion
                         }
@@ -158,11 +158,11 @@ namespace EllaTec.Codes.Common
                 // is placed between that text and the same trailing text.
                 if (isshow)
                 {
-                    lc3KD8FhEU8Gi3H6mafm(t3bHeYFp26, U2ifjBFhxFk6FOGrIR5J(oMrH7AF269CguWI7BrJZ(495776), ((int)chattype).ToString(), oMrH7AF269CguWI7BrJZ(11826)));
+                    t3bHeYFp26.ExecuteJavascript(string.Concat(oMrH7AF269CguWI7BrJZ(495776), ((int)chattype).ToString(), oMrH7AF269CguWI7BrJZ(11826)));
                 }
                 else
                 {
-                    lc3KD8FhEU8Gi3H6mafm(t3bHeYFp26, U2ifjBFhxFk6FOGrIR5J(oMrH7AF269CguWI7BrJZ(495830), ((int)chattype).ToString(), oMrH7AF269CguWI7BrJZ(11826)));
+                    t3bHeYFp26.ExecuteJavascript(string.Concat(oMrH7AF269CguWI7BrJZ(495830), ((int)chattype).ToString(), oMrH7AF269CguWI7BrJZ(11826)));
                 }
 
             }

@@ -70,7 +70,7 @@ namespace EllaTec.Codes.Common
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType13)
                 {
-                    o = o.Or(x => x.AppType == 13);
+                    o = o.Or(x => (int)x.AppType == 13);
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsSoGouTG)
                 {
@@ -96,23 +96,23 @@ namespace EllaTec.Codes.Common
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType2)
                 {
-                    o = o.Or(x => x.AppType == 2);
+                    o = o.Or(x => (int)x.AppType == 2);
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType4)
                 {
-                    o = o.Or(x => x.AppType == 4);
+                    o = o.Or(x => (int)x.AppType == 4);
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType5)
                 {
-                    o = o.Or(x => x.AppType == 5);
+                    o = o.Or(x => (int)x.AppType == 5);
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType6)
                 {
-                    o = o.Or(x => x.AppType == 6);
+                    o = o.Or(x => (int)x.AppType == 6);
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType11)
                 {
-                    o = o.Or(x => x.AppType == 11);
+                    o = o.Or(x => (int)x.AppType == 11);
                 }
                 if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsRobotReceive)
                 {

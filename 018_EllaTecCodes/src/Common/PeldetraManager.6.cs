@@ -317,7 +317,7 @@ namespace EllaTec.Codes.Common
                     {
                         if (!string.IsNullOrEmpty(keyword))
                         {
-                            string orContent = taskItem.SwtSettingInfo.Get(EnumSwtSettingParaKey.KeyWordAutoReplay) as string;
+                            string orContent = taskItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.KeyWordAutoReplay) as string;
 
                             if (!string.IsNullOrEmpty(orContent))
                             {

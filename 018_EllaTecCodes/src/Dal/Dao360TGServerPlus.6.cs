@@ -55,14 +55,14 @@ namespace EllaTec.Codes.Dal
 
                 // With empty input, firstData and lastData end up as textAll itself through the
                 // finally block.
-                if (CheckDataUtil.isEmpty(textAll))
+                if (BelnoRix.IsEmpty(textAll))
                 {
                     return isOk;
                 }
 
                 string textAllTemp2 = string.Empty;
 
-                if (!CheckDataUtil.isEmpty(firstDataCheckGuid))
+                if (!BelnoRix.IsEmpty(firstDataCheckGuid))
                 {
                     int firstPosi = textAll.IndexOf(firstDataCheckGuid);
                     if (firstPosi > -1)
@@ -104,7 +104,7 @@ namespace EllaTec.Codes.Dal
                             {
                                 string str = arrTemp2[i];
 
-                                if (CheckDataUtil.isEmpty(str))
+                                if (BelnoRix.IsEmpty(str))
                                 {
                                     continue;
                                 }
@@ -141,7 +141,7 @@ namespace EllaTec.Codes.Dal
 
                 // Used when no guid is given, when the guid record cannot be cut out, or when no
                 // segment holds all three keys.
-                if (CheckDataUtil.isEmpty(textAllTemp2))
+                if (BelnoRix.IsEmpty(textAllTemp2))
                 {
                     textAllTemp2 = textAll;
                 }
@@ -160,12 +160,12 @@ namespace EllaTec.Codes.Dal
                 lastData = arrAll[0];
                 firstData = arrAll[arrAll.Length - 1];
 
-                if (CheckDataUtil.isEmpty(lastData))
+                if (BelnoRix.IsEmpty(lastData))
                 {
                     lastData = textAllTemp2;
                 }
 
-                if (CheckDataUtil.isEmpty(firstData))
+                if (BelnoRix.IsEmpty(firstData))
                 {
                     firstData = textAllTemp2;
                 }
@@ -174,7 +174,7 @@ namespace EllaTec.Codes.Dal
                 {
                     string strItemTemp3 = StringHelper.JoinString(strItem);
 
-                    if (CheckDataUtil.isEmpty(strItemTemp3))
+                    if (BelnoRix.IsEmpty(strItemTemp3))
                     {
                         continue;
                     }
@@ -189,13 +189,13 @@ namespace EllaTec.Codes.Dal
 
                     // lastRegion is set only once, from field 4 of the first record that has one.
                     // Given the order above, that is the newest record carrying a region.
-                    if (CheckDataUtil.isEmpty(lastRegion))
+                    if (BelnoRix.IsEmpty(lastRegion))
                     {
                         // Field 4 is the region. Records with 4 or fewer fields add nothing to
                         // either region output.
                         if (arrTempAll.Length > 4)
                         {
-                            if (!CheckDataUtil.isEmpty(arrTempAll[4]))
+                            if (!BelnoRix.IsEmpty(arrTempAll[4]))
                             {
                                 lastRegion = StringHelper.JoinString(arrTempAll[4]);
                             }
@@ -204,11 +204,11 @@ namespace EllaTec.Codes.Dal
 
                     if (arrTempAll.Length > 4)
                     {
-                        if (!CheckDataUtil.isEmpty(arrTempAll[4]))
+                        if (!BelnoRix.IsEmpty(arrTempAll[4]))
                         {
                             string arrTempAllXianXiaoRegionMsg = StringHelper.JoinString(arrTempAll[4]);
 
-                            if (CheckDataUtil.isEmpty(maxLengthRegion))
+                            if (BelnoRix.IsEmpty(maxLengthRegion))
                             {
                                 maxLengthRegion = arrTempAllXianXiaoRegionMsg;
                             }
@@ -240,12 +240,12 @@ namespace EllaTec.Codes.Dal
                 // and both regions are cleared even if some were already found.
                 if (!isOk)
                 {
-                    if (CheckDataUtil.isEmpty(firstData))
+                    if (BelnoRix.IsEmpty(firstData))
                     {
                         firstData = textAll;
                     }
 
-                    if (CheckDataUtil.isEmpty(lastData))
+                    if (BelnoRix.IsEmpty(lastData))
                     {
                         lastData = textAll;
                     }
@@ -277,7 +277,7 @@ namespace EllaTec.Codes.Dal
                 #region
                 // An empty keyword is also treated as needing separate handling, not only the
                 // three listed words.
-                if (CheckDataUtil.isEmpty(keyword)
+                if (BelnoRix.IsEmpty(keyword)
                     || keyword.Equals("老年知")
                     || keyword.Equals("抑郁症")
                     || keyword.Equals("治疗医院")
@@ -497,7 +497,7 @@ namespace EllaTec.Codes.Dal
                 if (chatItem != null
                     && chatItem.IsValid
                     && chatItem.QuDaoRobotInfo != null
-                    && !CheckDataUtil.isEmpty(chatItem.QuDaoRobotInfo.RobotName)
+                    && !BelnoRix.IsEmpty(chatItem.QuDaoRobotInfo.RobotName)
                     && chatItem.QuDaoRobotInfo.RobotName.Equals("zoosbaidu")
                     )
                 {
@@ -557,7 +557,7 @@ namespace EllaTec.Codes.Dal
                 if (chatItem != null
                     && chatItem.IsValid
                     && chatItem.QuDaoRobotInfo != null
-                    && !CheckDataUtil.isEmpty(chatItem.QuDaoRobotInfo.RobotName)
+                    && !BelnoRix.IsEmpty(chatItem.QuDaoRobotInfo.RobotName)
                     && chatItem.QuDaoRobotInfo.RobotName.Equals("zoosbaidu")
                     )
                 {
@@ -595,7 +595,7 @@ namespace EllaTec.Codes.Dal
                     && chatItem.IsValid
                     && chatItem.QuDaoRobotInfo != null)
                 {
-                    if (!CheckDataUtil.isEmpty(chatItem.QuDaoRobotInfo.RobotName)
+                    if (!BelnoRix.IsEmpty(chatItem.QuDaoRobotInfo.RobotName)
                         && chatItem.QuDaoRobotInfo.RobotName.Equals("zoosbaidu"))
                     {
                         isOk = true;

@@ -152,7 +152,7 @@ namespace EllaTec.Codes.Dal
                     {
                         return "Fail[NullValue]Pool";
                     }
-                    msg = modSwtPoolSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.BdtgQuickInviteMsg);
+                    msg = modSwtPoolSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.BdtgQuickInviteMsg);
                     if (!string.IsNullOrEmpty(msg))
                     {
                         msg = HttpUtility.HtmlDecode(msg);

@@ -87,13 +87,13 @@ namespace EllaTec.Codes.Dal
                 try
                 {
                     var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
-                    http.PostData("key", swtitem.SwtKey);
+                    http.AddPostKey("key", swtitem.SwtKey);
                     // Only the first three characters of the login user are sent. A user shorter
                     // than three characters makes Substring throw; that is caught and logged, and
                     // the method returns false.
-                    http.PostData("other_userid", swtitem.UserID.Substring(0, 3));
-                    http.PostData("clientsiteid", swtitem.SiteId);
-                    http.PostData("sessionid", sid);
+                    http.AddPostKey("other_userid", swtitem.UserID.Substring(0, 3));
+                    http.AddPostKey("clientsiteid", swtitem.SiteId);
+                    http.AddPostKey("sessionid", sid);
                     // Closing uses the same TransferChatFixed endpoint as a transfer. It sends our
                     // own id as other_userid and no fromuserid.
                     http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
@@ -149,13 +149,13 @@ namespace EllaTec.Codes.Dal
                         assignid = swtitem.SiteId;
                     }
                     var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
-                    http.PostData("key", swtitem.SwtKey);
+                    http.AddPostKey("key", swtitem.SwtKey);
                     // Here the three-character sender id is encrypted with SystemPara.EncryptKey,
                     // whereas CloseChat and AcceptTransferChat send it as plain text.
-                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
-                    http.PostData("clientsiteid", assignid);
-                    http.PostData("other_userid", to_operator);
-                    http.PostData("sessionid", sessionid);
+                    http.AddPostKey("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
+                    http.AddPostKey("clientsiteid", assignid);
+                    http.AddPostKey("other_userid", to_operator);
+                    http.AddPostKey("sessionid", sessionid);
                     http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
                     if (http.Error)
                     {
@@ -190,18 +190,18 @@ namespace EllaTec.Codes.Dal
                 try
                 {
                     var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
-                    http.PostData("key", swtitem.SwtKey);
-                    http.PostData("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
+                    http.AddPostKey("key", swtitem.SwtKey);
+                    http.AddPostKey("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
                     // For a cross-site transfer, the current site is always sent as the source,
                     // even when the chat was assigned from elsewhere.
-                    http.PostData("clientsiteid", swtitem.SiteId);
-                    http.PostData("other_siteid", other_siteid);
-                    http.PostData("other_userid", other_userid);
+                    http.AddPostKey("clientsiteid", swtitem.SiteId);
+                    http.AddPostKey("other_siteid", other_siteid);
+                    http.AddPostKey("other_userid", other_userid);
                     // These two texts are forwarded as given: one for the visitor, one for the
                     // receiving operator.
-                    http.PostData("visitor_lookmsg", visitor_lookmsg);
-                    http.PostData("operator_lookmsg", operator_lookmsg);
-                    http.PostData("sessionid", sessionid);
+                    http.AddPostKey("visitor_lookmsg", visitor_lookmsg);
+                    http.AddPostKey("operator_lookmsg", operator_lookmsg);
+                    http.AddPostKey("sessionid", sessionid);
                     http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
                     if (http.Error)
                     {
@@ -232,11 +232,11 @@ namespace EllaTec.Codes.Dal
                 try
                 {
                     var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
-                    http.PostData("key", swtitem.SwtKey);
-                    http.PostData("sessionid", sessionid);
+                    http.AddPostKey("key", swtitem.SwtKey);
+                    http.AddPostKey("sessionid", sessionid);
                     // The name parameter is sent as clientsiteid.
-                    http.PostData("clientsiteid", name);
-                    http.PostData("other_userid", swtitem.UserID.Substring(0, 3));
+                    http.AddPostKey("clientsiteid", name);
+                    http.AddPostKey("other_userid", swtitem.UserID.Substring(0, 3));
                     // Acceptance posts to the separate AccpetTransferChatFixed endpoint, spelled
                     // as it stands.
                     http.GetUrl(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());

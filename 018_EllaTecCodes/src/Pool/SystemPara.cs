@@ -19,6 +19,10 @@ namespace EllaTec.Codes.Pool
         /// </summary>
         public static string CurrentSystemKey = "EllaTec";
 
+        /// <summary>The key of the result code in the Tencent advert platform's JSON answers (DaoTencentAdvert: 0 is
+        /// success); it stood in no piece.</summary>
+        public static string QQAdvertTGResponseResultCodeName = "code";
+
         /// <summary>
         /// 　是否调试模式
         /// </summary>

@@ -57,7 +57,7 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA
                         if (StringUtil.IsNotEmpty(trackInfo.PageUrl))
                         {
                             trackItem.PageUrl = trackInfo.PageUrl;
-                            trackItem.Title = trackInfo.Title;
+                            trackItem.Title = trackInfo.PageTitle;
                             trackItem.Time = BusinessUtil.NewBaseDateTime(trackInfo.Time).ToString();
                             trackModel.TrackList.Add(trackItem);
                         }

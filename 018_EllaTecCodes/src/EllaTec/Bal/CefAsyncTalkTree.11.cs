@@ -192,7 +192,7 @@ namespace EllaTec.Bal
                                 // removed (kind 2).
                                 if (inviteMsg == "[邀请]" || inviteMsg == "[邀评]" || inviteMsg == "[快捷邀评]")
                                 {
-                                    inviteText = swtItem.SwtSettingInfo.Get(EnumSwtSettingParaKey.BdtgQuickInviteMsg).ToString();
+                                    inviteText = swtItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.BdtgQuickInviteMsg).ToString();
                                     inviteKind = 1;
                                 }
                                 else

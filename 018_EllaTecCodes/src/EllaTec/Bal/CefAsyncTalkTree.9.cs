@@ -75,7 +75,7 @@ namespace EllaTec.Bal
                             }
                             if (visitor.IsEmpty())
                             {
-                                visitor = swtTrackInfo.Fromurl;
+                                visitor = swtTrackInfo.PageReferrer;
                             }
                         }
                     }
@@ -131,7 +131,7 @@ namespace EllaTec.Bal
                                 }
                                 if (strVisitor_lbid.IsEmpty())
                                 {
-                                    strVisitor_lbid = swtTrackInfo.Fromurl;
+                                    strVisitor_lbid = swtTrackInfo.PageReferrer;
                                 }
                             }
                         }
@@ -168,7 +168,7 @@ namespace EllaTec.Bal
                                 }
                                 if (strPvid_gdtvid.IsEmpty())
                                 {
-                                    strPvid_gdtvid = swtTrackinfo.Fromurl;
+                                    strPvid_gdtvid = swtTrackinfo.PageReferrer;
                                 }
                             }
                         }
@@ -205,7 +205,7 @@ namespace EllaTec.Bal
                                 }
                                 if (strPvid_gdtvid.IsEmpty())
                                 {
-                                    strPvid_gdtvid = swtTrackinfo.Fromurl;
+                                    strPvid_gdtvid = swtTrackinfo.PageReferrer;
                                 }
                             }
                         }
@@ -243,7 +243,7 @@ namespace EllaTec.Bal
                                 }
                                 if (strQihooId.IsEmpty())
                                 {
-                                    strQihooId = swtTrackinfo.Fromurl;
+                                    strQihooId = swtTrackinfo.PageReferrer;
                                 }
                             }
                         }
@@ -278,7 +278,7 @@ namespace EllaTec.Bal
                             }
                             if (strPvid_gdtvid.IsEmpty())
                             {
-                                strPvid_gdtvid = swtTrackinfo.Fromurl;
+                                strPvid_gdtvid = swtTrackinfo.PageReferrer;
                             }
                         }
                     }
@@ -294,13 +294,13 @@ namespace EllaTec.Bal
                         strCurrentVisitorPhoneNum = (string)swtSyncItem.UserID;
                         // If the friendly name is empty, it falls back to the account user name
                         // below.
-                        strCurrentVisitorEncryptName = (string)swtSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.CurrentUserFriendlyName);
+                        strCurrentVisitorEncryptName = (string)swtSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserFriendlyName);
                         // The area-code slot is filled from the head-image settings: the set image
                         // first, then the default one.
-                        strCurrentVisitorAreaCode = (string)swtSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
+                        strCurrentVisitorAreaCode = (string)swtSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
                         if (strCurrentVisitorAreaCode.IsEmpty())
                         {
-                            strCurrentVisitorAreaCode = (string)swtSyncItem.SwtSettingInfo.GetValue(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
+                            strCurrentVisitorAreaCode = (string)swtSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
                         }
                         if (strCurrentVisitorEncryptName.IsEmpty())
                         {
@@ -345,7 +345,7 @@ namespace EllaTec.Bal
                                 }
                                 if (strPvid_gdtvid.IsEmpty())
                                 {
-                                    strPvid_gdtvid = swtTrackinfo.Fromurl;
+                                    strPvid_gdtvid = swtTrackinfo.PageReferrer;
                                 }
                             }
                         }
@@ -374,7 +374,7 @@ namespace EllaTec.Bal
                                 }
                                 if (strPvid_gdtvid.IsEmpty())
                                 {
-                                    strPvid_gdtvid = swtTrackinfo.Fromurl;
+                                    strPvid_gdtvid = swtTrackinfo.PageReferrer;
                                 }
                             }
                         }

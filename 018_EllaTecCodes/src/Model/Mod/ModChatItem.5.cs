@@ -366,7 +366,7 @@ namespace EllaTec.Codes.Model.Mod
                                 if (item.getVisitUrl() != null)
                                 {
                                     if (item.getVisitUrl().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                        item.Url.Equals(AsApplication.TalkPageSearchSessionKey))
+                                        item.PageUrl.Equals(AsApplication.TalkPageSearchSessionKey))
                                     {
                                         isContainTrackKeyword = true;
                                         break;
@@ -1039,7 +1039,7 @@ namespace EllaTec.Codes.Model.Mod
                                         // null list throws and is turned into a refusal.
                                         foreach (var track in SwtTrackInfos)
                                         {
-                                            trackText.Append(track.Url);
+                                            trackText.Append(track.PageUrl);
                                         }
                                         var isTrackHit = false;
                                         foreach (var keyword in trackKeywords.Split(','))

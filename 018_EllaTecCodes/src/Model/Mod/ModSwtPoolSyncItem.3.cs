@@ -179,7 +179,7 @@ namespace EllaTec.Codes.Model.Mod
                                             {
                                                 // The reply template comes from the same setting key
                                                 // whose boolean value turns the feature on.
-                                                reply = SwtSettingInfo.GetValue(EnumSwtSettingParaKey.KeyWordAutoReplay);
+                                                reply = SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.KeyWordAutoReplay);
                                             }
                                             if (!reply.IsNotEmpty())
                                             {
@@ -237,7 +237,7 @@ namespace EllaTec.Codes.Model.Mod
                                         string reply = string.Empty;
                                         if (SwtSettingInfo.GetBoolValue(EnumSwtSettingParaKey.KeyWordAutoReplay))
                                         {
-                                            reply = SwtSettingInfo.GetValue(EnumSwtSettingParaKey.KeyWordAutoReplay);
+                                            reply = SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.KeyWordAutoReplay);
                                         }
                                         if (reply.IsNotEmpty())
                                         {
@@ -282,7 +282,7 @@ namespace EllaTec.Codes.Model.Mod
                                             // A reply is added only when the chat's message list
                                             // is not loaded and the reply type matches the
                                             // configured value.
-                                            if (!chat.IsLoadMessageList && SwtSettingInfo.GetValue(EnumSwtSettingParaKey.KeyWordAutoReplayType) == GetString(15156))
+                                            if (!chat.IsLoadMessageList && SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.KeyWordAutoReplayType) == GetString(15156))
                                             {
                                                 addUserMsg(3, reply, GetString(104072), mesgForReturn, time, chat, false, EnumMsgType.Text, "", false);
                                             }

@@ -177,7 +177,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             // Uses the indexer directly, so a key that is absent, or a null dictionary, throws
             // instead of returning an empty value.
-            return SwtSettingInfo[key];
+            return SwtSettingInfo.GetSwtKeySettingsInfo(key);
         }
 
         /// <summary>
@@ -187,9 +187,9 @@ namespace EllaTec.Codes.Model.Mod
         
         public Boolean GetSettingValue_RobotGlobalTrusteeship()
         {
-            String value = SwtSettingInfo[EnumSwtSettingParaKey.RobotGlobalTrusteeship];
+            String value = SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.RobotGlobalTrusteeship);
             // A missing setting throws at the lookup above; nothing here supplies a default.
-            return value.AsBoolean();
+            return value.ToBool();
         }
 
         #endregion
@@ -211,7 +211,7 @@ namespace EllaTec.Codes.Model.Mod
         public void ExecuteJavaScript(string execjs,string iframename="",EnumDefenseInjectionType? injectionType = null)
         {
             // Scripts are silently dropped until the chat page's event object is set.
-            if (this.SwtWeiHTMLEventBase == null)
+            if (this.parentWindow == null)
             {
                 return;
             }
@@ -229,10 +229,10 @@ namespace EllaTec.Codes.Model.Mod
             // that takes a frame name.
             if (iframename == "")
             {
-                this.SwtWeiHTMLEventBase.ExecuteJavascript(execjs);
+                this.parentWindow.ExecuteJavascript(execjs);
                 return;
             }
-            this.SwtWeiHTMLEventBase.ExecuteJavascript(execjs, iframename);
+            this.parentWindow.ExecuteJavascript(execjs, iframename);
         }
 
         /// <summary>
@@ -252,9 +252,9 @@ namespace EllaTec.Codes.Model.Mod
             json.Add("State", (int)State);
             // A null or empty login message is sent as an empty string so the field is always
             // present.
-            json.Add("LoginMsg", string.IsNullOrEmpty(SwtLoginResult.Message) ? "" : SwtLoginResult.Message);
+            json.Add("LoginMsg", string.IsNullOrEmpty(SwtLoginResult.ResultErrorMsg) ? "" : SwtLoginResult.ResultErrorMsg);
             // The login flag is sent as 1 or 0, not as a JSON boolean.
-            json.Add("IsLogin", SwtLoginResult.IsSuccess ? 1 : 0);
+            json.Add("IsLogin", SwtLoginResult.IsResultOK ? 1 : 0);
             return json;
         }
     }//Cls_End

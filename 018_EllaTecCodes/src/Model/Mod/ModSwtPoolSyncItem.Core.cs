@@ -17,6 +17,9 @@ namespace EllaTec.Codes.Model.Mod
         /// <summary>Whether the seat's sync task runs (set by StartTask/Exit in .7, read by IsSwtItemStart and the loop in .9); the field stood in no piece.</summary>
         private bool SwpqVZpKy0;
 
+        /// <summary>Whether the seat's tables are loaded (reset by the constructor in .6); the field stood in no piece.</summary>
+        private bool m_IsLoaded;
+
         /// <summary>
         /// The seat's sync log line (heartbeat, backlog): written to the program log with the seat it belongs to.
         /// </summary>
