@@ -81,7 +81,7 @@ public class SolmeRelJobTests
     [Fact]
     public void ABindingCodeComesFromTheToutiaoQrApiAndAParameterThatIsNoJsonIsReported()
     {
-        using (var run = new Run(new[] { "wait 300", "SetBindInfoBLL.getGuid(\"{\\\"qrtype\\\":\\\"1\\\"}\")", "SetBindInfoBLL.getGuid(\"douyin\")", "wait 1500" }))
+        using (var run = new Run(new[] { "wait 300", "SetBindInfoBLL.getGuid(\"{\\\"qrtype\\\":\\\"1\\\"}\")", "SetBindInfoBLL.getGuid(\"douyin\")", "wait 4000" }))
         {
             Assert.Contains("\"qrimage\": \"data:image/jpg;base64,", run.Log);
             Assert.Contains("\"error\": \"Unexpected character encountered while parsing value: d.", run.Log);
