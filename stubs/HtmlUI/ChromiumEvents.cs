@@ -74,6 +74,9 @@ namespace Chromium
     {
         public CfxContextMenuMediaType MediaType { get; set; }
         public string SourceUrl { get; set; } = "";
+        public string SelectionText { get; set; } = "";
+        public string LinkUrl { get; set; } = "";
+        public bool IsEditable { get; set; }
     }
 
     public class CfxMenuModel
@@ -83,6 +86,7 @@ namespace Chromium
         public bool Clear() { items.Clear(); return true; }
         public bool AddSeparator() { items.Add(new KeyValuePair<int, string>(-1, "")); return true; }
         public bool AddItem(int commandId, string label) { items.Add(new KeyValuePair<int, string>(commandId, label)); return true; }
+        public bool RemoveAt(int index) { if (index < 0 || index >= items.Count) return false; items.RemoveAt(index); return true; }
     }
 }
 

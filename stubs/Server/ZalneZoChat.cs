@@ -21,6 +21,17 @@
 // ShenMa_URL itself): zalnezo_shenma (rows cuid, data); answers {"State":true}, or State false without data.
 // The JL server (MisaTo.22, appSettings key "saat" = .../api/jl): headers X-UserID, X-Token, X-Timestamp, X-Data (the
 // JSON, URL-encoded); answers URL-encoded JSON {success, msg}. zalnezo_jl: rows user, path, data; no token: success false.
+// The 360 channel's domain reply scripts (MisaTo.30, setting Briretro_360URL = .../api/360/): form fields userId, token,
+// timestamp, hsmessage (the JSON, URL-encoded); answers URL-encoded JSON {success}. zalnezo_360: rows userId, what, data.
+// The 360 data (MisaTo.29 posts userid, token, timestamp and, to save, id (the JSON, URL-encoded) to Briretro_360URL
+// itself): zalnezo_360data, one object a user; a call without id reads it back: {result, data}.
+// The ShenMa reply scripts (MisaTo.37: ShenMa_URL + hushu | config?auth=1 | hushuhs; form fields token, userid, timestamp,
+// data = base64 JSON; answers base64 JSON {type, msg}): zalnezo_shenma_huashu, one object a user (data, switch, huashu).
+// Tencent reply scripts and robots (MisaTo.34: Tecent_URL + /api/HuaShu/SaveDomainConfig|DelDomainConfig|SaveKeyWordConfig,
+// form username, token, time, param = URL-encoded JSON, answer URL-encoded JSON {status}; MisaTo.35: Tecent_URL itself,
+// headers Client, sogou_Cookie, Order (JSON), args; MisaTo.36: Tecent_URL + delRobot|setZhihuibao, headers token,
+// user_id, timestamp, robot_name): zalnezo_tecent_ops (rows what, user, data). The ShenMa authorisation (MisaTo.36,
+// ShenMa_URL + get_auth) always answers not authorised.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -254,5 +265,75 @@ namespace StandIn
         [Route("/api/jl/api/baidu/juliang/apikeys")] static string JlSwitch(Request r) => Jl(r, "huashuSwitch");
         [Route("/api/jl/api/baidu/juliang/https")] static string JlDelCategories(Request r) => Jl(r, "delCategories");
         [Route("/api/jl/api/sogou/juliang/https")] static string JlDelSpeech(Request r) => Jl(r, "delSpeech");
+    
+        static string Q360(Request r, string what)
+        {
+            if (string.IsNullOrEmpty(r["token"]))
+                return System.Web.HttpUtility.UrlEncode(J(new JObject { ["success"] = false, ["error"] = "token" }));
+            var rows = (JArray)Store.Read("zalnezo_360");
+            rows.Add(new JObject { ["userId"] = r["userId"], ["what"] = what, ["data"] = System.Web.HttpUtility.UrlDecode(r["hsmessage"] ?? "") });
+            Store.Write("zalnezo_360", rows);
+            return System.Web.HttpUtility.UrlEncode(J(new JObject { ["success"] = true }));
+        }
+
+        [Route("/api/360/save.ashx")] static string Save360(Request r) => Q360(r, "huashu");
+        [Route("/api/360/TokenSave.ashx")] static string Domain360(Request r) => Q360(r, "domain");
+        [Route("/api/360/TokenDel.ashx")] static string DelDomain360(Request r) => Q360(r, "delDomain");
+    
+        [Route("/api/360/")]
+        static string Data360(Request r)
+        {
+            if (string.IsNullOrEmpty(r["token"])) return J(new JObject { ["result"] = false, ["msg"] = "token" });
+            var all = Store.Read("zalnezo_360data", new JObject()) as JObject ?? new JObject();
+            var user = r["userid"] ?? "";
+            if (string.IsNullOrEmpty(r["id"]))
+                return J(new JObject { ["result"] = true, ["data"] = all[user] ?? new JObject() });
+            JToken data;
+            try { data = JToken.Parse(System.Web.HttpUtility.UrlDecode(r["id"])); }
+            catch (Exception) { data = System.Web.HttpUtility.UrlDecode(r["id"]); }
+            all[user] = data;
+            Store.Write("zalnezo_360data", all);
+            return J(new JObject { ["result"] = true });
+        }
+    
+        static string ShenMaHuaShu(Request r, string key)
+        {
+            if (string.IsNullOrEmpty(r["token"])) return B64(new JObject { ["type"] = false, ["msg"] = "token" });
+            JToken data;
+            try { data = JToken.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(r["data"] ?? ""))); }
+            catch (Exception) { return B64(new JObject { ["type"] = false, ["msg"] = "data" }); }
+            var all = Store.Read("zalnezo_shenma_huashu", new JObject()) as JObject ?? new JObject();
+            var user = all[r["userid"] ?? ""] as JObject ?? new JObject();
+            user[key] = data;
+            all[r["userid"] ?? ""] = user;
+            Store.Write("zalnezo_shenma_huashu", all);
+            return B64(new JObject { ["type"] = true, ["msg"] = "" });
+        }
+
+        [Route("/api/shenma/hushu")] static string ShenMaData(Request r) => ShenMaHuaShu(r, "data");
+        [Route("/api/shenma/config")] static string ShenMaSwitch(Request r) => ShenMaHuaShu(r, "switch");
+        [Route("/api/shenma/hushuhs")] static string ShenMaSave(Request r) => ShenMaHuaShu(r, "huashu");
+    
+        static string TecentOp(string what, string user, string data, bool ok)
+        {
+            var rows = (JArray)Store.Read("zalnezo_tecent_ops");
+            if (ok) { rows.Add(new JObject { ["what"] = what, ["user"] = user, ["data"] = data }); Store.Write("zalnezo_tecent_ops", rows); }
+            return J(new JObject { ["status"] = ok, ["success"] = ok, ["bsuccess"] = ok, ["msg"] = ok ? "" : "token" });
+        }
+
+        [Route("/api/tecent/api/HuaShu/SaveDomainConfig")]
+        static string TecentSaveDomain(Request r) => System.Web.HttpUtility.UrlEncode(TecentOp("saveDomain", r["username"], System.Web.HttpUtility.UrlDecode(r["param"] ?? ""), !string.IsNullOrEmpty(r["token"])));
+        [Route("/api/tecent/api/HuaShu/DelDomainConfig")]
+        static string TecentDelDomain(Request r) => System.Web.HttpUtility.UrlEncode(TecentOp("delDomain", r["username"], System.Web.HttpUtility.UrlDecode(r["param"] ?? ""), !string.IsNullOrEmpty(r["token"])));
+        [Route("/api/tecent/api/HuaShu/SaveKeyWordConfig")]
+        static string TecentSaveKeyWord(Request r) => System.Web.HttpUtility.UrlEncode(TecentOp("saveKeyWord", r["username"], System.Web.HttpUtility.UrlDecode(r["param"] ?? ""), !string.IsNullOrEmpty(r["token"])));
+        [Route("/api/tecent/")]
+        static string TecentOrder(Request r) => TecentOp("order", r.Headers["args"], r.Headers["Order"], !string.IsNullOrEmpty(r.Headers["sogou_Cookie"]));
+        [Route("/api/tecent/delRobot")]
+        static string TecentDelRobot(Request r) => TecentOp("delRobot", r.Headers["user_id"], System.Web.HttpUtility.UrlDecode(r.Headers["robot_name"] ?? ""), !string.IsNullOrEmpty(r.Headers["token"]));
+        [Route("/api/tecent/setZhihuibao")]
+        static string TecentZhiHuiBao(Request r) => TecentOp("setZhihuibao", r.Headers["user_id"], System.Web.HttpUtility.UrlDecode(r.Headers["robot_name"] ?? ""), !string.IsNullOrEmpty(r.Headers["token"]));
+        [Route("/api/shenma/get_auth")]
+        static string ShenMaAuth(Request r) => J(new JObject { ["bsuccess"] = false, ["pub_error"] = "not authorised" });
     }
 }
