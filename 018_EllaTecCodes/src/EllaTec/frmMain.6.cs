@@ -36,7 +36,7 @@ namespace EllaTec
                 // empty name, or an unknown frame, silently does nothing.
                 if (!string.IsNullOrEmpty(iframename))
                 {
-                    cfxFrame = this.View.Frames.Get(iframename);
+                    cfxFrame = this.Chromium.Browser.GetFrame(iframename);
 
                     if (cfxFrame != null && !string.IsNullOrEmpty(execjs))
                         cfxFrame.ExecuteJavaScript(execjs);
@@ -191,11 +191,11 @@ namespace EllaTec
                 // value lets the upload pass run at most once per distinct minute. Only the minute
                 // component is stored, so two ticks exactly an hour apart with nothing in between
                 // would compare equal.
-                if (lastMinute != (int)DateTimeUtil.GetDateTime().Minute)
+                if (lastMinute != (int)DateTime.Now.Minute)
                 {
                     // The clock is read a second time here. If the minute rolls over between the
                     // two reads, the stored value is the newer minute.
-                    lastMinute = (int)DateTimeUtil.GetDateTime().Minute;
+                    lastMinute = (int)DateTime.Now.Minute;
                     {
                         var arr = AsApplication.SwtTaskList.GetList();
                         foreach (var item in arr)

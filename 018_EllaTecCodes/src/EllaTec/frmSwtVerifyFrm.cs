@@ -32,6 +32,15 @@ namespace EllaTec
         public string OAuthToken { get; set; }
         public string NickName { get; set; }
         public bool IsHistory { get; set; }
+        /// <summary>
+        /// The bound account (mobile) and its id that the caller reports to the page after a bind.
+        /// </summary>
+        public string WXBindAcount { get; set; }
+        public string WXBindCid { get; set; }
+        /// <summary>
+        /// Set when the check went the SMS way; the caller then reports nothing to the page.
+        /// </summary>
+        public bool TrySms { get; set; }
 
         /// <summary>
         /// isForcebind: WeChat bind (true) or verify (false); adminPhone: the number the SMS check
@@ -156,6 +165,7 @@ namespace EllaTec
         {
             // Hidden first so the SMS dialog is the only visible window while it is open.
             this.Hide();
+            this.TrySms = true;
             frmSmsCheck smsCheck = new frmSmsCheck();
             smsCheck.SiteID = this.SiteID;
             smsCheck.UserId = this.UserId;
