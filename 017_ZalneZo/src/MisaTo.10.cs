@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
@@ -27,41 +28,39 @@ namespace ZalneZo
             string json = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestType = 2;
-                httpHandler.IsEncrypt = true;
-                httpHandler.PostData("token", ((PublicData)GlobalVarManageHelper.GetValue("PublicData")).LicenceKey);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("token", SystemPara.GetToken());
                 // param is sent as given, without parsing, so malformed JSON is passed to the
                 // service rather than rejected here.
-                httpHandler.PostData("test", SyvoNo.Encrypt(param.ToString()));
-                httpHandler.PostData("m_strApplicationVersionTime", ((PublicData)GlobalVarManageHelper.GetValue("PublicData")).m_strApplicationVersionTime);
+                httpHandler.AddPostKey("test", Robot.Encrypt(param.ToString()));
+                httpHandler.AddPostKey("m_strApplicationVersionTime", PublicData.Instance.MainAppVersion);
                 // UTC ticks: 100-nanosecond intervals since 0001-01-01, for example
                 // 638000000000000000 is about 2022.
-                httpHandler.PostData("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                httpHandler.AddPostKey("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 // BaiduOrSouGou receives both the full URL and the key "url1"; its result, cast to
                 // string, is the address actually posted to.
-                string text = (string)HttpAPIintefaceHelper.BaiduOrSouGou("https://xiaoyou.baidu.com/m/api/Article/command_saveCategoryBindingSet", "url1");
-                json = (string)httpHandler.Post(text);
+                string text = SystemPara.BaiduOrSouGou("https://xiaoyou.baidu.com/m/api/Article/command_saveCategoryBindingSet", "url1");
+                json = (string)httpHandler.GetUrl(text);
                 // The response body is decrypted only on success; on error a local object with
                 // IsSuccess false and the handler's message takes its place.
-                if (!httpHandler.IsError())
+                if (!httpHandler.Error)
                 {
                     // A response that is not a JSON object makes the cast throw and ends in the
                     // catch branch.
-                    jObject2 = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(json));
+                    jObject2 = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(json));
                 }
                 else
                 {
                     jObject2.Add("IsSuccess", false);
-                    jObject2.Add("ErrorMessage", httpHandler.GetErrMsg());
+                    jObject2.Add("ErrorMessage", httpHandler.ErrorMsg);
                 }
             }
             catch (Exception err)
             {
-                LogHelper.Log("AsyncSetCategoriesSpeech_WXPublic 错误：" + err.ToString());
+                MyDebug.debug("AsyncSetCategoriesSpeech_WXPublic 错误：" + err.ToString());
                 // The page is told about an exception only through this script call; the single
                 // quotes around the localized text require that text to contain no quote.
-                BrowserHelper.ExecuteJavascript(BrowserHelper.GetFrame(BrowserHelper.GetBrowser(BrowserHelper.GetChromium(pForm)), "main"), string.Format("sys.sys_SaveSuccessPlaySound('{0}','{1}')", LanguageHelper.GetString("REDUplE4BkCI19PgYMm"), "algorithm_0"));
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavaScript(string.Format("sys.sys_SaveSuccessPlaySound('{0}','{1}')", "#REDUplE4BkCI19PgYMm", "algorithm_0"));
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,7 +69,7 @@ namespace ZalneZo
             string time = string.Empty;
             // These handlers do nothing unless the running edition's APPName matches exactly; the
             // comparison is case- and character-exact.
-            if (((PublicData)GlobalVarManageHelper.GetValue("PublicData")).APPName != "知会宝")
+            if (PublicData.Instance.APPName != "知会宝")
             {
                 return;
             }
@@ -110,43 +109,41 @@ namespace ZalneZo
                     jObject.Remove("catList");
                     // The log entry is written before the request is sent, so a category change is
                     // recorded even when the request later fails.
-                    OperationLogHelper.WriteLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, desc);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, desc);
                 }
 
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestType = 2;
-                httpHandler.IsEncrypt = true;
-                httpHandler.PostData("token", ((PublicData)GlobalVarManageHelper.GetValue("PublicData")).LicenceKey);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("token", SystemPara.GetToken());
                 // The payload is serialized after the "catList" removal; moving this line earlier
                 // would send that entry along.
-                httpHandler.PostData("test", SyvoNo.Encrypt(jObject.ToString()));
-                httpHandler.PostData("m_strApplicationVersionTime", ((PublicData)GlobalVarManageHelper.GetValue("PublicData")).m_strApplicationVersionTime);
-                httpHandler.PostData("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
-                string text = (string)HttpAPIintefaceHelper.BaiduOrSouGou("https://xiaoyou.baidu.com/m/api/Article/command_saveCategoryBindingSet", "url1");
+                httpHandler.AddPostKey("test", Robot.Encrypt(jObject.ToString()));
+                httpHandler.AddPostKey("m_strApplicationVersionTime", PublicData.Instance.MainAppVersion);
+                httpHandler.AddPostKey("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                string text = SystemPara.BaiduOrSouGou("https://xiaoyou.baidu.com/m/api/Article/command_saveCategoryBindingSet", "url1");
 
-                json = (string)httpHandler.Post(text);
+                json = (string)httpHandler.GetUrl(text);
 
-                if (!httpHandler.IsError())
+                if (!httpHandler.Error)
                 {
-                    machineInfo = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(json));
+                    machineInfo = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(json));
                 }
                 else
                 {
                     machineInfo.Add("IsSuccess", false);
-                    machineInfo.Add("ErrorMessage", httpHandler.GetErrMsg());
+                    machineInfo.Add("ErrorMessage", httpHandler.ErrorMsg);
                 }
             }
             catch (Exception err)
             {
-                LogHelper.Log("AsyncSetCategoriesData_WXPublic 错误：" + err.ToString());
-                BrowserHelper.ExecuteJavascript(BrowserHelper.GetFrame(BrowserHelper.GetBrowser(BrowserHelper.GetChromium(pForm)), "main"), string.Format("sys.sys_SaveSuccessPlaySound('{0}','{1}')", LanguageHelper.GetString("REDUplE4BkCI19PgYMm"), "algorithm_0"));
+                MyDebug.debug("AsyncSetCategoriesData_WXPublic 错误：" + err.ToString());
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavaScript(string.Format("sys.sys_SaveSuccessPlaySound('{0}','{1}')", "#REDUplE4BkCI19PgYMm", "algorithm_0"));
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetZhiHuiBaoSwitchData_WXPublic(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string time = string.Empty;
-            if (((PublicData)GlobalVarManageHelper.GetValue("PublicData")).APPName != "知会宝")
+            if (PublicData.Instance.APPName != "知会宝")
             {
                 return;
             }
@@ -163,38 +160,36 @@ namespace ZalneZo
             string json = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.RequestType = 2;
-                httpHandler.IsEncrypt = true;
-                httpHandler.PostData("token", ((PublicData)GlobalVarManageHelper.GetValue("PublicData")).LicenceKey);
-                httpHandler.PostData("test", SyvoNo.Encrypt(param.ToString()));
-                httpHandler.PostData("m_strApplicationVersionTime", ((PublicData)GlobalVarManageHelper.GetValue("PublicData")).m_strApplicationVersionTime);
-                httpHandler.PostData("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddPostKey("token", SystemPara.GetToken());
+                httpHandler.AddPostKey("test", Robot.Encrypt(param.ToString()));
+                httpHandler.AddPostKey("m_strApplicationVersionTime", PublicData.Instance.MainAppVersion);
+                httpHandler.AddPostKey("time", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 // Switch settings go to a separate endpoint from the two category methods, which
                 // share one.
-                string text = (string)HttpAPIintefaceHelper.BaiduOrSouGou("https://xiaoyou.baidu.com/m/api/Article/command_saveSendAlone", "url1");
-                json = (string)httpHandler.Post(text);
-                if (!httpHandler.IsError())
+                string text = SystemPara.BaiduOrSouGou("https://xiaoyou.baidu.com/m/api/Article/command_saveSendAlone", "url1");
+                json = (string)httpHandler.GetUrl(text);
+                if (!httpHandler.Error)
                 {
-                    jObject2 = (JObject)JsonConvert.DeserializeObject(SyvoNo.Decrypt(json));
+                    jObject2 = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(json));
                 }
                 else
                 {
                     jObject2.Add("IsSuccess", false);
-                    jObject2.Add("ErrorMessage", httpHandler.GetErrMsg());
+                    jObject2.Add("ErrorMessage", httpHandler.ErrorMsg);
                 }
             }
             catch (Exception err)
             {
-                LogHelper.Log("AsyncSetZhiHuiBaoSwitchData_WXPublic 错误：" + err.ToString());
-                BrowserHelper.ExecuteJavascript(BrowserHelper.GetFrame(BrowserHelper.GetBrowser(BrowserHelper.GetChromium(pForm)), "main"), string.Format("sys.sys_SaveSuccessPlaySound('{0}','{1}')", LanguageHelper.GetString("REDUplE4BkCI19PgYMm"), "algorithm_0"));
+                MyDebug.debug("AsyncSetZhiHuiBaoSwitchData_WXPublic 错误：" + err.ToString());
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavaScript(string.Format("sys.sys_SaveSuccessPlaySound('{0}','{1}')", "#REDUplE4BkCI19PgYMm", "algorithm_0"));
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetPrivatePublicCategoriesWXPublicData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string time = string.Empty;
-            if (((PublicData)GlobalVarManageHelper.GetValue("PublicData")).APPName != "知会宝")
+            if (PublicData.Instance.APPName != "知会宝")
             {
                 return;
             }

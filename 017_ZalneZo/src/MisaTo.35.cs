@@ -195,7 +195,7 @@ namespace ZalneZo
             wwHttp jieGou = new wwHttp();
             jieGou.AddHeader("Client", "2");
             jieGou.AddHeader("sogou_Cookie", SystemPara.GetToken());
-            jieGou.AddHeader("Order", json.ToString());
+            jieGou.AddHeader("Order", json.ToString(Formatting.None));   // one line: a header cannot carry the line breaks of indented JSON
             // Only this update also sends the args header, serialized from the public parameters (site and user).
             jieGou.AddHeader("args", JsonConvert.SerializeObject(new { PublicData.Instance.InitData.Siteid, PublicData.Instance.InitData.Userid }));
             postHtml = (String)jieGou.GetUrl(url);

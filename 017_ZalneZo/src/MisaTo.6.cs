@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -27,22 +28,21 @@ namespace ZalneZo
             String requestBodyHtml = "";
             try
             {
-                HttpHandler httpHandlerInvoker=new HttpHandler();
-                httpHandlerInvoker.RequestType = RequestType.Json;
+                wwHttp httpHandlerInvoker=new wwHttp();
                 httpHandlerInvoker.KeepAlive = true;
-                httpHandlerInvoker.AddHeader("sg-device-iden", WebMethodAction.GetInstance().GetDevice().DeviceIden);
-                httpHandlerInvoker.AddHeader("sg-pg-session", WebMethodAction.GetInstance().GetDevice().PgSession);
+                httpHandlerInvoker.AddHeader("sg-device-iden", config.loginConfig.PCMac);
+                httpHandlerInvoker.AddHeader("sg-pg-session", SystemPara.GetToken());
                 // The timestamp is UTC ticks, counted in 100-nanosecond units since 0001-01-01, so
                 // the header is a long decimal string and not Unix seconds.
                 httpHandlerInvoker.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 requestBodyHtml = String.Format("{0}/query", SystemPara.BdToBriretro_URL);
-                strResulte = (string)httpHandlerInvoker.PostData2Str(requestBodyHtml);
+                strResulte = (string)httpHandlerInvoker.GetUrl(requestBodyHtml);
                 // When GetBufferIsOK returns true, the page gets ReqOK false plus the status code,
                 // and the body is not parsed.
-                if ( httpHandlerInvoker.GetBufferIsOK())
+                if ( httpHandlerInvoker.Error)
                 {
                     resultJson.Add("ReqOK", false);
-                    resultJson.Add("Result", httpHandlerInvoker.GetStatusCode);
+                    resultJson.Add("Result", httpHandlerInvoker.ErrorMsg);
                 }
                 else
                 {
@@ -52,15 +52,15 @@ namespace ZalneZo
                     resultJson = (JObject)JsonConvert.DeserializeObject(strResulte.Trim());
                     resultJson.Add("AuthMaxTime", SystemPara.AuthMaxTime);
                 }
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onGetData(" + (resultJson == null ? null : resultJson.ToString()) + ")");
 
             } catch (Exception ex)
             {
                 // JsonConvert.ToString quotes and escapes the message, so the page receives a
                 // valid JS string literal.
-                LogHelper.WriteLog(ex);
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onError(" + JsonConvert.ToString("获取数据失败") + ")");
             }
         }
@@ -81,26 +81,25 @@ namespace ZalneZo
                 JObject paras = (JObject)JsonConvert.DeserializeObject(para.ToString());
                 // UserName is removed before signing, so the sg-sign header covers only the fields
                 // that remain in the object.
-                if (paras.Get<string>("UserName") !=null) {
+                if (paras.Value<string>("UserName") !=null) {
                        name=paras["UserName"].ToString();
                        paras.Remove("UserName");
                 }
 
-                HttpHandler resubmitPage = new HttpHandler();
-                resubmitPage.RequestType = RequestType.Json;
+                wwHttp resubmitPage = new wwHttp();
                 resubmitPage.KeepAlive = true;
-                resubmitPage.AddHeader("sg-device-iden", WebMethodAction.GetInstance().GetDevice().DeviceIden);
+                resubmitPage.AddHeader("sg-device-iden", config.loginConfig.PCMac);
                 // The signature must be computed after UserName is removed. Signing earlier would
                 // hash a different string from the one the service checks.
-                resubmitPage.AddHeader("sg-sign", WebMethodAction.GetSign(paras.ToString()));
-                resubmitPage.AddHeader("sg-pg-session", WebMethodAction.GetInstance().GetDevice().PgSession);
+                resubmitPage.AddHeader("sg-sign", MD5Hex(paras.ToString()));
+                resubmitPage.AddHeader("sg-pg-session", SystemPara.GetToken());
                 resubmitPage.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 string requestBodyHtml = (string)String.Format("{0}/submit", SystemPara.BdToBriretro_URL);
-                respHTML = (string)resubmitPage.PostData2Str(requestBodyHtml);
-                if (resubmitPage.GetBufferIsOK())
+                respHTML = (string)resubmitPage.GetUrl(requestBodyHtml);
+                if (resubmitPage.Error)
                 {
                     resultJSON.Add("ReqOK", false);
-                    resultJSON.Add("Result", resubmitPage.GetStatusCode);
+                    resultJSON.Add("Result", resubmitPage.ErrorMsg);
                 } else {
                     // Unlike the query path, no AuthMaxTime is added here. A "null" body leaves
                     // resultJSON null, and the page then gets onSetData() with no argument,
@@ -109,13 +108,13 @@ namespace ZalneZo
                 }
                 // This is recorded whether the service answered or only a status code came back.
                 // It is skipped only when an exception occurred earlier.
-                WebHelper.BDClick(OperationType.XIUGAI, OperationContent.BAIDUZIXUN, name);
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.BAIDUZIXUN, name);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onSetData(" + (resultJSON == null ? null : resultJSON.ToString()) + ")");
             } catch (Exception exp)
             {
-                LogHelper.WriteLog(exp);
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                MyDebug.debug(exp);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onError(" + JsonConvert.ToString("提交数据失败") + ")");
             }
         }
@@ -157,28 +156,27 @@ namespace ZalneZo
                 JObject paras = (JObject)JsonConvert.DeserializeObject(para.ToString());
 
                 name = "";
-                if (paras.Get<string>("UserName") != null)
+                if (paras.Value<string>("UserName") != null)
                 {
                     name = paras["UserName"].ToString();
                     paras.Remove("UserName");
                 }
 
 
-                HttpHandler resubmitPage = new HttpHandler();
-                resubmitPage.RequestType = RequestType.Json;
+                wwHttp resubmitPage = new wwHttp();
                 resubmitPage.KeepAlive = true;
-                resubmitPage.AddHeader("sg-device-iden", WebMethodAction.GetInstance().GetDevice().DeviceIden);
+                resubmitPage.AddHeader("sg-device-iden", config.loginConfig.PCMac);
                 // The signature is taken over paras after UserName has been removed, the same as
                 // the other submit path.
-                resubmitPage.AddHeader("sg-sign", WebMethodAction.GetSign(paras.ToString()));
-                resubmitPage.AddHeader("sg-pg-session", WebMethodAction.GetInstance().GetDevice().PgSession);
+                resubmitPage.AddHeader("sg-sign", MD5Hex(paras.ToString()));
+                resubmitPage.AddHeader("sg-pg-session", SystemPara.GetToken());
                 resubmitPage.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 string requestBodyHtml = (string)String.Format("{0}/resource/submit", "https://zoos.example");
-                respHTML = (string)resubmitPage.PostData2Str(requestBodyHtml);
-                if (resubmitPage.GetBufferIsOK())
+                respHTML = (string)resubmitPage.GetUrl(requestBodyHtml);
+                if (resubmitPage.Error)
                 {
                     resultJSON.Add("ReqOK", false);
-                    resultJSON.Add("Result", resubmitPage.GetStatusCode);
+                    resultJSON.Add("Result", resubmitPage.ErrorMsg);
                 }
                 else
                 {
@@ -186,14 +184,14 @@ namespace ZalneZo
                 }
                 // This is logged under the KUAISHOU content type, and the page's onSetDataKS
                 // callback receives the result instead of onSetData.
-                WebHelper.BDClick(OperationType.XIUGAI, OperationContent.KUAISHOU, name);
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.KUAISHOU, name);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onSetDataKS(" + (resultJSON == null ? null : resultJSON.ToString()) + ")");
             }
             catch (Exception exp)
             {
-                LogHelper.WriteLog(exp);
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                MyDebug.debug(exp);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onError(" + JsonConvert.ToString("提交数据失败") + ")");
             }
         }
@@ -214,22 +212,21 @@ namespace ZalneZo
                 bool authOK = GetAuthData("Landing");
                 if (!authOK)
                 {
-                    ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("onGetLanding(null)");
+                    ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("onGetLanding(null)");
                     return;
                 }
-                HttpHandler httpHandlerInvoker = new HttpHandler();
-                httpHandlerInvoker.RequestType = RequestType.Json;
+                wwHttp httpHandlerInvoker = new wwHttp();
                 httpHandlerInvoker.KeepAlive = true;
-                httpHandlerInvoker.AddHeader("sg-device-iden", WebMethodAction.GetInstance().GetDevice().DeviceIden);
-                httpHandlerInvoker.AddHeader("sg-pg-session", WebMethodAction.GetInstance().GetDevice().PgSession);
+                httpHandlerInvoker.AddHeader("sg-device-iden", config.loginConfig.PCMac);
+                httpHandlerInvoker.AddHeader("sg-pg-session", SystemPara.GetToken());
                 httpHandlerInvoker.AddHeader("sg-timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 // Landing data uses SystemPara.LandingBriretro_URL, not BdToZoos_URL.
                 string requestBodyHtml = String.Format("{0}/landing", SystemPara.LandingBriretro_URL);
-                strResulte = (string)httpHandlerInvoker.PostData2Str(requestBodyHtml);
-                if (httpHandlerInvoker.GetBufferIsOK())
+                strResulte = (string)httpHandlerInvoker.GetUrl(requestBodyHtml);
+                if (httpHandlerInvoker.Error)
                 {
                     resultJson.Add("ReqOK", false);
-                    resultJson.Add("Result", httpHandlerInvoker.GetStatusCode);
+                    resultJson.Add("Result", httpHandlerInvoker.ErrorMsg);
                 }
                 else
                 {
@@ -238,13 +235,13 @@ namespace ZalneZo
                     resultJson = (JObject)JsonConvert.DeserializeObject(strResulte.Trim());
                     resultJson.Add("AuthMaxTime", SystemPara.AuthMaxTime);
                 }
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onGetLanding(" + (resultJson == null ? null : resultJson.ToString()) + ")");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex);
-                ((Core)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
+                MyDebug.debug(ex);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(
                     "onError(" + JsonConvert.ToString("获取数据失败") + ")");
             }
         }

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -23,14 +24,14 @@ namespace ZalneZo
                     return;
                 }
                 JObject submit = new JObject();
-                submit.Add("UserName", SystemPara.UserName);
-                submit.Add("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
-                submit.Add("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BDApp_Get_URL", "http://bdapp.example/");
+                submit.Add("UserName", SystemPara.GetUserId());
+                submit.Add("PassWord", MD5Hex(SystemPara.GetUserId() + SystemPara.GetToken()));
+                submit.Add("UserId", SystemPara.GetUserId());
+                String url = System.Configuration.ConfigurationManager.AppSettings["BDApp_Get_URL"] ?? "http://bdapp.example/";
                 String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30000);
                 if (result.Length != 0)
                 {
-                    jObject = (JObject)JsonParseCommon.JsonToObject(result);
+                    jObject = (JObject)JsonConvert.DeserializeObject(result);
                 }
                 pForm.GetType().InvokeMember("ExecuteJavascript", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "getBDAppCallBack(" + JsonConvert.ToString(jObject == null ? null : jObject.ToString(), '\'') + ")" });
             }
@@ -47,17 +48,17 @@ namespace ZalneZo
             try
             {
                 JObject submit = new JObject();
-                submit.Add("UserName", SystemPara.UserName);
-                submit.Add("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
-                submit.Add("UserId", SystemPara.UserId.ToString());
-                submit.Add("Data", Encryption.base64Encode(param.ToString()));
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BDApp_Set_URL", "http://bdapp.example/");
+                submit.Add("UserName", SystemPara.GetUserId());
+                submit.Add("PassWord", MD5Hex(SystemPara.GetUserId() + SystemPara.GetToken()));
+                submit.Add("UserId", SystemPara.GetUserId());
+                submit.Add("Data", Robot.Encrypt(param.ToString()));
+                String url = System.Configuration.ConfigurationManager.AppSettings["BDApp_Set_URL"] ?? "http://bdapp.example/";
                 String result = HttpUtil.SendHttpPost(url, submit.ToString(), 30000);
                 if (result.Length != 0)
                 {
-                    jObject = (JObject)JsonParseCommon.JsonToObject(result);
+                    jObject = (JObject)JsonConvert.DeserializeObject(result);
                 }
-                OperationLogs.writeCommonLog(OperationType.XIUGAI, OperationContent.BAIDUXIAOCHENGXU, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.BAIDUXIAOCHENGXU, "");
                 pForm.GetType().InvokeMember("ExecuteJavascript", System.Reflection.BindingFlags.InvokeMethod, null, pForm, new object[] { "setBDAppCallBack(" + JsonConvert.ToString(jObject == null ? null : jObject.ToString(), '\'') + ")" });
             }
             catch (Exception ex)
@@ -72,21 +73,21 @@ namespace ZalneZo
             JObject jObject = new JObject();
             try
             {
-                var http = new HttpHandler();
-                http.AddParam("UserName", SystemPara.UserName);
-                http.AddParam("Data", Encryption.base64Encode(param.ToString()));
-                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
-                http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
-                String result = (String)http.doPost(url);
-                if (http.isBreak())
+                var http = new wwHttp();
+                http.AddPostKey("UserName", SystemPara.GetUserId());
+                http.AddPostKey("Data", Robot.Encrypt(param.ToString()));
+                http.AddPostKey("PassWord", MD5Hex(SystemPara.GetUserId() + SystemPara.GetToken()));
+                http.AddPostKey("UserId", SystemPara.GetUserId());
+                String url = System.Configuration.ConfigurationManager.AppSettings["BdToZoos_URL"] ?? SystemPara.BdToBriretro_URL;
+                String result = http.GetUrl(url);
+                if (http.Error)
                 {
                     jObject.Add("state", false);
-                    jObject.Add("error_info", http.getBreakMsg());
+                    jObject.Add("error_info", http.ErrorMsg);
                 }
                 else
                 {
-                    jObject= (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                    jObject= (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
                 }
 
             }
@@ -105,29 +106,29 @@ namespace ZalneZo
             String beforeValue = "";
             try
             {
-                JObject submit = (JObject)JsonParseCommon.JsonToObject(param.ToString());
+                JObject submit = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 if (submit["DynamicHomepageRankId"] != null)
                 {
                     beforeValue = submit["DynamicHomepageRankId"].ToString();
                     submit.Remove("DynamicHomepageRankId");
                 }
-                var http = new HttpHandler();
-                http.AddParam("UserName", SystemPara.UserName);
-                http.AddParam("Data", Encryption.base64Encode(submit.ToString()));
-                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
-                http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
-                String result = (String)http.doPost(url);
-                if (http.isBreak())
+                var http = new wwHttp();
+                http.AddPostKey("UserName", SystemPara.GetUserId());
+                http.AddPostKey("Data", Robot.Encrypt(submit.ToString()));
+                http.AddPostKey("PassWord", MD5Hex(SystemPara.GetUserId() + SystemPara.GetToken()));
+                http.AddPostKey("UserId", SystemPara.GetUserId());
+                String url = System.Configuration.ConfigurationManager.AppSettings["BdToZoos_URL"] ?? SystemPara.BdToBriretro_URL;
+                String result = http.GetUrl(url);
+                if (http.Error)
                 {
                     jObject.Add("state", false);
-                    jObject.Add("error_info", http.getBreakMsg());
+                    jObject.Add("error_info", http.ErrorMsg);
                 }
                 else
                 {
-                    jObject = (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                    jObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
                 }
-                OperationLogs.writeCommonLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, beforeValue);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, beforeValue);
             }
             catch (Exception ex)
             {
@@ -145,29 +146,29 @@ namespace ZalneZo
             String beforeValue = "";
             try
             {
-                JObject submit = (JObject)JsonParseCommon.JsonToObject(param.ToString());
+                JObject submit = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 if (submit["DynamicHomepageRankId"] != null)
                 {
                     beforeValue = submit["DynamicHomepageRankId"].ToString();
                     submit.Remove("DynamicHomepageRankId");
                 }
-                var http = new HttpHandler();
-                http.AddParam("UserName", SystemPara.UserName);
-                http.AddParam("Data", Encryption.base64Encode(submit.ToString()));
-                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
-                http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
-                String result = (String)http.doPost(url);
-                if (http.isBreak())
+                var http = new wwHttp();
+                http.AddPostKey("UserName", SystemPara.GetUserId());
+                http.AddPostKey("Data", Robot.Encrypt(submit.ToString()));
+                http.AddPostKey("PassWord", MD5Hex(SystemPara.GetUserId() + SystemPara.GetToken()));
+                http.AddPostKey("UserId", SystemPara.GetUserId());
+                String url = System.Configuration.ConfigurationManager.AppSettings["BdToZoos_URL"] ?? SystemPara.BdToBriretro_URL;
+                String result = http.GetUrl(url);
+                if (http.Error)
                 {
                     jObject.Add("state", false);
-                    jObject.Add("error_info", http.getBreakMsg());
+                    jObject.Add("error_info", http.ErrorMsg);
                 }
                 else
                 {
-                    jObject = (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                    jObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
                 }
-                OperationLogs.writeCommonLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, beforeValue);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GUANJIANCIHUASHU, beforeValue);
             }
             catch (Exception ex)
             {
@@ -184,21 +185,21 @@ namespace ZalneZo
             JObject jObject = new JObject();
             try
             {
-                var http = new HttpHandler();
-                http.AddParam("UserName", SystemPara.UserName);
-                http.AddParam("Data", Encryption.base64Encode(param.ToString()));
-                http.AddParam("PassWord", Encryption.getMd5String(SystemPara.UserName + SystemPara.PassWord));
-                http.AddParam("UserId", SystemPara.UserId.ToString());
-                String url = (String)SystemPara.ReadIni(MainForm.PZXX, "BdToZoos_URL", SystemPara.BdToBriretro_URL);
-                String result = (String)http.doPost(url);
-                if (http.isBreak())
+                var http = new wwHttp();
+                http.AddPostKey("UserName", SystemPara.GetUserId());
+                http.AddPostKey("Data", Robot.Encrypt(param.ToString()));
+                http.AddPostKey("PassWord", MD5Hex(SystemPara.GetUserId() + SystemPara.GetToken()));
+                http.AddPostKey("UserId", SystemPara.GetUserId());
+                String url = System.Configuration.ConfigurationManager.AppSettings["BdToZoos_URL"] ?? SystemPara.BdToBriretro_URL;
+                String result = http.GetUrl(url);
+                if (http.Error)
                 {
                     jObject.Add("state", false);
-                    jObject.Add("error_info", http.getBreakMsg());
+                    jObject.Add("error_info", http.ErrorMsg);
                 }
                 else
                 {
-                    jObject = (JObject)JsonParseCommon.JsonToObject(Encryption.base64Decode(result));
+                    jObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(result));
                 }
             }
             catch (Exception ex)

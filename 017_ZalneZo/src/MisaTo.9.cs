@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -25,7 +26,7 @@ namespace ZalneZo
             bool bl = false;
             try
             {
-                string mima = CommHelper.MD5Encrypt(ClientGlobalPara.gs_WXPublicID);
+                string mima = MD5Hex(PublicData.Instance.sn);
                 var url = SystemPara.LRAuth_URL;
                 var L1 = new JObject();
                 L1.Add("body", mima);
@@ -35,7 +36,7 @@ namespace ZalneZo
 
                 // The authID JSON is encrypted with the same MD5 hash that travels in "body", so
                 // both fields come from the one public ID.
-                L1.Add("msgbody", LRPoint.EnString(L1_2.ToString(Newtonsoft.Json.Formatting.None), mima, EnumLrPointKey.OldSwtKey));
+                L1.Add("msgbody", PublicClass.EnString(L1_2.ToString(Newtonsoft.Json.Formatting.None), mima, EnumLrPointKey.OldSwtKey));
                 string resultJson = "";
                 System.Net.HttpWebRequest request = null;
                 System.Net.HttpWebResponse response = null;
@@ -101,7 +102,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                Global.SaveLog("ERR:GetAuthData ", ex);
+                MyDebug.debug("ERR:GetAuthData ", ex);
             }
             return bl;
         }
@@ -118,15 +119,15 @@ namespace ZalneZo
                 //授权
                 if (!authbl)
                 {
-                    Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "alertDialog('无授权')");
+                    ((frmMain)pForm).ExecuteJavascript("alertDialog('无授权')");
                     return;
                 }
 
-                string reqUrl = SystemPara.WXAuth_URL + "Services/LTCheck.asmx/Request";
-                string reqBody = GetRequestBody();
-                string response = CommHelper.HttpWebResponse(reqUrl, reqBody);
+                string reqUrl = SystemPara.LRAuth_URL + "Services/LTCheck.asmx/Request";
+                string reqBody = new JObject { ["userid"] = SystemPara.GetUserId(), ["token"] = SystemPara.GetToken() }.ToString(Formatting.None);
+                string response = HttpUtil.SendHttpPost(reqUrl, reqBody);
                 JObject odata = (JObject)JsonConvert.DeserializeObject(response);
-                if (CommHelper.IsWithData(odata))
+                if ((odata != null && odata["data"] != null))
                 {
                     // The reply nests JSON as strings. The outer "data" is parsed, then its
                     // "data", then "pytdata", and each level must be present or the catch reports
@@ -141,15 +142,15 @@ namespace ZalneZo
                     jResult.Add("IsDisable", result["IsDisable"].ToString());
                     jResult.Add("CompanyAccountNum", result["CompanyAccountNum"].ToString());
 
-                    Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "authResult(" + jResult.ToString() + ")");
+                    ((frmMain)pForm).ExecuteJavascript("authResult(" + jResult.ToString() + ")");
                 }
             }
             catch (Exception ex)
             {
-                Global.SaveLog("ERR:GetAuthData ", ex);
+                MyDebug.debug("ERR:GetAuthData ", ex);
                 // The message is escaped because it is placed inside a single-quoted script string
                 // literal.
-                Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "alertDialog('" + HttpUtility.JavaScriptStringEncode(ex.Message.ToString()) + "')");
+                ((frmMain)pForm).ExecuteJavascript("alertDialog('" + HttpUtility.JavaScriptStringEncode(ex.Message.ToString()) + "')");
                 return;
             }
         }
@@ -164,8 +165,7 @@ namespace ZalneZo
             {
                 JObject jp = (JObject)JsonConvert.DeserializeObject(para.ToString());
 
-                HttpHandler http = new HttpHandler();
-                http.SetSetting("method", ((object)jp).ToString());
+                wwHttp http = new wwHttp();
                 opMsg = jp["name"].ToString();
                 bool isCrawl = false;
                 // Only the presence of "platform" matters here; any value, including null JSON,
@@ -175,16 +175,12 @@ namespace ZalneZo
                     isCrawl = true;
                 }
 
-                http.SetSetting("key", ((PublicData)ClientGlobalPara.GetInstance()).sn);
 
-                http.SetSetting("catcherlist", "0");//不判断时间
-                http.SetSetting("keepsession", true);
-                http.SetSetting("timeout", "2");
-                string url = (string)http.GetString(SystemPara.LTRobotAPI, "lrCloud/weixin_CrawlWXPublickpara");
+                string url = http.GetUrl(SystemPara.WTBotUrl + "lrCloud/weixin_CrawlWXPublickpara");
                 //记录日志
-                OperationLog.WriteLog(OperationType.XIUGAI, OperationContent.WEIXINGONGZHONGHAO, opMsg);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.WEIXINGONGZHONGHAO, opMsg);
 
-                result = (JObject)JsonConvert.DeserializeObject(CommHelper.Utf8BomToStr(url));
+                result = (JObject)JsonConvert.DeserializeObject(url.TrimStart('\uFEFF'));
                 if (Convert.ToBoolean(result["success"].ToString()))
                 {
                     //code为0成功 为1失败，当为0时data不为空。
@@ -205,17 +201,17 @@ namespace ZalneZo
 
                 backMsg = result.ToString(Formatting.None);
                 // When APPName is null the result is built but no script is run.
-                if (((PublicData)ClientGlobalPara.GetInstance()).APPName == null) return;
+                if (PublicData.Instance.APPName == null) return;
                 // backMsg is inserted as a raw object literal, unlike the interaction-message
                 // handler, which passes an escaped string.
-                Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "pytResult(" + backMsg + ")");
+                ((frmMain)pForm).ExecuteJavascript("pytResult(" + backMsg + ")");
             }
             catch (Exception ex)
             {
-                Global.SaveLog(ex);
+                MyDebug.debug(ex);
                 // opMsg is still empty if the failure happened before "name" was read, so the
                 // dialog then names no item.
-                Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "alertDialog('" + "爬取" + HttpUtility.JavaScriptStringEncode(opMsg) + "失败" + "')");
+                ((frmMain)pForm).ExecuteJavascript("alertDialog('" + "爬取" + HttpUtility.JavaScriptStringEncode(opMsg) + "失败" + "')");
                 return;
             }
         }
@@ -234,7 +230,7 @@ namespace ZalneZo
             }
             else
             {
-                bool logined = LTWebAPI.GetUserLoginUI().AccountLogined(((PublicData)ClientGlobalPara.GetInstance()).APPName, "互动消息查询");
+                bool logined = !string.IsNullOrEmpty(SystemPara.GetToken());
                 if (!logined)
                 {
                     // If the login check fails, nothing is queued and the page gets no reply.
@@ -256,17 +252,12 @@ namespace ZalneZo
             {
                 JObject jp = (JObject)JsonConvert.DeserializeObject(param.ToString());
 
-                HttpHandler http = new HttpHandler();
-                http.SetSetting("method", ((object)jp).ToString());
-                http.SetSetting("key", ((PublicData)ClientGlobalPara.GetInstance()).sn);
+                wwHttp http = new wwHttp();
 
-                http.SetSetting("items", "weixiny");
 
-                http.SetSetting("catcherlist", "0");//不判断时间
-                http.SetSetting("timeout", "2");
 
-                string url = (string)http.GetString(SystemPara.LTRobotAPI, "lrCloud/weixin_CrawlWXPublickhuashu");
-                result = (JObject)JsonConvert.DeserializeObject(CommHelper.Utf8BomToStr(url));
+                string url = http.GetUrl(SystemPara.WTBotUrl + "lrCloud/weixin_CrawlWXPublickhuashu");
+                result = (JObject)JsonConvert.DeserializeObject(url.TrimStart('\uFEFF'));
                 if (Convert.ToBoolean(result["success"].ToString()))
                 {
                     //code为0成功 为1失败，当为0时data不为空。
@@ -282,17 +273,17 @@ namespace ZalneZo
                     }
                 }
                 backMsg = result.ToString(Formatting.None);
-                if (((PublicData)ClientGlobalPara.GetInstance()).APPName == null) return;
+                if (PublicData.Instance.APPName == null) return;
                 // The JSON is escaped and passed as a string, so the page function receives text
                 // and must parse it itself.
-                Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "SaveWXPublicHuaShuMsgGetValue('" + HttpUtility.JavaScriptStringEncode(backMsg) + "')");
+                ((frmMain)pForm).ExecuteJavascript("SaveWXPublicHuaShuMsgGetValue('" + HttpUtility.JavaScriptStringEncode(backMsg) + "')");
             }
             catch (Exception ex)
             {
                 // The message is logged on its own before the full exception.
-                Global.SaveLog("保存weixiny出错：" + ex.Message);
-                Global.SaveLog(ex);
-                Common.Helper.ExecuteScriptAsync(pForm.GetReflectionProperty("LRMarketingToolWebView"), "alertDialog('" + "爬取互动消息失败" + "')");
+                MyDebug.debug("保存weixiny出错：" + ex.Message);
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("alertDialog('" + "爬取互动消息失败" + "')");
                 return;
             }
         }
@@ -307,7 +298,7 @@ namespace ZalneZo
             }
             else
             {
-                bool logined = LTWebAPI.GetUserLoginUI().AccountLogined(((PublicData)ClientGlobalPara.GetInstance()).APPName, "微信分类数据");
+                bool logined = !string.IsNullOrEmpty(SystemPara.GetToken());
                 if (!logined)
                 {
                     return;

@@ -94,4 +94,16 @@ public class MisaToChannelTests
             Assert.Contains("JSShowErrorMsg", page.Call("MisaTo.#13284(\"\")", "JSShowErrorMsg"));
         }
     }
+
+    [Fact]
+    public void TencentCategoriesTravelOnOneHeaderLineAndTheShenMaAuthorisationStaysRefused()
+    {
+        using (var page = Open())
+        {
+            page.Form.Call("MisaTo.#14486(\"{\\\"name\\\":\\\"分组\\\",\\\"cat\\\":\\\"c2\\\"}\")");
+            var ops = Stored(page, "zalnezo_tecent_ops", "c2");
+            Assert.Contains("{\\\"cat\\\":\\\"c2\\\"}", ops);                 // the name goes to the operation log only
+            Assert.Contains("\"bsuccess\": false", page.Call("MisaTo.#15388()", "shenmaCloud"));
+        }
+    }
 }

@@ -87,6 +87,37 @@ namespace ZalneZo
             AddFunction(GetString(13710)).Execute += SetZhiHuiBaoSwitchData_360;
             AddFunction(GetString(13764)).Execute += SetZhiHuiBaoSwitchData_360New;
             AddFunction(GetString(13916)).Execute += GetData_Tecent;
+            // MisaTo.34: Tencent domain and keyword reply scripts
+            AddFunction(GetString(14068)).Execute += DomainTecentHuaShuMsgConfigData;
+            AddFunction(GetString(14134)).Execute += DelDomainTecentHuaShuMsgConfigData;
+            AddFunction(GetString(14206)).Execute += SaveTecentKeyWordHuaShuMsg;
+            AddFunction(GetString(14262)).Execute += DeleteTecentKeyWordHuaShuMsg;
+            // MisaTo.35: Tencent categories and category scripts, the new ZhiHuiBao switch
+            AddFunction(GetString(14322)).Execute += SetCategoriesSpeech_Tecent;
+            AddFunction(GetString(14590)).Execute += SetZhiHuiBaoSwitchData_TecentNew;
+            AddFunction(GetString(14486)).Execute += SetCategoriesData_Tecent;
+            AddFunction(GetString(14536)).Execute += DelCategoriesSpeech_Tecent;
+            // MisaTo.36: Tencent category delete and ZhiHuiBao switch (robots); ShenMa data (its authorisation stays refused)
+            AddFunction(GetString(14376)).Execute += DelCategoriesData_Tecent;
+            AddFunction(GetString(14426)).Execute += SetZhiHuiBaoSwitchData_Tecent;
+            AddFunction(GetString(15388)).Execute += GetData_ShenMa;
+            AddFunction(GetString(15418)).Execute += SetData_ShenMa;
+            // MisaTo.37: ShenMa reply-script switch, reply scripts, domain scripts (encoded as MisaTo.19)
+            AddFunction(GetString(15448)).Execute += SetShenMaHuaShuSwitch;
+            AddFunction(GetString(15494)).Execute += SaveShenMaHuaShuMsg;
+            AddFunction(GetString(15540)).Execute += DomainShenMaHuaShuMsgConfigData;
+            // MisaTo_Jeab...: official-account category scripts and reply-script switch (address: a hidden key of GetApiUrl)
+            AddFunction(GetString(9518)).Execute += DelPrivatePublicCategoriesSpeechWXPublicData;
+            AddFunction(GetString(9346)).Execute += SetPrivatePublicCategoriesSpeechWXPublicData;
+            AddFunction(GetString(9020)).Execute += SetWXPublicHuaShuSwitch;
+            // MisaTo.10: official-account categories and category scripts (host under the key "url1"; encoded as MisaTo.19)
+            AddFunction(GetString(9234)).Execute += SetCategoriesData_WXPublic;
+            AddFunction(GetString(9170)).Execute += SetZhiHuiBaoSwitchData_WXPublic;
+            AddFunction(GetString(9438)).Execute += SetPrivatePublicCategoriesWXPublicData;
+            // MisaTo.9: official-account reply scripts (GetAuthData, the licence check that stays refused, stands here)
+            AddFunction(GetString(9070)).Execute += SaveWXPublicHuaShuMsg;
+            // MisaTo.6: KS data (its Baidu and landing-page workers serve MisaTo.4's handlers); device = the MAC (MisaTo.Config), sign = MD5
+            AddFunction(GetString(10812)).Execute += SetData_KS;
         }
     }
 }

@@ -23,3 +23,21 @@ namespace ZalneZo
         }
     }
 }
+
+namespace ZalneZo
+{
+    // The MD5 that GetAuthData (MisaTo.9) hashes the account's id with (CommHelper.MD5Encrypt, not in the first commit):
+    // lower-case hex of the UTF-8 bytes.
+    partial class MisaTo
+    {
+        private static string MD5Hex(string text)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            {
+                var sb = new System.Text.StringBuilder();
+                foreach (byte b in md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text ?? ""))) sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+    }
+}

@@ -34,11 +34,19 @@ namespace ZalneZo
         }
     
         /// <summary>The address of an API path on the server that the config key names (MisaTo.22 asks Utils.GetApiUrl for
-        /// the JL server under the key "saat"): appSettings[key] + path; without the key the path stays relative and the
+        /// the JL server under the key "saat"; MisaTo_Jeab... calls it BuildApiUrl, with a hidden key): appSettings[key] + path; without the key the path stays relative and the
         /// request fails.</summary>
         public static string GetApiUrl(string api, string key)
         {
             return (System.Configuration.ConfigurationManager.AppSettings[key] ?? "").TrimEnd('/') + "/" + api.TrimStart('/');
+        }
+    
+        /// <summary>The address that MisaTo.10 posts to: the code's full address, or, when appSettings holds the key it
+        /// names ("url1"), the same path on that host (HttpAPIintefaceHelper.BaiduOrSouGou, not in the first commit).</summary>
+        public static string BaiduOrSouGou(string url, string key)
+        {
+            string host = System.Configuration.ConfigurationManager.AppSettings[key];
+            return host == null ? url : host.TrimEnd('/') + new System.Uri(url).AbsolutePath;
         }
     }
 }
