@@ -32,16 +32,16 @@ namespace EllaTec.Codes.Common
 
 					if (!string.IsNullOrEmpty(_url) && !string.IsNullOrEmpty(baiduClick))
 					{
-						// The first branch compares the two values after the same transform and
-						// the second is a case-insensitive substring test; either way the same
+						// The first branch is a substring test on the lower-cased values and the
+						// second a case-insensitive one; either way the same
 						// replacement is applied.
-						if (tUcIqvFLaRgnt4ZIKqGV(aa1nUXFDihEqlaKL2K6b(_url), aa1nUXFDihEqlaKL2K6b(baiduClick)))
+						if (_url.ToLower().Contains(baiduClick.ToLower()))
 						{
-							_url = (string)fdOOMCFLHHvK5qtZ1G1U(_url, baiduClick, qs6i9uFDkMuvUhyReFgp(9786),System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+							_url = (string)Regex.Replace(_url, baiduClick, (string)qs6i9uFDkMuvUhyReFgp(9786),System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 						}
-						else if (d9MwV0FL038ZxPJYbUTh(_url, baiduClick, StringComparison.OrdinalIgnoreCase) > -1)
+						else if (_url.IndexOf(baiduClick, StringComparison.OrdinalIgnoreCase) > -1)
 						{
-							_url = (string)fdOOMCFLHHvK5qtZ1G1U(_url, baiduClick, qs6i9uFDkMuvUhyReFgp(9786),System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+							_url = (string)Regex.Replace(_url, baiduClick, (string)qs6i9uFDkMuvUhyReFgp(9786),System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 						}
 					}
 				}
@@ -49,7 +49,7 @@ namespace EllaTec.Codes.Common
 
 				// The address is transformed once more after the rewrite and may come back empty,
 				// which is treated like missing input.
-				_url = (string)CI1dMWFLqLQTyivnNhM1(_url);
+				_url = (string)GetSearchURL(_url);
 				if (string.IsNullOrEmpty(_url)) return null;
 				// Only addresses containing one of these three fragments try this pattern first;
 				// if no encoding is found they fall through to the general pattern below rather
@@ -63,10 +63,10 @@ namespace EllaTec.Codes.Common
 						// The captured value is taken from the group named by this key and then
 						// transformed before decoding.
 						searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
-						Encoding enc = (Encoding)OdlGMDFLX8aDCFF7HasJ(searchKeyBaidu);
+						Encoding enc = (Encoding)GetEncoding1(searchKeyBaidu);
 						// Returning here only when an encoding was resolved leaves unresolved
 						// cases to the later patterns.
-						if (enc != null) return (string)IvsZLbFDGSjTyQtwUeUo(System.Web.HttpUtility.UrlDecode(searchKeyBaidu, enc));
+						if (enc != null) return (string)System.Web.HttpUtility.UrlDecode(System.Web.HttpUtility.UrlDecode(searchKeyBaidu, enc));
 					}
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(485062), RegexOptions.IgnoreCase);
@@ -86,19 +86,19 @@ namespace EllaTec.Codes.Common
 					m = (Match)r.Match(_url);
 					if (m.Success)
 					{
-						Encoding e1 = (Encoding)OdlGMDFLX8aDCFF7HasJ(m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value);
+						Encoding e1 = (Encoding)GetEncoding1(m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value);
 						string searchKey = (string)System.Web.HttpUtility.UrlDecode(searchKeyBaidu, e1);
 						// The decoded text is kept only if encoding it back in the same encoding
 						// gives the raw value again (case-insensitive); a mismatch means the named
 						// encoding was wrong.
-						if (NUnWSPFDgfSNxSfawOCr(fcagV6FDZtmJe05W6iQW(searchKey, e1), searchKeyBaidu, true) == 0)//如果转换前后字符相等返回转换的字符
+						if (string.Compare(System.Web.HttpUtility.UrlEncode(searchKey, e1), searchKeyBaidu, true) == 0)//如果转换前后字符相等返回转换的字符
 						{
 							return searchKey;
 						}
 					}
 					// Fallback when no encoding is named or the round trip fails: the encoding is
 					// guessed from the raw value itself.
-					return (string)IvsZLbFDGSjTyQtwUeUo(System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu)));//尝试将不匹配的百度字符转换
+					return (string)System.Web.HttpUtility.UrlDecode(System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)GetEncoding(searchKeyBaidu)));//尝试将不匹配的百度字符转换
 				}
 				// This branch always returns, either a decoded phrase or the fixed value, so no
 				// pattern after it is tried for addresses containing this fragment.
@@ -116,14 +116,14 @@ namespace EllaTec.Codes.Common
 							string enStr = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 							// One encoding name is swapped for another before lookup, so that name
 							// is never looked up as given.
-							if (qFjf6eFLR5j2rPXWKT7m(enStr, qs6i9uFDkMuvUhyReFgp(484444), StringComparison.OrdinalIgnoreCase))
+							if (enStr.Equals((string)qs6i9uFDkMuvUhyReFgp(484444), StringComparison.OrdinalIgnoreCase))
 								enStr = (string)qs6i9uFDkMuvUhyReFgp(484456);
-							Encoding enc = (Encoding)OdlGMDFLX8aDCFF7HasJ(enStr);
+							Encoding enc = (Encoding)GetEncoding1(enStr);
 							if (enc != null) return (string)System.Web.HttpUtility.UrlDecode(searchKeyBaidu, enc);
 						}
 						// Reached when no encoding name matched or it resolved to null; the
 						// encoding is then guessed from the value.
-						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)GetEncoding(searchKeyBaidu));
 					}
 					return (string)qs6i9uFDkMuvUhyReFgp(114520);
 				}
@@ -132,7 +132,7 @@ namespace EllaTec.Codes.Common
 				if (m.Success)//匹配 windows.realplayer.yahoo的key
 				{
 					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
-					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)GetEncoding(searchKeyBaidu));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(486512), RegexOptions.IgnoreCase);
 				m = (Match)r.Match(_url);
@@ -141,7 +141,7 @@ namespace EllaTec.Codes.Common
 					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
 					// This engine's value goes through its own decoder instead of the shared
 					// encoding lookup.
-					string result = (string)CSMpLuFL2EmVlTRVrixR(searchKeyBaidu);
+					string result = (string)StringUtil.CommonDecode(searchKeyBaidu);
 					return result;
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(486658), RegexOptions.IgnoreCase);
@@ -153,7 +153,7 @@ namespace EllaTec.Codes.Common
 					// The value is decoded with one fixed encoding first; a non-empty result that
 					// the check below flags is decoded again with a second fixed encoding.
 					string smResult = (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484456)));
-					if (k2hPAHFDKxljUwka4MNs(smResult) > 0 && nQ4cDKFLhIaGGA04YZvA(smResult))//判断是否被urlEncode
+					if (smResult.Length > 0 && Above65520(smResult))//判断是否被urlEncode
 					{
 						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484504)));
 					}
@@ -168,7 +168,7 @@ namespace EllaTec.Codes.Common
 					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(101492)].Value;
 
 					string seznamResult = (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484456)));
-					if (k2hPAHFDKxljUwka4MNs(seznamResult) > 0 && nQ4cDKFLhIaGGA04YZvA(seznamResult))//判断是否被urlEncode
+					if (seznamResult.Length > 0 && Above65520(seznamResult))//判断是否被urlEncode
 					{
 						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)qs6i9uFDkMuvUhyReFgp(484504)));
 					}
@@ -184,7 +184,7 @@ namespace EllaTec.Codes.Common
 					m = (Match)r.Match(_url);
 					if (m.Success)
 					{
-						Encoding e1 = (Encoding)OdlGMDFLX8aDCFF7HasJ(m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value);
+						Encoding e1 = (Encoding)GetEncoding1(m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value);
 						if (e1 != null) return (string)System.Web.HttpUtility.UrlDecode(searchKeyBaidu, e1);
 					}
 					// Without a usable named encoding this engine falls back to a fixed one, not
@@ -196,7 +196,7 @@ namespace EllaTec.Codes.Common
 				if (m.Success)//匹配 go.mail.ru的key
 				{
 					searchKeyBaidu = (string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value;
-					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)GetEncoding(searchKeyBaidu));
 				}
 				r = new Regex((string)qs6i9uFDkMuvUhyReFgp(487726), RegexOptions.IgnoreCase);
 				m = (Match)r.Match(_url);
@@ -242,7 +242,7 @@ namespace EllaTec.Codes.Common
 					{
 						return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)System.Text.Encoding.GetEncoding((string)m.Groups[(string)qs6i9uFDkMuvUhyReFgp(250142)].Value));
 					}
-					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)zuiv5LFLLmj5qN1EMpwX(searchKeyBaidu));
+					return (string)System.Web.HttpUtility.UrlDecode((string)searchKeyBaidu, (System.Text.Encoding)GetEncoding(searchKeyBaidu));
 				}
 			}
 			catch {
@@ -269,11 +269,11 @@ namespace EllaTec.Codes.Common
                     returnvalue = 0;
                 }
                 else
-                    returnvalue = APOFSDFLCXomhgXwwruo(_o.ToString());
+                    returnvalue = Convert.ToInt64(_o.ToString());
             }
             catch(System.Exception ex)
             {
-                COgAewFLUt6GMli7ffSH(WXLEy8FLVcAoIUqcVsOP(new string[] { (string)qs6i9uFDkMuvUhyReFgp(489150), ex.ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.GetType().ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.ToString() }));
+                ErrorLog.AddLog(string.Concat(new string[] { (string)qs6i9uFDkMuvUhyReFgp(489150), ex.ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.GetType().ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.ToString() }));
                 returnvalue = 0;
             }
 
@@ -296,11 +296,11 @@ namespace EllaTec.Codes.Common
                     returnvalue = (bool)_o;
                 }
                 else
-                    returnvalue = GYRQ2aFLThbdykK7bRGc(_o.ToString());
+                    returnvalue = Convert.ToBoolean(_o.ToString());
             }
             catch (System.Exception ex)
             {
-                COgAewFLUt6GMli7ffSH(WXLEy8FLVcAoIUqcVsOP(new string[] { (string)qs6i9uFDkMuvUhyReFgp(489176), ex.ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.GetType().ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.ToString() }));
+                ErrorLog.AddLog(string.Concat(new string[] { (string)qs6i9uFDkMuvUhyReFgp(489176), ex.ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.GetType().ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.ToString() }));
                 returnvalue = false;
             }
 
@@ -343,7 +343,7 @@ namespace EllaTec.Codes.Common
             try
             {
                 string reg = (string)qs6i9uFDkMuvUhyReFgp(489202);
-                return C42uBnFL7PDqJZcyVuGv(s, reg);
+                return Regex.IsMatch(s, reg);
             }
             catch { return false; }
         }
@@ -376,11 +376,11 @@ namespace EllaTec.Codes.Common
 					_v = (decimal)_o;
                 }
                 else
-                    _v = ywreYqFLp32c0l2CV7s9(_o.ToString());
+                    _v = Convert.ToDecimal(_o.ToString());
             }
             catch (System.Exception ex)
             {
-                COgAewFLUt6GMli7ffSH(WXLEy8FLVcAoIUqcVsOP(new string[] { (string)qs6i9uFDkMuvUhyReFgp(489216), ex.ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.GetType().ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.ToString() }));
+                ErrorLog.AddLog(string.Concat(new string[] { (string)qs6i9uFDkMuvUhyReFgp(489216), ex.ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.GetType().ToString(), (string)qs6i9uFDkMuvUhyReFgp(95570), _o.ToString() }));
                 _v = 0.0M;
             }
 			return _v;

@@ -24,7 +24,7 @@ namespace EllaTec.Codes.Common
 
                 // The Ticks value makes every URL unique so a cached reply is not reused. userid
                 // is Base64-encoded before going into the query string.
-                var url = $"{SystemPara.SWT_OLDWXVERIFY_SERVER_HOST}/award/document/verifyCode?centreId={siteid}&userId={Base64Codex.Encode(userid)}&_={DateTime.Now.Ticks}";
+                var url = $"{SystemPara.SWT_OLDWXVERIFY_SERVER_HOST}/award/document/verifyCode?centreId={siteid}&userId={StringUtil.Base64Encode(userid)}&_={DateTime.Now.Ticks}";
                 string html = Http.HttpUtil.SendHttpGet(url, new CookieContainer(), 10000);
                 // Without this marker text in the reply, the result stays empty.
                 if(html.Contains("ФтТуНц│Ц"))

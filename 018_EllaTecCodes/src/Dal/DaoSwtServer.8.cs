@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Dal
                 string html = (string)http.GetUrl(reqid);
                 if (http.Error)
                 {
-                    ErrorLog.AddErrorLog("SendLoginSmsCode SWT error:" + http.ErrorMsg);
+                    ErrorLog.AddLog("SendLoginSmsCode SWT error:" + http.ErrorMsg);
                     obj.Add("errorno", 3);
                     return obj;
                 }
@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Dal
                 }
                 else
                 {
-                    ErrorLog.AddErrorLog("SendLoginSmsCode SWT result=" + html);
+                    ErrorLog.AddLog("SendLoginSmsCode SWT result=" + html);
                     obj.Add("errorno", 5);
                     obj.Add("errormsg", (string)r["msg"]);
                 }
@@ -74,7 +74,7 @@ namespace EllaTec.Codes.Dal
             catch (Exception e)
             {
                 obj.Add("errorno", 6);
-                ErrorLog.AddErrorLog("SendLoginSmsCode error:" + e.ToString());
+                ErrorLog.AddLog("SendLoginSmsCode error:" + e.ToString());
             }
             return obj;
         }
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Dal
                 string html = (string)http.GetUrl(reqid);
                 if (http.Error)
                 {
-                    ErrorLog.AddErrorLog("CheckLoginSmsCode SWT error:" + http.ErrorMsg);
+                    ErrorLog.AddLog("CheckLoginSmsCode SWT error:" + http.ErrorMsg);
                     obj.Add("errorno", 3);
                     return obj;
                 }
@@ -122,7 +122,7 @@ namespace EllaTec.Codes.Dal
                 }
                 else
                 {
-                    ErrorLog.AddErrorLog("CheckLoginSmsCode SWT result=" + html);
+                    ErrorLog.AddLog("CheckLoginSmsCode SWT result=" + html);
                     obj.Add("errorno", 5);
                     obj.Add("errormsg", r["msg"].ToString());
                 }
@@ -130,7 +130,7 @@ namespace EllaTec.Codes.Dal
             catch (Exception e)
             {
                 obj.Add("errorno", 6);
-                ErrorLog.AddErrorLog("CheckLoginSmsCode error:" + e.ToString());
+                ErrorLog.AddLog("CheckLoginSmsCode error:" + e.ToString());
             }
             return obj;
         }
@@ -154,7 +154,7 @@ namespace EllaTec.Codes.Dal
                 if (item == null)
                     throw new Exception("SwtReceviceData 找不到对应SWT通道");
 
-                // Each request takes its CDN flag from the channel's login result.
+                // The channel's CDN flag (its login result) is not handed on: the HTTP helper (stubs/wwHttp) takes none.
                 wwHttp http = new wwHttp();
                 http.PostMode = 2;
                 http.KeepAlive = true;
@@ -177,7 +177,7 @@ namespace EllaTec.Codes.Dal
                 }
                 else
                 {
-                    ErrorLog.AddErrorLog("SwtReceviceData result=" + html + ",sessionid=" + sessionid + ",data=" + data);
+                    ErrorLog.AddLog("SwtReceviceData result=" + html + ",sessionid=" + sessionid + ",data=" + data);
                     errormsg = "网站返回状态非ok";
                 }
             }
@@ -211,12 +211,12 @@ namespace EllaTec.Codes.Dal
 
                 // The trimmed target site id is encrypted with the configured key before it is
                 // posted as sid.
-                http.AddPostKey("sid", SwtHost.LREncrypt.Encrypt(cross_siteid.Remove(0, 3), SystemPara.EncryptKey));
+                http.AddPostKey("sid", EllaTec.Codes.Common.SwtHost.LREncrypt.Encrypt(cross_siteid.Remove(0, 3), SystemPara.EncryptKey));
                 http.AddPostKey("sn", swtItem.SN);
 
                 // The host is chosen from the target site, while fromsite names the calling
                 // channel's trimmed site id.
-                http.GetUrl(SwtHost.SwtServerHostUtil.GetSwtYiAiTao(cross_siteid) + "/yiaitao/online?" + swtItem.GetCdnQuery() + "&fromsite=" + swtItem.SiteId.Remove(0, 3));
+                http.GetUrl(EllaTec.Codes.Common.SwtHost.SwtServerHostUtil.GetSwtYiAiTao(cross_siteid) + "/yiaitao/online?" + swtItem.GetCdnQuery() + "&fromsite=" + swtItem.SiteId.Remove(0, 3));
                 if (http.Error)
                     throw new Exception(http.ErrorMsg);
 
@@ -277,7 +277,7 @@ namespace EllaTec.Codes.Dal
                 }
                 else
                 {
-                    ErrorLog.AddErrorLog("SetRebackWaitInvite sendhttperrorno=" + sendhttperrorno);
+                    ErrorLog.AddLog("SetRebackWaitInvite sendhttperrorno=" + sendhttperrorno);
                     errormsg = "网站返回状态非ok";
                 }
             }
