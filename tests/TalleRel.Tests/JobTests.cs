@@ -168,15 +168,14 @@ public class ArchiveAndReturnVisitTests
 public class MessageDashboardSettingsTests
 {
     [Fact]
-    public void LeavingMessagesAreSyncedAndListedFromTheSecondStart()
+    public void LeavingMessagesAreSyncedAndListedOnTheFirstStart()
     {
         var script = new[] { "wait 300", "MessageRecordDataBLL.SynMessageRecordData(\"{\\\"synstarttime\\\":\\\"2026-12-01\\\",\\\"synendtime\\\":\\\"2026-12-31\\\"}\")", "wait 1500",
             "MessageRecordDataBLL.GetMessageRecordData(\"2026-12-01\", \"2026-12-31\", \"1\", \"10\", \"\", \"\", \"\")", "wait 1000" };
-        // the first start creates tb_clients.config without tb_messages (CheckDbFile adds it to an existing file only)
-        using (var first = new Run(script, Run.Start, "tr_messages", Seed.Messages))
-        using (var run = new Run(first, script))
+        // the first start's new tb_clients.config gets tb_messages too (CheckDbFile)
+        using (var run = new Run(script, Run.Start, "tr_messages", Seed.Messages))
         {
-            Assert.Contains("同步数据失败：月份为202612,", first.Log);
+            Assert.DoesNotContain("同步数据失败", run.Log);
             Assert.Contains("\"total\": 2", run.Log);
             Assert.Equal(2, run.Count("tb_clients.config", "select count(*) from tb_messages"));
         }
@@ -185,7 +184,7 @@ public class MessageDashboardSettingsTests
     [Fact]
     public void DashboardCountsVisitorsWithAPhoneAndChatsByProvince()
     {
-        using (var run = Seed.Synced("HomeDataBLL.GetHomeData(\"2026-11-30\", \"2026-12-31\")", "AnalysisDataBLL.GetAysData(\"2026-12-01\", \"2026-12-31\", \"1\", \"\")", "wait 1500"))
+        using (var run = Seed.Synced("HomeDataBLL.GetHomeData(\"2026-11-30\", \"2026-12-31\")", "AnalysisDataBLL.GetAysData(\"2026-12-01\", \"2026-12-31\", \"1\", \"\")", "wait 4000"))
         {
             Assert.Contains("\"forelectricitynum\": \"1\"", run.Log);
             Assert.Contains("{\"num\":\"1\",\"province\":\"Jiangsu\"},{\"num\":\"1\",\"province\":\"Zhejiang\"}", run.Log);

@@ -25,9 +25,6 @@ public sealed class Run : IDisposable
     public Run(string[] script, string start = Start, params string[] seed)
         : this(Path.Combine(Path.GetTempPath(), "tallerel-" + Guid.NewGuid().ToString("N")), script, start, seed) { }
 
-    /// <summary>A later start of the program over the data (local and server) of an earlier one.</summary>
-    public Run(Run before, string[] script) : this(before.Dir, script, Start, new string[0]) { }
-
     Run(string dir, string[] script, string start, string[] seed)
     {
         Dir = dir;

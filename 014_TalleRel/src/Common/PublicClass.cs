@@ -127,8 +127,8 @@ namespace TalleRel.Common
                 bool isExist = !File.Exists(path);
 
                 // The flag is true when the file is absent. A missing file gets a new database
-                // built from the caller's SQL. An existing file is left alone, except for the
-                // client list file, which gets checked for tb_messages.
+                // built from the caller's SQL. The client list file, new or existing, gets
+                // checked for tb_messages.
                 if (isExist)
                 {
                     // Passing an empty file name gives the folder path with a trailing backslash,
@@ -146,7 +146,7 @@ namespace TalleRel.Common
                     NewTable(path, sql);
                 }
                 // 客户列表默认记录
-                else if (fileName == "tb_clients.config")
+                if (fileName == "tb_clients.config")
                 {
                     if (!CheckExistsTable(path, "tb_messages"))
                     {
