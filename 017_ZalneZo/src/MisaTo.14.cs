@@ -5,6 +5,8 @@ namespace ZalneZo
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System;
+    using System.Windows.Forms;
+    using HistoryRecord.Common.Http;
     using System.Threading;
 
     internal partial class MisaTo : JSObject
@@ -14,19 +16,19 @@ namespace ZalneZo
         {
             // This handler does nothing when APPName is "xhs"; the request is only sent for every
             // other app name.
-            if (object.Equals(((PublicData) client.softData).APPName, "xhs"))
+            if (object.Equals(PublicData.Instance.APPName, "xhs"))
             {
                 return;
             }
             string str = string.Empty;
             // The page's first argument is forwarded only when it is a non-null string that
-            // client.isNumber rejects; otherwise an empty string is sent.
-            if ((e.Arguments.Length != 0) && (e.Arguments[0].StringValue != null) && !client.isNumber(e.Arguments[0].ToString()))
+            // does not parse as a number; otherwise an empty string is sent.
+            if ((e.Arguments.Length != 0) && (e.Arguments[0].StringValue != null) && !double.TryParse(e.Arguments[0].ToString(), out _))
             {
                 str = e.Arguments[0].StringValue;
             }
             // The request runs on a pool thread so the browser callback returns at once; failures
-            // reach the page only through the form's DelMessageEvent.
+            // reach the page only through the page calls xiuGaiMessage/updataMessage (the form's DelMessageEvent, not in the repo).
             ThreadPool.QueueUserWorkItem(new WaitCallback(this.AsyncDelCategoriesData_XHS), str);
         }
 
@@ -36,37 +38,36 @@ namespace ZalneZo
             string str = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.SetTimeout(2);
-                handler.SetProxy(true);
-                handler.SetHeader("from", PublicClass.GetClientInfo(client.softData).CurrentDir);
+                wwHttp handler = new wwHttp();
+                handler.Timeout = 2;
+                handler.AddHeader("from", Application.StartupPath);
                 // The argument travels Base64-encoded in the "value" header rather than in a body.
-                handler.SetHeader("value", PublicClass.Base64Encodeing(param.ToString()));
-                handler.SetHeader("User-Agent", PublicClass.GetClientInfo(client.softData).UserAgent);
+                handler.AddHeader("value", Base64Codex.Encode(param.ToString()));
+                handler.AddHeader("User-Agent", PublicData.Instance.APPName);
                 // "act" carries the current UTC time as a timestamp.
-                handler.SetHeader("act", PublicClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                string url = PublicClass.GetApiUrl("DelCategoriesData_XHS", SystemPara.XHS_URL);
-                str = handler.GetHtml(url);
+                handler.AddHeader("act", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.XHS_URL + "DelCategoriesData_XHS";
+                str = handler.GetUrl(url);
                 // A transport failure is recorded in the same shape as a server reply: Flag false,
                 // with the message in FailedMid.
-                if (handler.IsError)
+                if (handler.Error)
                 {
                     obj2["Flag"] = false;
-                    obj2["FailedMid"] = handler.ErrorMessage;
+                    obj2["FailedMid"] = handler.ErrorMsg;
                 }
                 else
                 {
                     // The cast throws if the processed reply is not a JSON object, which sends
                     // control to the catch below.
-                    obj2 = (JObject) JsonConvert.DeserializeObject(PublicClass.AsyncHandleData(str));
+                    obj2 = (JObject) JsonConvert.DeserializeObject(Robot.Decrypt(str));
                 }
             }
             catch (Exception exception)
             {
                 // Any failure, including bad JSON, is logged and then reported to the open window
-                // as "xiuGaiMessage" through DelMessageEvent, looked up by name on pForm.
-                PublicClass.WriteLog(exception);
-                ((Delegate) PublicClass.GetObjectProperty(this.pForm, "DelMessageEvent")).DynamicInvoke(new object[] { "xiuGaiMessage", PublicClass.Encodeing("获取不到站点数据 ，修改失败"), "xhs" });
+                // as "xiuGaiMessage" as a page call (DelMessageEvent on pForm is not in the repo).
+                MyDebug.debug(exception);
+                ((frmMain)this.pForm).ExecuteJavascript("xiuGaiMessage(" + JsonConvert.SerializeObject("获取不到站点数据 ，修改失败") + ", \"xhs\")");
             }
         }
 
@@ -75,12 +76,12 @@ namespace ZalneZo
         /// </summary>
         private void DelCategoriesSpeech_XHS(object sender, CfrV8HandlerExecuteEventArgs e)
         {
-            if (object.Equals(((PublicData) client.softData).APPName, "xhs"))
+            if (object.Equals(PublicData.Instance.APPName, "xhs"))
             {
                 return;
             }
             string str = string.Empty;
-            if ((e.Arguments.Length != 0) && (e.Arguments[0].StringValue != null) && !client.isNumber(e.Arguments[0].ToString()))
+            if ((e.Arguments.Length != 0) && (e.Arguments[0].StringValue != null) && !double.TryParse(e.Arguments[0].ToString(), out _))
             {
                 str = e.Arguments[0].StringValue;
             }
@@ -93,29 +94,28 @@ namespace ZalneZo
             string str = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.SetTimeout(2);
-                handler.SetProxy(true);
-                handler.SetHeader("from", PublicClass.GetClientInfo(client.softData).CurrentDir);
-                handler.SetHeader("value", PublicClass.Base64Encodeing(param.ToString()));
-                handler.SetHeader("User-Agent", PublicClass.GetClientInfo(client.softData).UserAgent);
-                handler.SetHeader("act", PublicClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                string url = PublicClass.GetApiUrl("DelCategoriesSpeech_XHS", SystemPara.XHS_URL);
-                str = handler.GetHtml(url);
-                if (handler.IsError)
+                wwHttp handler = new wwHttp();
+                handler.Timeout = 2;
+                handler.AddHeader("from", Application.StartupPath);
+                handler.AddHeader("value", Base64Codex.Encode(param.ToString()));
+                handler.AddHeader("User-Agent", PublicData.Instance.APPName);
+                handler.AddHeader("act", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.XHS_URL + "DelCategoriesSpeech_XHS";
+                str = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     obj2["Flag"] = false;
-                    obj2["FailedMid"] = handler.ErrorMessage;
+                    obj2["FailedMid"] = handler.ErrorMsg;
                 }
                 else
                 {
-                    obj2 = (JObject) JsonConvert.DeserializeObject(PublicClass.AsyncHandleData(str));
+                    obj2 = (JObject) JsonConvert.DeserializeObject(Robot.Decrypt(str));
                 }
             }
             catch (Exception exception)
             {
-                PublicClass.WriteLog(exception);
-                ((Delegate) PublicClass.GetObjectProperty(this.pForm, "DelMessageEvent")).DynamicInvoke(new object[] { "xiuGaiMessage", PublicClass.Encodeing("获取不到站点数据 ，修改失败"), "xhs" });
+                MyDebug.debug(exception);
+                ((frmMain)this.pForm).ExecuteJavascript("xiuGaiMessage(" + JsonConvert.SerializeObject("获取不到站点数据 ，修改失败") + ", \"xhs\")");
             }
         }
 
@@ -128,9 +128,9 @@ namespace ZalneZo
                 // Here the whole parameter goes as a string field in a JSON POST body, and the
                 // client identity and sn go in the query string.
                 obj3["publicpara"] = param.ToString();
-                obj3["User-Agent"] = PublicClass.GetClientInfo(client.softData).UserAgent;
-                obj3["act"] = PublicClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString();
-                string url = PublicClass.GetApiUrl(string.Concat(new string[] { "SaveKSPublicpara?from=", PublicClass.GetClientInfo(client.softData).CurrentDir, "&ua=", PublicClass.GetClientInfo(client.softData).UserAgent, "&sn=", ((PublicData) client.softData).sn }), "http://api.example/");
+                obj3["User-Agent"] = PublicData.Instance.APPName;
+                obj3["act"] = TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString();
+                string url = (System.Configuration.ConfigurationManager.AppSettings["KS_URL"] ?? "http://api.example/") + string.Concat(new string[] { "SaveKSPublicpara?from=", Application.StartupPath, "&ua=", PublicData.Instance.APPName, "&sn=", PublicData.Instance.sn });
                 // This POST uses a timeout of 30, unlike the header-based requests, which use 2.
                 string str = HttpUtil.SendHttpPost(url, obj3.ToString(), 30000);
                 // An empty reply leaves obj2 as an empty object, so the page receives "{}" rather
@@ -141,25 +141,25 @@ namespace ZalneZo
                 }
                 // Usage is logged before the page is told, and is logged even when the reply was
                 // empty.
-                PublicClass.UpdataRunData(OperationType.XIUGAI, OperationContent.KUAISHOU, "");
-                ((Delegate) PublicClass.GetObjectProperty(this.pForm, "DelMessageEvent")).DynamicInvoke(new object[] { "updataMessage", (obj2 == null) ? null : obj2.ToString(), "xhs" });
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.KUAISHOU, "");
+                ((frmMain)this.pForm).ExecuteJavascript("updataMessage(" + JsonConvert.SerializeObject((obj2 == null) ? null : obj2.ToString()) + ", \"xhs\")");
             }
             catch (Exception exception)
             {
-                PublicClass.WriteLog("AsyncSaveKSPublicpara", exception);
-                ((Delegate) PublicClass.GetObjectProperty(this.pForm, "DelMessageEvent")).DynamicInvoke(new object[] { "xiuGaiMessage", PublicClass.Encodeing("获取不到热点话术数据不可发送，发送失败"), "xhs" });
+                MyDebug.debug("AsyncSaveKSPublicpara", exception);
+                ((frmMain)this.pForm).ExecuteJavascript("xiuGaiMessage(" + JsonConvert.SerializeObject("获取不到热点话术数据不可发送，发送失败") + ", \"xhs\")");
             }
         }
 
         private void SaveKSHuaShuMsg(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             // Same gating as the delete handlers: nothing is sent for the "xhs" app name.
-            if (object.Equals(((PublicData) client.softData).APPName, "xhs"))
+            if (object.Equals(PublicData.Instance.APPName, "xhs"))
             {
                 return;
             }
             string str = string.Empty;
-            if ((e.Arguments.Length != 0) && (e.Arguments[0].StringValue != null) && !client.isNumber(e.Arguments[0].ToString()))
+            if ((e.Arguments.Length != 0) && (e.Arguments[0].StringValue != null) && !double.TryParse(e.Arguments[0].ToString(), out _))
             {
                 str = e.Arguments[0].StringValue;
             }
@@ -183,33 +183,32 @@ namespace ZalneZo
                     str2 = obj3["Name"].ToString();
                     obj3.Remove("Name");
                 }
-                HttpHandler handler = new HttpHandler();
-                handler.SetTimeout(2);
-                handler.SetProxy(true);
-                handler.SetHeader("from", PublicClass.GetClientInfo(client.softData).CurrentDir);
+                wwHttp handler = new wwHttp();
+                handler.Timeout = 2;
+                handler.AddHeader("from", Application.StartupPath);
                 // The remaining fields are sent Base64-encoded in the "value" header.
-                handler.SetHeader("value", PublicClass.Base64Encodeing(obj3.ToString()));
-                handler.SetHeader("User-Agent", PublicClass.GetClientInfo(client.softData).UserAgent);
-                handler.SetHeader("act", PublicClass.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                string url = PublicClass.GetApiUrl("SaveHuaShu", "http://api.example/");
-                str = handler.GetHtml(url);
-                if (handler.IsError)
+                handler.AddHeader("value", Base64Codex.Encode(obj3.ToString()));
+                handler.AddHeader("User-Agent", PublicData.Instance.APPName);
+                handler.AddHeader("act", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = (System.Configuration.ConfigurationManager.AppSettings["KS_URL"] ?? "http://api.example/") + "SaveHuaShu";
+                str = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     obj2["Flag"] = false;
-                    obj2["FailedMid"] = handler.ErrorMessage;
+                    obj2["FailedMid"] = handler.ErrorMsg;
                 }
                 else
                 {
-                    obj2 = (JObject) JsonConvert.DeserializeObject(PublicClass.AsyncHandleData(str));
+                    obj2 = (JObject) JsonConvert.DeserializeObject(Robot.Decrypt(str));
                 }
-                // Usage is recorded even when handler.IsError is set, because only an exception
+                // Usage is recorded even when handler.Error is set, because only an exception
                 // skips this line.
-                PublicClass.UpdataRunData(OperationType.XIUGAI, OperationContent.MORENHUASHU, str2);
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, str2);
             }
             catch (Exception exception)
             {
-                PublicClass.WriteLog("热点话术发送修改失败:" + exception);
-                ((Delegate) PublicClass.GetObjectProperty(this.pForm, "DelMessageEvent")).DynamicInvoke(new object[] { "xiuGaiMessage", PublicClass.Encodeing("获取不到热点话术数据不可发送，发送失败"), "xhs" });
+                MyDebug.debug("热点话术发送修改失败:" + exception);
+                ((frmMain)this.pForm).ExecuteJavascript("xiuGaiMessage(" + JsonConvert.SerializeObject("获取不到热点话术数据不可发送，发送失败") + ", \"xhs\")");
             }
         }
     }

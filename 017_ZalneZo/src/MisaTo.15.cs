@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using System.Threading;
 using System.Web;
 using Net.HtmlUI;
@@ -27,7 +28,7 @@ namespace ZalneZo
 
             // This edition is matched by exact, case-sensitive string equality; in it, no request
             // is ever sent and the page gets no reply.
-            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            NewAssistantMode = PublicData.Instance.APPName == "ZhanDianAssistantKS";
             if (NewAssistantMode)
             {
                 return;
@@ -50,7 +51,7 @@ namespace ZalneZo
             JObject jsonResult;
             string rsp;
             string requestResult;
-            HttpHandler handler;
+            wwHttp handler;
             string requestUrl;
             bool hasName;
             bool hasError;
@@ -73,27 +74,26 @@ namespace ZalneZo
                     json.Remove("FenZhiName2");
                     // The record is written before the request, so it exists even when the request
                     // later fails.
-                    OperationRecordOp(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, requestResult);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, requestResult);
                 }
 
-                handler = new HttpHandler();
-                handler.Method = HttpMethodType.Post;
+                handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddParam("token", PublicData.Default.LoginUser.Token);
+                handler.AddPostKey("token", SystemPara.GetToken());
                 // The JSON is URL-encoded here, before being handed to AddParam.
-                handler.AddParam("data", HttpUtility.UrlEncode(json.ToString()));
-                handler.AddParam("userid", PublicData.Default.LoginUser.UserId);
+                handler.AddPostKey("data", HttpUtility.UrlEncode(json.ToString()));
+                handler.AddPostKey("userid", SystemPara.GetUserId());
                 // The timestamp is taken in UTC at the moment each request is built.
-                handler.AddParam("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                requestUrl = string.Format("https://{0}/WebConfigAgtControl/SetFenZhiHuaShu", "api.robot.example");
-                rsp = handler.GetHttpResponse(requestUrl);
-                hasError = handler.HasError;
+                handler.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                requestUrl = string.Format("{0}/WebConfigAgtControl/SetFenZhiHuaShu", System.Configuration.ConfigurationManager.AppSettings["KSRobot_URL"] ?? "https://api.robot.example");
+                rsp = handler.GetUrl(requestUrl);
+                hasError = handler.Error;
                 // A transport failure reported through HasError returns early with no log entry
                 // and no page message; the result built here is not passed back to the page.
                 if (hasError)
                 {
                     jsonResult.Add("result", false);
-                    jsonResult.Add("message", handler.ErrorMessage);
+                    jsonResult.Add("message", handler.ErrorMsg);
                     return;
                 }
                 // A response body that is not a JSON object throws here and is handled like any
@@ -105,8 +105,8 @@ namespace ZalneZo
                 // This catch runs on a pool thread and calls into the browser frame from there.
                 // The localized text is placed between single quotes in the script, so a quote
                 // character in that text would break the call.
-                WriteLog("AsyncSetCategoriesData_KS: " + ext);
-                ((MainForm)pForm).WebView.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + Language.GetString("SetCategoriesFailed") + "');");
+                MyDebug.debug("AsyncSetCategoriesData_KS: " + ext);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "#SetCategoriesFailed" + "');");
             }
         }
 
@@ -116,7 +116,7 @@ namespace ZalneZo
             string value;
             bool NewAssistantMode;
 
-            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            NewAssistantMode = PublicData.Instance.APPName == "ZhanDianAssistantKS";
             if (NewAssistantMode)
             {
                 return;
@@ -136,7 +136,7 @@ namespace ZalneZo
             string value;
             bool NewAssistantMode;
 
-            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            NewAssistantMode = PublicData.Instance.APPName == "ZhanDianAssistantKS";
             if (NewAssistantMode)
             {
                 return;
@@ -161,32 +161,30 @@ namespace ZalneZo
             rsp = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.Method = HttpMethodType.Post;
+                wwHttp handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddParam("token", PublicData.Default.LoginUser.Token);
+                handler.AddPostKey("token", SystemPara.GetToken());
                 // The raw page string is sent as-is, without being parsed first, so the page's
                 // JSON is not checked on the client.
-                handler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
-                handler.AddParam("userid", PublicData.Default.LoginUser.UserId);
-                handler.AddParam("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
-                requestUrl = string.Format("https://{0}/WebPref/DelCategories", "api.robot.example");
-                rsp = handler.GetHttpResponse(requestUrl);
-                hasError = handler.HasError;
+                handler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+                handler.AddPostKey("userid", SystemPara.GetUserId());
+                handler.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                requestUrl = string.Format("{0}/WebPref/DelCategories", System.Configuration.ConfigurationManager.AppSettings["KSRobot_URL"] ?? "https://api.robot.example");
+                rsp = handler.GetUrl(requestUrl);
+                hasError = handler.Error;
                 if (hasError)
                 {
                     jsonResult.Add("result", false);
-                    jsonResult.Add("message", handler.ErrorMessage);
+                    jsonResult.Add("message", handler.ErrorMsg);
                     return;
                 }
                 jsonResult = (JObject)JsonConvert.DeserializeObject(rsp.Trim());
             }
             catch (Exception ext)
             {
-                // Unlike the other workers, this one logs through LogExceptionOp instead of
-                // WriteLog.
-                LogExceptionOp(ext);
-                ((MainForm)pForm).WebView.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + Language.GetString("RequestFailed") + "');");
+                // Unlike the other workers, this one logs the exception alone, with no worker name.
+                MyDebug.debug(ext);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "#RequestFailed" + "');");
             }
         }
 
@@ -196,7 +194,7 @@ namespace ZalneZo
             string value;
             bool NewAssistantMode;
 
-            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            NewAssistantMode = PublicData.Instance.APPName == "ZhanDianAssistantKS";
             if (NewAssistantMode)
             {
                 return;
@@ -221,30 +219,29 @@ namespace ZalneZo
             rsp = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
-                handler.Method = HttpMethodType.Post;
+                wwHttp handler = new wwHttp();
                 handler.KeepAlive = true;
-                handler.AddParam("token", PublicData.Default.LoginUser.Token);
-                handler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
-                handler.AddParam("userid", PublicData.Default.LoginUser.UserId);
-                handler.AddParam("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                handler.AddPostKey("token", SystemPara.GetToken());
+                handler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+                handler.AddPostKey("userid", SystemPara.GetUserId());
+                handler.AddPostKey("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 // The switch change goes to the ChangeKS2 endpoint; the request shape is the same
                 // as in the other workers.
-                requestUrl = string.Format("https://{0}/WebConfigAgtControlAc7ftm/ChangeKS2", "api.robot.example");
-                rsp = handler.GetHttpResponse(requestUrl);
-                hasError = handler.HasError;
+                requestUrl = string.Format("{0}/WebConfigAgtControlAc7ftm/ChangeKS2", System.Configuration.ConfigurationManager.AppSettings["KSRobot_URL"] ?? "https://api.robot.example");
+                rsp = handler.GetUrl(requestUrl);
+                hasError = handler.Error;
                 if (hasError)
                 {
                     jsonResult.Add("result", false);
-                    jsonResult.Add("message", handler.ErrorMessage);
+                    jsonResult.Add("message", handler.ErrorMsg);
                     return;
                 }
                 jsonResult = (JObject)JsonConvert.DeserializeObject(rsp.Trim());
             }
             catch (Exception ext)
             {
-                WriteLog("AsyncSetZhiHuiBaoSwitchData_KS: " + ext);
-                ((MainForm)pForm).WebView.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + Language.GetString("RequestFailed") + "');");
+                MyDebug.debug("AsyncSetZhiHuiBaoSwitchData_KS: " + ext);
+                ((frmMain)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showMessage('" + "#RequestFailed" + "');");
             }
         }
 
@@ -254,7 +251,7 @@ namespace ZalneZo
             string value;
             bool NewAssistantMode;
 
-            NewAssistantMode = PublicData.Default.APPName == "ZhanDianAssistantKS";
+            NewAssistantMode = PublicData.Instance.APPName == "ZhanDianAssistantKS";
             if (NewAssistantMode)
             {
                 return;

@@ -3,6 +3,7 @@ using Net.HtmlUI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using HistoryRecord.Common.Http;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Threading;
@@ -25,22 +26,21 @@ namespace ZalneZo
 			bool flag;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RetryCount = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddParam("token", PublicData.Instance.UserInfo.Token);
-				httpHandler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddParam("userid", PublicData.Instance.UserInfo.UserId);
-				httpHandler.AddParam("machine", SystemConfig.Instance.Machine.MachineCode.ToString());
-				text2 = string.Format("{0}/api/ks/speech/private/set", "https://api.example");
-				text = (string)httpHandler.GetHtml(text2);
+				httpHandler.AddPostKey("token", SystemPara.GetToken());
+				httpHandler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddPostKey("userid", SystemPara.GetUserId());
+				httpHandler.AddPostKey("machine", config.loginConfig.PCMac);
+				text2 = string.Format("{0}/api/ks/speech/private/set", System.Configuration.ConfigurationManager.AppSettings["KSApi_URL"] ?? "https://api.example");
+				text = httpHandler.GetUrl(text2);
 				// IsError is read only after GetHtml returns. In that case the body is not parsed,
-				// and only the HTTP status code is recorded.
-				flag = httpHandler.IsError;
+				// and only the client's error text is recorded (under StatusCode: the HTTP client gives no status code).
+				flag = httpHandler.Error;
 				if (flag)
 				{
 					jobject.Add("IsSuccess", false);
-					jobject.Add("StatusCode", (int)httpHandler.StatusCode);
+					jobject.Add("StatusCode", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -54,8 +54,8 @@ namespace ZalneZo
 			{
 				// The browser tip is sent from the worker thread. The frame named "main" must
 				// exist, or this call throws, and nothing catches it here.
-				txts.Addloginfo("UploadUnregisteredPublicDomainSpeechskData==>" + ex.ToString());
-				((FrmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
+				MyDebug.debug("UploadUnregisteredPublicDomainSpeechskData==>" + ex.ToString());
+				((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
 			}
 		}
 		/// <summary>
@@ -86,20 +86,19 @@ namespace ZalneZo
 			bool flag;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RetryCount = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddParam("token", PublicData.Instance.UserInfo.Token);
-				httpHandler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddParam("userid", PublicData.Instance.UserInfo.UserId);
-				httpHandler.AddParam("machine", SystemConfig.Instance.Machine.MachineCode.ToString());
-				text2 = string.Format("{0}/api/ks/speech/private/del", "https://api.example");
-				text = (string)httpHandler.GetHtml(text2);
-				flag = httpHandler.IsError;
+				httpHandler.AddPostKey("token", SystemPara.GetToken());
+				httpHandler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddPostKey("userid", SystemPara.GetUserId());
+				httpHandler.AddPostKey("machine", config.loginConfig.PCMac);
+				text2 = string.Format("{0}/api/ks/speech/private/del", System.Configuration.ConfigurationManager.AppSettings["KSApi_URL"] ?? "https://api.example");
+				text = httpHandler.GetUrl(text2);
+				flag = httpHandler.Error;
 				if (flag)
 				{
 					jobject.Add("IsSuccess", false);
-					jobject.Add("StatusCode", (int)httpHandler.StatusCode);
+					jobject.Add("StatusCode", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -108,8 +107,8 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				txts.Addloginfo("DelPrivatePublicCategoriesSpeechKSData==>" + ex.ToString());
-				((FrmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
+				MyDebug.debug("DelPrivatePublicCategoriesSpeechKSData==>" + ex.ToString());
+				((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
 			}
 		}
 		/// <summary>
@@ -138,20 +137,19 @@ namespace ZalneZo
 			bool flag;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RetryCount = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddParam("token", PublicData.Instance.UserInfo.Token);
-				httpHandler.AddParam("data", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.AddParam("userid", PublicData.Instance.UserInfo.UserId);
-				httpHandler.AddParam("machine", SystemConfig.Instance.Machine.MachineCode.ToString());
-				text2 = string.Format("{0}/api/ks/huashu/switch", "https://api.example");
-				text = (string)httpHandler.GetHtml(text2);
-				flag = httpHandler.IsError;
+				httpHandler.AddPostKey("token", SystemPara.GetToken());
+				httpHandler.AddPostKey("data", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddPostKey("userid", SystemPara.GetUserId());
+				httpHandler.AddPostKey("machine", config.loginConfig.PCMac);
+				text2 = string.Format("{0}/api/ks/huashu/switch", System.Configuration.ConfigurationManager.AppSettings["KSApi_URL"] ?? "https://api.example");
+				text = httpHandler.GetUrl(text2);
+				flag = httpHandler.Error;
 				if (flag)
 				{
 					jobject.Add("IsSuccess", false);
-					jobject.Add("StatusCode", (int)httpHandler.StatusCode);
+					jobject.Add("StatusCode", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -160,8 +158,8 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				txts.Addloginfo("UploadUnregisteredPublicDomainSpeechskData==>" + ex.ToString());
-				((FrmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
+				MyDebug.debug("UploadUnregisteredPublicDomainSpeechskData==>" + ex.ToString());
+				((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
 			}
 		}
 		/// <summary>
@@ -183,24 +181,23 @@ namespace ZalneZo
 				{
 					string content = jobject2["RootElement"].ToString();
 					jobject2.Remove("RootElement");
-					txts.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, content);
+					OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, content);
 				}
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.RetryCount = 2;
+				wwHttp httpHandler = new wwHttp();
 				httpHandler.KeepAlive = true;
-				httpHandler.AddParam("token", PublicData.Instance.UserInfo.Token);
+				httpHandler.AddPostKey("token", SystemPara.GetToken());
 				// The object is re-serialized after the removal. It is not sent as the original
 				// string.
-				httpHandler.AddParam("data", HttpUtility.UrlEncode(jobject2.ToString()));
-				httpHandler.AddParam("userid", PublicData.Instance.UserInfo.UserId);
-				httpHandler.AddParam("machine", SystemConfig.Instance.Machine.MachineCode.ToString());
-				string text2 = string.Format("{0}/api/ks/private/set", "https://api.example");
-				text = (string)httpHandler.GetHtml(text2);
-				bool flag = httpHandler.IsError;
+				httpHandler.AddPostKey("data", HttpUtility.UrlEncode(jobject2.ToString()));
+				httpHandler.AddPostKey("userid", SystemPara.GetUserId());
+				httpHandler.AddPostKey("machine", config.loginConfig.PCMac);
+				string text2 = string.Format("{0}/api/ks/private/set", System.Configuration.ConfigurationManager.AppSettings["KSApi_URL"] ?? "https://api.example");
+				text = httpHandler.GetUrl(text2);
+				bool flag = httpHandler.Error;
 				if (flag)
 				{
 					jobject.Add("IsSuccess", false);
-					jobject.Add("StatusCode", (int)httpHandler.StatusCode);
+					jobject.Add("StatusCode", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -209,8 +206,8 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				txts.Addloginfo("AsyncSetPrivatePublicCategoriesKSData==>" + ex.ToString());
-				((FrmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
+				MyDebug.debug("AsyncSetPrivatePublicCategoriesKSData==>" + ex.ToString());
+				((frmMain)this.pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript(string.Format("showTip('{0}','{1}');", HttpUtility.JavaScriptStringEncode("发生异常，请查看Log日志"), "温馨提示"));
 			}
 		}
 		/// <summary>

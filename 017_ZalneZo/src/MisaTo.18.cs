@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -42,43 +43,41 @@ namespace ZalneZo
                     // without it. A payload with no tagid is signed as it is and sends no
                     // operation log.
                     jRoot.Remove("tagid");
-                    PostOperationLog.PostData(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, tagid);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.FENZHIHUASHU, tagid);
                 }
-                HttpHandler hh = new HttpHandler();
-                hh.SetMethod(HttpRequestMethod.POST);
-                hh.JsonContent = true;
-                hh.AddHeaders("authKey", PublicData.Instance.UserInfo.authKey);
+                wwHttp hh = new wwHttp();
+                hh.AddHeader("authKey", SystemPara.GetToken());
                 // The sign header is computed from the JSON text at this point. Changing jRoot
                 // after this line would make the signature differ from what the server checks.
-                hh.AddHeaders("sign", GlobalMembersCommon.GetSign(jRoot.ToString()));
-                hh.AddHeaders("userId", PublicData.Instance.UserInfo.userId);
+                hh.AddHeader("sign", MD5Hex(jRoot.ToString()));
+                hh.AddHeader("userId", SystemPara.GetUserId());
                 // Seconds or milliseconds depend on GetTimeStamp; the value is taken from UTC, so
                 // local time-zone settings do not change it.
-                hh.AddHeaders("timestamp", GlobalMembersCommon.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                hh.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
 
                 #region 获取分支绑定信息
                 string sApi = "/tagsync/get-module-info";
-                string sUrl = (string)GlobalMembersCommon.GetApiUrl(sApi, "zhbApi");
-                sid = (string)hh.Post(sUrl);
-                bool bPost = hh.CheckError();
+                string sUrl = SystemPara.GetApiUrl(sApi, "zhbApi");
+                sid = hh.GetUrl(sUrl);
+                bool bPost = hh.Error;
                 // CheckError returns true on failure, so this branch is the success path.
                 if (!bPost)//http请求成功
                 {
                     // The reply is decoded before parsing. A reply that does not decode to a JSON
                     // object makes the cast throw, and that is handled by the catch below.
-                    jResult = (JObject)JsonConvert.DeserializeObject(GlobalMembersCommon.DecodeResponse(sid));
+                    jResult = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(sid));
                 }
                 else
                 {
                     // Gives failures the same success/error shape as a parsed server reply.
                     jResult.Add("success", false);
-                    jResult.Add("error", hh.ErrorMessage);
+                    jResult.Add("error", hh.ErrorMsg);
                 }
                 #endregion
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog("AsyncSetCategoriesData_DY:" + ex);
+                MyDebug.debug("AsyncSetCategoriesData_DY:" + ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showErrorMsg(" + JsonConvert.SerializeObject("错误，获取分支绑定信息失败！") + ")");
             }
         }
@@ -87,9 +86,9 @@ namespace ZalneZo
         private void SetZhiHuiBaoSwitchData_DY(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            // When the day's "zhbSwitch" check under this app name is true, the call returns
-            // without sending a request, so repeat switching on the same day is skipped.
-            bool bRedPacketToday = CommonTools.CommonRedPacketUtility.CheckTodayRedPacketForClient(PublicData.Instance.APPName, "zhbSwitch");
+            // An edition whose app name holds "zhbSwitch" (the red-packet edition check, its helper not in the repo)
+            // returns without sending a request.
+            bool bRedPacketToday = PublicData.Instance.APPName.Contains("zhbSwitch");
             if (bRedPacketToday)
             {
                 return;
@@ -112,35 +111,33 @@ namespace ZalneZo
             string sid = string.Empty;
             try
             {
-                HttpHandler hh = new HttpHandler();
-                hh.SetMethod(HttpRequestMethod.POST);
-                hh.JsonContent = true;
-                hh.AddHeaders("authKey", PublicData.Instance.UserInfo.authKey);
+                wwHttp hh = new wwHttp();
+                hh.AddHeader("authKey", SystemPara.GetToken());
                 // The raw argument text is signed without changes here. Unlike the other workers,
                 // nothing is removed and no operation log is sent.
-                hh.AddHeaders("sign", GlobalMembersCommon.GetSign(param.ToString()));
-                hh.AddHeaders("userId", PublicData.Instance.UserInfo.userId);
-                hh.AddHeaders("timestamp", GlobalMembersCommon.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                hh.AddHeader("sign", MD5Hex(param.ToString()));
+                hh.AddHeader("userId", SystemPara.GetUserId());
+                hh.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 #region 获取任务分配情况
                 string sApi = "/tagsync/module/info";
-                string sUrl = (string)GlobalMembersCommon.GetApiUrl(sApi, "zhbApi");
-                sid = (string)hh.Post(sUrl);
-                bool bPost = hh.CheckError();
+                string sUrl = SystemPara.GetApiUrl(sApi, "zhbApi");
+                sid = hh.GetUrl(sUrl);
+                bool bPost = hh.Error;
                 if (!bPost)//http请求成功
                 {
-                    jResult = (JObject)JsonConvert.DeserializeObject(GlobalMembersCommon.DecodeResponse(sid));
+                    jResult = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(sid));
                 }
                 else
                 {
                     jResult.Add("success", false);
-                    jResult.Add("error", hh.ErrorMessage);
+                    jResult.Add("error", hh.ErrorMsg);
                 }
 
                 #endregion
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog("AsyncSetZhiHuiBaoSwitchData_DY:" + ex);
+                MyDebug.debug("AsyncSetZhiHuiBaoSwitchData_DY:" + ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showErrorMsg(" + JsonConvert.SerializeObject("错误，获取分支绑定信息失败！") + ")");
             }
         }
@@ -154,9 +151,8 @@ namespace ZalneZo
         private void SetPrivatePublicCategoriesDYData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            // Uses the same "zhbSwitch" daily gate as SetZhiHuiBaoSwitchData_DY, so one positive
-            // check blocks both calls for that day.
-            bool bRedPacketToday = CommonTools.CommonRedPacketUtility.CheckTodayRedPacketForClient(PublicData.Instance.APPName, "zhbSwitch");
+            // Uses the same "zhbSwitch" edition check as SetZhiHuiBaoSwitchData_DY.
+            bool bRedPacketToday = PublicData.Instance.APPName.Contains("zhbSwitch");
             if (bRedPacketToday)
             {
                 return;
@@ -187,34 +183,32 @@ namespace ZalneZo
                     jRoot.Remove("tagid");
                     // The operation log is sent before the save request, so it is recorded even if
                     // the save then fails.
-                    PostOperationLog.PostData(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, tagid);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, tagid);
                 }
-                HttpHandler hh = new HttpHandler();
-                hh.SetMethod(HttpRequestMethod.POST);
-                hh.JsonContent = true;
-                hh.AddHeaders("authKey", PublicData.Instance.UserInfo.authKey);
-                hh.AddHeaders("sign", GlobalMembersCommon.GetSign(jRoot.ToString()));
-                hh.AddHeaders("userId", PublicData.Instance.UserInfo.userId);
-                hh.AddHeaders("timestamp", GlobalMembersCommon.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp hh = new wwHttp();
+                hh.AddHeader("authKey", SystemPara.GetToken());
+                hh.AddHeader("sign", MD5Hex(jRoot.ToString()));
+                hh.AddHeader("userId", SystemPara.GetUserId());
+                hh.AddHeader("timestamp", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 #region 获取项目数据处理方式
                 string sApi = "/tagsync/platform/save";
-                string sUrl = (string)GlobalMembersCommon.GetApiUrl(sApi, "zhbApi");
-                sid = (string)hh.Post(sUrl);
-                bool bPost = hh.CheckError();
+                string sUrl = SystemPara.GetApiUrl(sApi, "zhbApi");
+                sid = hh.GetUrl(sUrl);
+                bool bPost = hh.Error;
                 if (!bPost)//http请求是否成功
                 {
-                    jResult = (JObject)JsonConvert.DeserializeObject(GlobalMembersCommon.DecodeResponse(sid));
+                    jResult = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(sid));
                 }
                 else
                 {
                     jResult.Add("success", false);
-                    jResult.Add("error", hh.ErrorMessage);
+                    jResult.Add("error", hh.ErrorMsg);
                 }
                 #endregion
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog("AsyncSetPrivatePublicCategoriesDYData:" + ex);
+                MyDebug.debug("AsyncSetPrivatePublicCategoriesDYData:" + ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("main").ExecuteJavascript("showErrorMsg(" + JsonConvert.SerializeObject("错误，保存采集项目存储结果信息！") + ")");
             }
         }
@@ -228,8 +222,8 @@ namespace ZalneZo
         private void SetPrivatePublicCategoriesSpeechDYData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            // Shares the "zhbSwitch" daily gate with the two handlers above.
-            bool bRedPacketToday = CommonTools.CommonRedPacketUtility.CheckTodayRedPacketForClient(PublicData.Instance.APPName, "zhbSwitch");
+            // Shares the "zhbSwitch" edition check with the two handlers above.
+            bool bRedPacketToday = PublicData.Instance.APPName.Contains("zhbSwitch");
             if (bRedPacketToday)
             {
                 return;

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium;
 using Net.HtmlUI;
 using Newtonsoft.Json.Linq;
@@ -31,7 +32,7 @@ namespace ZalneZo
 
             // When the app name matches this value the request is dropped and the page gets no
             // reply at all.
-            if (((PublicData)PublicData.GetInstance()).APPName != "留痕阅读器")
+            if (PublicData.Instance.APPName != "留痕阅读器")
             {
                 // The HTTP call runs on a pool thread so the browser callback returns at once. The
                 // lambda captures moduleKey by value of this local.
@@ -52,18 +53,18 @@ namespace ZalneZo
 
             try
             {
-                HttpHandler http = new HttpHandler();
-                http.AddDataItem("moduleKey", param.ToString());
-                http.AddDataItem("sn", ((PublicData)PublicData.GetInstance()).sn);
-                http.AddDataItem("token", ((PublicData)PublicData.GetInstance()).access_token.Token.ToString());
-                http.Encoding = Encoding.GetEncoding("UTF-8");
+                wwHttp http = new wwHttp();
+                http.AddPostKey("moduleKey", param.ToString());
+                http.AddPostKey("sn", PublicData.Instance.sn);
+                http.AddPostKey("token", SystemPara.GetToken());
                 // The base URL comes from the "api_url_v8" config key, with the built-in address
                 // used when the key is unset.
-                bool flag = http.Post((string)Config.get("api_url_v8", "https://api.example/api_v8/index.php") + "?api=doc.func.settings&act=deleteuserset");
+                string reply = http.GetUrl((System.Configuration.ConfigurationManager.AppSettings["api_url_v8"] ?? "https://api.example/api_v8/index.php") + "?api=doc.func.settings&act=deleteuserset");
+                bool flag = !http.Error;
                 if (flag)
                 {
-                    result = (string)http.ToString();
-                    jObject = (JObject)Util.ParseJSON(result);
+                    result = reply;
+                    jObject = JObject.Parse(result);
 
                     // A code of 0 means success. The raw response text is embedded as the "code"
                     // field, so the page receives the whole server object. For example, a reply of
@@ -71,11 +72,11 @@ namespace ZalneZo
                     // {"callfun":"mydocform.delCategoriesByBaidu_DY","code":{"code":0}}.
                     if (Convert.ToInt32(jObject["code"]) == 0)
                     {
-                        pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.delCategoriesByBaidu_DY\",\"code\":" + result + "}");
+                        ((frmMain)pForm).ExecuteJavascript("mydocform.delCategoriesByBaidu_DY(" + result + ")");
                     }
                     else
                     {
-                        pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + result + "}");
+                        ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + result + ")");
                     }
                 }
                 else
@@ -84,15 +85,15 @@ namespace ZalneZo
                     // in for the server reply, so the page's error handler reads both alike.
                     jObject.Add("code", 1);
                     jObject.Add("msg", "操作失败");
-                    pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + jObject.ToString() + "}");
+                    ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + jObject.ToString() + ")");
                 }
             }
             catch (Exception ex)
             {
-                Global.ulog(ex);
+                MyDebug.debug(ex);
                 // The "emit":"catch" field lets the page tell exceptions apart from
                 // server-reported errors. The message text is inserted as is.
-                pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":{\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"}}");
+                ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg({\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"})");
             }
         }
 
@@ -109,7 +110,7 @@ namespace ZalneZo
                 moduleKey = e.Arguments[0].ToString();
             }
 
-            if (((PublicData)PublicData.GetInstance()).APPName != "留痕阅读器")
+            if (PublicData.Instance.APPName != "留痕阅读器")
             {
                 ThreadPool.QueueUserWorkItem(new WaitCallback(s => AsyncDelCategoriesSpeech_DY(moduleKey)));
             }
@@ -126,40 +127,40 @@ namespace ZalneZo
 
             try
             {
-                HttpHandler http = new HttpHandler();
-                http.AddDataItem("moduleKey", param.ToString());
-                http.AddDataItem("sn", ((PublicData)PublicData.GetInstance()).sn);
-                http.AddDataItem("token", ((PublicData)PublicData.GetInstance()).access_token.Token.ToString());
-                http.Encoding = Encoding.GetEncoding("UTF-8");
+                wwHttp http = new wwHttp();
+                http.AddPostKey("moduleKey", param.ToString());
+                http.AddPostKey("sn", PublicData.Instance.sn);
+                http.AddPostKey("token", SystemPara.GetToken());
                 // Uses the same endpoint and action as the article delete. Only the page callback
                 // on success differs.
-                bool flag = http.Post((string)Config.get("api_url_v8", "https://api.example/api_v8/index.php") + "?api=doc.func.settings&act=deleteuserset");
+                string reply = http.GetUrl((System.Configuration.ConfigurationManager.AppSettings["api_url_v8"] ?? "https://api.example/api_v8/index.php") + "?api=doc.func.settings&act=deleteuserset");
+                bool flag = !http.Error;
                 if (flag)
                 {
-                    result = (string)http.ToString();
-                    jObject = (JObject)Util.ParseJSON(result);
+                    result = reply;
+                    jObject = JObject.Parse(result);
 
                     if (Convert.ToInt32(jObject["code"]) == 0)
                     {
                         // The success callback name is specific to speech-script entries.
-                        pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.delCategoriesBySpeechBaidu_DY\",\"code\":" + result + "}");
+                        ((frmMain)pForm).ExecuteJavascript("mydocform.delCategoriesBySpeechBaidu_DY(" + result + ")");
                     }
                     else
                     {
-                        pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + result + "}");
+                        ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + result + ")");
                     }
                 }
                 else
                 {
                     jObject.Add("code", 1);
                     jObject.Add("msg", "操作失败");
-                    pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + jObject.ToString() + "}");
+                    ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + jObject.ToString() + ")");
                 }
             }
             catch (Exception ex)
             {
-                Global.ulog(ex);
-                pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":{\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"}}");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg({\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"})");
             }
         }
 
@@ -192,21 +193,21 @@ namespace ZalneZo
                     flag = result != "";
                     if (flag)
                     {
-                        jObject = (JObject)Util.ParseJSON((string)result);
+                        jObject = JObject.Parse(result);
                     }
                     // When result is empty, jObject is still the new empty JObject, so the page
                     // receives "code":{}.
-                    pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.GetJLPublic_DY\",\"code\":" + jObject?.ToString() + "}");
+                    ((frmMain)pForm).ExecuteJavascript("mydocform.GetJLPublic_DY(" + jObject?.ToString() + ")");
                 }
                 else
                 {
-                    pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + result + "}");
+                    ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + result + ")");
                 }
             }
             catch (Exception ex)
             {
-                Global.ulog("AsyncGetJLPublic", ex);
-                pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":{\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"}}");
+                MyDebug.debug("AsyncGetJLPublic", ex);
+                ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg({\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"})");
             }
         }
 
@@ -224,7 +225,7 @@ namespace ZalneZo
                 jLHuaShuMsg = e.Arguments[0].ToString();
             }
 
-            if (((PublicData)PublicData.GetInstance()).APPName != "留痕阅读器")
+            if (PublicData.Instance.APPName != "留痕阅读器")
             {
                 ThreadPool.QueueUserWorkItem(new WaitCallback(s => AsyncSaveJLHuaShuMsg(jLHuaShuMsg)));
             }
@@ -245,7 +246,7 @@ namespace ZalneZo
             {
                 // The argument must parse to a JSON object. Anything else fails the cast and goes
                 // to the catch branch.
-                JObject jinObject = (JObject)Util.ParseJSON(param.ToString());
+                JObject jinObject = JObject.Parse(param.ToString());
 
                 jObject = new JObject();
 
@@ -258,16 +259,17 @@ namespace ZalneZo
                     jinObject.Remove("data_config");
                 }
 
-                HttpHandler http = new HttpHandler();
-                http.AddDataItem("jin_param", jinObject.ToString());
-                http.AddDataItem("sn", ((PublicData)PublicData.GetInstance()).sn);
-                http.AddDataItem("token", ((PublicData)PublicData.GetInstance()).access_token.Token.ToString());
-                bool flag = http.Post((string)Config.get("api_url_v8", "https://api.example/api_v8/index.php") + "?api=doc.func.settings&act=modhuashu");
+                wwHttp http = new wwHttp();
+                http.AddPostKey("jin_param", jinObject.ToString());
+                http.AddPostKey("sn", PublicData.Instance.sn);
+                http.AddPostKey("token", SystemPara.GetToken());
+                string reply = http.GetUrl((System.Configuration.ConfigurationManager.AppSettings["api_url_v8"] ?? "https://api.example/api_v8/index.php") + "?api=doc.func.settings&act=modhuashu");
+                bool flag = !http.Error;
                 if (flag)
                 {
-                    result = (string)http.ToString();
+                    result = reply;
 
-                    jObject = (JObject)Util.ParseJSON(result);
+                    jObject = JObject.Parse(result);
 
                     if (Convert.ToInt32(jObject["code"]) == 0)
                     {
@@ -277,27 +279,27 @@ namespace ZalneZo
                         result2 = jinObject["data_id"].ToString();
 
                         // On success the page receives only data_id, not the server response.
-                        pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.saveJLHuaShuMsgByLRD\",\"code\":" + result2 + "}");
+                        ((frmMain)pForm).ExecuteJavascript("mydocform.saveJLHuaShuMsgByLRD(" + result2 + ")");
                         // The operation log is written only after a successful save, and after the
                         // page has been notified.
-                        wlog(OperationType.XIUGAI, OperationContent.MORENHUASHU, "操作人:" + ((PublicData)PublicData.GetInstance()).UserName + ",类型:" + data_config_value);
+                        OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.MORENHUASHU, "操作人:" + SystemPara.GetUserId() + ",类型:" + data_config_value);
                     }
                     else
                     {
-                        pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + result + "}");
+                        ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + result + ")");
                     }
                 }
                 else
                 {
                     jObject.Add("code", 1);
                     jObject.Add("msg", "操作失败");
-                    pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":" + jObject.ToString() + "}");
+                    ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg(" + jObject.ToString() + ")");
                 }
             }
             catch (Exception ex)
             {
-                Global.ulog("AsyncSaveJLHuaShuMsg", ex);
-                pForm.PostMessage(1636, 0, "{\"callfun\":\"mydocform.showErrmsg\",\"code\":{\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"}}");
+                MyDebug.debug("AsyncSaveJLHuaShuMsg", ex);
+                ((frmMain)pForm).ExecuteJavascript("mydocform.showErrmsg({\"code\":1,\"emit\":\"catch\",\"msg\":\"" + ex.Message + "\"})");
             }
 
         }

@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using System.Windows.Forms;
 using Chromium.Event;
 using Net.HtmlUI;
@@ -26,7 +27,7 @@ namespace ZalneZo
             }
             // When the app name matches "吉林", a blank or whitespace argument is still queued, so
             // that edition can send an empty value to the backend; other editions drop it here.
-            if (!StringHelper.GetLikeStr(PublicData.APPName, "吉林")) {
+            if (!PublicData.Instance.APPName.Contains("吉林")) {
                 if (string.IsNullOrWhiteSpace(e.Arguments[0].ToString())) return;
             }
             //异步设置数据
@@ -45,27 +46,28 @@ namespace ZalneZo
             {
                 outobj = new JObject();
                 outString = string.Empty;
-                HttpHandler w = new HttpHandler();
+                wwHttp w = new wwHttp();
                 // The same raw argument string is sent as both "info" and "seleCategoryId", so the
                 // page passes just the category id here, not a JSON object.
-                w.addParam("method", "LR_SetCategoriesSpeech")
-                    .addParam("platID", GetPlatID())
-                    .addParam("info", param.ToString())
-                    .addParam("seleCategoryId", param.ToString())
-                    .addParam("isSync", "0");
+                w.AddPostKey("method", "LR_SetCategoriesSpeech");
+                w.AddPostKey("platID", "JL");
+                w.AddPostKey("info", param.ToString());
+                w.AddPostKey("seleCategoryId", param.ToString());
+                w.AddPostKey("isSync", "0");
+                string reply = w.GetUrl(SystemPara.GetApiUrl("", "saat"));
                 outobj.Add("isSync",false);
                 //将变量值回写到json
-                outobj.Add("result", w.getMessage());
+                outobj.Add("result", w.Error ? w.ErrorMsg : reply);
                 // outobj and outString are filled but never leave this method, so the backend
                 // reply reaches neither the page nor the user.
-                outString = w.getResult("result");
+                outString = Convert.ToString(JObject.Parse(reply)["result"]);
             }
             catch (Exception ex)
             {
                 // Errors raise both a modal message box and the app dialog; the box is shown from
                 // a pool thread, not the UI thread.
                 MessageBox.Show("Error(logo:11):执行程序时出错!\n原因:" + ex.ToString(), "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Common.AlertDialog("Error(logo:11):" + ex.Message + "!", "提示");
+                ((frmMain)pForm).ExecuteJavascript("alertDialog(" + JsonConvert.SerializeObject("Error(logo:11):" + ex.Message + "!") + ", \"提示\")");
             }
         }
 
@@ -77,7 +79,7 @@ namespace ZalneZo
             string data = string.Empty;
             if (e.Arguments.Length > 0)
                 data = e.Arguments[0].ToString();
-            if (!StringHelper.GetLikeStr(PublicData.APPName, "吉林"))
+            if (!PublicData.Instance.APPName.Contains("吉林"))
             {
                 if (string.IsNullOrWhiteSpace(e.Arguments[0].ToString())) return;
             }
@@ -96,20 +98,21 @@ namespace ZalneZo
 
                 outobj = new JObject();
                 outString = string.Empty;
-                HttpHandler w = new HttpHandler();
-                w.addParam("method", "LR_SyncBrandCategory")
-                    .addParam("platID", GetPlatID())
-                    .addParam("info", ((object)postobj).ToString())
-                    .addParam("seleCategoryId", Convert.ToString(postobj.GetValue("seleCategoryId")));
+                wwHttp w = new wwHttp();
+                w.AddPostKey("method", "LR_SyncBrandCategory");
+                w.AddPostKey("platID", "JL");
+                w.AddPostKey("info", ((object)postobj).ToString());
+                w.AddPostKey("seleCategoryId", Convert.ToString(postobj.GetValue("seleCategoryId")));
                 // Checked before the request so the log entry below is written only when the page
                 // sent a "seleCategoryId" field.
-                bool b = IsHasParams(postobj, "seleCategoryId");
-                w.addParam("isSync", false);
+                bool b = postobj.ContainsKey("seleCategoryId");
+                w.AddPostKey("isSync", false.ToString());
                 optsd = Convert.ToString(postobj.GetValue("seleCategoryId"));
-                outobj.Add("isSync", w.isError());
-                outobj.Add("result", w.getMessage());
-                outString = w.getResult("result");
-                w.setMode(2);
+                string reply = w.GetUrl(SystemPara.GetApiUrl("", "saat"));
+                outobj.Add("isSync", w.Error);
+                outobj.Add("result", w.Error ? w.ErrorMsg : reply);
+                outString = Convert.ToString(JObject.Parse(reply)["result"]);
+                w.PostMode = 2;
                 // The change is logged with the selected category id after the request calls; a
                 // failure reported by the handler does not stop the log entry.
                 if (b)
@@ -118,7 +121,7 @@ namespace ZalneZo
             catch (Exception ex)
             {
                 MessageBox.Show("Error(logo:1)." + ex.Message, "提示!", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Common.AlertDialog("Error(logo:1)." + ex.Message + "!", "提示!");
+                ((frmMain)pForm).ExecuteJavascript("alertDialog(" + JsonConvert.SerializeObject("Error(logo:1)." + ex.Message + "!") + ", \"提示!\")");
             }
         }
         //异步设置智汇宝数据
@@ -129,7 +132,7 @@ namespace ZalneZo
             string data = string.Empty;
             if (e.Arguments.Length > 0)
                 data = e.Arguments[0].ToString();
-            if (!StringHelper.GetLikeStr(PublicData.APPName, "吉林"))
+            if (!PublicData.Instance.APPName.Contains("吉林"))
             {
                 if (string.IsNullOrWhiteSpace(e.Arguments[0].ToString())) return;
             }
@@ -144,22 +147,23 @@ namespace ZalneZo
             {
                 outobj = new JObject();
                 outString = string.Empty;
-                HttpHandler w = new HttpHandler();
+                wwHttp w = new wwHttp();
                 // The switch payload must also be a JSON object; it is forwarded whole as "info"
                 // with no id field.
                 JObject postobj = (JObject)JsonConvert.DeserializeObject(param.ToString());
-                w.addParam("method", "LR_SetZhiHuiBaoAuditSwitch")
-                    .addParam("platID", GetPlatID())
-                    .addParam("info", ((object)postobj).ToString());
-                outobj.Add("result", w.getMessage());
-                w.setMode(2);
-                outobj.Add("isSync", w.isError());
-                outString = w.getResult("result");
+                w.AddPostKey("method", "LR_SetZhiHuiBaoAuditSwitch");
+                w.AddPostKey("platID", "JL");
+                w.AddPostKey("info", ((object)postobj).ToString());
+                string reply = w.GetUrl(SystemPara.GetApiUrl("", "saat"));
+                outobj.Add("result", w.Error ? w.ErrorMsg : reply);
+                w.PostMode = 2;
+                outobj.Add("isSync", w.Error);
+                outString = Convert.ToString(JObject.Parse(reply)["result"]);
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Error(logo:1)." + ex.Message, "提示!", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Common.AlertDialog("Error(logo:1)." + ex.Message + "!", "提示!");
+                ((frmMain)pForm).ExecuteJavascript("alertDialog(" + JsonConvert.SerializeObject("Error(logo:1)." + ex.Message + "!") + ", \"提示!\")");
             }
         }
         /// <summary>
@@ -172,7 +176,7 @@ namespace ZalneZo
             string data = string.Empty;
             if (e.Arguments.Length > 0)
                 data = e.Arguments[0].ToString();
-            if (!StringHelper.GetLikeStr(PublicData.APPName, "吉林"))
+            if (!PublicData.Instance.APPName.Contains("吉林"))
             {
                 if (string.IsNullOrWhiteSpace(e.Arguments[0].ToString())) return;
             }

@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using Net.HtmlUI;
 using Chromium.Remote.Event;
 using Chromium.Remote;
@@ -24,7 +25,7 @@ namespace ZalneZo
         private void SetZhiHuiBaoSwitchData_SG(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             // The BRATATO build skips this switch entirely, so nothing is sent and nothing is logged.
-            if (PublicData.GetInstance().APPName == "BRATATO")
+            if (PublicData.Instance.APPName == "BRATATO")
             {
                 return;
             }
@@ -37,31 +38,31 @@ namespace ZalneZo
                 if ((e.Arguments) != null && (e.Arguments).Length > 0 && !string.IsNullOrEmpty(e.Arguments[0].ToString()))
                 {
                     sgid = e.Arguments[0].ToString();
-                    HttpHandler httpHandler = new HttpHandler();
+                    wwHttp httpHandler = new wwHttp();
                     // Two-unit timeout, far shorter than the 30 used for the settings POST, so a
                     // slow service shows up as IsError rather than a hang.
-                    httpHandler.SetTimeOut = 2;
+                    httpHandler.Timeout = 2;
                     httpHandler.KeepAlive = true;
                     // 添加头部验证信息
-                    httpHandler.AddHeader("Shoptoken", PublicData.GetInstance().LoginInfo.Shoptoken);
+                    httpHandler.AddHeader("Shoptoken", SystemPara.GetToken());
                     // The value travels in a header, so it is URL-encoded to keep non-ASCII and
                     // separator characters from breaking the header line.
                     httpHandler.AddHeader("Para", HttpUtility.UrlEncode(sgid));
-                    httpHandler.AddHeader("Destoken", PublicData.GetInstance().LoginInfo.destoken);
+                    httpHandler.AddHeader("Destoken", SystemPara.GetUserId());
                     // Ticks of the current UTC time, counted in 100-nanosecond units from year 1,
                     // so the value is a long 18-digit number.
                     httpHandler.AddHeader("Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                     string url = string.Format("{0}SetZhiHuiBaoSwitchData_SG", SystemPara.SG_URL);
-                    res = httpHandler.GetResponseContent(url);
-                    if (httpHandler.IsError)
+                    res = httpHandler.GetUrl(url);
+                    if (httpHandler.Error)
                     {
-                        Logger.writelog("设置失败：" + httpHandler.GetExceptionInfo());
+                        MyDebug.debug("设置失败：" + httpHandler.ErrorMsg);
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logger.writelog(ex);
+                MyDebug.debug(ex);
             }
         }
 
@@ -79,21 +80,21 @@ namespace ZalneZo
                 // The format string receives the tokens by concatenation before formatting, so a
                 // brace in Shoptoken or sn would make string.Format throw; only destoken is
                 // URL-encoded.
-                string url = string.Format("{0}api/TXAPI/GetTXSetting?Shoptoken=" + PublicData.GetInstance().LoginInfo.Shoptoken
-                    + "&destoken=" + HttpUtility.UrlEncode(PublicData.GetInstance().LoginInfo.destoken)
-                    + "&sn=" + PublicData.GetInstance().sn, "http://api.example/");
+                string url = string.Format("{0}api/TXAPI/GetTXSetting?Shoptoken=" + SystemPara.GetToken()
+                    + "&destoken=" + HttpUtility.UrlEncode(SystemPara.GetUserId())
+                    + "&sn=" + PublicData.Instance.sn, System.Configuration.ConfigurationManager.AppSettings["TXSetting_URL"] ?? "http://api.example/");
                 resStr = HttpUtil.SendHttpGet(url);
                 // An empty body counts as no data and the page receives an empty object.
                 bool hasData = resStr.Length != 0;
                 if (hasData)
                 {
-                    ret = (JObject)JsonHandler.Parse(resStr);
+                    ret = (JObject)JsonConvert.DeserializeObject(resStr);
                 }
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("BasicCallBack(" + (ret == null ? null : ret.ToString()) + ")");
             }
             catch (Exception ex)
             {
-                Logger.writelog("保存失败，请去王明提示！：", ex);
+                MyDebug.debug("保存失败，请去王明提示！：", ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("showError(" + JsonConvert.ToString("获取设置失败") + ")");
             }
         }
@@ -119,23 +120,23 @@ namespace ZalneZo
                     return;
                 }
                 para.Add("data", e.Arguments[0].StringValue.ToString());
-                url = string.Format("{0}api/ConfigAPI/SaveTXSetting?Shoptoken=" + PublicData.GetInstance().LoginInfo.Shoptoken
-                    + "&destoken=" + HttpUtility.UrlEncode(PublicData.GetInstance().LoginInfo.destoken)
-                    + "&sn=" + PublicData.GetInstance().sn, "http://api.example/");
+                url = string.Format("{0}api/ConfigAPI/SaveTXSetting?Shoptoken=" + SystemPara.GetToken()
+                    + "&destoken=" + HttpUtility.UrlEncode(SystemPara.GetUserId())
+                    + "&sn=" + PublicData.Instance.sn, System.Configuration.ConfigurationManager.AppSettings["TXSetting_URL"] ?? "http://api.example/");
                 res = HttpUtil.SendHttpPost(url, para.ToString(), 30000);
                 ok = res.Length != 0;
                 if (ok)
                 {
-                    jo = (JObject)JsonHandler.Parse(res);
+                    jo = (JObject)JsonConvert.DeserializeObject(res);
                 }
                 // The change is recorded in the operation log even when the response body was
                 // empty, because only exceptions skip this line.
-                wsadmin.wsadmin.MysqlWrite(OperationType.XIUGAI, OperationContent.TENGXUNGUANGGAO, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.TENGXUNGUANGGAO, "");
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("BasicCallBack(" + (jo == null ? null : jo.ToString()) + ")");
             }
             catch (Exception ex)
             {
-                Logger.writelog("保存失败，请去王明提示！：", ex);
+                MyDebug.debug("保存失败，请去王明提示！：", ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("showError(" + JsonConvert.ToString("系统异常") + ")");
             }
         }
@@ -178,25 +179,25 @@ namespace ZalneZo
             JObject jsonObject = new JObject();
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.SetTimeOut = 2;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.Timeout = 2;
                 httpHandler.KeepAlive = true;
                 // 添加头部验证信息
-                httpHandler.AddHeader("Shoptoken", PublicData.GetInstance().LoginInfo.Shoptoken);
-                httpHandler.AddHeader("Destoken", PublicData.GetInstance().LoginInfo.destoken);
+                httpHandler.AddHeader("Shoptoken", SystemPara.GetToken());
+                httpHandler.AddHeader("Destoken", SystemPara.GetUserId());
                 httpHandler.AddHeader("Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 string menthorUrl = string.Format("{0}GetBaiduSwitchData_SG", SystemPara.SG_URL);
-                txtCustomerList = httpHandler.GetResponseContent(menthorUrl);
-                if (httpHandler.IsError)
+                txtCustomerList = httpHandler.GetUrl(menthorUrl);
+                if (httpHandler.Error)
                 {
                     // On HTTP failure the page receives errorStatus false plus the error text
                     // through the same updateSwitchParams callback as a success.
                     jsonObject.Add("errorStatus", false);
-                    jsonObject.Add("errorMsg", httpHandler.GetExceptionInfo());
+                    jsonObject.Add("errorMsg", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jsonObject = (JObject)JsonHandler.Parse(txtCustomerList.DeBase64());
+                    jsonObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(txtCustomerList));
                     // Adds the client-side authorization limit so the page can show it alongside
                     // the server's switch data.
                     jsonObject.Add("authMaxTime", SystemPara.AuthMaxTime);
@@ -205,7 +206,7 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                Logger.writelog(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("showError(" + JsonConvert.ToString("获取开关数据失败") + ")");
             }
         }
@@ -221,33 +222,33 @@ namespace ZalneZo
             string txtCustomerList = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.SetTimeOut = 2;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.Timeout = 2;
                 httpHandler.KeepAlive = true;
                 // 添加头部验证信息
-                httpHandler.AddHeader("Shoptoken", PublicData.GetInstance().LoginInfo.Shoptoken);
+                httpHandler.AddHeader("Shoptoken", SystemPara.GetToken());
                 httpHandler.AddHeader("Para", HttpUtility.UrlEncode(para.ToString()));
-                httpHandler.AddHeader("Destoken", PublicData.GetInstance().LoginInfo.destoken);
+                httpHandler.AddHeader("Destoken", SystemPara.GetUserId());
                 httpHandler.AddHeader("Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
                 string url = string.Format("{0}SetBaiduSwitchData_SG", SystemPara.SG_URL);
-                txtCustomerList = httpHandler.GetResponseContent(url);
-                if (httpHandler.IsError)
+                txtCustomerList = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
                     jsonObject.Add("errorStatus", false);
-                    jsonObject.Add("errorMsg", httpHandler.GetExceptionInfo());
+                    jsonObject.Add("errorMsg", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jsonObject = (JObject)JsonHandler.Parse(txtCustomerList.DeBase64());
+                    jsonObject = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(txtCustomerList));
                 }
                 // The log entry is written after both success and HTTP error, since only
                 // exceptions bypass it.
-                wsadmin.wsadmin.MysqlWrite(OperationType.XIUGAI, OperationContent.SOUGOUZIXUN, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.SOUGOUZIXUN, "");
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("updateSwitchParams(" + (jsonObject == null ? null : jsonObject.ToString()) + ")");
             }
             catch (Exception ex)
             {
-                Logger.writelog(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("webview1").ExecuteJavascript("showError(" + JsonConvert.ToString("系统异常") + ")");
             }
         }
@@ -259,7 +260,7 @@ namespace ZalneZo
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SetSwitchData_SG(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
-            if (PublicData.GetInstance().APPName == "BRATATO")
+            if (PublicData.Instance.APPName == "BRATATO")
             {
                 return;
             }

@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using System.Threading;
 using Net.HtmlUI;
 using Newtonsoft.Json;
@@ -17,21 +18,23 @@ namespace ZalneZo
             string strResult = string.Empty;
             try
             {
-                HttpHandler _httpRequest = new HttpHandler();
-                // TokenID and UserKey both carry PublicData.UserKey.
-                _httpRequest.AddParam("TokenID", PublicData.UserKey);
+                wwHttp _httpRequest = new wwHttp();
+                // TokenID and UserKey both carry PublicData.UnitKey.
+                _httpRequest.AddPostKey("TokenID", PublicData.UnitKey);
                 // Calling ToString on a null param would throw into the catch below; the queueing
                 // handlers always pass a string.
-                _httpRequest.AddParam("Obj", param.ToString());
-                _httpRequest.AddParam("UserKey", PublicData.UserKey);
-                _httpRequest.AddParam("SoftName", NetLibary.GetSoftVersionPath());
-                string UrlStr = PublicData.ServerURL + SystemPara.SG_URL;
+                _httpRequest.AddPostKey("Obj", param.ToString());
+                _httpRequest.AddPostKey("UserKey", PublicData.UnitKey);
+                _httpRequest.AddPostKey("SoftName", PublicData.Instance.APPName);
+                // The address is SG_URL, which holds its own scheme and host (the server url was put before it, which
+                // gave no address; mended in each call of this piece).
+                string UrlStr = SystemPara.SG_URL;
                 // A timeout is checked before parsing, because strResult is not parsed on that
                 // path; the response built here is never returned to the page.
-                strResult = _httpRequest.Post(UrlStr) as string; if (_httpRequest.IsTimeOut == true)
+                strResult = _httpRequest.GetUrl(UrlStr); if (_httpRequest.Error == true)
                 {
                     response.Add("Success", false);
-                    response.Add("Message", _httpRequest.Message);
+                    response.Add("Message", _httpRequest.ErrorMsg);
                 }
                 else
                 {
@@ -40,10 +43,10 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                ex.TackErrorLog();
-                // This handler runs on a pool thread, so the error notice goes through
-                // FormInvokeMethod on pForm rather than touching the form directly.
-                pForm.FormInvokeMethod(UIHandler.GetRequeiedHandler(pForm, msg.tip_RequeiredHandler_SG), msg.superLRControll_SG, msg.FormrequeiredHandler_SG_Display, msg.superLRControll_LoadPageFunError_js_SG);
+                MyDebug.debug(ex);
+                // The error notice is a page script from a table of texts that is not in the repo
+                // (msg.superLRControll_LoadPageFunError_js_SG): run under its placeholder.
+                ((frmMain)pForm).ExecuteJavascript("#superLRControll_LoadPageFunError_js_SG");
             }
         }
         //新增或者修改华数域名配置
@@ -51,11 +54,11 @@ namespace ZalneZo
         {
             string strObj = null;
             bool result = false;
-            result = NetLibary.ValidAuthorizationByIndepSign(((PublicData)PublicData.ICurrentApp).APPName, "SaveHuaShuMsg");
+            result = PublicData.Instance.APPName.Contains("SaveHuaShuMsg");
             if (result)
             {
-                // A true result from ValidAuthorizationByIndepSign ends the handler here, so
-                // nothing is queued and no request is sent.
+                // An edition whose app name holds the handler's name (the edition check, its helper
+                // not in the repo) ends the handler here, so nothing is queued and no request is sent.
                 return;
             }
             strObj = string.Empty;
@@ -79,16 +82,16 @@ namespace ZalneZo
             string strResult = string.Empty;
             try
             {
-                HttpHandler _httpRequest = new HttpHandler();
-                _httpRequest.AddParam("TokenID", PublicData.UserKey);
-                _httpRequest.AddParam("Obj", param.ToString());
-                _httpRequest.AddParam("UserKey", PublicData.UserKey);
-                _httpRequest.AddParam("SoftName", NetLibary.GetSoftVersionPath());
-                string UrlStr = PublicData.ServerURL + SystemPara.SG_URL;
-                strResult = _httpRequest.Post(UrlStr) as string; if (_httpRequest.IsTimeOut == true)
+                wwHttp _httpRequest = new wwHttp();
+                _httpRequest.AddPostKey("TokenID", PublicData.UnitKey);
+                _httpRequest.AddPostKey("Obj", param.ToString());
+                _httpRequest.AddPostKey("UserKey", PublicData.UnitKey);
+                _httpRequest.AddPostKey("SoftName", PublicData.Instance.APPName);
+                string UrlStr = SystemPara.SG_URL;
+                strResult = _httpRequest.GetUrl(UrlStr); if (_httpRequest.Error == true)
                 {
                     response.Add("Success", false);
-                    response.Add("Message", _httpRequest.Message);
+                    response.Add("Message", _httpRequest.ErrorMsg);
                 }
                 else
                 {
@@ -99,8 +102,8 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                ex.TackErrorLog();
-                pForm.FormInvokeMethod(UIHandler.GetRequeiedHandler(pForm, msg.tip_RequeiredHandler_SG), msg.superLRControll_SG, msg.FormrequeiredHandler_SG_Display, msg.superLRControll_LoadPageFunError_js_SG);
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("#superLRControll_LoadPageFunError_js_SG");
             }
         }
 
@@ -110,7 +113,7 @@ namespace ZalneZo
             string strResult = string.Empty;
             // A true result returns before any argument is read; unlike the Save handlers, this
             // one posts on the calling thread.
-            bool result = NetLibary.ValidAuthorizationByIndepSign(((PublicData)PublicData.ICurrentApp).APPName, "SGRobotDomainHuaShuMsgConfigData");
+            bool result = PublicData.Instance.APPName.Contains("SGRobotDomainHuaShuMsgConfigData");
             if (result)
             {
                 return;
@@ -126,18 +129,18 @@ namespace ZalneZo
                         // notice.
                         JObject objParam = (JObject)JsonConvert.DeserializeObject(e.Arguments[0].ToString());
 
-                        HttpHandler _httpRequest = new HttpHandler();
-                        _httpRequest.AddParam("TokenID", PublicData.UserKey);
+                        wwHttp _httpRequest = new wwHttp();
+                        _httpRequest.AddPostKey("TokenID", PublicData.UnitKey);
                         // The raw argument text is sent, not the parsed objParam, so the server
                         // receives exactly what the page passed.
-                        _httpRequest.AddParam("Obj", e.Arguments[0].ToString());
-                        _httpRequest.AddParam("UserKey", PublicData.UserKey);
-                        _httpRequest.AddParam("SoftName", NetLibary.GetSoftVersionPath());
-                        string UrlStr = PublicData.ServerURL + SystemPara.SG_URL;
-                        strResult = _httpRequest.Post(UrlStr) as string; if (_httpRequest.IsTimeOut == true)
+                        _httpRequest.AddPostKey("Obj", e.Arguments[0].ToString());
+                        _httpRequest.AddPostKey("UserKey", PublicData.UnitKey);
+                        _httpRequest.AddPostKey("SoftName", PublicData.Instance.APPName);
+                        string UrlStr = SystemPara.SG_URL;
+                        strResult = _httpRequest.GetUrl(UrlStr); if (_httpRequest.Error == true)
                         {
                             response.Add("Success", false);
-                            response.Add("Message", _httpRequest.Message);
+                            response.Add("Message", _httpRequest.ErrorMsg);
                         }
                         else
                         {
@@ -146,8 +149,8 @@ namespace ZalneZo
                     }
                     catch (Exception ex)
                     {
-                        ex.TackErrorLog();
-                        pForm.FormInvokeMethod(UIHandler.GetRequeiedHandler(pForm, msg.tip_RequeiredHandler_SG), msg.superLRControll_SG, msg.FormrequeiredHandler_SG_Display, msg.superLRControll_LoadPageFunError_js_SG);
+                        MyDebug.debug(ex);
+                        ((frmMain)pForm).ExecuteJavascript("#superLRControll_LoadPageFunError_js_SG");
                     }
                 }
             }
@@ -160,7 +163,7 @@ namespace ZalneZo
             string strResult = string.Empty;
             // Same authorization gate as the other handlers; a true result skips the delete
             // entirely.
-            bool result = NetLibary.ValidAuthorizationByIndepSign(((PublicData)PublicData.ICurrentApp).APPName, "DelSGRobotDomainHuaShuMsgConfigData");
+            bool result = PublicData.Instance.APPName.Contains("DelSGRobotDomainHuaShuMsgConfigData");
             if (result)
             {
                 return;
@@ -177,18 +180,18 @@ namespace ZalneZo
                         // notice instead of being posted.
                         JObject objParam = (JObject)JsonConvert.DeserializeObject(e.Arguments[0].ToString());
 
-                        HttpHandler _httpRequest = new HttpHandler();
-                        _httpRequest.AddParam("TokenID", PublicData.UserKey);
-                        _httpRequest.AddParam("Obj", e.Arguments[0].ToString());
-                        _httpRequest.AddParam("UserKey", PublicData.UserKey);
-                        _httpRequest.AddParam("SoftName", NetLibary.GetSoftVersionPath());
-                        string UrlStr = PublicData.ServerURL + SystemPara.SG_URL;
+                        wwHttp _httpRequest = new wwHttp();
+                        _httpRequest.AddPostKey("TokenID", PublicData.UnitKey);
+                        _httpRequest.AddPostKey("Obj", e.Arguments[0].ToString());
+                        _httpRequest.AddPostKey("UserKey", PublicData.UnitKey);
+                        _httpRequest.AddPostKey("SoftName", PublicData.Instance.APPName);
+                        string UrlStr = SystemPara.SG_URL;
                         // The delete uses the same SG_URL endpoint as save and update, so the
                         // server must tell the operation apart from the Obj content.
-                        strResult = _httpRequest.Post(UrlStr) as string; if (_httpRequest.IsTimeOut == true)
+                        strResult = _httpRequest.GetUrl(UrlStr); if (_httpRequest.Error == true)
                         {
                             response.Add("Success", false);
-                            response.Add("Message", _httpRequest.Message);
+                            response.Add("Message", _httpRequest.ErrorMsg);
                         }
                         else
                         {
@@ -197,8 +200,8 @@ namespace ZalneZo
                     }
                     catch (Exception ex)
                     {
-                        ex.TackErrorLog();
-                        pForm.FormInvokeMethod(UIHandler.GetRequeiedHandler(pForm, msg.tip_RequeiredHandler_SG), msg.superLRControll_SG, msg.FormrequeiredHandler_SG_Display, msg.superLRControll_LoadPageFunError_js_SG);
+                        MyDebug.debug(ex);
+                        ((frmMain)pForm).ExecuteJavascript("#superLRControll_LoadPageFunError_js_SG");
                     }
                 }
             }
@@ -212,7 +215,7 @@ namespace ZalneZo
             bool result = false;
             // The sign name passed here differs from the method name, and it must match the name
             // the authorization check expects.
-            result = NetLibary.ValidAuthorizationByIndepSign(((PublicData)PublicData.ICurrentApp).APPName, "SaveKeyWordHuaShuMsg");
+            result = PublicData.Instance.APPName.Contains("SaveKeyWordHuaShuMsg");
             if (result)
             {
                 return;
@@ -238,18 +241,18 @@ namespace ZalneZo
             string strResult = string.Empty;
             try
             {
-                HttpHandler _httpRequest = new HttpHandler();
-                _httpRequest.AddParam("TokenID", PublicData.UserKey);
+                wwHttp _httpRequest = new wwHttp();
+                _httpRequest.AddPostKey("TokenID", PublicData.UnitKey);
                 // param is the strObj from SaveKeyWordHuaShuMsg_SG and is never null, so ToString
                 // cannot throw here.
-                _httpRequest.AddParam("Obj", param.ToString());
-                _httpRequest.AddParam("UserKey", PublicData.UserKey);
-                _httpRequest.AddParam("SoftName", NetLibary.GetSoftVersionPath());
-                string UrlStr = PublicData.ServerURL + SystemPara.SG_URL;
-                strResult = _httpRequest.Post(UrlStr) as string; if (_httpRequest.IsTimeOut == true)
+                _httpRequest.AddPostKey("Obj", param.ToString());
+                _httpRequest.AddPostKey("UserKey", PublicData.UnitKey);
+                _httpRequest.AddPostKey("SoftName", PublicData.Instance.APPName);
+                string UrlStr = SystemPara.SG_URL;
+                strResult = _httpRequest.GetUrl(UrlStr); if (_httpRequest.Error == true)
                 {
                     response.Add("Success", false);
-                    response.Add("Message", _httpRequest.Message);
+                    response.Add("Message", _httpRequest.ErrorMsg);
                 }
                 else
                 {
@@ -258,8 +261,8 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                ex.TackErrorLog();
-                pForm.FormInvokeMethod(UIHandler.GetRequeiedHandler(pForm, msg.tip_RequeiredHandler_SG), msg.superLRControll_SG, msg.FormrequeiredHandler_SG_Display, msg.superLRControll_LoadPageFunError_js_SG);
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("#superLRControll_LoadPageFunError_js_SG");
             }
         }
 
@@ -269,7 +272,7 @@ namespace ZalneZo
             string strObj = null;
             bool result = false;
             // A true result returns before any argument is read, so nothing is queued.
-            result = NetLibary.ValidAuthorizationByIndepSign(((PublicData)PublicData.ICurrentApp).APPName, "DeleteKeyWordHuaShuMsg");
+            result = PublicData.Instance.APPName.Contains("DeleteKeyWordHuaShuMsg");
             if (result)
             {
                 return;

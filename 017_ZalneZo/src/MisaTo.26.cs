@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using System.Data.SQLite;
 using System.Windows.Forms;
 using System.Threading;
@@ -19,27 +20,26 @@ namespace ZalneZo
             string tmpURL = string.Empty;
             try
             {
-                HttpHandler hh = new HttpHandler();
-                hh.HttpType = 2;
-                hh.IsJson = true;
-                hh.AddPara(txtConfigPath, Encrypt.phpUC_JWT_En(this.PhpUser()));
-                hh.AddPara(txtspeechid, param.ToString());
-                hh.AddPara(txtTime, Encrypt.phpUC_JWT_En(this.GetPHPTime()));
-                hh.AddPara(txtDevice, this.PhpDeviceID().ToString());
+                wwHttp hh = new wwHttp();
+                hh.PostMode = 2;
+                hh.AddPostKey("txtConfigPath", Robot.Encrypt(SystemPara.GetUserId()));
+                hh.AddPostKey("txtspeechid", param.ToString());
+                hh.AddPostKey("txtTime", Robot.Encrypt(TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString()));
+                hh.AddPostKey("txtDevice", config.loginConfig.PCMac);
 
                 tmpURL = string.Format("{0}/mirolixTTS/account/deleteBaiduAcctList", SystemPara.SG_URL);
 
                 // GetInfo runs synchronously, so this routine must be run off the UI thread; the
                 // object parameter fits a thread-pool WaitCallback.
-                string context = hh.GetInfo(tmpURL);
-                bool ok = hh.IsSuccessful();
+                string context = hh.GetUrl(tmpURL);
+                bool ok = !hh.Error;
                 // On failure result is filled with success false and the message, but the method
                 // returns without passing it anywhere, and the parsed reply below is also left
                 // unused.
                 if (!ok)//返回无法解析信息
                 {
                     result.Add("success", false);
-                    result.Add("Msg", hh.Tips());
+                    result.Add("Msg", hh.ErrorMsg);
                     return;
                 }
                 // The cast throws if the reply is valid JSON but not an object, which sends
@@ -49,9 +49,9 @@ namespace ZalneZo
             }
             catch (Exception ex)
             {
-                this.ErrMsg(ex);
+                MyDebug.debug(ex);
 
-                ((Form1)pForm).ShowTips(ex.Message, "错误提示");
+                MessageBox.Show(ex.Message, "错误提示");
             }
             finally
             {
@@ -65,7 +65,7 @@ namespace ZalneZo
             // When APPName is "vbs" every settings handler returns before any request is built, so
             // that build never changes voice settings from the page.
             bool isOwner = false;
-            if (this.APPName.Equals("vbs"))
+            if (PublicData.Instance.APPName.Equals("vbs"))
             {
                 isOwner = true;
             }
@@ -84,30 +84,29 @@ namespace ZalneZo
                 if (string.IsNullOrEmpty(tmpcategoriesid))
                     return;
 
-                HttpHandler hh = new HttpHandler();
-                hh.HttpType = 2;
-                hh.IsJson = true;
-                // The account field carries the PhpUser value encoded through
-                // Encrypt.phpUC_JWT_En, and the time field is encoded the same way; the speech id
+                wwHttp hh = new wwHttp();
+                hh.PostMode = 2;
+                // The account field carries the user id encoded with the channel cipher (Robot, for
+                // Encrypt.phpUC_JWT_En), and the time field is encoded the same way; the speech id
                 // and device id go as plain text, so any change to one call here must be repeated
                 // in the other three request builders.
-                hh.AddPara(txtConfigPath, Encrypt.phpUC_JWT_En(this.PhpUser()));
-                hh.AddPara(txtspeechid, tmpcategoriesid);
-                hh.AddPara(txtTime, Encrypt.phpUC_JWT_En(this.GetPHPTime()));
-                hh.AddPara(txtDevice, this.PhpDeviceID().ToString());
+                hh.AddPostKey("txtConfigPath", Robot.Encrypt(SystemPara.GetUserId()));
+                hh.AddPostKey("txtspeechid", tmpcategoriesid);
+                hh.AddPostKey("txtTime", Robot.Encrypt(TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString()));
+                hh.AddPostKey("txtDevice", config.loginConfig.PCMac);
                 string tmpURL = string.Format("{0}/mirolixTTS/account/insertOrUpdateBaiduAcct", SystemPara.SG_URL);
                 // The response body is not read; only IsSuccessful decides whether anything is
                 // reported, so a successful call leaves the page unchanged.
-                string result = hh.GetInfo(tmpURL);
-                bool ok = hh.IsSuccessful();
+                string result = hh.GetUrl(tmpURL);
+                bool ok = !hh.Error;
                 if (!ok)//返回无法解析信息
-                    this.APPExecuteJS("logToChromiumConsole('" + hh.Tips() + "');");
+                    ((frmMain)pForm).ExecuteJavascript("logToChromiumConsole('" + hh.ErrorMsg + "');");
             }
             catch (Exception ex)
             {
-                // Exceptions are only logged through ErrMsg; the page is not told, unlike the
+                // Exceptions are only logged; the page is not told, unlike the
                 // delete routine above, which also shows a tip on the main form.
-                this.ErrMsg(ex);
+                MyDebug.debug(ex);
             }
         }
         #endregion 设置音主播类型
@@ -116,7 +115,7 @@ namespace ZalneZo
         private void SetCategoriesSpeech_SG(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             bool isOwner = false;
-            if (this.APPName.Equals("vbs"))
+            if (PublicData.Instance.APPName.Equals("vbs"))
             {
                 isOwner = true;
             }
@@ -133,28 +132,27 @@ namespace ZalneZo
                 if (string.IsNullOrEmpty(tmpcategoriesid))
                     return;
 
-                HttpHandler hh = new HttpHandler();
-                hh.HttpType = 2;
-                hh.IsJson = true;
-                hh.AddPara(txtConfigPath, Encrypt.phpUC_JWT_En(this.PhpUser()));
-                hh.AddPara(txtspeechid, tmpcategoriesid);
-                hh.AddPara(txtTime, Encrypt.phpUC_JWT_En(this.GetPHPTime()));
-                hh.AddPara(txtDevice, this.PhpDeviceID().ToString());
+                wwHttp hh = new wwHttp();
+                hh.PostMode = 2;
+                hh.AddPostKey("txtConfigPath", Robot.Encrypt(SystemPara.GetUserId()));
+                hh.AddPostKey("txtspeechid", tmpcategoriesid);
+                hh.AddPostKey("txtTime", Robot.Encrypt(TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString()));
+                hh.AddPostKey("txtDevice", config.loginConfig.PCMac);
 
                 // Same request as the broadcaster setter, differing only in the endpoint, so the
                 // speaker setting is chosen by URL alone.
                 string tmpURL = string.Format("{0}/mirolixTTS/account/insertOrUpdateSpeakerSpeeduser", SystemPara.SG_URL);
 
-                string result = hh.GetInfo(tmpURL);
+                string result = hh.GetUrl(tmpURL);
 
-                bool ok = hh.IsSuccessful();
+                bool ok = !hh.Error;
 
                 if (!ok)//返回无法解析信息
-                    this.APPExecuteJS("logToChromiumConsole('" + hh.Tips() + "');");
+                    ((frmMain)pForm).ExecuteJavascript("logToChromiumConsole('" + hh.ErrorMsg + "');");
             }
             catch (Exception ex)
             {
-                this.ErrMsg(ex);
+                MyDebug.debug(ex);
             }
         }
         #endregion 设置讲话员类型
@@ -163,7 +161,7 @@ namespace ZalneZo
         private void DelCategoriesData_SG(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             bool isOwner = false;
-            if (this.APPName.Equals("vbs"))
+            if (PublicData.Instance.APPName.Equals("vbs"))
             {
                 isOwner = true;
             }
@@ -180,24 +178,23 @@ namespace ZalneZo
                 if (string.IsNullOrEmpty(tmpcategoriesid))
                     return;
 
-                HttpHandler hh = new HttpHandler();
-                hh.HttpType = 2;
-                hh.IsJson = true;
-                hh.AddPara(txtConfigPath, Encrypt.phpUC_JWT_En(this.PhpUser()));
-                hh.AddPara(txtspeechid, tmpcategoriesid);
-                hh.AddPara(txtTime, Encrypt.phpUC_JWT_En(this.GetPHPTime()));
-                hh.AddPara(txtDevice, this.PhpDeviceID().ToString());
+                wwHttp hh = new wwHttp();
+                hh.PostMode = 2;
+                hh.AddPostKey("txtConfigPath", Robot.Encrypt(SystemPara.GetUserId()));
+                hh.AddPostKey("txtspeechid", tmpcategoriesid);
+                hh.AddPostKey("txtTime", Robot.Encrypt(TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString()));
+                hh.AddPostKey("txtDevice", config.loginConfig.PCMac);
                 // This and the speaker delete below differ only by endpoint; both send the page's
                 // id in the txtspeechid field.
                 string tmpURL = string.Format("{0}/mirolixTTS/account/deleteAcctList", SystemPara.SG_URL);
-                string result = hh.GetInfo(tmpURL);
-                bool ok = hh.IsSuccessful();
+                string result = hh.GetUrl(tmpURL);
+                bool ok = !hh.Error;
                 if (!ok)//返回无法解析信息
-                    this.APPExecuteJS("logToChromiumConsole('" + hh.Tips() + "');");
+                    ((frmMain)pForm).ExecuteJavascript("logToChromiumConsole('" + hh.ErrorMsg + "');");
             }
             catch (Exception ex)
             {
-                this.ErrMsg(ex);
+                MyDebug.debug(ex);
             }
         }
         #endregion 删除讲话人类型
@@ -206,7 +203,7 @@ namespace ZalneZo
         private void DelCategoriesSpeech_SG(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             bool isOwner = false;
-            if (this.APPName.Equals("vbs"))
+            if (PublicData.Instance.APPName.Equals("vbs"))
             {
                 isOwner = true;
             }
@@ -223,24 +220,23 @@ namespace ZalneZo
                 if (string.IsNullOrEmpty(tmpcategoriesid))
                     return;
 
-                HttpHandler hh = new HttpHandler();
-                hh.HttpType = 2;
-                hh.IsJson = true;
-                hh.AddPara(txtConfigPath, Encrypt.phpUC_JWT_En(this.PhpUser()));
-                hh.AddPara(txtspeechid, tmpcategoriesid);
-                hh.AddPara(txtTime, Encrypt.phpUC_JWT_En(this.GetPHPTime()));
-                hh.AddPara(txtDevice, this.PhpDeviceID().ToString());
+                wwHttp hh = new wwHttp();
+                hh.PostMode = 2;
+                hh.AddPostKey("txtConfigPath", Robot.Encrypt(SystemPara.GetUserId()));
+                hh.AddPostKey("txtspeechid", tmpcategoriesid);
+                hh.AddPostKey("txtTime", Robot.Encrypt(TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString()));
+                hh.AddPostKey("txtDevice", config.loginConfig.PCMac);
 
                 string tmpURL = string.Format("{0}/mirolixTTS/account/deleteSpeakerSpeeduser", SystemPara.SG_URL);
 
-                string result = hh.GetInfo(tmpURL);
-                bool ok = hh.IsSuccessful();
+                string result = hh.GetUrl(tmpURL);
+                bool ok = !hh.Error;
                 if (!ok)//返回无法解析信息
-                    this.APPExecuteJS("logToChromiumConsole('" + hh.Tips() + "');");
+                    ((frmMain)pForm).ExecuteJavascript("logToChromiumConsole('" + hh.ErrorMsg + "');");
             }
             catch (Exception ex)
             {
-                this.ErrMsg(ex);
+                MyDebug.debug(ex);
             }
         }
         #endregion 科大语音播音员切换

@@ -1,4 +1,6 @@
 using System;
+using HistoryRecord.Common.Http;
+using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Web;
@@ -16,9 +18,9 @@ namespace ZalneZo
 		{
 			string param;
 			// An empty argument list, a null first argument and any text
-			// CheckText.IsNullEmptyOrFull rejects all become an empty string. The worker can
+			// blank text (spaces, full-width ones too) all become an empty string. The worker can
 			// therefore call param.ToString() without a null check.
-			if (e.Arguments.Length == 0 || e.Arguments[0] == null || CheckText.IsNullEmptyOrFull(e.Arguments[0].ToString()))
+			if (e.Arguments.Length == 0 || e.Arguments[0] == null || string.IsNullOrWhiteSpace(e.Arguments[0].ToString()))
 			{
 				param = string.Empty;
 			}
@@ -39,30 +41,29 @@ namespace ZalneZo
 			string response = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetMethod(HttpMethodType.POST);
-				httpHandler.SetIgnoreCheck(active: true);
+				wwHttp httpHandler = new wwHttp();
 				// Both session tokens are read at request time, so a request built after a token
 				// refresh uses the new values.
-				httpHandler.SetHttpHeader("X-CSRF-TOKEN", DT_Bilibili.dT_BilibiliSpeechInfo.X_CSRF_TOKEN);
+				httpHandler.AddHeader("X-CSRF-TOKEN", SystemPara.GetToken());
 				// The page's data is sent in a header rather than a body. It is URL-encoded
 				// because header values cannot carry raw non-ASCII text or line breaks.
-				httpHandler.SetHttpHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.SetHttpHeader("Cross-domainToken", DT_Bilibili.dT_BilibiliSpeechInfo.Cross_DomainToken);
+				httpHandler.AddHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddHeader("Cross-domainToken", SystemPara.GetUserId());
 				// These are UTC ticks, counted in 100-nanosecond units since 0001-01-01, so one
 				// second adds 10,000,000 to the value.
-				httpHandler.SetHttpHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				// SystemPara.Bilibili_URL fills the {0} placeholder of the endpoint template.
-				string url = string.Format(AddIn.Address.Bilibili.SPEECH_SETCATEGORIES_URL, SystemPara.Bilibili_URL);
-				response = httpHandler.GetResponseString(url);
+				httpHandler.AddHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				// The endpoint table (AddIn.Address.Bilibili) is not in the repo: each address is the
+				// constant's name, lower case, as a path on SystemPara.Bilibili_URL.
+				string url = SystemPara.Bilibili_URL + "speech_setcategories";
+				response = httpHandler.GetUrl(url);
 				// HasError is read only after GetResponseString has finished. In that case the
 				// result object records Success as false and carries the handler's error text
 				// instead of a parsed reply.
-				bool isError = httpHandler.HasError;
+				bool isError = httpHandler.Error;
 				if (isError)
 				{
 					jObject.Add("Success", false);
-					jObject.Add("Response", httpHandler.ErrorMessage);
+					jObject.Add("Response", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -73,10 +74,9 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				ExceptionUtil.Handle(ex);
-				// This runs on the pool thread. The form behind pForm is resolved here to reach
-				// its MisaToUI and show the failure notice.
-				JsDelegate.Handle(pForm.BratatoToCSharpObject<MisaToForm>().MisaToUI, "ShowStatusMessage", "操作失败,请截图联系技术人员", msgType.错误);
+				MyDebug.debug(ex);
+				// This runs on the pool thread; the failure notice goes to the page.
+				((frmMain)pForm).ExecuteJavascript("ShowStatusMessage(" + JsonConvert.SerializeObject("操作失败,请截图联系技术人员") + ", \"错误\")");
 			}
 		}
 
@@ -84,7 +84,7 @@ namespace ZalneZo
 		private void SetZhiHuiBaoSwitchData_BilibiliNew(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string param;
-			if (e.Arguments.Length == 0 || e.Arguments[0] == null || CheckText.IsNullEmptyOrFull(e.Arguments[0].ToString()))
+			if (e.Arguments.Length == 0 || e.Arguments[0] == null || string.IsNullOrWhiteSpace(e.Arguments[0].ToString()))
 			{
 				param = string.Empty;
 			}
@@ -102,20 +102,18 @@ namespace ZalneZo
 			string response = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetMethod(HttpMethodType.POST);
-				httpHandler.SetIgnoreCheck(active: true);
-				httpHandler.SetHttpHeader("X-CSRF-TOKEN", DT_Bilibili.dT_BilibiliSpeechInfo.X_CSRF_TOKEN);
-				httpHandler.SetHttpHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.SetHttpHeader("Cross-domainToken", DT_Bilibili.dT_BilibiliSpeechInfo.Cross_DomainToken);
-				httpHandler.SetHttpHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				string url = string.Format(AddIn.Address.Bilibili.ZHIHUIBAOSWITCHDATA_URL, SystemPara.Bilibili_URL);
-				response = httpHandler.GetResponseString(url);
-				bool isError = httpHandler.HasError;
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.AddHeader("X-CSRF-TOKEN", SystemPara.GetToken());
+				httpHandler.AddHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddHeader("Cross-domainToken", SystemPara.GetUserId());
+				httpHandler.AddHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				string url = SystemPara.Bilibili_URL + "zhihuibaoswitchdata";
+				response = httpHandler.GetUrl(url);
+				bool isError = httpHandler.Error;
 				if (isError)
 				{
 					jObject.Add("Success", false);
-					jObject.Add("Response", httpHandler.ErrorMessage);
+					jObject.Add("Response", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -126,7 +124,7 @@ namespace ZalneZo
 			{
 				// For the switch-data request, an exception is only passed to ExceptionUtil. No
 				// notice is shown to the page.
-				ExceptionUtil.Handle(ex);
+				MyDebug.debug(ex);
 			}
 		}
 
@@ -134,7 +132,7 @@ namespace ZalneZo
 		private void SetCategoriesData_Bilibili(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string param;
-			if (e.Arguments.Length == 0 || e.Arguments[0] == null || CheckText.IsNullEmptyOrFull(e.Arguments[0].ToString()))
+			if (e.Arguments.Length == 0 || e.Arguments[0] == null || string.IsNullOrWhiteSpace(e.Arguments[0].ToString()))
 			{
 				param = string.Empty;
 			}
@@ -152,20 +150,18 @@ namespace ZalneZo
 			string response = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetMethod(HttpMethodType.POST);
-				httpHandler.SetIgnoreCheck(active: true);
-				httpHandler.SetHttpHeader("X-CSRF-TOKEN", DT_Bilibili.dT_BilibiliSpeechInfo.X_CSRF_TOKEN);
-				httpHandler.SetHttpHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.SetHttpHeader("Cross-domainToken", DT_Bilibili.dT_BilibiliSpeechInfo.Cross_DomainToken);
-				httpHandler.SetHttpHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				string url = string.Format(AddIn.Address.Bilibili.SETCATEGORIES_URL, SystemPara.Bilibili_URL);
-				response = httpHandler.GetResponseString(url);
-				bool isError = httpHandler.HasError;
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.AddHeader("X-CSRF-TOKEN", SystemPara.GetToken());
+				httpHandler.AddHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddHeader("Cross-domainToken", SystemPara.GetUserId());
+				httpHandler.AddHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				string url = SystemPara.Bilibili_URL + "setcategories";
+				response = httpHandler.GetUrl(url);
+				bool isError = httpHandler.Error;
 				if (isError)
 				{
 					jObject.Add("Success", false);
-					jObject.Add("Response", httpHandler.ErrorMessage);
+					jObject.Add("Response", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -174,8 +170,8 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				ExceptionUtil.Handle(ex);
-				JsDelegate.Handle(pForm.BratatoToCSharpObject<MisaToForm>().MisaToUI, "ShowStatusMessage", "操作失败,请截图联系技术人员", msgType.错误);
+				MyDebug.debug(ex);
+				((frmMain)pForm).ExecuteJavascript("ShowStatusMessage(" + JsonConvert.SerializeObject("操作失败,请截图联系技术人员") + ", \"错误\")");
 			}
 		}
 
@@ -183,7 +179,7 @@ namespace ZalneZo
 		private void DelCategoriesSpeech_Bilibili(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string param;
-			if (e.Arguments.Length == 0 || e.Arguments[0] == null || CheckText.IsNullEmptyOrFull(e.Arguments[0].ToString()))
+			if (e.Arguments.Length == 0 || e.Arguments[0] == null || string.IsNullOrWhiteSpace(e.Arguments[0].ToString()))
 			{
 				param = string.Empty;
 			}
@@ -201,20 +197,18 @@ namespace ZalneZo
 			string response = string.Empty;
 			try
 			{
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.SetMethod(HttpMethodType.POST);
-				httpHandler.SetIgnoreCheck(active: true);
-				httpHandler.SetHttpHeader("X-CSRF-TOKEN", DT_Bilibili.dT_BilibiliSpeechInfo.X_CSRF_TOKEN);
-				httpHandler.SetHttpHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
-				httpHandler.SetHttpHeader("Cross-domainToken", DT_Bilibili.dT_BilibiliSpeechInfo.Cross_DomainToken);
-				httpHandler.SetHttpHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				string url = string.Format(AddIn.Address.Bilibili.DELCATEGORIES_URL, SystemPara.Bilibili_URL);
-				response = httpHandler.GetResponseString(url);
-				bool isError = httpHandler.HasError;
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.AddHeader("X-CSRF-TOKEN", SystemPara.GetToken());
+				httpHandler.AddHeader("Sync-Method", HttpUtility.UrlEncode(param.ToString()));
+				httpHandler.AddHeader("Cross-domainToken", SystemPara.GetUserId());
+				httpHandler.AddHeader("Sync-Timestamp", DateTime.Now.ToUniversalTime().Ticks.ToString());
+				string url = SystemPara.Bilibili_URL + "delcategories";
+				response = httpHandler.GetUrl(url);
+				bool isError = httpHandler.Error;
 				if (isError)
 				{
 					jObject.Add("Success", false);
-					jObject.Add("Response", httpHandler.ErrorMessage);
+					jObject.Add("Response", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -223,8 +217,8 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				ExceptionUtil.Handle(ex);
-				JsDelegate.Handle(pForm.BratatoToCSharpObject<MisaToForm>().MisaToUI, "ShowStatusMessage", "操作失败,请截图联系技术人员", msgType.错误);
+				MyDebug.debug(ex);
+				((frmMain)pForm).ExecuteJavascript("ShowStatusMessage(" + JsonConvert.SerializeObject("操作失败,请截图联系技术人员") + ", \"错误\")");
 			}
 		}
 
@@ -232,7 +226,7 @@ namespace ZalneZo
 		private void DelCategoriesData_Bilibili(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			string param;
-			if (e.Arguments.Length == 0 || e.Arguments[0] == null || CheckText.IsNullEmptyOrFull(e.Arguments[0].ToString()))
+			if (e.Arguments.Length == 0 || e.Arguments[0] == null || string.IsNullOrWhiteSpace(e.Arguments[0].ToString()))
 			{
 				param = string.Empty;
 			}

@@ -1,4 +1,6 @@
 using System;
+using HistoryRecord.Common.Http;
+using Newtonsoft.Json;
 using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.CompilerServices;
@@ -30,10 +32,11 @@ namespace ZalneZo
                 bool _lg = false;
                 string _PageDefaultHuaShu = string.Empty;
 
-                // This check runs before the arguments are read. When ViewPermission returns true,
+                // This check runs before the arguments are read. When ViewPermission (an edition check
+                // whose helper is not in the repo: the app name holding the host name) returns true,
                 // the handler returns at once: nothing is posted, nothing is logged and no message
                 // is shown.
-                if (true == (_lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName)))
+                if (true == (_lg = PublicData.Instance.APPName.Contains(Environment.MachineName)))
                 {
                     return;
                 }
@@ -43,61 +46,60 @@ namespace ZalneZo
                 //检查传入参数
                 if (e.Arguments == null)
                 { break; }
-                else if (e.Arguments.Length <= 0 || CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                else if (e.Arguments.Length <= 0 || string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
                 { break; }
 
                 try
                 {
                     // This cast throws if the argument is valid JSON but not an object, such as an
                     // array. That failure lands in the catch below.
-                    JObject _PDefaultHuaShuJO = (JObject)JsonHelper.DeserializeJsonToObject(CommonExtend.Conv.ToString(e.Arguments[0]));
+                    JObject _PDefaultHuaShuJO = (JObject)JsonConvert.DeserializeObject(Convert.ToString(e.Arguments[0]));
                     // The jk_falseHuaShu entry is taken out of the object before it is serialised
                     // into jk_domainHuashu, so the backend never receives it. Its text is kept in
                     // _PageDefaultHuaShu and only goes into the change log.
-                    if (JsonHelper.GetValue(_PDefaultHuaShuJO, NameDefine.jk_falseHuaShu) != null)//一言不合就拿取的只有一个字符（空）
+                    if (_PDefaultHuaShuJO["#jk_falseHuaShu"] != null)//一言不合就拿取的只有一个字符（空）
                     {
-                        _PageDefaultHuaShu = JsonHelper.GetValue(_PDefaultHuaShuJO, NameDefine.jk_falseHuaShu).ToString();//拿取，拿取，拿取出来为了消除等下传到后台会报错（谁叫我拿不到它呢）
-                        JsonHelper.Remove(_PDefaultHuaShuJO, NameDefine.jk_falseHuaShu);//记得去掉这个字符
+                        _PageDefaultHuaShu = _PDefaultHuaShuJO["#jk_falseHuaShu"].ToString();//拿取，拿取，拿取出来为了消除等下传到后台会报错（谁叫我拿不到它呢）
+                        _PDefaultHuaShuJO.Remove("#jk_falseHuaShu");//记得去掉这个字符
                     }
 
-                    HttpHandler _Http = new HttpHandler();
-                    _Http.SetTimeOut(2);
-                    _Http.AllowUrlRedirect = true;
+                    wwHttp _Http = new wwHttp();
+                    _Http.Timeout = 2;
 
-                    _Http.SetNameValue(NameDefine.jk_actId, ((PublicData)PublicClass.GetGlobalObject()).BaiduActId);
-                    _Http.SetNameValue(NameDefine.jk_domainHuashu, _PDefaultHuaShuJO.ToString());
-                    _Http.SetNameValue(NameDefine.jk_shopid, ((PublicData)PublicClass.GetGlobalObject()).UserId);
+                    _Http.AddPostKey("#jk_actId", PublicData.getRobotid());
+                    _Http.AddPostKey("#jk_domainHuashu", _PDefaultHuaShuJO.ToString());
+                    _Http.AddPostKey("#jk_shopid", SystemPara.GetUserId());
                     // A null BaiduUserName is sent as "0". Parsing and re-printing drops leading
                     // zeros, so "0138" is sent as "138". Text that is not numeric, or that falls
                     // outside the int range, throws here. The catch below then shows the error
                     // prompt and nothing is posted.
-                    _Http.SetNameValue(NameDefine.jk_tel, int.Parse((SystemPara.BaiduUserName == null) ? "0" : SystemPara.BaiduUserName).ToString());
+                    _Http.AddPostKey("#jk_tel", int.Parse((System.Configuration.ConfigurationManager.AppSettings["BaiduUserName"] == null) ? "0" : System.Configuration.ConfigurationManager.AppSettings["BaiduUserName"]).ToString());
 
                     var _PostURL = string.Format("{0}/BaiduRobotWithdraw/SaveDomainHuaShuMsgConifg", SystemPara.BdToBriretro_URL);
-                    var _Result = _Http.Post(_PostURL);
+                    var _Result = _Http.GetUrl(_PostURL);
 
-                    if (_Http.HasError)
+                    if (_Http.Error)
                     {
-                        _ResultJO[NameDefine.jk_success] = false;
-                        _ResultJO[NameDefine.jk_msg] = _Http.ErrorInfo;
+                        _ResultJO["#jk_success"] = false;
+                        _ResultJO["#jk_msg"] = _Http.ErrorMsg;
                     }
                     else
                     {
                         // On success the local result is replaced by the backend reply. If the
                         // reply is not a JSON object, the cast throws and the catch handles it.
-                        _ResultJO = (JObject)JsonHelper.DeserializeJsonToObject(_Result);
+                        _ResultJO = (JObject)JsonConvert.DeserializeObject(_Result);
                     }
 
                     // The log entry is written whether or not the HTTP call reported an error.
                     // Only an exception earlier in the try block skips it.
-                    PublicClass.NoteLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, _PageDefaultHuaShu);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.YUMINGHUASHU, _PageDefaultHuaShu);
                 }
                 catch (Exception Exp)
                 {
-                    PublicClass.ErrorCatch(Exp);
-                    // The first argument passes whether the host form is visible, so the prompt
-                    // follows the window's state.
-                    WFCommon.Q(((Form)PublicClass.GetHost(pForm)).Visible, Lang._("[宝贝推广]-保存页面域名话术条件出错啦！你再试试看！"), Lang._("提示"));
+                    MyDebug.debug(Exp);
+                    // The prompt's texts come from a language table that is not in the repo
+                    // (Lang._): placeholders.
+                    MessageBox.Show("#[宝贝推广]-保存页面域名话术条件出错啦！你再试试看！", "#提示");
                 }
             } while (false);
         }
@@ -116,7 +118,7 @@ namespace ZalneZo
 
                 // The same permission rule applies here as in the save handler. A true result
                 // stops the delete before anything is sent.
-                if (true == (_lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName)))
+                if (true == (_lg = PublicData.Instance.APPName.Contains(Environment.MachineName)))
                 {
                     return;
                 }
@@ -127,45 +129,44 @@ namespace ZalneZo
                 //检查传入参数
                 if (e.Arguments == null)
                 { break; }
-                else if (e.Arguments.Length <= 0 || CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                else if (e.Arguments.Length <= 0 || string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
                 { break; }
 
                 try
                 {
                     // The argument is parsed only so that malformed JSON throws before the post.
                     // The backend receives the original argument text, not this object.
-                    JObject _HuaShuJO = (JObject)JsonHelper.DeserializeJsonToObject(CommonExtend.Conv.ToString(e.Arguments[0]));
+                    JObject _HuaShuJO = (JObject)JsonConvert.DeserializeObject(Convert.ToString(e.Arguments[0]));
 
-                    HttpHandler _Http = new HttpHandler();
-                    _Http.SetTimeOut(2);
-                    _Http.AllowUrlRedirect = true;
+                    wwHttp _Http = new wwHttp();
+                    _Http.Timeout = 2;
 
-                    _Http.SetNameValue(NameDefine.jk_actId, ((PublicData)PublicClass.GetGlobalObject()).BaiduActId);
+                    _Http.AddPostKey("#jk_actId", PublicData.getRobotid());
                     // Unlike the save path, no key is removed here, so the request carries the
                     // page's JSON exactly as given.
-                    _Http.SetNameValue(NameDefine.jk_domainHuashu, CommonExtend.Conv.ToString(e.Arguments[0]));
-                    _Http.SetNameValue(NameDefine.jk_shopid, ((PublicData)PublicClass.GetGlobalObject()).UserId);
-                    _Http.SetNameValue(NameDefine.jk_tel, int.Parse((SystemPara.BaiduUserName == null) ? "0" : SystemPara.BaiduUserName).ToString());
+                    _Http.AddPostKey("#jk_domainHuashu", Convert.ToString(e.Arguments[0]));
+                    _Http.AddPostKey("#jk_shopid", SystemPara.GetUserId());
+                    _Http.AddPostKey("#jk_tel", int.Parse((System.Configuration.ConfigurationManager.AppSettings["BaiduUserName"] == null) ? "0" : System.Configuration.ConfigurationManager.AppSettings["BaiduUserName"]).ToString());
 
                     var _PostURL = string.Format("{0}/BaiduRobotWithdraw/DelDomainHuaShuMsgConifg", SystemPara.BdToBriretro_URL);
                     // No change-log entry is written for a delete. Success and failure are only
                     // reflected in _ResultJO.
-                    var _Result = _Http.Post(_PostURL);
+                    var _Result = _Http.GetUrl(_PostURL);
 
-                    if (_Http.HasError)
+                    if (_Http.Error)
                     {
-                        _ResultJO[NameDefine.jk_success] = false;
-                        _ResultJO[NameDefine.jk_msg] = _Http.ErrorInfo;
+                        _ResultJO["#jk_success"] = false;
+                        _ResultJO["#jk_msg"] = _Http.ErrorMsg;
                     }
                     else
                     {
-                        _ResultJO = (JObject)JsonHelper.DeserializeJsonToObject(_Result);
+                        _ResultJO = (JObject)JsonConvert.DeserializeObject(_Result);
                     }
                 }
                 catch (Exception Exp)
                 {
-                    PublicClass.ErrorCatch(Exp);
-                    WFCommon.Q(((Form)PublicClass.GetHost(pForm)).Visible, Lang._("[宝贝推广]-删除页面域名话术条件出错啦！你再试试看！"), Lang._("提示"));
+                    MyDebug.debug(Exp);
+                    MessageBox.Show("#[宝贝推广]-删除页面域名话术条件出错啦！你再试试看！", "#提示");
                 }
             } while (false);
         }
@@ -178,7 +179,7 @@ namespace ZalneZo
             string _Param = string.Empty;
 
             // Arguments from the page are ignored. The worker always receives an empty string.
-            PublicClass.NewActionThread(new WaitCallback(AsyncGetData), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncGetData), _Param);
         }
         #endregion
 
@@ -191,12 +192,12 @@ namespace ZalneZo
             // SetData has no permission check, so whether the worker runs depends only on the
             // argument. Missing or empty input still starts the worker, with an empty string.
             if (e.Arguments != null && e.Arguments.Length > 0 &&
-                e.Arguments[0] != null && !CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = e.Arguments[0].ToString();
             }
 
-            PublicClass.NewActionThread(new WaitCallback(AsyncSetData), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetData), _Param);
         }
         #endregion
 
@@ -207,14 +208,14 @@ namespace ZalneZo
             string _Param = string.Empty;
 
             if (e.Arguments != null && e.Arguments.Length > 0 &&
-                e.Arguments[0] != null && !CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = e.Arguments[0].ToString();
             }
 
             // SetSwitchData, like SetData, hands over an empty string when no usable argument is
             // given. AsyncSetSwitchData must accept that case.
-            PublicClass.NewActionThread(new WaitCallback(AsyncSetSwitchData), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetSwitchData), _Param);
         }
         #endregion
 
@@ -225,14 +226,14 @@ namespace ZalneZo
             string _Param;
 
             // ViewPermission returning true stops the request before any worker thread is started.
-            bool _lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName);
+            bool _lg = PublicData.Instance.APPName.Contains(Environment.MachineName);
             if (_lg)
                 return;
 
             // Every way the first argument can be absent or blank collapses to string.Empty. The
             // worker cannot tell these cases apart.
             if (e.Arguments == null || e.Arguments.Length <= 0 || e.Arguments[0] == null ||
-                CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = string.Empty;
             }
@@ -241,7 +242,7 @@ namespace ZalneZo
                 _Param = e.Arguments[0].ToString();
             }
 
-            PublicClass.NewActionThread(new WaitCallback(AsyncSaveHuaShuMsg), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSaveHuaShuMsg), _Param);
         }
         #endregion
 
@@ -251,17 +252,17 @@ namespace ZalneZo
             string _Param = string.Empty;
             // Keyword saves follow the same rule: a true permission result returns before the
             // worker is queued.
-            bool _lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName);
+            bool _lg = PublicData.Instance.APPName.Contains(Environment.MachineName);
             if (_lg)
                 return;
 
             if (e.Arguments != null && e.Arguments.Length > 0 && e.Arguments[0] != null &&
-                !CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = e.Arguments[0].ToString();
             }
 
-            PublicClass.NewActionThread(new WaitCallback(AsyncSaveKeyWordHuaShuMsg), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSaveKeyWordHuaShuMsg), _Param);
         }
 
 
@@ -270,17 +271,17 @@ namespace ZalneZo
         {
             string _Param = string.Empty;
             // Deletes of keyword scripts are gated the same way as saves.
-            bool _lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName);
+            bool _lg = PublicData.Instance.APPName.Contains(Environment.MachineName);
             if (_lg)
                 return;
 
             if (e.Arguments != null && e.Arguments.Length > 0 && e.Arguments[0] != null &&
-                !CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = e.Arguments[0].ToString();
             }
 
-            PublicClass.NewActionThread(new WaitCallback(AsyncDeleteKeyWordHuaShuMsg), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncDeleteKeyWordHuaShuMsg), _Param);
         }
 
 
@@ -291,7 +292,7 @@ namespace ZalneZo
             string _Param = string.Empty;
 
             // GetLanding has no permission check and passes no page input, only an empty string.
-            PublicClass.NewActionThread(new WaitCallback(AsyncGetLanding), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncGetLanding), _Param);
         }
         #endregion
 
@@ -304,12 +305,12 @@ namespace ZalneZo
             // SetLanding is not permission-gated. It forwards the argument text, or an empty
             // string when none is given.
             if (e.Arguments != null && e.Arguments.Length > 0 &&e.Arguments[0] != null && 
-                !CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = e.Arguments[0].ToString();
             }
 
-            PublicClass.NewActionThread(new WaitCallback(AsyncSetLanding), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetLanding), _Param);
         }
         #endregion
 
@@ -320,19 +321,19 @@ namespace ZalneZo
         private void SetLandingPageRobot(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             string _Param = string.Empty;
-            bool _lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName);
+            bool _lg = PublicData.Instance.APPName.Contains(Environment.MachineName);
             // Adding "&& true" leaves the condition equal to _lg alone, so this is the same gate
             // as in the other handlers.
             if (_lg && true)
                 return;
 
             if (e.Arguments != null && e.Arguments.Length > 0 &&
-                e.Arguments[0] != null && !CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = e.Arguments[0].ToString();
             }
 
-            PublicClass.NewActionThread(new WaitCallback(AsyncSetLandingPageRobot), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSetLandingPageRobot), _Param);
         }
         #endregion
 
@@ -344,12 +345,12 @@ namespace ZalneZo
             string _Param;
             // Landing-page script saves return early on a true permission result, before the
             // argument is read.
-            bool _lg = PublicClass.ViewPermission(((PublicData)PublicClass.GetGlobalObject()).APPName, PublicClass.FriendlyHostName);
+            bool _lg = PublicData.Instance.APPName.Contains(Environment.MachineName);
             if (_lg)
                 return;
 
             if (e.Arguments == null || e.Arguments.Length <= 0 || e.Arguments[0] == null  ||
-                CommonExtend.Conv.ToString(e.Arguments[0]).IsNullEmpty())
+                string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 _Param = string.Empty;
             }
@@ -360,7 +361,7 @@ namespace ZalneZo
 
             // The work runs on a separate thread, so this handler returns to the page before the
             // save finishes. Nothing is returned to the V8 caller here.
-            PublicClass.NewActionThread(new WaitCallback(AsyncSaveLandPageRobotHuaShuMsg), _Param);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncSaveLandPageRobotHuaShuMsg), _Param);
 
         }
         #endregion

@@ -1,4 +1,6 @@
 using System;
+using HistoryRecord.Common.Http;
+using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -21,14 +23,14 @@ namespace ZalneZo
             string param = string.Empty;
             // If the named local setting reads true, the call is dropped without a request, a
             // message or any change to the page.
-            bool flag = PublicClass.SqlSetting(PublicData.APPName, "华数");
+            bool flag = PublicData.Instance.APPName.Contains("华数");
             if (flag)
             {
                 return;
             }
             // Only a non-empty first argument is forwarded. Otherwise an empty string is queued,
             // which then fails JSON parsing in the worker.
-            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !Convert.ToString(e.Arguments[0]).IsNullOREmpty())
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 param = Convert.ToString(e.Arguments[0]);
             }
@@ -51,34 +53,32 @@ namespace ZalneZo
                 // The page argument must be a JSON object string. An empty string, which is what
                 // the handler queues when the page passed nothing, makes this cast or the key
                 // lookups below throw, so it ends in the catch block.
-                JObject jobject2 = (JObject)JsonHelper.JsonToObject(param.ToString());
+                JObject jobject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 // WebTypeURL and SYSType must both be present. A missing key returns null here,
                 // and the ToString call then throws into the catch block.
                 string text2 = jobject2["WebTypeURL"].ToString();
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.HttpMasterType = 2;
-                // Cookies from this request are kept by the handler.
-                httpHandler.IsSaveCookies = true;
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
                 // These four headers are derived from the machine code, the version code and the
                 // page's SYSType, so the service can tell which client and system type sent the
                 // request.
-                httpHandler.AddHeaders("User-Agent", SystemPara.SystemUserAgent(PublicData.MachineCode));
-                httpHandler.AddHeaders("Key", SystemPara.SystemKey(PublicData.MachineCode));
-                httpHandler.AddHeaders("SystemType", jobject2["SYSType"].ToString());
-                httpHandler.AddHeaders("Version", SystemPara.SystemVersion(PublicData.VersionCode));
+                httpHandler.AddHeader("User-Agent", config.loginConfig.PCMac);
+                httpHandler.AddHeader("Key", MD5Hex(config.loginConfig.PCMac));
+                httpHandler.AddHeader("SystemType", jobject2["SYSType"].ToString());
+                httpHandler.AddHeader("Version", PublicData.Instance.MainAppVersion);
                 // The query part comes first and the endpoint text from SystemPara is appended
                 // after it. Whatever Zoos_360URL holds must therefore be able to follow
                 // "local=..." directly.
                 string url = string.Format("local={0}", text2) + SystemPara.Briretro_360URL;
-                text = (string)httpHandler.RequestRedirect(url);
-                if (httpHandler.ConnectionIsSuccess)
+                text = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
-                    jobject.Add("Success", SystemPara.Boolean(false));
-                    jobject.Add("ErrInfo", SystemPara.String(httpHandler.ConnectResultCode));
+                    jobject.Add("Success", false);
+                    jobject.Add("ErrInfo", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jobject = (JObject)JsonHelper.JsonToObject(SystemPara.ReturnStr(text));
+                    jobject = (JObject)JsonConvert.DeserializeObject(text);
                 }
             }
             catch (Exception ex)
@@ -87,7 +87,7 @@ namespace ZalneZo
                 // without an owner window. The text includes the whole exception so the user can
                 // send a screenshot of it.
                 MessageBox.Show(string.Format("@360发布出现异常!请联系软件升级并上传此截图！\n{0}", ex));
-                ((HtmlViewShow)LRPublic.GetHtmlParent(this.pForm.CallMethod("GetHtmlView"))).js_m_ShowLoading(1, string.Empty);
+                ((frmMain)this.pForm).ExecuteJavascript("js_m_ShowLoading(1, \"\")");
             }
         }
 
@@ -95,12 +95,12 @@ namespace ZalneZo
         private void SetRobotTemplateHuaShuData_Tecent(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            bool flag = PublicClass.SqlSetting(PublicData.APPName, "华数");
+            bool flag = PublicData.Instance.APPName.Contains("华数");
             if (flag)
             {
                 return;
             }
-            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !Convert.ToString(e.Arguments[0]).IsNullOREmpty())
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 param = Convert.ToString(e.Arguments[0]);
             }
@@ -118,31 +118,30 @@ namespace ZalneZo
             string text = string.Empty;
             try
             {
-                JObject jobject2 = (JObject)JsonHelper.JsonToObject(param.ToString());
+                JObject jobject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 string text2 = jobject2["WebTypeURL"].ToString();
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.HttpMasterType = 2;
-                httpHandler.IsSaveCookies = true;
-                httpHandler.AddHeaders("User-Agent", SystemPara.SystemUserAgent(PublicData.MachineCode));
-                httpHandler.AddHeaders("Key", SystemPara.SystemKey(PublicData.MachineCode));
-                httpHandler.AddHeaders("SystemType", jobject2["SYSType"].ToString());
-                httpHandler.AddHeaders("Version", SystemPara.SystemVersion(PublicData.VersionCode));
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
+                httpHandler.AddHeader("User-Agent", config.loginConfig.PCMac);
+                httpHandler.AddHeader("Key", MD5Hex(config.loginConfig.PCMac));
+                httpHandler.AddHeader("SystemType", jobject2["SYSType"].ToString());
+                httpHandler.AddHeader("Version", PublicData.Instance.MainAppVersion);
                 string url = string.Format("local={0}", text2) + SystemPara.Tecent_URL;
-                text = (string)httpHandler.RequestRedirect(url);
-                if (httpHandler.ConnectionIsSuccess)
+                text = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
-                    jobject.Add("Success", SystemPara.Boolean(false));
-                    jobject.Add("ErrInfo", SystemPara.String(httpHandler.ConnectResultCode));
+                    jobject.Add("Success", false);
+                    jobject.Add("ErrInfo", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jobject = (JObject)JsonHelper.JsonToObject(SystemPara.ReturnStr(text));
+                    jobject = (JObject)JsonConvert.DeserializeObject(text);
                 }
             }
             catch (Exception ex)
             {
                 MessageBox.Show(string.Format("@腾讯发布出现异常!请联系软件升级并上传此截图！\n{0}", ex));
-                ((HtmlViewShow)LRPublic.GetHtmlParent(this.pForm.CallMethod("GetHtmlView"))).js_m_ShowLoading(1, string.Empty);
+                ((frmMain)this.pForm).ExecuteJavascript("js_m_ShowLoading(1, \"\")");
             }
         }
 
@@ -150,12 +149,12 @@ namespace ZalneZo
         private void SetRobotTemplateHuaShuData_DY(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            bool flag = PublicClass.SqlSetting(PublicData.APPName, "华数");
+            bool flag = PublicData.Instance.APPName.Contains("华数");
             if (flag)
             {
                 return;
             }
-            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !Convert.ToString(e.Arguments[0]).IsNullOREmpty())
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 param = Convert.ToString(e.Arguments[0]);
             }
@@ -172,34 +171,33 @@ namespace ZalneZo
             string text = string.Empty;
             try
             {
-                JObject jobject2 = (JObject)JsonHelper.JsonToObject(param.ToString());
+                JObject jobject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 string text2 = jobject2["WebTypeURL"].ToString();
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.HttpMasterType = 2;
-                httpHandler.IsSaveCookies = true;
-                httpHandler.AddHeaders("User-Agent", SystemPara.SystemUserAgent(PublicData.MachineCode));
-                httpHandler.AddHeaders("Key", SystemPara.SystemKey(PublicData.MachineCode));
-                httpHandler.AddHeaders("SystemType", jobject2["SYSType"].ToString());
-                httpHandler.AddHeaders("Version", SystemPara.SystemVersion(PublicData.VersionCode));
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
+                httpHandler.AddHeader("User-Agent", config.loginConfig.PCMac);
+                httpHandler.AddHeader("Key", MD5Hex(config.loginConfig.PCMac));
+                httpHandler.AddHeader("SystemType", jobject2["SYSType"].ToString());
+                httpHandler.AddHeader("Version", PublicData.Instance.MainAppVersion);
                 // Unlike the 360 and Tencent handlers, this one builds the full address inline,
                 // and WebTypeURL is inserted without escaping. For example, a value of "a&b" would
                 // split into two query parameters.
                 string url = $"https://robot.api.example/api/robot/hscms/add?local={text2}";
-                text = (string)httpHandler.RequestRedirect(url);
-                if (httpHandler.ConnectionIsSuccess)
+                text = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
-                    jobject.Add("Success", SystemPara.Boolean(false));
-                    jobject.Add("ErrInfo", SystemPara.String(httpHandler.ConnectResultCode));
+                    jobject.Add("Success", false);
+                    jobject.Add("ErrInfo", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jobject = (JObject)JsonHelper.JsonToObject(SystemPara.ReturnStr(text));
+                    jobject = (JObject)JsonConvert.DeserializeObject(text);
                 }
             }
             catch (Exception ex)
             {
                 MessageBox.Show($"@华数数据出现异常!请联系软件升级并上传此截图！\n{ex}");
-                ((HtmlViewShow)LRPublic.GetHtmlParent(this.pForm.CallMethod("GetHtmlView"))).js_m_ShowLoading(1, string.Empty);
+                ((frmMain)this.pForm).ExecuteJavascript("js_m_ShowLoading(1, \"\")");
             }
         }
 
@@ -207,12 +205,12 @@ namespace ZalneZo
         private void SetRobotTemplateHuaShuData_KS(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            bool flag = PublicClass.SqlSetting(PublicData.APPName, "华数");
+            bool flag = PublicData.Instance.APPName.Contains("华数");
             if (flag)
             {
                 return;
             }
-            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !Convert.ToString(e.Arguments[0]).IsNullOREmpty())
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 param = Convert.ToString(e.Arguments[0]);
             }
@@ -229,33 +227,32 @@ namespace ZalneZo
             string text = string.Empty;
             try
             {
-                JObject jobject2 = (JObject)JsonHelper.JsonToObject(param.ToString());
+                JObject jobject2 = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 string text2 = jobject2["WebTypeURL"].ToString();
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.HttpMasterType = 2;
-                httpHandler.IsSaveCookies = true;
-                httpHandler.AddHeaders("User-Agent", SystemPara.SystemUserAgent(PublicData.MachineCode));
-                httpHandler.AddHeaders("Key", SystemPara.SystemKey(PublicData.MachineCode));
-                httpHandler.AddHeaders("SystemType", jobject2["SYSType"].ToString());
-                httpHandler.AddHeaders("Version", SystemPara.SystemVersion(PublicData.VersionCode));
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.PostMode = 2;
+                httpHandler.AddHeader("User-Agent", config.loginConfig.PCMac);
+                httpHandler.AddHeader("Key", MD5Hex(config.loginConfig.PCMac));
+                httpHandler.AddHeader("SystemType", jobject2["SYSType"].ToString());
+                httpHandler.AddHeader("Version", PublicData.Instance.MainAppVersion);
                 // This uses the same endpoint as the DY handler; only the text of the error
                 // message differs.
                 string url = $"https://robot.api.example/api/robot/hscms/add?local={text2}";
-                text = (string)httpHandler.RequestRedirect(url);
-                if (httpHandler.ConnectionIsSuccess)
+                text = httpHandler.GetUrl(url);
+                if (httpHandler.Error)
                 {
-                    jobject.Add("Success", SystemPara.Boolean(false));
-                    jobject.Add("ErrInfo", SystemPara.String(httpHandler.ConnectResultCode));
+                    jobject.Add("Success", false);
+                    jobject.Add("ErrInfo", httpHandler.ErrorMsg);
                 }
                 else
                 {
-                    jobject = (JObject)JsonHelper.JsonToObject(SystemPara.ReturnStr(text));
+                    jobject = (JObject)JsonConvert.DeserializeObject(text);
                 }
             }
             catch (Exception ex)
             {
                 MessageBox.Show($"@快看数据出现异常!请联系软件升级并上传此截图！\n{ex}");
-                ((HtmlViewShow)LRPublic.GetHtmlParent(this.pForm.CallMethod("GetHtmlView"))).js_m_ShowLoading(1, string.Empty);
+                ((frmMain)this.pForm).ExecuteJavascript("js_m_ShowLoading(1, \"\")");
             }
         }
 
@@ -267,12 +264,12 @@ namespace ZalneZo
         private void SetRobotTemplateHuaShuData_JL(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string param = string.Empty;
-            bool flag = PublicClass.SqlSetting(PublicData.APPName, "华数");
+            bool flag = PublicData.Instance.APPName.Contains("华数");
             if (flag)
             {
                 return;
             }
-            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !Convert.ToString(e.Arguments[0]).IsNullOREmpty())
+            if (e.Arguments.Length != 0 && e.Arguments[0] != null && !string.IsNullOrEmpty(Convert.ToString(e.Arguments[0])))
             {
                 param = Convert.ToString(e.Arguments[0]);
             }

@@ -7,6 +7,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using System;
+using HistoryRecord.Common.Http;
 using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
@@ -30,35 +31,36 @@ namespace ZalneZo
 				// keys. A missing key makes ToString throw, which is reported through the catch
 				// block.
 				JObject jObject = (JObject)JsonConvert.DeserializeObject(param.ToString());
-				string oPointData = jObject[Web.JLData.oPointData].ToString();
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.HttpType = 2;
-				httpHandler.isHttps = true;
+				string oPointData = jObject["#oPointData"].ToString();
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
 				// The four headers are added in the same order in every variant. Three come from
 				// the shared public data and only CompanyName comes from the page payload.
-				httpHandler.HttpHeaders.Add(Web.JLData.Version, PublicMethod.GetSiteVersion(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.CompanyName, jObject[Web.JLData.CompanyName].ToString());
-				httpHandler.HttpHeaders.Add(Web.JLData.CurrentSiteUrl, PublicMethod.GetCurrentSiteUrl(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.VersionConfig, PublicMethod.GetVersionConfig(PublicMethod.GetVersion(ClassPublic.GetPublicDataStatic())).ToString());
-				// Only this variant sends a fixed UId of 0 and UserType=1. oPointData is appended
-				// as is, without form encoding.
-				string content = "passwordData=" + oPointData + "&UId=" + "0" + "&UserType=1";
+				httpHandler.AddHeader("#Version", PublicData.Instance.MainAppVersion);
+				httpHandler.AddHeader("#CompanyName", jObject["#CompanyName"].ToString());
+				httpHandler.AddHeader("#CurrentSiteUrl", PublicData.Instance.serverurl);
+				httpHandler.AddHeader("#VersionConfig", PublicData.Instance.MainAppVersion);
+				// Only this variant sends a fixed UId of 0 and UserType=1.
+				httpHandler.AddPostKey("passwordData", oPointData);
+				httpHandler.AddPostKey("UId", "0");
+				httpHandler.AddPostKey("UserType", "1");
 				// The cmd pair is joined with '&', so RobotSetShotUrl must already carry a query
-				// string, as in base?x=y&cmd=<HuaShuData>.
-				text = (string)httpHandler.HttpWebRequest(string.Concat(new string[]
+				// string, as in base?x=y&cmd=<HuaShuData>. The names and the address come from a table
+				// (Web.JLData) that is not in the repo: placeholders, so this request ends in the catch.
+				text = httpHandler.GetUrl(string.Concat(new string[]
 				{
-					Web.JLData.RobotSetShotUrl,
+					"#RobotSetShotUrl",
 					"&",
 					"cmd",
 					"=",
-					Web.JLData.HuaShuData
-				}), content);
-				// On a non-OK status the body is not parsed. A rows=false object with the
+					"#HuaShuData"
+				}));
+				// On a failed request (a non-OK status) the body is not parsed. A rows=false object with the
 				// handler's message is built instead.
-				if (httpHandler.HttpStatusCode != ClassPublic.HttpStatusCode.OK)
+				if (httpHandler.Error)
 				{
 					oData.Add("rows", Convert.ToBoolean(false));
-					oData.Add("message", httpHandler.GetMessage());
+					oData.Add("message", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -70,20 +72,9 @@ namespace ZalneZo
 			catch (Exception ex)
 			{
 				MessageBox.Show("一键下线失败！" + ex);
-				// The host form is reached only through reflection. It must expose an HtmlInstance
-				// property whose object has an ExecuteFunction(string, object[]) method. The inner
-				// array passes that same instance first, then the setHuaShuDataOver tag and the
-				// failure result.
-				this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null).GetType().InvokeMember("ExecuteFunction", BindingFlags.InvokeMethod, null, this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null), new object[]
-				{
-					"fnCallBackKeTangLogin",
-					new object[]
-					{
-						this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null),
-						"setHuaShuDataOver",
-						Json.CallbackReturn(false, "一键下线失败！")
-					}
-				});
+				// The page's fnCallBackKeTangLogin gets the setHuaShuDataOver tag and the failure
+				// result (the form's HtmlInstance.ExecuteFunction and Json.CallbackReturn are not in the repo).
+				((frmMain)this.pForm).ExecuteJavascript("fnCallBackKeTangLogin(\"setHuaShuDataOver\", " + new JObject { ["success"] = false, ["msg"] = "一键下线失败！" }.ToString(Newtonsoft.Json.Formatting.None) + ")");
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -91,7 +82,7 @@ namespace ZalneZo
 		{
 			// In the JiangSu edition this handler returns before queuing anything, so the page
 			// gets no callback of any kind.
-			if (((PublicData)ClassPublic.GetPublicDataStatic()).APPName == "JiangSu")
+			if (PublicData.Instance.APPName == "JiangSu")
 			{
 				return;
 			}
@@ -114,21 +105,20 @@ namespace ZalneZo
 			try
 			{
 				JObject jObject = (JObject)JsonConvert.DeserializeObject(param.ToString());
-				string oPointData = jObject[Web.JLData.oPointData].ToString();
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.HttpType = 2;
-				httpHandler.isHttps = true;
-				httpHandler.HttpHeaders.Add(Web.JLData.Version, PublicMethod.GetSiteVersion(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.CompanyName, jObject[Web.JLData.CompanyName].ToString());
-				httpHandler.HttpHeaders.Add(Web.JLData.CurrentSiteUrl, PublicMethod.GetCurrentSiteUrl(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.VersionConfig, PublicMethod.GetVersionConfig(PublicMethod.GetVersion(ClassPublic.GetPublicDataStatic())).ToString());
+				string oPointData = jObject["#oPointData"].ToString();
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddHeader("#Version", PublicData.Instance.MainAppVersion);
+				httpHandler.AddHeader("#CompanyName", jObject["#CompanyName"].ToString());
+				httpHandler.AddHeader("#CurrentSiteUrl", PublicData.Instance.serverurl);
+				httpHandler.AddHeader("#VersionConfig", PublicData.Instance.MainAppVersion);
 				// Unlike the JL variant, only passwordData is posted, to the fixed ShenMa_URL.
-				string content = "passwordData=" + oPointData;
-				text = (string)httpHandler.HttpWebRequest(SystemPara.ShenMa_URL, content);
-				if (httpHandler.HttpStatusCode != ClassPublic.HttpStatusCode.OK)
+				httpHandler.AddPostKey("passwordData", oPointData);
+				text = httpHandler.GetUrl(SystemPara.ShenMa_URL);
+				if (httpHandler.Error)
 				{
 					oData.Add("rows", Convert.ToBoolean(false));
-					oData.Add("message", httpHandler.GetMessage());
+					oData.Add("message", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -138,22 +128,13 @@ namespace ZalneZo
 			catch (Exception ex)
 			{
 				MessageBox.Show("一键下线失败！" + ex);
-				this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null).GetType().InvokeMember("ExecuteFunction", BindingFlags.InvokeMethod, null, this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null), new object[]
-				{
-					"fnCallBackKeTangLogin",
-					new object[]
-					{
-						this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null),
-						"setHuaShuDataOver",
-						Json.CallbackReturn(false, "一键下线失败！")
-					}
-				});
+				((frmMain)this.pForm).ExecuteJavascript("fnCallBackKeTangLogin(\"setHuaShuDataOver\", " + new JObject { ["success"] = false, ["msg"] = "一键下线失败！" }.ToString(Newtonsoft.Json.Formatting.None) + ")");
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetRobotTemplateHuaShuData_XHS(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			if (((PublicData)ClassPublic.GetPublicDataStatic()).APPName == "JiangSu")
+			if (PublicData.Instance.APPName == "JiangSu")
 			{
 				return;
 			}
@@ -172,21 +153,20 @@ namespace ZalneZo
 			try
 			{
 				JObject jObject = (JObject)JsonConvert.DeserializeObject(param.ToString());
-				string oPointData = jObject[Web.JLData.oPointData].ToString();
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.HttpType = 2;
-				httpHandler.isHttps = true;
-				httpHandler.HttpHeaders.Add(Web.JLData.Version, PublicMethod.GetSiteVersion(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.CompanyName, jObject[Web.JLData.CompanyName].ToString());
-				httpHandler.HttpHeaders.Add(Web.JLData.CurrentSiteUrl, PublicMethod.GetCurrentSiteUrl(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.VersionConfig, PublicMethod.GetVersionConfig(PublicMethod.GetVersion(ClassPublic.GetPublicDataStatic())).ToString());
+				string oPointData = jObject["#oPointData"].ToString();
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddHeader("#Version", PublicData.Instance.MainAppVersion);
+				httpHandler.AddHeader("#CompanyName", jObject["#CompanyName"].ToString());
+				httpHandler.AddHeader("#CurrentSiteUrl", PublicData.Instance.serverurl);
+				httpHandler.AddHeader("#VersionConfig", PublicData.Instance.MainAppVersion);
 				// Same body shape as the ShenMa variant, posted to XHS_URL.
-				string content = "passwordData=" + oPointData;
-				text = (string)httpHandler.HttpWebRequest(SystemPara.XHS_URL, content);
-				if (httpHandler.HttpStatusCode != ClassPublic.HttpStatusCode.OK)
+				httpHandler.AddPostKey("passwordData", oPointData);
+				text = httpHandler.GetUrl(SystemPara.XHS_URL);
+				if (httpHandler.Error)
 				{
 					oData.Add("rows", Convert.ToBoolean(false));
-					oData.Add("message", httpHandler.GetMessage());
+					oData.Add("message", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -196,22 +176,13 @@ namespace ZalneZo
 			catch (Exception ex)
 			{
 				MessageBox.Show("一键下线失败！" + ex);
-				this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null).GetType().InvokeMember("ExecuteFunction", BindingFlags.InvokeMethod, null, this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null), new object[]
-				{
-					"fnCallBackKeTangLogin",
-					new object[]
-					{
-						this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null),
-						"setHuaShuDataOver",
-						Json.CallbackReturn(false, "一键下线失败！")
-					}
-				});
+				((frmMain)this.pForm).ExecuteJavascript("fnCallBackKeTangLogin(\"setHuaShuDataOver\", " + new JObject { ["success"] = false, ["msg"] = "一键下线失败！" }.ToString(Newtonsoft.Json.Formatting.None) + ")");
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetRobotTemplateHuaShuData_Bilibili(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
-			if (((PublicData)ClassPublic.GetPublicDataStatic()).APPName == "JiangSu")
+			if (PublicData.Instance.APPName == "JiangSu")
 			{
 				return;
 			}
@@ -230,21 +201,20 @@ namespace ZalneZo
 			try
 			{
 				JObject jObject = (JObject)JsonConvert.DeserializeObject(param.ToString());
-				string oPointData = jObject[Web.JLData.oPointData].ToString();
-				HttpHandler httpHandler = new HttpHandler();
-				httpHandler.HttpType = 2;
-				httpHandler.isHttps = true;
-				httpHandler.HttpHeaders.Add(Web.JLData.Version, PublicMethod.GetSiteVersion(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.CompanyName, jObject[Web.JLData.CompanyName].ToString());
-				httpHandler.HttpHeaders.Add(Web.JLData.CurrentSiteUrl, PublicMethod.GetCurrentSiteUrl(ClassPublic.GetPublicDataStatic()));
-				httpHandler.HttpHeaders.Add(Web.JLData.VersionConfig, PublicMethod.GetVersionConfig(PublicMethod.GetVersion(ClassPublic.GetPublicDataStatic())).ToString());
+				string oPointData = jObject["#oPointData"].ToString();
+				wwHttp httpHandler = new wwHttp();
+				httpHandler.PostMode = 2;
+				httpHandler.AddHeader("#Version", PublicData.Instance.MainAppVersion);
+				httpHandler.AddHeader("#CompanyName", jObject["#CompanyName"].ToString());
+				httpHandler.AddHeader("#CurrentSiteUrl", PublicData.Instance.serverurl);
+				httpHandler.AddHeader("#VersionConfig", PublicData.Instance.MainAppVersion);
 				// Same body shape as the ShenMa variant, posted to Bilibili_URL.
-				string content = "passwordData=" + oPointData;
-				text = (string)httpHandler.HttpWebRequest(SystemPara.Bilibili_URL, content);
-				if (httpHandler.HttpStatusCode != ClassPublic.HttpStatusCode.OK)
+				httpHandler.AddPostKey("passwordData", oPointData);
+				text = httpHandler.GetUrl(SystemPara.Bilibili_URL);
+				if (httpHandler.Error)
 				{
 					oData.Add("rows", Convert.ToBoolean(false));
-					oData.Add("message", httpHandler.GetMessage());
+					oData.Add("message", httpHandler.ErrorMsg);
 				}
 				else
 				{
@@ -254,16 +224,7 @@ namespace ZalneZo
 			catch (Exception ex)
 			{
 				MessageBox.Show("一键下线失败！" + ex);
-				this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null).GetType().InvokeMember("ExecuteFunction", BindingFlags.InvokeMethod, null, this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null), new object[]
-				{
-					"fnCallBackKeTangLogin",
-					new object[]
-					{
-						this.pForm.GetType().GetProperty("HtmlInstance").GetValue(this.pForm, null),
-						"setHuaShuDataOver",
-						Json.CallbackReturn(false, "一键下线失败！")
-					}
-				});
+				((frmMain)this.pForm).ExecuteJavascript("fnCallBackKeTangLogin(\"setHuaShuDataOver\", " + new JObject { ["success"] = false, ["msg"] = "一键下线失败！" }.ToString(Newtonsoft.Json.Formatting.None) + ")");
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -271,7 +232,7 @@ namespace ZalneZo
 		{
 			// The edition check comes before argument parsing, so JiangSu skips the WXPublic
 			// upload whatever the page sends.
-			if (((PublicData)ClassPublic.GetPublicDataStatic()).APPName == "JiangSu")
+			if (PublicData.Instance.APPName == "JiangSu")
 			{
 				return;
 			}

@@ -1,4 +1,6 @@
 using System;
+using System.Windows.Forms;
+using HistoryRecord.Common.Http;
 using System.Collections.Generic;
 using System.Threading;
 using Chromium.Remote.Event;
@@ -25,20 +27,19 @@ namespace ZalneZo
                 // appCode travels unencrypted in the query string as the c_key parameter, while
                 // the form field c_key holds the encrypted value of the separate c_key property.
                 string value = jobject2["appCode"].ToString();
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 // Each request builds its own HttpHandler, so the timeout, encoding and form
                 // fields never carry over between calls.
-                httpHandler.SetTimeOut(2);
-                httpHandler.PutPostEncoding(true);
-                httpHandler.PutPostData("clientCode", ((PublicData)AppHelper.GetPublicData()).ClientCode);
-                httpHandler.PutPostData("c_key", SecureApp.aes_enc(jobject2["c_key"].ToString()));
+                httpHandler.Timeout = 2;
+                httpHandler.AddPostKey("clientCode", PublicData.UnitKey);
+                httpHandler.AddPostKey("c_key", Robot.Encrypt(jobject2["c_key"].ToString()));
                 // RandomCode and GetTime are generated fresh for every request from the client
                 // code and the current local time, so a payload built for one call cannot be
                 // reused for a later one.
-                httpHandler.PutPostData("RandomCode", GetRandNum.GetRandNumString(((PublicData)AppHelper.GetPublicData()).ClientCode));
-                httpHandler.PutPostData("GetTime", Convert.ToInt64(SecureApp.ConvertDateTimeInLong(DateTime.Now)).ToString());
-                string url = PublicData.bratatoURL + "get_robot_details?c_key=" + value + "&ApplicationCode=HUASHUYDTPL";
-                reData = (httpHandler.PostDataByAsync(url) as string);
+                httpHandler.AddPostKey("RandomCode", new Random().Next(100000, 1000000).ToString());
+                httpHandler.AddPostKey("GetTime", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.DY_URL + "/get_robot_details?c_key=" + value + "&ApplicationCode=HUASHUYDTPL";
+                reData = httpHandler.GetUrl(url);
                 // A transport failure reported by HttpHandler is turned into an ok=false object
                 // carrying its message instead of throwing; the catch below handles only
                 // exceptions such as malformed JSON or a failed decode.
@@ -51,16 +52,16 @@ namespace ZalneZo
                 {
                     // The response body is decoded before parsing; an undecodable or non-JSON body
                     // throws and lands in the catch.
-                    jobject = JsonConvert.DeserializeObject<JObject>(MisaTo.DecodeResponse(reData));
+                    jobject = JsonConvert.DeserializeObject<JObject>(Robot.Decrypt(reData));
                 }
             }
             catch (Exception ex)
             {
                 Exception ex2 = ex;
                 // Every exception is both written to the log with its full stack trace and shown
-                // to the user in a message box owned by pForm.
-                UIhelper.ShowLog("异常：" + ((ex2 != null) ? ex2.ToString() : null));
-                UIhelper.ShowMessageBox(AppHelper.GetMessageOwner(this.pForm, 68), "发生意外错误，错误原因：" + SecureApp.aes_dec("15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF") + "错误");
+                // to the user in a message box (its reason is a string encrypted with a key not in the repo: placeholder).
+                MyDebug.debug("异常：" + ((ex2 != null) ? ex2.ToString() : null));
+                MessageBox.Show("发生意外错误，错误原因：" + "#15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF" + "错误");
             }
         }
 
@@ -68,7 +69,7 @@ namespace ZalneZo
         {
             // The 文峡工单 edition skips this submission entirely: nothing is queued, logged or sent,
             // and the page gets no reply.
-            bool flag = ((PublicData)AppHelper.GetPublicData()).APPName == "文峡工单";
+            bool flag = PublicData.Instance.APPName == "文峡工单";
             if (flag)
             {
                 return;
@@ -105,19 +106,18 @@ namespace ZalneZo
                 {
                     string value = jobject2["PrivateCateGories"].ToString();
                     jobject2.Remove("PrivateCateGories");
-                    LogHandler.XieRuRiZhi(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, value);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, value);
                 }
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.SetTimeOut(2);
-                httpHandler.PutPostEncoding(true);
-                httpHandler.PutPostData("clientCode", ((PublicData)AppHelper.GetPublicData()).ClientCode);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.Timeout = 2;
+                httpHandler.AddPostKey("clientCode", PublicData.UnitKey);
                 // The whole remaining object is re-serialized and encrypted into c_key, so any
                 // other key the page adds is forwarded as well.
-                httpHandler.PutPostData("c_key", SecureApp.aes_enc(jobject2.ToString()));
-                httpHandler.PutPostData("RandomCode", GetRandNum.GetRandNumString(((PublicData)AppHelper.GetPublicData()).ClientCode));
-                httpHandler.PutPostData("GetTime", Convert.ToInt64(SecureApp.ConvertDateTimeInLong(DateTime.Now)).ToString());
+                httpHandler.AddPostKey("c_key", Robot.Encrypt(jobject2.ToString()));
+                httpHandler.AddPostKey("RandomCode", new Random().Next(100000, 1000000).ToString());
+                httpHandler.AddPostKey("GetTime", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string url = SystemPara.ShenMa_URL;
-                reData = (httpHandler.PostDataByAsync(url) as string);
+                reData = httpHandler.GetUrl(url);
                 if (httpHandler.Error)
                 {
                     jobject.Add("ok", false);
@@ -125,20 +125,20 @@ namespace ZalneZo
                 }
                 else
                 {
-                    jobject = JsonConvert.DeserializeObject<JObject>(MisaTo.DecodeResponse(reData));
+                    jobject = JsonConvert.DeserializeObject<JObject>(Robot.Decrypt(reData));
                 }
             }
             catch (Exception ex)
             {
                 Exception ex2 = ex;
-                UIhelper.ShowLog("异常：" + ((ex2 != null) ? ex2.ToString() : null));
-                UIhelper.ShowMessageBox(AppHelper.GetMessageOwner(this.pForm, 68), "发生意外错误，错误原因：" + SecureApp.aes_dec("15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF") + "错误");
+                MyDebug.debug("异常：" + ((ex2 != null) ? ex2.ToString() : null));
+                MessageBox.Show("发生意外错误，错误原因：" + "#15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF" + "错误");
             }
         }
 
         private void SetPrivatePublicCategoriesSpeechShenMaData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
-            bool flag = ((PublicData)AppHelper.GetPublicData()).APPName == "文峡工单";
+            bool flag = PublicData.Instance.APPName == "文峡工单";
             if (flag)
             {
                 return;
@@ -162,15 +162,14 @@ namespace ZalneZo
             string reData = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.SetTimeOut(2);
-                httpHandler.PutPostEncoding(true);
-                httpHandler.PutPostData("clientCode", ((PublicData)AppHelper.GetPublicData()).ClientCode);
-                httpHandler.PutPostData("c_key", SecureApp.aes_enc(param.ToString()));
-                httpHandler.PutPostData("RandomCode", GetRandNum.GetRandNumString(((PublicData)AppHelper.GetPublicData()).ClientCode));
-                httpHandler.PutPostData("GetTime", Convert.ToInt64(SecureApp.ConvertDateTimeInLong(DateTime.Now)).ToString());
-                string url = SystemPara.XunFei_ShenMA_URL;
-                reData = (httpHandler.PostDataByAsync(url) as string);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.Timeout = 2;
+                httpHandler.AddPostKey("clientCode", PublicData.UnitKey);
+                httpHandler.AddPostKey("c_key", Robot.Encrypt(param.ToString()));
+                httpHandler.AddPostKey("RandomCode", new Random().Next(100000, 1000000).ToString());
+                httpHandler.AddPostKey("GetTime", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.ShenMa_URL;
+                reData = httpHandler.GetUrl(url);
                 if (httpHandler.Error)
                 {
                     jobject.Add("ok", false);
@@ -178,20 +177,20 @@ namespace ZalneZo
                 }
                 else
                 {
-                    jobject = JsonConvert.DeserializeObject<JObject>(MisaTo.DecodeResponse(reData));
+                    jobject = JsonConvert.DeserializeObject<JObject>(Robot.Decrypt(reData));
                 }
             }
             catch (Exception ex)
             {
                 Exception ex2 = ex;
-                UIhelper.ShowLog("异常：" + ((ex2 != null) ? ex2.ToString() : null));
-                UIhelper.ShowMessageBox(AppHelper.GetMessageOwner(this.pForm, 68), "发生意外错误，错误原因：" + SecureApp.aes_dec("15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF") + "错误");
+                MyDebug.debug("异常：" + ((ex2 != null) ? ex2.ToString() : null));
+                MessageBox.Show("发生意外错误，错误原因：" + "#15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF" + "错误");
             }
         }
 
         private void DelPrivatePublicCategoriesSpeechShenMaData(object sender, CfrV8HandlerExecuteEventArgs e)
         {
-            bool flag = ((PublicData)AppHelper.GetPublicData()).APPName == "文峡工单";
+            bool flag = PublicData.Instance.APPName == "文峡工单";
             if (flag)
             {
                 return;
@@ -205,7 +204,7 @@ namespace ZalneZo
         }
 
         /// <summary>
-        /// Delete request for speech categories. It posts to the same XunFei_ShenMA_URL with the
+        /// Delete request for speech categories. It posts to the same ShenMa_URL (XunFei_ShenMA_URL) with the
         /// same fields as the set request, so the caller's payload alone distinguishes a delete
         /// from a set.
         /// </summary>
@@ -215,15 +214,14 @@ namespace ZalneZo
             string reData = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.SetTimeOut(2);
-                httpHandler.PutPostEncoding(true);
-                httpHandler.PutPostData("clientCode", ((PublicData)AppHelper.GetPublicData()).ClientCode);
-                httpHandler.PutPostData("c_key", SecureApp.aes_enc(param.ToString()));
-                httpHandler.PutPostData("RandomCode", GetRandNum.GetRandNumString(((PublicData)AppHelper.GetPublicData()).ClientCode));
-                httpHandler.PutPostData("GetTime", Convert.ToInt64(SecureApp.ConvertDateTimeInLong(DateTime.Now)).ToString());
-                string url = SystemPara.XunFei_ShenMA_URL;
-                reData = (httpHandler.PostDataByAsync(url) as string);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.Timeout = 2;
+                httpHandler.AddPostKey("clientCode", PublicData.UnitKey);
+                httpHandler.AddPostKey("c_key", Robot.Encrypt(param.ToString()));
+                httpHandler.AddPostKey("RandomCode", new Random().Next(100000, 1000000).ToString());
+                httpHandler.AddPostKey("GetTime", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                string url = SystemPara.ShenMa_URL;
+                reData = httpHandler.GetUrl(url);
                 if (httpHandler.Error)
                 {
                     jobject.Add("ok", false);
@@ -231,20 +229,20 @@ namespace ZalneZo
                 }
                 else
                 {
-                    jobject = JsonConvert.DeserializeObject<JObject>(MisaTo.DecodeResponse(reData));
+                    jobject = JsonConvert.DeserializeObject<JObject>(Robot.Decrypt(reData));
                 }
             }
             catch (Exception ex)
             {
                 Exception ex2 = ex;
-                UIhelper.ShowLog("异常：" + ((ex2 != null) ? ex2.ToString() : null));
-                UIhelper.ShowMessageBox(AppHelper.GetMessageOwner(this.pForm, 68), "发生意外错误，错误原因：" + SecureApp.aes_dec("15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF") + "错误");
+                MyDebug.debug("异常：" + ((ex2 != null) ? ex2.ToString() : null));
+                MessageBox.Show("发生意外错误，错误原因：" + "#15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF" + "错误");
             }
         }
 
         private void SetPrivatePublicCategories360Data(object sender, CfrV8HandlerExecuteEventArgs e)
         {
-            bool flag = ((PublicData)AppHelper.GetPublicData()).APPName == "文峡工单";
+            bool flag = PublicData.Instance.APPName == "文峡工单";
             if (flag)
             {
                 return;
@@ -272,17 +270,16 @@ namespace ZalneZo
                 {
                     string value = jobject2["PrivateCateGories"].ToString();
                     jobject2.Remove("PrivateCateGories");
-                    LogHandler.XieRuRiZhi(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, value);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, value);
                 }
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.SetTimeOut(2);
-                httpHandler.PutPostEncoding(true);
-                httpHandler.PutPostData("clientCode", ((PublicData)AppHelper.GetPublicData()).ClientCode);
-                httpHandler.PutPostData("c_key", SecureApp.aes_enc(jobject2.ToString()));
-                httpHandler.PutPostData("RandomCode", GetRandNum.GetRandNumString(((PublicData)AppHelper.GetPublicData()).ClientCode));
-                httpHandler.PutPostData("GetTime", Convert.ToInt64(SecureApp.ConvertDateTimeInLong(DateTime.Now)).ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.Timeout = 2;
+                httpHandler.AddPostKey("clientCode", PublicData.UnitKey);
+                httpHandler.AddPostKey("c_key", Robot.Encrypt(jobject2.ToString()));
+                httpHandler.AddPostKey("RandomCode", new Random().Next(100000, 1000000).ToString());
+                httpHandler.AddPostKey("GetTime", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string url = SystemPara.Briretro_360URL;
-                reData = (httpHandler.PostDataByAsync(url) as string);
+                reData = httpHandler.GetUrl(url);
                 if (httpHandler.Error)
                 {
                     jobject.Add("ok", false);
@@ -290,14 +287,14 @@ namespace ZalneZo
                 }
                 else
                 {
-                    jobject = JsonConvert.DeserializeObject<JObject>(MisaTo.DecodeResponse(reData));
+                    jobject = JsonConvert.DeserializeObject<JObject>(Robot.Decrypt(reData));
                 }
             }
             catch (Exception ex)
             {
                 Exception ex2 = ex;
-                UIhelper.ShowLog("异常：" + ((ex2 != null) ? ex2.ToString() : null));
-                UIhelper.ShowMessageBox(AppHelper.GetMessageOwner(this.pForm, 68), "发生意外错误，错误原因：" + SecureApp.aes_dec("15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF") + "错误");
+                MyDebug.debug("异常：" + ((ex2 != null) ? ex2.ToString() : null));
+                MessageBox.Show("发生意外错误，错误原因：" + "#15B2DA666DB6F70472BB016DB80BB11162406C2F999DEFBFBA7DBA72F3EE4AFF" + "错误");
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using HistoryRecord.Common.Http;
 using System.Collections.Generic;
 using System.Threading;
 using System.Web.Security;
@@ -44,34 +45,33 @@ namespace ZalneZo
             {
                 // Each call builds its own HttpHandler, so concurrent imports share no request
                 // state.
-                HttpHandler http360 = new HttpHandler();
-                http360.SetEncoding(2);
-                http360.KeepAlive(true);
-                http360.Header(HeardBuilder.AUTHORIZATION, "AppKey " + PublicData.Instance.AppKey);
+                wwHttp http360 = new wwHttp();
+                http360.KeepAlive = true;
+                http360.AddHeader("Authorization", "AppKey " + SystemPara.GetToken());
                 // The page's JSON payload travels in the ROBOT_KEY header. Post is given only the
                 // URL.
-                http360.Header(HeardBuilder.ROBOT_KEY, param.ToString());
-                http360.Header("Accept-Language", PublicData.Instance.Language);
+                http360.AddHeader("ROBOT_KEY", param.ToString());
+                http360.AddHeader("Accept-Language", PublicData.Instance.lng);
                 // The user info is encrypted again on every request, not cached.
-                http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
+                http360.AddHeader("Lr-User-Info", Robot.Encrypt(new JObject { ["userid"] = SystemPara.GetUserId(), ["token"] = SystemPara.GetToken() }.ToString(Formatting.None)));
                 string url = SystemPara.Briretro_360URL + "/bratato/user_robot_kb/import_360_kb_by_private_categories";
-                responseMsg = http360.Post(url);
-                if (http360.IsSuccessStatusCode())
+                responseMsg = http360.GetUrl(url);
+                if (http360.Error)
                 {
                     mpDataJson.Add("success", false);
-                    mpDataJson["error"] = http360.ResponseContent();
+                    mpDataJson["error"] = http360.ErrorMsg;
                 }
                 else
-                    mpDataJson = JObject.Parse(JsonHelper.Instance.Unicode2String(responseMsg));
+                    mpDataJson = JObject.Parse(System.Text.RegularExpressions.Regex.Replace(responseMsg, @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()));
             }
             catch (Exception ex)
             {
                 // Every failure is both logged and shown to the user. Parse errors from the
                 // response body land here too.
-                ExceptionLogNET459.LogManager.ErrorLog(ex);
+                MyDebug.debug(ex);
                 // This runs on the worker thread and passes the exception text into the page
                 // inside a template literal.
-                pForm.GetBrowser().ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
+                ((frmMain)pForm).ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
             }
         }
 
@@ -96,28 +96,27 @@ namespace ZalneZo
             string responseMsg = string.Empty;
             try
             {
-                HttpHandler http360 = new HttpHandler();
-                http360.SetEncoding(2);
-                http360.KeepAlive(true);
-                http360.Header(HeardBuilder.AUTHORIZATION, "AppKey " + PublicData.Instance.AppKey);
-                http360.Header(HeardBuilder.ROBOT_KEY, param.ToString());
-                http360.Header("Accept-Language", PublicData.Instance.Language);
-                http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
+                wwHttp http360 = new wwHttp();
+                http360.KeepAlive = true;
+                http360.AddHeader("Authorization", "AppKey " + SystemPara.GetToken());
+                http360.AddHeader("ROBOT_KEY", param.ToString());
+                http360.AddHeader("Accept-Language", PublicData.Instance.lng);
+                http360.AddHeader("Lr-User-Info", Robot.Encrypt(new JObject { ["userid"] = SystemPara.GetUserId(), ["token"] = SystemPara.GetToken() }.ToString(Formatting.None)));
                 // Headers are identical to the import request. Only the endpoint differs.
                 string url = SystemPara.Briretro_360URL + "/bratato/user_robot_kb/del_import_360_kb_by_private_categories";
-                responseMsg = http360.Post(url);
-                if (http360.IsSuccessStatusCode())
+                responseMsg = http360.GetUrl(url);
+                if (http360.Error)
                 {
                     mpDataJson.Add("success", false);
-                    mpDataJson["error"] = http360.ResponseContent();
+                    mpDataJson["error"] = http360.ErrorMsg;
                 }
                 else
-                    mpDataJson = JObject.Parse(JsonHelper.Instance.Unicode2String(responseMsg));
+                    mpDataJson = JObject.Parse(System.Text.RegularExpressions.Regex.Replace(responseMsg, @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()));
             }
             catch (Exception ex)
             {
-                ExceptionLogNET459.LogManager.ErrorLog(ex);
-                pForm.GetBrowser().ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
             }
         }
 
@@ -152,33 +151,33 @@ namespace ZalneZo
                     mpData.Remove("MPID");
                     // An operation record is added before the request is sent, so it exists even
                     // if the request fails.
-                    OperateAppraisalHelp.Instance.Add(OperationType.XIUGAI, Enum.GetName(typeof(OperationContent), OperationContent.GONGGONGFENZHIHUASHU), mpid);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, mpid);
                 }
-                HttpHandler http360 = new HttpHandler();
-                http360.SetEncoding(2);
-                http360.KeepAlive(true);
-                http360.Header(HeardBuilder.AUTHORIZATION, "AppKey " + PublicData.Instance.AppKey);
+                wwHttp http360 = new wwHttp();
+                http360.KeepAlive = true;
+                http360.AddHeader("Authorization", "AppKey " + SystemPara.GetToken());
                 // The header carries the re-serialized object, not the raw param, so the MPID
-                // removal above takes effect. Key order follows the parsed input.
-                http360.Header(HeardBuilder.ROBOT_KEY, mpData.ToString());
-                http360.Header("Accept-Language", PublicData.Instance.Language);
-                http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
+                // removal above takes effect. Key order follows the parsed input. On one line: a header
+                // cannot carry the line breaks of indented JSON.
+                http360.AddHeader("ROBOT_KEY", mpData.ToString(Formatting.None));
+                http360.AddHeader("Accept-Language", PublicData.Instance.lng);
+                http360.AddHeader("Lr-User-Info", Robot.Encrypt(new JObject { ["userid"] = SystemPara.GetUserId(), ["token"] = SystemPara.GetToken() }.ToString(Formatting.None)));
                 // This is the text knowledge-base path under /bratato. The speech variant uses
                 // /speech_bratato on the same Tecent_URL host.
                 string url = SystemPara.Tecent_URL + "/bratato/user_robot_kb/import_tencent_kb_by_private_categories";
-                responseMsg = http360.Post(url);
-                if (http360.IsSuccessStatusCode())
+                responseMsg = http360.GetUrl(url);
+                if (http360.Error)
                 {
                     mpDataJson.Add("success", false);
-                    mpDataJson["error"] = http360.ResponseContent();
+                    mpDataJson["error"] = http360.ErrorMsg;
                 }
                 else
-                    mpDataJson = JObject.Parse(JsonHelper.Instance.Unicode2String(responseMsg));
+                    mpDataJson = JObject.Parse(System.Text.RegularExpressions.Regex.Replace(responseMsg, @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()));
             }
             catch (Exception ex)
             {
-                ExceptionLogNET459.LogManager.ErrorLog(ex);
-                pForm.GetBrowser().ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
             }
         }
 
@@ -208,30 +207,29 @@ namespace ZalneZo
                     // The Bilibili path follows the same MPID rule as Tencent: the id is recorded,
                     // then stripped from the payload.
                     mpData.Remove("MPID");
-                    OperateAppraisalHelp.Instance.Add(OperationType.XIUGAI, Enum.GetName(typeof(OperationContent), OperationContent.GONGGONGFENZHIHUASHU), mpid);
+                    OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.GONGGONGFENZHIHUASHU, mpid);
                 }
-                HttpHandler http360 = new HttpHandler();
-                http360.SetEncoding(2);
-                http360.KeepAlive(true);
-                http360.Header(HeardBuilder.AUTHORIZATION, "AppKey " + PublicData.Instance.AppKey);
-                http360.Header(HeardBuilder.ROBOT_KEY, mpData.ToString());
-                http360.Header("Accept-Language", PublicData.Instance.Language);
-                http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
+                wwHttp http360 = new wwHttp();
+                http360.KeepAlive = true;
+                http360.AddHeader("Authorization", "AppKey " + SystemPara.GetToken());
+                http360.AddHeader("ROBOT_KEY", mpData.ToString(Formatting.None));
+                http360.AddHeader("Accept-Language", PublicData.Instance.lng);
+                http360.AddHeader("Lr-User-Info", Robot.Encrypt(new JObject { ["userid"] = SystemPara.GetUserId(), ["token"] = SystemPara.GetToken() }.ToString(Formatting.None)));
                 // This uses the Bilibili host with the same path shape as the Tencent import.
                 string url = SystemPara.Bilibili_URL + "/bratato/user_robot_kb/import_bilibili_kb_by_private_categories";
-                responseMsg = http360.Post(url);
-                if (http360.IsSuccessStatusCode())
+                responseMsg = http360.GetUrl(url);
+                if (http360.Error)
                 {
                     mpDataJson.Add("success", false);
-                    mpDataJson["error"] = http360.ResponseContent();
+                    mpDataJson["error"] = http360.ErrorMsg;
                 }
                 else
-                    mpDataJson = JObject.Parse(JsonHelper.Instance.Unicode2String(responseMsg));
+                    mpDataJson = JObject.Parse(System.Text.RegularExpressions.Regex.Replace(responseMsg, @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()));
             }
             catch (Exception ex)
             {
-                ExceptionLogNET459.LogManager.ErrorLog(ex);
-                pForm.GetBrowser().ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
             }
         }
 
@@ -255,29 +253,28 @@ namespace ZalneZo
             string responseMsg = string.Empty;
             try
             {
-                HttpHandler http360 = new HttpHandler();
-                http360.SetEncoding(2);
-                http360.KeepAlive(true);
-                http360.Header(HeardBuilder.AUTHORIZATION, "AppKey " + PublicData.Instance.AppKey);
-                http360.Header(HeardBuilder.ROBOT_KEY, param.ToString());
-                http360.Header("Accept-Language", PublicData.Instance.Language);
-                http360.Header("Lr-User-Info", AES_Encry.AESEncrypt(HttpHandler.UserInfoJSONObject).ToString());
+                wwHttp http360 = new wwHttp();
+                http360.KeepAlive = true;
+                http360.AddHeader("Authorization", "AppKey " + SystemPara.GetToken());
+                http360.AddHeader("ROBOT_KEY", param.ToString());
+                http360.AddHeader("Accept-Language", PublicData.Instance.lng);
+                http360.AddHeader("Lr-User-Info", Robot.Encrypt(new JObject { ["userid"] = SystemPara.GetUserId(), ["token"] = SystemPara.GetToken() }.ToString(Formatting.None)));
                 // Only the /speech_bratato prefix distinguishes this from the text knowledge-base
                 // import on the same host.
                 string url = SystemPara.Tecent_URL + "/speech_bratato/user_robot_kb/import_tencent_kb_by_private_categories";
-                responseMsg = http360.Post(url);
-                if (http360.IsSuccessStatusCode())
+                responseMsg = http360.GetUrl(url);
+                if (http360.Error)
                 {
                     mpDataJson.Add("success", false);
-                    mpDataJson["error"] = http360.ResponseContent();
+                    mpDataJson["error"] = http360.ErrorMsg;
                 }
                 else
-                    mpDataJson = JObject.Parse(JsonHelper.Instance.Unicode2String(responseMsg));
+                    mpDataJson = JObject.Parse(System.Text.RegularExpressions.Regex.Replace(responseMsg, @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString()));
             }
             catch (Exception ex)
             {
-                ExceptionLogNET459.LogManager.ErrorLog(ex);
-                pForm.GetBrowser().ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
+                MyDebug.debug(ex);
+                ((frmMain)pForm).ExecuteJavascript("window.dialog.showMessageBox({message:`" + ex.Message + "`})");
             }
         }
     }

@@ -1,4 +1,6 @@
 using System;
+using HistoryRecord.Common.Http;
+using Newtonsoft.Json;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Net.HtmlUI;
@@ -42,7 +44,7 @@ namespace ZalneZo
 			string box_msg = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
+                wwHttp handler = new wwHttp();
                 handler.PostMode = 2;
                 handler.KeepAlive = true;
                 handler.AddPostKey("sn", PublicData.Instance.InitData.Siteid);
@@ -52,30 +54,30 @@ namespace ZalneZo
                 handler.AddPostKey("xiaomi", PublicData.Instance.InitData.Userid);
                 // Sends the current UTC time converted by ConvertDateTimeInt, read at the moment
                 // of posting rather than when the page called.
-                handler.AddPostKey("time", com.txtoper.DateTimeConvert.ConvertDateTimeInt(DateTime.UtcNow).ToString());
+                handler.AddPostKey("time", TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString());
                 
-                string url = "http://" + SystemPara.Tecent_URL + "/api/domain/resource7.php";
+                string url = SystemPara.Tecent_URL + "api/domain/resource7.php";
                 // The response text is only parsed below; resultJson is built but never sent back
                 // to the page on either branch.
-                box_msg = handler.DoPost(url);
-                if (handler.IsError)
+                box_msg = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     resultJson.Add("status", false);
-                    resultJson.Add("msg", handler.GetError());
+                    resultJson.Add("msg", handler.ErrorMsg);
                 }
                 else
                 {
                     // The cast throws if the response does not parse to a JSON object, which lands
                     // in the catch and shows the generic alert.
-                    resultJson = (JObject)PubConstant.getDeserializeObject(box_msg);
+                    resultJson = (JObject)JsonConvert.DeserializeObject(box_msg);
                 }
             }
             catch (Exception uex)
             {
                 // Any failure is logged and surfaced only as the localized SYSTEMERROR1 alert;
                 // execScriptWait is called from this pool thread.
-                PubConstant.log_Error(uex);
-                ((MainForm)pForm).execScriptWait("PubConstant.alert", PubConstant.GetLanguage("SYSTEMERROR1"));
+                MyDebug.debug(uex);
+                ((frmMain)pForm).ExecuteJavascript("PubConstant.alert(\"#SYSTEMERROR1\")");
             }
         }
 
@@ -96,31 +98,31 @@ namespace ZalneZo
 			string box_msg = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
+                wwHttp handler = new wwHttp();
                 handler.PostMode = 2;
                 handler.KeepAlive = true;
                 handler.AddPostKey("sn", PublicData.Instance.InitData.Siteid);
                 handler.AddPostKey("id", HttpUtility.UrlEncode(param.ToString()));
                 handler.AddPostKey("xiaomi", PublicData.Instance.InitData.Userid);
-                handler.AddPostKey("time", com.txtoper.DateTimeConvert.ConvertDateTimeInt(DateTime.UtcNow).ToString());
+                handler.AddPostKey("time", TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString());
                 
                 // Same request shape as the delete call; only the endpoint path differs.
-                string url = "http://" + SystemPara.Tecent_URL + "/api/domain/resource201.php";
-                box_msg = handler.DoPost(url);
-                if (handler.IsError)
+                string url = SystemPara.Tecent_URL + "api/domain/resource201.php";
+                box_msg = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     resultJson.Add("status", false);
-                    resultJson.Add("msg", handler.GetError());
+                    resultJson.Add("msg", handler.ErrorMsg);
                 }
                 else
                 {
-                    resultJson = (JObject)PubConstant.getDeserializeObject(box_msg);
+                    resultJson = (JObject)JsonConvert.DeserializeObject(box_msg);
                 }
             }
             catch (Exception uex)
             {
-                PubConstant.log_Error(uex);
-                ((MainForm)pForm).execScriptWait("PubConstant.alert", PubConstant.GetLanguage("SYSTEMERROR1"));
+                MyDebug.debug(uex);
+                ((frmMain)pForm).ExecuteJavascript("PubConstant.alert(\"#SYSTEMERROR1\")");
             }
         }
 		// 知会宝设置
@@ -128,7 +130,7 @@ namespace ZalneZo
         {
             // The YiciApp_Startup edition silently ignores this call; no callback or alert reaches
             // the page.
-            if ((PublicData.Instance.APPName == SystemPara.YiciApp_Startup))
+            if ((PublicData.Instance.APPName == "YiciApp_Startup"))
             {
                 return;
             }
@@ -147,31 +149,31 @@ namespace ZalneZo
 			string box_msg = string.Empty;
             try
             {
-                HttpHandler handler = new HttpHandler();
+                wwHttp handler = new wwHttp();
                 handler.PostMode = 2;
                 handler.KeepAlive = true;
                 handler.AddPostKey("sn", PublicData.Instance.InitData.Siteid);
                 handler.AddPostKey("id", HttpUtility.UrlEncode(param.ToString()));
                 handler.AddPostKey("xiaomi", PublicData.Instance.InitData.Userid);
-                handler.AddPostKey("time", com.txtoper.DateTimeConvert.ConvertDateTimeInt(DateTime.UtcNow).ToString());
+                handler.AddPostKey("time", TimeHelper.GetTimeStamp(DateTime.UtcNow).ToString());
                 
                 // Same form fields as the other channels but posted to the BdToZoos host.
-                string url = "http://" + SystemPara.BdToBriretro_URL + "/api/domain/resource7.php";
-                box_msg = handler.DoPost(url);
-                if (handler.IsError)
+                string url = SystemPara.BdToBriretro_URL + "api/domain/resource7.php";
+                box_msg = handler.GetUrl(url);
+                if (handler.Error)
                 {
                     resultJson.Add("status", false);
-                    resultJson.Add("msg", handler.GetError());
+                    resultJson.Add("msg", handler.ErrorMsg);
                 }
                 else
                 {
-                    resultJson = (JObject)PubConstant.getDeserializeObject(box_msg);
+                    resultJson = (JObject)JsonConvert.DeserializeObject(box_msg);
                 }
             }
             catch (Exception uex)
             {
-                PubConstant.log_Error(uex);
-                ((MainForm)pForm).execScriptWait("PubConstant.alert", PubConstant.GetLanguage("SYSTEMERROR1"));
+                MyDebug.debug(uex);
+                ((frmMain)pForm).ExecuteJavascript("PubConstant.alert(\"#SYSTEMERROR1\")");
             }
         }
 		// 获取渠道认证数据
@@ -183,10 +185,10 @@ namespace ZalneZo
 			string box_msg = string.Empty;
             // In the YiciApp_Startup edition the page gets status false with no channel flags,
             // which is how it learns the feature is unavailable.
-            if ((PublicData.Instance.APPName == SystemPara.YiciApp_Startup))
+            if ((PublicData.Instance.APPName == "YiciApp_Startup"))
             {
                 resultJson.Add("status", false);
-                ((MainForm)pForm).execScript("GetChannelAuthDataCallBack", resultJson);
+                ((frmMain)pForm).ExecuteJavascript("GetChannelAuthDataCallBack(" + resultJson.ToString(Formatting.None) + ")");
                 return;
             }
 			
@@ -208,12 +210,12 @@ namespace ZalneZo
 				//星火自习室
                 resultJson.Add("open_xingHuo", GetAuthData("auth_xingHuo"));
 
-                ((MainForm)pForm).execScript("GetChannelAuthDataCallBack", resultJson);
+                ((frmMain)pForm).ExecuteJavascript("GetChannelAuthDataCallBack(" + resultJson.ToString(Formatting.None) + ")");
             }
             catch (Exception uex)
             {
-                PubConstant.log_Error(uex);
-                ((MainForm)pForm).execScriptWait("PubConstant.alert", PubConstant.GetLanguage("SYSTEMERROR"));
+                MyDebug.debug(uex);
+                ((frmMain)pForm).ExecuteJavascript("PubConstant.alert(\"#SYSTEMERROR\")");
             }
         }
     }

@@ -38,7 +38,7 @@ namespace ZalneZo
             // When the app name is exactly "Main" (case-sensitive, ordinal), the call returns
             // before anything is queued, so no landing-page keyword reply is saved and the page
             // gets no callback from this path.
-            bool isBanding = PublicData.APPName.Equals("Main");
+            bool isBanding = PublicData.Instance.APPName.Equals("Main");
             if (isBanding)
             {
                 return;
@@ -61,7 +61,7 @@ namespace ZalneZo
         {
             // The same "Main" check as the save handler; deleting a landing-page keyword reply is
             // skipped in that mode in the same silent way.
-            bool isBanding = PublicData.APPName.Equals("Main");
+            bool isBanding = PublicData.Instance.APPName.Equals("Main");
             if (isBanding)
             {
                 return;

@@ -1,6 +1,8 @@
 using Chromium.Remote.Event;
 using Net.HtmlUI;
 using System;
+using HistoryRecord.Common.Http;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
@@ -28,19 +30,19 @@ namespace ZalneZo
             JObject jgetdate = new JObject();
             // Under this application name the licence check never contacts the service. The page
             // is told runbool false straight away, and the early return skips the network call.
-            if (((PublicData)(PublicData.GetInstance())).APPName == "落地页表单关键字登入")
+            if (PublicData.Instance.APPName == "落地页表单关键字登入")
             {
                 jgetdate["runbool"] = false;
                 ((Form)pForm).Invoke(new MethodInvoker((delegate ()
                 {
-                    ((ChromiumWebBrowser)(((MyForm)pForm).Controls.Find("MyBrowser", true)[0])).GetMainFrame().ExecuteJavaScript("UpdateLandingAuthData(" + jgetdate + ");", null, 0);
+                    ((frmMain)pForm).ExecuteJavascript("UpdateLandingAuthData(" + jgetdate + ");");
                 })));
                 return;
             }
             try
             {
                 //判断数据授权信息  授权信息文件丢失的情况下判断一次
-                bool b = GetAuthData(SystemPara.lingandhua_auth_url);
+                bool b = GetAuthData(SystemPara.LRAuth_URL);
                 if (b)
                 {
                     jgetdate["runbool"] = true;
@@ -51,17 +53,17 @@ namespace ZalneZo
                 }
                 ((Form)pForm).Invoke(new MethodInvoker((delegate ()
                 {
-                    ((ChromiumWebBrowser)(((MyForm)pForm).Controls.Find("MyBrowser", true)[0])).GetMainFrame().ExecuteJavaScript("UpdateLandingAuthData(" + jgetdate + ");", null, 0);
+                    ((frmMain)pForm).ExecuteJavascript("UpdateLandingAuthData(" + jgetdate + ");");
                 })));
             }
             catch (Exception ex)
             {
                 // The exception is reported first, then the page is told the network is down,
                 // whatever the actual cause was.
-                HandlerException.ExceptionHander(ex);
+                MyDebug.debug(ex);
                 ((Form)pForm).Invoke(new MethodInvoker((delegate ()
                 {
-                    ((ChromiumWebBrowser)(((MyForm)pForm).Controls.Find("MyBrowser", true)[0])).GetMainFrame().ExecuteJavaScript("UpdateLandingMessages('网络不通不能获取授权信息');", null, 0);
+                    ((frmMain)pForm).ExecuteJavascript("UpdateLandingMessages('网络不通不能获取授权信息');");
                 })));
             }
         }
@@ -74,7 +76,7 @@ namespace ZalneZo
             JObject JArray = new JObject();
             JObject ParamArray;
             string RobotLanding;
-            HttpHandler pHttp;
+            wwHttp pHttp;
 
             string loginret = string.Empty;
             bool AuthIsYesNo = false;
@@ -84,7 +86,7 @@ namespace ZalneZo
                 // Param is the JSON text sent from the page. A null param or text that is not a
                 // JSON object throws inside the try, and the page then gets the save-failed
                 // message.
-                ParamArray = (JObject)JSONHelper.FromJSON(param.ToString());
+                ParamArray = (JObject)JsonConvert.DeserializeObject(param.ToString());
                 if (ParamArray["info"] != null)
                 {
                     RobotLanding = ParamArray["info"].ToString();
@@ -94,54 +96,53 @@ namespace ZalneZo
                     ParamArray.Remove("info");
                 }
 
-                pHttp = new HttpHandler();
+                pHttp = new wwHttp();
                 // Every request is built the same way: content type 2, encryption on, then the
                 // four escaped fields messagestatus, jsonstr, messagedata and appdata. The service
                 // decodes them as one set, so keep the fields and their escaping consistent across
                 // methods.
-                pHttp.SetContentType(2);
-                pHttp.SetDataCrypt(true);
-                pHttp.AddPostPara("messagestatus", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).MessageStatusNo));
-                pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(ParamArray.ToString()));
-                pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
-                pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
+                pHttp.PostMode = 2;
+                pHttp.AddPostKey("messagestatus", Uri.EscapeDataString(PublicData.Instance.sn));
+                pHttp.AddPostKey("jsonstr", Uri.EscapeDataString(ParamArray.ToString()));
+                pHttp.AddPostKey("messagedata", Uri.EscapeDataString(JsonConvert.SerializeObject(PublicData.Instance.InitData)));
+                pHttp.AddPostKey("appdata", Uri.EscapeDataString(Robot.Encrypt(PublicData.Instance.APPName)));
                 // All landing-page operations in this file post to the same address built from
-                // SystemPara.LandingBriretro_URL. The action is presumably selected by fields inside
+                // SystemPara.LandingBriretro_URL and a path hidden by Common.Getsveh0 (a placeholder here). The action is presumably selected by fields inside
                 // jsonstr.
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
-                loginret = (String)Internet.HttpPost(pHttp, Url);
+                String Url = SystemPara.LandingBriretro_URL + Getsveh0("qtsM^lsW");
+                loginret = pHttp.GetUrl(Url);
                 // A true status from GetPostStatus is treated as a failed post: the reply is
                 // replaced by runbool false plus the handler's error message. Only a false status
                 // lets the response body be decoded.
-                AuthIsYesNo = pHttp.GetPostStatus();
+                AuthIsYesNo = pHttp.Error;
                 if (AuthIsYesNo)
                 {
                     JArray.Add("runbool", false);
-                    JArray.Add("runmsg", pHttp.GetPostErrMsg());
+                    JArray.Add("runmsg", pHttp.ErrorMsg);
                 }
                 else
                 {
-                    // The raw response passes through Common.Getsveh5 before it is parsed. The
+                    // The raw response is decoded (Common.Getsveh5: the channel cipher, Robot) before it is parsed. The
                     // result is cast to JObject, so a body that does not decode to a JSON object
                     // throws here and ends in the catch message.
-                    JArray = (JObject)JSONHelper.FromJSON(Common.Getsveh5(loginret));
+                    JArray = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(loginret));
                 }
                 // The log entry is written whether the post succeeded or failed. The error path
                 // through GetPostStatus still reaches this line; only an exception skips it.
-                Common.InsertOperateLog(OperationType.XIUGAI,
+                OperationLog.AddOperationLog(OperationType.XIUGAI,
                     OperationContent.LUODIYE,
                     RobotLanding);
                 ((Form)pForm).Invoke(new MethodInvoker((delegate ()
                 {
-                    ((ChromiumWebBrowser)(((MyForm)pForm).Controls.Find("MyBrowser", true)[0])).GetMainFrame().ExecuteJavaScript("UpdateLandingMessages(" + JArray + ");", null, 0);
+                    ((frmMain)pForm).ExecuteJavascript("UpdateLandingMessages(" + JArray + ");");
                 })));
             }
             catch (Exception ex)
             {
-                HandlerException.ExceptionHander(ex);
+                MyDebug.debug(ex);
                 ((Form)pForm).Invoke(new MethodInvoker((delegate ()
                 {
-                    ((ChromiumWebBrowser)(((MyForm)pForm).Controls.Find("MyBrowser", true)[0])).GetMainFrame().ExecuteJavaScript("UpdateLandingMessages('网络不通不能保存数据');", null, 0);
+                    ((frmMain)pForm).ExecuteJavascript("UpdateLandingMessages('网络不通不能保存数据');");
                 })));
             }
         }
@@ -157,35 +158,34 @@ namespace ZalneZo
             string loginret = string.Empty;
             try
             {
-                HttpHandler pHttp = new HttpHandler();
-                pHttp.SetContentType(2);
-                pHttp.SetDataCrypt(true);
-                pHttp.AddPostPara("messagestatus", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).MessageStatusNo));
+                wwHttp pHttp = new wwHttp();
+                pHttp.PostMode = 2;
+                pHttp.AddPostKey("messagestatus", Uri.EscapeDataString(PublicData.Instance.sn));
                 // Param is sent as given, without removing any info field, unlike the save
                 // methods.
-                pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param.ToString()));
-                pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
-                pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
+                pHttp.AddPostKey("jsonstr", Uri.EscapeDataString(param.ToString()));
+                pHttp.AddPostKey("messagedata", Uri.EscapeDataString(JsonConvert.SerializeObject(PublicData.Instance.InitData)));
+                pHttp.AddPostKey("appdata", Uri.EscapeDataString(Robot.Encrypt(PublicData.Instance.APPName)));
 
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
+                String Url = SystemPara.LandingBriretro_URL + Getsveh0("qtsM^lsW");
 
-                loginret = (String)Internet.HttpPost(pHttp, Url);
+                loginret = pHttp.GetUrl(Url);
                 // The result is built here but never passed to the page. Failures are reported
-                // only through Common.HandlerException.
-                if (pHttp.GetPostStatus())
+                // only through the log (Common.HandlerException).
+                if (pHttp.Error)
                 {
                     JArray.Add("runbool", false);
-                    JArray.Add("runmsg", pHttp.GetPostErrMsg());
+                    JArray.Add("runmsg", pHttp.ErrorMsg);
                 }
                 else
                 {
-                    JArray = (JObject)JSONHelper.FromJSON(Common.Getsveh5(loginret));
+                    JArray = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(loginret));
                 }
             }
 
             catch (Exception er)
             {
-                Common.HandlerException(er);
+                MyDebug.debug(er);
             }
         }
 
@@ -204,7 +204,7 @@ namespace ZalneZo
             {
                 // As in the landing save, info carries the text for the log and is stripped from
                 // what is posted.
-                JObject param1 = (JObject)JSONHelper.FromJSON(param.ToString());
+                JObject param1 = (JObject)JsonConvert.DeserializeObject(param.ToString());
 
                 if (param1["info"] != null)
                 {
@@ -213,34 +213,33 @@ namespace ZalneZo
                 }
 
 
-                HttpHandler pHttp = new HttpHandler();
-                pHttp.SetContentType(2);
-                pHttp.SetDataCrypt(true);
-                pHttp.AddPostPara("messagestatus", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).MessageStatusNo));
-                pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param1.ToString()));
-                pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
-                pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
-                loginret = (String)Internet.HttpPost(pHttp, Url);
-                if (pHttp.GetPostStatus())
+                wwHttp pHttp = new wwHttp();
+                pHttp.PostMode = 2;
+                pHttp.AddPostKey("messagestatus", Uri.EscapeDataString(PublicData.Instance.sn));
+                pHttp.AddPostKey("jsonstr", Uri.EscapeDataString(param1.ToString()));
+                pHttp.AddPostKey("messagedata", Uri.EscapeDataString(JsonConvert.SerializeObject(PublicData.Instance.InitData)));
+                pHttp.AddPostKey("appdata", Uri.EscapeDataString(Robot.Encrypt(PublicData.Instance.APPName)));
+                String Url = SystemPara.LandingBriretro_URL + Getsveh0("qtsM^lsW");
+                loginret = pHttp.GetUrl(Url);
+                if (pHttp.Error)
                 {
                     JArray.Add("runbool", false);
-                    JArray.Add("runmsg", pHttp.GetPostErrMsg());
+                    JArray.Add("runmsg", pHttp.ErrorMsg);
                 }
                 else
                 {
-                    JArray = (JObject)JSONHelper.FromJSON(Common.Getsveh5(loginret));
+                    JArray = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(loginret));
                 }
                 // Default replies are logged under MORENHUASHU. Keyword replies use
                 // GUANJIANCIHUASHU, so the log can tell the two apart.
-                Common.InsertOperateLog(OperationType.XIUGAI,
+                OperationLog.AddOperationLog(OperationType.XIUGAI,
                     OperationContent.MORENHUASHU,
                     Msg);
             }
 
             catch (Exception er)
             {
-                Common.HandlerException(er);
+                MyDebug.debug(er);
             }
         }
 
@@ -256,7 +255,7 @@ namespace ZalneZo
             string Msg = string.Empty;
             try
             {
-                JObject param1 = (JObject)JSONHelper.FromJSON(param.ToString());
+                JObject param1 = (JObject)JsonConvert.DeserializeObject(param.ToString());
 
                 if (param1["info"] != null)
                 {
@@ -265,32 +264,31 @@ namespace ZalneZo
                 }
 
 
-                HttpHandler pHttp = new HttpHandler();
-                pHttp.SetContentType(2);
-                pHttp.SetDataCrypt(true);
-                pHttp.AddPostPara("messagestatus", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).MessageStatusNo));
-                pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param1.ToString()));
-                pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
-                pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
-                loginret = (String)Internet.HttpPost(pHttp, Url);
-                if (pHttp.GetPostStatus())
+                wwHttp pHttp = new wwHttp();
+                pHttp.PostMode = 2;
+                pHttp.AddPostKey("messagestatus", Uri.EscapeDataString(PublicData.Instance.sn));
+                pHttp.AddPostKey("jsonstr", Uri.EscapeDataString(param1.ToString()));
+                pHttp.AddPostKey("messagedata", Uri.EscapeDataString(JsonConvert.SerializeObject(PublicData.Instance.InitData)));
+                pHttp.AddPostKey("appdata", Uri.EscapeDataString(Robot.Encrypt(PublicData.Instance.APPName)));
+                String Url = SystemPara.LandingBriretro_URL + Getsveh0("qtsM^lsW");
+                loginret = pHttp.GetUrl(Url);
+                if (pHttp.Error)
                 {
                     JArray.Add("runbool", false);
-                    JArray.Add("runmsg", pHttp.GetPostErrMsg());
+                    JArray.Add("runmsg", pHttp.ErrorMsg);
                 }
                 else
                 {
-                    JArray = (JObject)JSONHelper.FromJSON(Common.Getsveh5(loginret));
+                    JArray = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(loginret));
                 }
-                Common.InsertOperateLog(OperationType.XIUGAI,
+                OperationLog.AddOperationLog(OperationType.XIUGAI,
                     OperationContent.GUANJIANCIHUASHU,
                     Msg);
             }
 
             catch (Exception er)
             {
-                Common.HandlerException(er);
+                MyDebug.debug(er);
             }
         }
 
@@ -306,31 +304,30 @@ namespace ZalneZo
             string loginret = string.Empty;
             try
             {
-                HttpHandler pHttp = new HttpHandler();
-                pHttp.SetContentType(2);
-                pHttp.SetDataCrypt(true);
-                pHttp.AddPostPara("messagestatus", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).MessageStatusNo));
+                wwHttp pHttp = new wwHttp();
+                pHttp.PostMode = 2;
+                pHttp.AddPostKey("messagestatus", Uri.EscapeDataString(PublicData.Instance.sn));
                 // Deletion sends param as given and writes no operation log, unlike the save
                 // methods.
-                pHttp.AddPostPara("jsonstr", Internet.GetEscapeString(param.ToString()));
-                pHttp.AddPostPara("messagedata", Internet.GetEscapeString(((PublicData)(PublicData.GetInstance())).GetJsonMessageData.ToString()));
-                pHttp.AddPostPara("appdata", Internet.GetEscapeString(IEncry.GetAESData().ToString()));
-                String Url = (String)Common.Getsveh(Common.Getsveh0("qtsM^lsW"), SystemPara.LandingBriretro_URL);
-                loginret = (String)Internet.HttpPost(pHttp, Url);
-                if (pHttp.GetPostStatus())
+                pHttp.AddPostKey("jsonstr", Uri.EscapeDataString(param.ToString()));
+                pHttp.AddPostKey("messagedata", Uri.EscapeDataString(JsonConvert.SerializeObject(PublicData.Instance.InitData)));
+                pHttp.AddPostKey("appdata", Uri.EscapeDataString(Robot.Encrypt(PublicData.Instance.APPName)));
+                String Url = SystemPara.LandingBriretro_URL + Getsveh0("qtsM^lsW");
+                loginret = pHttp.GetUrl(Url);
+                if (pHttp.Error)
                 {
                     JArray.Add("runbool", false);
-                    JArray.Add("runmsg", pHttp.GetPostErrMsg());
+                    JArray.Add("runmsg", pHttp.ErrorMsg);
                 }
                 else
                 {
-                    JArray = (JObject)JSONHelper.FromJSON(Common.Getsveh5(loginret));
+                    JArray = (JObject)JsonConvert.DeserializeObject(Robot.Decrypt(loginret));
                 }
             }
 
             catch (Exception er)
             {
-                Common.HandlerException(er);
+                MyDebug.debug(er);
             }
         }
 

@@ -1,3 +1,4 @@
+using HistoryRecord.Common.Http;
 using Chromium.Remote;
 using Chromium.Remote.Event;
 using Net.HtmlUI;
@@ -20,34 +21,32 @@ namespace ZalneZo
             JObject jObject = new JObject();
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
+                wwHttp httpHandler = new wwHttp();
                 // Two retries are allowed when the connection drops, so a single request may reach
                 // the service up to three times.
-                httpHandler.ApiRetryNumWhenLossConnection = 2;
-                httpHandler.IsChromiumLikeAp = true;
                 // Login token and UID travel in the X-Requested-With and Referer headers; these
                 // must be set before GetSite is called or the request goes out without them.
-                httpHandler.SetHead("X-Requested-With", SystemPara.Instance.LoginInfo.Token);
-                httpHandler.SetHead("Referer", SystemPara.Instance.LoginInfo.UID);
+                httpHandler.AddHeader("X-Requested-With", SystemPara.GetToken());
+                httpHandler.AddHeader("Referer", SystemPara.GetUserId());
                 // The User-Agent header carries the current UTC timestamp rather than a browser
                 // string, so each request is stamped with the time it was built.
-                httpHandler.SetHead("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                httpHandler.AddHeader("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string bilibili_URL = string.Format("{0}functype=getimgsignconfig&from=web&startTime=&endTime=&dateSlt=&sortType=2&current=1&stationArea=&bottomArea=&imgbelongIndustry=&imgbelongIndustryName=&agency=&transmit=&fileMd5=&picSampleName=&sampleKind=", SystemPara.Bilibili_URL);
-                huaShuResult = (string)httpHandler.GetSite(bilibili_URL);
-                // When the service answers with a web page instead of JSON, a failure object with
+                huaShuResult = httpHandler.GetUrl(bilibili_URL);
+                // When the request fails or the service answers with a web page instead of JSON, a failure object with
                 // the page kind as message is sent in place of parsed data.
-                bool flag = httpHandler.IsResultWebPage();
+                bool flag = httpHandler.Error || huaShuResult.TrimStart().StartsWith("<");
                 if (flag)
                 {
                     jObject["Success"] = false;
-                    jObject["Msg"] = httpHandler.WebPageKind();
+                    jObject["Msg"] = (httpHandler.Error ? httpHandler.ErrorMsg : "html");
                 }
                 else
                 {
                     // An HTML-entity-encoded JSON reply is decoded before parsing; the cast to
                     // JObject throws if the reply is a JSON array or other non-object, which lands
                     // in the catch and reports error code 63 instead of data.
-                    jObject = (JObject)JsonHandler.GetJsonObjectSimple(HttpUtility.HtmlDecode(huaShuResult));
+                    jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.HtmlDecode(huaShuResult));
                     // AuthMaxTime is added to the parsed reply so the page receives it alongside
                     // the settings data.
                     jObject["AuthMaxTime"] = SystemPara.AuthMaxTime;
@@ -58,7 +57,7 @@ namespace ZalneZo
             {
                 // Exceptions are logged and the page gets a ShowError call with a fixed
                 // JSON-escaped message, so nothing propagates out of the pool thread.
-                NLogHandler.LogAdd(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("JSBackCallFun").ExecuteJavascript(string.Concat("ShowError(", JsonConvert.ToString("错误,63"), ")"));
             }
         }
@@ -70,35 +69,33 @@ namespace ZalneZo
             string text = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.ApiRetryNumWhenLossConnection = 2;
-                httpHandler.IsChromiumLikeAp = true;
-                httpHandler.SetHead("X-Requested-With", SystemPara.Instance.LoginInfo.Token);
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddHeader("X-Requested-With", SystemPara.GetToken());
                 // The record id is URL-encoded because it is sent as a header value, not in the
                 // query string; a null para throws here and ends in the catch.
-                httpHandler.SetHead("id", HttpUtility.UrlEncode(para.ToString()));
-                httpHandler.SetHead("Referer", SystemPara.Instance.LoginInfo.UID);
-                httpHandler.SetHead("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                httpHandler.AddHeader("id", HttpUtility.UrlEncode(para.ToString()));
+                httpHandler.AddHeader("Referer", SystemPara.GetUserId());
+                httpHandler.AddHeader("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string bilibili_URL = string.Format("{0}functype=updRcd&type=-2", SystemPara.Bilibili_URL);
-                text = (string)httpHandler.GetSite(bilibili_URL);
-                bool flag = httpHandler.IsResultWebPage();
+                text = httpHandler.GetUrl(bilibili_URL);
+                bool flag = httpHandler.Error || text.TrimStart().StartsWith("<");
                 if (flag)
                 {
                     jObject["Success"] = false;
-                    jObject["Msg"] = httpHandler.WebPageKind();
+                    jObject["Msg"] = (httpHandler.Error ? httpHandler.ErrorMsg : "html");
                 }
                 else
                 {
-                    jObject = (JObject)JsonHandler.GetJsonObjectSimple(HttpUtility.HtmlDecode(text));
+                    jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.HtmlDecode(text));
                 }
                 // The edit is logged whether the service returned JSON or a web page, so a log
                 // entry does not prove the update succeeded.
-                SystemLog.WriteLogFile(OperationType.XIUGAI, OperationContent.BILIBILI, "");
+                OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.BILIBILI, "");
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("JSBackCallFun").ExecuteJavascript(string.Concat("SetBilibiliData(", jObject?.ToString(), ")"));
             }
             catch (Exception ex)
             {
-                NLogHandler.LogAdd(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("JSBackCallFun").ExecuteJavascript(string.Concat("ShowError(", JsonConvert.ToString("错误,120"), ")"));
             }
         }
@@ -129,30 +126,28 @@ namespace ZalneZo
             string text = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.ApiRetryNumWhenLossConnection = 2;
-                httpHandler.IsChromiumLikeAp = true;
-                httpHandler.SetHead("X-Requested-With", SystemPara.Instance.LoginInfo.Token);
-                httpHandler.SetHead("id", HttpUtility.UrlEncode(param.ToString()));
-                httpHandler.SetHead("Referer", SystemPara.Instance.LoginInfo.UID);
-                httpHandler.SetHead("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddHeader("X-Requested-With", SystemPara.GetToken());
+                httpHandler.AddHeader("id", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddHeader("Referer", SystemPara.GetUserId());
+                httpHandler.AddHeader("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string bilibili_URL = string.Format("{0}functype=imgUpdSign", SystemPara.Bilibili_URL);
-                text = (string)httpHandler.GetSite(bilibili_URL);
+                text = httpHandler.GetUrl(bilibili_URL);
                 // On success the parsed reply is not passed back to the page; only failures caught
                 // below reach it, through ShowError.
-                if (httpHandler.IsResultWebPage())
+                if (httpHandler.Error || text.TrimStart().StartsWith("<"))
                 {
                     jObject["Success"] = false;
-                    jObject["Msg"] = httpHandler.WebPageKind();
+                    jObject["Msg"] = (httpHandler.Error ? httpHandler.ErrorMsg : "html");
                 }
                 else
                 {
-                    jObject = (JObject)JsonHandler.GetJsonObjectSimple(HttpUtility.HtmlDecode(text));
+                    jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.HtmlDecode(text));
                 }
             }
             catch (Exception ex)
             {
-                NLogHandler.LogAdd(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("JSBackCallFun").ExecuteJavascript(string.Concat("ShowError(", JsonConvert.ToString("错误,120"), ")"));
             }
         }
@@ -179,30 +174,28 @@ namespace ZalneZo
             string text = string.Empty;
             try
             {
-                HttpHandler httpHandler = new HttpHandler();
-                httpHandler.ApiRetryNumWhenLossConnection = 2;
-                httpHandler.IsChromiumLikeAp = true;
-                httpHandler.SetHead("X-Requested-With", SystemPara.Instance.LoginInfo.Token);
-                httpHandler.SetHead("id", HttpUtility.UrlEncode(param.ToString()));
-                httpHandler.SetHead("Referer", SystemPara.Instance.LoginInfo.UID);
-                httpHandler.SetHead("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
+                wwHttp httpHandler = new wwHttp();
+                httpHandler.AddHeader("X-Requested-With", SystemPara.GetToken());
+                httpHandler.AddHeader("id", HttpUtility.UrlEncode(param.ToString()));
+                httpHandler.AddHeader("Referer", SystemPara.GetUserId());
+                httpHandler.AddHeader("User-Agent", TimeHelper.GetTimeStamp(DateTime.Now.ToUniversalTime()).ToString());
                 string bilibili_URL = string.Format("{0}functype=updSignMsg", SystemPara.Bilibili_URL);
-                text = (string)httpHandler.GetSite(bilibili_URL);
+                text = httpHandler.GetUrl(bilibili_URL);
                 // As with the switch update, the parsed reply is kept local and the page is told
                 // only about exceptions.
-                if (httpHandler.IsResultWebPage())
+                if (httpHandler.Error || text.TrimStart().StartsWith("<"))
                 {
                     jObject["Success"] = false;
-                    jObject["Msg"] = httpHandler.WebPageKind();
+                    jObject["Msg"] = (httpHandler.Error ? httpHandler.ErrorMsg : "html");
                 }
                 else
                 {
-                    jObject = (JObject)JsonHandler.GetJsonObjectSimple(HttpUtility.HtmlDecode(text));
+                    jObject = (JObject)JsonConvert.DeserializeObject(HttpUtility.HtmlDecode(text));
                 }
             }
             catch (Exception ex)
             {
-                NLogHandler.LogAdd(ex);
+                MyDebug.debug(ex);
                 ((HtmlUIForm)pForm).Chromium.Browser.GetFrame("JSBackCallFun").ExecuteJavascript(string.Concat("ShowError(", JsonConvert.ToString("错误,120"), ")"));
             }
         }

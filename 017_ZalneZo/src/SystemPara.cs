@@ -65,7 +65,7 @@ namespace ZalneZo
         /// <summary>
         /// 域名
         /// </summary>
-        public static string SG_URL = "http://keepsa.zoossoft.com/api/";
+        public static string SG_URL = System.Configuration.ConfigurationManager.AppSettings["SG_URL"] ?? "http://keepsa.zoossoft.com/api/";
 
         //360域名
         public static string Briretro_360URL = System.Configuration.ConfigurationManager.AppSettings["Briretro_360URL"] ?? "http://leavingservice-360.zoossoft.com/api/";

@@ -22,10 +22,10 @@ namespace ZalneZo
 				if (this.GetAuthData("该试6"))
 				{
 					JObject jobject2 = new JObject();
-					jobject2.Add("绒绝擔擛", UserContext.Current.LoginUser.WxOpenUserId);
-					jobject2.Add("绌市撤", UserContext.Current.LoginUser.Token);
+					jobject2.Add("绒绝擔擛", PublicData.Instance.InitData.Siteid);
+					jobject2.Add("绌市撤", SystemPara.GetToken());
 					jobject2.Add("漖膖落滣潅漢潹潥漋潦浉", DateTime.Now.ToUniversalTime().Ticks.ToString());
-					text = (string)AppConfig.GetSetting("是谨韫郈", "瀩曬潼滋深潦滓潨滦湩滓湩澄潟濄瀊濷漯澄");
+					text = (System.Configuration.ConfigurationManager.AppSettings["是谨韫郈"] ?? "瀩曬潼滋深潦滓潨滦湩滓湩澄潟濄瀊濷漯澄");
 					string text2 = HttpUtil.SendHttpPost(text, jobject2.ToString(), 30000);
 					// An empty reply leaves jobject as a new empty JObject, so the page gets "{}"
 					// rather than nothing.
@@ -47,8 +47,8 @@ namespace ZalneZo
 			catch (Exception ex)
 			{
 				// Every exception, whether from the network, the parse or the script call, is
-				// shown to the user and also reported to the page. The page is never left waiting.
-				Tip.Warn("温狥狆獐暌獩", ex);
+				// logged (Tip.Warn, not in the repo) and also reported to the page. The page is never left waiting.
+				MyDebug.debug("温狥狆獐暌獩", ex);
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("温狥狆獐暌獩" + JsonConvert.SerializeObject("獐蚎满渴炀濩") + "籆籆");
 			}
 		}
@@ -65,11 +65,11 @@ namespace ZalneZo
 			{
 				string text = string.Empty;
 				JObject jobject2 = new JObject();
-				jobject2.Add("绒绝擔擛", UserContext.Current.LoginUser.WxOpenUserId);
+				jobject2.Add("绒绝擔擛", PublicData.Instance.InitData.Siteid);
 				jobject2.Add("滘灤瀩浛潹潥潨滦潨漿瀮", param.ToString());
-				jobject2.Add("绌市撤", UserContext.Current.LoginUser.Token);
+				jobject2.Add("绌市撤", SystemPara.GetToken());
 				jobject2.Add("漖膖落滣潅漢潹潥漋潦浉", DateTime.Now.ToUniversalTime().Ticks.ToString());
-				text = (string)AppConfig.GetSetting("是谨韫", "瀩曬潼滋深潦滓潨滦湩滓湩澄潟濄瀊濷漯澄");
+				text = (System.Configuration.ConfigurationManager.AppSettings["是谨韫"] ?? "瀩曬潼滋深潦滓潨滦湩滓湩澄潟濄瀊濷漯澄");
 				string text2 = HttpUtil.SendHttpPost(text, jobject2.ToString(), 30000);
 				flag = text2.Length != 0;
 				if (flag)
@@ -78,12 +78,12 @@ namespace ZalneZo
 				}
 				// The change is logged whenever the post returns, even if the reply is empty or
 				// reports a failure. It is not logged if the post or the parse throws.
-				OperationLogger.Add(OperationType.XIUGAI, OperationContent.KUAIYINGYONG, "");
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.KUAIYINGYONG, "");
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("演湃浄潥涠漷潥诣" + (jobject == null ? null : jobject.ToString()) + "籆籆");
 			}
 			catch (Exception ex)
 			{
-				Tip.Warn("温狥狆獐暌獩", ex);
+				MyDebug.debug("温狥狆獐暌獩", ex);
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("温狥狆獐暌獩" + JsonConvert.SerializeObject("獐蚎满渴炀濩") + "籆籆");
 			}
 		}
@@ -101,13 +101,13 @@ namespace ZalneZo
 				string text = string.Empty;
 				if (this.GetAuthData("諥崁淑漉慠潊"))
 				{
-					text = (string)AppConfig.GetSetting("諥崁淑漉", "潧濵湁漉潡潤潃濸濵濼漄潦浉");
+					text = (System.Configuration.ConfigurationManager.AppSettings["諥崁淑漉"] ?? "潧濵湁漉潡潤潃濸濵濼漄潦浉");
 					// Unlike the robot requests, this body has no token and no timestamp, only the
 					// user id and the key.
 					string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(new ModParameter
 					{
-						paras = new string[] { "漼濽滄漡滗漉浰滦湩激潣漨消滦浉" },
-						WxOpenUserId = UserContext.Current.LoginUser.WxOpenUserId
+						keys = new string[] { "漼濽滄漡滗漉浰滦湩激潣漨消滦浉" },
+						siteid = PublicData.Instance.InitData.Siteid
 					}), 30);
 					flag = text2.Length != 0;
 					if (flag)
@@ -123,7 +123,7 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				Tip.Warn("温狥狆獐暌獩", ex);
+				MyDebug.debug("温狥狆獐暌獩", ex);
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("温狥狆獐暌獩" + JsonConvert.SerializeObject("獐蚎满渴炀濩") + "籆籆");
 			}
 		}
@@ -140,27 +140,27 @@ namespace ZalneZo
 				// serialized with it.
 				ModSetCompanyInfoRquest revdata = new ModSetCompanyInfoRquest
 				{
-					WxOpenUserId = UserContext.Current.LoginUser.WxOpenUserId,
+					siteid = PublicData.Instance.InitData.Siteid,
 					settings = settings
 				};
 				settings.Add(new ModSetCompanyInfoType
 				{
-					para = "漼濽滄漡滗漉浰滦湩激潣漨消滦浉",
+					key = "漼濽滄漡滗漉浰滦湩激潣漨消滦浉",
 					value = param.ToString()
 				});
-				text = (string)AppConfig.GetSetting("諥崁淑漉", "潧濵湁漉潡潤潃濸濵濼漄潦浉");
+				text = (System.Configuration.ConfigurationManager.AppSettings["諥崁淑漉"] ?? "潧濵湁漉潡潤潃濸濵濼漄潦浉");
 				string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(revdata), 30000);
 				flag = text2.Length != 0;
 				if (flag)
 				{
 					jobject = (JObject)JsonConvert.DeserializeObject(text2);
 				}
-				OperationLogger.Add(OperationType.XIUGAI, OperationContent.TOUTIAODOUYIN, "");
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.TOUTIAODOUYIN, "");
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("演湃浄潥涠漷潥诣" + (jobject == null ? null : jobject.ToString()) + "籆籆");
 			}
 			catch (Exception ex)
 			{
-				Tip.Warn("温狥狆獐暌獩", ex);
+				MyDebug.debug("温狥狆獐暌獩", ex);
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("温狥狆獐暌獩" + JsonConvert.SerializeObject("獐蚎满渴炀濩") + "籆籆");
 			}
 		}
@@ -177,11 +177,11 @@ namespace ZalneZo
 				string text = string.Empty;
 				if (this.GetAuthData("諥重淑滩凄諆濸满湡慢瀈浘滨淦"))
 				{
-					text = (string)AppConfig.GetSetting("諥崁淑漉", "漱湩滓湩澄潟潡濽滄滩滦");
+					text = (System.Configuration.ConfigurationManager.AppSettings["諥崁淑漉"] ?? "漱湩滓湩澄潟潡濽滄滩滦");
 					string param2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(new ModParameter
 					{
-						paras = new string[] { "漼濽滄漡滗漉浰滦湩激潣漨消滦浉" },
-						WxOpenUserId = UserContext.Current.LoginUser.WxOpenUserId
+						keys = new string[] { "漼濽滄漡滗漉浰滦湩激潣漨消滦浉" },
+						siteid = PublicData.Instance.InitData.Siteid
 					}), 30);
 					flag = param2.Length != 0;
 					if (flag)
@@ -197,7 +197,7 @@ namespace ZalneZo
 			}
 			catch (Exception ex)
 			{
-				Tip.Warn("温狥狆獐暌獩", ex);
+				MyDebug.debug("温狥狆獐暌獩", ex);
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("温狥狆獐暌獩" + JsonConvert.SerializeObject("獐蚎满渴炀濩") + "籆籆");
 			}
 		}
@@ -215,15 +215,15 @@ namespace ZalneZo
 				List<ModSetCompanyInfoType> settings = new List<ModSetCompanyInfoType>();
 				ModSetCompanyInfoRquest revdata = new ModSetCompanyInfoRquest
 				{
-					WxOpenUserId = UserContext.Current.LoginUser.WxOpenUserId,
+					siteid = PublicData.Instance.InitData.Siteid,
 					settings = settings
 				};
 				settings.Add(new ModSetCompanyInfoType
 				{
-					para = "漼濽滄漡滗漉浰滦湩激潣漨消滦浉",
+					key = "漼濽滄漡滗漉浰滦湩激潣漨消滦浉",
 					value = param.ToString()
 				});
-				text = (string)AppConfig.GetSetting("諥崁淑漉", "漱湩滓湩澄潟潡濽滄滩滦");
+				text = (System.Configuration.ConfigurationManager.AppSettings["諥崁淑漉"] ?? "漱湩滓湩澄潟潡濽滄滩滦");
 				string text2 = HttpUtil.SendHttpPost(text, JsonConvert.SerializeObject(revdata), 30000);
 				flag = text2.Length != 0;
 				if (flag)
@@ -233,11 +233,11 @@ namespace ZalneZo
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("演湃浄潥涠漷潥诣" + (jobject == null ? null : jobject.ToString()) + "籆籆");
 				// This log call comes after the page call. If ExecuteJavascript throws, the save
 				// is not logged, unlike the other two save methods.
-				OperationLogger.Add(OperationType.XIUGAI, OperationContent.WEIXINXIAOCHENGXU, "");
+				OperationLog.AddOperationLog(OperationType.XIUGAI, OperationContent.WEIXINXIAOCHENGXU, "");
 			}
 			catch (Exception ex)
 			{
-				Tip.Warn("温狥狆獐暌獩", ex);
+				MyDebug.debug("温狥狆獐暌獩", ex);
 				((HtmlUIForm)this.pForm).Chromium.Browser.GetFrame("淋浄滦浉滦").ExecuteJavascript("温狥狆獐暌獩" + JsonConvert.SerializeObject("獐蚎满渴炀濩") + "籆籆");
 			}
 		}

@@ -47,3 +47,43 @@ namespace nOUbQC8wICq7U51HDb
         public static string zWuONsorAi() => "#" + nameof(zWuONsorAi);
     }
 }
+
+namespace KSC1dxCGkK6KMKgoBcL
+{
+    /// <summary>The obfuscator runtime's type-token resolver (018): the tokens are the lost original assembly's, so it resolves none.</summary>
+    public static class VyGbwECgjHK0ZusDd6E
+    {
+        public static System.RuntimeTypeHandle Ss3ZXrFs88Uqh(int token) => default(System.RuntimeTypeHandle);
+    }
+}
+
+/// <summary>018 (ZENNETECBusinessUtil.IsLvChongChong): the decryptor of a site id that the code hides; answers a placeholder and decodes nothing.</summary>
+public sealed class BusinessUtility
+{
+    public static readonly BusinessUtility Instance = new BusinessUtility();
+    public string Decrypt2(string cipherText) => "#" + cipherText;
+}
+
+/// <summary>018 (CefAsyncTalkTree.2): a string getter by number whose table is not in the repo; answers the placeholder "#n".</summary>
+public static class APPResourceStringHelper
+{
+    public static string GetString(int number) => HiddenStrings.Placeholder.Of(number);
+}
+
+/// <summary>018 (CefAsyncTalkTree.2): the keys of a table of the code's strings moved out of sight.</summary>
+public enum LocalString { txt_jstowinvar_resourse_low_chat_id, txt_jstowinvar_resourse_low_zhanghu_sn }
+
+/// <summary>That table: each key answers the placeholder "#key" and decodes nothing.</summary>
+public static class LocalStrings
+{
+    public static string Get(LocalString key) => "#" + key;
+}
+
+namespace iiVHWbxpcFlIn0HKa0
+{
+    /// <summary>An obfuscator runtime helper (018 CefAsyncTalkTree.14): does nothing.</summary>
+    public static class XZs9tYRSutMrQHW4ww
+    {
+        public static object k1CjTNrc0F(object a, object c, object e, object g, object i, object k, object l) => null;
+    }
+}

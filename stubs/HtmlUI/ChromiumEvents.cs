@@ -69,6 +69,7 @@ namespace Chromium.Event
 namespace Chromium
 {
     public enum CfxContextMenuMediaType { None = 0, Image = 1, Video = 2, Audio = 3, File = 4, Plugin = 5 }
+    public enum CfxMenuItemType { None = 0, Command = 1, Separator = 4 }
 
     public class CfxContextMenuParams
     {
@@ -86,6 +87,7 @@ namespace Chromium
         public bool Clear() { items.Clear(); return true; }
         public bool AddSeparator() { items.Add(new KeyValuePair<int, string>(-1, "")); return true; }
         public bool AddItem(int commandId, string label) { items.Add(new KeyValuePair<int, string>(commandId, label)); return true; }
+        public CfxMenuItemType GetTypeAt(int index) => index < 0 || index >= items.Count ? CfxMenuItemType.None : items[index].Key == -1 ? CfxMenuItemType.Separator : CfxMenuItemType.Command;
         public bool RemoveAt(int index) { if (index < 0 || index >= items.Count) return false; items.RemoveAt(index); return true; }
     }
 }

@@ -31,10 +31,17 @@ namespace Net.HtmlUI
     }
 
     /// <summary>A page object: named functions and child objects, reached from the page by name.</summary>
+    /// <summary>A value put on a page object (018 frmMain.9).</summary>
+    public class JSProperty
+    {
+        public object Value { get; set; }
+    }
+
     public class JSObject
     {
         internal readonly Dictionary<string, JSFunction> Functions = new Dictionary<string, JSFunction>();
         internal readonly Dictionary<string, JSObject> Objects = new Dictionary<string, JSObject>();
+        internal readonly Dictionary<string, JSProperty> Properties = new Dictionary<string, JSProperty>();
         public ChromiumWebBrowser Browser { get; internal set; }
 
         public JSObject() { }
@@ -50,6 +57,9 @@ namespace Net.HtmlUI
                     AddFunction(attribute.Name).Execute += (sender, e) => target.Invoke(this, new object[] { e });
                 }
         }
+
+        /// <summary>A value that the page sees under a name on this object.</summary>
+        public void Add(string name, JSProperty property) => Properties[name] = property;
 
         /// <summary>A page function whose handler runs off the page's thread (here every handler does).</summary>
         public JSFunction RegisterAsyncJsFunction(string name, CfrV8HandlerExecuteEventHandler handler, bool isAsync = true)

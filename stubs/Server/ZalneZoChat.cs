@@ -241,6 +241,18 @@ namespace StandIn
         [Route("/api/shenma/")]
         static string ShenMaCategories(Request r)
         {
+            // MisaTo.44 posts the private/public categories here too: clientCode, c_key (the JSON, base64), RandomCode,
+            // GetTime; kept in zalnezo_shenma_private, answered as base64 JSON {ok}
+            if (r["c_key"] != null)
+            {
+                var kept = (JArray)Store.Read("zalnezo_shenma_private");
+                string data;
+                try { data = Encoding.UTF8.GetString(Convert.FromBase64String(r["c_key"])); }
+                catch (Exception) { return B64(new JObject { ["ok"] = false, ["msg"] = "c_key" }); }
+                kept.Add(new JObject { ["clientCode"] = r["clientCode"], ["data"] = data });
+                Store.Write("zalnezo_shenma_private", kept);
+                return B64(new JObject { ["ok"] = true });
+            }
             if (string.IsNullOrEmpty(r["data"])) return J(new JObject { ["State"] = false, ["Code"] = "data" });
             string cuid;
             try { cuid = Encoding.UTF8.GetString(Convert.FromBase64String(r["cuid"] ?? "")); }
@@ -283,6 +295,18 @@ namespace StandIn
         [Route("/api/360/")]
         static string Data360(Request r)
         {
+            // MisaTo.44 posts the 360 private/public categories here (clientCode, c_key = base64 JSON): zalnezo_360_private,
+            // answered as base64 JSON {ok}
+            if (r["c_key"] != null)
+            {
+                var kept = (JArray)Store.Read("zalnezo_360_private");
+                string sent;
+                try { sent = Encoding.UTF8.GetString(Convert.FromBase64String(r["c_key"])); }
+                catch (Exception) { return B64(new JObject { ["ok"] = false, ["msg"] = "c_key" }); }
+                kept.Add(new JObject { ["clientCode"] = r["clientCode"], ["data"] = sent });
+                Store.Write("zalnezo_360_private", kept);
+                return B64(new JObject { ["ok"] = true });
+            }
             if (string.IsNullOrEmpty(r["token"])) return J(new JObject { ["result"] = false, ["msg"] = "token" });
             var all = Store.Read("zalnezo_360data", new JObject()) as JObject ?? new JObject();
             var user = r["userid"] ?? "";

@@ -1,7 +1,8 @@
 // Stand-in for wwHttp, the outside form-posting HTTP helper that 002, 004 and 017 call and that is not in the repo
 // (004's notes and issue 5: one shared stand-in in stubs/). Namespace: the one 002 imports and 017 names in full.
 // Keys are collected with AddPostKey, then GetUrl/GetUrlStream sends them (a GET when none were added),
-// PostMode 1 url-encoded, 2 multipart; the reply's headers are kept in Headers, a failure sets Error/ErrorMsg.
+// AddHeader's headers go with the request (User-Agent, Referer, Accept and Content-Type through the request's
+// properties; Content-Length is the body's); PostMode 1 url-encoded, 2 multipart; the reply's headers are kept in Headers, a failure sets Error/ErrorMsg.
 // jieya_Stream ("decompress stream") reads a reply body, unpacking a deflate body unless noz ("not zipped").
 using System;
 using System.Collections.Generic;
@@ -72,7 +73,19 @@ namespace HistoryRecord.Common.Http
                 var request = (HttpWebRequest)WebRequest.Create(url);
                 request.KeepAlive = KeepAlive;
                 request.Timeout = Timeout * 1000;
-                request.Headers.Add(requestHeaders);
+                foreach (string name in requestHeaders)
+                {
+                    var value = requestHeaders[name];
+                    switch (name.ToLowerInvariant())
+                    {
+                        case "user-agent": request.UserAgent = value; break;
+                        case "referer": request.Referer = value; break;
+                        case "accept": request.Accept = value; break;
+                        case "content-type": request.ContentType = value; break;
+                        case "content-length": break;
+                        default: request.Headers[name] = value; break;
+                    }
+                }
                 if (fields.Count > 0)
                 {
                     request.Method = "POST";

@@ -83,6 +83,21 @@ public sealed class Page : IDisposable
 
     static bool IsScript(string line, string callback) => !line.StartsWith("call> ") && line.Contains(callback + "(");
 
+    /// <summary>As Call, for scripts whose function name is a hidden string (no "(" after it): waits for a script line
+    /// that holds the text.</summary>
+    public string CallFor(string line, string text)
+    {
+        int before = Lines().Count(l => !l.StartsWith("call> ") && l.Contains(text));
+        new Thread(() => Form.Call(line)) { IsBackground = true }.Start();
+        for (int i = 0; i < 200; i++)
+        {
+            var found = Lines().Where(l => !l.StartsWith("call> ") && l.Contains(text)).Skip(before).FirstOrDefault();
+            if (found != null) return found;
+            Thread.Sleep(50);
+        }
+        throw new TimeoutException(text + " never came: " + string.Join("\n", Lines()));
+    }
+
     // the page stand-in writes the log as it goes: read it shared (File.ReadAllText collides with its writes under Mono)
     string[] Lines() => File.Exists(log) ? Shared(log).Replace("\r", "").Split(new[] { "\n" }, StringSplitOptions.None)
         .Aggregate(new System.Collections.Generic.List<string>(), (a, l) => { if (l.Contains("> ") && !l.StartsWith(" ")) a.Add(l); else if (a.Count > 0) a[a.Count - 1] += l; return a; }).ToArray() : new string[0];

@@ -10,3 +10,23 @@ namespace ZalneZo
         private static string LoadString(int number) => HiddenStrings.Placeholder.Of(number);
     }
 }
+
+namespace ZalneZo
+{
+    partial class MisaTo
+    {
+        // MisaTo.17 calls the same decryptor under an obfuscated name: placeholders as well.
+        private static string oEqucCEXUvltcbfSIih(int number) => HiddenStrings.Placeholder.Of(number);
+    }
+}
+
+namespace ZalneZo
+{
+    partial class MisaTo
+    {
+        // MisaTo.7 takes its landing-page path from a literal hidden by Common.Getsveh0 ("qtsM^lsW"), whose decoder is not
+        // in the repo (and whose class name is a namespace of the part): the placeholder "#" + the literal, as for the
+        // numbered hidden strings.
+        private static string Getsveh0(string hidden) => "#" + hidden;
+    }
+}

@@ -1,5 +1,6 @@
 // Stand-in for the commercial ComponentOne zip library (C1.C1Zip) over System.IO.Compression: only the members
-// that the backup and restore code calls (Create, Open, Entries.Add/Count/[i]/Extract, Close).
+// that 012's backup and restore code and 018's history download call (Create, Open, Entries.Add/Count/[i]/Extract,
+// an entry's OpenReader, Close).
 namespace C1.C1Zip
 {
     using System;
@@ -22,6 +23,7 @@ namespace C1.C1Zip
     {
         internal ZipArchiveEntry Entry;
         public string FileName => Entry.FullName;
+        public Stream OpenReader() => Entry.Open();
     }
 
     public class C1ZipEntryCollection
