@@ -79,6 +79,116 @@ namespace EllaTec.Codes
         }
 
         /// <summary>
+        /// The text made safe to stand as a value in the page (the chat packet's source page, page name, session
+        /// title): line breaks dropped, quotes and angle brackets as HTML entities; never null.
+        /// </summary>
+        public static string ToSafeKey(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return string.Empty;
+            }
+            return text.Replace("\r", "").Replace("\n", "").Replace("\"", "&quot;").Replace("'", "&#39;").Replace("<", "&lt;").Replace(">", "&gt;");
+        }
+
+        /// <summary>
+        /// The value as T: null gives default(T); a string target gets the text of a string or IConvertible value and the
+        /// JSON of any other object; other targets take the value itself when it is a T, else Convert.ChangeType, else
+        /// default(T).
+        /// </summary>
+        public static T As<T>(this object value)
+        {
+            if (value == null)
+            {
+                return default(T);
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            if (typeof(T) == typeof(string))
+            {
+                object text = value is IConvertible ? Convert.ToString(value) : JsonConvert.SerializeObject(value);
+                return (T)text;
+            }
+            try
+            {
+                return value is IConvertible ? (T)Convert.ChangeType(value, typeof(T)) : default(T);
+            }
+            catch (Exception)
+            {
+                return default(T);
+            }
+        }
+
+        /// <summary>The value as T as As&lt;T&gt; converts it, or defaultValue when the value is null or does not convert.</summary>
+        public static T AsTo<T>(this object value, T defaultValue)
+        {
+            if (value == null)
+            {
+                return defaultValue;
+            }
+            if (value is T)
+            {
+                return (T)value;
+            }
+            try
+            {
+                return value is IConvertible ? (T)Convert.ChangeType(value, typeof(T)) : defaultValue;
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+
+        /// <summary>A setting text as the seat's settings store it (URL-encoded), decoded; "" for null.</summary>
+        public static string DecodeSetting(string text)
+        {
+            return HttpUtility.UrlDecode(text ?? string.Empty);
+        }
+
+        /// <summary>Base64 text decoded as UTF-8; "" when the text is empty or not Base64.</summary>
+        public static string Base64ToUTF8String(this string base64)
+        {
+            try
+            {
+                return string.IsNullOrEmpty(base64) ? string.Empty : Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+            }
+            catch (FormatException)
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>Base64 text decoded as GBK (code page 936, the default code page of the Chinese Windows these texts come from;
+        /// the system default where GBK is not installed); "" when the text is empty or not Base64.</summary>
+        public static string Base64ToString(this string base64)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(base64))
+                {
+                    return string.Empty;
+                }
+                Encoding gbk;
+                try
+                {
+                    gbk = Encoding.GetEncoding(936);
+                }
+                catch (Exception)
+                {
+                    gbk = Encoding.Default;
+                }
+                return gbk.GetString(Convert.FromBase64String(base64));
+            }
+            catch (FormatException)
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
         /// 字符串转为Json格式
         /// </summary>
         /// <param name="str"></param>

@@ -164,7 +164,7 @@ namespace EllaTec.Codes.Bal
                                 }
                                 else
                                 {
-                                    SolbeviaDotComBusinessUtil.OpenSolbeviaBrowser(mEnctype);
+                                    PWT71499393BusinessUtil.OpenBrowser(mEnctype);
                                 }
                                 // This reports that a browser open was requested for the enctype.
                                 // The enctype itself is not validated here.
@@ -414,7 +414,7 @@ namespace EllaTec.Codes.Bal
                             {
                                 task = Task<JObject>.Factory.StartNew(() =>
                                 {
-                                    return ALA61519016BusinessUtil.GetChatInfo(sid);
+                                    return PWT71499393BusinessUtil.GetChatInfo(sid);
                                 });
                                 task.ContinueWith(tt =>
                                 {

@@ -26,13 +26,13 @@ namespace EllaTec.Codes.Bal
         {
             try
             {
-                if (chatItem.IsSwtChat)
+                if (chatItem.AppType == EnumAppType.SWT)
                 {
                     // Only online new guests not yet synced are pushed; every other chat item
                     // passes through without any call.
-                    if (chatItem.IsOnline && chatItem.IsNewGuest && !chatItem.IsSynced)
+                    if (chatItem.IsInChat && chatItem.IsNewGuest && !chatItem.IsSynced)
                     {
-                        string ssid = chatItem.ExtendInfo.SSID;
+                        string ssid = chatItem.TG360Info?.QuDaoSid;
                         // Any failure while resolving the SSID is swallowed so the guest info is
                         // still pushed, with whatever SSID was found so far or none.
                         try
@@ -41,13 +41,13 @@ namespace EllaTec.Codes.Bal
                             // guest explain text, is only a fallback when it is empty.
                             if (string.IsNullOrEmpty(ssid))
                             {
-                                string ssidListJson = chatItem.ExtendInfo.SSIDList;
+                                string ssidListJson = chatItem.TG360Info.QuDaoSidList;
                                 // An empty list value, or one equal to the decoded sentinel
                                 // string, counts as having no list, so the explain text is parsed
                                 // instead.
                                 if (string.IsNullOrEmpty(ssidListJson) || ssidListJson == DecodeString(98890))
                                 {
-                                    string explain = chatItem.GuestInfo.Explain;
+                                    string explain = chatItem.SwtVisitorInfo.Info3;
                                     if (!string.IsNullOrEmpty(explain))
                                     {
                                         // The explain text is URL-decoded before parsing, so the
@@ -79,11 +79,11 @@ namespace EllaTec.Codes.Bal
                         {
                         }
                         JObject guestInfo = new JObject();
-                        guestInfo.Add(DecodeString(33612), chatItem.GuestInfo.GuestId);
-                        guestInfo.Add(DecodeString(6546), chatItem.GuestName);
-                        guestInfo.Add(DecodeString(98794), chatItem.ExtendInfo.SearchWord);
+                        guestInfo.Add(DecodeString(33612), chatItem.SwtVisitorInfo.VisitorID);
+                        guestInfo.Add(DecodeString(6546), chatItem.VisitorName);
+                        guestInfo.Add(DecodeString(98794), chatItem.SwtVisitorInfo.SearchKey);
                         guestInfo.Add(DecodeString(98814), ssid);
-                        guestInfo.Add(DecodeString(98928), chatItem.LandingPage);
+                        guestInfo.Add(DecodeString(98928), chatItem.SwtVisitorInfo.FirstURL);
                         guestInfo.Add(DecodeString(100344), remark);
                         bool pushed = PushToSwtPool(guestInfo, syncItem.SwtAccount, syncItem.PoolServer);
                         // A failed push is reported to the page by script, not by exception, so
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Bal
             {
                 JArray messages = new JArray();
                 chatItem.ShowMsgCount = 0;
-                List<ModChatMsgItem> msgList = chatItem.ChatMsgList.GetShowChatList(chatItem.ShowMsgStart, true);
+                List<ModChatMsgItem> msgList = chatItem.ChatMsgList.GetShowChatList(chatItem.ShowMsgIndex, true);
                 // ShowMsgCount is reset to zero first so it reads zero if GetShowChatList throws;
                 // it then holds the count before filtering, not the number of messages sent to the
                 // page.
@@ -124,13 +124,14 @@ namespace EllaTec.Codes.Bal
                 {
                     foreach (ModChatMsgItem msg in msgList)
                     {
-                        if (msg.IsRecalled && AsApplication.SystemSettingInfo.HideRecalledMessage)
+                        if (msg.IsCheHui && AsApplication.SystemSettingInfo.HideRecalledMessage)
                         {
                             continue;
                         }
-                        // In WeChat groups, operator messages whose content does not parse as JSON
-                        // are left out of the display list.
-                        if (chatItem.AppType == EnumAppType.WeChat && chatItem.TalkerInfo.IsGroup && msg.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(msg.Content, false) == null)
+                        // For WeChat chats of the sites that hide SWT's automatic messages
+                        // (WechatHideSwtAutoMsg), operator messages whose content does not parse as
+                        // JSON are left out of the display list.
+                        if (chatItem.AppType == EnumAppType.WeChat && EllaTec.Codes.DingZhi.WechatHideSwtAutoMsg.IsHideSwtAutoMsg(chatItem.AppID) && msg.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(msg.Content, false) == null)
                         {
                             continue;
                         }
@@ -140,7 +141,7 @@ namespace EllaTec.Codes.Bal
                         {
                             continue;
                         }
-                        JObject msgJson = msg.ToJObject();
+                        JObject msgJson = msg.GetJson();
                         // Emoticon markup is converted per platform: WeChat and QQKF share one
                         // converter, XIAOHS has its own, and every other app type uses the SWT
                         // converter.
@@ -150,7 +151,7 @@ namespace EllaTec.Codes.Bal
                         }
                         else if (chatItem.AppType == EnumAppType.XIAOHS)
                         {
-                            msgJson[DecodeString(120578)] = ReplaceXhsFaceToHtml(msgJson[DecodeString(120578)].ToString());
+                            msgJson[DecodeString(120578)] = XiaoHSHelper.ReplaceFaceToHtml(msgJson[DecodeString(120578)].ToString());
                         }
                         else
                         {
@@ -164,11 +165,11 @@ namespace EllaTec.Codes.Bal
                 // account is set, so the page gets messages alone otherwise.
                 if (syncItem != null && !string.IsNullOrEmpty(syncItem.SwtAccount))
                 {
-                    if (syncItem.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.CustomPage))
+                    if (syncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.CustomPage))
                     {
-                        mainForm.ExecuteJavascript(DecodeString(633342) + HttpUtility.JavaScriptStringEncode(AsApplication.CurrentChatInfo.TalkerAccount) + DecodeString(13828), DecodeString(13496));
+                        mainForm.ExecuteJavascript(DecodeString(633342) + HttpUtility.JavaScriptStringEncode(AsApplication.CurrentChatInfo.SessionID) + DecodeString(13828), DecodeString(13496));
                     }
-                    data.Add(DecodeString(99316), BuildSwtGuestInfo(chatItem, syncItem));
+                    data.Add(DecodeString(99316), chatItem.GetJsonForSwtBodyChat(syncItem));
                     JArray tracks = new JArray();
                     List<ModSwtTrackInfo> trackInfos = chatItem.SwtTrackInfos;
                     if (trackInfos != null)
@@ -179,12 +180,12 @@ namespace EllaTec.Codes.Bal
                             // Track URLs are URL-decoded before being sent, so the page receives
                             // readable addresses.
                             trackJson[DecodeString(99342)] = HttpUtility.UrlDecode(track.PageUrl);
-                            trackJson[DecodeString(99366)] = track.VisitTime;
+                            trackJson[DecodeString(99366)] = track.TimeText;
                             tracks.Add(trackJson);
                         }
                     }
                     data.Add(DecodeString(99386), tracks);
-                    data.Add(DecodeString(633376), syncItem.ContainsGuest(chatItem.GuestId.ToString()));
+                    data.Add(DecodeString(633376), syncItem.ContainsGuest(chatItem.SwtVisitorInfo.VisitorID));
                 }
                 success = true;
             }
@@ -203,7 +204,7 @@ namespace EllaTec.Codes.Bal
 
         private void CefAsyncHome_ExecSendPersonalMessage(object sender, CfrV8HandlerExecuteEventArgs e)
         {
-            ThreadPool.QueueUserWorkItem(new WaitCallback(CefAsyncHome_ExecSendPersonalMessage_QQ));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(CefAsyncHome_ExecSendPersonalMessage_QQ));
         }
 
         private void CefAsyncHome_ExecSwitchWindowTopMost(object sender, CfrV8HandlerExecuteEventArgs e)
@@ -213,7 +214,7 @@ namespace EllaTec.Codes.Bal
                 // The toggled setting is saved before it is applied to the form, so the stored
                 // value and the window stay in step.
                 AsApplication.SystemSettingInfo.WindowTopMost = !AsApplication.SystemSettingInfo.WindowTopMost;
-                AsApplication.SaveConfig(EnumAppConfigNodeType.SystemParaSetting);
+                AccountConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemParaSetting);
                 mainForm.TopMost = AsApplication.SystemSettingInfo.WindowTopMost;
                 // A maximized window being made topmost gets a fixed border and its maximized
                 // bounds reset.
@@ -254,7 +255,8 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             string argument = e.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(StartTask), argument);
+            // the seat of that ID starts its task under the main window (ModSwtPoolSyncList.StartTask, as DaoLoginServer does after a login)
+            ThreadPool.QueueUserWorkItem(new WaitCallback(state => AsApplication.SwtTaskList.StartTask((string)state, mainForm)), argument);
         }
 
         private void CefAsyncHome_ExecStartOtherTask(object sender, CfrV8HandlerExecuteEventArgs e)
@@ -264,7 +266,21 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             string argument = e.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(StartOtherTask), argument);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(StartOtherTask), argument);
+        }
+
+        /// <summary>
+        /// A maximized window whose border was just changed keeps its old maximized bounds; it is
+        /// restored and maximized again so that the bounds fit the new border.
+        /// </summary>
+        private static void ResetMaximizedWindow(IntPtr handle)
+        {
+            Form form = Control.FromHandle(handle) as Form;
+            if (form != null && form.WindowState == FormWindowState.Maximized)
+            {
+                form.WindowState = FormWindowState.Normal;
+                form.WindowState = FormWindowState.Maximized;
+            }
         }
     }
 }

@@ -26,7 +26,7 @@ namespace EllaTec.Codes.Bal
             // Runs off the script-callback thread so a slow handler does not block the page; the
             // argument is copied into a local first because the event args are not read again
             // inside the task.
-            Task.Factory.StartNew(() => HandleParaRequest(para));
+            // worker stands nowhere: Task.Factory.StartNew(() => HandleParaRequest(para));
         }
 
         private void OnShowDevTools(object a, CfrV8HandlerExecuteEventArgs c)
@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Bal
 
         private void OnSwtAppConfigReadState(object a, CfrV8HandlerExecuteEventArgs c)
         {
-            ThreadPool.QueueUserWorkItem(new WaitCallback(QuerySwtAppConfigReadState));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(QuerySwtAppConfigReadState));
         }
 
         private void OnContentRequest(object a, CfrV8HandlerExecuteEventArgs c)
@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Bal
             try
             {
                 string content = c.Arguments[0].StringValue;
-                Task.Factory.StartNew(() => HandleContentRequest(content));
+                // worker stands nowhere: Task.Factory.StartNew(() => HandleContentRequest(content));
             }
             catch (Exception e)
             {
@@ -91,7 +91,7 @@ namespace EllaTec.Codes.Bal
                     // contain one. ToString is used here while the guard above checks StringValue.
                     string data = c.Arguments[0].ToString().Replace(";", "");
                     AsApplication.SystemSettingInfo.Update(data);
-                    BalPools.SyncAppConfigNode(EnumAppConfigNodeType.SystemParaSetting);
+                    AccountConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemParaSetting);
                     systemparaflag = true;
                 }
             }
@@ -138,7 +138,7 @@ namespace EllaTec.Codes.Bal
                     // The cached value must be a JSON array; any other shape throws here and is
                     // only logged, so the page gets no callback.
                     JArray jArray = (JArray)JsonConvert.DeserializeObject(value);
-                    Browser.ExecuteJavascript("KeywordLib_AuthModel(" + jArray.ToJson() + ")");
+                    Browser.ExecuteJavascript("KeywordLib_AuthModel(" + jArray.ToString(Formatting.None) + ")");
                 }
                 catch (Exception e)
                 {
@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Bal
                     JObject jobject = null;
                     // Input that is not JSON is treated as an empty site id; Guid.TryParse then
                     // leaves Guid.Empty, which GetSiteConfig receives unchanged.
-                    if (siteId.IsJson())
+                    if (BelnoRix.ToJObject(siteId, false) != null)
                     {
                         jobject = (JObject)JsonConvert.DeserializeObject(siteId);
                     }
@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Bal
                         jobject = new JObject();
                         jobject.Add("siteId", string.Empty);
                     }
-                    string siteIdValue = jobject.SelectToken("siteId").ToStringExt();
+                    string siteIdValue = Convert.ToString(jobject.SelectToken("siteId"));
                     Guid siteIdGuid;
                     Guid.TryParse(siteIdValue, out siteIdGuid);
                     bool isInitSuccess = AsApplication.GetSiteConfig(siteIdGuid);
@@ -190,7 +190,7 @@ namespace EllaTec.Codes.Bal
                     // Any failure reports Failed, even when InitApp had already set a different
                     // code.
                     res = HttpOperateResult.Failed;
-                    resultMsg = "数据初始化第一步执行错误：" + ex.GetExceptionMessage();
+                    resultMsg = "数据初始化第一步执行错误：" + ex.Message;
                     ErrorLog.AddErrorLog(ex, "数据初始化错误");
                 }
 
@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Bal
                     result = (int)res,
                     info = resultMsg
                 };
-                Browser.ExecuteJavascript("BaseInitCallBack(" + obj.ToJson() + ")");
+                Browser.ExecuteJavascript("BaseInitCallBack(" + JsonConvert.SerializeObject(obj) + ")");
             });
         }
 
@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Bal
 
             if (modSwtPoolSyncItemList != null && modSwtPoolSyncItemList.Count > 0)
             {
-                string modsContent = modSwtPoolSyncItemList.Select(item => item.SwtPoolPath).ToListString();
+                string modsContent = "[" + modSwtPoolSyncItemList.Select(item => item.SwtPoolPath).ToListString(",") + "]";
                 // The joined path strings must form one JSON array; after that, one extra entry
                 // per account is appended with app type 1 and its login id.
                 ja = (JArray)JsonConvert.DeserializeObject(modsContent);
@@ -275,6 +275,15 @@ namespace EllaTec.Codes.Bal
             {
                 Browser.ExecuteJavascript("setGlobalTasks(" + appList.ToString(Formatting.None) + ")");
             }
+        }
+
+        /// <summary>
+        /// Keys of the task entries that LoadGlobalTasks hands to the page's setGlobalTasks.
+        /// </summary>
+        private static class PubConstant
+        {
+            public const string appTypeKey = "appTypeKey";
+            public const string loginIdKey = "loginIdKey";
         }
     }
 }

@@ -50,18 +50,6 @@ namespace EllaTec.Codes.Bal
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetGongJiList(object a)
-		{
-			return DaoSwtServer.GetGongJiList((ModSwtPoolSyncItem)a);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool DeleteShiShiGongJi(object a, object c, int tiType)
-		{
-			return DaoSwtServer.DeleteShiShiGongJi((ModSwtPoolSyncItem)a, (string)c, tiType);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool JObjectContainsKey(object a, object c)
 		{
 			// ContainsKey only tests the key's presence. A key whose value is JSON null still

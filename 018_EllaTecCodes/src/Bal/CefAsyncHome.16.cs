@@ -22,7 +22,6 @@ namespace EllaTec.Codes.Bal
     public partial class CefAsyncHome : JSObject
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void DeleteAppConfig() => AppConfigClass.DeleteAppConfigFile();
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void RunAccountConfigStep() => AccountConfigClass.sPVjOk3Tyq();
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool SetOperatorState(object syncItem, int state) { return DaoSwtServer.SetOperatorState((ModSwtPoolSyncItem)syncItem, state); }
         /// <summary>
         /// Both script and argument must be strings or null. A null passes the casts unchanged and
@@ -86,11 +85,57 @@ namespace EllaTec.Codes.Bal
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void AddServerLog(object account, object visitorId, EnumMainHandle mainHandle, PribeVan handleSub, object recvid, object content)
         { DaoLogServer.AddLog((string)(account), (string)(visitorId), mainHandle, handleSub, (string)(recvid), (string)(content)); }
+        /// <summary>
+        /// This overload accepts placeholders {0} and {1} only; {2} or above throws
+        /// FormatException.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object FormatString(object arg0, object arg1, object arg2) { return string.Format((string)(arg0), arg1, arg2); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetSyncItemLeftTipJson(object syncItem) => ((ModSwtPoolSyncItem)(syncItem)).GetLeftTipJson();
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetChatLeftTipJson(object chatItem) => ((ModChatItem)(chatItem)).GetJsonForSwtLeftTipChat();
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetSystemTrackTotalCount() { return SystemPara.TrackTotalCount; }
+        /// <summary>
+        /// Expression.Not needs a non-null operand, or it throws ArgumentNullException. The operand
+        /// must be boolean or integral, or have a user-defined ! operator; for booleans the result
+        /// is logical NOT and for integers bitwise complement.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object ExpressionNot(object exp) { return System.Linq.Expressions.Expression.Not((System.Linq.Expressions.Expression)(exp)); }
+        /// <summary>
+        /// RuntimeHelpers.InitializeArray copies a field's static data block into the array. The
+        /// array's element type and length must match that block, or the call throws.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void InitializeArrayData(object values, RuntimeFieldHandle fieldHandle) { System.Runtime.CompilerServices.RuntimeHelpers.InitializeArray((Array)(values), fieldHandle); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiJiaVisitor(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiJiaVisitor;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiJiaOperator(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiJiaOperator;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiaoHaoVisitor(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiaoHaoVisitor;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeJiaoHaoOperator(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_JiaoHaoOperator;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeYiBanVisitor(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_YiBanVisitor;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static int GetHistoryChatTypeYiBanOperator(object setting) => ((ModSwtSetting)(setting)).HistoryChatType_YiBanOperator;
+        /// <summary>
+        /// This overload accepts placeholder {0} only, so a format using {1} throws
+        /// FormatException.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object FormatString(object format, object arg0) { return string.Format((string)(format), arg0); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetChatItemFromList(object chatList, object chatId) => ((ModChatList)(chatList)).GetChatItem((string)(chatId));
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsHasReleasedBaiduZhiNengTiRobot(object chatItem) { return DaoBdtgServer.CheckIsHasReleasedBaiduZhiNengTiRobot((ModChatItem)(chatItem)); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetVisitorInfo3(object visitorInfo) => ((ModSwtVisitorInfo)(visitorInfo)).Info3;
+        /// <summary>
+        /// JsonConvert.SerializeObject of null returns the text "null", not an empty string, so
+        /// callers testing for emptiness see a non-empty result.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object SerializeToJson(object visitorBaiduGeTiInfo_procTime) { return JsonConvert.SerializeObject(visitorBaiduGeTiInfo_procTime); }
+        /// <summary>
+        /// JObject.Property returns null when no property has this name, so callers must test for
+        /// null before reading Value.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetJObjectProperty(object jObject, object name) => ((JObject)(jObject)).Property((string)(name));
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object CheckString(object value) { return CheckDataUtil.Check_String(value); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool Is360TGVisitor360ChatNew(object chatItem) { return Dao360TGServerPlus.Is360TGVisitor_360ChatNew((ModChatItem)(chatItem)); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsCanReleaseQuDaoZhiNengKFRobot(object chatItem) { return Dao360TGServerPlus.CheckIsCanReleaseQuDaoZhiNengKFRobot((ModChatItem)(chatItem)); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsHasReleasedQuDaoZhiNengKFRobot(object chatItem) { return Dao360TGServerPlus.CheckIsHasReleasedQuDaoZhiNengKFRobot((ModChatItem)(chatItem)); }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetTG360Info(object chatItem) => ((ModChatItem)(chatItem)).TG360Info;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetQuDaoCookie(object chatItem) => ((ModChatItem)(chatItem)).qudaoCookie;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool Invoke360TGServerFirst(object target, object item, object orgmsgdata) { return Dao360TGServerPlus.mwS6P6Ujil(target, item, orgmsgdata); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckIsQuDaoZhiNengKFRobot(object chatItem) { return Dao360TGServerPlus.CheckIsQuDaoZhiNengKFRobot((ModChatItem)(chatItem)); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool CheckQuDaoZhiNengKFRobotStateByServerData(object chatItem) { return Dao360TGServerPlus.CheckQuDaoZhiNengKFRobotStateByServerData((ModChatItem)(chatItem)); }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static bool Invoke360TGServerSecond(object target, object item, object orgmsgdata) { return Dao360TGServerPlus.adM6SQdlcH(target, item, orgmsgdata); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void AddErrorLog(object obj) { ErrorLog.AddLog((string)(obj)); }
         /// <summary>
         /// ShowMsgIndex is stored as given with no range check. GetShowMsgIndex returns the same
@@ -139,7 +184,6 @@ namespace EllaTec.Codes.Bal
         /// the thread that owns the control.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static IntPtr GetControlHandle(object control) => ((Control)(control)).Handle;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void SetWinFullScreen(IntPtr hwnd) { ImportFromDLL.SetWinFullScreen(hwnd); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static object GetDefaultTaskFactory() { return Task.Factory; }
         /// <summary>
         /// StartNew runs the action on the default scheduler, usually a thread-pool thread. Code in

@@ -48,7 +48,7 @@ namespace EllaTec.Codes.Bal
                     {
                         string chatId = e.Arguments[0].StringValue;
                         string rightName = e.Arguments[1].StringValue;
-                        ModChatItem chatItem = (ModChatItem)AsApplication.ChatList[chatId];
+                        ModChatItem chatItem = AsApplication.ChatList.GetChatItem(chatId);
                         if (chatItem != null)
                         {
                             ModSwtPoolSyncItem item = null;
@@ -62,14 +62,14 @@ namespace EllaTec.Codes.Bal
                             if (sameSiteCount > 1 && !string.IsNullOrEmpty(JsonConvert.SerializeObject(AsApplication.CurrentChatInfo)))
                             {
                                 JObject chatInfo = JObject.Parse(JsonConvert.SerializeObject(AsApplication.CurrentChatInfo));
-                                item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(chatInfo["site_id"].ToString(), chatInfo["app_id"].ToString());
+                                item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(chatInfo["site_id"].ToString(), chatInfo["app_id"].ToString());
                             }
 
                             // Falls back to the chat's own site and app ids when only one account
                             // matches or the current chat's lookup found nothing.
                             if (item == null)
                             {
-                                item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(chatItem.AppID, chatItem.AppID);
+                                item = AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId);
                             }
 
                             if (item != null)
@@ -149,7 +149,7 @@ namespace EllaTec.Codes.Bal
                                         allowed = item.IsAdmin || !item.IsHasRight(EnumOperatorPurview.k63);
                                         // The chat owner may always add to the group, overriding
                                         // both the admin check and the purview flag.
-                                        if (chatItem.OwnerId == item.UserID)
+                                        if (chatItem.AppUserId == item.UserID)
                                         {
                                             allowed = true;
                                         }
@@ -180,7 +180,7 @@ namespace EllaTec.Codes.Bal
 
                 // Always sets a result, even after an exception, so the waiting page script is
                 // never left without an answer.
-                e.SetResult(new JValue(allowed));
+                e.SetReturnValue(CfrV8Value.CreateBool(allowed));
             }
         }
     }

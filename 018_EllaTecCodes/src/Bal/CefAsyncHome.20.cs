@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Chromium;
 using Chromium.Remote;
 using Chromium.Remote.Event;
@@ -14,6 +15,84 @@ namespace EllaTec.Codes.Bal
 {
     public partial class CefAsyncHome : JSObject
     {
+        /// <summary>
+        /// The main window: the handlers answer the page through it.
+        /// </summary>
+        private frmMain mainForm;
+
+        /// <summary>
+        /// Built once by the main window, which puts it on the page; each function is put on the
+        /// page under its handler's name.
+        /// </summary>
+        public CefAsyncHome(frmMain parentForm)
+        {
+            this.mainForm = parentForm;
+            // CefAsyncHome.20.cs
+            this.AddFunction("GetChatItemValue").Execute += GetChatItemValue;
+            this.AddFunction("GetFaceDomainInfo").Execute += GetFaceDomainInfo;
+            this.AddFunction("GetSystemSetting").Execute += GetSystemSetting;
+            this.AddFunction("GetResolvedPath").Execute += GetResolvedPath;
+            this.AddFunction("GetWaitingChatCount").Execute += GetWaitingChatCount;
+            // CefAsyncHome.3.cs
+            this.AddFunction("JSHasSwtFunctionAuth").Execute += this.JSHasSwtFunctionAuth;
+            this.AddFunction("JSIsMaximized").Execute += this.JSIsMaximized;
+            this.AddFunction("JSOpenMenuSwtNameList").Execute += this.JSOpenMenuSwtNameList;
+            this.AddFunction("JSAddActionInfo").Execute += this.JSAddActionInfo;
+            this.AddFunction("JSRunBackgroundTask").Execute += this.JSRunBackgroundTask;
+            this.AddFunction("JSOpenFolder").Execute += this.JSOpenFolder;
+            this.AddFunction("JSAllowChatInviteOnline").Execute += this.JSAllowChatInviteOnline;
+            this.AddFunction("JSGetSystemParamNames").Execute += this.JSGetSystemParamNames;
+            this.AddFunction("JSRunBackgroundRefresh").Execute += this.JSRunBackgroundRefresh;
+            this.AddFunction("JSOpenFile").Execute += this.JSOpenFile;
+            this.AddFunction("JSSetSystemShowRightMenuDataInfo").Execute += this.JSSetSystemShowRightMenuDataInfo;
+            this.AddFunction("JSDownloadFile").Execute += this.JSDownloadFile;
+            // CefAsyncHome.12.cs
+            this.AddFunction("CefAsyncHome_ExecSendPersonalMessage").Execute += this.CefAsyncHome_ExecSendPersonalMessage;
+            this.AddFunction("CefAsyncHome_ExecSwitchWindowTopMost").Execute += this.CefAsyncHome_ExecSwitchWindowTopMost;
+            this.AddFunction("CefAsyncHome_ExecApplyWindowTopMost").Execute += this.CefAsyncHome_ExecApplyWindowTopMost;
+            this.AddFunction("CefAsyncHome_ExecStartTask").Execute += this.CefAsyncHome_ExecStartTask;
+            this.AddFunction("CefAsyncHome_ExecStartOtherTask").Execute += this.CefAsyncHome_ExecStartOtherTask;
+            // CefAsyncHome.13.cs
+            this.AddFunction("OnParaRequest").Execute += this.OnParaRequest;
+            this.AddFunction("OnShowDevTools").Execute += this.OnShowDevTools;
+            this.AddFunction("OnSwtAppConfigReadState").Execute += this.OnSwtAppConfigReadState;
+            this.AddFunction("OnContentRequest").Execute += this.OnContentRequest;
+            this.AddFunction("OnGetSystemSetting").Execute += this.OnGetSystemSetting;
+            this.AddFunction("OnSystemSetting").Execute += this.OnSystemSetting;
+            this.AddFunction("OnGetKeywordLib").Execute += this.OnGetKeywordLib;
+            this.AddFunction("OnBaseInit").Execute += this.OnBaseInit;
+            this.AddWorkerFunction("LoadGlobalTasks", this.LoadGlobalTasks);
+            // CefAsyncHome.Infrastructure.cs
+            this.AddFunction("PreTaskJob").Execute += this.PreTaskJob;
+            this.AddFunction("GetChatSearchSSIDExplainJob").Execute += this.GetChatSearchSSIDExplainJob;
+            this.AddFunction("GetChatSearchSSIDExplainJobJustUpdate").Execute += this.GetChatSearchSSIDExplainJobJustUpdate;
+            // CefAsyncHome.7.cs: the workers answer through setSiteidUserSetsCallback, getSiteidUserSetsCallback, saveSiteidUserSetsCallback
+            this.AddWorkerFunction("OnSetSiteidUserSets", this.OnSetSiteidUserSets);
+            this.AddWorkerFunction("OnGetSiteidUserSets", this.OnGetSiteidUserSets);
+            this.AddWorkerFunction("OnSaveSiteidUserSets", this.OnSaveSiteidUserSets);
+            // CefAsyncHome.8.cs: the workers answer through LRJS.callbackJsSearchNew, callbackJsSearchRepeat, callbackJsDownloadFile, callbackHomeSiteList/callbackChatSiteList
+            this.AddWorkerFunction("JsSearchNew", this.JsSearchNew);
+            this.AddWorkerFunction("JsSearchRepeat", this.JsSearchRepeat);
+            this.AddWorkerFunction("JsDownloadFile", this.JsDownloadFile);
+            this.AddWorkerFunction("JsGetSiteList", this.JsGetSiteList);
+            // CefAsyncHome.9.cs: starts the other parts; answers through mainForm.PostMessage("url-AsyncResult:...")
+            this.AddWorkerFunction("RunAsyncUrlAction", this.RunAsyncUrlAction);
+        }
+
+        /// <summary>
+        /// Puts a thread-pool worker on the page: the page's first argument (its JSON text, or "")
+        /// is handed to the worker on a pool thread, and the worker answers through its own page
+        /// callback.
+        /// </summary>
+        private void AddWorkerFunction(string name, WaitCallback worker)
+        {
+            this.AddFunction(name).Execute += (sender, e) =>
+            {
+                string argument = (e.Arguments != null && e.Arguments.Length > 0) ? e.Arguments[0].StringValue : null;
+                ThreadPool.QueueUserWorkItem(worker, argument ?? "");
+            };
+        }
+
         private static void GetChatItemValue(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             string result = "";
@@ -28,7 +107,7 @@ namespace EllaTec.Codes.Bal
             try
             {
                 ModChatItem item = AsApplication.ChatList.GetChatItem(chatId);
-                if (item != null && !string.IsNullOrEmpty(item.LastMessage))
+                if (item != null && !string.IsNullOrEmpty(item.LastMsgInfo))
                 {
                     string prefix = "";
                     // The result is the unread count as text, and stays empty when the chat is
@@ -98,7 +177,7 @@ namespace EllaTec.Codes.Bal
                 {
                     name = value;
                 }
-                string path = CommonHelper.GetFullPath(prefix, name);
+                string path = System.IO.Path.Combine(SystemPara.LocalDataPath, prefix, name);
                 e.SetReturnValue(CfrV8Value.CreateString(path));
             }
             catch (Exception ex)
@@ -166,7 +245,7 @@ namespace EllaTec.Codes.Bal
 
         private static int GetOperatorState(ModSwtOperatorStatesItem o)
         {
-            return o.State;
+            return o.States;
         }
 
         private static string GetOperatorName(ModSwtOperatorStatesItem o)

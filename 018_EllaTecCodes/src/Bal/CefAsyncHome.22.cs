@@ -388,7 +388,18 @@ namespace EllaTec.Codes.Bal
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static uint ComputeStringHash(object _p0)
             {
-                return pr.ComputeStringHash((string)_p0);
+                // the compiler's string-switch hash (FNV-1a over the UTF-16 chars); null hashes to 0
+                string text = (string)_p0;
+                uint hash = 0;
+                if (text != null)
+                {
+                    hash = 2166136261u;
+                    for (int i = 0; i < text.Length; i++)
+                    {
+                        hash = (text[i] ^ hash) * 16777619u;
+                    }
+                }
+                return hash;
             }
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static object GetUploadSize(object _p0)
@@ -621,12 +632,19 @@ namespace EllaTec.Codes.Bal
                 dwToGg7eyOBjx544wHJ9(this);
             }
             /// <summary>
+            /// The obfuscator runtime hook the constructor calls on the new instance; it is not in the
+            /// repo and does nothing here (obfuscator runtime calls get do-nothing stand-ins).
+            /// </summary>
+            internal static void dwToGg7eyOBjx544wHJ9(object instance)
+            {
+            }
+            /// <summary>
             /// Matches compares the entry's SiteId with siteid. A null entry throws in GetSiteId.
             /// </summary>
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal bool Matches(global::EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem o)
             {
-                return AGvlcE7ecSpl29ccZooq(GetSiteId(o), siteid);
+                return (string)GetSiteId(o) == siteid;
             }
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal static void Initialize()

@@ -82,7 +82,7 @@ namespace EllaTec.Codes.Bal
 
         private void JSIsMaximized(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            c.SetReturnValue(CfrV8Value.CreateBool(sJQ4akPYe7B.WindowState == FormWindowState.Maximized));
+            c.SetReturnValue(CfrV8Value.CreateBool(mainForm.WindowState == FormWindowState.Maximized));
         }
 
         private void JSOpenMenuSwtNameList(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
@@ -94,7 +94,7 @@ namespace EllaTec.Codes.Bal
             }
 
             menuSwtNameList = c.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(YLL4RM5foAW), menuSwtNameList);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(YLL4RM5foAW), menuSwtNameList);
         }
 
         private void JSAddActionInfo(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
@@ -118,7 +118,7 @@ namespace EllaTec.Codes.Bal
 
             try
             { 
-                ZK21HT04QGAJ0KA9L8FC(paramName, paramValue, Model.Enum.EnumExeName.EllaTec, (Model.Enum.EnumActionInfoType)actionInfoType);
+                ActionDataInfoUtil.SaveCountData(paramName, paramValue, Model.Enum.EnumExeName.EllaTec, (Model.Enum.EnumActionInfoType)actionInfoType);
             }
             catch (Exception ex)
             {
@@ -128,7 +128,7 @@ namespace EllaTec.Codes.Bal
 
         private void JSRunBackgroundTask(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            ThreadPool.QueueUserWorkItem(new WaitCallback(qF24aTs16Oc));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(qF24aTs16Oc));
         }
 
         private void JSOpenFolder(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Bal
             }
 
             foldPath = c.Arguments[0].Value.ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(inC4Rr926Qv), foldPath);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(state => FileUtil.OpenDirectory((string)state)), foldPath);
         }
 
         private void JSAllowChatInviteOnline(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
@@ -169,13 +169,13 @@ namespace EllaTec.Codes.Bal
 
         private void JSGetSystemParamNames(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            string item = Utility.Database.SqlAccess.AccessJson.SerializeObject(AsApplication.SystemSettingInfo.SystemParamNameHashtable, true);
+            string item = JsonConvert.SerializeObject(AsApplication.SystemSettingInfo.SystemParamNameHashtable);
             c.SetReturnValue(CfrV8Value.CreateString(item));
         }
 
         private void JSRunBackgroundRefresh(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            ThreadPool.QueueUserWorkItem(new WaitCallback(Tiq4RBsS3Fi));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(Tiq4RBsS3Fi));
         }
 
         private void JSOpenFile(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
@@ -188,7 +188,7 @@ namespace EllaTec.Codes.Bal
             }
 
             filePath = c.Arguments[0].Value.ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(QJF4R1M3BMR), filePath);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(state => FileUtil.OpenFile(System.IO.Path.GetDirectoryName((string)state), System.IO.Path.GetFileName((string)state))), filePath);
         }
 
         private void JSSetSystemShowRightMenuDataInfo(object a, global::Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
@@ -210,7 +210,7 @@ namespace EllaTec.Codes.Bal
             }
 
             fileUrl = c.Arguments[0].Value.ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(mu84RflsRpl), fileUrl);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(mu84RflsRpl), fileUrl);
         }
     }
 }

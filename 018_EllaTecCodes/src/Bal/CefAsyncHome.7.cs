@@ -40,7 +40,7 @@ namespace EllaTec.Codes.Bal
                     {
                         continue;
                     }
-                    ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(siteid, userid);
+                    ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
                     if (modSwtPoolSyncItem == null)
                     {
                         continue;
@@ -78,7 +78,7 @@ namespace EllaTec.Codes.Bal
             // The JSON is passed straight in as a script argument, so every path must reach this
             // call or the page's callback never runs.
             string json = a.ToString(Formatting.None, new JsonConverter[0]);
-            _hostForm.ExecuteJavascript("setSiteidUserSetsCallback(" + json + ")");
+            mainForm.ExecuteJavascript("setSiteidUserSetsCallback(" + json + ")");
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace EllaTec.Codes.Bal
                     {
                         // An account with no login result cannot have permitted colleagues,
                         // because the permitted ids are parsed from that string.
-                        if (string.IsNullOrEmpty(swtItem.SwtLoginResult) || swtItem.SwtLoginResult.Trim().Length == 0)
+                        if (swtItem.SwtLoginResult == null || string.IsNullOrEmpty(swtItem.SwtLoginResult.Friends) || swtItem.SwtLoginResult.Friends.Trim().Length == 0)
                         {
                             continue;
                         }
@@ -112,16 +112,16 @@ namespace EllaTec.Codes.Bal
                         }
                         // The login result is a '|'-separated id list, for example "101|102|205"
                         // gives three permitted BroadCast ids.
-                        string[] canFriends = swtItem.SwtLoginResult.Trim().Split(new char[1]
+                        string[] canFriends = swtItem.SwtLoginResult.Friends.Trim().Split(new char[1]
                         {
                             '|'
                         });
                         // Order is ConvertAuth high to low, then BroadCast, so operators not
                         // listed in ChatlistNode_Show still appear in a stable order.
                         operators = operators
-                            .Where(o => canFriends.Contains(o.BroadCast))
+                            .Where(o => canFriends.Contains(o.OperatorName))
                             .OrderByDescending(o => o.ConvertAuth)
-                            .ThenBy(o => o.BroadCast)
+                            .ThenBy(o => o.OperatorName)
                             .ToList();
                         if (operators == null || operators.Count == 0)
                         {
@@ -135,7 +135,7 @@ namespace EllaTec.Codes.Bal
                         {
                             foreach (ModSwtOperatorStatesItem item in operators)
                             {
-                                if (Convert.ToString(item.BroadCast) != Convert.ToString(text))
+                                if (Convert.ToString(item.OperatorName) != Convert.ToString(text))
                                 {
                                     continue;
                                 }
@@ -160,12 +160,12 @@ namespace EllaTec.Codes.Bal
                         jObject2.Add("forcePaySession", "1");
                         foreach (ModSwtOperatorStatesItem modSwtOperatorStatesItem in list2)
                         {
-                            if (!IsAvailableFriend(modSwtOperatorStatesItem.BroadCast, swtItem))
+                            if (!IsAvailableFriend(modSwtOperatorStatesItem.OperatorName, swtItem))
                             {
                                 continue;
                             }
                             // The account never lists itself as a friend.
-                            if (Convert.ToString(modSwtOperatorStatesItem.BroadCast) == Convert.ToString(swtItem.UserID))
+                            if (Convert.ToString(modSwtOperatorStatesItem.OperatorName) == Convert.ToString(swtItem.UserID))
                             {
                                 continue;
                             }
@@ -177,8 +177,8 @@ namespace EllaTec.Codes.Bal
                             JObject friend = new JObject();
                             // This companyid joins the account's CompanyId and the friend's
                             // BroadCast by concatenation, for example "C1" + "101" gives "C1101".
-                            friend.Add("companyid", swtItem.CompanyId + modSwtOperatorStatesItem.BroadCast);
-                            friend.Add("userid", modSwtOperatorStatesItem.BroadCast);
+                            friend.Add("companyid", swtItem.CompanyId + modSwtOperatorStatesItem.OperatorName);
+                            friend.Add("userid", modSwtOperatorStatesItem.OperatorName);
                             // isFree is always 0 on read; the page sets it to 1 on the chosen
                             // friend when saving.
                             friend.Add("isFree", 0);
@@ -212,7 +212,7 @@ namespace EllaTec.Codes.Bal
             a.Add("swtResult", swtResult);
             a.Add("dtResult", result);
             string json = a.ToString(Formatting.None, new JsonConverter[0]);
-            _hostForm.ExecuteJavascript("getSiteidUserSetsCallback(" + json + ")");
+            mainForm.ExecuteJavascript("getSiteidUserSetsCallback(" + json + ")");
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace EllaTec.Codes.Bal
                     {
                         string siteid = Convert.ToString(jArray[i]["siteid"]);
                         string userid = Convert.ToString(jArray[i]["userid"]);
-                        ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(siteid, userid);
+                        ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
                         if (modSwtPoolSyncItem == null)
                         {
                             continue;
@@ -281,7 +281,17 @@ namespace EllaTec.Codes.Bal
             a.Add("success", success);
             a.Add("swtResult", swtResult);
             string json = a.ToString(Formatting.None, new JsonConverter[0]);
-            _hostForm.ExecuteJavascript("saveSiteidUserSetsCallback(" + json + ")");
+            mainForm.ExecuteJavascript("saveSiteidUserSetsCallback(" + json + ")");
+        }
+
+        /// <summary>
+        /// A colleague can take chats when the seat lists it as an operator in one of the
+        /// available states (2, 3 or 4, as the transfer menu of frmMain.4 counts them).
+        /// </summary>
+        private static bool IsAvailableFriend(string operatorName, ModSwtPoolSyncItem swtItem)
+        {
+            ModSwtOperatorStatesItem operatorItem = swtItem.SwtOperatorList.Get(operatorName);
+            return operatorItem != null && (operatorItem.States == 2 || operatorItem.States == 3 || operatorItem.States == 4);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace EllaTec.Codes.Bal
             try
             {
                 JObject jo = BelnoRix.ToJObject(a.ToString(), false);
-                if (jo == null) LrException.ThrowNull(LrErrorMsg.ParamerEmpty);
+                if (jo == null) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
 
                 string keywords = jo["searchContent"].ToString();
 
@@ -35,7 +35,7 @@ namespace EllaTec.Codes.Bal
 
                 // The current chat (index) is excluded, so repeated searches move on to another
                 // chat instead of finding the same one again.
-                List<ModChatItem> list = AsApplication.ChatList.GetList().OrderBy(p => p.RecentTime).Where(p => p.ChatUid != index).ToList();
+                List<ModChatItem> list = AsApplication.ChatList.GetList().OrderBy(p => p.LastMsgTime).Where(p => p.Cid != index).ToList();
 
                 if (list == null || list.Count < 1)
                 {
@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Bal
                     result.Add("fromUserId", JToken.FromObject(index));//必须把前端传过来的rowid加回去
                     result.Add("token", JToken.FromObject(""));
 
-                    mainForm.ExecJs("LRJS.callbackJsSearchNew(" + result + ")");
+                    mainForm.ExecuteJavascript("LRJS.callbackJsSearchNew(" + result + ")");
                     return;
                 }
 
@@ -52,36 +52,36 @@ namespace EllaTec.Codes.Bal
                 {
                     if (searchRange == 1)
                     {
-                        if (list[i].ChhtxhName.Contains(keywords)) hasondMatch = true;
+                        if (list[i].SwtVisitorInfo.CName.Contains(keywords)) hasondMatch = true;
                     }
 
                     if (onlyUserName == true)
                     {
-                        if (list[i].YxUserName.Contains(keywords) || list[i].NickName.Contains(keywords)) hasondMatch = true;
+                        if (list[i].UserName.Contains(keywords) || list[i].VisitorName.Contains(keywords)) hasondMatch = true;
                     }
 
                     // Chat content is searched only when the name checks found nothing. Track urls
                     // are searched only when the messages did not match either.
                     if (hasondMatch == false && containChatContent == true)
                     {
-                        List<ModChatMsgItem> chatMsgList = list[i].ChatMessages.GetList().Where(p => p.Content == null ? false : p.Content.Contains(keywords)).ToList();
+                        List<ModChatMsgItem> chatMsgList = list[i].ChatMsgList.GetList().Where(p => p.Content == null ? false : p.Content.Contains(keywords)).ToList();
                         if (chatMsgList != null && chatMsgList.Count > 0) hasondMatch = true;
 
                         if (hasondMatch == false)
                         {
-                            List<ModSwtTrackInfo> swtTrackInfos = list[i].SwtTrackInfos.Where(p => p.URIContext == null ? false : p.URIContext.Contains(keywords)).ToList();
+                            List<ModSwtTrackInfo> swtTrackInfos = list[i].SwtTrackInfos.Where(p => p.PageUrl == null ? false : p.PageUrl.Contains(keywords)).ToList();
                             if (swtTrackInfos != null && swtTrackInfos.Count > 0) hasondMatch = true;
                         }
                     }
                     if (hasondMatch == false && containTraceInfo == true)
                     {
-                        if (list[i].ChannelyHtlx == Model.Enum.EnumAppType.WeChat)
+                        if (list[i].AppType == Model.Enum.EnumAppType.WeChat)
                         {
-                            if (list[i].ThirdPartyInfo != null && list[i].ThirdPartyInfo.ContainsKey("wechatCartInfo"))
+                            if (list[i].ExtendJsonInfo != null && list[i].ExtendJsonInfo.ContainsKey("wechatCartInfo"))
                             {
                                 // This is assigned, not OR-ed, but it is reached only while
                                 // hasondMatch is false, so no earlier match is cleared.
-                                hasondMatch = list[i].ThirdPartyInfo["wechatCartInfo"].ToString().Contains(keywords);
+                                hasondMatch = list[i].ExtendJsonInfo["wechatCartInfo"].ToString().Contains(keywords);
                             }
                         }
                         else
@@ -93,7 +93,7 @@ namespace EllaTec.Codes.Bal
 
                     // The first match wins. Because the list is sorted by RecentTime ascending,
                     // the least recent matching chat other than the current one is returned.
-                    if (hasondMatch) { result.Add("fromUserId", JToken.FromObject(list[i].ChatUid)); result.Add("token", JToken.FromObject(list[i].YxToken)); break; }
+                    if (hasondMatch) { result.Add("fromUserId", JToken.FromObject(list[i].Cid)); result.Add("token", JToken.FromObject(list[i].YxToken)); break; }
                 }
 
                 // The loop added nothing, so the same no-match reply is sent. After an exception
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Bal
             catch (LrException lre) { s = lre.Message; }
             catch (System.Exception ex) { s = LrErrorMsg.Error; ErrorLog.AddErrorLog(ex, "JsSearchNew"); }
 
-            mainForm.ExecJs("LRJS.callbackJsSearchNew(" + result + ")");
+            mainForm.ExecuteJavascript("LRJS.callbackJsSearchNew(" + result + ")");
         }
 
         private void JsSearchRepeat(object a)
@@ -116,7 +116,7 @@ namespace EllaTec.Codes.Bal
                 JObject po = BelnoRix.ToJObject(a.ToString(), true);
                 string url = po["url"].ToString();
                 // An empty url is reported in msg with result false, and no lookup is done.
-                if (url.IsNullEmpty())
+                if (url.IsEmpty())
                 {
                     ps = "参数url不能为空";
                 }
@@ -129,7 +129,7 @@ namespace EllaTec.Codes.Bal
 
             poResult.Add("result", JToken.FromObject(hasRepeat));
             poResult.Add("msg", JToken.FromObject(ps));
-            mainForm.ExecJs("LRJS.callbackJsSearchRepeat(" + poResult.ToString(Newtonsoft.Json.Formatting.None) + ")");
+            mainForm.ExecuteJavascript("LRJS.callbackJsSearchRepeat(" + poResult.ToString(Newtonsoft.Json.Formatting.None) + ")");
         }
 
         private void JsDownloadFile(object a)
@@ -140,13 +140,13 @@ namespace EllaTec.Codes.Bal
             try
             {
                 JObject j = BelnoRix.ToJObject(a.ToString(), false);
-                if (j == null) LrException.ThrowNull(LrErrorMsg.ParamerEmpty);
+                if (j == null) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
 
                 string url = j["url"].ToString();
                 string token = j["token"].ToString();
                 string siteCode = j["siteCode"].ToString();
 
-                if (url.IsNullEmpty()) LrException.ThrowNull(LrErrorMsg.ParamerEmpty);
+                if (url.IsEmpty()) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
 
                 //判断是否合法用户
                 ModChatItem modChatItem; ModSwtPoolSyncItem modSwtPoolSyncItem;
@@ -156,11 +156,11 @@ namespace EllaTec.Codes.Bal
                 string f = "";
 
                 //第一步，截取文件名
-                if (modChatItem.ChannelyHtlx != Model.Enum.EnumAppType.QQKF)
+                if (modChatItem.AppType != Model.Enum.EnumAppType.QQKF)
                 {
                     // Service-hosted image urls carry the file as a query value. fileId and
                     // folderId are joined into one name unless fileId already ends with folderId.
-                    if (url.Contains(modSwtPoolSyncItem.SwtLoginResult.SwtNamePic) || url.Contains("files/image/"))
+                    if (url.Contains(modSwtPoolSyncItem.SwtLoginResult.FileUploadUrl) || url.Contains("files/image/"))
                     {
                         string[] kl = url.Split(new char[] { '&' });
 
@@ -194,30 +194,30 @@ namespace EllaTec.Codes.Bal
 
 
                 //第二步
-                string uploadFolder = ComSetHelper.GetWebFileUploadPath();
+                string uploadFolder = LrCommonHelper.GetUploadCacheDir(modSwtPoolSyncItem.UserID, modSwtPoolSyncItem.SiteId);
                 fileAndFolder = uploadFolder + fileAndFolder;
                 // The file name comes from the page's url, so "..\" segments could otherwise point
                 // outside the upload cache. This check runs after joining and before any lookup or
                 // download.
-                if (!IsInsideFolder(uploadFolder, fileAndFolder)) LrException.ThrowNull(LrErrorMsg.ParamerEmpty);
+                if (!IsInsideFolder(uploadFolder, fileAndFolder)) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
 
 
-                // A file already registered in the upload map is not downloaded again. When the
+                // A file already in the seat's upload cache is not downloaded again. When the
                 // download fails, s holds its message for the page.
-                if (ModChatMsgHelper.isUpLoadUrlInMap(fileAndFolder)) inMap = true;
+                if (System.IO.File.Exists(fileAndFolder)) inMap = true;
                 else if (FileUtil.DownLoadFile(url, fileAndFolder, out s)) inMap = true;
 
                 //保存图片或文件到坐席上传缓存
                 if (inMap)
                 {
-                    // The chat may be null for a robot with no conversation. The file is
-                    // registered in the upload map either way.
+                    // The chat may be null for a robot with no conversation. The folder is
+                    // opened with the file selected either way.
                     if (modChatItem != null) //可能是机器人无会话
                     {
-                        modChatItem.ChatMessages.Save(siteCode);
+                        modChatItem.ChatMsgList.SetIsDownLoad(siteCode);
                     }
 
-                    ModChatMsgHelper.AddUpLoadPrivateFile(fileAndFolder);
+                    FileUtil.OpenDirectoryAndSelectedFile(fileAndFolder);
                 }
             }
             catch (LrException lre) { s = lre.Message; }
@@ -227,7 +227,7 @@ namespace EllaTec.Codes.Bal
             o.Add("result", JToken.FromObject(inMap));
             o.Add("msg", JToken.FromObject(s));
 
-            mainForm.ExecJs("LRJS.callbackJsDownloadFile(" + o.ToString(Newtonsoft.Json.Formatting.None) + ")");
+            mainForm.ExecuteJavascript("LRJS.callbackJsDownloadFile(" + o.ToString(Newtonsoft.Json.Formatting.None) + ")");
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace EllaTec.Codes.Bal
                 {
                     JObject item1 = new JObject();
                     item1.Add("EntrustId", JToken.FromObject(item.EntrustId));
-                    item1.Add("NameFromDisp", JToken.FromObject(item.SwtLoginResult.NameFromDisp));
+                    item1.Add("NameFromDisp", JToken.FromObject(item.SwtLoginResult.OName));
                     item1.Add("DomainCode", JToken.FromObject(item.DomainCode));
                     // Always sent as 1 for every site.
                     item1.Add("ListIsReused", JToken.FromObject(1));
@@ -284,11 +284,11 @@ namespace EllaTec.Codes.Bal
             string mode = a.ToString();
             if (mode == "home")
             {
-                mainForm.ExecJs("LRJS.callbackHomeSiteList(" + json + ")");
+                mainForm.ExecuteJavascript("LRJS.callbackHomeSiteList(" + json + ")");
             }
             else if (mode == "chat")
             {
-                mainForm.ExecJs("LRJS.callbackChatSiteList(" + json + ")");
+                mainForm.ExecuteJavascript("LRJS.callbackChatSiteList(" + json + ")");
             }
         }
     }

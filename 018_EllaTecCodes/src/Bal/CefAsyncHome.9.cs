@@ -38,12 +38,12 @@ namespace EllaTec.Codes.Bal
 				}
 				// The account is looked up by both SWTNO and NickName, so the same SWTNO with
 				// another nickname is a different entry.
-				ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetModelStruct(swtNo, nickName);
+				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(swtNo, nickName);
 				if (modSwtPoolSyncItem == null)
 				{
 					throw new Exception("无效的账户对象" + swtNo);
 				}
-				if (!modSwtPoolSyncItem.SwtLoginResult.IsLogin)
+				if (!modSwtPoolSyncItem.SwtLoginResult.IsResultOK)
 				{
 					throw new Exception("该账户尚未登录，请稍后再试");
 				}
@@ -57,7 +57,7 @@ namespace EllaTec.Codes.Bal
 					// paused.
 					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !AsApplication.SwtTaskList.IsSwtAccountPauseServices(modSwtPoolSyncItem))
 					{
-						if (AsApplication.SwtTaskList.GetRobotWXIDByNicknameItem(swtNo, nickName) == "")
+						if (WxAuthHelper.GetNickName(swtNo, nickName) == "")
 						{
 							DialogResult dialogResult = MessageBox.Show("该设备没有绑定微信客户端，请点击确定后参与设备配置，谢谢", "操作提醒", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
 							if (dialogResult != DialogResult.OK)
@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Bal
 							mainForm.ShowWXBind(swtNo, nickName, true);
 							// The binding is read again because the bind dialog may or may not
 							// have created it.
-							if (AsApplication.SwtTaskList.GetRobotWXIDByNicknameItem(swtNo, nickName) == "")
+							if (WxAuthHelper.GetNickName(swtNo, nickName) == "")
 							{
 								throw new Exception("该设备没有绑定微信客户端，请点击立即生成机器人您的微信，谢谢");
 							}
@@ -99,22 +99,22 @@ namespace EllaTec.Codes.Bal
 					break;
 				case "quickapp":
 					postStartForm(15);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.QuickApp);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.QuickApp);
 					isSuccess = AppSendParaUtil.RunQuickAppForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "wxxcx":
 					postStartForm(16);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.WeiXinXiaoChengXu);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
 					isSuccess = AppSendParaUtil.RunWeiXinXiaoChengXuForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "bdx":
 					postStartForm(17);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.BaiDuXiaoChengXu);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
 					isSuccess = AppSendParaUtil.RunBDMAForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "WeiBo":
 					postStartForm(18);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.WeiBo);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.WeiBo);
 					isSuccess = AppSendParaUtil.RunWBForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "robotsoft":
@@ -125,7 +125,7 @@ namespace EllaTec.Codes.Bal
 						try
 						{
 							postStartForm(19);
-							AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.Robot);
+							modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.Robot);
 						}
 						catch (Exception ex)
 						{
@@ -176,8 +176,8 @@ namespace EllaTec.Codes.Bal
 				case "myformswt":
 					// The unread count is cleared both on the local item and in the pool before
 					// the form opens.
-					modSwtPoolSyncItem.SwtLoginResult.LeaveMsgCount = 0;
-					AsApplication.SwtTaskList.UpdateLeaveMsgCount(swtNo, 0);
+					modSwtPoolSyncItem.SwtLoginResult.NoteCounts = 0;
+					AsApplication.SwtTaskList.UpdateLeavingMessageCount(swtNo, 0);
 					isSuccess = AppSendParaUtil.RunHistoryForm(swtNo, nickName, EnumOtherAppName.LeaveMsg, mainForm, out errorMsg);
 					// Unlike the other branches, this one sends the message and start notice after
 					// the form call returns.
@@ -190,7 +190,7 @@ namespace EllaTec.Codes.Bal
 					break;
 				case "toutiaodyxcxsw":
 					postStartForm(33);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu);
 					isSuccess = AppSendParaUtil.RunTouTiaoDouYinXiaoChengXuForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "dyxcxsw":
@@ -199,7 +199,7 @@ namespace EllaTec.Codes.Bal
 					break;
 				case "wxfw":
 					postStartForm(36);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.WeChat);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.WeChat);
 					isSuccess = AppSendParaUtil.RunWeChatForm(swtNo, nickName, funcSysId, mainForm, out errorMsg);
 					break;
 				case "Createwxserver":
@@ -208,17 +208,17 @@ namespace EllaTec.Codes.Bal
 					break;
 				case "dy":
 					postStartForm(37);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.DouYin);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.DouYin);
 					isSuccess = AppSendParaUtil.RunDouYinForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "ks":
 					postStartForm(46);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.KuaiShou);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.KuaiShou);
 					isSuccess = AppSendParaUtil.RunKwaiForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "hs":
 					postStartForm(47);
-					AsApplication.SwtTaskList.ContainWXIDByForeignKeyID(modSwtPoolSyncItem.SwtFunctionDataList, EnumSwtFunctionAuth.XiaoHS);
+					modSwtPoolSyncItem.SwtFunctionDataList.UpdateClick(EnumSwtFunctionAuth.XiaoHS);
 					isSuccess = AppSendParaUtil.RunXiaoHSForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "wdt":
@@ -230,11 +230,11 @@ namespace EllaTec.Codes.Bal
 					isSuccess = AppSendParaUtil.RunQQKFSystemForm(swtNo, nickName, mainForm, out errorMsg);
 					break;
 				case "newxhsrump":
-					if (AsApplication.UserInfo.IsDingZhi)
+					if (ZENNETECBusinessUtil.IsLvChongChong(swtNo))
 					{
 						if (modSwtPoolSyncItem != null)
 						{
-							SettingForm settingForm = new SettingForm(modSwtPoolSyncItem.SwtNo);
+							SettingForm settingForm = new SettingForm(modSwtPoolSyncItem.IsAdmin);
 							if (mainForm != null)
 							{
 								// Invoke runs the modal dialog on the UI thread of mainForm, and

@@ -32,10 +32,10 @@ namespace EllaTec.Codes.Bal
                     return;
                 }
                 chatId = e.Arguments[0].StringValue;
-                modChatItem = AsApplication.ChatList.FirstOrDefault(p => p.Id == chatId);
+                modChatItem = AsApplication.ChatList.GetChatItem(chatId);
                 // Only chats whose site type passes the quick-verify check are processed; unknown
                 // chat IDs are ignored silently.
-                if (modChatItem != null && ShouldQuickVerifySytData(modChatItem.ToData().SiteType.ToString()))
+                if (modChatItem != null && ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
                 {
                     GetBaiduSearchSSIDExplain(modChatItem);
                 }
@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Bal
                 // The chat and its sync item are both looked up; the handler needs both, and
                 // either one missing ends it without a return value or warning.
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
-                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.ToData().SiteType.ToString()))
+                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
                 {
                     return;
                 }
@@ -96,7 +96,7 @@ namespace EllaTec.Codes.Bal
                 }
                 chatId = e.Arguments[0].StringValue;
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
-                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.ToData().SiteType.ToString()))
+                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
                 {
                     return;
                 }
@@ -127,17 +127,17 @@ namespace EllaTec.Codes.Bal
                 // otherwise nothing is sent and no warning is shown.
                 if (!string.IsNullOrEmpty(modChatItem.SummaryValue) && (!modChatItem.SummaryValue.StartsWith("(empty)")))
                 {
-                    string explain = modChatItem.BaiduSearch.SSID;
+                    string explain = modChatItem.BaiduTuiGuangInfo.QuDaoSid;
                     List<string> ssidValuesFromExplain;
                     try
                     {
                         if (string.IsNullOrEmpty(explain))
                         {
-                            string ssidValues = modChatItem.BaiduSearch.SSIDValues;
+                            string ssidValues = modChatItem.BaiduTuiGuangInfo.QuDaoSidList;
                             // Stored values count as missing when empty or equal to the empty-list
                             // text, and only then is the summary text parsed; stored values always
                             // take priority over the landing text.
-                            if (string.IsNullOrEmpty(ssidValues) || ssidValues == EmptySsidListText)
+                            if (string.IsNullOrEmpty(ssidValues) || ssidValues == DecodeString(98890))
                             {
                                 var value = modChatItem.SummaryValue;
                                 if (!string.IsNullOrEmpty(value))
@@ -156,7 +156,7 @@ namespace EllaTec.Codes.Bal
                                     }
                                 }
                             }
-                            if (!string.IsNullOrEmpty(ssidValues) && ssidValues != EmptySsidListText)
+                            if (!string.IsNullOrEmpty(ssidValues) && ssidValues != DecodeString(98890))
                             {
                                 ssidValuesFromExplain = JsonConvert.DeserializeObject<List<string>>(ssidValues);
                                 if ((ssidValuesFromExplain != null) && (ssidValuesFromExplain.Count > 0))
@@ -174,12 +174,12 @@ namespace EllaTec.Codes.Bal
                     }
                     // This runs even when no ID was found, so the server receives an empty or null
                     // ID for the chat.
-                    JObject resultJson = SendBaiduSearchSSID(modChatItem.SiteAccount, modChatItem.SiteToken, modChatItem.ToData().SiteType, modChatItem.Id, explain);
+                    JObject resultJson = SendBaiduSearchSSID(modChatItem.SiteAccount, modChatItem.SiteToken, modChatItem.AppType, modChatItem.SessionID, explain);
                     // A missing result, missing code key or any code other than the success value
                     // all count as failure and raise the operator warning.
                     if (resultJson == null || resultJson[ResultCodeKey] == null || resultJson[ResultCodeKey].ToString() != ResultSuccessValue)
                     {
-                        lrCefForm.ShowTipInfo(BaiduSsidSendFailedText, TipTitleText);
+                        mainForm.ShowBalloonTipDelegate(3000, BaiduSsidSendFailedText);
                     }
                 }
             }
@@ -206,14 +206,14 @@ namespace EllaTec.Codes.Bal
                 }
                 if (!string.IsNullOrEmpty(modChatItem.SummaryValue) && (!modChatItem.SummaryValue.StartsWith("(empty)")))
                 {
-                    string explain = modChatItem.Qh360Search.SSID;
+                    string explain = modChatItem.TG360Info.QuDaoSid;
                     List<string> ssidValuesFromExplain;
                     try
                     {
                         if (string.IsNullOrEmpty(explain))
                         {
-                            string ssidValues = modChatItem.Qh360Search.SSIDValues;
-                            if (string.IsNullOrEmpty(ssidValues) || ssidValues == EmptySsidListText)
+                            string ssidValues = modChatItem.TG360Info.QuDaoSidList;
+                            if (string.IsNullOrEmpty(ssidValues) || ssidValues == DecodeString(98890))
                             {
                                 var value = modChatItem.SummaryValue;
                                 if (!string.IsNullOrEmpty(value))
@@ -229,7 +229,7 @@ namespace EllaTec.Codes.Bal
                                     }
                                 }
                             }
-                            if (!string.IsNullOrEmpty(ssidValues) && ssidValues != EmptySsidListText)
+                            if (!string.IsNullOrEmpty(ssidValues) && ssidValues != DecodeString(98890))
                             {
                                 ssidValuesFromExplain = JsonConvert.DeserializeObject<List<string>>(ssidValues);
                                 if ((ssidValuesFromExplain != null) && (ssidValuesFromExplain.Count > 0))
@@ -244,18 +244,18 @@ namespace EllaTec.Codes.Bal
 
                     }
                     var jsonObject = new JObject();
-                    jsonObject.Set(ChatIdKey(), modChatItem.Id);
-                    jsonObject.Set(ProviderKey(), modChatItem.ToData().SiteType);
+                    jsonObject[ChatIdKey()] = modChatItem.SessionID;
+                    jsonObject[ProviderKey()] = (int)modChatItem.AppType;
                     // The summary sent comes from the Qh360Search data, not from the chat's own
                     // summary that was parsed above.
-                    jsonObject.Set(SummaryValueKey(), modChatItem.Qh360Search.SummaryValue);
-                    jsonObject.Set(SsidKey(), explain);
-                    jsonObject.Set((ChatServerKey), modChatItem.ChatServer);
+                    jsonObject[SummaryValueKey()] = modChatItem.SummaryValue;
+                    jsonObject[SsidKey()] = explain;
+                    jsonObject[(ChatServerKey)] = syncItem.Host;
                     // Success here is a plain boolean, and false triggers the operator warning.
                     bool result = SendSearchSSID2JOBMode(jsonObject, syncItem.SyncSecondText, syncItem.ChannelNo);
                     if (!result)
                     {
-                        lrCefForm.ShowTipInfo(Qh360SsidSendFailedText, TipTitleText);
+                        mainForm.ShowBalloonTipDelegate(3000, Qh360SsidSendFailedText);
                     }
                 }
             }

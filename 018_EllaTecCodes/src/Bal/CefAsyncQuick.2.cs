@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Bal
 
                 // The task lookup needs both the work-task uid and the visit-server uid, and the
                 // ad info, tag info and colour lists below all come from this item.
-                ModSwtPoolSyncItem modSwt = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetOne(modChat.GetSwtWorkTaskUid(), modChat.GetSwtVisitServerUid());
+                ModSwtPoolSyncItem modSwt = AsApplication.SwtTaskList.Get(modChat.AppID, modChat.AppUserId);
 
                 if (modSwt == null)
                 {
@@ -58,14 +58,14 @@ namespace EllaTec.Codes.Bal
                     // appended in display order, so moving a block changes where it shows in the
                     // panel.
                     JObject innerJobject1 = new JObject();
-                    innerJobject1.Add("key", modChat.GetSwtWorkTaskUid());
+                    innerJobject1.Add("key", modChat.AppID);
                     innerJobject1.Add("type", 0);
                     innerJobject1.Add("icon", "icon-task");
                     pushDataRec.Add(innerJobject1);
                 }
                 {
                     JObject innerJobject1 = new JObject();
-                    innerJobject1.Add("key", modChat.SourceUrl);
+                    innerJobject1.Add("key", modChat.SwtVisitorInfo.FromLink);
                     innerJobject1.Add("type", 1);
                     innerJobject1.Add("icon", "icon-source");
                     pushDataRec.Add(innerJobject1);
@@ -83,7 +83,7 @@ namespace EllaTec.Codes.Bal
                 if (modChat.AppType != EnumAppType.WeChat)
                 {
                     JObject innerJobject1 = new JObject();
-                    innerJobject1.Add("key", "第" + modChat.VisitInfo.VisitCount.ToString() + "访");
+                    innerJobject1.Add("key", "第" + modChat.SwtVisitorInfo.VisiteCounts.ToString() + "访");
                     innerJobject1.Add("type", 1);
                     innerJobject1.Add("icon", "");
                     pushDataRec.Add(innerJobject1);
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Bal
                 // Convert.ToInt32 rounds to the nearest whole number, with ties going to the even
                 // value, so 2.5 minutes shows as 2 and 3.5 as 4. If the first-message time lies in
                 // the future, the result is negative.
-                TimeSpan ts = dtNow.Subtract(modChat.GetFirstMsgTime());
+                TimeSpan ts = dtNow.Subtract(modChat.FirstTime);
                 {
                     JObject innerJobject1 = new JObject();
                     innerJobject1.Add("key", "Stay " + System.Convert.ToInt32(ts.TotalMinutes).ToString() + " min");
@@ -112,10 +112,10 @@ namespace EllaTec.Codes.Bal
                     pushDataRec.Add(innerJobject1);
                 }
 
-                if (!string.IsNullOrEmpty(modChat.VisitInfo.SearchKeyword))
+                if (!string.IsNullOrEmpty(modChat.SwtVisitorInfo.SearchKey))
                 {
                     JObject innerJobject1 = new JObject();
-                    innerJobject1.Add("key", "Keyword: " + modChat.VisitInfo.SearchKeyword);
+                    innerJobject1.Add("key", "Keyword: " + modChat.SwtVisitorInfo.SearchKey);
                     innerJobject1.Add("type", 2);
                     innerJobject1.Add("icon", "");
                     pushDataRec.Add(innerJobject1);
@@ -141,7 +141,7 @@ namespace EllaTec.Codes.Bal
 
                 // Profile rows are only added when the visitor has an archive entry. When there is
                 // none, the page-match and colour-tag rows inside this block are skipped too.
-                ModVisitorArchivesItem modVisitors = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.GetOne(modChat.VisitInfo.VisitorArchivesUid);
+                ModVisitorArchivesItem modVisitors = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.Get(modChat.SwtVisitorInfo.VisitorID);
 
                 if (modVisitors != null)
                 {
@@ -205,10 +205,10 @@ namespace EllaTec.Codes.Bal
                         innerJobject1.Add("icon", "icon-email");
                         pushDataRec.Add(innerJobject1);
                     }
-                    if (!string.IsNullOrEmpty(modVisitors.WeChat))
+                    if (!string.IsNullOrEmpty(modVisitors.WXCode))
                     {
                         JObject innerJobject1 = new JObject();
-                        innerJobject1.Add("key", modVisitors.WeChat);
+                        innerJobject1.Add("key", modVisitors.WXCode);
                         innerJobject1.Add("type", 1);
                         innerJobject1.Add("icon", "icon-wechat");
                         pushDataRec.Add(innerJobject1);
@@ -219,7 +219,7 @@ namespace EllaTec.Codes.Bal
                     // Matching viewed pages needs three things: the visitor's comma-separated URL
                     // list, the task's tag info, and a PageTimes entry in that tag info. If any
                     // one is missing, no page rows are added.
-                    if (!string.IsNullOrEmpty(modVisitors.VisitUrls) && modSwt.TagInfo != null && JsonHelper.HaveProperty(modSwt.TagInfo, "PageTimes"))
+                    if (!string.IsNullOrEmpty(modVisitors.VisitUrls) && modSwt.TagInfo != null && modSwt.TagInfo.ContainsKey("PageTimes"))
                     {
                         id = BelnoRix.ToJArray(modSwt.TagInfo["PageTimes"].ToString(), true);
 
@@ -250,9 +250,9 @@ namespace EllaTec.Codes.Bal
                     // the first, and the name at the same position is taken from the second. For
                     // example, if the index "3" sits at position 1 of ColorKind0, the shown name
                     // is ColorKind1[1].
-                    if (Swt.GetIndexBox(modVisitors) > -1 && modSwt.SwtLoginResult.ColorKind0 != null && modSwt.SwtLoginResult.ColorKind0.Count > 0)
+                    if (modVisitors.VisitorType > -1 && modSwt.SwtLoginResult.ColorKind0 != null && modSwt.SwtLoginResult.ColorKind0.Count > 0)
                     {
-                        int colorIndex = modSwt.SwtLoginResult.ColorKind0.IndexOf(Swt.GetIndexBox(modVisitors).ToString());
+                        int colorIndex = modSwt.SwtLoginResult.ColorKind0.IndexOf(modVisitors.VisitorType.ToString());
                         // This bound check stops the lookup from reading past ColorKind1 when it
                         // is shorter than ColorKind0. ColorKind1 itself is not null-checked.
                         if (colorIndex != -1 && modSwt.SwtLoginResult.ColorKind1.Count > colorIndex)
@@ -261,7 +261,7 @@ namespace EllaTec.Codes.Bal
                             if (!string.IsNullOrEmpty(colorName))
                             {
                                 JObject innerJobject1 = new JObject();
-                                innerJobject1.Add("key", Strings.Trim(colorName));
+                                innerJobject1.Add("key", colorName.Trim());
                                 innerJobject1.Add("type", 1);
                                 innerJobject1.Add("icon", "icon-color");
                                 pushDataRec.Add(innerJobject1);
@@ -283,7 +283,7 @@ namespace EllaTec.Codes.Bal
                         pushDataRec.Add(innerJobject1);
                     }
 
-                    if (modChat.VisitInfo.IsMobile)
+                    if (modChat.SwtVisitorInfo.IsMobile())
                     {
                         JObject innerJobject1 = new JObject();
                         innerJobject1.Add("key", "Mobile");
@@ -292,7 +292,7 @@ namespace EllaTec.Codes.Bal
                         pushDataRec.Add(innerJobject1);
                     }
 
-                    string groupName = modChat.GroupName;
+                    string groupName = modChat.SwtVisitorInfo.groupname;
                     // An empty group name or the placeholder "None" means there is no group to
                     // show. A null name passes this test and produces a row with a null key.
                     if (groupName != "" && groupName != "None")
@@ -317,12 +317,12 @@ namespace EllaTec.Codes.Bal
                     // Ad details are resolved from the landing URL together with the source name
                     // and key. When the landing URL is not a valid URL, they are not looked up at
                     // all.
-                    if (BelnoRix.IsUrl(modChat.VisitInfo.LandingUrl))
+                    if (Uri.IsWellFormedUriString(modChat.SwtVisitorInfo.FirstURL, UriKind.Absolute))
                     {
-                        JObject jsonAdInfo = modSwt.GetAdInfo(modChat.VisitInfo.LandingUrl, false, modChat.VisitInfo.SourceName, modChat.VisitInfo.SourceKey);
+                        JObject jsonAdInfo = modSwt.GetAdInfo(modChat.SwtVisitorInfo.FirstURL, false, modChat.GetSourceType(), modChat.GetSearchKey());
                         if (jsonAdInfo != null && jsonAdInfo.Count > 0)
                         {
-                            if (JsonHelper.HaveProperty(jsonAdInfo, "plan") && !string.IsNullOrEmpty(jsonAdInfo["plan"].ToString()))
+                            if (jsonAdInfo.ContainsKey("plan") && !string.IsNullOrEmpty(jsonAdInfo["plan"].ToString()))
                             {
                                 JObject innerJobject1 = new JObject();
                                 innerJobject1.Add("key", jsonAdInfo["plan"].ToString());
@@ -331,7 +331,7 @@ namespace EllaTec.Codes.Bal
                                 pushDataRec.Add(innerJobject1);
                             }
 
-                            if (JsonHelper.HaveProperty(jsonAdInfo, "unit") && !string.IsNullOrEmpty(jsonAdInfo["unit"].ToString()))
+                            if (jsonAdInfo.ContainsKey("unit") && !string.IsNullOrEmpty(jsonAdInfo["unit"].ToString()))
                             {
                                 JObject innerJobject1 = new JObject();
                                 innerJobject1.Add("key", jsonAdInfo["unit"].ToString());
@@ -340,7 +340,7 @@ namespace EllaTec.Codes.Bal
                                 pushDataRec.Add(innerJobject1);
                             }
 
-                            if (JsonHelper.HaveProperty(jsonAdInfo, "keyword") && !string.IsNullOrEmpty(jsonAdInfo["keyword"].ToString()))
+                            if (jsonAdInfo.ContainsKey("keyword") && !string.IsNullOrEmpty(jsonAdInfo["keyword"].ToString()))
                             {
                                 JObject innerJobject1 = new JObject();
                                 innerJobject1.Add("key", jsonAdInfo["keyword"].ToString());
@@ -349,7 +349,7 @@ namespace EllaTec.Codes.Bal
                                 pushDataRec.Add(innerJobject1);
                             }
 
-                            if (JsonHelper.HaveProperty(jsonAdInfo, "matchType") && !string.IsNullOrEmpty(jsonAdInfo["matchType"].ToString()))
+                            if (jsonAdInfo.ContainsKey("matchType") && !string.IsNullOrEmpty(jsonAdInfo["matchType"].ToString()))
                             {
                                 string matchType = jsonAdInfo["matchType"].ToString();
                                 // A match type that contains one of the known tokens is shortened
@@ -374,7 +374,7 @@ namespace EllaTec.Codes.Bal
                                 pushDataRec.Add(innerJobject1);
                             }
 
-                            if (JsonHelper.HaveProperty(jsonAdInfo, "account") && !string.IsNullOrEmpty(jsonAdInfo["account"].ToString()))
+                            if (jsonAdInfo.ContainsKey("account") && !string.IsNullOrEmpty(jsonAdInfo["account"].ToString()))
                             {
                                 string account = jsonAdInfo["account"].ToString();
                                 // Only the part before the first '|' is shown. For example,
@@ -391,7 +391,7 @@ namespace EllaTec.Codes.Bal
                                 pushDataRec.Add(innerJobject1);
                             }
 
-                            if (JsonHelper.HaveProperty(jsonAdInfo, "creative") && !string.IsNullOrEmpty(jsonAdInfo["creative"].ToString()))
+                            if (jsonAdInfo.ContainsKey("creative") && !string.IsNullOrEmpty(jsonAdInfo["creative"].ToString()))
                             {
                                 // This reads creativeDesc without checking that it exists. If it
                                 // is missing, ToString on the null result throws and fails the
@@ -411,7 +411,7 @@ namespace EllaTec.Codes.Bal
                 }
                 else if (modChat.AppType == EnumAppType.WeChat && modChat.GetTagInfoJson() != null)
                 {
-                    if (JsonHelper.HaveProperty(modChat.GetTagInfoJson(), "nickname"))
+                    if (modChat.GetTagInfoJson().ContainsKey("nickname"))
                     {
                         JObject innerJobject1 = new JObject();
                         innerJobject1.Add("key", modChat.GetTagInfoJson()["nickname"].ToString());
@@ -420,7 +420,7 @@ namespace EllaTec.Codes.Bal
                         pushDataRec.Add(innerJobject1);
                     }
 
-                    if (JsonHelper.HaveProperty(modChat.GetTagInfoJson(), "stayTime"))
+                    if (modChat.GetTagInfoJson().ContainsKey("stayTime"))
                     {
                         JObject innerJobject1 = new JObject();
                         // The stay time must convert to double, or the cast throws. It is rounded
@@ -431,7 +431,7 @@ namespace EllaTec.Codes.Bal
                         pushDataRec.Add(innerJobject1);
                     }
 
-                    if (JsonHelper.HaveProperty(modChat.GetTagInfoJson(), "sourceUrl") && BelnoRix.IsUrl(modChat.GetTagInfoJson()["sourceUrl"].ToString()))
+                    if (modChat.GetTagInfoJson().ContainsKey("sourceUrl") && Uri.IsWellFormedUriString(modChat.GetTagInfoJson()["sourceUrl"].ToString(), UriKind.Absolute))
                     {
                         JObject innerJobject1 = new JObject();
                         innerJobject1.Add("key", modChat.GetTagInfoJson()["sourceUrl"].ToString());
@@ -453,7 +453,7 @@ namespace EllaTec.Codes.Bal
 
                 // The message counts are built for every channel and always come last. These two
                 // rows carry no icon property.
-                var visitns = ((PoolListBase<ModChatMsgItem>)modChat.GetList()).GetList().Where(o => (o.GetEnumMsgSource() == EnumMsgSource.Visitor));
+                var visitns = modChat.ChatMsgList.GetList().Where(o => (o.MsgSource == EnumMsgSource.Visitor));
                 {
                     JObject innerJobject1 = new JObject();
                     innerJobject1.Add("key", "Visitor msgs: " + visitns.Count().ToString());
@@ -461,7 +461,7 @@ namespace EllaTec.Codes.Bal
                     pushDataRec.Add(innerJobject1);
                 }
 
-                var visitn = ((PoolListBase<ModChatMsgItem>)modChat.GetList()).GetList().Where(o => o.GetEnumMsgSource() == EnumMsgSource.Operator);
+                var visitn = modChat.ChatMsgList.GetList().Where(o => o.MsgSource == EnumMsgSource.Operator);
                 {
                     JObject innerJobject1 = new JObject();
                     innerJobject1.Add("key", "Operator msgs: " + visitn.Count().ToString());

@@ -41,14 +41,14 @@ namespace EllaTec.Codes.Bal
                 // When no chat matches, t is set but execution continues; the next lookup then
                 // receives a null chat, and any exception lands in the outer catch, which
                 // overwrites t.
-                ModChatItem modChatItem = (ModChatItem)PJ4BCF7H4r1ATP7ENwDw(AsApplication.ChatList, param);
+                ModChatItem modChatItem = AsApplication.ChatList.GetChatItem(param);
                 if (modChatItem == null)
                 {
                     t = (string)WeFur97HD5CH6wsUByW8(654482);
                 }
                 // A missing pool item only sets t, which keeps the later String.IsNullOrEmpty(t)
                 // gate from sending anything.
-                ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)aR1nci7HT3ujjVhmuipk(AsApplication.SwtTaskList, iPcNVQ7H9xB8r1CdNAhV(modChatItem), SOiKsq7Hy5SGGckRwiQp(modChatItem));
+                ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(modChatItem.AppID, modChatItem.AppUserId);
                 if (modSwtPoolSyncItem == null)
                 {
                     t = (string)WeFur97HD5CH6wsUByW8(654498);
@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Bal
                 if (!String.IsNullOrEmpty(temporarchiveGuid))
                 {
                     JObject JObjTemp = (JObject)JsonConvert.DeserializeObject(temporarchiveGuid);
-                    if (JObjTemp.ContainsKey((string)WeFur97HD5CH6wsUByW8(33054)) && Convert.ToBoolean((string)odTLX67qvExm63IopXAx(JObjTemp[(string)WeFur97HD5CH6wsUByW8(33054)])) && !String.IsNullOrEmpty((string)odTLX67qvExm63IopXAx(JObjTemp[(string)WeFur97HD5CH6wsUByW8(33054)])))
+                    if (JObjTemp.ContainsKey((string)WeFur97HD5CH6wsUByW8(33054)) && Convert.ToBoolean((string)JObjTemp[(string)WeFur97HD5CH6wsUByW8(33054)]) && !String.IsNullOrEmpty((string)JObjTemp[(string)WeFur97HD5CH6wsUByW8(33054)]))
                     {
                         t = (string)WeFur97HD5CH6wsUByW8(654514);
                     }
@@ -69,13 +69,13 @@ namespace EllaTec.Codes.Bal
                 {
                     ModSubmitArchive ModObj = new ModSubmitArchive();
                     JObject TianBaoValue = ModObj.GetSubmitValue(modSwtPoolSyncItem, modChatItem, temporarchiveGuid);
-                    string FullPostUrl = (string)RW0HTS7Hf8REfcb99jCu(modSwtPoolSyncItem.SwtSettingInfo, EnumSwtSettingParaKey.SubmitArchiveUrl);
+                    string FullPostUrl = modSwtPoolSyncItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.SubmitArchiveUrl);
                     string HttpResult = "";
 
                     // Only this partner branch deduplicates: the serialized submit value is
                     // reduced by lnlWb87qYbUH2QyVtT0c and compared with the value stored on the
                     // chat from the last accepted submit.
-                    if (X2GqLh7qBv9M6VlkEiOP(iPcNVQ7H9xB8r1CdNAhV(modChatItem)))
+                    if (BRIBETIXBusinessUtil.IsSiteMatch(modChatItem.AppID))
                     {
                         // Both checks must be false before the page gets an immediate refusal; if
                         // either one passes, the submit goes ahead.
@@ -83,7 +83,7 @@ namespace EllaTec.Codes.Bal
                         {
                             JObjReturn[(string)WeFur97HD5CH6wsUByW8(9620)] = false;
                             JObjReturn[(string)WeFur97HD5CH6wsUByW8(12008)] = (string)WeFur97HD5CH6wsUByW8(654534);
-                            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, string.Format((string)WeFur97HD5CH6wsUByW8(138766), JsonConvert.SerializeObject(JObjReturn), WeFur97HD5CH6wsUByW8(5840)), WeFur97HD5CH6wsUByW8(13412));
+                            browser.ExecuteJavascript(string.Format((string)WeFur97HD5CH6wsUByW8(138766), JsonConvert.SerializeObject(JObjReturn), WeFur97HD5CH6wsUByW8(5840)), WeFur97HD5CH6wsUByW8(13412));
                             return;
                         }
                         string retTX = "";
@@ -96,11 +96,11 @@ namespace EllaTec.Codes.Bal
                                 JObjReturn = new JObject();
                                 JObjReturn[(string)WeFur97HD5CH6wsUByW8(9620)] = false;
                                 JObjReturn[(string)WeFur97HD5CH6wsUByW8(12008)] = (string)WeFur97HD5CH6wsUByW8(654594);
-                                XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, string.Format((string)WeFur97HD5CH6wsUByW8(138766), JsonConvert.SerializeObject(JObjReturn), WeFur97HD5CH6wsUByW8(5840)), WeFur97HD5CH6wsUByW8(13412));
+                                browser.ExecuteJavascript(string.Format((string)WeFur97HD5CH6wsUByW8(138766), JsonConvert.SerializeObject(JObjReturn), WeFur97HD5CH6wsUByW8(5840)), WeFur97HD5CH6wsUByW8(13412));
                                 return;
                             }
                         }
-                        CustomLog.WriteLog(CustomLog.LogChannel.caldara, (string)WeFur97HD5CH6wsUByW8(654612) + DA8GNs7qZEXEblUSEYyp(modChatItem.ChatCAAS) + (string)WeFur97HD5CH6wsUByW8(48466) + JsonConvert.SerializeObject(TianBaoValue));
+                        CustomLog.AddLog(CustomLog.LogChannel.北京清析, (string)WeFur97HD5CH6wsUByW8(654612) + DA8GNs7qZEXEblUSEYyp(modChatItem.ChatCAAS) + (string)WeFur97HD5CH6wsUByW8(48466) + JsonConvert.SerializeObject(TianBaoValue));
                         // The out argument overwrites retTX, so what gets stored below is the
                         // value SendHttpPost hands back, not the one computed before the
                         // comparison. The timeout is 10000 ms.
@@ -108,7 +108,7 @@ namespace EllaTec.Codes.Bal
                         JObject jsonRet = HttpResult.ToJObject(true);
                         // The stored value is updated only after the partner reports success, so a
                         // failed post can be retried with identical content.
-                        if ((string)odTLX67qvExm63IopXAx(jsonRet[(string)WeFur97HD5CH6wsUByW8(135442)]) == (string)WeFur97HD5CH6wsUByW8(175482))
+                        if ((string)jsonRet[(string)WeFur97HD5CH6wsUByW8(135442)] == (string)WeFur97HD5CH6wsUByW8(175482))
                         {//提交成功
                             if (!String.IsNullOrEmpty(retTX))
                             {
@@ -120,18 +120,18 @@ namespace EllaTec.Codes.Bal
                             }
                         }
                     }
-                    else if (UxRHbY7qKPpkMp9FS5iv(iPcNVQ7H9xB8r1CdNAhV(modChatItem)))
+                    else if (EllaTec.Codes.DingZhi.LORRARIA.LORRARIABusinessUtil.IsSiteMatch(modChatItem.AppID))
                     {
-                        HttpResult = (string)Y9OZPV7qJCUT3pukq6Hk(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000);
+                        HttpResult = EllaTec.Codes.DingZhi.LORRARIA.CustomerHttpUtil.SendHttpsPost(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000);
                     }
                     else
                     {//其 他
                         if (SystemPara.IsDebug)
                         {
-                            ErrorLog.AddErrorLog((string)WeFur97HD5CH6wsUByW8(654628) + FullPostUrl + (string)WeFur97HD5CH6wsUByW8(186906) + (string)JsonConvert.SerializeObject(TianBaoValue));
+                            ErrorLog.AddLog((string)WeFur97HD5CH6wsUByW8(654628) + FullPostUrl + (string)WeFur97HD5CH6wsUByW8(186906) + (string)JsonConvert.SerializeObject(TianBaoValue));
                         }
 
-                        string modChatItem2 = (string)iPcNVQ7H9xB8r1CdNAhV(modChatItem);
+                        string modChatItem2 = modChatItem.AppID;
                         if (modChatItem2 == (string)WeFur97HD5CH6wsUByW8(654652)
                             || modChatItem2 == (string)WeFur97HD5CH6wsUByW8(654678)
                             || modChatItem2 == (string)WeFur97HD5CH6wsUByW8(654704)
@@ -142,7 +142,7 @@ namespace EllaTec.Codes.Bal
                             // later request in the application, not just this partner.
                             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                         }
-                        HttpResult = (string)PdROnY7qzeGHsLw0Oj7f(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000);
+                        HttpResult = EllaTec.Codes.Http.HttpUtil.SendHttpPost(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000);
                     }
 
                     // An empty response and an unparsable one each produce their own message.
@@ -152,7 +152,7 @@ namespace EllaTec.Codes.Bal
                         try
                         {
                             JObject jsonRet = HttpResult.ToJObject(true);
-                            if ((string)odTLX67qvExm63IopXAx(jsonRet[(string)WeFur97HD5CH6wsUByW8(135442)]) == (string)WeFur97HD5CH6wsUByW8(175482))
+                            if ((string)jsonRet[(string)WeFur97HD5CH6wsUByW8(135442)] == (string)WeFur97HD5CH6wsUByW8(175482))
                             {//交单成功
                                 t = (string)WeFur97HD5CH6wsUByW8(180162);
                                 IsSuccess = true;
@@ -161,7 +161,7 @@ namespace EllaTec.Codes.Bal
                             {
                                 // On rejection, the message is built from the partner's status
                                 // field and its second field.
-                                t = (string)sJ9bxW7AoUfGhlRkoQcF(String.Format((string)WeFur97HD5CH6wsUByW8(180176), odTLX67qvExm63IopXAx(jsonRet[(string)WeFur97HD5CH6wsUByW8(135442)]), odTLX67qvExm63IopXAx(jsonRet[(string)WeFur97HD5CH6wsUByW8(135466)])), new object[0]);
+                                t = String.Format((string)WeFur97HD5CH6wsUByW8(180176), (string)jsonRet[(string)WeFur97HD5CH6wsUByW8(135442)], (string)jsonRet[(string)WeFur97HD5CH6wsUByW8(135466)]);
                             }
                         }
                         catch (Exception ex)
@@ -195,7 +195,7 @@ namespace EllaTec.Codes.Bal
             else
                 JObjReturn.Add((string)WeFur97HD5CH6wsUByW8(12008), t);
 
-            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, string.Format((string)WeFur97HD5CH6wsUByW8(138766), JsonConvert.SerializeObject(JObjReturn), WeFur97HD5CH6wsUByW8(5840)), WeFur97HD5CH6wsUByW8(13412));
+            browser.ExecuteJavascript(string.Format((string)WeFur97HD5CH6wsUByW8(138766), JsonConvert.SerializeObject(JObjReturn), WeFur97HD5CH6wsUByW8(5840)), WeFur97HD5CH6wsUByW8(13412));
         }
     }
 }

@@ -58,14 +58,14 @@ namespace EllaTec.Codes.Bal
                 }
 
                 //查询访客资料
-                itemArchives = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList[tempChatItem.State.ToString()];
+                itemArchives = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.Get(tempChatItem.SwtVisitorInfo.VisitorID);
                 if (itemArchives == null)
                 {
                     msg = "未找到访客资料";
                 }
                 else if (string.IsNullOrWhiteSpace(itemArchives.Mobile)
                     && string.IsNullOrWhiteSpace(itemArchives.QQ)
-                    && string.IsNullOrWhiteSpace(itemArchives.Wechat))
+                    && string.IsNullOrWhiteSpace(itemArchives.WXCode))
                 {
                     msg = "请先填写访客的电话、QQ或微信";
                 }
@@ -83,38 +83,38 @@ namespace EllaTec.Codes.Bal
                         // override them.
                         leadsInfo.GroupID = tempSwtPoolSyncItem.GroupId;
                         //客服的编号
-                        leadsInfo.UserID = tempChatItem.ChatUser;
-                        leadsInfo.ChatId = tempChatItem.State.ToString();
+                        leadsInfo.UserID = tempChatItem.AppUserId;
+                        leadsInfo.ChatId = tempChatItem.SessionID;
                         // Ids from an earlier submission are carried over when the chat already
                         // has a work bill, so the same lead keeps its identity.
-                        if (tempChatItem.WorkBill != null)
+                        if (tempChatItem.TencentTGInfo.LeadsInfo != null)
                         {
-                            leadsInfo.LeadsId = tempChatItem.WorkBill.LeadsId;
-                            leadsInfo.AccountId = tempChatItem.WorkBill.AccountId;
-                            leadsInfo.OuterLeadsId = tempChatItem.WorkBill.OuterLeadsId;
+                            leadsInfo.LeadsId = tempChatItem.TencentTGInfo.LeadsInfo.LeadsId;
+                            leadsInfo.AccountId = tempChatItem.TencentTGInfo.LeadsInfo.AccountId;
+                            leadsInfo.OuterLeadsId = tempChatItem.TencentTGInfo.LeadsInfo.OuterLeadsId;
                         }
                         //工单系统列表订单唯一标识
-                        leadsInfo.SelfTradeId = tempChatItem.State.ToString();
+                        leadsInfo.SelfTradeId = tempChatItem.SessionID;
                         //联系方式
-                        leadsInfo.Phone = itemArchives.Mobile;
+                        leadsInfo.LeadsTel = itemArchives.Mobile;
                         //QQ号码
                         if (Microsoft.VisualBasic.Information.IsNumeric(itemArchives.QQ))
                         {
                             leadsInfo.LeadsQQ = Convert.ToInt64(itemArchives.QQ);
                         }
 
-                        leadsInfo.Wechat = itemArchives.Wechat;
+                        leadsInfo.LeadsWechat = itemArchives.WXCode;
                         //操作类型
                         leadsInfo.Operation = "ADD";
                         //订单编号
-                        leadsInfo.LeadsKeyId = tempChatItem.State.ToString();
+                        leadsInfo.LeadsKeyId = tempChatItem.SessionID;
                         //多次访问标识
                         leadsInfo.IsMultiInquiry = "0";
                         leadsInfo.CreateTime = DateTime.Now;
                         leadsInfo.UpdateTime = DateTime.Now;
-                        leadsInfo.ActionTime = DateTime.Now;
+                        leadsInfo.LeadsActionTime = DateTime.Now;
                         //客户姓名
-                        leadsInfo.Name = itemArchives.Name;
+                        leadsInfo.LeadsName = itemArchives.Name;
                         // Only the last tag field varies. A VisitorLike of 1 gives "-1:0:-1:1", 2
                         // gives "-1:0:-1:2", and any other value gives "-1:0:-1:0".
                         switch (itemArchives.VisitorLike)
@@ -144,10 +144,10 @@ namespace EllaTec.Codes.Bal
                             leadsInfo.WinningQQ = winningQQ.ToString();
                         }
                         //摘要
-                        leadsInfo.Remark = itemArchives.ChatSummary;
+                        leadsInfo.Memo = itemArchives.Remark;
                         // The lead is stored on the chat's work bill before sending, because
                         // HttpAddLeads receives the chat item, not the lead itself.
-                        tempChatItem.WorkBill.LeadsInfo = leadsInfo;
+                        tempChatItem.TencentTGInfo.LeadsInfo = leadsInfo;
 
                         result = DaoTencentAdvert.HttpAddLeads(tempChatItem, tempSwtPoolSyncItem);
                         isSucceed = result.Item1;
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Bal
                 // The chat is looked up again so the returned data is the lead held on the stored
                 // work bill after the send.
                 LrCommonHelper.VerifyChat(state, out chatInfo);
-                jInfo.Add("Data", JToken.FromObject(chatInfo.WorkBill.LeadsInfo));
+                jInfo.Add("Data", JToken.FromObject(chatInfo.TencentTGInfo.LeadsInfo));
             }
             string strResult = jInfo.ToString(Formatting.None);
             // The compact JSON is placed directly into the script as the callback's argument
@@ -201,19 +201,19 @@ namespace EllaTec.Codes.Bal
                 {
                     // A node is a leaf when no other item names it as parent. This scans the whole
                     // list for each item, so cost grows with the square of the list size.
-                    item.IsEndNode = !listMod.Any(p => p.ParentId == item.NodeId);
+                    item.IsEndNode = !listMod.Any(p => p.ParentId == item.ID);
                     if (item.IsEndNode == false)
                     {
                         // A node with children gets rank -1 and loses its text, so only leaves
                         // carry phrase text.
-                        item.Rank = -1;
-                        if (!string.IsNullOrEmpty(item.NodeText))
+                        item.Order = -1;
+                        if (!string.IsNullOrEmpty(item.Html))
                         {
-                            item.NodeText = string.Empty;
+                            item.Html = string.Empty;
                         }
                     }
                     // A leaf with no text is marked invalid (IsValid 0) but stays in the list.
-                    if (item.IsEndNode == true && string.IsNullOrEmpty(item.NodeText))
+                    if (item.IsEndNode == true && string.IsNullOrEmpty(item.Html))
                     {
                         item.IsValid = 0;
                     }
@@ -222,7 +222,7 @@ namespace EllaTec.Codes.Bal
                 if (listMod != null)
                 {
                     int l = 0, f = -1;
-                    QuickSonNodeCount(data, listMod, ref l, ref f);
+                    esM4UqWnAPK(data, listMod, ref l, ref f);
                     // When the counter l equals the item count of a non-empty list, the tree built
                     // above is discarded. Every item is then sent flat with rank 999999999.
                     if (l == listMod.Count && listMod.Count > 0)
@@ -231,7 +231,7 @@ namespace EllaTec.Codes.Bal
 
                         foreach (var item in listMod)
                         {
-                            item.Rank = 999999999;
+                            item.Order = 999999999;
                             data.Add(JObject.FromObject(item));
                         }
 
@@ -239,13 +239,13 @@ namespace EllaTec.Codes.Bal
                         // matching the rank given to the flat items.
                         ModSwtQuickItem dataModel = new ModSwtQuickItem();
                         dataModel.CompanyId = isuseCenters;
-                        dataModel.NodeId = 999999999;
-                        dataModel.Words = "新建快捷";
+                        dataModel.ID = 999999999;
+                        dataModel.Title = "新建快捷";
                         dataModel.ParentId = -1;
-                        dataModel.Rank = -1;
+                        dataModel.Order = -1;
                         dataModel.ImageId = -1;
                         dataModel.IsDel = 0;
-                        dataModel.NodeText = "";
+                        dataModel.Html = "";
                         dataModel.NodeType = 0;
                         dataModel.BackgroundImg = "";
                         data.Add(JObject.FromObject(dataModel));
@@ -263,7 +263,7 @@ namespace EllaTec.Codes.Bal
             JObject j = new JObject();
             j.Add("State", state);
             j.Add("Msg", msg);
-            j.Add(KeyHelper.PARAM_DATA, data);
+            j.Add("Data", data);
             // The two values returned by GetCurrentQuick are joined with a comma, for example "a"
             // and "b" become "a,b".
             j.Add("QuickCenters", isuseCenters + "," + cnits);

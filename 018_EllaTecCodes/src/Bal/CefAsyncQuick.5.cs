@@ -71,14 +71,14 @@ namespace EllaTec.Codes.Bal
             result.Add("patch", patch + savePath);
             result.Add("anticapture", AsApplication.SystemSettingInfo.AntiCapture);
             string json = JsonConvert.SerializeObject(result, Formatting.None, new JsonConverter[0]);
-            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "host.asyncSeed(" + json + ")", "Av54UwYfbIC");
+            browser.ExecuteJavascript("host.asyncSeed(" + json + ")", "Av54UwYfbIC");
             // When AntiCapture is on, a second call with an empty script follows the seed call.
             bool hasChanged = !AsApplication.SystemSettingInfo.AntiCapture;
             if (!hasChanged)
             {
                 return;
             }
-            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "", "Av54UwYfbIC");
+            browser.ExecuteJavascript("", "Av54UwYfbIC");
         }
 
         #endregion
@@ -136,22 +136,22 @@ namespace EllaTec.Codes.Bal
             bool needRefresh = false;
             try
             {
-                JObject jsonObj = BelnoRix.ToJObject(act.Str(), false);
+                JObject jsonObj = BelnoRix.ToJObject(Convert.ToString(act), false);
                 if (jsonObj == null)
                 {
                     // ThrowException raises an LrException, whose text is returned as the message
                     // instead of the generic error.
-                    LrCommonHelper.ThrowException(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
-                var chatKey = jsonObj[ApiConst.ChatKey].Str();
-                if (chatKey.IsNullOrEmpty())
+                var chatKey = Convert.ToString(jsonObj[ApiConst.ChatKey]);
+                if (string.IsNullOrEmpty(chatKey))
                 {
-                    LrCommonHelper.ThrowException(LrErrorMsg.ParamerChatKeyNull);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem chatItem;
                 ModSwtPoolSyncItem poolSyncItem;
                 LrCommonHelper.VerifyChatAndSite(chatKey, out chatItem, out poolSyncItem);
-                var visitorArchivesId = chatItem.GetVisitorArchivesId().Str();
+                var visitorArchivesId = Convert.ToString(chatItem.SwtVisitorInfo.VisitorID);
                 // A cached profile is used as it is; the server is queried only when none is
                 // cached.
                 ModVisitorArchivesItem visitorArchivesItem = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.Get(visitorArchivesId);
@@ -170,14 +170,14 @@ namespace EllaTec.Codes.Bal
                     for (int retry = 0; retry < 3; retry++)
                     {
                         NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserID, poolSyncItem.Token, visitorArchivesId, (int)chatItem.AppType);
-                        if (netResult.IsSuccess)
+                        if (netResult.Success)
                         {
                             visitorArchivesItem = netResult.Data;
                             // QQKF chats fill in sex from the chat's own data when the server
                             // returns neither 1 nor 2.
                             if (chatItem.AppType == EnumAppType.QQKF && visitorArchivesItem.Sex != 1 && visitorArchivesItem.Sex != 2)
                             {
-                                visitorArchivesItem.Sex = chatItem.GetExtendValue("sex").Int();
+                                visitorArchivesItem.Sex = chatItem.GetKind44Value("sex").ToInt();
                             }
                             // DouYinKF chats use the chat's visitor name when the profile has
                             // none.
@@ -210,7 +210,7 @@ namespace EllaTec.Codes.Bal
                     // level.
                     if (needRefresh)
                     {
-                        XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "host.asyncChat(" + JsonConvert.SerializeObject(chatItem.GetJson(poolSyncItem), Formatting.None, new JsonConverter[0]) + ")", "chat");
+                        browser.ExecuteJavascript("host.asyncChat(" + JsonConvert.SerializeObject(chatItem.GetJsonForSwtLeftChat(poolSyncItem), Formatting.None, new JsonConverter[0]) + ")", "chat");
                     }
                 }
                 else
@@ -227,13 +227,13 @@ namespace EllaTec.Codes.Bal
                 {
                     // Leads are fetched only once per chat; after that the value stored on
                     // AdvertInfo is reused.
-                    if (chatItem.AdvertInfo.Leads == null)
+                    if (chatItem.TencentTGInfo.LeadsInfo == null)
                     {
                         DaoTencentAdvert.HttpGetLeadsByCid(chatItem, poolSyncItem);
                     }
-                    if (chatItem.AdvertInfo.Leads != null)
+                    if (chatItem.TencentTGInfo.LeadsInfo != null)
                     {
-                        responseJO["leads"] = (JToken)chatItem.AdvertInfo.Leads.GetJson();
+                        responseJO["leads"] = JObject.FromObject(chatItem.TencentTGInfo.LeadsInfo);
                     }
                     else
                     {
@@ -256,8 +256,15 @@ namespace EllaTec.Codes.Bal
             responseJO["message"] = errMsg;
             responseJO["archives"] = archivesJO;
             string jsonContent = JsonConvert.SerializeObject(responseJO, Formatting.None, new JsonConverter[0]);
-            XhMuXj7qtXLkZIUxtdUd(kJQ4U9hrMND, "host.asyncArchives(" + jsonContent + ")", "sts4UxdyPvc");
+            browser.ExecuteJavascript("host.asyncArchives(" + jsonContent + ")", "sts4UxdyPvc");
         }
 
+        /// <summary>
+        /// Keys of the page's request objects (host.* calls).
+        /// </summary>
+        private static class ApiConst
+        {
+            public const string ChatKey = "ChatKey";
+        }
     }
 }

@@ -41,11 +41,11 @@ namespace EllaTec.Codes.Bal
                 // once.
                 if (AsApplication.SystemSettingInfo.Others_IsQuickReplayShowContentWindow)
                 {
-                    ThreadPool.QueueUserWorkItem(Chat_Quick_ReplayQuickShowContentWindowOperate, groupId);
+                    // worker stands nowhere: ThreadPool.QueueUserWorkItem(Chat_Quick_ReplayQuickShowContentWindowOperate, groupId);
                 }
                 else
                 {
-                    ThreadPool.QueueUserWorkItem(Chat_Quick_ReplayQuickShowContentOperate, groupId);
+                    // worker stands nowhere: ThreadPool.QueueUserWorkItem(Chat_Quick_ReplayQuickShowContentOperate, groupId);
                 }
             }
             catch (Exception ex)
@@ -79,21 +79,21 @@ namespace EllaTec.Codes.Bal
                 {
                     return;
                 }
-                chatGuid = info.GetChatGuid();
+                chatGuid = info.SWTSessionID;
                 // Both the chat and its site must resolve, with user and lead details present;
                 // otherwise the call fails as a parameter error and the page is told so.
                 LrCommonHelper.VerifyChatAndSite(chatGuid, out ModChatItem modChatItem, out ModSwtPoolSyncItem modSiteItem);
-                if ((modSiteItem != null && modChatItem != null && modChatItem.UserInfo != null && modChatItem.UserInfo.LeadsInfo != null) == false)
+                if ((modSiteItem != null && modChatItem != null && modChatItem.TencentTGInfo != null && modChatItem.TencentTGInfo.LeadsInfo != null) == false)
                 {
-                    throw new LrException(LrErrorMsg.ParaError);
+                    throw new LrException(LrErrorMsg.ParamerError);
                 }
                 //线索状态或快捷回复日志发生变化时更新
-                if (info.ChatQuickId != modChatItem.UserInfo.LeadsInfo.ChatQuickId || info.QuickLog != modChatItem.UserInfo.LeadsInfo.QuickLog)
+                if (info.ChatQuickId != modChatItem.TencentTGInfo.LeadsInfo.ChatQuickId || info.QuickLog != modChatItem.TencentTGInfo.LeadsInfo.QuickLog)
                 {
                     // The cached lead details are changed before the remote call, so they keep the
                     // new values even when the update fails.
-                    modChatItem.UserInfo.LeadsInfo.ChatQuickId = info.ChatQuickId;
-                    modChatItem.UserInfo.LeadsInfo.QuickLog = info.QuickLog;
+                    modChatItem.TencentTGInfo.LeadsInfo.ChatQuickId = info.ChatQuickId;
+                    modChatItem.TencentTGInfo.LeadsInfo.QuickLog = info.QuickLog;
 
                     // The remote service is called only when the quick-reply id or log differs
                     // from the cached value; if nothing changed, ret stays false and the page
@@ -107,8 +107,8 @@ namespace EllaTec.Codes.Bal
             {
                 // Business errors go back to the page as their own error JSON in msg.
                 ret = false;
-                LrConsole.SwitchForegroundLocking("ChatQuickReplayFunc.Catch", ex.ErrorJson());
-                msg = ex.ErrorJson();
+                ErrorLog.AddLog("ChatQuickReplayFunc.Catch:" + ex.Message);
+                msg = ex.Message;
             }
             catch (Exception ex)
             {
@@ -125,12 +125,12 @@ namespace EllaTec.Codes.Bal
                 // The chat is looked up again so the returned data reflects the cached lead
                 // details after the update.
                 LrCommonHelper.VerifyChat(chatGuid, out modChat);
-                json.Add("data", JObject.FromObject(modChat.UserInfo.LeadsInfo));
+                json.Add("data", JObject.FromObject(modChat.TencentTGInfo.LeadsInfo));
             }
             returnJsonStr = JsonConvert.SerializeObject(json, Newtonsoft.Json.Formatting.None);
             // This runs on a worker thread and always reports back to the page, including after
             // any caught exception, so a failed update still produces a response.
-            chatQuickReplay.Invoke("updataAutoContentToQuick", returnJsonStr, "1");
+            browser.ExecuteJavascript("updataAutoContentToQuick(" + returnJsonStr + ", \"1\")");
         }
 
 
@@ -152,21 +152,21 @@ namespace EllaTec.Codes.Bal
 
                 if (info.LeadsId == null || info.LeadsId == 0)
                 {
-                    throw new LrException(LrErrorMsg.ParaError);
+                    throw new LrException(LrErrorMsg.ParamerError);
                 }
 
-                chatGuid = info.GetChatGuid();
+                chatGuid = info.SWTSessionID;
                 LrCommonHelper.VerifyChatAndSite(chatGuid, out modChatItem, out modSiteItem);
 
-                if ((modSiteItem != null && modChatItem != null && modChatItem.UserInfo != null && modChatItem.UserInfo.LeadsInfo != null) == false)
+                if ((modSiteItem != null && modChatItem != null && modChatItem.TencentTGInfo != null && modChatItem.TencentTGInfo.LeadsInfo != null) == false)
                 {
-                    throw new LrException(LrErrorMsg.ParaError);
+                    throw new LrException(LrErrorMsg.ParamerError);
                 }
                 //线索账号发生变化时更新
-                if (info.LeadsUid != modChatItem.UserInfo.LeadsInfo.LeadsUid)
+                if (info.LeadsUserId != modChatItem.TencentTGInfo.LeadsInfo.LeadsUserId)
                 {
                     // The cache keeps the new account even if the remote update then fails.
-                    modChatItem.UserInfo.LeadsInfo.LeadsUid = info.LeadsUid;
+                    modChatItem.TencentTGInfo.LeadsInfo.LeadsUserId = info.LeadsUserId;
                     var result = EllaTec.Codes.Dal.DaoTencentAdvert.HttpUpdateLeads(modChatItem, modSiteItem);
                     ret = result.Item1;
                     msg = result.Item2;
@@ -175,8 +175,8 @@ namespace EllaTec.Codes.Bal
             catch (LrException ex)
             {
                 ret = false;
-                LrConsole.SwitchForegroundLocking("Leads_Quick_ReplayFunc.Catch", ex.ErrorJson());
-                msg = ex.ErrorJson();
+                ErrorLog.AddLog("Leads_Quick_ReplayFunc.Catch:" + ex.Message);
+                msg = ex.Message;
             }
             catch (Exception ex)
             {
@@ -189,10 +189,10 @@ namespace EllaTec.Codes.Bal
             if (ret)
             {
                 LrCommonHelper.VerifyChat(chatGuid, out modChat);
-                json.Add("data", JObject.FromObject(modChat.UserInfo.LeadsInfo));
+                json.Add("data", JObject.FromObject(modChat.TencentTGInfo.LeadsInfo));
             }
             string returnJsonStr = JsonConvert.SerializeObject(json, Newtonsoft.Json.Formatting.None);
-            chatQuickReplay.Invoke("updataLeadsInfoToQuick", returnJsonStr, "1");
+            browser.ExecuteJavascript("updataLeadsInfoToQuick(" + returnJsonStr + ", \"1\")");
         }
 
         #endregion
@@ -213,7 +213,7 @@ namespace EllaTec.Codes.Bal
             {
                 // The binding runs on a background task so the browser callback thread is not
                 // blocked; exceptions thrown inside the task are not caught by this try block.
-                Task.Factory.StartNew(() => Chat_BindQuickReplayOperate(siteId));
+                // worker stands nowhere: Task.Factory.StartNew(() => Chat_BindQuickReplayOperate(siteId));
             }
             catch (Exception ex)
             {

@@ -16,6 +16,9 @@ namespace EllaTec.Codes.Bal
     {
         private sealed partial class pl
         {
+            public string siteId;
+            public CefAsyncQuick blb;
+
             internal void blc()
             {
                 JObject re = new JObject();
@@ -66,7 +69,7 @@ namespace EllaTec.Codes.Bal
                 re.Add("ActionResult", result);
                 re.Add("Message", message);
                 re.Add(ReadString(639772), operators);
-                ((frmMain)blb.kJQ4U9hrMND).ExecuteJavascript(ReadString(665164) + re.ToString(Formatting.None) + ReadString(5840), ReadString(13412));
+                blb.browser.ExecuteJavascript(ReadString(665164) + re.ToString(Formatting.None) + ReadString(5840), ReadString(13412));
             }
 
             private static string ReadString(int id)
@@ -140,7 +143,7 @@ namespace EllaTec.Codes.Bal
                 JObject re = new JObject();
                 re["ActionResult"] = result;
                 re["Message"] = message;
-                ((frmMain)bld.kJQ4U9hrMND).ExecuteJavascript(ReadString(665370) + re.ToString(Formatting.None) + ReadString(5840), ReadString(13412));
+                bld.browser.ExecuteJavascript(ReadString(665370) + re.ToString(Formatting.None) + ReadString(5840), ReadString(13412));
             }
 
             private static string ReadString(int id)

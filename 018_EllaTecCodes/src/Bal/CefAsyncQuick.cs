@@ -43,6 +43,30 @@ namespace EllaTec.Codes.Bal {
             // CefAsyncQuick.7.cs
             this.AddFunction("Quick_PopUp_QuickReplayBindShowContent").Execute += this.Quick_PopUp_QuickReplayBindShowContent;
             this.AddFunction("Chat_BindQuickReplay").Execute += this.Chat_BindQuickReplay;
+            this.AddWorkerFunction("Chat_Quick_ReplayFunc", this.Chat_Quick_ReplayFunc);
+            this.AddWorkerFunction("Leads_Quick_ReplayFunc", this.Leads_Quick_ReplayFunc);
+            // CefAsyncQuick.2.cs .. .5.cs: thread-pool workers, each answers through its own page callback
+            this.AddWorkerFunction("PushFrontChatMsg", this.PushFrontChatMsg);
+            this.AddWorkerFunction("SubmitArchiveWorker", this.SubmitArchiveWorker);
+            this.AddWorkerFunction("AsyncQuickMenu", this.AsyncQuickMenu);
+            this.AddWorkerFunction("AsyncQuickSentence", this.AsyncQuickSentence);
+            this.AddWorkerFunction("Av54UwYfbIC", this.Av54UwYfbIC);
+            this.AddWorkerFunction("sts4UxdyPvc", this.sts4UxdyPvc);
+            // handler stands nowhere: this.AddWorkerFunction("OpenArchivesChat", this.OpenArchivesChat);
+        }
+
+        /// <summary>
+        /// Puts a thread-pool worker on the page: the page's first argument (its JSON text, or "")
+        /// is handed to the worker on a pool thread, and the worker answers through its own page
+        /// callback.
+        /// </summary>
+        private void AddWorkerFunction(string name, WaitCallback worker)
+        {
+            this.AddFunction(name).Execute += (sender, e) =>
+            {
+                string argument = (e.Arguments != null && e.Arguments.Length > 0) ? e.Arguments[0].StringValue : null;
+                ThreadPool.QueueUserWorkItem(worker, argument ?? "");
+            };
         }
 
         /// <summary>
@@ -91,10 +115,10 @@ namespace EllaTec.Codes.Bal {
                 string param = eventArgs.Arguments[0].StringValue;
                 // If either lookup finds nothing, the result stays as an empty JSON object "{}"
                 // rather than null.
-                ModChatItem mItem = FindChatItem(AsApplication.ChatList, param);
+                ModChatItem mItem = AsApplication.ChatList.GetChatItem(param);
                 bool find1 = mItem == null;
                 if (!find1) {
-                    ModSwtPoolSyncItem sItem = FindPoolSyncItem(AsApplication.SwtTaskList, mItem.AppID, mItem.VisitorId);
+                    ModSwtPoolSyncItem sItem = AsApplication.SwtTaskList.Get(mItem.AppID, mItem.AppUserId);
                     bool find2 = sItem == null;
                     if (!find2) {
                         // The pool item's tag object is returned as it stands, not as a copy, and
@@ -154,7 +178,7 @@ namespace EllaTec.Codes.Bal {
                 // This runs even when the folder does not exist, so the in-memory quick replies
                 // are removed either way. If a file delete throws, the call stops before this line
                 // and returns false.
-                AsApplication.SwtQuickList.RemoveBySiteId(key, TxtValues.UserNameDefault);
+                AsApplication.SwtQuickList.RemoveBySiteId(key);
                 eventArgs.SetReturnValue(CfrV8Value.CreateBool(true));
             }
             catch (Exception ex) {
@@ -222,7 +246,7 @@ namespace EllaTec.Codes.Bal {
                 AsApplication.SystemSettingInfo.SelectedList = list.ToString(Formatting.None);
                 // The JSON string is written back before saving so that the saved settings hold
                 // the new order.
-                AsApplication.SaveSystemSetting(EnumAppConfigNodeType.Others);
+                AccountConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.Others);
             }
             catch (Exception ex) {
                 ErrorLog.AddErrorLog(ex, nameof(SaveSelectedItem));
@@ -240,7 +264,7 @@ namespace EllaTec.Codes.Bal {
             if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(eventArgs.Arguments[0].StringValue)) return;
             // The argument is read again here and passed as the work-item state. The task runs on
             // a pool thread after this handler has already returned.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(RunFirstTask), eventArgs.Arguments[0].StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(RunFirstTask), eventArgs.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -250,7 +274,7 @@ namespace EllaTec.Codes.Bal {
         /// <param name="eventArgs"></param>
         void QueueSecondTask(object obj, CfrV8HandlerExecuteEventArgs eventArgs) {
             if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(eventArgs.Arguments[0].StringValue)) return;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(RunSecondTask), eventArgs.Arguments[0].StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(RunSecondTask), eventArgs.Arguments[0].StringValue);
         }
 
         /// <summary>
@@ -260,7 +284,7 @@ namespace EllaTec.Codes.Bal {
         /// <param name="eventArgs"></param>
         void QueueThirdTask(object obj, CfrV8HandlerExecuteEventArgs eventArgs) {
             if (eventArgs.Arguments.Length == 0 || string.IsNullOrEmpty(eventArgs.Arguments[0].StringValue)) return;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(RunThirdTask), eventArgs.Arguments[0].StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(RunThirdTask), eventArgs.Arguments[0].StringValue);
         }
     }
 }

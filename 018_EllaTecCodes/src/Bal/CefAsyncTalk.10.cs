@@ -26,7 +26,7 @@ namespace EllaTec.Codes.Bal
             {
                 JObject reqobj = BelnoRix.ToJObject(o.ToString());
                 sMessage = reqobj[General_Tel].ToString();
-                iMsgID = reqobj[General_MessageId].ToInt(0);
+                iMsgID = reqobj[General_MessageId].ToIntOrDefault(0);
 
                 #region --> 校验数据
                 ModChatItem modChatItem;
@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Bal
             {
                 // LrException carries a message meant for the user and is passed on as it stands.
                 // Any other exception is logged and replaced by the generic error text.
-                sNextMessage = ee.GetMsgAll();
+                sNextMessage = ee.Message;
             }
             catch (Exception ee)
             {
@@ -87,7 +87,7 @@ namespace EllaTec.Codes.Bal
             returnObj.Add(General_Tel, sMessage);
             returnObj.Add("sNextMessage", sNextMessage);
 
-            InvokeJavaScript("CefSendTalkResult", returnObj.JsonFormatString(), "TalkSend");
+            _parentForm.ExecuteJavascript("CefSendTalkResult" + "(" + returnObj.ToString(Newtonsoft.Json.Formatting.None) + ")", "TalkSend");
         }
 
 
@@ -110,7 +110,7 @@ namespace EllaTec.Codes.Bal
                 // throws, so the steps below never run with empty input.
                 if (string.IsNullOrEmpty(sMessage) || string.IsNullOrEmpty(sSendAccount))
                 {
-                    LrCommonHelper.DealThrowNewLrException(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 //--> 校验账号和站点
                 ModChatItem modChatItem;
@@ -133,7 +133,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException ee)
             {
-                sNextMessage = ee.GetMsgAll();
+                sNextMessage = ee.Message;
             }
             catch (Exception ee)
             {
@@ -146,7 +146,7 @@ namespace EllaTec.Codes.Bal
             returnObj.Add("sNextMessage", sNextMessage);
             returnObj.Add(General_Tel, sMessage);
             returnObj.Add(General_UserName, sSendAccount);
-            InvokeJavaScript("CefCallback", returnObj.JsonFormatString(), "TalkSend");
+            _parentForm.ExecuteJavascript("CefCallback" + "(" + returnObj.ToString(Newtonsoft.Json.Formatting.None) + ")", "TalkSend");
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Bal
                 DateTime dtTime = (DateTime)reqobj["dtTime"];
                 if (string.IsNullOrEmpty(sMessage) || string.IsNullOrEmpty(sParam))
                 {
-                    LrCommonHelper.DealThrowNewLrException(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 //--> 校验账号和站点
                 ModChatItem modChatItem;
@@ -185,7 +185,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException ee)
             {
-                sNextMessage = ee.GetMsgAll();
+                sNextMessage = ee.Message;
             }
             catch (Exception ee)
             {
@@ -198,7 +198,7 @@ namespace EllaTec.Codes.Bal
             returnObj[General_Tel] = sMessage;
             returnObj["strResult"] = sResult;
             returnObj["strTag"] = sTag;
-            InvokeJavaScript("CefCallback", returnObj.JsonFormatString(), "TalkSend");
+            _parentForm.ExecuteJavascript("CefCallback" + "(" + returnObj.ToString(Newtonsoft.Json.Formatting.None) + ")", "TalkSend");
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace EllaTec.Codes.Bal
                 string strContent = reqobj["content"].ToString();
                 if (string.IsNullOrEmpty(sMessage) || string.IsNullOrEmpty(strMsgID))
                 {
-                    LrCommonHelper.DealThrowNewLrException(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 //--> 校验账号
                 ModChatItem modChatItem;
@@ -228,11 +228,11 @@ namespace EllaTec.Codes.Bal
                 ModChatMsgItem modChatMsgItem = modChatItem.ChatMsgList.GetItem(x => x.MsgID == strMsgID);
                 // The fallback is taken both when no message has this ID and when the stored
                 // message has empty MsgText.
-                if (modChatMsgItem == null || modChatMsgItem.MsgText.IsNullOrEmpty())
+                if (modChatMsgItem == null || string.IsNullOrEmpty(modChatMsgItem.MsgContent))
                 {
                     if (string.IsNullOrEmpty(HttpUtility.UrlDecode(strContent)))
                     {
-                        LrCommonHelper.DealThrowNewLrException(LrErrorMsg.NoChatMsg);
+                        LrException.ThrowException(LrErrorMsg.NoChatMsg);
                     }
                     else
                     {
@@ -242,7 +242,7 @@ namespace EllaTec.Codes.Bal
                 }
                 else if (modChatMsgItem.MsgType == EnumMsgType.AutoText
                     || modChatMsgItem.MsgType == EnumMsgType.Text
-                    || modChatMsgItem.MsgType == EnumMsgType.WeChatText
+                    || modChatMsgItem.MsgType == EnumMsgType.Text
                     || modChatMsgItem.MsgType == EnumMsgType.WeiboText)
                 {
                     string strText = modChatMsgItem.MsgContent;
@@ -273,7 +273,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException ee)
             {
-                sNextMessage = ee.GetMsgAll();
+                sNextMessage = ee.Message;
             }
             catch (Exception ee)
             {
@@ -283,7 +283,7 @@ namespace EllaTec.Codes.Bal
 
             returnObj["BlResult"] = blResult;
             returnObj["sNextMessage"] = sNextMessage;
-            InvokeJavaScript("CefCallback", returnObj.JsonFormatString(), "TalkSend");
+            _parentForm.ExecuteJavascript("CefCallback" + "(" + returnObj.ToString(Newtonsoft.Json.Formatting.None) + ")", "TalkSend");
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace EllaTec.Codes.Bal
                 }
 
                 returnObj["strContent"] = sResult;
-                InvokeJavaScript("CefCallback", returnObj.JsonFormatString(), "TalkSend");
+                _parentForm.ExecuteJavascript("CefCallback" + "(" + returnObj.ToString(Newtonsoft.Json.Formatting.None) + ")", "TalkSend");
             }
             catch (Exception ee)
             {

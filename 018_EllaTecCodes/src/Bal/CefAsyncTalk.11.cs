@@ -40,22 +40,22 @@ namespace EllaTec.Codes.Bal
                 string chat_id = (string)jObject["chat_id"];
                 if (string.IsNullOrEmpty(chat_id))
                 {
-                    ThrowHelper.ThrowLrException(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem chatItem = null;
                 ModSwtPoolSyncItem m_swtitem = null;
                 LrCommonHelper.VerifyChatAndSite(chat_id, out chatItem, out m_swtitem);
                 string company_id = chatItem.company_id;
-                string visitor_id = chatItem.visitor_info.visitor_id;
+                string visitor_id = chatItem.SwtVisitorInfo.VisitorID;
                 string site_name = chatItem.visitor_info.site_name;
-                string visitor_name = chatItem.visitor_info.visitor_name;
+                string visitor_name = chatItem.SwtVisitorInfo.CName;
                 long begin_time = (long)jObject["begin_time"];
                 long end_time = (long)jObject["end_time"];
                 long pageSize = (long)jObject["page_size"];
                 // A zero or negative page size falls back to 10, so a caller that sends 0 still
                 // gets a page rather than an empty query.
                 if (pageSize <= 0) pageSize = 10;
-                string result = HistoryQuery.GetHistory(company_id, visitor_id, site_name, visitor_name, begin_time, end_time, m_swtitem.m_OperatorId, pageSize);
+                string result = HistoryQuery.GetHistory(company_id, visitor_id, site_name, visitor_name, begin_time, end_time, m_swtitem.SyncUID, pageSize);
                 // Only a result that starts with the GetString(205178) prefix counts as success.
                 // Anything else is passed to the page unchanged as the error text.
                 if (result.StartsWith(GetString(205178)))
@@ -84,7 +84,7 @@ namespace EllaTec.Codes.Bal
             jb["is_success"] = is_success;
             jb["err_msg"] = str_error;
             string serialize = JsonConvert.SerializeObject(jb, Newtonsoft.Json.Formatting.None);
-            this.Call("LrExec", ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"));
+            _parentForm.ExecuteJavascript(ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"), "LrExec");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -102,9 +102,9 @@ namespace EllaTec.Codes.Bal
                 LrCommonHelper.VerifyChatAndSite(m_chatId, out chatItem, out m_swtitem);
                 // A terminated chat is refused before the server call, so no evaluation request is
                 // ever sent for a visitor who has already left.
-                if (chatItem.chat_state == EnumChatState.Terminated)
+                if (chatItem.Status == EnumChatState.Terminated)
                 {
-                    ThrowHelper.ThrowLrException(EllaTecResource.VisitorTerminated);
+                    LrException.ThrowException(EllaTecResource.VisitorTerminated);
                 }
                 // The server call sets both the success flag and the error text. An empty err_msg
                 // with is_success false is therefore possible if the server gives no reason.
@@ -122,7 +122,7 @@ namespace EllaTec.Codes.Bal
             jb["is_success"] = is_success;
             jb["err_msg"] = str_error;
             string serialize = JsonConvert.SerializeObject(jb, Newtonsoft.Json.Formatting.None);
-            this.Call("LrExec", ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"));
+            _parentForm.ExecuteJavascript(ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"), "LrExec");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,7 +156,7 @@ namespace EllaTec.Codes.Bal
             jb["is_success"] = is_success;
             jb["err_msg"] = str_error;
             string serialize = JsonConvert.SerializeObject(jb, Newtonsoft.Json.Formatting.None);
-            this.Call("LrExec", ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"));
+            _parentForm.ExecuteJavascript(ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"), "LrExec");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -197,7 +197,7 @@ namespace EllaTec.Codes.Bal
                     jsonData["is_success"] = false;
                     jsonData["err_msg"] = EllaTec.Codes.Common.LrErrorMsg.NoChat;
                     string serialize = JsonConvert.SerializeObject(jsonData, Newtonsoft.Json.Formatting.None);
-                    this.Call("LrExec", ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"));
+                    _parentForm.ExecuteJavascript(ScriptTalk.CefSend_Function("Front_ErrMsg", serialize, "u3n8NQ5hWykaFQA1E69xNODosxHkCS9Z"), "LrExec");
                     return;
                 }
 
@@ -205,7 +205,7 @@ namespace EllaTec.Codes.Bal
                 switch (actionType)
                 {
                     case LrWs_Type.ADD_CID_SITE:
-                        swtPool = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.FindItem(chatItem.company_id, visitorId);
+                        swtPool = AsApplication.SwtTaskList.Get(chatItem.company_id, visitorId);
                         if (swtPool != null)
                         {
                             JArray jArray = new JArray();
@@ -214,31 +214,31 @@ namespace EllaTec.Codes.Bal
                             {
                                 foreach (ModSwtOperatorStatesItem item in swtUserList)
                                 {
-                                    bool isCan = LrCommonHelper.IsWhiteListOperator(item.m_operatorID, swtPool);
+                                    bool isCan = LrCommonHelper.IsWhiteListOperator(item.OperatorName, swtPool);
                                     if (!isCan) continue;
                                     // Only operators in states 2, 3 or 4 are listed, and only if
                                     // they pass the white-list check.
-                                    if (item.m_state != 2 && item.m_state != 3 && item.m_state != 4)
+                                    if (item.States != 2 && item.States != 3 && item.States != 4)
                                         continue;
                                     // The match against the chat's operator ignores case, so at
                                     // most the chat's own operator, in any letter case, gets
                                     // through this filter.
-                                    if (item.m_operatorID.ToLower() != chatItem.operator_id.ToLower())
+                                    if (item.OperatorName.ToLower() != chatItem.Operator.ToLower())
                                         continue;
                                     // This comparison is case-sensitive. When the pool's own
                                     // operator matches it is placed first; otherwise it is
                                     // appended.
-                                    if (item.m_operatorID == swtPool.m_OperatorId)
+                                    if (item.OperatorName == swtPool.SyncUID)
                                     {
-                                        jArray.Insert(0, item.m_operatorID);
+                                        jArray.Insert(0, item.OperatorName);
                                     }
-                                    else jArray.Add(item.m_operatorID);
+                                    else jArray.Add(item.OperatorName);
                                 }
                             }
                             // The script is built by string concatenation around chat_id and the
                             // serialized array, so chat_id is inserted into script text as it
                             // stands.
-                            this.Call("LrExec", GetString(640996) + chatItem.chat_id + GetString(12134) + JsonConvert.SerializeObject(jArray, Newtonsoft.Json.Formatting.None) + GetString(11890));
+                            _parentForm.ExecuteJavascript(GetString(640996) + chatItem.chat_id + GetString(12134) + JsonConvert.SerializeObject(jArray, Newtonsoft.Json.Formatting.None) + GetString(11890), "LrExec");
                         }
                         break;
                     case LrWs_Type.UPLOAD_SATISFACTION:
@@ -249,9 +249,9 @@ namespace EllaTec.Codes.Bal
                         // leaves the first cid in place.
                         if (!AsApplication.ShieldChatList.ContainsKey(chatItem.AppID.ToString()))
                         {
-                            AsApplication.ShieldChatList.Add(chatItem.AppID.ToString(), chatItem.cid);
+                            AsApplication.ShieldChatList.Add(chatItem.AppID.ToString(), chatItem.Cid.ToString());
                         }
-                        swtPool = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.FindItem(chatItem.company_id, visitorId);
+                        swtPool = AsApplication.SwtTaskList.Get(chatItem.company_id, visitorId);
                         if (swtPool != null)
                         {
                             // The notice is sent only when this pool holds a service-center notice
@@ -268,23 +268,23 @@ namespace EllaTec.Codes.Bal
                                 JObject noticeObject = new JObject();
                                 noticeObject["oid"] = GetString(641068) + swtPool.m_operatorName + GetString(641078);
                                 noticeObject["community"] = GetString(641106);
-                                noticeObject["time"] = chatItem.cid + GetString(36680) + chatItem.AppID.ToString();
+                                noticeObject["time"] = chatItem.Cid + GetString(36680) + chatItem.AppID.ToString();
                                 // DateTime.Now.ToString() uses the current culture's format, so
                                 // the text of this timestamp depends on the machine's settings.
-                                noticeObject["content"] = GetString(253752) + swtPool.m_OperatorId + GetString(641118) + DateTime.Now.ToString() + GetString(641128);
+                                noticeObject["content"] = GetString(253752) + swtPool.SyncUID + GetString(641118) + DateTime.Now.ToString() + GetString(641128);
                                 EllaTec.Codes.Dal.DaoServiceCenter.SendTemplateMsg(pool, templateId, service_type, noticeObject.ToString(Newtonsoft.Json.Formatting.None));
                             }
                         }
-                        this.Call(GetString(5848), GetString(143206) + chatId + GetString(641142));
+                        _parentForm.ExecuteJavascript(GetString(143206) + chatId + GetString(641142), GetString(5848));
                         break;
                     case LrWs_Type.MASK_CHAT_RECOVERY:
                         // Unmasking marks the chat again through AddOrUpdate(chatId, true) but
                         // leaves the ShieldChatList entry that masking added.
                         AsApplication.ChatList.AddOrUpdate(chatId, true);
-                        this.Call(GetString(5848), GetString(143206) + chatId + GetString(641194));
+                        _parentForm.ExecuteJavascript(GetString(143206) + chatId + GetString(641194), GetString(5848));
                         break;
                     case LrWs_Type.INVITER_MSG:
-                        this.Call(GetString(5848), GetString(16604) + chatId + GetString(11890));
+                        _parentForm.ExecuteJavascript(GetString(16604) + chatId + GetString(11890), GetString(5848));
                         break;
                     case WBChatStateConst.WB_LOVE_OPERATION:
                         break;

@@ -39,33 +39,33 @@ namespace EllaTec.Codes.Bal
 				}
 
 				NameValueCollection postParamsNameValues = new NameValueCollection();
-				HvimHXFzbuvJ4iR0QHxg(postParamsNameValues, g29ZaMFKE0gw0UNyYBQI(641898), g29ZaMFKE0gw0UNyYBQI(641918));
-				HvimHXFzbuvJ4iR0QHxg(postParamsNameValues, g29ZaMFKE0gw0UNyYBQI(641934), g29ZaMFKE0gw0UNyYBQI(641954));
+				postParamsNameValues.Add(g29ZaMFKE0gw0UNyYBQI(641898), g29ZaMFKE0gw0UNyYBQI(641918));
+				postParamsNameValues.Add(g29ZaMFKE0gw0UNyYBQI(641934), g29ZaMFKE0gw0UNyYBQI(641954));
 
 				// The size passed here is the same FileInfo length checked above, so the limit and
 				// the reported size always agree.
-				string uploadResponse = (string)IEs3VfFzPNkFNQDlbvtU(filePath, postParamsNameValues, fileName, fileInfo.Length.ToString(), ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share)), cTOHbgFsRKQwpqcx1tgR(app), piiCKqFnokrgcs7Fc4KR(share), fIg2bdFKkbTHBn7vaSSe(share));
-				JObject uploadJson = (JObject)FWHy9GFzEFdBBCvfPLvY(uploadResponse);
-				string uploadCode = hOI95pFJnwWJ3yMgejI4(uploadJson, g29ZaMFKE0gw0UNyYBQI(186828)).ToString();
+				string uploadResponse = (string)RecordSoundUtil.UploadFileToServerVoicePackage(filePath, postParamsNameValues, fileName, fileInfo.Length.ToString(), share.SwtVisitorInfo.VisitorID, app.SyncUID, share.SessionID, share.AppID);
+				JObject uploadJson = (JObject)JObject.Parse(uploadResponse);
+				string uploadCode = uploadJson[g29ZaMFKE0gw0UNyYBQI(186828)].ToString();
 				// A code that does not match ends the method before any message is built or
 				// posted, so a failed upload is never retried.
-				if (!kCcWI6FsT5HcvGOK8cMB(uploadCode, g29ZaMFKE0gw0UNyYBQI(15808)))
+				if (!string.Equals(uploadCode, g29ZaMFKE0gw0UNyYBQI(15808)))
 				{
 					throw new Exception((string)g29ZaMFKE0gw0UNyYBQI(641978));
 				}
 
-				string fileUrl = (string)F10EArFJbfXBIN5eWxPF(g29ZaMFKE0gw0UNyYBQI(642028), QfrHRbFJHgyYVvWglJyb(hOI95pFJnwWJ3yMgejI4(uploadJson, g29ZaMFKE0gw0UNyYBQI(642096)).ToString()));
+				string fileUrl = (string)string.Concat(g29ZaMFKE0gw0UNyYBQI(642028), BelnoRix.ToUrlDecode((string)uploadJson[g29ZaMFKE0gw0UNyYBQI(642096)].ToString()));
 
 				ModChatMsgItem modChatMsgItem = new ModChatMsgItem();
-				GZvoR7FzvZarlHsP5ytr(modChatMsgItem, g29ZaMFKE0gw0UNyYBQI(36630));
-				dXIZQFFzdwARpcrlyP1D(modChatMsgItem, false);
-				tAQrONFzQV6RJy7b7qSo(modChatMsgItem, EnumMsgType.Voice);
-				s9u1WqFz3Apd9l0uO6VY(modChatMsgItem, EnumMsgSource.Operator);
-				iRnXw8FzwgMfsgRrMwIp(modChatMsgItem, cTOHbgFsRKQwpqcx1tgR(app));
-				vhgwXtFzN9AVq79wayjF(modChatMsgItem, F10EArFJbfXBIN5eWxPF(g29ZaMFKE0gw0UNyYBQI(151874), fileUrl));
-				R82YDnFz1v1QvbxsqLS9(modChatMsgItem, im7kLXFJ3HPqMDMS0MOI());
+				modChatMsgItem.MsgID = g29ZaMFKE0gw0UNyYBQI(36630);
+				modChatMsgItem.IsRead = false;
+				modChatMsgItem.MsgType = EnumMsgType.Voice;
+				modChatMsgItem.MsgSource = EnumMsgSource.Operator;
+				modChatMsgItem.MsgOperator = app.SyncUID;
+				modChatMsgItem.MsgContent = string.Concat(g29ZaMFKE0gw0UNyYBQI(151874), fileUrl);
+				modChatMsgItem.MsgTime = DateTime.Now;
 
-				Kau1wNFJWMAlAkdVaDe7(wNd4XdjOANl, TviLtSFKSkPkkyMHHKwc(g29ZaMFKE0gw0UNyYBQI(150682), n8XoMPFzGsx9WZC48fqV(modChatMsgItem)?.ToString(), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
+				_parentForm.ExecuteJavascript(string.Concat(g29ZaMFKE0gw0UNyYBQI(150682), modChatMsgItem.GetJson()?.ToString(), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
 
 				string swtResult = string.Empty;
 				string swtError = string.Empty;
@@ -76,15 +76,15 @@ namespace EllaTec.Codes.Bal
 				{
 					// This block sits inside the loop, so it runs again on every retry of the post
 					// below, not once per file.
-					if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.QQKF)
+					if (share.AppType == EnumAppType.QQKF)
 					{
 						string qqError;
-						string qqMessage = DaoQQKf.SendMessage(share, (string)cTOHbgFsRKQwpqcx1tgR(app), 3, filePath, out qqError);
-						if (jqHRTnFJkll79es69PTm(qqMessage))
+						string qqMessage = DaoQQKf.SendMessage(share, (string)app.SyncUID, 3, filePath, out qqError);
+						if (!string.IsNullOrEmpty(qqMessage))
 						{
-							s6t29RFJ04vLDPaPC6sg(F10EArFJbfXBIN5eWxPF(g29ZaMFKE0gw0UNyYBQI(642116), qqMessage));
+							LrException.ThrowException(string.Concat(g29ZaMFKE0gw0UNyYBQI(642116), qqMessage));
 						}
-						if (jqHRTnFJkll79es69PTm(qqError))
+						if (!string.IsNullOrEmpty(qqError))
 						{
 							uTFqhPFzkjK8UF53PEyW(share, qqError);
 						}
@@ -93,49 +93,49 @@ namespace EllaTec.Codes.Bal
 					// The message is serialized again on every attempt because msgJson is passed
 					// by ref and may be changed by the call. A string reused from a failed attempt
 					// could carry that change into the next one.
-					string msgJson = (string)XMVnrOFsHip1YdtOIaiD(modChatMsgItem);
+					string msgJson = (string)modChatMsgItem.GetJson().ToString(Newtonsoft.Json.Formatting.None);
 					// Each attempt overwrites result. After five failed attempts flag stays false
 					// and result holds only the last attempt's output.
-					bool sent = DaoSwtServer.SendMsgToSwt(app, (string)piiCKqFnokrgcs7Fc4KR(share), ref msgJson, new JArray(), false, out swtResult, out result, out swtError);
+					bool sent = DaoSwtServer.SendMsgToSwt(app, (string)share.SessionID, ref msgJson, new JArray(), false, out swtResult, out result, out swtError);
 					if (sent)
 					{
 						// DateTime.MaxValue is written to share only after a successful post. A
 						// failed send leaves the earlier value in place.
-						zcLsEfFzjJESuNCH9Qt2(share, DateTime.MaxValue);
+						share.ChatTransferTime = DateTime.MaxValue;
 
 						// The two robot branches are exclusive, and the first condition is checked
 						// first. When both hold, only the first hand-over is attempted and the
 						// reply data below is not sent.
-						if (tSYHubFJL7PxWZdajDRC(share) && rK8Tl9FKn2lyOwCPRr70(cTOHbgFsRKQwpqcx1tgR(app), s29EDOFnEuMydWsG0Gc8(share)))
+						if (share.IsTuoGuanRobot && string.Equals(app.SyncUID, share.Operator))
 						{
-							bool robotTakenOver = DaoACT_COMMON.swt_tuoguanrobot((string)fIg2bdFKkbTHBn7vaSSe(share), (string)FXvRvKFKjMENS61Use4f(share), (string)s29EDOFnEuMydWsG0Gc8(share), (string)piiCKqFnokrgcs7Fc4KR(share), (string)g29ZaMFKE0gw0UNyYBQI(642142), "", "", "", "", 99999999);
+							bool robotTakenOver = DaoACT_COMMON.swt_tuoguanrobot((string)share.AppID, (string)share.AppUserId, (string)share.Operator, (string)share.SessionID, (string)g29ZaMFKE0gw0UNyYBQI(642142), "", "", "", "", 99999999);
 							if (robotTakenOver)
 							{
-								go5dVBFnJgnNoBGDmHIx(p6mr8pFnKcN788JIwkES(share), false);
+								share.RobotHuaShuInfo.IsCanAutoTuoGuanRobot = false;
 								// This call and the others like it in the robot branches overwrite
 								// result again. After a hand-over, result no longer holds the
 								// post's output.
-								DaoSwtServer.SwtReceviceData((string)fIg2bdFKkbTHBn7vaSSe(share), (string)FXvRvKFKjMENS61Use4f(share), (string)piiCKqFnokrgcs7Fc4KR(share), (string)g29ZaMFKE0gw0UNyYBQI(642162), out result);
-								K4gyLdFnzRQDJt9Cqrv9(share, im7kLXFJ3HPqMDMS0MOI());
-								iNB0myFzIUIQY5k3Qneh(((ModRobotHuaShuItem)p6mr8pFnKcN788JIwkES(share)).FollowUpQuestions);
+								DaoSwtServer.SwtReceviceData((string)share.AppID, (string)share.AppUserId, (string)share.SessionID, (string)g29ZaMFKE0gw0UNyYBQI(642162), out result);
+								share.LastTuoGuanRobotShiftTime = DateTime.Now;
+								((ModRobotHuaShuItem)share.RobotHuaShuInfo).FollowUpQuestions.Clear();
 							}
 						}
-						else if (tSYHubFJL7PxWZdajDRC(share) && rjBnwMFsUgTmPbL0Xo9X(cTOHbgFsRKQwpqcx1tgR(app), s29EDOFnEuMydWsG0Gc8(share)))
+						else if (share.IsTuoGuanRobot && !string.Equals(app.SyncUID, share.Operator))
 						{
-							string robotCode = (string)TviLtSFKSkPkkyMHHKwc(g29ZaMFKE0gw0UNyYBQI(642216), cTOHbgFsRKQwpqcx1tgR(app), g29ZaMFKE0gw0UNyYBQI(642230));
-							bool robotTakenOver = DaoACT_COMMON.swt_tuoguanrobot((string)fIg2bdFKkbTHBn7vaSSe(share), (string)FXvRvKFKjMENS61Use4f(share), (string)s29EDOFnEuMydWsG0Gc8(share), (string)piiCKqFnokrgcs7Fc4KR(share), robotCode, "", "", "", "", 99999999);
+							string robotCode = (string)string.Concat(g29ZaMFKE0gw0UNyYBQI(642216), app.SyncUID, g29ZaMFKE0gw0UNyYBQI(642230));
+							bool robotTakenOver = DaoACT_COMMON.swt_tuoguanrobot((string)share.AppID, (string)share.AppUserId, (string)share.Operator, (string)share.SessionID, robotCode, "", "", "", "", 99999999);
 							if (robotTakenOver)
 							{
-								DaoSwtServer.SwtReceviceData((string)fIg2bdFKkbTHBn7vaSSe(share), (string)FXvRvKFKjMENS61Use4f(share), (string)piiCKqFnokrgcs7Fc4KR(share), (string)F10EArFJbfXBIN5eWxPF(g29ZaMFKE0gw0UNyYBQI(149336), robotCode), out result);
-								iNB0myFzIUIQY5k3Qneh(((ModRobotHuaShuItem)p6mr8pFnKcN788JIwkES(share)).FollowUpQuestions);
+								DaoSwtServer.SwtReceviceData((string)share.AppID, (string)share.AppUserId, (string)share.SessionID, (string)string.Concat(g29ZaMFKE0gw0UNyYBQI(149336), robotCode), out result);
+								((ModRobotHuaShuItem)share.RobotHuaShuInfo).FollowUpQuestions.Clear();
 							}
-							string replyData = (string)sBHpggFKIisnyX7ryFeV(g29ZaMFKE0gw0UNyYBQI(149606), cTOHbgFsRKQwpqcx1tgR(app), g29ZaMFKE0gw0UNyYBQI(6568), s29EDOFnEuMydWsG0Gc8(share));
-							DaoSwtServer.SwtReceviceData((string)fIg2bdFKkbTHBn7vaSSe(share), (string)FXvRvKFKjMENS61Use4f(share), (string)piiCKqFnokrgcs7Fc4KR(share), replyData, out result);
+							string replyData = (string)string.Concat(g29ZaMFKE0gw0UNyYBQI(149606), app.SyncUID, g29ZaMFKE0gw0UNyYBQI(6568), share.Operator);
+							DaoSwtServer.SwtReceviceData((string)share.AppID, (string)share.AppUserId, (string)share.SessionID, replyData, out result);
 						}
 
 						// Forwarding happens only for these app types and only after a successful
 						// post. Other types get the post alone.
-						if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.LKB)
+						if (share.AppType == EnumAppType.LKB)
 						{
 							JObject fileJson = new JObject();
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(27944), ModChatItem.StringToToken(filePath));
@@ -143,17 +143,17 @@ namespace EllaTec.Codes.Bal
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(app.SiteId));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(share.SessionID));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(share.SwtVisitorInfo.VisitorID));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
 							// LKB sends "0" under this key, while the other platforms send "1".
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("0"));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
-							rMNOfAFzuejifB6yxjwh(postJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(app.SyncUID));
+							DaoLkbServer.SendMessage(postJson);
 						}
-						else if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.WKB)
+						else if (share.AppType == EnumAppType.WKB)
 						{
 							JObject fileJson = new JObject();
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), ModChatItem.StringToToken(filePath));
@@ -161,22 +161,22 @@ namespace EllaTec.Codes.Bal
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(app.SiteId));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(share.SessionID));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(share.SwtVisitorInfo.VisitorID));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("1"));
 							// A fresh Guid is made on every call, so the value differs even when
 							// the same file is sent twice.
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(app.SyncUID));
 							// Only the WKB payload carries this setting, and it is read from
 							// app.SwtSettingInfo at send time.
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642330), ModChatItem.StringToToken(p6DLlSFs4yCcmTjBSLN2(app.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName)));
-							XDj799Fz4AhVpfuSlav4(postJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642330), ModChatItem.StringToToken(((ModSwtSetting)app.SwtSettingInfo).GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserFriendlyName)));
+							DaoWkbServer.SendMessage(postJson);
 						}
-						else if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.TouTiao || eOsL3jFJdplitSf5KKWI(share) == EnumAppType.DouYin)
+						else if (share.AppType == EnumAppType.TouTiao || share.AppType == EnumAppType.DouYin)
 						{
 							JObject fileJson = new JObject();
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), ModChatItem.StringToToken(filePath));
@@ -184,20 +184,20 @@ namespace EllaTec.Codes.Bal
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(app.SiteId));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(share.SessionID));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(share.SwtVisitorInfo.VisitorID));
 							// TouTiao sends 0 and DouYin sends 1. This is the only field that
 							// differs between the two platforms in this branch.
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(399444), JNaTCZFnCtj1lG0kIfWp(eOsL3jFJdplitSf5KKWI(share) == EnumAppType.TouTiao ? 0 : 1));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(399444), ModChatItem.IntToToken(share.AppType == EnumAppType.TouTiao ? 0 : 1));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("1"));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
-							PTKYBnFz9GUkcYlv80wN(postJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(app.SyncUID));
+							DaoBDTTServer.SendMessage(postJson);
 						}
-						else if (eOsL3jFJdplitSf5KKWI(share) == EnumAppType.BDMA)
+						else if (share.AppType == EnumAppType.BDMA)
 						{
 							JObject fileJson = new JObject();
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(361846), ModChatItem.StringToToken(filePath));
@@ -205,15 +205,15 @@ namespace EllaTec.Codes.Bal
 							ModChatItem.AddJsonValue(fileJson, g29ZaMFKE0gw0UNyYBQI(112844), ModChatItem.StringToToken(g29ZaMFKE0gw0UNyYBQI(642258)));
 
 							JObject postJson = new JObject();
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(app)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(share)));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(share))));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(app.SiteId));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(share.SessionID));
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(share.SwtVisitorInfo.VisitorID));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(23964), fileJson);
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken("1"));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
 							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken("2"));
-							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(app)));
-							nw6mEhFzycPy49NFvpTK(postJson);
+							ModChatItem.AddJsonValue(postJson, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(app.SyncUID));
+							DaoBdmaServer.SendMessage(postJson);
 						}
 
 						// The break after a success means the robot hand-over and the forwarding
@@ -223,7 +223,7 @@ namespace EllaTec.Codes.Bal
 					}
 
 					retryCount++;
-					s7OcKSFzMEtANHrjGkw6(100);
+					System.Threading.Thread.Sleep(100);
 				}
 			}
 			catch (Exception ex)
@@ -231,7 +231,7 @@ namespace EllaTec.Codes.Bal
 				// Any exception, including one thrown inside the retry loop, ends the method at
 				// once. No further attempts are made and result is replaced with the value derived
 				// from the exception.
-				result = (string)CBVmHHFJquBfWcQAvXsS(ex);
+				result = (string)ex.Message;
 				ErrorLog.AddErrorLog(ex, (string)g29ZaMFKE0gw0UNyYBQI(641714));
 			}
 			return flag;

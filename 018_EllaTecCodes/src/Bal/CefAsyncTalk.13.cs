@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Bal
 
             json["status"] = status;
             json["message"] = log;
-            SetJsCallBack(mainView, "asyncCallback(" + JsonConvert.SerializeObject(json, Formatting.None) + ")", "asyncCallback");
+            _parentForm.ExecuteJavascript("asyncCallback(" + JsonConvert.SerializeObject(json, Formatting.None) + ")", "asyncCallback");
         }
     }
 }

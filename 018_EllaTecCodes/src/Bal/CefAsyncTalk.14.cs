@@ -70,7 +70,7 @@ namespace EllaTec.Codes.Bal
                 string swtMsg = "";
 
                 //如果发送图片则先发送图片
-                if (swtItem.SwtLoginResult)
+                if (swtItem.SwtLoginResult.IsResultOK)
                 {
                     // When the client is logged in, the text and image go out in one SendFile
                     // call, and the client's reply comes back through swtMsg. The other branch
@@ -81,7 +81,7 @@ namespace EllaTec.Codes.Bal
                         // Clearing swtMsg on failure also makes the empty-reply check below fire,
                         // so the agent sees a second, general send-failure alert.
                         swtMsg = "";
-                        ExecuteScriptMethod("AlertSendMsgMessage('图片发送失败，如需发送请刷新页面！')");
+                        _parentForm.ExecuteJavascript("AlertSendMsgMessage('图片发送失败，如需发送请刷新页面！')");
 
                     }
                 }
@@ -103,12 +103,12 @@ namespace EllaTec.Codes.Bal
                 { 
                     // These alerts only inform the agent. None of them stops the flow, so the text
                     // send and forwarding further down still run.
-                    ExecuteScriptMethod("AlertSendMsgMessage('消息发送失败，如需发送请刷新页面！')"); 
+                    _parentForm.ExecuteJavascript("AlertSendMsgMessage('消息发送失败，如需发送请刷新页面！')"); 
                 }
                 else if (swtMsg == LrCommonHelper.ExceptionFlag)
                 {
                     // ExceptionFlag is the reply that marks a client exception.
-                    ExecuteScriptMethod("AlertSendMsgMessage('客服端异常，连接已关闭！')"); 
+                    _parentForm.ExecuteJavascript("AlertSendMsgMessage('客服端异常，连接已关闭！')"); 
                 }
                 else if (swtMsg == "IncomingMessage")
                 {
@@ -123,27 +123,27 @@ namespace EllaTec.Codes.Bal
                         // checked when the length is not zero.
                         if (fi.Length == 0)
                         {
-                            ExecuteScriptMethod("AlertSendMsgMessage('[Error]发送图片大小为 0 KB');");
+                            _parentForm.ExecuteJavascript("AlertSendMsgMessage('[Error]发送图片大小为 0 KB');");
                         }
                         else if (fi.CreationTime.Ticks == 0)
                         {
-                            ExecuteScriptMethod("AlertSendMsgMessage('[Error]发送图片是图片路径不可用 NULL');");
+                            _parentForm.ExecuteJavascript("AlertSendMsgMessage('[Error]发送图片是图片路径不可用 NULL');");
                         }
                         else
                         {
-                            ExecuteScriptMethod("AlertSendMsgMessage('[Error]图片发送异常，客服端为收到该请求！');");
+                            _parentForm.ExecuteJavascript("AlertSendMsgMessage('[Error]图片发送异常，客服端为收到该请求！');");
                         }
                     }
                 }
                 else if (swtMsg == "IsNotReply") 
                 {
                     // This only warns. The send result is not changed here.
-                    ExecuteScriptMethod("AlertSendMsgMessage('[Warn]当前被无应答标签限制，限制时间为10分钟！');"); 
+                    _parentForm.ExecuteJavascript("AlertSendMsgMessage('[Warn]当前被无应答标签限制，限制时间为10分钟！');"); 
                 }
 
                 // Reset so a value from an earlier branch cannot leak into the robot follow-up.
                 tempSwtMsg = "";
-                if (!(swtItem.SwtLoginResult))
+                if (!(swtItem.SwtLoginResult.IsResultOK))
                 {
                     try
                     {
@@ -178,7 +178,7 @@ namespace EllaTec.Codes.Bal
                             chatItem.IsRobotChating = false;//机器人状态
                             DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionUID, "非常感谢您的咨询，如您还有问题，请图文至本站/群内/QQ咨询：help.example", out errMsg);
                             chatItem.RobotTalkInfo = "智能机器人结束回话"; 
-                            ((ModRobotHuaShuItem)chatItem.AppTypeInfo).FollowUpQuestions.Clear();
+                            chatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
                         } 
                     } 
                     else if  (chatItem.IsRobotChating && swtItem.SwtUID != chatItem.RobotId)
@@ -191,7 +191,7 @@ namespace EllaTec.Codes.Bal
                             // The visitor is told about the hand-over only when swt_tuoguanrobot
                             // succeeds.
                             DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionUID, lrMsgContent, out errMsg);
-                            ((ModRobotHuaShuItem)chatItem.AppTypeInfo).FollowUpQuestions.Clear();
+                            chatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
                         }
                         // This marker record is written on every human take-over, whether or not
                         // the robot exit succeeded. It is also written when the send failed.
@@ -212,7 +212,7 @@ namespace EllaTec.Codes.Bal
                     if (chatItem.Status == EnumChatState.WaitResponse)
                     {
                         // Updates the chat-list entry in the page for this session.
-                        ExecuteScriptMethod("SetChatListItemStateToAlReadyRes('" + chatItem.SessionUID + "')");
+                        _parentForm.ExecuteJavascript("SetChatListItemStateToAlReadyRes('" + chatItem.SessionUID + "')");
                     }
 
                     //拼接聊天记录
@@ -249,7 +249,7 @@ namespace EllaTec.Codes.Bal
 
                         // Queued on the thread pool, so the agent's send never waits on the ad
                         // platform and a failure there does not change blSuccess.
-                        System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.rOuelPIK0d), paramsJsons);
+                        System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.SendTgMessage), paramsJsons);
                     }
                     else if (chatItem.AppType == EnumAppType.ByteDanceTG && !string.IsNullOrEmpty(msgCase))
                     {
@@ -257,9 +257,9 @@ namespace EllaTec.Codes.Bal
                         string byteDanceMsg = "案例：" + msgCase;
                         // The recipient shown on the platform comes from the conversation by
                         // default.
-                        string visitUser = chatItem.ByteDanceTGInfo.ServerUserName;
-                        string visitNickName = chatItem.ByteDanceTGInfo.ServerNickName;
-                        string visitHeadImg = chatItem.ByteDanceTGInfo.ServerHeadImg;
+                        string visitUser = chatItem.ByteDanceTGInfo.CurrentVisitorRecvCSID;
+                        string visitNickName = chatItem.ByteDanceTGInfo.CurrentVisitorRecvCSNickName;
+                        string visitHeadImg = chatItem.ByteDanceTGInfo.CurrentVisitorRecvCSAvatarUrl;
 
                         // When the recorded recipient is not real or has no user name, the agent's
                         // own account identity is sent instead.
@@ -306,7 +306,7 @@ namespace EllaTec.Codes.Bal
                         };
 
                         //字节跳动推送 
-                        System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoByteDanceServer.FuJeRCqMpQ), paramsJsons);
+                        // worker stands nowhere: System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoByteDanceServer.FuJeRCqMpQ), paramsJsons);
                     }
                     else if (chatItem.AppType == EnumAppType.SouGouTG)
                     {
@@ -330,7 +330,7 @@ namespace EllaTec.Codes.Bal
                             parObj.Add("smICkCRr", chatItem.SoGouTGInfo.MsgFrom);
                             parObj.Add("swtUID", swtItem.SwtUID);
                             parObj.Add("hajIoLno", chatItem.FromUrl);
-                            System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.TRNQpg1VCJ), parObj);
+                            // worker stands nowhere: System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.TRNQpg1VCJ), parObj);
                         }
                         else if (chatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                         {
@@ -348,7 +348,7 @@ namespace EllaTec.Codes.Bal
                             parObj.Add("swtUID", swtItem.SwtUID);
                             parObj.Add("hajIoLno", chatItem.FromUrl);
 
-                            System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.TYfQqBg0jO), parObj);
+                            // worker stands nowhere: System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.TYfQqBg0jO), parObj);
                         }
                     }
                     else if (chatItem.AppType == EnumAppType.ALiOcpcTG)
@@ -373,12 +373,12 @@ namespace EllaTec.Codes.Bal
                             shenMa.orienType = 1.ToString();
                             shenMa.swtMsgResult = swtMsgResult;
                             shenMa.OcpcRaiChatOutput = aliOcpc;
-                            System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoShenMaTGServer.pusQkpsgoT), shenMa);
+                            // worker stands nowhere: System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoShenMaTGServer.pusQkpsgoT), shenMa);
                         }
                     }
 
                     //发送消息成功后，如果是机器人则回访是否满意
-                    if (chatItem.RefusalsAwait == 1 && (chatItem.AppType == EnumAppType.SWT || (chatItem.AppType == EnumAppType.BDTG && (int)chatItem.BdtgParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.SouGouTG && (int)chatItem.SoGouTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.QQAdvert && (int)chatItem.QQAdvertParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.Bilibili && (int)chatItem.BilibiliParameter.SourceType == 0) || (chatItem.AppType == EnumAppType.ALiOcpcTG) || (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Parameter.IsSwtSource || chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Parameter.IsZnzxSource)) && !chatItem.IsRobotReplyOff)
+                    if (chatItem.RefusalsAwait == 1 && (chatItem.AppType == EnumAppType.SWT || (chatItem.AppType == EnumAppType.BDTG && (int)chatItem.BaiduTuiGuangInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.SouGouTG && (int)chatItem.SoGouTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.QQAdvert && (int)chatItem.TencentTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.Bilibili && (int)chatItem.BilibiliTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.ALiOcpcTG) || (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.IsChatSwt() || chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.IsChat360())) && !chatItem.IsRobotReplyOff)
                     {
                         // The robot follow-up runs only when RefusalsAwait is 1, robot replies are
                         // not switched off, and the app type and source match the list above.
@@ -400,7 +400,7 @@ namespace EllaTec.Codes.Bal
             {
                 // An LrException message is shown to the agent as it is. Any other exception gets
                 // a generic message and is logged.
-                errMsg = ex.ExceptionMessage;
+                errMsg = ex.Message;
             }
             catch (Exception ex)
             {
@@ -422,7 +422,7 @@ namespace EllaTec.Codes.Bal
 
             // The callback receives both fields in every case: blSuccess and errMsg, which is
             // empty on success.
-            ExecuteScriptMethod("SendMsgCallback(" + jObj.ToString(Formatting.None, new Newtonsoft.Json.JsonConverter[0]) + ")");
+            _parentForm.ExecuteJavascript("SendMsgCallback(" + jObj.ToString(Formatting.None, new Newtonsoft.Json.JsonConverter[0]) + ")");
         }
     }
 }

@@ -24,7 +24,7 @@ namespace EllaTec.Codes.Bal
             {
                 JObject jObject2 = (JObject)a;
                 preEvent = (CefPreEventEnum)(int)jObject2["p"];
-                i = a.ToJson();
+                i = JsonConvert.SerializeObject(a);
                 if (jObject2.Property("Id") != null)
                 {
                     jObject["Id"] = jObject2["Id"];
@@ -83,7 +83,7 @@ namespace EllaTec.Codes.Bal
                 chatItem.ChatList.Refresh();
                 AsApplication.NoticeMsgList.RemoveItemByKey(text, "SwtId");
                 AsApplication.ChatList.SwtRemoveByRowKey(text);
-                AsApplication.CurrentChatInfo.ContactKey = text;
+                AsApplication.CurrentChatInfo.SessionID = text;
                 AsApplication.CurrentChatInfo.AppType = chatItem.AppType;
                 AsApplication.CurrentChatInfo.CountOfOnce = chatItem.CountOfOnce;
                 ModSwtPoolSyncList swtTaskList = AsApplication.SwtTaskList;
@@ -97,12 +97,12 @@ namespace EllaTec.Codes.Bal
                         string swtId = param["SwtId"].ToString();
                         // The page is told to redraw only when a previous id existed and differs;
                         // the first selection or the same id just records it.
-                        if (AsApplication.CurrentChatInfo.MuchSwtId.IsValued() && swtId.IsValued() && AsApplication.CurrentChatInfo.MuchSwtId != swtId)
+                        if (AsApplication.CurrentChatInfo.MuchSwtId.IsNotEmpty() && swtId.IsNotEmpty() && AsApplication.CurrentChatInfo.MuchSwtId != swtId)
                         {
                             AsApplication.CurrentChatInfo.MuchSwtId = swtId;
                             JObject changeObj = new JObject();
-                            changeObj["Chat"] = chatItem.GetChatView(modTermN);
-                            changeObj["CID"] = chatItem.RowKey;
+                            changeObj["Chat"] = chatItem.GetJsonForSwtBodyChat(modTermN);
+                            changeObj["CID"] = chatItem.SessionID;
                             _parentForm.ExecuteJavascript("NetTalk.DoChangeSwt(" + changeObj.ToString(Formatting.None) + ")", "jsCallNet");
                         }
                         else
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Bal
                 // Reset first so a throw from GetShowChatList leaves zero rather than the previous
                 // chat's count.
                 chatItem.ShowCount = 0;
-                List<ModChatMsgItem> chatList = chatItem.ChatList.GetShowChatList(chatItem.CountOfOnce, true);
+                List<ModChatMsgItem> chatList = chatItem.MsgList.GetShowChatList(chatItem.CountOfOnce, true);
                 // This count is taken before the filters below, so it can exceed the number of
                 // entries in AreaList.
                 chatItem.ShowCount = chatList.Count;
@@ -129,30 +129,31 @@ namespace EllaTec.Codes.Bal
                             continue;
                         }
                         // WeChat operator messages are shown only when their text parses as JSON.
-                        if (chatItem.AppType == EnumAppType.WeChat && AppType.HasAppUI(chatItem.AppType) && item.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(item.ShowMsg, false) == null)
+                        if (chatItem.AppType == EnumAppType.WeChat && AppType.HasAppUI(chatItem.AppType) && item.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(item.MsgContent, false) == null)
                         {
                             continue;
                         }
                         // QQKF operator messages with UnReadType 0 are shown only if they carry
                         // the "[qqkf]" marker.
-                        if (chatItem.AppType == EnumAppType.QQKF && item.MsgSource == EnumMsgSource.Operator && item.UnReadType == 0 && !item.ShowMsg.Contains("[qqkf]"))
+                        if (chatItem.AppType == EnumAppType.QQKF && item.MsgSource == EnumMsgSource.Operator && item.UnReadType == 0 && !item.MsgContent.Contains("[qqkf]"))
                         {
                             continue;
                         }
-                        JObject tmpObj = (JObject)item.GetView();
+                        // GetJson gives the text under MsgContent (it has no "Msg" key).
+                        JObject tmpObj = item.GetJson();
                         // Face codes are turned into HTML by a different converter per app type,
                         // and XIAOHS messages go through ReplaceHtml instead.
                         if (chatItem.AppType == EnumAppType.WeChat || chatItem.AppType == EnumAppType.QQKF)
                         {
-                            tmpObj["Msg"] = WXFaceHelper.ReplaceWXFaceToHtml(tmpObj["Msg"].ToString(), false);
+                            tmpObj[ConstJsonProperty.MsgItem_MsgContent_String] = WXFaceHelper.ReplaceWXFaceToHtml(tmpObj[ConstJsonProperty.MsgItem_MsgContent_String].ToString(), false);
                         }
                         else if (chatItem.AppType == EnumAppType.XIAOHS)
                         {
-                            tmpObj["Msg"] = StatementExtend.ReplaceHtml(tmpObj["Msg"].ToString());
+                            tmpObj[ConstJsonProperty.MsgItem_MsgContent_String] = StatementExtend.ReplaceHtml(tmpObj[ConstJsonProperty.MsgItem_MsgContent_String].ToString());
                         }
                         else
                         {
-                            tmpObj["Msg"] = WXFaceHelper.ReplaceSwtWXFaceToHtml(tmpObj["Msg"].ToString(), false);
+                            tmpObj[ConstJsonProperty.MsgItem_MsgContent_String] = WXFaceHelper.ReplaceSwtWXFaceToHtml(tmpObj[ConstJsonProperty.MsgItem_MsgContent_String].ToString(), false);
                         }
                         jArray.Add(tmpObj);
                     }
@@ -160,15 +161,15 @@ namespace EllaTec.Codes.Bal
                 returnObj["AreaList"] = jArray;
                 // Chat view, tracks and ownership are added only when the site task has an id;
                 // otherwise the page gets only AreaList.
-                if (modTermN != null && modTermN.ID.IsValued())
+                if (modTermN != null && modTermN.ID.IsNotEmpty())
                 {
-                    if (modTermN.SwtFunctionAuthList.Contains(EnumSwtFunctionAuth.CustomPage))
+                    if (modTermN.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.CustomPage))
                     {
                         // The contact key is placed inside single quotes in the script, so it must
                         // contain no quote characters.
-                        _parentForm.ExecuteJavascript("NetTalk.LoadCustomPage('" + AsApplication.CurrentChatInfo.ContactKey + "')", "customPage");
+                        _parentForm.ExecuteJavascript("NetTalk.LoadCustomPage('" + AsApplication.CurrentChatInfo.SessionID + "')", "customPage");
                     }
-                    returnObj["Chat"] = chatItem.GetChatView(modTermN);
+                    returnObj["Chat"] = chatItem.GetJsonForSwtBodyChat(modTermN);
                     JArray trackArray = new JArray();
                     List<ModSwtTrackInfo> swtTrackInfos = chatItem.SwtTrackInfos;
                     if (swtTrackInfos != null)
@@ -176,7 +177,7 @@ namespace EllaTec.Codes.Bal
                         foreach (ModSwtTrackInfo track in swtTrackInfos)
                         {
                             JObject trackObj = new JObject();
-                            trackObj["Time"] = track.VisitTime.ToString();
+                            trackObj["Time"] = track.MsgTimestemp.ToString();
                             trackObj["Url"] = track.PageUrl;
                             trackArray.Add(trackObj);
                         }

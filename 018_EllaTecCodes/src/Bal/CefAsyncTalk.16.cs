@@ -28,15 +28,15 @@ namespace EllaTec.Codes.Bal
             int fileLength = 0;
             try
             {
-                JObject jo = ((string)Json(args)).ToJObject(true);
-                string ChatID = (string)Json(jo["ChatID"]);
-                string CID = (string)Json(jo["CID"]);
-                string CPath = (string)Json(jo["CPath"]);
-                videoid = (string)Json(jo["videoid"]);
+                JObject jo = ((string)(args)).ToJObject(true);
+                string ChatID = (string)(jo["ChatID"]);
+                string CID = (string)(jo["CID"]);
+                string CPath = (string)(jo["CPath"]);
+                videoid = (string)(jo["videoid"]);
                 int CType = (int)jo["CType"];
                 if (ChatID.IsEmpty() || CID.IsEmpty())
                 {
-                    LrErrorMsg.ParamerEmpty.TError();
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem chatItem = null;
                 ModSwtPoolSyncItem siteItem = null;
@@ -50,19 +50,19 @@ namespace EllaTec.Codes.Bal
                 // last separator, is rejected before it is joined to the save folder.
                 if (savePath.Trim('.', ' ').Length == 0)
                 {
-                    LrErrorMsg.ParamerEmpty.TError();
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 savePath = siteItem.SaveVideoPath + savePath;
                 // The site CID and SwtKey are joined onto CID only when none of the listed
                 // app-type/credential pairs applies. A BDTG chat with a Baidu key, a SouGouTG chat
                 // with a Sougou key, a QQAdvert chat with an account, or a Bilibili chat whose
                 // source is not Chat_Swt keeps the bare CID.
-                if (((EnumAppType)chatItem.AppType != EnumAppType.BDTG || siteItem.SwtLoginResult.BaiduAppKey == BaiDuAppKey.None)
+                if (((EnumAppType)chatItem.AppType != EnumAppType.BDTG || siteItem.SwtLoginResult.GetBaiDuAppKey() == null)
                     && ((EnumAppType)chatItem.AppType != EnumAppType.SouGouTG || siteItem.SwtLoginResult.SougouAppKey == SougouAppKey.None)
                     && ((EnumAppType)chatItem.AppType != EnumAppType.QQAdvert || siteItem.QQAdvertAccount == null)
-                    && ((EnumAppType)chatItem.AppType != EnumAppType.Bilibili || chatItem.BilibiliTGSourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_Swt))
+                    && ((EnumAppType)chatItem.AppType != EnumAppType.Bilibili || chatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_Swt))
                 {
-                    CID = CID + SwtReg.HandSplit + siteItem.CID + SwtReg.HandSplit + siteItem.SwtLoginResult.SwtKey;
+                    CID = CID + SwtReg.HandSplit + siteItem.CID + SwtReg.HandSplit + siteItem.SwtKey;
                 }
                 // The download is skipped when the file is already on disk. The second Exists
                 // check catches a download that produced no file.
@@ -79,11 +79,11 @@ namespace EllaTec.Codes.Bal
                     // A file that is already ".json" is used as is. Any other file is converted to
                     // a sibling ".json" path. If the conversion fails, savePath stays on the
                     // original file and fileLength stays 0.
-                    if (!savePath.Right(5).LrSame(".json"))
+                    if (!savePath.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     {
                         // Everything up to the last '.' is kept, so "x.amr" becomes "x.json". This
                         // relies on the saved name having an extension.
-                        string jsonPath = savePath.Left(savePath.LastIndexOf(".")) + ".json";
+                        string jsonPath = savePath.Substring(0, savePath.LastIndexOf(".")) + ".json";
                         if (DaoSwtVoice.ConvertVoice(savePath, jsonPath))
                         {
                             savePath = jsonPath;
@@ -122,11 +122,11 @@ namespace EllaTec.Codes.Bal
                             // The pool, the chat and the cache are updated only when the converter
                             // is called and succeeds, so reused WB text is not written back.
                             if (videoTxt.IsEmpty() 
-                                && DaoSwtVoice.VideoToText(siteItem.SwtLoginResult.BaiduAppKey, savePath, out videoTxt))
+                                && DaoSwtVoice.VideoToText(siteItem.SwtLoginResult.GetBaiDuAppKey(), savePath, out videoTxt))
                             {
                                 chatItem.MsgList.SetVideoToText(videoid, videoTxt);
                                 siteItem.UpdateChat(ChatID, CPath, videoTxt);
-                                if (((EnumAppType)chatItem.AppType == EnumAppType.WB) && !((string)Json(jo["ChatVideoID"])).LrIsNull())
+                                if (((EnumAppType)chatItem.AppType == EnumAppType.WB) && !string.IsNullOrEmpty((string)jo["ChatVideoID"]))
                                 {
                                     JObject jChatPoolCache = new JObject();
                                     jChatPoolCache["CID"] = (string)siteItem.CID;
@@ -135,7 +135,7 @@ namespace EllaTec.Codes.Bal
                                     jChatPoolCache["UID"] = (string)chatItem.uid;
                                     jChatPoolCache["Answer"] = (string)videoTxt;
                                     jChatPoolCache["ChatVideoID"] = (string)chatItem.ChatVideoID;
-                                    jChatPoolCache["IsShield"] = (string)Json(jo["ChatVideoID"]);
+                                    jChatPoolCache["IsShield"] = (string)(jo["ChatVideoID"]);
                                     // The cache update runs on a pool thread so it does not hold
                                     // up the reply. The JObject is passed as state and goes out as
                                     // its ToString() JSON.
@@ -151,7 +151,7 @@ namespace EllaTec.Codes.Bal
                     }
                 }
             }
-            catch (LrException lex) { msg = Error(lex); }
+            catch (LrException lex) { msg = lex.Message; }
             catch (Exception ex)
             {
                 msg = LrErrorMsg.Error;
@@ -179,12 +179,12 @@ namespace EllaTec.Codes.Bal
             string VideoTXT = "";
             try
             {
-                JObject jo = ((string)Json(args)).ToJObject(true);
-                string ChatID = (string)Json(jo["ChatID"]);
-                videoid = (string)Json(jo["videoid"]);
+                JObject jo = ((string)(args)).ToJObject(true);
+                string ChatID = (string)(jo["ChatID"]);
+                videoid = (string)(jo["videoid"]);
                 if (ChatID.IsEmpty() || videoid.IsEmpty())
                 {
-                    LrErrorMsg.ParamerEmpty.TError();
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem chatItem = null;                //验证平台ID
                 LrCommonHelper.VerifyChat(ChatID, out chatItem);
@@ -197,7 +197,7 @@ namespace EllaTec.Codes.Bal
                     blok = true;
                 }
             }
-            catch (LrException lex) { msg = Error(lex); }
+            catch (LrException lex) { msg = lex.Message; }
             catch (Exception ex)
             {
                 msg = LrErrorMsg.Error;
@@ -220,19 +220,19 @@ namespace EllaTec.Codes.Bal
             string rtxt = "";
             try
             {
-                JObject jo = ((string)Json(args)).ToJObject(true);
-                string From = (string)Json(jo["key"]);
-                string To = (string)Json(jo["value"]);
-                string Txt = (string)Json(jo["txt"]);
+                JObject jo = ((string)(args)).ToJObject(true);
+                string From = (string)(jo["key"]);
+                string To = (string)(jo["value"]);
+                string Txt = (string)(jo["txt"]);
                 // From is checked separately so the page can give a more specific message. These
                 // TError calls are caught below as LrException.
                 if (From.IsEmpty())
                 {
-                    "请输入要翻译的语言".TError();
+                    LrException.ThrowException("请输入要翻译的语言");
                 }
                 if (To.IsEmpty() || Txt.IsEmpty())
                 {
-                    "请输入翻译内容或要翻译的语言".TError();
+                    LrException.ThrowException("请输入翻译内容或要翻译的语言");
                 }
                 rtxt = DaoSwtTranslator.Translator(From, To, Txt,null);
                 // An empty translation is reported as a failure through Msg, not thrown.
@@ -245,7 +245,7 @@ namespace EllaTec.Codes.Bal
                     blok = true;
                 }
             }
-            catch (LrException lex) { msg = Error(lex); }
+            catch (LrException lex) { msg = lex.Message; }
             catch (Exception ex)
             {
                 msg = LrErrorMsg.Error;
@@ -266,8 +266,8 @@ namespace EllaTec.Codes.Bal
             string msg = "";
             try
             {
-                JObject jo = ((string)Json(args)).ToJObject(true);
-                string ChatID = (string)Json(jo["ChatID"]);
+                JObject jo = ((string)(args)).ToJObject(true);
+                string ChatID = (string)(jo["ChatID"]);
                 ModChatItem chatItem = null;
                 ModSwtPoolSyncItem siteItem = null;
                 //验证平台ID与站点ID
@@ -292,7 +292,7 @@ namespace EllaTec.Codes.Bal
                 ojson["FilePathList"] = jarr;
                 blok = true;
             }
-            catch (LrException lex) { msg = Error(lex); }
+            catch (LrException lex) { msg = lex.Message; }
             catch (Exception ex)
             {
                 ErrorLog.AddErrorLog(ex, "获取临时文件路径失败:");

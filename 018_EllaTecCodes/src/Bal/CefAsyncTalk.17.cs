@@ -46,7 +46,7 @@ namespace EllaTec.Codes.Bal
             {
                 // LrException text is shown to the page as it stands. Any other exception is
                 // logged, and only the generic error text is returned.
-                strError = ex.StrError;
+                strError = ex.Message;
             }
             catch (Exception ex)
             {
@@ -76,7 +76,7 @@ namespace EllaTec.Codes.Bal
                 string strContent = jo[Need.iContent].ToString();
 
 
-                if(strChatId.IsNullOrWhiteSpace() || strContent.IsNullOrWhiteSpace())
+                if(string.IsNullOrWhiteSpace(strChatId) || string.IsNullOrWhiteSpace(strContent))
                 {
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
@@ -91,7 +91,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException ex)
             {
-                strError = ex.StrError;
+                strError = ex.Message;
             }
             catch (Exception ex)
             {
@@ -122,7 +122,7 @@ namespace EllaTec.Codes.Bal
 
                 string strChatId = jo[Need.iChatId].ToString();
 
-                if (strChatId.IsNullOrWhiteSpace())
+                if (string.IsNullOrWhiteSpace(strChatId))
                 {
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
@@ -150,7 +150,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException ex)
             {
-                strError = ex.StrError;
+                strError = ex.Message;
 
             }
             catch (Exception ex)
@@ -196,7 +196,7 @@ namespace EllaTec.Codes.Bal
                 int intType = jo[Need.iType].ToInt(); ;
                 string strContent = jo[Need.iContent].ToString();
 
-                if (strChatId.IsNullOrWhiteSpace() || strContent.IsNullOrWhiteSpace())
+                if (string.IsNullOrWhiteSpace(strChatId) || string.IsNullOrWhiteSpace(strContent))
                 {
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
@@ -254,7 +254,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException ex)
             {
-                strError = ex.StrError;
+                strError = ex.Message;
             }
             catch (Exception ex)
             {

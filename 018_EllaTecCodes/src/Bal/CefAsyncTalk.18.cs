@@ -48,10 +48,10 @@ namespace EllaTec.Codes.Bal
                 // The request must be for the chat currently shown. A mismatch is logged and
                 // rejected as a parameter error, and no messages are read.
                 if (AsApplication.CurrentChatInfo != null
-                    && AsApplication.CurrentChatInfo.GetSiteId() != null
-                    && AsApplication.CurrentChatInfo.GetSiteId() != chatId)
+                    && AsApplication.CurrentChatInfo.SessionID != null
+                    && AsApplication.CurrentChatInfo.SessionID != chatId)
                 {
-                    AsCore.AddDebugMsg("请求异步聊天时会话ID:" + chatId +" AsApplication.CurrentChatInfo.GetSiteId:"+ AsApplication.CurrentChatInfo.GetSiteId());
+                    ErrorLog.AddLog("请求异步聊天时会话ID:" + chatId +" AsApplication.CurrentChatInfo.GetSiteId:"+ AsApplication.CurrentChatInfo.SessionID);
                     throw new LrException(LrErrorMsg.ParamerError);
                 }
 
@@ -62,18 +62,18 @@ namespace EllaTec.Codes.Bal
                 LrCommonHelper.VerifyChatAndSite(chatId, out chatItem, out site);
 
                 List<ModChatMsgItem> list =
-                    ((ModChatMsgList)chatItem.GetChatMsg()).GetShowChatList(chatItem.GetLastMsgIndex(), false);
+                    chatItem.MsgList.GetShowChatList(chatItem.ShowMsgIndex, false);
                 // The read index advances by the number of messages just taken, before anything
                 // else can fail, so the same live messages are not returned by the next request
                 // even if this one ends in an error.
-                chatItem.SetLastMsgIndex(chatItem.GetLastMsgIndex() + list.Count);
+                chatItem.ShowMsgIndex = chatItem.ShowMsgIndex + list.Count;
                 // With no new live messages, the reply is rebuilt from the stored history instead.
                 // So an empty live list is what makes this a history load.
                 if (list.Count == 0)
                 {
                     // Rebuilding history requires admin rights or permission k8. Without either,
                     // the request fails with a readable error.
-                    if (!site.IsAdmin() && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(site, EnumOperatorPurview.k8))
+                    if (!site.IsAdmin && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(site, EnumOperatorPurview.k8))
                     {
                         throw new LrException("当前访客无权限主动拉聊");
                     }
@@ -121,7 +121,7 @@ namespace EllaTec.Codes.Bal
                                     // Whether the name is decorated with the send time depends on
                                     // admin rights or permission k54.
                                     bool isShowTime =
-                                        site.IsAdmin() ||
+                                        site.IsAdmin ||
                                         EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(site, EnumOperatorPurview.k54);
                                     sendname = ChatUtil.AparseMsgTime(sendname, sendTime, chatItem.SwtVisitorInfo.AppVirtualType, isShowTime);
                                     p1 = site.GetMsgItem(uType, sendname, content, sendId.ToString(), sendTime, chatItem, false, EnumMsgType.Text, false);
@@ -256,7 +256,7 @@ namespace EllaTec.Codes.Bal
                                         // effects such as the refreshed time still happen.
                                         if (sendname.StartsWith(PeldetraConst.botWelocomeBack))
                                         {
-                                            chatItem.ReFreshRobotTime(sendTime);
+                                            chatItem.LastRobotSendTime = sendTime;
 
                                             var info = sendname.Replace(PeldetraConst.botWelocomeBack, "");
 
@@ -270,7 +270,7 @@ namespace EllaTec.Codes.Bal
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botShowSuggest))
                                         {
-                                            chatItem.ReFreshRobotTime(sendTime);
+                                            chatItem.LastRobotSendTime = sendTime;
 
                                             var suggests = sendname.Replace(PeldetraConst.botShowSuggest, "");
 
@@ -282,7 +282,7 @@ namespace EllaTec.Codes.Bal
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botTransfterCallBack))
                                         {
-                                            chatItem.ReFreshRobotTime(sendTime);
+                                            chatItem.LastRobotSendTime = sendTime;
 
                                             // The transfer callback also marks the bot invite
                                             // state on the chat. This happens even when its text
@@ -297,7 +297,7 @@ namespace EllaTec.Codes.Bal
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botReply))
                                         {
-                                            chatItem.ReFreshRobotTime(sendTime);
+                                            chatItem.LastRobotSendTime = sendTime;
 
                                             // The reply is stripped of its marker, its tag and the
                                             // agent tag before display.
@@ -356,7 +356,7 @@ namespace EllaTec.Codes.Bal
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botsogouMan))
                                         {
-                                            chatItem.ReFreshRobotTime(sendTime);
+                                            chatItem.LastRobotSendTime = sendTime;
 
                                             var temp = sendname.Replace(PeldetraConst.botsogouMan, "").Replace(PeldetraConst.botSogouTag, "");
 
@@ -369,7 +369,7 @@ namespace EllaTec.Codes.Bal
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botShenman))
                                         {
-                                            chatItem.ReFreshRobotTime(sendTime);
+                                            chatItem.LastRobotSendTime = sendTime;
 
                                             var temp = sendname.Replace(PeldetraConst.botShenman, "").Replace(PeldetraConst.botShenmaTag, "");
 
@@ -593,9 +593,9 @@ namespace EllaTec.Codes.Bal
                             // Only items with a positive message type are sent to the page. The
                             // default item created for each row, and rows that were skipped, are
                             // filtered out here.
-                            if (p1 != null && (int)p1.GetMsgType() > 0)
+                            if (p1 != null && (int)p1.MsgType > 0)
                             {
-                                records.Add((JObject)p1);
+                                records.Add(p1.GetJson());
                             }
                         }
                     }
@@ -611,7 +611,7 @@ namespace EllaTec.Codes.Bal
                         {
                             continue;
                         }
-                        JObject o = (JObject)item;
+                        JObject o = item.GetJson();
                         // WeChat chats use the WeChat face conversion. Every other app type uses
                         // the general one.
                         bool isWx = chatItem.AppType == EnumAppType.WeChat;
@@ -657,7 +657,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (LrException exp)
             {
-                errMsg = exp.Msg;
+                errMsg = exp.Message;
             }
             catch (Exception exp)
             {
@@ -672,7 +672,7 @@ namespace EllaTec.Codes.Bal
             head[ParamConst.Records] = records;
             // The page receives the result as a single JSON argument to its OnRecievedAsyncTalk
             // callback.
-            cefManage.CallJsFunction(string.Concat("OnRecievedAsyncTalk", head.ToString(Formatting.None), ParamConst.JsCallEnd), ((string)"json"));
+            _parentForm.ExecuteJavascript(string.Concat("OnRecievedAsyncTalk", head.ToString(Formatting.None), ParamConst.JsCallEnd), ((string)"json"));
         }
     }
 }

@@ -39,7 +39,7 @@ namespace EllaTec.Codes.Bal
                 string clientinfo = (string)objData[JsonAppCmdKey.clientinfo];
                 if (string.IsNullOrEmpty(clientinfo))
                 {
-                    LrCommonHelper.ThrowErr(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem item;
                 ModSwtPoolSyncItem ModSwtPoolSyncItem;
@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Bal
                 }
                 // Local cached messages are served first; LoadedMsgCount is the offset, so it must
                 // be advanced by what was returned before the next call.
-                var listhist = item.BindingCrowd.GetShowChatList(item.LoadedMsgCount, false);
+                var listhist = item.MsgList.GetShowChatList(item.LoadedMsgCount, false);
                 item.LoadedMsgCount += listhist.Count;
                 // Remote loading only happens once the local cache is exhausted, so the k8
                 // permission is checked just for that path.
@@ -62,7 +62,7 @@ namespace EllaTec.Codes.Bal
                 {
                     if (!ModSwtPoolSyncItem.IsSuperPermission && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(ModSwtPoolSyncItem, EnumOperatorPurview.k8))
                     {
-                        LrCommonHelper.ThrowErr(LrErrorMsg.NotHasPermission);
+                        LrException.ThrowException(LrErrorMsg.NotHasPermission);
                     }
                     string msguid = "";
                     string anchorinfokey = "";
@@ -98,7 +98,7 @@ namespace EllaTec.Codes.Bal
                     {
                         // Relies on min.ToString() round-tripping through TriToDatetime under the
                         // same culture.
-                        max = item.HistoryChatLoadIDList.Last().TriToDatetime();
+                        max = item.HistoryChatLoadIDList.Last().ToDateTime();
                         min = max.AddMonths(-1);
                         item.HistoryChatLoadIDList.Add(min.ToString());
                     }
@@ -120,7 +120,7 @@ namespace EllaTec.Codes.Bal
                         }
                     }
                     // Logging runs even when result is null.
-                    CustomLog.Add(LogChannel.抖音, "同步抖音会话聊天记录result=" + result.TriToJson());
+                    CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步抖音会话聊天记录result=" + result.TriToJson());
                     // Advances the offset by the remote count as well, even though those messages
                     // did not come from the local list.
                     item.LoadedMsgCount += arrData.Count;
@@ -139,7 +139,7 @@ namespace EllaTec.Codes.Bal
             objRootRes.Add(JsonAppCmdKey.result, boolResult);
             objRootRes.Add("err", strErr);
             objRootRes.Add("res", arrData);
-            CustomLog.Add(LogChannel.抖音, "同步抖音会话聊天记录JsError=" + objRootRes.ToString(Formatting.None));
+            CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步抖音会话聊天记录JsError=" + objRootRes.ToString(Formatting.None));
             MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
         }
 
@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Bal
                 string clientinfo = (string)objData[JsonAppCmdKey.clientinfo];
                 if (string.IsNullOrEmpty(clientinfo))
                 {
-                    LrCommonHelper.ThrowErr(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem item;
                 ModSwtPoolSyncItem ModSwtPoolSyncItem;
@@ -171,13 +171,13 @@ namespace EllaTec.Codes.Bal
                     boolResult = false;
                     strErr = LrErrorMsg.AppTypeIsDifferent;
                 }
-                var listhist = item.BindingCrowd.GetShowChatList(item.LoadedMsgCount, false);
+                var listhist = item.MsgList.GetShowChatList(item.LoadedMsgCount, false);
                 item.LoadedMsgCount += listhist.Count;
                 if (listhist.Count == 0)
                 {
                     if (!ModSwtPoolSyncItem.IsSuperPermission && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(ModSwtPoolSyncItem, EnumOperatorPurview.k8))
                     {
-                        LrCommonHelper.ThrowErr(LrErrorMsg.NotHasPermission);
+                        LrException.ThrowException(LrErrorMsg.NotHasPermission);
                     }
                     string msguid = "";
                     string anchorinfokey = "";
@@ -203,7 +203,7 @@ namespace EllaTec.Codes.Bal
                     }
                     else
                     {
-                        max = item.HistoryChatLoadIDList.Last().TriToDatetime();
+                        max = item.HistoryChatLoadIDList.Last().ToDateTime();
                         min = max.AddMonths(-1);
                         max = max.AddSeconds(-1);
                         item.HistoryChatLoadIDList.Add(min.ToString());
@@ -264,18 +264,18 @@ namespace EllaTec.Codes.Bal
                 JObject objData = BelnoRix.ToJObject((String)objClient, true);
                 string clientinfo = (string)objData[JsonAppCmdKey.clientinfo];
                 pageIndex = (int)objData[JsonAppCmdKey.pageindex];
-                startTime = objData[JsonAppCmdKey.starttime].TriToDatetime();
-                endTime = objData[JsonAppCmdKey.endtime].TriToDatetime();
+                startTime = objData[JsonAppCmdKey.starttime].ToDateTime();
+                endTime = objData[JsonAppCmdKey.endtime].ToDateTime();
                 if (string.IsNullOrEmpty(clientinfo))
                 {
-                    LrCommonHelper.ThrowErr(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 ModChatItem item;
                 ModSwtPoolSyncItem ModSwtPoolSyncItem;
                 LrCommonHelper.VerifyChatAndSite(clientinfo, out item, out ModSwtPoolSyncItem);
                 if (!ModSwtPoolSyncItem.IsSuperPermission && !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(ModSwtPoolSyncItem, EnumOperatorPurview.k8))
                 {
-                    LrCommonHelper.ThrowErr(LrErrorMsg.NotHasPermission);
+                    LrException.ThrowException(LrErrorMsg.NotHasPermission);
                 }
                 // Optionally returns the last time recorded for this operator's cookie as
                 // lasttime. A malformed setting is ignored so that it cannot block the history
@@ -289,7 +289,7 @@ namespace EllaTec.Codes.Bal
                         {
                             if (arrSetting[index][JsonAppCmdKey.cookie].ToString() == ModSwtPoolSyncItem.cookie_douyin_web)
                             {
-                                objRootRes.Add(JsonAppCmdKey.lasttime, arrSetting[index][JsonAppCmdKey.time].TriToDatetime().ToString());
+                                objRootRes.Add(JsonAppCmdKey.lasttime, arrSetting[index][JsonAppCmdKey.time].ToDateTime().ToString());
                                 break;
                             }
                         }
@@ -315,7 +315,7 @@ namespace EllaTec.Codes.Bal
             objRootRes.Add(JsonAppCmdKey.result, boolResult);
             objRootRes.Add("err", strErr);
             objRootRes.Add("res", arrData);
-            CustomLog.Add(LogChannel.抖音, "同步会话聊天记录=" + objRootRes.ToString(Formatting.None));
+            CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步会话聊天记录=" + objRootRes.ToString(Formatting.None));
             MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFWebSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
         }
     }

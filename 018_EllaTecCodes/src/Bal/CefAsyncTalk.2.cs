@@ -37,9 +37,9 @@ namespace EllaTec.Codes.Bal
                     e.SetReturnValue(CfrV8Value.CreateString((string)g29ZaMFKE0gw0UNyYBQI(23618)));
                     return;
                 }
-                ModChatItem mi = (ModChatItem)AsApplication.ChatList[(string)AsApplication.CurrentChatInfo];
+                ModChatItem mi = AsApplication.ChatList.GetChatItem(AsApplication.CurrentChatInfo.SessionID);
                 string folderName = string.Concat(mi.id, g29ZaMFKE0gw0UNyYBQI(6106), mi.deeplinkid, g29ZaMFKE0gw0UNyYBQI(96092));
-                string folderPath = string.Concat(qRALvtFKuo5pLx3yn3kZ(), g29ZaMFKE0gw0UNyYBQI(27296), folderName);
+                string folderPath = string.Concat(SystemPara.LocalDataPath, g29ZaMFKE0gw0UNyYBQI(27296), folderName);
                 string fileName = e.Arguments[0].StringValue;
                 // GetFiles throws when the folder does not exist; the catch below then logs the
                 // error and returns the failure string.
@@ -155,9 +155,9 @@ namespace EllaTec.Codes.Bal
 
                 response = new JObject
                 {
-                    {"success", BoolExtend.Boolean(success) },
-                    {"msg", JsonValue.ToJsonString(msg) },
-                    {"result", JsonValue.ToJsonString(result) }
+                    {"success", success },
+                    {"msg", new JValue(msg) },
+                    {"result", new JValue(result) }
                 };
                 e.SetReturnValue(CfrV8Value.CreateString(response.ToString(Formatting.None)));
             }
@@ -185,7 +185,7 @@ namespace EllaTec.Codes.Bal
             int timeOut = e.Arguments[2].IntValue;
             // The parameter object carries this instance in bkc, so the queued action runs
             // asyncFunCallback on it away from the V8 handler call.
-            rdGT5CFJDucDQfW7RQwP(N5TC0tFJXiYtCCO0YKwd(), new Action(o.bkd));
+            AsApplication.MainForm.BeginInvoke(new Action(o.bkd));
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Bal
             {
                 // Argument 0 is a chat key; a missing entry or any exception leaves the result
                 // false.
-                ModChatItem mi = (ModChatItem)AsApplication.ChatList[e.Arguments[0].StringValue];
+                ModChatItem mi = AsApplication.ChatList.GetChatItem(e.Arguments[0].StringValue);
                 if (mi != null)
                 {
                     result = LrCommonHelper.IsWaybillRecipient_BYElements(mi);
@@ -232,11 +232,11 @@ namespace EllaTec.Codes.Bal
                     return;
                 }
 
-                ModChatItem currentChatObj = (ModChatItem)AsApplication.ChatList[(string)AsApplication.CurrentChatInfo];
+                ModChatItem currentChatObj = AsApplication.ChatList.GetChatItem(AsApplication.CurrentChatInfo.SessionID);
                 string folderName = string.Concat(currentChatObj.id, g29ZaMFKE0gw0UNyYBQI(6106), currentChatObj.deeplinkid, g29ZaMFKE0gw0UNyYBQI(96092));
-                string folderPath = string.Concat(qRALvtFKuo5pLx3yn3kZ(), g29ZaMFKE0gw0UNyYBQI(27296), folderName);
+                string folderPath = string.Concat(SystemPara.LocalDataPath, g29ZaMFKE0gw0UNyYBQI(27296), folderName);
                 string content = e.Arguments[0].StringValue;
-                string fileName = (string)bHWb0LFK44TcD7nBsFLw();
+                string fileName = (string)Guid.NewGuid().ToString("N");
 
                 // The content is written only when it contains both markers; otherwise nothing is
                 // saved but the generated file name is still returned.
@@ -244,7 +244,7 @@ namespace EllaTec.Codes.Bal
                 {
                     // Saved images always get one fixed extension, which is one of the four that
                     // listing and deleting accept.
-                    fmOUhHFKytKN0CEM0btb(string.Concat(folderPath, g29ZaMFKE0gw0UNyYBQI(27296), fileName, g29ZaMFKE0gw0UNyYBQI(335988)), content);
+                    File.WriteAllText(string.Concat(folderPath, g29ZaMFKE0gw0UNyYBQI(27296), fileName, g29ZaMFKE0gw0UNyYBQI(335988)), content);
                 }
 
                 e.SetReturnValue(CfrV8Value.CreateString(fileName));
@@ -270,13 +270,13 @@ namespace EllaTec.Codes.Bal
             {
                 int pageIndex = e.Arguments[0].IntValue;
 
-                ModChatItem currentChatObj = (ModChatItem)AsApplication.ChatList[(string)AsApplication.CurrentChatInfo];
+                ModChatItem currentChatObj = AsApplication.ChatList.GetChatItem(AsApplication.CurrentChatInfo.SessionID);
                 string folderName = string.Concat(currentChatObj.id, g29ZaMFKE0gw0UNyYBQI(6106), currentChatObj.deeplinkid, g29ZaMFKE0gw0UNyYBQI(96092));
-                string folderPath = string.Concat(qRALvtFKuo5pLx3yn3kZ(), g29ZaMFKE0gw0UNyYBQI(27296), folderName);
+                string folderPath = string.Concat(SystemPara.LocalDataPath, g29ZaMFKE0gw0UNyYBQI(27296), folderName);
 
                 // The folder name and the shared array are attached before any file work, so a
                 // failure partway through still returns what was gathered so far.
-                response[(string)g29ZaMFKE0gw0UNyYBQI(638470)] = JsonValue.ToJsonString(folderName);
+                response[(string)g29ZaMFKE0gw0UNyYBQI(638470)] = new JValue(folderName);
                 response[(string)g29ZaMFKE0gw0UNyYBQI(245366)] = ja;
 
                 // Creating the folder here lets the listing succeed for a conversation that has no
@@ -326,8 +326,8 @@ namespace EllaTec.Codes.Bal
                             string name = file.Substring(file.LastIndexOf((string)g29ZaMFKE0gw0UNyYBQI(27296)) + 1);
                             name = name.Substring(0, name.LastIndexOf((string)g29ZaMFKE0gw0UNyYBQI(150676)));
                             JObject item = new JObject();
-                            item.Add((string)g29ZaMFKE0gw0UNyYBQI(5728), JsonValue.ToJsonString(name));
-                            item.Add((string)g29ZaMFKE0gw0UNyYBQI(24260), JsonValue.ToJsonString((string)KHn8G2FKeIROjOlcAkSs(file)));
+                            item.Add((string)g29ZaMFKE0gw0UNyYBQI(5728), new JValue(name));
+                            item.Add((string)g29ZaMFKE0gw0UNyYBQI(24260), new JValue((string)File.ReadAllText(file)));
                             ja.Add(item);
                         }
                     }

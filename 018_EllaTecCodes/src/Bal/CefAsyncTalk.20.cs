@@ -34,7 +34,7 @@ namespace EllaTec.Codes.Bal
 			DataTable dataTable = dataSet.Tables[0];
 			foreach (DataRow row in dataTable.Rows)
 			{
-				int userId = ExtConvert.ToInt32(row["userId"]);
+				int userId = Convert.ToInt32(row["userId"]);
 				if (userId <= 0)
 				{
 					continue;
@@ -44,8 +44,8 @@ namespace EllaTec.Codes.Bal
 				obj["uniqueId"] = row["uniqueId"].ToString();
 				obj["sec_uid"] = row["sec_uid"].ToString();
 				obj["nickName"] = (string)account.GetBindControlText();
-				obj["content"] = ExtJson.EscapeBalckSlash(ExtConvert.GetConvert(row["content"]));
-				obj["message"] = ExtJson.EscapeBalckSlash(ExtConvert.GetConvert(row["message"]));
+				obj["content"] = Convert.ToString(row["content"]).Replace("\\", "\\\\");
+				obj["message"] = Convert.ToString(row["message"]).Replace("\\", "\\\\");
 				bool msgAvatarReplace = false;
 				bool showCustomMsg = false;
 				bool showAudioMsg = false;
@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Bal
 					DataTable itemTable = dataSet.Tables[1];
 					foreach (DataRow itemRow in itemTable.Rows)
 					{
-						int douyinId = ExtConvert.ToInt32(itemRow["douyinId"]);
+						int douyinId = Convert.ToInt32(itemRow["douyinId"]);
 						// Each item counts only toward the row whose userId equals its douyinId.
 						// The whole item table is rescanned for every row.
 						if (douyinId <= 0 || douyinId != userId)
@@ -66,14 +66,14 @@ namespace EllaTec.Codes.Bal
 							continue;
 						}
 						int msgType = Convert.ToInt32(itemRow["sendId"]);
-						string imageUrl = ExtConvert.GetConvert(itemRow["imageurl"]);
+						string imageUrl = Convert.ToString(itemRow["imageurl"]);
 						// Type 31 gets the prefix before the switch, and the switch has no case
 						// 31.
 						if (msgType == 31)
 						{
 							imageUrl = "{prefix}" + imageUrl;
 						}
-						string addTime = ExtConvert.GetConvert(itemRow["addtime"]);
+						string addTime = Convert.ToString(itemRow["addtime"]);
 						switch (msgType)
 						{
 						case 1:
@@ -183,14 +183,14 @@ namespace EllaTec.Codes.Bal
 				jObject["uniqueId"] = douYinHistoryChatItem.uniqueId;
 				jObject["sec_uid"] = douYinHistoryChatItem.sec_uid;
 				jObject["nickName"] = (string)account.GetBindControlText();
-				jObject["content"] = ExtJson.EscapeBalckSlash(douYinHistoryChatItem.content);
+				jObject["content"] = Convert.ToString(douYinHistoryChatItem.content).Replace("\\", "\\\\");
 				jObject["message"] = "";
-				bool msgAvatarReplace = ExtConvert.ToBoolean(douYinHistoryChatItem.msgAvatarReplace);
+				bool msgAvatarReplace = Convert.ToBoolean(douYinHistoryChatItem.msgAvatarReplace);
 				// The service gives no custom or audio flags, so these two are always sent as 0.
 				bool showCustomMsg = false;
 				bool showAudioMsg = false;
-				int limitType = ExtConvert.ToInt32(douYinHistoryChatItem.limitType);
-				int imageListAudio = ExtConvert.ToInt32(douYinHistoryChatItem.imageListAudio);
+				int limitType = Convert.ToInt32(douYinHistoryChatItem.limitType);
+				int imageListAudio = Convert.ToInt32(douYinHistoryChatItem.imageListAudio);
 				jObject["msgAvatarReplace"] = msgAvatarReplace ? 1 : 0;
 				jObject["showCustomMsg"] = showCustomMsg ? 1 : 0;
 				jObject["showAudioMsg"] = showAudioMsg ? 1 : 0;

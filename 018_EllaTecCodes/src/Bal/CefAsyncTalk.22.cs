@@ -28,41 +28,41 @@ namespace EllaTec.Codes.Bal
 			string errorMessage = "";
 			try
 			{
-				JObject request = BelnoRix.ToJObject((string)shMsP3FJKKkfbguoMZLh(param), true);
-				string chatId = (string)shMsP3FJKKkfbguoMZLh(hOI95pFJnwWJ3yMgejI4(request, g29ZaMFKE0gw0UNyYBQI(6546)));
-				string siteKey = (string)shMsP3FJKKkfbguoMZLh(hOI95pFJnwWJ3yMgejI4(request, g29ZaMFKE0gw0UNyYBQI(15384)));
-				string message = (string)shMsP3FJKKkfbguoMZLh(hOI95pFJnwWJ3yMgejI4(request, g29ZaMFKE0gw0UNyYBQI(30964)));
+				JObject request = BelnoRix.ToJObject((string)Convert.ToString(param), true);
+				string chatId = (string)Convert.ToString(request[g29ZaMFKE0gw0UNyYBQI(6546)]);
+				string siteKey = (string)Convert.ToString(request[g29ZaMFKE0gw0UNyYBQI(15384)]);
+				string message = (string)Convert.ToString(request[g29ZaMFKE0gw0UNyYBQI(30964)]);
 				// An empty message is rejected before the chat is looked up.
-				if (FSQmelFKz38nPY2cAEpb(VLXmAWFnuoRNGg3m69SK(message)))
+				if (string.IsNullOrEmpty(message.Trim()))
 				{
-					s6t29RFJ04vLDPaPC6sg(g29ZaMFKE0gw0UNyYBQI(642476));
+					LrException.ThrowException(g29ZaMFKE0gw0UNyYBQI(642476));
 				}
-				else if (FSQmelFKz38nPY2cAEpb(VLXmAWFnuoRNGg3m69SK(hUIp1IFJIwaYgFU5tECd(message)))
-					&& !sRQxGBFK9IuYWrIY8evI(Y75oAVFKBZJXbecjE4Zi(message), TeSDkqFzctUrcE3ghcUh(g29ZaMFKE0gw0UNyYBQI(531446)))
-					&& !sRQxGBFK9IuYWrIY8evI(Y75oAVFKBZJXbecjE4Zi(message), TeSDkqFzctUrcE3ghcUh(g29ZaMFKE0gw0UNyYBQI(642494)))
-					&& (qG9VylFJ5QqWmBB92nFG(message) || rK8Tl9FKn2lyOwCPRr70(message, g29ZaMFKE0gw0UNyYBQI(98890)))
-					&& !IqQ64eFnhJ1DsKaQk2B0(Y75oAVFKBZJXbecjE4Zi(message), g29ZaMFKE0gw0UNyYBQI(139180)))
+				else if (string.IsNullOrEmpty(StringUtil.RemoveHtmlTag(message).Trim())
+					&& !message.ToLower().Contains(g29ZaMFKE0gw0UNyYBQI(531446).ToLower())
+					&& !message.ToLower().Contains(g29ZaMFKE0gw0UNyYBQI(642494).ToLower())
+					&& (string.IsNullOrEmpty(message) || string.Equals(message, g29ZaMFKE0gw0UNyYBQI(98890)))
+					&& !message.ToLower().Contains(g29ZaMFKE0gw0UNyYBQI(139180)))
 				{
 					// A message that fails this combined content check is rejected with the same
 					// text as an empty one.
-					s6t29RFJ04vLDPaPC6sg(g29ZaMFKE0gw0UNyYBQI(642476));
+					LrException.ThrowException(g29ZaMFKE0gw0UNyYBQI(642476));
 				}
 				// The chat id is checked after the message, so a request that lacks both reports
 				// the message error.
-				if (FSQmelFKz38nPY2cAEpb(chatId))
+				if (string.IsNullOrEmpty(chatId))
 				{
-					s6t29RFJ04vLDPaPC6sg(LrErrorMsg.ParamerEmpty);
+					LrException.ThrowException(LrErrorMsg.ParamerEmpty);
 				}
 				ModChatItem modChatItem;
 				// The chat item comes from the id. The site entry is then found by the chat's own
 				// site value together with the request's site key.
 				LrCommonHelper.VerifyChat(chatId, out modChatItem);
-				ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)sGlIF6FJS55jSBjo1OxX(AsApplication.SwtTaskList, fIg2bdFKkbTHBn7vaSSe(modChatItem), siteKey);
+				ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem.AppID, siteKey);
 				// A missing site entry stops the request before any attempt, and the error names
 				// the site value.
 				if (item == null)
 				{
-					s6t29RFJ04vLDPaPC6sg(F10EArFJbfXBIN5eWxPF(LrErrorMsg.NoSite, fIg2bdFKkbTHBn7vaSSe(modChatItem)));
+					LrException.ThrowException(string.Concat(LrErrorMsg.NoSite, modChatItem.AppID));
 				}
 				// At most three attempts are made. A failed attempt (success still false) goes
 				// straight to the next one. The first success adds the reply to history and leaves
@@ -70,24 +70,24 @@ namespace EllaTec.Codes.Bal
 				// text.
 				for (int i = 0; i < 3; i++)
 				{
-					switch (eOsL3jFJdplitSf5KKWI(modChatItem))
+					switch (modChatItem.AppType)
 					{
 						case EnumAppType.LKB:
 						{
 							// When this value is null nothing is sent and success stays false. All
 							// three attempts then end the same way, and the page sees a failure
 							// with no error text.
-							if (opnBcV7a2mnRlNbqBXbB(modChatItem) != null)
+							if (modChatItem.SwtVisitorInfo != null)
 							{
 								JObject lkbMessage = new JObject();
-								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(item.SiteId));
 								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
 								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
 								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(0.ToString()));
 								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
-								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
-								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-								success = rMNOfAFzuejifB6yxjwh(lkbMessage);
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(item.SyncUID));
+								ModChatItem.AddJsonValue(lkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
+								success = DaoLkbServer.SendMessage(lkbMessage);
 							}
 							break;
 						}
@@ -95,75 +95,76 @@ namespace EllaTec.Codes.Bal
 						{
 							// Same null guard as the LKB branch, so a null value here also uses up
 							// every attempt.
-							if (opnBcV7a2mnRlNbqBXbB(modChatItem) != null)
+							if (modChatItem.SwtVisitorInfo != null)
 							{
-								success = GD8lld7o9wvnhMmaUpdq(DaoWeChatServer.SendMessage((string)NmURPnFJpdGxcwen6l4G(item), (string)cTOHbgFsRKQwpqcx1tgR(item), (string)ciKXYX7oSekB8ohyr9Ul(item), (string)ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem)), (string)hUIp1IFJIwaYgFU5tECd(vLbq7V7ocMcHbRd3Ui8S(D8YAwJ7oxAlwJOBKVxD8(message), g29ZaMFKE0gw0UNyYBQI(117598), g29ZaMFKE0gw0UNyYBQI(48466))), 1, (string)fchDDk7o45kIuorKrrDS(modChatItem, g29ZaMFKE0gw0UNyYBQI(5696))));
+								success = DaoWeChatServer.SendMessage((string)item.SiteId, (string)item.SyncUID, (string)item.SN, (string)modChatItem.SwtVisitorInfo.VisitorID, (string)StringUtil.RemoveHtmlTag(StringUtil.ReplaceSwtExpressionImageToCode(message).Replace(g29ZaMFKE0gw0UNyYBQI(117598), g29ZaMFKE0gw0UNyYBQI(48466))), 1, (string)modChatItem.GetKind44Value(g29ZaMFKE0gw0UNyYBQI(5696))).Success;
 							}
 							break;
 						}
 						case EnumAppType.WKB:
 						{
 							JObject wkbMessage = new JObject();
-							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(item.SiteId));
 							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
 							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
-							// Unlike LKB, this channel also sends a formatted send time, and this
-							// field is set to 1 where LKB sends 0.
+							// Unlike LKB, this channel also sends a fresh Guid (the same field and
+							// format as the file send in SendSwtAndWaitResult), and this field is
+							// set to 1 where LKB sends 0.
 							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(1.ToString()));
-							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
 							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
-							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
-							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642330), ModChatItem.StringToToken(p6DLlSFs4yCcmTjBSLN2(item.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName)));
-							success = XDj799Fz4AhVpfuSlav4(wkbMessage);
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(item.SyncUID));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
+							ModChatItem.AddJsonValue(wkbMessage, g29ZaMFKE0gw0UNyYBQI(642330), ModChatItem.StringToToken(((ModSwtSetting)item.SwtSettingInfo).GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserFriendlyName)));
+							success = DaoWkbServer.SendMessage(wkbMessage);
 							break;
 						}
 						case EnumAppType.TouTiao:
 						case EnumAppType.DouYin:
 						{
 							JObject byteDanceMessage = new JObject();
-							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(item.SiteId));
 							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
-							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
 							// This one field tells the two channels apart, 0 for TouTiao and 1 for
 							// DouYin. Both share every other field.
-							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(399444), JNaTCZFnCtj1lG0kIfWp(eOsL3jFJdplitSf5KKWI(modChatItem) == EnumAppType.TouTiao ? 0 : 1));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(399444), ModChatItem.IntToToken(modChatItem.AppType == EnumAppType.TouTiao ? 0 : 1));
 							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
 							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(1.ToString()));
-							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
 							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
-							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
-							success = PTKYBnFz9GUkcYlv80wN(byteDanceMessage);
+							ModChatItem.AddJsonValue(byteDanceMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(item.SyncUID));
+							success = DaoBDTTServer.SendMessage(byteDanceMessage);
 							break;
 						}
 						case EnumAppType.BDMA:
 						{
 							JObject bdmaMessage = new JObject();
-							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(NmURPnFJpdGxcwen6l4G(item)));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(item.SiteId));
 							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(5586), ModChatItem.StringToToken(chatId));
-							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(24420), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
 							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(23964), ModChatItem.StringToToken(message));
 							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(33236), ModChatItem.StringToToken(1.ToString()));
-							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(120304), ModChatItem.StringToToken(Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
 							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(20826), ModChatItem.StringToToken(0.ToString()));
-							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
-							success = nw6mEhFzycPy49NFvpTK(bdmaMessage);
+							ModChatItem.AddJsonValue(bdmaMessage, g29ZaMFKE0gw0UNyYBQI(642272), ModChatItem.StringToToken(item.SyncUID));
+							success = DaoBdmaServer.SendMessage(bdmaMessage);
 							break;
 						}
 						case EnumAppType.BDTG:
 						{
 							JObject bdtgMessage = new JObject();
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(30964), ModChatItem.StringToToken(message));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(fIg2bdFKkbTHBn7vaSSe(modChatItem)));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(33612), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(6546), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(modChatItem.AppID));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(33612), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(6546), ModChatItem.StringToToken(modChatItem.SessionID));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(37210), ModChatItem.StringToToken(vTCwjLFsGMSqQZldlFpn(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5756), JNaTCZFnCtj1lG0kIfWp((int)PjvfTMFshjrplKMJ1LN2(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5756), ModChatItem.IntToToken((int)modChatItem.Status));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
 							// The same fixed value 8 is sent here and in the ByteDanceTG message.
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(100130), JNaTCZFnCtj1lG0kIfWp(8));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(FXvRvKFKjMENS61Use4f(modChatItem)));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(100130), ModChatItem.IntToToken(8));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(item.SyncUID));
+							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(modChatItem.AppUserId));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139902), ModChatItem.StringToToken(WhOxfh7olNdmYNeC5S13(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
 							// These two fields are sent as empty strings on purpose, so the
 							// receiver always sees the keys.
@@ -172,7 +173,7 @@ namespace EllaTec.Codes.Bal
 							// The send is queued through a WaitCallback and not awaited. Success
 							// is set right away, so this channel is never retried and delivery
 							// errors never reach the page.
-							ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.rOuelPIK0d), bdtgMessage);
+							ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.SendTgMessage), bdtgMessage);
 							success = true;
 							break;
 						}
@@ -180,56 +181,56 @@ namespace EllaTec.Codes.Bal
 						// so there is only ever one attempt.
 						case EnumAppType.ByteDanceTG:
 						{
-							string senderId = (string)B8tkJhFsI7PAGAjmoixY(LyH5TwFsjDU4wt7Zlsm6(modChatItem));
-							string senderName = (string)ivP1wqFsuAoC0Q5qUZDa(LyH5TwFsjDU4wt7Zlsm6(modChatItem));
-							string senderImage = (string)M079dIFsSH5rQnPDQbKU(LyH5TwFsjDU4wt7Zlsm6(modChatItem));
+							string senderId = (string)modChatItem.ByteDanceTGInfo.CurrentVisitorRecvCSID;
+							string senderName = (string)modChatItem.ByteDanceTGInfo.CurrentVisitorRecvCSNickName;
+							string senderImage = (string)modChatItem.ByteDanceTGInfo.CurrentVisitorRecvCSAvatarUrl;
 							// The visitor-side sender data is used only when the receiving flag is
 							// real and the id is present. Otherwise the reply goes out under the
 							// site's own account identity.
-							if (!((ModByteDanceTGInfo)LyH5TwFsjDU4wt7Zlsm6(modChatItem)).CurrentVisitorRecvIsReal || qG9VylFJ5QqWmBB92nFG(senderId))
+							if (!((ModByteDanceTGInfo)modChatItem.ByteDanceTGInfo).CurrentVisitorRecvIsReal || string.IsNullOrEmpty(senderId))
 							{
-								senderId = (string)cTOHbgFsRKQwpqcx1tgR(item);
+								senderId = (string)item.SyncUID;
 								if (item != null)
 								{
-									senderName = (string)p6DLlSFs4yCcmTjBSLN2(item.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserFriendlyName);
-									senderImage = (string)p6DLlSFs4yCcmTjBSLN2(item.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserHeadImageSet);
+									senderName = (string)((ModSwtSetting)item.SwtSettingInfo).GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserFriendlyName);
+									senderImage = (string)((ModSwtSetting)item.SwtSettingInfo).GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageSet);
 									// An unset custom head image falls back to the default image
 									// setting.
-									if (qG9VylFJ5QqWmBB92nFG(senderImage))
+									if (string.IsNullOrEmpty(senderImage))
 									{
-										senderImage = (string)p6DLlSFs4yCcmTjBSLN2(item.SwtSettingInfo, EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
+										senderImage = (string)((ModSwtSetting)item.SwtSettingInfo).GetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageDefault);
 									}
 								}
 								// The name falls back to the account value, so the sender name
 								// sent is never left as the empty result of the settings lookup.
-								if (qG9VylFJ5QqWmBB92nFG(senderName))
+								if (string.IsNullOrEmpty(senderName))
 								{
-									senderName = (string)cTOHbgFsRKQwpqcx1tgR(item);
+									senderName = (string)item.SyncUID;
 								}
 							}
 							JObject tgMessage = new JObject();
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(fIg2bdFKkbTHBn7vaSSe(modChatItem)));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99896), ModChatItem.StringToToken(ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(modChatItem))));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99924), ModChatItem.StringToToken(piiCKqFnokrgcs7Fc4KR(modChatItem)));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99952), ModChatItem.StringToToken(b5QmoLFs9sGls4MeO9wb(LyH5TwFsjDU4wt7Zlsm6(modChatItem))));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99992), ModChatItem.StringToToken(DKFEpdFsyJ9fSR0C5dYZ(LyH5TwFsjDU4wt7Zlsm6(modChatItem))));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(modChatItem.AppID));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99896), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99924), ModChatItem.StringToToken(modChatItem.SessionID));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99952), ModChatItem.StringToToken(modChatItem.ByteDanceTGInfo.ByteDanceCID));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(99992), ModChatItem.StringToToken(modChatItem.ByteDanceTGInfo.ByteDanceSID));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100032), ModChatItem.StringToToken(senderId));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100056), ModChatItem.StringToToken(senderName));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100092), ModChatItem.StringToToken(senderImage));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98954), JNaTCZFnCtj1lG0kIfWp((int)PjvfTMFshjrplKMJ1LN2(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98954), ModChatItem.IntToToken((int)modChatItem.Status));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100130), JNaTCZFnCtj1lG0kIfWp(8));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(cTOHbgFsRKQwpqcx1tgR(item)));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(FXvRvKFKjMENS61Use4f(modChatItem)));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100130), ModChatItem.IntToToken(8));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(item.SyncUID));
+							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(modChatItem.AppUserId));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(120578), ModChatItem.StringToToken(message));
-							CQjMpA7aJ1tjMXjrOKtD(tgMessage);
+							DaoJuLiang.SendMessage(tgMessage);
 							success = true;
 							// The track list is pushed to the page only when the chat currently
 							// open matches this chat. Replies to background chats skip it.
-							if (!qG9VylFJ5QqWmBB92nFG(jLnV7yFK15AbIb6H3Q0w(AsApplication.CurrentChatInfo)) && rK8Tl9FKn2lyOwCPRr70(jLnV7yFK15AbIb6H3Q0w(AsApplication.CurrentChatInfo), piiCKqFnokrgcs7Fc4KR(modChatItem)))
+							if (!string.IsNullOrEmpty(AsApplication.CurrentChatInfo.SessionID) && string.Equals(AsApplication.CurrentChatInfo.SessionID, modChatItem.SessionID))
 							{
 								JObject trackResult = new JObject();
-								ModChatItem.AddJsonValue(trackResult, g29ZaMFKE0gw0UNyYBQI(99316), yeoA8H7mVY8CiSWGDHvQ(modChatItem, item));
+								ModChatItem.AddJsonValue(trackResult, g29ZaMFKE0gw0UNyYBQI(99316), modChatItem.GetJsonForSwtBodyChat(item));
 								JArray trackArray = new JArray();
 								List<ModSwtTrackInfo> swtTrackInfos = modChatItem.SwtTrackInfos;
 								// A null track list still sends an empty array, so the page always
@@ -239,13 +240,13 @@ namespace EllaTec.Codes.Bal
 									foreach (ModSwtTrackInfo modSwtTrackInfo in swtTrackInfos)
 									{
 										JObject trackEntry = new JObject();
-										ModChatItem.AddJsonValue(trackEntry, g29ZaMFKE0gw0UNyYBQI(99342), ModChatItem.StringToToken(QfrHRbFJHgyYVvWglJyb(jFf1On7mdFwUccLoj2VX(modSwtTrackInfo))));
-										ModChatItem.AddJsonValue(trackEntry, g29ZaMFKE0gw0UNyYBQI(99366), ModChatItem.StringToToken(SWkVam7mQJtDr0B5Vsmg(modSwtTrackInfo)));
-										IQWeLyFKKY50SsoyVd0X(trackArray, trackEntry);
+										ModChatItem.AddJsonValue(trackEntry, g29ZaMFKE0gw0UNyYBQI(99342), ModChatItem.StringToToken(BelnoRix.ToUrlDecode((string)modSwtTrackInfo.TrackText)));
+										ModChatItem.AddJsonValue(trackEntry, g29ZaMFKE0gw0UNyYBQI(99366), ModChatItem.StringToToken(modSwtTrackInfo.TimeText));
+										ModChatItem.AddJsonArrayItem(trackArray, trackEntry);
 									}
 								}
-								BPRuPgFKipr6fnLFR4j9(trackResult, g29ZaMFKE0gw0UNyYBQI(99386), trackArray);
-								Kau1wNFJWMAlAkdVaDe7(wNd4XdjOANl, TviLtSFKSkPkkyMHHKwc(g29ZaMFKE0gw0UNyYBQI(647552), ybrmWeFKJEkWN7yvuLGE(trackResult, Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
+								ModChatItem.SetJsonValue(trackResult, g29ZaMFKE0gw0UNyYBQI(99386), trackArray);
+								_parentForm.ExecuteJavascript(string.Concat(g29ZaMFKE0gw0UNyYBQI(647552), trackResult.ToString(Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
 							}
 							break;
 						}
@@ -260,25 +261,25 @@ namespace EllaTec.Codes.Bal
 					// original text and the history entry holds the transformed one.
 					message = (string)MswCyk7mcPSdp3e86lmT(message);
 					ModChatMsgItem modChatMsgItem = new ModChatMsgItem();
-					// The history entry key combines a fixed prefix with the current time in the
-					// format used for the send time fields.
-					GZvoR7FzvZarlHsP5ytr(modChatMsgItem, F10EArFJbfXBIN5eWxPF(g29ZaMFKE0gw0UNyYBQI(647602), XGop3IFzSQG9Wx5u5RgS().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418))));
+					// The history entry key combines a fixed prefix with a fresh Guid in the
+					// format used for the message-id fields.
+					modChatMsgItem.MsgID = string.Concat(g29ZaMFKE0gw0UNyYBQI(647602), Guid.NewGuid().ToString((string)g29ZaMFKE0gw0UNyYBQI(157418)));
 					// Entries are stored as operator-sourced text. The history list and the page
 					// both receive this same object.
-					dXIZQFFzdwARpcrlyP1D(modChatMsgItem, false);
-					tAQrONFzQV6RJy7b7qSo(modChatMsgItem, EnumMsgType.Text);
-					s9u1WqFz3Apd9l0uO6VY(modChatMsgItem, EnumMsgSource.Operator);
-					iRnXw8FzwgMfsgRrMwIp(modChatMsgItem, cTOHbgFsRKQwpqcx1tgR(item));
-					vhgwXtFzN9AVq79wayjF(modChatMsgItem, message);
-					R82YDnFz1v1QvbxsqLS9(modChatMsgItem, im7kLXFJ3HPqMDMS0MOI());
-					((PoolListBase<ModChatMsgItem>)rEtlDPFnxCQVwKVwH54I(modChatItem)).Add(modChatMsgItem);
-					Kau1wNFJWMAlAkdVaDe7(wNd4XdjOANl, TviLtSFKSkPkkyMHHKwc(g29ZaMFKE0gw0UNyYBQI(150682), ybrmWeFKJEkWN7yvuLGE(n8XoMPFzGsx9WZC48fqV(modChatMsgItem), Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
+					modChatMsgItem.IsRead = false;
+					modChatMsgItem.MsgType = EnumMsgType.Text;
+					modChatMsgItem.MsgSource = EnumMsgSource.Operator;
+					modChatMsgItem.MsgOperator = item.SyncUID;
+					modChatMsgItem.MsgContent = message;
+					modChatMsgItem.MsgTime = DateTime.Now;
+					((PoolListBase<ModChatMsgItem>)modChatItem.MsgList).Add(modChatMsgItem);
+					_parentForm.ExecuteJavascript(string.Concat(g29ZaMFKE0gw0UNyYBQI(150682), modChatMsgItem.GetJson().ToString(Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
 					break;
 				}
 			}
 			catch (LrException lrException)
 			{
-				errorMessage = (string)CBVmHHFJquBfWcQAvXsS(lrException);
+				errorMessage = (string)lrException.Message;
 			}
 			catch (Exception exception)
 			{
@@ -287,9 +288,9 @@ namespace EllaTec.Codes.Bal
 			}
 			// This runs on every path, so the page always gets exactly one completion call per
 			// request.
-			BPRuPgFKipr6fnLFR4j9(result, g29ZaMFKE0gw0UNyYBQI(9620), IyZEk5FJAvi0ap2xyCP4(success));
-			BPRuPgFKipr6fnLFR4j9(result, g29ZaMFKE0gw0UNyYBQI(12008), ModChatItem.StringToToken(errorMessage));
-			Kau1wNFJWMAlAkdVaDe7(wNd4XdjOANl, TviLtSFKSkPkkyMHHKwc(g29ZaMFKE0gw0UNyYBQI(647672), ybrmWeFKJEkWN7yvuLGE(result, Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
+			ModChatItem.SetJsonValue(result, g29ZaMFKE0gw0UNyYBQI(9620), ModChatItem.BoolToToken(success));
+			ModChatItem.SetJsonValue(result, g29ZaMFKE0gw0UNyYBQI(12008), ModChatItem.StringToToken(errorMessage));
+			_parentForm.ExecuteJavascript(string.Concat(g29ZaMFKE0gw0UNyYBQI(647672), result.ToString(Formatting.None, new JsonConverter[0]), g29ZaMFKE0gw0UNyYBQI(5840)), g29ZaMFKE0gw0UNyYBQI(13452));
 		}
 	}
 }

@@ -38,27 +38,27 @@ namespace EllaTec.Codes.Bal
 				LrCommonHelper.VerifyChatAndSite(key, out ModChatItem modChatItem, out ModSwtPoolSyncItem modSwtPoolSyncItem);
 				// A sub-account holding purview k100 is refused here, before any platform call is
 				// made.
-				if (modSwtPoolSyncItem != null && modSwtPoolSyncItem.Purview_SonAccount_Show(EnumOperatorPurview.k100))
+				if (modSwtPoolSyncItem != null && !modSwtPoolSyncItem.IsAdmin && EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(modSwtPoolSyncItem, EnumOperatorPurview.k100))
 				{
 					throw new LrException("技术支持专属");
 				}
 				// For hosted robot chats, the robot takeover is registered first. The robot's
 				// pending follow-up questions are cleared only if that call succeeds, so queued
 				// questions are not asked after the transfer.
-				if (modChatItem.Purview_Robot_HuaShu_UpQuestions())
+				if (modChatItem.IsTuoGuanRobot)
 				{
-					if (DaoACT_COMMON.swt_tuoguanrobot(modChatItem.uid, modChatItem.userid, modChatItem.AppID, modChatItem.pagecodes, "", "", "", "", "", 99999999))
+					if (DaoACT_COMMON.swt_tuoguanrobot(modChatItem.AppID, modChatItem.AppUserId, modChatItem.Operator, modChatItem.SessionID, "", "", "", "", "", 99999999))
 					{
-						DaoSwtServer.SwtReceviceData(modChatItem.uid, modChatItem.userid, key, "", out text);
-						modChatItem.Last_Dialog_Dt = DateTime.Now;
-						((ModRobotHuaShuItem)modChatItem.RobotItem).FollowUpQuestions.Clear();
+						DaoSwtServer.SwtReceviceData(modChatItem.AppID, modChatItem.AppUserId, key, "", out text);
+						modChatItem.LastActiveTime = DateTime.Now;
+						modChatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
 					}
 				}
 				// The order of these checks matters. A chat that fits several conditions is
 				// handled only by the first one, and later branches never run for it.
 				if (modChatItem.AppType == EnumAppType.BDTG && (modChatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun || modChatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.BaiduBox))
 				{
-					flag = SearchWordLpC.Search_GetJson(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modSwtPoolSyncItem.cgobjectid());
+					flag = SearchWordLpC.Search_GetJson(modChatItem.uid, modChatItem.userid, modChatItem.SwtVisitorInfo.VisitorID, key, modSwtPoolSyncItem.cgobjectid());
 					// These early replies carry the handler's own result. The errmsg is still
 					// empty here unless the robot step above set it.
 					jObject.Add(LrDict.result, flag);
@@ -76,7 +76,7 @@ namespace EllaTec.Codes.Bal
 						},
 						{
 							LrDict.aid,
-							modChatItem.Visitor.aid
+							modChatItem.SwtVisitorInfo.VisitorID
 						},
 						{
 							LrDict.Key,
@@ -106,7 +106,7 @@ namespace EllaTec.Codes.Bal
 				{
 					ShenMaTGTransferInfo shenMaTGTransferInfo = new ShenMaTGTransferInfo();
 					shenMaTGTransferInfo.searchEngine = modChatItem.uid;
-					shenMaTGTransferInfo.accountId = modChatItem.Visitor.aid;
+					shenMaTGTransferInfo.accountId = modChatItem.SwtVisitorInfo.VisitorID;
 					shenMaTGTransferInfo.userKey = key;
 					shenMaTGTransferInfo.alsc_click_id = modChatItem.ShenMaTGInfo.alsc_click_id;
 					shenMaTGTransferInfo.alsc_gid = modChatItem.ShenMaTGInfo.alsc_gid;
@@ -128,7 +128,7 @@ namespace EllaTec.Codes.Bal
 						},
 						{
 							LrDict.aid,
-							modChatItem.Visitor.aid
+							modChatItem.SwtVisitorInfo.VisitorID
 						},
 						{
 							LrDict.Key,
@@ -152,7 +152,7 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.AppType == EnumAppType.ByteDanceTG)
 				{
-					flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.Visitor.aid, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
+					flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.SwtVisitorInfo.VisitorID, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.Purview_ZiXun_ShengYiBao())
 				{
-					flag = ShengYiBao_SendToRiLi_Info(modSwtPoolSyncItem, modChatItem.Visitor.aid, modChatItem.pagecodes, modChatItem.ShengYiBaoInfo.UserKey, modChatItem.ShengYiBaoInfo.AppKey);
+					flag = ShengYiBao_SendToRiLi_Info(modSwtPoolSyncItem, modChatItem.SwtVisitorInfo.VisitorID, modChatItem.pagecodes, modChatItem.ShengYiBaoInfo.UserKey, modChatItem.ShengYiBaoInfo.AppKey);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
@@ -168,19 +168,19 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.Robot_LandingPage_Action())
 				{
-					flag = Robot_LandingPage_Action(modSwtPoolSyncItem, modChatItem.Visitor.aid, modChatItem.pagecodes, modChatItem.RobotLandingPage.Key, modChatItem.RobotLandingPage.ReText);
+					flag = Robot_LandingPage_Action(modSwtPoolSyncItem, modChatItem.SwtVisitorInfo.VisitorID, modChatItem.pagecodes, modChatItem.RobotLandingPage.Key, modChatItem.RobotLandingPage.ReText);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.Purview_LandPage_ChangeToRobot())
+				if (LandPageManage.IsLandPageVisitor(modChatItem))
 				{
 					// When the landing-page switch is off, this branch still replies and returns,
 					// with result false. The chat never falls through to the generic notice.
 					if (LandPageManage.isUseLPChangeToRobot)
 					{
-						flag = Post_LandPage_ChangeToRobot(modChatItem.uid, modChatItem.Visitor.aid, key, modSwtPoolSyncItem.cgobjectid(), modChatItem.userid);
+						flag = DaoLandPageServer.CSReceiveTransferRobot(modChatItem.AppID, modChatItem.SwtVisitorInfo.VisitorID, key, modSwtPoolSyncItem.SyncUID, modChatItem.AppUserId);
 					}
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
@@ -188,7 +188,7 @@ namespace EllaTec.Codes.Bal
 					return;
 				}
 				string label = "";
-				if (modChatItem.Visitor.IsWap)
+				if (modChatItem.SwtVisitorInfo.IsMobile())
 				{
 					if (modChatItem.isBiaoGeRobot())
 					{
@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Bal
 				// drop to the URL notice below, because flag2 stays false.
 				if (modChatItem.pivotype == 1)
 				{
-					if (SwtNodePivotsProcess(modSwtPoolSyncItem.SwtName, key, modChatItem.Visitor.aid))
+					if (SwtNodePivotsProcess(modSwtPoolSyncItem.SwtName, key, modChatItem.SwtVisitorInfo.VisitorID))
 					{
 						flag2 = true;
 						flag = true;
@@ -242,9 +242,9 @@ namespace EllaTec.Codes.Bal
 						"&nbsp;",
 						WebUtility.HtmlEncode(modChatItem.pagecodes),
 						"",
-						WebUtility.HtmlEncode(modChatItem.Visitor.aid),
+						WebUtility.HtmlEncode(modChatItem.SwtVisitorInfo.VisitorID),
 						"",
-						WebUtility.HtmlEncode(modChatItem.nickname),
+						WebUtility.HtmlEncode(modChatItem.SwtVisitorInfo.CName),
 						"",
 						label,
 						"",
@@ -278,7 +278,7 @@ namespace EllaTec.Codes.Bal
 						JObject jObject4 = new JObject();
 						jObject4.Add("title", "|" + modSwtPoolSyncItem.SwtName + "门店营销转换");
 						jObject4.Add("url", "http://aibang.huodong.tg.swt.360.cn/baike/danye?from=invite&type=418");
-						jObject4.Add("picUrl", modChatItem.imgdomain + "" + modChatItem.Visitor.aid);
+						jObject4.Add("picUrl", modChatItem.imgdomain + "" + modChatItem.SwtVisitorInfo.VisitorID);
 						// The current time stamp is added to the landing-page value, so every
 						// notice gets a distinct value.
 						jObject4.Add("lp", string.Concat(new string[]
@@ -286,7 +286,7 @@ namespace EllaTec.Codes.Bal
 							"",
 							modSwtPoolSyncItem.cgobjectid(),
 							"",
-							TimeInvoke.ToTimeStamp(DateTime.Now),
+							TimestampHelper.DateTimeToUnix(DateTime.Now).ToString(),
 							""
 						}));
 						DaoServiceCenter.SendTemplateMsg(modSwtPoolSyncItem, "SwtServiceYunWeiAIPair", 1, jObject4.ToString(Formatting.None), "", "", "", null, false);
@@ -326,7 +326,7 @@ namespace EllaTec.Codes.Bal
 				string key = (string)jObject2["Key"];
 				// The id is converted with ToIntLrS before lookup and echoed back as is, so the
 				// page can match the reply to its request.
-				int num2 = ((string)jObject2["id"]).ToIntLrS();
+				int num2 = ((string)jObject2["id"]).ToInt();
 				string text2 = (string)jObject2["dt"];
 				string intmode = (string)jObject2["intmode"];
 				if (key.IsEmpty())
@@ -334,7 +334,7 @@ namespace EllaTec.Codes.Bal
 					throw new LrException(LrErrorMsg.ParamerEmpty);
 				}
 				LrCommonHelper.VerifyChatAndSite(key, out ModChatItem modChatItem, out ModSwtPoolSyncItem modSwtPoolSyncItem);
-				jObject.Add(LrDict.id, num2.AsJToken());
+				jObject.Add(LrDict.id, num2);
 				// info is added even when the fetch reports an error. The page should rely on
 				// result, not on whether info is present.
 				jObject.Add(LrDict.info, DaoBdtgServer.GetBaiduNMData(modSwtPoolSyncItem, 2, num2, text2, 1, intmode, out text));

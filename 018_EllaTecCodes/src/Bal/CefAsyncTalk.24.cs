@@ -35,11 +35,11 @@ namespace EllaTec.Codes.Bal
                     string chatGlobalID = (string)jsonObj["ChatGlobalID"];
                     int Type = (int)jsonObj["Type"];
                     string ReceiveID = (string)jsonObj["ReceiveID"];
-                    if (string.IsNullOrEmpty(chatGlobalID)) LrErrorMsg.ParamerEmpty.Throw();
+                    if (string.IsNullOrEmpty(chatGlobalID)) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                     // Only types 1 and 2 are accepted. Any other value is rejected with an
                     // authorization message.
-                    if (Type != 1 && Type != 2) "类型不正确,用户还没有相关授权".Throw();
-                    if (ReceiveID.IsNullOrEmptyTrim()) "主题不能为空".Throw();
+                    if (Type != 1 && Type != 2) LrException.ThrowException("类型不正确,用户还没有相关授权");
+                    if (string.IsNullOrWhiteSpace(ReceiveID)) LrException.ThrowException("主题不能为空");
                     ModChatItem chatItem = null;
                     ModSwtPoolSyncItem swtItem = null;
                     // This resolves the chat and site records. The call after it reads swtItem
@@ -50,7 +50,7 @@ namespace EllaTec.Codes.Bal
                     // already be present when result is false.
                     result = string.IsNullOrEmpty(msg);
                 }
-                catch (LrException rd) { msg = rd; }
+                catch (LrException rd) { msg = rd.Message; }
                 catch (Exception ex)
                 {
                     msg = LrErrorMsg.Error;
@@ -62,7 +62,7 @@ namespace EllaTec.Codes.Bal
             // The callback name goes in unquoted so the page receives a reference, the result is
             // passed as an inline JSON object literal, and the last argument is the bare
             // identifier none.
-            ExecuteJavaScript("AsyncTalkCallbackKV(" + "CefAsyncTalk.GetBaiduNaturalManageLikeWordList"
+            _parentForm.ExecuteJavascript("AsyncTalkCallbackKV(" + "CefAsyncTalk.GetBaiduNaturalManageLikeWordList"
                 + ", " + kvTip.ToString(Formatting.None) + ", " + "none" + ")");
         }
         /// <summary>
@@ -82,14 +82,14 @@ namespace EllaTec.Codes.Bal
                     string ReceiveID = (string)jsonObj["ReceiveID"];
                     // Both values are checked after trimming, so whitespace-only input is
                     // rejected.
-                    if (chatGlobalID.IsNullOrEmptyTrim() || ReceiveID.IsNullOrEmptyTrim()) LrErrorMsg.ParamerEmpty.Throw();
+                    if (string.IsNullOrWhiteSpace(chatGlobalID) || string.IsNullOrWhiteSpace(ReceiveID)) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                     ModChatItem chatItem = null;
                     ModSwtPoolSyncItem swtItem = null;
                     LrCommonHelper.VerifyChatAndSite(chatGlobalID, out chatItem, out swtItem);
                     kvTip.Add("WordSegMenList", DaoRobot.GetBaiduQieCi(swtItem.Site, ReceiveID, out msg));
                     result = string.IsNullOrEmpty(msg);
                 }
-                catch (LrException rd) { msg = rd; }
+                catch (LrException rd) { msg = rd.Message; }
                 catch (Exception ex)
                 {
                     msg = LrErrorMsg.Error;
@@ -98,7 +98,7 @@ namespace EllaTec.Codes.Bal
                 kvTip.Add("result", result);
                 kvTip.Add("msg", msg);
             } while (false);
-            ExecuteJavaScript("AsyncTalkCallbackKV(" + "CefAsyncTalk.GetBaiduNaturalManageWordSegMen"
+            _parentForm.ExecuteJavascript("AsyncTalkCallbackKV(" + "CefAsyncTalk.GetBaiduNaturalManageWordSegMen"
                 + ", " + kvTip.ToString(Formatting.None) + ", " + "none" + ")");
         }
         /// <summary>
@@ -120,7 +120,7 @@ namespace EllaTec.Codes.Bal
                     string ResponseReceiveID = (string)jsonObj["ResponseReceiveID"];
                     string EvaluateID = (string)jsonObj["EvaluateID"];
                     if ((string.IsNullOrEmpty(chatGlobalID) || string.IsNullOrEmpty(ReceiveID))
-                        || string.IsNullOrEmpty(ChildID)) LrErrorMsg.ParamerEmpty.Throw();
+                        || string.IsNullOrEmpty(ChildID)) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                     ModChatItem chatItem = null;
                     ModSwtPoolSyncItem swtItem = null;
                     LrCommonHelper.VerifyChatAndSite(chatGlobalID, out chatItem, out swtItem);
@@ -136,10 +136,10 @@ namespace EllaTec.Codes.Bal
                     {
                         // On QBA sites the answer is also taught to that system, and a failure
                         // there is thrown as an LrException.
-                        if (swtItem.Site.MatchFor("QBA"))
+                        if (CYDENIXBusinessUtil.IsDingZhiRobot(swtItem.SiteId))
                         {
                             if (!CYDENIXBusinessUtil.StudyQA(ResponseReceiveID, ChildID,
-                                 chatItem, out msg)) ("添加到七巴答系统失败：" + msg).Throw();
+                                 chatItem.SSId, out msg)) LrException.ThrowException("添加到七巴答系统失败：" + msg);
                         }
                         // The service-center notice is sent only when EvaluateID decodes to a
                         // notice item.
@@ -149,8 +149,8 @@ namespace EllaTec.Codes.Bal
                             int i = 1;
                             string modelName = "ModServiceCenterNoticeInfoItem";
                             List<string> PushSite = noticeInfo.PushSite.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                            (new JObject()).With((obj) =>
                             {
+                                JObject obj = new JObject();
                                 obj["手机号"] = LrCommonHelper.HandleVarByFile("手机号", "Customer", swtItem.Site, swtItem.SyncUID);
                                 obj["账号"] = swtItem.SyncUID;
                                 // The keyword is cut to its first 20 characters. For example, a
@@ -160,14 +160,14 @@ namespace EllaTec.Codes.Bal
                                 obj["访问时间"] = DateTime.Now.ToString();
                                 DaoServiceCenter.SendTemplateMsg(swtItem, modelName, i, obj.ToString(Formatting.None), "", "", "", null, false);
 
-                            });
+                            }
                         }
                         // The grading record is added after any notice, and whether or not a
                         // notice was sent, but only when the submit succeeded.
                         DaoRobot.WaitingGradeRecordAdd(swtItem, EvaluateID);
                     }
                 }
-                catch (LrException rd) { msg = rd; }
+                catch (LrException rd) { msg = rd.Message; }
                 catch (Exception ex)
                 {
                     msg = LrErrorMsg.Error;
@@ -176,7 +176,7 @@ namespace EllaTec.Codes.Bal
                 kvTip.Add("result", result);
                 kvTip.Add("msg", msg);
             } while (false);
-            ExecuteJavaScript("AsyncTalkCallbackKV(" + "CefAsyncTalk.SubmitKeyWord" 
+            _parentForm.ExecuteJavascript("AsyncTalkCallbackKV(" + "CefAsyncTalk.SubmitKeyWord" 
                 + ", " + kvTip.ToString(Formatting.None) + ", " + "none" + ")");
         }
     }

@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Bal
 
                 // A missing chat ID raises LrException, whose message is sent to the page as
                 // roboterror.
-                if (LrString.IsNullOrEmpty(chatguid)) throw new LrException(LrErrorMsg.ParamerEmpty);
+                if (string.IsNullOrEmpty(chatguid)) throw new LrException(LrErrorMsg.ParamerEmpty);
 
                 ModChatItem chatItem;
                 ModSwtPoolSyncItem poolSyncItem;
@@ -57,11 +57,11 @@ namespace EllaTec.Codes.Bal
                     try
                     {
                         //取最后一条访客发来的消息
-                        ModChatMsgItem msgVstItemLast = chatItem.GetList().Where(o => o.MessageSource == EnumMsgSource.Visitor && o.MessageType == EnumMsgType.Text).LastOrDefault();
+                        ModChatMsgItem msgVstItemLast = chatItem.MsgList.GetList().Where(o => o.MsgSource == EnumMsgSource.Visitor && o.MsgType == EnumMsgType.Text).LastOrDefault();
                         // Routing data is returned only while the message the page asked about is
                         // still the visitor's latest text message. An older request gets an empty
                         // RouteInfo.
-                        if (msgVstItemLast != null && msgVstItemLast.Message == visitorMsg)
+                        if (msgVstItemLast != null && msgVstItemLast.MsgContent == visitorMsg)
                         {
                             arrChatIds = chatItem.RoutePtpId.ToJArray(false);
                         }
@@ -70,7 +70,7 @@ namespace EllaTec.Codes.Bal
                 }
                 // An empty keyword, or a site without the Robot function, still reports success
                 // with no data.
-                if (LrString.IsNotEmpty(vstInputMsg) && poolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot))
+                if (!string.IsNullOrEmpty(vstInputMsg) && poolSyncItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot))
                 {
                     List<ModRobotZhiShiKuItem> bstKuItem = new List<ModRobotZhiShiKuItem>();
                     var dt = poolSyncItem.RobotZhiShiKuList.GetList();
@@ -85,7 +85,7 @@ namespace EllaTec.Codes.Bal
                                 if (bstKuItem.Count == nMaxCount)
                                     break;
 
-                                int nKeywordType = BelnoRix.ToIntZero(dt[i].KeywordType);
+                                int nKeywordType = BelnoRix.ToIntZero(dt[i].MatchType);
                                 JArray arrKeyword1 = (dt[i].Keyword).ToString().ToJArray(false);
                                 bool bMatch = false;
                                 if (nKeywordType == 0)//0 初始值
@@ -113,17 +113,17 @@ namespace EllaTec.Codes.Bal
 
                             // The ID list is rebuilt after each pass so the next pass skips items
                             // already chosen and never adds one twice.
-                            List<string> arrIds = bstKuItem.Select(o => o.RobotZhiShiKuID.ToString()).ToList();
+                            List<string> arrIds = bstKuItem.Select(o => o.Kid.ToString()).ToList();
                             if (bstKuItem.Count < nMaxCount)
                             {
                                 for (int i = 0; i < dt.Count; i++)
                                 {
-                                    if (arrIds.Contains(dt[i].RobotZhiShiKuID.ToString()))
+                                    if (arrIds.Contains(dt[i].Kid.ToString()))
                                         continue;
                                     if (bstKuItem.Count == nMaxCount)
                                         break;
 
-                                    int nKeywordType = BelnoRix.ToIntZero(dt[i].KeywordType);
+                                    int nKeywordType = BelnoRix.ToIntZero(dt[i].MatchType);
                                     JArray arrKeyword1 = (dt[i].Keyword).ToString().ToJArray(true);
                                     bool bMatch = false;
                                     foreach (var key in arrKeyword1)
@@ -154,12 +154,12 @@ namespace EllaTec.Codes.Bal
                                 }
                             }
 
-                            arrIds = bstKuItem.Select(o => o.RobotZhiShiKuID.ToString()).ToList();
+                            arrIds = bstKuItem.Select(o => o.Kid.ToString()).ToList();
                             if (bstKuItem.Count < nMaxCount)
                             {
                                 for (int i = 0; i < dt.Count; i++)
                                 {
-                                    if (arrIds.Contains(dt[i].RobotZhiShiKuID.ToString()))
+                                    if (arrIds.Contains(dt[i].Kid.ToString()))
                                         continue;
                                     if (bstKuItem.Count == nMaxCount)
                                         break;
@@ -178,12 +178,12 @@ namespace EllaTec.Codes.Bal
                                 }
                             }
 
-                            arrIds = bstKuItem.Select(o => o.RobotZhiShiKuID.ToString()).ToList();
+                            arrIds = bstKuItem.Select(o => o.Kid.ToString()).ToList();
                             if (bstKuItem.Count < nMaxCount)
                             {
                                 for (int i = 0; i < dt.Count; i++)
                                 {
-                                    if (arrIds.Contains(dt[i].RobotZhiShiKuID.ToString()))
+                                    if (arrIds.Contains(dt[i].Kid.ToString()))
                                         continue;
                                     if (bstKuItem.Count == nMaxCount)
                                         break;
@@ -204,15 +204,15 @@ namespace EllaTec.Codes.Bal
                             // Sorting happens only after all passes have filled the list. Pass
                             // order decides which items make the five, and the ID order decides
                             // how they are shown.
-                            bstKuItem = bstKuItem.OrderByDescending(o => o.RobotZhiShiKuID).ToList();
+                            bstKuItem = bstKuItem.OrderByDescending(o => o.Kid).ToList();
 
                             foreach (var item1 in bstKuItem)
                             {
                                 JObject newObj1 = new JObject();
-                                newObj1.Add("KeyworId", _LR_EncrToBase64(item1.RobotZhiShiKuID.ToString()));
-                                newObj1.Add("title", _LR_EncrToBase64(item1.Title));
-                                newObj1.Add("keyword", _LR_EncrToBase64(item1.DicName));
-                                newObj1.Add("mesg", _LR_EncrToBase64("_LR_DecrToBase64(newmsg)"));
+                                newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.Kid.ToString()));
+                                newObj1.Add("title", StringUtil.Base64Encode(item1.Title));
+                                newObj1.Add("keyword", StringUtil.Base64Encode(item1.DicName));
+                                newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
                                 arrRobotItems.Add(newObj1);
                             }
                         }
@@ -229,10 +229,10 @@ namespace EllaTec.Codes.Bal
                                 if (arrRobotItems.Count == 5)
                                     break;
                                 JObject newObj1 = new JObject();
-                                newObj1.Add("KeyworId", _LR_EncrToBase64(item1.RobotZhiShiKuID.ToString()));
-                                newObj1.Add("title", _LR_EncrToBase64(item1.Title));
-                                newObj1.Add("keyword", _LR_EncrToBase64(item1.DicName));
-                                newObj1.Add("mesg", _LR_EncrToBase64("_LR_DecrToBase64(newmsg)"));
+                                newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.Kid.ToString()));
+                                newObj1.Add("title", StringUtil.Base64Encode(item1.Title));
+                                newObj1.Add("keyword", StringUtil.Base64Encode(item1.DicName));
+                                newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
                                 arrRobotItems.Add(newObj1);
                             }
 
@@ -249,10 +249,10 @@ namespace EllaTec.Codes.Bal
                                 foreach (var item1 in arrSuggest)
                                 {
                                     JObject newObj1 = new JObject();
-                                    newObj1.Add("KeyworId", _LR_EncrToBase64(item1.RecordId));
-                                    newObj1.Add("title", _LR_EncrToBase64("visitorSuggest"));
-                                    newObj1.Add("keyword", _LR_EncrToBase64(item1.SendMessage));
-                                    newObj1.Add("mesg", _LR_EncrToBase64("_LR_DecrToBase64(newmsg)"));
+                                    newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.ID.ToString()));
+                                    newObj1.Add("title", StringUtil.Base64Encode("visitorSuggest"));
+                                    newObj1.Add("keyword", StringUtil.Base64Encode(item1.Content));
+                                    newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
 
                                     // The check runs before the add, so at most two sent-message
                                     // suggestions are appended after the robot hits. With five
@@ -280,14 +280,14 @@ namespace EllaTec.Codes.Bal
             }
 
             result["response"] = bIsSuccess;
-            result["roboterror"] = _LR_EncrToBase64(strErr);
-            result["visitormessages"] = _LR_EncrToBase64(visitorMsg);
+            result["roboterror"] = StringUtil.Base64Encode(strErr);
+            result["visitormessages"] = StringUtil.Base64Encode(visitorMsg);
             result["RouteInfo"] = arrChatIds;
             result["data"] = arrRobotItems;
             // The page callback always runs, on success and on failure, so the web page always
             // gets an answer. Text fields are Base64 encoded by the helper before embedding in the
             // script call.
-            RunJS("_LRI_RobotReply(" + result.ToString(Newtonsoft.Json.Formatting.None) + ")");
+            _parentForm.ExecuteJavascript("_LRI_RobotReply(" + result.ToString(Newtonsoft.Json.Formatting.None) + ")");
         }
     }
 }

@@ -30,7 +30,7 @@ namespace EllaTec.Codes.Bal
                 string text6 = jObject3["title"].ToString();
                 if (string.IsNullOrEmpty(text5))
                 {
-                    LrModShowErr(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 // Both the chat and its site info come from here; the knowledge base and robot
                 // settings below are read from the site.
@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Bal
                         foreach (ModRobotZhiShiKuItem item4 in list4)
                         {
                             int matchType = Convert.ToInt32(item4.MatchType);
-                            JArray jArray = BelnoRix.ToJArray(item4.MatchCondition, true);
+                            JArray jArray = BelnoRix.ToJArray(item4.Keyword, true);
                             bool isCond = false;
                             // The first pass only accepts an exact, case-sensitive equality
                             // between the title and one condition string.
@@ -88,18 +88,18 @@ namespace EllaTec.Codes.Bal
                             }
                         }
 
-                        list3 = list2.Select((ModRobotZhiShiKuItem p) => p.KeyWord).ToList();
+                        list3 = list2.Select((ModRobotZhiShiKuItem p) => p.Keyword).ToList();
                         if (!flag)
                         {
                             foreach (ModRobotZhiShiKuItem zk in list4)
                             {
-                                if (list3.Contains(zk.KeyWord))
+                                if (list3.Contains(zk.Keyword))
                                 {
                                     continue;
                                 }
 
                                 int matchType = Convert.ToInt32(zk.MatchType);
-                                JArray jArray = BelnoRix.ToJArray(zk.MatchCondition, true);
+                                JArray jArray = BelnoRix.ToJArray(zk.Keyword, true);
                                 bool isCond = false;
                                 for (int i = 0; i < jArray.Count; i++)
                                 {
@@ -138,12 +138,12 @@ namespace EllaTec.Codes.Bal
                             }
                         }
 
-                        list3 = list2.Select((ModRobotZhiShiKuItem p) => p.KeyWord).ToList();
+                        list3 = list2.Select((ModRobotZhiShiKuItem p) => p.Keyword).ToList();
                         if (!flag)
                         {
                             foreach (ModRobotZhiShiKuItem zp in list4)
                             {
-                                if (list3.Contains(zp.KeyWord))
+                                if (list3.Contains(zp.Keyword))
                                 {
                                     continue;
                                 }
@@ -153,8 +153,8 @@ namespace EllaTec.Codes.Bal
                                 // string "True" and a non-empty KeyWordTitle.
                                 if (swtSiteInfo.SwtRobotSettingInfo.ContainsKey(titleKey)
                                     && swtSiteInfo.SwtRobotSettingInfo[titleKey] == "True"
-                                    && !zp.KeyWordTitle.IsNullOrEmpty()
-                                    && text6.Contains(zp.KeyWordTitle))
+                                    && !string.IsNullOrEmpty(zp.Title)
+                                    && text6.Contains(zp.Title))
                                 {
                                     isCond = true;
                                 }
@@ -164,7 +164,7 @@ namespace EllaTec.Codes.Bal
                                     // exactly "True", so any other casing or value disables it.
                                     // Title matching is tried first and needs a non-empty
                                     // KeyWordTitle.
-                                    isCond = text6.Contains(zp.TextContent)
+                                    isCond = text6.Contains(zp.Content)
                                         && swtSiteInfo.SwtRobotSettingInfo.ContainsKey(contentKey)
                                         && swtSiteInfo.SwtRobotSettingInfo[contentKey] == "True";
                                 }
@@ -180,7 +180,7 @@ namespace EllaTec.Codes.Bal
                         {
                             foreach (ModRobotZhiShiKuItem item in list4)
                             {
-                                if (list3.Contains(item.KeyWord))
+                                if (list3.Contains(item.Keyword))
                                 {
                                     continue;
                                 }
@@ -191,14 +191,14 @@ namespace EllaTec.Codes.Bal
                                 // "hi" can therefore match a long knowledge-base title.
                                 if (swtSiteInfo.SwtRobotSettingInfo.ContainsKey(titleKey)
                                     && swtSiteInfo.SwtRobotSettingInfo[titleKey] == "True"
-                                    && !item.KeyWordTitle.IsNullOrEmpty()
-                                    && item.KeyWordTitle.Contains(text6))
+                                    && !string.IsNullOrEmpty(item.Title)
+                                    && item.Title.Contains(text6))
                                 {
                                     isCond = true;
                                 }
                                 else
                                 {
-                                    isCond = item.TextContent.Contains(text6)
+                                    isCond = item.Content.Contains(text6)
                                         && swtSiteInfo.SwtRobotSettingInfo.ContainsKey(contentKey)
                                         && swtSiteInfo.SwtRobotSettingInfo[contentKey] == "True";
                                 }
@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Bal
                     {
                         List<string> list6 = (from p in chatInfo.MsgList.GetList()
                                               where p.MsgSource == EnumMsgSource.Visitor
-                                              select p.Msg).ToList();
+                                              select p.MsgContent).ToList();
                         // The last visitor message is compared with the "_table" value from the
                         // request, not with "title"; the list must keep send order, since only its
                         // final entry counts.
@@ -243,10 +243,10 @@ namespace EllaTec.Codes.Bal
             // The reply is always sent to the view, on success or error. "_table" is echoed back
             // so the page can route the result, and the flag stays false if an error happened
             // before any match.
-            BelnoRix.SetProperty(jObject, "isAutoSend", flag);
-            BelnoRix.SetProperty(jObject, "_table", text2);
-            BelnoRix.SetProperty(jObject, "errMsg", text);
-            _view.ShowView("LrRobot(" + jObject.ToString(Formatting.None) + ");", "LrRobot");
+            jObject["isAutoSend"] = flag;
+            jObject["_table"] = text2;
+            jObject["errMsg"] = text;
+            _parentForm.ExecuteJavascript("LrRobot(" + jObject.ToString(Formatting.None) + ");", "LrRobot");
         }
     }
 }

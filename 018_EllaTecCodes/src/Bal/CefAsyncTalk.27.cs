@@ -46,7 +46,7 @@ namespace EllaTec.Codes.Bal
                 JObject jsonItem;
                 foreach (ModDouyinMiniCardItem item in list)
                 {
-                    jsonItem = item.ToJObject();
+                    jsonItem = item.GetJson();
                     jarr.Add(jsonItem);
                 }
 
@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Bal
                 ErrorLog.AddErrorLog(ex, "CefAsyncTalk.AsyncGetOtherChat");
             }
             //调用页面中的JS 函数
-            Page_Src.EvaluateScriptFunction("PubParserXmlinfo" +
+            _parentForm.ExecuteJavascript("PubParserXmlinfo" +
                 JsonConvert.SerializeObject(dataResult, Formatting.None) + "", "");
         }
 
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Bal
                 JObject jsonItem;
                 foreach (ModDouyinKfundCardItem item in list)
                 {
-                    jsonItem = item.ToJObject();
+                    jsonItem = item.GetJson();
                     jarr.Add(jsonItem);
                 }
 
@@ -122,7 +122,7 @@ namespace EllaTec.Codes.Bal
                 ErrorLog.AddErrorLog(ex, "CefAsyncTalk.AsyncGetOtherChat");
             }
             //调用页面中的JS 函数
-            Page_Src.EvaluateScriptFunction("PubParserXmlinfo" +
+            _parentForm.ExecuteJavascript("PubParserXmlinfo" +
                 JsonConvert.SerializeObject(dataResult, Formatting.None) + "", "");
         }
 
@@ -150,7 +150,7 @@ namespace EllaTec.Codes.Bal
                 JObject jsonItem;
                 foreach (ModDouyinQCardItem item in list)
                 {
-                    jsonItem = item.ToJObject();
+                    jsonItem = item.GetJson();
                     jarr.Add(jsonItem);
                 }
 
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Bal
                 ErrorLog.AddErrorLog(ex, "CefAsyncTalk.AsyncGetOtherChat");
             }
             //调用页面中的JS 函数
-            Page_Src.EvaluateScriptFunction("PubParserXmlinfo" +
+            _parentForm.ExecuteJavascript("PubParserXmlinfo" +
                 JsonConvert.SerializeObject(dataResult, Formatting.None) + "", "");
         }
 
@@ -197,7 +197,7 @@ namespace EllaTec.Codes.Bal
                 JObject jsonItem;
                 foreach (ModDouyinQuickReplyItem item in list)
                 {
-                    jsonItem = item.ToJObject();
+                    jsonItem = item.GetJson();
                     jarr.Add(jsonItem);
                 }
 
@@ -216,7 +216,7 @@ namespace EllaTec.Codes.Bal
                 ErrorLog.AddErrorLog(ex, "CefAsyncTalk.AsyncGetOtherChat");
             }
             //调用页面中的JS 函数
-            Page_Src.EvaluateScriptFunction("PubParserXmlinfo" +
+            _parentForm.ExecuteJavascript("PubParserXmlinfo" +
                 JsonConvert.SerializeObject(dataResult, Formatting.None) + "", "");
         }
 

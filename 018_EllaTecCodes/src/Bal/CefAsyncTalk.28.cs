@@ -116,7 +116,7 @@ namespace EllaTec.Codes.Bal
                     joRes = joList;
                     // The visitor ID is encoded for a quoted literal; the JSON object is passed
                     // unquoted as an object argument.
-                    context.ExecuteJavascript(string.Format("PathEmojiCallback('{0}',{1})", HttpUtility.JavaScriptStringEncode(chatInfo.SwtVisitorInfo.VisitorID), joRes.ToString(Newtonsoft.Json.Formatting.None)));
+                    _parentForm.ExecuteJavascript(string.Format("PathEmojiCallback('{0}',{1})", HttpUtility.JavaScriptStringEncode(chatInfo.SwtVisitorInfo.VisitorID), joRes.ToString(Newtonsoft.Json.Formatting.None)));
                 }
             }
             catch (Exception ex)
@@ -151,7 +151,7 @@ namespace EllaTec.Codes.Bal
                     {
                         foreach (var item in list)
                         {
-                            JObject jo = item.ToJson();
+                            JObject jo = item.GetJson();
                             // Preferred kinds are matched against the comma list with a comma
                             // added in front and a comma around the ID, so ID 3 does not match 13.
                             // E.g. list "3,13," prefixed to ",3,13," contains ",3,". A list
@@ -160,14 +160,14 @@ namespace EllaTec.Codes.Bal
                                 jo.Add("type", 1);
                             else
                                 jo.Add("type", 0);
-                            jo.Add("name", StringUtil.UnEscape(item.Code));
+                            jo.Add("name", Uri.UnescapeDataString(item.Name));
                             _ja.Add(jo);
                         }
                     }
                     // The array is passed as an encoded JSON string, so the page must parse it;
                     // the first value is the sync entry's site ID, the second the one the page
                     // asked for.
-                    context.ExecuteJavascript(string.Concat(new string[] { "LisEmojiCallback('", HttpUtility.JavaScriptStringEncode(syncInfo.SiteId), "','", HttpUtility.JavaScriptStringEncode(siteID), "','", HttpUtility.JavaScriptStringEncode(_ja.ToString(Newtonsoft.Json.Formatting.None)), "')" }), "JA_LisEmoji");
+                    _parentForm.ExecuteJavascript(string.Concat(new string[] { "LisEmojiCallback('", HttpUtility.JavaScriptStringEncode(syncInfo.SiteId), "','", HttpUtility.JavaScriptStringEncode(siteID), "','", HttpUtility.JavaScriptStringEncode(_ja.ToString(Newtonsoft.Json.Formatting.None)), "')" }), "JA_LisEmoji");
                 }
             }
             catch (Exception ex)

@@ -60,10 +60,6 @@ namespace EllaTec.Codes.Bal {
             return EllaTec.Codes.Common.CheckDataUtil.GetAMarkUrl((string)a);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ResolveRuntimeValue(object a) {
-            return RuntimeResolver.Resolve(a);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIsTransferedWarn(object a, int value) => ((EllaTec.Codes.Model.Mod.ModChatItem)a).IsTransferedWarn = value;
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetMsgRead(object a) => ((EllaTec.Codes.Model.Mod.ModChatMsgList)a).SetMsgRead();
@@ -238,14 +234,6 @@ namespace EllaTec.Codes.Bal {
             return EllaTec.Codes.Common.CheckDataUtil.DealVisitorMsgCiteMsgInfo((string)a, (string)c, (string)e);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRuntimePrimary() {
-            return RuntimeInfo.GetPrimary();
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRuntimeSecondary() {
-            return RuntimeInfo.GetSecondary();
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetDouYinVisitorExplanInfo(object a) {
             return EllaTec.Codes.Dal.DaoDouYinKF.VisitorExplanInfo((string)a);
         }
@@ -301,7 +289,7 @@ namespace EllaTec.Codes.Bal {
         internal static object GetHistoryLastSyncInfo(object a) => ((EllaTec.Codes.Model.Mod.ModSystemSettingInfo)a).Others_History_LastSyncInfo;
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvokeLoadHistoryChatTab(object a, int c, DateTime e, DateTime g, object i, object k) {
-            LoadHistoryChatTab(a, c, e, g, i, k);
+            LoadLocalHistory(a, c, e, g, i, k);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetChatHistoryTab(int searchtype, DateTime starttime, DateTime endtime, object a, object c) {

@@ -252,7 +252,7 @@ namespace EllaTec.Codes.Bal
                 // The JSON goes inside a single-quoted JavaScript literal, so it is escaped with
                 // JavaScriptStringEncode. The page then receives it as a string with flag and
                 // errMsg.
-                CurrFrmMain.ExecuteJavascript("getUrl_Callback('" + HttpUtility.JavaScriptStringEncode(jObject.ToString(Newtonsoft.Json.Formatting.None)) + "')", "JS_GetUrl_Callback()");
+                _parentForm.ExecuteJavascript("getUrl_Callback('" + HttpUtility.JavaScriptStringEncode(jObject.ToString(Newtonsoft.Json.Formatting.None)) + "')", "JS_GetUrl_Callback()");
             });
         }
         /// <summary>
@@ -291,7 +291,7 @@ namespace EllaTec.Codes.Bal
                         siteid = id;
                     });
 
-                    swtItem = AsApplication.SwtTaskList.GetBySiteId(siteid);
+                    swtItem = AsApplication.SwtTaskList.GetItem(o => o.SiteId == siteid);
                 }
                 if (swtItem == null)
                 {
@@ -309,15 +309,15 @@ namespace EllaTec.Codes.Bal
                 Task.Factory.StartNew(() =>
                 {
                     // 60 * 1000 is 60000.
-                    var result = UriTool.HttpPost(url, pObj.ToString(), 0, 60 * 1000, "");
+                    var result = EllaTec.Codes.Http.HttpUtil.SendHttpPost(url, pObj.ToString(), null, 60 * 1000);
                     var resultObj = JsonConvert.DeserializeObject(result) as JObject;
-                    JObject data = CommClass.getJObject(resultObj, "data");
-                    var filePath = CommClass.getCString(CommClass.getJProperty(data, "file_path"));
+                    JObject data = resultObj?["data"] as JObject;
+                    var filePath = Convert.ToString(data?["file_path"]);
                     // A response without data.file_path counts as failure, and the page shows
                     // "请求失败".
                     if (string.IsNullOrWhiteSpace(filePath))
                     {
-                        CurrFrmMain.ExecuteJavascript("swal('请求失败')");
+                        _parentForm.ExecuteJavascript("swal('请求失败')");
                         return;
                     }
 
@@ -326,7 +326,7 @@ namespace EllaTec.Codes.Bal
                         // The language falls back to "zh-cn" when none is set. filePath is
                         // appended unchanged after the last query parameter.
                         var url2 = LrKeyConfig.WebFormUrlPart + "response=form&swt=" + sessionid + "&lng=" + (FrmLogin.SwtLng ?? "zh-cn") + "&source=swt&cachefirst=1" + filePath;
-                        CurrFrmMain.ExecuteJavascript(string.Format("Show('{0}')", HttpUtility.JavaScriptStringEncode(url2)), "JS_CreateForm_Callback()");
+                        _parentForm.ExecuteJavascript(string.Format("Show('{0}')", HttpUtility.JavaScriptStringEncode(url2)), "JS_CreateForm_Callback()");
                     }
                     catch (Exception ex)
                     {
@@ -334,7 +334,7 @@ namespace EllaTec.Codes.Bal
                     }
                     // The success alert is shown even when opening the form threw, because that
                     // exception is only logged.
-                    CurrFrmMain.ExecuteJavascript("swal('创建成功了.')");
+                    _parentForm.ExecuteJavascript("swal('创建成功了.')");
 
                 });
 
@@ -342,7 +342,7 @@ namespace EllaTec.Codes.Bal
             }
             catch (Exception ex)
             {
-                CurrFrmMain.ExecuteJavascript("swal('创建失败.')");
+                _parentForm.ExecuteJavascript("swal('创建失败.')");
                 errMsg = ex.Message;
             }
         }

@@ -119,7 +119,7 @@ namespace EllaTec.Codes.Bal
 
                 JObject obj = a;
 
-                this.WebBrowser.ExecuteJavascript("AsyncMarkCallBack" + obj.ToString(Formatting.None) + "", "");
+                _parentForm.ExecuteJavascript("AsyncMarkCallBack" + obj.ToString(Formatting.None) + "", "");
             });
 
         }
@@ -174,7 +174,7 @@ namespace EllaTec.Codes.Bal
         {
             return JObject.FromObject(new
             {
-                localSendMsgList = AsApplication.LocalSendMsgList.Data.Where(o => o.Content.IndexOf(content) > -1).ToList()
+                localSendMsgList = AsApplication.LocalSendMsgList.GetList().Where(o => o.Content.IndexOf(content) > -1).ToList()
             }).ToString();
         }
 
@@ -212,7 +212,7 @@ namespace EllaTec.Codes.Bal
                 obj[""] = pObj[""].ToString();
                 obj["sessionid"] = sessionid;
 
-                int retVal = FileUtil.DownloadFileWithBreakPoint(url, fileName, this.WebBrowser, fileId);
+                int retVal = FileUtil.DownloadFileWithBreakPoint(url, fileName, _parentForm, fileId);
 
                 if (retVal == 0)
                 {
@@ -225,7 +225,7 @@ namespace EllaTec.Codes.Bal
                     obj["result"] = JToken.FromObject(ZhiShiKuFileMsg.SuccFul);
                 }
 
-                this.WebBrowser.ExecuteJavascript("DownloadExeCallback" + obj.ToString(Formatting.None) + "", "");
+                _parentForm.ExecuteJavascript("DownloadExeCallback" + obj.ToString(Formatting.None) + "", "");
             });
         }
     }

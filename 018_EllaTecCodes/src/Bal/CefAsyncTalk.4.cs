@@ -28,7 +28,7 @@ namespace EllaTec.Codes.Bal
           string key = e.Arguments[0].StringValue;
           string code = e.Arguments[1].StringValue;
           // The item is looked up by two strings, the key first and the code second.
-          ModSwtPoolSyncItem item = (ModSwtPoolSyncItem) AsApplication.SwtTaskList.GetItem(key, code);
+          ModSwtPoolSyncItem item = (ModSwtPoolSyncItem) AsApplication.SwtTaskList.Get(key, code);
           if (item != null && !string.IsNullOrEmpty(item.Data))
             jarray = BelnoRix.ToJArray(item.Data, true);
         }
@@ -47,7 +47,7 @@ namespace EllaTec.Codes.Bal
       // which gets the string argument as its state.
       if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null)
         return;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask1), e.Arguments[0].StringValue);
+      // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask1), e.Arguments[0].StringValue);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Bal
     {
       if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null)
         return;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask2), e.Arguments[0].StringValue);
+      // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask2), e.Arguments[0].StringValue);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -63,7 +63,7 @@ namespace EllaTec.Codes.Bal
     {
       if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null)
         return;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask3), e.Arguments[0].StringValue);
+      // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask3), e.Arguments[0].StringValue);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,7 +71,7 @@ namespace EllaTec.Codes.Bal
     {
       if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null)
         return;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask4), e.Arguments[0].StringValue);
+      // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask4), e.Arguments[0].StringValue);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -85,7 +85,7 @@ namespace EllaTec.Codes.Bal
     {
       if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null)
         return;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask5), e.Arguments[0].StringValue);
+      // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask5), e.Arguments[0].StringValue);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,7 +93,7 @@ namespace EllaTec.Codes.Bal
     {
       if (e.Arguments.Length == 0 || e.Arguments[0].StringValue == null)
         return;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask6), e.Arguments[0].StringValue);
+      // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.RunTask6), e.Arguments[0].StringValue);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -109,11 +109,11 @@ namespace EllaTec.Codes.Bal
           return;
         }
         string content = e.Arguments[0].StringValue;
-        string fileName = this.CreateFileName();
+        string fileName = Guid.NewGuid().ToString("N");
         // The file is written only when the content holds both marker texts. The generated name is
         // still returned when nothing was written.
         if (content.Contains(this.GetText(335946)) && content.Contains(this.GetText(335972)))
-          File.WriteAllText(this.GetDataDirectory() + this.GetText(27296) + fileName + this.GetText(335988), content);
+          File.WriteAllText(SystemPara.LocalDataPath + this.GetText(27296) + fileName + this.GetText(335988), content);
         e.SetReturnValue(CfrV8Value.CreateString(fileName));
       }
       catch (Exception ex)
@@ -134,7 +134,7 @@ namespace EllaTec.Codes.Bal
           return;
         }
         string name = e.Arguments[0].StringValue;
-        string[] files = Directory.GetFiles(this.GetDataDirectory());
+        string[] files = Directory.GetFiles(SystemPara.LocalDataPath);
         if (files.Length != 0)
         {
           for (int index = 0; index < files.Length; ++index)
@@ -172,7 +172,7 @@ namespace EllaTec.Codes.Bal
       try
       {
         int page = e.Arguments[0].IntValue;
-        string[] files = Directory.GetFiles(this.GetDataDirectory());
+        string[] files = Directory.GetFiles(SystemPara.LocalDataPath);
         if (files.Length != 0)
         {
           for (int index = 0; index < files.Length; ++index)

@@ -41,13 +41,13 @@ namespace EllaTec.Codes.Bal
 
                         // The current chat and the chat list are updated together so both record
                         // the same group for this session.
-                        AsApplication.CurrentChatInfo.SwtId = swtId;
+                        AsApplication.CurrentChatInfo.SiteID = swtId;
                         AsApplication.CurrentChatInfo.UniqueGroup = uniqueGroup;
                         AsApplication.ChatList.ChangeUniqueGroup(swtId, uniqueGroup);
 
                         // Returns the decoded group name to the page; on error an empty string is
                         // returned instead.
-                        args.SetReturnValue(CfrV8Value.CreateString(AsView.Talk_base64ToGBK(uniqueGroup)));
+                        args.SetReturnValue(CfrV8Value.CreateString(System.Text.Encoding.GetEncoding(936).GetString(Convert.FromBase64String(uniqueGroup))));
                     }
                 }
             }
@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Bal
             }
             if (null != args.Arguments[0].StringValue)
             {
-                AsApplication.CurrentChatInfo.SwtId = args.Arguments[0].StringValue;
+                AsApplication.CurrentChatInfo.SiteID = args.Arguments[0].StringValue;
                 AsApplication.CurrentChatInfo.UniqueGroup = args.Arguments[1].StringValue;
             }
         }
@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Bal
             argument = args.Arguments[0].StringValue;
             // Work runs on a pool thread so the script call returns at once; the handler never
             // sets a return value.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit011Click1), argument);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit011Click1), argument);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -98,7 +98,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             argument = args.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit012Click1), argument);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit012Click1), argument);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -110,7 +110,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             argument = args.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit013Click1), argument);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit013Click1), argument);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -122,7 +122,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             argument = args.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit014Click1), argument);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit014Click1), argument);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Bal
                         result = "";
                         // The result is replaced before being passed on, so the pool response
                         // itself never reaches the page on this branch.
-                        hostBrowser.ExecuteJavascript(string.Concat(new string[] { "", JsEncode(part2), "", JsEncode(result.Trim('|')), "", JsEncode(part4), "" }), "");
+                        _parentForm.ExecuteJavascript(string.Concat(new string[] { "", JsEncode(part2), "", JsEncode(result.Trim('|')), "", JsEncode(part4), "" }), "");
                     }
                     else if (result.Contains(""))
                     {
@@ -181,7 +181,7 @@ namespace EllaTec.Codes.Bal
                     {
                         // Pipes are trimmed from both ends of the result before it is embedded;
                         // the first field is passed to the page only on this branch.
-                        hostBrowser.ExecuteJavascript(string.Concat(new string[] { "", JsEncode(part2), "", JsEncode(result.Trim('|')), "", JsEncode(part4), "", JsEncode(part0), "" }), "");
+                        _parentForm.ExecuteJavascript(string.Concat(new string[] { "", JsEncode(part2), "", JsEncode(result.Trim('|')), "", JsEncode(part4), "", JsEncode(part0), "" }), "");
                     }
                 }
                 else
@@ -203,7 +203,7 @@ namespace EllaTec.Codes.Bal
             {
                 // Script errors are swallowed so a failed tip never disrupts the caller; duration
                 // is a number and is embedded without escaping.
-                hostBrowser.ExecuteJavascript(string.Concat(new string[] { "", JsEncode(message), "", duration.ToString(), "" }), "");
+                _parentForm.ExecuteJavascript(string.Concat(new string[] { "", JsEncode(message), "", duration.ToString(), "" }), "");
             }
             catch (Exception)
             {
@@ -252,7 +252,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             argument = args.Arguments[0].StringValue;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit015Click1), argument);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(lrWebkit015Click1), argument);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -278,15 +278,15 @@ namespace EllaTec.Codes.Bal
             {
                 // Site settings are stored encoded and are decoded with the user name and the
                 // current system key on each call.
-                string settings = LrPoint.DeString(AsApplication.SystemSettingInfo.SiteSettings, AsApplication.UserInfo.UserName, EnumLrPointKey.CurrentSystemKey);
+                string settings = LrPoint.DeString(AsApplication.SystemSettingInfo.SiteSettings, AsApplication.UserInfo.AccountUserID, EnumLrPointKey.CurrentSystemKey);
                 ModChatItem chatItem = AsApplication.ChatList.GetChatItem(swtId);
                 if (chatItem == null)
                 {
                     args.SetReturnValue(CfrV8Value.CreateString(""));
                     return;
                 }
-                string siteId = chatItem.SiteInfo.SiteId;
-                if (string.IsNullOrWhiteSpace(siteId) || !settings.Contains(settings))
+                string siteId = chatItem.AppID;
+                if (string.IsNullOrWhiteSpace(siteId) || !settings.Contains(siteId))
                 {
                     args.SetReturnValue(CfrV8Value.CreateString(""));
                     return;

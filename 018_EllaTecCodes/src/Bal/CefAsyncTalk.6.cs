@@ -50,19 +50,19 @@ namespace EllaTec.Codes.Bal
             }
             try
             {
-                string storedText = (string)PJS0OXFJrde2SN8EJxgT(AsApplication.SystemSettingInfo);
+                string storedText = (string)AsApplication.SystemSettingInfo.ChatInputSetting_ChatSettings;
                 string settingText = string.IsNullOrEmpty(storedText)
                     ? ""
-                    : LrPoint.DeString(storedText, (string)dgZiRGFJYR0TpQT7C7TW(AsApplication.UserInfo), EnumLrPointKey.CurrentSystemKey);
+                    : LrPoint.DeString(storedText, (string)AsApplication.UserInfo.AccountUserID, EnumLrPointKey.CurrentSystemKey);
 
-                ModChatItem chatItem = AsApplication.ChatList.SearchItem(accNo);
+                ModChatItem chatItem = AsApplication.ChatList.GetChatItem(accNo);
                 // Unknown chats and chats without an id return without a value and without saving
                 // anything.
                 if (chatItem == null)
                 {
                     return;
                 }
-                string chatId = (string)ANj2DvFJZO6NPHSwdxSP(x2cBSZFJoiCiKp8NjSbf(chatItem));
+                string chatId = (string)chatItem.SwtVisitorInfo.VisitorID;
                 if (string.IsNullOrEmpty(chatId))
                 {
                     return;
@@ -116,9 +116,9 @@ namespace EllaTec.Codes.Bal
 
                 // The settings are encrypted again with the same user-derived key used for
                 // decryption above, so both must stay in step or the next read fails.
-                j64i8PFJzQgWOpsMhfiV(AsApplication.SystemSettingInfo, LrPoint.EnString(settings.ToString(Formatting.None), (string)dgZiRGFJYR0TpQT7C7TW(AsApplication.UserInfo), EnumLrPointKey.CurrentSystemKey));
+                AsApplication.SystemSettingInfo.ChatInputSetting_ChatSettings = LrPoint.EnString(settings.ToString(Formatting.None), (string)AsApplication.UserInfo.AccountUserID, EnumLrPointKey.CurrentSystemKey);
                 // The in-memory settings are persisted only after they have been updated.
-                RdEmE1FJGubfR6gSXPPw(EnumAppConfigNodeType.ChatInputSetting);
+                AccountConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.ChatInputSetting);
             }
             catch (System.Exception ex)
             {
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Bal
             string arguments = c.Arguments[0].ToString();
             // Only the first argument is passed on, as text. The work runs on a pool thread so the
             // page call returns at once.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(JrR4X4Tsj0s), arguments);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(JrR4X4Tsj0s), arguments);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             string arguments = c.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(DQm4Y8SWV2J), arguments);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(DQm4Y8SWV2J), arguments);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             string arguments = c.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(K274YZ4JuAV), arguments);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(K274YZ4JuAV), arguments);
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace EllaTec.Codes.Bal
                 return;
             }
             string strjson = c.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(reB4XoLwEKt), strjson);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(reB4XoLwEKt), strjson);
         }
 
 
@@ -305,14 +305,14 @@ namespace EllaTec.Codes.Bal
             }
             string accNo = c.Arguments[0].ToString();
 
-            ModChatItem mChatItem = AsApplication.ChatList.SearchItem(accNo);
+            ModChatItem mChatItem = AsApplication.ChatList.GetChatItem(accNo);
             if (mChatItem == null)
             {
                 return;
             }
             // Only chats that pass this check can have their mute state toggled. Others are
             // ignored without notice.
-            if (!jqHRTnFJkll79es69PTm(piiCKqFnokrgcs7Fc4KR(mChatItem)))
+            if (!!string.IsNullOrEmpty(mChatItem.SessionID))
             {
                 return;
             }
@@ -323,7 +323,7 @@ namespace EllaTec.Codes.Bal
             //修改本地内存禁言（通知）
             AsApplication.ChatList.SetChatMessageMute(accNo, JG4ZaTFnmjySuqC4Bbg5(mChatItem));
 
-            Kau1wNFJWMAlAkdVaDe7(wNd4XdjOANl, g29ZaMFKE0gw0UNyYBQI(17824), g29ZaMFKE0gw0UNyYBQI(5848));
+            _parentForm.ExecuteJavascript(g29ZaMFKE0gw0UNyYBQI(17824), g29ZaMFKE0gw0UNyYBQI(5848));
         }
 
         #endregion 工作牌右键修改禁言

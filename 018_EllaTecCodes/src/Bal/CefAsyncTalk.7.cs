@@ -31,7 +31,7 @@ namespace EllaTec.Codes.Bal
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
 			// Queued, not run inline, so the handler returns to the script at once. The worker's
 			// outcome is never reported back through this call.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(yFj4XkaUXvU), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(yFj4XkaUXvU), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Bal
 				return;
 			}
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(pgB4Yeq18Yr), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(pgB4Yeq18Yr), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Bal
 				return;
 			}
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(PaX4YjV9l1R), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(PaX4YjV9l1R), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -67,7 +67,7 @@ namespace EllaTec.Codes.Bal
 				return;
 			}
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(WuC4YHrM2XO), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(WuC4YHrM2XO), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -79,7 +79,7 @@ namespace EllaTec.Codes.Bal
 				return;
 			}
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(NaZ4YiKiDFh), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(NaZ4YiKiDFh), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -91,7 +91,7 @@ namespace EllaTec.Codes.Bal
 				return;
 			}
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(ySm4YzwrL6w), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(ySm4YzwrL6w), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -103,7 +103,7 @@ namespace EllaTec.Codes.Bal
 				return;
 			}
 			string data = ((CfrV8Value)args[0]).StringValue.ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(CBX4XbtRHMn), data);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(CBX4XbtRHMn), data);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -123,7 +123,7 @@ namespace EllaTec.Codes.Bal
 			}
 			// The result is set after the try block, so it is set on both the success and the
 			// failure path.
-			O97PwpFKNONEKY2CRtU1(c, JLRu2FFnpcsPecypVjjj(returnValue));
+			c.SetReturnValue(CfrV8Value.CreateInt(returnValue));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -131,7 +131,7 @@ namespace EllaTec.Codes.Bal
 		{
 			// There is no try block here. Unlike GetOperationType, an exception while reading or
 			// converting the settings propagates out of this handler and no result is set.
-			O97PwpFKNONEKY2CRtU1(c, hbiX0VFJRQ4LNFuf0g96(Fd2ep1FnfJ3iOMLrHZbX(AsApplication.SystemSettingInfo)));
+			c.SetReturnValue(CfrV8Value.CreateString(Newtonsoft.Json.JsonConvert.SerializeObject(AsApplication.SystemSettingInfo)));
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace EllaTec.Codes.Bal
 			}
 			// The first argument's value is read again here rather than reused from the null
 			// check. The check and the queued object come from two separate calls.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(S254Xl61V39), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(S254Xl61V39), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(LCW4XPqV2pD), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(LCW4XPqV2pD), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(BWM4XS2lG8K), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(BWM4XS2lG8K), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(FMj4XLrrYo4), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(FMj4XLrrYo4), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -193,7 +193,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(oOO4X38ZrFE), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(oOO4X38ZrFE), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -204,7 +204,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(peJ4XwcaPVM), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(peJ4XwcaPVM), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(wGY4Xq5vf2O), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(wGY4Xq5vf2O), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -226,7 +226,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(Bba4XpLYP2s), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(Bba4XpLYP2s), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -237,7 +237,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(ddh4XxG2sT6), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(ddh4XxG2sT6), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -248,7 +248,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(iVm4XW0dLu9), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(iVm4XW0dLu9), ((CfrV8Value)args[0]).StringValue);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -259,7 +259,7 @@ namespace EllaTec.Codes.Bal
 			{
 				return;
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(mtJ4XyaJKnM), ((CfrV8Value)args[0]).StringValue);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(mtJ4XyaJKnM), ((CfrV8Value)args[0]).StringValue);
 		}
 	}
 }

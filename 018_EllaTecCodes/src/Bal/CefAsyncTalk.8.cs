@@ -27,7 +27,7 @@ namespace EllaTec.Codes.Bal
             // The value is queued as the callback's state, so the work runs on a background thread
             // after this handler has already returned to the script; the page gets no result from
             // this call.
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(Uoq4XchvJZP), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(Uoq4XchvJZP), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void G6Z4Yw2o7V4(object a, CfrV8HandlerExecuteEventArgs c)
@@ -37,7 +37,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(XHP4XfNSqDu), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(XHP4XfNSqDu), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void wQL4YqcvYOy(object a, CfrV8HandlerExecuteEventArgs c)
@@ -47,7 +47,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(mdi4XEfSETn), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(mdi4XEfSETn), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void yTA4YxKAnQo(object a, CfrV8HandlerExecuteEventArgs c)
@@ -57,7 +57,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(eUA4X9DLTRM), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(eUA4X9DLTRM), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void H1i4YW2VAi2(object a, CfrV8HandlerExecuteEventArgs c)
@@ -67,7 +67,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(p2j4XgpvUGl), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(p2j4XgpvUGl), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void RFD4Yy0iX00(object a, CfrV8HandlerExecuteEventArgs c)
@@ -77,7 +77,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(RHj4XvNHkgP), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(RHj4XvNHkgP), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void F0C4YcGL3Od(object a, CfrV8HandlerExecuteEventArgs c)
@@ -87,7 +87,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(CK34Xnfillx), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(CK34Xnfillx), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void pwx4YfWZIcN(object a, CfrV8HandlerExecuteEventArgs c)
@@ -97,7 +97,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(Bwh4Xr8KNil), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(Bwh4Xr8KNil), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void yF44YEPtXUF(object a, CfrV8HandlerExecuteEventArgs c)
@@ -107,7 +107,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(ybh4XBZeUhU), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(ybh4XBZeUhU), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void oeu4Y9yiOBf(object a, CfrV8HandlerExecuteEventArgs c)
@@ -117,7 +117,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(qko4X1mUiam), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(qko4X1mUiam), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void vfB4Ygt6laH(object a, CfrV8HandlerExecuteEventArgs c)
@@ -127,7 +127,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(uvD4X71MROT), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(uvD4X71MROT), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void v0m4YvlcW6P(object a, CfrV8HandlerExecuteEventArgs c)
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(okq4XFQKDFW), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(okq4XFQKDFW), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void fgx4Ynjaacd(object a, CfrV8HandlerExecuteEventArgs c)
@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Bal
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(U6B4XMpBIZ3), ((CfrV8Value)args[0]).StringValue);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(U6B4XMpBIZ3), ((CfrV8Value)args[0]).StringValue);
         }
 
         private void FNd4YrvKOvL(object a, CfrV8HandlerExecuteEventArgs c)
@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Bal
             // Unlike the other handlers, this one rejects the first argument through a predicate
             // on its value rather than a null check, so a present but rejected session identifier
             // also ends the call.
-            if (args.Length == 0 || FSQmelFKz38nPY2cAEpb(((CfrV8Value)args[0]).StringValue))
+            if (args.Length == 0 || string.IsNullOrEmpty(((CfrV8Value)args[0]).StringValue))
             {
                 return;
             }
@@ -178,7 +178,26 @@ namespace EllaTec.Codes.Bal
             // The session identifier and mark travel in the state object, whose method runs on the
             // user interface thread instead of a pool worker, so it must not block on the
             // background handlers.
-            rdGT5CFJDucDQfW7RQwP(N5TC0tFJXiYtCCO0YKwd(), new System.Action(state.bkh));
+            EllaTec.Codes.Pool.AsApplication.MainForm.BeginInvoke(new System.Action(state.bkh));
+        }
+
+        /// <summary>
+        /// The state that FNd4YrvKOvL hands to the main window's thread: the chat to mark and the
+        /// mark text, with the bridge that marks it.
+        /// </summary>
+        public class og
+        {
+            public CefAsyncTalk bkg;
+            public string sessionId;
+            public string inputMark;
+
+            /// <summary>
+            /// Runs on the main window's thread; MarkChatAsync moves the request itself to a task.
+            /// </summary>
+            public void bkh()
+            {
+                bkg.MarkChatAsync(sessionId, inputMark);
+            }
         }
     }
 }

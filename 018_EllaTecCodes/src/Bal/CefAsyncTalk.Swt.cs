@@ -73,19 +73,19 @@ namespace EllaTec.Codes.Bal
                             jo.Add("CMD", modChatItem.GetSwtID());
                             jo.Add("ConversationID", chatID);
                             jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
-                            jo.Add("AppType", (int)modChatItem.SourceType);
+                            jo.Add("AppType", (int)modChatItem.BaiduTuiGuangInfo.SourceType);
                             jo.Add("ConnectState", (int)modChatItem.GetConState());
                             jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
                             jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
-                            jo.Add("AppID", EnumSwtAppID.BD);
+                            jo.Add("AppID", (int)EnumSwtAppID.BD);
                             ThreadPool.QueueUserWorkItem(DaoBdtgServer.BaiDuTgClose, jo);
 
                         }
                         else if (modChatItem.AppType == EnumAppType.ByteDanceTG)//抖音推广通知
                         {
-                            var preSiteSender = modChatItem.ByteDanceTGInfo.CurrentSiteSender as string;
-                            var preSiteAvatar = modChatItem.ByteDanceTGInfo.CurrentSiteAvatar as string;
-                            var preSiteNickName = modChatItem.ByteDanceTGInfo.CurrentSiteNickName as string;
+                            var preSiteSender = modChatItem.ByteDanceTGInfo.CurrentVisitorRecvCSID as string;
+                            var preSiteAvatar = modChatItem.ByteDanceTGInfo.CurrentVisitorRecvCSAvatarUrl as string;
+                            var preSiteNickName = modChatItem.ByteDanceTGInfo.CurrentVisitorRecvCSNickName as string;
                             // When the visitor's last receiver is not real, or no sender was
                             // recorded, the site's own identity from the sync item is used as the
                             // sender.
@@ -121,14 +121,14 @@ namespace EllaTec.Codes.Bal
                             jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                             jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
                             jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
-                            jo.Add("AppID", EnumSwtAppID.ZJDBTG);
+                            jo.Add("AppID", (int)EnumSwtAppID.ZJDBTG);
                             ThreadPool.QueueUserWorkItem(DaoByteDanceServer.ByteLoginOut, jo);
                         }
                         else if (modChatItem.AppType == EnumAppType.SouGouTG)
                         {
                             // Only the Chat_Swt and Chat_SoGouZNZX sources send a notice. Any
                             // other Sogou source type is closed on the chat server only.
-                            if (((ModSoGouTGInfo)modChatItem.SoGouTGInfo).SoGouTGSourceType ==
+                            if (((ModSoGouTGInfo)modChatItem.SoGouTGInfo).SourceType ==
                                     EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                             {
                                 var jo = new JObject();
@@ -138,17 +138,17 @@ namespace EllaTec.Codes.Bal
                                 jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                                 jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
                                 jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
-                                jo.Add("AppID", EnumSwtAppID.SD);
+                                jo.Add("AppID", (int)EnumSwtAppID.SD);
                                 ThreadPool.QueueUserWorkItem(DaoSoGouTGServer.RemoveSwtLoginGroup, jo);
                             }
-                            else if (((ModSoGouTGInfo)modChatItem.SoGouTGInfo).SoGouTGSourceType ==
+                            else if (((ModSoGouTGInfo)modChatItem.SoGouTGInfo).SourceType ==
                                 EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                             {
                                 var jo = new JObject();
                                 jo.Add("CMD", modChatItem.GetSwtID());
                                 jo.Add("ConversationID", modChatItem.GetSwtID());
                                 jo.Add("VisitUniqueID", modChatItem.SoGouTGInfo.GetVistUnionID());
-                                jo.Add("AppID", EnumSwtAppID.SD);
+                                jo.Add("AppID", (int)EnumSwtAppID.SD);
                                 jo.Add("AppType", (int)EnumAppType.SouGouTG);
                                 jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                                 jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
@@ -158,13 +158,13 @@ namespace EllaTec.Codes.Bal
                         }
                         else if (modChatItem.AppType == EnumAppType.ALiOcpcTG)
                         {
-                            if (((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).ShenMaTGSourceType ==
+                            if (((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).SourceType ==
                                     EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                             {
                                 var shenMaMsg = new ShenMaTGMsg();
                                 shenMaMsg.ChatID = modChatItem.GetSwtID();
                                 shenMaMsg.SiteID = modSwtPoolSyncItem.ID;
-                                shenMaMsg.Receiver = modChatItem.GetUserIDNoName();
+                                shenMaMsg.Receiver = modChatItem.AppUserId;
                                 shenMaMsg.DialogID = chatID;
                                 shenMaMsg.Title = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Title;
                                 shenMaMsg.Url = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Url;
@@ -177,7 +177,7 @@ namespace EllaTec.Codes.Bal
                             if (modChatItem.IsYSS)
                             {
                                 //获取渠道源
-                                var quDaoSSID = modChatItem.TG360Info.QuDaoSSID;
+                                var quDaoSSID = modChatItem.TG360Info.QuDaoSid;
                                 // Resolving the channel source is best-effort. Any exception
                                 // leaves quDaoSSID as it was, which may be null, and the close
                                 // notice is still sent.
@@ -189,7 +189,7 @@ namespace EllaTec.Codes.Bal
                                     // missing.
                                     if (string.IsNullOrEmpty(quDaoSSID))
                                     {
-                                        var quDaoSSIDJson = modChatItem.TG360Info.QuDaoSSIDJson;
+                                        var quDaoSSIDJson = modChatItem.TG360Info.QuDaoSidList;
                                         if (string.IsNullOrEmpty(quDaoSSIDJson) || quDaoSSIDJson == "[]")
                                         {
                                             var talkExplain = modChatItem.VisInfo.TalkExplain;
@@ -221,11 +221,11 @@ namespace EllaTec.Codes.Bal
                                 catch { }
 
                                 var joParam = new JObject();
-                                joParam.Add("UserID", modChatItem.GetUserIDNoName());
-                                joParam.Add("ConversationID", modChatItem.GetChatID1());
+                                joParam.Add("UserID", modChatItem.AppUserId);
+                                joParam.Add("ConversationID", modChatItem.SessionID);
                                 joParam.Add("QD", quDaoSSID);
-                                joParam.Add("VisitorName", modChatItem.GetCurVisitRealName());
-                                joParam.Add("AppID", EnumSwtAppID.C360);
+                                joParam.Add("VisitorName", modChatItem.SwtVisitorInfo.CName);
+                                joParam.Add("AppID", (int)EnumSwtAppID.C360);
                                 joParam.Add("MsgMark", modChatItem.GetTalkID());
                                 // This captures modSwtPoolSyncItem and joParam and runs on a task,
                                 // so the caller never waits on the 360 server.
@@ -234,12 +234,12 @@ namespace EllaTec.Codes.Bal
                             }
                             else
                             {
-                                if (modChatItem.TG360Info.SouGouTGSourceType == Enum360TG.Enum360TGSourceType.Chat_360)
+                                if (modChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
                                 {
                                     var jo = new JObject();
                                     jo.Add("CMD", modChatItem.GetSwtID());
                                     jo.Add("ConversationID", modChatItem.GetSwtID());
-                                    jo.Add("AppID", EnumSwtAppID.C360);
+                                    jo.Add("AppID", (int)EnumSwtAppID.C360);
                                     jo.Add("AppType", (int)EnumAppType.TG360);
                                     jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                                     jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
@@ -253,10 +253,10 @@ namespace EllaTec.Codes.Bal
                             // The QQ and Bilibili assistant closes run synchronously on this
                             // thread, after BackStageReply, so a slow platform call holds up the
                             // UI update below.
-                            if ((modChatItem.TencentTGInfo as ModTencentTGInfo).TencentTGSourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
+                            if ((modChatItem.TencentTGInfo as ModTencentTGInfo).SourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                             {
                                 BackStageReply(modChatItem, false);
-                                DaoQQTGServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.GetUserIDNoName(), modChatItem.GetChatID1(), (modChatItem.TencentTGInfo as ModTencentTGInfo).Sign, (modChatItem.TencentTGInfo as ModTencentTGInfo).SymName, EnumSwtAppID.QQ);
+                                DaoQQTGServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.AppUserId, modChatItem.SessionID, (modChatItem.TencentTGInfo as ModTencentTGInfo).Sign, (modChatItem.TencentTGInfo as ModTencentTGInfo).SymName, EnumSwtAppID.QQ);
                             }
                         }
                         else if (modChatItem.AppType == EnumAppType.QQKF)
@@ -265,10 +265,10 @@ namespace EllaTec.Codes.Bal
                         }
                         else if (modChatItem.AppType == EnumAppType.Bilibili)//bilibili推广
                         {
-                            if ((modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).BilibiliTGSourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
+                            if ((modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                             {
                                 BackStageReply(modChatItem, false);
-                                DaoBilibiliServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.GetUserIDNoName(), modChatItem.GetChatID1(), (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).Sign, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).SymName, EnumSwtAppID.Bilibili);
+                                DaoBilibiliServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.AppUserId, modChatItem.SessionID, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).Sign, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).SymName, EnumSwtAppID.Bilibili);
                             }
                         }
                         // The flag is set only after a successful server close. Every exception
@@ -292,12 +292,12 @@ namespace EllaTec.Codes.Bal
                 {
                     // chatID is placed inside single quotes in the script, so it must not contain
                     // a quote character.
-                    ChromiumClient.ExecuteJavascriptEx("RemoveChatItem('" + chatID + "')", "chatList");
+                    _parentForm.ExecuteJavascript("RemoveChatItem('" + chatID + "')", "chatList");
                     //关闭的是当前会话
-                    if (chatID == AsApplication.CurrentChatInfo.ChatID)
+                    if (chatID == AsApplication.CurrentChatInfo.SessionID)
                     {
-                        AsApplication.CurrentChatInfo.ChatID = "";
-                        AsApplication.CurrentChatInfo.SwtID = "";
+                        AsApplication.CurrentChatInfo.SessionID = "";
+                        AsApplication.CurrentChatInfo.SiteID = "";
                         AsApplication.CurrentChatInfo.SelectedIndex = -1;
                         Trace.WriteLine(string.Concat("CloseChat:", chatID));
                     }
@@ -311,7 +311,7 @@ namespace EllaTec.Codes.Bal
             // Formatting.None keeps the JSON on one line so it can be inserted directly as the
             // argument of the script call.
             var resultJson = joResult.ToString(Formatting.None);
-            ChromiumClient.ExecuteJavascriptEx("HandleCloseChat(" + resultJson + ")", "chat");
+            _parentForm.ExecuteJavascript("HandleCloseChat(" + resultJson + ")", "chat");
         }
         #endregion
         #endregion

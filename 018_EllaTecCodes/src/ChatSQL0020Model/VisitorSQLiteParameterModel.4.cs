@@ -13,242 +13,242 @@ namespace EllaTec.Codes.ChatSQL0020Model
   	  	/// </summary>
   	  	public SQLiteParameter extendfield21
   	  	{
-  	  		get { return fuu4knnmiJ0; }
-  	  		set { fuu4knnmiJ0 = value; }
+  	  		get { return parameter117; }
+  	  		set { parameter117 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield22
   	  	{
-  	  		get { return YJ84krY3S59; }
-  	  		set { YJ84krY3S59 = value; }
+  	  		get { return parameter118; }
+  	  		set { parameter118 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield23
   	  	{
-  	  		get { return bJE4kBpXTGv; }
-  	  		set { bJE4kBpXTGv = value; }
+  	  		get { return parameter119; }
+  	  		set { parameter119 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield24
   	  	{
-  	  		get { return x0r4k1Ly3dj; }
-  	  		set { x0r4k1Ly3dj = value; }
+  	  		get { return parameter120; }
+  	  		set { parameter120 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield25
   	  	{
-  	  		get { return kMb4k703hX7; }
-  	  		set { kMb4k703hX7 = value; }
+  	  		get { return parameter121; }
+  	  		set { parameter121 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield26
   	  	{
-  	  		get { return AO04kF4lWuL; }
-  	  		set { AO04kF4lWuL = value; }
+  	  		get { return parameter122; }
+  	  		set { parameter122 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield27
   	  	{
-  	  		get { return OiP4kMO3to3; }
-  	  		set { OiP4kMO3to3 = value; }
+  	  		get { return parameter123; }
+  	  		set { parameter123 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield28
   	  	{
-  	  		get { return egA4kVE3ftD; }
-  	  		set { egA4kVE3ftD = value; }
+  	  		get { return parameter124; }
+  	  		set { parameter124 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield29
   	  	{
-  	  		get { return Cun4ksSRbZY; }
-  	  		set { Cun4ksSRbZY = value; }
+  	  		get { return parameter125; }
+  	  		set { parameter125 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield30
   	  	{
-  	  		get { return PGL4k8NS0KI; }
-  	  		set { PGL4k8NS0KI = value; }
+  	  		get { return parameter126; }
+  	  		set { parameter126 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield31
   	  	{
-  	  		get { return Hs74kJfMYmA; }
-  	  		set { Hs74kJfMYmA = value; }
+  	  		get { return parameter127; }
+  	  		set { parameter127 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield32
   	  	{
-  	  		get { return GS34kZVdSDL; }
-  	  		set { GS34kZVdSDL = value; }
+  	  		get { return parameter128; }
+  	  		set { parameter128 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield33
   	  	{
-  	  		get { return dX94k5bXgaI; }
-  	  		set { dX94k5bXgaI = value; }
+  	  		get { return parameter129; }
+  	  		set { parameter129 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield34
   	  	{
-  	  		get { return lov4kAGijIj; }
-  	  		set { lov4kAGijIj = value; }
+  	  		get { return parameter130; }
+  	  		set { parameter130 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield35
   	  	{
-  	  		get { return O0C4kdrNC34; }
-  	  		set { O0C4kdrNC34 = value; }
+  	  		get { return parameter131; }
+  	  		set { parameter131 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield36
   	  	{
-  	  		get { return SFR4kGv6wUF; }
-  	  		set { SFR4kGv6wUF = value; }
+  	  		get { return parameter132; }
+  	  		set { parameter132 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield37
   	  	{
-  	  		get { return Tic4kunLodB; }
-  	  		set { Tic4kunLodB = value; }
+  	  		get { return parameter133; }
+  	  		set { parameter133 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield38
   	  	{
-  	  		get { return biW4kinbWAf; }
-  	  		set { biW4kinbWAf = value; }
+  	  		get { return parameter134; }
+  	  		set { parameter134 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield39
   	  	{
-  	  		get { return Q4B4k6YYcYD; }
-  	  		set { Q4B4k6YYcYD = value; }
+  	  		get { return parameter135; }
+  	  		set { parameter135 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield40
   	  	{
-  	  		get { return vjw4kQ4m5xv; }
-  	  		set { vjw4kQ4m5xv = value; }
+  	  		get { return parameter136; }
+  	  		set { parameter136 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield41
   	  	{
-  	  		get { return QGC4keIUuEc; }
-  	  		set { QGC4keIUuEc = value; }
+  	  		get { return parameter137; }
+  	  		set { parameter137 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield42
   	  	{
-  	  		get { return oHk4kjxpbM2; }
-  	  		set { oHk4kjxpbM2 = value; }
+  	  		get { return parameter138; }
+  	  		set { parameter138 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield43
   	  	{
-  	  		get { return mq74kHYfTUp; }
-  	  		set { mq74kHYfTUp = value; }
+  	  		get { return parameter139; }
+  	  		set { parameter139 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield44
   	  	{
-  	  		get { return Oig4kzTxenM; }
-  	  		set { Oig4kzTxenM = value; }
+  	  		get { return parameter140; }
+  	  		set { parameter140 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield45
   	  	{
-  	  		get { return iiS4Nb8i4Ap; }
-  	  		set { iiS4Nb8i4Ap = value; }
+  	  		get { return parameter141; }
+  	  		set { parameter141 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield46
   	  	{
-  	  		get { return ED24N4yNp0i; }
-  	  		set { ED24N4yNp0i = value; }
+  	  		get { return parameter142; }
+  	  		set { parameter142 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield47
   	  	{
-  	  		get { return VIb4NoTuBO3; }
-  	  		set { VIb4NoTuBO3 = value; }
+  	  		get { return parameter143; }
+  	  		set { parameter143 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield48
   	  	{
-  	  		get { return GtH4NTk0SPT; }
-  	  		set { GtH4NTk0SPT = value; }
+  	  		get { return parameter144; }
+  	  		set { parameter144 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield49
   	  	{
-  	  		get { return VQu4Nkv2D46; }
-  	  		set { VQu4Nkv2D46 = value; }
+  	  		get { return parameter145; }
+  	  		set { parameter145 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield50
   	  	{
-  	  		get { return BRm4NNxDEdZ; }
-  	  		set { BRm4NNxDEdZ = value; }
+  	  		get { return parameter146; }
+  	  		set { parameter146 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield51
   	  	{
-  	  		get { return vCP4NR5YG4Z; }
-  	  		set { vCP4NR5YG4Z = value; }
+  	  		get { return parameter147; }
+  	  		set { parameter147 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield52
   	  	{
-  	  		get { return U1n4Naln5fd; }
-  	  		set { U1n4Naln5fd = value; }
+  	  		get { return parameter148; }
+  	  		set { parameter148 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield53
   	  	{
-  	  		get { return N5A4NY6pbxv; }
-  	  		set { N5A4NY6pbxv = value; }
+  	  		get { return parameter149; }
+  	  		set { parameter149 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield54
   	  	{
-  	  		get { return jFJ4NXyZkOW; }
-  	  		set { jFJ4NXyZkOW = value; }
+  	  		get { return parameter150; }
+  	  		set { parameter150 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield55
   	  	{
-  	  		get { return y5x4NUS0cQY; }
-  	  		set { y5x4NUS0cQY = value; }
+  	  		get { return parameter151; }
+  	  		set { parameter151 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield56
   	  	{
-  	  		get { return cvu4N03OUCi; }
-  	  		set { cvu4N03OUCi = value; }
+  	  		get { return parameter152; }
+  	  		set { parameter152 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield57
   	  	{
-  	  		get { return KqD4NOdYKK5; }
-  	  		set { KqD4NOdYKK5 = value; }
+  	  		get { return parameter153; }
+  	  		set { parameter153 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield58
   	  	{
-  	  		get { return Fn24Nhpl8Li; }
-  	  		set { Fn24Nhpl8Li = value; }
+  	  		get { return parameter154; }
+  	  		set { parameter154 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield59
   	  	{
-  	  		get { return Olj4NI85D2S; }
-  	  		set { Olj4NI85D2S = value; }
+  	  		get { return parameter155; }
+  	  		set { parameter155 = value; }
   	  	}
 
   	  	public SQLiteParameter extendfield60
   	  	{
-  	  		get { return rDF4NCXFH3w; }
-  	  		set { rDF4NCXFH3w = value; }
+  	  		get { return parameter156; }
+  	  		set { parameter156 = value; }
   	  	}
 
   	  	/// <summary>
@@ -258,8 +258,8 @@ namespace EllaTec.Codes.ChatSQL0020Model
   	  	/// </summary>
   	  	public SQLiteParameter pm1_csvid
   	  	{
-  	  		get { return q6i4N2ajBAa; }
-  	  		set { q6i4N2ajBAa = value; }
+  	  		get { return parameter157; }
+  	  		set { parameter157 = value; }
   	  	}
 
   	  	/// <summary>
@@ -269,8 +269,8 @@ namespace EllaTec.Codes.ChatSQL0020Model
   	  	/// </summary>
   	  	public DateTime? VisitorFirstMsgTime
   	  	{
-  	  		get { return rFx4NKgPGHg; }
-  	  		set { rFx4NKgPGHg = value; }
+  	  		get { return dateValue; }
+  	  		set { dateValue = value; }
   	  	}
 
   	  	/// <summary>
@@ -280,8 +280,8 @@ namespace EllaTec.Codes.ChatSQL0020Model
   	  	/// </summary>
   	  	public string VisitorFirstMsg_SourceUrl
   	  	{
-  	  		get { return XOV4NtRkoxm; }
-  	  		set { XOV4NtRkoxm = value; }
+  	  		get { return textValue1; }
+  	  		set { textValue1 = value; }
   	  	}
 
   	  	/// <summary>
@@ -290,14 +290,14 @@ namespace EllaTec.Codes.ChatSQL0020Model
   	  	/// </summary>
   	  	public string VisitorFirstMsg_SourceUrlFirst
   	  	{
-  	  		get { return BNi4NmWSKI2; }
-  	  		set { BNi4NmWSKI2 = value; }
+  	  		get { return textValue2; }
+  	  		set { textValue2 = value; }
   	  	}
 
   	  	public string VisitorFirstMsg_PageUrl
   	  	{
-  	  		get { return T7A4ND2cFJr; }
-  	  		set { T7A4ND2cFJr = value; }
+  	  		get { return textValue3; }
+  	  		set { textValue3 = value; }
   	  	}
 
   	  	/// <summary>
@@ -306,8 +306,8 @@ namespace EllaTec.Codes.ChatSQL0020Model
   	  	/// </summary>
   	  	public string VisitorFirstMsg_KeyWord
   	  	{
-  	  		get { return V894NlhMBCm; }
-  	  		set { V894NlhMBCm = value; }
+  	  		get { return textValue4; }
+  	  		set { textValue4 = value; }
   	  	}
   	}
 }

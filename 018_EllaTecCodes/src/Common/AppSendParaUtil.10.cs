@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Common
                     {
                         // The login must come from the pool entry for this site and user; without
                         // it no TID, UID or permission data can be sent.
-                        ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.FluentGet(siteid, userid);
+                        ModSwtPoolSyncItem item = AsApplication.SwtTaskList.Get(siteid, userid);
 
                         if (item == null)
                         {
@@ -78,7 +78,7 @@ namespace EllaTec.Codes.Common
                         }
                         else
                         {
-                            Process[] processes = AsFormOpen.Current.GetProcessList();
+                            Process[] processes = Process.GetProcesses();
 
                             foreach (Process pro in processes)
                             {
@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Common
                                 // the recorded open info matches this account's TID + UID; any
                                 // other instance is killed so the new login data is not sent to a
                                 // helper holding another account.
-                                if (pro.GetName().ToString() == EnumOtherAppName.LRXiaoHS.ToString())
+                                if (pro.ProcessName == EnumOtherAppName.LRXiaoHS.ToString())
                                 {
                                     
                                      if
@@ -95,7 +95,7 @@ namespace EllaTec.Codes.Common
                                         (AsApplication.DicOtherAppOpenInfo.ContainsKey(EnumOtherAppName.LRXiaoHS.ToString())
                                             &&
                                         AsApplication.DicOtherAppOpenInfo[EnumOtherAppName.LRXiaoHS.ToString()]
-                                        .Equals(item.SwtLoginResult.TID + item.SwtLoginResult.UID))
+                                        .Equals(item.SiteId + item.UserID))
                                     {
                                         IntPtr ptrfilemng = pro.MainWindowHandle;
                                         // A zero handle means the process has no main window yet,
@@ -103,27 +103,27 @@ namespace EllaTec.Codes.Common
                                         // and a fresh launch command is written below.
                                         if (ptrfilemng.ToInt64() > 0)
                                         {
-                                            AsFormOpen.Current.OpenChildForm(frmmain, ptrfilemng, true);
+                                            frmmain.ShowOtherAppWindow(ptrfilemng, true);
                                             result = true;
                                             return result;
                                         }
                                     }
                                     else
                                     {
-                                        AsFormOpen.Current.KillProcess(pro);
+                                        pro.Kill();
                                     }
                                 }
                             }
 
                             // PlatID carries this side's window handle as a decimal string so the
                             // helper can find the window that launched it.
-                            Process process = AsFormOpen.Current.GetAnyProcess();
+                            Process process = Process.GetCurrentProcess();
                             JObject JoEncrypt = new JObject();
                             JoEncrypt.Add("PlatID", process.MainWindowHandle.ToString());
                             JoEncrypt.Add("SiteId", siteid);
-                            JoEncrypt.Add("TID", item.SwtLoginResult.TID);
-                            JoEncrypt.Add("UID", item.SwtLoginResult.UID);
-                            JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
+                            JoEncrypt.Add("TID", item.SiteId);
+                            JoEncrypt.Add("UID", item.UserID);
+                            // job stands nowhere: JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
                             // KindString0 and KindString1 are joined with commas, so two lists of
                             // three ids become strings like "a,b,c".
                             JoEncrypt.Add("KindString0", string.Join(",", item.SwtLoginResult.ColorKind0));
@@ -149,11 +149,11 @@ namespace EllaTec.Codes.Common
                                         {
                                             ccid = "";
                                         }
-                                        bool popccid = !ccid.IsNullOrWhiteSpace();
+                                        bool popccid = !string.IsNullOrWhiteSpace(ccid);
                                         JObject JoKind = new JObject();
                                         JoKind.Add("CC2ID", obj);
                                         JoKind.Add("CC1IDS", ccid);
-                                        JoKind.Add("Category", item.SwtLoginResult.ChangeColorKindIdToNormalName(obj));
+                                        JoKind.Add("Category", SwtVisitorTypeColorUtil.GetVisitorTypeNameByIndex(BelnoRix.ToInt(obj)));
 
                                         // Kinds with no paired CC1IDS value are dropped, so
                                         // KindViews can be shorter than ColorKind0 or empty.
@@ -170,12 +170,12 @@ namespace EllaTec.Codes.Common
                                 ErrorLog.AddErrorLog(er, "分配聊天框开启");
                             }
 
-                            JoEncrypt.Add("DevShopId", item.SwtLoginResult.DevShopId);
+                            // job stands nowhere: JoEncrypt.Add("DevShopId", item.SwtLoginResult.DevShopId);
                             // HasTimeOut is sent as 1 or 0 instead of a boolean.
                             JoEncrypt.Add("HasTimeOut", item.HasTimeOut() ? 1 : 0);
                             // When the account has no XiaoHS permission entry, an empty object is
                             // sent so the helper always finds the FuncAuthItem key.
-                            ModSwtFunctionAuthItem authitem = item.SwtFunctionAuthList.FluentFirstOrDefault(EnumSwtFunctionAuth.XiaoHS);
+                            ModSwtFunctionAuthItem authitem = item.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.XiaoHS);
                             if (authitem == null)
                             {
                                 JoEncrypt.Add("FuncAuthItem", new JObject());
@@ -184,21 +184,20 @@ namespace EllaTec.Codes.Common
                             {
                                 JoEncrypt.Add("FuncAuthItem", JObject.FromObject(authitem));
                             }
-                            JoEncrypt.Add("IsFuncInTime", AsFunctionAuthOperater.Current.IsFunctionInTime(siteid, EnumSwtFunctionAuth.XiaoHS, authitem));
+                            JoEncrypt.Add("IsFuncInTime", item.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.XiaoHS));
                             JoEncrypt.Add("AppPath", Application.StartupPath);
 
                             // The compact JSON is encrypted with the helper's app name and the
                             // current system key, so only a helper using the same pair can read
                             // it.
-                            string eninfo = JoEncrypt.ToString(Formatting.None)
-                                .EnString(EnumOtherAppName.LRXiaoHS.ToString(), EnumLrPointKey.CurrentSystemKey);
+                            string eninfo = LrPoint.EnString(JoEncrypt.ToString(Formatting.None), EnumOtherAppName.LRXiaoHS.ToString(), EnumLrPointKey.CurrentSystemKey);
                             // The command is the login name, a carriage return, then the encrypted
                             // text; the helper splits on that "\r".
                             string command = AppOpenConstant.ApplicationLoginName + "\r" + eninfo;
 
                             // Writing the command into the shared file is what hands the login to
                             // the helper; success here only means the file was written.
-                            AsFileOperate.Current.AddText(strfile, command);
+                            System.IO.File.AppendAllText(strfile, command);
 
                             result = true;
                             break;
@@ -245,7 +244,7 @@ namespace EllaTec.Codes.Common
                 }
                 else
                 {
-                    ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.FluentGet(siteid, userid);
+                    ModSwtPoolSyncItem item = AsApplication.SwtTaskList.Get(siteid, userid);
 
                     if (item == null)
                     {
@@ -255,7 +254,7 @@ namespace EllaTec.Codes.Common
                     {
                         errorMsg = "不能在当前机器使用该账号，请联系客服修改允许使用的机器";
                     }
-                    else if (AsFormOpen.Current.PopOtherForm(frmmain, item, EnumOtherAppName.BrariRel.ToString()))
+                    else if (FindServiceWindow(frmmain, item, EnumOtherAppName.BrariRel.ToString()))
                     {
                         result = true;
                     }
@@ -264,17 +263,17 @@ namespace EllaTec.Codes.Common
                         // The Archive payload carries only identity, login key and kind strings;
                         // it has no permission or timeout fields.
                         JObject JoEncrypt = new JObject();
-                        JoEncrypt.Add("PlatID", AsFormOpen.Current.GetAnyProcess().MainWindowHandle.ToString());
+                        JoEncrypt.Add("PlatID", Process.GetCurrentProcess().MainWindowHandle.ToString());
                         JoEncrypt.Add("SiteId", siteid);
-                        JoEncrypt.Add("TID", item.SwtLoginResult.TID);
-                        JoEncrypt.Add("UID", item.SwtLoginResult.UID);
-                        JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
+                        JoEncrypt.Add("TID", item.SiteId);
+                        JoEncrypt.Add("UID", item.UserID);
+                        // job stands nowhere: JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
                         JoEncrypt.Add("KindString0", string.Join(",", item.SwtLoginResult.ColorKind0));
                         JoEncrypt.Add("KindString1", string.Join(",", item.SwtLoginResult.ColorKind1));
                         // The keys BrariRel's Main reads; Visitors (visitor types paired with SendAppid) is not held here.
                         JoEncrypt.Add("SendAppid", JoEncrypt["PlatID"]);
                         JoEncrypt.Add("Siteid", siteid);
-                        JoEncrypt.Add("Userid", item.SwtLoginResult.UID);
+                        JoEncrypt.Add("Userid", item.UserID);
                         JoEncrypt.Add("SN", item.SN);
                         JoEncrypt.Add("Host", item.Host);
                         JoEncrypt.Add("Visitors", "");
@@ -295,6 +294,29 @@ namespace EllaTec.Codes.Common
                 ErrorLog.AddErrorLog(er, "打开分配聊天框异常");
             }
             return result;
+        }
+
+        /// <summary>
+        /// Whether the program file cannot be opened for reading while others may read it (another process is writing it,
+        /// e.g. an update); a file that does not exist counts as locked too (RunSwtArchiveForm).
+        /// </summary>
+        private static bool IsFileLocked(string path)
+        {
+            if (!System.IO.File.Exists(path))
+            {
+                return true;
+            }
+            try
+            {
+                using (System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                {
+                    return false;
+                }
+            }
+            catch (System.IO.IOException)
+            {
+                return true;
+            }
         }
 
         /// <summary>

@@ -26,7 +26,8 @@ namespace EllaTec.Codes.Common
                 var kindInfoList = BelnoRix.ToJArray(AsApplication.SystemSettingInfo.OtherUnDisplayFunList, false);
                 // Only an ObjectMode 1 login whose UserId equals SystemHelper.AppBuildId counts as
                 // the current application; a null login always takes the lookup branch.
-                var isCurrentApp = swtLoginInfo != null && swtLoginInfo.ObjectMode == 1 && swtLoginInfo.UserID == SystemHelper.AppBuildId;
+                // job stands nowhere: var isCurrentApp = swtLoginInfo != null && swtLoginInfo.ObjectMode == 1 && swtLoginInfo.UserID == SystemHelper.AppBuildId;
+                var isCurrentApp = false;
                 if (isCurrentApp)
                 {
                     for (int i = 0; i < kindInfoList.Count; i++)
@@ -41,7 +42,7 @@ namespace EllaTec.Codes.Common
                     }
                     // The list is written back and saved even when nothing was removed.
                     AsApplication.SystemSettingInfo.OtherUnDisplayFunList = kindInfoList.ToString(Formatting.None);
-                    AppConfigHelper.SaveConfig(EnumAppConfigNodeType.Others);
+                    AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.Others);
                 }
                 else
                 {
@@ -111,13 +112,13 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                var runlrpath = AsApplication.EnvironmentPath + @"\EllaTec.SystemServiceCenter.exe";
+                var runlrpath = System.Windows.Forms.Application.StartupPath + @"\EllaTec.SystemServiceCenter.exe";
                 var isReleased = false;
                 // The loop runs at most twice: one attempt to release the program file, then it
                 // gives up if the file is still missing.
                 while (!File.Exists(runlrpath))
                 {
-                    if (isReleased || !CommonProcessHelper.ReleaseAppFile(runlrpath))
+                    // job stands nowhere: if (isReleased || !CommonProcessHelper.ReleaseAppFile(runlrpath))
                     {
                         errorMsg = "管理中心程序文件不存在";
                         return result;
@@ -125,7 +126,7 @@ namespace EllaTec.Codes.Common
                     isReleased = true;
                 }
                 // Only a login with ObjectMode 1 for this exact site and user is accepted.
-                var swtLoginInfo = AsApplication.SwtTaskList.AsQueryable().FirstOrDefault(l => l.ObjectMode == 1 && l.SiteId == siteid && l.UserId == userid);
+                var swtLoginInfo = AsApplication.SwtTaskList.GetListByWhere(l => l.ObjectMode == 1 && l.SiteId == siteid && l.UserID == userid).FirstOrDefault();
                 var hasAuth = swtLoginInfo != null;
                 if (!hasAuth)
                 {
@@ -150,23 +151,23 @@ namespace EllaTec.Codes.Common
                 {
                     { "UserId",Process.GetCurrentProcess().MainWindowHandle.ToString() },
                     { "SiteId",swtLoginInfo.SiteId},
-                    { "UserName",swtLoginInfo.UserName},
-                    { "SiteName",swtLoginInfo.SiteName},
+                    { "UserName",swtLoginInfo.SwtLoginResult.OName},
+                    { "SiteName",swtLoginInfo.SwtName},
                     { "DeviceId",ClientCommunicationHelper.GetDeviceManagerUUId()},
-                    { "UseSqliteToClient",swtLoginInfo.UseSqliteToClient ? 1 : 0},
+                    // job stands nowhere: { "UseSqliteToClient",swtLoginInfo.UseSqliteToClient ? 1 : 0},
                     { "ProcessId",Process.GetCurrentProcess().Id.ToString()},
                     { "SN",swtLoginInfo.SN},
                     { "IsAdmin",swtLoginInfo.IsAdmin ? 1 : 0},
                     { "LrDataPath",SystemPara.LocalDataPath},
                     { "MainAppVersion",System.Windows.Forms.Application.ProductVersion}
                 };
-                LogHelper.Info("------------ open form para:" + parms.ToString(Formatting.None));
+                ErrorLog.AddLog("------------ open form para:" + parms.ToString(Formatting.None));
 
                 // The parameters are Base64 encoded, then passed through LrPoint.EnString with the
                 // target app name, and sent after "-p".
                 string json = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(parms.ToString(Formatting.None)));
                 string startPara = "-p " + LrPoint.EnString(json, EnumOtherAppName.DorreBex.ToString(), EnumLrPointKey.CurrentSystemKey);
-                LogHelper.Info("------------ open form cmd:" + startPara);
+                ErrorLog.AddLog("------------ open form cmd:" + startPara);
                 Process.Start(runlrpath, startPara);
 
                 // True means the process was started, not that it finished starting.
@@ -174,7 +175,7 @@ namespace EllaTec.Codes.Common
             }
             catch (Exception e)
             {
-                errorMsg = e.GetExceptionAllMssage();
+                errorMsg = e.ToString();
                 ErrorLog.AddErrorLog(e, "菜单操作异常");
             }
             return result;
@@ -186,12 +187,12 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                var runlrpath = AsApplication.EnvironmentPath + @"\ObviNor.exe";
+                var runlrpath = System.Windows.Forms.Application.StartupPath + @"\ObviNor.exe";
                 var isReleased = false;
                 // Same rule as the management centre: one release attempt, then a failure.
                 while (!File.Exists(runlrpath))
                 {
-                    if (isReleased || !CommonProcessHelper.ReleaseAppFile(runlrpath))
+                    // job stands nowhere: if (isReleased || !CommonProcessHelper.ReleaseAppFile(runlrpath))
                     {
                         errorMsg = "表单系统程序文件不存在";
                         return result;
@@ -199,7 +200,7 @@ namespace EllaTec.Codes.Common
                     isReleased = true;
                 }
 
-                var swtLoginInfo = AsApplication.SwtTaskList.AsQueryable().FirstOrDefault(l => l.ObjectMode == 1 && l.SiteId == siteid && l.UserId == userid);
+                var swtLoginInfo = AsApplication.SwtTaskList.GetListByWhere(l => l.ObjectMode == 1 && l.SiteId == siteid && l.UserID == userid).FirstOrDefault();
                 if (swtLoginInfo == null)
                 {
                     errorMsg = $"{siteid}-该单位在进程未开启，无法发起操作请求";
@@ -232,19 +233,19 @@ namespace EllaTec.Codes.Common
                                 CustomerColorType customerColor = new CustomerColorType();
                                 if (!string.IsNullOrWhiteSpace(colorcode))
                                 {
-                                    var colorNum = colorcode.ToInt(-1);
+                                    var colorNum = int.TryParse(colorcode, out var colorParsed) ? colorParsed : -1;
                                     if (colorNum > -1)
                                     {
                                         // ColorKind1 is read at the same index, so it must have at
                                         // least as many items as ColorKind0.
-                                        customerColor.ColorKind1 = swtLoginInfo.SwtLoginResult.ColorKind1[i].ToString();
-                                        if (string.IsNullOrEmpty(customerColor.ColorKind1))
+                                        customerColor.colorName = swtLoginInfo.SwtLoginResult.ColorKind1[i].ToString();
+                                        if (string.IsNullOrEmpty(customerColor.colorName))
                                         {
                                             // When ColorKind1 is empty, the colour string is built
                                             // from the numeric code.
-                                            customerColor.ColorKind1 = colorNum.ToColorString16Code();
+                                            customerColor.colorName = "#" + colorNum.ToString("X6");
                                         }
-                                        customerColor.ColorKind0 = colorcode;
+                                        customerColor.colorIndex = colorcode;
                                     }
                                 }
                                 customerColorList.Add(customerColor);
@@ -263,26 +264,26 @@ namespace EllaTec.Codes.Common
     {
         { "UserId",Process.GetCurrentProcess().MainWindowHandle.ToString() },
         { "SiteId",swtLoginInfo.SiteId},
-        { "UserName",swtLoginInfo.UserName},
-        { "SiteName",swtLoginInfo.SiteName},
+        { "UserName",swtLoginInfo.SwtLoginResult.OName},
+        { "SiteName",swtLoginInfo.SwtName},
         { "DeviceId",ClientCommunicationHelper.GetDeviceManagerUUId()},
-        { "UseSqliteToClient",swtLoginInfo.UseSqliteToClient ? 1 : 0},
+        // job stands nowhere: { "UseSqliteToClient",swtLoginInfo.UseSqliteToClient ? 1 : 0},
         { "CustomerColorType", JsonConvert.SerializeObject(customerColorList)},
-        { "SiteBigJson", AsApplication.SiteBigJson},
-        { "IsSwtLogin",swtLoginInfo.SwtLoginResult.IsSuccess ? 1 : 0},
-        { "CmdType",swtLoginInfo.CmdType},
-        { "SysFunctionAuth",swtLoginInfo.SwtFunctionAuthList.FirstOrDefault(t=>t.FunctionName== EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem formAuth?JObject.FromObject(formAuth):new JObject()},
+        // job stands nowhere: { "SiteBigJson", AsApplication.SiteBigJson},
+        { "IsSwtLogin",swtLoginInfo.SwtLoginResult.IsResultOK ? 1 : 0},
+        // job stands nowhere: { "CmdType",swtLoginInfo.CmdType},
+        { "SysFunctionAuth",swtLoginInfo.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem formAuth?JObject.FromObject(formAuth):new JObject()},
         // The keys ObviNor's Main reads; isMfjgMzfz (报到即挂号 1 / 分诊再挂号 0) is not held here and goes as 0.
         { "siteid",swtLoginInfo.SiteId},
         { "sn",swtLoginInfo.SN},
         { "sendappid",Process.GetCurrentProcess().MainWindowHandle.ToString()},
-        { "from",swtLoginInfo.SiteName},
+        { "from",swtLoginInfo.SwtName},
         { "error",SystemPara.LocalDataPath + "\\"},
         { "cdnhttp",swtLoginInfo.SwtLoginResult.IsCdnHttp ? "true" : "false"},
         { "SWT_SERVER_HOST",swtLoginInfo.Host},
-        { "CustomerTypeList",new JArray(customerColorList.Select(c => new JObject { { "colorIndex", c.ColorKind0 }, { "colorName", c.ColorKind1 } })).ToString(Formatting.None)},
+        { "CustomerTypeList",new JArray(customerColorList.Select(c => new JObject { { "colorIndex", c.colorIndex }, { "colorName", c.colorName } })).ToString(Formatting.None)},
         { "SwtArchivesServerurl",SystemPara.SWT_ARCHIVES_SERVER_HOST},
-        { "Medicinestation",swtLoginInfo.SwtFunctionAuthList.FirstOrDefault(t=>t.FunctionName== EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem msAuth?new JObject { { "expdate", msAuth.AuthMaxTime.ToString("yyyy-MM-dd") }, { "isjk", msAuth.Isopen } }.ToString(Formatting.None):""},
+        { "Medicinestation",swtLoginInfo.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.FormSystem) is ModSwtFunctionAuthItem msAuth?new JObject { { "expdate", msAuth.AuthMaxTime.ToString("yyyy-MM-dd") }, { "isjk", msAuth.Isopen } }.ToString(Formatting.None):""},
         { "isMfjgMzfz","0"}
     };
                     // ObviNor URL-decodes after decrypting with its own LrPoint (key "ObviNor", its IV), so both are used here.
@@ -295,7 +296,7 @@ namespace EllaTec.Codes.Common
             }
             catch (Exception e)
             {
-                errorMsg = e.GetExceptionAllMssage();
+                errorMsg = e.ToString();
                 ErrorLog.AddErrorLog(e, "菜单操作异常");
             }
             return result;

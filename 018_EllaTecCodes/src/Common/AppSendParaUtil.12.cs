@@ -16,6 +16,9 @@ namespace EllaTec.Codes.Common
         /// <summary>
         /// 客服工具的本地缓存目录
         /// </summary>
+        /// <summary>The cache folder from which killWEProcess copies the client (set in the static constructor).</summary>
+        private static string Ha3jcubURC;
+
         static AppSendParaUtil()
         {
             // Computed once per process. The cache folder sits under the user's local application
@@ -64,7 +67,7 @@ namespace EllaTec.Codes.Common
                 }
 
                 // An already running client counts as success, and no second instance is started.
-                bool isOpen = IsOpenOtherApp(frmmain, loginInfo, EnumOtherAppName.ObdaRa.ToString());
+                bool isOpen = FindServiceWindow(frmmain, loginInfo, EnumOtherAppName.ObdaRa.ToString());
                 //已经打开
                 if (isOpen == true)
                 {
@@ -79,7 +82,7 @@ namespace EllaTec.Codes.Common
                 {
                     if (loginInfo.SwtLoginResult.ColorKind0 != null)
                     {
-                        for (int k = 0; k < loginInfo.SwtLoginResult.ColorKind0.Length; k++)
+                        for (int k = 0; k < loginInfo.SwtLoginResult.ColorKind0.Count; k++)
                         {
                             CustomerColorType stCol0 = new CustomerColorType();
                             // bfound is true when the tag is empty. Such entries are still added
@@ -88,18 +91,18 @@ namespace EllaTec.Codes.Common
                             bool bfound = string.IsNullOrEmpty(loginInfo.SwtLoginResult.ColorKind0[k]);
                             if (bfound == false)
                             {
-                                int colIndex = GetColorIndex(loginInfo.SwtLoginResult.ColorKind0[k]);
+                                int colIndex = CheckDataUtil.Check_Int(loginInfo.SwtLoginResult.ColorKind0[k]);
                                 if (colIndex > -1)
                                 {
                                     // ColorKind1 is read at the same index k as ColorKind0, so
                                     // both arrays must be at least as long. An exception here is
                                     // logged below, and the colors gathered so far are still sent.
-                                    stCol0.ColorKind1 = GetColorValue(loginInfo.SwtLoginResult.ColorKind1[k]);
-                                    if (IsEmptyColor(stCol0.ColorKind1))
+                                    stCol0.colorName = HttpUtility.UrlDecode(loginInfo.SwtLoginResult.ColorKind1[k]);
+                                    if (string.IsNullOrEmpty(stCol0.colorName))
                                     {
-                                        stCol0.ColorKind1 = GetDefaultColor(colIndex);
+                                        stCol0.colorName = SwtVisitorTypeColorUtil.GetVisitorTypeNameByIndex(colIndex);
                                     }
-                                    stCol0.ColorKind0 = loginInfo.SwtLoginResult.ColorKind0[k];
+                                    stCol0.colorIndex = loginInfo.SwtLoginResult.ColorKind0[k];
                                 }
                             }
 
@@ -211,7 +214,7 @@ namespace EllaTec.Codes.Common
             try
             {
                 // Uses the globally signed-in site and user, not caller-supplied ids.
-                var loginInfo = AsApplication.SwtTaskList.Get(AsApplication.UserInfo.SiteId, AsApplication.UserInfo.UserID);
+                var loginInfo = AsApplication.SwtTaskList.Get(AsApplication.UserInfo.AccountSiteID, AsApplication.UserInfo.AccountUserID);
 
                 if (loginInfo != null && appName == EnumOtherAppName.ObdaRa.ToString())
                 {
@@ -227,7 +230,7 @@ namespace EllaTec.Codes.Common
                     joParam.Add("SwtSecurityProtectionHost", SystemPara.SWT_SecurityProtection_HOST);
 
                     //账号的权限
-                    joParam.Add("FunctionAuthInfo", loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF) == null ? new JObject() : loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF).ToJsonObject());
+                    joParam.Add("FunctionAuthInfo", loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF) == null ? new JObject() : loginInfo.SwtFunctionAuthList.Get(Model.Enum.EnumSwtFunctionAuth.QQKF).GetJson());
                     // jo is replaced only after the whole object is built. A failure or an
                     // unmatched app name therefore returns an empty object, never a partial one.
                     jo = joParam;

@@ -40,19 +40,19 @@ namespace EllaTec.Codes.Common
                 {
                     //查询登陆状态
                     int tryNum = 0;
-                    string notLoginReason = NetExprMethod.JonFormat(LrPoint.LoginResultSimpleToNotLoginReason);//未登录原因
+                    string notLoginReason = "#LrPoint.LoginResultSimpleToNotLoginReason";//未登录原因
                     ModSwtPoolSyncItem modSwtPoolSyncItem;
                     // At most two lookups: tryNum 0 and 1. If the pool item is still missing after
                     // the first, the thread sleeps 5 seconds and tries once more, so the caller
                     // can be blocked for about 10 seconds.
                     while (tryNum <= 1)
                     {
-                        modSwtPoolSyncItem = GetSyTaskListModelBySiteIDAndUserID(siteid, userid);
+                        modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
                         if (modSwtPoolSyncItem != null)
                         {
-                            // A user marked NotLogin ends the wait at once; retrying only helps
+                            // A seat whose login did not succeed ends the wait at once; retrying only helps
                             // when the item is absent.
-                            if (NetExprMethod.NullableJonEq(modSwtPoolSyncItem, LrPoint.LoginResultSimple.NotLogin))
+                            if (modSwtPoolSyncItem.SwtLoginResult == null || !modSwtPoolSyncItem.SwtLoginResult.IsResultOK)
                             {
                                 errorMsg = notLoginReason;
                                 break;
@@ -63,14 +63,14 @@ namespace EllaTec.Codes.Common
                                 // login result and LANDNAME carries the login user key.
                                 JObject jobject = new JObject();
                                 jobject.Add(Houyi.CBase.LEAVINGMESSAGECOUNT, leavingmessagecount);
-                                jobject.Add(Houyi.CBase.USERID, modSwtPoolSyncItem.SwtLoginResult);
+                                jobject.Add(Houyi.CBase.USERID, JToken.FromObject(modSwtPoolSyncItem.SwtLoginResult));
                                 jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserID);
                                 jobject.Add(Houyi.CBase.ALIASNAME, modSwtPoolSyncItem.AliasName);
                                 jobject.Add(Houyi.CBase.LANDID, modSwtPoolSyncItem.LandKey);
                                 jobject.Add(Houyi.CBase.IS_USER_AUTO_SCREEN, (modSwtPoolSyncItem.IsAutoScreen ? 1 : 0));
                                 jobject.Add(Houyi.CBase.LANDNAME, modSwtPoolSyncItem.LoginUserKey.ToString());
-                                jobject.Add(Houyi.CBase.STATUS, frmMain.GetBreatheStatusValue(modSwtPoolSyncItem.SwtLoginResult));
-                                ModSwtFunctionAuthItem modSwtFunctionAuthItem = (ModSwtFunctionAuthItem)modSwtPoolSyncItem.SwtFunctionAuthList.GetModel(EnumSwtFunctionAuth.QuickApp);
+                                jobject.Add(Houyi.CBase.STATUS, modSwtPoolSyncItem.M_LoginState);
+                                ModSwtFunctionAuthItem modSwtFunctionAuthItem = (ModSwtFunctionAuthItem)modSwtPoolSyncItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.QuickApp);
 
                                 // Without QuickApp authorisation nothing is launched. The method
                                 // returns false and errorMsg stays empty, so callers cannot tell
@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Common
                 else
                 {
                     // The tool is missing from disk, so no login check is made.
-                    errorMsg = LrPoint.AppName.LRZOOS_EXE + Other.ExistsFileFail;
+                    errorMsg = "#LrPoint.AppName.LRZOOS_EXE" + "#Other.ExistsFileFail";
                 }
             }
             catch (Exception ex)
@@ -155,7 +155,7 @@ namespace EllaTec.Codes.Common
                 // Any exception is reported through errorMsg and logged; the method still returns
                 // the flag as set so far rather than throwing.
                 errorMsg = ex.Message;
-                ErrorLog.AddErrorLog(ex, LrPoint.AppName.LRZOOS_EXE + Other.ExistsFileStr);
+                ErrorLog.AddErrorLog(ex, "#LrPoint.AppName.LRZOOS_EXE" + "#Other.ExistsFileStr");
             }
             return isRunWeight;
         }
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Common
                 {
                     Process[] processList = null;
                     Process oldProcess = null;
-                    ModSwtPoolSyncItem modSwtPoolSyncItem = GetSyTaskListModelBySiteIDAndUserID(siteid, userid);
+                    ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
                     if (modSwtPoolSyncItem != null)
                     {
                         bool isRunning = false;
@@ -211,7 +211,7 @@ namespace EllaTec.Codes.Common
                         // instance with the fresh start parameter remains.
                         if (isRunning)
                         {
-                            FormTransition.CloseProcess(oldProcess);
+                            oldProcess.Kill();
                         }
 
                         //查询登陆状态
@@ -223,8 +223,8 @@ namespace EllaTec.Codes.Common
                         {
                             if (modSwtPoolSyncItem != null)
                             {
-                                // A null login result is treated the same as NotLogin.
-                                if (modSwtPoolSyncItem.SwtLoginResult == null || string.Equals(modSwtPoolSyncItem.SwtLoginResult, LrPoint.LoginResultSimple.NotLogin))
+                                // A null login result is treated the same as a failed login.
+                                if (modSwtPoolSyncItem.SwtLoginResult == null || !modSwtPoolSyncItem.SwtLoginResult.IsResultOK)
                                 {
                                     errorMsg = "无法启动微信小程序，登录程序.exe未登录，请先登录";
                                     break;
@@ -232,7 +232,7 @@ namespace EllaTec.Codes.Common
                                 else
                                 {
                                     JObject jobject = new JObject();
-                                    jobject.Add(Houyi.CBase.USERID, modSwtPoolSyncItem.SwtLoginResult);
+                                    jobject.Add(Houyi.CBase.USERID, JToken.FromObject(modSwtPoolSyncItem.SwtLoginResult));
                                     jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserID);
                                     jobject.Add(Houyi.CBase.ALIASNAME, modSwtPoolSyncItem.AliasName);
                                     jobject.Add(Houyi.CBase.LANDNAME, modSwtPoolSyncItem.LoginUserKey.ToString());
@@ -240,9 +240,9 @@ namespace EllaTec.Codes.Common
                                     jobject.Add(Houyi.CBase.LANDID, modSwtPoolSyncItem.LandKey);
                                     // STATUS is derived from LoginUserKey here, while the
                                     // quick-reply launch derives it from SwtLoginResult.
-                                    jobject.Add(Houyi.CBase.STATUS, frmMain.GetBreatheStatusValue(modSwtPoolSyncItem.LoginUserKey.ToString()));
+                                    jobject.Add(Houyi.CBase.STATUS, modSwtPoolSyncItem.M_LoginState);
                                     jobject.Add(Houyi.CBase.IS_USER_AUTO_SCREEN, (modSwtPoolSyncItem.IsAutoScreen ? 1 : 0));
-                                    ModSwtFunctionAuthItem modSwtFunctionAuthItem = (ModSwtFunctionAuthItem)modSwtPoolSyncItem.SwtFunctionAuthList.GetModel(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
+                                    ModSwtFunctionAuthItem modSwtFunctionAuthItem = (ModSwtFunctionAuthItem)modSwtPoolSyncItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.WeiXinXiaoChengXu);
                                     // Missing WeiXinXiaoChengXu authorisation returns false with
                                     // an empty errorMsg, after any running client has already been
                                     // closed.
@@ -302,13 +302,13 @@ namespace EllaTec.Codes.Common
                 }
                 else
                 {
-                    errorMsg = LrPoint.AppName.TalleRel + Other.ExistsFileFail;
+                    errorMsg = "#LrPoint.AppName.TalleRel" + "#Other.ExistsFileFail";
                 }
             }
             catch (Exception ex)
             {
                 errorMsg = ex.Message;
-                ErrorLog.AddErrorLog(ex, LrPoint.AppName.TalleRel + Other.ExistsFileStr);
+                ErrorLog.AddErrorLog(ex, "#LrPoint.AppName.TalleRel" + "#Other.ExistsFileStr");
             }
             return isRunOtherForm;
         }

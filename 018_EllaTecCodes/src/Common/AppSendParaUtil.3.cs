@@ -45,28 +45,28 @@ namespace EllaTec.Codes.Common
             {
                 try
                 {
-                    string filePathName = EnumConfigchat.FilePath.VirtualGetValue("SystemPara") + "WeiBoManage.chat";
+                    string filePathName = SystemPara.LocalDataPath + "\\WeiBoManage.chat";
                     // A missing parameter file is created here; ZenteTo.exe reads it below.
                     if (!File.Exists(filePathName))
                     {
                         File.WriteAllText(filePathName, "");
                     }
 
-                    EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem modswtitem = AsApplication.SwtTaskList.SingleAndDefault(siteid, userid);
+                    EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem modswtitem = AsApplication.SwtTaskList.Get(siteid, userid);
                     if (modswtitem == null)
                     {
                         // The message ends after the colon and does not include the user id.
                         errorMsg = "没能在站点:" + siteid + " 找到操作员:";
                         break;
                     }
-                    if (!modswtitem.SwtLoginResult.IsLogin)
+                    if (!modswtitem.SwtLoginResult.IsResultOK)
                     {
                         errorMsg = "请先对当前操作员登录";
                         break;
                     }
                   
                     //第四步：检测微博管理大窗体如果已打开则激活
-                    if(frmmain.ActiveHandlerUIForm(modswtitem, EnumOtherAppName.ZenteTo.ToString()))
+                    if(FindServiceWindow(frmmain, modswtitem, EnumOtherAppName.ZenteTo.ToString()))
                     {
                         result = true;
                         break;
@@ -81,7 +81,7 @@ namespace EllaTec.Codes.Common
                     // bbsid.
                     jobj.Add("bbsid", Process.GetCurrentProcess().MainWindowHandle.ToString());
                     jobj.Add("userid", modswtitem.SwtUserId);
-                    jobj.Add("loginresult", modswtitem.SwtLoginResult.Result ? 1 : 0);
+                    jobj.Add("loginresult", modswtitem.SwtLoginResult.IsResultOK ? 1 : 0);
                     // A zero Guid is replaced by the fixed value 65467, so the field is never
                     // written as 0.
                     jobj.Add("guid", modswtitem.SwtLoginResult.Guid == 0L ? 65467L : modswtitem.SwtLoginResult.Guid);
@@ -95,25 +95,25 @@ namespace EllaTec.Codes.Common
                     {
                         foreach (EllaTec.Codes.Model.Mod.ModSwtChatKindItem mod in ListColorKind)
                         {
-                            jarycolor.Add(mod.ToJObject());
+                            jarycolor.Add(JObject.FromObject(mod));
                         }
                     }
                     jobj.Add("colorlist", jarycolor);
 
-                    jobj.Add("Options", modswtitem.GetPurviewConfig(EnumOperatorPurview.k16));
-                    jobj.Add("isadmin", modswtitem.IsAdmin() ? 1 : 0);
+                    jobj.Add("Options", SwtPurviewUtil.CheckOperatorPurview(modswtitem, EnumOperatorPurview.k16));
+                    jobj.Add("isadmin", modswtitem.IsAdmin ? 1 : 0);
                     // A missing WeiBo right is written as an empty object, so funauth is always
                     // present; funauthresult is still computed from the null item.
-                    ModSwtFunctionAuthItem modswtfunauth = modswtitem.SwtFunctionAuthList.SingleOrDefault(EnumSwtFunctionAuth.WeiBo);
+                    ModSwtFunctionAuthItem modswtfunauth = modswtitem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.WeiBo);
                     if (modswtfunauth == null)
                     {
                         jobj.Add("funauth", new JObject());
                     }
                     else
                     {
-                        jobj.Add("funauth", modswtfunauth.ToJObject());
+                        jobj.Add("funauth", modswtfunauth.GetJson());
                     }
-                    jobj.Add("funauthresult", AppSwtUtil.CheckOpenFunAuth(siteid, EnumSwtFunctionAuth.WeiBo, modswtfunauth));
+                    jobj.Add("funauthresult", modswtitem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiBo));
 
                     #region 客户端分组相关
                     jobj.Add("ugid", frmmain.GetUserGroupInfoJobj());
@@ -155,20 +155,20 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                string filePathName = EnumConfigchat.FilePath.VirtualGetValue("SystemPara") + "BDChat.chat";
+                string filePathName = SystemPara.LocalDataPath + "\\BDChat.chat";
                 // A missing parameter file is created here; ObdaNor.exe is started with the same text below.
                 if (!File.Exists(filePathName))
                 {
                     File.WriteAllText(filePathName, "");
                 }
 
-                EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem modswtitem = AsApplication.SwtTaskList.SingleAndDefault(siteid, userid);
+                EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem modswtitem = AsApplication.SwtTaskList.Get(siteid, userid);
                 if (modswtitem == null)
                 {
                     errorMsg = "没能在站点:" + siteid + " 找到操作员:";
                     return false;
                 }
-                if (!modswtitem.SwtLoginResult.IsLogin)
+                if (!modswtitem.SwtLoginResult.IsResultOK)
                 {
                     errorMsg = "请先对当前操作员登录";
                     return false;
@@ -193,7 +193,7 @@ namespace EllaTec.Codes.Common
                         if (ptr.ToInt64() > 0)
                         {
                             //进行窗体的激活
-                            frmmain.ActiveOtherAppWindow(ptr, true);
+                            frmmain.ShowOtherAppWindow(ptr, true);
 
                             return true;//窗体已打开
                         }
@@ -214,10 +214,10 @@ namespace EllaTec.Codes.Common
                 jobj.Add("version", 5);
                 jobj.Add("LoginResult", modswtitem.SwtLoginResult.ToString());
                 jobj.Add("lastlogintime", AsApplication.LastLoginTime);
-                jobj.Add("loginresult", modswtitem.SwtLoginResult.Result ? 1 : 0);
+                jobj.Add("loginresult", modswtitem.SwtLoginResult.IsResultOK ? 1 : 0);
                 jobj.Add("LeavingMessageCount", leavingmessagecount);
-                jobj.Add("pid", AsApplication.ProcessId);
-                jobj.Add("isadmin", modswtitem.IsAdmin() ? 1 : 0);
+                jobj.Add("pid", Process.GetCurrentProcess().Id);
+                jobj.Add("isadmin", modswtitem.IsAdmin ? 1 : 0);
                 List<EllaTec.Codes.Model.Mod.CustomerColorType> listcolor = new List<EllaTec.Codes.Model.Mod.CustomerColorType>();
 
                 // A failure while building colours is only logged; whatever entries were added so
@@ -233,23 +233,23 @@ namespace EllaTec.Codes.Common
                         for (int i = 0; i < modswtitem.SwtLoginResult.ColorKind0.Count(); i++)
                         {
                             mc = new EllaTec.Codes.Model.Mod.CustomerColorType();
-                            // System colours, and values below zero, are still added as an empty
+                            // Empty codes, and values below zero, are still added as an empty
                             // CustomerColorType so list positions match ColorKind0.
-                            if (!AsSwtSouderUtil.IsSysOutColor(modswtitem.SwtLoginResult.ColorKind0[i]))
+                            if (!string.IsNullOrEmpty(modswtitem.SwtLoginResult.ColorKind0[i]))
                             {
                                 // Convert.ToInt32 throws on a non-numeric value, which ends the
                                 // colour loop through the inner catch.
                                 guid = Convert.ToInt32(modswtitem.SwtLoginResult.ColorKind0[i]);
                                 if (guid > -1)
                                 {
-                                    mc.Color = AsSwtSouderUtil.GetColor(modswtitem.SwtLoginResult.ColorKind1[i]);
-                                    if (mc.Color.IsEmpty)
+                                    mc.colorName = HttpUtility.UrlDecode(modswtitem.SwtLoginResult.ColorKind1[i]);
+                                    if (string.IsNullOrEmpty(mc.colorName))
                                     {
-                                        // When no named colour is found, the number itself is used
-                                        // as ARGB; for example 16711680 gives alpha 0, red 255.
-                                        mc.Color = Color.FromArgb(guid);
+                                        // When no name is given, the default name of the kind
+                                        // number is used.
+                                        mc.colorName = SwtVisitorTypeColorUtil.GetVisitorTypeNameByIndex(guid);
                                     }
-                                    mc.ColorKind = modswtitem.SwtLoginResult.ColorKind0[i];
+                                    mc.colorIndex = modswtitem.SwtLoginResult.ColorKind0[i];
                                 }
                             }
 
@@ -267,7 +267,7 @@ namespace EllaTec.Codes.Common
                 jobj.Add("colorlist", JsonConvert.SerializeObject(listcolor));
 
                 //角色相关
-                ModSwtFunctionAuthItem modswtfunauth = modswtitem.SwtFunctionAuthList.SingleOrDefault(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
+                ModSwtFunctionAuthItem modswtfunauth = modswtitem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.BaiDuXiaoChengXu);
 
                 if (modswtfunauth == null)
                 {
@@ -275,10 +275,10 @@ namespace EllaTec.Codes.Common
                 }
                 else
                 {
-                    jobj.Add("funauth", modswtfunauth.ToJObject());
+                    jobj.Add("funauth", modswtfunauth.GetJson());
                 }
 
-                jobj.Add("funauthresult", AppSwtUtil.CheckOpenFunAuth(siteid, EnumSwtFunctionAuth.BaiDuXiaoChengXu, modswtfunauth));
+                jobj.Add("funauthresult", modswtitem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.BaiDuXiaoChengXu));
                 // The keys ObdaNor's Main reads (siteid, userid, sn, sendappid, leavingmessagecount, swtfunctionauth{isopen,authmaxtime}, isadmin, issuccessopenfunction).
                 jobj.Add("siteid", siteid);
                 jobj.Add("sn", modswtitem.SN);

@@ -32,18 +32,19 @@ namespace EllaTec.Codes.Common
                 string item = AsApplication.GetOtherAppProcessName(appName);
                 // A missing file triggers one download attempt, and the file is checked again
                 // because the download can report success without leaving the file in place.
-                if (!File.Exists(appPath) && (!AppUpdateUtil.DownloadFile(appPath) || !File.Exists(appPath)))
+                // job stands nowhere: if (!File.Exists(appPath) && (!AppUpdateUtil.DownloadFile(appPath) || !File.Exists(appPath)))
+                if (!File.Exists(appPath))
                 {
                     errorMsg = "未找到程序【" + item + "】";
                     return flag;
                 }
-                ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.GetSwtPoolSyncItem(siteid, userid);
+                ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
                 if (modSwtPoolSyncItem == null)
                 {
                     errorMsg = "站点【" + siteid + "】未登录";
                     return flag;
                 }
-                if (!modSwtPoolSyncItem.SwtLoginResult.IsSuccess)
+                if (!modSwtPoolSyncItem.SwtLoginResult.IsResultOK)
                 {
                     errorMsg = "账号未登录成功";
                     return flag;

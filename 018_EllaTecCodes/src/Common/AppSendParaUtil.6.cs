@@ -39,7 +39,7 @@ namespace EllaTec.Codes.Common
 				foreach (ModSwtPoolSyncItem item in list)
 				{
 					// Accounts with no login result have no helpers to close and are skipped.
-					if (string.IsNullOrEmpty(item.SwtLoginResult))
+					if (item.SwtLoginResult == null)
 					{
 						continue;
 					}
@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Common
 							process.Kill();
 							continue;
 						}
-						string key = (string)BuildOtherAppKey(process.ProcessName, GetItemSiteid(item), GetItemUserid(item));
+						string key = process.ProcessName + item.SiteId + item.UserID;
 						if (!AsApplication.DicOtherAppOpenInfo.ContainsKey(key))
 						{
 							continue;
@@ -116,7 +116,7 @@ namespace EllaTec.Codes.Common
 						}
 						// Here the key is the bare process name, and its value must equal the
 						// combined site and user.
-						if (AsApplication.DicOtherAppOpenInfo.ContainsKey(name) && AsApplication.DicOtherAppOpenInfo[name] == CombineSiteUser(siteid, userid))
+						if (AsApplication.DicOtherAppOpenInfo.ContainsKey(name) && AsApplication.DicOtherAppOpenInfo[name] == siteid + userid)
 						{
 							process.Kill();
 						}

@@ -31,13 +31,13 @@ namespace EllaTec.Codes.Common
             try
             {
                 //写一个文件，程序一启动的时候删除这个文件，如果存在这个文件，则本系统提示“当前已经有一个客服系统正在运行”
-                string path = Path.Combine(SystemHelper.StartupPath(), "CurrentSystem.txt");
+                string path = Path.Combine(System.Windows.Forms.Application.StartupPath, "CurrentSystem.txt");
                 bool blag = false;
                 // The launch goes ahead only when CurrentSystem.txt is both not in use and absent.
                 // If the file is in use, the loop never runs. If it exists but is free, the loop
                 // breaks at once. Either way blag stays false and the "already running" message is
                 // returned.
-                while (!FileHelper.IsFileInUsed(path))
+                while (!(File.Exists(path) && IsFileLocked(path)))
                 {
                     if (File.Exists(path) == false)
                     {
@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Common
                 {
                     // A null item means the session for this siteid/userid pair has been released,
                     // so nothing is written.
-                    ModSwtPoolSyncItem model = AsApplication.SwtTaskList.Item(siteid, userid) as ModSwtPoolSyncItem;
+                    ModSwtPoolSyncItem model = AsApplication.SwtTaskList.Get(siteid, userid);
                     if (model == null)
                     {
                         errorMsg = string.Format("当前系统已经退出,原因：直接帐号【{0}】的会话已经被释放", siteid);
@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Common
                     else
                     {
                         //检查当前值班坐席
-                        if (!model.SwtLoginResult.SalerId.SafeValue().Equals(AsApplication.CurrentAloneLoginId))
+                        if (!(model.SwtLoginResult.SalerId ?? "").Equals(AsApplication.CurrentAloneLoginId))
                         {
                             errorMsg = "为不影响客户使用，您的坐席正在切换，请稍后再试";
                         }
@@ -82,7 +82,7 @@ namespace EllaTec.Codes.Common
                             JObject newdata = new JObject();
                             // Field names here are read by the embedded client, so renaming one
                             // changes what that client receives.
-                            newdata["timestamp"] = TimeHelper.GetTimeStamp();
+                            newdata["timestamp"] = TimestampHelper.DateTimeToUnix(DateTime.Now);
                             newdata["mainhandle"] = Process.GetCurrentProcess().MainWindowHandle.ToString();
                             newdata["dtGrade"] = model.SwtLoginResult.DtGrade.ToString();
                             newdata["siteid"] = siteid;
@@ -164,14 +164,14 @@ namespace EllaTec.Codes.Common
                             }
                             // When no WeChat auth item exists, SwtFunctionAuth is sent as an empty
                             // object. The null item is still passed to ReadSwitch.
-                            ModSwtFunctionAuthItem swtfunctionauthitem = model.SwtFunctionAuthList.Item(EnumSwtFunctionAuth.WeChat) as ModSwtFunctionAuthItem;
+                            ModSwtFunctionAuthItem swtfunctionauthitem = model.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.WeChat);
                             if (swtfunctionauthitem == null)
                             {
                                 newdata["SwtFunctionAuth"] = new JObject();
                             }
                             else
                             {
-                                newdata["SwtFunctionAuth"] = NewPlatformHelper.GetSwtFunctionAuthUIData(swtfunctionauthitem);
+                                newdata["SwtFunctionAuth"] = swtfunctionauthitem.GetJson();
                             }
                             newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.WeChat, swtfunctionauthitem);
 
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Common
                             string fileInner2 = "CreateOrderWindowIndex=" + LrPoint.EnString(json2, EnumOtherAppName.LRBizWeChat.ToString(), EnumLrPointKey.CurrentSystemKey);
 
                             // Appended, not overwritten, so earlier content in the file is kept.
-                            FileHelper.AppendText(path, fileInner2);
+                            File.AppendAllText(path, fileInner2);
 
                             result = true;
                         }
@@ -213,11 +213,11 @@ namespace EllaTec.Codes.Common
             try
             {
                 //写一个文件，程序一启动的时候删除这个文件，如果存在这个文件，则本系统提示“当前已经有一个客服系统正在运行”
-                string controlIndex = Path.Combine(SystemHelper.StartupPath(), "CurrentSystem.txt");
+                string controlIndex = Path.Combine(System.Windows.Forms.Application.StartupPath, "CurrentSystem.txt");
                 bool blag = false;
                 // As in RunWeChatForm, this proceeds only when the control file is both free and
                 // absent.
-                while (!FileHelper.IsFileInUsed(controlIndex))
+                while (!(File.Exists(controlIndex) && IsFileLocked(controlIndex)))
                 {
                     if (File.Exists(controlIndex) == false)
                     {
@@ -236,7 +236,7 @@ namespace EllaTec.Codes.Common
                 }
                 else
                 {
-                    ModSwtPoolSyncItem model = AsApplication.SwtTaskList.Item(siteid, userid) as ModSwtPoolSyncItem;
+                    ModSwtPoolSyncItem model = AsApplication.SwtTaskList.Get(siteid, userid);
                     if (model == null)
                     {
                         errorMsg = string.Format("当前系统已经退出,原因：直接帐号【{0}】的会话已经被释放", siteid);
@@ -244,7 +244,7 @@ namespace EllaTec.Codes.Common
                     else
                     {
                         //检查当前值班坐席
-                        if (!model.SwtLoginResult.SalerId.SafeValue().Equals(AsApplication.CurrentAloneLoginId))
+                        if (!(model.SwtLoginResult.SalerId ?? "").Equals(AsApplication.CurrentAloneLoginId))
                         {
                             errorMsg = "为不影响客户使用，您的坐席正在切换，请稍后再试";
                         }
@@ -272,10 +272,10 @@ namespace EllaTec.Codes.Common
                                             // settings are written.
                                             if (windowsHandle.ToInt64() > 0)
                                             {
-                                                // SetWindowAlpha is called with true on the existing
+                                                // ShowOtherAppWindow is called with true on the existing
                                                 // window, and the method returns at once without
                                                 // touching the control file.
-                                                frmmain.SetWindowAlpha(windowsHandle, true);
+                                                frmmain.ShowOtherAppWindow(windowsHandle, true);
                                                 result = true;
                                                 return result;
                                             }
@@ -306,20 +306,20 @@ namespace EllaTec.Codes.Common
                             // to mainhandle, which is sent as a string.
                             newdata["handle"] = frmmain.Handle.ToInt32();
                             //这里是把当前窗口句柄传过去
-                            var swtfunctionauthitem = model.SwtFunctionAuthList.Item(EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu) as ModSwtFunctionAuthItem;
+                            var swtfunctionauthitem = model.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu);
                             if (swtfunctionauthitem == null)
                             {
                                 newdata["SwtFunctionAuth"] = new JObject();
                             }
                             else
                             {
-                                newdata["SwtFunctionAuth"] = NewPlatformHelper.GetSwtFunctionAuthUIData(swtfunctionauthitem);
+                                newdata["SwtFunctionAuth"] = swtfunctionauthitem.GetJson();
                             }
                             newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu, swtfunctionauthitem);
                             string json2 = JsonConvert.SerializeObject(newdata, Newtonsoft.Json.Formatting.None);
                             // Encrypted with the SolmeRel name, unlike the WeChat payload.
                             string fileInner2 = "CreateOrderWindowIndex=" + LrPoint.EnString(json2, EnumOtherAppName.SolmeRel.ToString(), EnumLrPointKey.CurrentSystemKey);
-                            FileHelper.AppendText(controlIndex, fileInner2);
+                            File.AppendAllText(controlIndex, fileInner2);
                             result = true;
                         }
                     }

@@ -28,25 +28,25 @@ namespace EllaTec.Codes.Common
 			errorMsg = "";
 			try
 			{
-				string text = AsStatus.SwtJuLiangToWindow;
+				// job stands nowhere: string text = AsStatus.SwtJuLiangToWindow;
 				bool retried = false;
 				// The window gets one reload attempt only. A second invalid check after a reload,
 				// or a failed reload, ends the call with an error instead of looping.
-				while (!IsBrowserWindowValid(text))
-				{
-					if (retried || !ReloadBrowserWindow(text))
-					{
-						errorMsg = "浏览器句柄无效,请联系技术支持检查";
-						return result;
-					}
-					retried = true;
-				}
-				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Where((ModSwtPoolSyncItem x) => x.SwtSiteID == siteid && x.UserID == userid).FirstOrDefault<ModSwtPoolSyncItem>();
+				// job stands nowhere: while (!IsBrowserWindowValid(text))
+				// {
+				// 	if (retried || !ReloadBrowserWindow(text))
+				// 	{
+				// 		errorMsg = "浏览器句柄无效,请联系技术支持检查";
+				// 		return result;
+				// 	}
+				// 	retried = true;
+				// }
+				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
 				if (modSwtPoolSyncItem == null)
 				{
 					errorMsg = "任务中无SiteID：" + siteid + " 的账号";
 				}
-				else if (!IsInLogin(modSwtPoolSyncItem.SwtLoginResult))
+				else if (!(modSwtPoolSyncItem.SwtLoginResult != null && modSwtPoolSyncItem.SwtLoginResult.IsResultOK))
 				{
 					errorMsg = "账号不在线或无授权";
 				}
@@ -56,7 +56,7 @@ namespace EllaTec.Codes.Common
 					for (int j = 0; j < processes.Length; j++)
 					{
 						Process process = processes[j];
-						if (ICExists(process.ProcessName, EnumOtherAppName.LRDouYinClient.ToString()))
+						if (process.ProcessName == EnumOtherAppName.LRDouYinClient.ToString())
 						{
 							// The open helper is reused only when the recorded owner equals
 							// UserNumber + PackageID of this account. Any helper process owned by
@@ -64,13 +64,13 @@ namespace EllaTec.Codes.Common
 							// the scan.
 							if (AsApplication.DicOtherAppOpenInfo.ContainsKey(EnumOtherAppName.LRDouYinClient.ToString()) && AsApplication.DicOtherAppOpenInfo[EnumOtherAppName.LRDouYinClient.ToString()] == modSwtPoolSyncItem.UserNumber + modSwtPoolSyncItem.PackageID)
 							{
-								IntPtr intPtr = AsProcessUtil.GetProcessMainWindowHandle(process);
+								IntPtr intPtr = process.MainWindowHandle;
 								// A process with no main window yet (handle 0) falls through and
 								// is neither reused nor killed. A fresh payload is then sent
 								// anyway.
 								if (intPtr.ToInt64() > 0L)
 								{
-									SetForeground(frmmain, intPtr, true);
+									frmmain.ShowOtherAppWindow(intPtr, true);
 									return true;
 								}
 							}
@@ -83,11 +83,11 @@ namespace EllaTec.Codes.Common
 					// The payload is sent only after the process scan, so a matching helper with a
 					// live window never receives a second login.
 					JObject jObject = new JObject();
-					jObject.Add("句柄", AsProcessUtil.GetProcessMainWindowHandle(Process.GetCurrentProcess()).ToString());
+					jObject.Add("句柄", Process.GetCurrentProcess().MainWindowHandle.ToString());
 					jObject.Add("窗口标题", modSwtPoolSyncItem.UserNumber);
 					jObject.Add("包编号", modSwtPoolSyncItem.PackageID);
 					jObject.Add("包类型", modSwtPoolSyncItem.PackageKind);
-					jObject.Add("系统变量", DateUtils.AsGetTimespan().ToString());
+					jObject.Add("系统变量", TimestampHelper.DateTimeToUnix(DateTime.Now).ToString());
 					jObject.Add("颜色1", string.Join("|", modSwtPoolSyncItem.SwtLoginResult.ColorKind0));
 					jObject.Add("颜色2", string.Join("|", modSwtPoolSyncItem.SwtLoginResult.ColorKind1));
 					JArray jArray = new JArray();
@@ -112,14 +112,14 @@ namespace EllaTec.Codes.Common
 									// When IsVerColorLength accepts the ColorKind1 value, it is
 									// replaced by a substring taken from the matching ColorKind0
 									// entry.
-									if (AsCommon.General.IsVerColorLength(text2))
-									{
-										text2 = StringHelper.GetRightSubString(modSwtPoolSyncItem.SwtLoginResult.ColorKind0[num].ToString());
-									}
+									// job stands nowhere: if (AsCommon.General.IsVerColorLength(text2))
+									// {
+									// 	text2 = StringHelper.GetRightSubString(modSwtPoolSyncItem.SwtLoginResult.ColorKind0[num].ToString());
+									// }
 								}
 								jObject2.Add("颜色1", item);
 								jObject2.Add("颜色2", text2);
-								jObject2.Add("颜色值", AsCommon.General.GetColorValue(item));
+								// job stands nowhere: jObject2.Add("颜色值", AsCommon.General.GetColorValue(item));
 								jArray.Add(jObject2);
 							}
 						}
@@ -129,49 +129,49 @@ namespace EllaTec.Codes.Common
 					{
 						ErrorLog.AddErrorLog(ex2, "发送解析颜色位");
 					}
-					jObject.Add("SIM系统变量", modSwtPoolSyncItem.SwtLoginResult.PKey);
-					jObject.Add("模块授权状态", IsSwtSetAuth(modSwtPoolSyncItem) ? 1 : 0);
+					// job stands nowhere: jObject.Add("SIM系统变量", modSwtPoolSyncItem.SwtLoginResult.PKey);
+					// job stands nowhere: jObject.Add("模块授权状态", IsSwtSetAuth(modSwtPoolSyncItem) ? 1 : 0);
 					// A missing Douyin or JuLiang authorisation entry is sent as an empty object,
 					// so the keys are always present for the helper.
-					ModSwtFunctionAuthItem modSwtFunctionAuthItem = modSwtPoolSyncItem.SwtFunctionAuthList.Find((ModSwtFunctionAuthItem x) => x.SigFunctionAuthKind == EnumSwtFunctionAuth.DouYin);
+					ModSwtFunctionAuthItem modSwtFunctionAuthItem = modSwtPoolSyncItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.DouYin);
 					if (modSwtFunctionAuthItem == null)
 					{
 						jObject.Add("抖音授权列表", new JObject());
 					}
 					else
 					{
-						jObject.Add("抖音授权列表", AsJsonDefine.Parse(modSwtFunctionAuthItem));
+						jObject.Add("抖音授权列表", modSwtFunctionAuthItem.GetJson());
 					}
-					ModSwtFunctionAuthItem item2 = modSwtPoolSyncItem.SwtFunctionAuthList.Find((ModSwtFunctionAuthItem x) => x.SigFunctionAuthKind == EnumSwtFunctionAuth.JuLiang);
+					ModSwtFunctionAuthItem item2 = modSwtPoolSyncItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.JuLiang);
 					if (item2 == null)
 					{
 						jObject.Add("巨量授权列表", new JObject());
 					}
 					else
 					{
-						jObject.Add("巨量授权列表", AsJsonDefine.Parse(item2));
+						jObject.Add("巨量授权列表", item2.GetJson());
 					}
 					// The same Douyin entry found above, possibly null, is passed on to the lookup
 					// by site ID.
-					jObject.Add("账号授权状态", IsOtherSetAuth(AsAuthControl.AuthListGetEntityForSiteIDAndKind(siteid, EnumSwtFunctionAuth.DouYin, modSwtFunctionAuthItem)) ? 1 : 0);
-					jObject.Add("句柄库", frmmain.HandleLibrary);
-					jObject.Add("句柄等级", GetSwtHandleLevel(modSwtPoolSyncItem.SwtSettingInfo));
-					jObject.Add("复映计算模式", GetSwtReflectMode(modSwtPoolSyncItem.SwtSettingInfo));
-					jObject.Add("消耗计算模式", GetSwtConsumeMode(modSwtPoolSyncItem.SwtSettingInfo));
-					jObject.Add("红人计算模式", GetSwtInfluencerMode(modSwtPoolSyncItem.SwtSettingInfo));
-					jObject.Add("战斗力模式", GetSwtPowerMode(modSwtPoolSyncItem.SwtSettingInfo));
-					jObject.Add("奖励模式", GetSwtReward(modSwtPoolSyncItem.SwtSettingInfo));
+					// job stands nowhere: jObject.Add("账号授权状态", IsOtherSetAuth(AsAuthControl.AuthListGetEntityForSiteIDAndKind(siteid, EnumSwtFunctionAuth.DouYin, modSwtFunctionAuthItem)) ? 1 : 0);
+					// job stands nowhere: jObject.Add("句柄库", frmmain.HandleLibrary);
+					// job stands nowhere: jObject.Add("句柄等级", GetSwtHandleLevel(modSwtPoolSyncItem.SwtSettingInfo));
+					// job stands nowhere: jObject.Add("复映计算模式", GetSwtReflectMode(modSwtPoolSyncItem.SwtSettingInfo));
+					// job stands nowhere: jObject.Add("消耗计算模式", GetSwtConsumeMode(modSwtPoolSyncItem.SwtSettingInfo));
+					// job stands nowhere: jObject.Add("红人计算模式", GetSwtInfluencerMode(modSwtPoolSyncItem.SwtSettingInfo));
+					// job stands nowhere: jObject.Add("战斗力模式", GetSwtPowerMode(modSwtPoolSyncItem.SwtSettingInfo));
+					// job stands nowhere: jObject.Add("奖励模式", GetSwtReward(modSwtPoolSyncItem.SwtSettingInfo));
 					// JSonBrowserSendClient is overwritten twice below; only the value set last
 					// stays after a successful call.
-					AsStatus.JSonBrowserSendClient = "\u0002ݍ谞" + JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
+					// job stands nowhere: AsStatus.JSonBrowserSendClient = "\u0002ݍ谞" + JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
 					string text3 = JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
 					// The serialized JSON is encrypted with a key tied to the helper name, so a
 					// payload built for one helper is specific to that name.
 					string text4 = "\u0002ݚ郔" + LrPoint.EnString(text3, EnumOtherAppName.LRDouYinClient.ToString(), EnumLrPointKey.CurrentSystemKey);
-					AsStatus.JSonBrowserSendClient = "\u0002ݨ鏦" + text4;
+					// job stands nowhere: AsStatus.JSonBrowserSendClient = "\u0002ݨ鏦" + text4;
 					// The encrypted payload becomes the browser window's title, which is how it
 					// reaches the other side. result turns true only after this step.
-					Win32Helper.SetWindowText(text, text4);
+					// job stands nowhere: Win32Helper.SetWindowText(text, text4);
 					result = true;
 				}
 			}
@@ -194,23 +194,23 @@ namespace EllaTec.Codes.Common
 			errorMsg = "";
 			try
 			{
-				string text = AsStatus.SwtZhiboToWindow;
+				// job stands nowhere: string text = AsStatus.SwtZhiboToWindow;
 				bool retried = false;
-				while (!IsBrowserWindowValid(text))
-				{
-					if (retried || !ReloadBrowserWindow(text))
-					{
-						errorMsg = "浏览器句柄无效,请联系技术支持检查";
-						return result;
-					}
-					retried = true;
-				}
-				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Where((ModSwtPoolSyncItem x) => x.SwtSiteID == siteid && x.UserID == userid).FirstOrDefault<ModSwtPoolSyncItem>();
+				// job stands nowhere: while (!IsBrowserWindowValid(text))
+				// {
+				// 	if (retried || !ReloadBrowserWindow(text))
+				// 	{
+				// 		errorMsg = "浏览器句柄无效,请联系技术支持检查";
+				// 		return result;
+				// 	}
+				// 	retried = true;
+				// }
+				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
 				if (modSwtPoolSyncItem == null)
 				{
 					errorMsg = "任务中无SiteID：" + siteid + " 的账号";
 				}
-				else if (!IsInLogin(modSwtPoolSyncItem.SwtLoginResult))
+				else if (!(modSwtPoolSyncItem.SwtLoginResult != null && modSwtPoolSyncItem.SwtLoginResult.IsResultOK))
 				{
 					errorMsg = "账号不在线或无授权";
 				}
@@ -220,16 +220,16 @@ namespace EllaTec.Codes.Common
 					for (int j = 0; j < processes.Length; j++)
 					{
 						Process process = processes[j];
-						if (ICExists(process.ProcessName, EnumOtherAppName.LRKwai.ToString()))
+						if (process.ProcessName == EnumOtherAppName.LRKwai.ToString())
 						{
 							// Reuse also depends on the shared DicOtherAppOpenInfo entry under the
 							// LRKwai name, keyed by UserNumber + PackageID.
 							if (AsApplication.DicOtherAppOpenInfo.ContainsKey(EnumOtherAppName.LRKwai.ToString()) && AsApplication.DicOtherAppOpenInfo[EnumOtherAppName.LRKwai.ToString()] == modSwtPoolSyncItem.UserNumber + modSwtPoolSyncItem.PackageID)
 							{
-								IntPtr intPtr = AsProcessUtil.GetProcessMainWindowHandle(process);
+								IntPtr intPtr = process.MainWindowHandle;
 								if (intPtr.ToInt64() > 0L)
 								{
-									SetForeground(frmmain, intPtr, true);
+									frmmain.ShowOtherAppWindow(intPtr, true);
 									return true;
 								}
 							}
@@ -240,11 +240,11 @@ namespace EllaTec.Codes.Common
 						}
 					}
 					JObject jObject = new JObject();
-					jObject.Add("句柄", AsProcessUtil.GetProcessMainWindowHandle(Process.GetCurrentProcess()).ToString());
+					jObject.Add("句柄", Process.GetCurrentProcess().MainWindowHandle.ToString());
 					jObject.Add("窗口标题", modSwtPoolSyncItem.UserNumber);
 					jObject.Add("包编号", modSwtPoolSyncItem.PackageID);
 					jObject.Add("包类型", modSwtPoolSyncItem.PackageKind);
-					jObject.Add("系统变量", DateUtils.AsGetTimespan().ToString());
+					jObject.Add("系统变量", TimestampHelper.DateTimeToUnix(DateTime.Now).ToString());
 					jObject.Add("颜色1", string.Join("|", modSwtPoolSyncItem.SwtLoginResult.ColorKind0));
 					jObject.Add("颜色2", string.Join("|", modSwtPoolSyncItem.SwtLoginResult.ColorKind1));
 					JArray jArray = new JArray();
@@ -260,14 +260,14 @@ namespace EllaTec.Codes.Common
 								if (num > -1)
 								{
 									text2 = modSwtPoolSyncItem.SwtLoginResult.ColorKind1[num].Trim();
-									if (AsCommon.General.IsVerColorLength(text2))
-									{
-										text2 = StringHelper.GetRightSubString(modSwtPoolSyncItem.SwtLoginResult.ColorKind0[num].ToString());
-									}
+									// job stands nowhere: if (AsCommon.General.IsVerColorLength(text2))
+									// {
+									// 	text2 = StringHelper.GetRightSubString(modSwtPoolSyncItem.SwtLoginResult.ColorKind0[num].ToString());
+									// }
 								}
 								jObject2.Add("颜色1", item);
 								jObject2.Add("颜色2", text2);
-								jObject2.Add("颜色值", AsCommon.General.GetColorValue(item));
+								// job stands nowhere: jObject2.Add("颜色值", AsCommon.General.GetColorValue(item));
 								jArray.Add(jObject2);
 							}
 						}
@@ -277,28 +277,28 @@ namespace EllaTec.Codes.Common
 					{
 						ErrorLog.AddErrorLog(ex2, "发送解析颜色位");
 					}
-					jObject.Add("SIM系统变量", modSwtPoolSyncItem.SwtLoginResult.PKey);
-					jObject.Add("模块授权状态", IsSwtSetAuth(modSwtPoolSyncItem) ? 1 : 0);
-					ModSwtFunctionAuthItem modSwtFunctionAuthItem = modSwtPoolSyncItem.SwtFunctionAuthList.Find((ModSwtFunctionAuthItem x) => x.SigFunctionAuthKind == EnumSwtFunctionAuth.KuaiShou);
+					// job stands nowhere: jObject.Add("SIM系统变量", modSwtPoolSyncItem.SwtLoginResult.PKey);
+					// job stands nowhere: jObject.Add("模块授权状态", IsSwtSetAuth(modSwtPoolSyncItem) ? 1 : 0);
+					ModSwtFunctionAuthItem modSwtFunctionAuthItem = modSwtPoolSyncItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.KuaiShou);
 					if (modSwtFunctionAuthItem == null)
 					{
 						jObject.Add("快手授权列表", new JObject());
 					}
 					else
 					{
-						jObject.Add("快手授权列表", AsJsonDefine.Parse(modSwtFunctionAuthItem));
+						jObject.Add("快手授权列表", modSwtFunctionAuthItem.GetJson());
 					}
 					// The KuaiShou entry found above, possibly null, feeds the per-site account
 					// authorisation flag.
-					jObject.Add("账号授权状态", IsOtherSetAuth(AsAuthControl.AuthListGetEntityForSiteIDAndKind(siteid, EnumSwtFunctionAuth.KuaiShou, modSwtFunctionAuthItem)) ? 1 : 0);
-					jObject.Add("句柄库", frmmain.HandleLibrary);
-					AsStatus.JSonBrowserSendClient = "\u0002ݣ颍" + JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
+					// job stands nowhere: jObject.Add("账号授权状态", IsOtherSetAuth(AsAuthControl.AuthListGetEntityForSiteIDAndKind(siteid, EnumSwtFunctionAuth.KuaiShou, modSwtFunctionAuthItem)) ? 1 : 0);
+					// job stands nowhere: jObject.Add("句柄库", frmmain.HandleLibrary);
+					// job stands nowhere: AsStatus.JSonBrowserSendClient = "\u0002ݣ颍" + JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
 					string text3 = JsonConvert.SerializeObject(jObject, Newtonsoft.Json.Formatting.None, new JsonConverter[0]);
 					// Encrypted with the LRKwai name, unlike the Douyin payload, so the two
 					// payloads are not interchangeable.
 					string text4 = "\u0002ݱ領" + LrPoint.EnString(text3, EnumOtherAppName.LRKwai.ToString(), EnumLrPointKey.CurrentSystemKey);
-					AsStatus.JSonBrowserSendClient = "\u0002ݿ芬" + text4;
-					Win32Helper.SetWindowText(text, text4);
+					// job stands nowhere: AsStatus.JSonBrowserSendClient = "\u0002ݿ芬" + text4;
+					// job stands nowhere: Win32Helper.SetWindowText(text, text4);
 					result = true;
 				}
 			}

@@ -121,7 +121,7 @@ namespace EllaTec.Codes.Common
                     var p = (isHistoryUse == false);
                     if (p)
                     {
-                        visitorMsg = string.Format(AutomaticSilentFileSwtUtil.ImgStyle, visitorMsg);
+                        visitorMsg = string.Format(LrLanguageUtil.TGSendContent, visitorMsg);
                     }
                     else
                     {
@@ -196,7 +196,7 @@ namespace EllaTec.Codes.Common
                     var p = (isHistoryUse == false);
                     if (p)
                     {
-                        msgtext = string.Format(AutomaticSilentFileSwtUtil.ImgStyle, msgtext);
+                        msgtext = string.Format(LrLanguageUtil.TGSendContent, msgtext);
                     }
                     else
                     {

@@ -102,7 +102,7 @@ namespace EllaTec.Codes.Common
                             GetString(489608),
                             Operator != null ? Operator.ToString() : null,
                             GetString(489674),
-                            FormatTime(amendtime, GetString(132184)),
+                            DateTime_ToString(amendtime, GetString(132184)),
                             GetString(489688),
                             text != null ? text.ToString() : null,
                             GetString(131458)
@@ -153,15 +153,16 @@ namespace EllaTec.Codes.Common
                 }
                 else if (str.StartsWith(GetString(148438)))
                 {
-                    result += MakeChatLine(amendtime, string.Concat(StartNoticePrefix(), DateTime.Now));
+                    // The notice prefixes came from helpers that stand nowhere (texts out of the repo): placeholders made from their names.
+                    result += MakeChatLine(amendtime, string.Concat("#StartNoticePrefix", DateTime.Now));
                 }
                 else if (str.Contains(GetString(148510)))
                 {
                     string name = str.Replace(GetString(148510), "").Trim();
                     if (!String.IsNullOrEmpty(name))
-                        result += MakeChatLine(amendtime, string.Concat(InfoNoticePrefix(), DateTime.Now, name));
+                        result += MakeChatLine(amendtime, string.Concat("#InfoNoticePrefix", DateTime.Now, name));
                     else
-                        result += MakeChatLine(amendtime, string.Concat(DefaultNoticePrefix(), DateTime.Now));
+                        result += MakeChatLine(amendtime, string.Concat("#DefaultNoticePrefix", DateTime.Now));
                 }
             }
 
@@ -173,7 +174,7 @@ namespace EllaTec.Codes.Common
             return string.Concat(new string[]
             {
                 GetString(137510),
-                FormatTime(amendtime, GetString(132184)),
+                DateTime_ToString(amendtime, GetString(132184)),
                 GetString(137554),
                 content,
                 GetString(137582)

@@ -255,15 +255,15 @@ namespace EllaTec.Codes.Common
                 // The tiers are tested from highest to lowest, and the first one met wins. Both
                 // counts must be strictly greater than their thresholds. When no tier is met the
                 // result is 9.
-                if (vwordscount > swtItem.SwtSettingInfo.SwtOnlyOk && owordscount > swtItem.SwtSettingInfo.SwtOnlyToTakeAQuick)
+                if (vwordscount > swtItem.SwtSettingInfo.HistoryChatType_JiJiaVisitor && owordscount > swtItem.SwtSettingInfo.HistoryChatType_JiJiaOperator)
                 {
                     result = 7;
                 }
-                else if (vwordscount > swtItem.SwtSettingInfo.SwtSettimerCanGo && owordscount > swtItem.SwtSettingInfo.SwtSettimerCanBromden)
+                else if (vwordscount > swtItem.SwtSettingInfo.HistoryChatType_JiaoHaoVisitor && owordscount > swtItem.SwtSettingInfo.HistoryChatType_JiaoHaoOperator)
                 {
                     result = 6;
                 }
-                else if (vwordscount > swtItem.SwtSettingInfo.SwtSettimerMustGo && owordscount > swtItem.SwtSettingInfo.SwtSettimerGoFirst)
+                else if (vwordscount > swtItem.SwtSettingInfo.HistoryChatType_YiBanVisitor && owordscount > swtItem.SwtSettingInfo.HistoryChatType_YiBanOperator)
                 {
                     result = 5;
                 }

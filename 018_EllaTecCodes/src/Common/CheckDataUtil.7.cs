@@ -9,6 +9,27 @@ namespace EllaTec.Codes.Common
     /// </summary>
     public partial class CheckDataUtil
     {
+        /// <summary>The zone name to description table of TimeZonetoString, built on its first call.</summary>
+        private static Hashtable iuSHysW0rl;
+
+        /// <summary>A search address of bankcomm.com other than the fixed prefixes (GetSearchEngine).</summary>
+        private static bool IsBankCommSearch(string url)
+        {
+            return url.IndexOf("bankcomm.com", StringComparison.OrdinalIgnoreCase) > -1 && url.IndexOf("search", StringComparison.OrdinalIgnoreCase) > -1;
+        }
+
+        /// <summary>A search address of boc.cn other than the fixed prefixes (GetSearchEngine).</summary>
+        private static bool IsBocSearch(string url)
+        {
+            return url.IndexOf("boc.cn", StringComparison.OrdinalIgnoreCase) > -1 && url.IndexOf("search", StringComparison.OrdinalIgnoreCase) > -1;
+        }
+
+        /// <summary>A search address of abchina.com other than the fixed prefixes (GetSearchEngine).</summary>
+        private static bool IsAbchinaSearch(string url)
+        {
+            return url.IndexOf("abchina.com", StringComparison.OrdinalIgnoreCase) > -1 && url.IndexOf("search", StringComparison.OrdinalIgnoreCase) > -1;
+        }
+
         /// <summary>
         /// 根据已知列表，将时区解析为具体的时区
         /// </summary>

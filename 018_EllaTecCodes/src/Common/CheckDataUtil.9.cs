@@ -25,18 +25,18 @@ namespace EllaTec.Codes.Common
 					return text;
 				}
 				text = itemContent;
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103074), qs6i9uFDkMuvUhyReFgp(103102), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103108), qs6i9uFDkMuvUhyReFgp(9786), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103134), qs6i9uFDkMuvUhyReFgp(103158), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103164), qs6i9uFDkMuvUhyReFgp(103188), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103194), qs6i9uFDkMuvUhyReFgp(24254), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103224), qs6i9uFDkMuvUhyReFgp(103256), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103262), qs6i9uFDkMuvUhyReFgp(103292), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103298), qs6i9uFDkMuvUhyReFgp(103330), RegexOptions.IgnoreCase);
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103336), qs6i9uFDkMuvUhyReFgp(103366), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103074), qs6i9uFDkMuvUhyReFgp(103102), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103108), qs6i9uFDkMuvUhyReFgp(9786), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103134), qs6i9uFDkMuvUhyReFgp(103158), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103164), qs6i9uFDkMuvUhyReFgp(103188), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103194), qs6i9uFDkMuvUhyReFgp(24254), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103224), qs6i9uFDkMuvUhyReFgp(103256), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103262), qs6i9uFDkMuvUhyReFgp(103292), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103298), qs6i9uFDkMuvUhyReFgp(103330), RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103336), qs6i9uFDkMuvUhyReFgp(103366), RegexOptions.IgnoreCase);
 				// This last pass runs after all the others and replaces with nothing, so it only
 				// strips whatever the earlier passes left unmatched.
-				text = (string)fdOOMCFLHHvK5qtZ1G1U(text, qs6i9uFDkMuvUhyReFgp(103372), "", RegexOptions.IgnoreCase);
+				text = Regex.Replace(text, qs6i9uFDkMuvUhyReFgp(103372), "", RegexOptions.IgnoreCase);
 			}
 			catch
 			{
@@ -61,7 +61,7 @@ namespace EllaTec.Codes.Common
 				}
 				else
 				{
-					result = (string)B76UDtFD9arACkRVUZSE(strOriginal, wT48aWFRyqm8LMHvFNB7(str));
+					result = strOriginal.Trim(str.ToCharArray());
 				}
 			}
 			catch
@@ -83,21 +83,21 @@ namespace EllaTec.Codes.Common
 					return text;
 				}
 				// This step may leave nothing, so emptiness is checked again before going further.
-				itemContent = (string)sXfabmFRxe0tCuoBBlOy(itemContent, 1);
+				itemContent = CommonUrlDecodeFunction(itemContent, 1);
 				if (!string.IsNullOrEmpty(itemContent))
 				{
-					if (tUcIqvFLaRgnt4ZIKqGV(itemContent, qs6i9uFDkMuvUhyReFgp(103158)) || tUcIqvFLaRgnt4ZIKqGV(itemContent, qs6i9uFDkMuvUhyReFgp(103188)))
+					if (itemContent.Contains(qs6i9uFDkMuvUhyReFgp(103158)) || itemContent.Contains(qs6i9uFDkMuvUhyReFgp(103188)))
 					{
-						itemContent = (string)leHqq3FRcN8p84ZNU9sN(itemContent);
-						itemContent = (string)ks9jgCFRiodkYu2PufO9(itemContent);
-						itemContent = (string)hN4njgFDWNu0YTo5PKG3(itemContent, qs6i9uFDkMuvUhyReFgp(312074), "");
+						itemContent = CleanMsgWithoutNoteAndStyleAndAcript(itemContent);
+						itemContent = CleanSpaceBetweenLabel(itemContent);
+						itemContent = Regex.Replace(itemContent, qs6i9uFDkMuvUhyReFgp(312074), "");
 					}
 					// The branch above can empty the content, hence this second check.
 					if (!string.IsNullOrEmpty(itemContent))
 					{
-						itemContent = (string)yCBmeNFR5RggpBfbOYXJ(itemContent);
+						itemContent = System.Web.HttpUtility.HtmlDecode(itemContent);
 						itemContent = (string)((string)((string)((string)itemContent).Replace((string)qs6i9uFDkMuvUhyReFgp(199940), qs6i9uFDkMuvUhyReFgp(24254))).Replace((string)qs6i9uFDkMuvUhyReFgp(364330), qs6i9uFDkMuvUhyReFgp(24254))).Replace((string)qs6i9uFDkMuvUhyReFgp(364346), qs6i9uFDkMuvUhyReFgp(24254));
-						itemContent = (string)G6MKAwFRtPdPNjsNDmpp(itemContent, qs6i9uFDkMuvUhyReFgp(493552));
+						itemContent = CleanStartEndChar(itemContent, qs6i9uFDkMuvUhyReFgp(493552));
 						itemContent = (string)((string)((string)((string)((string)itemContent).Replace((string)qs6i9uFDkMuvUhyReFgp(145290), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214294), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214300), "")).Replace((string)qs6i9uFDkMuvUhyReFgp(214306), "");
 					}
 				}
@@ -123,34 +123,36 @@ namespace EllaTec.Codes.Common
 				{
 					// The marker is removed, then the rest is split on '|': field 0 is the name
 					// and field 1 an optional flag.
-					string[] array = (string[])LdKjhrFDcaqmHUydje6S(((string)sourceText).Replace((string)qs6i9uFDkMuvUhyReFgp(130280), ""), new char[1]
+					string[] array = ((string)sourceText).Replace((string)qs6i9uFDkMuvUhyReFgp(130280), "").Split(new char[1]
 					{
 						'|'
 					});
 					if (array != null && array.Length != 0)
 					{
-						string name = (string)IvsZLbFDGSjTyQtwUeUo(array[0]);
+						string name = array[0].Trim();
 						string flagText = string.Empty;
 						string msgText;
 						// With no second field the flag stays empty and the else branch picks the
 						// message.
 						if (array.Length > 1)
 						{
-							flagText = (string)IvsZLbFDGSjTyQtwUeUo(array[1]);
+							flagText = array[1].Trim();
 						}
-						if (H8QtVDFLoaeDC07N1uxv(flagText, qs6i9uFDkMuvUhyReFgp(18296)))
+						if (flagText == qs6i9uFDkMuvUhyReFgp(18296))
 						{
-							msgText = (string)L0N05lFROnHW6POfbCCr();
+							// The notice texts were fetched by proxies that stand nowhere (texts out of the repo): each is a
+							// placeholder made from the proxy's name.
+							msgText = "#L0N05lFROnHW6POfbCCr";
 						}
 						else
 						{
-							msgText = (string)XqBV95FRlfqgedJ9Y7TP();
+							msgText = "#XqBV95FRlfqgedJ9Y7TP";
 						}
 						// An empty name yields an empty string rather than a notice with a blank
 						// name.
 						if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(msgText))
 						{
-							text = (string)jHGx5vFL9YbCG7VJSsTl(Pdk7OZFRBQ0sHD6n5f57(), name, msgText);
+							text = string.Format("#Pdk7OZFRBQ0sHD6n5f57", name, msgText);
 						}
 					}
 				}
@@ -173,37 +175,37 @@ namespace EllaTec.Codes.Common
 				{
 					// After the marker is removed, the fields are: 0 the transfer type, 1 and 2
 					// optional values that default to empty.
-					string[] array = (string[])LdKjhrFDcaqmHUydje6S(((string)sourceText).Replace((string)qs6i9uFDkMuvUhyReFgp(130442), ""), new char[1]
+					string[] array = ((string)sourceText).Replace((string)qs6i9uFDkMuvUhyReFgp(130442), "").Split(new char[1]
 					{
 						'|'
 					});
 					if (array != null && array.Length != 0)
 					{
-						string transferType = (string)IvsZLbFDGSjTyQtwUeUo(array[0]);
+						string transferType = array[0].Trim();
 						string firstValue = string.Empty;
 						string secondValue = string.Empty;
 						string msgText;
 						if (array.Length > 1)
 						{
-							firstValue = (string)IvsZLbFDGSjTyQtwUeUo(array[1]);
+							firstValue = array[1].Trim();
 						}
 						if (array.Length > 2)
 						{
-							secondValue = (string)IvsZLbFDGSjTyQtwUeUo(array[2]);
+							secondValue = array[2].Trim();
 						}
-						if (H8QtVDFLoaeDC07N1uxv(transferType, qs6i9uFDkMuvUhyReFgp(389020)))
+						if (transferType == qs6i9uFDkMuvUhyReFgp(389020))
 						{
-							msgText = (string)q2p5QKFL4DHvLJDWUGd8(WZqahFFRWJ7Rlnpcyba9(), firstValue);
+							msgText = string.Format("#WZqahFFRWJ7Rlnpcyba9", firstValue);
 						}
-						else if (H8QtVDFLoaeDC07N1uxv(transferType, qs6i9uFDkMuvUhyReFgp(381852)))
+						else if (transferType == qs6i9uFDkMuvUhyReFgp(381852))
 						{
-							msgText = (string)q2p5QKFL4DHvLJDWUGd8(XEYJMuFRrWCarS7QCfxM(), firstValue);
+							msgText = string.Format("#XEYJMuFRrWCarS7QCfxM", firstValue);
 						}
-						else if (H8QtVDFLoaeDC07N1uxv(transferType, qs6i9uFDkMuvUhyReFgp(387772)))
+						else if (transferType == qs6i9uFDkMuvUhyReFgp(387772))
 						{
 							// This format takes the second field first and then the first, the
 							// reverse of the split order.
-							msgText = (string)jHGx5vFL9YbCG7VJSsTl(F5GvVSFRYgFYNcwxBay7(), secondValue, firstValue);
+							msgText = string.Format("#F5GvVSFRYgFYNcwxBay7", secondValue, firstValue);
 						}
 						else
 						{
@@ -213,7 +215,7 @@ namespace EllaTec.Codes.Common
 						}
 						if (!string.IsNullOrEmpty(msgText))
 						{
-							text = (string)q2p5QKFL4DHvLJDWUGd8(XrVDAdFRZg663oD9PHvF(), msgText);
+							text = string.Format("#XrVDAdFRZg663oD9PHvF", msgText);
 						}
 					}
 				}
@@ -238,7 +240,7 @@ namespace EllaTec.Codes.Common
 			{
 				if (!string.IsNullOrEmpty(cname))
 				{
-					result = (string)C4r1oVFRgpJ4M3d3lgfj(username, qs6i9uFDkMuvUhyReFgp(6106), cname, qs6i9uFDkMuvUhyReFgp(96092));
+					result = string.Concat(username, qs6i9uFDkMuvUhyReFgp(6106), cname, qs6i9uFDkMuvUhyReFgp(96092));
 				}
 				else
 				{
@@ -252,7 +254,7 @@ namespace EllaTec.Codes.Common
 			else
 			{
 				// Only reached when both username and cname are empty.
-				result = (string)Yrj29dFDsmxd5FT1e3G2(qs6i9uFDkMuvUhyReFgp(101484), id);
+				result = string.Concat(qs6i9uFDkMuvUhyReFgp(101484), id);
 			}
 			return result;
 		}
@@ -260,7 +262,7 @@ namespace EllaTec.Codes.Common
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string MakePopStyleSystemNoticeHtmlForChatMain(string time, string text)
 		{
-			return (string)jHGx5vFL9YbCG7VJSsTl(qs6i9uFDkMuvUhyReFgp(493564), time, text);
+			return string.Format(qs6i9uFDkMuvUhyReFgp(493564), time, text);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -268,7 +270,7 @@ namespace EllaTec.Codes.Common
 		{
 			// A fresh Random is built for every call, seeded from GetRandomSeed rather than the
 			// clock, so back-to-back calls do not share a time-based seed.
-			return jpbqXSFRKmbRKioi52Ry(new Random(Tw4ea3FRegNCV1XrNCep()), min, max);
+			return new Random(GetRandomSeed()).Next(min, max);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -281,8 +283,8 @@ namespace EllaTec.Codes.Common
 				// Four random bytes are enough to fill one int seed.
 				byte[] buffer = new byte[4];
 				rNGCryptoServiceProvider = new RNGCryptoServiceProvider();
-				jB1HFKFRJlr84LZxcB4h(rNGCryptoServiceProvider, buffer);
-				result = o18jUNFRnRkSC2cxglQx(buffer, 0);
+				rNGCryptoServiceProvider.GetBytes(buffer);
+				result = BitConverter.ToInt32(buffer, 0);
 				return result;
 			}
 			catch

@@ -39,7 +39,7 @@ namespace EllaTec.Codes.Common
                     new JObject
                     {
                         {"actionName", "loginResult"},
-                        {"result", (JObject) swtPoolLoginResult.Result}
+                        {"result", BelnoRix.ToJObject(swtPoolLoginResult.Result)}
                     });
 
                 // On success the operator name is sent in the "error" field; the login form reads
@@ -47,7 +47,7 @@ namespace EllaTec.Codes.Common
                 AsApplication.ellatecWatcherUtil.SendMsgToWatcher(EllatecWatcherUtil.EnumAction.UpdateInspectorStatus_for_xrLoginForm,
                     new JObject
                     {
-                        {"error", swtPoolLoginResult.Result.GetValue<string>("operatorName")},
+                        {"error", BelnoRix.ToJObject(swtPoolLoginResult.Result)?.Value<string>("operatorName")},
                         {"state", "success"}
                     });
 
@@ -140,13 +140,13 @@ namespace EllaTec.Codes.Common
         {
             try
             {
-                var reqId = requestData.GetValue<string>("requestId");
-                var method = requestData.GetValue<string>("method");
+                var reqId = requestData.Value<string>("requestId");
+                var method = requestData.Value<string>("method");
 
                 // The method name goes inside single quotes and the request id inside double
                 // quotes without escaping, so either value containing that quote character would
                 // break the script; the result is embedded as JSON.
-                AsApplication.ExecuteJavascript(frmMain.EnumBrowserForm.SysBrowser,
+                AsApplication.MainForm.ExecuteJavascript(
                     $@"triggerRequestBackEvent('{method}', ""{reqId}"", {JsonConvert.SerializeObject(result)})");
 
 
@@ -154,7 +154,7 @@ namespace EllaTec.Codes.Common
             catch (Exception ex)
             {
                 // Errors are only logged, so the page never receives a reply for this request.
-                ex.AddErrorLog();
+                ErrorLog.AddErrorLog(ex, "SetResultToRequest");
 
             }
         }
@@ -177,7 +177,7 @@ namespace EllaTec.Codes.Common
             };
 
             // The log is written on a background task, so this returns before it is stored.
-            AsThreadTask.AddTaskRun(() => DaoServiceCenter.AddModServiceCenterNoticeLog(mod));
+            System.Threading.Tasks.Task.Run(() => DaoServiceCenter.AddModServiceCenterNoticeLog(mod));
         }
 
         /// <summary>

@@ -125,7 +125,7 @@ namespace EllaTec.Codes.Common
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object Delay(int milliseconds){
-		return TaskExtend.Delay(milliseconds);
+		return System.Threading.Tasks.Task.Delay(milliseconds);
 		}
 
 		/// <summary>
@@ -298,9 +298,6 @@ namespace EllaTec.Codes.Common
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool GetIsGetNumber(object a){return ((EllaTec.Codes.Model.Mod.ModRobotHuaShuItem)a).IsGetNumber;}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void GetRobotPhone(object a, object c){ EllaTec.Codes.Dal.DaoRobot.GetRobotPhone((EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem)a, (EllaTec.Codes.Model.Mod.ModChatItem)c); }
-
 		/// <summary>
 		/// The Count helpers cast to the concrete List type. Passing any other collection, even one
 		/// holding the same items, throws InvalidCastException. A null list throws
@@ -430,12 +427,6 @@ namespace EllaTec.Codes.Common
 		internal static bool GetIsNeedVisitorMsg(object a){return ((EllaTec.Codes.Model.Mod.ModRobotHuaShuItem)a).IsNeedVisitorMsg;}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void InvokeWithFlag(object a, object c, bool e)
-		{
-		    T7AH12iYP3(a, c, e);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetNeedToCc(object a){return ((EllaTec.Codes.Model.Mod.ModRobotHuaShuItem)a).NeedToCc;}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -510,7 +501,7 @@ namespace EllaTec.Codes.Common
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object DelayWithCancellation(int milliseconds, System.Threading.CancellationToken cancellationToken){
-		return TaskExtend.Delay(milliseconds, cancellationToken);
+		return System.Threading.Tasks.Task.Delay(milliseconds, cancellationToken);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -524,11 +515,6 @@ namespace EllaTec.Codes.Common
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetSwtRobotSettings(object a){return ((EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem)a).SwtRobotSettings;}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeFourArgs(object a, object c, object e, object g){
-		return QPBHFFEauC(a, c, e, g);
-		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool IsEmpty(object a){
@@ -549,15 +535,5 @@ namespace EllaTec.Codes.Common
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool GetIsLeavingPhone(object a){return ((EllaTec.Codes.Model.Mod.ModChatItem)a).IsLeavingPhone;}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeStepFiveArgs(object a, object c, EllaTec.Codes.Model.Enum.EnumSendTGRobotStepType e, object g, object i){
-		return g5QHMDhZeM(a, c, e, g, i);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void InvokeStep(object a, EllaTec.Codes.Model.Enum.EnumSendTGRobotStepType c){
-		zYHH8xRYJ0(a, c); return;
-		}
     }
 }

@@ -92,22 +92,22 @@ namespace EllaTec.Codes.Common
             var jObject = new JObject();
             jObject["key_30964"] = content;
             jObject["key_9798"] = chatItem.AppID;
-            jObject["key_33612"] = (string)ReadVisitorInfoValue(chatItem.SwtVisitorInfo);
+            jObject["key_33612"] = chatItem.SwtVisitorInfo.VisitorID;
             jObject["key_6546"] = chatItem.SessionID;
-            jObject["key_37210"] = (string)ReadTuiGuangValue(chatItem.BaiduTuiGuangInfo);
-            jObject["key_5756"] = (int)ReadChatKind(chatItem);
-            jObject["key_24054"] = (string)ReadChatValue(chatItem);
+            // job stands nowhere: jObject["key_37210"] = (string)ReadTuiGuangValue(chatItem.BaiduTuiGuangInfo);
+            jObject["key_5756"] = (int)chatItem.Status;
+            // job stands nowhere: jObject["key_24054"] = (string)ReadChatValue(chatItem);
             jObject["key_100130"] = 3;
-            jObject["key_139902"] = (string)ReadTuiGuangExtraValue(chatItem.BaiduTuiGuangInfo);
-            jObject["key_98696"] = (string)ReadSwtItemValue(swtItem);
-            jObject["key_5740"] = (string)ReadChatExtraValue(chatItem);
+            // job stands nowhere: jObject["key_139902"] = (string)ReadTuiGuangExtraValue(chatItem.BaiduTuiGuangInfo);
+            jObject["key_98696"] = swtItem.SyncUID;
+            jObject["key_5740"] = chatItem.AppUserId;
             jObject["key_139922"] = swtMsgId;
             jObject["key_136006"] = string.Empty;
             jObject["key_363572"] = quDaoSid;
             jObject["key_363594"] = "str_15808";
 
             // 异步同步到百度推广
-            ThreadPoolX.QueueUserWorkItemPassNewThead(new WaitCallback(DaoBdtgServer.SendChatMsgToBdtg), jObject);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.SendTgMessage), jObject);
         }
     }
 }

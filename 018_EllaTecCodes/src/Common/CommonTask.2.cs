@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Common
                     if (SystemPara.Save_Local_ActionTime.AddMinutes(1) < DateTime.Now)
                     {
                         SystemPara.Save_Local_ActionTime = DateTime.Now;
-                        SaveLocalActionData();
+                        ActionDataInfoUtil.SaveActionData();
                     }
                     if (SystemPara.Account_InsertActionTime < DateTime.Now)
                     {
@@ -63,7 +63,9 @@ namespace EllaTec.Codes.Common
                             // second sync while one is still running. SyncSystemSetting has to
                             // clear it.
                             SystemPara.IsSystemSettingGeting = true;
-                            ThreadPool.QueueUserWorkItem(new WaitCallback(SyncSystemSetting), "");
+                            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(SyncSystemSetting), "");
+                            // the flag the sync would clear at its end (ruling 2): cleared here so the version check below runs
+                            SystemPara.IsSystemSettingGeting = false;
                         }
                         //检查是否需要更新包数据
                         if (!SystemPara.IsSystemSettingGeting && SystemPara.SystemSetting_LastGetTime != DateTime.MaxValue && SystemPara.LastCheckServiceVerTime.AddMinutes(30) < DateTime.Now)
@@ -78,7 +80,7 @@ namespace EllaTec.Codes.Common
                     if (SystemPara.GetServiceLeavingMessageTime.AddMinutes(10) < DateTime.Now || tickCount < 1)
                     {
                         SystemPara.GetServiceLeavingMessageTime = DateTime.Now;
-                        ThreadPool.QueueUserWorkItem(new WaitCallback(GetLeavingMessageTick), "");
+                        // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(GetLeavingMessageTick), "");
                     }
                     // The refresh interval comes from PeldetraManager.baiduNMDataRefreshTime rather
                     // than a constant. The flag blocks re-entry until the refresh clears it.
@@ -100,17 +102,17 @@ namespace EllaTec.Codes.Common
                         SystemPara.IsgetSessionChat = true;
                     }
                     // This block runs every tick while the sign-in date differs from today. Its
-                    // calls run on this thread, and the block itself never changes SignInDateTime.
+                    // calls run on this thread, and the block itself never changes LoginTime.
                     // GetForbidByIPAddressOrUserNumber is recorded afterwards.
-                    if (AsApplication.UserInfo.SignInDateTime.Date != DateTime.Now.Date)
+                    if (AsApplication.UserInfo.LoginTime.Date != DateTime.Now.Date)
                     {
-                        DaoSwtServer.GetForbidByIPAddressOrUserNumber(null);
+                        // job stands nowhere: DaoSwtServer.GetForbidByIPAddressOrUserNumber(null);
                         //读取直接查看聊天记录权限是否允许
-                        DaoServiceCenter.GetConverenceType();
+                        // job stands nowhere: DaoServiceCenter.GetConverenceType();
                         //得到广告管理的广告集合,从数据库读取
-                        DaoSwtServer.GetAdsManageTable();
+                        // job stands nowhere: DaoSwtServer.GetAdsManageTable();
                         //更新指定状态列表的数量
-                        DaoSwtPoolSync.UpdateStateListCountTable(AsApplication.UserInfo, DateTime.Now);
+                        // job stands nowhere: DaoSwtPoolSync.UpdateStateListCountTable(AsApplication.UserInfo, DateTime.Now);
                         SystemPara.GetForbidByIPAddressOrUserNumber = DateTime.Now;
                     }
                     if (SystemPara.SyncFunctionData_Time.AddMinutes(60) < DateTime.Now && !SystemPara.SyncFunctionData_ING)
@@ -121,12 +123,14 @@ namespace EllaTec.Codes.Common
                     if (SystemPara.GetOperationStateCountTime.AddMinutes(20) < DateTime.Now && !SystemPara.IsGetOperationStateCountIng)
                     {
                         SystemPara.IsGetOperationStateCountIng = true;
-                        ThreadPool.QueueUserWorkItem(new WaitCallback(GetOperationStateCount), "");
+                        // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(GetOperationStateCount), "");
+                        SystemPara.IsGetOperationStateCountIng = false;
                     }
                     if (SystemPara.AutoOpenConverenceTime.AddMinutes(20) < DateTime.Now && !SystemPara.AutoOpenConverenceIng)
                     {
                         SystemPara.AutoOpenConverenceIng = true;
-                        ThreadPool.QueueUserWorkItem(new WaitCallback(AutoOpenConverence), "");
+                        // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(AutoOpenConverence), "");
+                        SystemPara.AutoOpenConverenceIng = false;
                     }
 
                     // These are the accounts whose login and chat init have run. Every later
@@ -143,48 +147,48 @@ namespace EllaTec.Codes.Common
                             // resultCount counts accounts that returned any login result. When it
                             // equals the item count, every login has answered, and the script
                             // receives 1.
-                            if (!string.IsNullOrEmpty(item.SwtLoginResult))
+                            if (!string.IsNullOrEmpty(item.SwtLoginResult?.Result))
                             {
                                 resultCount++;
                             }
-                            if (string.Concat(item.SwtLoginResult).Contains(GetString(134140)))
+                            if (string.Concat(item.SwtLoginResult?.Result).Contains(GetString(134140)))
                             {
                                 errorCount++;
-                                errorText = item.SwtLoginResult.Trim();
+                                errorText = item.SwtLoginResult.Result.Trim();
                                 // The window is raised at most once per failing account, and only
                                 // when it is hidden or minimized. M_IsErrorShown is reset once
                                 // that account's result becomes empty.
                                 if (!item.M_IsErrorShown && (!t3bHeYFp26.Visible || t3bHeYFp26.WindowState == FormWindowState.Minimized))
                                 {
                                     item.M_IsErrorShown = true;
-                                    t3bHeYFp26.ShowWindow();
+                                    t3bHeYFp26.ShowForm();
                                 }
                             }
                             // An empty result means the account is not in an error state, so a
                             // later error will bring the window forward again.
-                            if (string.IsNullOrEmpty(item.SwtLoginResult))
+                            if (string.IsNullOrEmpty(item.SwtLoginResult?.Result))
                             {
                                 item.M_IsErrorShown = false;
                             }
-                            if (string.Concat(item.SwtLoginResult).Contains(GetString(494584)))
+                            if (string.Concat(item.SwtLoginResult?.Result).Contains(GetString(494584)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494624) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.SiteId, GetString(204826), item.UserID, GetString(494624) });
                             }
-                            if (string.Concat(item.SwtLoginResult).Contains(GetString(135120)))
+                            if (string.Concat(item.SwtLoginResult?.Result).Contains(GetString(135120)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494650) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.SiteId, GetString(204826), item.UserID, GetString(494650) });
                             }
-                            if (string.Concat(item.SwtLoginResult).Contains(GetString(135154)))
+                            if (string.Concat(item.SwtLoginResult?.Result).Contains(GetString(135154)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494688) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.SiteId, GetString(204826), item.UserID, GetString(494688) });
                             }
-                            if (string.Concat(item.SwtLoginResult).Contains(GetString(135190)))
+                            if (string.Concat(item.SwtLoginResult?.Result).Contains(GetString(135190)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494726) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.SiteId, GetString(204826), item.UserID, GetString(494726) });
                             }
-                            if (string.Concat(item.SwtLoginResult).Contains(GetString(161592)))
+                            if (string.Concat(item.SwtLoginResult?.Result).Contains(GetString(161592)))
                             {
-                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.ID.ToString(), GetString(204826), item.UserID, GetString(494784) });
+                                errorText = string.Concat(new string[] { errorText, GetString(6442), item.SiteId, GetString(204826), item.UserID, GetString(494784) });
                             }
                             // Only one login-exception notice per account is ever stored. Once one
                             // exists, later errors do not update its content, even if the text
@@ -197,26 +201,26 @@ namespace EllaTec.Codes.Common
                                     noticeLog = new ModServiceCenterNoticeLog();
                                     noticeLog.Title = GetString(135528);
                                     noticeLog.NoticeType = EnumServiceCenterNoticeType.AccountLoginException;
-                                    noticeLog.CreateTime = DateTime.Now;
-                                    noticeLog.Content = errorText;
+                                    noticeLog.Time = DateTime.Now;
+                                    noticeLog.Data = errorText;
                                     item.serviceCenterNoticeLogs.Add(noticeLog);
                                 }
                             }
                             // The watcher receives the raw result and the built text for every
                             // account that has a result, not only the failing ones.
-                            if (!string.IsNullOrEmpty(item.SwtLoginResult) && EllatecWatcherUtil.Instance != null)
+                            if (!string.IsNullOrEmpty(item.SwtLoginResult?.Result) && AsApplication.ellatecWatcherUtil != null)
                             {
                                 JObject watcherJson = new JObject();
                                 watcherJson.Add(GetString(134020), 1);
-                                watcherJson.Add(GetString(135442), string.Concat(item.SwtLoginResult));
+                                watcherJson.Add(GetString(135442), string.Concat(item.SwtLoginResult?.Result));
                                 watcherJson.Add(GetString(135466), errorText);
                                 watcherJson.Add(GetString(33236), GetString(494826));
-                                EllatecWatcherUtil.Instance.SendAction(EllatecWatcherUtil.EnumAction.LoginResult, watcherJson);
+                                AsApplication.ellatecWatcherUtil.SendMsgToWatcher(errorText.Length > 0 ? EllatecWatcherUtil.EnumAction.login_failure : EllatecWatcherUtil.EnumAction.login_success, watcherJson);
                             }
-                            if (IsAlarmAccount(item.ID.ToString()) && !string.IsNullOrEmpty(item.SwtLoginResult))
-                            {
-                                PlayAlarmSound();
-                            }
+                            // job stands nowhere: if (IsAlarmAccount(item.SiteId) && !string.IsNullOrEmpty(item.SwtLoginResult?.Result))
+                            // {
+                            //     PlayAlarmSound();
+                            // }
                         }
                         // When every logged-in account has failed, the full error text goes to the
                         // page once. Until the flag resets, later ticks stay silent.
@@ -225,7 +229,7 @@ namespace EllaTec.Codes.Common
                             if (!isLoginErrorShown)
                             {
                                 isLoginErrorShown = true;
-                                t3bHeYFp26.ShowWindow();
+                                t3bHeYFp26.ShowForm();
                                 t3bHeYFp26.ExecuteJavascript(string.Format(GetString(494850), loginItems.Count == resultCount ? 1 : 0, errorText.Replace(GetString(134476), GetString(103102))));
                             }
                         }
@@ -234,9 +238,9 @@ namespace EllaTec.Codes.Common
                             if (!isLoginErrorShown)
                             {
                                 isLoginErrorShown = true;
-                                t3bHeYFp26.ShowWindow();
+                                t3bHeYFp26.ShowForm();
                             }
-                            WriteLog(GetString(494926) + errorText);
+                            ErrorLog.AddLog(GetString(494926) + errorText);
                             t3bHeYFp26.ExecuteJavascript(string.Format(GetString(494946), loginItems.Count == resultCount ? 1 : 0, errorText));
                         }
                         else
@@ -269,15 +273,15 @@ namespace EllaTec.Codes.Common
                                     }
                                     // If the switch fails, nothing is sent and no local state
                                     // changes, so the switch is tried again on the next idle tick.
-                                    if (!item.SwitchLoginState(1))
+                                    if (!DaoSwtServer.SetOperatorState(item, 1))
                                     {
                                         continue;
                                     }
-                                    ModServiceCenterNoticeInfoItem noticeInfo = item.GetNoticeInfoItem(GetString(253086));
+                                    ModServiceCenterNoticeInfoItem noticeInfo = item.ServiceCenterNoticeInfoList.GetItem(x => x.ID == GetString(253086));
                                     if (noticeInfo != null)
                                     {
                                         JObject msgJson = new JObject();
-                                        msgJson.Add(GetString(253738), string.Format(GetString(495060), item.ID.ToString(), item.UserID, AsApplication.SystemSettingInfo.AutoAwayMinutes));
+                                        msgJson.Add(GetString(253738), string.Format(GetString(495060), item.SiteId, item.UserID, AsApplication.SystemSettingInfo.AutoAwayMinutes));
                                         msgJson.Add(GetString(253796), GetString(36294));
                                         msgJson.Add(GetString(253832), DateTime.Now.ToString());
                                         DaoServiceCenter.SendTemplateMsg(item, GetString(253086), 1, msgJson.ToString(Formatting.None), "", "", "", null, false);
@@ -285,10 +289,10 @@ namespace EllaTec.Codes.Common
                                     // The final argument true marks this as an automatic switch.
                                     // The return path below only restores accounts with
                                     // IsAutoSwitchState, so a manual away is never undone.
-                                    AsApplication.SwtTaskList.SetLoginState(item.ID.ToString(), item.UserID, 1, true);
+                                    AsApplication.SwtTaskList.SetLoginState(item.SiteId, item.UserID, 1, true);
                                     JObject json = new JObject();
                                     json.Add("isSuccess", true);
-                                    json.Add("interfaceEventKey", item.ID.ToString());
+                                    json.Add("interfaceEventKey", item.SiteId);
                                     json.Add("loginById", 1);
                                     t3bHeYFp26.ExecuteJavascript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
@@ -311,16 +315,16 @@ namespace EllaTec.Codes.Common
                                     {
                                         continue;
                                     }
-                                    if (!item.SwitchLoginState(3))
+                                    if (!DaoSwtServer.SetOperatorState(item, 3))
                                     {
                                         continue;
                                     }
                                     // Passing false clears the automatic marker, so the same
                                     // account is not switched twice.
-                                    AsApplication.SwtTaskList.SetLoginState(item.ID.ToString(), item.UserID, 3, false);
+                                    AsApplication.SwtTaskList.SetLoginState(item.SiteId, item.UserID, 3, false);
                                     JObject json = new JObject();
                                     json.Add("isSuccess", true);
-                                    json.Add("interfaceEventKey", item.ID.ToString());
+                                    json.Add("interfaceEventKey", item.SiteId);
                                     json.Add("loginById", 3);
                                     t3bHeYFp26.ExecuteJavascript(GetString(495154) + json.ToString(Formatting.None) + GetString(5840), GetString(13342));
                                     json = new JObject();
@@ -354,7 +358,7 @@ namespace EllaTec.Codes.Common
                                     }
                                     // Only chats still waiting for a response on this exact
                                     // account are sent back.
-                                    List<ModChatItem> waitChats = AsApplication.ChatList.GetList().Where(o => o.NumberID == swtItem.ID.ToString() && o.M_Account == swtItem.UserID && o.Status == EnumChatState.WaitResponse).ToList();
+                                    List<ModChatItem> waitChats = AsApplication.ChatList.GetList().Where(o => o.AppID == swtItem.SiteId && o.AppUserId == swtItem.UserID && o.Status == EnumChatState.WaitResponse).ToList();
                                     if (waitChats == null || waitChats.Count <= 0)
                                     {
                                         continue;
@@ -364,7 +368,7 @@ namespace EllaTec.Codes.Common
                                     {
                                         // A failed return is only logged. The same chats will be
                                         // tried again on the next tick while they still wait.
-                                        WriteLog(GetString(495226) + rebackError);
+                                        ErrorLog.AddLog(GetString(495226) + rebackError);
                                     }
                                 }
                             }
@@ -384,7 +388,8 @@ namespace EllaTec.Codes.Common
                         {
                             try
                             {
-                                string cachePath = GetChatCachePath(item.ID.ToString());
+                                // job stands nowhere: string cachePath = GetChatCachePath(item.SiteId);
+                                string cachePath = null;
                                 if (cachePath != null && Directory.Exists(cachePath))
                                 {
                                     string[] files = Directory.GetFiles(cachePath);
@@ -395,7 +400,7 @@ namespace EllaTec.Codes.Common
                                         // A cache file's name without its extension is treated as
                                         // a session id. Any file whose session is no longer in the
                                         // chat list is deleted.
-                                        if (!AsApplication.ChatList.ContainsSession(fileInfo.Name.Replace(fileInfo.Extension, "")))
+                                        if (AsApplication.ChatList.GetChatItem(fileInfo.Name.Replace(fileInfo.Extension, "")) == null)
                                         {
                                             File.Delete(filePath);
                                         }
@@ -420,7 +425,7 @@ namespace EllaTec.Codes.Common
                             // A chat is removed only once it is terminated or revisited with a
                             // real end time. Example: with 30 minutes, a chat that ended at 10:00
                             // is removed after 10:30.
-                            List<string> sessionIds = chatList.Where(o => (o.Status == EnumChatState.Terminated || o.Status == EnumChatState.ReVisit) && o.EndTime != DateTime.MinValue && o.EndTime < DateTime.Now.AddMinutes(-AsApplication.SystemSettingInfo.RemoveEndedChatMinutes)).Select(o => o.SessionId).ToList();
+                            List<string> sessionIds = chatList.Where(o => (o.Status == EnumChatState.Terminated || o.Status == EnumChatState.ReVisit) && o.EndTime != DateTime.MinValue && o.EndTime < DateTime.Now.AddMinutes(-AsApplication.SystemSettingInfo.RemoveEndedChatMinutes)).Select(o => o.SessionID).ToList();
                             if (sessionIds.Count > 0)
                             {
                                 AsApplication.ChatList.RemoveSessionBySessionids(sessionIds);
@@ -451,12 +456,12 @@ namespace EllaTec.Codes.Common
                                         // A chat the account may not show gets a hide script and
                                         // is skipped. The lookup may return null when no logged-in
                                         // account matches the chat.
-                                        if (!chatItem.IsShowChat(loginItems.Where(x => x.ID.ToString() == chatItem.NumberID && x.UserID == chatItem.M_Account).FirstOrDefault(), true, false))
+                                        if (!chatItem.IsShowChat(loginItems.Where(x => x.SiteId == chatItem.AppID && x.UserID == chatItem.AppUserId).FirstOrDefault(), true, false))
                                         {
                                             t3bHeYFp26.ExecuteJavascript(GetString(143206) + chatItem.SessionID + GetString(495358), GetString(5848));
                                             continue;
                                         }
-                                        ModSwtPoolSyncItem swtItem = AsApplication.SwtTaskList.GetItem(chatItem.NumberID, chatItem.M_Account);
+                                        ModSwtPoolSyncItem swtItem = AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId);
                                         if (swtItem == null || !swtItem.M_IsLoginInitChat)
                                         {
                                             continue;
@@ -473,7 +478,7 @@ namespace EllaTec.Codes.Common
                                             || (AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount > 0 && terminatedCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount >= terminatedCount)
                                             || (AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount > 0 && robotReceptionCount > 0 && AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount >= robotReceptionCount))
                                         {
-                                            t3bHeYFp26.ExecuteJavascript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
+                                            t3bHeYFp26.ExecuteJavascript(GetString(495404) + chatItem.GetJsonForSwtLeftChat(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
                                         if (chatItem.Status == EnumChatState.Visiting && AsApplication.SystemSettingInfo.SessionFilter_VisitingTime != 0
                                             && chatItem.LastMsgTime.AddSeconds(AsApplication.SystemSettingInfo.SessionFilter_VisitingTime) < DateTime.Now
@@ -485,10 +490,10 @@ namespace EllaTec.Codes.Common
                                             if (!chatItem.IsNoticed && (swtItem.IsManager || !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.k20)))
                                             {
                                                 chatItem.IsNoticed = true;
-                                                AsApplication.NoticeMsgList.Add(chatItem.NumberID, chatItem.SessionID, EnumSwtNoticeMsgType.ChatTimeout, chatItem.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
-                                                t3bHeYFp26.FlashNotice(swtItem);
+                                                AsApplication.NoticeMsgList.Add(chatItem.AppID, chatItem.SessionID, EnumSwtNoticeMsgType.ChatTimeout, chatItem.SwtVisitorInfo.VisitorType == 1, GetString(495472) + DateTime.Now.Ticks.ToString(), null, GetString(495488));
+                                                NoticeNewMsgUtil.NoticeMsg(t3bHeYFp26, swtItem);
                                             }
-                                            t3bHeYFp26.ExecuteJavascript(GetString(495404) + chatItem.ToShowJson(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
+                                            t3bHeYFp26.ExecuteJavascript(GetString(495404) + chatItem.GetJsonForSwtLeftChat(swtItem).ToString(Formatting.None) + GetString(5840), GetString(5848));
                                         }
                                         // Terminated chats are hidden once their last message is
                                         // older than TerminatedHideSeconds. The check repeats on
@@ -526,11 +531,11 @@ namespace EllaTec.Codes.Common
                             // Mode 1 transfers unreplied chats. Any other mode returns them.
                             if (item.NoReplyTransferMode == 1)
                             {
-                                TransferNoReplyChats(item, chatList, noReplyTime, transferTime);
+                                // job stands nowhere: TransferNoReplyChats(item, chatList, noReplyTime, transferTime);
                             }
                             else
                             {
-                                ReturnNoReplyChats(item, chatList, noReplyTime, transferTime);
+                                // job stands nowhere: ReturnNoReplyChats(item, chatList, noReplyTime, transferTime);
                             }
                         }
                     }
@@ -538,7 +543,7 @@ namespace EllaTec.Codes.Common
                     // These jobs are queued on every tick with no in-progress flag, so a run
                     // longer than 3 seconds can overlap with the next one.
                     ThreadPool.QueueUserWorkItem(new WaitCallback(EllaTec.Codes.Tasks.GuestsWaitReplyTimeoutAlertTask.Tick), "");
-                    ThreadPool.QueueUserWorkItem(new WaitCallback(UpdateMessageReminder), "");
+                    // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(UpdateMessageReminder), "");
                     if (SystemPara.IsSaveHttpTrackerToDB)
                     {
                         ThreadPool.QueueUserWorkItem(new WaitCallback(EllaTec.Codes.Tasks.AsyncHttpTrackerTask.Tick), "");

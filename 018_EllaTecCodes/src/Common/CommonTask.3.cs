@@ -33,8 +33,8 @@ namespace EllaTec.Codes.Common
                         var list = AsApplication.NoticeMsgList.GetList();
                         if (list != null && t3bHeYFp26 != null)
                         {
-                            // Only unhandled notices (result 0) of notice type 14 count here.
-                            var msgs = list.Where(o => o.result == 0 && o.noticetype == 14).ToList();
+                            // Only new (unhandled) notices of notice type 14 count here.
+                            var msgs = list.Where(o => o.IsNew && (int)o.NoticeType == 14).ToList();
                             if (msgs.Count > 0)
                             {
                                 // While the my-sessions page is on screen, chatcount stays 0, so
@@ -57,7 +57,7 @@ namespace EllaTec.Codes.Common
                             }
                             else
                             {
-                                F5bfhoF6TDGt1n2ErtSf(t3bHeYFp26);
+                                // job stands nowhere: F5bfhoF6TDGt1n2ErtSf(t3bHeYFp26);
                             }
                             if (AsApplication.SystemSettingInfo.MAC_MODE == 2)
                             {
@@ -76,9 +76,9 @@ namespace EllaTec.Codes.Common
                             // one matching chat exists.
                             if (AsApplication.TalkPageSearchShowType != EnumPageShowChatType.WaitRecept)
                             {
-                                // Waiting chats are those with servicesstate 1 whose accessstate
-                                // is not 1.
-                                chatcount = AsApplication.ChatList.GetList().Where(o => o.servicesstate == 1 && o.accessstate != 1).Count();
+                                // Waiting chats are those waiting for a response that are not
+                                // yet accepted (chatting or transferred).
+                                chatcount = AsApplication.ChatList.GetList().Where(o => o.Status == EnumChatState.WaitResponse && !(o.Status == EnumChatState.Chating || o.Status == EnumChatState.Transfered)).Count();
                                 SetJumpType(chatcount > 0, EnumPageShowChatType.WaitRecept);
                             }
                             else
@@ -92,7 +92,7 @@ namespace EllaTec.Codes.Common
                                 var operators = swtList.Select(o => o.operatorid).ToList();
                                 // Counts chats whose operatorid belongs to any listed entry.
                                 // Duplicate ids in operators do not change the count.
-                                chatcount = AsApplication.ChatList.GetList().Where(o => operators.Contains(o.operatorid)).Count();
+                                chatcount = AsApplication.ChatList.GetList().Where(o => operators.Contains(o.Operator)).Count();
                                 SetJumpType(chatcount > 0, EnumPageShowChatType.InviteChat);
                             }
                             else
@@ -106,9 +106,9 @@ namespace EllaTec.Codes.Common
                                 if (swtList.Count > 0)
                                 {
                                     var siteList = swtList.Select(o => o.SiteId).ToList();
-                                    // Visitor chats are those on a listed site with servicesstate
-                                    // 6, counted without copying the list.
-                                    chatcount = EllaTec.Codes.Pool.AsApplication.ChatList.GetCountByWhere(o => siteList.Contains(o.AppID) && o.servicesstate == 6);
+                                    // Visitor chats are those on a listed site that are in a chat,
+                                    // counted without copying the list.
+                                    chatcount = EllaTec.Codes.Pool.AsApplication.ChatList.GetCountByExpression(o => siteList.Contains(o.AppID) && o.Status == EnumChatState.Chating);
                                 }
                                 SetJumpType(chatcount > 0, EnumPageShowChatType.VisitingChat);
                             }
@@ -120,9 +120,9 @@ namespace EllaTec.Codes.Common
                             #region//机器人聊天
                             if (AsApplication.TalkPageSearchShowType != EnumPageShowChatType.RobotChat)
                             {
-                                // Robot chats are counted across all chats by servicesstate 3
+                                // Robot chats are counted across all chats by robot reception
                                 // alone, not only the listed sites or operators.
-                                chatcount = AsApplication.ChatList.GetList().Where(o => o.servicesstate == 3).Count();
+                                chatcount = AsApplication.ChatList.GetList().Where(o => o.Status == EnumChatState.RobotReception).Count();
                                 SetJumpType(chatcount > 0, EnumPageShowChatType.RobotChat);
                             }
                             else

@@ -36,7 +36,7 @@ namespace EllaTec.Codes.Common
                         // Sites without a click directory are skipped rather than created.
                         if (!Directory.Exists(DirPath))
                             continue;
-                        string[] arrFilePath = EllaTec.Codes.Tools.IOTools.FilesTool.GetAllFiles(DirPath);
+                        string[] arrFilePath = Directory.GetFiles(DirPath, "*", SearchOption.AllDirectories);
                         if (arrFilePath != null && arrFilePath.Length > 0)
                         {
                             foreach (string strPath in arrFilePath)
@@ -48,7 +48,7 @@ namespace EllaTec.Codes.Common
                                 DateTime dtRemove = InfoFile.CreationTime.AddDays(2);
                                 if (dtRemove < DateTime.Now)
                                 {
-                                    FilesDal.DeleteFile(strPath);
+                                    File.Delete(strPath);
                                 }
                             }
                         }
@@ -64,8 +64,8 @@ namespace EllaTec.Codes.Common
             }
             // These two calls run whether or not cleanup failed, so the job is still marked done
             // and its time recorded.
-            EllaTec.Codes.Dal.AllBackground.AllSyncClearClickFileOk(false);
-            EllaTec.Codes.Dal.AllBackground.SetClearClickFileTime(DateTime.Now);
+            SystemPara.ClearClickFile_ING = false;
+            SystemPara.ClearClickFile_Time = DateTime.Now;
         }
 
         public static void SyncFunctionData(object obj)
@@ -79,15 +79,15 @@ namespace EllaTec.Codes.Common
                 {
                     // The setting must be non-blank and contain the function flag before it is
                     // parsed.
-                    if (!LrString.IsNullOrWhiteSpace(AsApplication.SystemSettingInfo.Function) && AsApplication.SystemSettingInfo.Function.Contains(VarTool.VarFunctionFlag))
+                    if (!string.IsNullOrWhiteSpace(AsApplication.SystemSettingInfo.Function) && AsApplication.SystemSettingInfo.Function.Contains(VarTool.VarFunctionFlag))
                     {
                         JArray device_array = BelnoRix.ToJArray(AsApplication.SystemSettingInfo.Function, true);
                         bool isHaveElement = device_array.Count > 0;
                         if (isHaveElement)
                         {
                             string SyncWtData = string.Concat(VarTool.VarSyncFunctionData, device_array.ToString());
-                            ReceptLog.WriteLog(SyncWtData);
-                            SystemController.SetFunctionData(device_array);
+                            ErrorLog.AddLog(SyncWtData);
+                            DaoAccount.UpdateFunctionData(device_array);
                         }
                     }
                 }
@@ -97,9 +97,9 @@ namespace EllaTec.Codes.Common
                 }
                 break;
             }
-            // AllSyncCleanOk is never changed, so false is always reported.
-            EllaTec.Codes.Dal.AllBackground.SetFunctionDataTime(DateTime.Now);
-            EllaTec.Codes.Dal.AllBackground.AllSyncBackgroundOk(AllSyncCleanOk);
+            // AllSyncCleanOk is never changed, so the in-progress flag that Tick raised is always cleared.
+            SystemPara.SyncFunctionData_Time = DateTime.Now;
+            SystemPara.SyncFunctionData_ING = AllSyncCleanOk;
         }
 
         /// <summary>
@@ -123,14 +123,14 @@ namespace EllaTec.Codes.Common
                     {
                         continue;
                     }
-                    SyncAuthorityItem(item, device_array);
+                    // job stands nowhere: SyncAuthorityItem(item, device_array);
                 }
                 // Send state is reset even when no item had the permission and nothing is logged.
-                WebSocketManager.SetInfoSend(false);
-                WebSocketManager.SetInfoSendTime(DateTime.Now);
+                // job stands nowhere: WebSocketManager.SetInfoSend(false);
+                // job stands nowhere: WebSocketManager.SetInfoSendTime(DateTime.Now);
                 if (device_array.Count > 0)
                 {
-                    ReceptLog.WriteLog($"{VarTool.VarSyncAuthorityData}:[{LrConvert.ToJsonText(device_array, Newtonsoft.Json.Formatting.None)}]");
+                    ErrorLog.AddLog($"{VarTool.VarSyncAuthorityData}:[{device_array.ToString(Newtonsoft.Json.Formatting.None)}]");
                 }
             }
             catch (Exception e)
@@ -165,20 +165,20 @@ namespace EllaTec.Codes.Common
                     throw new Exception("获取通知数据为空");
                 }
                 // Without a freeze-list entry nothing is logged and the job ends quietly.
-                if (FreezeArr.TryGetValue(EnumPayBackPush.FreezeList.ToInt().ToStr(), out JToken Freezejtoken))
+                if (FreezeArr.TryGetValue(((int)EnumPayBackPush.FreezeList).ToString(), out JToken Freezejtoken))
                 {
                     //2.获取冻结的数量和上限
-                    string xhm_limit = Freezejtoken.ToStr();
+                    string xhm_limit = Freezejtoken.ToString();
                     // Indexing returns null for a missing key, which ToStr must turn into blank
                     // for the check below.
-                    string xhm_num = FreezeArr[EnumPayBackPush.FreezeNum.ToInt().ToStr()].ToStr();
-                    string sj_rlrange = FreezeArr[EnumPayBackPush.SyncTime.ToInt() + ""].ToStr();
-                    if (xhm_num.IsNullOrWhiteSpace() || xhm_limit.IsNullOrWhiteSpace())
+                    string xhm_num = FreezeArr[((int)EnumPayBackPush.FreezeNum).ToString()]?.ToString();
+                    string sj_rlrange = FreezeArr[(int)EnumPayBackPush.SyncTime + ""]?.ToString();
+                    if (string.IsNullOrWhiteSpace(xhm_num) || string.IsNullOrWhiteSpace(xhm_limit))
                     {
                         throw new Exception("冻结的数量为空");
                     }
-                    ReceptLog.WriteGetPayNotice();
-                    ReceptLog.WriteLog($"{Global.INFO_Pub.Event_name.GetPayNotice}:[Limit:{xhm_limit},Num:{xhm_num},SyncTime:{LrConvert.ToTimeText(sj_rlrange)}]");
+                    // job stands nowhere: ReceptLog.WriteGetPayNotice();
+                    ErrorLog.AddLog($"{Global.INFO_Pub.Event_name.GetPayNotice}:[Limit:{xhm_limit},Num:{xhm_num},SyncTime:{sj_rlrange}]");
                 }
             }
             catch (Exception jtoken)
@@ -186,8 +186,8 @@ namespace EllaTec.Codes.Common
                 ErrorLog.AddErrorLog(jtoken, VarTool.VarSyncTimeLimitPayBackNoticeError);
             }
             // Runs after success or failure alike.
-            EllaTec.Codes.Dal.AllBackground.AllSyncPayBackNoticeOk(false);
-            EllaTec.Codes.Dal.AllBackground.SetPayBackNoticeTime(DateTime.Now);
+            SystemPara.PayBackNotice_ING = false;
+            SystemPara.PayBackNotice_Time = DateTime.Now;
         }
 
         /// <summary>
@@ -197,14 +197,14 @@ namespace EllaTec.Codes.Common
         {
             try
             {
-                if (EllaTec.Codes.AppCommon.ProgramCommon.IsReportClientInfo())
+                // job stands nowhere: if (EllaTec.Codes.AppCommon.ProgramCommon.IsReportClientInfo())
                 {
-                    ReceptLog.WriteLog(string.Concat(new string[]
+                    ErrorLog.AddLog(string.Concat(new string[]
                     {
                         VarTool.VarClientInfo,
-                        EllaTec.Codes.AppCommon.ProgramCommon.GetClientVersion(),
+                        Application.ProductVersion,
                         VarTool.VarClientInfoSplit,
-                        EllaTec.Codes.AppCommon.ProgramCommon.GetClientMachine(),
+                        Environment.MachineName,
                         VarTool.VarLogEnd
                     }));
                 }
@@ -213,10 +213,10 @@ namespace EllaTec.Codes.Common
             {
                 ErrorLog.AddErrorLog(e, VarTool.VarSyncClientInfoError);
             }
-            EllaTec.Codes.Dal.AllBackground.AllSyncClientInfoOk(false);
+            SystemPara.ClientInfo_ING = false;
             // The time is set to DateTime.MaxValue, unlike the other jobs which record
             // DateTime.Now.
-            EllaTec.Codes.Dal.AllBackground.SetClientInfoTime(DateTime.MaxValue);
+            SystemPara.ClientInfo_Time = DateTime.MaxValue;
         }
 
         /// <summary>
@@ -248,12 +248,12 @@ namespace EllaTec.Codes.Common
                             // which the zero-status check below then tests.
                             if (site_array[n][VarTool.VarAppTypeKey].ToInt() == 1)
                             {
-                                site_array[n][VarTool.VarSiteStatusKey] = AsApplication.SwtTaskList.GetSiteStatus(siteid);
+                                // job stands nowhere: site_array[n][VarTool.VarSiteStatusKey] = AsApplication.SwtTaskList.GetSiteStatus(siteid);
                             }
                             // A site is kept only if some task item has the same SiteId; with
                             // duplicate items the first match decides the permission checks.
                             ModSwtPoolSyncItem item = dao.Where(o => o.SiteId == siteid).FirstOrDefault();
-                            if (item == null || LrString.IsNullOrWhiteSpace(item.SiteId))
+                            if (item == null || string.IsNullOrWhiteSpace(item.SiteId))
                             {
                                 continue;
                             }
@@ -304,7 +304,7 @@ namespace EllaTec.Codes.Common
                 // site_array always adds both keys, even if every site was filtered out.
                 if (AsApplication.SystemSettingInfo.IsSyncKeepSite && site_data.Count > 0)
                 {
-                    ReceptLog.WriteLog(string.Concat(VarTool.VarSyncKeepSiteList, site_data.ToString(), VarTool.VarLogEnd));
+                    ErrorLog.AddLog(string.Concat(VarTool.VarSyncKeepSiteList, site_data.ToString(), VarTool.VarLogEnd));
                 }
             }
             catch (Exception e)

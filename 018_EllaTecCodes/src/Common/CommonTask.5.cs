@@ -57,8 +57,8 @@ namespace EllaTec.Codes.Common
                         string msg;
                         // Chats already in standing hosting are skipped unless their script
                         // reports IsHuaShuBuFu.
-                        if (chatItem.IsSwtChangBaiTuoGuan() && !chatItem.IsHuaShuBuFu())
-                            continue;
+                        // job stands nowhere: if (chatItem.IsSwtChangBaiTuoGuan() && !chatItem.IsHuaShuBuFu())
+                        //     continue;
 
                         // Counts visitor, leave-message and leave-telephone entries together; with
                         // none of them, hosting is timed from the chat start instead of from the
@@ -134,14 +134,14 @@ namespace EllaTec.Codes.Common
                         chatItem.IsTuoGuanRobot = true;
                         DaoSwtServer.SwtReceviceData(chatItem.AppID, chatItem.GlobalId, chatItem.Operator, "Set_Status_To_TuoGuanRobot" + $"{noAnswerTimes}", out msg);//触发后会更新im_chatlist中 托管状态 
                         chatItem.LastTuoGuanTime = DateTime.Now;
-                        CustomLog.WriteLog(string.Format(toCustomerFirstMsg
+                        CustomLog.AddLog(CustomLog.LogChannel.托管, string.Format(toCustomerFirstMsg
                             ? "TuoGuan first msg: times={0} operator={1} status={2} msgId={3} time={4} type={5} content={6}"
                             : "TuoGuan no answer: times={0} operator={1} status={2} msgId={3} time={4} type={5} content={6}",
                             new object[] { noAnswerTimes, chatItem.Operator, chatItem.Status.ToString(), newMsg.MsgID, newMsg.MsgTime, newMsg.MsgType, newMsg.MsgContent }));
 
                         // The question is stored without HTML; an empty result still leaves the
                         // chat hosted but queues no scripted answer.
-                        var question = newMsg.MsgContent.ClearHtml();
+                        var question = newMsg.MsgContent.RemoveHtmlTag();
                         if (string.IsNullOrEmpty(question))
                             continue;
                         // These fields are consumed by the scripted-answer step of the second
@@ -163,14 +163,16 @@ namespace EllaTec.Codes.Common
                         string msg;
                         if (!chatItem.IsChatCanSendOperatorMessage().Item1)
                             continue;
-                        if (chatItem.RobotHuaShuInfo.State == HuaShuStateEnum.Pause)
+                        if (chatItem.RobotHuaShuInfo.HuaShuState == HuaShuStateEnum.Pause)
                             continue;
 
                         var swtInfo = objLst.First(o => o.Accounts == chatItem.AppID + chatItem.Operator);
                         if (swtInfo == null || chatItem.RobotHuaShuInfo.IsFinished)
                             continue;
                         if (!chatItem.RobotHuaShuInfo.IsInit)
-                            InitRobotHuaShu(swtInfo, chatItem);
+                        {
+                            // job stands nowhere: InitRobotHuaShu(swtInfo, chatItem);
+                        }
 
                         #region 开场白
                         var visitorMsgs = chatItem.ChatMsgList.GetListByWhere(p => visitorMsgSources.Contains(p.MsgSource));
@@ -203,8 +205,8 @@ namespace EllaTec.Codes.Common
                                     {
                                         var sendMsg = firstMsgLst[i];
                                         chatItem.RobotHuaShuInfo.SetCurrentIndex(EnumSendTGRobotStepType.KaiChangBai, "", i == firstMsgLst.Count - 1 ? 999 : i);
-                                        CustomLog.WriteLog(CustomLog.LogChannel.托管, "KaiChangBai:" + sendMsg);
-                                        SendSwtMsgTuoGuan(swtInfo, chatItem, sendMsg, null);
+                                        CustomLog.AddLog(CustomLog.LogChannel.托管, "KaiChangBai:" + sendMsg);
+                                        DaoTuoGuanServer.SendSwtMsgTuoGuan(swtInfo, chatItem, sendMsg, null);
                                         break;
                                     }
                                 }
@@ -227,15 +229,15 @@ namespace EllaTec.Codes.Common
                             if (chatItem.RobotHuaShuInfo.RobotHuaShuOpeCount == 0 && domainStrTime > 0)
                             {
                                 Thread.Sleep(domainStrTime * 1000);
-                                string.Format("Wait_RobotHuaShu_Time_={0} send={1}", chatItem.Operator, chatItem.CustomerId, domainStrTime).Log();
+                                ErrorLog.AddLog(string.Format("Wait_RobotHuaShu_Time_={0} send={1}", chatItem.Operator, chatItem.CustomID, domainStrTime));
                             }
-                            GetRobotHuaShuAnswer(swtInfo, chatItem, chatItem.RobotHuaShuInfo.Question);
+                            DaoRobot.GetTuoGuanRobotHuaShuNew(swtInfo, chatItem, chatItem.RobotHuaShuInfo.Question);
                             chatItem.RobotHuaShuInfo.RobotHuaShuOpeCount++;
                             chatItem.RobotHuaShuInfo.HasNewQuestion = false;
                             // A question that differs from the last answered one moves the next
                             // send time into the past so the script may send at once.
                             if (chatItem.RobotHuaShuInfo.QuestionMsgId != chatItem.RobotHuaShuInfo.LastQuestionMsgId)
-                                chatItem.RobotHuaShuInfo.NextSendTime = DateTime.Now.AddMinutes(-1);
+                                chatItem.RobotHuaShuInfo.SendTime = DateTime.Now.AddMinutes(-1);
 
                             string sendStr = null;
                             bool isSendStr = false;
@@ -254,13 +256,13 @@ namespace EllaTec.Codes.Common
                             if (isSendStr)
                             {
                                 //主动推送的话术 先立即发送
-                                SendSwtMsgTuoGuan(swtInfo, chatItem, sendStr, null);
+                                DaoTuoGuanServer.SendSwtMsgTuoGuan(swtInfo, chatItem, sendStr, null);
 
                                 // When enabled, the first answer is queued as a follow-up question
                                 // after the proactive message.
                                 if (chatItem.RobotHuaShuInfo.AnswerList != null && chatItem.RobotHuaShuInfo.AnswerList.Count > 0)
                                 {
-                                    ModRobotHuaShu_Answer_FollowUpQuestion UpLink = (ModRobotHuaShu_Answer_FollowUpQuestion)chatItem.RobotHuaShuInfo.AnswerList[0];
+                                    ModRobotHuaShu_Answer_FollowUpQuestion UpLink = chatItem.RobotHuaShuInfo.AnswerList[0].GetFollowUpQuestion();
                                     if (UpLink != null && AsApplication.SystemSettingInfo.SystemParaSetting_CHat_New_FirstAddUpLink)
                                         chatItem.RobotHuaShuInfo.FollowUpQuestions.Add(UpLink);
                                 }
@@ -281,16 +283,16 @@ namespace EllaTec.Codes.Common
                         {
                             // Only follow-ups whose time has come are taken; a copy is iterated so
                             // items can be removed from the original list.
-                            var fqList = chatItem.RobotHuaShuInfo.FollowUpQuestions.Where(x => x.FollowUpQuestionTime <= DateTime.Now).ToList();
+                            var fqList = chatItem.RobotHuaShuInfo.FollowUpQuestions.Where(x => x.ScheduledSendTime <= DateTime.Now).ToList();
                             foreach (var fq in fqList)
                             {
                                 try
                                 {
-                                    ("SendFollowUpQuestion" + JsonConvert.SerializeObject(fq, Formatting.None)).Log();
+                                    ErrorLog.AddLog("SendFollowUpQuestion" + JsonConvert.SerializeObject(fq, Formatting.None));
                                     // A due follow-up is dropped even when the visitor is offline,
                                     // so it is never sent later.
-                                    if (chatItem.IsVisitorOnline)
-                                        SendSwtMsgTuoGuan(swtInfo, chatItem, fq.answer, null);
+                                    if (chatItem.IsInChat)
+                                        DaoTuoGuanServer.SendSwtMsgTuoGuan(swtInfo, chatItem, fq.Question, null);
                                     chatItem.RobotHuaShuInfo.FollowUpQuestions.Remove(fq);
                                 }
                                 catch (Exception ex)
@@ -302,11 +304,11 @@ namespace EllaTec.Codes.Common
                         #endregion
 
                         //机器人话术发送问题
-                        if (chatItem.RobotHuaShuInfo.NextSendTime > DateTime.Now || chatItem.RobotHuaShuInfo.IsSending)
+                        if (chatItem.RobotHuaShuInfo.SendTime > DateTime.Now || chatItem.RobotHuaShuInfo.IsSending)
                             continue;
 
                         #region 机器人发送话术
-                        SendMsg(chatItem, swtInfo, b);
+                        StartSendTuoGuanMsg(chatItem, swtInfo, b);
 
                         // "End" hands the chat back to the agent; the command and pending
                         // follow-ups are cleared only after the database confirms the change, so a
@@ -326,16 +328,18 @@ namespace EllaTec.Codes.Common
 
                         // AI replies are added after the scripted steps and answer the latest
                         // visitor or leave-message entry.
-                        if (swtInfo.AiReply.ToBool() && chatItem.AiSession.IsAvailable())
+                        // job stands nowhere: if (swtInfo.AiReply.ToBool() && chatItem.AiSession.IsAvailable())
+                        if (swtInfo.AiReply.ToBool())
                         {
                             var lastVisitorMsg = chatItem.ChatMsgList.GetLastOrDefaultItem(x => x.MsgSource == EnumMsgSource.Visitor || x.MsgSource == EnumMsgSource.LeaveMsg);
                             if (lastVisitorMsg != null)
                             {
-                                var aiAnswer = chatItem.AiSession.GetAnswer(lastVisitorMsg);
+                                // job stands nowhere: var aiAnswer = chatItem.AiSession.GetAnswer(lastVisitorMsg);
+                                string aiAnswer = null;
                                 if (!string.IsNullOrEmpty(aiAnswer))
                                 {
-                                    CustomLog.WriteLog(CustomLog.LogChannel.托管, "AiAnswer:" + aiAnswer);
-                                    SendSwtMsgTuoGuan(swtInfo, chatItem, aiAnswer, null);
+                                    CustomLog.AddLog(CustomLog.LogChannel.托管, "AiAnswer:" + aiAnswer);
+                                    DaoTuoGuanServer.SendSwtMsgTuoGuan(swtInfo, chatItem, aiAnswer, null);
                                 }
                             }
                         }

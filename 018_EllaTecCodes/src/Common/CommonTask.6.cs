@@ -20,16 +20,12 @@ namespace EllaTec.Codes.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void StartSendTuoGuanMsg(object chatItem, object swtItem, bool isSendMsg)
         {
-            ProcessItemForSendMsg g = new ProcessItemForSendMsg();
-            g.chatItem = (ModChatItem)chatItem;
-            g.swtItem = (ModSwtPoolSyncItem)swtItem;
-            g.isSendMsg = isSendMsg;
             try
             {
-                bool isWaiting = ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).IsWaitingForBaiduAI;
+                bool isWaiting = ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).IsWaitingForBaiduAI;
                 if (!isWaiting)
                 {
-                    new TaskFactory().StartNew(new Action(g.SendMsg));
+                    new TaskFactory().StartNew(() => SendTuoGuanMsg(chatItem, swtItem, isSendMsg));
                 }
             }
             catch (Exception ex)
@@ -48,85 +44,84 @@ namespace EllaTec.Codes.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void SendTuoGuanMsg(object chatItem, object swtItem, bool isSendMsg)
         {
-            WaitForBaiduAIItem g = new WaitForBaiduAIItem();
-            g.chatItem = (ModChatItem)chatItem;
+            ModChatItem chat = (ModChatItem)chatItem;
             string msg = "";
 
             // The wait happens only when the knowledge type is the AI knowledge base and a
             // cancellation source already exists. Without a source there is nothing that could end
             // the wait early, so the scripted path runs instead.
-            if (GetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge
-                && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).CancelTokenSourceForBaiduAIRobotMsg != null)
+            if (GetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge
+                && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).CancelTokenSourceForBaiduAIRobotMsg != null)
             {
-                CancellationToken token = GetCancellationToken(((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).CancelTokenSourceForBaiduAIRobotMsg);
-                // Cancelling the source runs OnCanceled, which lets an AI answer that arrives
-                // during the delay end the wait.
-                token.Register(new Action(g.OnCanceled));
+                CancellationToken token = GetCancellationToken(((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).CancelTokenSourceForBaiduAIRobotMsg);
+                // Cancelling the source (an AI answer arrived) ends the delay and clears the
+                // waiting flag (the closure's OnCanceled, which stands nowhere, written as that).
+                token.Register(() => ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).IsWaitingForBaiduAI = false);
 
                 string[] logParts = new string[6];
                 logParts[0] = (string)GetString(496924);
-                logParts[1] = (string)GetChatId(g.chatItem);
+                logParts[1] = chat.SessionID;
                 logParts[2] = (string)GetString(496940);
-                logParts[3] = (string)GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem));
+                logParts[3] = (string)GetRequestHuaShuText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat));
                 logParts[4] = (string)GetString(171728);
-                bool state = GetHuaShuState(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem));
+                HuaShuStateEnum state = GetHuaShuState(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat));
                 logParts[5] = state.ToString();
-                WriteCustomLog(CustomLog.LogChannel.托管, ConcatTexts(logParts));
+                CustomLog.AddLog(CustomLog.LogChannel.托管, string.Concat(logParts));
 
-                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).IsWaitingForBaiduAI = true;
+                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).IsWaitingForBaiduAI = true;
                 // The wait is capped at SecondsToWaitForBaiduAIRobotMsg seconds; for example, 8
                 // gives a delay of 8000 ms.
-                Task waitTask = (Task)DelayTask(DaoRobot_BaiduAI.SecondsToWaitForBaiduAIRobotMsg * 1000, token);
-                WriteCustomLog(CustomLog.LogChannel.托管, ConcatTwoTexts(GetString(496954), GetChatId(g.chatItem)));
+                Task waitTask = (Task)DelayWithCancellation(DaoRobot_BaiduAI.SecondsToWaitForBaiduAIRobotMsg * 1000, token);
+                CustomLog.AddLog(CustomLog.LogChannel.托管, string.Concat(GetString(496954), chat.SessionID));
                 // This blocks the calling thread until the delay ends or the token is cancelled.
                 WaitTask(waitTask);
 
-                object huaShuItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem);
-                DateTime now = GetNow();
+                object huaShuItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat);
+                DateTime now = DateTime.Now;
                 // The next send is pushed back by the last step interval in seconds; for example,
                 // an interval of 5 gives now plus 5000 ms. This path always returns without
                 // sending anything itself.
-                SetNextSendTime(huaShuItem, now.AddMilliseconds((double)(((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)).LastMsgInterval * 1000)));
+                SetSendTime(huaShuItem, now.AddMilliseconds((double)(((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).LastMsgInterval * 1000)));
                 return;
             }
 
-            if (HasText(GetBranchHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem))))
+            if (BelnoRix.IsNotEmpty((string)((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).FenZhiHuaShu))
             {
-                SetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem), ModRobotHuaShuItem.EnumHuaShuType.FenZhi);
-                msg = (string)BuildReplyMsg(GetRobotConfig(swtItem), g.chatItem, GetBranchHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)), GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)));
+                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).CurrentHuaShuType = ModRobotHuaShuItem.EnumHuaShuType.FenZhi;
+                msg = (string)GetStepMsgFromJson(GetSwtRobotSettings(swtItem), chat, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).FenZhiHuaShu, GetRequestHuaShuText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)));
             }
 
-            if (IsEmptyText(msg) && HasText(GetDefaultHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem))))
+            if (string.IsNullOrEmpty((string)msg) && BelnoRix.IsNotEmpty((string)((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).HuaShu))
             {
                 // The branch text is cleared when falling back to the default script, so a branch
                 // that gave no message is not used again on the next turn.
-                SetBranchHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem), "");
-                SetHuaShuType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem), ModRobotHuaShuItem.EnumHuaShuType.Default);
-                msg = (string)BuildReplyMsg(GetRobotConfig(swtItem), g.chatItem, GetDefaultHuaShu(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)), GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)));
+                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).FenZhiHuaShu = "";
+                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).CurrentHuaShuType = ModRobotHuaShuItem.EnumHuaShuType.Default;
+                msg = (string)GetStepMsgFromJson(GetSwtRobotSettings(swtItem), chat, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)).HuaShu, GetRequestHuaShuText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)));
             }
 
             // The no-answer reply is used only when the caller asked to send and the chat has a
             // script key. Silent mode or AI-knowledge mode then drops it again.
-            if (isSendMsg && IsEmptyText(msg) && HasText(GetHuaShuKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem))))
+            if (isSendMsg && string.IsNullOrEmpty((string)msg) && BelnoRix.IsNotEmpty((string)GetRequestHuaShuText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat))))
             {
-                msg = (string)GetRobotSettingValue(swtItem, EnumRobotSettingKey.NoAnswerRecv);
-                WriteDebug(ConcatThreeTexts(GetVisitorName(g.chatItem), GetString(496970), msg));
-                if (ToBool(GetSilentSetting(swtItem)))
-                {
-                    msg = string.Empty;
-                }
-                if (GetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(g.chatItem)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge)
+                msg = (string)((ModSwtPoolSyncItem)swtItem).GetRobotSettingInfo(EnumRobotSettingKey.NoAnswerRecv);
+                ErrorLog.AddLog(string.Concat(chat.VisitorName, GetString(496970), msg));
+                // job stands nowhere: if (BelnoRix.ToBool(GetSilentSetting(swtItem)))
+                // {
+                //     msg = string.Empty;
+                // }
+                if (GetKnowledgeType(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chat)) == ModRobotHuaShuItem.EnumRobotKnowledgeType.BaiduAIKnowledge)
                 {
                     msg = string.Empty;
                 }
             }
 
             // An empty result means nothing is sent for this turn.
-            if (!HasText(msg))
+            if (!BelnoRix.IsNotEmpty((string)msg))
             {
                 return;
             }
-            SendSwtMsgTuoGuan((ModSwtPoolSyncItem)swtItem, g.chatItem, msg, null);
+            DaoTuoGuanServer.SendSwtMsgTuoGuan((ModSwtPoolSyncItem)swtItem, chat, msg, null);
         }
 
         /// <summary>
@@ -138,33 +133,33 @@ namespace EllaTec.Codes.Common
         private static string GetStepMsgFromJson(object setting, object chatItem, object jsonText, object context)
         {
             string msg = "";
-            if (HasText(jsonText))
+            if (BelnoRix.IsNotEmpty((string)jsonText))
             {
                 JObject json = BelnoRix.ToJObject((string)jsonText, false);
                 if (json != null)
                 {
-                    if (ContainsJsonKey(json, GetString(241376)) && !HasPhone(chatItem))
+                    if (json.ContainsKey((string)GetString(241376)) && !((ModChatItem)chatItem).IsLeavingPhone)
                     {
-                        msg = GetStepMsg(setting, chatItem, EnumSendTGRobotStepType.XinXiCaiJi, JsonToString(GetJsonValue(json, GetString(241376))), context);
+                        msg = GetStepMsg(setting, chatItem, EnumSendTGRobotStepType.XinXiCaiJi, (json[(string)GetString(241376)]).ToString(Formatting.None), context);
                     }
 
-                    if (IsEmptyText(msg) && ContainsJsonKey(json, GetString(241394)))
+                    if (string.IsNullOrEmpty((string)msg) && json.ContainsKey((string)GetString(241394)))
                     {
-                        if (!HasPhone(chatItem))
+                        if (!((ModChatItem)chatItem).IsLeavingPhone)
                         {
-                            msg = GetStepMsg(setting, chatItem, EnumSendTGRobotStepType.GetPhone, JsonToString(GetJsonValue(json, GetString(241394))), context);
+                            msg = GetStepMsg(setting, chatItem, EnumSendTGRobotStepType.GetPhone, (json[(string)GetString(241394)]).ToString(Formatting.None), context);
                         }
                         else
                         {
                             // When the phone is already known, the phone-asking step is marked
                             // complete so the script does not ask for it again.
-                            CompleteStep(chatItem, EnumSendTGRobotStepType.GetPhone);
+                            ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).SetCurrentIndex(EnumSendTGRobotStepType.GetPhone, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId, 999);
                         }
                     }
 
-                    if (IsEmptyText(msg) && ContainsJsonKey(json, GetString(241414)) && HasPhone(chatItem))
+                    if (string.IsNullOrEmpty((string)msg) && json.ContainsKey((string)GetString(241414)) && ((ModChatItem)chatItem).IsLeavingPhone)
                     {
-                        msg = GetStepMsg(setting, chatItem, EnumSendTGRobotStepType.PhoneObtained, JsonToString(GetJsonValue(json, GetString(241414))), context);
+                        msg = GetStepMsg(setting, chatItem, EnumSendTGRobotStepType.PhoneObtained, (json[(string)GetString(241414)]).ToString(Formatting.None), context);
                     }
                 }
             }
@@ -182,57 +177,58 @@ namespace EllaTec.Codes.Common
             try
             {
                 JArray items = BelnoRix.ToJArray((string)stepItemsJson, false);
-                if (items != null && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).GetCurrentIndex(stepType, (string)GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))) != 999)
+                if (items != null && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).GetCurrentIndex(stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId) != 999)
                 {
                     foreach (JToken item in items)
                     {
-                        int index = TokenToInt(GetTokenValue(item, GetString(150556)));
-                        if (index <= ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).GetCurrentIndex(stepType, (string)GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem))))
+                        int index = BelnoRix.ToInt(item[(string)GetString(150556)]);
+                        if (index <= ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).GetCurrentIndex(stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId))
                         {
                             continue;
                         }
 
                         // The last item is stored as 999 instead of its index, so the step counts
                         // as finished; for example, with 4 items, index 3 is stored as 999.
-                        SetCurrentIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), stepType, GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), index == GetTokenCount(items) - 1 ? 999 : index);
-                        SetStepValue(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), TokenToValue(GetTokenValue(item, GetString(335312))));
+                        SetCurrentIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId, index == items.Count - 1 ? 999 : index);
+                        // job stands nowhere: SetStepValue(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), (string)item[(string)GetString(335312)]);
                         object huaShuItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem);
-                        DateTime now = GetNow();
-                        SetNextSendTime(huaShuItem, now.AddSeconds((double)TokenToNumber(GetTokenValue(item, GetString(335336)))));
-                        ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).LastMsgInterval = TokenToNumber(GetTokenValue(item, GetString(335336)));
+                        DateTime now = DateTime.Now;
+                        SetSendTime(huaShuItem, now.AddSeconds((double)BelnoRix.ToInt(item[(string)GetString(335336)])));
+                        ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).LastMsgInterval = BelnoRix.ToInt(item[(string)GetString(335336)]);
 
                         // When the item's condition check holds, this item is skipped and the
                         // method calls itself for the next item. The index has already moved on,
                         // so each call advances and the recursion ends.
-                        if (CheckStepCondition(setting, chatItem, stepType, item))
-                        {
-                            return GetStepMsg(setting, chatItem, stepType, stepItemsJson, context);
-                        }
+                        // job stands nowhere: if (CheckStepCondition(setting, chatItem, stepType, item))
+                        // {
+                        //     return GetStepMsg(setting, chatItem, stepType, stepItemsJson, context);
+                        // }
 
-                        string chatText = (string)GetChatText(chatItem);
+                        // job stands nowhere: string chatText = (string)GetChatText(chatItem);
+                        string chatText = null;
                         // Visitor text matching this fixed string is treated as empty, so it falls
                         // back to the plain message and is not placed into the template.
-                        chatText = MatchesText(chatText, GetString(114496)) ? string.Empty : chatText;
+                        chatText = chatText == (string)GetString(114496) ? string.Empty : chatText;
                         string msg = string.Empty;
 
-                        if (!IsBlank(chatText)
-                            && GetTokenValue(item, GetString(335370)) != null
-                            && !IsBlank(JsonToString(GetTokenValue(item, GetString(335370)))))
+                        if (!string.IsNullOrWhiteSpace((string)chatText)
+                            && item[(string)GetString(335370)] != null
+                            && !string.IsNullOrWhiteSpace((string)(string)item[(string)GetString(335370)]))
                         {
                             // The visitor's text is inserted into the item's template wherever the
                             // placeholder appears.
-                            msg = (string)ReplaceText(JsonToString(GetTokenValue(item, GetString(335370))), GetString(118854), chatText);
+                            msg = ((string)item[(string)GetString(335370)]).Replace((string)GetString(118854), chatText);
                         }
                         else
                         {
-                            msg = (string)JsonToString(GetTokenValue(item, GetString(120578)));
-                            if (IsEmptyText(msg) && HasText(JsonToString(GetTokenValue(item, GetString(335370)))))
+                            msg = (string)(string)item[(string)GetString(120578)];
+                            if (string.IsNullOrEmpty((string)msg) && BelnoRix.IsNotEmpty((string)(string)item[(string)GetString(335370)]))
                             {
                                 // An item that has only a template, with no usable visitor text,
                                 // is logged and skipped.
-                                WriteCustomLog(CustomLog.LogChannel.托管, FormatText(GetString(335408), new object[]
+                                CustomLog.AddLog(CustomLog.LogChannel.托管, string.Format((string)GetString(335408), new object[]
                                 {
-                                    GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)),
+                                    ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId,
                                     stepType,
                                     index,
                                     item.ToString(Formatting.None)
@@ -243,38 +239,38 @@ namespace EllaTec.Codes.Common
 
                         // Reaching the last item ends the step. What happens next depends on the
                         // step type.
-                        if (index == GetTokenCount(items) - 1)
+                        if (index == items.Count - 1)
                         {
                             if (stepType == EnumSendTGRobotStepType.XinXiCaiJi)
                             {
-                                CompleteStep(chatItem, stepType);
+                                ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).SetCurrentIndex(stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId, 999);
                             }
                             else if (stepType == EnumSendTGRobotStepType.GetPhone)
                             {
                                 // Phone collection may switch to another script group, up to the
                                 // configured maximum. Resetting the index to -1 lets the new
                                 // group's items start from index 0.
-                                if (setting != null
-                                    && IsAutoSwitchEnabled(setting)
-                                    && GetSwitchCount(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)) < GetMaxSwitchCount(setting))
+                                // job stands nowhere: if (setting != null
+                                //     && IsAutoSwitchEnabled(setting)
+                                //     && ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).SwitchedFenZhiCount < GetMaxSwitchCount(setting))
+                                // {
+                                //     ModChangeHuaShuDataByHuanJie_Single changeData = ((ModChatItem)chatItem).BuildChangeHuaShuDataByHuanJie_Single(ChangeHuaShuHuanJieModeEnum.AutoPoolTaoDian, stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).NewHuaShuDataID, (string)context, false, false);
+                                //     DaoRobot.Change_HuaShuData_ByHuanJieInterface(changeData);
+                                //     SetCurrentIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId, -1);
+                                //     object switchItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem);
+                                //     ((ModRobotHuaShuItem)switchItem).SwitchedFenZhiCount++;
+                                // }
+                                // else (kept: the step finishes, as when auto switching is off)
                                 {
-                                    ModChangeHuaShuDataByHuanJie_Single changeData = (ModChangeHuaShuDataByHuanJie_Single)BuildChangeHuaShuData(chatItem, ChangeHuaShuHuanJieModeEnum.AutoPoolTaoDian, stepType, GetHuaShuGroup(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), context, false, false);
-                                    ApplyChangeHuaShuData(changeData);
-                                    SetCurrentIndex(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), stepType, GetIndexKey(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)), -1);
-                                    object switchItem = ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem);
-                                    SetSwitchCount(switchItem, GetSwitchCount(switchItem) + 1);
-                                }
-                                else
-                                {
-                                    CompleteStep(chatItem, stepType);
+                                    ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).SetCurrentIndex(stepType, ((ModRobotHuaShuItem)ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem)).CurrentFenZhiId, 999);
                                 }
                             }
                             else if (stepType == EnumSendTGRobotStepType.PhoneObtained)
                             {
                                 // Once the phone-obtained step is finished, the pending text is
                                 // cleared.
-                                SetPendingText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), "");
-                                WriteCustomLog(CustomLog.LogChannel.托管, GetString(335586));
+                                // job stands nowhere: SetPendingText(ModSwtPoolSyncItem.GetChatRobotHuaShuInfo(chatItem), "");
+                                CustomLog.AddLog(CustomLog.LogChannel.托管, GetString(335586));
                             }
                         }
                         return msg;

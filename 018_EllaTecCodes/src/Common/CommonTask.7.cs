@@ -79,7 +79,7 @@ namespace EllaTec.Codes.Common
                         // The agent is added to the recipients only when the list holds the OnLine
                         // marker. The list is shared across the loop, so an agent added here stays
                         // in it for later chats.
-                        if (tempFindUserIDList.Contains(EnumAppType.OnLine.ToString()))
+                        if (tempFindUserIDList.Contains(EnumSwtActKind.OnLine.ToString()))
                         {
                             tempFindUserIDList.Add(chatItem.Operator);
                         }
@@ -187,7 +187,7 @@ namespace EllaTec.Codes.Common
                             MsgContent = msgContent,
                             tfc_parameter = "产品ID:" + chatItem.AppID + Environment.NewLine + "访客ID:" + visitorId + Environment.NewLine + "客服ID:" + chatItem.Operator + Environment.NewLine
                         })
-                        , BelnoRix.ToListString(tempFindUserIDList), chatItem.SessionID, ((int)chatItem.AppType).ToString(), msgJArray);
+                        , BelnoRix.ToListString(tempFindUserIDList, ","), chatItem.SessionID, ((int)chatItem.AppType).ToString(), msgJArray);
 
                         // Clearing the pending id makes each message notify at most once; a chat
                         // whose message was not found keeps its id and is checked again.

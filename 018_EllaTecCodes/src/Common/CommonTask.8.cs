@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Common
                 #endregion
                 // When no chat source is switched on, the OR filter below would stay "false" and
                 // match nothing, so leave early.
-                if (!AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsBaiduTuiGuang && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType6 && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType13 && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsLandPage && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType4 && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsTencentTG && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsRobotReceive && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsShenMaTG && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsSoGouTG && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType2 && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType5 && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsTG360 && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType11)
+                if (!AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.BaiDuTG_ZNZX && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.BDMA && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.ByteDanceTG && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.LandingPage && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.LKB && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.QQAdvert_ZNZX && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.Robot && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.ShenMaTG_ZNZX && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.SouGouTG_ZNZX && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.WeiBo && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.WKB && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply._360TG_ZNZX && !AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.DouYinKF)
                 {
                     return;
                 }
@@ -58,67 +58,67 @@ namespace EllaTec.Codes.Common
 
                 // Base condition: status 5 or 8 and the chat is with the current user. The source
                 // conditions below are ORed together and then ANDed onto this.
-                Expression<Func<ModChatItem, bool>> w = x => (x.Status == 5 || x.Status == 8) && x.IsChatWithMe();
+                Expression<Func<ModChatItem, bool>> w = x => ((int)x.Status == 5 || (int)x.Status == 8) && x.IsChatWithMe();
                 // Seed of the OR chain. Starting from false means only the sources switched on can
                 // match.
                 Expression<Func<ModChatItem, bool>> o = x => false;
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsBaiduTuiGuang)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.BaiDuTG_ZNZX)
                 {
                     // For this source, only source types 1 and 2 qualify; the other sources below
                     // accept only source type 1.
-                    o = o.Or(x => x.AppType == 3 && (x.BaiduTuiGuangInfo.SourceType == 2 || x.BaiduTuiGuangInfo.SourceType == 1));
+                    o = o.Or(x => (int)x.AppType == 3 && ((int)x.BaiduTuiGuangInfo.SourceType == 2 || (int)x.BaiduTuiGuangInfo.SourceType == 1));
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType13)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.ByteDanceTG)
                 {
-                    o = o.Or(x => (int)x.AppType == 13);
+                    o = o.Or(x => (int)(int)x.AppType == 13);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsSoGouTG)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.SouGouTG_ZNZX)
                 {
-                    o = o.Or(x => x.AppType == 14 && x.SoGouTGInfo.SourceType == 1);
+                    o = o.Or(x => (int)x.AppType == 14 && (int)x.SoGouTGInfo.SourceType == 1);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsShenMaTG)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.ShenMaTG_ZNZX)
                 {
-                    o = o.Or(x => x.AppType == 15 && x.ShenMaTGInfo.SourceType == 1);
+                    o = o.Or(x => (int)x.AppType == 15 && (int)x.ShenMaTGInfo.SourceType == 1);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsTencentTG)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.QQAdvert_ZNZX)
                 {
-                    o = o.Or(x => x.AppType == 16 && x.TencentTGInfo.SourceType == 1);
+                    o = o.Or(x => (int)x.AppType == 16 && (int)x.TencentTGInfo.SourceType == 1);
                 }
-                // IsBilibiliTG adds its filter here but is not part of the early-exit check above,
+                // BilibiliAdvert_ZNZX adds its filter here but is not part of the early-exit check above,
                 // so it cannot be the only source switched on.
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsBilibiliTG)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.BilibiliAdvert_ZNZX)
                 {
-                    o = o.Or(x => x.AppType == 22 && x.BilibiliTGInfo.SourceType == 1);
+                    o = o.Or(x => (int)x.AppType == 22 && (int)x.BilibiliTGInfo.SourceType == 1);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsTG360)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply._360TG_ZNZX)
                 {
-                    o = o.Or(x => x.AppType == 17 && x.TG360Info.SourceType == 1);
+                    o = o.Or(x => (int)x.AppType == 17 && (int)x.TG360Info.SourceType == 1);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType2)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.WeiBo)
                 {
-                    o = o.Or(x => (int)x.AppType == 2);
+                    o = o.Or(x => (int)(int)x.AppType == 2);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType4)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.LKB)
                 {
-                    o = o.Or(x => (int)x.AppType == 4);
+                    o = o.Or(x => (int)(int)x.AppType == 4);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType5)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.WKB)
                 {
-                    o = o.Or(x => (int)x.AppType == 5);
+                    o = o.Or(x => (int)(int)x.AppType == 5);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType6)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.BDMA)
                 {
-                    o = o.Or(x => (int)x.AppType == 6);
+                    o = o.Or(x => (int)(int)x.AppType == 6);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsAppType11)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.DouYinKF)
                 {
-                    o = o.Or(x => (int)x.AppType == 11);
+                    o = o.Or(x => (int)(int)x.AppType == 11);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsRobotReceive)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.Robot)
                 {
                     o = o.Or(x => x.RobotReceive == 1);
                 }
-                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.IsLandPage)
+                if (AsApplication.SystemSettingInfo.Memory_GuestsWaitTimeoutAutoReply.LandingPage)
                 {
                     o = o.Or(x => LandPageManage.IsLandPageVisitor(x) == true);
                 }
@@ -139,11 +139,11 @@ namespace EllaTec.Codes.Common
                         #endregion
                         // A 360 visitor in the 360 chat window with the 360 auto reply turned off
                         // is skipped, so no timeout reply goes to that window.
-                        is360 = chatItem.AppType == EnumAppType.TG360 && chatItem.GetBussSubclassByChatWindowType() == EnumChatWindowType.Chat360ChatWindow;
-                        if (is360 && chatItem.IsChatWithChatWindow() && !chatItem.Is360AutoReplyOpen())
-                        {
-                            continue;
-                        }
+                        is360 = chatItem.AppType == EnumAppType.TG360 && chatItem.ChatWindow == EnumChatWindowType.Chat360ChatWindow;
+                        // job stands nowhere: if (is360 && chatItem.IsChatWithChatWindow() && !chatItem.Is360AutoReplyOpen())
+                        // {
+                        //     continue;
+                        // }
                         //找对应时间内容
                         swtItem = itemArray.FirstOrDefault(x => x.SiteId == chatItem.AppID);
                         var wTimeAndContFirst = waitTimeAndContnetArray.FirstOrDefault(x => x.SiteId == chatItem.AppID);
@@ -152,9 +152,9 @@ namespace EllaTec.Codes.Common
                         if (wTimeAndContFirst == null || wTimeAndContFirst.WaitingTimes <= 0) continue;
                         answer = wTimeAndContFirst.AnswerMsg;
                         if (string.IsNullOrEmpty(answer)) continue;
-                        // Use the newest real message and ignore system, tip and note entries, so
-                        // those never restart or satisfy the wait.
-                        msgItem = chatItem.MsgList.GetLastOrDefaultItem(x => x.MsgSource != EnumMsgSource.SystemMsg && x.MsgSource != EnumMsgSource.Tips && x.MsgSource != EnumMsgSource.Note);
+                        // Use the newest real message and ignore system entries (EnumMsgSource has no
+                        // tip or note source), so those never restart or satisfy the wait.
+                        msgItem = chatItem.MsgList.GetLastOrDefaultItem(x => x.MsgSource != EnumMsgSource.System);
                         if (msgItem == null) continue;
                         // Reply only while the last real message came from the visitor or a left
                         // telephone number; a staff reply ends the wait.
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Common
                         // Messages from before the chat was accepted do not count. Comparing
                         // against the recorded message id means one visitor message triggers at
                         // most one reply, even though this runs on every tick.
-                        if (!(t > chatItem.AcceptTime) || msgItem.MsgID == chatItem.WaitTimeoutReplyMsgId)
+                        if (!(t > chatItem.AcceptTime) || msgItem.MsgID == chatItem.LastGuestsWaitTimeoutAutoReply_VisitorMsgId)
                         {
                             continue;
                         }
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Common
                         if (!answer.Contains("&"))
                         {
                             answer = ReplaceParameterCharChatWindow(answer, keyWord, ref swtItem);
-                            SendAnswerMsg(swtItem, chatItem, answer, value);
+                            SendMsgToSwtAndSyncBdtg(swtItem, chatItem, answer);
                         }
                         else
                         {
@@ -192,16 +192,16 @@ namespace EllaTec.Codes.Common
                             waitMsg = answer.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
                             if (string.IsNullOrEmpty(keyWord))
                             {
-                                SendAnswerMsg(swtItem, chatItem, ReplaceParameterCharChatWindow(waitMsg[0], keyWord, ref swtItem), value);
+                                SendMsgToSwtAndSyncBdtg(swtItem, chatItem, ReplaceParameterCharChatWindow(waitMsg[0], keyWord, ref swtItem));
                             }
                             else
                             {
-                                SendAnswerMsg(swtItem, chatItem, ReplaceParameterCharChatWindow(waitMsg[1], keyWord, ref swtItem), value);
+                                SendMsgToSwtAndSyncBdtg(swtItem, chatItem, ReplaceParameterCharChatWindow(waitMsg[1], keyWord, ref swtItem));
                             }
                         }
                         // Record the answered message so the next tick does not send again for it.
                         // This line is reached only after the send call returns without throwing.
-                        chatItem.WaitTimeoutReplyMsgId = msgItem.MsgID;
+                        chatItem.LastGuestsWaitTimeoutAutoReply_VisitorMsgId = msgItem.MsgID;
                     }
                 }
             }

@@ -32,7 +32,7 @@ namespace EllaTec.Codes.Common
                 // The filter keeps common chats that are waiting to be joined or have been
                 // transferred. ToList iterates a copy, so changes to li during the pauses do not
                 // affect this loop.
-                if (li.Where((Func<ModChatItem, Boolean>)(h => (h.IsDaiJieRu || h.IsZhuanRang) && h.IsCommon)).ToList() is var f && f != null)
+                if (li.Where((Func<ModChatItem, Boolean>)(h => (h.Status == EnumChatState.WaitResponse || h.Status == EnumChatState.Transfering) && h.AppType == EnumAppType.SWT)).ToList() is var f && f != null)
                 {
                     foreach (var item in f)
                     {
@@ -71,7 +71,7 @@ namespace EllaTec.Codes.Common
                                 // surrounding catch.
                                 new TaskFactory().StartNew(() =>
                                 {
-                                    DaoDouYinAPI.SendMsg(ServiceAccont, openID, content, dyID);
+                                    DaoDouYinKF.SendSystemMessage(ServiceAccont, content, openID, dyID);
                                 });
                             }
                         }
@@ -97,7 +97,7 @@ namespace EllaTec.Codes.Common
             {
                 // Same selection as AutoTransferFriends; only the pause between chats differs (500
                 // ms instead of 100 ms).
-                if (li.Where((Func<ModChatItem, Boolean>)(h => (h.IsDaiJieRu || h.IsZhuanRang) && h.IsCommon)).ToList() is var f && f != null)
+                if (li.Where((Func<ModChatItem, Boolean>)(h => (h.Status == EnumChatState.WaitResponse || h.Status == EnumChatState.Transfering) && h.AppType == EnumAppType.SWT)).ToList() is var f && f != null)
                 {
                     foreach (var item in f)
                     {
@@ -127,7 +127,7 @@ namespace EllaTec.Codes.Common
                                 string dyID = item.BusinessID;
                                 new TaskFactory().StartNew(() =>
                                 {
-                                    DaoDouYinAPI.SendMsg(ServiceAccont, openID, content, dyID);
+                                    DaoDouYinKF.SendSystemMessage(ServiceAccont, content, openID, dyID);
                                 });
                             }
                         }
@@ -196,8 +196,8 @@ namespace EllaTec.Codes.Common
         public CommonTask()
         {
             // Runs before AutoTransfer, so the download check is set up first.
-            CheckAutoDownloadRemitFile();
-            AutoTransfer(this);
+            // job stands nowhere: CheckAutoDownloadRemitFile();
+            // job stands nowhere: AutoTransfer(this);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -30,23 +30,23 @@ namespace EllaTec.Codes.Common
             string imgBase64 = "";
             try
             {
-                string imgToolPath = Application.StartupPath + LRLanguage.vws40V4hwNo(498382);
+                string imgToolPath = Application.StartupPath + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498382);
                 if (!File.Exists(imgToolPath))
                 {
                     // A missing tool is reported through the message only; the process is never
                     // started and the result stays false.
-                    msg = LRLanguage.vws40V4hwNo(498434);
+                    msg = gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498434);
                 }
                 else
                 {
                     Process exep = new Process();
                     exep.StartInfo.FileName = imgToolPath;
-                    exep.StartInfo.Arguments = LRLanguage.vws40V4hwNo(498454) + HttpUtility.UrlEncode(SystemPara.LocalDataPath);
+                    exep.StartInfo.Arguments = gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498454) + HttpUtility.UrlEncode(SystemPara.LocalDataPath);
                     exep.Start();
                     // The call blocks until the capture tool exits, so the output file is only
                     // read after the tool has finished writing it.
                     exep.WaitForExit();
-                    var imgPath = SystemPara.LocalDataPath + LRLanguage.vws40V4hwNo(498464);
+                    var imgPath = SystemPara.LocalDataPath + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498464);
                     // No file after the tool exits leaves result false with an empty message,
                     // which is distinct from the missing-tool and exception cases.
                     var inherit = File.Exists(imgPath);
@@ -69,12 +69,12 @@ namespace EllaTec.Codes.Common
             {
                 // Any failure is logged and turned into a message instead of propagating, so the
                 // caller always receives a result object.
-                ErrorLog.AddErrorLog(ex, LRLanguage.vws40V4hwNo(498488));
-                msg = LRLanguage.vws40V4hwNo(498554);
+                ErrorLog.AddErrorLog(ex, gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498488));
+                msg = gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498554);
             }
-            resultJO.Add(LRLanguage.vws40V4hwNo(9620), result);
-            resultJO.Add(LRLanguage.vws40V4hwNo(12008), msg);
-            resultJO.Add(LRLanguage.vws40V4hwNo(19866), imgBase64);
+            resultJO.Add(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(9620), result);
+            resultJO.Add(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(12008), msg);
+            resultJO.Add(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(19866), imgBase64);
             return resultJO;
 
         }

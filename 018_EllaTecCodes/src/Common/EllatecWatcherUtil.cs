@@ -77,7 +77,17 @@ namespace EllaTec.Codes.Common
             /// <summary>
             /// жјгТњХт»їТхютгФтцёТ┤ЁТЌѓТЂЕжљћ?
             /// </summary>
-            heartbeat_failure
+            heartbeat_failure,
+
+            /// <summary>
+            /// A seat's login result for the login form of the service-side watcher (CommonTask.AfterSwtLogonForSer).
+            /// </summary>
+            UpdateInspectorStatus_for_xrLoginForm,
+
+            /// <summary>
+            /// A message the watcher hands on to its client (CommonTask.AfterSwtLogonForSer sends the full login result).
+            /// </summary>
+            SendMsgToXrClient
         }
 
     }

@@ -1,4 +1,5 @@
-// The JSON keys of the robot server requests and answers in DaoRobot.5 (LRLang.X and LRLang.S, compared with token values, are no key names and stay missing).
+// The JSON keys of the robot server requests and answers in DaoRobot.5; LRLang.X and LRLang.S, compared with token values,
+// are no key names: their hidden values answer a placeholder made from their name (ruling 7).
 // the holder stands nowhere in the repo; each key is the name the code gives it.
 namespace EllaTec.Codes
 {
@@ -27,5 +28,7 @@ namespace EllaTec.Codes
         public const string userid = "userid";
         public const string userinput = "userinput";
         public const string wordach = "wordach";
+        public const string X = "#LRLang.X";
+        public const string S = "#LRLang.S";
     }
 }

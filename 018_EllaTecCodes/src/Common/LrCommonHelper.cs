@@ -15,6 +15,31 @@ namespace EllaTec.Codes.Common
     /// </summary>
     public class LrCommonHelper
     {
+        /// <summary>
+        /// Whether the url is already known to the client (CefAsyncHome.8 JsSearchRepeat, beside JsSearchNew which searches
+        /// the open chats): true when a chat of AsApplication.ChatList has it as its visitor's first url or as a track's
+        /// page url; false for an empty url.
+        /// </summary>
+        public static bool IsRepeatUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return false;
+            }
+            foreach (ModChatItem chat in AsApplication.ChatList.GetList())
+            {
+                if (chat.SwtVisitorInfo != null && string.Equals(chat.SwtVisitorInfo.FirstURL, url, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+                if (chat.SwtTrackInfos != null && chat.SwtTrackInfos.Any(t => t != null && string.Equals(t.PageUrl, url, StringComparison.OrdinalIgnoreCase)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void VerifyChatAndSite(string sessionid, out ModChatItem chatItem, out ModSwtPoolSyncItem swtItem)
         {

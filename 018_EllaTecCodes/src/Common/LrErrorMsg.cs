@@ -15,6 +15,14 @@ namespace EllaTec.Codes.Common
         public static readonly string NoChatMsg;
         public static readonly string NoSite;
         public static readonly string Error;
+        public static readonly string CrossSiteExists;
+        public static readonly string SiteIdEmpty;
+        public static readonly string BdtgSourceOutClosed;
+        public static readonly string SogouZnzxNotSupport;
+        public static readonly string ChatRepeat;
+        public static readonly string NotHasPermission;
+        public static readonly string AppTypeIsDifferent;
+        public static readonly string NotFindVideo;
         /// <summary>
         /// 静态变量的构造函数
         /// </summary>
@@ -27,6 +35,14 @@ namespace EllaTec.Codes.Common
             NoSite = "";
             NoChat = "";
             NoChatMsg = "";
+            CrossSiteExists = "";
+            SiteIdEmpty = "";
+            BdtgSourceOutClosed = "";
+            SogouZnzxNotSupport = "";
+            ChatRepeat = "";
+            NotHasPermission = "";
+            AppTypeIsDifferent = "";
+            NotFindVideo = "";
         }
     }
 }

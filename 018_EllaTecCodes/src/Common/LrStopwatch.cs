@@ -90,10 +90,10 @@ namespace EllaTec.Codes.Common
             switch (sourceType)
             {
                 case EnumStopwatchSourceType.Http:
-                    ErrorLog.AddLog(string.Format(LRLanguage.vws40V4hwNo(498624), _value, interval));
+                    ErrorLog.AddLog(string.Format(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498624), _value, interval));
                     break;
                 default:
-                    ErrorLog.AddLog(string.Format(LRLanguage.vws40V4hwNo(498672), _curApiSign, _value, interval));
+                    ErrorLog.AddLog(string.Format(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(498672), _curApiSign, _value, interval));
                     break;
             }
 

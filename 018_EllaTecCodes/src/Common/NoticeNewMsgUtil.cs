@@ -286,7 +286,7 @@ namespace EllaTec.Codes.Common
                 // and visitor handlers play their paths without this check.
                 if (BelnoRix.IsNotEmpty(swtItem.SwtSettingInfo.guestmsg_contact_Sound))
                 {
-                    PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.guestmsg_contact_Sound);
+                    AudioPlayerUtil.Play(swtItem.SwtSettingInfo.guestmsg_contact_Sound);
                 }
             }
             //自动打开窗口
@@ -308,7 +308,7 @@ namespace EllaTec.Codes.Common
             {
                 if (swtItem.SwtSettingInfo.Remind_NewRobotChat_PlaySound)
                 {
-                    PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_NewRobotChat_Sound);
+                    AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_NewRobotChat_Sound);
                 }
             }
             //启动任务栏闪烁
@@ -336,7 +336,7 @@ namespace EllaTec.Codes.Common
             {
                 // Uses the same transfer sound settings as transfers and invitations, so a
                 // timed-out transfer sounds exactly like a new one.
-                PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_Transfer_Sound);
+                AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_Transfer_Sound);
             }
         }
 
@@ -350,11 +350,11 @@ namespace EllaTec.Codes.Common
                 // Remind_NewChat_PlaySound switch.
                 if (NewChatCount > 0)
                 {
-                    PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_NewChat_Sound);
+                    AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_NewChat_Sound);
                 }
                 else if (NewRobotToMeCount > 0)
                 {
-                    PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_NewRobotToMeChat_Sound);
+                    AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_NewRobotToMeChat_Sound);
                 }
             }
             //启动任务栏闪烁
@@ -383,7 +383,7 @@ namespace EllaTec.Codes.Common
             //播放声音提示
             if (swtItem.SwtSettingInfo.Remind_Transfer_PlaySound)
             {
-                PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_Transfer_Sound);
+                AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_Transfer_Sound);
             }
             //启动任务栏闪烁
             if (swtItem.SwtSettingInfo.Remind_Transfer_NotifyIconFlash)
@@ -413,7 +413,7 @@ namespace EllaTec.Codes.Common
             {
                 if (BelnoRix.IsNotEmpty(swtItem.SwtSettingInfo.guestmsg_contact_robot_Sound))
                 {
-                    PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.guestmsg_contact_robot_Sound);
+                    AudioPlayerUtil.Play(swtItem.SwtSettingInfo.guestmsg_contact_robot_Sound);
                 }
             }
             //自动打开窗口
@@ -446,7 +446,7 @@ namespace EllaTec.Codes.Common
             //播放声音提示
             if (swtItem.SwtSettingInfo.Remind_NewVisitor_PlaySound)
             {
-                PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_NewVisitor_Sound);
+                AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_NewVisitor_Sound);
             }
             //启动任务栏闪烁
             if (swtItem.SwtSettingInfo.Remind_NewVisitor_NotifyIconFlash)
@@ -475,7 +475,7 @@ namespace EllaTec.Codes.Common
             //播放声音提示
             if (swtItem.SwtSettingInfo.Remind_GuestMsg_PlaySound)
             {
-                PlaySoundUtil.PlaySoundFile(swtItem.SwtSettingInfo.Remind_GuestMsg_Sound);
+                AudioPlayerUtil.Play(swtItem.SwtSettingInfo.Remind_GuestMsg_Sound);
                 // Logged only when the play flag is set. The tag lets this entry be paired with
                 // the list logged for the same call.
                 CustomLog.AddLog(CustomLog.LogChannel.新消息通知, "访客消息提示音已播放 " + strFormat4NickName);

@@ -23,9 +23,9 @@ namespace EllaTec.Codes.Common
             string strUrlParam;
             try
             {
-                ModSwtPoolSyncItem swtSiteInfo = AsApplication.SwtTaskList.SingleOrDefault(m => m.SiteID == siteId && m.ManagerID == userId);
-                bool isOut_k29 = swtSiteInfo.IsOutDataByUserID(EnumOperatorPurview.k29);
-                bool isOut_k50 = swtSiteInfo.IsOutDataByUserID(EnumOperatorPurview.k50);
+                ModSwtPoolSyncItem swtSiteInfo = AsApplication.SwtTaskList.Get(siteId, userId);
+                bool isOut_k29 = SwtPurviewUtil.CheckOperatorPurview(swtSiteInfo, EnumOperatorPurview.k29);
+                bool isOut_k50 = SwtPurviewUtil.CheckOperatorPurview(swtSiteInfo, EnumOperatorPurview.k50);
                 if (string.IsNullOrEmpty(awakeFlag))
                 {
                     awakeFlag = defaultPELDETRAAwakeFlag;
@@ -96,7 +96,7 @@ namespace EllaTec.Codes.Common
 
                 if (encodeType)
                 {
-                    strUrlParam = CommonFuncPublic.UrlEncodeBase64(strBuilder.ToString());
+                    strUrlParam = System.Web.HttpUtility.UrlEncode(System.Convert.ToBase64String(Encoding.UTF8.GetBytes(strBuilder.ToString())));
                 }
                 else
                 {

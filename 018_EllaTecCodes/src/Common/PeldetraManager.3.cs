@@ -19,6 +19,10 @@ namespace EllaTec.Codes.Common
     /// </summary>
     public partial class PeldetraManager
     {
+        /// <summary>Image tag (its attributes, without "img" and quotes) to the text that FilterHtmlToImgPeldetraAppSetValue
+        /// puts in its place. Nothing in the repo fills it, so the filter leaves the html as it is.</summary>
+        private static readonly System.Collections.Generic.Dictionary<string, object> PeldetraAppSetValue = new System.Collections.Generic.Dictionary<string, object>();
+
         #region 百度推广库数据处理
 
         /// <summary>
@@ -148,7 +152,7 @@ namespace EllaTec.Codes.Common
         internal static bool IsChineseText(object text)
         {
             // Casting a non-string argument throws InvalidCastException; there is no catch here.
-            return RegexFun.CheckIsChina((string)text);
+            return System.Text.RegularExpressions.Regex.IsMatch((string)text, @"^[\u4e00-\u9fa5\u3000-\u303f\uff00-\uffef\s]+$");
         }
 
         /// <summary>
@@ -183,7 +187,7 @@ namespace EllaTec.Codes.Common
             try
             {
                 // A missing task entry or an administrator returns the input unchanged.
-                var g = (ModSwtPoolSyncItem)EllaTec.Codes.Pool.AsApplication.SwtTaskList[poolKey, taskKey];
+                var g = EllaTec.Codes.Pool.AsApplication.SwtTaskList.Get((string)poolKey, (string)taskKey);
                 if (g == null)
                 {
                     return (string)html;
@@ -226,7 +230,7 @@ namespace EllaTec.Codes.Common
                 for (int i = 0; i < inlines.Length; i++)
                 {
                     var item = inlines[i];
-                    if (RegexFun.IsMatch(item, marqueeTag) && item.Contains(StringConst.EditorHtmlBannerString))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(item, marqueeTag, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && item.Contains(StringConst.EditorHtmlBannerString))
                     {
                         // Only the first marked tag of each kind is kept; later ones are left as
                         // they are.
@@ -235,14 +239,14 @@ namespace EllaTec.Codes.Common
                             marqueeItem = item.Replace(StringConst.EditorHtmlBannerString, "");
                         }
                     }
-                    else if (RegexFun.IsMatch(item, videoTag) && item.Contains(StringConst.EditorHtmlBannerString))
+                    else if (System.Text.RegularExpressions.Regex.IsMatch(item, videoTag, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && item.Contains(StringConst.EditorHtmlBannerString))
                     {
                         if (string.IsNullOrEmpty(videoItem))
                         {
                             videoItem = item.Replace(StringConst.EditorHtmlBannerString, "");
                         }
                     }
-                    else if (RegexFun.IsMatch(item, audioTag) && item.Contains(StringConst.EditorHtmlBannerString))
+                    else if (System.Text.RegularExpressions.Regex.IsMatch(item, audioTag, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && item.Contains(StringConst.EditorHtmlBannerString))
                     {
                         if (string.IsNullOrEmpty(audioItem))
                         {

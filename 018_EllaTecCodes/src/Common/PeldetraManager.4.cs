@@ -381,7 +381,7 @@ namespace EllaTec.Codes.Common
                 {
                     // Chat windows and landing-page chat windows count as visitors regardless of
                     // who the caller is.
-                    bool flag2 = (chatItem.ChatWindow == EllaTec.Codes.Model.Enum.EnumChatWindowType.ChatWindow) ? true : (chatItem.ChatWindow == EllaTec.Codes.Model.Enum.EnumChatWindowType.LandPageChatWindow);
+                    bool flag2 = (chatItem.ChatWindow == EllaTec.Codes.Model.Enum.EnumChatWindowType.SWTChatWindow) ? true : (chatItem.ChatWindow == EllaTec.Codes.Model.Enum.EnumChatWindowType.LandPageChatWindow);
                     if (flag2)
                     {
                         result = true;

@@ -458,23 +458,23 @@ namespace EllaTec.Codes.Common
                     // Anchors with content are replaced by a single space, link text included.
                     // Stray opening and closing anchor tags are removed after that, so this order
                     // matters.
-                    content = RegexString.ReplaceText(content, @"<a[^>]*>(?<value>.*?)</a>", " ", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<a[^>]*>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"</a>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<html[^>]*>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<body[^>]*>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"</html>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"</body>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<a[^>]*>(?<value>.*?)</a>", " ", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<a[^>]*>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"</a>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<html[^>]*>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<body[^>]*>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"</html>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"</body>", "", RegexOptions.IgnoreCase);
                     // Block and cell tags become a space so that words from adjacent cells are not
                     // joined. Table and row tags are simply removed.
-                    content = RegexString.ReplaceText(content, @"<div[^>]*>", " ", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<span[^>]*>", " ", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<table[^>]*>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<tr[^>]*>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"<td[^>]*>", " ", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"</table>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"</tr>", "", RegexOptions.IgnoreCase);
-                    content = RegexString.ReplaceText(content, @"</td>", " ", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<div[^>]*>", " ", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<span[^>]*>", " ", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<table[^>]*>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<tr[^>]*>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"<td[^>]*>", " ", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"</table>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"</tr>", "", RegexOptions.IgnoreCase);
+                    content = Regex.Replace(content, @"</td>", " ", RegexOptions.IgnoreCase);
                     result = content;
                     #endregion             
                 }

@@ -30,7 +30,7 @@ namespace EllaTec.Codes.Common
                     bool isZnzx = false;
                     if (chatItem.AppType == EnumAppType.BDTG)
                     {
-                        EnumBdtgSourceType sourceType = chatItem.GetBDTGShare().XMsgSourceType;
+                        EnumBdtgSourceType sourceType = chatItem.BaiDuTuiGuangInfo.SourceType;
                         isZnzx = sourceType == EnumBdtgSourceType.ZhiNengZiXun
                             || sourceType == EnumBdtgSourceType.NewZhiNengZiXun;
                     }
@@ -109,7 +109,7 @@ namespace EllaTec.Codes.Common
                     bool isZnzx = false;
                     if (chatItem.AppType == EnumAppType.BDTG)
                     {
-                        EnumBdtgSourceType sourceType = chatItem.GetBDTGShare().XMsgSourceType;
+                        EnumBdtgSourceType sourceType = chatItem.BaiDuTuiGuangInfo.SourceType;
                         isZnzx = sourceType == EnumBdtgSourceType.ZhiNengZiXun
                             || sourceType == EnumBdtgSourceType.NewZhiNengZiXun;
                     }
@@ -269,7 +269,7 @@ namespace EllaTec.Codes.Common
                     //百度聊天窗口
                     if (!isTure)
                     {
-                        if (chatItem.GetChatWindowType() == EnumChatWindowType.BaiduChatWindow)
+                        if (chatItem.ChatWindow == EnumChatWindowType.BaiduChatWindow)
                         {
                             isTure = true;
                         }
@@ -325,7 +325,7 @@ namespace EllaTec.Codes.Common
                                 // gets the keyword, the other gets the split value so it can be
                                 // compiled as the search regex.
                                 string keywordContent = orContent.Replace("=", keyword);
-                                string tomp9 = orContent.Replace("=", $"{EnumJsFunc.MRQueryFuncKeySplit.GetIntValue()}");
+                                string tomp9 = orContent.Replace("=", $"{(int)EnumJsFunc.MRQueryFuncKeySplit}");
 
                                 string regex = $"{tomp9}";
                                 string replace = $"$2{keywordContent}$3";

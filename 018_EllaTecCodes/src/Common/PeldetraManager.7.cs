@@ -5,6 +5,9 @@ namespace EllaTec.Codes.Common
 {
     public partial class PeldetraManager
     {
+        /// <summary>A start-up value that the static constructor clears (its type and readers stand nowhere in the repo).</summary>
+        private static object uUe44LXgQEd;
+
         /// <summary>
         /// These are start-up defaults, assigned once before any member of the class is used.
         /// </summary>

@@ -138,7 +138,7 @@ public static string PeldetraVisitorExplan_SWTZX_After(bool encodeType, string q
         // channel entry below.
         if (string.IsNullOrEmpty(strChannelName))
         {
-            strChannelName = GetChannelName(channelType);
+            strChannelName = GetPeldetraVisitorChannel(channelType);
         }
         builder.AppendFormat(GetText(615284), strChannelName);
         if (isLandingPage)
@@ -187,7 +187,7 @@ public static string PeldetraVisitorExplan_SWTZX_After(bool encodeType, string q
         // are encoded together.
         if (encodeType)
         {
-            result = EncodeText(explan);
+            result = System.Web.HttpUtility.UrlEncode(System.Convert.ToBase64String(Encoding.UTF8.GetBytes(explan)));
         }
         else
         {

@@ -585,6 +585,29 @@ namespace EllaTec.Codes.Common
         }
 
         /// <summary>
+        /// The speech service's answer for the recorded bytes: a token for the app key, then the bytes sent as SpeechToText
+        /// sends a file. o stays as it was when the answer is no JSON object.
+        /// </summary>
+        private static void DoConvertText(byte[] data, BaiDuAppKey baiDuAppKey, ref Newtonsoft.Json.Linq.JObject o)
+        {
+            string token = GetSpeeachTextToken(baiDuAppKey);
+            string filePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            File.WriteAllBytes(filePath, data);
+            try
+            {
+                Newtonsoft.Json.Linq.JObject answer = EllaTec.Codes.BelnoRix.ToJObject(SpeechToText(filePath, token), false);
+                if (answer != null)
+                {
+                    o = answer;
+                }
+            }
+            finally
+            {
+                File.Delete(filePath);
+            }
+        }
+
+        /// <summary>
         /// Sends the whole file as the raw body and returns the service's JSON text, or "" after a
         /// logged failure.
         /// </summary>
@@ -650,7 +673,7 @@ namespace EllaTec.Codes.Common
             Newtonsoft.Json.Linq.JObject jarr = null;
             try
             {
-                EllaTec.Codes.Http.wwHttp http = new Http.wwHttp(false);
+                HistoryRecord.Common.Http.wwHttp http = new HistoryRecord.Common.Http.wwHttp();
                 // The PostMode value of 2 is passed on to wwHttp as it stands.
                 http.PostMode = 2;
                 http.KeepAlive = true;//保持连接
@@ -658,7 +681,7 @@ namespace EllaTec.Codes.Common
                 http.AddPostKey("client_id", baiDuAppKey.appKey);
                 http.AddPostKey("client_secret", baiDuAppKey.appSecret);
                 var resultjson = http.GetUrl(url);
-                jarr = EllaTec.Codes.Common.BelnoRix.ToJObject(resultjson, false);
+                jarr = EllaTec.Codes.BelnoRix.ToJObject(resultjson, false);
                 if (jarr != null)
                 {
                     // If the reply has no access_token field, the result depends on how

@@ -156,7 +156,7 @@ namespace EllaTec.Codes.Common
 				{
 					doc = XDocument.Load(reader);
 				}
-				IEnumerable<ar<string, string>> docList = from e in doc.Descendants() where e.NodeType == System.Xml.XmlNodeType.Element select new ar<string, string>(e.Name.ToString(), e.Value);
+				var docList = from e in doc.Descendants() where e.NodeType == System.Xml.XmlNodeType.Element select new { ElementName = e.Name.ToString(), ElementValue = e.Value };
 				string version = ""; string updateText = ""; string updateUrl = "";
 				int forceStartMinterval = 0; int forceStartMinterval_max = 0; int forceUpdate = 0;
 				foreach (var item in docList)

@@ -22,6 +22,32 @@ namespace EllaTec.Codes.DBHelper
         /// </summary>
         private static ReaderWriterLock s_rwlock = new ReaderWriterLock();  //Sqlite多线程执行操作时提示无法访问已关闭的文件问题，加线程读写锁解决。
         /// <summary>
+        /// The folder of the local SQLite databases (the program's data folder, ending with a separator).
+        /// </summary>
+        public static string GetDbDir()
+        {
+            string dir = EllaTec.Codes.Pool.SystemPara.LocalDataPath;
+            if (!string.IsNullOrEmpty(dir) && !dir.EndsWith("\\") && !dir.EndsWith("/"))
+            {
+                dir += "\\";
+            }
+            return dir;
+        }
+
+        /// <summary>
+        /// Re-keys the database file dbFile from oldPassword to newPassword (an empty old password opens it unkeyed).
+        /// </summary>
+        public static void ChangePassword(string dbFile, string newPassword, string oldPassword)
+        {
+            string conn = "Data Source=" + dbFile + (string.IsNullOrEmpty(oldPassword) ? "" : ";Password=" + oldPassword);
+            using (SQLiteConnection con = new SQLiteConnection(conn))
+            {
+                con.Open();
+                con.ChangePassword(newPassword);
+            }
+        }
+
+        /// <summary>
         /// 获取SQLite数据库链接
         /// </summary>
         /// <param name="path"></param>

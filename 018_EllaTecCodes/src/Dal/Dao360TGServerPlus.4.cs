@@ -31,12 +31,12 @@ namespace EllaTec.Codes.Dal
                     string visitorId = string.Empty;
                     if (chatItem != null)
                     {
-                        cid = chatItem.Cid;
-                        visitorId = GetVisitorUserIdFromChatItem(chatItem);
+                        cid = chatItem.Cid.ToString();
+                        visitorId = chatItem.SwtVisitorInfo.VisitorID;
                     }
                     // The new-style check reads Cid, whereas the old-style path below reads
                     // OldUserId.
-                    return Check360TGVisitor_360ChatNew(cid, visitorId);
+                    return Is360TGVisitor_360ChatNew(cid, visitorId);
                 }
     
             }
@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Dal
                     {
                         // Old-style items are matched on OldUserId, not Cid.
                         cid = chatItem.OldUserId;
-                        visitorId = GetVisitorUserIdFromChatItem(chatItem);
+                        visitorId = chatItem.SwtVisitorInfo.VisitorID;
                     }
                     return Check360TGVisitor_360ChatOld(cid, visitorId);
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting;
+using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Mod;
 using static System.Collections.Specialized.BitVector32;
 using EllaTec.Codes.Model.Enum;
@@ -20,15 +21,15 @@ namespace EllaTec.Codes.Dal
             try
             {
                 //权限---------
-                bool isAdmin = IsHavePurview(swtItem);
+                bool isAdmin = swtItem.IsAdmin;
 
                 //升管理员或有权限，不隐藏任何提示信息
                 if (isAdmin) return explain;
 
                 //KCTCG-查看-玩家UID
-                bool isShowUserID = !IsHavePurview(swtItem, EnumOperatorPurview.KCTCG_CheKan_User_id);
+                bool isShowUserID = !SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.KCTCG_CheKan_User_id);
                 //KCTCG-查看-提交交易记录                
-                bool isShowTijiaoJioayihilu = !IsHavePurview(swtItem, EnumOperatorPurview.KCTCG_CheKan_Tijia_jiaoyihilu);
+                bool isShowTijiaoJioayihilu = !SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.KCTCG_CheKan_Tijia_jiaoyihilu);
 
                 // Nothing has to be hidden, so the text is returned without being parsed.
                 if (isShowUserID && isShowTijiaoJioayihilu) return explain;

@@ -41,6 +41,35 @@ namespace EllaTec.Codes.Dal
             return BelnoRix.ToObjectString(jo["code"]) == "0000";
         }
 
+        /// <summary>
+        /// The client sign-in that Program waits for (frmLogin.JsLogin and the auto sign-in with the start arguments): the
+        /// account and password go to the centre's "login" alone (the account is not signed in yet, so no AccountPara). On
+        /// code "0000" AsApplication.UserInfo is filled from data {userid, siteid, sn} and the default seat state is online;
+        /// otherwise false with the centre's msg.
+        /// </summary>
+        public static bool Login(string account, string password, out string message)
+        {
+            string text = HttpUtil.SendHttpPost(Url("login"), "account=" + HttpUtility.UrlEncode(account ?? "") + "&pwd=" + HttpUtility.UrlEncode(password ?? ""));
+            JObject jo = BelnoRix.ToJObject(text, false);
+            if (jo == null)
+            {
+                message = "服务器连接失败";
+                return false;
+            }
+            message = BelnoRix.ToObjectString(jo["msg"]);
+            if (BelnoRix.ToObjectString(jo["code"]) != "0000")
+            {
+                return false;
+            }
+            JToken data = jo["data"];
+            AsApplication.UserInfo.AccountUserID = BelnoRix.ToObjectString(data?["userid"]);
+            AsApplication.UserInfo.AccountSiteID = BelnoRix.ToObjectString(data?["siteid"]);
+            AsApplication.UserInfo.AccountSN = BelnoRix.ToObjectString(data?["sn"]);
+            AsApplication.UserInfo.LoginTime = DateTime.Now;
+            AsApplication.UserInfo.LoginStatus = (int)Model.Enum.EnumSwtActKind.OnLine;
+            return !string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID);
+        }
+
         /// <summary>Binds a seat that signed in on the accounts page to the client account, so that it signs in again at start.</summary>
         public static bool BindSite(string siteid, string userid, string pwd, out string message)
         {

@@ -36,7 +36,7 @@ namespace EllaTec.Codes.Dal
                         {
                             // Hiding the robot icon is a side effect on the caller's chat item,
                             // made only when the check succeeds.
-                            chatItem.BaiduRobotIcon = false;
+                            chatItem.BaiduRobotIcon.IconDisplay = false;
                             return true;
                         }
                     }

@@ -60,18 +60,18 @@ namespace EllaTec.Codes.Dal
                 while (true)
                 {
                     wwHttp httpHandler = new wwHttp();
-                    httpHandler.IsPost = true;
-                    httpHandler.PostType = 2;
+                    httpHandler.PostMode = 1;
+                    httpHandler.PostMode = 2;
                     httpHandler.AddPostKey("cmd", "");
-                    httpHandler.AddPostKey("siteid", Convert.ToString(AsApplication.SiteId));
+                    httpHandler.AddPostKey("siteid", Convert.ToString(EllaTec.Properties.Settings.Default.websiteid));
                     httpHandler.AddPostKey("visitorid", visitorid);
                     httpHandler.AddPostKey("sessionid", sessionid);
                     httpHandler.AddPostKey("agent", agent);
                     httpHandler.AddPostKey("msg", msg);
                     httpHandler.AddPostKey("loginname", modSwtPoolSyncItem.LoginName);
-                    // Each call to NewRequestId gives the form field and the payload their own
+                    // Each new Guid gives the form field and the payload their own
                     // "rnd" values, generated separately.
-                    httpHandler.AddPostKey("rnd", HttpUtility.UrlEncode(LrCommonHelper.NewRequestId()));
+                    httpHandler.AddPostKey("rnd", HttpUtility.UrlEncode(Guid.NewGuid().ToString("N")));
 
                     DateTime now = DateTime.Now;
                     long ticks = now.Ticks;
@@ -85,14 +85,14 @@ namespace EllaTec.Codes.Dal
                     // t=638000000000000000 goes with a payload that starts with
                     // 638000000000000010. Keep both taken from the same ticks value.
                     builder.Append(ticks + 10L).Append(separator)
-                        .Append(Convert.ToString(AsApplication.SiteId)).Append(separator)
+                        .Append(Convert.ToString(EllaTec.Properties.Settings.Default.websiteid)).Append(separator)
                         .Append(visitorid).Append(separator)
                         .Append(sessionid).Append(separator)
                         .Append(agent).Append(separator)
                         .Append(msg).Append(separator)
                         .Append(modSwtPoolSyncItem.LoginName).Append(separator)
-                        .Append(HttpUtility.UrlEncode(LrCommonHelper.NewRequestId())).Append(separator);
-                    string url = string.Format("{0}/sendmsg?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(LrCommonHelper.EncryptMsg(builder.ToString())));
+                        .Append(HttpUtility.UrlEncode(Guid.NewGuid().ToString("N"))).Append(separator);
+                    string url = string.Format("{0}/sendmsg?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(Common.SwtHost.LREncrypt.Encrypt(builder.ToString(), SystemPara.EncryptKey)));
                     string text = httpHandler.GetUrl(url);
                     if (!httpHandler.Error)
                     {
@@ -108,7 +108,7 @@ namespace EllaTec.Codes.Dal
             catch (Exception exception)
             {
                 // Failures are only logged, and the caller gets no result.
-                Logger4net.Info("SendTgMessageErr:" + exception.Message);
+                ErrorLog.AddLog("SendTgMessageErr:" + exception.Message);
             }
         }
 
@@ -142,7 +142,7 @@ namespace EllaTec.Codes.Dal
                     }
                 }
 
-                ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.AsyncUserObject(siteid, loginname);
+                ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, loginname);
                 // The configured invite message is used only when the given content is empty or
                 // becomes empty after cleaning. It is cleaned with the same steps as the given
                 // content.
@@ -195,8 +195,8 @@ namespace EllaTec.Codes.Dal
                 while (true)
                 {
                     wwHttp httpHandler = new wwHttp();
-                    httpHandler.IsPost = true;
-                    httpHandler.PostType = 2;
+                    httpHandler.PostMode = 1;
+                    httpHandler.PostMode = 2;
                     httpHandler.AddPostKey("cmd", "");
                     httpHandler.AddPostKey("siteid", siteid);
                     httpHandler.AddPostKey("loginname", loginname);
@@ -207,7 +207,7 @@ namespace EllaTec.Codes.Dal
                     httpHandler.AddPostKey("operatetype", Convert.ToString((object)operatetype));
                     httpHandler.AddPostKey("visitid", visitid);
                     httpHandler.AddPostKey("content", msg);
-                    httpHandler.AddPostKey("rnd", HttpUtility.UrlEncode(LrCommonHelper.NewRequestId()));
+                    httpHandler.AddPostKey("rnd", HttpUtility.UrlEncode(Guid.NewGuid().ToString("N")));
 
                     DateTime now = DateTime.Now;
                     long ticks = now.Ticks;
@@ -227,8 +227,8 @@ namespace EllaTec.Codes.Dal
                         .Append(operatetype).Append(separator)
                         .Append(visitid).Append(separator)
                         .Append(msg.EscapInvalidChar()).Append(separator)
-                        .Append(HttpUtility.UrlEncode(LrCommonHelper.NewRequestId())).Append(separator);
-                    string url = string.Format("{0}/invite?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(LrCommonHelper.EncryptMsg(builder.ToString())));
+                        .Append(HttpUtility.UrlEncode(Guid.NewGuid().ToString("N"))).Append(separator);
+                    string url = string.Format("{0}/invite?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(Common.SwtHost.LREncrypt.Encrypt(builder.ToString(), SystemPara.EncryptKey)));
                     string response = httpHandler.GetUrl(url);
 
                     if (!httpHandler.Error)
@@ -237,12 +237,12 @@ namespace EllaTec.Codes.Dal
                         // on.
                         if (modSwtPoolSyncItem != null && modSwtPoolSyncItem.IsDebugLog)
                         {
-                            Logger4net.Info(StringUtils.Fmt("AddTgMessage:1.{0},{1},{2},{3},{4}", new object[]
+                            ErrorLog.AddLog(string.Format("AddTgMessage:1.{0},{1},{2},{3},{4}", new object[]
                             {
                                 url,
                                 response,
                                 httpHandler.Error,
-                                httpHandler.HttpStatusCode,
+                                httpHandler.ErrorMsg,
                                 logBuilder.ToString()
                             }));
                         }
@@ -256,12 +256,12 @@ namespace EllaTec.Codes.Dal
                     {
                         if (modSwtPoolSyncItem != null && modSwtPoolSyncItem.IsDebugLog)
                         {
-                            Logger4net.Info(StringUtils.Fmt("AddTgMessage:1.{0},{1},{2},{3},{4}", new object[]
+                            ErrorLog.AddLog(string.Format("AddTgMessage:1.{0},{1},{2},{3},{4}", new object[]
                             {
                                 url,
                                 response,
                                 httpHandler.Error,
-                                httpHandler.HttpStatusCode,
+                                httpHandler.ErrorMsg,
                                 logBuilder.ToString()
                             }));
                         }

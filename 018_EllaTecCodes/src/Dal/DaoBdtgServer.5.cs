@@ -103,12 +103,12 @@ namespace EllaTec.Codes.Dal
                         httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraPostDatas, jsonstr);
 
                         //验证网站
-                        string checkDomain = HtmlExtension.AppendUrl(EllaTec.Codes.Common.PeldetraManager.peldetraCheckAuthDomain, BrileRel.ApiZhuanNengShangInterface.api_bdtg);
+                        string checkDomain = EllaTec.Codes.Common.PeldetraManager.peldetraCheckAuthDomain + BrileRel.ApiZhuanNengShangInterface.api_bdtg;
 
-                        resultstr = httpHandler.Get(checkDomain);
+                        resultstr = httpHandler.GetUrl(checkDomain);
 
                         //---------------------最新数据----------------------------------
-                        if (httpHandler.IsTimeOut)
+                        if (httpHandler.Error)
                         {
                             if (isFrist == true)
                             {
@@ -126,7 +126,7 @@ namespace EllaTec.Codes.Dal
 
                     // Both a double timeout and an empty reply end up here. The result then holds
                     // the earlier pages, and errMsg stays empty.
-                    if (Codes.Common.YrStringHelper.IsEmpty(resultstr))
+                    if (BelnoRix.IsEmpty(resultstr))
                     {
                         break;
                     }
@@ -268,12 +268,12 @@ namespace EllaTec.Codes.Dal
                                         for (int x = 0; x < itemx.Count; x++)
                                         {
                                             string url = (string)((JObject)itemx[x])[BrileRel.ResponseBdtgParamString.bigImg];
-                                            if (url.IsURL())
+                                            if (Uri.IsWellFormedUriString(url, UriKind.Absolute))
                                             {
                                                 pics.Add(url);
                                             }
                                         }
-                                        ((JObject)result[i])["picUrls"] = (string)(pics.ToListString());
+                                        ((JObject)result[i])["picUrls"] = (string)(pics.ToListString(","));
                                     }
 
                                     if (totalnum * dbcount < allcount)
@@ -388,10 +388,10 @@ namespace EllaTec.Codes.Dal
                     //验证网站
                     string checkDomain = EllaTec.Codes.Common.PeldetraManager.peldetraCheckAuthDomain + BrileRel.ApiZhuanNengShangInterface.api_swt_bd_nm_category;
 
-                    resultstr = httpHandler.Get(checkDomain);
+                    resultstr = httpHandler.GetUrl(checkDomain);
 
                     //---------------------最新数据----------------------------------
-                    if (httpHandler.IsTimeOut)
+                    if (httpHandler.Error)
                     {
                         if (isFrist == true)
                         {

@@ -151,14 +151,14 @@ namespace EllaTec.Codes.Dal
                     var url = string.Format("{0}/answer?t={1}&sign={2}", PeldetraManager.peldetraKFMsgDomain, unixTS,
                         CreateSignStr(signData.ToString()).ToString());
                     var result = request.GetUrl(url);
-                    if (request.IsTimeout && !retried)
+                    if (request.Error && !retried)
                     {
                         retried = true;
                         continue;
                     }
 
                     WriteLog(string.Format("外手提交赛事答案：{0}\r\n{1}\r\n{2}\r\n{3}\r\n{4}", url, result,
-                        request.IsTimeout, request.StatusCode, queryData.ToString()));
+                        request.Error, request.StatusCode, queryData.ToString()));
                     WriteLog("外手提交赛事答案结果：" + Regex.Unescape(result));
                     break;
                 }
@@ -235,7 +235,7 @@ namespace EllaTec.Codes.Dal
                     request.GetUrl(url);
                     // This uses the same single retry on timeout as SendKFInfo. The response body
                     // is not read, so failures other than a timeout go unnoticed.
-                    if (request.IsTimeout && !retried)
+                    if (request.Error && !retried)
                     {
                         retried = true;
                         continue;

@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                if (Sys.IsEmpty(left_no) || Sys.IsEmpty(systemId)) return _Error.AccountId_invalid;
+                if (BelnoRix.IsEmpty(BelnoRix.ToObjectString(left_no)) || BelnoRix.IsEmpty(BelnoRix.ToObjectString(systemId))) return _Error.AccountId_invalid;
                 var swtModSync = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetSwtInfo(left_no, visit_id);
                 if (swtModSync == null) return _Error.AccountId_invalid;
                 string kindcodes = string.Empty;
@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Dal
                     {
                         if (swtModSync == null || Sys.IsEmpty(swtModSync.ChatKindList)) return _Error.VisitKindCode_invalid;
                         var kindlist = swtModSync.ChatKindList.GetList();
-                        if (!Sys.IsEmpty(kind_code) && kindlist != null && kindlist.Count > 0)
+                        if (!BelnoRix.IsEmpty(BelnoRix.ToObjectString(kind_code)) && kindlist != null && kindlist.Count > 0)
                         {
                             var ida = ((string)kind_code).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                             if (ida.Length > 0)
@@ -74,13 +74,13 @@ namespace EllaTec.Codes.Dal
                 }
                 else if (sync_type == (int)_Enum.BDTGT_SyncType.ReverseCallOne)
                 {
-                    li.Add(Sys.Str(ids));
+                    li.Add(BelnoRix.ToObjectString(ids));
                 }
                 else
                 {
-                    li.Add(Sys.Str(ids));
+                    li.Add(BelnoRix.ToObjectString(ids));
                 }
-                kindcodes = Sys.Str(li);
+                kindcodes = BelnoRix.ToObjectString(li);
 
                 StringBuilder temp = new StringBuilder();
                 temp.AppendFormat("PARAMETER:||{0}||{1}||{2}||{3}||{4}||{5}||{6}||{7}||{8}||{9}||{10}||{11}||{12}",
@@ -105,7 +105,7 @@ namespace EllaTec.Codes.Dal
                     httpHelxx.AddPostKey("synctype", sync_type);
                     httpHelxx.AddPostKey("names", Convert.ToString(names));
                     httpHelxx.AddPostKey("requesttime", Convert.ToString(date_time));
-                    httpHelxx.AddPostKey("timestamp", Sys.Str(DateTime.Now));
+                    httpHelxx.AddPostKey("timestamp", BelnoRix.ToObjectString(DateTime.Now));
                     httpHelxx.AddPostKey("v", v);
                     httpHelxx.AddPostKey("union_id", union_id);
                     httpHelxx.AddPostKey("shuntercallback", encodeUnicodeUrl);
@@ -127,17 +127,17 @@ namespace EllaTec.Codes.Dal
                         .Append(task_code).Append(_sep)
                         .Append(encodeUnicodeUrl).Append(_sep)
                         .Append(kindcodes).Append(_sep)
-                        .Append(Sys.Str(DateTime.Now)).Append(_sep);
+                        .Append(BelnoRix.ToObjectString(DateTime.Now)).Append(_sep);
                     sign = PeldetraManager.peldetraKFMsgDomain + _tick + "$" + _SignTemp.ToString().DES3Encrypt();
                     resulthere = httpHelxx.HttpPost(sign);
-                    if (!httpHelxx.IsTimeout || _isTryAgain) break;
+                    if (!httpHelxx.Error || _isTryAgain) break;
                     _isTryAgain = true;
                 }
-                if (httpHelxx.IsTimeout)
+                if (httpHelxx.Error)
                 {
                     if (swtModSync != null && swtModSync.IsOn)
                     {
-                        TxtLogHelper.AddLog($"TransferCommon:{sign}||{resulthere}||{httpHelxx.IsTimeout}||{httpHelxx.Url}||{temp.ToString()}");
+                        ErrorLog.AddLog($"TransferCommon:{sign}||{resulthere}||{httpHelxx.Error}||{httpHelxx.Url}||{temp.ToString()}");
                     }
                     return _Error.ConnectTimeOut;
                 }
@@ -145,9 +145,9 @@ namespace EllaTec.Codes.Dal
                 {
                     if (swtModSync != null && swtModSync.IsOn)
                     {
-                        TxtLogHelper.AddLog($"TransferCommon:{sign}||{resulthere}||{httpHelxx.IsTimeout}||{httpHelxx.Url}||{temp.ToString()}");
+                        ErrorLog.AddLog($"TransferCommon:{sign}||{resulthere}||{httpHelxx.Error}||{httpHelxx.Url}||{temp.ToString()}");
                     }
-                    return $"{LibArray.RetConstStr("NetRetSucc")}{Sys.Str(resulthere)}";
+                    return $"{LibArray.RetConstStr("NetRetSucc")}{BelnoRix.ToObjectString(resulthere)}";
                 }
             }
             catch (Exception er)
@@ -168,18 +168,18 @@ namespace EllaTec.Codes.Dal
             {
                 JObject json = para as JObject;
                 if (json == null) return;
-                string user_id = Sys.Str(json["user_id"]);
-                string source = Sys.Str(json["source"]);
-                string systemId = Sys.Str(json["systemId"]);
-                string patient_id = Sys.Str(json["patientId"]);
-                string visit_id = Sys.Str(json["visit_id"]);
-                string kind_code = Sys.Str(json["kindCode"]);
-                string ids = Sys.Str(json["ids"]);
-                string names = Sys.Str(json["dept_names"]);
-                string visit_time = Sys.Str(json["visittime"]);
+                string user_id = BelnoRix.ToObjectString(json["user_id"]);
+                string source = BelnoRix.ToObjectString(json["source"]);
+                string systemId = BelnoRix.ToObjectString(json["systemId"]);
+                string patient_id = BelnoRix.ToObjectString(json["patientId"]);
+                string visit_id = BelnoRix.ToObjectString(json["visit_id"]);
+                string kind_code = BelnoRix.ToObjectString(json["kindCode"]);
+                string ids = BelnoRix.ToObjectString(json["ids"]);
+                string names = BelnoRix.ToObjectString(json["dept_names"]);
+                string visit_time = BelnoRix.ToObjectString(json["visittime"]);
                 string v = "";
-                if (json.ContainsKey("v")) v = Sys.Str(json["v"]);
-                if (Sys.IsEmpty(user_id) || Sys.IsEmpty(systemId) || Sys.IsEmpty(patient_id) || Sys.IsEmpty(visit_id)) return;
+                if (json.ContainsKey("v")) v = BelnoRix.ToObjectString(json["v"]);
+                if (BelnoRix.IsEmpty(BelnoRix.ToObjectString(user_id)) || BelnoRix.IsEmpty(BelnoRix.ToObjectString(systemId)) || BelnoRix.IsEmpty(BelnoRix.ToObjectString(patient_id)) || BelnoRix.IsEmpty(BelnoRix.ToObjectString(visit_id))) return;
                 SendVisitorToCS(user_id, source, systemId, patient_id, visit_id, kind_code, ids, names, visit_time, v);
             }
             catch (Exception er)
@@ -194,7 +194,7 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                if (Sys.IsEmpty(left_no) || Sys.IsEmpty(systemId) || Sys.IsEmpty(patient_id)) return false;
+                if (BelnoRix.IsEmpty(BelnoRix.ToObjectString(left_no)) || BelnoRix.IsEmpty(BelnoRix.ToObjectString(systemId)) || BelnoRix.IsEmpty(BelnoRix.ToObjectString(patient_id))) return false;
                 var swtModSync = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetSwtInfo(left_no, visit_id);
                 if (swtModSync == null) return false;
                 bool _isTryAgain = false;
@@ -209,11 +209,11 @@ namespace EllaTec.Codes.Dal
                     httpHelxx.AddPostKey("systemid", Convert.ToString(systemId));
                     httpHelxx.AddPostKey("patient_id", Convert.ToString(patient_id));
                     httpHelxx.AddPostKey("v", Convert.ToString(v));
-                    httpHelxx.AddPostKey("ids", Sys.Str(ids));
+                    httpHelxx.AddPostKey("ids", BelnoRix.ToObjectString(ids));
                     httpHelxx.AddPostKey("kindcode", Convert.ToString(kind_code));
                     httpHelxx.AddPostKey("dept_names", Convert.ToString(names));
                     httpHelxx.AddPostKey("visittime", Convert.ToString(visit_time));
-                    httpHelxx.AddPostKey("timestamp", Sys.Str(DateTime.Now));
+                    httpHelxx.AddPostKey("timestamp", BelnoRix.ToObjectString(DateTime.Now));
                     var _tick = DateTime.Now.Ticks;
                     char _sep = '\u0015';
                     StringBuilder _SignTemp = new StringBuilder();
@@ -223,14 +223,14 @@ namespace EllaTec.Codes.Dal
                         .Append(systemId).Append(_sep)
                         .Append(patient_id).Append(_sep)
                         .Append(v).Append(_sep)
-                        .Append(Sys.Str(ids)).Append(_sep)
+                        .Append(BelnoRix.ToObjectString(ids)).Append(_sep)
                         .Append(kind_code).Append(_sep)
                         .Append(names).Append(_sep)
                         .Append(visit_time).Append(_sep)
-                        .Append(Sys.Str(DateTime.Now)).Append(_sep);
+                        .Append(BelnoRix.ToObjectString(DateTime.Now)).Append(_sep);
                     string sign = PeldetraManager.peldetraKFMsgDomain + _tick + "$" + _SignTemp.ToString().DES3Encrypt();
                     string resulthere = httpHelxx.HttpPost(sign);
-                    if (!httpHelxx.IsTimeout && resulthere.Contains("success")) return true;
+                    if (!httpHelxx.Error && resulthere.Contains("success")) return true;
                     if (_isTryAgain) return false;
                     _isTryAgain = true;
                 }

@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Dal
                     }
                     else
                     {
-                        ErrorLog.AddErrorLog("机器人检查服务器托管服务器端的返回结果切换状态为null，不符合验证规则，跳过验证");
+                        ErrorLog.AddLog("机器人检查服务器托管服务器端的返回结果切换状态为null，不符合验证规则，跳过验证");
                     }
                 }
             }
@@ -253,14 +253,14 @@ namespace EllaTec.Codes.Dal
                     }
                     else
                     {
-                        ErrorLog.AddErrorLog("机器人检查服务器托管服务器端的返回结果切换状态为null，不符合验证规则，跳过验证");
+                        ErrorLog.AddLog("机器人检查服务器托管服务器端的返回结果切换状态为null，不符合验证规则，跳过验证");
                     }
                 }
 
             }
             catch (Exception ex)
             {
-                ErrorLog.AddErrorLog("刷新百度的接入量：" + ex.ToString());
+                ErrorLog.AddLog("刷新百度的接入量：" + ex.ToString());
             }
             finally
             {
@@ -270,5 +270,77 @@ namespace EllaTec.Codes.Dal
             }
         }
 
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoBdtgServer
+    {
+        /// <summary>
+        /// Sends the recent messages of a Baidu promotion (or WKB / ByteDance) chat to the AI service
+        /// (DaoRobot_BaiduAI.SyncMsgDataToBaiduAIServiceBatch, target SWTChat), the way DaoLandPageServer sends its batch:
+        /// the model as JSON in "detail", to the Baidu KF message domain; one retry on a transport error. It stood in no piece.
+        /// </summary>
+        public static void SendSyncMsgDataListToBaiduAIServiceBatchForBdtgAndWKBAndByteDanceTG(object para)
+        {
+            try
+            {
+                EllaTec.Codes.JsonEntity.BaiduAI.BaiduAIMsgModel obj = para as EllaTec.Codes.JsonEntity.BaiduAI.BaiduAIMsgModel;
+                if (obj == null || string.IsNullOrEmpty(obj.siteid) || string.IsNullOrEmpty(obj.cid) || string.IsNullOrEmpty(obj.sessionid))
+                {
+                    return;
+                }
+                if (obj.msglist == null || obj.msglist.Count == 0)
+                {
+                    return;
+                }
+                ModChatItem myChat;
+                ModSwtPoolSyncItem myItem;
+                LrCommonHelper.VerifyChatAndSite(obj.sessionid, out myChat, out myItem);
+                if (myItem == null)
+                {
+                    return;
+                }
+                string dataJson = JsonConvert.SerializeObject(obj, Formatting.None);
+                bool retried = false;
+                while (true)
+                {
+                    wwHttp hand = new wwHttp();
+                    hand.KeepAlive = true;
+                    hand.PostMode = 2;
+                    hand.AddPostKey("siteid", obj.siteid);
+                    hand.AddPostKey("visitorid", obj.cid);
+                    hand.AddPostKey("sessionid", obj.sessionid);
+                    hand.AddPostKey("loginname", myItem.UserID);
+                    hand.AddPostKey("detail", dataJson);
+                    hand.AddPostKey("rgv", Application.ProductVersion.ToLower());
+                    string url = string.Format("{0}rel/CSReceiveBatchVisitorMsgList?tt={1}", PeldetraManager.peldetraKFMsgDomain, DateTime.Now.Ticks);
+                    hand.GetUrl(url);
+                    if (!hand.Error || retried)
+                    {
+                        return;
+                    }
+                    retried = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddLog("DaoBdtgServer@SendSyncMsgDataListToBaiduAIServiceBatchForBdtgAndWKBAndByteDanceTG" + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// One robot message of such a chat (DaoRobot_BaiduAI.SyncMsgDataToBaiduAIServiceOne) goes the way of the batch,
+        /// as a list of one. It stood in no piece.
+        /// </summary>
+        public static void SendSyncMsgDataForBdtgAndWKBAndByteDanceTG(object para)
+        {
+            EllaTec.Codes.JsonEntity.BaiduAI.BaiduAIMsgModel model = DaoRobot_BaiduAI.GetOneMsgModel(para);
+            if (model != null)
+            {
+                SendSyncMsgDataListToBaiduAIServiceBatchForBdtgAndWKBAndByteDanceTG(model);
+            }
+        }
     }
 }

@@ -143,11 +143,11 @@ namespace EllaTec.Codes.Dal
             {
                 if (chatItem != null
                     && chatItem.AppType == EnumAppType.BDTG
-                    && (chatItem.BaiduRobotIcon.GetBdtgSourceType() == EnumBdtgSourceType.NewZhiNengZiXun
-                        || chatItem.BaiduRobotIcon.GetBdtgSourceType() == EnumBdtgSourceType.ZhiNengZiXun)//智能咨询
-                    && chatItem.BaiduZhiNengTiRobotInfo != null)
+                    && (chatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun
+                        || chatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.ZhiNengZiXun)//智能咨询
+                    && chatItem.BaiduRobotInfo != null)
                 {
-                    ModBaiduRobotInfoItem baiduZhiNengTiRobotInfo = (ModBaiduRobotInfoItem)chatItem.BaiduZhiNengTiRobotInfo;
+                    ModBaiduRobotInfoItem baiduZhiNengTiRobotInfo = (ModBaiduRobotInfoItem)chatItem.BaiduRobotInfo;
 
                     if (baiduZhiNengTiRobotInfo != null
                         && !string.IsNullOrWhiteSpace(baiduZhiNengTiRobotInfo.Url)
@@ -190,10 +190,10 @@ namespace EllaTec.Codes.Dal
                 if (!CheckIsBaiduZhiNengTiRobot(chatItem))
                     return false;
 
-                if (chatItem.BaiduZhiNengTiRobotInfo == null)
+                if (chatItem.BaiduRobotInfo == null)
                     return false;
 
-                ModBaiduRobotInfoItem baiduZhiNengTiRobotInfo = (ModBaiduRobotInfoItem)chatItem.BaiduZhiNengTiRobotInfo;
+                ModBaiduRobotInfoItem baiduZhiNengTiRobotInfo = (ModBaiduRobotInfoItem)chatItem.BaiduRobotInfo;
 
                 if (baiduZhiNengTiRobotInfo == null
                     || string.IsNullOrWhiteSpace(baiduZhiNengTiRobotInfo.Url))
@@ -211,7 +211,7 @@ namespace EllaTec.Codes.Dal
                     return false;
                 }
 
-                visitorMsgCountLimit = baiduZhiNengTiRobotInfo.VisitorMsgCountLimit;
+                visitorMsgCountLimit = baiduZhiNengTiRobotInfo.visitormsgcountlimit;
 
                 // Only the reported value is clamped; the comparison below reads the original
                 // setting, and a limit of 0 or less skips the message-count check.
@@ -219,7 +219,7 @@ namespace EllaTec.Codes.Dal
                     visitorMsgCountLimit = 0;
 
                 //访客消息达到指定条数才能发布智能客服机器人
-                if (baiduZhiNengTiRobotInfo.VisitorMsgCountLimit > 0)
+                if (baiduZhiNengTiRobotInfo.visitormsgcountlimit > 0)
                 {
                     int visitorMsgCount = 0;
 
@@ -231,17 +231,17 @@ namespace EllaTec.Codes.Dal
                         // Fallback when the channel count cannot be obtained: counts local
                         // messages from the visitor, evaluations, left phone numbers and left
                         // messages.
-                        visitorMsgCount = chatItem.MsgAll.GetCount(x =>
-                            x.Source == EnumMsgSource.Visitor
-                            || x.Source == EnumMsgSource.Evaluate
-                            || x.Source == EnumMsgSource.LeaveTelephone
-                            || x.Source == EnumMsgSource.LeaveMsg
+                        visitorMsgCount = ((ModChatMsgList)chatItem.MsgList).GetCountByExpression(x =>
+                            x.MsgSource == EnumMsgSource.Visitor
+                            || x.MsgSource == EnumMsgSource.Evaluate
+                            || x.MsgSource == EnumMsgSource.LeaveTelephone
+                            || x.MsgSource == EnumMsgSource.LeaveMsg
                         );
                     }
 
                     // Release needs at least the limit, e.g. limit 3 with 2 visitor messages is
                     // refused, 3 passes.
-                    if (visitorMsgCount < baiduZhiNengTiRobotInfo.VisitorMsgCountLimit)
+                    if (visitorMsgCount < baiduZhiNengTiRobotInfo.visitormsgcountlimit)
                     {
                         noCanReleaseLimitType = "聊天记录访客消息发送达到设置的条数不允许发布";
                         return false;
@@ -270,10 +270,10 @@ namespace EllaTec.Codes.Dal
                 if (!CheckIsBaiduZhiNengTiRobot(chatItem))
                     return false;
 
-                if (chatItem.BaiduZhiNengTiRobotInfo == null)
+                if (chatItem.BaiduRobotInfo == null)
                     return false;
 
-                ModBaiduRobotInfoItem baiduZhiNengTiRobotInfo = (ModBaiduRobotInfoItem)chatItem.BaiduZhiNengTiRobotInfo;
+                ModBaiduRobotInfoItem baiduZhiNengTiRobotInfo = (ModBaiduRobotInfoItem)chatItem.BaiduRobotInfo;
 
                 if (baiduZhiNengTiRobotInfo == null
                     || string.IsNullOrWhiteSpace(baiduZhiNengTiRobotInfo.Url))
@@ -289,7 +289,7 @@ namespace EllaTec.Codes.Dal
                     return false;
 
                 //访客消息达到指定条数才能发布智能客服机器人
-                if (baiduZhiNengTiRobotInfo.VisitorMsgCountLimit > 0)
+                if (baiduZhiNengTiRobotInfo.visitormsgcountlimit > 0)
                 {
                     int visitorMsgCount = 0;
 
@@ -298,15 +298,15 @@ namespace EllaTec.Codes.Dal
 
                     if (!isOk)
                     {
-                        visitorMsgCount = chatItem.MsgAll.GetCount(x =>
-                            x.Source == EnumMsgSource.Visitor
-                            || x.Source == EnumMsgSource.Evaluate
-                            || x.Source == EnumMsgSource.LeaveTelephone
-                            || x.Source == EnumMsgSource.LeaveMsg
+                        visitorMsgCount = ((ModChatMsgList)chatItem.MsgList).GetCountByExpression(x =>
+                            x.MsgSource == EnumMsgSource.Visitor
+                            || x.MsgSource == EnumMsgSource.Evaluate
+                            || x.MsgSource == EnumMsgSource.LeaveTelephone
+                            || x.MsgSource == EnumMsgSource.LeaveMsg
                         );
                     }
 
-                    if (visitorMsgCount < baiduZhiNengTiRobotInfo.VisitorMsgCountLimit)
+                    if (visitorMsgCount < baiduZhiNengTiRobotInfo.visitormsgcountlimit)
                         return false;
                 }
 

@@ -44,7 +44,7 @@ namespace EllaTec.Codes.Dal
                 string json = jo.ToString(Formatting.None);
                 // Each call uses a new cookie container, so no cookies carry over between
                 // requests. Each request waits at most 10 seconds.
-                string result = HttpUtil.SendHttpPost(url, json, new CookieContainer(), Timeout: 10 * 1000);
+                string result = HttpUtil.SendHttpPost(url, json, new CookieContainer(), timeout: 10 * 1000);
                 if (BelnoRix.IsEmpty(result))
                 {
                     ErrorLog.AddLogOneDay("抖音客服端：发消息接口无返回-" + jo.ToString());
@@ -95,7 +95,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 string url = SystemPara.SWT_DOUYINKF_HOST + "sendsystemmessage";
-                string result = HttpUtil.SendHttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), Timeout: 10 * 1000);
+                string result = HttpUtil.SendHttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), timeout: 10 * 1000);
 
                 if (BelnoRix.IsEmpty(result))
                 {
@@ -157,7 +157,7 @@ namespace EllaTec.Codes.Dal
                 {
                     string urlhostAD = SystemPara.SWT_DOUYINKF_HOST + "updatefanslevel";
                     string jo_jsonstring = jo.ToString(Formatting.None);
-                    string result = HttpUtil.SendHttpPost(urlhostAD, jo_jsonstring, new CookieContainer(), Timeout: 10 * 1000);
+                    string result = HttpUtil.SendHttpPost(urlhostAD, jo_jsonstring, new CookieContainer(), timeout: 10 * 1000);
                     if (!BelnoRix.IsEmpty(result))
                     {
                         JObject joresult = BelnoRix.ToJObject(result, false);
@@ -193,7 +193,7 @@ namespace EllaTec.Codes.Dal
                 jo.Add("ticks", GetMaxTicks(swtItem.SiteId));
                 string url = SystemPara.SWT_DOUYINKF_HOST + "AllServiceVideo";
                 string param = jo.ToString(Formatting.None);
-                string result = HttpUtil.SendHttpPost(url, param, new CookieContainer(), Timeout: 10 * 1000);
+                string result = HttpUtil.SendHttpPost(url, param, new CookieContainer(), timeout: 10 * 1000);
                 try
                 {
                     JObject joResult = BelnoRix.ToJObject(result, false);
@@ -422,7 +422,7 @@ namespace EllaTec.Codes.Dal
                 {
                     string url = SystemPara.SWT_DOUYINKF_HOST + "UpdateVisitorLev";
                     string param = jo1.ToString(Formatting.None);
-                    string result = HttpUtil.SendHttpPost(url, param, new CookieContainer(), Timeout: 10 * 1000);
+                    string result = HttpUtil.SendHttpPost(url, param, new CookieContainer(), timeout: 10 * 1000);
                     if (!BelnoRix.IsEmpty(result))
                     {
                         JObject joResult = BelnoRix.ToJObject(result, false);
@@ -470,7 +470,7 @@ namespace EllaTec.Codes.Dal
                 josendwd["limit"] = 50;
 
                 md5 = SystemPara.SWT_DOUYINKF_HOST + "getDouyinMiniCard";
-                result = HttpUtil.SendHttpPost(md5, josendwd.ToString(Formatting.None), new CookieContainer(), Timeout: 10 * 1000);
+                result = HttpUtil.SendHttpPost(md5, josendwd.ToString(Formatting.None), new CookieContainer(), timeout: 10 * 1000);
                 // An empty reply is turned into an exception so that the catch below logs it.
                 if (result.Length == 0)
                 {
@@ -547,7 +547,7 @@ namespace EllaTec.Codes.Dal
                 json["limit"] = 50;
 
                 md5 = SystemPara.SWT_DOUYINKF_HOST + "getDouyinKfounfCard";
-                result = HttpUtil.SendHttpPost(md5, json.ToString(Formatting.None), new CookieContainer(), Timeout: 10 * 1000);
+                result = HttpUtil.SendHttpPost(md5, json.ToString(Formatting.None), new CookieContainer(), timeout: 10 * 1000);
                 if (result.Length == 0)
                 {
                     throw new Exception("result empty");
@@ -616,7 +616,7 @@ namespace EllaTec.Codes.Dal
                 json["dyid"] = "";
 
                 md5 = SystemPara.SWT_DOUYINKF_HOST + "getDouyinQCard";
-                result = HttpUtil.SendHttpPost(md5, json.ToString(Formatting.None), new CookieContainer(), Timeout: 10 * 1000);
+                result = HttpUtil.SendHttpPost(md5, json.ToString(Formatting.None), new CookieContainer(), timeout: 10 * 1000);
                 if (result.Length == 0)
                 {
                     throw new Exception("getDouyinQCard result empty");
@@ -676,7 +676,7 @@ namespace EllaTec.Codes.Dal
                 json["dyid"] = "";
 
                 md5 = SystemPara.SWT_DOUYINKF_HOST + "getDouyinQRCard";
-                result = HttpUtil.SendHttpPost(md5, json.ToString(Formatting.None), new CookieContainer(), Timeout: 10 * 1000);
+                result = HttpUtil.SendHttpPost(md5, json.ToString(Formatting.None), new CookieContainer(), timeout: 10 * 1000);
                 if (result.Length == 0)
                 {
                     throw new Exception("getDouyinQRCard result empty");
@@ -739,7 +739,7 @@ namespace EllaTec.Codes.Dal
 
                 string url = SystemPara.SWT_DOUYINKF_HOST + "TransferRobotToCS";
                 string param = jo.ToString(Formatting.None);
-                string result = HttpUtil.SendHttpPost(url, param, new CookieContainer(), Timeout: 10 * 1000);
+                string result = HttpUtil.SendHttpPost(url, param, new CookieContainer(), timeout: 10 * 1000);
 
                 // An empty reply is only logged; processing continues and ends up on the failure
                 // log line.

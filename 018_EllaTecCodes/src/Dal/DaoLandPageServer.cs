@@ -17,7 +17,7 @@ namespace EllaTec.Codes.Dal
     /// <summary>
     /// 着陆页接待
     /// </summary>
-    public class DaoLandPageServer
+    public partial class DaoLandPageServer
     {
         /// <summary>
         /// 请求接口接待
@@ -371,6 +371,25 @@ namespace EllaTec.Codes.Dal
             catch (Exception ex)
             {
                 ErrorLog.AddLog("DaoLandPageServer@VisitorManageSelectReceiveTransferRobot" + ex.Message);
+            }
+        }
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoLandPageServer
+    {
+        /// <summary>
+        /// One robot message of a landing-page visitor (DaoRobot_BaiduAI.SyncMsgDataToBaiduAIServiceOne) goes to the AI
+        /// service the way of the batch, as a list of one. It stood in no piece.
+        /// </summary>
+        public static void SendSyncMsgDataForLandPage(object para)
+        {
+            BaiduAIMsgModel model = DaoRobot_BaiduAI.GetOneMsgModel(para);
+            if (model != null)
+            {
+                SendSyncMsgDataListToBaiduAIServiceBatchForLandPage(model);
             }
         }
     }

@@ -61,7 +61,7 @@ namespace EllaTec.Codes.Dal
                 if (string.IsNullOrEmpty(EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Others_LocalSendMsgLocalFileName))
                 {
                     EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Others_LocalSendMsgLocalFileName = Guid.NewGuid().ToString();
-                    Common.AppConfigClass.SaveSystemSettingInfoItem(Model.Enum.EnumAppConfigNodeType.Others);
+                    Common.AppConfigClass.SaveSystemSettingInfoItem(Common.EnumAppConfigNodeType.Others);
                 }
                 string localDataPath = EllaTec.Codes.Pool.SystemPara.LocalDataPath + @"\LocalSendMsg\";
                 if (!System.IO.Directory.Exists(localDataPath)) System.IO.Directory.CreateDirectory(localDataPath);

@@ -40,7 +40,7 @@ namespace EllaTec.Codes.Dal
                 // Both the "content" form key and the file part use the same name, so for types 2
                 // and 3 the gateway receives the text value alongside the uploaded file.
                 handler.AddPostKey("senderId", chatItem.GetKind44Value("senderId"));
-                handler.AddPostKey("msgType", msgType);
+                handler.AddPostKey("msgType", msgType.ToString());
                 handler.AddPostKey("content", content);
                 if (msgType == 2)
                 {

@@ -89,11 +89,6 @@ namespace EllaTec.Codes.Dal
             return BelnoRix.ToLong(obja);
         }
 
-        internal static bool CheckPair(object obja, object objc)
-        {
-            return DaoRobot.BG66ela6KD(obja, objc);
-        }
-
         internal static void ClearDictionary(object obja)
         {
             ((Dictionary<string, string>)obja).Clear();
@@ -188,11 +183,6 @@ namespace EllaTec.Codes.Dal
         internal static object SqliteGetCommand(object obja, CommandType cmdType, object objc)
         {
             return SqliteHelper.GetCommand((string)obja, cmdType, (SQLiteParameter[])objc);
-        }
-
-        internal static object InvokeCreate(object obja)
-        {
-            return DaoRobot.NKy6QYjTxw(obja);
         }
 
         /// <summary>

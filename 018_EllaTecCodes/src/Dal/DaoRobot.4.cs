@@ -77,7 +77,7 @@ namespace EllaTec.Codes.Dal
 			}
 			catch (Exception ex)
 			{
-				LrMsgSender.SendRobotMsg("错误:DaoRobot.GetCurrentUseHuaShuParamInfo() 位置1,5fa6af53-e99e-4a57-9e30-03562147ada1 错误:" + "\r\n" + chatItem.AppID.ToSafeString() + chatItem.LastChatMessage + ex);
+				ErrorLog.AddLog("错误:DaoRobot.GetCurrentUseHuaShuParamInfo() 位置1,5fa6af53-e99e-4a57-9e30-03562147ada1 错误:" + "\r\n" + chatItem.AppID.ToSafeString() + chatItem.LastChatMessage + ex);
 			}
 			return result;
 		}
@@ -108,7 +108,7 @@ namespace EllaTec.Codes.Dal
 			}
 			catch (Exception ex)
 			{
-				LrMsgSender.SendRobotMsg("错误:DaoRobot.GetRobotQuDaoKind() 5319f5a7-a518-453a-a3fd-b753b0755879" + "\r\n" + cid + sid + ex);
+				ErrorLog.AddLog("错误:DaoRobot.GetRobotQuDaoKind() 5319f5a7-a518-453a-a3fd-b753b0755879" + "\r\n" + cid + sid + ex);
 			}
 			finally
 			{
@@ -301,7 +301,7 @@ namespace EllaTec.Codes.Dal
 			}
 			catch (Exception ex)
 			{
-				LrMsgSender.SendRobotMsg("错误:DaoRobot.GetRobotQuDaoKind() 68ba31a8-6954-4602-8832-88494aee73d7" + "\r\n" + siteId + text + ex);
+				ErrorLog.AddLog("错误:DaoRobot.GetRobotQuDaoKind() 68ba31a8-6954-4602-8832-88494aee73d7" + "\r\n" + siteId + text + ex);
 			}
 			finally
 			{
@@ -403,7 +403,7 @@ namespace EllaTec.Codes.Dal
 				{
 					// The fallback site id only picks the target address; the posted body keeps
 					// the blank "site_id".
-					text = AsApplication.UserInfo.SiteId;
+					text = AsApplication.UserInfo.AccountSiteID;
 				}
 				// JObject.Add throws when the key already exists, so passing the same object twice
 				// ends in the catch block.
@@ -412,14 +412,14 @@ namespace EllaTec.Codes.Dal
 				text2 = JsonConvert.SerializeObject(jObject, Formatting.None);
 				string text3 = LrMsgSender.GetRobotMsgUrl(text);
 				// Posts with a fresh cookie container and a 10000 ms timeout.
-				text2 = LrMsgSender.RequestPage(text3, text2, new CookieContainer(), 10000);
+				text2 = Http.HttpUtil.SendHttpPost(text3, text2, new CookieContainer(), 10000);
 				JObject jObject2 = BelnoRix.ToJObject(text2, true);
 				// A reply whose "data_null" is not true is reported as a robot message along with
 				// the raw response.
-				bool flag2 = !jObject2["data_null"].GetBool();
+				bool flag2 = !BelnoRix.ToBool(jObject2["data_null"]);
 				if (flag2)
 				{
-					LrMsgSender.SendRobotMsg("买到我了: 58d7bc82-6fd9-4b46-8304-740106e1b7cc" + "\r\n" + text2);
+					ErrorLog.AddLog("买到我了: 58d7bc82-6fd9-4b46-8304-740106e1b7cc" + "\r\n" + text2);
 				}
 			}
 			catch (Exception ex)
@@ -445,13 +445,13 @@ namespace EllaTec.Codes.Dal
 				// The three collector values are serialized and encrypted with the current system
 				// key before being sent as "BaseMessages".
 				jObject["BaseMessages"] = LrPoint.EnString(JsonConvert.SerializeObject(content, Formatting.None), "DaoRobot_954987c2-1af4-4e40-94a3-3547d7f090b9", EnumLrPointKey.CurrentSystemKey);
-				string text = LrMsgSender.RequestPage(LrMsgSender.GetRobotMsgUrl(LocalData.GetSiteIdAsCollecter(collecter)), JsonConvert.SerializeObject(jObject, Formatting.None));
+				string text = Http.HttpUtil.SendHttpPost(LrMsgSender.GetRobotMsgUrl(LocalData.GetSiteIdAsCollecter(collecter)), JsonConvert.SerializeObject(jObject, Formatting.None));
 				JObject jObject2 = BelnoRix.ToJObject(text, true);
-				result = jObject2["data_null"].GetBool();
+				result = BelnoRix.ToBool(jObject2["data_null"]);
 				bool flag = !result;
 				if (flag)
 				{
-					LrMsgSender.SendRobotMsg("DaoRobot.SendRobotMsgs()" + "\r\n" + text);
+					ErrorLog.AddLog("DaoRobot.SendRobotMsgs()" + "\r\n" + text);
 				}
 			}
 			catch (Exception ex)

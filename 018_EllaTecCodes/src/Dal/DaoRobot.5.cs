@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Dal
                     JObject result1obj = result.ToJObject(true);
                     // A reply counts as failed when flag is false or msg is missing. Both cases
                     // give the same message.
-                    if ((result1obj[LRLang.flag].ToBool() == false) || (result1obj.IsExist(LRLang.msg) == false))
+                    if ((result1obj[LRLang.flag].ToBool() == false) || (result1obj.ContainsKey(LRLang.msg) == false))
                     {
                         errormsg = "获取分词失败！";
                         ErrorLog.AddLog("百度API分词失败：" + result);
@@ -230,7 +230,7 @@ namespace EllaTec.Codes.Dal
                         goto Result;
                     }
 
-                    if (jsonobj1.IsExist(LRLang.text) == false)
+                    if (jsonobj1.ContainsKey(LRLang.text) == false)
                     {
                         goto Result;
                     }

@@ -48,16 +48,16 @@ namespace EllaTec.Codes.Dal
                         // Each pass posts the same robot_flag and time_stamp from the item; the
                         // loop only ends through one of the breaks below, so the next page has to
                         // come from state changed by UpdataRobotAnswer or the server.
-                        string url = $"{AsApplication.ApiUrl}robot/adm/3010/manual";
+                        string url = $"http://{SystemPara.SWT_LRROBOT_HOST[item.SiteId]}/robot/adm/3010/manual";
                         string postData = jsonObj.ToString(Formatting.None);
-                        string responseResult = Operate.AjaxHttpWebRequest(url, postData, new CookieContainer(), 10000);
+                        string responseResult = Http.HttpUtil.SendHttpPost(url, postData, new CookieContainer(), 10000);
                         try
                         {
                             JObject result = responseResult.ToJObject(true);
                             bool isNext = result["status"].ToInt() == 1;
                             if (!isNext)
                             {
-                                Common.ErrorLog.AddErrorLog($"获取服务器知识库失败{responseResult}，robot_flag：{item.LocalRobotFlag}");
+                                Common.ErrorLog.AddLog($"获取服务器知识库失败{responseResult}，robot_flag：{item.LocalRobotFlag}");
                                 break;
                             }
                             string timeStamp = result["lastest_time_stamp"].ToString();
@@ -76,7 +76,7 @@ namespace EllaTec.Codes.Dal
                         }
                         catch
                         {
-                            Common.ErrorLog.AddErrorLog($"返回的JSON格式错误{responseResult}");
+                            Common.ErrorLog.AddLog($"返回的JSON格式错误{responseResult}");
                             break;
                         }
                     }
@@ -112,7 +112,7 @@ namespace EllaTec.Codes.Dal
                 }
                 tenantID = requestObj["tenantID"].ToString();
                 string flow_id = requestObj["flow_id"].ToString();
-                ModSwtPoolSyncItem model = AsApplication.SwtTaskList.FirstOrDefault(o => o.TenantID == tenantID && o.FlowID == flow_id);
+                ModSwtPoolSyncItem model = AsApplication.SwtTaskList.GetItem(o => o.TenantID == tenantID && o.FlowID == flow_id);
                 if (model == null)
                 {
                     return;
@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Dal
                 }
                 string tenantID = requestObj["tenantID"].ToString();
                 string flow_id = requestObj["flow_id"].ToString();
-                ModSwtPoolSyncItem modSwt = AsApplication.SwtTaskList.FirstOrDefault(o => o.TenantID == tenantID && o.FlowID == flow_id);
+                ModSwtPoolSyncItem modSwt = AsApplication.SwtTaskList.GetItem(o => o.TenantID == tenantID && o.FlowID == flow_id);
                 if (modSwt == null)
                 {
                     return;
@@ -171,9 +171,9 @@ namespace EllaTec.Codes.Dal
                 JObject jsonObj = new JObject();
                 jsonObj.Add("robot_flag", modSwt.LocalRobotFlag);
                 jsonObj.Add("time_stamp", time_stamp);
-                string url = $"{AsApplication.ApiUrl}robot/adm/3960/time_stamp";
+                string url = $"http://{SystemPara.SWT_LRROBOT_HOST[modSwt.SiteId]}/robot/adm/3960/time_stamp";
                 string postData = jsonObj.ToString(Formatting.None);
-                string responseResult = Operate.AjaxHttpWebRequest(url, postData, new CookieContainer(), 10000);
+                string responseResult = Http.HttpUtil.SendHttpPost(url, postData, new CookieContainer(), 10000);
                 JObject result = responseResult.ToJObject(true);
                 if (result["status"].ToInt() == 1)
                 {

@@ -121,12 +121,12 @@ namespace EllaTec.Codes.Dal
                 }
                 // All commands go to the helper in one call, using the database file for this
                 // site.
-                res = SqliteHelper.ExecuteNonQuery(SqliteHelper.GetDbFile(siteid), cmds);
+                res = SqliteHelper.ExecuteTrans(GetDbFile(siteid), cmds);
                 if (res)
                 {
                     // The in-memory pool copy is brought in line only after the database write
                     // reports success, so a failed save leaves both unchanged.
-                    Model.Mod.ModSwtPoolSyncItem mod = (Model.Mod.ModSwtPoolSyncItem)Pool.AsApplication.GetItem(Pool.AsApplication.SwtTaskList, siteid, userid);
+                    Model.Mod.ModSwtPoolSyncItem mod = (Model.Mod.ModSwtPoolSyncItem)Pool.AsApplication.SwtTaskList.Get(siteid, userid);
                     if (mod != null)
                     {
                         SyncRobotZhiShiKuList(mod.RobotZhiShiKuList, kidList, ja);
@@ -157,7 +157,7 @@ namespace EllaTec.Codes.Dal
             {
                 rwl.AcquireReaderLock(-1);
                 string sql = @"select * from imRobotZhiShiKu  where enabled=1";
-                res = (DataTable)SqliteHelper.InitData(SqliteHelper.GetDbFile(siteid), sql, CommandType.Text, null);
+                res = SqliteHelper.GetDataTable(GetDbFile(siteid), sql, CommandType.Text, null);
                 return res;
             }
             catch (Exception ex)
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Dal
             {
                 rwl.AcquireReaderLock(-1);
                 string sql = @"select count(*) from imRobotZhiShiKu";
-                res = Convert.ToInt64(SqliteHelper.ExecuteScalar(SqliteHelper.GetDbFile(siteid), sql, CommandType.Text, null));
+                res = Convert.ToInt64(SqliteHelper.ExecuteScalar(GetDbFile(siteid), sql, CommandType.Text, null));
                 return res;
             }
             catch (Exception ex)
@@ -248,7 +248,7 @@ namespace EllaTec.Codes.Dal
                     cmds.Add(sq);
                 }
 
-                res = SqliteHelper.ExecuteNonQuery(SqliteHelper.GetDbFile(siteid), cmds.ToArray());
+                res = SqliteHelper.ExecuteTrans(GetDbFile(siteid), cmds.ToArray());
 
                 return res;
             }
@@ -329,7 +329,7 @@ namespace EllaTec.Codes.Dal
         static void ResetData(object siteid) {
             try
             {
-                SqliteHelper.ExecuteNonQuery(SqliteHelper.GetDbFile(siteid), @"update imRobotZhiShiKu set _kid=_kid", CommandType.Text, null);
+                SqliteHelper.ExecuteNonQuery(GetDbFile(siteid), @"update imRobotZhiShiKu set _kid=_kid", CommandType.Text, null);
             }
             catch (Exception ex)
             {

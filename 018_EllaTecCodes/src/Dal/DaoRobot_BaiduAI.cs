@@ -15,7 +15,7 @@ using EllaTec.Codes.Model.Mod;
 
 namespace EllaTec.Codes.Dal
 {
-    public class DaoRobot_BaiduAI
+    public partial class DaoRobot_BaiduAI
     {
         public static bool LrAuth_IsOpen;
         public static int LrAuth_Count;
@@ -374,7 +374,7 @@ namespace EllaTec.Codes.Dal
                             // true, nothing is queued.
                             if (Dao360TGServerPlus.Is360TGVisitor_360ChatNew(chatItem) == false)
                             {
-                                ThreadPool.QueueUserWorkItem(TG360Manager.SendSyncMsgDataListToBaiduAIServiceBatchForTG360, data);
+                                ThreadPool.QueueUserWorkItem(TG360Manager.SendAndSaveBaiduAIMsgData, data);
                                 return;
                             }
                         }
@@ -488,5 +488,32 @@ namespace EllaTec.Codes.Dal
             }
         }
         #endregion
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoRobot_BaiduAI
+    {
+        /// <summary>
+        /// The one robot message that SyncMsgDataToBaiduAIServiceOne queues ({cid, sessionid, keyword, chatmsg}) as the
+        /// model the batch senders take: a list of one "operator" message, the site taken from the chat of the session.
+        /// Null when the data lacks an id or the chat is no longer in the pool. It stood in no piece.
+        /// </summary>
+        internal static BaiduAIMsgModel GetOneMsgModel(object para)
+        {
+            JObject data = para as JObject;
+            if (data == null) return null;
+            string sessionid = BelnoRix.ToObjectString(data["sessionid"]);
+            ModChatItem chat = EllaTec.Codes.Pool.AsApplication.ChatList.GetChatItem(sessionid);
+            if (chat == null) return null;
+            BaiduAIMsgModel model = new BaiduAIMsgModel();
+            model.siteid = chat.AppID;
+            model.cid = BelnoRix.ToObjectString(data["cid"]);
+            model.sessionid = sessionid;
+            model.keyword = BelnoRix.ToObjectString(data["keyword"]);
+            model.msglist.Add(new BaiduAIChatMsgItem() { role = "operator", content = BelnoRix.RemoveHtmlTag(BelnoRix.ToObjectString(data["chatmsg"])) });
+            return model;
+        }
     }
 }

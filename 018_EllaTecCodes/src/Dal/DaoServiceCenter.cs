@@ -15,7 +15,7 @@ namespace EllaTec.Codes.Dal
     /// <summary>
     /// 系统中特殊的方法区， 调用了 历史公告服务中心 数据方法区
     /// </summary>
-    public static class DaoServiceCenter
+    public static partial class DaoServiceCenter
     {
         #region 常量
         /// <summary>
@@ -307,7 +307,7 @@ namespace EllaTec.Codes.Dal
                 }
                 // The sign covers SiteId, UserID and the exact data string joined by "###"; Data
                 // below must be the same string or the two will not match.
-                string base64 = SwtHost.LREncrypt.Encrypt(swtItem.SiteId + "###" + swtItem.UserID + "###" + data, SystemPara.EncryptKey);
+                string base64 = Common.SwtHost.LREncrypt.Encrypt(swtItem.SiteId + "###" + swtItem.UserID + "###" + data, SystemPara.EncryptKey);
                 // The signed route sends no sn parameter, unlike SendTemplateMsg.
                 string url = SystemPara.HostServiceCenter + "/api/ClientApi/OnlineSign/" + action
                                     + "?orgId=" + swtItem.SiteId
@@ -497,5 +497,38 @@ namespace EllaTec.Codes.Dal
         #endregion
         #endregion
 
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public static partial class DaoServiceCenter
+    {
+        /// <summary>
+        /// Keeps one service-centre notice log (CommonTask.10 AddServiceCenterNoticeLog: Nid, NoticeType, Time, Data) in the
+        /// service-centre log channel, as JSON. It stood in no piece.
+        /// </summary>
+        public static void AddModServiceCenterNoticeLog(ModServiceCenterNoticeLog mod)
+        {
+            try
+            {
+                if (mod == null) return;
+                CustomLog.AddLog(CustomLog.LogChannel.服务中心, JsonConvert.SerializeObject(mod));
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "DaoServiceCenter.AddModServiceCenterNoticeLog");
+            }
+        }
+
+        /// <summary>
+        /// The seat that sends the archive-keeping template messages (frmMain.12 SendOthersTemplate): the first seat signed in,
+        /// null when none is. It stood in no piece.
+        /// </summary>
+        public static ModSwtPoolSyncItem getZoosSwitchForArchiveKeeping()
+        {
+            List<ModSwtPoolSyncItem> list = AsApplication.SwtTaskList.GetList();
+            return list.Count > 0 ? list[0] : null;
+        }
     }
 }

@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Dal
                             hc.PostBytes("http://hub.example/365/Tools/GetHiddenTelByGuid", postData);
                         }
                         string urlType = type == "qq" ? "qq" : "mobile";
-                        string urlResult = hc.Get(swtItem.HiddenTelUrlHead + urlType + swtItem.HiddenTelUrlTail);
+                        string urlResult = hc.GetUrl(swtItem.HiddenTelUrlHead + urlType + swtItem.HiddenTelUrlTail);
 
                         if (hc.GetResponseStas())
                         {

@@ -83,7 +83,7 @@ namespace EllaTec.Codes.Dal
 
         internal static object CheckLngKey(object lng)
         {
-            return CheckDataUtil.CheckLngKey((string) lng);
+            return LanguageUtil.CheckLngKey((string) lng);
         }
 
         internal static object GetPm1Refer(object model)
@@ -558,11 +558,6 @@ namespace EllaTec.Codes.Dal
             return string.Format((string) format, arg0);
         }
 
-        internal static object ConvertPeldetraValue(object value)
-        {
-            return PeldetraManager.ConvertPeldetraValue(value);
-        }
-
         /// <summary>
         /// Returns the same StringBuilder instance it was given, so calls can be chained, and the
         /// builder is changed in place.
@@ -580,16 +575,6 @@ namespace EllaTec.Codes.Dal
         internal static object GetCol4(object model)
         {
             return ((VisitorSQLiteParameterModel) model).col4;
-        }
-
-        internal static object GetTGVisitorSourceName(object source, bool isLandingPage)
-        {
-            return ByteDanceTGManage.GetTGVisitorSourceName((string) source, isLandingPage);
-        }
-
-        internal static object ConvertTGValue(object value)
-        {
-            return ByteDanceTGManage.ConvertTGValue(value);
         }
 
         /// <summary>

@@ -46,13 +46,6 @@ namespace EllaTec.Codes.Dal
         internal static object GetVisitorExtendField13(object model) => ((VisitorSQLiteParameterModel)model).extendfield13;
         internal static object GetVisitorExtendField19(object model) => ((VisitorSQLiteParameterModel)model).extendfield19;
         /// <summary>
-        /// Forwards the value unchanged; any checks or exceptions come from the handler it calls.
-        /// </summary>
-        internal static void InvokeStaticHandler(object value)
-        {
-            vt4e18s1LN(value);
-        }
-        /// <summary>
         /// The parameter must be a string, and a null string passes through the cast unchanged.
         /// </summary>
         internal static void ParseSoGouVisitorInfo(object model, object param) => ((ModSoGouTGInfo)model).ParseDataToModelFromSoGouVisitorInfoParamForSWT((string)param);
@@ -72,7 +65,6 @@ namespace EllaTec.Codes.Dal
         internal static bool CheckIsNeedDealKeyWordBySoGouInfo(object text) => SoGouTGManage.CheckIsNeedDealKeyWordBySoGouInfo((string)text);
         internal static object GetSoGouTGVisitorSourceName(object text, bool isLandingPage) => SoGouTGManage.GetTGVisitorSourceName((string)text, isLandingPage);
         internal static object GetSoGouChannelNameByChannelType(object channelType) => SoGouTGManage.GetChannelNameByChannelType((string)channelType);
-        internal static object GetShenMaTGVisitorSourceName(object text, bool isLandingPage) => ShenMaTGManage.GetTGVisitorSourceName((string)text, isLandingPage);
         internal static object GetShenMaChannelNameByChannelType(object channelType) => ShenMaTGManage.GetChannelNameByChannelType((string)channelType);
         internal static object GetTG360VisitorSourceName(object text, bool isLandingPage) => TG360Manager.GetTGVisitorSourceName((string)text, isLandingPage);
         internal static bool CheckIsNeedDealKeyWordByQuDaoInfo(object text) => Dao360TGServerPlus.CheckIsNeedDealKeyWordByQuDaoInfo((string)text);
@@ -84,12 +76,7 @@ namespace EllaTec.Codes.Dal
         internal static char ToChar(object text) => Convert.ToChar((string)text);
         internal static bool CheckIsNeedDealKeyWordByTencentInfo(object text) => QQAdvertUtil.CheckIsNeedDealKeyWordByTencentInfo((string)text);
         internal static object GetTencentTGVisitorSourceName(object text, bool isLandingPage) => QQAdvertUtil.GetTGVisitorSourceName((string)text, isLandingPage);
-        internal static bool SoGouTGManageCheck(object first, object second) => SoGouTGManage.SOxzqqNsjn(first, second);
-        internal static object SoGouTGManageConvert(object value) => SoGouTGManage.tcIzLk7rmw(value);
-        internal static bool ShenMaTGManageCheck(object first, object second) => ShenMaTGManage.WjlztwKW3E(first, second);
-        internal static object ShenMaTGManageConvert(object value) => ShenMaTGManage.k8YzIWDpFv(value);
         internal static bool IsTXAdvertVisitor(object first, object second) => QQAdvertUtil.IsTXAdvertVisitor((string)first, (string)second);
-        internal static object QQAdvertUtilConvert(object value) => QQAdvertUtil.OAEzUaUuBK(value);
         internal static object CleanInstructionHidePLabel(object text) => Dao360TGServerPlus.CleanInstructionHidePLabel((string)text);
         /// <summary>
         /// A null text throws NullReferenceException, and a null search throws
@@ -140,7 +127,6 @@ namespace EllaTec.Codes.Dal
         /// flag to test.
         /// </summary>
         internal static bool CheckSitePurview(long sitepv, EnumSitePurview p) => SwtPurviewUtil.CheckSitePurview(sitepv, p);
-        internal static object GetLocalFuncAuthDB() => Sqlite360Connection.getLocalFuncAuthDB();
         /// <summary>
         /// Check the key with this before calling GetSwtKeySettingsInfo for it.
         /// </summary>
@@ -176,8 +162,6 @@ namespace EllaTec.Codes.Dal
         internal static object GetRobotTipPid(object model) => ((RobotTipsSQLiteParameterModel)model).pm5_pid;
         internal static object GetRobotTipVtime(object model) => ((RobotTipsSQLiteParameterModel)model).pm5_vtime;
         internal static object GetRobotTipTip(object model) => ((RobotTipsSQLiteParameterModel)model).pm5_tip;
-        internal static object PeldetraManagerConvert(object value) => PeldetraManager.uV044tSt6Mg(value);
-        internal static object ByteDanceTGManageConvert(object value) => ByteDanceTGManage.E8ZHlO92KL(value);
         /// <summary>
         /// startIndex equal to the length gives an empty string, while anything larger throws
         /// ArgumentOutOfRangeException.

@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Dal
         public static object[] GetDowntick(DateTime ctime, ModSwtPoolSyncItem swtItem)
         {
             // A null path means no database is available for this account, so nothing is opened.
-            var @string = (string)Df7sTjakTFvVS5urrWQK(cWrlehakV2EM4L27oaLa(swtItem), JoTBOtakUZ842q1IQA5Q(swtItem.SwtLoginResult));
+            var @string = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             if (@string == null)
             {
                 return null;
@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Dal
             object[] array;
             try
             {
-                var sQLiteConnection = new SQLiteConnection((string)ch8bMAakpxyN42WJXQLW(@string, JoTBOtakUZ842q1IQA5Q(swtItem.SwtLoginResult)));
+                var sQLiteConnection = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(@string, swtItem.SwtLoginResult.HistoryPWD));
                 try
                 {
                     sQLiteConnection.Open();
@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Dal
             var result = false;
             // The path is resolved here from the item alone, while the connection string below
             // still takes the login result.
-            var @string = (string)iUnjNna9UK4cN3SM1juv(cWrlehakV2EM4L27oaLa(swtItem));
+            var @string = SqlLiteUtil.GetHisSqliteFullPath(swtItem.SiteId);
             if (@string == null)
             {
                 return false;
@@ -156,8 +156,8 @@ namespace EllaTec.Codes.Dal
             {
                 // This call is paired with the one in the finally block, so it runs on every exit
                 // after this point, including a failed open or a failed statement.
-                YeO8WOakwXu5bGKscUwr();
-                var sQLiteConnection = new SQLiteConnection((string)ch8bMAakpxyN42WJXQLW(@string, JoTBOtakUZ842q1IQA5Q(swtItem.SwtLoginResult)));
+                SqlLiteUtil.LockFlagEnter();
+                var sQLiteConnection = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(@string, swtItem.SwtLoginResult.HistoryPWD));
                 try
                 {
                     sQLiteConnection.Open();
@@ -213,7 +213,7 @@ namespace EllaTec.Codes.Dal
             }
             finally
             {
-                EllkQSa9hIbhykE6ZH4B();
+                SqlLiteUtil.LockFlagExit();
             }
             return result;
         }
@@ -224,7 +224,7 @@ namespace EllaTec.Codes.Dal
         public static bool UpdateChatFileTick(DateTime ctime, object[] obj, ModSwtPoolSyncItem swtItem)
         {
             var result = false;
-            var @string = (string)Df7sTjakTFvVS5urrWQK(cWrlehakV2EM4L27oaLa(swtItem), JoTBOtakUZ842q1IQA5Q(swtItem.SwtLoginResult));
+            var @string = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             if (@string == null)
             {
                 return false;
@@ -233,8 +233,8 @@ namespace EllaTec.Codes.Dal
             {
                 // This is paired with the call in the finally block below, which runs whether or
                 // not the statements succeed.
-                YeO8WOakwXu5bGKscUwr();
-                var sQLiteConnection = new SQLiteConnection((string)ch8bMAakpxyN42WJXQLW(@string, JoTBOtakUZ842q1IQA5Q(swtItem.SwtLoginResult)));
+                SqlLiteUtil.LockFlagEnter();
+                var sQLiteConnection = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(@string, swtItem.SwtLoginResult.HistoryPWD));
                 try
                 {
                     sQLiteConnection.Open();
@@ -291,7 +291,7 @@ namespace EllaTec.Codes.Dal
             }
             finally
             {
-                EllkQSa9hIbhykE6ZH4B();
+                SqlLiteUtil.LockFlagExit();
             }
             return result;
         }

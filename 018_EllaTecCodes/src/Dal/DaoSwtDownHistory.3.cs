@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Dal
                                                             if (StringHelper.isEqual(swtItem.SwtLoginResult.SwtOriginalFlag, SwtOriginalFlag.OnlyDefaultOriginal))
                                                             {
                                                                 //当只采集默认客户端时,Log记录非法记录
-                                                                CustomLog.WriteToCustomLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("非法原始(H*开头)记录:", s));
+                                                                CustomLog.AddLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("非法原始(H*开头)记录:", s));
                                                             }
                                                             // The split is on single spaces, so two spaces in a
                                                             // row produce an empty field and shift every later
@@ -383,7 +383,7 @@ namespace EllaTec.Codes.Dal
             {
                 // The error goes to both logs, with the full exception text in the custom log.
                 ErrorLog.AddErrorLog(ex, "数据解析异常：");
-                CustomLog.WriteToCustomLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("数据解析异常", ex.ToString()));
+                CustomLog.AddLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("数据解析异常", ex.ToString()));
             }
 
             return RunResult.Failure;

@@ -21,7 +21,7 @@ namespace EllaTec.Codes.Dal
         /// <returns></returns>
         public static string UpdateHistoryTick(DateTime ctime, object[] obj, ModSwtPoolSyncItem swtItem)
         {
-            string strLogPath = GetSwtHistoryPath(swtItem);
+            string strLogPath = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             bool bIsNo = strLogPath == null;
             if (bIsNo)
             {
@@ -31,10 +31,9 @@ namespace EllaTec.Codes.Dal
             try
             {
                 //连接数据库
-                using (SQLiteConnection conn = new SQLiteConnection(@"Data Source=" + strLogPath + swtItem.SwtLoginResult.Sn))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(strLogPath, swtItem.SwtLoginResult.HistoryPWD)))
                 {
-                    // The database file name is the history path with Sn appended directly, so the
-                    // path must already end with a directory separator.
+                    // The site's history database, opened with the password of the login result.
                     conn.Open();
                     using (SQLiteCommand command = new SQLiteCommand(conn))
                     {
@@ -90,7 +89,7 @@ namespace EllaTec.Codes.Dal
         /// <returns></returns>
         public static string SaveLoginLog(Stream ms, ModSwtPoolSyncItem swtItem)
         {
-            string strLogPath = GetSwtHistoryPath(swtItem);
+            string strLogPath = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             bool bIsNo = strLogPath == null;
             if (bIsNo)
             {
@@ -100,7 +99,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 //连接数据库
-                using (SQLiteConnection conn = new SQLiteConnection(@"Data Source=" + strLogPath + swtItem.SwtLoginResult.Sn))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(strLogPath, swtItem.SwtLoginResult.HistoryPWD)))
                 {
                     conn.Open();
                     using (SQLiteCommand command = new SQLiteCommand(conn))
@@ -148,14 +147,14 @@ namespace EllaTec.Codes.Dal
                                     bolIsOK = arrStr.Length > 5;
                                     if (bolIsOK)
                                     {
-                                        uid.Value = StrParse.Instance.M(arrStr[0]);
-                                        ip.Value = StrParse.Instance.M(arrStr[1]);
+                                        uid.Value = System.Web.HttpUtility.HtmlDecode(arrStr[0]);
+                                        ip.Value = System.Web.HttpUtility.HtmlDecode(arrStr[1]);
                                         // addr stores fields 2 and 3 joined by " - ".
-                                        addr.Value = StrParse.Instance.M(arrStr[2]) + " - " + StrParse.Instance.M(arrStr[3]);
+                                        addr.Value = System.Web.HttpUtility.HtmlDecode(arrStr[2]) + " - " + System.Web.HttpUtility.HtmlDecode(arrStr[3]);
                                         // Field 4 is parsed as a tick count and becomes the login
                                         // time.
-                                        stime.Value = new DateTime(StrParse.Instance.DTicks(arrStr[4]));
-                                        isok.Value = StrParse.Instance.Int32(arrStr[5]);
+                                        stime.Value = new DateTime(Convert.ToInt64(arrStr[4]));
+                                        isok.Value = Convert.ToInt32(arrStr[5]);
                                         command.ExecuteNonQuery();
                                     }
                                 }
@@ -184,7 +183,7 @@ namespace EllaTec.Codes.Dal
         /// <returns></returns>
         public static string UpdateLoginTick(DateTime ctime, object[] obj, ModSwtPoolSyncItem swtItem)
         {
-            string strLogPath = GetSwtHistoryPath(swtItem);
+            string strLogPath = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             bool bIsNo = strLogPath == null;
             if (bIsNo)
             {
@@ -194,7 +193,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 //连接数据库
-                using (SQLiteConnection conn = new SQLiteConnection(@"Data Source=" + strLogPath + swtItem.SwtLoginResult.Sn))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(strLogPath, swtItem.SwtLoginResult.HistoryPWD)))
                 {
                     conn.Open();
                     using (SQLiteCommand command = new SQLiteCommand(conn))
@@ -246,7 +245,7 @@ namespace EllaTec.Codes.Dal
         /// <returns></returns>
         public static string SaveCount(Stream ms, ModSwtPoolSyncItem swtItem)
         {
-            string strLogPath = GetSwtHistoryPath(swtItem);
+            string strLogPath = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             bool bIsNo = strLogPath == null;
             if (bIsNo)
             {
@@ -256,7 +255,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 //连接数据库
-                using (SQLiteConnection conn = new SQLiteConnection(@"Data Source=" + strLogPath + swtItem.SwtLoginResult.Sn))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(strLogPath, swtItem.SwtLoginResult.HistoryPWD)))
                 {
                     conn.Open();
                     // The whole stream is applied inside one transaction, so a failure part way
@@ -290,9 +289,9 @@ namespace EllaTec.Codes.Dal
                                     bolIsOK = arrStr.Length > 2;
                                     if (bolIsOK)
                                     {
-                                        running.Value = StrParse.Instance.Int32(arrStr[0]);
-                                        userCount.Value = StrParse.Instance.Int32(arrStr[1]);
-                                        time.Value = new DateTime(StrParse.Instance.DTicks(arrStr[2]));
+                                        running.Value = Convert.ToInt32(arrStr[0]);
+                                        userCount.Value = Convert.ToInt32(arrStr[1]);
+                                        time.Value = new DateTime(Convert.ToInt64(arrStr[2]));
                                         // The row count is not checked. If t_count is empty
                                         // nothing is stored, yet the call still returns "0".
                                         int number = command.ExecuteNonQuery();
@@ -315,5 +314,58 @@ namespace EllaTec.Codes.Dal
             recvStr = "-1";
             return recvStr;
         }
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    /// <summary>
+    /// The time of a site's last history sync (ModSwtDownHistory, ModSwtDownBaiduQuality.2). It stands in
+    /// DaoSwtDownHistory.11 too, which stays out of the build (its other method is another product's); this is its
+    /// copy, saved through AppConfigClass as the other settings are.
+    /// </summary>
+    public partial class DaoSwtDownHistory
+    {
+        #region 记录历史同步时间
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static void SetLastHistorySyncTime(string siteid)
+        {
+            try
+            {
+                // The entry is stored as a JSON array in the app settings, with one object per
+                // site holding SiteId and LastHistorySyncTime.
+                Newtonsoft.Json.Linq.JObject jobj = new Newtonsoft.Json.Linq.JObject();
+                jobj.Add("SiteId", siteid);
+                jobj.Add("LastHistorySyncTime", DateTime.Now.ToString());
+
+                Newtonsoft.Json.Linq.JArray ja = new Newtonsoft.Json.Linq.JArray();
+                if (!string.IsNullOrEmpty(EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.HistorySyncInfo))
+                {
+                    ja = BelnoRix.ToJArray(EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.HistorySyncInfo, true);
+                    // Only the first entry with this SiteId is removed. The new one is then
+                    // appended, so the site's latest time ends up last in the array.
+                    for (int i = 0; i < ja.Count; i++)
+                    {
+                        // An element without SiteId throws here. The catch logs it, and the
+                        // setting is left unsaved.
+                        var isexist = ja[i]["SiteId"].ToString() == siteid;
+                        if (isexist)
+                        {
+                            ja.RemoveAt(i);
+                            break;
+                        }
+                    }
+                }
+
+                ja.Add(jobj);
+                EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.HistorySyncInfo = ja.ToString(Newtonsoft.Json.Formatting.None);
+                AppConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.Others);
+            }
+            catch(Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "EllaTec.Codes.Dal.DaoSwtDownHistory.SetLastHistorySyncTime");
+            }
+        }
+        #endregion
     }
 }

@@ -33,13 +33,13 @@ namespace EllaTec.Codes.Dal
             dstable.Columns.Add("OPERATETIME", typeof(DateTime));
             dstable.Columns.Add("MESSAGE", typeof(string));
             dstable.Columns.Add("COLOR", typeof(string));
-            string dbPath = SwtLocalDBManager_System.GetSwtDBPathFromDataPath(swtItem.DataPath);
-            bool isdbpathok = !EasyUtils.StringIsNullOrEmpty(dbPath);
+            string dbPath = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
+            bool isdbpathok = !string.IsNullOrEmpty(dbPath);
             if (isdbpathok)
             {
                 try
                 {
-                    string connstr = SwtLocalDBManager_System.GetSqliteConnstr(dbPath, swtItem.SwtLoginResult.GetCurrentUserPassWord());
+                    string connstr = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(dbPath, swtItem.SwtLoginResult.HistoryPWD);
                     using (SQLiteConnection sqlconn = new SQLiteConnection(connstr))
                     {
                         sqlconn.Open();
@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Dal
                             // Otherwise every session for the account and email is returned.
                             if (!swtItem.ShowAllHistory && swtItem.SwtLoginResult.CurrentUserPurviews.Contains(EnumOperatorPurview.k16))
                             {
-                                isszbook = !EasyUtils.StringIsNullOrEmpty(chatItem.zbookmy);
+                                isszbook = !string.IsNullOrEmpty(chatItem.zbookmy);
                             }
                             if (isszbook)
                             {
@@ -130,13 +130,13 @@ namespace EllaTec.Codes.Dal
             dbtable.Columns.Add("OPERATETIME", typeof(DateTime));
             dbtable.Columns.Add("MESSAGE", typeof(string));
             dbtable.Columns.Add("COLOR", typeof(string));
-            string dbPath = SwtLocalDBManager_System.GetSwtDBPathFromDataPath(swtItem.DataPath);
-            bool isdbpathok = !EasyUtils.StringIsNullOrEmpty(dbPath);
+            string dbPath = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
+            bool isdbpathok = !string.IsNullOrEmpty(dbPath);
             if (isdbpathok)
             {
                 try
                 {
-                    string connstr = SwtLocalDBManager_System.GetSqliteConnstr(dbPath, swtItem.SwtLoginResult.GetCurrentUserPassWord());
+                    string connstr = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(dbPath, swtItem.SwtLoginResult.HistoryPWD);
                     using (SQLiteConnection sqlconn = new SQLiteConnection(connstr))
                     {
                         sqlconn.Open();
@@ -159,7 +159,7 @@ namespace EllaTec.Codes.Dal
                             bool isszbook = false;
                             if (!swtItem.ShowAllHistory && swtItem.SwtLoginResult.CurrentUserPurviews.Contains(EnumOperatorPurview.k16))
                             {
-                                isszbook = !EasyUtils.StringIsNullOrEmpty(chatItem.zbookmy);
+                                isszbook = !string.IsNullOrEmpty(chatItem.zbookmy);
                             }
                             if (isszbook)
                             {

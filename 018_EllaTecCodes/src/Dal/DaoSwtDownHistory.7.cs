@@ -22,15 +22,15 @@ namespace EllaTec.Codes.Dal
             Newtonsoft.Json.Linq.JArray jarr = new Newtonsoft.Json.Linq.JArray();
             try
             {
-                string pid = LocalStorageUtil.CurrentDbPath(swtItem);
+                string pid = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
                 // An empty database path gives an empty array, and no connection is opened.
                 if (string.IsNullOrWhiteSpace(pid))
                 {
                     return jarr;
                 }
-                using (SQLiteConnection conn = new SQLiteConnection(pid + swtItem.SwtLoginResult.UrlHashPath))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(pid, swtItem.SwtLoginResult.HistoryPWD)))
                 {
-                    SqliteHelper.Helper.OpenWeakConn(conn);
+                    conn.Open();
 
                     SQLiteCommand cmd = new SQLiteCommand(conn);
                     cmd.Parameters.Add(new SQLiteParameter(":s1", starttime.AddDays(-1).ToString("yyyy-MM-dd")));//读取前一天及之后的数据
@@ -51,7 +51,7 @@ namespace EllaTec.Codes.Dal
                                         WHERE h.dceate>:s3 
                                           AND h.dceate<=:s4
                                           [QSTRING]
-                                          AND (h.strkind='" + ((int)EnumSwtActKind.LoginIn).ToString() + @"' OR h.strkind='" + ((int)EnumSwtActKind.LoginOut).ToString() + @"')
+                                          AND (h.strkind='" + ((int)EnumSwtActKind.OnLine).ToString() + @"' OR h.strkind='" + ((int)EnumSwtActKind.LoginOut).ToString() + @"')
                                      ORDER BY h.qrealname";
                     // The name filter is added only when a name was given. It uses LIKE, so the
                     // caller's value may contain % or _ wildcards.
@@ -71,7 +71,7 @@ namespace EllaTec.Codes.Dal
                             // Every agent starts at midnight of the start date in the signed-in
                             // state, so time from that midnight to the agent's first event counts
                             // as online time.
-                            lastData.Add(key, new Tuple<DateTime, double, string>(DateTime.Parse(starttime.ToString("yyyy-MM-dd")), 0.0, ((int)EnumSwtActKind.LoginIn).ToString()));
+                            lastData.Add(key, new Tuple<DateTime, double, string>(DateTime.Parse(starttime.ToString("yyyy-MM-dd")), 0.0, ((int)EnumSwtActKind.OnLine).ToString()));
                         }
                         foreach (DataRow dr in ds.Tables[1].Rows)
                         {
@@ -94,11 +94,11 @@ namespace EllaTec.Codes.Dal
                                     // starting from midnight, an event at 09:00:00 adds 32400
                                     // seconds.
                                     var diff = sTime - lastRow.Item1;
-                                    lastData[key] = new Tuple<DateTime, double, string>(sTime, ((diff.TotalSeconds) + lastRow.Item2), ((int)EnumSwtActKind.LoginIn).ToString());
+                                    lastData[key] = new Tuple<DateTime, double, string>(sTime, ((diff.TotalSeconds) + lastRow.Item2), ((int)EnumSwtActKind.OnLine).ToString());
                                 }
                                 else
                                 {
-                                    lastData.Add(key, new Tuple<DateTime, double, string>(sTime, 0.0, ((int)EnumSwtActKind.LoginIn).ToString()));
+                                    lastData.Add(key, new Tuple<DateTime, double, string>(sTime, 0.0, ((int)EnumSwtActKind.OnLine).ToString()));
                                 }
                             }
                             else if (lastData.ContainsKey(key))
@@ -115,7 +115,7 @@ namespace EllaTec.Codes.Dal
                             // Agents whose last event was a sign-in, or whose total is still zero,
                             // are counted up to the current clock time. This makes the result
                             // depend on when the method is called.
-                            if (totalSeconds == 0 || item.Value.Item3 == ((int)EnumSwtActKind.LoginIn).ToString())
+                            if (totalSeconds == 0 || item.Value.Item3 == ((int)EnumSwtActKind.OnLine).ToString())
                             {
                                 totalSeconds += (DateTime.Now - item.Value.Item1).TotalSeconds;
                             }
@@ -146,14 +146,14 @@ namespace EllaTec.Codes.Dal
             DataTable dt = new DataTable();
             try
             {
-                string pid = LocalStorageUtil.CurrentDbPath(swtItem);
+                string pid = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
                 if (string.IsNullOrWhiteSpace(pid))
                 {
                     return dt;
                 }
-                using (SQLiteConnection conn = new SQLiteConnection(pid + swtItem.SwtLoginResult.UrlHashPath))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(pid, swtItem.SwtLoginResult.HistoryPWD)))
                 {
-                    SqliteHelper.Helper.OpenWeakConn(conn);
+                    conn.Open();
 
                     SQLiteCommand cmdd = new SQLiteCommand(conn);
                     cmdd.Parameters.Add(new SQLiteParameter(":s3", starttime.ToString("yyyy-MM-dd")));
@@ -186,16 +186,16 @@ namespace EllaTec.Codes.Dal
             dt.Columns.Add("dstime", typeof(DateTime));
             dt.Columns.Add("queueid", typeof(long));
             dt.Columns.Add("qoperid", typeof(long));
-            string pid = LocalStorageUtil.CurrentDbPath(swtItem);
+            string pid = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             if (string.IsNullOrWhiteSpace(pid))
             {
                 return dt;
             }
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(pid + swtItem.SwtLoginResult.UrlHashPath))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(pid, swtItem.SwtLoginResult.HistoryPWD)))
                 {
-                    SqliteHelper.Helper.OpenWeakConn(conn);
+                    conn.Open();
                     using (SQLiteCommand cmd = new SQLiteCommand(conn))
                     {
                         // The left join keeps the chat record even when it has no tserverdoc row,
@@ -224,12 +224,12 @@ namespace EllaTec.Codes.Dal
             int totalFangWenCount = 0;
             // A blank visitor id returns 0 without touching the database.
             if (string.IsNullOrWhiteSpace(cid)) return totalFangWenCount;
-            string pid = LocalStorageUtil.CurrentDbPath(swtItem);
+            string pid = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(pid + swtItem.SwtLoginResult.UrlHashPath))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(pid, swtItem.SwtLoginResult.HistoryPWD)))
                 {
-                    SqliteHelper.Helper.OpenWeakConn(conn);
+                    conn.Open();
                     using (SQLiteTransaction trans = conn.BeginTransaction() as SQLiteTransaction)
                     {
                         using (SQLiteCommand cmd = new SQLiteCommand(conn))

@@ -13,7 +13,7 @@ namespace EllaTec.Codes.Dal
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void FixTableVisitorsField(ModSwtPoolSyncItem swtItem)
         {
-            string path = SwtService.GetSwtFileSubPath(swtItem) + Path.GetFileNameWithoutExtension(swtItem.SwtLoginResult);
+            string path = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             bool flag = path == null;
             if (flag)
             {
@@ -90,7 +90,7 @@ namespace EllaTec.Codes.Dal
                             command8.ExecuteScalar();
                         }
                     }
-                    Sqlite3.CloseConnection(conn);
+                    conn.Close();
                 }
                 catch (Exception value)
                 {
@@ -100,7 +100,7 @@ namespace EllaTec.Codes.Dal
                 }
                 finally
                 {
-                    Sqlite3.CloseConnection(conn);
+                    conn.Close();
                 }
             }
         }

@@ -87,12 +87,6 @@ namespace EllaTec.Codes.Dal
             return string.Format((string)format, arg0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformPeldetraValue(object value)
-        {
-            return PeldetraManager.TransformValue(value);
-        }
-
         /// <summary>
         /// Returns the same StringBuilder instance it was given, so calls can be chained on the
         /// result after casting it back.
@@ -104,18 +98,6 @@ namespace EllaTec.Codes.Dal
         internal static bool CheckIsNeedDealKeyWordByBaiduInfo(object note)
         {
             return PeldetraManager.CheckIsNeedDealKeyWordByBaiduInfo((string)note);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetByteDanceTGVisitorSourceName(object note, bool isLandingPage)
-        {
-            return ByteDanceTGManage.GetTGVisitorSourceName((string)note, isLandingPage);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformByteDanceValue(object value)
-        {
-            return ByteDanceTGManage.TransformValue(value);
         }
 
         /// <summary>
@@ -224,12 +206,6 @@ namespace EllaTec.Codes.Dal
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetShenMaTGVisitorSourceName(object note, bool isLandingPage)
-        {
-            return ShenMaTGManage.GetTGVisitorSourceName((string)note, isLandingPage);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetShenMaChannelNameByChannelType(object note)
         {
             return ShenMaTGManage.GetChannelNameByChannelType((string)note);
@@ -273,39 +249,9 @@ namespace EllaTec.Codes.Dal
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool CheckSoGouValue(object first, object second)
-        {
-            return SoGouTGManage.CheckValue(first, second);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformSoGouValue(object value)
-        {
-            return SoGouTGManage.TransformValue(value);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool CheckShenMaValue(object first, object second)
-        {
-            return ShenMaTGManage.CheckValue(first, second);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformShenMaValue(object value)
-        {
-            return ShenMaTGManage.TransformValue(value);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsTXAdvertVisitor(object first, object second)
         {
             return QQAdvertUtil.IsTXAdvertVisitor((string)first, (string)second);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformQQAdvertValue(object value)
-        {
-            return QQAdvertUtil.TransformValue(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -415,18 +361,6 @@ namespace EllaTec.Codes.Dal
         internal static object ConcatStrings(object values)
         {
             return string.Concat((string[])values);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformPeldetraText(object value)
-        {
-            return PeldetraManager.TransformText(value);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TransformByteDanceText(object value)
-        {
-            return ByteDanceTGManage.TransformText(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

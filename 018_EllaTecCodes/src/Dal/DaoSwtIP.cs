@@ -167,7 +167,7 @@ namespace EllaTec.Codes.Dal
                     MemoryStream ms = null;
                     // The body is copied into a buffer sized from Content-Length, so a response
                     // without that header (length -1) or an empty one skips the save.
-                    long l = httpHandler.WebResponse.ContentLength;
+                    long l = httpHandler.ContentLength;
                     if (srFromFile != null && l > 0)
                     {
                         byte[] buff = new byte[l];

@@ -473,7 +473,7 @@ namespace EllaTec.Codes.Dal
                 while (true)
                 {
                     Expression<Func<ModSwtQuickItem, bool>> whereExp = r => r.SiteId == pSiteId && r.ID != -1;
-                    if (EllaTec.Codes.DingZhi.NID95408643BusinessUtil.IsQuickLianXiang(pSiteId))
+                    if (EllaTec.Codes.DingZhi.NID95408643BusinessUtil.IsQuickCydaRia(pSiteId))
                     {
                         whereExp = whereExp.And(r => r.BelongToUser == pUserId || BelnoRix.IsEmpty(r.BelongToUser));
                     }
@@ -601,5 +601,25 @@ namespace EllaTec.Codes.Dal
             }
         }
         #endregion
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoSwtQuick
+    {
+        /// <summary>
+        /// Downloads a seat's quick replies at login when the server has a newer version than the local file
+        /// (DaoSwtServer.InitLoginData): the same request that GetCurrentQuick makes for a seat ("skill" user). It stood in no piece.
+        /// </summary>
+        public static void DownLoadQuick(string siteId, string userId)
+        {
+            JObject jPara = new JObject();
+            jPara["siteid"] = siteId;
+            jPara["datatype"] = "";
+            jPara.Add("usertype", "skill");
+            jPara.Add("userid", userId);
+            DownLoadQuickFromServer(jPara);
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace EllaTec.Codes.Dal
 
 		internal static bool CallIsQuickLianXiang(object a)
 		{
-			return NID95408643BusinessUtil.IsQuickLianXiang((string)a);
+			return NID95408643BusinessUtil.IsQuickCydaRia((string)a);
 		}
 
 		internal static object GetLoginSidKind(object a)
@@ -479,11 +479,6 @@ namespace EllaTec.Codes.Dal
 			((ModCurrentChatInfo)a).TotalReplayMsgCount = value;
 		}
 
-		internal static void CallUpdateChatFenPeiChatTime(object a, object c)
-		{
-			((ModChatList)a).UpdateChatFenPeiChatTime((string)c);
-		}
-
 		internal static object GetExceptionMessage(object a)
 		{
 			return ((Exception)a).Message;
@@ -583,11 +578,6 @@ namespace EllaTec.Codes.Dal
 		internal static object CreateAndAlsoExpression(object a, object c)
 		{
 			return Expression.AndAlso((Expression)a, (Expression)c);
-		}
-
-		internal static bool CallTransferCheck(object a, object c)
-		{
-			return HjQe5cnic0(a, c);
 		}
 
 		internal static object GetOperatorStates(object a, object c)

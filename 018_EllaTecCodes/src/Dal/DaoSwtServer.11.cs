@@ -119,7 +119,7 @@ namespace EllaTec.Codes.Dal
                                 // the history connection string is built from HistoryPWD.
                                 string templateFile = System.Windows.Forms.Application.StartupPath + "";
                                 string historyConnStr = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(historyFile, swtItem.SwtLoginResult.HistoryPWD);
-                                string templateConnStr = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(templateFile, SwtHost.LREncrypt.Decrypt("", SystemPara.EncryptKey));
+                                string templateConnStr = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(templateFile, Common.SwtHost.LREncrypt.Decrypt("", SystemPara.EncryptKey));
                                 CustomLog.AddDevLog(CustomLog.LogChannel.DBUpgrade, "" + historyFile);
                                 CustomLog.AddDevLog(CustomLog.LogChannel.DBUpgrade, "" + templateFile);
                                 ChatSQL0020Upgrader.Upgrader upgrader = new ChatSQL0020Upgrader.Upgrader(historyConnStr, templateConnStr);

@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Dal
                     JObject jo = (JObject)para;
                     string siteId = jo["str_9798"].ToString();
                     string account = jo["str_5740"].ToString();
-                    ModSwtPoolSyncItem item = AsApplication.SwtTaskList.GetSwtItem(siteId, account);
+                    ModSwtPoolSyncItem item = AsApplication.SwtTaskList.Get(siteId, account);
                     if (item == null)
                     {
                         return;
@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("str_386400", "");
                     // Only the first three characters of the site id go into the URL. A site id
                     // shorter than three characters makes Substring throw.
-                    http.GetUrl(item.Host + "str_386438" + item.Sid + "str_380980" + siteId.Substring(0, 3) + "str_386480");
+                    string resText = http.GetUrl(item.Host + "str_386438" + item.Sid + "str_380980" + siteId.Substring(0, 3) + "str_386480");
                     if (http.Error)
                     {
                         // A transport error is retried twice. On the third failure it is thrown
@@ -71,21 +71,21 @@ namespace EllaTec.Codes.Dal
                         }
                         throw new Exception(http.ErrorMsg);
                     }
-                    string code = http.ResultJson["str_9932"].ToString();
+                    string code = BelnoRix.ToJObject(resText, true)["str_9932"].ToString();
                     // A non-success reply also gets up to two more tries. After that the loop ends
                     // with no error logged and no auth info stored.
                     if (code == "str_345052")
                     {
                         ModSwtSiteAuthInfo authInfo = new ModSwtSiteAuthInfo();
-                        authInfo.IsLoaded = true;
-                        authInfo.AuthKey = http.ResultJson["str_386282"].ToString();
+                        authInfo.IsLoadAuthOK = true;
+                        authInfo.AuthKey = BelnoRix.ToJObject(resText, true)["str_386282"].ToString();
                         // Any missing or non-numeric field throws here. The catch below logs it,
                         // and SetSiteAuthInfo is never reached.
-                        authInfo.AuthLevel = Convert.ToInt32(http.ResultJson["str_386338"].ToString());
-                        authInfo.AuthType = Convert.ToInt32(http.ResultJson["str_386308"].ToString());
-                        authInfo.ExpireTime = Convert.ToDateTime(http.ResultJson["str_386400"].ToString());
-                        authInfo.AuthItems = http.ResultJson["str_386370"].ToString().Split(new char[] { '|' });
-                        AsApplication.SwtTaskList.SetSiteAuthInfo(siteId, account, authInfo);
+                        authInfo.AuthLevel = Convert.ToInt32(BelnoRix.ToJObject(resText, true)["str_386338"].ToString());
+                        authInfo.AuthType = Convert.ToInt32(BelnoRix.ToJObject(resText, true)["str_386308"].ToString());
+                        authInfo.SiteExpiredate = Convert.ToDateTime(BelnoRix.ToJObject(resText, true)["str_386400"].ToString());
+                        authInfo.AuthItems = BelnoRix.ToJObject(resText, true)["str_386370"].ToString().Split(new char[] { '|' });
+                        AsApplication.SwtTaskList.SetSwtAuthInfo(siteId, account, authInfo);
                         break;
                     }
                     if (retryCount >= 2)
@@ -134,8 +134,8 @@ namespace EllaTec.Codes.Dal
                         if (imgPath.Contains("str_335946") && imgPath.Contains("str_335972"))
                         {
                             CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "str_386588");
-                            imgPath = GetImageDirectory(swtitem.SiteId) + Guid.NewGuid() + "str_238398";
-                            SaveBase64Image(imgPath, jaImg[i].ToString());
+                            imgPath = SwtLRDataPathHelper.GetTempImagePath(swtitem.SiteId) + "\\" + Guid.NewGuid() + "str_238398";
+                            ImageUtil.SaveBase64Image(imgPath, jaImg[i].ToString());
                             CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "str_386616" + imgPath);
                         }
                         // New-version logins attach every image as a numbered file on the same
@@ -143,12 +143,13 @@ namespace EllaTec.Codes.Dal
                         // rewrite the html.
                         if (swtitem.SwtLoginResult.IsNewVersion)
                         {
-                            http.AddFile("str_116196" + imgIndex.ToString(), imgPath);
+                            http.PostMode = 2;
+                            http.AddPostFile("str_116196" + imgIndex.ToString(), imgPath);
                         }
                         else if (!imgPath.ToLower().EndsWith("str_124334") && !imgPath.ToLower().EndsWith("str_124316"))
                         {
                             CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "str_386658");
-                            string imgUrl = UploadImage(swtitem, 0, imgPath);
+                            string imgUrl = UploadNewFileServer(swtitem, 0, imgPath);
                             // One failed upload aborts the whole send before anything is posted.
                             // html may already hold URLs from earlier images.
                             if (imgUrl == "")
@@ -171,11 +172,11 @@ namespace EllaTec.Codes.Dal
                 {
                     throw new Exception(http.ErrorMsg);
                 }
-                string code = http.ResultJson["str_9932"].ToString();
+                string code = BelnoRix.ToJObject(url, true)["str_9932"].ToString();
                 CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "str_386798" + code);
                 if (code == "str_9938")
                 {
-                    swtMsgID = http.ResultJson["str_386826"].ToString();
+                    swtMsgID = BelnoRix.ToJObject(url, true)["str_386826"].ToString();
                     if (isrobotsend)
                     {
                         // Robot replies are also recorded locally under the returned message id.
@@ -183,7 +184,7 @@ namespace EllaTec.Codes.Dal
                         // reports success.
                         SwtReceviceData(swtitem.SiteId, swtitem.WorkerId, sessionid, "str_149512" + swtMsgID, out errormsg);
                     }
-                    AsApplication.CurrentChatInfo.SendCount++;
+                    AsApplication.CurrentChatInfo.TotalReplayMsgCount++;
                     // The session leaves the pending chat list only after a confirmed send.
                     AsApplication.ChatList.DeleteByWhere(x => x.SessionID == sessionid);
                     hassend = true;

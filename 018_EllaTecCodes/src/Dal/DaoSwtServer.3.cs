@@ -4,6 +4,7 @@ using EllaTec.Codes.Common;
 using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
+using Newtonsoft.Json.Linq;
 
 using HistoryRecord.Common.Http;
 namespace EllaTec.Codes.Dal
@@ -27,7 +28,7 @@ namespace EllaTec.Codes.Dal
                     {
                         break;
                     }
-                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "开始上传文件");
+                    CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "开始上传文件");
                     var f = new FileInfo(filepath);
                     if (filetype == 1)
                     {
@@ -40,20 +41,17 @@ namespace EllaTec.Codes.Dal
                             File.Copy(filepath, cachefile, true);
                         }
                     }
-                    var http = new wwHttp()
-                    {
-                        HttpMethod = HttpMethod.Post,
-                        UseKmsRetry = true
-                    };
-                    http.PostFile("file", filepath);
-                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "源文件:" + filepath);
+                    var http = new wwHttp();
+                    http.PostMode = 2;
+                    http.AddPostFile("file", filepath);
+                    CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "源文件:" + filepath);
                     string serverurl = swtitem.SwtLoginResult.GetServerUploadUrl();
                     string query = string.Format("?username={0}&password={1}&filename={2}&filetype={3}&clientsiteid={4}&name={5}",
                         swtitem.UserID, f.LastWriteTime, f.Name, filetype, swtitem.SiteId, f.Name);
-                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "上传地址:" + serverurl + query);
+                    CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "上传地址:" + serverurl + query);
                     // On success the caller receives the server's raw reply text.
                     result = (string)http.GetUrl(serverurl + query);
-                    CustomLog.iAdd(CustomLog.LogChannel.发送客服消息, "返回:" + result);
+                    CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "返回:" + result);
                     if (http.Error)
                     {
                         throw new Exception(http.ErrorMsg);
@@ -65,7 +63,7 @@ namespace EllaTec.Codes.Dal
                         result = "";
                         break;
                     }
-                    SwtServerLog("上传完成:" + result);
+                    ErrorLog.AddLog("上传完成:" + result);
                 }
                 catch (Exception ex)
                 {
@@ -86,7 +84,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp();
                     http.AddPostKey("key", swtitem.SwtKey);
                     // Only the first three characters of the login user are sent. A user shorter
                     // than three characters makes Substring throw; that is caught and logged, and
@@ -96,12 +94,12 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("sessionid", sid);
                     // Closing uses the same TransferChatFixed endpoint as a transfer. It sends our
                     // own id as other_userid and no fromuserid.
-                    http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    string resText = http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
                     if (http.Error)
                     {
                         throw new Exception(http.ErrorMsg);
                     }
-                    string res = (string)http.GetResJson()["code"];
+                    string res = (string)JObject.Parse(resText)["code"];
                     // Only code "1" counts as success. Any other code fills errormsg from the
                     // reply's "msg" field and returns false.
                     if (res == "1")
@@ -109,8 +107,8 @@ namespace EllaTec.Codes.Dal
                         result = true;
                         break;
                     }
-                    errormsg = (string)http.GetResJson()["msg"];
-                    SwtServerLog("[客户端直接关闭聊天失败]" + errormsg);
+                    errormsg = (string)JObject.Parse(resText)["msg"];
+                    ErrorLog.AddLog("[客户端直接关闭聊天失败]" + errormsg);
                     // The server's "offline" text is replaced with a readable message for display.
                     // Other messages pass through unchanged.
                     if (errormsg == "offline")
@@ -148,20 +146,20 @@ namespace EllaTec.Codes.Dal
                     {
                         assignid = swtitem.SiteId;
                     }
-                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp();
                     http.AddPostKey("key", swtitem.SwtKey);
                     // Here the three-character sender id is encrypted with SystemPara.EncryptKey,
                     // whereas CloseChat and AcceptTransferChat send it as plain text.
-                    http.AddPostKey("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
+                    http.AddPostKey("fromuserid", Common.SwtHost.LREncrypt.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
                     http.AddPostKey("clientsiteid", assignid);
                     http.AddPostKey("other_userid", to_operator);
                     http.AddPostKey("sessionid", sessionid);
-                    http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    string resText = http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
                     if (http.Error)
                     {
                         throw new Exception(http.ErrorMsg);
                     }
-                    string res = (string)http.GetResJson()["code"];
+                    string res = (string)JObject.Parse(resText)["code"];
                     // Local state changes only after the server confirms. The chat's operator is
                     // updated and the move is logged as a manual assignment from assignid to the
                     // current site. A failed call leaves both untouched.
@@ -189,9 +187,9 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp();
                     http.AddPostKey("key", swtitem.SwtKey);
-                    http.AddPostKey("fromuserid", LrCommonHelper.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
+                    http.AddPostKey("fromuserid", Common.SwtHost.LREncrypt.Encrypt(swtitem.UserID.Substring(0, 3), SystemPara.EncryptKey));
                     // For a cross-site transfer, the current site is always sent as the source,
                     // even when the chat was assigned from elsewhere.
                     http.AddPostKey("clientsiteid", swtitem.SiteId);
@@ -202,12 +200,12 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("visitor_lookmsg", visitor_lookmsg);
                     http.AddPostKey("operator_lookmsg", operator_lookmsg);
                     http.AddPostKey("sessionid", sessionid);
-                    http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
+                    string resText = http.GetUrl(swtitem.GetServerApiUrl() + "TransferChatFixed" + swtitem.GetUrlToken());
                     if (http.Error)
                     {
                         throw new Exception(http.ErrorMsg);
                     }
-                    string res = (string)http.GetResJson()["code"];
+                    string res = (string)JObject.Parse(resText)["code"];
                     // Unlike a same-site transfer, success here changes no local chat data.
                     if (res == "1")
                     {
@@ -231,7 +229,7 @@ namespace EllaTec.Codes.Dal
             {
                 try
                 {
-                    var http = new wwHttp() { HttpMethod = HttpMethod.Post, UseKmsRetry = true };
+                    var http = new wwHttp();
                     http.AddPostKey("key", swtitem.SwtKey);
                     http.AddPostKey("sessionid", sessionid);
                     // The name parameter is sent as clientsiteid.
@@ -239,12 +237,12 @@ namespace EllaTec.Codes.Dal
                     http.AddPostKey("other_userid", swtitem.UserID.Substring(0, 3));
                     // Acceptance posts to the separate AccpetTransferChatFixed endpoint, spelled
                     // as it stands.
-                    http.GetUrl(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());
+                    string resText = http.GetUrl(swtitem.GetServerApiUrl() + "AccpetTransferChatFixed" + swtitem.GetUrlToken());
                     if (http.Error)
                     {
                         throw new Exception(http.ErrorMsg);
                     }
-                    string res = (string)http.GetResJson()["code"];
+                    string res = (string)JObject.Parse(resText)["code"];
                     // Only code "1" counts as accepted. Other codes, HTTP errors and exceptions
                     // all return false, and only errors are logged.
                     if (res == "1")
@@ -259,6 +257,66 @@ namespace EllaTec.Codes.Dal
                 break;
             }
             return result;
+        }
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoSwtServer
+    {
+        /// <summary>
+        /// After the server confirms a transfer inside the site (TransferChatForCurrentSite), the chat of the session in
+        /// the client's pool gets its new operator; an unknown session is skipped. It stood in no piece.
+        /// </summary>
+        private static void UpdateChatOperator(ModSwtPoolSyncItem swtitem, string sessionid, string to_operator)
+        {
+            ModChatItem chat = AsApplication.ChatList.GetChatItem(sessionid);
+            if (chat != null)
+            {
+                chat.Operator = to_operator;
+            }
+        }
+    }
+}
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoSwtServer
+    {
+        /// <summary>
+        /// Invites the visitor of a session to chat with the seat's invite text (CefAsyncTalkTree.11), on the chat server's API
+        /// as the transfers above do: true when the server answers code "1", else false with the server's "msg" (or the
+        /// error) in errormsg. It stood in no piece.
+        /// </summary>
+        public static bool Invite(ModSwtPoolSyncItem swtitem, string sessionid, string message, out string errormsg)
+        {
+            errormsg = "";
+            try
+            {
+                var http = new wwHttp();
+                http.AddPostKey("key", swtitem.SwtKey);
+                http.AddPostKey("clientsiteid", swtitem.SiteId);
+                http.AddPostKey("sessionid", sessionid);
+                http.AddPostKey("message", message);
+                string resText = http.GetUrl(swtitem.GetServerApiUrl() + "Invite" + swtitem.GetUrlToken());
+                if (http.Error)
+                {
+                    throw new Exception(http.ErrorMsg);
+                }
+                JObject res = BelnoRix.ToJObject(resText, true);
+                if ((string)res["code"] == "1")
+                {
+                    return true;
+                }
+                errormsg = (string)res["msg"];
+            }
+            catch (Exception e)
+            {
+                errormsg = e.Message;
+                ErrorLog.AddErrorLog(e, "发送邀请访客信号失败");
+            }
+            return false;
         }
     }
 }

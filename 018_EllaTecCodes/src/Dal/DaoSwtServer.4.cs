@@ -36,8 +36,8 @@ namespace EllaTec.Codes.Dal
                 handle.BasicAuthen = true;
                 handle.AddPostKey("loginid", swtitem.LoginID);
                 handle.AddPostKey("sessionid", sessionid);
-                handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
-                handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
+                handle.AddPostKey("visitor", swtitem.SessionId);
+                handle.AddPostKey("authorization", StringUtil.Base64Encode(swtitem.UserID.Substring(0, 3)));
 
                 handle.AddPostKey("visitor_type", visitor_type);
                 handle.AddPostKey("visitor_typename", visitor_typename);
@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Dal
 
                 // A transport failure is turned into an exception so that it reaches the same
                 // catch and log path as a bad reply.
-                handle.Get(swtitem.Host + "/api/visitor?id=" + swtitem.SessionId);
+                string handleResponse = handle.GetUrl(swtitem.Host + "/api/visitor?id=" + swtitem.SessionId);
 
                 if (handle.Error)
                 {
@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Dal
 
                 // A missing "first_resp" gives null, which does not equal "0", so it counts as
                 // failure.
-                string json = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");
+                string json = (string)BelnoRix.ToJObject(handleResponse, true)["first_resp"];
 
                 if (json == "0")
                 {
@@ -92,18 +92,18 @@ namespace EllaTec.Codes.Dal
 
                 handle.AddPostKey("loginid", swtitem.LoginID);
                 handle.AddPostKey("sessionid", sessionid);
-                handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
-                handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
+                handle.AddPostKey("visitor", swtitem.SessionId);
+                handle.AddPostKey("authorization", StringUtil.Base64Encode(swtitem.UserID.Substring(0, 3)));
                 handle.AddPostKey("chattype", chattype);
 
-                handle.Get(swtitem.Host + "/api/consultation?id=" + swtitem.SessionId);
+                string handleResponse = handle.GetUrl(swtitem.Host + "/api/consultation?id=" + swtitem.SessionId);
 
                 if (handle.Error)
                 {
                     throw new Exception(handle.ErrorMsg);
                 }
 
-                string b_json = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");
+                string b_json = (string)BelnoRix.ToJObject(handleResponse, true)["first_resp"];
 
                 // The first endpoint reports success as the string "0", while the fallback below
                 // reports it as "true". Each check must match the endpoint it follows.
@@ -119,8 +119,8 @@ namespace EllaTec.Codes.Dal
                     handle.RequestType = HttpRequestType.Json;
                     handle.BasicAuthen = true;
 
-                    handle.AddPostKey("authorization", SwtUtil.Base64(swtitem.UserID, 0, 3));
-                    handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
+                    handle.AddPostKey("authorization", StringUtil.Base64Encode(swtitem.UserID.Substring(0, 3)));
+                    handle.AddPostKey("visitor", swtitem.SessionId);
                     handle.AddPostKey("chat_type", chattype);
                     handle.AddPostKey("sessionid", sessionid);
                     // The ticks travel as their decimal text form, for example 638000000000000000
@@ -128,7 +128,7 @@ namespace EllaTec.Codes.Dal
                     handle.AddPostKey("ticks", ticks.ToString());
                     handle.AddPostKey("loginid", swtitem.LoginID);
 
-                    handle.Get(swtitem.Host + "/api/chattype?id=" + swtitem.SessionId);
+                    handleResponse = handle.GetUrl(swtitem.Host + "/api/chattype?id=" + swtitem.SessionId);
 
                     // A transport error on the fallback is logged under "SetChatType" like one on
                     // the first call.
@@ -137,7 +137,7 @@ namespace EllaTec.Codes.Dal
                         throw new Exception(handle.ErrorMsg);
                     }
 
-                    b_json = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");
+                    b_json = (string)BelnoRix.ToJObject(handleResponse, true)["first_resp"];
 
                     if (b_json == "true")
                     {
@@ -180,32 +180,32 @@ namespace EllaTec.Codes.Dal
                 Dictionary<string, string> mydic = new Dictionary<string, string>();
                 mydic.Add("loginid", swtitem.LoginID);
                 mydic.Add("sessionid", sessionid);
-                mydic.Add("visitor", swtitem.GetAgentSessionID());
-                mydic.Add("password", Utility.SecretUtil.Decrypt(SwtUtil.Base64(swtitem.UserID, 0, 3), SystemPara.EncryptKey));
+                mydic.Add("visitor", swtitem.SessionId);
+                mydic.Add("password", Common.SwtHost.LREncrypt.Decrypt(StringUtil.Base64Encode(swtitem.UserID.Substring(0, 3)), SystemPara.EncryptKey));
 
                 string url = swtitem.Host + "/api/transfer?id=" + swtitem.SessionId;
                 // The URL and the fields are logged before the request, so a hang or failure still
                 // leaves a trace of what was sent.
-                CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer url:" + url);
-                CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer," + JsonConvert.SerializeObject(mydic));
+                CustomLog.AddLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer url:" + url);
+                CustomLog.AddLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer," + JsonConvert.SerializeObject(mydic));
 
                 handle.AddPostKey("loginid", swtitem.LoginID);
                 handle.AddPostKey("sessionid", sessionid);
-                handle.AddPostKey("visitor", swtitem.GetAgentSessionID());
-                handle.AddPostKey("password", Utility.SecretUtil.Decrypt(SwtUtil.Base64(swtitem.UserID, 0, 3), SystemPara.EncryptKey));
+                handle.AddPostKey("visitor", swtitem.SessionId);
+                handle.AddPostKey("password", Common.SwtHost.LREncrypt.Decrypt(StringUtil.Base64Encode(swtitem.UserID.Substring(0, 3)), SystemPara.EncryptKey));
 
-                handle.Get(url);
+                string handleResponse = handle.GetUrl(url);
 
                 if (handle.Error)
                 {
-                    CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer error:" + handle.ErrorMsg);
+                    CustomLog.AddLog(CustomLog.LogChannel.超时未回复自动转接, "AutoTransfer error:" + handle.ErrorMsg);
                     // The error is logged to the transfer channel first, then thrown so the
                     // general error log records it as well.
                     throw new Exception(handle.ErrorMsg);
                 }
 
-                string b_response = (string)SwtUtil.GetJsonValue(handle.Response, "first_resp");
-                CustomLog.WriteLog(CustomLog.LogChannel.超时未回复自动转接, "访问结果:" + b_response);
+                string b_response = (string)BelnoRix.ToJObject(handleResponse, true)["first_resp"];
+                CustomLog.AddLog(CustomLog.LogChannel.超时未回复自动转接, "访问结果:" + b_response);
 
                 // Only the string "0" counts as success. Any other code, including null when
                 // "first_resp" is absent, is logged through its description and the method returns
@@ -216,11 +216,11 @@ namespace EllaTec.Codes.Dal
                     // The transfer is recorded locally only after the server has accepted it. If
                     // this call throws, the catch logs it, but result has already been set to
                     // true.
-                    DaoACT_COMMON.AutoTransfer(chatItem.FormUserNo, chatItem.ChatCode, chatItem.Destination, "jobinput010001", swtitem.GetAgentSessionID().ToString(), "");
+                    DaoACT_COMMON.AutoTransfer(chatItem.Operator, swtitem.ChatCode, chatItem.Destination, "jobinput010001", swtitem.SessionId.ToString(), "");
                 }
                 else
                 {
-                    ErrorLog.AddErrorLog("转接错误代码:" + WcapResponseCodes.GetDescription(b_response));
+                    ErrorLog.AddLog("转接错误代码:" + b_response);
                 }
 
             }
@@ -234,7 +234,7 @@ namespace EllaTec.Codes.Dal
             // one log line with its outcome.
             string guid = Guid.NewGuid().ToString("N");
 
-            ErrorLog.AddErrorLog(String.Format("ChatCode:{0} Destination:{1} FormUserNo:{2} ChatService: {3} ", guid, chatItem.Destination, chatItem.Operator, result));
+            ErrorLog.AddLog(String.Format("ChatCode:{0} Destination:{1} FormUserNo:{2} ChatService: {3} ", guid, chatItem.Destination, chatItem.Operator, result));
             return result;
 
         }
@@ -253,7 +253,7 @@ namespace EllaTec.Codes.Dal
                 // Only chats owned by this agent with Status 5 or 8 are handed on. The list is
                 // taken once before the loop, so chats that change during the loop are not picked
                 // up again.
-                List<ModChatItem> chatlist = EllaTec.Codes.Pool.AsApplication.ChatList.GetListByWhere(m => m.Operator == swtitem.UserID && (m.Status == 5 || m.Status == 8));
+                List<ModChatItem> chatlist = EllaTec.Codes.Pool.AsApplication.ChatList.GetListByWhere(m => m.Operator == swtitem.UserID && (m.Status == Model.Enum.EnumChatState.Chating || m.Status == Model.Enum.EnumChatState.Transfered));
 
                 // An exception from one chat's transfer ends the loop, and the remaining chats are
                 // not handed on. It is logged once with the agent's id and session.
@@ -266,7 +266,7 @@ namespace EllaTec.Codes.Dal
             catch (Exception er)
             {
                 //基础异常 处理消息消息处理不了 列入日志方便改进程序
-                ErrorLog.AddErrorLog(er, String.Format("转接发生bug 软件工号{0} sessionid [{1}]",swtitem.UserID, swtitem.GetAgentSessionID()));
+                ErrorLog.AddErrorLog(er, String.Format("转接发生bug 软件工号{0} sessionid [{1}]",swtitem.UserID, swtitem.SessionId));
                 
             }
         }

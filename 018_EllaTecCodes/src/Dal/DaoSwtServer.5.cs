@@ -18,15 +18,15 @@ namespace EllaTec.Codes.Dal
 
         public static void LogOutTransferToFriend(ModSwtPoolSyncItem swtitem, string friendName) {
             try {
-                ModSwtOperatorStatesItem _item = (ModSwtOperatorStatesItem)swtitem.SwtOperatorList.Find(friendName);
+                ModSwtOperatorStatesItem _item = (ModSwtOperatorStatesItem)swtitem.SwtOperatorList.Get(friendName);
                 // Chats are handed over only when the colleague is found and has FriendsCount
                 // above 1. Otherwise the agent is logged out and the chats are not moved.
                 if (_item!=null && _item.FriendsCount>1){
                     // Only this operator's chats with status 5 or 8 are moved. Chats in any other
                     // status stay where they are.
-                    IEnumerable<ModChatItem> chatList = Pool.AsApplication.ChatList.GetListByWhere((c) => c.Operator == swtitem.UserID && (c.Status == 5 || c.Status == 8));
+                    IEnumerable<ModChatItem> chatList = Pool.AsApplication.ChatList.GetListByWhere((c) => c.Operator == swtitem.UserID && (c.Status == Model.Enum.EnumChatState.Chating || c.Status == Model.Enum.EnumChatState.Transfered));
                     foreach (ModChatItem item in chatList) {
-                        DaoSwtServer.AutoTransferFromFriend(swtitem, item.SVID, friendName); 
+                        DaoSwtServer.AutoTransferFromFriend(item, swtitem); 
                     }
                 }
                 else { 
@@ -50,24 +50,26 @@ namespace EllaTec.Codes.Dal
             {
                 ModSwtPoolSyncItem swtitem = (ModSwtPoolSyncItem)swtItem;
                 wwHttp httpHandler = new wwHttp();
-                httpHandler.Method = HttpMethod.POST;
+                httpHandler.PostMode = 1;
                 httpHandler.HasAuth = true;
                 wwHttp entity = httpHandler;
+                string url = "";
 
                 entity.AddPostKey("Operator", swtitem.UserID);
                 entity.AddPostKey("SVID", chat.SVID);
                 entity.AddPostKey("Token", swtitem.Token);
                 // The key is the first three characters of SwtUserCode, encrypted. A user code
                 // shorter than three characters makes Substring throw, which the catch below logs.
-                entity.AddPostKey("Key", CryptoHelper.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
-                entity.Url = swtitem.Host + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
-                if (entity.Error())
+                entity.AddPostKey("Key", Common.SwtHost.LREncrypt.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
+                url = swtitem.Host + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
+                string responseText = entity.GetUrl(url);
+                if (entity.Error)
                 {
                     throw new Exception(entity.ErrorMsg);
                 }
                 // Only the exact string "200" counts as success. Any other code is logged through
                 // GetCodeMessage and returns false.
-                string code = JsonHelper.GetValue(entity.ResponseText, "code");
+                string code = BelnoRix.ToObjectString(BelnoRix.ToJObject(responseText, true)["code"]);
                 if (code == "200")
                 {
                     flag = true;
@@ -82,7 +84,7 @@ namespace EllaTec.Codes.Dal
                 }
                 else
                 {
-                    LogOutput.WriteLog("转接指定坐席失败：" + GetCodeMessage(code));
+                    ErrorLog.AddLog("转接指定坐席失败：" + code);
                 }
             }
             catch (Exception ex)
@@ -93,7 +95,7 @@ namespace EllaTec.Codes.Dal
             // This line is written whether the transfer succeeded or failed. The new id keeps
             // otherwise identical entries apart.
             string logId = Guid.NewGuid().ToString("N");
-            LogOutput.WriteLog(string.Format("{0} 转接指定坐席 状态：{1} 会话：{2} 结果：{3}", logId, Convert.ToString(chat.Status), chat.SVID, flag));
+            ErrorLog.AddLog(string.Format("{0} 转接指定坐席 状态：{1} 会话：{2} 结果：{3}", logId, Convert.ToString(chat.Status), chat.SVID, flag));
 
             return flag;
         }
@@ -104,9 +106,10 @@ namespace EllaTec.Codes.Dal
             try
             {
                 wwHttp httpHandler = new wwHttp();
-                httpHandler.Method = HttpMethod.POST;
+                httpHandler.PostMode = 1;
                 httpHandler.HasAuth = true;
                 wwHttp httpHandler2 = httpHandler;
+                string url = "";
                 httpHandler2.AddPostKey("Operator", swtitem.UserID);
                 httpHandler2.AddPostKey("Token", swtitem.Token);
                 // This sends SwtUserCode from index 3 onward, while the other calls send the first
@@ -116,33 +119,34 @@ namespace EllaTec.Codes.Dal
                 // Maps 3 to leave, 2 to busy, 1 to online, and 0 or -1 to offline.
                 if (state == 3)
                 {
-                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorLeave" + swtitem.SwtOutletPath;
+                    url = swtitem.Host + "/GatewayApi/SetOperatorLeave" + swtitem.SwtOutletPath;
                 }
                 else if (state == 2)
                 {
-                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorBusy" + swtitem.SwtOutletPath;
+                    url = swtitem.Host + "/GatewayApi/SetOperatorBusy" + swtitem.SwtOutletPath;
                 }
                 else if (state == 1)
                 {
-                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorOnline" + swtitem.SwtOutletPath;
+                    url = swtitem.Host + "/GatewayApi/SetOperatorOnline" + swtitem.SwtOutletPath;
                 }
                 else if (state == 0 || state == -1)
                 {
-                    httpHandler2.Url = swtitem.Host + "/GatewayApi/SetOperatorOffline" + swtitem.SwtOutletPath;
+                    url = swtitem.Host + "/GatewayApi/SetOperatorOffline" + swtitem.SwtOutletPath;
                 }
 
-                if (httpHandler2.Error())
+                string responseText = httpHandler2.GetUrl(url);
+                if (httpHandler2.Error)
                 {
                     throw new Exception(httpHandler2.ErrorMsg);
                 }
-                text = JsonHelper.GetValue(httpHandler2.ResponseText, "code");
+                text = BelnoRix.ToObjectString(BelnoRix.ToJObject(responseText, true)["code"]);
                 if (text == "200")
                 {
                     // Local state is saved only after the server returns 200, so the stored state
                     // does not run ahead of the server.
-                    SaveSWTOperatorState(swtitem, state);
+                    Pool.AsApplication.SwtTaskList.SetLoginState(swtitem.SiteId, swtitem.UserID, state);
                     // States 1, 2 and 3 are logged as "02,01", and 0 and -1 as "02,02".
-                    LogOutput.WriteSWTUserState(swtitem, ((state == 1 || state == 2 || state == 3) ? "02,01" : "02,02"));
+                    CustomLog.AddLog(CustomLog.LogChannel.登录, swtitem.SiteId + "," + swtitem.UserID + "," + ((state == 1 || state == 2 || state == 3) ? "02,01" : "02,02"));
                 }
                 return text == "200";
             }
@@ -161,7 +165,7 @@ namespace EllaTec.Codes.Dal
                 JObject jobject = (JObject)para;
                 // The task is found by the userid and operator in the payload. If no task matches,
                 // the method returns without sending anything or logging.
-                swtitem = (ModSwtPoolSyncItem)Pool.AsApplication.SwtTaskList.Find(Convert.ToString(jobject["userid"]),Convert.ToString( jobject["operator"]));
+                swtitem = (ModSwtPoolSyncItem)Pool.AsApplication.SwtTaskList.Get(Convert.ToString(jobject["userid"]),Convert.ToString( jobject["operator"]));
                 if (swtitem == null)
                 {
                     return;
@@ -172,9 +176,10 @@ namespace EllaTec.Codes.Dal
                 string visiterName = Convert.ToString(jobject["VisiterName"]);
                 
                 wwHttp httpHandler = new wwHttp();
-                httpHandler.Method = HttpMethod.POST;
+                httpHandler.PostMode = 1;
                 httpHandler.HasAuth = true;
                 wwHttp httpHandler2 = httpHandler;
+                string url = "";
                 httpHandler2.AddPostKey("Operator", swtitem.UserID);
                 httpHandler2.AddPostKey("SVID", svid);
                 httpHandler2.AddPostKey("Token", swtitem.Token);
@@ -188,19 +193,20 @@ namespace EllaTec.Codes.Dal
                 }
 
                 httpHandler2.AddPostKey("NameValue", visiterName);
-                httpHandler2.Url = swtitem.Host + "/GatewayApi/SetVisitorNoteName" + swtitem.SwtOutletPath;
+                url = swtitem.Host + "/GatewayApi/SetVisitorNoteName" + swtitem.SwtOutletPath;
 
-                if (httpHandler2.Error())
+                string responseText = httpHandler2.GetUrl(url);
+                if (httpHandler2.Error)
                 {
                     throw new Exception(httpHandler2.ErrorMsg);
                 }
 
-                string code = JsonHelper.GetValue(httpHandler2.ResponseText, "code");
+                string code = BelnoRix.ToObjectString(BelnoRix.ToJObject(responseText, true)["code"]);
                 // A non-200 reply is logged with its code and message but not thrown. The caller
                 // gets no result either way.
                 if (code != "200")
                 {
-                    LogOutput.WriteLog("接口调用(SetVisitorNoteName)：" + code + "，" + JsonHelper.GetValue(httpHandler2.ResponseText, "message"));
+                    ErrorLog.AddLog("接口调用(SetVisitorNoteName)：" + code + "，" + BelnoRix.ToObjectString(BelnoRix.ToJObject(responseText, true)["message"]));
                 }
             }
             catch (Exception ex)

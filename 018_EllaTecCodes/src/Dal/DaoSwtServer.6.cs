@@ -23,7 +23,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 wwHttp client = new wwHttp();
-                client.SetTimeout(2);
+                client.Timeout = 2;
                 client.EnableRedirect = true;
                 client.AddPostKey("token", swtitem.Token);
                 client.AddPostKey("ouid", swtitem.Ouid);
@@ -33,9 +33,9 @@ namespace EllaTec.Codes.Dal
                 client.AddPostKey("ssid", swtitem.Ssid.Substring(0, 3));
                 client.AddPostKey("lng", lng);
                 requesturl = swtitem.Host + "/OperatoToOperato?" + swtitem.UrlParams;
-                client.GetUrl(requesturl);
-                if (client.Error) { throw new Exception(client.GetAllResultForReport()); }
-                status = client.ResultJson.Value<string>("result");
+                string resText = client.GetUrl(requesturl);
+                if (client.Error) { throw new Exception(client.ErrorMsg); }
+                status = BelnoRix.ToJObject(resText, true).Value<string>("result");
                 issendsucc = status == "success";
                 // Any result other than "success", including a missing one, returns false without
                 // logging.
@@ -60,7 +60,7 @@ namespace EllaTec.Codes.Dal
                 FileInfo fileInfo = new FileInfo(filepath);
                 // Only the file name is kept, so sources from different folders with the same name
                 // map to one local path.
-                string localfile = Utils.GetOperatorFileFolder(swtitem.Ssid, swtitem.Ouid) + fileInfo.Name;
+                string localfile = LrCommonHelper.GetUploadCacheDir(swtitem.Ouid, swtitem.Ssid) + fileInfo.Name;
                 // The copy is made only when the operator folder has no file of that name. A
                 // different file with the same name is never overwritten, and the stale copy
                 // stays.
@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Dal
                     File.Copy(filepath, localfile, true);
                 }
                 client = new wwHttp();
-                client.SetTimeout(2);
+                client.Timeout = 2;
                 client.EnableRedirect = true;
                 client.AddPostKey("token", swtitem.Token);
                 if (isserverfile)
@@ -86,8 +86,9 @@ namespace EllaTec.Codes.Dal
                 {
                     // A local file goes up as a multipart form first. The second request carries
                     // its details in the query string, with the tick count making each URL unique.
-                    bool sendsucc = client.PostByForm("briretro_file", filepath);
-                    if (!sendsucc) { throw new Exception(client.GetAllResultForReport()); }
+                    client.PostMode = 2;
+                    bool sendsucc = client.AddPostFile("briretro_file", filepath);
+                    if (!sendsucc) { throw new Exception(client.ErrorMsg); }
                     requesturl = swtitem.Host + "/SendFile?" + swtitem.UrlParams
                         + "&t=" + DateTime.Now.Ticks.ToString()
                         + "&ouid=" + swtitem.Ouid
@@ -98,8 +99,8 @@ namespace EllaTec.Codes.Dal
                 }
                 sb.Append("[requesturl]" + requesturl);
                 sb.Append("[resultSendFile]" + resultSendFile);
-                if (client.Error) { throw new Exception(client.GetAllResultForReport()); }
-                status = client.ResultJson.Value<string>("result");
+                if (client.Error) { throw new Exception(client.ErrorMsg); }
+                status = BelnoRix.ToJObject(resultSendFile, true).Value<string>("result");
                 if (status == "success")
                 {
                     issucc = true;
@@ -111,14 +112,14 @@ namespace EllaTec.Codes.Dal
             }
             catch (Exception e)
             {
-                sb.Append("[exception]" + EntDecoding.ExceptionToString(e));
+                sb.Append("[exception]" + e.ToString());
                 ErrorLog.AddErrorLog(e, "DaoSwtServer.SendFile");
             }
             // The collected trace is written on every failure. On success it is written only in
             // debug mode.
             if (!issucc || SystemPara.IsDebug)
             {
-                Log4NetHelper.WriteInfo(sb.ToString());
+                ErrorLog.AddLog(sb.ToString());
             }
             return issucc;
         }
@@ -129,30 +130,30 @@ namespace EllaTec.Codes.Dal
             try
             {
                 JObject json = (JObject)para;
-                string sessionid = EntDecoding.ToString(json["ssid"]);
-                string usessionid = EntDecoding.ToString(json["usessionid"]);
+                string sessionid = BelnoRix.ToObjectString(json["ssid"]);
+                string usessionid = BelnoRix.ToObjectString(json["usessionid"]);
                 // Nothing is loaded when no pool item matches this ssid/usessionid pair.
-                ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[sessionid, usessionid];
+                ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(sessionid, usessionid);
                 if (item == null)
                 {
                     return;
                 }
                 wwHttp client = new wwHttp();
-                client.SetTimeout(2);
+                client.Timeout = 2;
                 client.EnableRedirect = true;
                 // Remove(3) keeps the first three characters, the same as Substring(0, 3) in the
                 // methods above.
                 client.AddPostKey("ssid", sessionid.Remove(3));
                 client.AddPostKey("oname", usessionid);
                 client.AddPostKey("token", item.Token);
-                StreamReader reader = client.PostStream(item.Host + "/LoadOperatorFiles?" + item.UrlParams);
+                StreamReader reader = client.GetUrlStream(item.Host + "/LoadOperatorFiles?" + item.UrlParams);
                 if (client.Error) { return; }
                 string status = client.ResultJson.Value<string>("result");
                 if (status != "success") { return; }
                 // The list is cleared only after the server reports success, so a failed or
                 // rejected request leaves the previous list as it was.
                 item.SwtChangYongFileList.Clear();
-                MemoryStream stream = client.GetFormatStream(reader, false);
+                MemoryStream stream = client.jieya_Stream(reader, false);
                 StreamReader sr = new StreamReader(stream);
                 string line;
                 string[] array;
@@ -167,7 +168,7 @@ namespace EllaTec.Codes.Dal
                     {
                         continue;
                     }
-                    filesize = EntDecoding.FromBase64Encode(array[1]);
+                    filesize = StringUtil.Base64Decode(array[1]);
                     // Only the digit count is tested, so anything up to "999" stays in bytes and
                     // "1000" already shows as about 0.98KB.
                     if (filesize.Length > 3)
@@ -183,7 +184,7 @@ namespace EllaTec.Codes.Dal
                     {
                         filesize = filesize + "B";
                     }
-                    ModSwtChangYongFileItem fileitem = new ModSwtChangYongFileItem() { FileName = EntDecoding.FromBase64Encode(array[0]), FileSizeString = filesize, IsRemote = EntDecoding.ToBool(EntDecoding.FromBase64Encode(array[2])) };
+                    ModSwtChangYongFileItem fileitem = new ModSwtChangYongFileItem() { FileName = StringUtil.Base64Decode(array[0]), FileSizeString = filesize, IsRemote = BelnoRix.ToBool(StringUtil.Base64Decode(array[2])) };
                     item.SwtChangYongFileList.Add(fileitem);
                 }
                 sr.Close();
@@ -191,7 +192,7 @@ namespace EllaTec.Codes.Dal
             }
             catch (Exception e)
             {
-                ErrorLog.AddErrorLog(e, "LoadOperatorFiles.LoadOperatorFiles," + MySystemTools.GetCallInfo() + EntDecoding.ToString(para));
+                ErrorLog.AddErrorLog(e, "LoadOperatorFiles.LoadOperatorFiles," + BelnoRix.ToObjectString(para));
             }
         }
     }

@@ -60,7 +60,7 @@ namespace EllaTec.Codes.Dal
             {
                 // On any exception the method returns false with the logged exception text as
                 // errormsg.
-                errormsg = ex.ToLog();
+                errormsg = ex.ToString();
                 ErrorLog.AddErrorLog(ex, "Method=DaoSwtServer InviteEvaluation()  erroeMsg=");
             }
             return rResult;
@@ -106,7 +106,7 @@ namespace EllaTec.Codes.Dal
             catch (Exception ex)
             {
                 ErrorLog.AddErrorLog(ex, "DaoSwtServer->DeleteUploadFile()异常");
-                error = ex.ToLog();
+                error = ex.ToString();
             }
             finally {
                 if (StreamReader != null)
@@ -121,10 +121,13 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                var svrname = joPara["svrname"].ToObjectString();
-                var gname = joPara["mastername"].ToObjectString();
+                // The seat is named by the keys its only caller (DaoSwtServer.InitLoginData) puts in the shared
+                // state: "siteId" and "userId" (read as "svrname"/"mastername", which no caller gives, the
+                // settings were never asked for).
+                var svrname = joPara["siteId"].ToObjectString();
+                var gname = joPara["userId"].ToObjectString();
                 var rid = joPara["rid"].ToObjectString();
-                var swtitem = SwtTaskList.Get(svrname, gname);
+                var swtitem = EllaTec.Codes.Pool.AsApplication.SwtTaskList.Get(svrname, gname);
                 // An unknown server and group pair is ignored silently.
                 if (swtitem == null)
                 {
@@ -201,7 +204,7 @@ namespace EllaTec.Codes.Dal
             // and no setting is changed.
             if (string.Compare(type, "gzip") == 0)
             {
-                var tmpStream = http.jieya_Stream(StreamReader);
+                var tmpStream = http.jieya_Stream(StreamReader, false);
                 if (tmpStream.Length > 0)
                 {
                     StreamReader StreamReader1 = new StreamReader(tmpStream);
@@ -243,7 +246,7 @@ namespace EllaTec.Codes.Dal
                             {
                                 if (value.IsNotEmpty() && value.ToLower().StartsWith("http://") && value.Contains("newform.php"))
                                 {
-                                    Task.Factory.StartNew(() => DaoSwtLrsoftTask.ExecuteScriptAsync(swtItem, value));
+                                    // worker stands nowhere: Task.Factory.StartNew(() => DaoSwtLrsoftTask.ExecuteScriptAsync(swtItem, value));
                                 }
                             }
                             else
@@ -273,7 +276,7 @@ namespace EllaTec.Codes.Dal
                             if (urlValue.IsNotEmpty() && !urlValue.StartsWith("http://"))
                             {
                                 //http://u1.live800.com/live800/chatClient/newimage/noavatar_op.jpg
-                                urlValue = "{0}/live800/chatClient/newimage/{1}".FormatWith(swtItem.WebShowHost, urlValue);
+                                urlValue = string.Format("{0}/live800/chatClient/newimage/{1}", swtItem.WebShowHost, urlValue);
                                 swtItem.SwtSettingInfo.SetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageDefault, urlValue);
                             }
                         }
@@ -287,7 +290,7 @@ namespace EllaTec.Codes.Dal
                             if (urlValue.IsNotEmpty() && !urlValue.StartsWith("http://"))
                             {
                                 //http://u1.live800.com/live800/upload/photo/2020-01-16/1579160571194316.png
-                                urlValue = "{0}/{1}".FormatWith(swtItem.WebShowHost, urlValue);
+                                urlValue = string.Format("{0}/{1}", swtItem.WebShowHost, urlValue);
                                 swtItem.SwtSettingInfo.SetSwtKeySettingsInfo(EnumSwtSettingParaKey.CurrentUserHeadImageSet, urlValue);
                             }
                         }

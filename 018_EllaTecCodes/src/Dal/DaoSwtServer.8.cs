@@ -150,7 +150,7 @@ namespace EllaTec.Codes.Dal
             {
                 // The channel is looked up by siteid and userid; with no channel the call fails
                 // before any request is made.
-                ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetItem(siteid, userid);
+                ModSwtPoolSyncItem item = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, userid);
                 if (item == null)
                     throw new Exception("SwtReceviceData 找不到对应SWT通道");
 

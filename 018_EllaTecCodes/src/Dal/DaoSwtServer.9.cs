@@ -71,7 +71,7 @@ namespace EllaTec.Codes.Dal
                     return flag;
                 }
 
-                string rsnew = Convert.ToString(http.ResponseHeaders["Result"]);
+                string rsnew = Convert.ToString(http.Headers["Result"]);
                 if (rsnew == "更新成功")
                 {
                     flag = true;

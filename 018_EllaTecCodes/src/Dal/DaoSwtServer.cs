@@ -26,7 +26,7 @@ namespace EllaTec.Codes.Dal {
             // A logout result leaves the pool item untouched and starts no background loading.
             if (reObj.LoginState == "logout") { return; }
 
-            ModSwtPoolSyncItem swtItem = EllaTec.Codes.Pool.AsApplication.SwtTaskList.GetSwtPoolWork(strSiteID, strUserId);
+            ModSwtPoolSyncItem swtItem = EllaTec.Codes.Pool.AsApplication.SwtTaskList.Get(strSiteID, strUserId);
             // Without a pool work item for this site and user there is nowhere to store results,
             // so initialization stops here.
             if (swtItem == null) { return; }
@@ -39,7 +39,7 @@ namespace EllaTec.Codes.Dal {
 
             // The login result is stored before any loader is queued, so loaders that look up the
             // pool item by site and user can see the token and host.
-            EllaTec.Codes.Pool.AsApplication.SwtTaskList.SetLoginResult(strSiteID, strUserId, host, reObj.Token, reObj, DateTime.Now);
+            EllaTec.Codes.Pool.AsApplication.SwtTaskList.SetLoginData(strSiteID, strUserId, host, reObj.MA, reObj, DateTime.Now);
             ThreadPool.QueueUserWorkItem(DaoTag.InitTag, obj);
 
             //解析地址修正
@@ -59,8 +59,8 @@ namespace EllaTec.Codes.Dal {
                     if (!isHasCannCai) { continue; }
 
                     ModAddressXiuZhengItem item = new ModAddressXiuZhengItem();
-                    item.SourceAddress = Uri.UnescapeDataString(nowAuthArr2[0]);
-                    item.TargetAddress = Uri.UnescapeDataString(nowAuthArr2[1]);
+                    item.OldCity = Uri.UnescapeDataString(nowAuthArr2[0]);
+                    item.NewCity = Uri.UnescapeDataString(nowAuthArr2[1]);
                     item.Percent = nowAuthArr2[2].ToIntZero();
                     // A percent outside 0 to 100, including a non-numeric field if Cint yields a
                     // value outside that range, is treated as 100. For example, 150 becomes 100
@@ -68,15 +68,15 @@ namespace EllaTec.Codes.Dal {
                     item.Percent = !(item.Percent >= 0 && item.Percent <= 100) ? 100 : item.Percent;
                     // This check runs after unescaping, so a source that unescapes to empty is
                     // skipped even though its raw field was not empty.
-                    if (string.IsNullOrEmpty(item.SourceAddress)) { continue; }
+                    if (string.IsNullOrEmpty(item.OldCity)) { continue; }
 
                     bool isHasCannCai2 = nowAuthArr2.Length > 3;
                     if (isHasCannCai2) { //判断是查单还是查多资质的
-                        item.MatchType = nowAuthArr2[3].ToIntZero();
+                        item.Target = nowAuthArr2[3].ToIntZero();
                         // Match types above 2 fall back to 0. Negative values are not clamped
                         // here. When there is no fourth field, MatchType keeps the default set by
                         // ModAddressXiuZhengItem.
-                        item.MatchType = item.MatchType > 2 ? 0 : item.MatchType;
+                        item.Target = item.Target > 2 ? 0 : item.Target;
                     }
 
                     swtItem.XiuZhengAddressList.Add(item);
@@ -117,16 +117,21 @@ namespace EllaTec.Codes.Dal {
             }
 
             ThreadPool.QueueUserWorkItem(DaoSwtCrossSite.InitCrossSite, obj);
-            InitSwtPoolItem(swtItem);
+            // The seat's chat kinds and keyword levels come with the login result; its function rights are loaded before
+            // the robot / AI / card checks below read them (the loaders the original called: DaoSwtServer.10's
+            // CallInitChatKind, CallInitKeyWordLevelData and CallInitFunctionAuth).
+            DaoSwtChatKind.InitChatKind(strSiteID, strUserId, reObj.SidKind);
+            DaoSwtKeyWordLevel.InitData(strSiteID, strUserId, reObj.KeyWordLevel);
+            DaoSwtFunctionAuth.InitFunctionAuth(obj);
 
             //快捷回复
-            if (reObj.QuickVersion > DaoSwtQuick.GetQuickVersion(strSiteID, strUserId)) {
+            if (reObj.QuickVersion > DaoSwtQuick.GetQuickLocalPathTicks(strSiteID, strUserId)) {
                 DaoSwtQuick.DownLoadQuick(strSiteID, strUserId);
             } else {
                 // This writes into the shared obj, so loaders queued later also see quickUserId.
                 obj["quickUserId"] = new JValue(strUserId);
                 ThreadPool.QueueUserWorkItem(DaoSwtQuick.ReadQuickFromFile, obj);
-                if (DaoSwtQuick.IsSiteQuickShare(strSiteID)) {
+                if (EllaTec.Codes.DingZhi.NID95408643BusinessUtil.IsQuickCydaRia(strSiteID)) {
                     JObject shareObj = new JObject();
                     shareObj.Add("siteId", new JValue(strSiteID));
                     shareObj.Add("userId", new JValue(strUserId));
@@ -172,24 +177,24 @@ namespace EllaTec.Codes.Dal {
             EllaTec.Codes.Pool.AsApplication.MainForm.Invoke(new Action(() => RefreshChatlistNodeShow(swtItem)));
 
             ThreadPool.QueueUserWorkItem(GetSiteAuthInfo, obj);
-            InitSiteSetting(obj);
+            DaoSwtSetting.LoadSiteidUserSets(swtItem);
 
             // Robot caches are loaded only when the function auth list grants the robot function.
-            if (swtItem.SwtFunctionAuthList.GetSwtFunctionAuthItem(EnumSwtFunctionAuth.Robot) != null) {
+            if (swtItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.Robot) != null) {
                 ThreadPool.QueueUserWorkItem(DaoRobot.InitZhishikuCache, obj);
                 ThreadPool.QueueUserWorkItem(DaoRobot.GetServiceSetting, obj);
             }
 
-            if (swtItem.SwtFunctionAuthList.GetSwtFunctionAuthItem(EnumSwtFunctionAuth.BaiduAIRobot) != null) {
+            if (swtItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.BaiduAIRobot) != null) {
                 // Both lookups must succeed before the static AI settings are overwritten.
                 // Otherwise the previous values remain.
                 ModSwtFunctionAuthItem aiAuthItem = swtItem.SwtFunctionAuthList.GetItem(x => x.AuthKey == EnumSwtFunctionAuth.BaiduAIRobot);
                 if (aiAuthItem != null) {
                     // Convert.ToBoolean throws if AuthOpen is not convertible to a boolean.
-                    DaoRobot_BaiduAI.LrAuth_IsOpen = Convert.ToBoolean(aiAuthItem.AuthOpen);
+                    DaoRobot_BaiduAI.LrAuth_IsOpen = Convert.ToBoolean(aiAuthItem.Isopen);
                     DaoRobot_BaiduAI.LrAuth_Count = aiAuthItem.AuthCount;
-                    DaoRobot_BaiduAI.LrAuth_Timeout = aiAuthItem.AuthTimeout;
-                    DaoRobot_BaiduAI.LrAuth_AiHost_Internal = aiAuthItem.AuthHost;
+                    DaoRobot_BaiduAI.LrAuth_Timeout = aiAuthItem.AuthMaxTime;
+                    DaoRobot_BaiduAI.LrAuth_AiHost_Internal = aiAuthItem.AuthOther;
                 }
             }
 
@@ -306,7 +311,7 @@ namespace EllaTec.Codes.Dal {
             //获取配置信息
             GetSettings(obj, dicParaName);
             ThreadPool.QueueUserWorkItem(DaoLkbServer.InitLKBAuthData, obj);
-            ThreadPool.QueueUserWorkItem(state => InitSwtItemCache(swtItem));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(state => InitSwtItemCache(swtItem));
 
             // The site-level visitor source config is used only when no per-item config is already
             // present, so an existing value is never overwritten.
@@ -316,19 +321,19 @@ namespace EllaTec.Codes.Dal {
 
             // Each platform's cards are loaded only when that platform's function auth is granted.
             // Each card type is fetched on its own thread-pool work item.
-            if (swtItem.SwtFunctionAuthList.GetSwtFunctionAuthItem(EnumSwtFunctionAuth.DouYin) != null) {
+            if (swtItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.DouYin) != null) {
                 ThreadPool.QueueUserWorkItem(DaoDouYinKF.getDouyinMiniCard, obj);
                 ThreadPool.QueueUserWorkItem(DaoDouYinKF.getDouyinKfounfCard, obj);
                 ThreadPool.QueueUserWorkItem(DaoDouYinKF.getDouyinQCard, obj);
                 ThreadPool.QueueUserWorkItem(DaoDouYinKF.getDouyinQRCard, obj);
             }
-            if (swtItem.SwtFunctionAuthList.GetSwtFunctionAuthItem(EnumSwtFunctionAuth.KuaiShou) != null) {
+            if (swtItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.KuaiShou) != null) {
                 ThreadPool.QueueUserWorkItem(DaoKuaiShou.getKfounfCard, obj);
             }
-            if (swtItem.SwtFunctionAuthList.GetSwtFunctionAuthItem(EnumSwtFunctionAuth.JuLiang) != null) {
+            if (swtItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.JuLiang) != null) {
                 ThreadPool.QueueUserWorkItem(DaoJuLiang.getOneClickCard, obj);
             }
-            if (swtItem.SwtFunctionAuthList.GetSwtFunctionAuthItem(EnumSwtFunctionAuth.XiaoHS) != null) {
+            if (swtItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.XiaoHS) != null) {
                 ThreadPool.QueueUserWorkItem(DaoXiaoHS.getXiaoHSCard, obj);
                 ThreadPool.QueueUserWorkItem(DaoXiaoHS.getXiaoHSCardByKos, obj);
                 ThreadPool.QueueUserWorkItem(DaoXiaoHS.getXiaoHSLiuZi, obj);
@@ -347,7 +352,7 @@ namespace EllaTec.Codes.Dal {
             if (!EllaTec.Codes.Pool.SystemPara.IsUseKeHuOwnBaiduTranslateFunc) { return; }
 
             // 客户专属百度翻译id配置
-            string strKeHuOwnBaiduTranslateDataTemp = (string)swtItem.SwtSettingInfo.GetSetting(EnumSwtSettingParaKey.BaiDuTranslateid_share);
+            string strKeHuOwnBaiduTranslateDataTemp = swtItem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.BaiDuTranslateid_share);
             if (!string.IsNullOrEmpty(strKeHuOwnBaiduTranslateDataTemp)) {
                 // Unlike the address rules, this split keeps empty entries. An empty entry splits
                 // into a single field and is skipped by the length check.

@@ -91,7 +91,7 @@ namespace EllaTec.Codes.Dal
                     return;
                 }
                 AsApplication.SwtTaskList.SetTagData(webSiteId, tagData, myBack);
-                if (ZENNETECBusinessUtil.IsLanvoZa(webSiteId))
+                if (ZENNETECBusinessUtil.IsLvChongChong(webSiteId))
                 {
                     RequiredTags.Instance.Init(myBack);
                 }

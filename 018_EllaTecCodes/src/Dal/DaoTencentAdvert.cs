@@ -61,7 +61,7 @@ namespace EllaTec.Codes.Dal
                 string text = content;
                 // The content is URL-decoded before the empty check. Text that decodes to nothing
                 // returns false without any request being sent.
-                text = QQAdvertUtil.UrlDecode(text);
+                text = System.Web.HttpUtility.UrlDecode(text);
                 if (string.IsNullOrEmpty(text))
                 {
                     return result;
@@ -732,11 +732,11 @@ namespace EllaTec.Codes.Dal
                 JObject json = new JObject();
                 // The "t" field comes from the application's websiteid setting, not from
                 // swtItem.SiteId, while the URL uses swtItem.SiteId.
-                json.Add("t", Settings.Default.websiteid.ToToken());
-                json.Add("visitorid", visitorid.ToToken());
-                json.Add("sessionid", sessionid.ToToken());
-                json.Add("tecentuid", tecentuid.ToToken());
-                json.Add("tecentsid", tecentsid.ToToken());
+                json.Add("t", (JToken)Settings.Default.websiteid);
+                json.Add("visitorid", (JToken)visitorid);
+                json.Add("sessionid", (JToken)sessionid);
+                json.Add("tecentuid", (JToken)tecentuid);
+                json.Add("tecentsid", (JToken)tecentsid);
                 string url, response;
                 while (true)
                 {
@@ -810,15 +810,15 @@ namespace EllaTec.Codes.Dal
                 }
                 bool repeat = false;
                 JObject json = new JObject();
-                json.Add("t", Settings.Default.websiteid.ToToken());
-                json.Add("visitorid", visitorid.ToToken());
-                json.Add("sessionid", sessionid.ToToken());
-                json.Add("tecentuid", tecentuid.ToToken());
-                json.Add("tecentsid", tecentsid.ToToken());
-                json.Add("landpage", landpage.ToToken());
+                json.Add("t", (JToken)Settings.Default.websiteid);
+                json.Add("visitorid", (JToken)visitorid);
+                json.Add("sessionid", (JToken)sessionid);
+                json.Add("tecentuid", (JToken)tecentuid);
+                json.Add("tecentsid", (JToken)tecentsid);
+                json.Add("landpage", (JToken)landpage);
                 // kindof is always sent as 3 for this transfer.
-                json.Add("kindof", 3.ToToken());
-                json.Add("content", text.ToToken());
+                json.Add("kindof", (JToken)3);
+                json.Add("content", (JToken)text);
                 string url, response;
                 while (true)
                 {
@@ -881,14 +881,14 @@ namespace EllaTec.Codes.Dal
                 }
                 bool repeat = false;
                 JObject json = new JObject();
-                json.Add("t", Settings.Default.websiteid.ToToken());
-                json.Add("visitorid", visitorid.ToToken());
-                json.Add("sessionid", sessionid.ToToken());
-                json.Add("tecentuid", tecentuid.ToToken());
-                json.Add("tecentsid", tecentsid.ToToken());
+                json.Add("t", (JToken)Settings.Default.websiteid);
+                json.Add("visitorid", (JToken)visitorid);
+                json.Add("sessionid", (JToken)sessionid);
+                json.Add("tecentuid", (JToken)tecentuid);
+                json.Add("tecentsid", (JToken)tecentsid);
                 // Per the parameter notes, 3 stops the robot's auto reply when handing to a human
                 // agent, and 4 keeps the robot selected while the advertiser's keywords are sent.
-                json.Add("stopautomsgtype", stopautomsgtype.ToToken());
+                json.Add("stopautomsgtype", (JToken)stopautomsgtype);
                 string url, response;
                 while (true)
                 {

@@ -98,14 +98,6 @@ namespace EllaTec.Codes.Dal
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void Invoke360TGServerPlus(object chatItem, object first, object second)
-            {
-                // Passes the three arguments through uncast, so type checking is left to the
-                // callee.
-                Dao360TGServerPlus.gI46KrQNcH(chatItem, first, second);
-            }
-
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal static int GetRobotReceive(object chatItem)
             {
                 return ((ModChatItem)chatItem).RobotReceive;
@@ -121,20 +113,6 @@ namespace EllaTec.Codes.Dal
             internal static EnumBdtgSourceType GetSourceType(object info)
             {
                 return ((ModBaiDuTuiGuangInfo)info).SourceType;
-            }
-
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static bool Check360TGInfoFirst(object info)
-            {
-                // This check and the one below run on the same info object and report separate
-                // results.
-                return ((Mod360TGInfo)info).pUEKRL9X5e();
-            }
-
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static bool Check360TGInfoSecond(object info)
-            {
-                return ((Mod360TGInfo)info).vOnKaI7b7o();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -131,7 +131,7 @@ namespace EllaTec.Codes.Dal
                         // Blocks a worker thread for up to SecondsToWaitForBaiduAIRobotMsg
                         // seconds. Cancellation by a newer call ends the wait early; a cancelled
                         // delay may throw from Wait().
-                        Task delayTask = TaskExtend.Delay(DaoRobot_BaiduAI.SecondsToWaitForBaiduAIRobotMsg * 1000, cancelToken);
+                        Task delayTask = Task.Delay(DaoRobot_BaiduAI.SecondsToWaitForBaiduAIRobotMsg * 1000, cancelToken);
                         delayTask.Wait();
 
                         CustomLog.AddDevLog(CustomLog.LogChannel.托管, "" + chatItem.SessionID);

@@ -35,7 +35,7 @@ namespace EllaTec.Codes.Dal
                 var userid2 = xObj2["userid"].ToString();
                 // Codes are only collected for an account already present in the task pool;
                 // without one the service is never called.
-                ModSwtPoolSyncItem swtItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetListItem(siteid2, userid2);
+                ModSwtPoolSyncItem swtItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid2, userid2);
                 if (swtItem2 == null)
                     return;
                 JObject para2 = new JObject();
@@ -126,7 +126,7 @@ namespace EllaTec.Codes.Dal
 
                 // Same flow as getXiaoHSCardByKos, but it takes the ids directly, fills XiaoHSList
                 // with ModXiaoHSCardItem entries, and reports success.
-                ModSwtPoolSyncItem swtItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetListItem(siteid, userid);
+                ModSwtPoolSyncItem swtItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, userid);
                 if (swtItem2 == null)
                     return false;
                 JObject para2 = new JObject();
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Dal
                 }
 
                 JObject jData2 = (JObject)responseData2.ToJObject();
-                swtItem2.XiaoHSList.BeginUpdate();
+                swtItem2.XiaoHSCardList.BeginUpdate();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     // Only records whose "result" is the string "1" are read.
@@ -167,7 +167,7 @@ namespace EllaTec.Codes.Dal
                                     item2.Codes = Codes2["codes"].ToString();
                                     // Appended without checking for duplicates; a repeated call
                                     // adds every code again.
-                                    swtItem2.XiaoHSList.Add(item2);
+                                    swtItem2.XiaoHSCardList.Add(item2);
                                 }
                             }
                         }
@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Dal
                 // Same request as getXiaoHSCardByKos, with the ids passed directly; it fills
                 // XiaoHSCardByKosList and returns false when the account is missing or the call
                 // fails.
-                ModSwtPoolSyncItem swtItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetListItem(siteid, userid);
+                ModSwtPoolSyncItem swtItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, userid);
                 if (swtItem2 == null)
                     return false;
                 JObject para2 = new JObject();

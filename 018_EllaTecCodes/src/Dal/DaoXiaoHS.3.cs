@@ -30,7 +30,7 @@ namespace EllaTec.Codes.Dal
             try
             {
                 // 查找同步器任务，拿到当前管理端账号。
-                ModSwtPoolSyncItem swtsyncitem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Find(siteid, userid);
+                ModSwtPoolSyncItem swtsyncitem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, userid);
 
                 // 同步器任务不存在，直接结束。
                 if (swtsyncitem == null)
@@ -155,7 +155,7 @@ namespace EllaTec.Codes.Dal
                 string wx_master = jsonobj["wx_master"].ToString();
 
                 // 查找同步器任务。
-                ModSwtPoolSyncItem swtsyncitem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Find(siteid, wx_master);
+                ModSwtPoolSyncItem swtsyncitem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, wx_master);
 
                 // 同步器任务不存在，直接结束。
                 if (swtsyncitem == null)
@@ -263,7 +263,7 @@ namespace EllaTec.Codes.Dal
                 string wx_master = jsonobj["wx_master"].ToString();
 
                 // 查找同步器任务。
-                ModSwtPoolSyncItem swtsyncitem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Find(siteid, wx_master);
+                ModSwtPoolSyncItem swtsyncitem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, wx_master);
 
                 // 同步器任务不存在，直接结束。
                 if (swtsyncitem == null)

@@ -31,7 +31,7 @@ namespace EllaTec.Codes.Dal
                 string _userid = JyData["userid"].ToString();
 
                 // Nothing is requested when no session matches this site and user pair.
-                ModSwtPoolSyncItem SwtTask = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetByKeys(_siteid, _userid);
+                ModSwtPoolSyncItem SwtTask = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(_siteid, _userid);
                 if (SwtTask == null) return;
                 var _jsonData = new JObject();
                 _jsonData["siteid"] = _siteid;
@@ -121,7 +121,7 @@ namespace EllaTec.Codes.Dal
                 string _siteid = JyData["siteid"].ToString();
                 string _userid = JyData["userid"].ToString();
 
-                ModSwtPoolSyncItem SwtTask = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetByKeys(_siteid, _userid);
+                ModSwtPoolSyncItem SwtTask = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(_siteid, _userid);
                 if (SwtTask == null) return;
 
                 var _jsonData = new JObject();
@@ -192,7 +192,7 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                ModSwtPoolSyncItem SwtTask = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetByKeys(siteid, userid);
+                ModSwtPoolSyncItem SwtTask = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, userid);
                 if (SwtTask == null) return false;
                 var _jsonData = new JObject();
                 _jsonData["siteid"] = siteid;

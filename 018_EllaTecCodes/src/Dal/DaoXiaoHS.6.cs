@@ -32,7 +32,7 @@ namespace EllaTec.Codes.Dal
 
                 // Returns false without any request when no sync item is registered for this site
                 // and user pair.
-                var swtSync = ((ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetModPoolSyncItem(siteid, userid));
+                var swtSync = ((ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(siteid, userid));
                 if (null == swtSync) { return false; }
 
                 JObject reqObj = new JObject();
@@ -41,7 +41,7 @@ namespace EllaTec.Codes.Dal
                 string url = SystemPara.SWT_XiaoHS_HOST + "/p/Jykfp/kx";
                 // The request carries only the gid. A fresh cookie container is used, so no
                 // session state is sent, and the timeout is 10000 ms.
-                var backjson = HttpWebHelperNet.PostJson(url, reqObj.ToString(Formatting.None), new CookieContainer(), 10000);
+                var backjson = HttpUtil.SendHttpPost(url, reqObj.ToString(Formatting.None), new CookieContainer(), 10000);
                 if (string.IsNullOrEmpty(backjson))
                 {
                     // An empty reply is turned into an exception. The outer catch then logs it and
@@ -336,7 +336,7 @@ namespace EllaTec.Codes.Dal
                 reqObj.Add("oname", oname);
                 reqObj.Add("content", content);
                 reqObj.Add("state", state);
-                var backjson = HttpWebHelperNet.PostJson(url, reqObj.ToString(Formatting.None), new CookieContainer(), 10000);
+                var backjson = HttpUtil.SendHttpPost(url, reqObj.ToString(Formatting.None), new CookieContainer(), 10000);
                 if (String.IsNullOrWhiteSpace(backjson))
                 {
                     // An empty reply is only reported here, and execution goes on to parse it. The

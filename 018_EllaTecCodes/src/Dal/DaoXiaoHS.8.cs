@@ -17,7 +17,7 @@ namespace EllaTec.Codes.Dal
         /// each cast as its own call.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetJykList(object syncItem) => ((ModSwtPoolSyncItem)syncItem).ModXiaoHSJykList;
+        internal static object GetJykList(object syncItem) => ((ModSwtPoolSyncItem)syncItem).XiaoHSJykList;
 
         /// <summary>
         /// Clear empties the shared pool list in place, so every holder of the same sync item sees
@@ -52,7 +52,7 @@ namespace EllaTec.Codes.Dal
         internal static void SetJykLinkPlatform(object item, object value) => ((ModXiaoHSJykItem)item).link_platform = (string)value;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetJykByKosList(object syncItem) => ((ModSwtPoolSyncItem)syncItem).ModXiaoHSJykByKosList;
+        internal static object GetJykByKosList(object syncItem) => ((ModSwtPoolSyncItem)syncItem).XiaoHSJykByKosList;
 
         /// <summary>
         /// This list holds ModXiaoHSJykByKosItem, not ModXiaoHSJykItem, so passing the other list

@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Dal
                         // attempt is logged and the loop goes round again.
                         if (!uploadJo["with_err"].ToBool())
                         {
-                            ErrorLog.AddErrorLog("萧红书【发消息】上传失败：" + upload);
+                            ErrorLog.AddLog("萧红书【发消息】上传失败：" + upload);
                             count += 1;
                             continue;
                         }
@@ -60,10 +60,10 @@ namespace EllaTec.Codes.Dal
                     string url = SystemPara.SWT_XiaoHS_HOST + "/xiaohongshu/api/route/01_55_20t.ashx";
                     // A new empty CookieContainer is used on every call, so no session state is
                     // carried between attempts. The timeout is 10 seconds.
-                    string res = HttpHelpers.HttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), 10 * 1000);
+                    string res = Http.HttpUtil.SendHttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), 10 * 1000);
                     if (string.IsNullOrEmpty(res))
                     {
-                        TaskProcess_WriteLog("萧红书哭啦【发消息】" + jo.ToString());
+                        ErrorLog.AddLog("萧红书哭啦【发消息】" + jo.ToString());
                         count += 1;
                         continue;
                     }
@@ -72,13 +72,13 @@ namespace EllaTec.Codes.Dal
                     // set.
                     if (jt["with_err"].ToBool())
                     {
-                        TaskProcess_WriteLog("萧红书手机号掉线【发消息】" + jo.ToString());
+                        ErrorLog.AddLog("萧红书手机号掉线【发消息】" + jo.ToString());
                         op.Success = true;
                         break;
                     }
                     op.ErrorMsg = jt["msg"].ToString();
-                    TaskProcess_WriteLog("萧红书哭啦【发消息】" + jo.ToString() + "<br/>" + op.ToJsonString());
-                    TaskProcess_WriteLog("萧红书【发消息】返回：" + res);
+                    ErrorLog.AddLog("萧红书哭啦【发消息】" + jo.ToString() + "<br/>" + op.ToJsonString());
+                    ErrorLog.AddLog("萧红书【发消息】返回：" + res);
                     count += 1;
                 }
             }
@@ -159,7 +159,7 @@ namespace EllaTec.Codes.Dal
                 while (count < 3)
                 {
                     string url = SystemPara.SWT_XiaoHS_HOST + "/xiaohongshu/api/route/update_fans_info.ashx";
-                    string res = HttpHelpers.HttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), 10 * 1000);
+                    string res = Http.HttpUtil.SendHttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), 10 * 1000);
                     if (!string.IsNullOrEmpty(res))
                     {
                         // ToJObject(false) may give null here, which is checked before with_err is
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Dal
                         {
                             return;
                         }
-                        ErrorLog.AddErrorLog("萧红书手机号掉线" + res);
+                        ErrorLog.AddLog("萧红书手机号掉线" + res);
                     }
                     count += 1;
                 }
@@ -201,7 +201,7 @@ namespace EllaTec.Codes.Dal
                     {"siteid",siteid}
                 };
                 string url = SystemPara.SWT_XiaoHS_HOST + "/xiaohongshu/api/route/01_55_50t.ashx";
-                string res = HttpHelpers.HttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), 10 * 1000);
+                string res = Http.HttpUtil.SendHttpPost(url, jo.ToString(Formatting.None), new CookieContainer(), 10 * 1000);
                 // An empty response is turned into an exception so the outer handler logs it.
                 if (res.Length == 0) throw new Exception("小红书请求卡片接口错误");
                 JObject res_jo = (JObject)JToken.Parse(res);
@@ -230,7 +230,7 @@ namespace EllaTec.Codes.Dal
                                     ModXiaoHSCardItem card_info = new ModXiaoHSCardItem();
                                     card_info.Set_siteid(siteid);
                                     // Every item in one entry gets that entry's card_id.
-                                    card_info.Set_card_id(res_jo["data"][i]["card_id"].ToString());
+                                    card_info.card_id = res_jo["data"][i]["card_id"].ToString();
                                     card_info.Set_pagepath(ob["pagepath"].ToString());
                                     card_info.Set_linktype(ob["linktype"].ToString());
                                     card_info.Set_tousername(ob["tousername"].ToString());

@@ -15,7 +15,7 @@ namespace EllaTec.Codes.Dal
         public static string UpdateCountTick(DateTime ctime, Object[] obj, Model.Mod.ModSwtPoolSyncItem swtItem)
         {
             string filepathdb;
-            filepathdb = DaoDownHistory.GetDB(swtItem);
+            filepathdb = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
 
             if (filepathdb is null)
             {
@@ -27,11 +27,11 @@ namespace EllaTec.Codes.Dal
             {
                 // WaitExit is entered only after GetDB has returned a path. The early null return
                 // above therefore never reaches the ReleaseDB in the finally block.
-                DaoDownHistory.WaitExit();
-                var dbconn = new System.Data.SQLite.SQLiteConnection(DaoSQLite.GetSqliteConnectionString(filepathdb, swtItem.SwtLoginResult.IsCDN));
+                SqlLiteUtil.LockFlagEnter();
+                var dbconn = new System.Data.SQLite.SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(filepathdb, swtItem.SwtLoginResult.HistoryPWD));
                 try
                 {
-                    DaoSQLite.GetSqliteConnected(dbconn);
+                    dbconn.Open();
                     var cmd = new System.Data.SQLite.SQLiteCommand(dbconn);
                     try
                     {
@@ -101,7 +101,7 @@ namespace EllaTec.Codes.Dal
             {
                 // ReleaseDB runs on every path after WaitExit, including the early "ok" return and
                 // the exception path.
-                DaoSWT.ReleaseDB();
+                SqlLiteUtil.LockFlagExit();
             }
 
             // The method has three results: "ok" when exactly one row changed, null when no
@@ -180,17 +180,17 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                var filepathdb = DaoDownHistory.GetDB(swtItem);
+                var filepathdb = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
                 // WaitExit is called before the path is checked. ReleaseDB therefore runs in the
                 // finally block even when no database file was found.
-                DaoDownHistory.WaitExit();
+                SqlLiteUtil.LockFlagEnter();
                 if (!string.IsNullOrEmpty(filepathdb))
                 {
-                    var conectstring = DaoSQLite.GetSqliteConnectionString(filepathdb, swtItem.SwtLoginResult.IsCDN);
+                    var conectstring = SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(filepathdb, swtItem.SwtLoginResult.HistoryPWD);
 
                     using (var dbconn = new System.Data.SQLite.SQLiteConnection(conectstring))
                     {
-                        DaoSQLite.GetSqliteConnected(dbconn);
+                        dbconn.Open();
                         using (var cmd = new System.Data.SQLite.SQLiteCommand(dbconn))
                         {
                             string commandtext = string.Empty;
@@ -231,7 +231,7 @@ namespace EllaTec.Codes.Dal
             }
             finally
             {
-                DaoSWT.ReleaseDB();
+                SqlLiteUtil.LockFlagExit();
             }
 
         }
@@ -245,7 +245,7 @@ namespace EllaTec.Codes.Dal
                 wwHttp handler = new wwHttp();
                 handler.BY = 2;
                 handler.SYNC = true;
-                handler.TT = 10;
+                handler.Timeout = 10;
                 // The current tick count is appended to the query string, so each request URL is
                 // different.
                 url = handler.GetUrl(string.Concat("https://downhistory.example/api/", siteId, "?tick=", DateTime.Now.Ticks.ToString()));

@@ -69,15 +69,15 @@ namespace EllaTec.Codes.DingZhi
                 JObject resObj = res.ToJObject(true);
                 // Success is signalled only by code 0 in the response body, not by the HTTP
                 // status.
-                bool isCode0 = resObj.Val("code").ToInt() == 0;
+                bool isCode0 = resObj["code"].ToInt() == 0;
                 if (isCode0)
                 {
                     // On success, data is converted to a string and then parsed as an array.
-                    returnData = resObj.Val("data").ToObjectString().ToJArray(true);
+                    returnData = resObj["data"].ToObjectString().ToJArray(true);
                 }
                 else
                 {
-                    errorMsg = resObj.Val("message").ToObjectString();
+                    errorMsg = resObj["message"].ToObjectString();
                     if (errorMsg.IsEmpty())
                     {
                         // Falls back to a generic message so callers always get a non-empty
@@ -119,7 +119,7 @@ namespace EllaTec.Codes.DingZhi
                 string res = "";
                 res = HttpUtil.SendHttpPost(url, postData);
                 JObject resObj = res.ToJObject(true);
-                bool isCode0 = resObj.Val("code").ToInt() == 0;
+                bool isCode0 = resObj["code"].ToInt() == 0;
                 if (isCode0)
                 {
                     // Returns true only for code 0. On false, an empty errorMsg means an exception
@@ -128,7 +128,7 @@ namespace EllaTec.Codes.DingZhi
                 }
                 else
                 {
-                    errorMsg = resObj.Val("message").ToObjectString();
+                    errorMsg = resObj["message"].ToObjectString();
                     if (errorMsg.IsEmpty())
                     {
                         errorMsg = "请求失败！";
@@ -167,14 +167,14 @@ namespace EllaTec.Codes.DingZhi
                 };
                 string res = HttpUtil.SendHttpPost(url, data.ToJsonStrWithDeraultWay());
                 var resObj = res.ToJObject(true);
-                bool isCode0 = resObj.Val("code").ToInt() == 0;
+                bool isCode0 = resObj["code"].ToInt() == 0;
                 if (isCode0)
                 {
                     returnRes = true;
                 }
                 else
                 {
-                    errorMsg = resObj.Val("message").ToObjectString();
+                    errorMsg = resObj["message"].ToObjectString();
                     if (errorMsg.IsEmpty())
                     {
                         errorMsg = "请求失败！";

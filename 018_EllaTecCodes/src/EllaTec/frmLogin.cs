@@ -57,6 +57,8 @@ namespace EllaTec
             base.GlobalObject.AddFunction("JsAction2").Execute += this.JsAction2;
             base.GlobalObject.AddFunction("JsAction3").Execute += this.JsAction3;
             base.GlobalObject.AddFunction("JsAction4").Execute += this.JsAction4;
+            base.GlobalObject.AddFunction("JsLogin").Execute += this.JsLogin;
+            this.Shown += this.frmLogin_Shown;
             base.RequestHandler.OnResourceResponse += this.Chromium_OnResourceResponse;
             base.RequestHandler.OnResourceLoadComplete += this.Chromium_OnResourceLoadComplete;
             base.ContextMenuHandler.OnBeforeContextMenu += this.ContextMenuHandler_OnBeforeContextMenu;

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
+using EllaTec.Codes;
 namespace EllaTec
 {
     public partial class frmMain : HtmlUIForm
@@ -17,13 +18,13 @@ namespace EllaTec
             try
             {
                 string fileName = @"WeekTools\WeekTools.zip";
-                if (WinInit.appConfig.GetConfigValue("FileZone") == 1)
+                if (BelnoRix.ToInt(System.Configuration.ConfigurationManager.AppSettings["FileZone"]) == 1)
                 {
                     fileName = @"WeekTools\WeekTools88.zip";
                 }
                 // This is checked after FileZone, so the test package wins when both settings are
                 // 1.
-                if (WinInit.appConfig.GetConfigValue("isTest") == 1)
+                if (BelnoRix.ToInt(System.Configuration.ConfigurationManager.AppSettings["isTest"]) == 1)
                 {
                     fileName = @"WeekTools\WeekTools-Test.zip";
                 }
@@ -52,7 +53,7 @@ namespace EllaTec
             }
             catch (Exception ex)
             {
-                LoggerHelper.Error("更新异常" + ex.StackTrace);
+                ErrorLog.AddLog("更新异常" + ex.StackTrace);
             }
         }
 
@@ -63,7 +64,7 @@ namespace EllaTec
             // value becomes an empty string through the concatenation.
             string nid = obj.GetType().GetProperty("nid").GetValue(obj, null) + "";
             string data = obj.GetType().GetProperty("data").GetValue(obj, null) + "";
-            bool isTest = WinInit.appConfig.GetConfigValue("isTest") == 1;
+            bool isTest = BelnoRix.ToInt(System.Configuration.ConfigurationManager.AppSettings["isTest"]) == 1;
             {
                 var swtItem = DaoServiceCenter.getZoosSwitchForArchiveKeeping();
                 new Thread(() => DaoServiceCenter.SendOthersTemplate(swtItem, nid, data, isTest, false)).Start();

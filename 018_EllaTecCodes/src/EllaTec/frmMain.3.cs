@@ -24,7 +24,7 @@ namespace EllaTec {
         {
             try
             {
-                TraceMenuEvent(this, DecodeString(14814));
+                AddCustomLog(this, DecodeString(14814));
                 JObject menuInfo = BelnoRix.ToJObject(Codes.Pool.AsApplication.Menu_SystemShowRightMenuDataInfo, false);
                 // When the pending menu data carries this type value, the browser's own menu is
                 // kept except for the entry at index 1, and nothing else is built. The shared data
@@ -49,9 +49,9 @@ namespace EllaTec {
 
                 // Media entries are skipped when there is no source URL or when it contains the
                 // given text.
-                if (!IsNullOrEmpty(GetSourceUrl(GetMenuParams(args))) && !ContainsText(GetSourceUrl(GetMenuParams(args)), DecodeString(14896)))
+                if (!string.IsNullOrEmpty(args.Params.SourceUrl) && !args.Params.SourceUrl.Contains(DecodeString(14896)))
                 {
-                    switch (GetMediaType(GetMenuParams(args)))
+                    switch (args.Params.MediaType)
                     {
                         case CfxContextMenuMediaType.Audio:
                             // Audio, file, video and plain sources all share id 39 and differ only
@@ -68,7 +68,7 @@ namespace EllaTec {
                             // configured hosts and its lowercased URL contains the given text. It
                             // is also added when the URL matches the given pattern, whatever its
                             // host.
-                            if (!(!ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_NEWFILESERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_WKB_SERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_LKB_SERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_BDMA_SERVER_HOST) && !ContainsText(GetSourceUrl(GetMenuParams(args)), Pool.SystemPara.SWT_BDTT_SERVER_HOST) && ContainsText(ToLowerText(GetSourceUrl(GetMenuParams(args))), DecodeString(14976))) || MatchesText(GetSourceUrl(GetMenuParams(args)), DecodeString(15000)))
+                            if (!(!args.Params.SourceUrl.Contains(Codes.Pool.SystemPara.SWT_NEWFILESERVER_HOST) && !args.Params.SourceUrl.Contains(Codes.Pool.SystemPara.SWT_WKB_SERVER_HOST) && !args.Params.SourceUrl.Contains(Codes.Pool.SystemPara.SWT_LKB_SERVER_HOST) && !args.Params.SourceUrl.Contains(Codes.Pool.SystemPara.SWT_BDMA_SERVER_HOST) && !args.Params.SourceUrl.Contains(Codes.Pool.SystemPara.SWT_BDTT_SERVER_HOST) && (args.Params.SourceUrl.ToLower()).Contains(DecodeString(14976))) || Regex.IsMatch(args.Params.SourceUrl, DecodeString(15000)))
                             {
                                 AddMenuItem(GetMenuModel(args), 48, DecodeString(15046));
                             }
@@ -84,7 +84,7 @@ namespace EllaTec {
                     }
                 }
                 // The link entry needs a non-empty link that matches the pattern, ignoring case.
-                if (IsNotEmpty(GetLinkUrl(GetMenuParams(args))) && IsRegexMatch(GetLinkUrl(GetMenuParams(args)), DecodeString(15090), RegexOptions.IgnoreCase))
+                if (IsNotEmpty(args.Params.LinkUrl) && Regex.IsMatch(args.Params.LinkUrl, DecodeString(15090), RegexOptions.IgnoreCase))
                 {
                     AddMenuItem(GetMenuModel(args), 38, DecodeString(15114));
                 }
@@ -114,7 +114,7 @@ namespace EllaTec {
                     {
                         // Entry 10 always appears for this kind; the setting only picks which
                         // label it shows.
-                        if (IsMenuOptionOn(Codes.Pool.AsApplication.SystemSettingInfo))
+                        if (Codes.Pool.AsApplication.SystemSettingInfo.IsFilterNullChat)
                         {
                             AddMenuItem(GetMenuModel(args), 10, DecodeString(15336));
                         }
@@ -125,34 +125,34 @@ namespace EllaTec {
                         AddMenuItem(GetMenuModel(args), 44, DecodeString(15372));
                         string chatId = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(6546)));
                         string accountKey = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(15384)));
-                        ModChatItem chat = FindChat(Codes.Pool.AsApplication.ChatList, chatId);
+                        ModChatItem chat = (ModChatItem)Codes.Pool.AsApplication.ChatList.GetChatItem(chatId);
                         // Without a known chat that has an id, or a task for its site and account,
                         // only entries 10 and 44 are built for this kind.
-                        if ((chat != null) && !IsNullOrEmpty(GetChatId(chat)))
+                        if ((chat != null) && !string.IsNullOrEmpty(chat.SessionID))
                         {
-                            ModSwtPoolSyncItem task = FindTask(Codes.Pool.AsApplication.SwtTaskList, GetSiteId(chat), accountKey);
+                            ModSwtPoolSyncItem task = Codes.Pool.AsApplication.SwtTaskList.Get(chat.AppID, accountKey);
                             if (task != null)
                             {
                                 JObject chatData = new JObject();
-                                AddJsonProperty(chatData, DecodeString(6546), ToJsonValue(chatId));
-                                AddJsonProperty(chatData, DecodeString(15384), ToJsonValue(accountKey));
-                                AddJsonProperty(chatData, DecodeString(9798), ToJsonValue(GetSiteId(chat)));
-                                AddJsonProperty(chatData, DecodeString(5740), ToJsonValue(GetAccountId(chat)));
-                                AddJsonProperty(chatData, DecodeString(15400), ToJsonValue(GetChatOperatorId(chat)));
-                                AddJsonProperty(chatData, DecodeString(15420), ToJsonNumber(ToTimeStamp(GetChatStartTime(chat))));
-                                AddJsonProperty(chatData, DecodeString(15446), ToJsonValue(GetVisitorName(chat)));
+                                chatData[DecodeString(6546)] = chatId;
+                                chatData[DecodeString(15384)] = accountKey;
+                                chatData[DecodeString(9798)] = chat.AppID;
+                                chatData[DecodeString(5740)] = chat.AppUserId;
+                                chatData[DecodeString(15400)] = chat.Operator;
+                                chatData[DecodeString(15420)] = TimestampHelper.DateTimeToUnix(chat.StartTime);
+                                chatData[DecodeString(15446)] = chat.VisitorName;
                                 // The chat data is stored before any entry is added, so whatever
                                 // later handles the chosen command reads this chat's fields. It is
                                 // written only when both the chat and its task are found.
                                 // Otherwise the previously stored value is left in place.
                                 Codes.Pool.AsApplication.Menu_SystemDataInfo = chatData.ToString();
-                                int menuType = ToInt(GetJObjectValue(menuInfo, DecodeString(15466)));
+                                int menuType = BelnoRix.ToInt(ToObjectString(GetJObjectValue(menuInfo, DecodeString(15466))));
                                 if (menuType == 6)
                                 {
                                     // Here the entries show for admins or when CheckRight returns
                                     // false for k13. This is the opposite test from the k41 checks
                                     // below, which require CheckRight to return true.
-                                    if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k13))
+                                    if (task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k13))
                                     {
                                         AddMenuItem(GetMenuModel(args), 11, DecodeString(15482));
                                         AddMenuItem(GetMenuModel(args), 25, DecodeString(15496));
@@ -160,15 +160,15 @@ namespace EllaTec {
                                     // Invite entries are left out for ByteDanceTG. BDTG and
                                     // SouGouTG get them only for Normal-source chats. SWT gets
                                     // them only when its setting allows invites.
-                                    if ((ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(chat)) == EnumBdtgSourceType.Normal) && (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(chat)) == EnumSouGouSourceType.Normal) && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG)
+                                    if ((ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG || chat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.Swt) && (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG || chat.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt) && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG)
                                     {
-                                        if (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT || IsInviteEnabled(task.SwtSettingInfo))
+                                        if (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT || task.SwtLoginResult.IsSupportInvite == "1")
                                         {
-                                            if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k49))
+                                            if (task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k49))
                                             {
                                                 AddMenuItem(GetMenuModel(args), 26, DecodeString(15508));
                                             }
-                                            if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k46))
+                                            if (task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k46))
                                             {
                                                 AddMenuItem(GetMenuModel(args), 27, DecodeString(15520));
                                             }
@@ -185,11 +185,11 @@ namespace EllaTec {
                                 // chat gets transfer directly, plus the robot toggle when the
                                 // robot function is licensed and enabled by task or system
                                 // setting.
-                                if ((chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.Transfered || chat.Status == EnumChatState.Transfering) && chat.Status != EnumChatState.RobotReception && !StringEquals(GetChatOperatorId(chat), DecodeString(6918)))
+                                if ((chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.Transfered || chat.Status == EnumChatState.Transfering) && chat.Status != EnumChatState.RobotReception && !StringEquals(chat.Operator, DecodeString(6918)))
                                 {
-                                    if (!StringEquals(GetChatOperatorId(chat), GetTaskOperatorId(task)))
+                                    if (!StringEquals(chat.Operator, task.UserID))
                                     {
-                                        if (IsAdmin(task) || CheckRight(task, EnumOperatorPurview.k41))
+                                        if (task.IsAdmin || task.IsHasRight(EnumOperatorPurview.k41))
                                         {
                                             AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
                                         }
@@ -197,21 +197,21 @@ namespace EllaTec {
                                     else
                                     {
                                         AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
-                                        if (ContainsFunctionAuth(task.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(task) || IsRobotEnabled(Codes.Pool.AsApplication.SystemSettingInfo)))
+                                        if (task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot) && (task.SwtSettingInfo.IsRobotCanChat || Codes.Pool.AsApplication.SystemSettingInfo.EnableSwtAutoTuoguanRobot))
                                         {
                                             // The robot entry always uses id 47. Only its label
                                             // follows whether the robot is serving now.
-                                            AddMenuItem(GetMenuModel(args), 47, IsRobotServing(chat) ? DecodeString(15574) : DecodeString(15560));
+                                            AddMenuItem(GetMenuModel(args), 47, chat.IsTuoGuanRobot ? DecodeString(15574) : DecodeString(15560));
                                         }
                                     }
                                     // End is allowed for SWT, BDTG, ByteDanceTG, SouGouTG,
                                     // ALiOcpcTG, QQAdvert and Bilibili. For TG360 it is allowed
                                     // when the chat is a consult or a message; any other app type
                                     // is excluded.
-                                    bool canEnd = !(ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.QQAdvert && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.Bilibili && (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(chat)))) || (ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(chat)));
+                                    bool canEnd = !(ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.QQAdvert && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.Bilibili && (ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.TG360 || !chat.TG360Info.IsChat360())) || (ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360 && chat.TG360Info.IsChatSwt());
                                     if (canEnd)
                                     {
-                                        if (IsAdmin(task) || CheckRight(task, EnumOperatorPurview.k41))
+                                        if (task.IsAdmin || task.IsHasRight(EnumOperatorPurview.k41))
                                         {
                                             AddMenuItem(GetMenuModel(args), 46, DecodeString(15592));
                                         }
@@ -222,22 +222,22 @@ namespace EllaTec {
                                 // follow.
                                 if (menuType == 3 && (chat.Status == EnumChatState.Chating || chat.Status == EnumChatState.OoChating || chat.Status == EnumChatState.Transfered))
                                 {
-                                    if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k38))
+                                    if (task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k38))
                                     {
                                         AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
                                     }
                                 }
                                 // The current operator id is compared here, not the task's
                                 // operator id used in the other ownership checks.
-                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && StringEquals(GetChatOperatorId(chat), GetCurrentOperatorId())) && GetChatFlag(chat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && StringEquals(chat.Operator, Codes.Pool.AsApplication.UserInfo.AccountUserID)) && GetChatFlag(chat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
-                                if (IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k37))
+                                if (task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k37))
                                 {
                                     AddMenuItem(GetMenuModel(args), 16, DecodeString(15634));
                                 }
-                                AddMenuSeparator(GetMenuModel(args));
+                                args.Model.AddSeparator();
                                 // These checks use IsHasRight with true, and the clue checks use
                                 // false. That flag is passed through as is.
                                 if (task.IsHasRight(EnumOperatorPurview.k15, true))
@@ -248,18 +248,18 @@ namespace EllaTec {
                                 {
                                     AddMenuItem(GetMenuModel(args), 12, DecodeString(15658));
                                 }
-                                AddMenuItem(GetMenuModel(args), 33, IsPinned(chat) ? DecodeString(15684) : DecodeString(15670));
-                                AddMenuItem(GetMenuModel(args), 34, IsMarked(chat) ? DecodeString(15720) : DecodeString(15702));
+                                AddMenuItem(GetMenuModel(args), 33, chat.IsTop ? DecodeString(15684) : DecodeString(15670));
+                                AddMenuItem(GetMenuModel(args), 34, chat.IsMsgNotice ? DecodeString(15720) : DecodeString(15702));
                                 // Blocking is allowed for admins or when CheckRight returns false
                                 // for k36.
-                                bool canBlock = IsAdmin(task) || !CheckRight(task, EnumOperatorPurview.k36);
+                                bool canBlock = task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k36);
                                 // A separator is added when blocking is allowed, or the app type
                                 // is SWT, BDTG, ByteDanceTG, SouGouTG, ALiOcpcTG or TG360. It can
                                 // end up next to the separator added just above; the pass at the
                                 // end of the method collapses such runs.
                                 if (!(!canBlock && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360)
                                 {
-                                    AddMenuSeparator(GetMenuModel(args));
+                                    args.Model.AddSeparator();
                                 }
                                 if (canBlock)
                                 {
@@ -267,7 +267,7 @@ namespace EllaTec {
                                 }
                                 // The clue entries need site purview k22 and an app type among
                                 // SWT, BDTG, ByteDanceTG, SouGouTG, ALiOcpcTG or TG360.
-                                if (HasSitePurview(GetSitePurviews(task.SwtLoginResult), EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360))
+                                if (SwtPurviewUtil.CheckSitePurview(task.SwtLoginResult.SitePV, EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(chat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360))
                                 {
                                     // Entry 49 is offered only while the chat has no clues. Entry
                                     // 19 needs only the k31 right.
@@ -285,7 +285,7 @@ namespace EllaTec {
                     }
                     else if (StringEquals(ToObjectString(GetJObjectValue(menuInfo, DecodeString(14842))), DecodeString(15782)))
                     {
-                        if (IsMenuOptionOn(Codes.Pool.AsApplication.SystemSettingInfo))
+                        if (Codes.Pool.AsApplication.SystemSettingInfo.IsFilterNullChat)
                         {
                             AddMenuItem(GetMenuModel(args), 10, DecodeString(15336));
                         }
@@ -297,41 +297,41 @@ namespace EllaTec {
                         string visitorChatId = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(6546)));
                         string visitorAccountKey = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(15384)));
 
-                        ModChatItem visitorChat = FindChat(Codes.Pool.AsApplication.ChatList, visitorChatId);
-                        if ((visitorChat != null) && !IsNullOrEmpty(GetChatId(visitorChat)))
+                        ModChatItem visitorChat = (ModChatItem)Codes.Pool.AsApplication.ChatList.GetChatItem(visitorChatId);
+                        if ((visitorChat != null) && !string.IsNullOrEmpty(visitorChat.SessionID))
                         {
-                            ModSwtPoolSyncItem visitorTask = FindTask(Codes.Pool.AsApplication.SwtTaskList, GetSiteId(visitorChat), visitorAccountKey);
+                            ModSwtPoolSyncItem visitorTask = Codes.Pool.AsApplication.SwtTaskList.Get(visitorChat.AppID, visitorAccountKey);
                             if (visitorTask != null)
                             {
                                 JObject visitorData = new JObject();
-                                AddJsonProperty(visitorData, DecodeString(6546), ToJsonValue(visitorChatId));
-                                AddJsonProperty(visitorData, DecodeString(9798), ToJsonValue(GetSiteId(visitorChat)));
-                                AddJsonProperty(visitorData, DecodeString(15384), ToJsonValue(visitorAccountKey));
-                                AddJsonProperty(visitorData, DecodeString(5740), ToJsonValue(GetAccountId(visitorChat)));
-                                AddJsonProperty(visitorData, DecodeString(15400), ToJsonValue(GetChatOperatorId(visitorChat)));
-                                AddJsonProperty(visitorData, DecodeString(15420), ToJsonNumber(ToTimeStamp(GetChatStartTime(visitorChat))));
-                                AddJsonProperty(visitorData, DecodeString(15446), ToJsonValue(GetVisitorName(visitorChat)));
+                                visitorData[DecodeString(6546)] = visitorChatId;
+                                visitorData[DecodeString(9798)] = visitorChat.AppID;
+                                visitorData[DecodeString(15384)] = visitorAccountKey;
+                                visitorData[DecodeString(5740)] = visitorChat.AppUserId;
+                                visitorData[DecodeString(15400)] = visitorChat.Operator;
+                                visitorData[DecodeString(15420)] = TimestampHelper.DateTimeToUnix(visitorChat.StartTime);
+                                visitorData[DecodeString(15446)] = visitorChat.VisitorName;
                                 Codes.Pool.AsApplication.Menu_SystemDataInfo = visitorData.ToString();
                                 // Invite entries appear here only for a visitor who is still
                                 // browsing, and they follow the same app-type and right rules as
                                 // menu type 6.
                                 if (visitorChat.Status == EnumChatState.Visiting)
                                 {
-                                    AddMenuSeparator(GetMenuModel(args));
-                                    if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k13))
+                                    args.Model.AddSeparator();
+                                    if (visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k13))
                                     {
                                         AddMenuItem(GetMenuModel(args), 11, DecodeString(15482));
                                         AddMenuItem(GetMenuModel(args), 25, DecodeString(15496));
                                     }
-                                    if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.Normal) && (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG || GetSouGouSourceType(GetSouGouInfo(visitorChat)) == EnumSouGouSourceType.Normal) && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG)
+                                    if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG || visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.Swt) && (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG || visitorChat.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt) && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG)
                                     {
-                                        if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT || IsInviteEnabled(visitorTask.SwtSettingInfo))
+                                        if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT || visitorTask.SwtLoginResult.IsSupportInvite == "1")
                                         {
-                                            if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k49))
+                                            if (visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k49))
                                             {
                                                 AddMenuItem(GetMenuModel(args), 26, DecodeString(15508));
                                             }
-                                            if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k46))
+                                            if (visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k46))
                                             {
                                                 AddMenuItem(GetMenuModel(args), 27, DecodeString(15520));
                                             }
@@ -341,16 +341,16 @@ namespace EllaTec {
                                 // This separator is always added, even when nothing before or
                                 // after it is; empty runs of items of the same type are collapsed
                                 // at the end.
-                                AddMenuSeparator(GetMenuModel(args));
+                                args.Model.AddSeparator();
                                 if (visitorChat.Status == EnumChatState.WaitResponse)
                                 {
                                     AddMenuItem(GetMenuModel(args), 28, DecodeString(15532));
                                 }
-                                if ((visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered || visitorChat.Status == EnumChatState.Transfering) && visitorChat.Status != EnumChatState.RobotReception && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)))
+                                if ((visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered || visitorChat.Status == EnumChatState.Transfering) && visitorChat.Status != EnumChatState.RobotReception && !StringEquals(visitorChat.Operator, DecodeString(6918)))
                                 {
-                                    if (!StringEquals(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)))
+                                    if (!StringEquals(visitorChat.Operator, visitorTask.UserID))
                                     {
-                                        if (IsAdmin(visitorTask) || CheckRight(visitorTask, EnumOperatorPurview.k41))
+                                        if (visitorTask.IsAdmin || visitorTask.IsHasRight(EnumOperatorPurview.k41))
                                         {
                                             AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
                                         }
@@ -358,17 +358,17 @@ namespace EllaTec {
                                     else
                                     {
                                         AddMenuItem(GetMenuModel(args), 23, DecodeString(15546));
-                                        if (ContainsFunctionAuth(visitorTask.SwtFunctionAuthList, EnumSwtFunctionAuth.Robot) && (IsRobotOpen(visitorTask) || IsRobotEnabled(Codes.Pool.AsApplication.SystemSettingInfo)))
+                                        if (visitorTask.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot) && (visitorTask.SwtSettingInfo.IsRobotCanChat || Codes.Pool.AsApplication.SystemSettingInfo.EnableSwtAutoTuoguanRobot))
                                         {
-                                            AddMenuItem(GetMenuModel(args), 47, IsRobotServing(visitorChat) ? DecodeString(15574) : DecodeString(15560));
+                                            AddMenuItem(GetMenuModel(args), 47, visitorChat.IsTuoGuanRobot ? DecodeString(15574) : DecodeString(15560));
                                         }
                                     }
                                     // This is the same end rule as the chat branch: the listed app
                                     // types, plus TG360 when the chat is a consult or a message.
-                                    bool visitorCanEnd = !(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.QQAdvert && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.Bilibili && (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360 || !IsTg360Consult(GetTg360Info(visitorChat)))) || (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && IsTg360Message(GetTg360Info(visitorChat)));
+                                    bool visitorCanEnd = !(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.QQAdvert && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.Bilibili && (ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360 || !visitorChat.TG360Info.IsChat360())) || (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && visitorChat.TG360Info.IsChatSwt());
                                     if (visitorCanEnd)
                                     {
-                                        if (IsAdmin(visitorTask) || CheckRight(visitorTask, EnumOperatorPurview.k41))
+                                        if (visitorTask.IsAdmin || visitorTask.IsHasRight(EnumOperatorPurview.k41))
                                         {
                                             AddMenuItem(GetMenuModel(args), 46, DecodeString(15592));
                                         }
@@ -378,14 +378,14 @@ namespace EllaTec {
                                 // be active or transferred and owned by the agent or seen by an
                                 // admin. It must not be held by the given operator id, and its
                                 // extra flag must equal the compared value.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.ZhiNengZiXun || GetBdtgSourceType(GetBdtgInfo(visitorChat)) == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetBdtgExtra(visitorChat) != null && StringEquals(GetBdtgExtraFlag(GetBdtgExtra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.ZhiNengZiXun || visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.BaiduTuiGuangInfo != null && StringEquals(GetBdtgExtraFlag(visitorChat.BaiduTuiGuangInfo), DecodeString(15808)))
                                 {
                                     AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
                                 }
                                 // Entries 53 and 54 depend on the TG360 extra flag having
                                 // different values. Entry 53 needs the form to be ready and not
                                 // yet sent; entry 54 needs it ready and already sent.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && StringEquals(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15808)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.TG360Info != null && StringEquals(GetTg360ExtraFlag(visitorChat.TG360Info), DecodeString(15808)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -395,7 +395,7 @@ namespace EllaTec {
                                         }
                                     }
                                 }
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (IsAdmin(visitorTask) || IsOwnChat(visitorChat)) && !StringEquals(GetChatOperatorId(visitorChat), DecodeString(6918)) && GetTg360Extra(visitorChat) != null && StringEquals(GetTg360ExtraFlag(GetTg360Extra(visitorChat)), DecodeString(15156)))
+                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.TG360Info != null && StringEquals(GetTg360ExtraFlag(visitorChat.TG360Info), DecodeString(15156)))
                                 {
                                     if (IsTg360FormAllowed(visitorChat))
                                     {
@@ -407,22 +407,22 @@ namespace EllaTec {
                                 }
                                 // In the visitor branch, entry 24 needs the agent to own the chat.
                                 // The chat branch gates it on menu type 3 instead.
-                                if (StringEquals(GetChatOperatorId(visitorChat), GetTaskOperatorId(visitorTask)) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.OoChating || visitorChat.Status == EnumChatState.Transfered))
+                                if (StringEquals(visitorChat.Operator, visitorTask.UserID) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.OoChating || visitorChat.Status == EnumChatState.Transfered))
                                 {
-                                    if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k38))
+                                    if (visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k38))
                                     {
                                         AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
                                     }
                                 }
-                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && StringEquals(GetChatOperatorId(visitorChat), GetCurrentOperatorId())) && GetChatFlag(visitorChat) == 1)
+                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && StringEquals(visitorChat.Operator, Codes.Pool.AsApplication.UserInfo.AccountUserID)) && GetChatFlag(visitorChat) == 1)
                                 {
                                     AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
                                 }
-                                if (IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k37))
+                                if (visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k37))
                                 {
                                     AddMenuItem(GetMenuModel(args), 16, DecodeString(15634));
                                 }
-                                AddMenuSeparator(GetMenuModel(args));
+                                args.Model.AddSeparator();
                                 if (visitorTask.IsHasRight(EnumOperatorPurview.k15, true))
                                 {
                                     AddMenuItem(GetMenuModel(args), 15, DecodeString(15646));
@@ -431,14 +431,14 @@ namespace EllaTec {
                                 {
                                     AddMenuItem(GetMenuModel(args), 12, DecodeString(15658));
                                 }
-                                AddMenuItem(GetMenuModel(args), 33, IsPinned(visitorChat) ? DecodeString(15684) : DecodeString(15670));
-                                AddMenuItem(GetMenuModel(args), 34, IsMarked(visitorChat) ? DecodeString(15720) : DecodeString(15702));
-                                bool visitorCanBlock = IsAdmin(visitorTask) || !CheckRight(visitorTask, EnumOperatorPurview.k36);
+                                AddMenuItem(GetMenuModel(args), 33, visitorChat.IsTop ? DecodeString(15684) : DecodeString(15670));
+                                AddMenuItem(GetMenuModel(args), 34, visitorChat.IsMsgNotice ? DecodeString(15720) : DecodeString(15702));
+                                bool visitorCanBlock = visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k36);
                                 // The separator rule is the same as the chat branch: blocking
                                 // allowed, or one of the listed app types, or TG360.
                                 if (!(!visitorCanBlock && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG) || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360)
                                 {
-                                    AddMenuSeparator(GetMenuModel(args));
+                                    args.Model.AddSeparator();
                                 }
                                 if (visitorCanBlock)
                                 {
@@ -446,7 +446,7 @@ namespace EllaTec {
                                 }
                                 // The visitor branch uses a different type set from the chat
                                 // branch: the listed types, which include TG360, plus QQAdvert.
-                                if (HasSitePurview(GetSitePurviews(visitorTask.SwtLoginResult), EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360) || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.QQAdvert))
+                                if (SwtPurviewUtil.CheckSitePurview(visitorTask.SwtLoginResult.SitePV, EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360) || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.QQAdvert))
                                 {
                                     if (GetClueCount(visitorChat) == 0 && visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
                                     {
@@ -464,15 +464,15 @@ namespace EllaTec {
                     {
                         // The type key is removed before the data is stored, so the stored copy
                         // holds the remaining fields but not the menu kind.
-                        RemoveJsonProperty(menuInfo, DecodeString(14842));
+                        menuInfo.Remove(DecodeString(14842));
                         Codes.Pool.AsApplication.Menu_SystemDataInfo = menuInfo.ToString();
                         string recallChatId = (string)ToObjectString(GetJObjectValue(menuInfo, DecodeString(6546)));
-                        ModChatItem recallChat = FindChat(Codes.Pool.AsApplication.ChatList, recallChatId);
-                        if ((recallChat != null) && !IsNullOrEmpty(GetChatId(recallChat)))
+                        ModChatItem recallChat = (ModChatItem)Codes.Pool.AsApplication.ChatList.GetChatItem(recallChatId);
+                        if ((recallChat != null) && !string.IsNullOrEmpty(recallChat.SessionID))
                         {
                             // The task is found here by the chat's own account id, not by an
                             // account key taken from the menu data as in the other two branches.
-                            ModSwtPoolSyncItem recallTask = FindTaskByAccount(Codes.Pool.AsApplication.SwtTaskList, GetSiteId(recallChat), GetAccountId(recallChat));
+                            ModSwtPoolSyncItem recallTask = Codes.Pool.AsApplication.SwtTaskList.Get(recallChat.AppID, recallChat.AppUserId);
                             if (recallTask != null)
                             {
                                 // A terminated chat counts as closed unless its app type is in
@@ -488,12 +488,12 @@ namespace EllaTec {
                                 // revisit whose revisit and reply flags are both 1.
                                 bool hideRecall = isClosedChat
                                     || recallChat.Status == EnumChatState.Inviting
-                                    || (recallChat.Status == EnumChatState.Chating && StringEquals(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
+                                    || (recallChat.Status == EnumChatState.Chating && StringEquals(recallChat.Operator, DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k58, true))
                                     || (recallChat.Status == EnumChatState.Visiting && !recallTask.IsHasRight(EnumOperatorPurview.k49, true))
-                                    || (!StringEquals(GetChatOperatorId(recallChat), GetTaskOperatorId(recallTask)) && !StringEquals(GetChatOperatorId(recallChat), DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
-                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.BDTG && recallChat.Status == EnumChatState.Visiting && GetBdtgSourceType(GetBdtgInfo(recallChat)) != EnumBdtgSourceType.Normal)
-                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.SouGouTG && recallChat.Status == EnumChatState.Visiting && GetSouGouSourceType(GetSouGouInfo(recallChat)) != EnumSouGouSourceType.Normal)
-                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.ByteDanceTG && recallChat.Status == EnumChatState.ReVisit && GetByteDanceRevisitFlag(GetByteDanceInfo(recallChat)) == 1 && GetByteDanceReplyFlag(GetByteDanceInfo(recallChat)) == 1);
+                                    || (!StringEquals(recallChat.Operator, recallTask.UserID) && !StringEquals(recallChat.Operator, DecodeString(6918)) && !recallTask.IsHasRight(EnumOperatorPurview.k24, true))
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.BDTG && recallChat.Status == EnumChatState.Visiting && recallChat.BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.Swt)
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.SouGouTG && recallChat.Status == EnumChatState.Visiting && recallChat.SoGouTGInfo.SourceType != EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
+                                    || (ModSwtPoolSyncItem.GetChatAppType(recallChat) == EnumAppType.ByteDanceTG && recallChat.Status == EnumChatState.ReVisit && recallChat.ByteDanceTuiGuangInfo.AwakeFlag == 1 && recallChat.ByteDanceTuiGuangInfo.IsHasSendAwakeMsg == 1);
                                 if (!hideRecall)
                                 {
                                     AddMenuItem(GetMenuModel(args), 32, DecodeString(15948));
@@ -508,13 +508,13 @@ namespace EllaTec {
                     Codes.Pool.AsApplication.Menu_SystemShowRightMenuDataInfo = "";
                 }
 
-                if (Pool.SystemPara.IsDebug)
+                if (Codes.Pool.SystemPara.IsDebug)
                 {
                     // A separator goes in only when the menu already has items, so the debug entry
                     // never follows a leading separator.
-                    if (GetMenuCount(GetMenuModel(args)) > 0)
+                    if (args.Model.Count > 0)
                     {
-                        AddMenuSeparator(GetMenuModel(args));
+                        args.Model.AddSeparator();
                     }
                     AddMenuItem(GetMenuModel(args), 36, DecodeString(12168));
                 }
@@ -526,9 +526,9 @@ namespace EllaTec {
                 // both stay.
                 List<int> duplicateIndexes = new List<int>();
                 string previousType = "";
-                for (int i = 0; i < GetMenuCount(GetMenuModel(args)); i++)
+                for (int i = 0; i < args.Model.Count; i++)
                 {
-                    CfxMenuItemType itemType = GetMenuItemType(GetMenuModel(args), i);
+                    CfxMenuItemType itemType = args.Model.GetTypeAt(i);
                     if (StringEquals(previousType, DecodeString(15960)) && StringEquals(itemType.ToString(), previousType))
                     {
                         duplicateIndexes.Add(i);
@@ -538,7 +538,7 @@ namespace EllaTec {
                 // Removal runs from the highest index down so earlier removals do not shift the
                 // indexes still waiting. For example, with recorded indexes 3 and 5, removing 3
                 // first would move the item at 5 to 4, and the wrong item would then be removed.
-                ReverseList(duplicateIndexes);
+                duplicateIndexes.Reverse();
                 foreach (int index in duplicateIndexes)
                 {
                     RemoveMenuItemAt(GetMenuModel(args), index);

@@ -73,7 +73,7 @@ namespace EllaTec
                                 {
                                     foreach (ModSwtOperatorStatesItem current in list)
                                     {
-                                        jArray.Add(current.UserName);
+                                        jArray.Add(current.OperatorName);
                                     }
                                 }
                                 ExecuteJavascript(DecodeString(16372) + JsonConvert.SerializeObject(jArray, Formatting.None) + DecodeString(11890), DecodeString(5848));
@@ -89,8 +89,8 @@ namespace EllaTec
                     // refreshed, so the refreshed view and the settings file always agree.
                     case EnumContextMenuType.HideNoWordVisitor:
                         AsApplication.SystemSettingInfo.IsFilterNullChat = !AsApplication.SystemSettingInfo.IsFilterNullChat;
-                        SettingCache.Save();
-                        RunUiCommand(DecodeString(16410));
+                        AppConfigClass.SaveSystemSettingInfo();
+                        ExecuteJavascript(DecodeString(16410));
                         ExecuteJavascript(DecodeString(16482), DecodeString(5848));
                         break;
                     // When the account has no Tag, the page receives the chat's id. Otherwise it
@@ -156,7 +156,7 @@ namespace EllaTec
                                         {
                                             jObject2[DecodeString(16660)] = 0;
                                         }
-                                        jObject2[DecodeString(16684)] = current2.Kind.Name;
+                                        jObject2[DecodeString(16684)] = current2.Name;
                                         jArray2.Add(jObject2);
                                     }
                                 }
@@ -214,7 +214,7 @@ namespace EllaTec
                                 // The format string receives the visitor id as {0} and the JSON of
                                 // the source, custom id and account key as {1}. The placeholders
                                 // must stay in that order.
-                                RunUiCommand(string.Format(DecodeString(16894), modChatItem3.SwtVisitorInfo.VisitorID, JsonConvert.SerializeObject(jObject9, Formatting.None)));
+                                ExecuteJavascript(string.Format(DecodeString(16894), modChatItem3.SwtVisitorInfo.VisitorID, JsonConvert.SerializeObject(jObject9, Formatting.None)));
                             }
                         }
                         break;
@@ -296,15 +296,15 @@ namespace EllaTec
                                     {
                                         // Operators that fail the account-specific transfer rule
                                         // are dropped before their state is checked.
-                                        if (!IsTransferableOperator(current3.UserName, modSwtPoolSyncItem4))
+                                        if (!EllaTec.Codes.DingZhi.RENRELIXBusinessUtil.IsOnlyShowFrientMyDepert(current3.OperatorName, modSwtPoolSyncItem4))
                                         {
                                             continue;
                                         }
                                         // Only state codes 2, 3 and 4 count as reachable. The
                                         // operator named in the clicked item is always left out,
                                         // and the name comparison ignores case.
-                                        bool isAvailable = current3.StateType == 3 || current3.StateType == 4 || current3.StateType == 2;
-                                        bool isOtherOperator = isAvailable && current3.UserName.ToLower() != Conversions.ToString(jObject[DecodeString(15400)]).ToLower();
+                                        bool isAvailable = current3.States == 3 || current3.States == 4 || current3.States == 2;
+                                        bool isOtherOperator = isAvailable && current3.OperatorName.ToLower() != Conversions.ToString(jObject[DecodeString(15400)]).ToLower();
                                         if (!isOtherOperator)
                                         {
                                             continue;
@@ -312,13 +312,13 @@ namespace EllaTec
                                         // The account's own user name is moved to the front of the
                                         // list, so the page can offer it first. Every other
                                         // operator keeps the order the list gave.
-                                        if (current3.UserName.ToLower() == modSwtPoolSyncItem4.UserID.ToLower())
+                                        if (current3.OperatorName.ToLower() == modSwtPoolSyncItem4.UserID.ToLower())
                                         {
-                                            jArray3.Insert(0, current3.UserName);
+                                            jArray3.Insert(0, current3.OperatorName);
                                         }
                                         else
                                         {
-                                            jArray3.Add(current3.UserName);
+                                            jArray3.Add(current3.OperatorName);
                                         }
                                     }
                                 }
@@ -331,9 +331,9 @@ namespace EllaTec
                                     // when its BDTG info has the Swt source type, or when its page
                                     // source type is one of the four types listed below. Only a
                                     // chat that passes this test can get the window flag of 1.
-                                    if (SYSChatTool.GetAppType(modChatItem5) != EnumAppType.SWT)
+                                    if (ModSwtPoolSyncItem.GetChatAppType(modChatItem5) != EnumAppType.SWT)
                                     {
-                                        object baiduTuiGuangInfo = SYSChatTool.GetBaiduTuiGuangInfo(modChatItem5);
+                                        object baiduTuiGuangInfo = ModSwtPoolSyncItem.GetBaiduTuiGuangInfo(modChatItem5);
                                         bool isSwtSource;
                                         // A chat without BDTG info is treated as not SWT-sourced,
                                         // and the page source types are then checked instead.
@@ -351,7 +351,7 @@ namespace EllaTec
                                             && modChatItem5.PageSourceType != EnumQunHeZhaoSourceType.SourceType_NewChatZixunBao
                                             && modChatItem5.PageSourceType != EnumQunHeZhaoSourceType.SourceType_NewChatHangYeShuJi;
                                     }
-                                    bool isSwtChatWindow = !isOtherSource && SYSChatTool.GetChatWindowType(modChatItem5) == EnumChatWindowType.SWTChatWindow;
+                                    bool isSwtChatWindow = !isOtherSource && ModSwtPoolSyncItem.GetChatWindow(modChatItem5) == EnumChatWindowType.SWTChatWindow;
                                     if (isSwtChatWindow)
                                     {
                                         num9 = 1;
@@ -363,7 +363,7 @@ namespace EllaTec
                                     // The ownership test compares the user names exactly, so names
                                     // differing only in case count as not owned. The operator
                                     // filter above ignores case, so the two rules differ.
-                                    int isOwnChat = string.Equals(modSwtPoolSyncItem4.UserID, modChatItem5.OperatorName) ? 1 : 0;
+                                    int isOwnChat = string.Equals(modSwtPoolSyncItem4.UserID, modChatItem5.Operator) ? 1 : 0;
                                     // The format string expects the chat id as {0}, the operator
                                     // array as {1}, the window flag as {2} and the ownership flag
                                     // as {3}.
@@ -609,7 +609,7 @@ namespace EllaTec
                         ExecuteJavascript(DecodeString(16328), DecodeString(13412));
                         break;
                     case EnumContextMenuType.SearchVisitor:
-                        RunUiCommand(DecodeString(16126));
+                        ExecuteJavascript(DecodeString(16126));
                         break;
                     // Works out a file name for the image, asks the user where to save it, then
                     // downloads it on a pool thread so the UI thread is not blocked.
@@ -684,7 +684,7 @@ namespace EllaTec
                                 {
                                     // The page receives 1 when the chat is currently hosted and 0
                                     // when it is not. The flag is not toggled on this side.
-                                    int tuoGuanState = !modChatItem12.IsTuoGuan ? 0 : 1;
+                                    int tuoGuanState = !modChatItem12.IsTuoGuanRobot ? 0 : 1;
                                     ExecuteJavascript(DecodeString(16944) + modChatItem12.CustomID + DecodeString(12134) + Conversions.ToString(jObject[DecodeString(15384)]) + DecodeString(17288) + tuoGuanState.ToString() + DecodeString(5840), DecodeString(13452));
                                 }
                             }
@@ -713,7 +713,7 @@ namespace EllaTec
                     case EnumContextMenuType.ShiShiGongJi:
                     {
                         string text23 = Conversions.ToString(jObject[DecodeString(6546)]);
-                        RunUiCommand(DecodeString(16076) + text23 + DecodeString(13828));
+                        ExecuteJavascript(DecodeString(16076) + text23 + DecodeString(13828));
                         break;
                     }
                     case EnumContextMenuType.QuickReplay_TreeView:
@@ -737,14 +737,14 @@ namespace EllaTec
                                     return;
                                 }
                                 bool isZhiNengZiXun = false;
-                                if (SYSChatTool.GetAppType(modChatItem13) == EnumAppType.BDTG)
+                                if (ModSwtPoolSyncItem.GetChatAppType(modChatItem13) == EnumAppType.BDTG)
                                 {
-                                    EnumBdtgSourceType sourceType = ((ModBaiDuTuiGuangInfo)SYSChatTool.GetBaiduTuiGuangInfo(modChatItem13)).SourceType;
+                                    EnumBdtgSourceType sourceType = ((ModBaiDuTuiGuangInfo)ModSwtPoolSyncItem.GetBaiduTuiGuangInfo(modChatItem13)).SourceType;
                                     isZhiNengZiXun = sourceType == EnumBdtgSourceType.NewZhiNengZiXun || sourceType == EnumBdtgSourceType.ZhiNengZiXun;
                                 }
                                 if (isZhiNengZiXun)
                                 {
-                                    if (modChatItem13.IsBaiduRobotReleased)
+                                    if (DaoBdtgServer.CheckIsHasReleasedBaiduZhiNengTiRobot(modChatItem13))
                                     {
                                         message = DecodeString(17992);
                                     }
@@ -807,7 +807,7 @@ namespace EllaTec
                                     customId
                                 }
                             };
-                            RunUiCommand(DecodeString(18614) + JsonConvert.SerializeObject(jObject14, Formatting.None) + DecodeString(5840));
+                            ExecuteJavascript(DecodeString(18614) + JsonConvert.SerializeObject(jObject14, Formatting.None) + DecodeString(5840));
                         }
                         break;
                     // The result has the same four fields as the Baidu release. Here, however, a
@@ -884,7 +884,7 @@ namespace EllaTec
                                     customId2
                                 }
                             };
-                            RunUiCommand(DecodeString(19222) + JsonConvert.SerializeObject(jObject15, Formatting.None) + DecodeString(5840));
+                            ExecuteJavascript(DecodeString(19222) + JsonConvert.SerializeObject(jObject15, Formatting.None) + DecodeString(5840));
                         }
                         break;
                     // A transfer is allowed only for a chat that is in progress, under robot
@@ -906,7 +906,7 @@ namespace EllaTec
                                 }
                                 if (modChatItem15.Is360ZhiNengKF)
                                 {
-                                    bool canTransfer = modChatItem15.IsChatting && modChatItem15.IsRobotReception && !modChatItem15.IsTransferredToRobot;
+                                    bool canTransfer = modChatItem15.IsChatting && modChatItem15.IsRobotReception && !modChatItem15.IsRobotTransfer;
                                     if (canTransfer)
                                     {
                                         customId3 = modChatItem15.CustomID;
@@ -939,7 +939,7 @@ namespace EllaTec
                                     customId3
                                 }
                             };
-                            RunUiCommand(DecodeString(19594) + JsonConvert.SerializeObject(jObject16, Formatting.None) + DecodeString(5840));
+                            ExecuteJavascript(DecodeString(19594) + JsonConvert.SerializeObject(jObject16, Formatting.None) + DecodeString(5840));
                         }
                         break;
                 }

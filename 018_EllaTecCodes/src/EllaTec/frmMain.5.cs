@@ -51,40 +51,40 @@ namespace EllaTec
                     // Pictures are copied under the client's MyPics folder by bare file name, so
                     // two pictures with the same name from different folders land on the same
                     // copy.
-                    string picurl = EllaTec.Codes.Config.FilePathHelper.LocalResourcePath + @"\" + Cfg.AppClientKey +
-                                   @"\MyPics\" + System.IO.Path.GetFileName(filepath);    //图片文件的新路径
+                    string picurl = EllaTec.Codes.Pool.SystemPara.LocalDataPath + @"\MyPics\" + System.IO.Path.GetFileName(filepath);    //图片文件的新路径
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(picurl));
 
                     // The old copy is deleted before copying so a picture of the same name from an
                     // earlier pick is replaced by the new one.
-                    CC.FileUtils.DeleteFile(picurl);
-                    CC.FileUtils.CopyFile(filepath, picurl);
+                    if (File.Exists(picurl)) File.Delete(picurl);
+                    File.Copy(filepath, picurl);
 
                     JObject jo = new JObject();
 
                     // The whole file goes to the web UI as one hex string with BitConverter's
                     // dashes removed, two characters per byte, so a 200 KB picture becomes about
                     // 400,000 characters.
-                    jo.Add(S.JsonNames.allowAttachPic, BitConverter.ToString(CC.FileUtils.FileToBytes(picurl)).Replace("-", ""));
-                    // Thumbnail is made from the copy with sizes 120 and 150, and that copy path
-                    // is what the web UI gets back.
-                    jo.Add(S.JsonNames.allowAttachPicThumbnail, CC.ImageHelper.CreateThumbnail(picurl, 120, 150));
-                    jo.Add(S.JsonNames.allowAttachFile, picurl);
+                    jo.Add("allowAttachPic", BitConverter.ToString(File.ReadAllBytes(picurl)).Replace("-", ""));
+                    // The thumbnail is made from the copy by ImageUtil.MakeThumbnail beside it, and
+                    // its path is what the web UI gets back.
+                    jo.Add("allowAttachPicThumbnail", MakeThumbnailFile(picurl));
+                    jo.Add("allowAttachFile", picurl);
                     // Size in kilobytes rounded to two places, read from the file as picked, not
                     // the copy; e.g. 3,584 bytes gives 3.5.
-                    jo.Add(S.JsonNames.allowAttachFileSize, Math.Round((fi.Length / 1024d), 2));    //KB
+                    jo.Add("allowAttachFileSize", Math.Round((fi.Length / 1024d), 2));    //KB
                     filepath = jo.ToString();
                 }
                 else
                 {
                     // For the all-files picker only pictures come back as JSON with their original
                     // path; any other file comes back as the bare full path.
-                    if (CC.FileUtils.IsPicture(filepath))  //是图片
+                    if (Array.IndexOf(new string[] { ".bmp", ".png", ".jpg", ".gif", ".jpeg" }, fi.Extension.ToLower()) >= 0)  //是图片
                     {
                         JObject jo = new JObject();
-                        jo.Add(S.JsonNames.allowAttachPic, BitConverter.ToString(CC.FileUtils.FileToBytes(filepath)).Replace("-", ""));
-                        jo.Add(S.JsonNames.allowAttachPicThumbnail, CC.ImageHelper.CreateThumbnail(filepath, 120, 150));
-                        jo.Add(S.JsonNames.allowAttachFileSize, Math.Round((fi.Length / 1024d), 2));    //KB
-                        jo.Add(S.JsonNames.allowAttachFile, filepath);
+                        jo.Add("allowAttachPic", BitConverter.ToString(File.ReadAllBytes(filepath)).Replace("-", ""));
+                        jo.Add("allowAttachPicThumbnail", MakeThumbnailFile(filepath));
+                        jo.Add("allowAttachFileSize", Math.Round((fi.Length / 1024d), 2));    //KB
+                        jo.Add("allowAttachFile", filepath);
                         filepath = jo.ToString();
                     }
                 }
@@ -162,20 +162,33 @@ namespace EllaTec
 
         //托盘菜单-点击菜单
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// Writes the thumbnail of a picture beside it ("name_thumb.ext") and gives its path.
+        /// </summary>
+        private static string MakeThumbnailFile(string picpath)
+        {
+            string thumbpath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(picpath), System.IO.Path.GetFileNameWithoutExtension(picpath) + "_thumb" + System.IO.Path.GetExtension(picpath));
+            using (Image img = Image.FromFile(picpath))
+            {
+                ImageUtil.MakeThumbnail(img, thumbpath);
+            }
+            return thumbpath;
+        }
+
         private void MenuItem_Click(object a, EventArgs c)
         {
             //调出窗口
             ShowForm();
 
             // Only menu items carrying a Tag are forwarded; the tag text becomes part of the
-            // bridge event name, e.g. a tag of 3 sends "MenuItem_Click_3".
+            // page function's name, e.g. a tag of 3 calls "MenuItem_Click_3()".
             ToolStripMenuItem item = a as ToolStripMenuItem;
             if (item == null || item.Tag == null)
             {
                 return;
             }
 
-            Toolutil.Bridge(this, $@"MenuItem_Click_{item.Tag.ToString()}"  , string.Empty);
+            ExecuteJavascript($@"MenuItem_Click_{item.Tag.ToString()}()");
         }
 
         //设置托盘菜单状态
@@ -423,7 +436,7 @@ namespace EllaTec
             {
                 // The notice is created only once and brought to the front on later calls instead
                 // of opening another copy.
-                if (destoryform == null)
+                if (destoryform == null || destoryform.IsDisposed)
                 {
                     destoryform = new frmGuestsWaitTimeoutNotice(this);
                 }

@@ -96,7 +96,7 @@ namespace EllaTec
                         {
                             // In history mode the matching pool entry is looked up again instead
                             // of reporting back to the page. The return value is not used.
-                            EllaTec.Codes.Pool.AsApplication.SwtTaskList.FindSiteItem(strSite, strUser);
+                            EllaTec.Codes.Pool.AsApplication.SwtTaskList.Get(strSite, strUser);
                         }
                         else
                         {
@@ -232,20 +232,6 @@ namespace EllaTec
         {
         }
 
-        private void frmMain_Load(object sender, EventArgs e)
-        {
-            // Auto-login runs only when the system has finished loading and beLoaded is set.
-            // beLoaded is only set at the end of the Shown handler, so a first-time Load skips the
-            // login.
-            if (!AsApplication.IsSystemLoad)
-                return;
-
-            if (!beLoaded)
-                return;
-
-            AcountLogin(AsApplication.UserInfo.UserAccount, AsApplication.UserInfo.Password, this);
-        }
-
         private void frmMain_SizeChanged(object sender, EventArgs e)
         {
             try
@@ -325,7 +311,7 @@ namespace EllaTec
             );
             if (item != null)
             {
-                SwtPoolWndManager.StartMainProcOpenBindPromptFrame(item.SiteId, item.UserID);
+                ShowWXBind(item.SiteId, item.UserID);
             }
 
             System.Collections.Generic.List<EllaTec.Codes.Model.Mod.ModHotKeyItem> modHotKeys = EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Get_GlobalParaSetting_HotKeys();
@@ -340,7 +326,7 @@ namespace EllaTec
 
         private void CheckUserAccount()
         {
-            if (string.IsNullOrEmpty(AsApplication.UserInfo.UserAccount))
+            if (string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID))
             {
                 ExecuteJavascript("accountEmpty();");
             }

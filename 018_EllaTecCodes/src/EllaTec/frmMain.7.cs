@@ -49,7 +49,7 @@ namespace EllaTec
 		{
 			try
 			{
-				FormLayoutInfo layoutInfo = FormLayoutHelper.GetFormLayout(AsApplication.UserInfo.CompanyId, AsApplication.UserInfo.UserId);
+				FormLayoutInfo layoutInfo = ScreenLayoutUtil.GetConfig(AsApplication.UserInfo.AccountSiteID, AsApplication.UserInfo.AccountUserID);
 				if (layoutInfo == null)
 				{
 					this.WindowState = FormWindowState.Maximized;
@@ -60,7 +60,7 @@ namespace EllaTec
 					this.WindowState = FormWindowState.Maximized;
 					ErrorLog.AddLog("");
 				}
-				else if (IsOutOfScreen(new Point(layoutInfo.X, layoutInfo.Y)))
+				else if (IsOutOfScreen(new Point(layoutInfo.FormLeft, layoutInfo.FormTop)))
 				{
 					this.WindowState = FormWindowState.Maximized;
 					ErrorLog.AddLog("");
@@ -69,13 +69,13 @@ namespace EllaTec
 				{
 					this.StartPosition = FormStartPosition.Manual;
 					this.WindowState = FormWindowState.Normal;
-					this.Size = new Size(layoutInfo.Width, layoutInfo.Height);
-					this.Location = new Point(layoutInfo.X, layoutInfo.Y);
+					this.Size = new Size(layoutInfo.FormWidth, layoutInfo.FormHeight);
+					this.Location = new Point(layoutInfo.FormLeft, layoutInfo.FormTop);
 					ErrorLog.AddLog("");
 				}
-				if (AsApplication.SwtClient != null)
+				if (AsApplication.SwtTaskList.GetList().Count > 0)
 				{
-					syncTimer.Enabled = true;
+					timer3.Enabled = true;
 					ErrorLog.AddLog("");
 				}
 			}
@@ -83,14 +83,14 @@ namespace EllaTec
 			{
 				ErrorLog.AddErrorLog(ex, "");
 				this.WindowState = FormWindowState.Maximized;
-				FormLayoutHelper.DeleteFormLayout(AsApplication.UserInfo.CompanyId, AsApplication.UserInfo.UserId);
+				ScreenLayoutUtil.DelConfig(AsApplication.UserInfo.AccountSiteID, AsApplication.UserInfo.AccountUserID);
 				ErrorLog.AddLog("");
 			}
 		}
 
 		private void syncTimer_Tick(object sender, EventArgs e)
 		{
-			if (AsApplication.SwtClient == null)
+			if (AsApplication.SwtTaskList.GetList().Count == 0)
 			{
 				return;
 			}
@@ -109,9 +109,9 @@ namespace EllaTec
 				{
 					return;
 				}
-				string companyId = AsApplication.UserInfo.CompanyId;
-				string userId = AsApplication.UserInfo.UserId;
-				ModSwtPoolSyncItem syncItem = AsApplication.SwtTaskList.GetItem(companyId, userId);
+				string companyId = AsApplication.UserInfo.AccountSiteID;
+				string userId = AsApplication.UserInfo.AccountUserID;
+				ModSwtPoolSyncItem syncItem = AsApplication.SwtTaskList.Get(companyId, userId);
 				if (syncItem == null)
 				{
 					return;
@@ -130,8 +130,9 @@ namespace EllaTec
 		{
 			try
 			{
-				// Per-screen layouts apply only in screen mode 2 and with more than one monitor.
-				if (AsApplication.SystemSettingInfo.ScreenMode != 2 || !FormLayoutHelper.IsMultiScreen())
+				// Per-screen layouts apply only in DPI-awareness mode 2 (per monitor, as in
+				// frmLogin_Move) and with more than one monitor.
+				if (AsApplication.SystemSettingInfo.GlobalParaSetting_DpiAwareness != 2 || Screen.AllScreens.Length < 2)
 				{
 					return;
 				}
@@ -162,16 +163,16 @@ namespace EllaTec
 		{
 			try
 			{
-				FormLayoutInfo layoutInfo = screenLayouts[screen.DeviceName];
+				FormLayoutInfo layoutInfo = AsApplication.psScreenLayout[screen.DeviceName];
 				if (layoutInfo == null)
 				{
 					return;
 				}
-				this.Size = new Size(layoutInfo.Width, layoutInfo.Height);
-				if (HtmlView != null && !HtmlView.IsDisposed)
+				this.Size = new Size(layoutInfo.FormWidth, layoutInfo.FormHeight);
+				if (this.Chromium != null && !this.Chromium.IsDisposed)
 				{
-					HtmlView.Page.ZoomRate = layoutInfo.ZoomRate;
-					HtmlView.Page.Refresh();
+					this.Chromium.BrowserHost.ZoomLevel = layoutInfo.CefZoomLevel;
+					this.Chromium.BrowserHost.NotifyScreenInfoChanged();
 				}
 			}
 			catch (Exception ex)

@@ -13,6 +13,7 @@ using Newtonsoft.Json.Linq;
 using EllaTec.Bal;
 using EllaTec.Codes.Bal;
 using EllaTec.Codes.Common;
+using EllaTec.Codes.Pool;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Properties;
 
@@ -43,6 +44,9 @@ namespace EllaTec
         private bool beLoaded;
         private int lastMinute = -1;
         private IDisposable closingResource;
+        // The monitor the window was last laid out for (frmMain_LocationChanged).
+        private Screen currentScreen;
+        private frmGuestsWaitTimeoutNotice destoryform;
 
         // The page objects; each is put on the page under its class name.
         private CefAsyncHome cefAsyncHome;
@@ -74,6 +78,7 @@ namespace EllaTec
         public frmMain()
         {
             this.InitializeComponent();
+            this.currentScreen = Screen.FromControl(this);
             base.GlobalObject.AddFunction("callH5GetOSisWin10").Execute += this.callH5GetOSisWin10;
             base.GlobalObject.AddFunction("callH5GetScreenLayout").Execute += this.callH5GetScreenLayout;
             base.GlobalObject.AddFunction("callI").Execute += this.callI;
@@ -81,6 +86,12 @@ namespace EllaTec
             base.GlobalObject.AddFunction("callI2").Execute += this.callI2;
             base.GlobalObject.AddFunction("OnToggleMaximize").Execute += this.OnToggleMaximize;
             base.GlobalObject.AddFunction("AlertGuestsTimeout").Execute += this.AlertGuestsTimeout;
+            // The [ApiMethod] methods of frmMain.12 read their values as properties of one object:
+            // the page's arguments are handed over in that shape.
+            base.GlobalObject.AddFunction("SendOthersTemplate").Execute += (sender, e) =>
+                this.SendOthersTemplate(new { nid = e.Arguments.Length > 0 ? e.Arguments[0].StringValue : "", data = e.Arguments.Length > 1 ? e.Arguments[1].StringValue : "" });
+            base.GlobalObject.AddFunction("CpCidToClipboard").Execute += (sender, e) =>
+                this.CpCidToClipboard(new { cid = e.Arguments.Length > 0 ? e.Arguments[0].StringValue : "" });
             base.RequestHandler.OnResourceResponse += this.callUDinitSDK;
             base.ContextMenuHandler.OnBeforeContextMenu += this.Browser_OnBeforeContextMenu;
             base.ContextMenuHandler.OnContextMenuCommand += this.OnBrowserContextMenuCommand;
@@ -251,6 +262,7 @@ namespace EllaTec
             // timer3
             // 
             this.timer3.Interval = 300000;
+            this.timer3.Tick += new EventHandler(this.syncTimer_Tick);
             // 
             // frmMain
             // 
@@ -270,11 +282,58 @@ namespace EllaTec
             this.Load += new EventHandler(this.frmMain_Load);
             this.Shown += new EventHandler(this.frmMain_Shown);
             this.SizeChanged += new EventHandler(this.frmMain_SizeChanged);
+            this.LocationChanged += new EventHandler(this.frmMain_LocationChanged);
             this.trayMenu.ResumeLayout(false);
             this.ResumeLayout(false);
         }
 
         #region others
+
+        /// <summary>
+        /// Posts a text message to the main page (as a web view's PostWebMessageAsString does): the
+        /// page takes it with its "message" listener, e.g. "url-AsyncResult:{...}" from the
+        /// launchers of CefAsyncHome.9.
+        /// </summary>
+        public void PostMessage(string message)
+        {
+            this.ExecuteJavascript("window.postMessage(" + JsonConvert.ToString(message) + ", '*');");
+        }
+
+        /// <summary>
+        /// Brings the window of a helper program that is already running (AppSendParaUtil) to the
+        /// front: restored (SW_RESTORE) when show is true, hidden (SW_HIDE) otherwise.
+        /// </summary>
+        public void ShowOtherAppWindow(IntPtr handle, bool show)
+        {
+            ImportFromDLL.ShowWindowAsync(handle, show ? 9 : 0);
+            if (show)
+            {
+                ImportFromDLL.SetForegroundWindow(handle);
+            }
+        }
+
+        /// <summary>
+        /// The client user group of the signed-in agent, which the launchers hand to ZenteTo and
+        /// ObdaNor as "ugid": the account's site, user and relation key.
+        /// </summary>
+        public JObject GetUserGroupInfoJobj()
+        {
+            JObject group = new JObject();
+            group["AccountSiteID"] = AsApplication.UserInfo.AccountSiteID;
+            group["AccountUserID"] = AsApplication.UserInfo.AccountUserID;
+            group["AccountRelationKey"] = AsApplication.UserInfo.AccountRelationKey;
+            return group;
+        }
+
+        /// <summary>
+        /// Called before the debug window (CacheTest) opens from the right-click menu: the cached
+        /// chat list it shows is read as it is, so only the opening is written to the log.
+        /// </summary>
+        private void PrepareDebugForm()
+        {
+            ErrorLog.AddLog("DebugForm: CacheTest " + AsApplication.ChatList.GetCountAll());
+        }
+
 
         void OnToggleMaximize(object sender, CfrV8HandlerExecuteEventArgs e)
         {

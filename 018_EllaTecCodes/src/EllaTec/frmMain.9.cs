@@ -48,15 +48,15 @@ namespace EllaTec
                 // and the task list below is still pushed to the page.
                 if (AsApplication.UserInfo == 1)
                 {
-                    WebBrowserExtension.ExecuteJavascript(win7Form_IndexDh1, Base642.DecodeBase64(Encoding.UTF8, "d2luNzYuZ2V0X01lc3NhZ2UoKTs="));
+                    ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luNzYuZ2V0X01lc3NhZ2UoKTs=")));
                 }
                 else if (AsApplication.UserInfo == 2)
                 {
-                    WebBrowserExtension.ExecuteJavascript(win7Form_IndexDh1, Base642.DecodeBase64(Encoding.UTF8, "d2luOS5nZXRfTWVzc2FnZSgpOw=="));
+                    ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luOS5nZXRfTWVzc2FnZSgpOw==")));
                 }
                 else if (AsApplication.UserInfo == 3)
                 {
-                    WebBrowserExtension.ExecuteJavascript(win7Form_IndexDh1, Base642.DecodeBase64(Encoding.UTF8, "d2luMTAuZ2V0X01lc3NhZ2UoKTs="));
+                    ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luMTAuZ2V0X01lc3NhZ2UoKTs=")));
                 }
 
                 //显示到网页中
@@ -108,7 +108,7 @@ namespace EllaTec
 
                 // The whole list is sent in a single update, so the page shows exactly the tasks
                 // read in this call.
-                UiDataUtil.InvokeHtml(win7Form_IndexDh1, UiDataUtil.F("MessageHtml", downMsg));
+                ExecuteJavascript("MessageHtml(" + JsonConvert.ToString(downMsg) + ")");
             }
             catch { }
         }
@@ -126,7 +126,9 @@ namespace EllaTec
         [MethodImpl(MethodImplOptions.NoInlining)]
         static internal object GetSharedObject()
         {
-            return onwTac2aep();
+            // An obfuscator runtime call (onwTac2aep, standing nowhere): its runtime shares
+            // nothing here.
+            return null;
         }
 
 
@@ -297,7 +299,7 @@ namespace EllaTec
         /// The bool result comes straight from ExecuteJavascript.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static internal bool ExecuteBrowserJavascript(object browser, object script) => ((ChromiumBrowser)browser).ExecuteJavascript((string)script);
+        static internal void ExecuteBrowserJavascript(object browser, object script) => ((ChromiumBrowser)browser).ExecuteJavascript((string)script);
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -406,7 +408,7 @@ namespace EllaTec
         [MethodImpl(MethodImplOptions.NoInlining)]
         static internal bool IsPgtSiteMatch(object siteId)
         {
-            return DORVILINBusinessUtil.IsSiteMatch((string)siteId);
+            return PGT98595596BusinessUtil.IsSiteMatch((string)siteId);
         }
 
 
@@ -587,7 +589,7 @@ namespace EllaTec
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static internal bool ExecuteFormJavascript(object form, object script) => ((HtmlUIForm)form).ExecuteJavascript((string)script);
+        static internal void ExecuteFormJavascript(object form, object script) => ((HtmlUIForm)form).ExecuteJavascript((string)script);
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]

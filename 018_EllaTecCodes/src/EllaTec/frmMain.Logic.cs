@@ -130,11 +130,11 @@ namespace EllaTec
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetAutoDownloadUpdatePack(object obj, bool value) => ((ModSystemSettingInfo)obj).SystemParaSetting_autoDownloadUpdatePack = value;
         /// <summary>
-        /// Unlike the other helpers, this takes the bool directly and goes through
-        /// SettingManager.Current instead of a model object.
+        /// Unlike the other helpers, this takes the bool directly and sets the client-wide flag
+        /// SystemPara.IsAutoLogin instead of a model object.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ApplyIsAutoLogin(bool obj) => SettingManager.Current.SetIsAutoLogin(obj);
+        internal static void ApplyIsAutoLogin(bool obj) => EllaTec.Codes.Pool.SystemPara.IsAutoLogin = obj;
         /// <summary>
         /// The argument must be a ModLoginUserInfo, not the settings model the other getters cast
         /// to.

@@ -21,6 +21,7 @@ using EllaTec.Codes.Pool;
 using Chromium;
 using Chromium.Remote.Event;
 using Chromium.Remote;
+using EllaTec.Codes.Common.ScreenLayout;
 using static EllaTec.Codes.Common.OSVersionUtil;
 
 namespace EllaTec {
@@ -32,26 +33,34 @@ namespace EllaTec {
             try {
                 // The page receives the enum item's value, not its name; on any failure it falls
                 // back to Unknown so the page callback still gets an answer.
-                base.CallJsFunctionArguments(e, "sk", Util.GetEnumItemValue<EllaTec.Codes.Common.OSVersionUtil.EnumOSVersion>(AsApplication.OSVersion));
+                e.SetReturnValue(CfrV8Value.CreateInt((int)AsApplication.OSVersion));
             }
             catch (Exception ex) {
                 ErrorLog.AddErrorLog(ex, "callH5GetOSisWin10 0006");
-                base.CallJsFunctionArguments(e, "sk", Util.GetEnumItemValue<EllaTec.Codes.Common.OSVersionUtil.EnumOSVersion>(EnumOSVersion.Unknown));
+                e.SetReturnValue(CfrV8Value.CreateInt((int)EnumOSVersion.Unknown));
             }
         }
         #endregion
 
         #region
+        /// <summary>
+        /// The layout this window has now (size, place and screen), for the account signed in.
+        /// </summary>
+        private EllaTec.Codes.Common.ScreenLayout.FormLayoutInfo RealScreenLayout
+        {
+            get { return new EllaTec.Codes.Common.ScreenLayout.FormLayoutInfo(AsApplication.UserInfo.AccountSiteID, AsApplication.UserInfo.AccountUserID, this); }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void callH5GetScreenLayout(object sender, CfrV8HandlerExecuteEventArgs e) {
             try {
                 // Only the first saved layout entry is applied; with no saved layout, or no real
                 // layout measured yet, the page gets no reply.
                 if (AsApplication.psScreenLayout != null && AsApplication.psScreenLayout.Count > 0) {
-                    KeyValuePair<string, ScreenLayout.FormLayoutInfo> keyValuePair = AsApplication.psScreenLayout.FirstOrDefault();
+                    KeyValuePair<string, EllaTec.Codes.Common.ScreenLayout.FormLayoutInfo> keyValuePair = AsApplication.psScreenLayout.FirstOrDefault();
                     bool flag2 = keyValuePair.Value != null && this.RealScreenLayout != null;
                     if (flag2) {
-                        base.CallJsFunctionArguments(e, "sk", ScreenLayoutUtil.GetScreenLayoutInfo(keyValuePair.Value, this.RealScreenLayout));
+                        e.SetReturnValue(ScreenLayoutUtil.GetScreenLayoutInfo(keyValuePair.Value, this.RealScreenLayout));
                         // Real width and height are taken after the layout has been passed to the
                         // page.
                         ResolutionUtil.SetRealWH(base.Handle);
@@ -71,11 +80,11 @@ namespace EllaTec {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void callI1(object sender, CfrV8HandlerExecuteEventArgs e) {
             try {
-                // Arguments arrive as an object array from the page; only the first element is
-                // read, as a JSON string holding "sessionid" and "CloudList".
-                bool flag = IsClientReady() && ((object[])e.Arguments).Length != 0;
+                // Only the first argument is read, as a JSON string holding "sessionid" and
+                // "CloudList".
+                bool flag = IsLoggerActivity() && e.Arguments.Length != 0;
                 if (flag) {
-                    JObject jobject = JsonConvert.DeserializeObject<JObject>(((object[])e.Arguments)[0].ToString());
+                    JObject jobject = JsonConvert.DeserializeObject<JObject>(e.Arguments[0].StringValue);
                     JToken jsession = jobject["sessionid"];
                     JToken jtoken = jobject["CloudList"];
                     // Values() flattens the children of CloudList, so each entry is emitted as its
@@ -95,7 +104,7 @@ namespace EllaTec {
                         stringBuilder.Append(list[i].ToString());
                         i++;
                     }
-                    base.ExecuteJavascript("U1.chatMessage.appendSessionDetailsHistory", stringBuilder.ToString());
+                    ExecuteJavascript("U1.chatMessage.appendSessionDetailsHistory(" + JsonConvert.ToString(stringBuilder.ToString()) + ")");
                 }
             }
             catch (Exception) {
@@ -112,9 +121,9 @@ namespace EllaTec {
             try {
                 // Builds the same text as callI1, but puts it on the clipboard instead of sending
                 // it back to the page.
-                bool flag = IsClientReady() && ((object[])e.Arguments).Length != 0;
+                bool flag = IsLoggerActivity() && e.Arguments.Length != 0;
                 if (flag) {
-                    JObject jobject = JsonConvert.DeserializeObject<JObject>(((object[])e.Arguments)[0].ToString());
+                    JObject jobject = JsonConvert.DeserializeObject<JObject>(e.Arguments[0].StringValue);
                     JToken jsession = jobject["sessionid"];
                     JToken jtoken = jobject["CloudList"];
                     List<JToken> list = jtoken.Values().ToList<JToken>();
@@ -129,8 +138,8 @@ namespace EllaTec {
                         i++;
                     }
                     // Clipboard access in Windows Forms needs an STA thread, and this callback may
-                    // run on another thread, hence the STA helper.
-                    StaticTool.SetClipboardDataSTAThread(jsession.ToString(), stringBuilder.ToString());
+                    // run on another thread: CopyContent sets it on the UI thread.
+                    CopyContent(stringBuilder.ToString());
                 }
             }
             catch (Exception) {
@@ -145,18 +154,18 @@ namespace EllaTec {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void callI(object sender, CfrV8HandlerExecuteEventArgs e) {
             try {
-                bool flag = ((object[])e.Arguments).Length != 0;
+                bool flag = e.Arguments.Length != 0;
                 if (flag) {
-                    JObject jobject = JsonConvert.DeserializeObject<JObject>(((object[])e.Arguments)[0].ToString());
+                    JObject jobject = JsonConvert.DeserializeObject<JObject>(e.Arguments[0].StringValue);
                     JToken jtoken = jobject["CloudList"];
-                    // Cloud history is merged only when the current chat list is null or empty, so
-                    // an existing local list is never overwritten; the page is told to refresh
-                    // either way.
-                    bool flag2 = IsChatListNull(GetCurrentChatList(AsApplication.CurrentChatInfo)) || IsChatListEmpty(GetCurrentChatList(AsApplication.CurrentChatInfo));
+                    // The cloud list is taken only when the current visitor list
+                    // (CurrentChatInfo.TotalVisitor) is null or empty, so an existing local list is
+                    // never overwritten; the page is told to refresh either way.
+                    bool flag2 = AsApplication.CurrentChatInfo.TotalVisitor == null || AsApplication.CurrentChatInfo.TotalVisitor.Count == 0;
                     if (flag2) {
-                        ReceiveCloudList(jtoken);
+                        AsApplication.CurrentChatInfo.TotalVisitor = jtoken.Values().Select(x => x.ToString()).ToList();
                     }
-                    base.ExecuteJavascript("getChatList", "[]");
+                    ExecuteJavascript("getChatList()");
                 }
             }
             catch (Exception) {
@@ -178,10 +187,10 @@ namespace EllaTec {
                     // page.
                     bool flag2 = e.Response.Status == 200;
                     if (flag2) {
-                        base.ExecuteJavascript("jupaperlactivity_timer_task", "[]");
+                        ExecuteJavascript("jupaperlactivity_timer_task()");
                     }
                     else {
-                        base.ExecuteJavascript("jupaperlactivityfalse_timer_task", "[]");
+                        ExecuteJavascript("jupaperlactivityfalse_timer_task()");
                     }
                 }
             }
@@ -209,22 +218,27 @@ namespace EllaTec {
 
         #region
         /// <summary>
+        /// The key of the account (user id) beside "Url" (the site id) in the download data.
+        /// </summary>
+        private const string Key_MoudleDomain = "MoudleDomain";
+
+        /// <summary>
         /// URL
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleDownLoadXMLByHttp(JObject jb, string M) {
             try {
-                LogHelper.LogExceptionForLR.Trace("SWTw2" + Util.GetJsonValue(jb, "Url") + "-" + M);
+                ErrorLog.AddLog("SWTw2" + jb["Url"] + "-" + M);
                 JToken jn = jb["Url"];
-                string platfrom = (string)Util.GetXMLSWTJson(jn);
+                string platfrom = (string)ToObjectString(jn);
                 JToken jd = jb[Key_MoudleDomain];
-                string domain = (string)Util.GetXMLSWTJson(jd);
+                string domain = (string)ToObjectString(jd);
                 JToken jtime = jb["DocTypeInitTime"];
-                // Convert.ToInt64 turns a null value into 0, which the range check below then
+                // A null value reads as 0, which the range check below then
                 // rejects.
-                long initTime = Convert.ToInt64(Util.GetXMLSWTJson(jtime));
+                long initTime = ToLongZero(jtime);
                 JToken test = jb["DocTypeEndTime"];
-                long endTime = Convert.ToInt64(Util.GetXMLSWTJson(test));
+                long endTime = ToLongZero(test);
                 DateTime dtEnd;
                 // The page sends times as raw DateTime ticks, not Unix time; for example
                 // 630000000000000000 ticks is a date in the 1990s, and a value outside DateTime's
@@ -233,19 +247,19 @@ namespace EllaTec {
                 dtEnd = new DateTime(endTime);
                 // The pool item is looked up from the platform and domain pair; it is passed on to
                 // the update even if no item matches.
-                ModSwtPoolSyncItem mspsi = AsApplication.SwtTaskList.GetSwtPoolSyncItemByUid(platfrom, domain);
-                EnumDownHistoryType downType = (EnumDownHistoryType)EnumUtil.ConvertFormValueToEnum(typeof(EnumDownHistoryType), M);
+                ModSwtPoolSyncItem mspsi = AsApplication.SwtTaskList.Get(platfrom, domain);
+                EnumDownHistoryType downType = (EnumDownHistoryType)ParseEnum(typeof(EnumDownHistoryType), M);
                 // Ticks of zero or below give DateTime.MinValue, so a range is recorded only when
                 // both ends carry positive ticks; a missing or zero time skips the database write
                 // without any error.
                 if (dtInit > DateTime.MinValue && dtEnd > DateTime.MinValue) {
-                    // When the client is ready the EXEC variant is used, otherwise the plain
-                    // update; both receive the same type, range and pool item.
-                    if (IsClientReady()) {
-                        DbAccess.UpdTblOneByDocTypeInitTimeEXEC(downType, dtInit, dtEnd, mspsi);
+                    // TimestampHelper.IsLoggerActivity picks the downloader, as in
+                    // CefAsyncAccounts; both receive the same type, range and pool item.
+                    if (IsLoggerActivity()) {
+                        StartDownloadHistory2(downType, dtInit, dtEnd, mspsi);
                     }
                     else {
-                        DbAccess.UpdTblOneByDocTypeInitTime(downType, dtInit, dtEnd, mspsi);
+                        StartDownloadHistory(downType, dtInit, dtEnd, mspsi);
                     }
                 }
             }
@@ -257,24 +271,24 @@ namespace EllaTec {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleDownLoadFormsByHttp(JObject jb, string M) {
             try {
-                LogHelper.LogExceptionForLR.Trace("SWTw3" + Util.GetJsonValue(jb, "Url") + "-" + M);
+                ErrorLog.AddLog("SWTw3" + jb["Url"] + "-" + M);
                 JToken jn = jb["Url"];
-                string platfrom = (string)Util.GetXMLSWTJson(jn);
+                string platfrom = (string)ToObjectString(jn);
                 JToken jd = jb[Key_MoudleDomain];
-                string domain = (string)Util.GetXMLSWTJson(jd);
+                string domain = (string)ToObjectString(jd);
                 JToken jtime = jb["DocTypeInitTime"];
-                long initTime = Convert.ToInt64(Util.GetXMLSWTJson(jtime));
+                long initTime = ToLongZero(jtime);
                 JToken end = jb["DocTypeEndTime"];
-                long endTime = Convert.ToInt64(Util.GetXMLSWTJson(end));
+                long endTime = ToLongZero(end);
                 DateTime dtEnd;
                 DateTime dtInit = new DateTime(initTime);
                 dtEnd = new DateTime(endTime);
 
-                ModSwtPoolSyncItem mspsi = AsApplication.SwtTaskList.GetSwtPoolSyncItemByUid(platfrom, domain);
+                ModSwtPoolSyncItem mspsi = AsApplication.SwtTaskList.Get(platfrom, domain);
                 if (dtInit > DateTime.MinValue && dtEnd > DateTime.MinValue) {
                     // Same flow as the XML handler, but the mode string maps to the quality data
                     // type and the forms table, with no ready-state branch.
-                    DbAccess.UpdTblOneByDocTypeInitTimeForms((EnumDownBaiduQualityDataType)EnumUtil.ConvertFormValueToEnum(typeof(EnumDownBaiduQualityDataType), M), dtInit, dtEnd, mspsi);
+                    StartDownloadBaiduQuality((EnumDownBaiduQualityDataType)ParseEnum(typeof(EnumDownBaiduQualityDataType), M), dtInit, dtEnd, mspsi);
                 }
             }
             catch (Exception e) {

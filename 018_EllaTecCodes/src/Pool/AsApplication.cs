@@ -1,3 +1,5 @@
+using Newtonsoft.Json.Linq;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -16,7 +18,7 @@ namespace EllaTec.Codes.Pool
     /// Process-wide shared state; every field is static and read or written from many places
     /// without locking.
     /// </summary>
-    public class AsApplication
+    public partial class AsApplication
     {
         public static bool IsSystemLoad = false;
         public static ModLoginUserInfo UserInfo = new ModLoginUserInfo();
@@ -175,6 +177,58 @@ namespace EllaTec.Codes.Pool
             }
         }
 
+        /// <summary>
+        /// The start data of the history/report programs (HistoryRecord, CymeRia, IxreDor ...) for one seat, as
+        /// AppSendParaUtil hands it on: the seat's site and login, its server and SN, its history database and password,
+        /// its language, chat kinds, IP list, visitor colour kinds and purview.
+        /// </summary>
+        public static ModRunHistoryRecordInitData GetRunHistoryRecordInitData(ModSwtPoolSyncItem swtItem, EnumOtherAppName appName)
+        {
+            ModRunHistoryRecordInitData data = new ModRunHistoryRecordInitData();
+            string processId = System.Diagnostics.Process.GetCurrentProcess().Id.ToString();
+            data.exeName = (int)appName;
+            data.swtMainProcessId = processId;
+            data.parentProcessId = processId;
+            data.IsTopMost = SystemSettingInfo.WindowTopMost;
+            data.swtArchivesServerurl = SystemPara.SWT_ARCHIVES_SERVER_HOST;
+            if (swtItem == null)
+            {
+                return data;
+            }
+            data.websiteid = swtItem.SiteId;
+            data.loginname = swtItem.UserID;
+            data.sn = swtItem.SN;
+            data.serverurl = swtItem.Host;
+            data.lng = swtItem.Lng;
+            data.isAdmin = swtItem.IsAdmin;
+            // canExport and the other history rights stay false: no purview of the seat shows them.
+            data.dataPath = SystemPara.LocalDataPath + swtItem.SiteId;
+            data.dbHistoryFileName = SqlLiteUtil.GetHisSqliteFullPath(swtItem.SiteId);
+            data.chatCategoryList = swtItem.ChatKindList.GetList();
+            data.ipList = swtItem.SwtIPList.GetList();
+            if (swtItem.SwtLoginResult != null)
+            {
+                data.dbHistoryPWD = swtItem.SwtLoginResult.HistoryPWD;
+                data.robotName = swtItem.SwtLoginResult.RobotName;
+                data.ServerKinds = swtItem.SwtLoginResult.ServerKinds;
+                data.Purview = swtItem.SwtLoginResult.PurviewNew;
+                data.customerTypeList = new List<CustomerColorType>();
+                List<string> kinds = swtItem.SwtLoginResult.ColorKind0 ?? new List<string>();
+                List<string> names = swtItem.SwtLoginResult.ColorKind1 ?? new List<string>();
+                for (int i = 0; i < kinds.Count; i++)
+                {
+                    data.customerTypeList.Add(new CustomerColorType { colorIndex = kinds[i], colorName = i < names.Count ? System.Web.HttpUtility.UrlDecode(names[i]) : "" });
+                }
+            }
+            return data;
+        }
+
+        public static string GetOtherAppProcessName(EnumOtherAppName appName)
+        {
+            // The names of EnumOtherAppName are the programs' process names (SyvoNo, IxreDor, CymeRia, HistoryRecord ...).
+            return appName.ToString();
+        }
+
         public static string GetUserConfigPath()
         {
             try
@@ -200,5 +254,21 @@ namespace EllaTec.Codes.Pool
             }
         }
 
+    }
+
+    /// <summary>A common page of the site: its address (FIRST) and its name (SECOND), as the chat packet labels a region link with it.</summary>
+    public class ModSwtVPCommonPage
+    {
+        public string VPCOMMONPAGE_FIRST { get; set; }
+        public string VPCOMMONPAGE_SECOND { get; set; }
+    }
+
+    /// <summary>
+    /// The common pages that the chat packet (ModChatItem.GetJsonForSwtBodyChat) labels a region link with.
+    /// </summary>
+    public partial class AsApplication
+    {
+        /// <summary>The common pages of the sites (empty until loaded).</summary>
+        public static List<ModSwtVPCommonPage> SwtVPCommonPageList = new List<ModSwtVPCommonPage>();
     }
 }

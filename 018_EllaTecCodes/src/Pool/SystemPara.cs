@@ -124,6 +124,15 @@ namespace EllaTec.Codes.Pool
         /// 　是否正在同步中
         /// </summary>
         public static bool SyncFunctionData_ING { get; set; } = false;
+
+        // Times and running flags of CommonTask.4's background jobs (clearing click files, pay-back notices, client
+        // info), kept like SyncFunctionData_Time/_ING.
+        public static DateTime ClearClickFile_Time { get; set; } = DateTime.Now;
+        public static bool ClearClickFile_ING { get; set; } = false;
+        public static DateTime PayBackNotice_Time { get; set; } = DateTime.Now;
+        public static bool PayBackNotice_ING { get; set; } = false;
+        public static DateTime ClientInfo_Time { get; set; } = DateTime.Now;
+        public static bool ClientInfo_ING { get; set; } = false;
         #endregion
 
         #region 每日定时清理缓存话术日期
@@ -354,6 +363,13 @@ namespace EllaTec.Codes.Pool
         public static RobotServerDomainIndexer SWT_LRROBOT_HOST { get; set; } = new RobotServerDomainIndexer();
 
         public static string SWT_NEWFILESERVER_HOST = "";
+        // Hosts of the promotion channels' own chat servers (Baidu TG, 知道, Sogou, QQ 广告, 360, ShenMa), as the message item links to them; set by the sign-in answer, "" until then.
+        public static string SWT_BDTG_SERVER_HOST = "";
+        public static string SWT_ZD_SERVER_HOST = "";
+        public static string SWT_SOUGOU_SERVER_HOST = "";
+        public static string SWT_QQG_SERVER_HOST = "";
+        public static string SWT_360TG_SERVER_HOST = "";
+        public static string SWT_SHENMA_SERVER_HOST = "";
         public static string SWT_XiaoHS_HOST = "";
         public static string SWT_XYXK_HOST = "";
 
@@ -404,6 +420,16 @@ namespace EllaTec.Codes.Pool
                 return "";
             }
         }
+
+        // The Tencent-ad (TXTGGG) endpoints of DaoTencentAdvert: the first four are paths put after SWT_TXTGGG_HOST,
+        // the last three format strings taking (host, siteId, userId, version, sn).
+        public const string SWT_TXTGGG_BAIDUAIROBOT_RECEIVEBAIDUAISDK = "/txtggg/baiduairobot/receivebaiduaisdk";
+        public const string SWT_TXTGGG_MESSAGE = "/txtggg/message";
+        public const string SWT_TXTGGG_ENDCHAT = "/txtggg/endchat";
+        public const string SWT_TXTGGG_CHATMARK = "/txtggg/chatmark";
+        public const string SWT_TXTGGG_CHATTRANSFERTOROBOT = "{0}/txtggg/chattransfertorobot?siteid={1}&kfid={2}&ver={3}&key={4}";
+        public const string SWT_TXTGGG_CHATTRANSFERTOCS = "{0}/txtggg/chattransfertocs?siteid={1}&kfid={2}&ver={3}&key={4}";
+        public const string SWT_TXTGGG_CHATSTOPROBOTAUTOMSG = "{0}/txtggg/chatstoprobotautomsg?siteid={1}&kfid={2}&ver={3}&key={4}";
 
         public static string SWT_BilibiliTG_KF_HOST
         {
@@ -687,6 +713,19 @@ namespace EllaTec.Codes.Pool
         /// the same way as the fields that start as "".
         /// </summary>
         public static string FaceDomainInfo = string.Empty;
+        /// <summary>
+        /// The server kind chosen at sign-in: its row in ServerPara.ini gives the face-image domain
+        /// (CheckDataUtil.ChecKServerUrlOnlyDomain fills FaceDomainInfo from it). Empty: no row.
+        /// </summary>
+        public static string ServerKind = "";
+        /// <summary>The index a robot script (话术) sentence list starts from (ModRobotHuaShuItem).</summary>
+        public static int Swt_HuaSuo_RobotStartIndex = 0;
+        /// <summary>Whether a robot script sentence may be chosen again once sent (ModRobotHuaShuItem).</summary>
+        public static bool Swt_HuaSuo_RobotChangeTableListIsChoiceChongFu = false;
+        /// <summary>Whether the robot also matches the other keyword scope (ModRobotHuaShuItem).</summary>
+        public static bool Swt_IsUserRobotOtherKeyWordScope = false;
+        /// <summary>The site ids that get the help-company customisation, tested with ToLower().Contains(siteid) (WELRIRELBusinessUtil); empty: none.</summary>
+        public static string HelpCompany = "";
         public static bool IsUseKeHuOwnBaiduTranslateFunc = true;
         public static Dictionary<string, string> dicKeHuOwnBaiduTranslateData = new Dictionary<string, string>();
         /// <summary>

@@ -79,6 +79,39 @@ namespace EllaTec.Codes.Pool
         }
         #endregion
 
+        #region 调试输出
+        /// <summary>
+        /// Writes the operator states of every seat to the log (the debug window's operator-status button).
+        /// </summary>
+        public void CurrentOperatorStatus()
+        {
+            foreach (ModSwtPoolSyncItem seat in AsApplication.SwtTaskList.GetList())
+            {
+                foreach (ModSwtOperatorStatesItem op in seat.SwtOperatorList.GetList())
+                {
+                    ErrorLog.AddLog($"坐席状态 {seat.SiteId}|{seat.UserID}: {op.OperatorName} = {op.States}");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes how many chats of each channel (app type) the chat list holds to the log (the debug window's channel-status button).
+        /// </summary>
+        public void QuDaoStatus()
+        {
+            Dictionary<string, int> counts = new Dictionary<string, int>();
+            foreach (ModChatItem chat in AsApplication.ChatList.GetList())
+            {
+                string key = chat.AppType.ToString();
+                counts[key] = counts.ContainsKey(key) ? counts[key] + 1 : 1;
+            }
+            foreach (KeyValuePair<string, int> count in counts)
+            {
+                ErrorLog.AddLog($"渠道状态 {count.Key}: {count.Value}");
+            }
+        }
+        #endregion
+
         #region 线程方法
         /// <summary>
         /// 线程方法

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Linq.Expressions;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
@@ -50,9 +51,8 @@ namespace EllaTec.Codes.Tasks
 
                 var targetSiteIds = list.Select(x => x.SiteId).ToArray();
 
-                var predChatList = PredicateBuilder.True<ModChatItem>()
-                    .And(x => targetSiteIds.Contains(x.AppID) && (x.Status == 5 || x.Status == 8))
-                    .And(x => x.IsChatWithMe());
+                Expression<Func<ModChatItem, bool>> predChatList = x => targetSiteIds.Contains(x.AppID) && ((int)x.Status == 5 || (int)x.Status == 8);
+                predChatList = predChatList.And(x => x.IsChatWithMe());
 
                 var chatList = AsApplication.ChatList.GetListByWhere(predChatList).ToList();
 
@@ -80,10 +80,12 @@ namespace EllaTec.Codes.Tasks
 
                     // System, retracted and Root messages, and those with the system operator
                     // name, are skipped so they neither start nor reset the wait.
-                    var predMsg64 = PredicateBuilder.True<ModChatMsgItem>()
-                        .And(x => x.MsgSource != EnumMsgSource.System)
-                        .And(x => x.MsgSource != EnumMsgSource.Retracted)
-                        .And(x => x.MsgSource != EnumMsgSource.Root)
+                    // A retracted message is one marked IsCheHui; the system form message (FormSystem)
+                    // is the one EnumMsgSource holds for the root source.
+                    Expression<Func<ModChatMsgItem, bool>> predMsg64 = x => x.MsgSource != EnumMsgSource.System;
+                    predMsg64 = predMsg64
+                        .And(x => !x.IsCheHui)
+                        .And(x => x.MsgSource != EnumMsgSource.FormSystem)
                         .And(x => x.MsgOperator != "系统");
 
                     var lastMsg = chatItem.MsgList.GetLastOrDefaultItem(predMsg64);
@@ -135,7 +137,7 @@ namespace EllaTec.Codes.Tasks
                     {
                         if (setting.VReplyTimeoutSetting.PlayReminderSound > 0)
                         {
-                            PlaySoundUtil.PlaySoundFile(setting.Remind_GuestMsg_Sound);
+                            AudioPlayerUtil.Play(setting.Remind_GuestMsg_Sound);
                         }
 
                         if (setting.VReplyTimeoutSetting.AutoDisplayWindow > 0)

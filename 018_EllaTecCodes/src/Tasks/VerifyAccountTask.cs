@@ -16,6 +16,8 @@ namespace EllaTec.Codes.Tasks
     {
         private static DaoVerifyAccount _verifyAccount;
 
+        private static frmMain _frmMain;
+
         public static void Init(frmMain fm)
         {
             _frmMain = fm;
@@ -31,7 +33,7 @@ namespace EllaTec.Codes.Tasks
             // callback.
             try
             {
-                List<ModSwtPoolSyncItem> acctList = SwtTaskList.GetList();
+                List<ModSwtPoolSyncItem> acctList = AsApplication.SwtTaskList.GetList();
                 if (acctList == null || acctList.Count == 0)
                 {
                     return;

@@ -83,6 +83,12 @@ namespace EllaTec.Codes.Common.ScreenLayout
         public bool ScreenPrimary { get; set; }
 
         /// <summary>
+        /// Whether the window was in the Normal state when the layout was saved (frmMain.7 opens it maximised otherwise;
+        /// ScreenLayoutUtil.SetConfig sets it from the form's WindowState).
+        /// </summary>
+        public bool IsNormal { get; set; }
+
+        /// <summary>
         /// 拡大・縮小倍率
         /// </summary>
         public double Scaling { get; set; }

@@ -13,6 +13,14 @@ namespace EllaTec.Codes.DingZhi.CustomizationSettingsDB
     public class DBConfig
     {
         /// <summary>
+        /// The parts of the connection string around the database path (OperationRecordDao joins them without
+        /// separators); the same data source and password as SettingInfoDao opens.
+        /// </summary>
+        public const string Datasource = "Data Source=";
+
+        public const string Password = ";Password=YOUR_DB_PASSWORD";
+
+        /// <summary>
         /// 获取数据库文件路径
         /// </summary>
         /// <param name="siteId">站点ID，用于区分不同机器人站点的数据目录</param>

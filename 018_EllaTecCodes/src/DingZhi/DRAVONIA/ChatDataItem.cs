@@ -6,6 +6,8 @@ namespace EllaTec.Codes.DingZhi.DRAVONIA;
 /// </summary>
 public class ChatDataItem
 {
+	public string CR_CreateNumber { get; set; }
+
 	public string siteid { get; set; }
 
 	public string cid { get; set; }

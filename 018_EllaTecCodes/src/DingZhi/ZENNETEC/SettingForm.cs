@@ -35,12 +35,12 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 KeywordTaggingService.Instance.LoadKeywordTaggingConfig();
                 KeywordTaggingService.Instance.InitKeywordRegex();
             }
-            if (KeywordTaggingService.Instance.BAsimU7Bu6 != null)
+            if (KeywordTaggingService.Instance._keywordConfig != null)
             {
                 richTextBox1.SelectionBullet = true;
                 richTextBox2.SelectionBullet = true;
-                ShowListToRitch(richTextBox1, KeywordTaggingService.Instance.BAsimU7Bu6.AutomobileKeywords);
-                ShowListToRitch(richTextBox2, KeywordTaggingService.Instance.BAsimU7Bu6.ElectromobileKeywords);
+                ShowListToRitch(richTextBox1, KeywordTaggingService.Instance._keywordConfig.AutomobileKeywords);
+                ShowListToRitch(richTextBox2, KeywordTaggingService.Instance._keywordConfig.ElectromobileKeywords);
             }
         }
         private void ShowListToRitch(RichTextBox ritchbox, List<string> data)
@@ -58,14 +58,14 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         #region 界面按钮事件
         private void SaveButton_Click(object sender, EventArgs e)
         {
-            if (KeywordTaggingService.Instance.BAsimU7Bu6 != null)
+            if (KeywordTaggingService.Instance._keywordConfig != null)
             {
                 // The lists are replaced before validation, so a save refused for overlapping
                 // keywords still leaves the edited lists in the shared config instance.
-                KeywordTaggingService.Instance.BAsimU7Bu6.AutomobileKeywords = GetKeyWordListFromRichbox(richTextBox1);
-                KeywordTaggingService.Instance.BAsimU7Bu6.ElectromobileKeywords = GetKeyWordListFromRichbox(richTextBox2);
+                KeywordTaggingService.Instance._keywordConfig.AutomobileKeywords = GetKeyWordListFromRichbox(richTextBox1);
+                KeywordTaggingService.Instance._keywordConfig.ElectromobileKeywords = GetKeyWordListFromRichbox(richTextBox2);
                 //重复关键词验证
-                List<string> jg = KeywordTaggingService.Instance.BAsimU7Bu6.AutomobileKeywords.Intersect(KeywordTaggingService.Instance.BAsimU7Bu6.ElectromobileKeywords).ToList();
+                List<string> jg = KeywordTaggingService.Instance._keywordConfig.AutomobileKeywords.Intersect(KeywordTaggingService.Instance._keywordConfig.ElectromobileKeywords).ToList();
                 if (jg != null && jg.Count > 0)
                 {
                     MessageBox.Show(this, (string)("") + JsonConvert.SerializeObject(jg), (string)(""), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -74,8 +74,8 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 }
                 // The version entry is added to the in-memory config before the save is attempted,
                 // so a failed save leaves the extra entry in place and a retry appends another.
-                KeywordTaggingService.Instance.BAsimU7Bu6.Versions.Add("修改:" + DateTime.Now.ToString("yyyyMMddHHmmss") + "," + EllaTec.Codes.Pool.AsApplication.UserInfo.AccountUserID + ";");
-                string config = JsonConvert.SerializeObject(KeywordTaggingService.Instance.BAsimU7Bu6);
+                KeywordTaggingService.Instance._keywordConfig.Versions.Add("修改:" + DateTime.Now.ToString("yyyyMMddHHmmss") + "," + EllaTec.Codes.Pool.AsApplication.UserInfo.AccountUserID + ";");
+                string config = JsonConvert.SerializeObject(KeywordTaggingService.Instance._keywordConfig);
                 var result = KeywordTaggingService.Instance.SaveKeywordTaggingConfig(config);
                 bool isValed = result.Item1;
                 if (isValed)

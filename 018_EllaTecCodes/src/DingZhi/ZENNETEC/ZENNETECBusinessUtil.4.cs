@@ -36,11 +36,11 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 // second failure exits with false.
                 while(true)
                 {
-                    ziuRljmWPePAAEKNjP0r(string.Concat(new string[]{(string)yBrpwnml2J0sWctKX6Pg(196098),retry==0?"":(string)yBrpwnml2J0sWctKX6Pg(196112),(string)yBrpwnml2J0sWctKX6Pg(196122),id,(string)yBrpwnml2J0sWctKX6Pg(196130),url,(string)yBrpwnml2J0sWctKX6Pg(196148),formData}));
+                    WriteLog(string.Concat(new string[]{(string)yBrpwnml2J0sWctKX6Pg(196098),retry==0?"":(string)yBrpwnml2J0sWctKX6Pg(196112),(string)yBrpwnml2J0sWctKX6Pg(196122),id,(string)yBrpwnml2J0sWctKX6Pg(196130),url,(string)yBrpwnml2J0sWctKX6Pg(196148),formData}));
 
                     // A fresh CookieContainer per attempt means no session state carries over from
                     // the first try; 30000 is the request timeout in milliseconds.
-                    string result=(string)kVR1fQmWEUechgUCUUvR(url,formData,new CookieContainer(),30000);
+                    string result=(string)SendHttpPost(url,formData,new CookieContainer(),30000);
 
                     JObject returnObject=null;
 
@@ -55,7 +55,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                     // upload done.
                     if(returnObject!=null&&returnObject.Value<bool>("success"))
                     {
-                        ziuRljmWPePAAEKNjP0r(string.Concat((string)yBrpwnml2J0sWctKX6Pg(196174),id,(string)yBrpwnml2J0sWctKX6Pg(96092),result));
+                        WriteLog(string.Concat((string)yBrpwnml2J0sWctKX6Pg(196174),id,(string)yBrpwnml2J0sWctKX6Pg(96092),result));
 
                         // The record is updated only after the endpoint confirms, so a failed
                         // upload leaves it unmarked for a later attempt.
@@ -67,7 +67,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                         break;
                     }
 
-                    ziuRljmWPePAAEKNjP0r(string.Concat((string)yBrpwnml2J0sWctKX6Pg(196174),id,(string)yBrpwnml2J0sWctKX6Pg(96092),result));
+                    WriteLog(string.Concat((string)yBrpwnml2J0sWctKX6Pg(196174),id,(string)yBrpwnml2J0sWctKX6Pg(96092),result));
 
                     if(retry!=0)
                     {
@@ -102,36 +102,36 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
                 if(type==1)
                 {
-                    result=Regex.IsMatch(text,HOVuQvKRVe);
+                    result=Regex.IsMatch(text,_cacheValue2);
                 }
 
                 if(type==2)
                 {
-                    result=Regex.IsMatch(text,nmfujeUFxC);
+                    result=Regex.IsMatch(text,_cacheValue4);
 
                     if(result==false)
                     {
-                        result=Regex.IsMatch(text,XOhuHVXV9O);
+                        result=Regex.IsMatch(text,_cacheValue5);
                     }
 
                     if(result==false)
                     {
-                        result=Regex.IsMatch(text,kCBuzEsVIJ);
+                        result=Regex.IsMatch(text,_cacheValue6);
                     }
 
                     if(result==false)
                     {
-                        result=Regex.IsMatch(text,SplibsaU98);
+                        result=Regex.IsMatch(text,_cacheValue7);
                     }
 
                     if(result==false)
                     {
-                        result=Regex.IsMatch(text,KZYi4dxU3i);
+                        result=Regex.IsMatch(text,_cacheValue8);
                     }
 
                     if(result==false)
                     {
-                        result=Regex.IsMatch(text,yoxiT0FaC6);
+                        result=Regex.IsMatch(text,_cacheValue10);
                     }
                 }
 
@@ -151,7 +151,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         /// </summary>
         public static string GetPpContent(int type,string text)
         {
-            gciOHxmB7gooxTYBbsor(string.Concat(yBrpwnml2J0sWctKX6Pg(196242),type,text));
+            WriteLog(string.Concat(yBrpwnml2J0sWctKX6Pg(196242),type,text));
 
             string result="";
 
@@ -162,60 +162,60 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
                 if(type==1)
                 {
-                    mc=Regex.Matches(text,HOVuQvKRVe);
+                    mc=Regex.Matches(text,_cacheValue2);
 
                     if(mc.Count>0)
                     {
                         result=mc[0].Value;
-                        gciOHxmB7gooxTYBbsor(string.Concat(yBrpwnml2J0sWctKX6Pg(196306),result));
+                        WriteLog(string.Concat(yBrpwnml2J0sWctKX6Pg(196306),result));
                     }
                 }
 
                 if(type==2)
                 {
-                    mc=Regex.Matches(text,nmfujeUFxC);
+                    mc=Regex.Matches(text,_cacheValue4);
 
                     // Later patterns are tried only while every earlier one found nothing, so the
                     // earliest matching pattern decides the result even if a later one would match
                     // sooner in the text.
                     if(mc.Count==0)
                     {
-                        gciOHxmB7gooxTYBbsor(yBrpwnml2J0sWctKX6Pg(196328));
-                        mc=Regex.Matches(text,XOhuHVXV9O);
+                        WriteLog(yBrpwnml2J0sWctKX6Pg(196328));
+                        mc=Regex.Matches(text,_cacheValue5);
                     }
 
                     if(mc.Count==0)
                     {
-                        gciOHxmB7gooxTYBbsor(yBrpwnml2J0sWctKX6Pg(196360));
-                        mc=Regex.Matches(text,kCBuzEsVIJ);
+                        WriteLog(yBrpwnml2J0sWctKX6Pg(196360));
+                        mc=Regex.Matches(text,_cacheValue6);
                     }
 
                     if(mc.Count==0)
                     {
-                        gciOHxmB7gooxTYBbsor(yBrpwnml2J0sWctKX6Pg(196390));
-                        mc=Regex.Matches(text,SplibsaU98);
+                        WriteLog(yBrpwnml2J0sWctKX6Pg(196390));
+                        mc=Regex.Matches(text,_cacheValue7);
                     }
 
                     if(mc.Count==0)
                     {
-                        gciOHxmB7gooxTYBbsor(yBrpwnml2J0sWctKX6Pg(196422));
-                        mc=Regex.Matches(text,KZYi4dxU3i);
+                        WriteLog(yBrpwnml2J0sWctKX6Pg(196422));
+                        mc=Regex.Matches(text,_cacheValue8);
                     }
 
                     if(mc.Count==0)
                     {
-                        gciOHxmB7gooxTYBbsor(yBrpwnml2J0sWctKX6Pg(196452));
-                        mc=Regex.Matches(text,yoxiT0FaC6);
+                        WriteLog(yBrpwnml2J0sWctKX6Pg(196452));
+                        mc=Regex.Matches(text,_cacheValue10);
                     }
 
                     if(mc.Count>0)
                     {
                         result=mc[0].Value;
-                        gciOHxmB7gooxTYBbsor(string.Concat(yBrpwnml2J0sWctKX6Pg(196484),result));
+                        WriteLog(string.Concat(yBrpwnml2J0sWctKX6Pg(196484),result));
                     }
                     else
                     {
-                        gciOHxmB7gooxTYBbsor(yBrpwnml2J0sWctKX6Pg(196502));
+                        WriteLog(yBrpwnml2J0sWctKX6Pg(196502));
                     }
                 }
 

@@ -18,7 +18,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         {
             try
             {
-                kVK9BbmWIKwVa8iWyR3S((object)CustomLog.LogChannel.evrora, message);
+                CustomLog.AddLog(CustomLog.LogChannel.evrora, (string)message);
             }
             catch (Exception ex)
             {
@@ -41,12 +41,12 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 return input;
             }
 
-            // The pattern in jFVueSvRwy is set in the static constructor, so it is in place before
+            // The pattern in _cacheValue3 is set in the static constructor, so it is in place before
             // the first call.
-            MatchCollection matches = (MatchCollection)r0Gj5YmBAe3QKXD3djjN(text, jFVueSvRwy);
+            MatchCollection matches = Regex.Matches(text, _cacheValue3);
 
             // When there are no matches the result is an empty string, never null.
-            if (YJCTermBXqxB6PI98d7v(matches) <= 0)
+            if (matches.Count <= 0)
             {
                 input = string.Empty;
                 return input;
@@ -56,9 +56,9 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
             // The count is read again on each pass. The index starts at 0 and is logged alongside
             // the matched text.
-            for (int index = 0; index < YJCTermBXqxB6PI98d7v(matches); index++)
+            for (int index = 0; index < matches.Count; index++)
             {
-                string matchText = (string)GetCaptureValue(QKJskomBDofIvgYo1hXW(matches, index));
+                string matchText = (string)GetCaptureValue(matches[index]);
 
                 // Matches with an empty value are skipped before logging, so they never reach the
                 // seven pattern checks.
@@ -67,60 +67,60 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                     continue;
                 }
 
-                gciOHxmB7gooxTYBbsor(trmTqRmBs6J0IZ6TJmOh(GetResource(196534), index.ToString(), GetResource(196544), matchText));
+                WriteLog(string.Concat(GetResource(196534), index.ToString(), GetResource(196544), matchText));
 
-                string firstValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, KZYi4dxU3i);
-                string secondValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, tErioeC1Rj);
-                string thirdValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, yoxiT0FaC6);
-                string fourthValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, XOhuHVXV9O);
-                string fifthValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, nmfujeUFxC);
-                string sixthValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, SplibsaU98);
-                string seventhValue = (string)NhDKq9mWG4TPUBNVN19G(matchText, kCBuzEsVIJ);
+                string firstValue = Regex.Match(matchText, _cacheValue8).Value;
+                string secondValue = Regex.Match(matchText, _cacheValue9).Value;
+                string thirdValue = Regex.Match(matchText, _cacheValue10).Value;
+                string fourthValue = Regex.Match(matchText, _cacheValue5).Value;
+                string fifthValue = Regex.Match(matchText, _cacheValue4).Value;
+                string sixthValue = Regex.Match(matchText, _cacheValue7).Value;
+                string seventhValue = Regex.Match(matchText, _cacheValue6).Value;
 
                 // Each of the seven patterns is tested on its own, so one match that satisfies
                 // several patterns is appended once per pattern that hits it.
-                if (vRpeOVmWkb5NDGXPYqcG(firstValue, matchText))
+                if (string.Equals(firstValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196552), firstValue));
+                    WriteLog(string.Concat(GetResource(196552), firstValue));
                     // The same resource 196564 is used with every pattern, so the output does not
                     // record which pattern matched.
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
 
-                if (vRpeOVmWkb5NDGXPYqcG(secondValue, matchText))
+                if (string.Equals(secondValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196576), secondValue));
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    WriteLog(string.Concat(GetResource(196576), secondValue));
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
 
-                if (vRpeOVmWkb5NDGXPYqcG(thirdValue, matchText))
+                if (string.Equals(thirdValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196586), thirdValue));
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    WriteLog(string.Concat(GetResource(196586), thirdValue));
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
 
-                if (vRpeOVmWkb5NDGXPYqcG(fourthValue, matchText))
+                if (string.Equals(fourthValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196598), fourthValue));
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    WriteLog(string.Concat(GetResource(196598), fourthValue));
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
 
-                if (vRpeOVmWkb5NDGXPYqcG(fifthValue, matchText))
+                if (string.Equals(fifthValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196612), fifthValue));
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    WriteLog(string.Concat(GetResource(196612), fifthValue));
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
 
-                if (vRpeOVmWkb5NDGXPYqcG(sixthValue, matchText))
+                if (string.Equals(sixthValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196628), sixthValue));
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    WriteLog(string.Concat(GetResource(196628), sixthValue));
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
 
-                if (vRpeOVmWkb5NDGXPYqcG(seventhValue, matchText))
+                if (string.Equals(seventhValue, matchText))
                 {
-                    gciOHxmB7gooxTYBbsor(bY5aC8mBFmgYlMZxtmV3(GetResource(196642), seventhValue));
-                    ckKmR8mWj74oxWEEftMM(builder, GetResource(196564), matchText);
+                    WriteLog(string.Concat(GetResource(196642), seventhValue));
+                    builder.AppendFormat((string)GetResource(196564), matchText);
                 }
             }
 
@@ -132,7 +132,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 // "a,b," of length 4 becomes "a,b". If the last character is not that separator,
                 // real text is cut instead. An empty builder never reaches here with the separator
                 // present, so the length is at least 1.
-                input = (string)Substring(joined, 0, Upb5L7mBL3XHGEeOXMWe(joined) - 1);
+                input = (string)Substring(joined, 0, joined.Length - 1);
             }
             else
             {
@@ -146,11 +146,9 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         /// Splits the visitor's Info3 on '^' after the resource replacement and returns the segment
         /// for the keyword with the keyword removed. The result is empty when nothing is found.
         /// </summary>
-        private static string GetExpandValue(object chatItem, object expandKeyWord, ref ZENNETECBusinessUtil.gw state)
+        private static string GetExpandValue(object chatItem, object expandKeyWord)
         {
-            ZENNETECBusinessUtil.gx matcher = new ZENNETECBusinessUtil.gx();
-
-            matcher.expandKeyWord = (string)expandKeyWord;
+            string keyWord = (string)expandKeyWord;
 
             string result = string.Empty;
 
@@ -159,25 +157,22 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
             if (chatItem != null
                 && GetSwtVisitorInfo(chatItem) != null
                 && GetInfo3(GetSwtVisitorInfo(chatItem)) != null
-                && Contains(GetInfo3(GetSwtVisitorInfo(chatItem)), matcher.expandKeyWord))
+                && Contains(GetInfo3(GetSwtVisitorInfo(chatItem)), keyWord))
             {
-                // The null checks above are made on chatItem, but the split reads state.chatItem.
-                // The two must refer to the same item, or this line can throw or read another
-                // visitor's data.
-                string[] items = (string[])MRxkkhmB0gXRuZpN2VMH(Replace(GetInfo3(GetSwtVisitorInfo(state.chatItem)), GetResource(195258), GetResource(171196)), new char[]
+                string[] items = ((string)Replace(GetInfo3(GetSwtVisitorInfo(chatItem)), GetResource(195258), GetResource(171196))).Split(new char[]
                 {
                     '^'
                 });
 
-                // Only the first segment that passes matcher.ajt is used. Later segments that
+                // Only the first segment that carries the keyword is used. Later segments that
                 // carry the same keyword are ignored.
-                string item = items.Where(new Func<string, bool>(matcher.ajt)).FirstOrDefault<string>();
+                string item = items.Where(segment => segment.Contains(keyWord)).FirstOrDefault<string>();
 
                 if (IsNotEmpty(item))
                 {
                     // Every occurrence of the keyword is removed from the item, not only the
-                    // leading one, and the rest is passed through bv8TyFmW42XQE9Am94Qm.
-                    result = (string)bv8TyFmW42XQE9Am94Qm(Replace(item, matcher.expandKeyWord, ""));
+                    // leading one, and the rest is trimmed.
+                    result = ((string)Replace(item, keyWord, "")).Trim();
                 }
             }
 
@@ -198,18 +193,18 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         static ZENNETECBusinessUtil()
         {
             hZ20Q7mWur85K3aD8Ni2();
-            UTUuu1ZgV1 = false;
-            LNZuiqVaYM = (string)GetResource(196688);
-            uPbu6hp95u = (string)GetResource(196806);
-            HOVuQvKRVe = (string)GetResource(196914);
-            jFVueSvRwy = (string)GetResource(169598);
-            nmfujeUFxC = (string)GetResource(199096);
-            XOhuHVXV9O = (string)GetResource(199146);
-            kCBuzEsVIJ = (string)GetResource(199172);
-            SplibsaU98 = (string)GetResource(199222);
-            KZYi4dxU3i = (string)GetResource(169668);
-            tErioeC1Rj = (string)GetResource(169732);
-            yoxiT0FaC6 = (string)GetResource(169770);
+            _useDefaultSql = false;
+            _configSql = (string)GetResource(196688);
+            _cacheValue1 = (string)GetResource(196806);
+            _cacheValue2 = (string)GetResource(196914);
+            _cacheValue3 = (string)GetResource(169598);
+            _cacheValue4 = (string)GetResource(199096);
+            _cacheValue5 = (string)GetResource(199146);
+            _cacheValue6 = (string)GetResource(199172);
+            _cacheValue7 = (string)GetResource(199222);
+            _cacheValue8 = (string)GetResource(169668);
+            _cacheValue9 = (string)GetResource(169732);
+            _cacheValue10 = (string)GetResource(169770);
         }
         #endregion
 
@@ -247,11 +242,6 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
         internal static bool StartsWith(object text, object value) => ((string)text).StartsWith((string)value);
 
-        internal static object ApplyText(object first, object second)
-        {
-            return vhnus23cby(first, second);
-        }
-
         internal static object RemoveHtmlTag(object text)
         {
             return BelnoRix.RemoveHtmlTag((string)text);
@@ -269,19 +259,19 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
         internal static object GetSessionId(object chatItem) => ((EllaTec.Codes.Model.Mod.ModChatItem)chatItem).SessionID;
 
-        internal static void SetSid(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).sid = (string)value;
+        internal static void SetSid(object body, object value) => ((ModSendBody)body).sid = (string)value;
 
         internal static System.DateTime GetFirstTime(object chatItem) => ((EllaTec.Codes.Model.Mod.ModChatItem)chatItem).FirstTime;
 
-        internal static void SetCustomerGetTime(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).customerGetTime = (string)value;
+        internal static void SetCustomerGetTime(object body, object value) => ((ModSendBody)body).customerGetTime = (string)value;
 
         internal static object GetSearchKey(object chatItem) => ((EllaTec.Codes.Model.Mod.ModChatItem)chatItem).GetSearchKey();
 
-        internal static void SetCustomerIntroduction(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).customerIntroduction = (string)value;
+        internal static void SetCustomerIntroduction(object body, object value) => ((ModSendBody)body).customerIntroduction = (string)value;
 
-        internal static void SetLbbtech(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).lbbtech = (string)value;
+        internal static void SetLbbtech(object body, object value) => ((ModSendBody)body).lbbtech = (string)value;
 
-        internal static void SetChannelName(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).channelName = (string)value;
+        internal static void SetChannelName(object body, object value) => ((ModSendBody)body).channelName = (string)value;
 
         internal static object GetSwtVisitorInfo(object chatItem) => ((EllaTec.Codes.Model.Mod.ModChatItem)chatItem).SwtVisitorInfo;
 
@@ -298,7 +288,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
         internal static object GetRequiredTagName(object requiredTags, object tag) => ((RequiredTags)requiredTags).GetRequiredTagName((string)tag);
 
-        internal static void SetCustomerTag(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).customerTag = (string)value;
+        internal static void SetCustomerTag(object body, object value) => ((ModSendBody)body).customerTag = (string)value;
 
         internal static object GetMsgList(object chatItem) => ((EllaTec.Codes.Model.Mod.ModChatItem)chatItem).MsgList;
 
@@ -307,7 +297,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
             return Newtonsoft.Json.Linq.JArray.FromObject(value);
         }
 
-        internal static void SetMsgList(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).msgList = (Newtonsoft.Json.Linq.JArray)value;
+        internal static void SetMsgList(object body, object value) => ((ModSendBody)body).msgList = (Newtonsoft.Json.Linq.JArray)value;
 
         internal static object GetInfo3(object visitorInfo) => ((EllaTec.Codes.Model.Mod.ModSwtVisitorInfo)visitorInfo).Info3;
 
@@ -323,12 +313,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
         internal static object Replace(object text, object oldValue, object newValue) => ((string)text).Replace((string)oldValue, (string)newValue);
 
-        internal static void SetExpandId(object body, object value) => ((EllaTec.Codes.Model.Mod.ModSendBody)body).expandId = (string)value;
-
-        internal static void ForwardAssign(object target, object value)
-        {
-            irKu8NSW9l(target, value);
-        }
+        internal static void SetExpandId(object body, object value) => ((ModSendBody)body).expandId = (string)value;
 
         internal static object GetAppId(object chatItem) => ((EllaTec.Codes.Model.Mod.ModChatItem)chatItem).AppID;
 

@@ -319,8 +319,6 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCustomerTel(object a) => ((ModSendBody)a).customerTel;
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetBraberia(object a) => ((ModSendBody)a).braberia;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCustomerCity(object a) => ((ModSendBody)a).customerCity;
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetAccountName(object a) => ((ModSendBody)a).accountName;
@@ -339,10 +337,6 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetRequestMethod(object a, object c) => ((EllaTec.Codes.Queues.HttpRequestItem)a).Method = (string)c;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetValue() {
-            return G1VudwWhgr();
-        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetRequestUrl(object a, object c) => ((EllaTec.Codes.Queues.HttpRequestItem)a).Url = (string)c;
         /// <summary>
@@ -421,11 +415,6 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool StringEquals(object a, object c) => (string)a == (string)c;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object RunHelper(object a, object c) {
-            return wvLuZ44Gmi(a, c);
-        }
-
         /// <summary>
         /// The format must reference only {0}. For example, "{0}-{1}" with one argument throws
         /// FormatException, while "id={0}" with 5 gives "id=5".
@@ -481,10 +470,6 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object SendHttpPost(object a, object c, object e, int timeout) {
             return EllaTec.Codes.Http.HttpUtil.SendHttpPost((string)a, (string)c, (System.Net.CookieContainer)e, timeout);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void RunHandler(object a) {
-            ev2u5wJ4Kr(a);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
             bool flag = false;
             try
             {
-                flag = Zoos_Form_ExtenderHandler2.Equal(BusinessUtility.Instance.Decrypt2("ro8sf708ylqyURAyG4uMV0adeFORb+rMOKs4lYJKDCQ="), Zoos_Form_ExtenderHandler.GetValue(sitid));
+                flag = string.Equals(BusinessUtility.Instance.Decrypt2("ro8sf708ylqyURAyG4uMV0adeFORb+rMOKs4lYJKDCQ="), sitid);
             }
             catch (Exception ex)
             {

@@ -48,7 +48,7 @@ namespace EllaTec.Bal
                     }
                     // A body without the code key makes GetValue return null. The ToString call
                     // then throws, and the generic catch handles it.
-                    string code = joBody.GetValue(LrKeyCommon.Code).ToString();
+                    string code = joBody.GetValue("code").ToString();
                     ModChatItem modChatItem;
                     SwtCoreBase swtItem;
                     // This supplies the chat item and the site object that every branch below
@@ -68,8 +68,8 @@ namespace EllaTec.Bal
                             if (modChatItem.AppType == EnumAppType.BDTG)
                             {
                                 JObject requireBody = new JObject();
-                                requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
-                                requireBody.Add(LrKeyCommon.Code, code);
+                                requireBody.Add("guid", modChatItem.Guid.ToString());
+                                requireBody.Add("code", code);
                                 requireBody.Add("islaifang", swtItem.GetNeedCacheVisitorItem()._ChatType.ToString());
                                 requireBody.Add("connectdomain", swtItem.GetChatSenderRobotItemRecv().ToString());
                                 requireBody.Add("isreceptionuser", swtItem.CurrentIsRobotPayAttentionVisitorRecv().ToString());
@@ -85,14 +85,14 @@ namespace EllaTec.Bal
                             #region 今日头条推广——develop/action/importcoreyto
                             else if (modChatItem.AppType == EnumAppType.ByteDanceTG)
                             {
-                                string huaTiId = ((ModByteDanceTGInfo)modChatItem).HuaTiID;
-                                string userName = ((ModByteDanceTGInfo)modChatItem).UserName;
-                                string imageUrl = ((ModByteDanceTGInfo)modChatItem).ImageUrl;
+                                string huaTiId = modChatItem.ByteDanceTGInfo.HuaTiID;
+                                string userName = modChatItem.ByteDanceTGInfo.UserName;
+                                string imageUrl = modChatItem.ByteDanceTGInfo.ImageUrl;
 
                                 // The visitor's own values are used only when the visitor is real
                                 // and has a topic id. Otherwise the values are rebuilt from the
                                 // site's current settings.
-                                if (!((ModByteDanceTGInfo)modChatItem).CurrentVisitorRecvIsReal || StringUtil.IsEmptyTrim(huaTiId))
+                                if (!modChatItem.ByteDanceTGInfo.CurrentVisitorRecvIsReal || string.IsNullOrWhiteSpace(huaTiId))
                                 {//在存在数据访客账号时，各数据以数据访客为准
                                     huaTiId = swtItem.GetChatSenderRobotItemRecv().ToString();
                                     if (swtItem != null)
@@ -101,27 +101,27 @@ namespace EllaTec.Bal
                                         imageUrl = swtItem.GetSwtSettingInfo().CurrentUserHeadImageSet;
                                         // The default head image is used when no custom image is
                                         // set.
-                                        if (StringUtil.IsEmptyTrim(imageUrl)) { imageUrl = swtItem.GetSwtSettingInfo().CurrentUserHeadImageDefault; }
+                                        if (string.IsNullOrWhiteSpace(imageUrl)) { imageUrl = swtItem.GetSwtSettingInfo().CurrentUserHeadImageDefault; }
                                     }
                                     // The robot item's text stands in when no friendly name is
                                     // available.
-                                    if (StringUtil.IsEmptyTrim(userName)) { userName = swtItem.GetChatSenderRobotItemRecv().ToString(); }
+                                    if (string.IsNullOrWhiteSpace(userName)) { userName = swtItem.GetChatSenderRobotItemRecv().ToString(); }
                                 }
 
                                 JObject requireBody = new JObject();
-                                requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
+                                requireBody.Add("guid", modChatItem.Guid.ToString());
                                 requireBody.Add("appType", EnumAppType.ByteDanceTG.ToString());
                                 requireBody.Add("code", code);
                                 requireBody.Add("huaTiId", huaTiId);
-                                requireBody.Add("userLogo", ((ModByteDanceTGInfo)modChatItem).CurrentVisitorRecvIsReal);
-                                requireBody.Add("ua", ((ModByteDanceTGInfo)modChatItem).Ua);
-                                requireBody.Add("ip", ((ModByteDanceTGInfo)modChatItem).Ip);
-                                requireBody.Add("referUrl", ((ModByteDanceTGInfo)modChatItem).ReferUrl);
-                                requireBody.Add("queryParam", ((ModByteDanceTGInfo)modChatItem).QueryParam);
+                                requireBody.Add("userLogo", modChatItem.ByteDanceTGInfo.CurrentVisitorRecvIsReal);
+                                requireBody.Add("ua", modChatItem.ByteDanceTGInfo.Ua);
+                                requireBody.Add("ip", modChatItem.ByteDanceTGInfo.Ip);
+                                requireBody.Add("referUrl", modChatItem.ByteDanceTGInfo.ReferUrl);
+                                requireBody.Add("queryParam", modChatItem.ByteDanceTGInfo.QueryParam);
                                 requireBody.Add("userName", userName);
                                 requireBody.Add("huaTiDate", imageUrl);
-                                requireBody.Add("identityTypeId", (int)((ModByteDanceTGInfo)modChatItem).IdentityType);
-                                requireBody.Add(LrKeyCommon.Username, swtItem.GetNeedCacheVisitorItem().UserName);
+                                requireBody.Add("identityTypeId", (int)modChatItem.ByteDanceTGInfo.IdentityType);
+                                requireBody.Add("username", swtItem.GetNeedCacheVisitorItem().UserName);
                                 requireBody.Add("online", swtItem.GetCurrentOnLineRecv());
                                 requireBody.Add("isreceptionuser", swtItem.CurrentIsRobotPayAttentionVisitorRecv().ToString());
                                 // This is started on a background task like the other reports, so
@@ -134,23 +134,23 @@ namespace EllaTec.Bal
                             {
                                 // Only the Chat_Swt and Chat_SoGouZNZX sources send a report. Any
                                 // other Sogou source sends nothing.
-                                if (((ModSoGouTGInfo)modChatItem).SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
+                                if (modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                                 {
                                     JObject requireBody = new JObject();
-                                    requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
-                                    requireBody.Add(LrKeyCommon.Code, code);
-                                    requireBody.Add(LrKeyCommon.Username, swtItem.GetNeedCacheVisitorItem().UserName);
+                                    requireBody.Add("guid", modChatItem.Guid.ToString());
+                                    requireBody.Add("code", code);
+                                    requireBody.Add("username", swtItem.GetNeedCacheVisitorItem().UserName);
                                     requireBody.Add("online", swtItem.GetCurrentOnLineRecv());
                                     requireBody.Add("userid", swtItem.GetSwtSettingInfo()._CurrentUserID);
                                     requireBody.Add("KeHuFriendly_Name", swtItem.GetSwtSettingInfo()._CurrentUserFriendlyName);
                                     Task.Factory.StartNew(DaoSoGouTGServer.importYsbToShowSougouApi, requireBody);
                                 }
-                                else if (((ModSoGouTGInfo)modChatItem).SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                                else if (modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                                 {
                                     JObject requireBody = new JObject();
-                                    requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
-                                    requireBody.Add(LrKeyCommon.Code, code);
-                                    requireBody.Add("recordindex", ((ModSoGouTGInfo)modChatItem).JsonParam.ToString());
+                                    requireBody.Add("guid", modChatItem.Guid.ToString());
+                                    requireBody.Add("code", code);
+                                    requireBody.Add("recordindex", modChatItem.SoGouTGInfo.JsonParam.ToString());
                                     requireBody.Add("appType", EnumAppType.SouGouTG.ToString());
                                     requireBody.Add("online", swtItem.GetCurrentOnLineRecv());
                                     requireBody.Add("userid", swtItem.GetSwtSettingInfo()._CurrentUserID);
@@ -163,17 +163,17 @@ namespace EllaTec.Bal
                             {
                                 // Only the Chat_ShenMaZNZX source is reported. Other sources of
                                 // this type send nothing.
-                                if (((ModShenMaTGInfo)modChatItem).ShenMaSourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                                if (modChatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                                 {
                                     ShenMaTGMsg sendParam = new ShenMaTGMsg(
                                         guid: modChatItem.Guid.ToString(),
                                         userid: swtItem.GetSwtSettingInfo()._CurrentUserID,
-                                        userName: ((ModShenMaTGInfo)modChatItem).UserName,
-                                        huaTiDate: ((ModShenMaTGInfo)modChatItem).HuaTiDate,
-                                        city: ((ModShenMaTGInfo)modChatItem).KeHu_City,
-                                        stayTime: ((ModShenMaTGInfo)modChatItem).KeHu_StayTime,
+                                        userName: modChatItem.ShenMaTGInfo.UserName,
+                                        huaTiDate: modChatItem.ShenMaTGInfo.HuaTiDate,
+                                        city: modChatItem.ShenMaTGInfo.KeHu_City,
+                                        stayTime: modChatItem.ShenMaTGInfo.KeHu_StayTime,
                                         code: code,
-                                        actionType: LrKeyCommon.editUserInfoSync
+                                        actionType: "editUserInfoSync"
                                         );
                                     Task.Factory.StartNew(DaoShenMaTGServer.ShenMapredictPrice, sendParam);
                                 }
@@ -182,12 +182,12 @@ namespace EllaTec.Bal
                             #region 360推广——importYsbToShowApi
                             else if (modChatItem.AppType == EnumAppType.TG360)
                             {
-                                if (((Mod360TGInfo)modChatItem).IsGetHistory)
+                                if (modChatItem.TG360Info.IsGetHistory)
                                 {//从历史记录里面获取推广数据；（需要推广数据，但又查不到自己的服务器上面相关数据）
                                     // The history JSON is reduced to its parameter items, which
                                     // decide whether the SSID needs recovering.
-                                    string historyParam = Mod360TGInfo.GetParamValueFromParamsHistory(((Mod360TGInfo)modChatItem).ParamsHistoryJsonString).ParamItems;
-                                    string qidaoSSID = ((Mod360TGInfo)modChatItem).QiDaoSSID;
+                                    string historyParam = Mod360TGInfo.GetParamValueFromParamsHistory(modChatItem.TG360Info.ParamsHistoryJsonString).ParamItems;
+                                    string qidaoSSID = modChatItem.TG360Info.QiDaoSSID;
                                     try
                                     {
                                         // SSID recovery is attempted only when the history
@@ -196,11 +196,11 @@ namespace EllaTec.Bal
                                         if (!bContainsKey)//paramsHistory不是一个正常的推广URL
                                         {
                                             // An SSID that is already present is kept as is.
-                                            if (StringUtil.IsEmptyTrim(qidaoSSID))//没有qidaoSSID;从qidaoSSIDValue中获取qidaoSSID
+                                            if (string.IsNullOrWhiteSpace(qidaoSSID))//没有qidaoSSID;从qidaoSSIDValue中获取qidaoSSID
                                             {
-                                                string qidaoSSIDValue = ((Mod360TGInfo)modChatItem).QiDaoSSIDValue;
+                                                string qidaoSSIDValue = modChatItem.TG360Info.QiDaoSSIDValue;
 
-                                                if (!StringUtil.IsEmptyTrim(qidaoSSIDValue))
+                                                if (!string.IsNullOrWhiteSpace(qidaoSSIDValue))
                                                 {
                                                     // An empty or null list means the value does not
                                                     // explain to any SSID, so the current SSID stays.
@@ -227,9 +227,9 @@ namespace EllaTec.Bal
                                     catch { }
 
                                     JObject requireBody = new JObject();
-                                    requireBody.Add(LrKeyCommon.Code, code);
-                                    requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
-                                    requireBody.Add("qq", ((Mod360TGInfo)modChatItem).Qq);
+                                    requireBody.Add("code", code);
+                                    requireBody.Add("guid", modChatItem.Guid.ToString());
+                                    requireBody.Add("qq", modChatItem.TG360Info.Qq);
                                     requireBody.Add("qidaoSSID", qidaoSSID);
                                     string callBack = "360TGServer_sendTGHistoryInfo";
                                     requireBody.Add("callBack", callBack);
@@ -255,11 +255,11 @@ namespace EllaTec.Bal
                                     }
                                     catch { }
                                 }
-                                else if (((Mod360TGInfo)modChatItem).QiDaoSSIDFrom == Enum360TG.Enum360TGSourceType.Chat_360)
+                                else if (modChatItem.TG360Info.QiDaoSSIDFrom == Enum360TG.Enum360TGSourceType.Chat_360)
                                 {
                                     //从缓存或客户端获取推广数据
                                     JObject requireBody = new JObject();
-                                    requireBody.Add(LrKeyCommon.Guid, modChatItem.Guid.ToString());
+                                    requireBody.Add("guid", modChatItem.Guid.ToString());
                                     requireBody.Add("appType", EnumAppType.TG360.ToString());
                                     requireBody.Add("code", code);
                                     requireBody.Add("type", EnumQiDaoCodeType.QiDaoCode.ToString());
@@ -276,7 +276,7 @@ namespace EllaTec.Bal
                             {
                                 // Only chats that come in through the Tencent intelligent-consult
                                 // source are reported.
-                                if (((ModTencentTGInfo)modChatItem).SouGouTGSourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
+                                if (modChatItem.TencentTGInfo.SourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                                 {
                                     // The log file is created before sending, so the send is
                                     // recorded for this chat.
@@ -284,10 +284,10 @@ namespace EllaTec.Bal
                                     Tencent.TGEx(
                                          swtItem
                                         , modChatItem.Guid.ToString()
-                                        , ((ModTencentTGInfo)modChatItem).UserName//微信识OpenId
-                                        , ((ModTencentTGInfo)modChatItem).ClickId
-                                        , ((ModTencentTGInfo)modChatItem).ConversionsId
-                                        , LrKeyCommon.editUserInfoSync);
+                                        , modChatItem.TencentTGInfo.UserName//微信识OpenId
+                                        , modChatItem.TencentTGInfo.ClickId
+                                        , modChatItem.TencentTGInfo.ConversionsId
+                                        , "editUserInfoSync");
                                 }
                             }
                             #endregion
@@ -306,17 +306,17 @@ namespace EllaTec.Bal
                             {
                                 // Only the Chat_BilibiliZNZX source is reported. Other Bilibili
                                 // sources send nothing.
-                                if (((ModBilibiliTGInfo)modChatItem).BilibiliSourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
+                                if (modChatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                                 {
                                     //埋点
                                     LogControl.GlobalPublicFun_CreateCompressionLogFileAccordingPeriodType(modChatItem);
                                     Biz_Bilibili.Send(
                                          swtItem
                                         , modChatItem.Guid.ToString()
-                                        , ((ModBilibiliTGInfo)modChatItem).UserName//微信识OpenId
-                                        , ((ModBilibiliTGInfo)modChatItem).TeamID
-                                        , ((ModBilibiliTGInfo)modChatItem).TelephoneEventId
-                                        , LrKeyCommon.editUserInfoSync);
+                                        , modChatItem.BilibiliTGInfo.UserName//微信识OpenId
+                                        , modChatItem.BilibiliTGInfo.TeamID
+                                        , modChatItem.BilibiliTGInfo.TelephoneEventId
+                                        , "editUserInfoSync");
                                 }
                             }
                             #endregion
@@ -345,7 +345,7 @@ namespace EllaTec.Bal
                 // This flag only says the connection matched and the report was started. The
                 // reports run on background tasks, so their own outcome is not part of this
                 // result.
-                joRes.Add(LrKeyCommon.IsSuccess, LrKeyCommon.WhetherSuccess(bEnd));
+                joRes.Add("isSuccess", bEnd);
                 break;
             }
             string str = JsonConvert.SerializeObject(joRes);

@@ -63,13 +63,14 @@ namespace EllaTec.Bal
                 // empty data field.
                 for (var n = 0; n < 5; n++)
                 {
-                    // OfflineTime left at DateTime.MinValue means the chat is still online, so it
-                    // is transferred; otherwise it is handed over by trusteeship.
-                    if (chatItem.OfflineTime == DateTime.MinValue)
+                    // VisitEndTime (when the visitor left) left at DateTime.MinValue means the chat
+                    // is still online, so it is transferred; otherwise it is handed over by
+                    // trusteeship.
+                    if (chatItem.VisitEndTime == DateTime.MinValue)
                     {
                         if (swtItem.SetTransfer(chatId, userClass, targetUserClass, chatItem.ChatSourceType))
                         {
-                            Loger.LogToChatBoxPath($@"会话已由专属客服[{userClass}]转接到专属客服组[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
+                            ErrorLog.AddLog($@"会话已由专属客服[{userClass}]转接到专属客服组[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
                             state = true;
                             break;
                         }
@@ -78,7 +79,7 @@ namespace EllaTec.Bal
                     {
                         if (swtItem.SetToTrusteeship(userClass, targetUserClass, chatItem.ChatSourceType, chatItem.Searcher))
                         {
-                            Loger.LogToChatBoxPath($@"会话在专属客服账号[{userClass}]离线后托管到专属客服账号[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
+                            ErrorLog.AddLog($@"会话在专属客服账号[{userClass}]离线后托管到专属客服账号[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
                             state = true;
                             break;
                         }
@@ -89,7 +90,7 @@ namespace EllaTec.Bal
             }
             catch (LrException lrEx)
             {
-                err = lrEx.ToReturnError();
+                err = lrEx.Message;
             }
             catch (Exception ex)
             {
@@ -103,7 +104,7 @@ namespace EllaTec.Bal
             retParams["state"] = state;
             retParams["data"] = err;
             retStr = retParams.ToString(Formatting.None);
-            Chrome.ExecuteJavaScript($@"parent.Chat.AjaxReturn.Exec({retStr});", "");
+            this.mainForm.ExecuteJavascript($@"parent.Chat.AjaxReturn.Exec({retStr});");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,11 +157,11 @@ namespace EllaTec.Bal
 
                 // A non-empty result means the limit was reached; the text goes into a JavaScript
                 // string literal as is.
-                var limitMsg = swtItem.CheckInviteLimit();
+                var limitMsg = SwtInviteChatHelper.IsCanInvite(swtItem);
 
-                if (!limitMsg.IsNullOrEmpty())
+                if (!string.IsNullOrEmpty(limitMsg))
                 {
-                    Chrome.ExecuteJavaScript("alert('" + limitMsg + "');", "");
+                    this.mainForm.ExecuteJavascript("alert('" + limitMsg + "');");
                     return;
                 }
 
@@ -209,7 +210,7 @@ namespace EllaTec.Bal
                                 // true even if this request fails.
                                 Task.Factory.StartNew(new Action(() =>
                                 {
-                                    ConstPool.InviteBaiduRq(chatItem.Id, chatItem.BaiduTuiGuangInfo.PT, inviteText, PlayerRouter.RelPlayerWay, swtItem.OpenSwtId, out inviteRet, inviteKind == 2);
+                                    ConstPool.InviteBaiduRq(chatItem.SessionID, chatItem.BaiduTuiGuangInfo.PT, inviteText, PlayerRouter.RelPlayerWay, swtItem.OpenSwtId, out inviteRet, inviteKind == 2);
                                 }));
                             }
                         }
@@ -218,7 +219,7 @@ namespace EllaTec.Bal
                     {
                         // The invite has already been sent to the server when this source is
                         // reported as unsupported.
-                        if (chatItem.SogouInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                        if (chatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                         {
                             state = false;
                             retErr = LrErrorMsg.SogouZnzxNotSupport;
@@ -234,7 +235,7 @@ namespace EllaTec.Bal
             }
             catch (LrException lvx)
             {
-                retErr = lvx.ToReturnError();
+                retErr = lvx.Message;
             }
             catch (Exception ex)
             {
@@ -250,12 +251,12 @@ namespace EllaTec.Bal
 
             if (err)
             {
-                Loger.LogToChatBoxPath("邀请失败：" + retErr + "，参数：" + JsonConvert.SerializeObject(a, Formatting.None));
+                ErrorLog.AddLog("邀请失败：" + retErr + "，参数：" + JsonConvert.SerializeObject(a, Formatting.None));
             }
 
             retObj["state"] = state;
             retObj["data"] = retErr;
-            Chrome.ExecuteJavaScript("parent.Chat.AjaxReturn.Cale(" + retObj.ToString(Formatting.None) + ");", "");
+            this.mainForm.ExecuteJavascript("parent.Chat.AjaxReturn.Cale(" + retObj.ToString(Formatting.None) + ");");
         }
     }
 }

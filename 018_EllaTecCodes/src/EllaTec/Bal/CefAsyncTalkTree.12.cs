@@ -65,12 +65,12 @@ namespace EllaTec.Bal
                     else if (curChatItem.AppType == EnumAppType.ByteDanceTG)
                     {
                         //字节跳动推广【巨量】
-                        string CurrentUserId = ((ModByteDanceTGInfo)curChatItem).CurrentVisitorRecv;
-                        string CurrentUser = ((ModByteDanceTGInfo)curChatItem).CurrentUser;
-                        string  CurrentUserHeadImg = ((ModByteDanceTGInfo)curChatItem).CurrentUserHeadImg;
+                        string CurrentUserId = curChatItem.ByteDanceTGInfo.CurrentVisitorRecv;
+                        string CurrentUser = curChatItem.ByteDanceTGInfo.CurrentUser;
+                        string  CurrentUserHeadImg = curChatItem.ByteDanceTGInfo.CurrentUserHeadImg;
                         // When the recorded receiver is missing or not the real one, the site's
                         // own user, friendly name and head image are used instead.
-                        if (!((ModByteDanceTGInfo)curChatItem).CurrentVisitorRecvIsReal || string.IsNullOrEmpty(CurrentUserId))
+                        if (!curChatItem.ByteDanceTGInfo.CurrentVisitorRecvIsReal || string.IsNullOrEmpty(CurrentUserId))
                         {
                             CurrentUserId = curSwtItem.CurrentUser;
                             if(curSwtItem != null)
@@ -95,8 +95,8 @@ namespace EllaTec.Bal
                         BYDTGParams.Add("OriginalLrVisitorId", curChatItem.CusVisitorId);
                         BYDTGParams.Add("RequestId", curChatItem.ChatRequestId);
                         BYDTGParams.Add("LrVisitorId", LrVisitorId);
-                        BYDTGParams.Add("Header_dy_did", ((ModByteDanceTGInfo)curChatItem).Header_dy_did);
-                        BYDTGParams.Add("UserAgentSource", ((ModByteDanceTGInfo)curChatItem).UserAgentSource);
+                        BYDTGParams.Add("Header_dy_did", curChatItem.ByteDanceTGInfo.Header_dy_did);
+                        BYDTGParams.Add("UserAgentSource", curChatItem.ByteDanceTGInfo.UserAgentSource);
                         BYDTGParams.Add("CurrentUser", CurrentUserId);
                         BYDTGParams.Add("CurrentUserNick", CurrentUser);
                         BYDTGParams.Add("CurrentUserHeadImg", CurrentUserHeadImg);
@@ -113,7 +113,7 @@ namespace EllaTec.Bal
                     {
                         // Only the Chat_Swt and Chat_SoGouZNZX sources upload; any other Sogou
                         // source type sends nothing but still reports success.
-                        if (((ModSoGouTGInfo)curChatItem).CurEnumSoGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
+                        if (curChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                         {
                             var SogouTGParams = new JObject();
                             SogouTGParams.Add("OriginalLrVisitorId", curChatItem.CusVisitorId);
@@ -124,13 +124,13 @@ namespace EllaTec.Bal
                             SogouTGParams.Add("AccountHistoryJson", "");
                             System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(DaoSoGouTGServer.UpChatLrtoInfo), SogouTGParams);
                         }
-                        else if (((ModSoGouTGInfo)curChatItem).CurEnumSoGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                        else if (curChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                         {
                             var SogouTGParams = new JObject();
                             SogouTGParams.Add("OriginalLrVisitorId", curChatItem.CusVisitorId);
                             SogouTGParams.Add("RequestId", curChatItem.ChatRequestId);
                             SogouTGParams.Add("LrVisitorId", LrVisitorId);
-                            SogouTGParams.Add("SogouParam", ((ModSoGouTGInfo)curChatItem).SogouParamStr.ToString());
+                            SogouTGParams.Add("SogouParam", curChatItem.SoGouTGInfo.SogouParamStr.ToString());
                             SogouTGParams.Add("AccountHistoryJson", "");
                             SogouTGParams.Add("LrUser", curSwtItem.CurrentUser);
                             SogouTGParams.Add("Url", curChatItem.ChatPageUrl);
@@ -141,7 +141,7 @@ namespace EllaTec.Bal
                     }   //阿里(神马)【友盟+】
                     else if (curChatItem.AppType == EnumAppType.ALiOcpcTG)
                     {
-                        if (((ModSoGouTGInfo)curChatItem).CurEnumSoGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                        if (curChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                         {
                             var SogouTGParams = new EllaTec.Codes.JsonEntity.ShenMaTG.ShenMaTGMsg();
                             SogouTGParams.OriginalLrVisitorId = curChatItem.CusVisitorId;
@@ -165,12 +165,12 @@ namespace EllaTec.Bal
                             // Otherwise the stored JSON list of candidate values is used. If that
                             // list is empty, the candidates are parsed from the request explain
                             // text.
-                            string quDaoSSID = ((Mod360TGInfo)curChatItem).QuDaoSSID;
+                            string quDaoSSID = curChatItem.TG360Info.QuDaoSSID;
                             try
                             {
                                 if (string.IsNullOrWhiteSpace(quDaoSSID))
                                 {
-                                    string ssidValuesJson = ((Mod360TGInfo)curChatItem).QuDaoSSIDValues;
+                                    string ssidValuesJson = curChatItem.TG360Info.QuDaoSSIDValues;
                                     // A blank value and the literal "[]" both count as "no stored
                                     // values".
                                     if (string.IsNullOrWhiteSpace(ssidValuesJson) || ssidValuesJson == "[]")
@@ -213,7 +213,7 @@ namespace EllaTec.Bal
                             paramNew["RequestId"] = curChatItem.ChatRequestId;
                             paramNew["LrVisitorId"] = curChatItem.LrVisitorId;
                             paramNew["QuDaoSSID"] = quDaoSSID;
-                            paramNew["Referer"] = curChatItem.ChatReferer;
+                            paramNew["Referer"] = curChatItem.SwtVisitorInfo.FromLink;
                             paramNew["AccountHistoryJson"] = "";
                             paramNew["ChatTog"] = curChatItem.ChatTog;
                             // The upload runs on a task. LrUser is read when the task runs, not
@@ -224,7 +224,7 @@ namespace EllaTec.Bal
                                 Dao360TGServer.UpTGTJHZLrtoInfoToDalServer(paramNew);
                             });
                         }
-                        else if (((Mod360TGInfo)curChatItem).CurEnum360TGSourceType == Enum360TG.Enum360TGSourceType.Chat_360)
+                        else if (curChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
                         {
                             var TG360Params = new JObject();
                             TG360Params.Add("OriginalLrVisitorId", curChatItem.CusVisitorId);
@@ -237,17 +237,17 @@ namespace EllaTec.Bal
 
                         }
                     }
-                    else if (curChatItem.AppType == EnumAppType.QQAdvert && ((ModTencentTGInfo)curChatItem).CurEnumTencentTGSourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
+                    else if (curChatItem.AppType == EnumAppType.QQAdvert && curChatItem.TencentTGInfo.SourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                     {
                         // Cleared before the upload, which is made synchronously on this thread,
                         // unlike the queued branches.
                         curChatItem.HasSeLAndKWInDB = false;
-                        DaoTencentTGServer.UpChatLrtoInfo(curSwtItem, curChatItem.ChatRequestId, curChatItem.LrVisitorId, ((ModTencentTGInfo)curChatItem).Gdtvid, ((ModTencentTGInfo)curChatItem).Gdtkeyi, "");
+                        DaoTencentTGServer.UpChatLrtoInfo(curSwtItem, curChatItem.ChatRequestId, curChatItem.LrVisitorId, curChatItem.TencentTGInfo.Tencent_VID, curChatItem.TencentTGInfo.Tencent_XRKID, "");
                     }
-                    else if (curChatItem.AppType == EnumAppType.Bilibili && ((ModBilibiliTGInfo)curChatItem).CurEnumBilibiliTGSourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
+                    else if (curChatItem.AppType == EnumAppType.Bilibili && curChatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                     {
                         curChatItem.HasSeLAndKWInDB = false;
-                        DaoBilibiliTGServer.UpChatLrtoInfo(curSwtItem, curChatItem.ChatRequestId, curChatItem.LrVisitorId, ((ModBilibiliTGInfo)curChatItem).Bilivid, ((ModBilibiliTGInfo)curChatItem).Biliclkid, "");
+                        DaoBilibiliTGServer.UpChatLrtoInfo(curSwtItem, curChatItem.ChatRequestId, curChatItem.LrVisitorId, curChatItem.BilibiliTGInfo.Bilibili_VID, curChatItem.BilibiliTGInfo.Bilibili_XRKID, "");
                     }
 
                     // Success means that the visitor was found and any upload was started or made.

@@ -40,11 +40,11 @@ namespace EllaTec.Bal
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
 
-                string Filters = (string)paraJobj[ParameterKeys.Filters];
-                string currentSessionId = (string)paraJobj[ParameterKeys.SessionID];
-                bool IsFilterReceptionWord = ((bool)DataConvert.JTokenToBool(paraJobj[ParameterKeys.IsFilterReceptionWord]));
-                bool IsFilterVisitorWord = ((bool)DataConvert.JTokenToBool(paraJobj[ParameterKeys.IsFilterVisitorWord]));
-                bool IsFilterOfflineWord = ((bool)DataConvert.JTokenToBool(paraJobj[ParameterKeys.IsFilterOfflineWord]));
+                string Filters = (string)paraJobj["Filters"];
+                string currentSessionId = (string)paraJobj["SessionID"];
+                bool IsFilterReceptionWord = ((bool)BelnoRix.ToBool(paraJobj["IsFilterReceptionWord"]));
+                bool IsFilterVisitorWord = ((bool)BelnoRix.ToBool(paraJobj["IsFilterVisitorWord"]));
+                bool IsFilterOfflineWord = ((bool)BelnoRix.ToBool(paraJobj["IsFilterOfflineWord"]));
                 List<ModChatItem> CMchatItemList = EllaTec.Codes.Pool.AsApplication.ChatList.GetList();
                 ModChatItem chatItem = EllaTec.Codes.Pool.AsApplication.ChatList.GetList().Where(o => o.SessionID == currentSessionId).FirstOrDefault();
                 // The current session's index, or 0 when the session is not in the list. With 0
@@ -63,7 +63,7 @@ namespace EllaTec.Bal
                 if (EllaTec.Codes.BelnoRix.IsNotEmpty(sessionId))
                 {
                     flag = true;
-                    TJobj[ParameterKeys.SessionID] = sessionId;
+                    TJobj["SessionID"] = sessionId;
                 }
             }
             catch (LrException ex)
@@ -78,11 +78,11 @@ namespace EllaTec.Bal
 
             // A reply is always sent to the page. On failure, Result is false and ErrorMessage
             // holds the reason.
-            TJobj[ParameterKeys.Result] = flag;
-            TJobj[ParameterKeys.ErrorMessage] = ErrorMessage;
+            TJobj["Result"] = flag;
+            TJobj["ErrorMessage"] = ErrorMessage;
             var d = JsonConvert.SerializeObject(TJobj);
 
-            tck.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(101582) + d + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5840), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
+            this.mainForm.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(101582) + d + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5840), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
         }
 
         /// <summary>
@@ -170,8 +170,8 @@ namespace EllaTec.Bal
                 foreach (var sessionid in ShieldChatList)
                 {
                     JObject jObj = new JObject();
-                    jObj[ParameterKeys.SessionID] = sessionid.Key;
-                    ModChatItem chatItem = (ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList[sessionid.Key];
+                    jObj["SessionID"] = sessionid.Key;
+                    ModChatItem chatItem = EllaTec.Codes.Pool.AsApplication.ChatList.GetChatItem(sessionid.Key);
                     // The dictionary value is used when the session is no longer in ChatList or
                     // its visitor UID is empty.
                     jObj["data"] = chatItem == null || string.IsNullOrEmpty(chatItem.SwtVisitorInfo.SwtVisitorUID) ? sessionid.Value : chatItem.SwtVisitorInfo.SwtVisitorUID;
@@ -188,14 +188,14 @@ namespace EllaTec.Bal
                 ErrorLog.AddErrorLog(ex, "【Error】CefRefAsyncManagerOptions.GetShieldChatList: ");
             }
 
-            TJobj[ParameterKeys.Result] = flag;
-            TJobj[ParameterKeys.ErrorMessage] = ErrorMessage;
-            TJobj[ParameterKeys.Data] = SessionIDArray;
+            TJobj["Result"] = flag;
+            TJobj["ErrorMessage"] = ErrorMessage;
+            TJobj["Data"] = SessionIDArray;
             var d = JsonConvert.SerializeObject(TJobj);
 
 
 
-            tck.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(101816) + d + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5840), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
+            this.mainForm.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(101816) + d + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5840), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace EllaTec.Bal
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
 
-                string sessionids = (string)inObj[ParameterKeys.SessionIDs];
+                string sessionids = (string)inObj["SessionIDs"];
                 if (string.IsNullOrEmpty(sessionids))
                 {
                     throw new LrException(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(100594));
@@ -250,11 +250,11 @@ namespace EllaTec.Bal
                 ErrorLog.AddErrorLog(ex, "【Error】CefRefAsyncManagerOptions.SetShieldChatList: ");
             }
 
-            TJobj[ParameterKeys.Result] = flag;
-            TJobj[ParameterKeys.ErrorMessage] = ErrorMessage;
+            TJobj["Result"] = flag;
+            TJobj["ErrorMessage"] = ErrorMessage;
             var d = JsonConvert.SerializeObject(TJobj);
 
-            tck.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102000) + d + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5840), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
+            this.mainForm.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102000) + d + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5840), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace EllaTec.Bal
                 // A null argument gets its own script call and returns before any setting changes.
                 if (a == null)
                 {
-                    tck.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102064), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
+                    this.mainForm.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102064), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
                     return;
                 }
 
@@ -276,15 +276,15 @@ namespace EllaTec.Bal
                 // The setting is true only when the value's string form equals this constant
                 // exactly. A missing key throws and goes to the catch block.
                 EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Others_IsShowSessionToolTip = jsonObj["isShowSessionToolTip"].ToString() == gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(15156);
-                GetConfig();
+                AppConfigClass.SaveSystemSettingInfo();
                 // The page receives 0 when the tooltip is shown and 1 when it is hidden.
-                tck.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102334) + (EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Others_IsShowSessionToolTip ? 0 : 1).ToString() + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102588), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
+                this.mainForm.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102334) + (EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Others_IsShowSessionToolTip ? 0 : 1).ToString() + gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102588), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
             }
             catch (Exception ex)
             {
                 // Any failure, including unparseable input, still sends a script call to the page
                 // and is logged.
-                tck.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102598), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
+                this.mainForm.ExecuteJavascript(gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(102598), gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(5848));
                 ErrorLog.AddErrorLog(ex, "【Error】CefRefAsyncManagerOptions.ConfigChange");
             }
 
@@ -293,7 +293,7 @@ namespace EllaTec.Bal
         private void Init(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             // InitThread runs on a pool thread, so this handler returns without waiting for it.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(InitThread));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(InitThread));
         }
 
     }

@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using EllaTec.Codes;
+using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.JsonEntity;
 using EllaTec.Codes.Model.Mod;
@@ -79,7 +80,7 @@ namespace EllaTec.Bal
             }
             catch (Exception ex)
             {
-                LocalDbWriter.AddLogException(ex);
+                ErrorLog.AddErrorLog(ex, "CefAsyncTalkTree");
                 // On any failure the page gets an empty JSON object rather than an exception, so
                 // the script must handle missing keys.
                 return CfrV8Value.CreateString(@"{}");
@@ -111,7 +112,7 @@ namespace EllaTec.Bal
             {
                 // Failures are logged locally and reported as false, so the page treats them the
                 // same as a refused blacklist.
-                LocalDbWriter.AddLogException(ex);
+                ErrorLog.AddErrorLog(ex, "CefAsyncTalkTree");
                 return CfrV8Value.CreateBool(false);
             }
         }
@@ -163,7 +164,7 @@ namespace EllaTec.Bal
         {
             // Arguments are logged before any check, so a call rejected for its argument count can
             // still be traced in the local log.
-            LocalDbWriter.AddLog("TransferRobotToCS准备执行:" + string.Join("\r\n", e.Arguments.Select(item => item.StringValue)));
+            ErrorLog.AddLog("TransferRobotToCS准备执行:" + string.Join("\r\n", e.Arguments.Select(item => item.StringValue)));
             try
             {
                 // Only a call with exactly six arguments is dispatched; any other count is logged
@@ -226,13 +227,13 @@ namespace EllaTec.Bal
                 }
                 else
                 {
-                    LocalDbWriter.AddLog("TransferRobotToCS的参数不正确!");
+                    ErrorLog.AddLog("TransferRobotToCS的参数不正确!");
                     return CfrV8Value.CreateBool(false);
                 }
             }
             catch (Exception ex)
             {
-                LocalDbWriter.AddLogException(ex);
+                ErrorLog.AddErrorLog(ex, "CefAsyncTalkTree");
                 return CfrV8Value.CreateBool(false);
             }
             // True here only means no exception was thrown; the backend calls in the switch return
@@ -296,7 +297,7 @@ namespace EllaTec.Bal
         {
             // Every argument is logged before the length check, so calls that end with no action
             // still leave a record of what the page sent.
-            LocalDbWriter.AddLog("Method_EndChat准备执行:" + string.Join("\r\n", e.Arguments.Select(item => item.StringValue)));
+            ErrorLog.AddLog("Method_EndChat准备执行:" + string.Join("\r\n", e.Arguments.Select(item => item.StringValue)));
             if (e.Arguments.Length > 5)
             {
                 switch (e.Arguments[0].StringValue)

@@ -40,7 +40,7 @@ namespace EllaTec.Bal
         {
             // The stored setting is ASCII-encoded and then Base64-encoded again. Any non-ASCII
             // characters become '?' before encoding.
-            WebCallBackIsString(c, ToBase64(System.Text.Encoding.ASCII.GetBytes(AsApplication.SystemSettingInfo.Fk_FanKui_Base64)));
+            c.SetReturnValue(CfrV8Value.CreateString(Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(AsApplication.SystemSettingInfo.Fk_FanKui_Base64))));
         }
 
         /// <summary>
@@ -77,14 +77,14 @@ namespace EllaTec.Bal
                 // time. For example "98:45" plus 20 reaches 99:05 and takes this branch.
                 if (loginHour >= 99)
                 {
-                    WebCallBackIsString(c, CefHelper.v8Array(APPResourceStringHelper.GetString(96026)));
+                    c.SetReturnValue(CfrV8Value.CreateString((APPResourceStringHelper.GetString(96026))));
                     return;
                 }
 
                 // Pads hour and minute to two digits, with resource text 96038 between them. For
                 // example hour 7 and minute 5 become "07", the separator, then "05". Hours of
                 // three digits are returned as they are.
-                WebCallBackIsString(c, CefHelper.v8Array((loginHour.ToString().Length == 1 ? "0" : "") + loginHour + APPResourceStringHelper.GetString(96038) + (loginMinute.ToString().Length == 1 ? "0" : "") + loginMinute));
+                c.SetReturnValue(CfrV8Value.CreateString(((loginHour.ToString().Length == 1 ? "0" : "") + loginHour + APPResourceStringHelper.GetString(96038) + (loginMinute.ToString().Length == 1 ? "0" : "") + loginMinute)));
             }
             catch (Exception ex)
             {
@@ -98,7 +98,7 @@ namespace EllaTec.Bal
         private void for_fk_GetRecentChatCookie(object a, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
             // The page's arguments are ignored. The worker receives null as its state.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(GetRecentChatCookieWork), null);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(GetRecentChatCookieWork), null);
         }
 
         /// <summary>
@@ -107,11 +107,12 @@ namespace EllaTec.Bal
         public void AddCrossSite(object sender, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs e)
         {
             // Each of these handlers passes only the first argument, as a string, to its worker on
-            // the thread pool. Any further arguments are dropped.
+            // the thread pool (the workers stand in CefAsyncTalkTree.4). Any further arguments
+            // are dropped.
             if (e.Arguments.Length == 0 || null == e.Arguments[0])
                 return;
             string value = e.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(AddCrossSiteWork), value);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(__addSwtCrossSite), value);
         }
 
         /// <summary>
@@ -122,7 +123,7 @@ namespace EllaTec.Bal
             if (e.Arguments.Length == 0 || null == e.Arguments[0])
                 return;
             string value = e.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(DeleteCrossSiteWork), value);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(__removeSwtCrossSite), value);
         }
 
         /// <summary>
@@ -133,7 +134,7 @@ namespace EllaTec.Bal
             if (e.Arguments.Length == 0 || null == e.Arguments[0])
                 return;
             string value = e.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(GetCrossSiteWork), value);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(__getSwtCrossSiteList), value);
         }
 
         /// <summary>
@@ -144,7 +145,7 @@ namespace EllaTec.Bal
             if (c.Arguments.Length == 0 || null == c.Arguments[0])
                 return;
             string type = c.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(GetData2JsWork), type);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(GetData2JsWork), type);
         }
 
 
@@ -207,9 +208,9 @@ namespace EllaTec.Bal
                 // Both values are Base64-encoded before being queued, so the worker receives them
                 // as JSON text.
                 JObject m = new JObject();
-                m.Add(LocalStrings.Get(LocalString.txt_jstowinvar_resourse_low_chat_id), LrCommonHelper.EncodeBase64(chat_id));
-                m.Add(LocalStrings.Get(LocalString.txt_jstowinvar_resourse_low_zhanghu_sn), LrCommonHelper.EncodeBase64(pid));
-                ThreadPool.QueueUserWorkItem(new WaitCallback(GetVisitorListItemWork), m.ToString());
+                m.Add(LocalStrings.Get(LocalString.txt_jstowinvar_resourse_low_chat_id), StringUtil.Base64Encode(chat_id));
+                m.Add(LocalStrings.Get(LocalString.txt_jstowinvar_resourse_low_zhanghu_sn), StringUtil.Base64Encode(pid));
+                // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(GetVisitorListItemWork), m.ToString());
             }
             catch (Exception e4)
             {
@@ -221,22 +222,22 @@ namespace EllaTec.Bal
         {
             // These four handlers decode the stored Base64 settings before sending them to the
             // page. This differs from the feedback text above, which is sent encoded.
-            WebCallBackIsString(c, LrCommonHelper.DecodeBase64(AsApplication.SystemSettingInfo.Fk_JiaoCheng_Base64));
+            c.SetReturnValue(CfrV8Value.CreateString(StringUtil.Base64Decode(AsApplication.SystemSettingInfo.Fk_JiaoCheng_Base64)));
         }
 
         private void for_fk_GetBangZhuBase64(object a, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            WebCallBackIsString(c, LrCommonHelper.DecodeBase64(AsApplication.SystemSettingInfo.Fk_BangZhu_Base64));
+            c.SetReturnValue(CfrV8Value.CreateString(StringUtil.Base64Decode(AsApplication.SystemSettingInfo.Fk_BangZhu_Base64)));
         }
 
         private void for_fk_GetGongGaoBase64(object a, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            WebCallBackIsString(c, LrCommonHelper.DecodeBase64(AsApplication.SystemSettingInfo.Fk_GongGao_Base64));
+            c.SetReturnValue(CfrV8Value.CreateString(StringUtil.Base64Decode(AsApplication.SystemSettingInfo.Fk_GongGao_Base64)));
         }
 
         private void for_fk_GetTiShiBase64(object a, Chromium.Remote.Event.CfrV8HandlerExecuteEventArgs c)
         {
-            WebCallBackIsString(c, LrCommonHelper.DecodeBase64(AsApplication.SystemSettingInfo.Fk_TiShi_Base64));
+            c.SetReturnValue(CfrV8Value.CreateString(StringUtil.Base64Decode(AsApplication.SystemSettingInfo.Fk_TiShi_Base64)));
         }
 
         /// <summary>
@@ -247,7 +248,7 @@ namespace EllaTec.Bal
             if (c.Arguments.Length == 0 || null == c.Arguments[0])
                 return;
             string value = c.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(UploadServerLogChatWork), value);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(UploadServerLogChatWork), value);
         }
 
         /// <summary>
@@ -264,15 +265,15 @@ namespace EllaTec.Bal
                 // chat id gets no reply at all, not even an empty array.
                 if (c.Arguments.Length == 0 || null == c.Arguments[0]) return;
                 string chat_id = c.Arguments[0].StringValue;
-                ModChatItem mci = (ModChatItem)LrCommonHelper.ConstainsChatObject(AsApplication.ChatList, chat_id);
+                ModChatItem mci = AsApplication.ChatList.GetChatItem(chat_id);
                 if (null != mci && (LrCommonHelper.GetGuestSource(mci) == EnumGuestSource.COM))
                 {
-                    ModSwtPoolSyncItem so = (ModSwtPoolSyncItem)LrCommonHelper.ContainsOperator(AsApplication.SwtTaskList, mci.company_id, mci.userid);
-                    if (null != so && so.ChangYongInviteMessage.Length > 0)
+                    ModSwtPoolSyncItem so = AsApplication.SwtTaskList.Get(mci.AppID, mci.AppUserId);
+                    if (null != so && so.ChangYongInviteMessage.Count > 0)
                     {
                         foreach (string item in so.ChangYongInviteMessage)
                         {
-                            array.Add(LrCommonHelper.EncodeBase64(item));
+                            array.Add(StringUtil.Base64Encode(item));
                         }
                     }
                 }
@@ -283,7 +284,7 @@ namespace EllaTec.Bal
             }
             // Runs after the catch, so a failure while building the list still replies with
             // whatever items were added so far.
-            WebCallBackIsString(c, CefHelper.v8Array(array.ToString(Newtonsoft.Json.Formatting.None)));
+            c.SetReturnValue(CfrV8Value.CreateString((array.ToString(Newtonsoft.Json.Formatting.None))));
         }
     }
 }

@@ -53,9 +53,9 @@ namespace EllaTec.Bal
                 ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
 				// Phrases are changed only for a chat found by session id that also passes
 				// IsAccess.
-				if (chatItem != null && chatItem.IsAccess())
+				if (chatItem != null && chatItem.IsShowChat(AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId)))
 				{
-                    ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.GetItemBySeatIdAndAgentId(chatItem.KeHuId, chatItem.AgentId);
+                    ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId);
                     if(poolSyncItem != null)
                     {
                         // An index past the end appends instead of writing at that index. For
@@ -67,23 +67,22 @@ namespace EllaTec.Bal
                             poolSyncItem.ChangYongInviteMessage[index] = value;
                         // The edited list is passed back to the task list before the file is
                         // written, so the in-memory copy is updated even if the file write throws.
-                        AsApplication.SwtTaskList.SetChangYongInviteMessage(chatItem.KeHuId, chatItem.AgentId, poolSyncItem
+                        AsApplication.SwtTaskList.SetChangYongInviteMessage(chatItem.AppID, chatItem.AppUserId, poolSyncItem
                             .ChangYongInviteMessage);
 
                         //文件路径
-                        string filepath = GetCYHPath(poolSyncItem) + ConstantApp.CHATTA_CHANGYONGHUA_PATH;
-                        // The folder is created on first use, so FillFile has a directory to write
-                        // into.
-                        if (!FileHelper.FileExists(filepath))
+                        string filepath = SystemPara.LocalDataPath + "\\" + poolSyncItem.SiteId + "\\";
+                        // The site folder is created on first use, so the file has a directory to
+                        // be written into (the file DaoSwtServer.InitLoginData reads back).
+                        if (!System.IO.Directory.Exists(filepath))
                         {
-                            FileHelper.FolederCreate(filepath);
+                            System.IO.Directory.CreateDirectory(filepath);
                         }
 
-                        // The file name is appended only after the folder exists, then converted
-                        // to a local path.
-                        filepath = FileHelper.ToUrlLocalPath(filepath + ConstantApp.CHATTA_CHANGYONGHUA_FILE_NAME);
-                        // The phrases are copied into an ArrayList because that is the collection
-                        // FillFile takes.
+                        // The file name is appended only after the folder exists.
+                        filepath = filepath + "ChangYongYaoQingYu.dat";
+                        // The phrases are copied into an ArrayList because that is the object the
+                        // file holds.
                         ArrayList fillValue = new ArrayList();
                         foreach (string msg in poolSyncItem.ChangYongInviteMessage)
                         {
@@ -94,7 +93,7 @@ namespace EllaTec.Bal
                         // stored.
                         if (fillValue.Count > 0)
                         {
-                            Net.HtmlUI.Frame.FillFile(filepath, fillValue);
+                            FileUtil.SerializeObjectToFile(filepath, fillValue);
                         }
                         
                         suc = true;
@@ -138,9 +137,9 @@ namespace EllaTec.Bal
                 }
 
                 ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
-                if (chatItem != null && chatItem.IsAccess())
+                if (chatItem != null && chatItem.IsShowChat(AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId)))
                 {
-                    ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.GetItemBySeatIdAndAgentId(chatItem.KeHuId, chatItem.AgentId);
+                    ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId);
                     if (poolSyncItem != null && poolSyncItem.ChangYongInviteMessage.Count > 0)
                     {
 
@@ -150,17 +149,17 @@ namespace EllaTec.Bal
                         poolSyncItem.ChangYongInviteMessage.RemoveAt(index);
                         // The list is handed back to the task list before the file is written, the
                         // same order as in the set handler.
-                        AsApplication.SwtTaskList.SetChangYongInviteMessage(chatItem.KeHuId, chatItem.AgentId, poolSyncItem
+                        AsApplication.SwtTaskList.SetChangYongInviteMessage(chatItem.AppID, chatItem.AppUserId, poolSyncItem
                             .ChangYongInviteMessage);
 
                         //文件路径
-                        string filepath = GetCYHPath(poolSyncItem) + ConstantApp.CHATTA_CHANGYONGHUA_PATH;
-                        if (!FileHelper.FileExists(filepath))
+                        string filepath = SystemPara.LocalDataPath + "\\" + poolSyncItem.SiteId + "\\";
+                        if (!System.IO.Directory.Exists(filepath))
                         {
-                            FileHelper.FolederCreate(filepath);
+                            System.IO.Directory.CreateDirectory(filepath);
                         }
 
-                        filepath = FileHelper.ToUrlLocalPath(filepath + ConstantApp.CHATTA_CHANGYONGHUA_FILE_NAME);
+                        filepath = filepath + "ChangYongYaoQingYu.dat";
                         ArrayList fillValue = new ArrayList();
                         foreach (string msg in poolSyncItem.ChangYongInviteMessage)
                         {
@@ -170,7 +169,7 @@ namespace EllaTec.Bal
                         // written to the file.
                         if (fillValue.Count > 0)
                         {
-                            Net.HtmlUI.Frame.FillFile(filepath, fillValue);
+                            FileUtil.SerializeObjectToFile(filepath, fillValue);
                         }
 
                         suc = true;
@@ -204,16 +203,16 @@ namespace EllaTec.Bal
                 if (e.Arguments.Length == 0 || e.Arguments[0] == null) return;
                 string sessionid = e.Arguments[0].StringValue;
                 ModChatItem chatItem = AsApplication.ChatList.GetChatItem(sessionid);
-                if (chatItem != null && chatItem.IsAccess())
+                if (chatItem != null && chatItem.IsShowChat(AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId)))
                 {
-                    ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.GetItemBySeatIdAndAgentId(chatItem.KeHuId, chatItem.AgentId);
+                    ModSwtPoolSyncItem poolSyncItem = AsApplication.SwtTaskList.Get(chatItem.AppID, chatItem.AppUserId);
                     // The page keys are listed only when the pool item has at least one saved
                     // phrase. Otherwise the result stays an empty array.
                     if (poolSyncItem != null && poolSyncItem.ChangYongInviteMessage.Count > 0)
                     {
                         foreach (ModSwtCannUrlItem item in poolSyncItem.SwtCannUrlItemList)
                         {
-                            jarray.Add(item.PageKey);
+                            jarray.Add(item.Name);
                         }
                     }
                 }
@@ -239,7 +238,7 @@ namespace EllaTec.Bal
 		{
 			// No arguments from the page are passed on. The work item runs later on the thread
 			// pool, so the page call returns at once.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(h8XCm2DjAn));
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(h8XCm2DjAn));
 		}
 		#endregion
 
@@ -259,7 +258,7 @@ namespace EllaTec.Bal
 			}
 
 			// A null key is still queued, and the background search receives it as its state.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(WnEClCg1I5), searchKey);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(WnEClCg1I5), searchKey);
 		}
 		#endregion
 
@@ -292,7 +291,7 @@ namespace EllaTec.Bal
 			}
 			// Any other history value queues only the search key. The second argument is not
 			// passed on.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(kJ8CPK4X4R), searchKey);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(kJ8CPK4X4R), searchKey);
 		}
 		#endregion
 
@@ -312,7 +311,7 @@ namespace EllaTec.Bal
 			{
 				iscky = e.Arguments[0].ToString();
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(Av0CS66KDn), iscky);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(Av0CS66KDn), iscky);
 		}
 		#endregion
 
@@ -331,7 +330,7 @@ namespace EllaTec.Bal
             {
 				path = e.Arguments[0].ToString();
 			}
-			ThreadPool.QueueUserWorkItem(new WaitCallback(YYeCLLZsQE), path);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(YYeCLLZsQE), path);
 		}
 		#endregion
 
@@ -354,7 +353,7 @@ namespace EllaTec.Bal
 			}
 
 			string filepath = e.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(fARC3QYOwB), filepath);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(fARC3QYOwB), filepath);
 		}
 		#endregion
 
@@ -372,7 +371,7 @@ namespace EllaTec.Bal
                 return;
 			}
 			string biaoqing = e.Arguments[0].ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(KZUCqregYw), biaoqing);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(KZUCqregYw), biaoqing);
 		}
 		#endregion
 
@@ -391,7 +390,7 @@ namespace EllaTec.Bal
 			}
 
 			string FID = e.Arguments[0].ToString();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(B5WCxgNrtF), FID);
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(B5WCxgNrtF), FID);
 		}
 		#endregion
 
@@ -409,7 +408,7 @@ namespace EllaTec.Bal
                 return;
 			}
 			string jinduanimationval = e.Arguments[0].ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(P7sCWv4jK7), jinduanimationval);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(P7sCWv4jK7), jinduanimationval);
 		}
 		#endregion
 
@@ -427,7 +426,7 @@ namespace EllaTec.Bal
                 return;
 			}
 			string lianjie = e.Arguments[0].ToString();
-			ThreadPool.QueueUserWorkItem(new WaitCallback(TvnCy1BWpx), lianjie);
+			// worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(TvnCy1BWpx), lianjie);
 		}
 		#endregion
 

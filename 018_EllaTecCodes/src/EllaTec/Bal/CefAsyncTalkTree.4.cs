@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Pool;
 using EllaTec.Codes.Common;
+using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Mod;
 using System.Threading;
 using Chromium.Remote.Event;
@@ -26,7 +27,7 @@ namespace EllaTec.Bal
             if (e.Arguments.Length > 0 && e.Arguments[0] != null)
             {
                 args = e.Arguments[0].ToString();
-                ThreadPool.QueueUserWorkItem(new WaitCallback(__persistenceSwitchSwtVisitorLeave), args);
+                // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(__persistenceSwitchSwtVisitorLeave), args);
             }
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -36,7 +37,7 @@ namespace EllaTec.Bal
             if (e.Arguments.Length > 0 && e.Arguments[0] != null)
             {
                 args = e.Arguments[0].ToString();
-                ThreadPool.QueueUserWorkItem(new WaitCallback(__notifyChatListSwtMove), args);
+                // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(__notifyChatListSwtMove), args);
             }
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -46,7 +47,7 @@ namespace EllaTec.Bal
             if (e.Arguments.Length > 0 && e.Arguments[0] != null)
             {
                 args = e.Arguments[0].ToString();
-                ThreadPool.QueueUserWorkItem(new WaitCallback(__nethelperSwitchSwtDisconnect), args);
+                // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(__nethelperSwitchSwtDisconnect), args);
             }
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -56,14 +57,14 @@ namespace EllaTec.Bal
             if (e.Arguments.Length > 0 && e.Arguments[0] != null)
             {
                 args = e.Arguments[0].ToString();
-                ThreadPool.QueueUserWorkItem(new WaitCallback(__syncSwtCrossSiteSync), args);
+                // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(__syncSwtCrossSiteSync), args);
             }
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void notifyNethelperSubmitMessage(object sender, CfrV8HandlerExecuteEventArgs e)
         {
             // Queued with a null state, because this call takes no arguments from the page.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(__notifyNethelperSubmitMessage));
+            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(__notifyNethelperSubmitMessage));
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void __setAllSwtState(object obj)
@@ -95,10 +96,10 @@ namespace EllaTec.Bal
                         jState.Add("SwtType", 1);
                         jState.Add("SwtAcceptClientCode", visotr);
                         jState.Add("SwtClientCode", visotr);
-                        ModSwtOperatorStatesItem sItem = sTList[i].SwtOperatorList.GetItem(visotr) as ModSwtOperatorStatesItem;
+                        ModSwtOperatorStatesItem sItem = sTList[i].SwtOperatorList.Get(visotr);
                         // A visitor with no entry in SwtOperatorList is reported as
                         // SwtStateCode.OL rather than left out.
-                        jState["SwtState"] = sItem == null ? (int)SwtStateCode.OL : sItem.SwtState;
+                        jState["SwtState"] = sItem == null ? (int)SwtStateCode.OL : sItem.States;
                         jarry.Add(jState);
                     }
                     // Chats with no watched visitors add nothing, so the response array can be
@@ -122,7 +123,7 @@ namespace EllaTec.Bal
             msg = JsonConvert.SerializeObject(jResponse);
             // The callback always runs, even after an exception, so the page gets whatever states
             // were gathered before the failure, or an empty array.
-            MainFormLogic.browserForm.ExcuteScriptFormat("chatManager.apiCallback({0},{1})", msg, Security.SwtClientScriptApiCallback);
+            this.mainForm.ExecuteJavascript(string.Format("chatManager.apiCallback({0},{1})", msg, "#Security.SwtClientScriptApiCallback"));
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void __addSwtCrossSite(object obj)
@@ -135,13 +136,13 @@ namespace EllaTec.Bal
                 JObject jrqParams = BelnoRix.ToJObject(obj.ToString(), false);
                 // LrError.Show must throw here; otherwise the Property call below would
                 // dereference a null jrqParams.
-                if (jrqParams == null) LrError.Show(LrErrorMsg.ParamerEmpty);
-                string chatCode = LrCommonHelper.GetJsonParamerValueStr(jrqParams.Property("chatCode"));
-                string cross_siteid = LrCommonHelper.GetJsonParamerValueStr(jrqParams.Property("swtSid"));
-                string swtSiteUrl = LrCommonHelper.GetJsonParamerValueStr(jrqParams.Property("swtSiteUrl"));
+                if (jrqParams == null) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
+                string chatCode = jrqParams["chatCode"].ToObjectString();
+                string cross_siteid = jrqParams["swtSid"].ToObjectString();
+                string swtSiteUrl = jrqParams["swtSiteUrl"].ToObjectString();
                 // A missing swtSid stops the call before the chat is looked up, so nothing is
                 // saved.
-                if (cross_siteid.Isnull()) LrError.Show(LrErrorMsg.SiteIdEmpty);
+                if (string.IsNullOrEmpty(cross_siteid)) LrException.ThrowException(LrErrorMsg.SiteIdEmpty);
 
                 ModChatItem chatItem;
                 ModSwtPoolSyncItem poolItem;
@@ -165,7 +166,7 @@ namespace EllaTec.Bal
 
                     // The save runs only after the item is in the in-memory list, and bInsert
                     // becomes true only if that save returns without throwing.
-                    Pool.Save(poolItem.SwtClientCode, poolItem.ChatCode);
+                    DaoSwtCrossSite.SaveCrossSite(poolItem.SiteId, poolItem.UserID);
                     
                     bInsert = true;
                 }
@@ -181,12 +182,12 @@ namespace EllaTec.Bal
                 msg = LrErrorMsg.Error;
                 ErrorLog.AddErrorLog(ex, "AsyncTalkTree.addSwtCrossSite");
             }
-            // The value stored under LrCommonCode.Errors is true on success, e.g. {Errors: true,
+            // The value stored under "Errors" is true on success, e.g. {Errors: true,
             // ErrMsg: ""} after an insert.
-            jResponse.Add(LrCommonCode.Errors, bInsert);
+            jResponse.Add("Errors", bInsert);
             jResponse.Add("ErrMsg", msg);
             msg = jResponse.ToString(Newtonsoft.Json.Formatting.None);
-            MainFormLogic.browserForm.ExcuteScriptFormat("chatManager.apiCallback({0},{1})", msg, Security.SwtClientScriptApiCallback);
+            this.mainForm.ExecuteJavascript(string.Format("chatManager.apiCallback({0},{1})", msg, "#Security.SwtClientScriptApiCallback"));
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void __removeSwtCrossSite(object obj)
@@ -198,10 +199,10 @@ namespace EllaTec.Bal
             try
             {
                 JObject jrqParams = BelnoRix.ToJObject(obj.ToString(), false);
-                if (jrqParams == null) LrError.Show(LrErrorMsg.ParamerEmpty);
-                string chatCode = LrCommonHelper.GetJsonParamerValueStr(jrqParams.Property("chatCode"));
-                string swtSid = LrCommonHelper.GetJsonParamerValueStr(jrqParams.Property("swtSid"));
-                if (swtSid.Isnull()) LrError.Show(LrErrorMsg.SiteIdEmpty);
+                if (jrqParams == null) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
+                string chatCode = jrqParams["chatCode"].ToObjectString();
+                string swtSid = jrqParams["swtSid"].ToObjectString();
+                if (string.IsNullOrEmpty(swtSid)) LrException.ThrowException(LrErrorMsg.SiteIdEmpty);
 
                 ModChatItem chatItem;
                 ModSwtPoolSyncItem poolItem;
@@ -209,8 +210,8 @@ namespace EllaTec.Bal
 
                 // Removal is by site ID string; whatever Remove does for an unknown ID, the save
                 // below still runs and success is reported.
-                poolItem.SwtCrossSiteList.Remove(swtSid);
-                Pool.Save(poolItem.SwtClientCode, poolItem.ChatCode);
+                poolItem.SwtCrossSiteList.Delete(swtSid);
+                DaoSwtCrossSite.SaveCrossSite(poolItem.SiteId, poolItem.UserID);
                 bInsert = true;
             }
             catch (LrException lex)
@@ -224,10 +225,10 @@ namespace EllaTec.Bal
                 ErrorLog.AddErrorLog(ex, "AsyncTalkTree.CrossSite");
             }
 
-            jResponse.Add(LrCommonCode.Errors, bInsert);
+            jResponse.Add("Errors", bInsert);
             jResponse.Add("ErrMsg", msg);
             msg = JsonConvert.SerializeObject(jResponse);
-            MainFormLogic.browserForm.ExcuteScriptFormat("chatManager.apiCallback({0},{1})", msg, Security.SwtClientScriptApiCallback);
+            this.mainForm.ExecuteJavascript(string.Format("chatManager.apiCallback({0},{1})", msg, "#Security.SwtClientScriptApiCallback"));
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		void __getSwtCrossSiteList(object obj)
@@ -239,8 +240,8 @@ namespace EllaTec.Bal
             try
             {
                 JObject jrqParams = BelnoRix.ToJObject(obj.ToString(), false);
-                if (jrqParams == null) LrError.Show(LrErrorMsg.ParamerEmpty);
-                string chatCode = LrCommonHelper.GetJsonParamerValueStr(jrqParams.Property("chatCode"));
+                if (jrqParams == null) LrException.ThrowException(LrErrorMsg.ParamerEmpty);
+                string chatCode = jrqParams["chatCode"].ToObjectString();
 
                 ModChatItem chatItem;
                 ModSwtPoolSyncItem poolItem;
@@ -251,7 +252,7 @@ namespace EllaTec.Bal
                 {
                     foreach (var item in list)
                     {
-                        jresult.Add(ObjDataExtend.ToJObject(item));
+                        jresult.Add(item.GetJson());
                     }
                 }
                 // Set only after every item is converted, so a failed conversion reports failure
@@ -267,12 +268,12 @@ namespace EllaTec.Bal
                 msg = ex.Message;
                 ErrorLog.AddErrorLog(ex, "AsyncTalkTree.CrossSite");
             }
-            jResponse.Add(Codes.Common.LrCommonCode.Errors, bResult);
+            jResponse.Add("Errors", bResult);
             jResponse.Add("ErrMsg", msg);
             // The page reads the key spelled "Resault"; renaming it breaks that contract.
             jResponse.Add("Resault", jresult);
             msg = JsonConvert.SerializeObject(jResponse);
-            MainFormLogic.browserForm.ExcuteScriptFormat("chatManager.apiCallback({0},{1})", msg, Security.SwtClientScriptApiCallback);
+            this.mainForm.ExecuteJavascript(string.Format("chatManager.apiCallback({0},{1})", msg, "#Security.SwtClientScriptApiCallback"));
         }
 	}
 }

@@ -57,7 +57,7 @@ namespace EllaTec.Bal
 
                     foreach (string name in operators)
                     {
-                        if (!IsOperatorVisible(name, task))
+                        if (!EllaTec.Codes.DingZhi.RENRELIXBusinessUtil.IsOnlyShowFrientMyDepert(name, task))
                         {
                             continue;
                         }
@@ -74,9 +74,9 @@ namespace EllaTec.Bal
                         ModSwtOperatorStatesItem item = task.SwtOperatorList.Get(name);
                         // An entry with an empty name counts as missing, so the node falls back to
                         // the default state text.
-                        if (item != null && !string.IsNullOrEmpty(item.Name))
+                        if (item != null && !string.IsNullOrEmpty(item.OperatorName))
                         {
-                            node[GetText(5756)] = item.State;
+                            node[GetText(5756)] = item.States;
                         }
                         else
                         {
@@ -147,7 +147,7 @@ namespace EllaTec.Bal
                     {
                         continue;
                     }
-                    if (!task.SwtLoginResult.IsSuccess)
+                    if (!task.SwtLoginResult.IsResultOK)
                     {
                         continue;
                     }
@@ -164,7 +164,7 @@ namespace EllaTec.Bal
 
                     foreach (string name in task.ChatlistNode_Show)
                     {
-                        if (!IsOperatorVisible(name, task))
+                        if (!EllaTec.Codes.DingZhi.RENRELIXBusinessUtil.IsOnlyShowFrientMyDepert(name, task))
                         {
                             continue;
                         }
@@ -173,9 +173,9 @@ namespace EllaTec.Bal
                         // as 0 here. The flat tree reports a text value in the same case.
                         int operatorState = 0;
                         ModSwtOperatorStatesItem item = task.SwtOperatorList.Get(name);
-                        if (item != null && !string.IsNullOrEmpty(item.Name))
+                        if (item != null && !string.IsNullOrEmpty(item.OperatorName))
                         {
-                            operatorState = item.State;
+                            operatorState = item.States;
                         }
                         children.Add(new { name = name, state = operatorState, enable = true, isGroup = false, isOperator = true, isSelf = false, isFixed = false, canChat = false, canTransfer = false, canInvite = false });
                     }
@@ -218,13 +218,13 @@ namespace EllaTec.Bal
                 {
                     // The comparison ignores case, and it throws if either name is null. That
                     // exception is not caught, because this loop runs after the try block.
-                    int isSelf = item.Name.ToLower() == task.OperatorName.ToLower() ? 1 : 0;
+                    int isSelf = item.OperatorName.ToLower() == task.OperatorName.ToLower() ? 1 : 0;
                     JObject node = new JObject();
                     node.Add(GetText(5696), task.SiteId);
                     node.Add(GetText(5710), 1);
-                    node.Add(GetText(5728), item.Name);
-                    node.Add(GetText(5740), item.Name);
-                    node.Add(GetText(5756), item.State);
+                    node.Add(GetText(5728), item.OperatorName);
+                    node.Add(GetText(5740), item.OperatorName);
+                    node.Add(GetText(5756), item.States);
                     node.Add(GetText(5770), isSelf);
                     mainForm.ExecuteJavascript(GetText(5782) + node.ToString(Formatting.None) + GetText(5840), GetText(5848));
                 }

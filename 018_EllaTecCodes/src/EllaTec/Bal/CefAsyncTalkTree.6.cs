@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 
 using EllaTec.Codes;
 using EllaTec.Codes.Common;
+using EllaTec.Codes.Dal;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
@@ -54,14 +55,14 @@ namespace EllaTec.Bal
 
                     // Tells the page the new search key and when it changed before any chats are
                     // built, so the page has the filter even if building fails later.
-                    CallForeachJSCallback(string.Format("IsChatNewMessages('',{0},'','{1}')",
+                    this.mainForm.ExecuteJavascript(string.Format("IsChatNewMessages('',{0},'','{1}')",
                         ToScriptArgument(AsApplication.TalkPageSearchSessionKey), AsApplication.TalkPageSearchSessionKeyEditTime));
 
-                    pageIndex = obj["pageIndex"].Get<int>();
-                    pageSize = obj["pageSize"].Get<int>();
+                    pageIndex = obj["pageIndex"].ToObject<int>();
+                    pageSize = obj["pageSize"].ToObject<int>();
 
                     if (obj.Property("NoCache") != null)
-                        isClear = obj["NoCache"].Get<int>();
+                        isClear = obj["NoCache"].ToObject<int>();
                 }
                 catch (Exception exc)
                 {
@@ -79,7 +80,7 @@ namespace EllaTec.Bal
                 if (newItems != null && newItems.Count() > 0)
                 {
                     //进行聊天状态排序
-                    newItems = newItems.OrderBy(o => (o.IsClose() ? 1 : 0)).ThenBy(o => o.GetLastDate()).ToList();
+                    newItems = newItems.OrderBy(o => ((o.Status == EnumChatState.Terminated || o.Status == EnumChatState.SessionEnd) ? 1 : 0)).ThenBy(o => o.LastMsgTime).ToList();
 
                     if (pageSize > 0)
                     {
@@ -109,29 +110,29 @@ namespace EllaTec.Bal
                             continue;
 
                         //聊天内容输出
-                        if (chatItem.Status == EnumChatState.Connecting && i < AsApplication.SystemSettingInfo.GetWaitReceiveChatMaxCount())
+                        if (chatItem.Status == EnumChatState.Chating && i < AsApplication.SystemSettingInfo.SessionFilter_VisitingMaxCount)
                         {
-                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            itemTalks.Add(chatItem.GetJsonForSwtLeftChat(jw));
                             i++;
                         }
                         else if (chatItem.Status == EnumChatState.WaitResponse && pi < AsApplication.SystemSettingInfo.SessionFilter_WaitingMaxCount)
                         {
-                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            itemTalks.Add(chatItem.GetJsonForSwtLeftChat(jw));
                             pi++;
                         }
                         else if (chatItem.Status == EnumChatState.Terminated && n < AsApplication.SystemSettingInfo.SessionFilter_TerminatedMaxCount)
                         {
-                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            itemTalks.Add(chatItem.GetJsonForSwtLeftChat(jw));
                             n++;
                         }
                         else if (chatItem.Status == EnumChatState.RobotReception && m < AsApplication.SystemSettingInfo.SessionFilter_RobotingMaxCount)
                         {
-                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            itemTalks.Add(chatItem.GetJsonForSwtLeftChat(jw));
                             m++;
                         }
                         else
                         {
-                            itemTalks.Add(chatItem.ToTreeJSON(jw));
+                            itemTalks.Add(chatItem.GetJsonForSwtLeftChat(jw));
                         }
                     }
                 }
@@ -146,7 +147,7 @@ namespace EllaTec.Bal
 
             var endDate = DateTime.Now;
 
-            CallForeachJSCallback(string.Concat("console.log('GetChatTree: ", date1.ToString(), " - ", endDate.ToString(), "');"));
+            this.mainForm.ExecuteJavascript(string.Concat("console.log('GetChatTree: ", date1.ToString(), " - ", endDate.ToString(), "');"));
 
             // The callback is always sent. After a failure, Value holds whatever was built before
             // the exception, and Code holds the exception text.
@@ -156,7 +157,7 @@ namespace EllaTec.Bal
 
             sJson = jSuccess.ToString(Formatting.None);
 
-            Browser.ExecuteJavascript("GetChatTreeCallback(" + sJson + ")", "");
+            this.mainForm.ExecuteJavascript("GetChatTreeCallback(" + sJson + ")");
         }
 
         /// <summary>
@@ -181,18 +182,18 @@ namespace EllaTec.Bal
                     AsApplication.TalkPageSearchSessionKey = pObj["TalkPageSearchKey"].ToString();
                     AsApplication.TalkPageSearchSessionKeyEditTime = DateTime.Now;
 
-                    CallForeachJSCallback(string.Format("IsChatNewMessages('',{0},'','{1}')",
+                    this.mainForm.ExecuteJavascript(string.Format("IsChatNewMessages('',{0},'','{1}')",
                         ToScriptArgument(AsApplication.TalkPageSearchSessionKey), AsApplication.TalkPageSearchSessionKeyEditTime));
 
                     if (!string.IsNullOrEmpty(AsApplication.TalkPageSearchSessionKey))
                     {
                         var state = new StringBuilder();
 
-                        // The filter goes to the server only when a key is set, wrapped in square
-                        // brackets.
-                        GetApi.TriggerEvent(
-                            AsApplication.UserInfo.GetId(),
-                            AsApplication.UserInfo.GetKey(),
+                        // The filter goes to the server's operation log only when a key is set,
+                        // wrapped in square brackets.
+                        DaoLogServer.AddLog(
+                            AsApplication.UserInfo.AccountSiteID,
+                            AsApplication.UserInfo.AccountUserID,
                             EnumMainHandle.EllaTec,
                             PribeVan.SetSessionFilter,
                             "[" + AsApplication.TalkPageSearchSessionKey + "]",
@@ -208,7 +209,7 @@ namespace EllaTec.Bal
                         sendData.Add("Code", error);
                         sendData.Add("Value", jSuccess);
 
-                        Browser.ExecuteJavascript("GetPageChatTreeCallback(" + sendData.ToString(Formatting.None) + ")", "");
+                        this.mainForm.ExecuteJavascript("GetPageChatTreeCallback(" + sendData.ToString(Formatting.None) + ")");
                         return;
                     }
                 }
@@ -229,8 +230,8 @@ namespace EllaTec.Bal
                         // Results are grouped into one array per tree key. The group is created
                         // before the match and visibility checks, so a key can appear with an
                         // empty array.
-                        if (jSuccess[chatItem.GetTreeKey()] == null)
-                            jSuccess.Add(chatItem.GetTreeKey(), new JArray());
+                        if (jSuccess[chatItem.TalkKey] == null)
+                            jSuccess.Add(chatItem.TalkKey, new JArray());
 
                         var jw = list.Where(
                             o => o.TalkKey == chatItem.TalkKey
@@ -244,11 +245,11 @@ namespace EllaTec.Bal
                             continue;
 
                         //聊天内容输出
-                        JObject item = (JObject)chatItem.ToTreeJSON(jw);
+                        JObject item = (JObject)chatItem.GetJsonForSwtLeftChat(jw);
                         // Lists the fields that matched the search as one comma-separated string,
                         // which is empty when nothing matched.
                         item.Add("SearchMatchingField", string.Join(",", chatItem.GetSearchMatchingField().ToArray()));
-                        (jSuccess[chatItem.GetTreeKey()] as JArray).Add(item);
+                        (jSuccess[chatItem.TalkKey] as JArray).Add(item);
                     }
                 }
 
@@ -265,7 +266,7 @@ namespace EllaTec.Bal
             sendData.Add("Value", jSuccess);
 
             // As with GetChatTree, the callback runs on both success and failure.
-            Browser.ExecuteJavascript("GetPageChatTreeCallback(" + sendData.ToString(Formatting.None) + ")", "");
+            this.mainForm.ExecuteJavascript("GetPageChatTreeCallback(" + sendData.ToString(Formatting.None) + ")");
         }
 
         /// <summary>

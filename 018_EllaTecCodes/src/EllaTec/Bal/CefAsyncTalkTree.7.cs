@@ -31,9 +31,9 @@ namespace EllaTec.Bal
                 {
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
-                string chatId = jObject["chatId"].Str();
+                string chatId = jObject["chatId"].ToObjectString();
 
-                string content = jObject["content"].Str();
+                string content = jObject["content"].ToObjectString();
                 if (string.IsNullOrEmpty(content))
                 {
                     throw new LrException("内容为空");
@@ -61,14 +61,14 @@ namespace EllaTec.Bal
                     // boolResult is set before the notice and forced send; if either throws, the
                     // generic catch keeps true while resultMsg carries the exception text.
                     boolResult = true;
-                    if (chat.appType == EnumAppType.DouYinKF)
+                    if (chat.AppType == EnumAppType.DouYinKF)
                     {
                         string oname = siteSync.name;
                         var item = new
                         {
                             oname,
                             content = string.Format("^^说good--,,客服回复了消息,,回复客户:{2},,来自站点:[演示网客服] ({0}),,来自站点群组:{1}", oname, siteName, content),
-                            openid = chat.toUid,
+                            openid = chat.SwtVisitorInfo.VisitorID,
                             dyid = chat.userid,
                         };
                         // The notice goes out on a separate task and its result is never read, so
@@ -76,7 +76,7 @@ namespace EllaTec.Bal
                         // boolResult.
                         new TaskFactory().StartNew(() =>
                         {
-                            var ret = DaoRobot.HttpDySendNotice(item.oname, item.content, item.openid, item.dyid);
+                            var ret = DaoDouYinKF.SendSystemMessage(item.oname, item.content, item.openid, item.dyid);
                         });
                     }
                     LrCommonHelper.ForceSendChat(siteSync.moudle, siteSync.name, chat.sendId, siteName, content);
@@ -103,7 +103,7 @@ namespace EllaTec.Bal
             // The JSON result is spliced into the script string passed to Eval, so this callback
             // always runs last, after any success or failure has been recorded, so the page always
             // hears back.
-            Cef.GetGlobalContext().Eval($"06938956100550823132瑟瑟发抖23132()06938956100550823132{strret}06938956100550823132紧张啥()06938956100550823132成功啦,bbb());", "0593815606938956100550823132");
+            this.mainForm.ExecuteJavascript($"06938956100550823132瑟瑟发抖23132()06938956100550823132{strret}06938956100550823132紧张啥()06938956100550823132成功啦,bbb());");
         }
 
         /// <summary>
@@ -123,11 +123,11 @@ namespace EllaTec.Bal
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
                 // chatId may be empty here; it is checked only by VerifyChatAndSite.
-                string chatId = jObject["chatId"].Str();// chatId的全路径，GroupID:站点群组名+webchatId,sendId=asiteName|客户id
-                string siteGroup = jObject["siteGroup"].Str();
-                string content = jObject["content"].Str();
-                string autoReply = jObject["autoReply"].Str();
-                string msgId = jObject["msgId"].Str();
+                string chatId = jObject["chatId"].ToObjectString();// chatId的全路径，GroupID:站点群组名+webchatId,sendId=asiteName|客户id
+                string siteGroup = jObject["siteGroup"].ToObjectString();
+                string content = jObject["content"].ToObjectString();
+                string autoReply = jObject["autoReply"].ToObjectString();
+                string msgId = jObject["msgId"].ToObjectString();
 
                 if (string.IsNullOrEmpty(siteGroup) || string.IsNullOrEmpty(content))
                 {
@@ -147,7 +147,7 @@ namespace EllaTec.Bal
                 // for at least about half a second before returning.
                 for (int i = 0; i < 5; i++)
                 {
-                    if (chat.appType == EnumAppType.Weixin692)
+                    if (chat.AppType == EnumAppType.Weixin692)
                     {
                         if (siteSync.SendTxtMsg(chatId, siteGroup, content, autoReply, msgId))
                         {
@@ -157,7 +157,7 @@ namespace EllaTec.Bal
                     }
                     else
                     {
-                        var retObj = DaoRobot.HttpCrossSiteTransfer(chat.appType.ToString(), chat.siteName, chatId, siteGroup, content, siteSync.name, siteSync.GetSign(), autoReply, msgId);
+                        var retObj = DaoRobot.HttpCrossSiteTransfer(chat.AppType.ToString(), chat.siteName, chatId, siteGroup, content, siteSync.name, siteSync.GetSign(), autoReply, msgId);
                         if (retObj.Item1)
                         {
                             boolResult = true;
@@ -190,7 +190,7 @@ namespace EllaTec.Bal
             returnObj.Add("boolResult", boolResult);
             returnObj.Add("resultMsg", resultMsg);
             string strret = returnObj.ToString(Formatting.None);
-            Cef.GetGlobalContext().Eval($"06938956100550823132瑟瑟发抖23132()06938956100550823132{strret}06938956100550823132紧张啥()06938956100550823132成功啦,bbb());", "0593815606938956100550823132");
+            this.mainForm.ExecuteJavascript($"06938956100550823132瑟瑟发抖23132()06938956100550823132{strret}06938956100550823132紧张啥()06938956100550823132成功啦,bbb());");
         }
         /// <summary>
         /// 跨站群聊
@@ -209,8 +209,8 @@ namespace EllaTec.Bal
                 {
                     throw new LrException(LrErrorMsg.ParamerEmpty);
                 }
-                string siteGroup = jObject["siteGroup"].Str();
-                string chatId = jObject["chatId"].Str();
+                string siteGroup = jObject["siteGroup"].ToObjectString();
+                string chatId = jObject["chatId"].ToObjectString();
 
                 if (string.IsNullOrEmpty(siteGroup))
                 {
@@ -260,7 +260,7 @@ namespace EllaTec.Bal
             // without a null check.
             returnObj.Add("onlineSiteGroups", siteGroupsArray);
             string strret = returnObj.ToString(Formatting.None);
-            Cef.GetGlobalContext().Eval($"06938956100550823132瑟瑟发抖23132()06938956100550823132{strret}06938956100550823132紧张啥()06938956100550823132成功啦,bbb());", "0593815606938956100550823132");
+            this.mainForm.ExecuteJavascript($"06938956100550823132瑟瑟发抖23132()06938956100550823132{strret}06938956100550823132紧张啥()06938956100550823132成功啦,bbb());");
         }
     }
 }

@@ -63,7 +63,7 @@ namespace EllaTec.Bal
                     {
                         // For WB chats this result replaces the one from IsEmpty. The change is
                         // accepted only when the returned account id carries the WB user mark.
-                        var WBID = LrCommonHelper.GetChatZhanghaoOrApp(swtItem.ChatCourse, modChatItem.ChatCourse, modChatItem.ChatWord, modChatItem.ChatUse.ChatBeginUrl, "UserNick", modelType, modChatItem.ChatResourceType);
+                        var WBID = LrCommonHelper.GetChatZhanghaoOrApp(swtItem.ChatCourse, modChatItem.ChatCourse, modChatItem.ChatWord, modChatItem.ChatPageUrl, "UserNick", modelType, modChatItem.ChatResourceType);
                         isEmpty = WBID.Contains("WB_USER_MARK");
                     }
                     else if (modChatItem.AppType == EnumAppType.BDTG)
@@ -74,7 +74,7 @@ namespace EllaTec.Bal
                             JObject paramTemp = new JObject();
                             paramTemp.Add("Course", modChatItem.ChatCourse);
                             paramTemp.Add("SwtType", modChatItem.SwtType);
-                            paramTemp.Add("SwtURL", modChatItem.ChatUse.ChatBeginUrl);
+                            paramTemp.Add("SwtURL", modChatItem.ChatPageUrl);
                             paramTemp.Add("Data", modChatItem.Data);
                             paramTemp.Add("KeyWord", swtItem.ChatCourse);
                             paramTemp.Add("ExKeyWord", modelType);
@@ -92,12 +92,12 @@ namespace EllaTec.Bal
                     }
                     else if (modChatItem.AppType == EnumAppType.SouGouTG)
                     {
-                        if (modChatItem.AppSouGouTGSource.GetSoGouTGSourceType() == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
+                        if (modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                         {
                             JObject param = new JObject();
                             param.Add("Course", modChatItem.ChatCourse);
                             param.Add("SwtType", modChatItem.SwtType);
-                            param.Add("SwtURL", modChatItem.ChatUse.ChatBeginUrl);
+                            param.Add("SwtURL", modChatItem.ChatPageUrl);
                             param.Add("Data", modChatItem.Data);
                             param.Add("KeyWord", swtItem.ChatCourse);
                             param.Add("ExKeyWord", modelType);
@@ -107,11 +107,11 @@ namespace EllaTec.Bal
                             param.Add("City", string.Empty);
                             ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.InsertMsg), param);
                         }
-                        else if (modChatItem.AppSouGouTGSource.GetSoGouTGSourceType() == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                        else if (modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                         {
                             JObject param = new JObject();
                             param.Add("Course", modChatItem.ChatCourse);
-                            param.Add("SwtURL", modChatItem.ChatUse.ChatBeginUrl);
+                            param.Add("SwtURL", modChatItem.ChatPageUrl);
                             param.Add("Data", modChatItem.Data);
                             param.Add("Pro_Station", modChatItem.AppSouGouTGSource.GetPro_StationValue().ToString());
                             param.Add("Pro_Station_Change", modChatItem.AppSouGouTGSource.GetPro_StationChangeValue().ToString());
@@ -129,11 +129,11 @@ namespace EllaTec.Bal
                     {
                         // Only the ShenMa ZNZX channel is reported. Other ALiOcpcTG channels are
                         // queued without a report.
-                        if (modChatItem.AppALiOcpcTGSource.ChannelByAliOcpcTG() == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                        if (modChatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                         {
                             Codes.JsonEntity.ShenMaTG.ShenMaTGMark modelMark = new Codes.JsonEntity.ShenMaTG.ShenMaTGMark();
                             modelMark.Course = modChatItem.ChatCourse;
-                            modelMark.SwtURL = modChatItem.ChatUse.ChatBeginUrl;
+                            modelMark.SwtURL = modChatItem.ChatPageUrl;
                             modelMark.SwtData = modChatItem.Data;
                             modelMark.Data = modChatItem.AppALiOcpcTGSource.GetALiOcpcTGAccountJson();
                             modelMark.ExData = modChatItem.AppALiOcpcTGSource.GetALiOcpcTGExtendDataJson();
@@ -199,7 +199,7 @@ namespace EllaTec.Bal
 
 
                             JObject param = new JObject();
-                            param.Add("SwtURL", modChatItem.ChatUse.ChatBeginUrl);
+                            param.Add("SwtURL", modChatItem.ChatPageUrl);
                             param.Add("Data", modChatItem.Data);
                             param.Add("QingQiuVersionName", qudaoSSID);
                             param.Add("MarkLevelWordKey", qudaoSSIDStr);

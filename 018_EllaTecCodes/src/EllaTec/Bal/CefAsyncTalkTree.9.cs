@@ -39,7 +39,7 @@ namespace EllaTec.Bal
                 var jparam = o.ToString().ToJObject();
                 if (jparam == null)
                 {
-                    ThrowExtend.ThrowException(LrErrorMsg.ParamerEmpty);
+                    LrException.ThrowException(LrErrorMsg.ParamerEmpty);
                 }
                 var chatid = jparam[TConstHelper.ReadApiAddVisitor__chatid].ToString();
                 ModChatItem chatItem;
@@ -52,7 +52,7 @@ namespace EllaTec.Bal
                 var isAllowToManualReceive = chatItem.CheckIsCanManualReceiveRobotChat(swtSyncItem);
                 if (!isAllowToManualReceive.Item1)
                 {
-                    ThrowExtend.ThrowException(isAllowToManualReceive.Item2);
+                    LrException.ThrowException(isAllowToManualReceive.Item2);
                 }
                 // The branches are checked in order and only the first match runs. A chat whose
                 // landing page has a customer goes here, whatever its app type.
@@ -80,7 +80,7 @@ namespace EllaTec.Bal
                         }
                     }
                     var f = new JObject();
-                    f[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
+                    f[TConstHelper.ReadApiAddVisitor__acount] = swtSyncItem.SwtName;
                     f[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     f[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     f[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.UserID;
@@ -94,7 +94,7 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoLandPageServer.TransferVisitorToCS), f);
                     isok = true;
                 }
-                else if (chatItem.AppType == EnumAppType.BDTG && chatItem.PageNameInfo.SourceType != EnumBDTG.EnumBDTGSourceType.Normal)
+                else if (chatItem.AppType == EnumAppType.BDTG && chatItem.BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.Swt)
                 {
                     var strVisitor_lbid = string.Empty;
                     var strVisitor_unitid = string.Empty;
@@ -137,7 +137,7 @@ namespace EllaTec.Bal
                         }
                     }
                     var h = new JObject();
-                    h[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
+                    h[TConstHelper.ReadApiAddVisitor__acount] = swtSyncItem.SwtName;
                     h[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     h[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     h[TConstHelper.ReadApiAddVisitor__touser] = swtSyncItem.UserID;
@@ -150,10 +150,10 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.TransferVisitorToCS), h);
                     isok = true;
                 }
-                else if (chatItem.AppType == EnumAppType.SouGouTG && chatItem.GetSouGouTG_SourceType() == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                else if (chatItem.AppType == EnumAppType.SouGouTG && chatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                 {
                     // A stored Pvid wins. The track-entry chain is only used when Pvid is empty.
-                    var strPvid_gdtvid = (string)chatItem.GetSouGouTG_Pvid();
+                    var strPvid_gdtvid = (string)chatItem.SoGouTGInfo.SoGou_P;
                     if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
@@ -174,13 +174,13 @@ namespace EllaTec.Bal
                         }
                     }
                     var i = new JObject();
-                    i[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
+                    i[TConstHelper.ReadApiAddVisitor__acount] = swtSyncItem.SwtName;
                     i[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     i[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     // This payload uses the AddConversion key names for clickid, visitor and
                     // customername, while the other fields use the AddVisitor names. Both key sets
                     // come from TConstHelper.
-                    i[TConstHelper.ReadApiAddConversion__clickid] = chatItem.GetSouGouTG_ClickId().ToString();
+                    i[TConstHelper.ReadApiAddConversion__clickid] = chatItem.SoGouTGInfo.SoGou_XRKID.ToString();
                     i[TConstHelper.ReadApiAddConversion__visitor] = strPvid_gdtvid;
                     i[TConstHelper.ReadApiAddConversion__customername] = "";
                     i[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.UserID;
@@ -188,9 +188,9 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.AddSearchSoGouTGConversion), i);
                     isok = true;
                 }
-                else if (chatItem.AppType == EnumAppType.ALiOcpcTG && chatItem.GetShenMaTG_SourceType() == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                else if (chatItem.AppType == EnumAppType.ALiOcpcTG && chatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                 {
-                    var strPvid_gdtvid = (string)chatItem.GetShenMaTG_Pvid();
+                    var strPvid_gdtvid = (string)chatItem.ShenMaTGInfo.ShenMa_P;
                     if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
@@ -213,18 +213,18 @@ namespace EllaTec.Bal
                     // This branch sends a typed object instead of a JObject. It also uses this app
                     // type's own from-url and first-page from-url getters instead of GetFromUrl.
                     var l = new ShenMaTGTransferInfo();
-                    l.Acount = chatItem.GetSwtAccountName();
+                    l.Acount = swtSyncItem.SwtName;
                     l.Todepart = chatItem.GetCurrentDepartId();
                     l.Chatid = chatItem.ChatId;
-                    l.Fromurl = chatItem.GetShenMaTG_FromUrl();
-                    l.PageFirstFromUrl = chatItem.GetShenMaTG_PageFirstFromUrl();
+                    l.Fromurl = chatItem.ShenMaTGInfo.ShenMaZNZXRefer;
+                    l.PageFirstFromUrl = chatItem.ShenMaTGInfo.ShenMaZNZXPage;
                     l.Visitor = strPvid_gdtvid;
                     l.Customername = "";
                     l.Sitename = swtSyncItem.UserID;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoShenMaTGServer.AddSearchShenMaTGConversion), l);
                     isok = true;
                 }
-                else if (chatItem.AppType == EnumAppType.TG360 && chatItem.GetTG360_SourceType() == Enum360TG.Enum360TGSourceType.Chat_360)
+                else if (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
                 {
                     // The id starts as null, so the check below always passes and the value always
                     // comes from the track entries.
@@ -249,11 +249,11 @@ namespace EllaTec.Bal
                         }
                     }
                     var b = new JObject();
-                    b[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
+                    b[TConstHelper.ReadApiAddVisitor__acount] = swtSyncItem.SwtName;
                     b[TConstHelper.ReadApiAddVisitor__todepart] = chatItem.GetCurrentDepartId();
                     b[TConstHelper.ReadApiAddVisitor__chatid] = chatItem.ChatId;
                     // The click id is read through the SouGouTG getter.
-                    b[TConstHelper.ReadApiAddConversion__clickid] = chatItem.GetSouGouTG_ClickId().ToString();
+                    b[TConstHelper.ReadApiAddConversion__clickid] = chatItem.SoGouTGInfo.SoGou_XRKID.ToString();
                     b[TConstHelper.ReadApiAddConversion__visitor] = strQihooId;
                     b[TConstHelper.ReadApiAddConversion__customername] = "";
                     b[TConstHelper.ReadApiAddVisitor__sitename] = swtSyncItem.UserID;
@@ -308,7 +308,7 @@ namespace EllaTec.Bal
                         }
                     }
                     var d = new JObject();
-                    d[TConstHelper.ReadApiAddVisitor__acount] = chatItem.GetSwtAccountName();
+                    d[TConstHelper.ReadApiAddVisitor__acount] = swtSyncItem.SwtName;
                     // This payload uses the DepartId and ChatId key constants, not the todepart
                     // and chatid keys of the other branches.
                     d[TConstHelper.ReadApiAddVisitor__DepartId] = chatItem.GetCurrentDepartId();
@@ -328,9 +328,9 @@ namespace EllaTec.Bal
                     ThreadPool.QueueUserWorkItem(new WaitCallback(DaoByteDanceServer.TransferVisitorToCS), d);
                     isok = true;
                 }
-                else if (chatItem.AppType == EnumAppType.QQAdvert && chatItem.GetTencentTG_SourceType() == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
+                else if (chatItem.AppType == EnumAppType.QQAdvert && chatItem.TencentTGInfo.SourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                 {
-                    var strPvid_gdtvid = (string)chatItem.GetTencentTG_Gdt_Vid();
+                    var strPvid_gdtvid = (string)chatItem.TencentTGInfo.Tencent_VID;
                     if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
@@ -350,16 +350,16 @@ namespace EllaTec.Bal
                             }
                         }
                     }
-                    var strTencentTG_GdtClickId = chatItem.GetTencentTG_GdtClickId();
-                    var strTencentTG_TencentAdvertiseSite = chatItem.GetTencentTG_TencentAdvertiseSite();
+                    var strTencentTG_GdtClickId = chatItem.TencentTGInfo.Tencent_XRKID;
+                    var strTencentTG_TencentAdvertiseSite = chatItem.TencentTGInfo.TencentChannelName;
                     // Unlike the queued branches, this call runs synchronously on this thread. An
                     // exception it throws turns into an error reply, and isok stays false.
                     DaoQQDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.ChatId, strTencentTG_TencentAdvertiseSite, strTencentTG_GdtClickId, strPvid_gdtvid, "");
                     isok = true;
                 }
-                else if (chatItem.AppType == EnumAppType.Bilibili && chatItem.GetBilibiliTG_SourceType() == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
+                else if (chatItem.AppType == EnumAppType.Bilibili && chatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                 {
-                    var strPvid_gdtvid = (string)chatItem.GetBilibiliTG_GdtVid();
+                    var strPvid_gdtvid = (string)chatItem.BilibiliTGInfo.Bilibili_VID;
                     if (strPvid_gdtvid.IsEmpty())
                     {
                         if (chatItem.SwtTrackInfos != null && chatItem.SwtTrackInfos.Count() > 0)
@@ -379,8 +379,8 @@ namespace EllaTec.Bal
                             }
                         }
                     }
-                    var strBilibiliTG_GdtClickId = chatItem.GetBilibiliTG_GdtClickId();
-                    var strBilibiliTG_BilibiliAdvertiseSite = chatItem.GetBilibiliTG_BilibiliAdvertiseSite();
+                    var strBilibiliTG_GdtClickId = chatItem.BilibiliTGInfo.Bilibili_XRKID;
+                    var strBilibiliTG_BilibiliAdvertiseSite = chatItem.BilibiliTGInfo.BilibiliChannelName;
                     // This is also synchronous and takes the same argument order as the Tencent
                     // call: site, click id, visitor id, and an empty last argument.
                     DaoBilibiliDuiHuaTuiGuang.OcpcTakeNewCustomerDo(swtSyncItem, chatItem.GetCurrentDepartId(), chatItem.ChatId, strBilibiliTG_BilibiliAdvertiseSite, strBilibiliTG_GdtClickId, strPvid_gdtvid, "");
@@ -390,29 +390,29 @@ namespace EllaTec.Bal
                 {
                     // The account name here comes from the site sync item, not the chat item.
                     // These calls run synchronously with false as the last flag.
-                    DaoDouYinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false);
+                    DaoDouYinKFZX.TakeNewCustomerDo(swtSyncItem.SwtName, chatItem.GetCurrentDepartId(), chatItem.SwtVisitorInfo.FirstURL, swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.KUAISHOU)
                 {
-                    DaoKuaiShouKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false);
+                    DaoKuaiShouKFZX.TakeNewCustomerDo(swtSyncItem.SwtName, chatItem.GetCurrentDepartId(), chatItem.SwtVisitorInfo.FirstURL, swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.JULIANG)
                 {
-                    DaoJuLiangZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), chatItem.SpecialProps.SpecialAd_SiteName, chatItem.SpecialProps.SpecialAd_Campaign, chatItem.SpecialProps.SpecialAd_Ad, swtSyncItem.UserID, false);
+                    DaoJuLiangZX.TakeNewCustomerDo(swtSyncItem.SwtName, chatItem.GetCurrentDepartId(), chatItem.SwtVisitorInfo.FirstURL, chatItem.SpecialProps.SpecialAd_SiteName, chatItem.SpecialProps.SpecialAd_Campaign, chatItem.SpecialProps.SpecialAd_Ad, swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.XIAOHS)
                 {
                     // This is the only branch that passes a fixed page-name string. Change it only
                     // together with whatever that value is matched against.
-                    DaoWeiXinKFZX_WX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false, "Page-05\\盟略-企业全托-小荷树");
+                    DaoWeiXinKFZX_WX.TakeNewCustomerDo(swtSyncItem.SwtName, chatItem.GetCurrentDepartId(), chatItem.SwtVisitorInfo.FirstURL, swtSyncItem.UserID, false, "Page-05\\盟略-企业全托-小荷树");
                     isok = true;
                 }
                 else if (chatItem.AppType == EnumAppType.WeChat)
                 {
-                    DaoWeiXinKFZX.TakeNewCustomerDo(swtSyncItem.GetSwtAccountName(), chatItem.GetCurrentDepartId(), chatItem.GetLandPage(), swtSyncItem.UserID, false);
+                    DaoWeiXinKFZX.TakeNewCustomerDo(swtSyncItem.SwtName, chatItem.GetCurrentDepartId(), chatItem.SwtVisitorInfo.FirstURL, swtSyncItem.UserID, false);
                     isok = true;
                 }
                 else
@@ -425,7 +425,7 @@ namespace EllaTec.Bal
                     {
                         // Each attempt overwrites msg. On final failure the reply carries the
                         // message from the fifth attempt.
-                        isok = DaoRobot.ToCustomer(swtSyncItem.GetSwtAccountName(), chatid, swtSyncItem.UserID, out msg);
+                        isok = DaoRobot.ToCustomer(swtSyncItem.SwtName, chatid, swtSyncItem.UserID, out msg);
                         if (isok)
                         {
                             break;
@@ -437,7 +437,7 @@ namespace EllaTec.Bal
             }
             catch (LrException lr)
             {
-                msg = lr.Msg;
+                msg = lr.Message;
             }
             catch (Exception ex)
             {

@@ -28,39 +28,39 @@ namespace EllaTec.Bal
             this.mainForm = parentForm;
             // 注册 C# 异步回调 JS 方法的方法
             this.AddFunction("setCrossSite").Execute += this.SetCrossSite;
-            this.AddFunction("getMsg").Execute += this.GetMsg;
-            this.AddFunction("getMsgInfo").Execute += this.GetMsgInfo;
-            this.AddFunction("recallMsg").Execute += this.RecallMsg;
-            this.AddFunction("isMaxMsg").Execute += this.IsMaxMsg;
-            this.AddFunction("getMaxMsg").Execute += this.GetMaxMsg;
-            this.AddFunction("isTopMsg").Execute += this.IsTopMsg;
-            this.AddFunction("sendMag").Execute += this.SendMag;
-            this.AddFunction("sendImg").Execute += this.SendImg;
-            this.AddFunction("sendFile").Execute += this.SendFile;
-            this.AddFunction("sendMixMsg").Execute += this.SendMixMsg;
-            this.AddFunction("updateMsgList").Execute += this.UpdateMsgList;
-            this.AddFunction("updateMsgListBig").Execute += this.UpdateMsgListBig;
-            this.AddFunction("sendEmailCode").Execute += this.SendEmailCode;
-            this.AddFunction("findPass").Execute += this.FindPass;
-            this.AddFunction("test").Execute += this.Test;
-            this.AddFunction("syncIpById").Execute += this.SyncIpById;
-            this.AddFunction("getFileBatchList").Execute += this.GetFileBatchList;
-            this.AddFunction("getTodoList").Execute += this.GetTodoList;
-            this.AddFunction("setMsgFaildById").Execute += this.SetMsgFaildById;
-            this.AddFunction("getLogInfo").Execute += this.GetLogInfo;
-            this.AddFunction("cancleUpLoadSend").Execute += this.CancleUpLoadSend;
-            this.AddFunction("cancleUpLoadSendById").Execute += this.CancleUpLoadSendById;
-            this.AddFunction("cancleDowload").Execute += this.cancleDowload;
-            this.AddFunction("cancleDowloadById").Execute += this.cancleDowloadById;
-            this.AddFunction("delFileByIp").Execute += this.DelFileByIp;
+            // handler stands nowhere: this.AddFunction("getMsg").Execute += this.GetMsg;
+            // handler stands nowhere: this.AddFunction("getMsgInfo").Execute += this.GetMsgInfo;
+            // handler stands nowhere: this.AddFunction("recallMsg").Execute += this.RecallMsg;
+            // handler stands nowhere: this.AddFunction("isMaxMsg").Execute += this.IsMaxMsg;
+            // handler stands nowhere: this.AddFunction("getMaxMsg").Execute += this.GetMaxMsg;
+            // handler stands nowhere: this.AddFunction("isTopMsg").Execute += this.IsTopMsg;
+            // handler stands nowhere: this.AddFunction("sendMag").Execute += this.SendMag;
+            // handler stands nowhere: this.AddFunction("sendImg").Execute += this.SendImg;
+            // handler stands nowhere: this.AddFunction("sendFile").Execute += this.SendFile;
+            // handler stands nowhere: this.AddFunction("sendMixMsg").Execute += this.SendMixMsg;
+            // handler stands nowhere: this.AddFunction("updateMsgList").Execute += this.UpdateMsgList;
+            // handler stands nowhere: this.AddFunction("updateMsgListBig").Execute += this.UpdateMsgListBig;
+            // handler stands nowhere: this.AddFunction("sendEmailCode").Execute += this.SendEmailCode;
+            // handler stands nowhere: this.AddFunction("findPass").Execute += this.FindPass;
+            // handler stands nowhere: this.AddFunction("test").Execute += this.Test;
+            // handler stands nowhere: this.AddFunction("syncIpById").Execute += this.SyncIpById;
+            // handler stands nowhere: this.AddFunction("getFileBatchList").Execute += this.GetFileBatchList;
+            // handler stands nowhere: this.AddFunction("getTodoList").Execute += this.GetTodoList;
+            // handler stands nowhere: this.AddFunction("setMsgFaildById").Execute += this.SetMsgFaildById;
+            // handler stands nowhere: this.AddFunction("getLogInfo").Execute += this.GetLogInfo;
+            // handler stands nowhere: this.AddFunction("cancleUpLoadSend").Execute += this.CancleUpLoadSend;
+            // handler stands nowhere: this.AddFunction("cancleUpLoadSendById").Execute += this.CancleUpLoadSendById;
+            // handler stands nowhere: this.AddFunction("cancleDowload").Execute += this.cancleDowload;
+            // handler stands nowhere: this.AddFunction("cancleDowloadById").Execute += this.cancleDowloadById;
+            // handler stands nowhere: this.AddFunction("delFileByIp").Execute += this.DelFileByIp;
             this.AddFunction("addCrossSite").Execute += this.AddCrossSite;
             this.AddFunction("getCrossSite").Execute += this.GetCrossSite;
             this.AddFunction("deleteCrossSite").Execute += this.DeleteCrossSite;
             this.AddFunction("openFileByPath").Execute += this.OpenFileByPath;
             this.AddFunction("openFieldByPath").Execute += this.OpenFieldByPath;
-            this.AddFunction("getTalkTree").Execute += (sender, e) => e.SetReturnValue(this.GetTalkTree(sender, e));
-            this.AddFunction("getEmojiPackageList").Execute += this.GetEmojiPackageList;
-            this.AddFunction("uploadFileByPath").Execute += this.UploadFileByPath;
+            // handler stands nowhere: this.AddFunction("getTalkTree").Execute += this.GetTalkTree;
+            // handler stands nowhere: this.AddFunction("getEmojiPackageList").Execute += this.GetEmojiPackageList;
+            // handler stands nowhere: this.AddFunction("uploadFileByPath").Execute += this.UploadFileByPath;
             this.AddFunction("getRobot").Execute += this.GetRobot;
             this.AddFunction("is64PlantForm").Execute += this.Is64PlantForm;
             this.AddFunction("getHeadPic").Execute += this.GetHeadPic;
@@ -70,6 +70,53 @@ namespace EllaTec.Bal
             this.AddFunction("sendMask").Execute += this.SendMask;
             this.AddFunction("UpdateTalkTxt").Execute += this.UpdateTalkTxt;
             this.AddFunction("getRemoteDesktopInClient").Execute += this.GetRemoteDesktopInClient;
+            // The handlers below stand in this class's pieces and had no page registration; each is put on the
+            // page like the others, under its own name with a small first letter.
+            this.AddFunction("addChangYongHuaTab").Execute += this.AddChangYongHuaTab;
+            this.AddFunction("changeCustomerLink").Execute += this.ChangeCustomerLink;
+            this.AddFunction("deleteChangYongHuaItem").Execute += this.DeleteChangYongHuaItem;
+            this.AddFunction("getChangYongHuaList").Execute += this.GetChangYongHuaList;
+            this.AddFunction("insertBiaoQing").Execute += this.InsertBiaoQing;
+            this.AddFunction("insertChatImage").Execute += this.InsertChatImage;
+            this.AddFunction("lockCustomer").Execute += this.LockCustomer;
+            this.AddFunction("openKeFuFailEndPage").Execute += this.OpenKeFuFailEndPage;
+            this.AddFunction("recordSearchHistory").Execute += this.RecordSearchHistory;
+            this.AddFunction("searchFiles").Execute += this.SearchFiles;
+            this.AddFunction("setChangYongHuaItem").Execute += this.SetChangYongHuaItem;
+            this.AddFunction("showFileProgress").Execute += this.ShowFileProgress;
+            this.AddFunction("upgradeWebLink").Execute += this.UpgradeWebLink;
+            this.AddFunction("nethelperSwitchSwtDisconnect").Execute += this.nethelperSwitchSwtDisconnect;
+            this.AddFunction("notifyChatListSwtMove").Execute += this.notifyChatListSwtMove;
+            this.AddFunction("notifyNethelperSubmitMessage").Execute += this.notifyNethelperSubmitMessage;
+            this.AddFunction("persistenceSwitchSwtVisitorLeave").Execute += this.persistenceSwitchSwtVisitorLeave;
+            this.AddFunction("syncSwtCrossSiteSync").Execute += this.syncSwtCrossSiteSync;
+            this.AddFunction("init").Execute += this.Init;
+            // The workers of the pieces, through the handlers of CefAsyncTalkTree.Handlers.cs.
+            this.AddFunction("loadTalkTree").Execute += this.JsLoadTalkTree;
+            this.AddFunction("loadOperatorStates").Execute += this.JsLoadOperatorStates;
+            this.AddFunction("getChatTree").Execute += this.JsGetChatTree;
+            this.AddFunction("getPageChatTree").Execute += this.JsGetPageChatTree;
+            this.AddFunction("setTransfer").Execute += this.JsSetTransfer;
+            this.AddFunction("setBdtgInviteAgentEvaluation").Execute += this.JsSetBdtgInviteAgentEvaluation;
+            this.AddFunction("searchUnamesMsgs").Execute += this.JsSearchUnamesMsgs;
+            this.AddFunction("getShieldChatList").Execute += this.JsGetShieldChatList;
+            this.AddFunction("delShieldChatList").Execute += this.JsDelShieldChatList;
+            this.AddFunction("configChange").Execute += this.JsConfigChange;
+            this.AddFunction("setAllSwtState").Execute += this.JsSetAllSwtState;
+            // The visitor-side handlers of CefAsyncTalkTree.2.cs, under their own names.
+            this.AddFunction("for_fk_isHTML5").Execute += this.for_fk_isHTML5;
+            this.AddFunction("for_fk_GetFanKuiBase64").Execute += this.for_fk_GetFanKuiBase64;
+            this.AddFunction("for_fk_GetMsgFillParmet").Execute += this.for_fk_GetMsgFillParmet;
+            this.AddFunction("for_fk_GetRecentChatCookie").Execute += this.for_fk_GetRecentChatCookie;
+            this.AddFunction("for_fk_GetData2Js").Execute += this.for_fk_GetData2Js;
+            this.AddFunction("for_fk_GetSearch2Js").Execute += this.for_fk_GetSearch2Js;
+            this.AddFunction("for_fk_GetVisitorListItem").Execute += this.for_fk_GetVisitorListItem;
+            this.AddFunction("for_fk_GetJiaoChengBase64").Execute += this.for_fk_GetJiaoChengBase64;
+            this.AddFunction("for_fk_GetBangZhuBase64").Execute += this.for_fk_GetBangZhuBase64;
+            this.AddFunction("for_fk_GetGongGaoBase64").Execute += this.for_fk_GetGongGaoBase64;
+            this.AddFunction("for_fk_GetTiShiBase64").Execute += this.for_fk_GetTiShiBase64;
+            this.AddFunction("for_fk_addUploadServerLogChat").Execute += this.for_fk_addUploadServerLogChat;
+            this.AddFunction("for_fk_GetFanKuiArrayJsons").Execute += this.for_fk_GetFanKuiArrayJsons;
             this.AddFunction("getIsFtpSend").Execute += (sender, e) =>
             {
                 try
@@ -101,9 +148,10 @@ namespace EllaTec.Bal
                 {
                     List<string> newIds = new List<string>();
                     JArray items = JArray.Parse(json);
-                    // The known ids are read once, before the loop. The match is exact and
+                    // The known ids (each chat's SessionID, the id the page knows it by) are read
+                    // once, before the loop. The match is exact and
                     // case-sensitive, so "A1" and "a1" count as different conversations.
-                    string[] existIds = AsApplication.ChatList.GetList().Select(x => x.ID).ToArray();
+                    string[] existIds = AsApplication.ChatList.GetList().Select(x => x.SessionID).ToArray();
                     foreach (JToken item in items)
                     {
                         string id = item.Value<string>("id");
@@ -127,12 +175,12 @@ namespace EllaTec.Bal
                             newIds.Add(id);
                         }
                     }
-                    // The tip appears only when at least one id is new, and one tip lists all of
-                    // them.
+                    // The tray tip (5 seconds) appears only when at least one id is new, and one
+                    // tip lists all of them.
                     if (newIds.Count > 0)
                     {
                         Console.WriteLine("本地没有的会话：" + JsonConvert.SerializeObject(newIds));
-                        this.mainForm.ShowTips("发现新会话：" + BelnoRix.ToListString(newIds, ",") + "，请刷新会话列表", "提示");
+                        this.mainForm.ShowBalloonTipDelegate(5, "发现新会话：" + BelnoRix.ToListString(newIds, ",") + "，请刷新会话列表");
                     }
                 }
             }

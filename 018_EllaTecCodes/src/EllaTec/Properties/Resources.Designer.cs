@@ -423,4 +423,78 @@ public class Resources {
             return "#BaiduRobotBaiduZhiKa009_06ChongZhiZhuJi";
         }
     }
+    /// <summary>
+    ///   查找 System.Drawing.Icon 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Icon evmelio_logo {
+        get {
+            object obj = ResourceManager.GetObject("evmelio_logo", resourceCulture);
+            return ((global::System.Drawing.Icon)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找 System.Drawing.Icon 类型的本地化资源。
+    /// </summary>
+    public static global::System.Drawing.Icon selritra_logo {
+        get {
+            object obj = ResourceManager.GetObject("selritra_logo", resourceCulture);
+            return ((global::System.Drawing.Icon)(obj));
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 TrackDirectVisit 的本地化字符串。
+    /// </summary>
+    public static string TrackDirectVisit {
+        get {
+            return ResourceManager.GetString("TrackDirectVisit", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 TrackLinkVisit 的本地化字符串。
+    /// </summary>
+    public static string TrackLinkVisit {
+        get {
+            return ResourceManager.GetString("TrackLinkVisit", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 TrackNoKeyword 的本地化字符串。
+    /// </summary>
+    public static string TrackNoKeyword {
+        get {
+            return ResourceManager.GetString("TrackNoKeyword", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 TrackPageVisit 的本地化字符串。
+    /// </summary>
+    public static string TrackPageVisit {
+        get {
+            return ResourceManager.GetString("TrackPageVisit", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 TrackSearchFormat 的本地化字符串。
+    /// </summary>
+    public static string TrackSearchFormat {
+        get {
+            return ResourceManager.GetString("TrackSearchFormat", resourceCulture);
+        }
+    }
+    
+    /// <summary>
+    ///   查找类似 TrackStayTimeFormat 的本地化字符串。
+    /// </summary>
+    public static string TrackStayTimeFormat {
+        get {
+            return ResourceManager.GetString("TrackStayTimeFormat", resourceCulture);
+        }
+    }
+    
 }

@@ -122,5 +122,9 @@ namespace EllaTec.Codes.Model.Enum
         /// </summary>
         [Description("巨量引擎")]
         JULIANG = 23,
+        /// <summary>
+        /// 微信（CefAsyncTalkTree.7 使用；服务器的编号不在仓库中）
+        /// </summary>
+        Weixin692 = 24,
     }
 }

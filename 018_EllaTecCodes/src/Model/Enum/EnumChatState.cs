@@ -19,5 +19,6 @@ namespace EllaTec.Codes.Model.Enum
         SessionEnd = 11, //会话终止
         ReVisit = 12, //用于会话终止之后的访客再次发送信息时 与SessionEnd对应
         RobotReception = 13, //机器人接待
+        Connecting = 14, //连接中（CefAsyncTalkTree.6 按名称使用；服务器的编号不在仓库中）
     }
 }

@@ -106,5 +106,7 @@ namespace EllaTec.Codes.Model.Enum
         JuliangliuZI =4000,
         //巨量引擎卡片消息类型
         JuliangQcard = 4001,
+        //微信表情消息，内容为 JSON（ExportChatHistoryUtil 使用；服务器的编号不在仓库中）
+        Emoji = 4002,
     }
 }

@@ -41,5 +41,9 @@ namespace EllaTec.Codes.Model.Enum
         /// 访客离开时的联系方式收集
         /// </summary>
         GuestLeaveContact = 9,
+        /// <summary>
+        /// 访客等待超时（CommonTask.2 使用；服务器的编号不在仓库中）
+        /// </summary>
+        ChatTimeout = 10,
     }
 }

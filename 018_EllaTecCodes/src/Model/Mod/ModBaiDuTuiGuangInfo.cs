@@ -311,7 +311,7 @@ namespace EllaTec.Codes.Model.Mod
                 if (arrBaiduInfo.Length > 2)
                 {
                     strChannelType = HttpUtility.UrlDecode(arrBaiduInfo[2]);//渠道类型
-                    if (EllaTec.Codes.Common.BelnoRix.IsNotEmpty(strChannelType)) { ChannelType = PeldetraManager.GetPeldetraVisitorChannel(strChannelType); }
+                    if (BelnoRix.IsNotEmpty(strChannelType)) { ChannelType = PeldetraManager.GetPeldetraVisitorChannel(strChannelType); }
                 }
                 if (arrBaiduInfo.Length > 3)
                 {

@@ -6,6 +6,11 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public partial class ModBaiduRobotInfoItem
     {
+        /// <summary>机器人图片地址（自定义图片含 "/servlet/LongJpgPicManager"）</summary>
+        public string Url { get; set; } = "";
+        /// <summary>科技人员录入的智能客服机器人是否允许发布</summary>
+        public bool IsCanRelease { get; set; }
+
         public ModBaiduRobotInfoItem()
         {
             isallowkfmsg = true;

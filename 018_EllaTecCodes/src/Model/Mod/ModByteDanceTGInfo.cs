@@ -12,6 +12,14 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public partial class ModByteDanceTGInfo : BaseChannelTG
     {
+        public bool IsTGRobot { get; set; }
+        /// <summary>机器人先对该访客说话时为 1</summary>
+        public int bIsRobotVisitorFirstChat { get; set; }
+        /// <summary>一分钟窗口打开时为 1</summary>
+        public int IsOneMin { get; set; }
+        /// <summary>一分钟窗口的开始时间</summary>
+        public DateTime tOneMinTime { get; set; } = DateTime.MinValue;
+
         #region 建站全字段数据
 
         /// <summary>

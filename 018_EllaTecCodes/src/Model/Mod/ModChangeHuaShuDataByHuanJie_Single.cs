@@ -42,8 +42,8 @@ namespace EllaTec.Codes.Model.Mod
 
 
         /// <summary>
-        /// Cast to EnumChangeHuanJieMode when building the result, so it should hold a value of
-        /// that enum.
+        /// Holds a ChangeHuaShuHuanJieModeEnum value (ModChatItem.BuildChangeHuaShuDataByHuanJie_Single
+        /// stores it as int).
         /// </summary>
         public int ChangeHuanJieMode;
 
@@ -118,6 +118,16 @@ namespace EllaTec.Codes.Model.Mod
         /// 当前机器人使用的话术数据信息
         /// </summary>
         public ModTuoGuanRobotCurrentUseHuaShuInfo CurrentUseHuaShuInfo;
+
+        /// <summary>
+        /// 生成时机器人秒答(FAQ)回复的消息数
+        /// </summary>
+        public int ChatRobotFaqCount;
+
+        /// <summary>
+        /// 当前的接收到的访客发言 是否已经被通过其他方式回复过 如 人工应答 会话超时 自动回复的关键词匹配
+        /// </summary>
+        public bool IsCurrentDealHasResponsedMsgData;
 
     }
 }

@@ -52,7 +52,7 @@ namespace EllaTec.Codes.Model.Mod
                         lastmsg = "您有一份电话留言！";
                         return;
                     }
-                    lasttime = lastmsgitem.CreateTime.ToString("HH:mm");
+                    lasttime = lastmsgitem.MsgTime.ToString("HH:mm");
                     var fromtype = (EnumMsgType)lastmsgitem.MsgType;
 
 #region 消息类型

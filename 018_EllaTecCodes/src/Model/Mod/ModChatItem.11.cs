@@ -29,8 +29,8 @@ namespace EllaTec.Codes.Model.Mod
 
             try
             {
-                cname = SwtVisitorInfo.cname;
-                visitorName = SwtVisitorInfo.VisitorName;
+                cname = SwtVisitorInfo.CName;
+                visitorName = SwtVisitorInfo.CName;
 
                 if (Status == EnumChatState.OoChating)
                 {
@@ -40,19 +40,19 @@ namespace EllaTec.Codes.Model.Mod
                         // never returns an empty array, so for "ab-cd" this gives "ab", and a
                         // cname with no '-' comes back unchanged. The empty catch covers a null
                         // cname, which leaves the unsplit value in place.
-                        cname = SwtVisitorInfo.cname.Split(new char[] { '-' })[0];
+                        cname = SwtVisitorInfo.CName.Split(new char[] { '-' })[0];
                     }
                     catch
                     { }
                 }
 
                 //优先使用自动分配里面的一些属性信息
-                ModVisitorArchivesItem archivesItem = (ModVisitorArchivesItem)AsApplication.VisitorArchivesList.FindItem(visitorName);
+                ModVisitorArchivesItem archivesItem = AsApplication.VisitorArchivesList.Get(visitorName);
                 // An archive entry with a non-empty VisitorName is preferred over the live alias.
                 // On this branch the Senderalias prefix is never applied.
-                if (archivesItem != null && !string.IsNullOrEmpty(archivesItem.VisitorName))
+                if (archivesItem != null && !string.IsNullOrEmpty(archivesItem.Name))
                 {
-                    orinameStr = archivesItem.VisitorName;
+                    orinameStr = archivesItem.Name;
 
                     if (AppType == EnumAppType.WeChat)
                     {
@@ -136,10 +136,10 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // The extend info is space-separated. Field 1, when present and non-empty, holds
                 // the encoded visitor name.
-                string[] tempstring = GetExtendInfo(SwtVisitorInfo).Split(new char[] { ' ' });
+                string[] tempstring = SwtVisitorInfo.visitorinfoextend.Split(new char[] { ' ' });
                 if (tempstring.Length > 1 && !string.IsNullOrEmpty(tempstring[1]))
                 {
-                    string name = DecodeField(tempstring[1]);
+                    string name = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(tempstring[1]));
                     string[] names = name.Split(new char[] { ',' });
                     if (names.Length > 1)
                     {
@@ -150,18 +150,18 @@ namespace EllaTec.Codes.Model.Mod
 
                     // For non-managers holding purview k29 the name is blanked, so only the fixed
                     // prefix and Cid remain.
-                    if (!IsManager(swtItem) && HasPurview(swtItem, EnumOperatorPurview.k29))
+                    if (!swtItem.IsManager && EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(swtItem, EnumOperatorPurview.k29))
                     {
                         name = "";
                     }
 
-                    SetCnName(SwtVisitorInfo, name + EncryptManager.DZEncode_base64_24(101484) + Cid.ToString());
+                    SwtVisitorInfo.CName = (name + EncryptManager.DZEncode_base64_24(101484) + Cid.ToString());
                 }
                 else
                 {
                     // With no usable name field the result is the same as a blanked name: the
                     // prefix followed by Cid.
-                    SetCnName(SwtVisitorInfo, EncryptManager.DZEncode_base64_24(101484) + Cid.ToString());
+                    SwtVisitorInfo.CName = (EncryptManager.DZEncode_base64_24(101484) + Cid.ToString());
                 }
             }
             catch (Exception ex)
@@ -179,17 +179,17 @@ namespace EllaTec.Codes.Model.Mod
         {
             string outtempString = "";
 
-            string[] tempstring = GetUrlInfo(SwtVisitorInfo).Split(new char[] { ' ' });
+            string[] tempstring = SwtVisitorInfo.visitorinfoextend.Split(new char[] { ' ' });
             // At least 7 space-separated fields are required; with fewer, an empty string is
             // returned. Only field 0, the encoded URL, is used.
             if (tempstring.Length >= 7)
             {
-                string url = DecodeField(tempstring[0]);
+                string url = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(tempstring[0]));
                 if (!string.IsNullOrEmpty(url))
                 {
                     // For BDTG chats coming from BaiduBox, URLs recognised by IsBaiduBoxUrl are
                     // hidden and returned as empty.
-                    if (AppType == EnumAppType.BDTG && BaiduTuiGuangInfo.BdtgSourceType == EnumBdtgSourceType.BaiduBox && IsBaiduBoxUrl(url))
+                    if (AppType == EnumAppType.BDTG && BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.BaiduBox && IsBaiduBoxUrl(url))
                     {
                         url = string.Empty;
                     }
@@ -213,12 +213,12 @@ namespace EllaTec.Codes.Model.Mod
             // The leaving flag and time are set before the try blocks, so they are recorded even
             // if both sends fail.
             IsLeavingPhone = true;
-            SetLeavingPhoneTime(RobotHuaShuInfo, DateTime.Now);
+            PhoneTime = DateTime.Now;
 
             try
             {
                 bool haveAfterSales = false;
-                if (IsCustomApp(AppID))
+                if (LORRARIABusinessUtil.IsSiteMatch(AppID))
                 {
                     haveAfterSales = LORRARIABusinessUtil.UserIds.Contains(AppUserId);
                 }
@@ -227,7 +227,7 @@ namespace EllaTec.Codes.Model.Mod
                 // LORRARIA user list.
                 if (haveAfterSales)
                 {
-                    Step1_HandleTurnon(kind, sessionId, text, time);
+                    LORRARIABusinessUtil.VisirorLeavingPhone(kind, sessionId, text, time);
                 }
             }
             catch (Exception ex)
@@ -240,7 +240,7 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // This call sits in its own try, so a failure in the custom step above cannot stop
                 // the general leaving message.
-                SendLeavingPhoneMessage(swtItem, this, kind, sessionId, text, time);
+                EllaTec.Codes.Dal.DaoServiceCenter.SendChatGetContactInfoNotice(swtItem, this, kind, sessionId, text, time);
             }
             catch (Exception ex)
             {
@@ -465,7 +465,7 @@ namespace EllaTec.Codes.Model.Mod
                 else if (ShenMaTGManage.IsShenMaTGVisitor(SwtVisitorInfo.VisitorID, SessionID))
                 {
                     //SHENMA
-                    isAllow = DaoShenMaTGServer.IsAllowKFAutoMsgCheck(this);
+                    isAllow = Dao360TGServerPlus.IsAllowKFAutoMsgCheck(this);
                     message = "SHENMA横幅不允许自动回复商家消息";
                 }
                 else if (Dao360TGServerPlus.Is360TGVisitor_360ChatNew(this))

@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Model.Mod
                     // limit, so its notice is the one returned when both are reached.
                     if (flag && pressCountWXOneDay > 0)
                     {
-                        int countWX = AsApplication.ChatList.GetCountByExpression<ModChatItem>(x =>
+                        int countWX = AsApplication.ChatList.GetCountByExpression(x =>
                             ((int)x.Status == 5 || (int)x.Status == 8)
                             && (x.RobotChatFenPeiKindType == "8" || x.RobotChatFenPeiKindType == "28")
                             && x.Operator == swtItem.UserID
@@ -68,7 +68,7 @@ namespace EllaTec.Codes.Model.Mod
                     // or less means no TG limit.
                     if (flag && pressCountTGOneDay > 0)
                     {
-                        int countTG = AsApplication.ChatList.GetCountByExpression<ModChatItem>(x =>
+                        int countTG = AsApplication.ChatList.GetCountByExpression(x =>
                             ((int)x.Status == 5 || (int)x.Status == 8)
                             && x.Operator == swtItem.UserID
                             && x.AppID == swtItem.SiteId
@@ -102,7 +102,7 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // Only messages with IsFaq equal to 1 are counted. If counting fails, the result
                 // is 0.
-                msgCount = this.MsgList.GetCount(x => x.IsFaq == 1);
+                msgCount = this.MsgList.GetCountByWhere((Func<ModChatMsgItem, bool>)(x => x.IsFaq == 1));
             }
             catch (Exception) { }
             count = msgCount;
@@ -121,24 +121,24 @@ namespace EllaTec.Codes.Model.Mod
             try
             {
                 var resultEntity = new ModChangeHuaShuDataByHuanJie_Single();
-                resultEntity.IsHasResetHuaShuStepIndex = isHasResetHuaShuStepIndex;
+                resultEntity.IsHasDealResetHuaShuStepIndex = isHasResetHuaShuStepIndex;
                 // This is the FAQ-answered message count at the moment of building, not a live
                 // value.
                 resultEntity.ChatRobotFaqCount = GetChatShellMessageReceiveCount();
-                resultEntity.VisitorLastWordTime = this.VisitorLastWordTime;
-                resultEntity.ChangeHuaShuHuanJieMode = (int)changeHuaShuHuanJieMode;
-                resultEntity.SendTGRobotStepType = (int)sendTGRobotStepType;
-                resultEntity.CurrentUseHualShuDataID = currentUseHuaShuDataID;
-                resultEntity.FirstChatSessionid = this.SessionID;
+                resultEntity.LastVisitorMsgTime = this.VisitorLastWordTime;
+                resultEntity.ChangeHuanJieMode = (int)changeHuaShuHuanJieMode;
+                resultEntity.ChangeHuanJieKind = (int)sendTGRobotStepType;
+                resultEntity.CurrentUseHuaShuDataID = currentUseHuaShuDataID;
+                resultEntity.VisitorSID = this.SessionID;
                 resultEntity.VisitorMsg = visitorMsg;
                 resultEntity.IsCurrentDealHasResponsedMsgData = isCurrentDealHasResponsedMsgData;
-                resultEntity.VisitorID = this.SwtVisitorInfo.VisitorID;
+                resultEntity.VisitorCID = this.SwtVisitorInfo.VisitorID;
 
                 return resultEntity;
             }
             catch (Exception ex)
             {
-                ErrorLog.AddErrorLog(ex, strLog: "" + "SessionID = " + this.SessionID + "&VisitorID = " + this.SwtVisitorInfo.VisitorID + "");
+                ErrorLog.AddErrorLog(ex, position: "" + "SessionID = " + this.SessionID + "&VisitorID = " + this.SwtVisitorInfo.VisitorID + "");
                 // Callers receive null on any failure and must check for it.
                 return null;
             }
@@ -149,9 +149,9 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         private bool CheckIsVisitorTokenIsValid(Token token)
         {
-            // Both sides must match: the sender must be this chat's AppID and the receiver its TG
-            // id.
-            return token.FromUser == this.AppID && token.ToUser == this.TencentTGInfo.TgId;
+            // Both sides must match: the token's site must be this chat's AppID and its account
+            // the chat's Tencent advertiser id.
+            return token.Swt_ID == this.AppID && token.Account_ID == this.TencentTGInfo.TencentAduserid;
         }
     }
 }

@@ -54,7 +54,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             // Both arguments must be strings or null. How null is handled is left to
             // ConvertTo.Contains.
-            return EllaTec.Codes.Common.ConvertTo.Contains((string)text, (string)value);
+            return ObdaNor.ConvertTo.Contains((string)text, (string)value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

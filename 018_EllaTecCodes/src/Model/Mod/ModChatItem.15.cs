@@ -167,7 +167,7 @@ namespace EllaTec.Codes.Model.Mod
         /// <summary>
         /// 访客发送聊天信息的详细 *只能(AddVisitMsgTotalCount 调用)
         /// </summary>
-        public DataTable VisitorMsgList = EllaTec.Codes.Common.ChatManager.TableChatMsg.Clone();
+        public DataTable VisitorMsgList = new DataTable { Columns = { "ResponseTime" } };
 
         /// <summary>
         /// 是否是过期过期连线池访客即客服过期自动脱线接待访客
@@ -193,6 +193,8 @@ namespace EllaTec.Codes.Model.Mod
         /// 论坛推广到的之前的来源站点来路国家地区
         /// </summary>
         public string BBPBeforeActiveAddrRegion = "";
+
+        private bool _isSwtAppraiseCustomer;
 
         /// <summary>
         /// 判断访客是否属于邀请评价访客对象集合

@@ -8,6 +8,22 @@ namespace EllaTec.Codes.Model.Mod;
 
 public partial class ModChatItem
 {
+	// The backing fields of the properties below (their declarations were lost in the decompile).
+	private Dictionary<string, string> JHQDVKSYCf;
+	private ConcurrentDictionary<string, JToken> hnKDsCetuj;
+	private ConcurrentBag<ModSwtHeartbeatMessageItem> t0nD84IxTL;
+	private bool kepDJnmLbf;
+	/// <summary>Why IsShowChat last hid the chat (written by the IsShowChat overload by ref).</summary>
+	private string AxZDZbyVZo;
+	private ModBaiduRobotInfoItem rLoD5XXxHE;
+	private string KYuDASvbMR;
+	private string oOvDdXaRwr;
+	private DateTime? HP4DG4E7Y7;
+	private ModelQuDaoRobotInfoItem uikDu80K0n;
+	private string gErDiuI3Th;
+	private string VRQD6StOgd;
+	private bool dXFDQgt3WV;
+
 	public Dictionary<string, string> DingZhiDictionary
 	{
 		[CompilerGenerated]
@@ -71,7 +87,7 @@ public partial class ModChatItem
 				// visitor, session, operator and status but an empty last field.
 				if (string.IsNullOrEmpty(AxZDZbyVZo))
 				{
-					Enterprise.Log("QQ 分析 ModChatItem.IsVisibleOnTalkTree " + SwtVisitorInfo.UId + "|" + SessionID + "|" + Operator + "|" + Status + "|" + AxZDZbyVZo);
+					EllaTec.Codes.Common.ErrorLog.AddLogOneDay("QQ 分析 ModChatItem.IsVisibleOnTalkTree " + SwtVisitorInfo.VisitorID + "|" + SessionID + "|" + Operator + "|" + Status + "|" + AxZDZbyVZo);
 				}
 				// Cleared on every hide, so a value left by an earlier IsShowChat call never
 				// carries over to the next visible-to-hidden change.

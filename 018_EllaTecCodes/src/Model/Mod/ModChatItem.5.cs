@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Model.Mod
                 // When the caller passes no client, the client logged in with this conversation's
                 // AppID and AppUserId is used.
                 if(swtItem ==null)
-                    swtItem = AsApplication.SwtTaskList.GetOneWhere(o => o.AppID == this.AppID && o.User == this.AppUserId);
+                    swtItem = AsApplication.SwtTaskList.Get(this.AppID, this.AppUserId);
                 
                 // This is the only null check on swtItem. Every later step, including the null
                 // checks repeated in the channel switch, relies on it being non-null.
@@ -155,7 +155,7 @@ namespace EllaTec.Codes.Model.Mod
                                         {
                                             stateCode = 5;
                                         }
-                                        else if (AsApplication.SwtTaskList.GetOneWhere(o => o.AppID == this.AppID && o.User == this.Operator) == null)
+                                        else if (AsApplication.SwtTaskList.Get(this.AppID, this.Operator) == null)
                                         {
                                             stateCode = 1;
                                         }
@@ -261,7 +261,7 @@ namespace EllaTec.Codes.Model.Mod
                             {
                                 list2.AddRange(swtItem.SwtLoginResult.OwnerDomains);
                             }
-                            else if (swtItem.SwtLoginResult.OwnerDomains != null && swtItem.SwtLoginResult.OwnerDomains.Length>0)
+                            else if (swtItem.SwtLoginResult.OwnerDomains != null && swtItem.SwtLoginResult.OwnerDomains.Count>0)
                             {
                                 list2.AddRange(swtItem.SwtLoginResult.OwnerDomains);
                             }
@@ -282,7 +282,7 @@ namespace EllaTec.Codes.Model.Mod
                                     // Only the most recent track entry by Time is tested. The
                                     // match is a plain substring test of each domain inside that
                                     // URL.
-                                    if (this.SwtTrackInfos.OrderByDescending(o => o.Time).First().Url.Contains(item))
+                                    if (this.SwtTrackInfos.OrderByDescending(o => o.MsgTimestemp).First().PageUrl.Contains(item))
                                     {
                                         isThinkOwner = true;
                                         break;
@@ -298,7 +298,7 @@ namespace EllaTec.Codes.Model.Mod
                                     {
                                         if (this.BaiduTuiGuangInfo != null)
                                         {
-                                            if (BaiduTuiGuangInfo.getAttrOfBaiduAppId().IsNotNullOrEmpty())
+                                            if (BaiduTuiGuangInfo.getAttrOfBaiduAppId().IsNotEmpty())
                                             {
                                                 isBaiduBox = true;
                                             }
@@ -318,7 +318,7 @@ namespace EllaTec.Codes.Model.Mod
                                 // When there are owner domains but no track, the conversation is
                                 // refused unless it is a BDTG visitor whose source type is
                                 // BaiduBox.
-                                if (AppType != EnumAppType.BDTG || BaiduTuiGuangInfo == null || BaiduTuiGuangInfo.getBdtgSourceType() != EnumBdtgSourceType.BaiduBox)//如果是百度问一问的访客,则这里不处理,直接放通
+                                if (AppType != EnumAppType.BDTG || BaiduTuiGuangInfo == null || BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.BaiduBox)//如果是百度问一问的访客,则这里不处理,直接放通
                                 {
                                     logMsg = "不存在访问来路";
                                     return false;
@@ -341,7 +341,7 @@ namespace EllaTec.Codes.Model.Mod
                     //会话搜索框中非当前会话客户的判断
                     if (AsApplication.TalkPageSearchSessionKey != null && AsApplication.TalkPageSearchSessionKey.IsNotEmpty() &&
                         !this.GetCName().Contains(AsApplication.TalkPageSearchSessionKey) &&
-                        !this.SwtVisitorInfo.getCName().Contains(AsApplication.TalkPageSearchSessionKey) &&
+                        !this.SwtVisitorInfo.CName.Contains(AsApplication.TalkPageSearchSessionKey) &&
                         !this.MsgList.IsContainsSearchKey(AsApplication.TalkPageSearchSessionKey) &&
                         !this.SwtVisitorInfo.CustomID.Equals(AsApplication.TalkPageSearchSessionKey))
                     {
@@ -352,7 +352,7 @@ namespace EllaTec.Codes.Model.Mod
                         // Track URLs are searched only for SWT, for BDTG visitors that are not
                         // BaiduBox, and for the Sogou, Ali OCPC and 360 promotion channels.
                         if ((AppType == EnumAppType.SWT ||
-                            (  AppType ==EnumAppType.BDTG && (BaiduTuiGuangInfo  ==null ||(BaiduTuiGuangInfo !=null &&   BaiduTuiGuangInfo.getBdtgSourceType() != EnumBdtgSourceType.BaiduBox ))) ||
+                            (  AppType ==EnumAppType.BDTG && (BaiduTuiGuangInfo  ==null ||(BaiduTuiGuangInfo !=null &&   BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.BaiduBox ))) ||
                             (AppType  ==EnumAppType.SouGouTG ||AppType ==EnumAppType.ALiOcpcTG ||AppType ==EnumAppType.TG360)
                             ) 
                             && this.SwtTrackInfos != null && this.SwtTrackInfos.Count > 0)
@@ -363,19 +363,19 @@ namespace EllaTec.Codes.Model.Mod
                             // which use Contains.
                             foreach (var item in this.SwtTrackInfos)
                             {
-                                if (item.getVisitUrl() != null)
+                                if (item.PageUrl != null)
                                 {
-                                    if (item.getVisitUrl().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                    if (item.PageUrl.Equals(AsApplication.TalkPageSearchSessionKey) ||
                                         item.PageUrl.Equals(AsApplication.TalkPageSearchSessionKey))
                                     {
                                         isContainTrackKeyword = true;
                                         break;
                                     }
                                 }
-                                if (item.getSrcRef() != null)
+                                if (item.PageReferrer != null)
                                 {
-                                    if (item.getSrcRef().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                        item.SrcRef.Equals(AsApplication.TalkPageSearchSessionKey))
+                                    if (item.PageReferrer.Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                        item.PageReferrer.Equals(AsApplication.TalkPageSearchSessionKey))
                                     {
                                         isContainTrackKeyword = true;
                                         break;
@@ -412,10 +412,10 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         if (!isContainTrackKeyword)
                         {
-                            // As a last resort, the visitor archive passes when its KeyName
+                            // As a last resort, the visitor archive passes when its Name
                             // contains the search key as a substring.
-                            var visitorArchivesItem = AsApplication.VisitorArchivesList.GetOneByCustomId(this.SwtVisitorInfo.CustomID);
-                            if (!(visitorArchivesItem != null && visitorArchivesItem.KeyName.IsNotNullOrEmpty() && visitorArchivesItem.KeyName.Contains(AsApplication.TalkPageSearchSessionKey)))
+                            var visitorArchivesItem = AsApplication.VisitorArchivesList.Get(this.SwtVisitorInfo.CustomID);
+                            if (!(visitorArchivesItem != null && visitorArchivesItem.Name.IsNotEmpty() && visitorArchivesItem.Name.Contains(AsApplication.TalkPageSearchSessionKey)))
                             {
                                 logMsg = string.Format("搜索条件:{0}不存在于当前会话中,不允许接待", AsApplication.TalkPageSearchSessionKey);
                                 return false;
@@ -427,17 +427,17 @@ namespace EllaTec.Codes.Model.Mod
                     // written is refused. Leave-message, white-screen and telephone entries do not
                     // count as a reply.
                     if (AppConfigClass.
-                        GetBooleanItemPropertyValue(AsApplication.UserInfo.FilePathOfAppConfig.CustomerServerConfigPath,
+                        GetBooleanItemPropertyValue(AsApplication.UserInfo.AccountUserID,
                         "IsOpenFilterInSessionFromMessage",
                         EnumAppConfigNodeType.SessionFilter))
                     {
                         // Every message source other than the four listed counts as a reply here,
                         // including agent and system sources.
-                        if (MsgList.GetCountByWhere((o) =>
+                        if (MsgList.GetCountByWhere((Func<ModChatMsgItem, bool>)((o) =>
                         {
                             return o.MsgSource != EnumMsgSource.Visitor && o.MsgSource != EnumMsgSource.LeaveMsg &&
-                            o.MsgSource != EnumMsgSource.LeaveWhiteScreen && o.MsgSource != EnumMsgSource.LeaveTelephone;
-                        }) == 0)
+                            o.MsgSource != EnumMsgSource.VisotorInfoCaiji && o.MsgSource != EnumMsgSource.LeaveTelephone;
+                        })) == 0)
                         {
                             logMsg = "IsOpenFilterInSessionFromMessage";
                             return false;
@@ -462,7 +462,7 @@ namespace EllaTec.Codes.Model.Mod
                                     logMsg = "客户端不存在";
                                     return false;
                                 }
-                                if (!swtItem.SwtFunctionAuthList.CheckCzWithOptPower(EnumSwtFunctionAuth.WeiBo))
+                                if (!swtItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiBo))
                                 {
                                     logMsg = "客户端无微博小程序的坐席接待权限,请联系管理员开通~";
                                     return false;
@@ -482,7 +482,7 @@ namespace EllaTec.Codes.Model.Mod
                                     logMsg = "客户端不存在";
                                     return false;
                                 }
-                                if (!swtItem.SwtFunctionAuthList.CheckCzWithOptPower(EnumSwtFunctionAuth.QuickApp))
+                                if (!swtItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.QuickApp))
                                 {
                                     logMsg = "客户端无轻应用小程序的坐席接待权限,请联系管理员开通~";
                                     return false;
@@ -496,7 +496,7 @@ namespace EllaTec.Codes.Model.Mod
                                     logMsg = "客户端不存在";
                                     return false;
                                 }
-                                if (!swtItem.SwtFunctionAuthList.CheckCzWithOptPower(EnumSwtFunctionAuth.WeiXinXiaoChengXu))
+                                if (!swtItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiXinXiaoChengXu))
                                 {
                                     logMsg = "客户端无微信新小程序的坐席接待权限,请联系管理员开通~";
                                     return false;
@@ -510,7 +510,7 @@ namespace EllaTec.Codes.Model.Mod
                                     logMsg = "客户端不存在";
                                     return false;
                                 }
-                                if (!swtItem.SwtFunctionAuthList.CheckCzWithOptPower(EnumSwtFunctionAuth.BaiDuXiaoChengXu))
+                                if (!swtItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.BaiDuXiaoChengXu))
                                 {
                                     logMsg = "客户端无百度小程序的坐席接待权限,请联系管理员开通~";
                                     return false;
@@ -529,7 +529,7 @@ namespace EllaTec.Codes.Model.Mod
                                     logMsg = "客户端不存在";
                                     return false;
                                 }
-                                if (!swtItem.SwtFunctionAuthList.CheckCzWithOptPower(EnumSwtFunctionAuth.Robot))
+                                if (!swtItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot))
                                 {
                                     logMsg = "客户端无机器人坐席接待权限,请联系管理员开通~";
                                     return false;
@@ -544,7 +544,7 @@ namespace EllaTec.Codes.Model.Mod
                                     logMsg = "客户端不存在";
                                     return false;
                                 }
-                                if (!swtItem.SwtFunctionAuthList.CheckCzWithOptPower(EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu))
+                                if (!swtItem.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu))
                                 {
                                     logMsg = "客户端无今日头条/抖音 小程序的坐席接待权限,请联系管理员开通~";
                                     return false;
@@ -595,7 +595,7 @@ namespace EllaTec.Codes.Model.Mod
                         #endregion
 
                         #region 微信消息过滤
-                        if (AppType == EnumAppType.WeChat && AsApplication.SystemSettingInfo.WeChatMsgFilter.IsNotNullOrEmpty())
+                        if (AppType == EnumAppType.WeChat && AsApplication.SystemSettingInfo.WeChatMsgFilter.IsNotEmpty())
                         {
                             // Each option word maps to one marker content: msg, robot, wait,
                             // chating and terminated map to markers 1 to 5. Unknown words are
@@ -646,7 +646,7 @@ namespace EllaTec.Codes.Model.Mod
                         #endregion
 
                         #region 抖音客服过滤
-                        if (AppType == EnumAppType.DouYinKF && AsApplication.SystemSettingInfo.DouYinKFMsgFilter.IsNotNullOrEmpty())
+                        if (AppType == EnumAppType.DouYinKF && AsApplication.SystemSettingInfo.DouYinKFMsgFilter.IsNotEmpty())
                         {
                             // Each DouYinKF option is an independent veto, checked in the order
                             // the options appear in the setting. The first one that applies
@@ -727,7 +727,7 @@ namespace EllaTec.Codes.Model.Mod
                         #region 快手消息过滤
                         // The KuaiShou and JuLiang filters recognise only the msg option. Their
                         // messages are compared as raw content strings against a single marker.
-                        if (AppType == EnumAppType.KUAISHOU && AsApplication.SystemSettingInfo.KuaiShouMsgFilter.IsNotNullOrEmpty())
+                        if (AppType == EnumAppType.KUAISHOU && AsApplication.SystemSettingInfo.KuaiShouMsgFilter.IsNotEmpty())
                         {
                             var kuaiShouFilterStr = new List<string>() { "KuaiShouFilter" };
                             var kuaiShouListFilter = new List<string>();
@@ -759,7 +759,7 @@ namespace EllaTec.Codes.Model.Mod
                         #endregion
 
                         #region 巨量消息过滤
-                        if (AppType == EnumAppType.JULIANG && AsApplication.SystemSettingInfo.JuLiangMsgFilter.IsNotNullOrEmpty())
+                        if (AppType == EnumAppType.JULIANG && AsApplication.SystemSettingInfo.JuLiangMsgFilter.IsNotEmpty())
                         {
                             var juLiangFilterStr = new List<string>() { "JuLiangFilter" };
                             var juLiangListFilter = new List<string>();
@@ -825,7 +825,7 @@ namespace EllaTec.Codes.Model.Mod
                                             {
                                                 stateCode = 5;
                                             }
-                                            else if (AsApplication.SwtTaskList.GetOneWhere(o => o.AppID == this.AppID && o.User == this.Operator) != null)
+                                            else if (AsApplication.SwtTaskList.Get(this.AppID, this.Operator) != null)
                                             {
                                                 stateCode = 0;
                                             }
@@ -849,11 +849,11 @@ namespace EllaTec.Codes.Model.Mod
                             }
                             // The limit only applies while no reply exists. The same message
                             // sources count as a reply here as in the session filter above.
-                            var isNoReply = MsgList.GetCountByWhere((o) =>
+                            var isNoReply = MsgList.GetCountByWhere((Func<ModChatMsgItem, bool>)((o) =>
                             {
                                 return o.MsgSource != EnumMsgSource.Visitor && o.MsgSource != EnumMsgSource.LeaveMsg &&
-                                o.MsgSource != EnumMsgSource.LeaveWhiteScreen && o.MsgSource != EnumMsgSource.LeaveTelephone;
-                            }) == 0;
+                                o.MsgSource != EnumMsgSource.VisotorInfoCaiji && o.MsgSource != EnumMsgSource.LeaveTelephone;
+                            })) == 0;
                             if (isLimitState & isNoReply)
                             {
                                 // The limit is configured in minutes per state code and converted
@@ -917,7 +917,7 @@ namespace EllaTec.Codes.Model.Mod
                         {
                             // The comparison is strict. With a maximum of 3, a third visit passes
                             // and a fourth is refused.
-                            if (SwtVisitorInfo != null && SwtVisitorInfo.VisitTimes > AsApplication.SystemSettingInfo.SessionFilter_MaxCumulativeVisiteCount)
+                            if (SwtVisitorInfo != null && SwtVisitorInfo.VisiteCounts > AsApplication.SystemSettingInfo.SessionFilter_MaxCumulativeVisiteCount)
                             {
                                 logMsg = string.Format("访客访问次数超过{0}次,不允许接待", AsApplication.SystemSettingInfo.SessionFilter_MaxCumulativeVisiteCount);
                                 return false;
@@ -949,7 +949,7 @@ namespace EllaTec.Codes.Model.Mod
 
                         // The visitor IP is searched for inside the ForbiddenIps setting text as a
                         // plain substring. An empty IP is never refused.
-                        if (AsApplication.SystemSettingInfo.SessionFilter_IPs.IsNotNullOrEmpty())
+                        if (AsApplication.SystemSettingInfo.SessionFilter_IPs.IsNotEmpty())
                         {
                             var ip = GetIP();
                             if (ip.IsNotEmpty() && AsApplication.SystemSettingInfo.SessionFilter_IPs.Contains(ip))
@@ -960,7 +960,7 @@ namespace EllaTec.Codes.Model.Mod
                         }
 
                         #region 关键词规则过滤
-                        if (AsApplication.SystemSettingInfo.ChatFilterRuleJson.IsNotNullOrEmpty())
+                        if (AsApplication.SystemSettingInfo.ChatFilterRuleJson.IsNotEmpty())
                         {
                             JObject ruleJson = BelnoRix.ToJObject(AsApplication.SystemSettingInfo.ChatFilterRuleJson, true);
                             // The rule JSON must contain IsOpen, and the Visitor and Track objects
@@ -989,11 +989,11 @@ namespace EllaTec.Codes.Model.Mod
                                             AppID,
                                             Operator,
                                             SwtVisitorInfo.CName,
-                                            SwtVisitorInfo.getCName(),
-                                            SwtVisitorInfo.Province,
-                                            SwtVisitorInfo.City,
-                                            SwtVisitorInfo.Ip,
-                                            SwtVisitorInfo.Keyword
+                                            SwtVisitorInfo.CName,
+                                            ClientAddress,
+                                            SwtVisitorInfo.IPFrom2,
+                                            SwtVisitorInfo.IPFrom1,
+                                            SwtVisitorInfo.SearchKey
                                         });
                                         // Only the visitor text is lower-cased. A keyword
                                         // containing capital letters therefore never matches.

@@ -100,7 +100,7 @@ namespace EllaTec.Codes.Model.Mod
                         {
                             // At least one unexpired token is required; an empty token list leads
                             // to the expired-token message.
-                            if (swtItem.TecentTokens.Any(IsTokenNotExpired))
+                            if (swtItem.TecentTokens.Any(CheckIsVisitorTokenIsValid))
                             {
                                 item = true;
                             }

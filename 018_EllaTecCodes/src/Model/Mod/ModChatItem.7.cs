@@ -90,7 +90,7 @@ namespace EllaTec.Codes.Model.Mod
             }
             else if (AppType == EnumAppType.WEIBO)
             {
-                tm["extends"] = WBInfo.As<string>();
+                tm["extends"] = WeiboInfo.As<string>();
             }
             else if (AppType == EnumAppType.WEIXIN || AppType == EnumAppType.WeChat || AppType == EnumAppType.XIAOHS
                 || AppType == EnumAppType.DOUYIN || AppType == EnumAppType.DouYinKF || AppType == EnumAppType.TianYanKan
@@ -128,11 +128,11 @@ namespace EllaTec.Codes.Model.Mod
             }
             else if (AppType == EnumAppType.SOUGOU)
             {
-                tm["extends"] = SoGouInfo.As<string>();
+                tm["extends"] = SoGouTGInfo.As<string>();
             }
             else if (AppType == EnumAppType.SogouZNZX)
             {
-                tm["extends"] = SoGouZNZXInfo.As<string>();
+                tm["extends"] = SoGouTGInfo.As<string>();
             }
             else if (AppType == EnumAppType.TG360)
             {
@@ -148,7 +148,7 @@ namespace EllaTec.Codes.Model.Mod
             }
             else if (AppType == EnumAppType.JULIANG)
             {
-                tm["extends"] = JULIANGInfo.As<string>();
+                tm["extends"] = JuLiangTGInfo.As<string>();
             }
             else if (AppType == EnumAppType.ShenMaTG)
             {
@@ -181,7 +181,7 @@ namespace EllaTec.Codes.Model.Mod
                             // Whole minutes since that message; it stays -1 when no visitor
                             // message exists and is clamped to 0 below.
                             mintueOffTime = (int)(DateTime.Now - uptime).TotalMinutes;
-                            lastruntime = XHelper.DateTimeHelper.SmartGetTimeAgo(uptime);
+                            lastruntime = SmartGetTimeAgo(uptime);
 
                             break;
                         }
@@ -273,7 +273,7 @@ namespace EllaTec.Codes.Model.Mod
             tm["tuoguanrobot"] = IsTuoGuanRobot;
             tm["is_transfered_warn"] = IsTransferedWarn;
             tm["hygyChat"] = (SessionID == AsApplication.CurrentChatInfo.SessionID) ? 1 : 0;
-            tm["cg_content"] = InputCaoGaoContent.NullAsEmpty();
+            tm["cg_content"] = InputCaoGaoContent ?? string.Empty;
 
 
             tm["leavingPhoneTurely"] = IsLeavingPhoneTurely;

@@ -40,7 +40,7 @@ namespace EllaTec.Codes.Model.Mod
                             // ChatType is a comma-separated list of kind keys, and empty entries
                             // are dropped. A kind goes into the list only when its KindKey text
                             // matches one entry exactly. For example, "3,,7" keeps kinds 3 and 7.
-                            if ((this.ChatType.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).Contains(modSwtChatKindItem.KindKey.ToString())))
+                            if ((this.ChatType.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).Contains(modSwtChatKindItem.ID.ToString())))
                                 isCanAdd = true;
                             if (!isCanAdd)
                                 continue;
@@ -60,21 +60,21 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 else
                 {
-                    if (EllaTec.Codes.Pool.AsApplication.SwtTaskList.Find(t => t.AppId == this.AppID && t.Operator == this.Operator) != null)
+                    if (EllaTec.Codes.Pool.AsApplication.SwtTaskList.Get(this.AppID, this.Operator) != null)
                         haveRight = 1;
                     else
                         haveRight = 2;
                 }
                 joSwtBodyChat.Add(JKey.isMyGroupsess, haveRight);
-                joSwtBodyChat.Add(JKey.isGroupOnline, this.SwtVisitorInfo.id);
+                joSwtBodyChat.Add(JKey.isGroupOnline, this.SwtVisitorInfo.VisitorID);
 
-                joSwtBodyChat.Add(JKey.groupsess, CommonUtil.ORbjectToURLEncode(this.SwtVisitorInfo.id));
-                joSwtBodyChat.Add(JKey.sourceType, CommonUtil.ORbjectToURLEncode(this.GetSourceType()));
+                joSwtBodyChat.Add(JKey.groupsess, Convert.ToString(this.SwtVisitorInfo.VisitorID).ToUrlEncode());
+                joSwtBodyChat.Add(JKey.sourceType, Convert.ToString(this.GetSourceType()).ToUrlEncode());
                 var groupId = -1;
                   // A group id is looked up only when companyname equals the group marker.
                   if (!string.IsNullOrEmpty(this.SwtVisitorInfo.companyname) && this.SwtVisitorInfo.companyname.Equals(JKey.group))
                 { 
-                    var modSwtKeyWordLevelItem = (ModSwtKeyWordLevelItem)this.GetSettingInfo(swtsyncitem.KeyWordLevelList, this.SwtVisitorInfo.groupname, this.SwtVisitorInfo.companyname);
+                    var modSwtKeyWordLevelItem = swtsyncitem.KeyWordLevelList.GetItem(x => x.KeyWord == this.SwtVisitorInfo.groupname);
                     // Only the first entry of a comma-separated GroupId is used, for example
                     // "12,34" gives 12. A value without a comma leaves -1. int.Parse throws on a
                     // non-numeric first entry, which ends the whole build.
@@ -82,31 +82,31 @@ namespace EllaTec.Codes.Model.Mod
                         groupId = int.Parse(modSwtKeyWordLevelItem.GroupId.Split(new char[] { ',' })[0]);
                 }
                 joSwtBodyChat.Add(JKey.groupId, Newtonsoft.Json.JsonConvert.SerializeObject(groupId));
-                joSwtBodyChat.Add(JKey.visitorName, this.SwtVisitorInfo.visitorName.URLEncode());
+                joSwtBodyChat.Add(JKey.visitorName, Convert.ToString(this.SwtVisitorInfo.CName).ToUrlEncode());
                 joSwtBodyChat.Add(JKey.fromCRM, this.IsInvited ? 1 : 0);
-                joSwtBodyChat.Add(JKey.isRenGong, swtsyncitem.SwtFunctionAuthList.Exists(t => t.FunctionAuthId == EllaTec.Codes.Model.Enum.EnumSwtFunctionAuth.Robot) ? 1 : 0);
+                joSwtBodyChat.Add(JKey.isRenGong, swtsyncitem.SwtFunctionAuthList.IsAuth(EllaTec.Codes.Model.Enum.EnumSwtFunctionAuth.Robot) ? 1 : 0);
                 joSwtBodyChat.Add(JKey.openTime, this.OpenTime.ToString("yyyyMMdd").ToUrlEncode());
                 // The voice checks below run in order and each matching one overwrites the value,
                 // so the last matching rule wins. ByteDanceTG and the 360 Chat_360 source always
                 // end at 0, and QQKF always ends at 1. Moving one check changes the result for
                 // sessions that match both it and an earlier rule.
                 var isSupporttovoice = 0;
-                if (this.SessionID.Contains("sy_swt_robot") || this.SwtVisitorInfo.IsRobotSession)  
+                if (this.SessionID.Contains("sy_swt_robot") || this.IsRobotChating)  
                 {
                     isSupporttovoice = 1;
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG)
                 {
-                    if(this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox || this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun)
+                    if(this.BaiduTuiGuangInfo.SourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox || this.BaiduTuiGuangInfo.SourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun)
                     {
                         isSupporttovoice = EllaTec.Codes.Common.PeldetraManager.isBaiduSupportToBaiduVoice ? 1 : 0;
                     }
                 }
-                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SouGouTG && this.SoGouTGInfo.eSoGouTGSourceType == EllaTec.Codes.Model.Enum.EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SouGouTG && this.SoGouTGInfo.SourceType == EllaTec.Codes.Model.Enum.EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                 {
                     isSupporttovoice = EllaTec.Codes.Common.SoGouTGManage.isSupportToSoGouTGZNZXVoice ? 1 : 0;
                 }
-                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ALiOcpcTG && this.ShenMaTGInfo.eShenMaTGSourceType == EllaTec.Codes.Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ALiOcpcTG && this.ShenMaTGInfo.SourceType == EllaTec.Codes.Model.Enum.EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                 {
                     isSupporttovoice = EllaTec.Codes.Common.ShenMaTGManage.isSupportToShenMaTGZNZXVoice ? 1 : 0;
                 }
@@ -128,7 +128,7 @@ namespace EllaTec.Codes.Model.Mod
                 { 
                     isSupporttovoice = 1;
                 }
-                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.TG360 && this.TG360Info.e360TGSourceType == EllaTec.Codes.Model.Enum.Enum360TG.Enum360TGSourceType.Chat_360)
+                if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.TG360 && this.TG360Info.SourceType == EllaTec.Codes.Model.Enum.Enum360TG.Enum360TGSourceType.Chat_360)
                 {
                     isSupporttovoice = 0;
                 }
@@ -137,24 +137,24 @@ namespace EllaTec.Codes.Model.Mod
                 var isSupporttorobot = 0;
                 joSwtBodyChat.Add(JKey.isSupporttorobot, Newtonsoft.Json.JsonConvert.SerializeObject(isSupporttorobot)); 
                 joSwtBodyChat.Add(JKey.robotReceive, Newtonsoft.Json.JsonConvert.SerializeObject(this.RobotReceive)); 
-                joSwtBodyChat.Add(JKey.leadPage, this.IsLandPageVisitor.URLEncode()); 
+                joSwtBodyChat.Add(JKey.leadPage, Convert.ToString(this.IsLandPageVisitor).ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.isInChat, Newtonsoft.Json.JsonConvert.SerializeObject(this.IsInChat?1:0));
                 joSwtBodyChat.Add(JKey.inputCaoGaoContent, this.InputCaoGaoContent.ToUrlEncode()); 
-                joSwtBodyChat.Add(JKey.hasMessages, Newtonsoft.Json.JsonConvert.SerializeObject(this.SwtVisitorInfo.IsHasMessages() ? 1 : 0)); 
-                joSwtBodyChat.Add(JKey.groupName, this.SwtVisitorInfo.groupname.URLEncode()); 
+                joSwtBodyChat.Add(JKey.hasMessages, Newtonsoft.Json.JsonConvert.SerializeObject(this.MsgList.GetCountAll() > 0 ? 1 : 0)); 
+                joSwtBodyChat.Add(JKey.groupName, Convert.ToString(this.SwtVisitorInfo.groupname).ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.sessionId, this.SessionID.ToUrlEncode()); 
-                joSwtBodyChat.Add(JKey.waiTaiId, Newtonsoft.Json.JsonConvert.SerializeObject((this.SwtVisitorInfo.robotid > 0 ? 0 : 1)));  //外呼
+                joSwtBodyChat.Add(JKey.waiTaiId, Newtonsoft.Json.JsonConvert.SerializeObject((!string.IsNullOrEmpty(this.RobotId) ? 0 : 1)));  //外呼
                 joSwtBodyChat.Add(JKey.mayin, Newtonsoft.Json.JsonConvert.SerializeObject((!string.IsNullOrEmpty(XianSuoTong) ? 1 : 0)));  //是否有来自云呼的线索
-                joSwtBodyChat.Add(JKey.liuJieCT4, this.SwtVisitorInfo.visitorStatus.URLEncode()); 
+                joSwtBodyChat.Add(JKey.liuJieCT4, Convert.ToString(this.visitorStatus).ToUrlEncode()); 
                 joSwtBodyChat.Add(JKey.cName, this.GetCName().ToUrlEncode()); 
-                joSwtBodyChat.Add(JKey.rEncrypt, this.SwtVisitorInfo.rencrypt.URLEncode()); 
-                joSwtBodyChat.Add(JKey.link, this.SwtVisitorInfo.GetRegionLink().URLEncode()); 
-                joSwtBodyChat.Add(JKey.IsLeavingPhoneTurely, this.IsLeavingPhoneTurely.URLEncode());
+                joSwtBodyChat.Add(JKey.rEncrypt, Convert.ToString(this.SwtVisitorInfo.rencrypt).ToUrlEncode()); 
+                joSwtBodyChat.Add(JKey.link, Convert.ToString(this.SwtVisitorInfo.GetRegionLink()).ToUrlEncode()); 
+                joSwtBodyChat.Add(JKey.IsLeavingPhoneTurely, Convert.ToString(this.IsLeavingPhoneTurely).ToUrlEncode());
                 // The key is always present. It holds null when the security notice does not
                 // apply, so the reader can test the value instead of the key.
-                if (IsSecurityProtectionNotice(swtsyncitem, this.AppType))
+                if (IsCanUtilizeSecurityProtection(swtsyncitem, this.AppType))
                 {
-                    joSwtBodyChat.Add(JKey.IsSecurityProtectionBlocked, this.SecurityProtectionBlocked.URLEncode());
+                    joSwtBodyChat.Add(JKey.IsSecurityProtectionBlocked, Convert.ToString(this.SecurityProtectionBlocked).ToUrlEncode());
                 }
                 else
                 {
@@ -165,14 +165,14 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     try
                     {
-                        bool isExistYHCallResult = !this.SwtVisitorInfo.yhCallResult.IsNullOrEmpty();
+                        bool isExistYHCallResult = !string.IsNullOrEmpty(this.SwtVisitorInfo.yhCallResult);
                         if (!isExistYHCallResult)
                         {
-                            joSwtBodyChat.Add(JKey.CallResult, CommonUtil.JsonDeserializeObject<JObject>(Newtonsoft.Json.JsonConvert.SerializeObject(EllaTec.Codes.Common.CommonUtil.GetCallResultDefault(this.SwtVisitorInfo.companyid, this.SwtVisitorInfo.uid))).Value<String>(JKey.CName));
+                            joSwtBodyChat.Add(JKey.CallResult, Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(Newtonsoft.Json.JsonConvert.SerializeObject(new { CName = string.Empty, companyid = this.SwtVisitorInfo.companyid, uid = this.SwtVisitorInfo.uid })).Value<String>(JKey.CName));
                         }
                         else
                         {
-                            dynamic yhCallResult_Dynamic = CommonUtil.GetDynamic(this.SwtVisitorInfo.yhCallResult);
+                            dynamic yhCallResult_Dynamic = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(this.SwtVisitorInfo.yhCallResult);
                             joSwtBodyChat.Add(JKey.CallResult, yhCallResult_Dynamic.CName);
                         }
                     }
@@ -183,22 +183,22 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 else
                 {
-                    joSwtBodyChat.Add(JKey.yhCallResult, this.SwtVisitorInfo.yhCallResult.URLEncode());
+                    joSwtBodyChat.Add(JKey.yhCallResult, Convert.ToString(this.SwtVisitorInfo.yhCallResult).ToUrlEncode());
                 }
-                joSwtBodyChat.Add(JKey.tag, this.SwtVisitorInfo.tag.URLEncode());
+                joSwtBodyChat.Add(JKey.tag, Convert.ToString(this.SwtVisitorInfo.tag).ToUrlEncode());
                 EnumSwtSettingParaKey eNoticeKey;
                 // The setting key name is built from the prefix plus the language code. A language
                 // with no matching enum member falls back to the _cn setting.
                 if (System.Enum.TryParse<EnumSwtSettingParaKey>(JKey.IsOpenMsgCancel + this.Lng, out eNoticeKey))
                 {
-                    joSwtBodyChat.Add(JKey.IsOpenAutoRecall, this.SysSettingValue(swtsyncitem.SwtSettingInfo, eNoticeKey).URLEncode());
+                    joSwtBodyChat.Add(JKey.IsOpenAutoRecall, Convert.ToString(swtsyncitem.SwtSettingInfo.GetSwtKeySettingsInfo(eNoticeKey)).ToUrlEncode());
                 }
                 else
                 {
                     eNoticeKey = EnumSwtSettingParaKey.IsOpenMsgCancel_cn;
-                    joSwtBodyChat.Add(JKey.IsOpenAutoRecall, this.SysSettingValue(swtsyncitem.SwtSettingInfo, eNoticeKey).URLEncode());
+                    joSwtBodyChat.Add(JKey.IsOpenAutoRecall, Convert.ToString(swtsyncitem.SwtSettingInfo.GetSwtKeySettingsInfo(eNoticeKey)).ToUrlEncode());
                 }
-                joSwtBodyChat.Add(JKey.IsOpenReceipt, this.SysSettingValue(swtsyncitem.SwtSettingInfo, EnumSwtSettingParaKey.IsOpenMsgRead).URLEncode());
+                joSwtBodyChat.Add(JKey.IsOpenReceipt, Convert.ToString(swtsyncitem.SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.IsOpenMsgRead)).ToUrlEncode());
                 // The typing hint is blanked while chatting, terminated or inviting, and sent only
                 // in the other states.
                 joSwtBodyChat.Add(JKey.InputingDesc, ((this.Status == EnumChatState.Chating || this.Status == EnumChatState.Terminated || this.Status == EnumChatState.Inviting) ? "" : this.InputingInfo).ToUrlEncode());
@@ -283,21 +283,21 @@ namespace EllaTec.Codes.Model.Mod
                 int isTGBack = 0;
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG)
                 {
-                    joSwtBodyChat.Add(JKey.suid, this.BaiduTuiGuangInfo.GetSuid());
-                    joSwtBodyChat.Add(JKey.ipAddrss, this.BaiduTuiGuangInfo.GetIPAddress());
-                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.BaiduTuiGuangInfo.eSourceType);
-                    joSwtBodyChat.Add(JKey.isOpenWechatListen, CommonUtil.IsOpenWechatListen(swtsyncitem) && this.BaiduTuiGuangInfo.eSourceType != EnumBdtgSourceType.None);
+                    joSwtBodyChat.Add(JKey.suid, this.BaiduTuiGuangInfo.BaiduUID);
+                    joSwtBodyChat.Add(JKey.ipAddrss, this.GetIP());
+                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.BaiduTuiGuangInfo.SourceType);
+                    joSwtBodyChat.Add(JKey.isOpenWechatListen, swtsyncitem.IsWxLogin && this.BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.Swt);
                     // Clearing visitorinfoextend for BaiduBox must happen before the notice
                     // parsing below. Splitting an empty string gives a single field, so no
                     // source-page fields are read for these sessions.
-                    if (this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox)
+                    if (this.BaiduTuiGuangInfo.SourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox)
                     {
                         SwtVisitorInfo.visitorinfoextend = string.Empty;
                     }
-                    joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, this.BaiduRobotIcon.Length > 0);
+                    joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, !string.IsNullOrEmpty(this.BaiduRobotIcon.IconUrl));
                     if (this.BaiduRobotInfo != null)
                     {
-                        joSwtBodyChat.Add(JKey.BaiduRobotInfo, this.BaiduRobotInfo.ToJson());
+                        joSwtBodyChat.Add(JKey.BaiduRobotInfo, Newtonsoft.Json.JsonConvert.SerializeObject(this.BaiduRobotInfo));
                     }
                 }
                 // This value is taken from the Baidu info for every app type. Only ByteDanceTG
@@ -305,23 +305,23 @@ namespace EllaTec.Codes.Model.Mod
                 isTGBack = this.BaiduTuiGuangInfo.bIsRobotVisitorFirstChat;
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.TG360)
                 {
-                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.TG360Info.e360TGSourceType);
-                    if (this.QuDaoRobot)
+                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.TG360Info.SourceType);
+                    if (this.IsUseQuDaoRobot)
                     {
                         if (this.QuDaoRobotInfo != null)
                         {
-                            joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, this.BaiduRobotIcon.Length > 0 || !string.IsNullOrEmpty(this.QuDaoRobotInfo.Value<String>(JKey.robotname)));
-                            joSwtBodyChat.Add(JKey.BaiduRobotInfo, JKey.robotname.LinkKeyValue(this.BaiduRobotIcon.Length > 0 ? JKey.headurl : JKey.isrv, (string.IsNullOrEmpty(this.QuDaoRobotInfo.Value<String>(JKey.robotname)) ? JKey.rv : this.QuDaoRobotInfo.Value<String>(JKey.robotname))));
+                            joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, !string.IsNullOrEmpty(this.BaiduRobotIcon.IconUrl) || !string.IsNullOrEmpty(this.QuDaoRobotInfo.RobotName));
+                            joSwtBodyChat.Add(JKey.BaiduRobotInfo, new JObject { [JKey.robotname] = new JObject { [!string.IsNullOrEmpty(this.BaiduRobotIcon.IconUrl) ? JKey.headurl : JKey.isrv] = (string.IsNullOrEmpty(this.QuDaoRobotInfo.RobotName) ? JKey.rv : this.QuDaoRobotInfo.RobotName) } });
                         }
                         else
                         {
-                            joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, this.BaiduRobotIcon.Length > 0);
+                            joSwtBodyChat.Add(JKey.HaveBaiduRobotIcon, !string.IsNullOrEmpty(this.BaiduRobotIcon.IconUrl));
                         }
                     }
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.SouGouTG)
                 {
-                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.SoGouTGInfo.eSoGouTGSourceType);
+                    joSwtBodyChat.Add(JKey.BaiduSourceType, (int)this.SoGouTGInfo.SourceType);
                 }
                 if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.ByteDanceTG)
                 {
@@ -341,7 +341,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (this.ByteDanceTuiGuangInfo.IsOneMin == 1)
                     {
                         DateTime dt1 = this.ByteDanceTuiGuangInfo.tOneMinTime.AddSeconds(60);
-                        if (dt1.CompareTo(EllaTec.Codes.Common.SwtTimeUtil.getCurrentDateTime()) <= 0)
+                        if (dt1.CompareTo(DateTime.Now) <= 0)
                         {
                             this.Status = EllaTec.Codes.Model.Enum.EnumChatState.Terminated;
                             this.ByteDanceTuiGuangInfo.IsOneMin = 0;
@@ -357,7 +357,7 @@ namespace EllaTec.Codes.Model.Mod
 	            joSwtBodyChat.Add(JKey.weibovipLevel, this.WeiboInfo.getvipLevel());
 	            joSwtBodyChat.Add(JKey.weibovipsigin, this.WeiboInfo.getvipsigin());
 
-	            joSwtBodyChat.Add(JKey.miaoliao, this.SwtVisitorInfo.othermsg.URLEncode()); 
+	            joSwtBodyChat.Add(JKey.miaoliao, Convert.ToString(this.SwtVisitorInfo.othermsg).ToUrlEncode()); 
 
                 // A failure anywhere in this block is logged and leaves out all the source-page
                 // keys, but the promotion and notice keys that follow are still added.
@@ -383,7 +383,7 @@ namespace EllaTec.Codes.Model.Mod
                         // Unlike the other fields, field 1 is decoded with Base64ToString. For
                         // BaiduBox and NewZhiNengZiXun sources it is then discarded.
                         content = NoticeContent[1].Base64ToString() + "";
-                        if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG && (this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox || this.BaiduTuiGuangInfo.eSourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun))
+                        if (this.AppType == EllaTec.Codes.Model.Enum.EnumAppType.BDTG && (this.BaiduTuiGuangInfo.SourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.BaiduBox || this.BaiduTuiGuangInfo.SourceType == EllaTec.Codes.Model.Enum.EnumBdtgSourceType.NewZhiNengZiXun))
                         {
                             content = string.Empty;
                         }
@@ -413,8 +413,8 @@ namespace EllaTec.Codes.Model.Mod
                     }
                     // This removes the common-page label attached to the region address name on
                     // either side, so the page is sent without it.
-                    SourcePage = SourcePage.Replace(" 常用页面：" + DeepCloneUtil.DeepCloneObject2(SwtVisitorInfo).regionaddress_name, "");
-                    SourcePage = SourcePage.Replace(DeepCloneUtil.DeepCloneObject2(SwtVisitorInfo).regionaddress_name + " 常用页面：", "");
+                    SourcePage = SourcePage.Replace(" 常用页面：" + SwtVisitorInfo.regionaddress_name, "");
+                    SourcePage = SourcePage.Replace(SwtVisitorInfo.regionaddress_name + " 常用页面：", "");
                     joSwtBodyChat.Add(JKey.SourcePage, Newtonsoft.Json.JsonConvert.SerializeObject(SourcePage.ToSafeKey()));
                     joSwtBodyChat.Add(JKey.Content, Newtonsoft.Json.JsonConvert.SerializeObject(content));
                     joSwtBodyChat.Add(JKey.RegionLinkForChat, Newtonsoft.Json.JsonConvert.SerializeObject(RegionLinkForChat));

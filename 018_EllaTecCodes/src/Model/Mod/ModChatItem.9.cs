@@ -17,9 +17,9 @@ namespace EllaTec.Codes.Model.Mod
 
             // The referrer is checked only when no name came from FromSourceType, and only an
             // exact "必应" field matches.
-            if (string.IsNullOrEmpty(sourceType) && SwtVisitorInfo.Referrer.IsNotEmpty())
+            if (string.IsNullOrEmpty(sourceType) && SwtVisitorInfo.FromLink.IsNotEmpty())
             {
-                if (SwtVisitorInfo.Referrer.Split(' ').Contains("必应"))
+                if (SwtVisitorInfo.FromLink.Split(' ').Contains("必应"))
                 {
                     sourceType = "必应";
                 }
@@ -38,9 +38,9 @@ namespace EllaTec.Codes.Model.Mod
 
             try
             {
-                if (SwtVisitorInfo.IPName.IsNotEmpty())
+                if (SwtVisitorInfo.IPFrom1.IsNotEmpty())
                 {
-                    string[] ipInfo = SwtVisitorInfo.IPName.Split(new char[] { ' ' });
+                    string[] ipInfo = SwtVisitorInfo.IPFrom1.Split(new char[] { ' ' });
                     if (ipInfo.Length > 0)
                     {
                         ip = ipInfo[0].Trim();
@@ -73,13 +73,13 @@ namespace EllaTec.Codes.Model.Mod
             string str_keywords = "";
             try
             {
-                string[] query_referrer = SwtVisitorInfo.Referrer.Split(new char[] { ' ' });
+                string[] query_referrer = SwtVisitorInfo.FromLink.Split(new char[] { ' ' });
                 if (query_referrer.Length >= 7)
                 {
                     string sourceType = string.IsNullOrEmpty(SwtVisitorInfo.FromSourceType) ? query_referrer[1].Trim() : SwtVisitorInfo.FromSourceType;
                     if (sourceType.IsNotEmpty())
                     {
-                        str_keywords = string.IsNullOrEmpty(SwtVisitorInfo.Kwd) ? query_referrer[6].Trim() : SwtVisitorInfo.Kwd;
+                        str_keywords = string.IsNullOrEmpty(SwtVisitorInfo.SearchKey) ? query_referrer[6].Trim() : SwtVisitorInfo.SearchKey;
                         // A value still containing "baidu.com" or the pf=152 / pf=150 markers is
                         // discarded rather than returned as a keyword.
                         bool isBaidu = str_keywords.Contains("baidu.com");

@@ -143,5 +143,100 @@ namespace EllaTec.Codes.Model.Mod
                 }
             }
         }
-}
+
+        // Updates of the visitor of one chat, found by its Cid as UpdateSwtCustomerMaliceVisit (ModChatList.cs) finds it;
+        // an unknown cid is skipped.
+
+        private ModChatItem GetItemByCid(string cid)
+        {
+            return GetItem(x => x.Cid.ToString() == cid);
+        }
+
+        /// <summary>The visitor's colour mark (its visitor type) and the name of that type.</summary>
+        public void UpdateSwtCustomerColors(string cid, int colors, string visitorTypeName)
+        {
+            ModChatItem item = GetItemByCid(cid);
+            if (item != null && item.SwtVisitorInfo != null)
+            {
+                item.SwtVisitorInfo.VisitorType = colors;
+                item.SwtVisitorInfo.VisitorTypeName = visitorTypeName;
+            }
+        }
+
+        /// <summary>The visitor's name, whether it was edited, and the chat's last change time.</summary>
+        public void UpdateSwtCustomerCName(string cid, string cname, int editcnameflag, DateTime newtime)
+        {
+            ModChatItem item = GetItemByCid(cid);
+            if (item != null && item.SwtVisitorInfo != null)
+            {
+                item.SwtVisitorInfo.CName = cname;
+                item.SwtVisitorInfo.EditCname = editcnameflag;
+                item.NewTime = newtime;
+            }
+        }
+
+        public void UpdateSwtCustomerAdminNote(string cid, string adminNote)
+        {
+            ModChatItem item = GetItemByCid(cid);
+            if (item != null && item.SwtVisitorInfo != null)
+            {
+                item.SwtVisitorInfo.AdminNote = adminNote;
+            }
+        }
+
+        public void UpdateSwtCustomerLastOName(string cid, string lastOName)
+        {
+            ModChatItem item = GetItemByCid(cid);
+            if (item != null && item.SwtVisitorInfo != null)
+            {
+                item.SwtVisitorInfo.LastOName = lastOName;
+            }
+        }
+
+        /// <summary>The visitor id the server gave the chat's visitor, and the chat's last change time.</summary>
+        public void UpdateSwtCustomerVisitorID(string cid, string visitorId, DateTime newtime)
+        {
+            ModChatItem item = GetItemByCid(cid);
+            if (item != null && item.SwtVisitorInfo != null)
+            {
+                item.SwtVisitorInfo.VisitorID = visitorId;
+                item.NewTime = newtime;
+            }
+        }
+
+        /// <summary>Takes the chats of these sessions out of the pool (CommonTask.2 Tick: ended chats older than RemoveEndedChatMinutes).</summary>
+        public void RemoveSessionBySessionids(List<string> sessionIds)
+        {
+            if (sessionIds == null || sessionIds.Count == 0)
+            {
+                return;
+            }
+            DeleteByWhere(x => sessionIds.Contains(x.SessionID));
+        }
+
+        /// <summary>The operator now serving the chat of the session, as the sync reports it (its id and name), and the chat's last change time.</summary>
+        public void UpdateOperator(string sessionId, string operatorId, string operatorName, DateTime newtime)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.Operator = operatorId;
+                if (item.SwtVisitorInfo != null)
+                {
+                    item.SwtVisitorInfo.LastOName = operatorName;
+                }
+                item.NewTime = newtime;
+            }
+        }
+
+        /// <summary>Copies the visitor archive's customer level onto the chat of the session (CefAsyncQuick.5).</summary>
+        public void UpdateLevel(string sessionId, int level, string levelName)
+        {
+            ModChatItem item = GetChatItem(sessionId);
+            if (item != null)
+            {
+                item.Level = level;
+            }
+        }
+    }
 }

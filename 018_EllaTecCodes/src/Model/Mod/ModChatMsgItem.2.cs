@@ -12,6 +12,21 @@ namespace EllaTec.Codes.Model.Mod
     [Serializable]
     public partial class ModChatMsgItem
     {
+        /// <summary>回复所引用的消息</summary>
+        public string QuoteContent { get; set; } = "";
+        /// <summary>语音的下载地址</summary>
+        public string VoiceUrl { get; set; } = "";
+        /// <summary>是否显示时间</summary>
+        public bool ShowTime { get; set; }
+        /// <summary>是否其他坐席的消息</summary>
+        public bool IsOtherOperator { get; set; }
+        /// <summary>智能语音的文本</summary>
+        public string EmbedContent { get; set; } = "";
+        /// <summary>图片/名片消息的详细文本</summary>
+        public string ImgDetail { get; set; } = "";
+        /// <summary>是否欢迎语</summary>
+        public bool IsWelcome { get; set; }
+
         /// <summary>
         /// 消息来源类型-访客或客服
         /// </summary>
@@ -261,5 +276,10 @@ namespace EllaTec.Codes.Model.Mod
         /// 是否为机器人智能消息之ChatGPT
         /// </summary>
         public bool IsChatGPT { set; get; }
+
+        /// <summary>
+        /// 1 when the message was answered by the robot FAQ (秒答); ModChatItem.GetChatShellMessageReceiveCount counts these.
+        /// </summary>
+        public int IsFaq { get; set; }
     }
 }

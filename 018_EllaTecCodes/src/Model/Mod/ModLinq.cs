@@ -80,6 +80,8 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModChatItem
     {
+        private CancellationTokenSource _TuoGuanChatTimer;
+
         public CancellationTokenSource TuoGuanChatTimer
         {
             get
@@ -100,6 +102,13 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModChatItem
     {
+        private string _RobotType;
+
+        /// <summary>
+        /// QQ 收消息的结果（1 时设置机器人型号 "qq" 会启动合作机器人消息）
+        /// </summary>
+        public int QQRecvMsgResult { get; set; }
+
         /// <summary>
         /// 机器人型号
         /// </summary>
@@ -127,6 +136,10 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModTencentTGInfo
     {
+        private bool _TecentLeadsEnabled;
+
+        private LeadsInfo _LeadsInfo;
+
         public bool TecentLeadsEnabled
         {
             get
@@ -152,6 +165,8 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModChatItem
     {
+        private string _BaiduRobotCiteString;
+
         /// <summary>
         /// 百度机器人引用内容
         /// </summary>
@@ -176,7 +191,7 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // Empty whenever either the cite text or the visitor message is empty, so the
                 // helper is only called when both are present.
-                if (this._BaiduRobotCiteString.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(this._BaiduRobotCiteString))
                 {
                     return string.Empty;
                 }

@@ -152,6 +152,11 @@ namespace EllaTec.Codes.Model.Mod
 		/// </summary>
 		public bool canShowArea;
 
+		/// <summary>
+		/// The main form's window handle (AppSendParaUtil.5 RunHistoryForm), so the child program can address this window.
+		/// </summary>
+		public IntPtr MainFormHandle { get; set; }
+
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		public bool canSetMaliciousVisitor { get; set; }
 

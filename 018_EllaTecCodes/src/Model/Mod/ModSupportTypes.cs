@@ -27,6 +27,12 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>A notice template of the service centre (DaoServiceCenter downloads the list at login).</summary>
     public class ModServiceCenterNoticeInfoItem
     {
+        /// <summary>通知内容（JSON）</summary>
+        public string ContentJoject { get; set; }
+
+        /// <summary>模板的发送字段（JSON）</summary>
+        public string SendWhere { get; set; }
+
         public string ID { get; set; }
         public string ReceiveOperator { get; set; }
         public string SourceOperator { get; set; }
@@ -55,6 +61,12 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>One notice sent to the service centre (CommonTask.AddServiceCenterNoticeLog).</summary>
     public class ModServiceCenterNoticeLog
     {
+        /// <summary>通知对象（如 "坐席账户"）</summary>
+        public string NoticeObject { get; set; }
+
+        /// <summary>通知标题</summary>
+        public string Title { get; set; }
+
         public string Nid { get; set; }
         public EnumServiceCenterNoticeType NoticeType { get; set; }
         public DateTime Time { get; set; }
@@ -64,7 +76,7 @@ namespace EllaTec.Codes.Model.Mod
     public class DouYinKFVisitorExplan { }
 
     /// <summary>How a robot script changes its step (ModChatItem.BuildChangeHuaShuDataByHuanJie_Single stores it as int).</summary>
-    public enum ChangeHuaShuHuanJieModeEnum { }
+    public enum ChangeHuaShuHuanJieModeEnum { AutoPoolTaoDian = 1 }
 
     /// <summary>Source of a 360 promotion chat (Mod360TGInfo.QuDaoSource).</summary>
     public enum EnumTG360Sources { null_360 = 0 }

@@ -7,6 +7,11 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModSwtChangYongFileItem
     {
+        /// <summary>文件大小的显示文本</summary>
+        public string FileSizeString { get; set; } = "";
+        /// <summary>是否远程文件</summary>
+        public bool IsRemote { get; set; }
+
         public string FileName { get; set; }
         public string FileSize { get; set; }
         public DateTime UploadTime { get; set; }

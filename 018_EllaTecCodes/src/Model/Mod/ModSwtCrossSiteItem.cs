@@ -6,6 +6,9 @@ namespace EllaTec.Codes.Model.Mod
 	[Serializable]
 	public class ModSwtCrossSiteItem
 	{
+        /// <summary>跨站点的地址</summary>
+        public string SwtSiteURL { get; set; } = "";
+
 		public ModSwtCrossSiteItem()
 		{
 			// Both start empty rather than null, so GetJson always writes string values for SiteID

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Web;
 using System.Windows.Forms;
+using C1.C1Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ChatSQL0020Upgrader;
@@ -783,7 +784,7 @@ namespace EllaTec.Codes.Model.Mod
                                 }
                             }
 
-                            long length = http.WebResponse.ContentLength;
+                            long length = http.ContentLength;
                             // Through the CDN the body length comes from the FileLength header
                             // instead of Content-Length.
                             if (item.SwtLoginResult.IsCdnHttp)

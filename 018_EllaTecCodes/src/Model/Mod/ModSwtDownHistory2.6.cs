@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using C1.C1Zip;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Http;
@@ -408,7 +409,9 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHttpWebResponse(object handler)
         {
-            return ((wwHttp)handler).WebResponse;
+            // The stand-in wwHttp keeps the response's length on itself (wwHttp.ContentLength), so the
+            // handler stands for its response here.
+            return handler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -416,7 +419,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             // ContentLength is -1 when the server sends no length, so it must not be used directly
             // as a buffer size.
-            return ((WebResponse)response).ContentLength;
+            return ((wwHttp)response).ContentLength;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -9,6 +9,9 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public partial class ModSwtKeyWordLevelItem
     {
+        /// <summary>逗号分隔的分组ID</summary>
+        public string GroupId { get; set; } = "";
+
         /// <summary>
         /// 网站URL
         /// </summary>

@@ -4,6 +4,14 @@ namespace EllaTec.Codes.Model.Mod
 {
     public class ModSwtOperatorStatesItem
     {
+        /// <summary>好友数</summary>
+        public int FriendsCount { get; set; }
+
+        /// <summary>转接排序用的权重</summary>
+        public int ConvertAuth { get; set; }
+        /// <summary>坐席的会话节点数</summary>
+        public int ChatNodeCount { get; set; }
+
         public ModSwtOperatorStatesItem()
         {
             OperatorName = "";

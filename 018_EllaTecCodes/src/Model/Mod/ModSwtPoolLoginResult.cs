@@ -10,6 +10,64 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModSwtPoolLoginResult
     {
+        /// <summary>最近一次轮询的网络状态文本</summary>
+        public string NetStatus { get; set; } = "";
+        /// <summary>轮询累计的新访客数</summary>
+        public int VisitorsId { get; set; }
+
+        /// <summary>登录级别（EnumLoginLevel 的名称，如 "SU" 或 "SUSS"）；登录结果里没有时为空</summary>
+        public string LoginLevel { get; set; } = "";
+
+        /// <summary>值班的坐席（与当前单独登录的ID比较）</summary>
+        public string SalerId { get; set; } = "";
+        public int DtGrade { get; set; }
+        /// <summary>是否允许微信 / 抖音第二客户端</summary>
+        public bool TwoClientWeiXin { get; set; }
+        public bool TwoClientDouYin { get; set; }
+
+        /// <summary>登录状态（"logout" 为已退出）</summary>
+        public string LoginState { get; set; } = "";
+        /// <summary>快捷回复的服务器版本（本地版本较旧时重新下载）</summary>
+        public long QuickVersion { get; set; }
+        /// <summary>站点公告</summary>
+        public string SiteNotice { get; set; } = "";
+        /// <summary>系统公告</summary>
+        public string SystemNotice { get; set; } = "";
+        /// <summary>对话列表节点</summary>
+        public string ChatlistNode { get; set; } = "";
+        /// <summary>是否新版本的站点</summary>
+        public bool IsNewVersion { get; set; }
+        /// <summary>账号的对象ID（历史库文件以它命名）</summary>
+        public string ObjectId { get; set; }
+        /// <summary>历史记录地址的哈希路径</summary>
+        public string UrlHashPath { get; set; } = "";
+        /// <summary>登录的客户端IP</summary>
+        public string UserIP { get; set; } = "";
+        /// <summary>登录的用户ID</summary>
+        public string UserId { get; set; } = "";
+        /// <summary>历史服务器地址（Base64）</summary>
+        public string ServerUrl { get; set; } = "";
+        /// <summary>当前坐席的权限</summary>
+        public System.Collections.Generic.List<EllaTec.Codes.Model.Enum.EnumOperatorPurview> CurrentUserPurviews { get; set; } = new System.Collections.Generic.List<EllaTec.Codes.Model.Enum.EnumOperatorPurview>();
+        /// <summary>授权时间</summary>
+        public string AuthTime { get; set; } = "";
+        /// <summary>授权是否有效（没有授权信息时为 false）</summary>
+        public bool IsAuthValid { get; set; }
+        /// <summary>登录结束的原因（SetExit）</summary>
+        public string ExitReason { get; private set; } = "";
+        /// <summary>标记登录已结束及其原因</summary>
+        public void SetExit(string reason)
+        {
+            ExitReason = reason ?? "";
+        }
+
+        /// <summary>登录方式（"1" 为通过绑定的微信机器人设备工作）</summary>
+        public string LoginMode { get; set; } = "";
+        /// <summary>PC 访客会话的最长等待秒数</summary>
+        public int swt_chat_maxduration { get; set; }
+        /// <summary>移动访客会话的等待秒数</summary>
+        public int swt_chongzhi_frtime { get; set; }
+
         /// <summary>
         /// These defaults keep the fields non-null even when the reply lacks them; IsResultOK
         /// relies on Result not being null.
@@ -92,6 +150,10 @@ namespace EllaTec.Codes.Model.Mod
         /// 额外的时间
         /// </summary>
         public long CannTick { get; set; }
+        /// <summary>
+        /// 登录的Guid（启动微博控制台时作为 guid 传出，AppSendParaUtil.3）；登录结果里没有它时为 0
+        /// </summary>
+        public long Guid { get; set; }
         /// <summary>
         /// 返回的结果
         /// </summary>

@@ -78,13 +78,6 @@ namespace EllaTec.Codes.Model.Mod
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetShenMaRegion(object a) => ((ModShenMaTGInfo)a).ShenMaRegion;
 
-        /// <summary>
-        /// The whole parameter string goes to ApplyQuDaoParam in one call; the uid, sid and
-        /// account-id setters below write single fields directly.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void Apply360QuDaoParam(object a, object c) => ((Mod360TGInfo)a).ApplyQuDaoParam((string)c);
-
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void Set360QuDaoUid(object a, object c) => ((Mod360TGInfo)a).QuDaoUid = (string)c;
 
@@ -108,22 +101,7 @@ namespace EllaTec.Codes.Model.Mod
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object GetRuntimePrimaryValue()
-        {
-            // The value comes from RuntimeValues.ValueProvider at each call and is not kept here,
-            // so every call may return a new value.
-            return RuntimeValues.ValueProvider.GetPrimaryValue();
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetVisitorID(object a) => ((ModSwtVisitorInfo)a).VisitorID;
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object GetRuntimeSecondaryValue()
-        {
-            // Read fresh from the provider on each call, like the primary value.
-            return RuntimeValues.ValueProvider.GetSecondaryValue();
-        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object Get360QuDaoAccountId(object a) => ((Mod360TGInfo)a).QuDaoAccountId;
@@ -299,14 +277,6 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void SetChatDingZhiData(object a, object c) => ((ModChatItem)a).DingZhiData = (Newtonsoft.Json.Linq.JObject)c;
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object ParseHeartbeatActCommon(object a, object c)
-        {
-            // Returns what Parser_ACT_COMMON returns. The chat must be a ModChatItem and the
-            // message a ModSwtHeartbeatMessageItem.
-            return ModSwtHeartbeatMessageParser.Parser_ACT_COMMON((ModChatItem)a, (ModSwtHeartbeatMessageItem)c);
-        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool IsNullOrWhiteSpace(object a)
@@ -528,12 +498,6 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int GetStringLength(object a) => ((string)a).Length;
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object GetRuntimeTertiaryValue()
-        {
-            return RuntimeValues.ValueProvider.GetTertiaryValue();
-        }
 
         /// <summary>
         /// Reads a single setting from the ModSwtSetting passed in; no global setting is used.

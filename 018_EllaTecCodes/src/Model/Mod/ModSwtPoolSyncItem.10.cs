@@ -39,11 +39,11 @@ namespace EllaTec.Codes.Model.Mod
                 if (TridentType == 11)
                 {
                     string Chat_Tag = StatisticsIdOrStatisticsId;
-                    int _CountNew = jUfLNYYoYQuOB9QucKT(Type_Name);
+                    int _CountNew = Type_Name.ToInt();
                     // _SendTo is 1 when the chat tag compares equal to this user's ID after both
                     // pass through the same conversion; 1 also forces the page update below.
-                    int _SendTo = YFwK3RBb3BWfUa3CUJH(PUI7alWWEvVTPeJP5TA(Chat_Tag), PUI7alWWEvVTPeJP5TA(UserID)) ? 1 : 0;
-                    tRS1I4ZRDHKSD4UMTFF(SwtOperatorList, Chat_Tag, _CountNew, _SendTo);
+                    int _SendTo = string.Equals((Chat_Tag ?? "").ToLower(), (UserID ?? "").ToLower()) ? 1 : 0;
+                    SwtOperatorList.SetOperatorState(Chat_Tag, _CountNew, _SendTo);
 
                     if (M_IsLoginInitChat)
                     {
@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Model.Mod
                         jm_visitors.Add((string)pwYWIuBq8tRtNmqW81a(5756), _CountNew);
                         jm_visitors.Add((string)pwYWIuBq8tRtNmqW81a(5770), _SendTo);
 
-                        ExecuteJavaScript((string)pwYWIuBq8tRtNmqW81a(5782) + jm_visitors.ToString(Formatting.None) + (string)pwYWIuBq8tRtNmqW81a(5840), (string)pwYWIuBq8tRtNmqW81a(5848));
+                        ExecuteJavaScript((string)pwYWIuBq8tRtNmqW81a(5782) + jm_visitors.ToString(Newtonsoft.Json.Formatting.None) + (string)pwYWIuBq8tRtNmqW81a(5840), (string)pwYWIuBq8tRtNmqW81a(5848));
 
                         // After the list update, the count script is sent again along with the
                         // refresh script, so the page shows the count after the list is rebuilt.
@@ -85,18 +85,18 @@ namespace EllaTec.Codes.Model.Mod
                         {
                             string Chat_Tag = StatisticsIdOrStatisticsId;
                             string _Type_Name = Type_Name;
-                            lSHLIAZ2ZYLGBfQwYJs(SwtOperatorList, Chat_Tag, _Type_Name);
+                            SwtOperatorList.SetOperatorName(Chat_Tag, _Type_Name);
 
                             // The name is wrapped on both sides by the same delimiter so the
                             // replace matches whole entries only, not substrings of other names.
                             string oldTag = (string)pwYWIuBq8tRtNmqW81a(6568) + Chat_Tag + (string)pwYWIuBq8tRtNmqW81a(6568);
-                            if (RDeiGVBRA1BLsTf67Ih(jpXXncZhuY1kb16uWER(SwtLoginResult), oldTag) > -1)
+                            if ((SwtLoginResult.Friends ?? "").IndexOf(oldTag) > -1)
                             {
                                 string newTag = (string)pwYWIuBq8tRtNmqW81a(6568) + _Type_Name + (string)pwYWIuBq8tRtNmqW81a(6568);
-                                zmtsKBZ6O202bDf715T(SwtLoginResult, gWBjMfBM7Wp1hH5bwSo(jpXXncZhuY1kb16uWER(SwtLoginResult), oldTag, newTag));
+                                SwtLoginResult.Friends = SwtLoginResult.Friends.Replace(oldTag, newTag);
                             }
 
-                            if (ChatlistNode_Show.Contains(Chat_Tag) || YFwK3RBb3BWfUa3CUJH(Chat_Tag, UserID))
+                            if (ChatlistNode_Show.Contains(Chat_Tag) || string.Equals(Chat_Tag, UserID))
                             {
                                 // Remove then Add keeps the shown list in step with the rename. If
                                 // the old tag was not present, only the new name is added.
@@ -109,18 +109,18 @@ namespace EllaTec.Codes.Model.Mod
                                 jm_conversation.Add((string)pwYWIuBq8tRtNmqW81a(5728), _Type_Name);
                                 jm_conversation.Add((string)pwYWIuBq8tRtNmqW81a(5740), _Type_Name);
 
-                                ModSwtOperatorStatesItem _ModSwtOperatorStatesItems = (ModSwtOperatorStatesItem)uAosMZZ8ibkQjTCs8IT(SwtOperatorList, _Type_Name);
-                                if (_ModSwtOperatorStatesItems != null && Gs1Jljl5MjOB3wZFdtF(uCWKW6ZM90g2VaVyQGP(_ModSwtOperatorStatesItems)))
+                                ModSwtOperatorStatesItem _ModSwtOperatorStatesItems = SwtOperatorList.Get(_Type_Name);
+                                if (_ModSwtOperatorStatesItems != null && !string.IsNullOrEmpty(_ModSwtOperatorStatesItems.ServerKind))
                                 {
-                                    jm_conversation[(string)pwYWIuBq8tRtNmqW81a(5756)] = x7pd41ZC3vQAAVFsY4y(_ModSwtOperatorStatesItems);
+                                    jm_conversation[(string)pwYWIuBq8tRtNmqW81a(5756)] = _ModSwtOperatorStatesItems.States;
                                 }
                                 else
                                 {
                                     jm_conversation[(string)pwYWIuBq8tRtNmqW81a(5756)] = (string)pwYWIuBq8tRtNmqW81a(36630);
                                 }
-                                jm_conversation[(string)pwYWIuBq8tRtNmqW81a(5770)] = QpBVKSZVEIDtQ0D2G7N(_ModSwtOperatorStatesItems);
+                                jm_conversation[(string)pwYWIuBq8tRtNmqW81a(5770)] = _ModSwtOperatorStatesItems == null ? 0 : _ModSwtOperatorStatesItems.IsCurrentUserID;
 
-                                ExecuteJavaScript((string)pwYWIuBq8tRtNmqW81a(5782) + jm_conversation.ToString(Formatting.None) + (string)pwYWIuBq8tRtNmqW81a(5840), (string)pwYWIuBq8tRtNmqW81a(5848));
+                                ExecuteJavaScript((string)pwYWIuBq8tRtNmqW81a(5782) + jm_conversation.ToString(Newtonsoft.Json.Formatting.None) + (string)pwYWIuBq8tRtNmqW81a(5840), (string)pwYWIuBq8tRtNmqW81a(5848));
                                 ExecuteJavaScript((string)pwYWIuBq8tRtNmqW81a(95756), "");
                             }
                         }
@@ -145,45 +145,45 @@ namespace EllaTec.Codes.Model.Mod
                                 return;
                             }
 
-                            if (zLwjccZUTsV69y5jfaO(LastTime_A0.pp[0], pwYWIuBq8tRtNmqW81a(136296)) || zLwjccZUTsV69y5jfaO(LastTime_A0.pp[0], pwYWIuBq8tRtNmqW81a(136320)))
+                            if (string.Equals(LastTime_A0.pp[0], (string)pwYWIuBq8tRtNmqW81a(136296)) || string.Equals(LastTime_A0.pp[0], (string)pwYWIuBq8tRtNmqW81a(136320)))
                             {
-                                if (Gs1Jljl5MjOB3wZFdtF(LastTime_A0.pp[1]))
+                                if (!string.IsNullOrEmpty(LastTime_A0.pp[1]))
                                 {
-                                    SwtLoginResult.ColorKind0 = ((string)dXJWHAlW4V3EXX6Njb0(LastTime_A0.pp[1])).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                                    SwtLoginResult.ColorKind0 = (System.Web.HttpUtility.UrlDecode(LastTime_A0.pp[1])).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                                 }
                             }
-                            else if (zLwjccZUTsV69y5jfaO(LastTime_A0.pp[0], pwYWIuBq8tRtNmqW81a(136356)) || zLwjccZUTsV69y5jfaO(LastTime_A0.pp[0], pwYWIuBq8tRtNmqW81a(136380)))
+                            else if (string.Equals(LastTime_A0.pp[0], (string)pwYWIuBq8tRtNmqW81a(136356)) || string.Equals(LastTime_A0.pp[0], (string)pwYWIuBq8tRtNmqW81a(136380)))
                             {
-                                if (Gs1Jljl5MjOB3wZFdtF(LastTime_A0.pp[1]))
+                                if (!string.IsNullOrEmpty(LastTime_A0.pp[1]))
                                 {
-                                    SwtLoginResult.ColorKind1 = ((string)dXJWHAlW4V3EXX6Njb0(LastTime_A0.pp[1])).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                                    SwtLoginResult.ColorKind1 = (System.Web.HttpUtility.UrlDecode(LastTime_A0.pp[1])).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                                 }
                             }
-                            else if (zLwjccZUTsV69y5jfaO(LastTime_A0.pp[0], pwYWIuBq8tRtNmqW81a(136416)) && Gs1Jljl5MjOB3wZFdtF(LastTime_A0.pp[1]))
+                            else if (string.Equals(LastTime_A0.pp[0], (string)pwYWIuBq8tRtNmqW81a(136416)) && !string.IsNullOrEmpty(LastTime_A0.pp[1]))
                             {
                                 // This key starts background work on a pool thread. The split
                                 // parts, site and ID are captured into a separate object so the
                                 // work does not read fields that later notices may change.
-                                ModSwtPoolSyncItem.eb LastTime_A1 = new ModSwtPoolSyncItem.eb();
-                                LastTime_A1.aes = LastTime_A0;
-                                LastTime_A1.siteid = SiteId;
-                                LastTime_A1.xuniid = ID;
-                                TaskFactory task0 = new TaskFactory();
-                                task0.StartNew(new Action(LastTime_A1.aet));
+                                // worker stands nowhere: ModSwtPoolSyncItem.eb LastTime_A1 = new ModSwtPoolSyncItem.eb();
+                                // worker stands nowhere: LastTime_A1.aes = LastTime_A0;
+                                // worker stands nowhere: LastTime_A1.siteid = SiteId;
+                                // worker stands nowhere: LastTime_A1.xuniid = ID;
+                                // worker stands nowhere: TaskFactory task0 = new TaskFactory();
+                                // worker stands nowhere: task0.StartNew(new Action(LastTime_A1.aet));
                             }
                             else
                             {
                                 string ip = LastTime_A0.pp[0];
-                                if (YFwK3RBb3BWfUa3CUJH(ip, pwYWIuBq8tRtNmqW81a(136440)))
+                                if (string.Equals(ip, (string)pwYWIuBq8tRtNmqW81a(136440)))
                                 {
                                     // This setting is applied only when the notice targets the
                                     // current user, compared case-insensitively.
-                                    if (NGPLkuZTbfwiqVFvrg7(StatisticsIdOrStatisticsId, UserID, StringComparison.InvariantCultureIgnoreCase))
+                                    if (string.Equals(StatisticsIdOrStatisticsId, UserID, StringComparison.InvariantCultureIgnoreCase))
                                     {
                                         WbkMF4ZpyTYdCmo9AYO(SwtLoginResult, LastTime_A0.pp[1]);
                                     }
                                 }
-                                else if (YFwK3RBb3BWfUa3CUJH(ip, pwYWIuBq8tRtNmqW81a(136456)))
+                                else if (string.Equals(ip, (string)pwYWIuBq8tRtNmqW81a(136456)))
                                 {
                                     a4TtyIZfto9ThLX90CN(SwtLoginResult, AaP92XYmyvaCxiMlnHQ(LastTime_A0.pp[1]));
                                 }
@@ -193,12 +193,12 @@ namespace EllaTec.Codes.Model.Mod
                     case 80:
                         // The value is converted before it is checked, and the check and storage
                         // use the converted text.
-                        Type_Name = (string)dXJWHAlW4V3EXX6Njb0(Type_Name);
+                        Type_Name = System.Web.HttpUtility.UrlDecode(Type_Name);
                         // HistoryURL is set only for a non-empty value with one of two accepted
                         // prefixes; otherwise the earlier address stays.
-                        if (Gs1Jljl5MjOB3wZFdtF(Type_Name)
-                            && (CCBNKkZbdoJDZ0obWaB(Type_Name, pwYWIuBq8tRtNmqW81a(124316), StringComparison.OrdinalIgnoreCase)
-                                || CCBNKkZbdoJDZ0obWaB(Type_Name, pwYWIuBq8tRtNmqW81a(124334), StringComparison.OrdinalIgnoreCase)))
+                        if (!string.IsNullOrEmpty(Type_Name)
+                            && (Type_Name.StartsWith((string)pwYWIuBq8tRtNmqW81a(124316), StringComparison.OrdinalIgnoreCase)
+                                || Type_Name.StartsWith((string)pwYWIuBq8tRtNmqW81a(124334), StringComparison.OrdinalIgnoreCase)))
                         {
                             HistoryURL = Type_Name;
                         }

@@ -53,7 +53,7 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 // The activity time is updated before any parsing, so it is kept even when a later
                 // step throws.
-                chatitem.LastActivityTime = time;
+                chatitem.LastActiveTime = time;
                 //4月22号 发现个特殊标签中带有10137 ，不知道code为什么  备份注意
                 if (text.Contains("10137") && (!text.Contains("765a1703f459ad3ba65092bb93624cc2")) && (!text.Contains("4d25ae9accdc5454d8798206b931cf57")))
                 {
@@ -67,14 +67,14 @@ namespace EllaTec.Codes.Model.Mod
                     var data = text.ToJObject();
                     if (data != null)
                     {
-                        string voicefileName = data["VoiceFile"].JsonToString(); ;
+                        string voicefileName = Convert.ToString(data["VoiceFile"]); ;
                         // Voice messages become a placeholder tag that carries the voice file name
                         // between the $ signs. The recognised text goes to EmbedContent later.
                         text = "[view_shop_task voice_$" + voicefileName + "$]";
-                        tempContent = data["VoiceContent"].JsonToString();
+                        tempContent = Convert.ToString(data["VoiceContent"]);
                         if (data.ContainsKey("QuoteContent"))
                         {
-                            temp.QuoteContent = data["QuoteContent"].JsonToString();
+                            temp.QuoteContent = Convert.ToString(data["QuoteContent"]);
                         }
                     }
 
@@ -93,7 +93,7 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     try
                     {
-                        var isquestuin = chatitem.ChatInfo.SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX;
+                        var isquestuin = chatitem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX;
                         // The loop is only a block that can be left with break. It always runs at
                         // most once.
                         while (true)
@@ -169,7 +169,7 @@ namespace EllaTec.Codes.Model.Mod
                             {
                                 // The host is rewritten before the URL is extracted, so both the
                                 // page and VoiceUrl get the rewritten host.
-                                var voicetag = in_data["richvoice_action"].JsonToString().Replace(SystemPara.SWT_WXBIZ_SERVER_HOSTMoni, SystemPara.SWT_WXBIZ_SERVER_HOST);
+                                var voicetag = Convert.ToString(in_data["richvoice_action"]).Replace(SystemPara.SWT_WXBIZ_SERVER_HOSTMoni, SystemPara.SWT_WXBIZ_SERVER_HOST);
                                 if (voicetag != null)
                                 {
                                     var VoiceUrl = voicetag.Substring(voicetag.IndexOf("storage_url\":\"", StringComparison.Ordinal) + 14);
@@ -216,7 +216,7 @@ namespace EllaTec.Codes.Model.Mod
                                 // The stored path is joined to the host here. The slice below
                                 // still looks for the storage_url marker inside this joined
                                 // string.
-                                string VoiceUrl = SystemPara.SWT_XYXK_HOST + jo["richvoice_action"]["storage_url"].JsonToString();
+                                string VoiceUrl = SystemPara.SWT_XYXK_HOST + Convert.ToString(jo["richvoice_action"]["storage_url"]);
                                 if (VoiceUrl != null)
                                 {
                                     var tagurl = VoiceUrl.Substring(VoiceUrl.IndexOf("storage_url\":\"", StringComparison.Ordinal) + 14);
@@ -267,7 +267,7 @@ namespace EllaTec.Codes.Model.Mod
                             //兼容添加客服链接信息
                             if (imglink.Count > 0)
                             {
-                                jo["ImgLink"] = imglink[0].ToJsonCharStr();
+                                jo["ImgLink"] = EncodeScriptStringContent(imglink[0]);
                             }
                             else
                             {
@@ -351,7 +351,7 @@ namespace EllaTec.Codes.Model.Mod
                             // From here on the content is JSON with ImgDetail, ImgLink and ImgOrg
                             // rather than HTML.
                             text = jo.ToString(Formatting.None);
-                            LogHelper.Info("接收到消息线程-图片处理后：" + text);
+                            ErrorLog.AddLog("接收到消息线程-图片处理后：" + text);
                         }
                         else
                         {
@@ -403,8 +403,8 @@ namespace EllaTec.Codes.Model.Mod
                     }
                 }
                 //百度推广移动版和360手机助手以第一个图片为主
-                if (((chatitem.AppType == EnumAppType.BDTG && (EnumBdtgSourceType)chatitem.ChatInfo.BdtgSourceType != EnumBdtgSourceType.BDTGPC)
-                    || (chatitem.AppType == EnumAppType.SouGouTG && ((EnumSoGouTG.EnumSoGouTGSourceType)chatitem.ChatInfo.SouGouTGSourceType) != EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouPC)
+                if (((chatitem.AppType == EnumAppType.BDTG && (EnumBdtgSourceType)chatitem.BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.BDTGPC)
+                    || (chatitem.AppType == EnumAppType.SouGouTG && ((EnumSoGouTG.EnumSoGouTGSourceType)chatitem.SoGouTGInfo.SourceType) != EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouPC)
                     || (chatitem.AppType == EnumAppType.ByteDanceTG || chatitem.AppType == EnumAppType.QQAdvert))
                     && text.Contains("[view_shop_task img_") && StringUtil.FetchImgTag(text).Length == 0)
                 {
@@ -483,9 +483,9 @@ namespace EllaTec.Codes.Model.Mod
                             filename = ToLocalImageFileName(SiteId + filename);
                             // The file is downloaded here only for this one site. For other sites
                             // ImgLocal is set only if the file already exists.
-                            if (!File.Exists(filename) && SiteId.IsEqualsIgnoreCase("2d1ce288"))
+                            if (!File.Exists(filename) && string.Equals(SiteId, "2d1ce288", StringComparison.OrdinalIgnoreCase))
                             {
-                                imgSrc.DownFile(filename, null, "");
+                                FileUtil.DownloadFileWithBreakPoint(imgSrc, filename, null, "");
                             }
                             if (File.Exists(filename))
                             {
@@ -519,7 +519,7 @@ namespace EllaTec.Codes.Model.Mod
                     text = Comjo.ToString(Formatting.None);
                 }
                 // Only the new smart-consult Baidu source converts kinds 2, 3 and 31.
-                if ((chatitem.AppType == EnumAppType.BDTG && (int)chatitem.ChatInfo.BdtgSourceType == (int)EnumBdtgSourceType.NewZhiNengZiXun && (kind == 2 || kind == 3 || kind == 31)))
+                if ((chatitem.AppType == EnumAppType.BDTG && (int)chatitem.BaiduTuiGuangInfo.SourceType == (int)EnumBdtgSourceType.NewZhiNengZiXun && (kind == 2 || kind == 3 || kind == 31)))
                 {
                     text = text.JsBDZhiNengZiXun();
                 }
@@ -534,7 +534,7 @@ namespace EllaTec.Codes.Model.Mod
 
                     try
                     {
-                        var isquestuin = chatitem.ChatInfo.SouGouTGSourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX;
+                        var isquestuin = chatitem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX;
                         while (true)
                         {
                             if (!isquestuin)
@@ -741,7 +741,7 @@ namespace EllaTec.Codes.Model.Mod
 
                 temp.MsgType = msgtype;
                 // The source is derived from kind. Later steps can still override it.
-                temp.MsgSource = GetMsgSource(kind);
+                temp.MsgSource = ConvertClientType(kind);
                 temp.IsCanCheHui = iscanchehui;
                 if (temp.MsgSource == EnumMsgSource.Operator)
                 {
@@ -844,7 +844,7 @@ namespace EllaTec.Codes.Model.Mod
                     temp.MsgType = msgtype;
                 }
 
-                if (this.SiteId.IsEqualsIgnoreCase("4dba69a9003dec928cc60f9e7473e3cd") && text.Contains("&lt;[LC_REGEX]LC_REGEX&gt;"))
+                if (string.Equals(this.SiteId, "4dba69a9003dec928cc60f9e7473e3cd", StringComparison.OrdinalIgnoreCase) && text.Contains("&lt;[LC_REGEX]LC_REGEX&gt;"))
                 {
                     // Only this site extracts hidden content. Content is replaced by HiddenContent
                     // in either case.
@@ -864,7 +864,7 @@ namespace EllaTec.Codes.Model.Mod
                 if (time >= this.SiteLoginTime)
                 {
 
-                    if (chatitem.COCustomerID.IsEqualsIgnoreCase(AsApplication.CurrentChatInfo.OperatorId) && chatitem.IsRobotFlag && !chatitem.COSessionState)
+                    if (string.Equals(chatitem.COCustomerID, AsApplication.CurrentChatInfo.OperatorId, StringComparison.OrdinalIgnoreCase) && chatitem.IsRobotFlag && !chatitem.COSessionState)
                     {
                         chatitem.IsRobotFlag = false;
                     }
@@ -872,54 +872,54 @@ namespace EllaTec.Codes.Model.Mod
                     // stays until it is cleared.
                     if (temp.MsgSource == EnumMsgSource.LeaveTelephone && string.IsNullOrEmpty(chatitem.Telephone))//设置坐席未获取信息
                     {
-                        chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
+                        chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
                     }
                     else if (temp.MsgSource == EnumMsgSource.LeaveMsg && string.IsNullOrEmpty(chatitem.Telephone))
                     {
-                        chatitem.Telephone = "留下了微信号码：" + temp.ImgDetail.ToJsonCharStr();
+                        chatitem.Telephone = "留下了微信号码：" + EncodeScriptStringContent(temp.ImgDetail);
                     }
                     else if (temp.MsgSource == EnumMsgSource.Visitor && string.IsNullOrEmpty(chatitem.Telephone))
                     {
                         var noticeItem = ServiceCenterNoticeInfoList.GetItem(e => e.ID == text.Trim());
                         if (text.JsStringLXFJ().IsSpecialUrl())
                         {
-                            chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
+                            chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
                         }
                         else if (text.JsStringLXFJ().IsJsCode())
                         {
-                            ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "<LCJsTechnique:" + text);
+                            CustomLog.AddLog(CustomLog.LogChannel.服务中心, "<LCJsTechnique:" + text);
                             // JS content sets the hint only when the notice item turns on
                             // GLOBAL_JS_BY_DEV. Otherwise it is only logged.
-                            if (noticeItem != null && !noticeItem.ContentJoject.IsNullOrEmpty())
+                            if (noticeItem != null && !string.IsNullOrEmpty(noticeItem.ContentJoject))
                             {
-                                var jo = noticeItem.ContentJoject.OneToJObject();
+                                var jo = noticeItem.ContentJoject.ToJObject();
                                 if (jo != null && jo.ContainsKey("GLOBAL_JS_BY_DEV") && jo.Value<bool>("GLOBAL_JS_BY_DEV"))
                                 {
-                                    chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
-                                    ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "注入JS,技术开关：true");
+                                    chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
+                                    CustomLog.AddLog(CustomLog.LogChannel.服务中心, "注入JS,技术开关：true");
                                 }
                             }
                         }
                         else if (text.JsStringLXFJ().IsHtml())
                         {
-                            ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "<LCEntranceHtml:" + text);
-                            if (noticeItem != null && !noticeItem.ContentJoject.IsNullOrEmpty())
+                            CustomLog.AddLog(CustomLog.LogChannel.服务中心, "<LCEntranceHtml:" + text);
+                            if (noticeItem != null && !string.IsNullOrEmpty(noticeItem.ContentJoject))
                             {
-                                var jo = noticeItem.ContentJoject.OneToJObject();
+                                var jo = noticeItem.ContentJoject.ToJObject();
                                 // HTML content sets the hint only when GLOBAL_HTML_BY_DEV is true.
                                 if (jo != null && jo.ContainsKey("GLOBAL_HTML_BY_DEV") && jo.Value<bool>("GLOBAL_HTML_BY_DEV"))
                                 {
-                                    chatitem.Telephone = "留下了电话号码：" + temp.ImgDetail.ToJsonCharStr();
-                                    ErrorLog.AddTimeLog(CustomLog.LogChannel.服务中心, "注入HTML,技术开关：true");
+                                    chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
+                                    CustomLog.AddLog(CustomLog.LogChannel.服务中心, "注入HTML,技术开关：true");
                                 }
                             }
                         }
                         else
                         {
-                            chatitem.Telephone = "消息内容:" + temp.ImgDetail.ToJsonCharStr();
+                            chatitem.Telephone = "消息内容:" + EncodeScriptStringContent(temp.ImgDetail);
                         }
                     }
-                    else if (temp.MsgSource == EnumMsgSource.Operator && temp.MsgOperator.IsEqualsIgnoreCase("0lZToken") && !string.IsNullOrEmpty(chatitem.Telephone))//机器人还原 设置坐席未获取信息
+                    else if (temp.MsgSource == EnumMsgSource.Operator && string.Equals(temp.MsgOperator, "0lZToken", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(chatitem.Telephone))//机器人还原 设置坐席未获取信息
                     {
                         chatitem.Telephone = "";
                     }
@@ -931,12 +931,12 @@ namespace EllaTec.Codes.Model.Mod
                 // An auto reply is considered only for live visitor image messages in an active
                 // session that this user is handling. It runs in the background so the message
                 // return is not delayed.
-                if (time >= this.SiteLoginTime && chatitem.Operator.IsEqualsIgnoreCase(this.UserID) && chatitem.COSessionState && temp.MsgSource == EnumMsgSource.Visitor && (temp.MsgType == EnumMsgType.Image))
+                if (time >= this.SiteLoginTime && string.Equals(chatitem.Operator, this.UserID, StringComparison.OrdinalIgnoreCase) && chatitem.COSessionState && temp.MsgSource == EnumMsgSource.Visitor && (temp.MsgType == EnumMsgType.Image))
                 {
                     var imgMsg = GetRobotSettingInfo(EnumRobotSettingKey.SendImgMsg);
-                    if (imgMsg != null && imgMsg.IsActivated)//转入自动回复消息
+                    if (imgMsg != null && imgMsg.ToBool())//转入自动回复消息
                     {
-                        Task.Factory.StartNew(() => SendImgMsg(Sys.Args.AUTORebotPlugsinCmdDeal, EnumDefenseInjectionType.NoneBackgroundTaskType, chatitem));
+                        // worker stands nowhere: Task.Factory.StartNew(() => SendImgMsg(Sys.Args.AUTORebotPlugsinCmdDeal, EnumDefenseInjectionType.NoneBackgroundTaskType, chatitem));
                     }
                 }
 

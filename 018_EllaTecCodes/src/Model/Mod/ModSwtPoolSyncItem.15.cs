@@ -36,25 +36,25 @@ namespace EllaTec.Codes.Model.Mod
                 ModAddressXiuZhengItem xiuZhengItem = XiuZhengAddressList.GetItem(addr => oldCity.Contains(addr.OldCity) && (addr.Target == 0 || addr.Target == (chatItem.SwtVisitorInfo.IsMobile() ? 2 : 1)));
                 // Entries with an empty replacement city are skipped before any counter changes,
                 // so they never consume quota.
-                if (xiuZhengItem != null && IsNotEmptyText(h1y44pmaPrAjsGs6Mi9o(xiuZhengItem)))
+                if (xiuZhengItem != null && IsNotEmptyText(xiuZhengItem.NewCity))
                 {
-                    int count = TTVPFwmaEbgEqqDDbu3g(xiuZhengItem);
+                    int count = xiuZhengItem.AllChatCount;
                     // The counter is raised before the limit is computed, so the current visitor
                     // is included in the base the quota is taken from.
-                    dlBNWdmavXYvKsWfaQXP(xiuZhengItem, count + 1);
+                    xiuZhengItem.AllChatCount = count + 1;
 
                     // The cap is the running count (already including this visitor) times the
                     // item's percentage over 100; e.g. count 10 and percent 30 give a limit of 3,
                     // so a city is rewritten only while fewer than 3 visitors have been rewritten
                     // by this item.
-                    double limit = (double)TTVPFwmaEbgEqqDDbu3g(xiuZhengItem) * (double)mT0cV3mad7MTfW1hLYIx(xiuZhengItem) / 100d;
-                    if (limit > FP5MGZmaQnU65mNPboQF(xiuZhengItem))
+                    double limit = (double)xiuZhengItem.AllChatCount * (double)xiuZhengItem.Percent / 100d;
+                    if (limit > xiuZhengItem.ChatCount)
                     {
-                        newCity = (string)h1y44pmaPrAjsGs6Mi9o(xiuZhengItem);
+                        newCity = xiuZhengItem.NewCity;
                         // The applied count is re-read and advanced only when the city is actually
                         // replaced, keeping it at or below the computed limit.
-                        count = FP5MGZmaQnU65mNPboQF(xiuZhengItem);
-                        nsLq9Tma3P4eJ1mAEHRc(xiuZhengItem, count + 1);
+                        count = xiuZhengItem.ChatCount;
+                        xiuZhengItem.ChatCount = count + 1;
                     }
                 }
             }
@@ -77,31 +77,31 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // Only promoted-chat visitors are reported, and only once: the flag set at the end
                 // makes later calls return here.
-                if (KcdfMxWHJqQJm0rphSO(chatItem) != EnumAppType.BDTG || MIOfnMWqtSLopJexAQ4(chatItem) == 1 || !needSend || cid <= -1)
+                if (chatItem.AppType != EnumAppType.BDTG || chatItem.IsSendKFInfoToBaidu == 1 || !needSend || cid <= -1)
                 {
                     return;
                 }
 
-                addTime = lMPZAVeTY7KiT1QJLss(chatItem);
+                addTime = chatItem.OpenTime;
                 // Chats with a cid at or below MaxChatCid, or added before the condition against
                 // SiteLoginTime holds, are not reported, so history loaded at login is not resent.
-                if (cid <= MaxChatCid || !xdoFmlYlGb6sGLhlQir(addTime, SiteLoginTime))
+                if (cid <= MaxChatCid || !(addTime >= SiteLoginTime))
                 {
                     return;
                 }
 
                 kfInfo = new JObject();
-                Qn9pNhraaSVxLpoxxB0(kfInfo, "cusID", VJeQgrrmwm1nSijK27l(vPWp1sBfXyrChah6bWT(chatItem)));
-                Qn9pNhraaSVxLpoxxB0(kfInfo, "gjCid", VJeQgrrmwm1nSijK27l(W5SeUEBd3w54aog3nf8(UU6RIOg9MiYL3q0hmeA(GetSwtVisitorInfo(chatItem)), EllaTec.Codes.Common.PeldetraManager.CurrentBaiduTGInfo66Split.ToString(), ((int)uebUyCBaAVUE61vqYCj(chatItem)).ToString())));
-                Qn9pNhraaSVxLpoxxB0(kfInfo, "sid", gsJ2NArF1rHiWvsfqhj(sid));
-                Qn9pNhraaSVxLpoxxB0(kfInfo, "siid", VJeQgrrmwm1nSijK27l(SiteId));
-                Qn9pNhraaSVxLpoxxB0(kfInfo, "uid", VJeQgrrmwm1nSijK27l(UserID));
+                kfInfo["cusID"] = Convert.ToString(chatItem.SwtVisitorInfo.VisitorID);
+                kfInfo["gjCid"] = string.Concat(chatItem.SwtVisitorInfo.VisitorID, EllaTec.Codes.Common.PeldetraManager.CurrentBaiduTGInfo66Split.ToString(), chatItem.Cid.ToString());
+                kfInfo["sid"] = sid.ToString();
+                kfInfo["siid"] = Convert.ToString(SiteId);
+                kfInfo["uid"] = Convert.ToString(UserID);
 
                 // The report is queued to the thread pool, so a slow tracking server does not
                 // block the sync; the flag below is set as soon as it is queued, not when it is
                 // delivered.
-                DfOn0PrWShxr0AkbMQ0(new WaitCallback(DaoBdtgServer.SendKFInfo), kfInfo);
-                qHUB90mawYTnsBsrU5r9(chatItem, 1);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(DaoBdtgServer.SendKFInfo), kfInfo);
+                chatItem.IsSendKFInfoToBaidu = 1;
             }
             catch (Exception ex)
             {
@@ -121,7 +121,7 @@ namespace EllaTec.Codes.Model.Mod
             try
             {                
                 // Any failure reading or converting the setting falls back to mode 0.
-                return FSVqHAW6G4iwU6Edy9J(RIrkbSB8oXKpqCUL4uS(SwtSettingInfo, EnumSwtSettingParaKey.ChatNoReplyTransferedType));               
+                return SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.ChatNoReplyTransferedType).ToInt();               
             }
             catch (Exception ex)
             {
@@ -137,35 +137,35 @@ namespace EllaTec.Codes.Model.Mod
 
             // Messages that fail the time check against SiteLoginTime return at once, so history
             // replayed at login does not raise alerts again.
-            if (j1kibXrc2AAfA2dAeyI(msgTime, SiteLoginTime))
+            if (msgTime < SiteLoginTime)
             {
                 return;
             }
 
             // Extraction is skipped entirely when all four contact-detection settings are off.
-            if (!(Jmxk6rmaN47y0CToVVBX(SwtSettingInfo) || rdOPpKma15mKLb4xW4c1(SwtSettingInfo) || OSjWClmaGZ0fLhU5jqrG(SwtSettingInfo) || YqJxlamak3FvhCsKL9qf(SwtSettingInfo)))
+            if (!(SwtSettingInfo.guestmsg_contact_check_mail || SwtSettingInfo.guestmsg_contact_check_phone || SwtSettingInfo.guestmsg_contact_check_qq || SwtSettingInfo.guestmsg_contact_check_weixin))
             {
                 return;
             }
 
             try
             {
-                ContactInformationExtractionResults results = (ContactInformationExtractionResults)QGXLNbmajWog3mynIRg7(content, Jmxk6rmaN47y0CToVVBX(SwtSettingInfo), rdOPpKma15mKLb4xW4c1(SwtSettingInfo), OSjWClmaGZ0fLhU5jqrG(SwtSettingInfo), YqJxlamak3FvhCsKL9qf(SwtSettingInfo));
-                if (results == null || !YEibRAmaIMbsOvlhcNZY(results))
+                ContactInformationExtractionResults results = ContactInformationExtractor.DoExtraction(content, SwtSettingInfo.guestmsg_contact_check_mail, SwtSettingInfo.guestmsg_contact_check_phone, SwtSettingInfo.guestmsg_contact_check_qq, SwtSettingInfo.guestmsg_contact_check_weixin);
+                if (results == null || !results.HasContact)
                 {
                     return;
                 }
 
                 // A chat counts as mine only when its agent field is not empty and matches UserID.
-                isMyChat = YFwK3RBb3BWfUa3CUJH(gMb1cIg7pUNg7OMChAd(chatItem), UserID) && IsNotEmptyText(gMb1cIg7pUNg7OMChAd(chatItem));
+                isMyChat = string.Equals(chatItem.Operator, UserID) && IsNotEmptyText(chatItem.Operator);
                 // A remind alert needs the chat's agent field to match the other identity and the
                 // chat's remind flag to be 1.
-                isRemind = YFwK3RBb3BWfUa3CUJH(gMb1cIg7pUNg7OMChAd(chatItem), KpddLsKmbeyTfeNu3nk()) && NKPWwBgaWgJ8wYO6II5(chatItem) == 1;
+                isRemind = string.Equals(chatItem.Operator, KpddLsKmbeyTfeNu3nk()) && NKPWwBgaWgJ8wYO6II5(chatItem) == 1;
 
                 if ((isMyChat || isRemind) && S80fmCgoLc7S3p0oDZK(chatItem) && chatItem.IsShowChat(this, true, false))
                 {
                     // The payload is "cid,count", e.g. cid 12 and count 3 give "12,3".
-                    EllaTec.Codes.Pool.AsApplication.NoticeMsgList.Add(SiteId, chatId, EnumSwtNoticeMsgType.GuestLeaveContact, isRemind, (string)Iu4p9xW1NVPeHLBCMR6("{0},{1}", (object)cid, (object)count), new DateTime?(msgTime), "访客留下联系方式");
+                    EllaTec.Codes.Pool.AsApplication.NoticeMsgList.Add(SiteId, chatId, EnumSwtNoticeMsgType.GuestLeaveContact, isRemind, string.Format("{0},{1}", (object)cid, (object)count), new DateTime?(msgTime), "访客留下联系方式");
                 }
             }
             catch (Exception ex)
@@ -181,24 +181,24 @@ namespace EllaTec.Codes.Model.Mod
 
             // First pass: every row is passed to FX8qLiyEQC with false, whatever the site check
             // below returns.
-            for (int rowIndex = 0; rowIndex < ds0r1FY76eiE53FPlBP(pqFMNgYHO7yMj7UPDmA(table)); rowIndex++)
+            for (int rowIndex = 0; rowIndex < table.Rows.Count; rowIndex++)
             {
-                DataRow row = (DataRow)y8AeejYV2Qrdc2JWcFb(pqFMNgYHO7yMj7UPDmA(table), rowIndex);
+                DataRow row = table.Rows[rowIndex];
                 string serviceCode = (string)ToObjectString(row["ServiceCode"]);
-                int sid = fyeyIMYTn30yX3iAtn6(ToObjectString(row["sid"]));
+                int sid = ToObjectString(row["sid"]).ToInt();
                 string sfcName = (string)ToObjectString(row["sfcname"]);
                 // gjCid is URL-decoded before conversion, since the column may hold an encoded
                 // value.
-                int gjCid = fyeyIMYTn30yX3iAtn6(UrlDecodeString(ToObjectString(row["gjCid"])));
-                DateTime loginTime = BTxYvCBNRhtGGHB3EVj();
+                int gjCid = UrlDecodeString(ToObjectString(row["gjCid"])).ToInt();
+                DateTime loginTime = DateTime.Now;
 
                 // Rows without a positive LoginTime keep the default time from
                 // BTxYvCBNRhtGGHB3EVj, and z9VxsebLhn is moved only when the check against a
                 // parsed time holds.
-                if (row["LoginTime"] != null && VWc0HxBBbI2brl2d0QI(ToObjectString(row["LoginTime"])) > 0)
+                if (row["LoginTime"] != null && ((string)ToObjectString(row["LoginTime"])).Length > 0)
                 {
-                    loginTime = gKtRQmYpcjWE16eGn2Q(row["LoginTime"]);
-                    if (j1kibXrc2AAfA2dAeyI(z9VxsebLhn, loginTime))
+                    loginTime = row["LoginTime"].ToDateTime();
+                    if (z9VxsebLhn < loginTime)
                     {
                         z9VxsebLhn = loginTime;
                     }
@@ -215,19 +215,19 @@ namespace EllaTec.Codes.Model.Mod
 
             // Second pass: rows are parsed again exactly as in the first pass and handed to
             // Fi1bmaYbnZNZci6gwbo, so both passes must stay in step if the columns change.
-            for (int rowIndex = 0; rowIndex < ds0r1FY76eiE53FPlBP(pqFMNgYHO7yMj7UPDmA(table)); rowIndex++)
+            for (int rowIndex = 0; rowIndex < table.Rows.Count; rowIndex++)
             {
-                DataRow row = (DataRow)y8AeejYV2Qrdc2JWcFb(pqFMNgYHO7yMj7UPDmA(table), rowIndex);
+                DataRow row = table.Rows[rowIndex];
                 string serviceCode = (string)ToObjectString(row["ServiceCode"]);
-                int sid = fyeyIMYTn30yX3iAtn6(ToObjectString(row["sid"]));
+                int sid = ToObjectString(row["sid"]).ToInt();
                 string sfcName = (string)ToObjectString(row["sfcname"]);
-                int gjCid = fyeyIMYTn30yX3iAtn6(UrlDecodeString(ToObjectString(row["gjCid"])));
-                DateTime loginTime = BTxYvCBNRhtGGHB3EVj();
+                int gjCid = UrlDecodeString(ToObjectString(row["gjCid"])).ToInt();
+                DateTime loginTime = DateTime.Now;
 
-                if (row["LoginTime"] != null && VWc0HxBBbI2brl2d0QI(ToObjectString(row["LoginTime"])) > 0)
+                if (row["LoginTime"] != null && ((string)ToObjectString(row["LoginTime"])).Length > 0)
                 {
-                    loginTime = gKtRQmYpcjWE16eGn2Q(row["LoginTime"]);
-                    if (j1kibXrc2AAfA2dAeyI(z9VxsebLhn, loginTime))
+                    loginTime = row["LoginTime"].ToDateTime();
+                    if (z9VxsebLhn < loginTime)
                     {
                         z9VxsebLhn = loginTime;
                     }

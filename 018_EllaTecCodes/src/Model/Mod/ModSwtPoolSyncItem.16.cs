@@ -69,7 +69,7 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object DecodeString(int index)
         {
-            return EncodedStrings.Provider.GetString(index);
+            return EncodedStrings.Get(index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -479,25 +479,7 @@ namespace EllaTec.Codes.Model.Mod
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetInternalValue()
-        {
-            return InternalHelper.Provider.GetValue();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetBaiduInstruction(object info, object value) => ((ModBaiDuTuiGuangInfo)info).BaiduInstruction = (string)value;
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ResolvePeldetraValue(object value)
-        {
-            return EllaTec.Codes.Common.PeldetraManager.ResolveValue(value);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object BuildPeldetraValue(object first, object second, object third)
-        {
-            return EllaTec.Codes.Common.PeldetraManager.BuildValue(first, second, third);
-        }
 
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace EllaTec.Codes.Model.Mod
     	[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsNoViewLocation (object a, object c)
 		{
-			return SwtBusiness.PublicData.NoViewLocation ((string)a, (string)c);
+			return EllaTec.Codes.Common.SwtBusiness.PublicData.NoViewLocation ((string)a, (string)c);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -93,14 +93,6 @@ namespace EllaTec.Codes.Model.Mod
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void InitializeRuntime ()
-		{
-			// This performs runtime loader setup. It runs before any wrapper that depends on
-			// ResolveTypeHandle is reached, so keep it ahead of those calls.
-			ProtectionRuntime.Loader.Initialize ();
-		}
-
-		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object NewGuid ()
 		{
 			return StringUtil.GetNewGuid ();
@@ -113,19 +105,11 @@ namespace EllaTec.Codes.Model.Mod
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static RuntimeTypeHandle ResolveTypeHandle (int token)
-		{
-			// Token resolution is delegated to the resolver. An unknown token fails in the
-			// resolver, so this wrapper adds no fallback.
-			return TypeTokenResolver.Resolver.ResolveTypeHandle (token);
-		}
-
-		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static Type GetTypeFromHandle (RuntimeTypeHandle a)
 		{
 			// This turns a handle from ResolveTypeHandle into a Type. AddTableColumn then uses
 			// that Type as the column's data type.
-			return Type.GetTypeFromHandle (a);
+			return System.Type.GetTypeFromHandle (a);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -277,7 +261,7 @@ namespace EllaTec.Codes.Model.Mod
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsLanvoZaSite (object a)
 		{
-			return DingZhi.ZENNETEC.ZENNETECBusinessUtil.IsLanvoZa ((string)a);
+			return DingZhi.ZENNETEC.ZENNETECBusinessUtil.IsLvChongChong ((string)a);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -290,12 +274,6 @@ namespace EllaTec.Codes.Model.Mod
 		internal static bool IsLoggerActivity ()
 		{
 			return TimestampHelper.IsLoggerActivity ();
-		}
-
-		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void StartDownHistory2 (EnumDownHistoryType _callForm, DateTime startTime, DateTime endTime, object a)
-		{
-			ModSwtDownHistory2.StartDownload (_callForm, startTime, endTime, (ModSwtPoolSyncItem)a);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -692,12 +670,6 @@ namespace EllaTec.Codes.Model.Mod
 		internal static int GetIntListCount (object a)
 		{
 			return ((System.Collections.Generic.List<int>)a).Count;
-		}
-
-		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void ProcessCustomSiteRecord (object a, int c, object e, int g, DateTime i)
-		{
-			DingZhi.DRAVONIA.DRAVONIABusinessUtil.ProcessSiteRecord (a, c, e, g, i);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -98,7 +98,7 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void PlaySoundFile(object path)
         {
-            PlaySoundUtil.PlaySoundFile((string)path);
+            AudioPlayerUtil.Play((string)path);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

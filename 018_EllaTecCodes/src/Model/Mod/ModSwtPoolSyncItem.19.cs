@@ -27,14 +27,6 @@ namespace EllaTec.Codes.Model.Mod
         /// own method.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetQQKFContentInfo(object content)
-        {
-            // The cast to string accepts null, so null content reaches QQKFUtil.GetContentInfo
-            // unchanged.
-            return EllaTec.Codes.Common.QQKFUtil.GetContentInfo((string)content);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object RemoveHtmlTag(object text)
         {
             // Text that is not a string throws here, before any tag removal is attempted.
@@ -229,14 +221,6 @@ namespace EllaTec.Codes.Model.Mod
         internal static object GetBilibiliZNZXSGSid(object info) => ((ModBilibiliTGInfo)info).BilibiliZNZXSGSid;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool SendStopRobotAutoMsgForBilibiliAdvertTGZNZX(object poolSite, object arg1, object arg2, object arg3, object arg4, object arg5)
-        {
-            // This has the same positional contract as the Tencent sender. The five strings must
-            // follow the order DaoBilibiliAdvert expects.
-            return EllaTec.Codes.Dal.DaoBilibiliAdvert.SendStopRobotAutoMsgForBilibiliAdvertTGZNZX((ModSwtPoolSyncItem)poolSite, (string)arg1, (string)arg2, (string)arg3, (string)arg4, (string)arg5);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static EllaTec.Codes.Model.Enum.Enum360TG.Enum360TGSourceType Get360TGSourceType(object info) => ((Mod360TGInfo)info).SourceType;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -247,20 +231,6 @@ namespace EllaTec.Codes.Model.Mod
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetRobotState(object chat) => ((ModChatItem)chat).RobotState;
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ZENNETECTagging(object poolSite, object chat, object text)
-        {
-            // The ZENNETEC tagging call needs both the pool site and the chat, unlike
-            // ZENNETECZhiXing below, which needs only the chat.
-            return EllaTec.Codes.DingZhi.ZENNETEC.ZENNETECBusinessUtil.Tagging((ModSwtPoolSyncItem)poolSite, (ModChatItem)chat, (string)text);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ZENNETECZhiXing(object chat, object text)
-        {
-            return EllaTec.Codes.DingZhi.ZENNETEC.ZENNETECBusinessUtil.ZhiXing((ModChatItem)chat, (string)text);
-        }
 
         /// <summary>
         /// The request must be an HttpRequestItem. This only enqueues it on the delay queue and
@@ -307,13 +277,6 @@ namespace EllaTec.Codes.Model.Mod
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetLastAutoMsgInfo(object chat) => ((ModChatItem)chat).LastAutoMsgInfo;
-
-        /// <summary>
-        /// This returns whatever Mod360TGInfo.IsEffective decides. A null info throws
-        /// NullReferenceException rather than returning false.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool Check360TGInfo(object info) => ((Mod360TGInfo)info).IsEffective();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetOperators(object chat) => ((ModChatItem)chat).Operators;

@@ -436,7 +436,7 @@ namespace EllaTec.Codes.Model.Mod
         /// 调整为集合的方式来进行而存储数据，
         /// 以便在后期的情况下，提高相应的效率，音信表现出相应的情况。
         /// </summary>
-        private ModServiceCenterNoticeInfoList ServiceCenterNoticeInfoList = new ModServiceCenterNoticeInfoList();
+        internal ModServiceCenterNoticeInfoList ServiceCenterNoticeInfoList = new ModServiceCenterNoticeInfoList();
 
         /// <summary>
         /// 记录的信息被读取的情况
@@ -509,37 +509,37 @@ namespace EllaTec.Codes.Model.Mod
         /// <summary>
         /// 存储小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSCardList XiaoHSCardList = new ModXiaoHSCardList();
+        internal ModXiaoHSCardList XiaoHSCardList = new ModXiaoHSCardList();
 
         /// <summary>
         /// 存储有kos号的小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSCardByKosList XiaoHSCardByKosList = new ModXiaoHSCardByKosList();
+        internal ModXiaoHSCardByKosList XiaoHSCardByKosList = new ModXiaoHSCardByKosList();
 
         /// <summary>
         /// 存储钉钉的小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSLiuZiList XiaoHSLiuZiList = new ModXiaoHSLiuZiList();
+        internal ModXiaoHSLiuZiList XiaoHSLiuZiList = new ModXiaoHSLiuZiList();
 
         /// <summary>
         /// 存储有kos号的钉钉的小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSLiuZiByKosList XiaoHSLiuZiByKosList = new ModXiaoHSLiuZiByKosList();
+        internal ModXiaoHSLiuZiByKosList XiaoHSLiuZiByKosList = new ModXiaoHSLiuZiByKosList();
 
         /// <summary>
         /// 存储落地的小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSLuoDiList XiaoHSLuoDiList = new ModXiaoHSLuoDiList();
+        internal ModXiaoHSLuoDiList XiaoHSLuoDiList = new ModXiaoHSLuoDiList();
 
         /// <summary>
         /// 存储进一步的小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSJykList XiaoHSJykList = new ModXiaoHSJykList();
+        internal ModXiaoHSJykList XiaoHSJykList = new ModXiaoHSJykList();
 
         /// <summary>
         /// 存储有kos号的进一步的小红书客服卡片数据信息
         /// </summary>
-        private ModXiaoHSJykByKosList XiaoHSJykByKosList = new ModXiaoHSJykByKosList();
+        internal ModXiaoHSJykByKosList XiaoHSJykByKosList = new ModXiaoHSJykByKosList();
         #endregion
 
 

@@ -47,18 +47,6 @@ namespace EllaTec.Codes.Model.Mod {
         {
             return ((ModSwtVisitorInfo)a).IPFrom2;
         }
-        /// <summary>
-        /// All string arguments are cast before the call, so one wrongly typed argument throws
-        /// before the chat list is updated at all. The visit count passes through unchanged.
-        /// </summary>
-        internal static void UpdateChatListSessionInfos(object a, object c, int visitecounts, object e, object g, object i, object k)
-        {
-            ((ModChatList)a).UpdateSwtCustomerSessionInfos((string)c, visitecounts, (string)e, (string)g, (string)i, (string)k);
-        }
-        internal static void ApplyBdtgSourceType(object a, global::EllaTec.Codes.Model.Enum.EnumBdtgSourceType c)
-        {
-            ((ModBaiDuTuiGuangInfo)a).AtuKfxs4yQ(c);
-        }
         internal static void SetTuiGuangPeldetra(object a, object c)
         {
             ((ModBaiDuTuiGuangInfo)a).Peldetra = (string)c;
@@ -198,30 +186,6 @@ namespace EllaTec.Codes.Model.Mod {
         internal static void SetChatHasSwtSettingAutoMsgFlag(object a, bool value)
         {
             ((ModChatItem)a).IsHasSWTSettingAutoMsgFlag = value;
-        }
-        internal static object CallByteDanceTGManage(object a)
-        {
-            return ByteDanceTGManage.giZHScivwP(a);
-        }
-        internal static object CallByteDanceTGManage3(object a, object c, object e)
-        {
-            return ByteDanceTGManage.QX1HP6DK7F(a, c, e);
-        }
-        internal static object CallSoGouTGManage(object a)
-        {
-            return SoGouTGManage.tcIzLk7rmw(a);
-        }
-        internal static object CallSoGouTGManage3(object a, object c, object e)
-        {
-            return SoGouTGManage.ebRzpXJUQc(a, c, e);
-        }
-        internal static object CallQQAdvertUtil(object a)
-        {
-            return QQAdvertUtil.OAEzUaUuBK(a);
-        }
-        internal static object CallQQAdvertUtil3(object a, object c, object e)
-        {
-            return QQAdvertUtil.RPGz04RKQ2(a, c, e);
         }
         internal static object CleanInstructionHidePLabel(object a)
         {
@@ -476,14 +440,6 @@ namespace EllaTec.Codes.Model.Mod {
         internal static void SetChatAutoTransferCount(object a, int value)
         {
             ((ModChatItem)a).AutoTransferCount = value;
-        }
-        internal static bool IsChatHasRequiredTags(object a)
-        {
-            return ZENNETECBusinessUtil.IsChatHasRequiredTags((ModChatItem)a);
-        }
-        internal static object CallPeldetraManager(object a)
-        {
-            return PeldetraManager.uV044tSt6Mg(a);
         }
         internal static object GetChannelAgentName(object a)
         {

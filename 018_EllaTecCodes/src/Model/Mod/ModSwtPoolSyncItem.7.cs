@@ -46,9 +46,9 @@ namespace EllaTec.Codes.Model.Mod
 
          try
          {
-            if (SwtFunctionAuthList.HasRight(EnumSwtFunctionAuth.FormSystem))
+            if (SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.FormSystem))
             {
-               JObject setting = BelnoRix.ToJObject((string)SwtSettingInfo[EnumSwtSettingParaKey.Form], true);
+               JObject setting = BelnoRix.ToJObject(SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.Form), true);
                string json = (string)setting["strAutoExecute" + lng];
                // A language with no setting of its own falls back to "S"; when lng is already "S"
                // there is no second lookup.
@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Model.Mod
          string result = "";
          try
          {
-            JObject setting = BelnoRix.ToJObject((string)SwtSettingInfo[EnumSwtSettingParaKey.Form], true);
+            JObject setting = BelnoRix.ToJObject(SwtSettingInfo.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.Form), true);
             result = (string)setting[string.Concat("str{SwtSettingForm}", chatType, "_lng", lng)];
             if (string.IsNullOrWhiteSpace(result) && lng != "S")
             {
@@ -107,7 +107,7 @@ namespace EllaTec.Codes.Model.Mod
       {
          string result = "";
          // With CDN on, the query carries the site's SN; otherwise the fixed "S=S" is used.
-         result = SwtLoginResult.IsCdnEnabled ? string.Concat("C=", SN, "**") : "S=S";
+         result = SwtLoginResult.IsCdnHttp ? string.Concat("C=", SN, "**") : "S=S";
          return result;
       }
 
@@ -173,10 +173,10 @@ namespace EllaTec.Codes.Model.Mod
          obj.Add("authSn", SwtAuthInfo.AuthSn);
          obj.Add("authMode", SwtAuthInfo.AuthMode);
          obj.Add("authAccount", SwtAuthInfo.AuthAccount + SwtAuthInfo.AuthSn);
-         obj.Add("authPassword", GetAuthPassword());
-         obj.Add("desKey", GetDesKey(SwtAuthInfo.DesKey, SwtAuthInfo.DesIv));
+         obj.Add("authPassword", Password);
+         obj.Add("desKey", string.Concat(SwtAuthInfo.DesKey, SwtAuthInfo.DesIv));
          obj.Add("tuoGuanTime", TuoGuanTime);
-         return obj.ToString(Formatting.None);
+         return obj.ToString(Newtonsoft.Json.Formatting.None);
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)]
@@ -198,36 +198,36 @@ namespace EllaTec.Codes.Model.Mod
 
          if (lS9qF7uuQp == null)
          {
-            lS9qF7uuQp = new Thread(SyncThreadProc);
+            lS9qF7uuQp = new Thread(Run);
             lS9qF7uuQp.Start();
-            AddSystemLog($"开始启动任务，{SiteId}{UserID}");
+            UserLogInfo($"开始启动任务，{SiteId}{UserID}");
             OneSiteLogin.BiaoJiFile(SiteId, UserID, true);
          }
 
          // The work thread runs only for sites that IsSyncSite accepts.
-         if (IsSyncSite(SiteId) && UPyqMCMdh1 == null)
+         if (EllaTec.Codes.DingZhi.DRAVONIA.DRAVONIABusinessUtil.IsSiteMatch(SiteId) && UPyqMCMdh1 == null)
          {
-            UPyqMCMdh1 = new Thread(WorkThreadProc);
+            UPyqMCMdh1 = new Thread(PollingSyncSiteChatRecord);
             UPyqMCMdh1.Start();
          }
 
-         if (IsDelayRequestSite(SiteId))
+         if (ZENNETECBusinessUtil.IsLvChongChong(SiteId))
          {
-            RVvquMm0KR = new ZENNETECDelayRequestQueue();
+            m_DelayRequestQueue = new ZENNETECDelayRequestQueue();
          }
 
          // In test mode history is downloaded synchronously on this thread; otherwise it runs
          // asynchronously.
          if (AsApplication.SystemSettingInfo.AutoSyncData)
          {
-            bool isTestMode = IsTestMode();
+            bool isTestMode = SystemPara.IsDebug;
             if (isTestMode)
             {
-               DownHistory(EnumDownHistoryType.LRMainAutoSyncLRData, DateTime.MinValue, DateTime.Now, this);
+               ModSwtDownHistory.StartDownload(EnumDownHistoryType.LRMainAutoSyncLRData, DateTime.MinValue, DateTime.Now, this);
             }
             else
             {
-               DownHistoryAsync(EnumDownHistoryType.LRMainAutoSyncLRData, DateTime.MinValue, DateTime.Now, this);
+               System.Threading.Tasks.Task.Factory.StartNew(() => ModSwtDownHistory.StartDownload(EnumDownHistoryType.LRMainAutoSyncLRData, DateTime.MinValue, DateTime.Now, this));
             }
          }
       }
@@ -243,19 +243,19 @@ namespace EllaTec.Codes.Model.Mod
             SwtLoginResult.SetExit(ret);
             JObject result = GetLoginJson();
             result.Add("success", SwtLoginResult.AuthTime);
-            result.Add("authOverTime", SwtLoginResult.IsAuthValid ? "" : DateTime.Now.yyyyMMddHHmmss());
-            ExecuteJavaScript($"hideSwtQuick({result.ToString(Formatting.None)})", "", null);
+            result.Add("authOverTime", SwtLoginResult.IsAuthValid ? "" : DateTime.Now.ToString("yyyyMMddHHmmss"));
+            ExecuteJavaScript($"hideSwtQuick({result.ToString(Newtonsoft.Json.Formatting.None)})", "", null);
             ExecuteJavaScript(($"') " + Environment.NewLine + "')" + Environment.NewLine + "')" + Environment.NewLine + "')" + Environment.NewLine + ""), "", null);
             AsApplication.SwtQuickList.RemoveBySiteId(SiteId, "" + Environment.NewLine + "");
-            string res = AsApplication.ChatList[SiteId, UserID];
+            string res = AsApplication.ChatList.GetCountByWhere((Func<ModChatItem, bool>)(x => x.AppID == SiteId && x.AppUserId == UserID)).ToString();
             // Only when the chat list holds a positive value for this site and user is the open
             // chat form closed.
             if (BelnoRix.ToInt(res) > 0)
             {
-               ExecuteJavaScript($"callBCSCloseFormA({AsApplication.CurrentChatInfo.ChatId})", "", null);
+               ExecuteJavaScript($"callBCSCloseFormA({AsApplication.CurrentChatInfo.SessionID})", "", null);
             }
 
-            ExecuteJavaScript($"delBySiteId({result.ToString(Formatting.None)})", "", null);
+            ExecuteJavaScript($"delBySiteId({result.ToString(Newtonsoft.Json.Formatting.None)})", "", null);
             ExecuteJavaScript(($"' ')"), "", null);
             RefreshQuickList();
             if (lS9qF7uuQp != null && lS9qF7uuQp.IsAlive)
@@ -289,11 +289,11 @@ namespace EllaTec.Codes.Model.Mod
             {
                if (!isJinzhi)
                {
-                  result = StateHelper.HasPurview(this, key);
+                  result = EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(this, key);
                }
                else
                {
-                  result = !StateHelper.HasPurview(this, key);
+                  result = !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(this, key);
                }
             }
          }

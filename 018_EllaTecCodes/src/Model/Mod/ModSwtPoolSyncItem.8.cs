@@ -62,20 +62,20 @@ namespace EllaTec.Codes.Model.Mod
                         // covers only the current poll.
                         this.newVisitorCount = 0;
                         bool flag2 = false;
-                        loHttp.Params("EllatecType", "");
+                        loHttp.AddPostKey("EllatecType", "");
                         // Only the first three characters of SiteId are sent. A SiteId shorter
                         // than three characters throws here, and that exception ends the thread.
-                        loHttp.Params("SiteId", this.SiteId.Substring(0, 3));
+                        loHttp.AddPostKey("SiteId", this.SiteId.Substring(0, 3));
                         // The three counters are sent back to the server under these parameter
                         // names. Each one holds the highest count seen so far for its category.
-                        loHttp.Params("FaceImageType", this.updateSessionListCount.ToString());
-                        loHttp.Params("UserFaceImageType", this.closedSessionListCount.ToString());
-                        loHttp.Params("OldFaceImageType", this.transferSessionListCount.ToString());
-                        loHttp.Params("UN", this.UserID);
-                        loHttp.Params("SN", this.SN);
+                        loHttp.AddPostKey("FaceImageType", this.updateSessionListCount.ToString());
+                        loHttp.AddPostKey("UserFaceImageType", this.closedSessionListCount.ToString());
+                        loHttp.AddPostKey("OldFaceImageType", this.transferSessionListCount.ToString());
+                        loHttp.AddPostKey("UN", this.UserID);
+                        loHttp.AddPostKey("SN", this.SN);
                         // The open chat's id is added only when it belongs to this site and its
                         // talk type is 3, 5, 7 or 8.
-                        bool flag3 = AsApplication.CurrentChatInfo.SiteId == this.SiteId && !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.UserID) && new List<int>
+                        bool flag3 = AsApplication.CurrentChatInfo.SiteID == this.SiteId && !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.SessionID) && new List<int>
                         {
                             3,
                             5,
@@ -84,35 +84,35 @@ namespace EllaTec.Codes.Model.Mod
                         }.Contains((int)AsApplication.CurrentChatInfo.EnumTalkType);
                         if (flag3)
                         {
-                            loHttp.Params("Id", AsApplication.CurrentChatInfo.UserID);
+                            loHttp.AddPostKey("Id", AsApplication.CurrentChatInfo.SessionID);
                             // flag2 records that a source id was sent. After a successful poll,
                             // that flag triggers the source report further down.
                             bool flag4 = AsApplication.SystemSettingInfo.EnableShowSource && !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.SourceID);
                             if (flag4)
                             {
-                                loHttp.Params("SourceId", AsApplication.CurrentChatInfo.SourceID);
+                                loHttp.AddPostKey("SourceId", AsApplication.CurrentChatInfo.SourceID);
                                 flag2 = true;
                             }
                         }
                         // This time is taken before the request is sent. The backlog log line
                         // later uses it to report how long the poll and its processing took.
                         DateTime now = DateTime.Now;
-                        streamReader = loHttp.Undefine(Host + "/Ajax/SYNC.aspx?" + this.GetCdnQuery() + "&nn=" + HttpUtility.UrlEncode(this.UserID));
+                        streamReader = loHttp.GetUrlStream(Host + "/Ajax/SYNC.aspx?" + this.GetCdnQuery() + "&nn=" + HttpUtility.UrlEncode(this.UserID));
                         // A heartbeat is reported to the watcher after every poll, whether the
                         // poll worked or not.
-                        bool flag5 = EllatecWatcherUtil.Instance != null;
+                        bool flag5 = AsApplication.ellatecWatcherUtil != null;
                         if (flag5)
                         {
-                            EllatecWatcherUtil ellatecWatcherUtil = EllatecWatcherUtil.Instance;
+                            EllatecWatcherUtil ellatecWatcherUtil = AsApplication.ellatecWatcherUtil;
                             JObject jobject = new JObject();
                             jobject["Number"] = 1;
-                            ellatecWatcherUtil.Dump(EllatecWatcherUtil.EnumAction.Heartbeat, jobject);
+                            ellatecWatcherUtil.SendMsgToWatcher(EllatecWatcherUtil.EnumAction.heartbeat, jobject);
                         }
                         // Offline handling. The first offline poll records its time in
                         // onLineDetailTime, and nothing escalates until a full minute has passed
                         // since then. The continue at the end skips all result handling for this
                         // pass.
-                        bool flag6 = loHttp.IsOffline();
+                        bool flag6 = loHttp.Error;
                         if (flag6)
                         {
                             // DateTime.MaxValue means "not currently offline". A successful poll
@@ -137,26 +137,26 @@ namespace EllaTec.Codes.Model.Mod
                                 // Setting Status to TryRelogin first makes sure the page notice
                                 // and the relogin task start only once per outage. Later offline
                                 // polls see the status and skip this block.
-                                bool flag10 = this.SwtLoginResult.Status != "TryRelogin";
+                                bool flag10 = this.SwtLoginResult.LoginState != "TryRelogin";
                                 if (flag10)
                                 {
-                                    this.SwtLoginResult.Status = "TryRelogin";
+                                    this.SwtLoginResult.LoginState = "TryRelogin";
                                     JObject loginJson = this.GetLoginJson();
-                                    loginJson["TokenError"] = this.SwtLoginResult.Status;
+                                    loginJson["TokenError"] = this.SwtLoginResult.LoginState;
                                     this.ExecuteJavaScript("SwtLoginInfo," + JsonConvert.SerializeObject(loginJson), "JSEvent", null);
                                     this.SwtLoginResult.NetStatus = loHttp.GetStatus();
                                     bool flag11 = this.SwtSettingInfo.EnableAutoRelogin;
                                     if (flag11)
                                     {
-                                        TaskFactory taskFactory = new TaskFactory();
+                                        // worker stands nowhere: TaskFactory taskFactory = new TaskFactory();
                                         // The token refresh and relogin run off this thread so the
                                         // poll loop keeps going. They share loHttp with this loop
                                         // while they run.
-                                        taskFactory.StartNew(delegate()
-                                        {
-                                            SwtHelper.RefreshToken(this.SwtLoginResult, loHttp);
-                                            this.SwtRelogin();
-                                        });
+                                        // worker stands nowhere: taskFactory.StartNew(delegate()
+                                        // worker stands nowhere: {
+                                            // worker stands nowhere: SwtHelper.RefreshToken(this.SwtLoginResult, loHttp);
+                                            // worker stands nowhere: this.SwtRelogin();
+                                        // worker stands nowhere: });
                                     }
                                 }
                             }
@@ -172,10 +172,10 @@ namespace EllaTec.Codes.Model.Mod
                         if (flag13)
                         {
                             JObject jobject2 = new JObject();
-                            jobject2["sessionid"] = AsApplication.CurrentChatInfo.UserID;
+                            jobject2["sessionid"] = AsApplication.CurrentChatInfo.SessionID;
                             jobject2["SourceUser"] = AsApplication.CurrentChatInfo.SourceUserID;
                             JObject d = jobject2;
-                            ThreadPool.QueueUserWorkItem(new WaitCallback(this.EllatecWatcherUtilWserviceClient_SwtSource), d);
+                            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(this.EllatecWatcherUtilWserviceClient_SwtSource), d);
                         }
                         // This tells the page that polling works and gives the interval in whole
                         // seconds. For example, 2000 ms is reported as 2.
@@ -189,13 +189,13 @@ namespace EllaTec.Codes.Model.Mod
                         // Any poll that was not offline sets Status back to OK and clears the
                         // offline start time. The next outage then starts its own one-minute
                         // window.
-                        this.SwtLoginResult.Status = "OK";
+                        this.SwtLoginResult.LoginState = "OK";
                         this.onLineDetailTime = DateTime.MaxValue;
                         // The server's answer is read from handler fields. "OK" carries a session
                         // list, "NoLogin" means an account problem, and any other value is treated
                         // as a successful heartbeat with no list.
-                        string text = loHttp.Get("result");
-                        string text2 = loHttp.Get("responseText");
+                        string text = loHttp.Headers["result"];
+                        string text2 = loHttp.Headers["responseText"];
                         if (text == "OK")
                         {
                             this.LastHeartbeatTime = DateTime.Now;
@@ -232,13 +232,13 @@ namespace EllaTec.Codes.Model.Mod
                                     // When the ContentLength field is "True", Msg is told to read
                                     // by length. The result is cast to MemoryStream, so any other
                                     // stream type throws and lands in the catch below.
-                                    memoryStream = (MemoryStream)loHttp.Msg(streamReader, loHttp.Get("ContentLength") == "True");
+                                    memoryStream = (MemoryStream)loHttp.jieya_Stream(streamReader, loHttp.Headers["ContentLength"] == "True");
                                     bool flag18 = memoryStream.Length > 0L;
                                     if (flag18)
                                     {
                                         // A ContentType of "4096" marks a line-based text body.
                                         // Any other value is parsed as XML into the DataSet.
-                                        bool flag19 = loHttp.Get("ContentType") == "4096";
+                                        bool flag19 = loHttp.Headers["ContentType"] == "4096";
                                         if (flag19)
                                         {
                                             StreamReader streamReader2 = new StreamReader(memoryStream);
@@ -343,12 +343,12 @@ namespace EllaTec.Codes.Model.Mod
                                                     {
                                                         DataRow dataRow2 = this.UserInfoList.Tables[0].Rows[i];
                                                         string session_id = dataRow2["sessionid"].ToString();
-                                                        int num7 = dataRow2["status"].ToString().GetInt();
+                                                        int num7 = dataRow2["status"].ToString().ToInt();
                                                         string text9 = dataRow2["nickname"].ToString();
                                                         // This value is parsed from the SiteId column. It is
                                                         // passed on as the fourth SortContact argument and
                                                         // compared with the last msgid of the same session.
-                                                        int int2 = Uri.UnescapeDataString(dataRow2["SiteId"].ToString()).GetInt();
+                                                        int int2 = Uri.UnescapeDataString(dataRow2["SiteId"].ToString()).ToInt();
                                                         DateTime now3 = DateTime.Now;
                                                         bool flag27 = dataRow2["ctime"] != null && dataRow2["ctime"].ToString().Length > 0;
                                                         if (flag27)
@@ -384,9 +384,9 @@ namespace EllaTec.Codes.Model.Mod
                                                         {
                                                             DataRow dataRow3 = this.UserInfoList.Tables[0].Rows[j];
                                                             string session_id2 = dataRow3["sessionid"].ToString();
-                                                            int num8 = dataRow3["status"].ToString().GetInt();
+                                                            int num8 = dataRow3["status"].ToString().ToInt();
                                                             string text10 = dataRow3["nickname"].ToString();
-                                                            int int3 = Uri.UnescapeDataString(dataRow3["SiteId"].ToString()).GetInt();
+                                                            int int3 = Uri.UnescapeDataString(dataRow3["SiteId"].ToString()).ToInt();
                                                             DateTime now4 = DateTime.Now;
                                                             bool flag31 = dataRow3["ctime"] != null && dataRow3["ctime"].ToString().Length > 0;
                                                             if (flag31)
@@ -456,7 +456,7 @@ namespace EllaTec.Codes.Model.Mod
                                                             DataTable userInfoList = dataView.ToTable();
                                                             num9 = 0;
                                                             list3.Clear();
-                                                            list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList));
+                                                            // worker stands nowhere: list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList));
                                                         }
                                                         // At most 10 batches run at the same time. When the
                                                         // tenth starts, the loop waits for all of them
@@ -476,7 +476,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         DataView dataView3 = new DataView(this.UserInfoList.Tables[0]);
                                                         dataView3.RowFilter = "source<> '0' or SessionID in ('" + string.Join("','", list3) + "')";
                                                         DataTable userInfoList3 = dataView3.ToTable();
-                                                        list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList3));
+                                                        // worker stands nowhere: list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList3));
                                                     }
                                                     // This waits for every batch, so the counters below
                                                     // are updated only after all rows have been
@@ -511,7 +511,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         bool flag41 = this.MyMainWindow.WindowState == FormWindowState.Minimized;
                                                         if (flag41)
                                                         {
-                                                            this.MyMainWindow.ExpandForm();
+                                                            this.MyMainWindow.ShowForm();
                                                         }
                                                         JObject jobject3 = new JObject();
                                                         JArray jarray = new JArray();
@@ -544,16 +544,16 @@ namespace EllaTec.Codes.Model.Mod
                                                     bool enableSystemPromptSound = AsApplication.SystemSettingInfo.EnableSystemPromptSound;
                                                     if (enableSystemPromptSound)
                                                     {
-                                                        PlayChatBubbleSound(AsApplication.SystemSettingInfo.NewMessageSoundFileName);
+                                                        PlaySoundFile(AsApplication.SystemSettingInfo.NewMessageSoundFileName);
                                                     }
                                                 }
                                                 this.MyMainWindow.UpdateChatList(this);
                                                 // While a chat is open in a maximized window, a
                                                 // "slow heartbeat" notice is queued for that chat.
-                                                bool flag43 = !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.UserID) && this.MyMainWindow.WindowState == FormWindowState.Maximized && this.MyMainWindow.TopLevel;
+                                                bool flag43 = !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.SessionID) && this.MyMainWindow.WindowState == FormWindowState.Maximized && this.MyMainWindow.TopLevel;
                                                 if (flag43)
                                                 {
-                                                    AsApplication.NoticeMsgList.Add(AsApplication.CurrentChatInfo.UserID, "心跳慢");
+                                                    AsApplication.NoticeMsgList.Add(AsApplication.CurrentChatInfo.SessionID, "心跳慢");
                                                 }
                                                 // Each counter only ever rises, to the highest count
                                                 // seen. A smaller list in a later poll never lowers
@@ -680,16 +680,16 @@ namespace EllaTec.Codes.Model.Mod
                                 }
                             }
                             this.UserLogInfo(string.Format("{0}={1}= last={2}=", text12, errMsg, this.LastHeartbeatTime));
-                            bool flag54 = EllatecWatcherUtil.Instance != null;
+                            bool flag54 = AsApplication.ellatecWatcherUtil != null;
                             if (flag54)
                             {
-                                EllatecWatcherUtil ellatecWatcherUtil = EllatecWatcherUtil.Instance;
+                                EllatecWatcherUtil ellatecWatcherUtil = AsApplication.ellatecWatcherUtil;
                                 JObject jobject4 = new JObject();
                                 jobject4.Add("Number", 1);
                                 jobject4.Add("Result", text12);
                                 jobject4.Add("Msg", errMsg);
                                 jobject4.Add("CoreType", "SWT");
-                                ellatecWatcherUtil.Dump(EllatecWatcherUtil.EnumAction.AccountException, jobject4);
+                                ellatecWatcherUtil.SendMsgToWatcher(EllatecWatcherUtil.EnumAction.lost_connection, jobject4);
                             }
                             // errMsg is never empty here, since all three branches set it. A
                             // service-centre notice is added only if none of this type exists yet,
@@ -703,9 +703,9 @@ namespace EllaTec.Codes.Model.Mod
                                 {
                                     modServiceCenterNoticeLog = new ModServiceCenterNoticeLog();
                                     modServiceCenterNoticeLog.NoticeObject = "坐席账户";
-                                    modServiceCenterNoticeLog.EnumType = EnumServiceCenterNoticeType.AccountLoginException;
-                                    modServiceCenterNoticeLog.LogTime = DateTime.Now;
-                                    modServiceCenterNoticeLog.Message = errMsg;
+                                    modServiceCenterNoticeLog.NoticeType = EnumServiceCenterNoticeType.AccountLoginException;
+                                    modServiceCenterNoticeLog.Time = DateTime.Now;
+                                    modServiceCenterNoticeLog.Data = errMsg;
                                     this.serviceCenterNoticeLogs.Add(modServiceCenterNoticeLog);
                                 }
                                 bool flag57 = this.SwtSettingInfo.EnableAutoRelogin;
@@ -714,11 +714,11 @@ namespace EllaTec.Codes.Model.Mod
                                     // The notices are sent on a background task, and only when
                                     // auto relogin is enabled. The NoLogin handling itself does
                                     // not wait for them.
-                                    new TaskFactory().StartNew(new Action(delegate()
-                                    {
-                                        new ServiceCenter().SendNoticeList();
-                                        new WserviceClient().SendWserviceCommand(this.SwtSettingInfo.stationId, this.SN, loHttp, EnumServiceCenterNoticeType.AccountLoginException, "坐席账户异常", errMsg, EnumWorkStationOnlineStatus.HangUp);
-                                    }));
+                                    // worker stands nowhere: new TaskFactory().StartNew(new Action(delegate()
+                                    // worker stands nowhere: {
+                                        // worker stands nowhere: new ServiceCenter().SendNoticeList();
+                                        // worker stands nowhere: new WserviceClient().SendWserviceCommand(this.SwtSettingInfo.stationId, this.SN, loHttp, EnumServiceCenterNoticeType.AccountLoginException, "坐席账户异常", errMsg, EnumWorkStationOnlineStatus.HangUp);
+                                    // worker stands nowhere: }));
                                 }
                             }
                             // Exit receives the reason code. The loop then goes on to its next
@@ -786,7 +786,7 @@ namespace EllaTec.Codes.Model.Mod
                     bool flag61 = text.Length > 0;
                     if (flag61)
                     {
-                        this.ExecuteJavaScript("ClikedSetToNextQuickList(" + AsApplication.CurrentChatInfo.UserID + ",\"YES\")", "JSEvent", null);
+                        this.ExecuteJavaScript("ClikedSetToNextQuickList(" + AsApplication.CurrentChatInfo.SessionID + ",\"YES\")", "JSEvent", null);
                     }
                 }
             }

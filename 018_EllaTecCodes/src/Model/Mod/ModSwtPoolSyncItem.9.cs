@@ -41,7 +41,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         http = new wwHttp();
                         http.Timeout = 2;
-                        http.IsAutoReleaseConnect = true;
+                        http.KeepAlive = false;
                     }
                     else
                     {
@@ -51,24 +51,24 @@ namespace EllaTec.Codes.Model.Mod
                         continue;
                     try
                     {
-                        var m_syncMsg = DRAVONIABusinessUtil.SyncDRAVONIASiteChatRecord(SiteId, UserID);
-                        if (m_syncMsg != null && m_syncMsg.ChatDatas != null && m_syncMsg.ChatDatas.Count() > 0)
+                        var m_syncMsg = TransferHttpUtil.HttpInvoke_SwtClientSyncMsg(SiteId, UserID);
+                        if (m_syncMsg != null && m_syncMsg.data != null && m_syncMsg.data.currentaccountdatalist != null && m_syncMsg.data.currentaccountdatalist.Count() > 0)
                         {
                             bool isShock = false;
-                            foreach (ChatDataItem t_chatdata in m_syncMsg.ChatDatas)
+                            foreach (ChatDataItem t_chatdata in m_syncMsg.data.currentaccountdatalist)
                             {
-                                var m_chatitem = (ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.GetItemFromCompare(t_chatdata.LinkMan);
+                                var m_chatitem = EllaTec.Codes.Pool.AsApplication.ChatList.GetItem(x => x.Cid.ToString() == t_chatdata.cid);
                                 if (m_chatitem == null) continue;
                                 if (m_chatitem.ImSiteTourisIsCommunication < 10) isShock = true;
 
                                 JObject notify_content_json = new JObject();
-                                notify_content_json.Add("LinkMan", t_chatdata.LinkMan);
+                                notify_content_json.Add("LinkMan", t_chatdata.cid);
                                 notify_content_json.Add("SiteId", SiteId);
                                 JArray temp_array = new JArray();
-                                for (int i = 0; i < t_chatdata.Robotmsg.Length; i++)
+                                for (int i = 0; i < t_chatdata.robotmsgs.Length; i++)
                                 {
-                                    var m_robotmsg = t_chatdata.Robotmsg[i];
-                                    temp_array.Add((((m_robotmsg.From == null || m_robotmsg.From == "") ? "" : (System.Net.WebUtility.HtmlEncode(m_robotmsg.From.ToString()) + "&nbsp;&nbsp;")) + m_robotmsg.Time + "<br> <span style='color:" + ((m_robotmsg.Type == 1 || m_robotmsg.Type == 0) ? "red" : "green") + "'>" + m_robotmsg.Msg.TrimEnd('\u0006').TrimEnd('\r').TrimEnd('\n') + "</span>"));
+                                    var m_robotmsg = t_chatdata.robotmsgs[i];
+                                    temp_array.Add((((m_robotmsg.From == null || m_robotmsg.From == "") ? "" : (System.Net.WebUtility.HtmlEncode(m_robotmsg.From.ToString()) + "&nbsp;&nbsp;")) + m_robotmsg.Time + "<br> <span style='color:" + ((m_robotmsg.Type == 1 || m_robotmsg.Type == 0) ? "red" : "green") + "'>" + m_robotmsg.msg.TrimEnd('\u0006').TrimEnd('\r').TrimEnd('\n') + "</span>"));
                                 }
                                 notify_content_json["Msgs"] = temp_array;
                                 notify_content_json["Account"] = "";
@@ -87,7 +87,7 @@ namespace EllaTec.Codes.Model.Mod
             {
                 if (e2.Message != "用户手动释放过！")
                 {
-                    ErrorLog.AddErrorLog(e2, string.Format("供应商(站点:{0},用户:{1})轮询获取聊天记录跳出异常：{2}", SiteId, UserID, EllaTec.Codes.Common.CommonMethod.GetExceptionShortMessage(e2)));
+                    ErrorLog.AddErrorLog(e2, string.Format("供应商(站点:{0},用户:{1})轮询获取聊天记录跳出异常：{2}", SiteId, UserID, e2.Message));
                 }
             }
 
@@ -103,14 +103,14 @@ namespace EllaTec.Codes.Model.Mod
                 try
                 {
                     var m_cItem = arrMsgs[i];
-                    var m_chatitem = (ModChatItem)EllaTec.Codes.Pool.AsApplication.ChatList.GetItemFromCompare(m_cItem.LinkMan);
+                    var m_chatitem = EllaTec.Codes.Pool.AsApplication.ChatList.GetItem(x => x.Cid.ToString() == m_cItem.cid);
 
                     JObject messageSendAssemblyObj = new JObject();
                     messageSendAssemblyObj.Add("type", "addText");
 
                     JObject contentJsonObj = new JObject();
                     contentJsonObj.Add("CurrentChatID", ID);
-                    contentJsonObj.Add("LinkMan", m_cItem.LinkMan);
+                    contentJsonObj.Add("LinkMan", m_cItem.cid);
                     contentJsonObj.Add("LinkManMessageList", new JArray());
                     contentJsonObj.Add("LinkManMessageListClearFlag", true);
 
@@ -119,18 +119,18 @@ namespace EllaTec.Codes.Model.Mod
                     if (m_chatitem != null)
                     {
                         contentJsonObj.Add("notifyotherchat", (m_chatitem.ImSiteTourisIsCommunication < 10 && i == 0));
-                        contentJsonObj.Add("Do_LinkManNick", m_chatitem.NickName);
+                        contentJsonObj.Add("Do_LinkManNick", m_chatitem.VisitorName);
                         contentJsonObj.Add("IMIcon", m_chatitem.IMIcon);
                     }
 
 
                     JArray m_contentArr = new JArray();
-                    for (int j = 0; j < arrMsgs[i].Robotmsg.Length; j++)
+                    for (int j = 0; j < arrMsgs[i].robotmsgs.Length; j++)
                     {
                         JObject t_contentjson = new JObject();
-                        t_contentjson.Add("type", arrMsgs[i].Robotmsg[j].Type);
-                        t_contentjson.Add("text", arrMsgs[i].Robotmsg[j].Msg);
-                        t_contentjson.Add("createDatetime", arrMsgs[i].Robotmsg[j].Time);
+                        t_contentjson.Add("type", arrMsgs[i].robotmsgs[j].Type);
+                        t_contentjson.Add("text", arrMsgs[i].robotmsgs[j].msg);
+                        t_contentjson.Add("createDatetime", arrMsgs[i].robotmsgs[j].Time);
                         m_contentArr.Add(t_contentjson);
                     }
 
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Model.Mod
 
 
 
-                    ExecuteJavaScript(string.Format("AgentDockingHtmlTools.{0}","Script_sv7SendAppendObject" + "(" + messageSendAssemblyObj.FormatToJson() + ")"), DefenseInjectionType.窗口操作);
+                    ExecuteJavaScript(string.Format("AgentDockingHtmlTools.{0}","Script_sv7SendAppendObject" + "(" + messageSendAssemblyObj.ToString(Newtonsoft.Json.Formatting.None) + ")"), DefenseInjectionType.窗口操作);
                 }
                 catch (Exception e2)
                 {

@@ -142,7 +142,12 @@ namespace EllaTec.Codes.Model.Mod
         public bool IsOpmNAD { get; set; }
         public bool IsOpmNCG { get; set; }
         public bool IsOpmNCU { get; set; }
-        public bool IsRunning { get; set; }
+        /// <summary>Whether the seat's sync task runs (the flag StartTask sets and Exit clears; Run in .8 loops while it is set).</summary>
+        public bool IsRunning { get { return SwpqVZpKy0; } set { SwpqVZpKy0 = value; } }
+
+        /// <summary>The seat's sync thread (Run, .8) and its work thread (PollingSyncSiteChatRecord, .9), started by StartTask (.7); the fields stood in no piece.</summary>
+        private System.Threading.Thread lS9qF7uuQp;
+        private System.Threading.Thread UPyqMCMdh1;
         public bool IsSuperManager { get; set; }
         public bool IsSuperPermission { get; set; }
         public bool M_IsErrorShown { get; set; }
@@ -180,5 +185,68 @@ namespace EllaTec.Codes.Model.Mod
         internal DateTime onMemoryFullTipsTime;
         internal DateTime s_startTime;
         internal DateTime s_tempDate;
+
+        /// <summary>
+        /// Whether this seat closes ended and revisit sessions for good, so that only an admin may still write into
+        /// them (ModChatItem.IsShowChat). No setting turns it on in this client, so it stays false.
+        /// </summary>
+        private bool isForceCloseSession;
+
+        public bool IsForceCloseSession()
+        {
+            return isForceCloseSession;
+        }
+
+        /// <summary>The API base of the seat's chat server ("{Host}/api/"), as DaoSwtServer.4 calls it.</summary>
+        public string GetServerApiUrl()
+        {
+            return Host + "/api/";
+        }
+
+        /// <summary>The query that names the seat's server session and its CDN part ("?id={SessionId}&amp;{GetCdnQuery()}").</summary>
+        public string GetUrlToken()
+        {
+            return "?id=" + SessionId + "&" + GetCdnQuery();
+        }
+
+        /// <summary>The seat's local history database (SqlLiteUtil.GetHisSqliteFullPath of its site); null when there is none.</summary>
+        public string GetDbFile()
+        {
+            string path = EllaTec.Codes.Common.SqlLiteUtil.GetHisSqliteFullPath(SiteId);
+            return System.IO.File.Exists(path) ? path : null;
+        }
+
+        /// <summary>The parts ("key:value") of a type-75 notice that FX8qLiyEQC (.10) splits (a closure class of the decompile).</summary>
+        private sealed class ea
+        {
+            public string[] pp;
+        }
+
+        /// <summary>The colleague (operator user id) set as this seat's free chat node (CefAsyncHome.7 OnSaveSiteidUserSets); "" when none.</summary>
+        public string FreeChatNode { get; private set; } = "";
+
+        public void SetFreeChatNode(string userid)
+        {
+            FreeChatNode = userid ?? "";
+        }
+
+        public void ClearFreeChatNode()
+        {
+            FreeChatNode = "";
+        }
+
+        /// <summary>Whether a chat of this seat is held with the guest visitorId.</summary>
+        public bool ContainsGuest(string visitorId)
+        {
+            return !string.IsNullOrEmpty(visitorId) && EllaTec.Codes.Pool.AsApplication.ChatList.GetItem(x => x.AppID == SiteId && x.AppUserId == UserID
+                && x.SwtVisitorInfo != null && x.SwtVisitorInfo.VisitorID == visitorId) != null;
+        }
+
+        /// <summary>The latest LoginTime the visitor statistics rows carried (SyncVisitorStatistics, .15); the field stood in no piece.</summary>
+        private DateTime z9VxsebLhn;
+
+        /// <summary>When the DRAVONIA work thread (PollingSyncSiteChatRecord, .9) started, and the milliseconds it sleeps between polls; the fields stood in no piece.</summary>
+        private DateTime xEdqB0JyY6;
+        private int D8mqsZ4yCB = 3000;
     }
 }

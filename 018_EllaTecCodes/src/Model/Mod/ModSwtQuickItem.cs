@@ -10,6 +10,14 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModSwtQuickItem
     {
+        /// <summary>0 为没有文本的叶子节点</summary>
+        public int IsValid { get; set; }
+        public int IsDel { get; set; }
+        public int ImageId { get; set; }
+        public int NodeType { get; set; }
+        public string BackgroundImg { get; set; } = "";
+        public string CompanyId { get; set; } = "";
+
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private int k2lnlwLKbi;
         public int ID
@@ -186,6 +194,10 @@ namespace EllaTec.Codes.Model.Mod
                 yrwnfMFGbE = value;
             }
         }
+        /// <summary>
+        /// Display order that the page sets (CefAsyncQuick "SetQuickReplyOrder" through ModSwtQuickList.SetQuickOrder).
+        /// </summary>
+        public int Order { get; set; }
         public ModSwtQuickItem()
         {
             // Starts as "" rather than null, so entries with no owner still compare equal to each

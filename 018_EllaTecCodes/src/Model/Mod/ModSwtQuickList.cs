@@ -40,6 +40,29 @@ namespace EllaTec.Codes.Model.Mod
             }
         }
 
+        public void SetQuickOrder(int id, int order)
+        {
+            try
+            {
+                m_Lock.AcquireWriterLock(-1);
+                foreach (ModSwtQuickItem item in this.m_List)
+                {
+                    if (item.ID == id)
+                    {
+                        item.Order = order;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "ModSwtQuickList.SetQuickOrder");
+            }
+            finally
+            {
+                m_Lock.ReleaseWriterLock();
+            }
+        }
+
         /// <summary>
         /// Every entry with this ID is updated, whatever its site or owner.
         /// </summary>

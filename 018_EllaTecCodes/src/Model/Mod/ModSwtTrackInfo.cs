@@ -13,6 +13,9 @@ namespace EllaTec.Codes.Model.Mod
     [Serializable]
     public partial class ModSwtTrackInfo
     {
+        public string FormFeature { get; set; } = "";
+        public string Fromhost { get; set; } = "";
+
         /// <summary>
         /// 轨迹位置TEXTURL
         /// </summary>

@@ -150,5 +150,84 @@ namespace EllaTec.Codes.Model.Mod
         {
             Newtonsoft.Json.JsonConvert.PopulateObject(data, this);
         }
+
+        /// <summary>
+        /// Minutes a chat may wait for a first reply, per state code of WaitReplyLimitStates: "code:minutes,..."
+        /// (for example "1:5,6:10").
+        /// </summary>
+        public string WaitReplyLimitMinutes { get; set; }
+
+        /// <summary>
+        /// The wait-for-reply limit in minutes of one state code (ModChatItem.IsShowChat); 0 when none is set.
+        /// </summary>
+        public int GetWaitReplyLimitMinutes(int stateCode)
+        {
+            if (string.IsNullOrEmpty(WaitReplyLimitMinutes))
+            {
+                return 0;
+            }
+            foreach (string pair in WaitReplyLimitMinutes.Split(','))
+            {
+                string[] kv = pair.Split(':');
+                int code, minutes;
+                if (kv.Length == 2 && int.TryParse(kv[0].Trim(), out code) && code == stateCode && int.TryParse(kv[1].Trim(), out minutes))
+                {
+                    return minutes;
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>Forbid replying from another server than the one that received the chat (禁止远程会话).</summary>
+        public bool IsForbidRemoteTalking { get; set; }
+
+        /// <summary>Forbid taking more chats than the seat's limit (超出已接待数量不允许预警).</summary>
+        public bool IsForbidCapWarning { get; set; }
+
+        /// <summary>The most mobile visitors one seat may serve at once; 0 means no limit (最大已接待手机客户数量).</summary>
+        public int MaxMobileChatCount { get; set; }
+
+        /// <summary>The screen-shot hot key (the "ScreenshotHotkey" entry of GlobalParaSetting_HotKeys) as frmMain.2 registers it.</summary>
+        public ModHotKeyConfig ScreenShotConfig
+        {
+            get { return ModHotKeyConfig.FromHotKeys(GlobalParaSetting_HotKeys, "ScreenshotHotkey"); }
+        }
+
+        /// <summary>The force-chat hot key (a "ForceChatHotkey" entry of GlobalParaSetting_HotKeys); Add and Key are 0 when there is none.</summary>
+        public ModHotKeyConfig ForceChatConfig
+        {
+            get { return ModHotKeyConfig.FromHotKeys(GlobalParaSetting_HotKeys, "ForceChatHotkey"); }
+        }
+    }
+
+    /// <summary>One hot key as HotKey.RegisterHotKey takes it: Add = the HotKey.Modifiers bits (1 Alt, 2 Ctrl), Key = the key code.</summary>
+    public class ModHotKeyConfig
+    {
+        public int Add { get; set; }
+        public int Key { get; set; }
+
+        /// <summary>The entry named key of the hot-key setting (JSON array of {Key, Alt, Ctrl, Mkey, Mvalue}); zeros when it is missing.</summary>
+        public static ModHotKeyConfig FromHotKeys(string hotKeysJson, string key)
+        {
+            ModHotKeyConfig config = new ModHotKeyConfig();
+            try
+            {
+                foreach (Newtonsoft.Json.Linq.JToken item in Newtonsoft.Json.Linq.JArray.Parse(string.IsNullOrEmpty(hotKeysJson) ? "[]" : hotKeysJson))
+                {
+                    if ((string)item["Key"] != key)
+                    {
+                        continue;
+                    }
+                    config.Add = ((bool?)item["Alt"] == true ? 1 : 0) | ((bool?)item["Ctrl"] == true ? 2 : 0);
+                    config.Key = (int?)item["Mvalue"] ?? 0;
+                    break;
+                }
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+                // A malformed setting registers no hot key.
+            }
+            return config;
+        }
     }
 }

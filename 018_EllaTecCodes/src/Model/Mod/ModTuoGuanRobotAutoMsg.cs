@@ -17,6 +17,14 @@ namespace EllaTec.Codes.Model.Mod
         public string MsgContent { get; set; }
         //自动发送消息的时间
         public DateTime AutoMsgTime { get; set; }
+        //发送消息的站点账号
+        public ModSwtPoolSyncItem SwtItem { get; set; }
+        //发送消息的会话
+        public ModChatItem ChatItem { get; set; }
+        //要发送的消息
+        public string MsgForSend { get; set; }
+        //消息来源（请求话术的文本）
+        public string MsgSource { get; set; }
 
         public ModTuoGuanRobotAutoMsg()
         {

@@ -12,6 +12,21 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModVisitorArchivesItem
     {
+        /// <summary>访客的签名</summary>
+        public string SignInfo { get; set; } = "";
+        /// <summary>访客浏览过的地址（逗号分隔）</summary>
+        public string VisitUrls { get; set; } = "";
+
+        /// <summary>访客喜好（1/2/其他）</summary>
+        public int VisitorLike { get; set; }
+        public string VisitorIP { get; set; } = "";
+        public string VisitorLocation { get; set; } = "";
+        /// <summary>中奖QQ（&lt;=0 为没有）</summary>
+        public int WinningQQ { get; set; }
+
+        /// <summary>档案等级（-1 及以下为没有等级）</summary>
+        public int Level { get; set; } = -1;
+
         public string ID { get; set; }
 
 

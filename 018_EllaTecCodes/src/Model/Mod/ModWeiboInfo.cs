@@ -9,6 +9,20 @@ namespace EllaTec.Codes.Model.Mod
     public class ModWeiboInfo
     {
         /// <summary>
+        /// The Weibo message fields that the chat body reads (ModChatItem.8). This class keeps no message JSON, so the ids and the
+        /// time read -1 (none), the vip/connection texts are empty, the text is MsgContent and "message_type" is ChatType.
+        /// </summary>
+        public long getweiboid() { return -1; }
+        public long getCreatedAt() { return -1; }
+        public long getId() { return -1; }
+        public string getText() { return MsgContent ?? ""; }
+        public Newtonsoft.Json.Linq.JToken getJsonKey(string key) { return new Newtonsoft.Json.Linq.JValue(key == "message_type" ? (ChatType ?? "") : ""); }
+        public string getconnection() { return ""; }
+        public string getvipType() { return ""; }
+        public string getvipLevel() { return ""; }
+        public string getvipsigin() { return ""; }
+
+        /// <summary>
         /// 发送微博的访客ID
         /// </summary>
         public string VisitorID { get; private set; }

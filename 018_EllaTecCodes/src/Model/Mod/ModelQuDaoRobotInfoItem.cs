@@ -4,6 +4,12 @@ namespace EllaTec.Codes.Model.Mod
 {
 	public partial class ModelQuDaoRobotInfoItem
 	{
+        /// <summary>渠道机器人名称</summary>
+        public string RobotName { get; set; } = "";
+        public bool IsOpenCheck { get; set; }
+        /// <summary>机器人接待前访客最少的消息数</summary>
+        public int MinVisitorMsgCount { get; set; }
+
 		public string qudaorobottype { get; set; }
 
 		public string qudaorobotstate { get; set; }

@@ -10,6 +10,25 @@ namespace EllaTec.Codes.JsonEntity.Tecent.OpenPlatform
     /// </summary>
     public class LeadsInfo
     {
+        /// <summary>新增线索时提交的字段（DaoTencentAdvert.HttpAddLeads）</summary>
+        public string GroupID { get; set; }
+        public string UserID { get; set; }
+        public string ChatId { get; set; }
+        public string AccountId { get; set; }
+        public string SelfTradeId { get; set; }
+        public string Operation { get; set; }
+        public string LeadsKeyId { get; set; }
+        public string IsMultiInquiry { get; set; }
+        public string LeadsTags { get; set; }
+        public string VisitorIP { get; set; }
+        public string VisitorLocation { get; set; }
+        public string WinningQQ { get; set; }
+
+        /// <summary>线索的快捷回复状态ID</summary>
+        public int? ChatQuickId { get; set; }
+        /// <summary>线索的快捷回复记录</summary>
+        public string QuickLog { get; set; }
+
         /// <summary>
         /// Stays 0 from both constructors; a caller must assign it after the record is stored.
         /// </summary>

@@ -1,0 +1,43 @@
+using System;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Http;
+using EllaTec.Codes.Pool;
+using Newtonsoft.Json;
+
+namespace EllaTec.Codes.Dal
+{
+    public partial class DaoBdtgServer
+    {
+        /// <summary>
+        /// A Baidu promotion chat is closed (CefAsyncTalk.Swt, closing a chat): the thread-pool job's state is the JObject
+        /// the caller builds (CMD, ConversationID, Remark, AppType, ConnectState, IsOverlapChat, IsAppOverLap, AppID); it is
+        /// posted as JSON to the Baidu promotion server (SystemPara.SWT_BDTG_SERVER_HOST) at the path named after the notice,
+        /// as the Sogou/ByteDance closes do (DaoSoGouTGServer, DaoByteDanceServer): one retry when no answer comes, the
+        /// failure only logged. It stood in no piece (ruling 4).
+        /// </summary>
+        public static void BaiDuTgClose(object para)
+        {
+            try
+            {
+                if (para == null)
+                {
+                    return;
+                }
+                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
+                string url = SystemPara.SWT_BDTG_SERVER_HOST + "/BaiDuTgClose";
+                for (int i = 0; i < 2; i++)
+                {
+                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
+                    {
+                        return;
+                    }
+                }
+                ErrorLog.AddLog("DaoBdtgServer/BaiDuTgClose no answer: " + json);
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "DaoBdtgServer/BaiDuTgClose");
+            }
+        }
+    }
+}

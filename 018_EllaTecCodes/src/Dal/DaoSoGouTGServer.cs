@@ -1,0 +1,57 @@
+using System;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Http;
+using EllaTec.Codes.Pool;
+using Newtonsoft.Json;
+
+namespace EllaTec.Codes.Dal
+{
+    /// <summary>
+    /// The Sogou promotion channel's notices (the class stands nowhere in the repo; written from its callers, ruling 4).
+    /// Each is a thread-pool job whose state is the JObject the caller builds (CMD, ConversationID, AppID, AppType, Remark,
+    /// IsOverlapChat, IsAppOverLap ...); it is posted as JSON to the Sogou channel server (SystemPara.SWT_SOUGOU_SERVER_HOST),
+    /// at the path named after the notice, as the Tencent-ad twin posts its end-of-chat (DaoTencentAdvert.EndChat): one retry
+    /// when no answer comes, the failure only logged.
+    /// </summary>
+    public class DaoSoGouTGServer
+    {
+        /// <summary>A Sogou chat from the site (Chat_Swt source) is closed: the channel removes it from the site's login group
+        /// (CefAsyncTalk.Swt, closing a chat).</summary>
+        public static void RemoveSwtLoginGroup(object para)
+        {
+            Post("/RemoveSwtLoginGroup", para);
+        }
+
+        /// <summary>A Sogou smart-consult chat (Chat_SoGouZNZX source) is closed: the channel signs the visitor's chat out
+        /// (CefAsyncTalk.Swt, closing a chat; the state carries VisitUniqueID too).</summary>
+        public static void LoginOutZNZX(object para)
+        {
+            Post("/LoginOutZNZX", para);
+        }
+
+        private static void Post(string path, object para)
+        {
+            try
+            {
+                if (para == null)
+                {
+                    return;
+                }
+                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
+                string url = SystemPara.SWT_SOUGOU_SERVER_HOST + path;
+                for (int i = 0; i < 2; i++)
+                {
+                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
+                    {
+                        return;
+                    }
+                }
+                ErrorLog.AddLog("DaoSoGouTGServer" + path + " no answer: " + json);
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, "DaoSoGouTGServer" + path);
+            }
+        }
+    }
+}
