@@ -93,27 +93,7 @@ namespace EllaTec.Codes.Dal
         /// the notice, as the Sogou twin (DaoSoGouTGServer.RemoveSwtLoginGroup): one retry when no answer comes, the failure only logged.</summary>
         public static void RemoveSwtLoginGroup(object para)
         {
-            try
-            {
-                if (para == null)
-                {
-                    return;
-                }
-                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
-                string url = SystemPara.SWT_360TG_SERVER_HOST + "/RemoveSwtLoginGroup";
-                for (int i = 0; i < 2; i++)
-                {
-                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
-                    {
-                        return;
-                    }
-                }
-                ErrorLog.AddLog("Dao360TGServer/RemoveSwtLoginGroup no answer: " + json);
-            }
-            catch (Exception ex)
-            {
-                ErrorLog.AddErrorLog(ex, "Dao360TGServer/RemoveSwtLoginGroup");
-            }
+            ChannelNotice.Post(SystemPara.SWT_360TG_SERVER_HOST + "/RemoveSwtLoginGroup", para, "Dao360TGServer/RemoveSwtLoginGroup");
         }
     }
 }

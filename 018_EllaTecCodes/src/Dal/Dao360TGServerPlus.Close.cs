@@ -1,9 +1,7 @@
 using System;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace EllaTec.Codes.Dal
@@ -25,17 +23,8 @@ namespace EllaTec.Codes.Dal
                 {
                     return false;
                 }
-                string json = param.ToString(Formatting.None);
-                string url = SystemPara.SWT_360TG_SERVER_HOST + "/ZnzxClientClose?siteid=" + swtItem.SiteId + "&kfid=" + swtItem.UserID
-                    + "&key=" + swtItem.SN + "&conversationid=" + Uri.EscapeDataString(conversationId);
-                for (int i = 0; i < 2; i++)
-                {
-                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
-                    {
-                        return true;
-                    }
-                }
-                ErrorLog.AddLog("Dao360TGServerPlus/ZnzxClientClose no answer: " + json);
+                return ChannelNotice.Post(SystemPara.SWT_360TG_SERVER_HOST + "/ZnzxClientClose?siteid=" + swtItem.SiteId + "&kfid=" + swtItem.UserID
+                    + "&key=" + swtItem.SN + "&conversationid=" + Uri.EscapeDataString(conversationId), param, "Dao360TGServerPlus/ZnzxClientClose");
             }
             catch (Exception ex)
             {

@@ -1,8 +1,4 @@
-using System;
-using EllaTec.Codes.Common;
-using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
-using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Dal
 {
@@ -17,27 +13,7 @@ namespace EllaTec.Codes.Dal
         /// </summary>
         public static void BaiDuTgClose(object para)
         {
-            try
-            {
-                if (para == null)
-                {
-                    return;
-                }
-                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
-                string url = SystemPara.SWT_BDTG_SERVER_HOST + "/BaiDuTgClose";
-                for (int i = 0; i < 2; i++)
-                {
-                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
-                    {
-                        return;
-                    }
-                }
-                ErrorLog.AddLog("DaoBdtgServer/BaiDuTgClose no answer: " + json);
-            }
-            catch (Exception ex)
-            {
-                ErrorLog.AddErrorLog(ex, "DaoBdtgServer/BaiDuTgClose");
-            }
+            ChannelNotice.Post(SystemPara.SWT_BDTG_SERVER_HOST + "/BaiDuTgClose", para, "DaoBdtgServer/BaiDuTgClose");
         }
     }
 }

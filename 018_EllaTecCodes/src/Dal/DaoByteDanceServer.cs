@@ -1,8 +1,4 @@
-using System;
-using EllaTec.Codes.Common;
-using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
-using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Dal
 {
@@ -19,32 +15,7 @@ namespace EllaTec.Codes.Dal
         /// <summary>A ByteDance promotion chat is closed: the channel signs the chat out (CefAsyncTalk.Swt, closing a chat).</summary>
         public static void ByteLoginOut(object para)
         {
-            Post("/ByteLoginOut", para);
-        }
-
-        private static void Post(string path, object para)
-        {
-            try
-            {
-                if (para == null)
-                {
-                    return;
-                }
-                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
-                string url = SystemPara.SWT_ZD_SERVER_HOST + path;
-                for (int i = 0; i < 2; i++)
-                {
-                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
-                    {
-                        return;
-                    }
-                }
-                ErrorLog.AddLog("DaoByteDanceServer" + path + " no answer: " + json);
-            }
-            catch (Exception ex)
-            {
-                ErrorLog.AddErrorLog(ex, "DaoByteDanceServer" + path);
-            }
+            ChannelNotice.Post(SystemPara.SWT_ZD_SERVER_HOST + "/ByteLoginOut", para, "DaoByteDanceServer/ByteLoginOut");
         }
     }
 }

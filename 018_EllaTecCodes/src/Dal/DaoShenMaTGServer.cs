@@ -1,8 +1,4 @@
-using System;
-using EllaTec.Codes.Common;
-using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
-using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Dal
 {
@@ -17,32 +13,7 @@ namespace EllaTec.Codes.Dal
         /// <summary>A ShenMa smart-consult chat is stopped by the agent (CefAsyncTalk.Swt, closing a chat).</summary>
         public static void ChatForceStop(object para)
         {
-            Post("/ChatForceStop", para);
-        }
-
-        private static void Post(string path, object para)
-        {
-            try
-            {
-                if (para == null)
-                {
-                    return;
-                }
-                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
-                string url = SystemPara.SWT_SHENMA_SERVER_HOST + path;
-                for (int i = 0; i < 2; i++)
-                {
-                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
-                    {
-                        return;
-                    }
-                }
-                ErrorLog.AddLog("DaoShenMaTGServer" + path + " no answer: " + json);
-            }
-            catch (Exception ex)
-            {
-                ErrorLog.AddErrorLog(ex, "DaoShenMaTGServer" + path);
-            }
+            ChannelNotice.Post(SystemPara.SWT_SHENMA_SERVER_HOST + "/ChatForceStop", para, "DaoShenMaTGServer/ChatForceStop");
         }
     }
 }

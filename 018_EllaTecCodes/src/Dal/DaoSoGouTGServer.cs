@@ -1,8 +1,4 @@
-using System;
-using EllaTec.Codes.Common;
-using EllaTec.Codes.Http;
 using EllaTec.Codes.Pool;
-using Newtonsoft.Json;
 
 namespace EllaTec.Codes.Dal
 {
@@ -19,39 +15,14 @@ namespace EllaTec.Codes.Dal
         /// (CefAsyncTalk.Swt, closing a chat).</summary>
         public static void RemoveSwtLoginGroup(object para)
         {
-            Post("/RemoveSwtLoginGroup", para);
+            ChannelNotice.Post(SystemPara.SWT_SOUGOU_SERVER_HOST + "/RemoveSwtLoginGroup", para, "DaoSoGouTGServer/RemoveSwtLoginGroup");
         }
 
         /// <summary>A Sogou smart-consult chat (Chat_SoGouZNZX source) is closed: the channel signs the visitor's chat out
         /// (CefAsyncTalk.Swt, closing a chat; the state carries VisitUniqueID too).</summary>
         public static void LoginOutZNZX(object para)
         {
-            Post("/LoginOutZNZX", para);
-        }
-
-        private static void Post(string path, object para)
-        {
-            try
-            {
-                if (para == null)
-                {
-                    return;
-                }
-                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
-                string url = SystemPara.SWT_SOUGOU_SERVER_HOST + path;
-                for (int i = 0; i < 2; i++)
-                {
-                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
-                    {
-                        return;
-                    }
-                }
-                ErrorLog.AddLog("DaoSoGouTGServer" + path + " no answer: " + json);
-            }
-            catch (Exception ex)
-            {
-                ErrorLog.AddErrorLog(ex, "DaoSoGouTGServer" + path);
-            }
+            ChannelNotice.Post(SystemPara.SWT_SOUGOU_SERVER_HOST + "/LoginOutZNZX", para, "DaoSoGouTGServer/LoginOutZNZX");
         }
     }
 }

@@ -1,0 +1,41 @@
+using System;
+using EllaTec.Codes.Common;
+using EllaTec.Codes.Http;
+using Newtonsoft.Json;
+
+namespace EllaTec.Codes.Dal
+{
+    /// <summary>
+    /// The end-of-chat notices of the promotion channels (DaoSoGouTGServer, DaoShenMaTGServer, DaoByteDanceServer,
+    /// Dao360TGServer, DaoBdtgServer.BaiDuTgClose, Dao360TGServerPlus.ZnzxClientClose; written from their callers, ruling 4):
+    /// the job's state is posted as JSON to the channel server's address, one retry when no answer comes, the failure only
+    /// logged under logName. True when the server answered.
+    /// </summary>
+    internal static class ChannelNotice
+    {
+        internal static bool Post(string url, object para, string logName)
+        {
+            try
+            {
+                if (para == null)
+                {
+                    return false;
+                }
+                string json = para as string ?? JsonConvert.SerializeObject(para, Formatting.None);
+                for (int i = 0; i < 2; i++)
+                {
+                    if (!string.IsNullOrEmpty(HttpUtil.SendHttpPost(url, json)))
+                    {
+                        return true;
+                    }
+                }
+                ErrorLog.AddLog(logName + " no answer: " + json);
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.AddErrorLog(ex, logName);
+            }
+            return false;
+        }
+    }
+}
