@@ -22,24 +22,13 @@ public class MisaToChannelTests
         return page;
     }
 
-    /// <summary>A data file of the server stand-in once it holds the text (the calls run on pool threads).</summary>
-    static string Stored(Page page, string name, string text)
-    {
-        var file = Path.Combine(page.Data, name + ".json");
-        string all = "";
-        for (int i = 0; i < 100 && !all.Contains(text); i++, Thread.Sleep(50))
-            if (File.Exists(file))
-                using (var r = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))) all = r.ReadToEnd();
-        return all;
-    }
-
     [Fact]
     public void TheDySettingsReachTheServerEncodedAndABadArgumentIsReported()
     {
         using (var page = Open())
         {
             Assert.Contains("\"success\": true", page.Call("MisaTo.#9660(\"{\\\"itemIds\\\":\\\"1,2\\\",\\\"recommend\\\":\\\"on\\\"}\")", "setDataDYCallback"));
-            var dy = Stored(page, "zalnezo_dy", "recommend");
+            var dy = page.Stored("zalnezo_dy", "recommend");
             Assert.Contains("\"recommend\": \"on\"", dy);
             Assert.DoesNotContain("itemIds", dy);                      // kept for the operation log only
             Assert.Contains("操作异常", page.Call("MisaTo.#9660(\"not json\")", "showMessage"));
@@ -64,7 +53,7 @@ public class MisaToChannelTests
         using (var page = Open())
         {
             page.Form.Call("MisaTo.#11932(\"{\\\"idx\\\":\\\"7\\\",\\\"cat\\\":\\\"文章\\\"}\")");
-            var rows = Stored(page, "zalnezo_xhs_categories", "文章");
+            var rows = page.Stored("zalnezo_xhs_categories", "文章");
             Assert.Contains("agent1", rows);
             Assert.DoesNotContain("idx", rows);
         }
@@ -76,7 +65,7 @@ public class MisaToChannelTests
         using (var page = Open())
         {
             page.Form.Call("MisaTo.#15958(\"{\\\"Data\\\":\\\"分组A\\\",\\\"cat\\\":\\\"A\\\"}\")");
-            var rows = Stored(page, "zalnezo_shenma", "cat");
+            var rows = page.Stored("zalnezo_shenma", "cat");
             Assert.Contains("\"cuid\": \"agent1\"", rows);
             Assert.DoesNotContain("分组A", rows);
         }
@@ -101,7 +90,7 @@ public class MisaToChannelTests
         using (var page = Open())
         {
             page.Form.Call("MisaTo.#14486(\"{\\\"name\\\":\\\"分组\\\",\\\"cat\\\":\\\"c2\\\"}\")");
-            var ops = Stored(page, "zalnezo_tecent_ops", "c2");
+            var ops = page.Stored("zalnezo_tecent_ops", "c2");
             Assert.Contains("{\\\"cat\\\":\\\"c2\\\"}", ops);                 // the name goes to the operation log only
             Assert.Contains("\"bsuccess\": false", page.Call("MisaTo.#15388()", "shenmaCloud"));
         }

@@ -39,17 +39,6 @@ public class MisaToSettingsTests
         settings[key] = value;
     }
 
-    /// <summary>A data file of the server stand-in once it holds the text (the calls run on pool threads).</summary>
-    static string Stored(Page page, string name, string text)
-    {
-        var file = Path.Combine(page.Data, name + ".json");
-        string all = "";
-        for (int i = 0; i < 100 && !all.Contains(text); i++, Thread.Sleep(50))
-            if (File.Exists(file))
-                using (var r = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))) all = r.ReadToEnd();
-        return all;
-    }
-
     [Fact]
     public void JlCategoriesArePostedAsMethodsAndAFailedPostIsReported()
     {
@@ -57,8 +46,8 @@ public class MisaToSettingsTests
         {
             page.Form.Call("MisaTo.#10470(\"{\\\"seleCategoryId\\\":\\\"5\\\",\\\"name\\\":\\\"品牌\\\"}\")");
             page.Form.Call("MisaTo.#10558(\"{\\\"ids\\\":\\\"1,2\\\"}\")");
-            Assert.Contains("LR_SyncBrandCategory", Stored(page, "zalnezo_jl_forms", "LR_SyncBrandCategory"));
-            Assert.Contains("LR_SetPrivatePublicCategoriesSpeech", Stored(page, "zalnezo_jl_forms", "LR_SetPrivatePublicCategoriesSpeech"));
+            Assert.Contains("LR_SyncBrandCategory", page.Stored("zalnezo_jl_forms", "LR_SyncBrandCategory"));
+            Assert.Contains("LR_SetPrivatePublicCategoriesSpeech", page.Stored("zalnezo_jl_forms", "LR_SetPrivatePublicCategoriesSpeech"));
             Setting("saat", SystemPara.WTBotUrl + "nojl");             // a JL server that is not there: the page is told
             Assert.Contains("Error(logo:1)", page.Call("MisaTo.#10706(\"1,2\")", "alertDialog"));
         }
@@ -71,7 +60,7 @@ public class MisaToSettingsTests
         {
             Assert.Contains("{\"code\":0}", page.Call("MisaTo.#9800(\"k1\")", "mydocform.delCategoriesByBaidu_DY"));
             Assert.Contains("(7)", page.Call("MisaTo.#10296(\"{\\\"data_id\\\":7,\\\"data_config\\\":\\\"欢迎语\\\"}\")", "mydocform.saveJLHuaShuMsgByLRD"));
-            Assert.DoesNotContain("data_config", Stored(page, "zalnezo_v8", "jin_param"));
+            Assert.DoesNotContain("data_config", page.Stored("zalnezo_v8", "jin_param"));
             Assert.Contains("catch", page.Call("MisaTo.#10296(\"not json\")", "mydocform.showErrmsg"));
         }
     }
@@ -93,7 +82,7 @@ public class MisaToSettingsTests
         using (var page = Open())
         {
             page.Form.Call("MisaTo.#10062(\"{\\\"tagid\\\":\\\"t1\\\",\\\"x\\\":1}\")");
-            Assert.Contains("\"authKey\": \"sn1\"", Stored(page, "zalnezo_zhb", "platform"));
+            Assert.Contains("\"authKey\": \"sn1\"", page.Stored("zalnezo_zhb", "platform"));
             Assert.Contains("错误", page.Call("MisaTo.#10062(\"\")", "showErrorMsg"));
         }
     }
@@ -115,7 +104,7 @@ public class MisaToSettingsTests
         using (var page = Open())
         {
             page.Form.Call("MisaTo.#13084(\"cat1\")");
-            var rows = Stored(page, "zalnezo_sg", "insertOrUpdateBaiduAcct");
+            var rows = page.Stored("zalnezo_sg", "insertOrUpdateBaiduAcct");
             Assert.Contains("\"txtspeechid\": \"cat1\"", rows);
             Assert.Contains("\"txtConfigPath\": \"" + Robot.Encrypt("agent1") + "\"", rows);
         }
@@ -128,7 +117,7 @@ public class MisaToSettingsTests
         {
             SystemPara.Bilibili_URL = SystemPara.WTBotUrl + "bili/";
             page.Form.Call("MisaTo.#15094(\"{\\\"cat\\\":\\\"c1\\\"}\")");
-            Assert.Contains("\"Sync-Method\": \"{\\\"cat\\\":\\\"c1\\\"}\"", Stored(page, "zalnezo_bili", "speech_setcategories"));
+            Assert.Contains("\"Sync-Method\": \"{\\\"cat\\\":\\\"c1\\\"}\"", page.Stored("zalnezo_bili", "speech_setcategories"));
         }
     }
 
@@ -140,7 +129,7 @@ public class MisaToSettingsTests
             Assert.Contains("\\\"result\\\": true", page.Call("MisaTo.#10834(\"{\\\"ks\\\":\\\"p1\\\"}\")", "updataMessage"));
             Assert.Contains("p1", page.Call("MisaTo.#10786()", "updataMessage"));
             page.Form.Call("MisaTo.#10930(\"{\\\"FenZhiName2\\\":\\\"分组\\\",\\\"a\\\":1}\")");
-            Assert.DoesNotContain("FenZhiName2", Stored(page, "zalnezo_ks", "SetFenZhiHuaShu"));
+            Assert.DoesNotContain("FenZhiName2", page.Stored("zalnezo_ks", "SetFenZhiHuaShu"));
             Assert.Contains("#SetCategoriesFailed", page.Call("MisaTo.#10930(\"[1]\")", "showMessage"));
         }
     }
@@ -151,7 +140,7 @@ public class MisaToSettingsTests
         using (var page = Open())
         {
             Assert.Contains("\"success\": true", page.CallFor("MisaTo.#9636(\"{\\\"dy\\\":\\\"p1\\\"}\")", "#20886"));
-            Assert.Contains("{\\\"dy\\\":\\\"p1\\\"}", Stored(page, "zalnezo_dyp", "p1"));
+            Assert.Contains("{\\\"dy\\\":\\\"p1\\\"}", page.Stored("zalnezo_dyp", "p1"));
         }
     }
 
@@ -161,7 +150,7 @@ public class MisaToSettingsTests
         using (var page = Open())
         {
             page.Form.Call("MisaTo.#12258(\"{\\\"#jk_falseHuaShu\\\":\\\"默认\\\",\\\"domain\\\":\\\"a.com\\\"}\")");
-            var rows = Stored(page, "zalnezo_bd_robot", "a.com");
+            var rows = page.Stored("zalnezo_bd_robot", "a.com");
             Assert.Contains("SaveDomainHuaShuMsgConifg", rows);
             Assert.DoesNotContain("默认", rows);
         }
@@ -196,7 +185,7 @@ public class MisaToSettingsTests
             page.Form.Call("MisaTo.#9116(\"9\")");                  // another edition: nothing is sent
             PublicData.Instance.APPName = "知会宝";
             page.Form.Call("MisaTo.#9116(\"1,2\")");
-            var rows = Stored(page, "zalnezo_wx", "command_delCategoriesData");
+            var rows = page.Stored("zalnezo_wx", "command_delCategoriesData");
             Assert.Contains("\"data\": \"1,2\"", rows);
             Assert.DoesNotContain("\"9\"", rows);
             PublicData.Instance.APPName = "";
@@ -212,10 +201,10 @@ public class MisaToSettingsTests
             SystemPara.Briretro_360URL = SystemPara.WTBotUrl + "360/";
             page.Form.Call("MisaTo.#16268(\"{\\\"PrivateCateGories\\\":\\\"私有\\\",\\\"cat\\\":\\\"c1\\\"}\")");
             page.Form.Call("MisaTo.#16344(\"{\\\"cat\\\":\\\"c2\\\"}\")");
-            var shenma = Stored(page, "zalnezo_shenma_private", "c1");
+            var shenma = page.Stored("zalnezo_shenma_private", "c1");
             Assert.Contains("\"clientCode\": \"sn1\"", shenma);
             Assert.DoesNotContain("私有", shenma);
-            Assert.Contains("c2", Stored(page, "zalnezo_360_private", "c2"));
+            Assert.Contains("c2", page.Stored("zalnezo_360_private", "c2"));
         }
     }
 
@@ -240,7 +229,7 @@ public class MisaToSettingsTests
         {
             SystemPara.Bilibili_URL = SystemPara.WTBotUrl + "bili/";
             page.Form.Call("MisaTo.#16414(\"{\\\"MPID\\\":\\\"m2\\\",\\\"cats\\\":[1,2]}\")");
-            var rows = Stored(page, "zalnezo_bili", "import_bilibili_kb");
+            var rows = page.Stored("zalnezo_bili", "import_bilibili_kb");
             Assert.Contains("\"ROBOT_KEY\": \"{\\\"cats\\\":[1,2]}\"", rows);
             Assert.DoesNotContain("m2", rows);
         }

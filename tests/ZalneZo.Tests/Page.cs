@@ -61,18 +61,24 @@ public sealed class Page : IDisposable
     }
 
     /// <summary>Types one page call, then waits until a script line with the callback appears in the log.</summary>
-    public string Call(string line, string callback)
+    public string Call(string line, string callback) => CallUntil(line, l => IsScript(l, callback), callback);
+
+    /// <summary>As Call, for scripts whose function name is a hidden string (no "(" after it): waits for a script line
+    /// that holds the text.</summary>
+    public string CallFor(string line, string text) => CallUntil(line, l => !l.StartsWith("call> ") && l.Contains(text), text);
+
+    string CallUntil(string line, Func<string, bool> wanted, string what)
     {
-        int before = Lines().Count(l => IsScript(l, callback));
+        int before = Lines().Count(wanted);
         // as the page stand-in types a line: on a thread of its own, outside the form's synchronization context
         new Thread(() => Form.Call(line)) { IsBackground = true }.Start();
         for (int i = 0; i < 200; i++)
         {
-            var found = Lines().Where(l => IsScript(l, callback)).Skip(before).FirstOrDefault();
+            var found = Lines().Where(wanted).Skip(before).FirstOrDefault();
             if (found != null) return found;
             Thread.Sleep(50);
         }
-        throw new TimeoutException(callback + " never came: " + string.Join("\n", Lines()) + DebugLog());
+        throw new TimeoutException(what + " never came: " + string.Join("\n", Lines()) + DebugLog());
     }
 
     static string DebugLog()
@@ -83,19 +89,15 @@ public sealed class Page : IDisposable
 
     static bool IsScript(string line, string callback) => !line.StartsWith("call> ") && line.Contains(callback + "(");
 
-    /// <summary>As Call, for scripts whose function name is a hidden string (no "(" after it): waits for a script line
-    /// that holds the text.</summary>
-    public string CallFor(string line, string text)
+    /// <summary>A data file of the server stand-in once it holds the text (the calls run on pool threads).</summary>
+    public string Stored(string name, string text)
     {
-        int before = Lines().Count(l => !l.StartsWith("call> ") && l.Contains(text));
-        new Thread(() => Form.Call(line)) { IsBackground = true }.Start();
-        for (int i = 0; i < 200; i++)
-        {
-            var found = Lines().Where(l => !l.StartsWith("call> ") && l.Contains(text)).Skip(before).FirstOrDefault();
-            if (found != null) return found;
-            Thread.Sleep(50);
-        }
-        throw new TimeoutException(text + " never came: " + string.Join("\n", Lines()));
+        var file = Path.Combine(Data, name + ".json");
+        string all = "";
+        for (int i = 0; i < 100 && !all.Contains(text); i++, Thread.Sleep(50))
+            if (File.Exists(file))
+                using (var r = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))) all = r.ReadToEnd();
+        return all;
     }
 
     // the page stand-in writes the log as it goes: read it shared (File.ReadAllText collides with its writes under Mono)
