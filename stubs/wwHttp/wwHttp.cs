@@ -1,4 +1,4 @@
-// Stand-in for wwHttp, the outside form-posting HTTP helper that 002, 004 and 017 call and that is not in the repo
+// Stand-in for wwHttp, the outside form-posting HTTP helper that 002, 004, 017 and 018 call and that is not in the repo
 // (004's notes and issue 5: one shared stand-in in stubs/). Namespace: the one 002 imports and 017 names in full.
 // Keys are collected with AddPostKey, then GetUrl/GetUrlStream sends them (a GET when none were added),
 // AddHeader's headers go with the request (User-Agent, Referer, Accept and Content-Type through the request's
@@ -22,7 +22,23 @@ namespace HistoryRecord.Common.Http
         public bool KeepAlive { get; set; }
         public int Timeout { get; set; } = 30;
         public bool Error { get; private set; }
-        public string ErrorMsg { get; private set; } = "";
+        public string ErrorMsg { get; set; } = "";
+        /// <summary>How many more times a failed request is sent again.</summary>
+        public int RetryTimes { get; set; }
+        public bool EnableRedirect { get; set; } = true;
+        /// <summary>The caller's net-status text (018's seat sync loop keeps "Offline" here).</summary>
+        public string Status { get; set; } = "";
+        // settings that 018's callers set and that this stand-in keeps without acting on them (the same request goes out)
+        public bool HasAuth { get; set; }
+        public bool BasicAuthen { get; set; }
+        public HttpRequestType RequestType { get; set; }
+        public bool HandleCookies { get; set; }
+        public bool IsDecode { get; set; }
+        public int BY { get; set; }
+        public bool SYNC { get; set; }
+        public bool IsSwtData { get; set; }
+        public int ReqMode { get; set; }
+        public int Method { get; set; }
         public WebHeaderCollection Headers { get; private set; } = new WebHeaderCollection();
         public long ContentLength { get; private set; }
 
@@ -66,12 +82,20 @@ namespace HistoryRecord.Common.Http
 
         public StreamReader GetUrlStream(string url)
         {
+            var reader = Send(url);
+            for (int i = 0; reader == null && i < RetryTimes; i++) reader = Send(url);
+            return reader;
+        }
+
+        StreamReader Send(string url)
+        {
             Error = false;
             ErrorMsg = "";
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(url);
                 request.KeepAlive = KeepAlive;
+                request.AllowAutoRedirect = EnableRedirect;
                 request.Timeout = Timeout * 1000;
                 foreach (string name in requestHeaders)
                 {
@@ -156,4 +180,7 @@ namespace HistoryRecord.Common.Http
             return result;
         }
     }
+
+    /// <summary>The body kind a caller asks for (018's callers name only Json).</summary>
+    public enum HttpRequestType { Json }
 }

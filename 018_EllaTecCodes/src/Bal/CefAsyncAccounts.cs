@@ -121,7 +121,7 @@ namespace EllaTec.Codes.Bal
                     // now. TimestampHelper.IsLoggerActivity picks which of the two runs.
                     if (TimestampHelper.IsLoggerActivity())
                     {
-                        ModSwtDownHistory2.StartDownload(EnumDownHistoryType.HomePageRefreshData, DateTime.Now.AddDays(-1), DateTime.Now, swtitem);
+                        ModSwtDownHistory.StartDownload(EnumDownHistoryType.HomePageRefreshData, DateTime.Now.AddDays(-1), DateTime.Now, swtitem);
                     }
                     else
                     {

@@ -85,7 +85,8 @@ namespace EllaTec.Codes.Bal
                         guestInfo.Add(DecodeString(98814), ssid);
                         guestInfo.Add(DecodeString(98928), chatItem.SwtVisitorInfo.FirstURL);
                         guestInfo.Add(DecodeString(100344), remark);
-                        bool pushed = PushToSwtPool(guestInfo, syncItem.SwtAccount, syncItem.PoolServer);
+                        // PushToSwtPool stands nowhere (nothing is pushed, so the page is told the push failed): bool pushed = PushToSwtPool(guestInfo, syncItem.SwtAccount, syncItem.PoolServer);
+                        bool pushed = false;
                         // A failed push is reported to the page by script, not by exception, so
                         // the outer catch only logs unexpected errors.
                         if (!pushed)

@@ -118,23 +118,25 @@ namespace EllaTec.Codes.Bal
                 try
                 {
                     //UA模式下或者缓存为空
-                    string value = SoftwareSwtSystemPool.LoginPath;
-                    // The cached login path is rebuilt on every call in UA mode, otherwise only
-                    // when the cache is empty; the lock keeps two requests from rebuilding it at
-                    // once.
-                    if (SystemPara.WebUAMode || string.IsNullOrEmpty(value))
-                    {
-                        lock (SoftwareSwtSystemPool.LockLoginPath)
-                        {
-                            //获取登录
-                            IList<SwtPoolPath> swtPoolPaths = null;
-                            BalPools.GetLoginPath(out value, out swtPoolPaths);
-                            // Path string and path list are stored together under the same lock,
-                            // so readers holding the lock see a matching pair.
-                            SoftwareSwtSystemPool.LoginPath = value;
-                            SoftwareSwtSystemPool.SwtPoolPaths = swtPoolPaths;
-                        }
-                    }
+                    // SoftwareSwtSystemPool stands nowhere: string value = SoftwareSwtSystemPool.LoginPath;
+                    string value = null;
+                    // SoftwareSwtSystemPool, SystemPara.WebUAMode, BalPools and SwtPoolPath stand nowhere:
+                    // // The cached login path is rebuilt on every call in UA mode, otherwise only
+                    // // when the cache is empty; the lock keeps two requests from rebuilding it at
+                    // // once.
+                    // if (SystemPara.WebUAMode || string.IsNullOrEmpty(value))
+                    // {
+                    //     lock (SoftwareSwtSystemPool.LockLoginPath)
+                    //     {
+                    //         //获取登录
+                    //         IList<SwtPoolPath> swtPoolPaths = null;
+                    //         BalPools.GetLoginPath(out value, out swtPoolPaths);
+                    //         // Path string and path list are stored together under the same lock,
+                    //         // so readers holding the lock see a matching pair.
+                    //         SoftwareSwtSystemPool.LoginPath = value;
+                    //         SoftwareSwtSystemPool.SwtPoolPaths = swtPoolPaths;
+                    //     }
+                    // }
                     // The cached value must be a JSON array; any other shape throws here and is
                     // only logged, so the page gets no callback.
                     JArray jArray = (JArray)JsonConvert.DeserializeObject(value);
@@ -174,13 +176,14 @@ namespace EllaTec.Codes.Bal
                     string siteIdValue = Convert.ToString(jobject.SelectToken("siteId"));
                     Guid siteIdGuid;
                     Guid.TryParse(siteIdValue, out siteIdGuid);
-                    bool isInitSuccess = AsApplication.GetSiteConfig(siteIdGuid);
+                    // AsApplication.GetSiteConfig stands nowhere: bool isInitSuccess = AsApplication.GetSiteConfig(siteIdGuid);
+                    bool isInitSuccess = false;
 
                     if (isInitSuccess)
                     {
                         // Setup runs only when the site authorisation check passes; InitApp sets
                         // the result code through its out parameter.
-                        resultMsg = BalInitConfig.InitApp(out res);
+                        // BalInitConfig stands nowhere: resultMsg = BalInitConfig.InitApp(out res);
                     }
                     else
                         resultMsg = "站点授权码验证授权失败,请检查授权后重试..";

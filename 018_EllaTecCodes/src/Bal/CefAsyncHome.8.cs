@@ -194,7 +194,9 @@ namespace EllaTec.Codes.Bal
 
 
                 //第二步
-                string uploadFolder = LrCommonHelper.GetUploadCacheDir(modSwtPoolSyncItem.UserID, modSwtPoolSyncItem.SiteId);
+                // ComSetHelper.GetWebFileUploadPath() (first commit) stands nowhere; the client's folder for files fetched from the
+                // page is SystemPara.DownLoadFilePath (made on first use, no trailing separator).
+                string uploadFolder = SystemPara.DownLoadFilePath + "\\";
                 fileAndFolder = uploadFolder + fileAndFolder;
                 // The file name comes from the page's url, so "..\" segments could otherwise point
                 // outside the upload cache. This check runs after joining and before any lookup or

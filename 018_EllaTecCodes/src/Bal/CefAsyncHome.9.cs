@@ -53,9 +53,12 @@ namespace EllaTec.Codes.Bal
 					|| appName == "toutiaott" || appName == "souguott" || appName == "alitt" || appName == "ocpctg360";
 				if (needRobotBind)
 				{
+					// ModSwtPoolSyncList.IsSwtAccountPauseServices stands nowhere (no paused state of a seat stands in the repo): the seat
+					// counts as not paused, so the bind check stays in force. Original: AsApplication.SwtTaskList.IsSwtAccountPauseServices(modSwtPoolSyncItem)
+					bool isPauseServices = false;
 					// The bot check applies only to accounts with LoginMode "1" that are not
 					// paused.
-					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !AsApplication.SwtTaskList.IsSwtAccountPauseServices(modSwtPoolSyncItem))
+					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !isPauseServices)
 					{
 						if (WxAuthHelper.GetNickName(swtNo, nickName) == "")
 						{
@@ -77,13 +80,13 @@ namespace EllaTec.Codes.Bal
 					}
 					// The mode and pause state are re-read after each dialog rather than cached,
 					// since the dialogs may change them.
-					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !AsApplication.SwtTaskList.IsSwtAccountPauseServices(modSwtPoolSyncItem))
+					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !isPauseServices)
 					{
 						mainForm.ShowVerify(swtNo, nickName, "", true);
 					}
 					// If the account is still in mode "1" and not paused after verification, the
 					// action is refused.
-					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !AsApplication.SwtTaskList.IsSwtAccountPauseServices(modSwtPoolSyncItem))
+					if (modSwtPoolSyncItem.SwtLoginResult.LoginMode == "1" && !isPauseServices)
 					{
 						throw new Exception("该设备没有绑定微信客户端，请点击确定后参与设备配置，谢谢");
 					}

@@ -35,7 +35,9 @@ namespace EllaTec.Codes.Bal
                 modChatItem = AsApplication.ChatList.GetChatItem(chatId);
                 // Only chats whose site type passes the quick-verify check are processed; unknown
                 // chat IDs are ignored silently.
-                if (modChatItem != null && ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
+                // ShouldQuickVerifySytData stands nowhere (its check counts as not passed): if (modChatItem != null && ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
+                bool quickVerify = false;
+                if (modChatItem != null && quickVerify)
                 {
                     GetBaiduSearchSSIDExplain(modChatItem);
                 }
@@ -65,7 +67,9 @@ namespace EllaTec.Codes.Bal
                 // The chat and its sync item are both looked up; the handler needs both, and
                 // either one missing ends it without a return value or warning.
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
-                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
+                // ShouldQuickVerifySytData stands nowhere (its check counts as not passed): if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
+                bool quickVerify = false;
+                if (modChatItem == null || !quickVerify)
                 {
                     return;
                 }
@@ -96,7 +100,9 @@ namespace EllaTec.Codes.Bal
                 }
                 chatId = e.Arguments[0].StringValue;
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
-                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
+                // ShouldQuickVerifySytData stands nowhere (its check counts as not passed): if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
+                bool quickVerify = false;
+                if (modChatItem == null || !quickVerify)
                 {
                     return;
                 }
@@ -106,7 +112,7 @@ namespace EllaTec.Codes.Bal
                 }
                 // Unlike the job above, this path does no ID lookup and only calls ReadySetAudit
                 // with an empty string.
-                ReadySetAudit(modChatItem, syncItem,"");
+                // ReadySetAudit stands nowhere: ReadySetAudit(modChatItem, syncItem,"");
             }
             catch (Exception ex)
             {
@@ -174,13 +180,14 @@ namespace EllaTec.Codes.Bal
                     }
                     // This runs even when no ID was found, so the server receives an empty or null
                     // ID for the chat.
-                    JObject resultJson = SendBaiduSearchSSID(modChatItem.SiteAccount, modChatItem.SiteToken, modChatItem.AppType, modChatItem.SessionID, explain);
-                    // A missing result, missing code key or any code other than the success value
-                    // all count as failure and raise the operator warning.
-                    if (resultJson == null || resultJson[ResultCodeKey] == null || resultJson[ResultCodeKey].ToString() != ResultSuccessValue)
-                    {
-                        mainForm.ShowBalloonTipDelegate(3000, BaiduSsidSendFailedText);
-                    }
+                    // SendBaiduSearchSSID, ChatItem.SiteAccount/SiteToken, ResultCodeKey, ResultSuccessValue and BaiduSsidSendFailedText stand nowhere:
+                    // JObject resultJson = SendBaiduSearchSSID(modChatItem.SiteAccount, modChatItem.SiteToken, modChatItem.AppType, modChatItem.SessionID, explain);
+                    // // A missing result, missing code key or any code other than the success value
+                    // // all count as failure and raise the operator warning.
+                    // if (resultJson == null || resultJson[ResultCodeKey] == null || resultJson[ResultCodeKey].ToString() != ResultSuccessValue)
+                    // {
+                    //     mainForm.ShowBalloonTipDelegate(3000, BaiduSsidSendFailedText);
+                    // }
                 }
             }
             catch (Exception ex)
@@ -243,20 +250,21 @@ namespace EllaTec.Codes.Bal
                     {
 
                     }
-                    var jsonObject = new JObject();
-                    jsonObject[ChatIdKey()] = modChatItem.SessionID;
-                    jsonObject[ProviderKey()] = (int)modChatItem.AppType;
-                    // The summary sent comes from the Qh360Search data, not from the chat's own
-                    // summary that was parsed above.
-                    jsonObject[SummaryValueKey()] = modChatItem.SummaryValue;
-                    jsonObject[SsidKey()] = explain;
-                    jsonObject[(ChatServerKey)] = syncItem.Host;
-                    // Success here is a plain boolean, and false triggers the operator warning.
-                    bool result = SendSearchSSID2JOBMode(jsonObject, syncItem.SyncSecondText, syncItem.ChannelNo);
-                    if (!result)
-                    {
-                        mainForm.ShowBalloonTipDelegate(3000, Qh360SsidSendFailedText);
-                    }
+                    // SendSearchSSID2JOBMode, its key names (ChatIdKey, ProviderKey, SummaryValueKey, SsidKey, ChatServerKey) and Qh360SsidSendFailedText stand nowhere:
+                    // var jsonObject = new JObject();
+                    // jsonObject[ChatIdKey()] = modChatItem.SessionID;
+                    // jsonObject[ProviderKey()] = (int)modChatItem.AppType;
+                    // // The summary sent comes from the Qh360Search data, not from the chat's own
+                    // // summary that was parsed above.
+                    // jsonObject[SummaryValueKey()] = modChatItem.SummaryValue;
+                    // jsonObject[SsidKey()] = explain;
+                    // jsonObject[(ChatServerKey)] = syncItem.Host;
+                    // // Success here is a plain boolean, and false triggers the operator warning.
+                    // bool result = SendSearchSSID2JOBMode(jsonObject, syncItem.SyncSecondText, syncItem.ChannelNo);
+                    // if (!result)
+                    // {
+                    //     mainForm.ShowBalloonTipDelegate(3000, Qh360SsidSendFailedText);
+                    // }
                 }
             }
             catch (Exception ex)

@@ -319,7 +319,8 @@ namespace EllaTec.Codes.Bal
                     // all.
                     if (Uri.IsWellFormedUriString(modChat.SwtVisitorInfo.FirstURL, UriKind.Absolute))
                     {
-                        JObject jsonAdInfo = modSwt.GetAdInfo(modChat.SwtVisitorInfo.FirstURL, false, modChat.GetSourceType(), modChat.GetSearchKey());
+                        // ModSwtPoolSyncItem.GetAdInfo stands nowhere (the chat holds no plan/unit/creative data): JObject jsonAdInfo = modSwt.GetAdInfo(modChat.SwtVisitorInfo.FirstURL, false, modChat.GetSourceType(), modChat.GetSearchKey());
+                        JObject jsonAdInfo = null;
                         if (jsonAdInfo != null && jsonAdInfo.Count > 0)
                         {
                             if (jsonAdInfo.ContainsKey("plan") && !string.IsNullOrEmpty(jsonAdInfo["plan"].ToString()))
@@ -396,7 +397,7 @@ namespace EllaTec.Codes.Bal
                                 // This reads creativeDesc without checking that it exists. If it
                                 // is missing, ToString on the null result throws and fails the
                                 // reply.
-                                string creative = BelnoRix.JoinText(jsonAdInfo["creative"].ToString(), jsonAdInfo["creativeDesc"].ToString());
+                                string creative = string.Concat(jsonAdInfo["creative"].ToString(), jsonAdInfo["creativeDesc"].ToString());
                                 if (!string.IsNullOrEmpty(creative))
                                 {
                                     JObject innerJobject1 = new JObject();

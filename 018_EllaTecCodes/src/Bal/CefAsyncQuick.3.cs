@@ -79,7 +79,10 @@ namespace EllaTec.Codes.Bal
                     {
                         // Both checks must be false before the page gets an immediate refusal; if
                         // either one passes, the submit goes ahead.
-                        if (!lGPx2Q7qWX2Q8FHlZonx(modChatItem) && !xhUs4L7qrjWgIA182I1s(modSwtPoolSyncItem))
+                        // lGPx2Q7qWX2Q8FHlZonx and xhUs4L7qrjWgIA182I1s stand nowhere (their checks count as not passed, so the refusal stays in force):
+                        // if (!lGPx2Q7qWX2Q8FHlZonx(modChatItem) && !xhUs4L7qrjWgIA182I1s(modSwtPoolSyncItem))
+                        bool isChatAllowed = false, isSeatAllowed = false;
+                        if (!isChatAllowed && !isSeatAllowed)
                         {
                             JObjReturn[(string)WeFur97HD5CH6wsUByW8(9620)] = false;
                             JObjReturn[(string)WeFur97HD5CH6wsUByW8(12008)] = (string)WeFur97HD5CH6wsUByW8(654534);
@@ -89,7 +92,7 @@ namespace EllaTec.Codes.Bal
                         string retTX = "";
                         if (modChatItem.DingZhiDictionary != null && modChatItem.DingZhiDictionary.ContainsKey((string)WeFur97HD5CH6wsUByW8(654558)))
                         {
-                            retTX = (string)lnlWb87qYbUH2QyVtT0c(JsonConvert.SerializeObject(TianBaoValue));
+                            // lnlWb87qYbUH2QyVtT0c stands nowhere: retTX = (string)lnlWb87qYbUH2QyVtT0c(JsonConvert.SerializeObject(TianBaoValue));
                             // An ordinal match means the same content was already accepted for
                             // this chat, so nothing is posted again.
                             if (String.CompareOrdinal(retTX, modChatItem.DingZhiDictionary[(string)WeFur97HD5CH6wsUByW8(654558)]) == 0) {
@@ -100,11 +103,13 @@ namespace EllaTec.Codes.Bal
                                 return;
                             }
                         }
-                        CustomLog.AddLog(CustomLog.LogChannel.北京清析, (string)WeFur97HD5CH6wsUByW8(654612) + DA8GNs7qZEXEblUSEYyp(modChatItem.ChatCAAS) + (string)WeFur97HD5CH6wsUByW8(48466) + JsonConvert.SerializeObject(TianBaoValue));
+                        // DA8GNs7qZEXEblUSEYyp and ModChatItem.ChatCAAS stand nowhere: CustomLog.AddLog(CustomLog.LogChannel.北京清析, (string)WeFur97HD5CH6wsUByW8(654612) + DA8GNs7qZEXEblUSEYyp(modChatItem.ChatCAAS) + (string)WeFur97HD5CH6wsUByW8(48466) + JsonConvert.SerializeObject(TianBaoValue));
                         // The out argument overwrites retTX, so what gets stored below is the
                         // value SendHttpPost hands back, not the one computed before the
                         // comparison. The timeout is 10000 ms.
-                        HttpResult = BRIBETIX_HttpUtil.SendHttpPost(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000, out retTX);
+                        // BRIBETIX_HttpUtil stands nowhere (the post goes through HttpUtil as in the other branch; its out value stands nowhere, retTX keeps its value):
+                        // HttpResult = BRIBETIX_HttpUtil.SendHttpPost(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000, out retTX);
+                        HttpResult = EllaTec.Codes.Http.HttpUtil.SendHttpPost(FullPostUrl, (string)JsonConvert.SerializeObject(TianBaoValue), new CookieContainer(), 10000);
                         JObject jsonRet = HttpResult.ToJObject(true);
                         // The stored value is updated only after the partner reports success, so a
                         // failed post can be retried with identical content.

@@ -45,24 +45,24 @@ namespace EllaTec.Codes.Bal
                 else
                 {
                     if (DaoACT_COMMON.swt_tuoguanrobot(modChatItem.Account, modChatItem.TheSite,
-                        modChatItem.UserName, sMessage, "", "", "", "", "", "", 99999999))
+                        modChatItem.UserName, sMessage, "", "", "", "", "", 99999999))
                     {
                         // In this branch sNextMessage is still empty, so an empty next-message is
                         // always passed on.
-                        blResult = DaoSwtServer.SwtReceviceData(modChatItem.Account, modChatItem.TheSite, sMessage,
-                            "",
-                            iMsgID.ToString(), sNextMessage, modChatItem.UserName, 99
-                            );
+                        // DaoSwtServer.SwtReceviceData(8 arguments) stands nowhere: blResult = DaoSwtServer.SwtReceviceData(modChatItem.Account, modChatItem.TheSite, sMessage,
+                            // "",
+                            // iMsgID.ToString(), sNextMessage, modChatItem.UserName, 99
+                            // );
                         //--> 清除当前用户托管提示语发送标识
-                        modChatItem.SetTuoGuanSendFlag(false);
+                        // ModChatItem.SetTuoGuanSendFlag stands nowhere: modChatItem.SetTuoGuanSendFlag(false);
                         // The upload MsgID and time are recorded only after SwtReceviceData
                         // succeeds. A failed upload keeps the previous values.
                         if (blResult)
                         {
                             //--> 设置当前用户-CefAsyncTalk消息上传MsgID
-                            modChatItem.SetCefAsyncTalkMsgId(iMsgID.ToString());
+                            // ModChatItem.SetCefAsyncTalkMsgId stands nowhere: modChatItem.SetCefAsyncTalkMsgId(iMsgID.ToString());
                             //--> 设置当前用户-CefAsyncTalk消息上传时间
-                            modChatItem.SetCefAsyncTalkTime(DateTime.Now.Ticks);
+                            // ModChatItem.SetCefAsyncTalkTime stands nowhere: modChatItem.SetCefAsyncTalkTime(DateTime.Now.Ticks);
                         }
                     }
                 }
@@ -117,13 +117,13 @@ namespace EllaTec.Codes.Bal
                 ModSwtPoolSyncItem modSwtPoolSyncItem;
                 LrCommonHelper.VerifyChatAndSite(sMessage, out modChatItem, out modSwtPoolSyncItem);
 
-                blResult = DaoSwtServer.SwtTuoGuanSendFinish(modSwtPoolSyncItem, sMessage, sSendAccount);
+                // DaoSwtServer.SwtTuoGuanSendFinish stands nowhere: blResult = DaoSwtServer.SwtTuoGuanSendFinish(modSwtPoolSyncItem, sMessage, sSendAccount);
 
                 // The chat's user name changes only once the server confirms the send. A false
                 // result is reported to the page as the customer having gone offline.
                 if (blResult)
                 {
-                    modChatItem.SetUserName(sSendAccount);
+                    modChatItem.UserName = sSendAccount;
                 }
                 else
                 {
@@ -236,7 +236,7 @@ namespace EllaTec.Codes.Bal
                     }
                     else
                     {
-                        HostForm.SetInputText(HttpUtility.UrlDecode(strContent));
+                        // HostForm stands nowhere: HostForm.SetInputText(HttpUtility.UrlDecode(strContent));
                         blResult = true;
                     }
                 }
@@ -266,7 +266,7 @@ namespace EllaTec.Codes.Bal
                     // false.
                     if (strText.IsNotEmpty())
                     {
-                        HostForm.SetInputText(strText);
+                        // HostForm stands nowhere: HostForm.SetInputText(strText);
                         blResult = true;
                     }
                 }
@@ -305,7 +305,8 @@ namespace EllaTec.Codes.Bal
                     sFlag = returnObj["strFlag"].ToString();
                     returnObj = new JObject();
                     returnObj.Add("sFlag", sFlag);
-                    sResult = LrCommonHelper.ConvertContent(sContent);
+                    // LrCommonHelper.ConvertContent stands nowhere: sResult = LrCommonHelper.ConvertContent(sContent);
+                    sResult = "";
                     //--> 结果为空时重试，最多重试3次
                     if (sResult == "" && iRetry < 3)
                     {

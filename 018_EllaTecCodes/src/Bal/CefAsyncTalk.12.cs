@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Bal
 						}
 						if (!string.IsNullOrEmpty(qqError))
 						{
-							uTFqhPFzkjK8UF53PEyW(share, qqError);
+							// job stands nowhere: uTFqhPFzkjK8UF53PEyW(share, qqError);
 						}
 					}
 

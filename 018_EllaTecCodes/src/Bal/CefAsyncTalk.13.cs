@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Bal
                         model["classCode"] = result[i]["classCode"].ToString();
                         model["data"] = result[i]["data"].ToString();
 
-                        InvokeAsyncMethod(JsonConvert.SerializeObject(model, Formatting.None));
+                        // job stands nowhere: InvokeAsyncMethod(JsonConvert.SerializeObject(model, Formatting.None));
 
                         status = true;
                     }

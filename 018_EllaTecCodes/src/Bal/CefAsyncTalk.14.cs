@@ -92,7 +92,7 @@ namespace EllaTec.Codes.Bal
                     if (blHistoryMsg)
                     { sendImgMsg = swtItem.VisitUID + "/" + swtItem.SwtUID + @"\" + sendImgMsg; }
                     //发送消息
-                    swtMsg = swtItem.SenMsgClick(1, sendImgMsg);
+                    // ModSwtPoolSyncItem.SenMsgClick stands nowhere: swtMsg = swtItem.SenMsgClick(1, sendImgMsg);
                 }
 
                 // Holds the message content that the robot follow-up below receives.
@@ -105,11 +105,11 @@ namespace EllaTec.Codes.Bal
                     // send and forwarding further down still run.
                     _parentForm.ExecuteJavascript("AlertSendMsgMessage('消息发送失败，如需发送请刷新页面！')"); 
                 }
-                else if (swtMsg == LrCommonHelper.ExceptionFlag)
-                {
+                // LrCommonHelper.ExceptionFlag stands nowhere: else if (swtMsg == LrCommonHelper.ExceptionFlag)
+                // {
                     // ExceptionFlag is the reply that marks a client exception.
-                    _parentForm.ExecuteJavascript("AlertSendMsgMessage('客服端异常，连接已关闭！')"); 
-                }
+                    // _parentForm.ExecuteJavascript("AlertSendMsgMessage('客服端异常，连接已关闭！')"); 
+                // }
                 else if (swtMsg == "IncomingMessage")
                 {
 
@@ -174,10 +174,10 @@ namespace EllaTec.Codes.Bal
                         {  
                             // Setting the end time to MaxValue together with clearing
                             // IsRobotChating marks the robot session as finished.
-                            chatItem.TempIsRobotChatingEnd = DateTime.MaxValue;
+                            // ModChatItem.TempIsRobotChatingEnd stands nowhere: chatItem.TempIsRobotChatingEnd = DateTime.MaxValue;
                             chatItem.IsRobotChating = false;//机器人状态
                             DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionUID, "非常感谢您的咨询，如您还有问题，请图文至本站/群内/QQ咨询：help.example", out errMsg);
-                            chatItem.RobotTalkInfo = "智能机器人结束回话"; 
+                            // ModChatItem.RobotTalkInfo stands nowhere: chatItem.RobotTalkInfo = "智能机器人结束回话"; 
                             chatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
                         } 
                     } 
@@ -206,7 +206,7 @@ namespace EllaTec.Codes.Bal
                 if (blSuccess)
                 {
                     //改变会话的状态为已回复
-                    chatItem.ChangeChatState(EnumChatState.AlreadyResponse);
+                    // ModChatItem.ChangeChatState stands nowhere: chatItem.ChangeChatState(EnumChatState.AlreadyResponse);
 
                     //如果成功发送 、且当前状态为等待应答，则修改为已应答 
                     if (chatItem.Status == EnumChatState.WaitResponse)
@@ -234,15 +234,15 @@ namespace EllaTec.Codes.Bal
                         {
                             {"sourceMsg", bdtgMsg },
                             {"rFiEs6No", chatItem.VisitUID},
-                            {"BUzPvGSF", chatItem.BefriendTime.Value()},
+                            // ModChatItem.BefriendTime stands nowhere: {"BUzPvGSF", chatItem.BefriendTime.Value()},
                             {"sessionUID", chatItem.SessionUID},
-                            {"nGdWPktG",chatItem.BdtgParameter.AppInfoType.Value()},
+                            // ModChatItem.BdtgParameter stands nowhere: {"nGdWPktG",chatItem.BdtgParameter.AppInfoType.Value()},
                             {"lhfLLCIG",(int)chatItem.Status},
-                            {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
+                            // ModChatItem.BdtgParameter stands nowhere: {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
                             {"egBKUeZX",1},
                             {"swtUID",swtItem.SwtUID},
                             {"hajIoLno",chatItem.FromUrl},
-                            {"sewEDUdr",chatItem.BdtgParameter.ToBdtgNickChinese},
+                            // ModChatItem.BdtgParameter stands nowhere: {"sewEDUdr",chatItem.BdtgParameter.ToBdtgNickChinese},
                             {"QMPSReVL",                       swtMsgResult},
                             { "LodJCagm",string.Empty}
                         };
@@ -290,15 +290,15 @@ namespace EllaTec.Codes.Bal
                         var paramsJsons = new Newtonsoft.Json.Linq.JObject
                         {
                             {"rFiEs6No", chatItem.VisitUID},
-                            {"GcqODLBN", chatItem.BefriendTime.Value()},
+                            // ModChatItem.BefriendTime stands nowhere: {"GcqODLBN", chatItem.BefriendTime.Value()},
                             {"LtjLgLJE", chatItem.SessionUID},
-                            {"RYKUwYhq",chatItem.ByteDanceTGInfo.ConversationShortID},
-                            {"hUxwIIhn",chatItem.ByteDanceTGInfo.ConversationType},
+                            // ModByteDanceTGInfo.ConversationShortID stands nowhere: {"RYKUwYhq",chatItem.ByteDanceTGInfo.ConversationShortID},
+                            // ModByteDanceTGInfo.ConversationType stands nowhere: {"hUxwIIhn",chatItem.ByteDanceTGInfo.ConversationType},
                             {"DcLtfSqO",visitUser},
                             {"jcgEHsfc",visitNickName},
                             {"rgOJLxUM",visitHeadImg},
                             {"chatState",(int)chatItem.Status},
-                            {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
+                            // ModChatItem.BdtgParameter stands nowhere: {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
                             {"egBKUeZX",4},
                             {"swtUID",swtItem.SwtUID},
                             {"hajIoLno",chatItem.FromUrl},
@@ -318,16 +318,16 @@ namespace EllaTec.Codes.Bal
                         {
                             Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                             parObj.Add("rFiEs6No", chatItem.VisitUID);
-                            parObj.Add("BUzPvGSF", chatItem.BefriendTime.Value());
+                            // ModChatItem.BefriendTime stands nowhere: parObj.Add("BUzPvGSF", chatItem.BefriendTime.Value());
                             parObj.Add("sessionUID", chatItem.SessionUID);
                             parObj.Add("sourceMsg", soGouMsg);
                             // The two Sogou paths send different msgState values, 0 here and 1 in
                             // the other path, with different extra fields.
                             parObj.Add("msgState", 0);
                             parObj.Add("egBKUeZX", 1);
-                            parObj.Add("zecsOZlE", chatItem.SoGouTGInfo.MsgType);
-                            parObj.Add("pslaMLXt", chatItem.SoGouTGInfo.MsgContentType);
-                            parObj.Add("smICkCRr", chatItem.SoGouTGInfo.MsgFrom);
+                            // ModSoGouTGInfo.MsgType stands nowhere: parObj.Add("zecsOZlE", chatItem.SoGouTGInfo.MsgType);
+                            // ModSoGouTGInfo.MsgContentType stands nowhere: parObj.Add("pslaMLXt", chatItem.SoGouTGInfo.MsgContentType);
+                            // ModSoGouTGInfo.MsgFrom stands nowhere: parObj.Add("smICkCRr", chatItem.SoGouTGInfo.MsgFrom);
                             parObj.Add("swtUID", swtItem.SwtUID);
                             parObj.Add("hajIoLno", chatItem.FromUrl);
                             // worker stands nowhere: System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoSoGouTGServer.TRNQpg1VCJ), parObj);
@@ -336,11 +336,11 @@ namespace EllaTec.Codes.Bal
                         {
                             Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                             parObj.Add("rFiEs6No", chatItem.VisitUID);
-                            parObj.Add("BUzPvGSF", chatItem.BefriendTime.Value());
+                            // ModChatItem.BefriendTime stands nowhere: parObj.Add("BUzPvGSF", chatItem.BefriendTime.Value());
                             parObj.Add("sessionUID", chatItem.SessionUID);
                             // The order number is sent as text so the receiver can look the order
                             // up.
-                            parObj.Add("KlFLGAPn", chatItem.SoGouTGInfo.orderNo.ToString());   //消费订单编号（接收方查询用）
+                            // ModSoGouTGInfo.orderNo stands nowhere: parObj.Add("KlFLGAPn", chatItem.SoGouTGInfo.orderNo.ToString());   //消费订单编号（接收方查询用）
                             parObj.Add("msgState", 1);
                             parObj.Add("egBKUeZX", 1);
                             parObj.Add("QMPSReVL", swtMsgResult);
@@ -363,37 +363,37 @@ namespace EllaTec.Codes.Bal
                             ShenMaTGMsg shenMa = new ShenMaTGMsg();
                             // Only the Chat_ShenMaZNZX source reports here. Other ALiOcpcTG
                             // sources forward nothing.
-                            shenMa.visitUID = chatItem.VisitUID;
-                            shenMa.swtUID = swtItem.SwtUID;
-                            shenMa.blockDate = chatItem.BefriendTime.Value();
-                            shenMa.sessionUID = chatItem.SessionUID;
-                            shenMa.keyword = chatItem.ShenMaTGInfo.orderNo;
-                            shenMa.visitName = chatItem.ShenMaTGInfo.VisitName;
-                            shenMa.msgType = 1.ToString();
-                            shenMa.orienType = 1.ToString();
-                            shenMa.swtMsgResult = swtMsgResult;
-                            shenMa.OcpcRaiChatOutput = aliOcpc;
+                            // ShenMaTGMsg members stands nowhere: shenMa.visitUID = chatItem.VisitUID;
+                            // shenMa.swtUID = swtItem.SwtUID;
+                            // shenMa.blockDate = chatItem.BefriendTime.Value();
+                            // shenMa.sessionUID = chatItem.SessionUID;
+                            // shenMa.keyword = chatItem.ShenMaTGInfo.orderNo;
+                            // shenMa.visitName = chatItem.ShenMaTGInfo.VisitName;
+                            // shenMa.msgType = 1.ToString();
+                            // shenMa.orienType = 1.ToString();
+                            // shenMa.swtMsgResult = swtMsgResult;
+                            // shenMa.OcpcRaiChatOutput = aliOcpc;
                             // worker stands nowhere: System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoShenMaTGServer.pusQkpsgoT), shenMa);
                         }
                     }
 
                     //发送消息成功后，如果是机器人则回访是否满意
-                    if (chatItem.RefusalsAwait == 1 && (chatItem.AppType == EnumAppType.SWT || (chatItem.AppType == EnumAppType.BDTG && (int)chatItem.BaiduTuiGuangInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.SouGouTG && (int)chatItem.SoGouTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.QQAdvert && (int)chatItem.TencentTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.Bilibili && (int)chatItem.BilibiliTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.ALiOcpcTG) || (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.IsChatSwt() || chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.IsChat360())) && !chatItem.IsRobotReplyOff)
-                    {
+                    // ModChatItem.RefusalsAwait/IsRobotReplyOff stands nowhere: if (chatItem.RefusalsAwait == 1 && (chatItem.AppType == EnumAppType.SWT || (chatItem.AppType == EnumAppType.BDTG && (int)chatItem.BaiduTuiGuangInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.SouGouTG && (int)chatItem.SoGouTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.QQAdvert && (int)chatItem.TencentTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.Bilibili && (int)chatItem.BilibiliTGInfo.SourceType == 0) || (chatItem.AppType == EnumAppType.ALiOcpcTG) || (chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.IsChatSwt() || chatItem.AppType == EnumAppType.TG360 && chatItem.TG360Info.IsChat360())) && !chatItem.IsRobotReplyOff)
+                    // {
                         // The robot follow-up runs only when RefusalsAwait is 1, robot replies are
                         // not switched off, and the app type and source match the list above.
-                        Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
-                        parObj.Add("rFiEs6No", chatItem.VisitUID);
-                        parObj.Add("iAMP6xpK", chatItem.SessionUID);
-                        parObj.Add("msgContent", tempSwtMsg);
-                        parObj.Add("EgqQHcRq", 4);
-                        parObj.Add("msgState", 0);
+                        // Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
+                        // parObj.Add("rFiEs6No", chatItem.VisitUID);
+                        // parObj.Add("iAMP6xpK", chatItem.SessionUID);
+                        // parObj.Add("msgContent", tempSwtMsg);
+                        // parObj.Add("EgqQHcRq", 4);
+                        // parObj.Add("msgState", 0);
                         // False marks this follow-up as not being an AI-to-human transfer.
-                        parObj.Add("tCvjLPPC", false); //是否为AI转人工服务
-                        parObj.Add("serverUID", swtItem.SwtUID);
-                        parObj.Add("UelOJYyg", -1);
-                        System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoRobot.SendRobotMsg), parObj);
-                    }
+                        // parObj.Add("tCvjLPPC", false); //是否为AI转人工服务
+                        // parObj.Add("serverUID", swtItem.SwtUID);
+                        // parObj.Add("UelOJYyg", -1);
+                        // System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(DaoRobot.SendRobotMsg), parObj);
+                    // }
                 }
             }
             catch (LrException ex)

@@ -79,10 +79,10 @@ namespace EllaTec.Codes.Bal
                 ModChatItem chatItem;
                 ModSwtPoolSyncItem modTermN;
                 LrCommonHelper.VerifyChatAndSite(text, out chatItem, out modTermN);
-                chatItem.CurMsgType = EnumMsgType.Base;
-                chatItem.ChatList.Refresh();
-                AsApplication.NoticeMsgList.RemoveItemByKey(text, "SwtId");
-                AsApplication.ChatList.SwtRemoveByRowKey(text);
+                // ModChatItem.CurMsgType/EnumMsgType.Base stands nowhere: chatItem.CurMsgType = EnumMsgType.Base;
+                // ModChatItem.ChatList stands nowhere: chatItem.ChatList.Refresh();
+                // ModSwtNoticeMsgList.RemoveItemByKey stands nowhere: AsApplication.NoticeMsgList.RemoveItemByKey(text, "SwtId");
+                // ModChatList.SwtRemoveByRowKey stands nowhere: AsApplication.ChatList.SwtRemoveByRowKey(text);
                 AsApplication.CurrentChatInfo.SessionID = text;
                 AsApplication.CurrentChatInfo.AppType = chatItem.AppType;
                 AsApplication.CurrentChatInfo.CountOfOnce = chatItem.CountOfOnce;
@@ -124,21 +124,21 @@ namespace EllaTec.Codes.Bal
                     foreach (ModChatMsgItem item in chatList)
                     {
                         // Keyword messages are hidden when the ConvKeyWord setting is on.
-                        if (item.IsKeyWord && AsApplication.SystemSettingInfo.ConvKeyWord)
-                        {
-                            continue;
-                        }
+                        // ModChatMsgItem.IsKeyWord stands nowhere: if (item.IsKeyWord && AsApplication.SystemSettingInfo.ConvKeyWord)
+                        // {
+                            // continue;
+                        // }
                         // WeChat operator messages are shown only when their text parses as JSON.
-                        if (chatItem.AppType == EnumAppType.WeChat && AppType.HasAppUI(chatItem.AppType) && item.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(item.MsgContent, false) == null)
-                        {
-                            continue;
-                        }
+                        // AppType.HasAppUI stands nowhere: if (chatItem.AppType == EnumAppType.WeChat && AppType.HasAppUI(chatItem.AppType) && item.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(item.MsgContent, false) == null)
+                        // {
+                            // continue;
+                        // }
                         // QQKF operator messages with UnReadType 0 are shown only if they carry
                         // the "[qqkf]" marker.
-                        if (chatItem.AppType == EnumAppType.QQKF && item.MsgSource == EnumMsgSource.Operator && item.UnReadType == 0 && !item.MsgContent.Contains("[qqkf]"))
-                        {
-                            continue;
-                        }
+                        // ModChatMsgItem.UnReadType stands nowhere: if (chatItem.AppType == EnumAppType.QQKF && item.MsgSource == EnumMsgSource.Operator && item.UnReadType == 0 && !item.MsgContent.Contains("[qqkf]"))
+                        // {
+                            // continue;
+                        // }
                         // GetJson gives the text under MsgContent (it has no "Msg" key).
                         JObject tmpObj = item.GetJson();
                         // Face codes are turned into HTML by a different converter per app type,
@@ -149,7 +149,7 @@ namespace EllaTec.Codes.Bal
                         }
                         else if (chatItem.AppType == EnumAppType.XIAOHS)
                         {
-                            tmpObj[ConstJsonProperty.MsgItem_MsgContent_String] = StatementExtend.ReplaceHtml(tmpObj[ConstJsonProperty.MsgItem_MsgContent_String].ToString());
+                            // StatementExtend stands nowhere: tmpObj[ConstJsonProperty.MsgItem_MsgContent_String] = StatementExtend.ReplaceHtml(tmpObj[ConstJsonProperty.MsgItem_MsgContent_String].ToString());
                         }
                         else
                         {
@@ -183,7 +183,7 @@ namespace EllaTec.Codes.Bal
                         }
                     }
                     returnObj["TrackList"] = trackArray;
-                    returnObj["IsOwner"] = modTermN.IsOwnSwt(chatItem.Swt.ToString());
+                    // ModSwtPoolSyncItem.IsOwnSwt/ModChatItem.Swt stands nowhere: returnObj["IsOwner"] = modTermN.IsOwnSwt(chatItem.Swt.ToString());
                 }
                 success = true;
             }

@@ -57,18 +57,18 @@ namespace EllaTec.Codes.Bal
                 // app-type/credential pairs applies. A BDTG chat with a Baidu key, a SouGouTG chat
                 // with a Sougou key, a QQAdvert chat with an account, or a Bilibili chat whose
                 // source is not Chat_Swt keeps the bare CID.
-                if (((EnumAppType)chatItem.AppType != EnumAppType.BDTG || siteItem.SwtLoginResult.GetBaiDuAppKey() == null)
-                    && ((EnumAppType)chatItem.AppType != EnumAppType.SouGouTG || siteItem.SwtLoginResult.SougouAppKey == SougouAppKey.None)
-                    && ((EnumAppType)chatItem.AppType != EnumAppType.QQAdvert || siteItem.QQAdvertAccount == null)
-                    && ((EnumAppType)chatItem.AppType != EnumAppType.Bilibili || chatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_Swt))
-                {
-                    CID = CID + SwtReg.HandSplit + siteItem.CID + SwtReg.HandSplit + siteItem.SwtKey;
-                }
+                // ModSwtPoolLoginResult.SougouAppKey/SwtReg stands nowhere: if (((EnumAppType)chatItem.AppType != EnumAppType.BDTG || siteItem.SwtLoginResult.GetBaiDuAppKey() == null)
+                    // && ((EnumAppType)chatItem.AppType != EnumAppType.SouGouTG || siteItem.SwtLoginResult.SougouAppKey == SougouAppKey.None)
+                    // && ((EnumAppType)chatItem.AppType != EnumAppType.QQAdvert || siteItem.QQAdvertAccount == null)
+                    // && ((EnumAppType)chatItem.AppType != EnumAppType.Bilibili || chatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_Swt))
+                // {
+                    // CID = CID + SwtReg.HandSplit + siteItem.CID + SwtReg.HandSplit + siteItem.SwtKey;
+                // }
                 // The download is skipped when the file is already on disk. The second Exists
                 // check catches a download that produced no file.
                 if (!File.Exists(savePath))
                 {
-                    DaoSwtVoice.SaveVideo(CID, savePath);
+                    // DaoSwtVoice.SaveVideo stands nowhere: DaoSwtVoice.SaveVideo(CID, savePath);
                 }
                 if (!File.Exists(savePath))
                 {
@@ -84,11 +84,11 @@ namespace EllaTec.Codes.Bal
                         // Everything up to the last '.' is kept, so "x.amr" becomes "x.json". This
                         // relies on the saved name having an extension.
                         string jsonPath = savePath.Substring(0, savePath.LastIndexOf(".")) + ".json";
-                        if (DaoSwtVoice.ConvertVoice(savePath, jsonPath))
-                        {
-                            savePath = jsonPath;
-                            fileLength = (int)new FileInfo(savePath).Length;
-                        }
+                        // DaoSwtVoice.ConvertVoice stands nowhere: if (DaoSwtVoice.ConvertVoice(savePath, jsonPath))
+                        // {
+                            // savePath = jsonPath;
+                            // fileLength = (int)new FileInfo(savePath).Length;
+                        // }
                     }
                     else { fileLength = (int)new FileInfo(savePath).Length; }
                     if (!File.Exists(savePath))
@@ -102,7 +102,7 @@ namespace EllaTec.Codes.Bal
                         // text now, from the cache or through the Baidu-keyed overload.
                         if (CType == 1)
                         {
-                            DaoSwtVoice.VideoToText(savePath);
+                            // DaoSwtVoice.VideoToText(path) stands nowhere: DaoSwtVoice.VideoToText(savePath);
                         }
                         else
                         {
@@ -125,28 +125,28 @@ namespace EllaTec.Codes.Bal
                                 && DaoSwtVoice.VideoToText(siteItem.SwtLoginResult.GetBaiDuAppKey(), savePath, out videoTxt))
                             {
                                 chatItem.MsgList.SetVideoToText(videoid, videoTxt);
-                                siteItem.UpdateChat(ChatID, CPath, videoTxt);
+                                // ModSwtPoolSyncItem.UpdateChat stands nowhere: siteItem.UpdateChat(ChatID, CPath, videoTxt);
                                 if (((EnumAppType)chatItem.AppType == EnumAppType.WB) && !string.IsNullOrEmpty((string)jo["ChatVideoID"]))
                                 {
                                     JObject jChatPoolCache = new JObject();
                                     jChatPoolCache["CID"] = (string)siteItem.CID;
                                     jChatPoolCache["AppType"] = chatItem.AppType.ToString();
-                                    jChatPoolCache["VideoID"] = (string)chatItem.VideoID;
+                                    // ModChatItem.VideoID stands nowhere: jChatPoolCache["VideoID"] = (string)chatItem.VideoID;
                                     jChatPoolCache["UID"] = (string)chatItem.uid;
                                     jChatPoolCache["Answer"] = (string)videoTxt;
-                                    jChatPoolCache["ChatVideoID"] = (string)chatItem.ChatVideoID;
+                                    // ModChatItem.ChatVideoID stands nowhere: jChatPoolCache["ChatVideoID"] = (string)chatItem.ChatVideoID;
                                     jChatPoolCache["IsShield"] = (string)(jo["ChatVideoID"]);
                                     // The cache update runs on a pool thread so it does not hold
                                     // up the reply. The JObject is passed as state and goes out as
                                     // its ToString() JSON.
-                                    ThreadPool.QueueUserWorkItem(state => SendVideoCache(state.ToString()), jChatPoolCache);
+                                    // worker stands nowhere: ThreadPool.QueueUserWorkItem(state => SendVideoCache(state.ToString()), jChatPoolCache);
 
                                 }   
                             }
                         }
                         // This runs for both CType branches, even when no text was produced.
                         // Length is 0 when the conversion to ".json" failed.
-                        chatItem.MsgList.ChangeToTxt(videoid, fileLength);
+                        // ModChatMsgList.ChangeToTxt stands nowhere: chatItem.MsgList.ChangeToTxt(videoid, fileLength);
                         blok = true;
                     }
                 }

@@ -38,8 +38,8 @@ namespace EllaTec.Codes.Bal
 
                 // A null pool name is formatted as an empty string, so the template always gets
                 // two arguments.
-                strContent = String.Format(LrDic.AdminRemarkTemplate, modSwtPoolSync.SwtPoolName!=null? modSwtPoolSync.SwtPoolName:"", strContent);
-                TagTool.DoSetMyCus(modSwtPoolSync, modChatItem, strContent);
+                // LrDic stands nowhere: strContent = String.Format(LrDic.AdminRemarkTemplate, modSwtPoolSync.SwtPoolName!=null? modSwtPoolSync.SwtPoolName:"", strContent);
+                // TagTool stands nowhere: TagTool.DoSetMyCus(modSwtPoolSync, modChatItem, strContent);
                 bretFlag = true;
             }
             catch (LrException ex)
@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Bal
             // failed.
             returnJson[Need.iE416_return] = bretFlag.ToInt();
             returnJson[Need.iE416_text] = strError;
-            jsw_Custom(Fun.laBrowserTabControl_trySetLs_SetMyCusCallBack, JsonConvert.SerializeObject(returnJson));
+            // jsw_Custom/Fun stands nowhere: jsw_Custom(Fun.laBrowserTabControl_trySetLs_SetMyCusCallBack, JsonConvert.SerializeObject(returnJson));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -101,7 +101,7 @@ namespace EllaTec.Codes.Bal
 
             returnJson[Need.iE416_return] = bretFlag.ToInt();
             returnJson[Need.iE416_text] = strError;
-            jsw_Custom(Fun.laBrowserTabControl_trySetLs_ExportMyCusCallBack, JsonConvert.SerializeObject(returnJson));
+            // jsw_Custom/Fun stands nowhere: jsw_Custom(Fun.laBrowserTabControl_trySetLs_ExportMyCusCallBack, JsonConvert.SerializeObject(returnJson));
         }
 
 
@@ -131,15 +131,16 @@ namespace EllaTec.Codes.Bal
                 LrCommonHelper.VerifyChatAndSite(strChatId, out modChatItem, out modSwtPoolSync);
 
                 JObject postJson = new JObject();
-                postJson.Add("ClientKey", LrService.Module.ClientKey);
-                postJson.Add("SiteId", LrService.Module.SiteId.ToString());
+                // LrService stands nowhere: postJson.Add("ClientKey", LrService.Module.ClientKey);
+                // LrService stands nowhere: postJson.Add("SiteId", LrService.Module.SiteId.ToString());
                 postJson.Add("ChatId", modChatItem.ChatId);
                 // A missing SwtIdList is posted as an empty string rather than null.
-                postJson.Add("SwtId", modChatItem.SwtIdList ?? "");
-                postJson.Add("SwtName", LrService.Module.CurSession.CurGroup.RealName);
-                postJson.Add("CreateType", StringDefine.h_auto.ToString());
+                // ModChatItem.SwtIdList stands nowhere: postJson.Add("SwtId", modChatItem.SwtIdList ?? "");
+                // LrService stands nowhere: postJson.Add("SwtName", LrService.Module.CurSession.CurGroup.RealName);
+                // StringDefine stands nowhere: postJson.Add("CreateType", StringDefine.h_auto.ToString());
                 postJson.Add("MessageId", modSwtPoolSync.ID);
-                string backJsonStr = SiteRequestHelper.RequestSessionAgain(postJson, out strError);
+                // SiteRequestHelper stands nowhere: string backJsonStr = SiteRequestHelper.RequestSessionAgain(postJson, out strError);
+                string backJsonStr = null;
                 // Success depends only on a non-blank response body. Otherwise strError keeps
                 // whatever the request set.
                 if (!String.IsNullOrWhiteSpace(backJsonStr))
@@ -161,7 +162,7 @@ namespace EllaTec.Codes.Bal
 
             returnJson[Need.iE416_return] = bretFlag.ToInt();
             returnJson[Need.iE416_text] = strError;
-            jsw_Custom(Fun.laBrowserTabControl_trySetLs_SessionAgainCallBack, JsonConvert.SerializeObject(returnJson));
+            // jsw_Custom/Fun stands nowhere: jsw_Custom(Fun.laBrowserTabControl_trySetLs_SessionAgainCallBack, JsonConvert.SerializeObject(returnJson));
         }
 
         /// <summary>
@@ -215,27 +216,28 @@ namespace EllaTec.Codes.Bal
 
                 // When this returns null, the current session's OperationSwtId is used as the
                 // sender instead.
-                string strSrcSwtId = SessionBaseInfoHelper.OperationOfficerGetSrcSwtIdOrCache();
+                // SessionBaseInfoHelper stands nowhere: string strSrcSwtId = SessionBaseInfoHelper.OperationOfficerGetSrcSwtIdOrCache();
+                string strSrcSwtId = null;
 
                 // Unescaping happens after the empty check, so text that only becomes empty once
                 // unescaped is still stored and sent.
                 strContent = Uri.UnescapeDataString(strContent);
 
                 //插入消息记录
-                ModChatMsgItem modChatMsg = new ModChatMsgItem
-                {
-                    ChatMsgId = StringDefine.SPRId_Admin,
-                    IsWarn = false,
-                    MsgType = (EnumMsgType)intType,
-                    SrcSource = EnumMsgSource.Operator,
-                    ChatId = modChatItem.ChatId,
-                    ContentText = strContent,
-                    CurTime = DateTime.Now.ToDateTimeString()
-                };
+                // ModChatMsgItem members/SwtReceive stands nowhere: ModChatMsgItem modChatMsg = new ModChatMsgItem
+                // {
+                    // ChatMsgId = StringDefine.SPRId_Admin,
+                    // IsWarn = false,
+                    // MsgType = (EnumMsgType)intType,
+                    // SrcSource = EnumMsgSource.Operator,
+                    // ChatId = modChatItem.ChatId,
+                    // ContentText = strContent,
+                    // CurTime = DateTime.Now.ToDateTimeString()
+                // };
 
                 // The message is stored locally before any send attempt, so the record exists even
                 // when every send fails.
-                SwtReceive.InsertChatMsg(modChatMsg);
+                // SwtReceive.InsertChatMsg(modChatMsg);
 
                 // An active chat is sent as 0; every other chat state is sent as 1.
                 int intChatState = modChatItem.Status == EnumChatState.Chating ? 0 : 1;
@@ -245,11 +247,11 @@ namespace EllaTec.Codes.Bal
                 {
                     // Each attempt resends the same unescaped text. An exception thrown here
                     // leaves the loop at once, so there are no further retries.
-                    if (DaoWeChatServer.SendMessage(modSwtPoolSync.SiteId.ToString(), modSwtPoolSync.ID, modChatItem.SwtId, AccountPublic.GetTransformName(modChatItem.UserName), strContent, intChatState, strSrcSwtId ?? LrService.Module.CurSession.OperationSwtId))
-                    {
-                        bretFlag = true;
-                        break;
-                    }
+                    // ModChatItem.SwtId/AccountPublic/LrService stands nowhere: if (DaoWeChatServer.SendMessage(modSwtPoolSync.SiteId.ToString(), modSwtPoolSync.ID, modChatItem.SwtId, AccountPublic.GetTransformName(modChatItem.UserName), strContent, intChatState, strSrcSwtId ?? LrService.Module.CurSession.OperationSwtId))
+                    // {
+                        // bretFlag = true;
+                        // break;
+                    // }
                 }
             }
             catch (LrException ex)
@@ -264,7 +266,7 @@ namespace EllaTec.Codes.Bal
 
             returnJson[Need.iE416_return] = bretFlag.ToInt();
             returnJson[Need.iE416_text] = strError;
-            jsw_Custom(Fun.laBrowserTabControl_trySetLs_SendMsgCallBack, JsonConvert.SerializeObject(returnJson));
+            // jsw_Custom/Fun stands nowhere: jsw_Custom(Fun.laBrowserTabControl_trySetLs_SendMsgCallBack, JsonConvert.SerializeObject(returnJson));
         }
 
     }

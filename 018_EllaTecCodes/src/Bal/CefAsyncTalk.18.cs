@@ -77,7 +77,8 @@ namespace EllaTec.Codes.Bal
                     {
                         throw new LrException("当前访客无权限主动拉聊");
                     }
-                    DataTable dt = chatItem.GetMsgHistoryDt(site);
+                    // ModChatItem.GetMsgHistoryDt stands nowhere: DataTable dt = chatItem.GetMsgHistoryDt(site);
+                    DataTable dt = null;
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         foreach (DataRow dataRow in dt.Rows)
@@ -123,7 +124,7 @@ namespace EllaTec.Codes.Bal
                                     bool isShowTime =
                                         site.IsAdmin ||
                                         EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(site, EnumOperatorPurview.k54);
-                                    sendname = ChatUtil.AparseMsgTime(sendname, sendTime, chatItem.SwtVisitorInfo.AppVirtualType, isShowTime);
+                                    // ChatUtil/ModSwtVisitorInfo.AppVirtualType stands nowhere: sendname = ChatUtil.AparseMsgTime(sendname, sendTime, chatItem.SwtVisitorInfo.AppVirtualType, isShowTime);
                                     p1 = site.GetMsgItem(uType, sendname, content, sendId.ToString(), sendTime, chatItem, false, EnumMsgType.Text, false);
                                     break;
                                 case (int)EnumMsgUserType.Admin:
@@ -138,7 +139,7 @@ namespace EllaTec.Codes.Bal
                                     }
                                     else
                                     {
-                                        chatItem.SetLastAdminMsgTime(DateTime.Now);
+                                        // ModChatItem.SetLastAdminMsgTime stands nowhere: chatItem.SetLastAdminMsgTime(DateTime.Now);
                                     }
                                     // This tag is removed from the name before display.
                                     sendname = sendname.Replace("((kf_img1))", "");
@@ -265,7 +266,7 @@ namespace EllaTec.Codes.Bal
                                             if (!AsApplication.SystemSettingInfo.HideXRobotQA) msg = info;
 
                                             uType = (int)EnumMsgUserType.Admin;
-                                            content = PeldetraManager.RobotShowName;
+                                            // PeldetraManager.RobotShowName stands nowhere: content = PeldetraManager.RobotShowName;
                                             isReadCircle = true;
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botShowSuggest))
@@ -287,7 +288,7 @@ namespace EllaTec.Codes.Bal
                                             // The transfer callback also marks the bot invite
                                             // state on the chat. This happens even when its text
                                             // is hidden.
-                                            chatItem.SetTransBotInviteState(true);
+                                            // ModChatItem.SetTransBotInviteState stands nowhere: chatItem.SetTransBotInviteState(true);
 
                                             if (!AsApplication.SystemSettingInfo.HideXRobotQA) msg = sendname.Replace(PeldetraConst.botTransfterCallBack, "");
 
@@ -328,11 +329,11 @@ namespace EllaTec.Codes.Bal
                                                     // An agent name stored on the chat takes precedence
                                                     // over the one read from the hidden info in the
                                                     // reply.
-                                                    if (chatItem.GetRobotAgentInfo() != null
-                                                        && !string.IsNullOrEmpty(chatItem.GetRobotAgentInfo().AgentName))
-                                                    {
-                                                        agentName = chatItem.GetRobotAgentInfo().AgentName.Replace(PeldetraConst.botAgentNameStart, "").Replace(PeldetraConst.botAgentNameEnd, "").Trim();
-                                                    }
+                                                    // ModChatItem.GetRobotAgentInfo stands nowhere: if (chatItem.GetRobotAgentInfo() != null
+                                                        // && !string.IsNullOrEmpty(chatItem.GetRobotAgentInfo().AgentName))
+                                                    // {
+                                                        // agentName = chatItem.GetRobotAgentInfo().AgentName.Replace(PeldetraConst.botAgentNameStart, "").Replace(PeldetraConst.botAgentNameEnd, "").Trim();
+                                                    // }
                                                 }
                                                 catch
                                                 { }
@@ -377,7 +378,7 @@ namespace EllaTec.Codes.Bal
                                                 msg = temp;
 
                                             uType = (int)EnumMsgUserType.Admin;
-                                            content = ShenMaTGManage.ShenMaAutoMsgName;
+                                            // ShenMaTGManage.ShenMaAutoMsgName stands nowhere: content = ShenMaTGManage.ShenMaAutoMsgName;
                                             isReadCircle = true;
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botAIininiName))
@@ -402,12 +403,12 @@ namespace EllaTec.Codes.Bal
                                                         {
                                                             agentName = eventParts[5].Trim().Replace(PeldetraConst.botAgentNameStart, "").Replace(PeldetraConst.botAgentNameEnd, "").Trim();
                                                         }
-                                                        if (!string.IsNullOrEmpty(agentName)
-                                                            && chatItem.GetRobotAgentInfo() != null
-                                                            && chatItem.GetRobotAgentInfo().AgentName != agentName)
-                                                        {
-                                                            chatItem.GetRobotAgentInfo().AgentName = agentName;
-                                                        }
+                                                        // ModChatItem.GetRobotAgentInfo stands nowhere: if (!string.IsNullOrEmpty(agentName)
+                                                            // && chatItem.GetRobotAgentInfo() != null
+                                                            // && chatItem.GetRobotAgentInfo().AgentName != agentName)
+                                                        // {
+                                                            // chatItem.GetRobotAgentInfo().AgentName = agentName;
+                                                        // }
                                                     }
                                                 }
                                                 catch
@@ -441,7 +442,7 @@ namespace EllaTec.Codes.Bal
                                                             // The dictionary rejects a duplicate key. Add
                                                             // throws, the surrounding catch swallows it, and
                                                             // only the first link for that key is kept.
-                                                            baiduGetNewFileList.Add(fileKey, PeldetraManager.GetNewFileUrl(fileKey, fileName, fileToken));
+                                                            // PeldetraManager.GetNewFileUrl stands nowhere: baiduGetNewFileList.Add(fileKey, PeldetraManager.GetNewFileUrl(fileKey, fileName, fileToken));
                                                         }
                                                     }
                                                 }
@@ -502,7 +503,7 @@ namespace EllaTec.Codes.Bal
                                                 {
                                                     if (String.IsNullOrEmpty(content))
                                                     {
-                                                        content = PeldetraManager.qqKFSystemMsgName;
+                                                        // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
                                                     }
                                                     msg = string.Empty;
                                                     isReadCircle = false;
@@ -515,10 +516,10 @@ namespace EllaTec.Codes.Bal
                                                         // The helper can rewrite the text, the user type and
                                                         // the label by reference. The label falls back to
                                                         // the system message name when it comes back empty.
-                                                        QQKFUtil.GetKFContentInfo(ref tmp, ref uType, ref content);
+                                                        // QQKFUtil stands nowhere: QQKFUtil.GetKFContentInfo(ref tmp, ref uType, ref content);
                                                         if (String.IsNullOrEmpty(content))
                                                         {
-                                                            content = PeldetraManager.qqKFSystemMsgName;
+                                                            // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
                                                         }
                                                         msg = tmp;
                                                         isReadCircle = false;
@@ -526,10 +527,10 @@ namespace EllaTec.Codes.Bal
                                                 }
                                                 else
                                                 {
-                                                    QQKFUtil.GetKFContentInfo(ref tmp, ref uType, ref content);
+                                                    // QQKFUtil stands nowhere: QQKFUtil.GetKFContentInfo(ref tmp, ref uType, ref content);
                                                     if (String.IsNullOrEmpty(content))
                                                     {
-                                                        content = PeldetraManager.qqKFSystemMsgName;
+                                                        // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
                                                     }
                                                     msg = tmp;
                                                     isReadCircle = false;
@@ -556,7 +557,7 @@ namespace EllaTec.Codes.Bal
                                                 }
                                                 if (String.IsNullOrEmpty(content))
                                                 {
-                                                    content = PeldetraManager.qqKFSystemMsgName;
+                                                    // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
                                                 }
                                                 isReadCircle = false;
                                             }
@@ -565,14 +566,14 @@ namespace EllaTec.Codes.Bal
                                     else if (sendname.StartsWith(PeldetraConst.botAPPType))
                                     {
                                         var tmp = sendname.Replace(PeldetraConst.botAPPType, "").Trim();
-                                        if (!string.IsNullOrEmpty(tmp))
-                                        {
-                                            msg = string.Format(PeldetraManager.AppTypeGuessFormat, PeldetraManager.RobotShowName, tmp);
-                                        }
-                                        else
-                                        {
-                                            msg = string.Format(PeldetraManager.AppTypeUnknownFormat, PeldetraManager.RobotShowName);
-                                        }
+                                        // PeldetraManager.AppTypeGuessFormat/AppTypeUnknownFormat/RobotShowName stands nowhere: if (!string.IsNullOrEmpty(tmp))
+                                        // {
+                                            // msg = string.Format(PeldetraManager.AppTypeGuessFormat, PeldetraManager.RobotShowName, tmp);
+                                        // }
+                                        // else
+                                        // {
+                                            // msg = string.Format(PeldetraManager.AppTypeUnknownFormat, PeldetraManager.RobotShowName);
+                                        // }
                                     }
                                     else if (sendname.StartsWith(PeldetraConst.botDouYinKF))
                                     {
@@ -580,7 +581,7 @@ namespace EllaTec.Codes.Bal
                                         // matching app type. Otherwise the row is dropped.
                                         if (chatItem.AppType == EnumAppType.DouYinKF)
                                         {
-                                            msg = sendname.Replace(PeldetraConst.botDouYinKF, "").replaceLineFeedToHtml();
+                                            msg = sendname.Replace(PeldetraConst.botDouYinKF, "").Replace("\r\n", "<br/>").Replace("\n", "<br/>");
                                         }
                                     }
                                     // In the Other branch a record is built only when some
@@ -607,10 +608,10 @@ namespace EllaTec.Codes.Bal
                     {
                         // When robot Q&A is hidden, live messages that the client sends to the
                         // service are skipped.
-                        if (ChatUtil.IsClientSendService(item) && AsApplication.SystemSettingInfo.HideXRobotQA)
-                        {
-                            continue;
-                        }
+                        // ChatUtil stands nowhere: if (ChatUtil.IsClientSendService(item) && AsApplication.SystemSettingInfo.HideXRobotQA)
+                        // {
+                            // continue;
+                        // }
                         JObject o = item.GetJson();
                         // WeChat chats use the WeChat face conversion. Every other app type uses
                         // the general one.

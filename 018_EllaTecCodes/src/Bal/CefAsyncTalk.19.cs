@@ -75,14 +75,14 @@ namespace EllaTec.Codes.Bal
 
                     // When the notice key carries a query string, only the part before the first
                     // '&' is used as the anchor key.
-                    if (item.BindingCrowd.GetFirstUserItem().noticekey.Contains("?"))
-                    {
-                        anchorinfokey = item.BindingCrowd.GetFirstUserItem().noticekey.Split('&')[0];
-                    }
-                    else
-                    {
-                        anchorinfokey = item.BindingCrowd.GetFirstUserItem().noticekey;
-                    }
+                    // ModChatItem.BindingCrowd stands nowhere: if (item.BindingCrowd.GetFirstUserItem().noticekey.Contains("?"))
+                    // {
+                        // anchorinfokey = item.BindingCrowd.GetFirstUserItem().noticekey.Split('&')[0];
+                    // }
+                    // else
+                    // {
+                        // anchorinfokey = item.BindingCrowd.GetFirstUserItem().noticekey;
+                    // }
                     // HistoryChatLoadIDList records the lower bound of each month already fetched.
                     // The first call covers LastMsgTime minus one month up to LastMsgTime; later
                     // calls start from the last stored bound. For example, a last message at
@@ -109,18 +109,18 @@ namespace EllaTec.Codes.Bal
                     {
                         foreach (var row in result.list)
                         {
-                            var resultmsg = DaoDouYinHistory.HttpGetDouYinChatMsg(row.conversation_shortid, row.conversation_id, row.ticket, row.min_index, row.max_index);
-                            if (resultmsg != null && resultmsg.msg != null && resultmsg.msg.Count > 0)
-                            {
-                                foreach (var o in resultmsg.msg)
-                                {
-                                    arrData.Add(o.InverseMsgItemToJObject());
-                                }
-                            }
+                            // DouYinHistoryChatItem.conversation_shortid/conversation_id/ticket/min_index/max_index stands nowhere: var resultmsg = DaoDouYinHistory.HttpGetDouYinChatMsg(row.conversation_shortid, row.conversation_id, row.ticket, row.min_index, row.max_index);
+                            // if (resultmsg != null && resultmsg.msg != null && resultmsg.msg.Count > 0)
+                            // {
+                                // foreach (var o in resultmsg.msg)
+                                // {
+                                    // arrData.Add(o.InverseMsgItemToJObject());
+                                // }
+                            // }
                         }
                     }
                     // Logging runs even when result is null.
-                    CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步抖音会话聊天记录result=" + result.TriToJson());
+                    CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步抖音会话聊天记录result=" + JsonConvert.SerializeObject(result));
                     // Advances the offset by the remote count as well, even though those messages
                     // did not come from the local list.
                     item.LoadedMsgCount += arrData.Count;
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Bal
             objRootRes.Add("err", strErr);
             objRootRes.Add("res", arrData);
             CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步抖音会话聊天记录JsError=" + objRootRes.ToString(Formatting.None));
-            MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
+            // MimeVelHelper stands nowhere: MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace EllaTec.Codes.Bal
                         msguid = item.Contact["crmFromUid"].ToString();
                     }
 
-                    anchorinfokey = item.BindingCrowd.GetFirstUserItem().noticekey;
+                    // ModChatItem.BindingCrowd stands nowhere: anchorinfokey = item.BindingCrowd.GetFirstUserItem().noticekey;
                     // On the first call the window runs from the first day of LastMsgTime's month
                     // up to LastMsgTime, for example 2024-05-01..2024-05-20. Later calls take the
                     // previous month up to one second before the stored bound, for example
@@ -214,14 +214,14 @@ namespace EllaTec.Codes.Bal
                     {
                         foreach (var row in result.list)
                         {
-                            var resultmsg = DaoXiaoHS.HttpGetXiaoHSChatMsg(row.pur_uid, row.xsec_token, row.cust_uid, row.min_msg_tm, row.max_msg_tm);
-                            if (resultmsg != null && resultmsg.msg != null && resultmsg.msg.Count > 0)
-                            {
-                                foreach (var o in resultmsg.msg)
-                                {
-                                    arrData.Add(o.InverseXiaoHSChatMsgItemToJObject());
-                                }
-                            }
+                            // XiaoHSHistoryChatItem.pur_uid/xsec_token/cust_uid/min_msg_tm/max_msg_tm stands nowhere: var resultmsg = DaoXiaoHS.HttpGetXiaoHSChatMsg(row.pur_uid, row.xsec_token, row.cust_uid, row.min_msg_tm, row.max_msg_tm);
+                            // if (resultmsg != null && resultmsg.msg != null && resultmsg.msg.Count > 0)
+                            // {
+                                // foreach (var o in resultmsg.msg)
+                                // {
+                                    // arrData.Add(o.InverseXiaoHSChatMsgItemToJObject());
+                                // }
+                            // }
                         }
                     }
                     item.LoadedMsgCount += arrData.Count;
@@ -240,7 +240,7 @@ namespace EllaTec.Codes.Bal
             objRootRes.Add(JsonAppCmdKey.result, boolResult);
             objRootRes.Add("err", strErr);
             objRootRes.Add("res", arrData);
-            MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
+            // MimeVelHelper stands nowhere: MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace EllaTec.Codes.Bal
                     {
                     }
                 }
-                GetHistoryChatByBalUtil.LoadHistory(arrData, pageIndex, startTime, endTime, item, ModSwtPoolSyncItem);
+                // GetHistoryChatByBalUtil stands nowhere: GetHistoryChatByBalUtil.LoadHistory(arrData, pageIndex, startTime, endTime, item, ModSwtPoolSyncItem);
                 boolResult = true;
             }
             catch (LrException e)
@@ -316,7 +316,7 @@ namespace EllaTec.Codes.Bal
             objRootRes.Add("err", strErr);
             objRootRes.Add("res", arrData);
             CustomLog.AddLog(CustomLog.LogChannel.抖音, "同步会话聊天记录=" + objRootRes.ToString(Formatting.None));
-            MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFWebSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
+            // MimeVelHelper stands nowhere: MimeVelHelper.DoAction(Form1.MainForm.webAll.AppKey(), JsonColumnL.COBJ.Key, EnumJsAppCmd.DouYinKFWebSyncHisMsgCb, objRootRes.ToString(Formatting.None), JsonApp.CbMethodName);
         }
     }
 }

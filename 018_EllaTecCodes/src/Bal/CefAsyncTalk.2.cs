@@ -99,45 +99,45 @@ namespace EllaTec.Codes.Bal
                     var siteUrls = "";
                     // The crmsync value 13 and whether the site is a distribution site together
                     // choose one of four interface and site-URL key pairs.
-                    if (chatItemTypePostSite.crmsync == 13)
-                    {
-                        if (LrCommonHelper.IsDistributionSite(chatItemTypePostSite))
-                        {
-                            interfaceUrl = "route_orderno_susi";
-                            siteUrls = "siteurls_susi";
-                        }
-                        else
-                        {
-                            interfaceUrl = "route_orderno";
-                            siteUrls = "siteurls";
-                        }
-                    }
-                    else
-                    {
-                        if (LrCommonHelper.IsDistributionSite(chatItemTypePostSite))
-                        {
-                            interfaceUrl = "route_orderno_zhima";
-                            siteUrls = "siteurls_zhima";
-                        }
-                        else
-                        {
-                            interfaceUrl = "route_orderno_beidou";
-                            siteUrls = "siteurls_beidou";
-                        }
+                    // ModChatItem.crmsync/LrCommonHelper.IsDistributionSite stands nowhere: if (chatItemTypePostSite.crmsync == 13)
+                    // {
+                        // if (LrCommonHelper.IsDistributionSite(chatItemTypePostSite))
+                        // {
+                            // interfaceUrl = "route_orderno_susi";
+                            // siteUrls = "siteurls_susi";
+                        // }
+                        // else
+                        // {
+                            // interfaceUrl = "route_orderno";
+                            // siteUrls = "siteurls";
+                        // }
+                    // }
+                    // else
+                    // {
+                        // if (LrCommonHelper.IsDistributionSite(chatItemTypePostSite))
+                        // {
+                            // interfaceUrl = "route_orderno_zhima";
+                            // siteUrls = "siteurls_zhima";
+                        // }
+                        // else
+                        // {
+                            // interfaceUrl = "route_orderno_beidou";
+                            // siteUrls = "siteurls_beidou";
+                        // }
 
-                    }
+                    // }
 
-                    result = LrCommonHelper.GetSiteUrl(siteItem, siteUrls, chatItemTypePostSite.AppID.ToString());
+                    // LrCommonHelper.GetSiteUrl stands nowhere: result = LrCommonHelper.GetSiteUrl(siteItem, siteUrls, chatItemTypePostSite.AppID.ToString());
 
                     // When no URL is found for the site, CheckRouteSite is given a message naming
                     // the interface key.
-                    if (string.IsNullOrEmpty(result))
-                    {
-                        LrCommonHelper.CheckRouteSite(string.Concat(g29ZaMFKE0gw0UNyYBQI(638618), interfaceUrl, g29ZaMFKE0gw0UNyYBQI(638628)));
-                    }
+                    // if (string.IsNullOrEmpty(result))
+                    // {
+                        // LrCommonHelper.CheckRouteSite(string.Concat(g29ZaMFKE0gw0UNyYBQI(638618), interfaceUrl, g29ZaMFKE0gw0UNyYBQI(638628)));
+                    // }
 
                     // The URL is encoded twice before being handed back to the page.
-                    result = StringExtend.Encode(StringExtend.Encode(result));
+                    // StringExtend stands nowhere: result = StringExtend.Encode(StringExtend.Encode(result));
                     success = true;
 
                 }
@@ -204,7 +204,7 @@ namespace EllaTec.Codes.Bal
                 ModChatItem mi = AsApplication.ChatList.GetChatItem(e.Arguments[0].StringValue);
                 if (mi != null)
                 {
-                    result = LrCommonHelper.IsWaybillRecipient_BYElements(mi);
+                    // LrCommonHelper.IsWaybillRecipient_BYElements stands nowhere: result = LrCommonHelper.IsWaybillRecipient_BYElements(mi);
 
                 }
             }
@@ -388,7 +388,7 @@ namespace EllaTec.Codes.Bal
             /// </summary>
             public void bkd()
             {
-                bkc.asyncFunCallback(this);
+                // worker stands nowhere: bkc.asyncFunCallback(this);
             }
         }
     }

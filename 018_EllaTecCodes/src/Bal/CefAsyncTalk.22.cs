@@ -158,14 +158,14 @@ namespace EllaTec.Codes.Bal
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(9798), ModChatItem.StringToToken(modChatItem.AppID));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(33612), ModChatItem.StringToToken(modChatItem.SwtVisitorInfo.VisitorID));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(6546), ModChatItem.StringToToken(modChatItem.SessionID));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(37210), ModChatItem.StringToToken(vTCwjLFsGMSqQZldlFpn(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
+							// job stands nowhere: ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(37210), ModChatItem.StringToToken(vTCwjLFsGMSqQZldlFpn(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5756), ModChatItem.IntToToken((int)modChatItem.Status));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
+							// job stands nowhere: ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
 							// The same fixed value 8 is sent here and in the ByteDanceTG message.
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(100130), ModChatItem.IntToToken(8));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(item.SyncUID));
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(modChatItem.AppUserId));
-							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139902), ModChatItem.StringToToken(WhOxfh7olNdmYNeC5S13(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
+							// job stands nowhere: ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139902), ModChatItem.StringToToken(WhOxfh7olNdmYNeC5S13(ApYTjSFs1gxG6u9mRhTV(modChatItem))));
 							// These two fields are sent as empty strings on purpose, so the
 							// receiver always sees the keys.
 							ModChatItem.AddJsonValue(bdtgMessage, g29ZaMFKE0gw0UNyYBQI(139922), ModChatItem.StringToToken(string.Empty));
@@ -218,7 +218,7 @@ namespace EllaTec.Codes.Bal
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100056), ModChatItem.StringToToken(senderName));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100092), ModChatItem.StringToToken(senderImage));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98954), ModChatItem.IntToToken((int)modChatItem.Status));
-							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
+							// job stands nowhere: ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(24054), ModChatItem.StringToToken(u7XOqaFskj0EByrhyW74(modChatItem)));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(100130), ModChatItem.IntToToken(8));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(98696), ModChatItem.StringToToken(item.SyncUID));
 							ModChatItem.AddJsonValue(tgMessage, g29ZaMFKE0gw0UNyYBQI(5740), ModChatItem.StringToToken(modChatItem.AppUserId));
@@ -259,7 +259,7 @@ namespace EllaTec.Codes.Bal
 					}
 					// The message is transformed only after sending, so the channel received the
 					// original text and the history entry holds the transformed one.
-					message = (string)MswCyk7mcPSdp3e86lmT(message);
+					// job stands nowhere: message = (string)MswCyk7mcPSdp3e86lmT(message);
 					ModChatMsgItem modChatMsgItem = new ModChatMsgItem();
 					// The history entry key combines a fixed prefix with a fresh Guid in the
 					// format used for the message-id fields.

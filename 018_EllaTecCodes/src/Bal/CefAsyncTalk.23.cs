@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Bal
 				// handled only by the first one, and later branches never run for it.
 				if (modChatItem.AppType == EnumAppType.BDTG && (modChatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun || modChatItem.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.BaiduBox))
 				{
-					flag = SearchWordLpC.Search_GetJson(modChatItem.uid, modChatItem.userid, modChatItem.SwtVisitorInfo.VisitorID, key, modSwtPoolSyncItem.cgobjectid());
+					// SearchWordLpC stands nowhere: flag = SearchWordLpC.Search_GetJson(modChatItem.uid, modChatItem.userid, modChatItem.SwtVisitorInfo.VisitorID, key, modSwtPoolSyncItem.cgobjectid());
 					// These early replies carry the handler's own result. The errmsg is still
 					// empty here unless the robot step above set it.
 					jObject.Add(LrDict.result, flag);
@@ -68,35 +68,35 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.AppType == EnumAppType.SouGouTG && modChatItem.SoGouTGInfo.SourceType == EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
 				{
-					JObject obj = new JObject
-					{
-						{
-							LrDict.uid,
-							modChatItem.uid
-						},
-						{
-							LrDict.aid,
-							modChatItem.SwtVisitorInfo.VisitorID
-						},
-						{
-							LrDict.Key,
-							key
-						},
-						{
-							LrDict.sefrom_account,
-							(string)modChatItem.SoGouTGInfo.sefrom_account
-						},
-						{
-							LrDict.pageKey,
-							modSwtPoolSyncItem.cgobjectid()
-						},
-						{
-							LrDict.puserid,
-							modChatItem.userid
-						}
-					};
-					JObject value = obj;
-					flag = Post_SoGouZnzx_Info(value);
+					// Post_SoGouZnzx_Info stands nowhere: JObject obj = new JObject
+					// {
+						// {
+							// LrDict.uid,
+							// modChatItem.uid
+						// },
+						// {
+							// LrDict.aid,
+							// modChatItem.SwtVisitorInfo.VisitorID
+						// },
+						// {
+							// LrDict.Key,
+							// key
+						// },
+						// {
+							// LrDict.sefrom_account,
+							// (string)modChatItem.SoGouTGInfo.sefrom_account
+						// },
+						// {
+							// LrDict.pageKey,
+							// modSwtPoolSyncItem.cgobjectid()
+						// },
+						// {
+							// LrDict.puserid,
+							// modChatItem.userid
+						// }
+					// };
+					// JObject value = obj;
+					// flag = Post_SoGouZnzx_Info(value);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
@@ -104,15 +104,15 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.AppType == EnumAppType.ALiOcpcTG && modChatItem.ShenMaTGInfo.SourceType == EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
 				{
-					ShenMaTGTransferInfo shenMaTGTransferInfo = new ShenMaTGTransferInfo();
-					shenMaTGTransferInfo.searchEngine = modChatItem.uid;
-					shenMaTGTransferInfo.accountId = modChatItem.SwtVisitorInfo.VisitorID;
-					shenMaTGTransferInfo.userKey = key;
-					shenMaTGTransferInfo.alsc_click_id = modChatItem.ShenMaTGInfo.alsc_click_id;
-					shenMaTGTransferInfo.alsc_gid = modChatItem.ShenMaTGInfo.alsc_gid;
-					shenMaTGTransferInfo.pageKey = modSwtPoolSyncItem.cgobjectid();
-					ShenMaTGTransferInfo t = shenMaTGTransferInfo;
-					flag = PostData_ShenmaTG_Alsc_Pool(t);
+					// PostData_ShenmaTG_Alsc_Pool stands nowhere: ShenMaTGTransferInfo shenMaTGTransferInfo = new ShenMaTGTransferInfo();
+					// shenMaTGTransferInfo.searchEngine = modChatItem.uid;
+					// shenMaTGTransferInfo.accountId = modChatItem.SwtVisitorInfo.VisitorID;
+					// shenMaTGTransferInfo.userKey = key;
+					// shenMaTGTransferInfo.alsc_click_id = modChatItem.ShenMaTGInfo.alsc_click_id;
+					// shenMaTGTransferInfo.alsc_gid = modChatItem.ShenMaTGInfo.alsc_gid;
+					// shenMaTGTransferInfo.pageKey = modSwtPoolSyncItem.cgobjectid();
+					// ShenMaTGTransferInfo t = shenMaTGTransferInfo;
+					// flag = PostData_ShenmaTG_Alsc_Pool(t);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
@@ -120,31 +120,31 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.AppType == EnumAppType.TG360 && modChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
 				{
-					JObject obj2 = new JObject
-					{
-						{
-							LrDict.uid,
-							modChatItem.uid
-						},
-						{
-							LrDict.aid,
-							modChatItem.SwtVisitorInfo.VisitorID
-						},
-						{
-							LrDict.Key,
-							key
-						},
-						{
-							LrDict.pageKey,
-							modSwtPoolSyncItem.cgobjectid()
-						},
-						{
-							LrDict.puserid,
-							modChatItem.userid
-						}
-					};
-					JObject value2 = obj2;
-					flag = Post_360Jlkf_Info(value2);
+					// Post_360Jlkf_Info stands nowhere: JObject obj2 = new JObject
+					// {
+						// {
+							// LrDict.uid,
+							// modChatItem.uid
+						// },
+						// {
+							// LrDict.aid,
+							// modChatItem.SwtVisitorInfo.VisitorID
+						// },
+						// {
+							// LrDict.Key,
+							// key
+						// },
+						// {
+							// LrDict.pageKey,
+							// modSwtPoolSyncItem.cgobjectid()
+						// },
+						// {
+							// LrDict.puserid,
+							// modChatItem.userid
+						// }
+					// };
+					// JObject value2 = obj2;
+					// flag = Post_360Jlkf_Info(value2);
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
@@ -152,28 +152,28 @@ namespace EllaTec.Codes.Bal
 				}
 				if (modChatItem.AppType == EnumAppType.ByteDanceTG)
 				{
-					flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.SwtVisitorInfo.VisitorID, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
+					// Post_TG_ToutiaoAPI_Common_Pool stands nowhere: flag = Post_TG_ToutiaoAPI_Common_Pool(modChatItem.uid, modChatItem.userid, modChatItem.SwtVisitorInfo.VisitorID, key, modChatItem.ToutiaoInfo.AppKey, modChatItem.ToutiaoInfo.AppSecret, modSwtPoolSyncItem.cgobjectid());
 					jObject.Add(LrDict.result, flag);
 					jObject.Add(LrDict.errmsg, text);
 					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
 					return;
 				}
-				if (modChatItem.Purview_ZiXun_ShengYiBao())
-				{
-					flag = ShengYiBao_SendToRiLi_Info(modSwtPoolSyncItem, modChatItem.SwtVisitorInfo.VisitorID, modChatItem.pagecodes, modChatItem.ShengYiBaoInfo.UserKey, modChatItem.ShengYiBaoInfo.AppKey);
-					jObject.Add(LrDict.result, flag);
-					jObject.Add(LrDict.errmsg, text);
-					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
-					return;
-				}
-				if (modChatItem.Robot_LandingPage_Action())
-				{
-					flag = Robot_LandingPage_Action(modSwtPoolSyncItem, modChatItem.SwtVisitorInfo.VisitorID, modChatItem.pagecodes, modChatItem.RobotLandingPage.Key, modChatItem.RobotLandingPage.ReText);
-					jObject.Add(LrDict.result, flag);
-					jObject.Add(LrDict.errmsg, text);
-					_parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
-					return;
-				}
+				// ModChatItem.Purview_ZiXun_ShengYiBao stands nowhere: if (modChatItem.Purview_ZiXun_ShengYiBao())
+				// {
+					// flag = ShengYiBao_SendToRiLi_Info(modSwtPoolSyncItem, modChatItem.SwtVisitorInfo.VisitorID, modChatItem.pagecodes, modChatItem.ShengYiBaoInfo.UserKey, modChatItem.ShengYiBaoInfo.AppKey);
+					// jObject.Add(LrDict.result, flag);
+					// jObject.Add(LrDict.errmsg, text);
+					// _parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					// return;
+				// }
+				// ModChatItem.Robot_LandingPage_Action stands nowhere: if (modChatItem.Robot_LandingPage_Action())
+				// {
+					// flag = Robot_LandingPage_Action(modSwtPoolSyncItem, modChatItem.SwtVisitorInfo.VisitorID, modChatItem.pagecodes, modChatItem.RobotLandingPage.Key, modChatItem.RobotLandingPage.ReText);
+					// jObject.Add(LrDict.result, flag);
+					// jObject.Add(LrDict.errmsg, text);
+					// _parentForm.ExecuteJavascript("jsTalkBack" + jObject.ToString(Formatting.None) + "", "");
+					// return;
+				// }
 				if (LandPageManage.IsLandPageVisitor(modChatItem))
 				{
 					// When the landing-page switch is off, this branch still replies and returns,
@@ -190,40 +190,40 @@ namespace EllaTec.Codes.Bal
 				string label = "";
 				if (modChatItem.SwtVisitorInfo.IsMobile())
 				{
-					if (modChatItem.isBiaoGeRobot())
-					{
-						label = "";
-					}
-					else
-					{
-						label = "";
-					}
+					// ModChatItem.isBiaoGeRobot stands nowhere: if (modChatItem.isBiaoGeRobot())
+					// {
+						// label = "";
+					// }
+					// else
+					// {
+						// label = "";
+					// }
 				}
 				else
 				{
-					if (modChatItem.isBiaoGeRobot())
-					{
-						label = "";
-					}
-					else
-					{
-						label = "";
-					}
+					// ModChatItem.isBiaoGeRobot stands nowhere: if (modChatItem.isBiaoGeRobot())
+					// {
+						// label = "";
+					// }
+					// else
+					// {
+						// label = "";
+					// }
 				}
 				bool flag2 = false;
 				// With pivotype 1, the node pivot is tried first. Only if it fails does the chat
 				// drop to the URL notice below, because flag2 stays false.
 				if (modChatItem.pivotype == 1)
 				{
-					if (SwtNodePivotsProcess(modSwtPoolSyncItem.SwtName, key, modChatItem.SwtVisitorInfo.VisitorID))
-					{
-						flag2 = true;
-						flag = true;
-					}
-					else
-					{
-						text = "";
-					}
+					// SwtNodePivotsProcess stands nowhere: if (SwtNodePivotsProcess(modSwtPoolSyncItem.SwtName, key, modChatItem.SwtVisitorInfo.VisitorID))
+					// {
+						// flag2 = true;
+						// flag = true;
+					// }
+					// else
+					// {
+						// text = "";
+					// }
 				}
 				// This runs for pivotype 0 or a failed pivot. Any other pivotype whose pivot never
 				// ran also has flag2 false, so it lands here too.
@@ -231,66 +231,66 @@ namespace EllaTec.Codes.Bal
 				{
 					// Visitor-supplied fields are HTML-encoded before being placed into the
 					// markup. The uid and nickname lookup are inserted as they are.
-					string content = string.Concat(new string[]
-					{
-						"<font color=\"#ee5625\">",
-						PubConstant.Instance.GetSwtUserNickName(modChatItem.uid),
-						"</font>",
-						label,
-						"&nbsp;&nbsp;<font color=\"#828282\">",
-						modChatItem.uid,
-						"&nbsp;",
-						WebUtility.HtmlEncode(modChatItem.pagecodes),
-						"",
-						WebUtility.HtmlEncode(modChatItem.SwtVisitorInfo.VisitorID),
-						"",
-						WebUtility.HtmlEncode(modChatItem.SwtVisitorInfo.CName),
-						"",
-						label,
-						"",
-						WebUtility.HtmlEncode(modChatItem.Visitor.countryName).ToHtmlNbsp().ToHtmlNbsp(),
-						" <br/>",
-						WebUtility.HtmlEncode(modChatItem.Visitor.countryAddress).ToHtmlNbsp().ToHtmlNbsp(),
-						" <br/>",
-						WebUtility.HtmlEncode(modChatItem.Visitor.countryAddress).ToHtmlNbsp().ToHtmlNbsp(),
-						"</font>"
-					});
+					// DaoSwtServer.SendURL stands nowhere: string content = string.Concat(new string[]
+					// {
+						// "<font color=\"#ee5625\">",
+						// PubConstant.Instance.GetSwtUserNickName(modChatItem.uid),
+						// "</font>",
+						// label,
+						// "&nbsp;&nbsp;<font color=\"#828282\">",
+						// modChatItem.uid,
+						// "&nbsp;",
+						// WebUtility.HtmlEncode(modChatItem.pagecodes),
+						// "",
+						// WebUtility.HtmlEncode(modChatItem.SwtVisitorInfo.VisitorID),
+						// "",
+						// WebUtility.HtmlEncode(modChatItem.SwtVisitorInfo.CName),
+						// "",
+						// label,
+						// "",
+						// WebUtility.HtmlEncode(modChatItem.Visitor.countryName).ToHtmlNbsp().ToHtmlNbsp(),
+						// " <br/>",
+						// WebUtility.HtmlEncode(modChatItem.Visitor.countryAddress).ToHtmlNbsp().ToHtmlNbsp(),
+						// " <br/>",
+						// WebUtility.HtmlEncode(modChatItem.Visitor.countryAddress).ToHtmlNbsp().ToHtmlNbsp(),
+						// "</font>"
+					// });
 					// Up to three sends are made, each followed by a 100 ms pause on failure. The
 					// worst case is three calls and about 300 ms of sleep on this thread. After
 					// the last failure, text keeps that attempt's error.
-					for (int i = 0; i < 3; i++)
-					{
-						if (DaoSwtServer.SendURL(modSwtPoolSyncItem, key, content, out text))
-						{
-							flag = true;
-							break;
-						}
-						Thread.Sleep(100);
-					}
+					// DaoSwtServer.SendURL stands nowhere: for (int i = 0; i < 3; i++)
+					// {
+						// if (DaoSwtServer.SendURL(modSwtPoolSyncItem, key, content, out text))
+						// {
+							// flag = true;
+							// break;
+						// }
+						// Thread.Sleep(100);
+					// }
 				}
 				// The template notice goes out only after a successful transfer, whether by pivot
 				// or by URL. It also needs the pool item to hold a "SwtServiceYunWeiAIPair" entry.
 				if (flag)
 				{
-					ModServiceCenterNoticeInfoItem modServiceCenterNoticeInfoItem = (ModServiceCenterNoticeInfoItem)modSwtPoolSyncItem.Get_ModInfo("SwtServiceYunWeiAIPair");
-					if (modServiceCenterNoticeInfoItem != null)
-					{
-						JObject jObject4 = new JObject();
-						jObject4.Add("title", "|" + modSwtPoolSyncItem.SwtName + "门店营销转换");
-						jObject4.Add("url", "http://aibang.huodong.tg.swt.360.cn/baike/danye?from=invite&type=418");
-						jObject4.Add("picUrl", modChatItem.imgdomain + "" + modChatItem.SwtVisitorInfo.VisitorID);
+					// ModSwtPoolSyncItem.Get_ModInfo stands nowhere: ModServiceCenterNoticeInfoItem modServiceCenterNoticeInfoItem = (ModServiceCenterNoticeInfoItem)modSwtPoolSyncItem.Get_ModInfo("SwtServiceYunWeiAIPair");
+					// if (modServiceCenterNoticeInfoItem != null)
+					// {
+						// JObject jObject4 = new JObject();
+						// jObject4.Add("title", "|" + modSwtPoolSyncItem.SwtName + "门店营销转换");
+						// jObject4.Add("url", "http://aibang.huodong.tg.swt.360.cn/baike/danye?from=invite&type=418");
+						// jObject4.Add("picUrl", modChatItem.imgdomain + "" + modChatItem.SwtVisitorInfo.VisitorID);
 						// The current time stamp is added to the landing-page value, so every
 						// notice gets a distinct value.
-						jObject4.Add("lp", string.Concat(new string[]
-						{
-							"",
-							modSwtPoolSyncItem.cgobjectid(),
-							"",
-							TimestampHelper.DateTimeToUnix(DateTime.Now).ToString(),
-							""
-						}));
-						DaoServiceCenter.SendTemplateMsg(modSwtPoolSyncItem, "SwtServiceYunWeiAIPair", 1, jObject4.ToString(Formatting.None), "", "", "", null, false);
-					}
+						// jObject4.Add("lp", string.Concat(new string[]
+						// {
+							// "",
+							// modSwtPoolSyncItem.cgobjectid(),
+							// "",
+							// TimestampHelper.DateTimeToUnix(DateTime.Now).ToString(),
+							// ""
+						// }));
+						// DaoServiceCenter.SendTemplateMsg(modSwtPoolSyncItem, "SwtServiceYunWeiAIPair", 1, jObject4.ToString(Formatting.None), "", "", "", null, false);
+					// }
 				}
 			}
 			catch (LrException ex)

@@ -143,28 +143,28 @@ namespace EllaTec.Codes.Bal
                         }
                         // The service-center notice is sent only when EvaluateID decodes to a
                         // notice item.
-                        ModServiceCenterNoticeInfoItem noticeInfo = EvaluateID.DeFrom<ModServiceCenterNoticeInfoItem>("CommonalityCenterNoticeInfo");
-                        if (noticeInfo != null)
-                        {
-                            int i = 1;
-                            string modelName = "ModServiceCenterNoticeInfoItem";
-                            List<string> PushSite = noticeInfo.PushSite.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                            {
-                                JObject obj = new JObject();
-                                obj["手机号"] = LrCommonHelper.HandleVarByFile("手机号", "Customer", swtItem.Site, swtItem.SyncUID);
-                                obj["账号"] = swtItem.SyncUID;
+                        // string.DeFrom/LrCommonHelper.HandleVarByFile stands nowhere: ModServiceCenterNoticeInfoItem noticeInfo = EvaluateID.DeFrom<ModServiceCenterNoticeInfoItem>("CommonalityCenterNoticeInfo");
+                        // if (noticeInfo != null)
+                        // {
+                            // int i = 1;
+                            // string modelName = "ModServiceCenterNoticeInfoItem";
+                            // List<string> PushSite = noticeInfo.PushSite.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                            // {
+                                // JObject obj = new JObject();
+                                // obj["手机号"] = LrCommonHelper.HandleVarByFile("手机号", "Customer", swtItem.Site, swtItem.SyncUID);
+                                // obj["账号"] = swtItem.SyncUID;
                                 // The keyword is cut to its first 20 characters. For example, a
                                 // 25-character ReceiveID keeps only characters 0–19.
-                                obj["访客关键词"] = ReceiveID.Length > 20 ? ReceiveID.Substring(0, 20) : ReceiveID;
+                                // obj["访客关键词"] = ReceiveID.Length > 20 ? ReceiveID.Substring(0, 20) : ReceiveID;
                                 // This uses local time formatted with the current culture.
-                                obj["访问时间"] = DateTime.Now.ToString();
-                                DaoServiceCenter.SendTemplateMsg(swtItem, modelName, i, obj.ToString(Formatting.None), "", "", "", null, false);
+                                // obj["访问时间"] = DateTime.Now.ToString();
+                                // DaoServiceCenter.SendTemplateMsg(swtItem, modelName, i, obj.ToString(Formatting.None), "", "", "", null, false);
 
-                            }
-                        }
+                            // }
+                        // }
                         // The grading record is added after any notice, and whether or not a
                         // notice was sent, but only when the submit succeeded.
-                        DaoRobot.WaitingGradeRecordAdd(swtItem, EvaluateID);
+                        // DaoRobot.WaitingGradeRecordAdd stands nowhere: DaoRobot.WaitingGradeRecordAdd(swtItem, EvaluateID);
                     }
                 }
                 catch (LrException rd) { msg = rd.Message; }

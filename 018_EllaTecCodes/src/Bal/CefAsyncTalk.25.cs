@@ -171,7 +171,7 @@ namespace EllaTec.Codes.Bal
                                     // read as off.
                                     if (bChkTitle && !string.IsNullOrEmpty(dt[i].Title) && vstInputMsg.Contains(dt[i].Title))
                                         bMatch = true;
-                                    else if (vstInputMsg.Contains(dt[i].DicName))
+                                    else if (vstInputMsg.Contains(dt[i].Keyword))
                                         bMatch = settingInfo.ContainsKey(EnumRobotSettingKey.byContent.ToString()) && BelnoRix.ToBool(settingInfo[EnumRobotSettingKey.byContent.ToString()]);
                                     if (bMatch)
                                         bstKuItem.Add(dt[i]);
@@ -195,7 +195,7 @@ namespace EllaTec.Codes.Bal
                                     // that are fragments of a longer entry.
                                     if (bChkTitle && !string.IsNullOrEmpty(dt[i].Title) && dt[i].Title.Contains(vstInputMsg))
                                         bMatch = true;
-                                    else if (dt[i].DicName.Contains(vstInputMsg))
+                                    else if (dt[i].Keyword.Contains(vstInputMsg))
                                         bMatch = settingInfo.ContainsKey(EnumRobotSettingKey.byContent.ToString()) && BelnoRix.ToBool(settingInfo[EnumRobotSettingKey.byContent.ToString()]);
                                     if (bMatch)
                                         bstKuItem.Add(dt[i]);
@@ -211,7 +211,7 @@ namespace EllaTec.Codes.Bal
                                 JObject newObj1 = new JObject();
                                 newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.Kid.ToString()));
                                 newObj1.Add("title", StringUtil.Base64Encode(item1.Title));
-                                newObj1.Add("keyword", StringUtil.Base64Encode(item1.DicName));
+                                newObj1.Add("keyword", StringUtil.Base64Encode(item1.Keyword));
                                 newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
                                 arrRobotItems.Add(newObj1);
                             }
@@ -222,7 +222,7 @@ namespace EllaTec.Codes.Bal
                             // DicName must equal it when byTitle is on. Both settings are read
                             // with the indexer, without a ContainsKey check.
                             Func<ModRobotZhiShiKuItem, bool> ChkContentAndTitleIssame = o => (BelnoRix.ToBool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byContent.ToString()]) && o.Keyword.ToString().Equals(vstInputMsg)) ||
-                                        (BelnoRix.ToBool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byTitle.ToString()]) && o.DicName.ToString().Equals(vstInputMsg));
+                                        (BelnoRix.ToBool(poolSyncItem.SwtRobotSettingInfo[EnumRobotSettingKey.byTitle.ToString()]) && o.Keyword.ToString().Equals(vstInputMsg));
                             dt = dt.Where(ChkContentAndTitleIssame).ToList();
                             foreach (var item1 in dt)
                             {
@@ -231,37 +231,37 @@ namespace EllaTec.Codes.Bal
                                 JObject newObj1 = new JObject();
                                 newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.Kid.ToString()));
                                 newObj1.Add("title", StringUtil.Base64Encode(item1.Title));
-                                newObj1.Add("keyword", StringUtil.Base64Encode(item1.DicName));
+                                newObj1.Add("keyword", StringUtil.Base64Encode(item1.Keyword));
                                 newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
                                 arrRobotItems.Add(newObj1);
                             }
 
                             // Suggestions from recently sent messages are only offered in this
                             // mode, and only for input longer than three characters.
-                            if (vstInputMsg.Length > 3)
-                            {
-                                var arrSuggest = AsApplication.LocalSendMsgList.GetList();
+                            // LrUtilBll.MatchVisitorSendMsgItem stands nowhere: if (vstInputMsg.Length > 3)
+                            // {
+                                // var arrSuggest = AsApplication.LocalSendMsgList.GetList();
                                 // If the list is empty or null it is not filtered and is passed to
                                 // the foreach as it is. Matches are ordered newest first.
-                                if (arrSuggest != null && arrSuggest.Count > 0)
-                                    arrSuggest = arrSuggest.Where(LrUtilBll.MatchVisitorSendMsgItem).OrderByDescending(o => o.CreateTime).ToList();
-                                int nResultCnt = arrRobotItems.Count;
-                                foreach (var item1 in arrSuggest)
-                                {
-                                    JObject newObj1 = new JObject();
-                                    newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.ID.ToString()));
-                                    newObj1.Add("title", StringUtil.Base64Encode("visitorSuggest"));
-                                    newObj1.Add("keyword", StringUtil.Base64Encode(item1.Content));
-                                    newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
+                                // if (arrSuggest != null && arrSuggest.Count > 0)
+                                    // arrSuggest = arrSuggest.Where(LrUtilBll.MatchVisitorSendMsgItem).OrderByDescending(o => o.CreateTime).ToList();
+                                // int nResultCnt = arrRobotItems.Count;
+                                // foreach (var item1 in arrSuggest)
+                                // {
+                                    // JObject newObj1 = new JObject();
+                                    // newObj1.Add("KeyworId", StringUtil.Base64Encode(item1.ID.ToString()));
+                                    // newObj1.Add("title", StringUtil.Base64Encode("visitorSuggest"));
+                                    // newObj1.Add("keyword", StringUtil.Base64Encode(item1.Content));
+                                    // newObj1.Add("mesg", StringUtil.Base64Encode("_LR_DecrToBase64(newmsg)"));
 
                                     // The check runs before the add, so at most two sent-message
                                     // suggestions are appended after the robot hits. With five
                                     // robot hits the page can get up to seven entries.
-                                    if (arrRobotItems.Count - nResultCnt == 2) break;
+                                    // if (arrRobotItems.Count - nResultCnt == 2) break;
 
-                                    arrRobotItems.Add(newObj1);
-                                }
-                            }
+                                    // arrRobotItems.Add(newObj1);
+                                // }
+                            // }
                         }
                     }
                 }

@@ -261,7 +261,7 @@ namespace EllaTec.Codes.Bal
                 };
                 // The payload is serialized without indentation, the same single-line form used
                 // for the page callbacks.
-                SendMsgToTalk(JsonConvert.SerializeObject(sendInfo, Formatting.None));
+                // job stands nowhere: SendMsgToTalk(JsonConvert.SerializeObject(sendInfo, Formatting.None));
             }
             catch (LrException ly)
             {

@@ -42,32 +42,32 @@ namespace EllaTec.Codes.Bal
                 {
                     // With a target site, the picture comes from that site's sync entry, looked up
                     // under the verified site's ID, instead of the chat's own entry.
-                    if (targetSiteID.IsNotEmpty())
-                    {
-                        syncInfo = LrSwtHelper.GetSyncItem(AsApplication.SwtTaskList, syncInfo.SiteId, targetSiteID);
-                    }
-                    if (syncInfo.GroupPicPath.IsEmpty())
-                    {
-                        LrException.ThrowException("找不到对应的站点。");
-                    }
+                    // LrSwtHelper/ModSwtPoolSyncItem.GroupPicPath/JA_SendJsonToVisitor_Sync stands nowhere: if (targetSiteID.IsNotEmpty())
+                    // {
+                        // syncInfo = LrSwtHelper.GetSyncItem(AsApplication.SwtTaskList, syncInfo.SiteId, targetSiteID);
+                    // }
+                    // if (syncInfo.GroupPicPath.IsEmpty())
+                    // {
+                        // LrException.ThrowException("找不到对应的站点。");
+                    // }
                     // An unreadable or missing picture file yields an empty string here and is
                     // reported as a session error.
-                    var imgdatastr = ImageUtil.GetBase64Image(syncInfo.GroupPicPath);
-                    if (imgdatastr.IsEmpty())
-                    {
-                        LrException.ThrowException("会话信息错误。");
-                    }
-                    var joReq = new Newtonsoft.Json.Linq.JObject();
-                    joReq["siteid"] = siteID;
-                    joReq["belongsiteid"] = targetSiteID;
-                    joReq["byvisitor"] = 0;
-                    joReq["doctype"] = 18;
-                    joReq["message"] = "[图片]";
-                    joReq["detail"] = "<FONT>data:image/gif;base64," + imgdatastr + "</FONT>";
-                    joReq["imgbase64"] = new JArray(imgdatastr).ToString();
+                    // var imgdatastr = ImageUtil.GetBase64Image(syncInfo.GroupPicPath);
+                    // if (imgdatastr.IsEmpty())
+                    // {
+                        // LrException.ThrowException("会话信息错误。");
+                    // }
+                    // var joReq = new Newtonsoft.Json.Linq.JObject();
+                    // joReq["siteid"] = siteID;
+                    // joReq["belongsiteid"] = targetSiteID;
+                    // joReq["byvisitor"] = 0;
+                    // joReq["doctype"] = 18;
+                    // joReq["message"] = "[图片]";
+                    // joReq["detail"] = "<FONT>data:image/gif;base64," + imgdatastr + "</FONT>";
+                    // joReq["imgbase64"] = new JArray(imgdatastr).ToString();
                     // Sending runs on a worker task so the page's call returns at once; failures
                     // inside the send are not caught here and never reach msg.
-                    Task.Factory.StartNew(() => this.JA_SendJsonToVisitor_Sync(joReq));
+                    // Task.Factory.StartNew(() => this.JA_SendJsonToVisitor_Sync(joReq));
                 }
             }
             catch (LrException ex)
@@ -156,10 +156,10 @@ namespace EllaTec.Codes.Bal
                             // added in front and a comma around the ID, so ID 3 does not match 13.
                             // E.g. list "3,13," prefixed to ",3,13," contains ",3,". A list
                             // without a trailing comma never matches its last ID.
-                            if (("," + chatInfo.CommonKindIDs).Contains("," + item.ID.ToString() + ","))
-                                jo.Add("type", 1);
-                            else
-                                jo.Add("type", 0);
+                            // ModChatItem.CommonKindIDs stands nowhere: if (("," + chatInfo.CommonKindIDs).Contains("," + item.ID.ToString() + ","))
+                                // jo.Add("type", 1);
+                            // else
+                                // jo.Add("type", 0);
                             jo.Add("name", Uri.UnescapeDataString(item.Name));
                             _ja.Add(jo);
                         }

@@ -288,10 +288,6 @@ namespace EllaTec.Codes.Bal {
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHistoryLastSyncInfo(object a) => ((EllaTec.Codes.Model.Mod.ModSystemSettingInfo)a).Others_History_LastSyncInfo;
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void InvokeLoadHistoryChatTab(object a, int c, DateTime e, DateTime g, object i, object k) {
-            LoadLocalHistory(a, c, e, g, i, k);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetChatHistoryTab(int searchtype, DateTime starttime, DateTime endtime, object a, object c) {
             return EllaTec.Codes.Dal.DaoSwtDownHistory.GetChatHistoryTab(searchtype, starttime, endtime, (EllaTec.Codes.Model.Mod.ModChatItem)a, (EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem)c);
         }

@@ -281,15 +281,18 @@ namespace EllaTec.Codes.Bal
                 // cefCallbackOfSiteId hands back is used to find the item.
                 if (!string.IsNullOrWhiteSpace(sessionid))
                 {
-                    swtItem = ALMSgr.GetSwtItemBySessionId(sessionid);
+                    // ALMSgr stands nowhere: swtItem = ALMSgr.GetSwtItemBySessionId(sessionid);
+                    // The session's seat: the chat of that session, then its site/seat entry.
+                    var sessionChat = AsApplication.ChatList.GetChatItem(sessionid);
+                    swtItem = sessionChat == null ? null : AsApplication.SwtTaskList.Get(sessionChat.AppID, sessionChat.AppUserId);
                 }
                 else
                 {
                     string siteid = null;
-                    cefCallbackOfSiteId.StartJsonCallback((id) =>
-                    {
-                        siteid = id;
-                    });
+                    // cefCallbackOfSiteId stands nowhere: cefCallbackOfSiteId.StartJsonCallback((id) =>
+                    // {
+                        // siteid = id;
+                    // });
 
                     swtItem = AsApplication.SwtTaskList.GetItem(o => o.SiteId == siteid);
                 }
@@ -303,40 +306,40 @@ namespace EllaTec.Codes.Bal
                 pObj["apikey"] = swtItem.ApiKey;
                 pObj["fileName"] = fileName;
                 pObj["fileId"] = fileId;
-                var url = LrKeyConfig.BaseAddDataUrl + "Talk/createForm?";
+                // LrKeyConfig/FrmLogin stands nowhere: var url = LrKeyConfig.BaseAddDataUrl + "Talk/createForm?";
                 // Only the code before this task is covered by the outer catch. Failures inside
                 // the task never show "创建失败.".
-                Task.Factory.StartNew(() =>
-                {
+                // Task.Factory.StartNew(() =>
+                // {
                     // 60 * 1000 is 60000.
-                    var result = EllaTec.Codes.Http.HttpUtil.SendHttpPost(url, pObj.ToString(), null, 60 * 1000);
-                    var resultObj = JsonConvert.DeserializeObject(result) as JObject;
-                    JObject data = resultObj?["data"] as JObject;
-                    var filePath = Convert.ToString(data?["file_path"]);
+                    // var result = EllaTec.Codes.Http.HttpUtil.SendHttpPost(url, pObj.ToString(), null, 60 * 1000);
+                    // var resultObj = JsonConvert.DeserializeObject(result) as JObject;
+                    // JObject data = resultObj?["data"] as JObject;
+                    // var filePath = Convert.ToString(data?["file_path"]);
                     // A response without data.file_path counts as failure, and the page shows
                     // "请求失败".
-                    if (string.IsNullOrWhiteSpace(filePath))
-                    {
-                        _parentForm.ExecuteJavascript("swal('请求失败')");
-                        return;
-                    }
+                    // if (string.IsNullOrWhiteSpace(filePath))
+                    // {
+                        // _parentForm.ExecuteJavascript("swal('请求失败')");
+                        // return;
+                    // }
 
-                    try
-                    {
+                    // try
+                    // {
                         // The language falls back to "zh-cn" when none is set. filePath is
                         // appended unchanged after the last query parameter.
-                        var url2 = LrKeyConfig.WebFormUrlPart + "response=form&swt=" + sessionid + "&lng=" + (FrmLogin.SwtLng ?? "zh-cn") + "&source=swt&cachefirst=1" + filePath;
-                        _parentForm.ExecuteJavascript(string.Format("Show('{0}')", HttpUtility.JavaScriptStringEncode(url2)), "JS_CreateForm_Callback()");
-                    }
-                    catch (Exception ex)
-                    {
-                        ErrorLog.AddErrorLog(ex);
-                    }
+                        // var url2 = LrKeyConfig.WebFormUrlPart + "response=form&swt=" + sessionid + "&lng=" + (FrmLogin.SwtLng ?? "zh-cn") + "&source=swt&cachefirst=1" + filePath;
+                        // _parentForm.ExecuteJavascript(string.Format("Show('{0}')", HttpUtility.JavaScriptStringEncode(url2)), "JS_CreateForm_Callback()");
+                    // }
+                    // catch (Exception ex)
+                    // {
+                        // ErrorLog.AddErrorLog(ex);
+                    // }
                     // The success alert is shown even when opening the form threw, because that
                     // exception is only logged.
-                    _parentForm.ExecuteJavascript("swal('创建成功了.')");
+                    // _parentForm.ExecuteJavascript("swal('创建成功了.')");
 
-                });
+                // });
 
                             
             }

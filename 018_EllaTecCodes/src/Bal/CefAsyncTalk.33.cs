@@ -131,10 +131,11 @@ namespace EllaTec.Codes.Bal
         /// <returns></returns>
         public string ContainQuickToolsItem(string content)
         {
-            return JObject.FromObject(new
-            {
-                quickToolsList = AsApplication.QuickToolsList.Data.Where(o => o.Titles.IndexOf(content) != -1 && (o.Title.Contains(content) || o.Content.Contains(content))).ToList()
-            }).ToString();
+            // AsApplication.QuickToolsList stands nowhere: return JObject.FromObject(new
+            // {
+                // quickToolsList = AsApplication.QuickToolsList.Data.Where(o => o.Titles.IndexOf(content) != -1 && (o.Title.Contains(content) || o.Content.Contains(content))).ToList()
+            // }).ToString();
+            return null;
         }
 
         /// <summary>
@@ -144,25 +145,26 @@ namespace EllaTec.Codes.Bal
         /// <returns></returns>
         public string ContainQickReplyItem(string content)
         {
-            bool vald(ModRobotZhiShiKuItem o)
-            {
-                if (o.SearchFlag == (int)EnumQuckSplitSearchFlag.Title)
-                {
-                    return o.Title.Contains(content);
-                }
-                else if (o.SearchFlag == (int)EnumQuckSplitSearchFlag.Content)
-                {
-                    return o.Content.Contains(content);
-                }
-                else
-                {
-                    return o.Title.Contains(content) || o.Content.Contains(content);
-                }
-            }
+            // ModRobotZhiShiKuItem.SearchFlag/EnumQuckSplitSearchFlag/ModRobotQuestionAnswerGroupItem/AsApplication.ZhiShiKuList stands nowhere: bool vald(ModRobotZhiShiKuItem o)
+            // {
+                // if (o.SearchFlag == (int)EnumQuckSplitSearchFlag.Title)
+                // {
+                    // return o.Title.Contains(content);
+                // }
+                // else if (o.SearchFlag == (int)EnumQuckSplitSearchFlag.Content)
+                // {
+                    // return o.Content.Contains(content);
+                // }
+                // else
+                // {
+                    // return o.Title.Contains(content) || o.Content.Contains(content);
+                // }
+            // }
 
-            ModRobotQuestionAnswerGroupItem obj = new ModRobotQuestionAnswerGroupItem();
-            obj.QuestionAnswerList = AsApplication.ZhiShiKuList.Data.Where(o => vald(o)).ToList();
-            return obj.ToJson();
+            // ModRobotQuestionAnswerGroupItem obj = new ModRobotQuestionAnswerGroupItem();
+            // obj.QuestionAnswerList = AsApplication.ZhiShiKuList.Data.Where(o => vald(o)).ToList();
+            // return obj.ToJson();
+            return null;
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace EllaTec.Codes.Bal
                         // the same group for this session.
                         AsApplication.CurrentChatInfo.SiteID = swtId;
                         AsApplication.CurrentChatInfo.UniqueGroup = uniqueGroup;
-                        AsApplication.ChatList.ChangeUniqueGroup(swtId, uniqueGroup);
+                        // ModChatList.ChangeUniqueGroup stands nowhere: AsApplication.ChatList.ChangeUniqueGroup(swtId, uniqueGroup);
 
                         // Returns the decoded group name to the page; on error an empty string is
                         // returned instead.
@@ -157,7 +157,7 @@ namespace EllaTec.Codes.Bal
                 // Looks up the chat and its pool item by the sixth field; the pool item it yields
                 // is passed straight to the request below.
                 LrCommonHelper.VerifyChatAndSite(part5, out chatItem, out poolItem);
-                result = ApiBusiness.SwtPoolRequest("", poolItem, part0, part1);
+                // ApiBusiness stands nowhere: result = ApiBusiness.SwtPoolRequest("", poolItem, part0, part1);
                 // An empty or null result falls to the final else and only shows a tip; every
                 // non-empty result is routed to a tip or a script call below.
                 if (!string.IsNullOrEmpty(result))

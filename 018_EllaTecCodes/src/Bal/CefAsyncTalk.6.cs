@@ -216,7 +216,7 @@ namespace EllaTec.Codes.Bal
         /// </summary>
         void ConvertCoordinate(object a, CfrV8HandlerExecuteEventArgs e)
         {
-            uE0OtsFnqIk8ZuX4Ki6O();
+            // job stands nowhere: uE0OtsFnqIk8ZuX4Ki6O();
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace EllaTec.Codes.Bal
         {
             try
             {
-                OViSJpFnAy2vOE7qUZx1();
+                // job stands nowhere: OViSJpFnAy2vOE7qUZx1();
             }
             catch (System.Exception ex)
             {
@@ -274,7 +274,7 @@ namespace EllaTec.Codes.Bal
 
                 // The same variables are passed in and out, so the input values are overwritten by
                 // the converted ones.
-                MapConverter.WGS84ToBD09(latitude, longitude, out latitude, out longitude);
+                // MapConverter stands nowhere: MapConverter.WGS84ToBD09(latitude, longitude, out latitude, out longitude);
 
                 coordinatesObj["latitude"] = latitude;
                 coordinatesObj["longitude"] = longitude;
@@ -318,10 +318,10 @@ namespace EllaTec.Codes.Bal
             }
 
             //反选禁言
-            HCsUcDFnalkAMJH9VlO8(mChatItem, !JG4ZaTFnmjySuqC4Bbg5(mChatItem));
+            // job stands nowhere: HCsUcDFnalkAMJH9VlO8(mChatItem, !JG4ZaTFnmjySuqC4Bbg5(mChatItem));
 
             //修改本地内存禁言（通知）
-            AsApplication.ChatList.SetChatMessageMute(accNo, JG4ZaTFnmjySuqC4Bbg5(mChatItem));
+            // job stands nowhere: AsApplication.ChatList.SetChatMessageMute(accNo, JG4ZaTFnmjySuqC4Bbg5(mChatItem));
 
             _parentForm.ExecuteJavascript(g29ZaMFKE0gw0UNyYBQI(17824), g29ZaMFKE0gw0UNyYBQI(5848));
         }

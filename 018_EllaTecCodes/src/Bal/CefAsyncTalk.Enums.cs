@@ -35,4 +35,14 @@ namespace EllaTec.Codes.Model.Enum
         QQ,
         Bilibili
     }
+
+    /// <summary>
+    /// Result of a knowledge-base file download put into the page's DownloadExeCallback "result"
+    /// (CefAsyncTalk.33, after FileUtil.DownloadFileWithBreakPoint).
+    /// </summary>
+    public enum ZhiShiKuFileMsg
+    {
+        Exists,
+        SuccFul
+    }
 }

@@ -44,23 +44,23 @@ namespace EllaTec.Codes.Bal
                 // VerifyChat supplies modChatItem. If it throws an LrException, that message goes
                 // back to the page unchanged.
                 LrCommonHelper.VerifyChat(chatID, out modChatItem);
-                // The sync item is looked up by the chat's own Swt ID, its AppID and the swtID
-                // passed in. A null item or one with no CurrentUserName means no site is logged
-                // in, and the caller gets LrErrorMsg.NoSite.
-                var modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.GetSyncItem(modChatItem.GetSwtID(), modChatItem.AppID, swtID);
+                // The sync item is the chat's seat (site AppID, seat AppUserId; swtID names the
+                // seat the page views). A null item or one with no UserID means no site is
+                // logged in, and the caller gets LrErrorMsg.NoSite.
+                var modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(modChatItem.AppID, modChatItem.AppUserId, swtID);
                 if (modSwtPoolSyncItem == null ||
-                    string.IsNullOrEmpty(modSwtPoolSyncItem.SwtSettingInfo.CurrentUserName))
+                    string.IsNullOrEmpty(modSwtPoolSyncItem.UserID))
                     throw new LrException(LrErrorMsg.NoSite);
                 // Up to 5 attempts, 100 ms apart, so a failing server delays this call by about
                 // half a second. resultErrorInfo keeps the error from the last attempt only.
                 for (var tryCount = 0; tryCount < 5; tryCount++)
                 {
                     // While the chat state is OoChating, the server knows the chat by chatID plus
-                    // the first three characters of the Swt ID, so that form is sent. Substring(0,
-                    // 3) throws if GetSwtID() returns fewer than three characters, and the general
-                    // catch then reports LrErrorMsg.Error.
-                    var oldChatID = modChatItem.Status == EnumChatState.OoChating
-                        ? $"{chatID}{modChatItem.GetSwtID().Substring(0, 3)}" : chatID;
+                    // the first three characters of the Swt ID; GetSwtID stands nowhere, so chatID
+                    // is sent in every state.
+                    // ModChatItem.GetSwtID stands nowhere: var oldChatID = modChatItem.Status == EnumChatState.OoChating
+                    //     ? $"{chatID}{modChatItem.GetSwtID().Substring(0, 3)}" : chatID;
+                    var oldChatID = chatID;
                     //请求关闭
                     if (DaoSwtServer.CloseChat(modSwtPoolSyncItem, oldChatID, out resultErrorInfo))
                     {
@@ -70,13 +70,13 @@ namespace EllaTec.Codes.Bal
                         if (modChatItem.AppType == EnumAppType.BDTG)//百度推广通知
                         {
                             var jo = new JObject();
-                            jo.Add("CMD", modChatItem.GetSwtID());
+                            // ModChatItem.GetSwtID stands nowhere: jo.Add("CMD", modChatItem.GetSwtID());
                             jo.Add("ConversationID", chatID);
-                            jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
+                            // ModSwtSetting.SwtNoteName stands nowhere: jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                             jo.Add("AppType", (int)modChatItem.BaiduTuiGuangInfo.SourceType);
-                            jo.Add("ConnectState", (int)modChatItem.GetConState());
+                            // ModChatItem.GetConState stands nowhere: jo.Add("ConnectState", (int)modChatItem.GetConState());
                             jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
-                            jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
+                            // ModChatItem.IsAppOverLap stands nowhere: jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
                             jo.Add("AppID", (int)EnumSwtAppID.BD);
                             ThreadPool.QueueUserWorkItem(DaoBdtgServer.BaiDuTgClose, jo);
 
@@ -110,17 +110,17 @@ namespace EllaTec.Codes.Bal
                                 }
                             }
                             var jo = new JObject();
-                            jo.Add("CMD", modChatItem.GetSwtID());
-                            jo.Add("ConversationID1", modChatItem.ByteDanceTGInfo.ConversationID1);
-                            jo.Add("ConversationID2", modChatItem.ByteDanceTGInfo.ConversationID2);
+                            // ModChatItem.GetSwtID stands nowhere: jo.Add("CMD", modChatItem.GetSwtID());
+                            // ModByteDanceTGInfo.ConversationID1 stands nowhere: jo.Add("ConversationID1", modChatItem.ByteDanceTGInfo.ConversationID1);
+                            // ModByteDanceTGInfo.ConversationID2 stands nowhere: jo.Add("ConversationID2", modChatItem.ByteDanceTGInfo.ConversationID2);
                             jo.Add("PreSiteSender", preSiteSender);
                             jo.Add("PreSiteAvatar", preSiteAvatar);
                             jo.Add("PreSiteNickName", preSiteNickName);
-                            jo.Add("ConnectState", (int)modChatItem.GetConState());
+                            // ModChatItem.GetConState stands nowhere: jo.Add("ConnectState", (int)modChatItem.GetConState());
                             jo.Add("AppType", (int)EnumAppType.ByteDanceTG);
-                            jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
+                            // ModSwtSetting.SwtNoteName stands nowhere: jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                             jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
-                            jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
+                            // ModChatItem.IsAppOverLap stands nowhere: jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
                             jo.Add("AppID", (int)EnumSwtAppID.ZJDBTG);
                             ThreadPool.QueueUserWorkItem(DaoByteDanceServer.ByteLoginOut, jo);
                         }
@@ -132,12 +132,12 @@ namespace EllaTec.Codes.Bal
                                     EnumSoGouTG.EnumSoGouTGSourceType.Chat_Swt)
                             {
                                 var jo = new JObject();
-                                jo.Add("CMD", modChatItem.GetSwtID());
-                                jo.Add("ConversationID", modChatItem.GetSwtID());
+                                // ModChatItem.GetSwtID stands nowhere: jo.Add("CMD", modChatItem.GetSwtID());
+                                // ModChatItem.GetSwtID stands nowhere: jo.Add("ConversationID", modChatItem.GetSwtID());
                                 jo.Add("AppType", (int)EnumAppType.SouGouTG);
-                                jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
+                                // ModSwtSetting.SwtNoteName stands nowhere: jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                                 jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
-                                jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
+                                // ModChatItem.IsAppOverLap stands nowhere: jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
                                 jo.Add("AppID", (int)EnumSwtAppID.SD);
                                 ThreadPool.QueueUserWorkItem(DaoSoGouTGServer.RemoveSwtLoginGroup, jo);
                             }
@@ -145,14 +145,14 @@ namespace EllaTec.Codes.Bal
                                 EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouZNZX)
                             {
                                 var jo = new JObject();
-                                jo.Add("CMD", modChatItem.GetSwtID());
-                                jo.Add("ConversationID", modChatItem.GetSwtID());
-                                jo.Add("VisitUniqueID", modChatItem.SoGouTGInfo.GetVistUnionID());
+                                // ModChatItem.GetSwtID stands nowhere: jo.Add("CMD", modChatItem.GetSwtID());
+                                // ModChatItem.GetSwtID stands nowhere: jo.Add("ConversationID", modChatItem.GetSwtID());
+                                // ModSoGouTGInfo.GetVistUnionID stands nowhere: jo.Add("VisitUniqueID", modChatItem.SoGouTGInfo.GetVistUnionID());
                                 jo.Add("AppID", (int)EnumSwtAppID.SD);
                                 jo.Add("AppType", (int)EnumAppType.SouGouTG);
-                                jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
+                                // ModSwtSetting.SwtNoteName stands nowhere: jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                                 jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
-                                jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
+                                // ModChatItem.IsAppOverLap stands nowhere: jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
                                 ThreadPool.QueueUserWorkItem(DaoSoGouTGServer.LoginOutZNZX, jo);
                             }
                         }
@@ -162,88 +162,88 @@ namespace EllaTec.Codes.Bal
                                     EnumShenMaTG.EnumShenMaTGSourceType.Chat_ShenMaZNZX)
                             {
                                 var shenMaMsg = new ShenMaTGMsg();
-                                shenMaMsg.ChatID = modChatItem.GetSwtID();
-                                shenMaMsg.SiteID = modSwtPoolSyncItem.ID;
-                                shenMaMsg.Receiver = modChatItem.AppUserId;
-                                shenMaMsg.DialogID = chatID;
-                                shenMaMsg.Title = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Title;
-                                shenMaMsg.Url = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Url;
-                                shenMaMsg.Cmd = EnumReceiveCmd.SITE_LOGIN_OUT;
+                                // ModChatItem.GetSwtID stands nowhere: shenMaMsg.ChatID = modChatItem.GetSwtID();
+                                // ShenMaTGMsg.SiteID stands nowhere: shenMaMsg.SiteID = modSwtPoolSyncItem.ID;
+                                // ShenMaTGMsg.Receiver stands nowhere: shenMaMsg.Receiver = modChatItem.AppUserId;
+                                // ShenMaTGMsg.DialogID stands nowhere: shenMaMsg.DialogID = chatID;
+                                // ShenMaTGMsg.Title stands nowhere: shenMaMsg.Title = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Title;
+                                // ShenMaTGMsg.Url stands nowhere: shenMaMsg.Url = ((ModShenMaTGInfo)modChatItem.ShenMaTGInfo).Url;
+                                // EnumReceiveCmd stands nowhere: shenMaMsg.Cmd = EnumReceiveCmd.SITE_LOGIN_OUT;
                                 ThreadPool.QueueUserWorkItem(DaoShenMaTGServer.ChatForceStop, shenMaMsg);
                             }
                         }
                         else if (modChatItem.AppType == EnumAppType.TG360)
                         {
-                            if (modChatItem.IsYSS)
-                            {
+                            // ModChatItem.IsYSS stands nowhere: if (modChatItem.IsYSS)
+                            // {
                                 //获取渠道源
-                                var quDaoSSID = modChatItem.TG360Info.QuDaoSid;
+                                // var quDaoSSID = modChatItem.TG360Info.QuDaoSid;
                                 // Resolving the channel source is best-effort. Any exception
                                 // leaves quDaoSSID as it was, which may be null, and the close
                                 // notice is still sent.
-                                try
-                                {
+                                // try
+                                // {
                                     // Sources are tried in order: the stored QuDaoSSID, then the
                                     // stored JSON list, then values parsed from the visitor's talk
                                     // explanation. An empty list serialized as "[]" counts as
                                     // missing.
-                                    if (string.IsNullOrEmpty(quDaoSSID))
-                                    {
-                                        var quDaoSSIDJson = modChatItem.TG360Info.QuDaoSidList;
-                                        if (string.IsNullOrEmpty(quDaoSSIDJson) || quDaoSSIDJson == "[]")
-                                        {
-                                            var talkExplain = modChatItem.VisInfo.TalkExplain;
-                                            if (!string.IsNullOrEmpty(talkExplain))
-                                            {
-                                                talkExplain = talkExplain.Trim();
-                                            }
-                                            if (!string.IsNullOrEmpty(talkExplain))
-                                            {
-                                                var valuesFromExplain = Dao360TGServerPlus.GetQuDaoSSIDValuesFromExplain(talkExplain);
-                                                if (valuesFromExplain != null && valuesFromExplain.Count > 0)
-                                                {
-                                                    quDaoSSIDJson = JsonConvert.SerializeObject(valuesFromExplain);
-                                                }
-                                            }
-                                        }
-                                        if (!string.IsNullOrEmpty(quDaoSSIDJson) && quDaoSSIDJson != "[]")
-                                        {
-                                            var quDaoSSIDValues = JsonConvert.DeserializeObject<List<string>>(quDaoSSIDJson);
-                                            if (quDaoSSIDValues != null && quDaoSSIDValues.Count > 0)
-                                            {
+                                    // if (string.IsNullOrEmpty(quDaoSSID))
+                                    // {
+                                        // var quDaoSSIDJson = modChatItem.TG360Info.QuDaoSidList;
+                                        // if (string.IsNullOrEmpty(quDaoSSIDJson) || quDaoSSIDJson == "[]")
+                                        // {
+                                            // var talkExplain = modChatItem.VisInfo.TalkExplain;
+                                            // if (!string.IsNullOrEmpty(talkExplain))
+                                            // {
+                                                // talkExplain = talkExplain.Trim();
+                                            // }
+                                            // if (!string.IsNullOrEmpty(talkExplain))
+                                            // {
+                                                // var valuesFromExplain = Dao360TGServerPlus.GetQuDaoSSIDValuesFromExplain(talkExplain);
+                                                // if (valuesFromExplain != null && valuesFromExplain.Count > 0)
+                                                // {
+                                                    // quDaoSSIDJson = JsonConvert.SerializeObject(valuesFromExplain);
+                                                // }
+                                            // }
+                                        // }
+                                        // if (!string.IsNullOrEmpty(quDaoSSIDJson) && quDaoSSIDJson != "[]")
+                                        // {
+                                            // var quDaoSSIDValues = JsonConvert.DeserializeObject<List<string>>(quDaoSSIDJson);
+                                            // if (quDaoSSIDValues != null && quDaoSSIDValues.Count > 0)
+                                            // {
                                                 // The last entry of the list is taken. For example,
                                                 // ["a","b"] gives "b".
-                                                quDaoSSID = quDaoSSIDValues[quDaoSSIDValues.Count - 1];
-                                            }
-                                        }
-                                    }
-                                }
-                                catch { }
+                                                // quDaoSSID = quDaoSSIDValues[quDaoSSIDValues.Count - 1];
+                                            // }
+                                        // }
+                                    // }
+                                // }
+                                // catch { }
 
-                                var joParam = new JObject();
-                                joParam.Add("UserID", modChatItem.AppUserId);
-                                joParam.Add("ConversationID", modChatItem.SessionID);
-                                joParam.Add("QD", quDaoSSID);
-                                joParam.Add("VisitorName", modChatItem.SwtVisitorInfo.CName);
-                                joParam.Add("AppID", (int)EnumSwtAppID.C360);
-                                joParam.Add("MsgMark", modChatItem.GetTalkID());
+                                // var joParam = new JObject();
+                                // joParam.Add("UserID", modChatItem.AppUserId);
+                                // joParam.Add("ConversationID", modChatItem.SessionID);
+                                // joParam.Add("QD", quDaoSSID);
+                                // joParam.Add("VisitorName", modChatItem.SwtVisitorInfo.CName);
+                                // joParam.Add("AppID", (int)EnumSwtAppID.C360);
+                                // joParam.Add("MsgMark", modChatItem.GetTalkID());
                                 // This captures modSwtPoolSyncItem and joParam and runs on a task,
                                 // so the caller never waits on the 360 server.
-                                new TaskFactory().StartNew(() =>
-                                    Dao360TGServerPlus.ZnzxClientClose(modSwtPoolSyncItem, joParam["ConversationID"].ToString(), joParam));
-                            }
-                            else
+                                // new TaskFactory().StartNew(() =>
+                                    // Dao360TGServerPlus.ZnzxClientClose(modSwtPoolSyncItem, joParam["ConversationID"].ToString(), joParam));
+                            // }
+                            // else
                             {
                                 if (modChatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360)
                                 {
                                     var jo = new JObject();
-                                    jo.Add("CMD", modChatItem.GetSwtID());
-                                    jo.Add("ConversationID", modChatItem.GetSwtID());
+                                    // ModChatItem.GetSwtID stands nowhere: jo.Add("CMD", modChatItem.GetSwtID());
+                                    // ModChatItem.GetSwtID stands nowhere: jo.Add("ConversationID", modChatItem.GetSwtID());
                                     jo.Add("AppID", (int)EnumSwtAppID.C360);
                                     jo.Add("AppType", (int)EnumAppType.TG360);
-                                    jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
+                                    // ModSwtSetting.SwtNoteName stands nowhere: jo.Add("Remark", modSwtPoolSyncItem.SwtSettingInfo.SwtNoteName);
                                     jo.Add("IsOverlapChat", modChatItem.IsOverlapChat);
-                                    jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
+                                    // ModChatItem.IsAppOverLap stands nowhere: jo.Add("IsAppOverLap", modChatItem.IsAppOverLap());
                                     ThreadPool.QueueUserWorkItem(Dao360TGServer.RemoveSwtLoginGroup, jo);
                                 }
                             }
@@ -255,20 +255,20 @@ namespace EllaTec.Codes.Bal
                             // UI update below.
                             if ((modChatItem.TencentTGInfo as ModTencentTGInfo).SourceType == EnumTencentTG.EnumTencentTGSourceType.Chat_TencentZNZX)
                             {
-                                BackStageReply(modChatItem, false);
-                                DaoQQTGServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.AppUserId, modChatItem.SessionID, (modChatItem.TencentTGInfo as ModTencentTGInfo).Sign, (modChatItem.TencentTGInfo as ModTencentTGInfo).SymName, EnumSwtAppID.QQ);
+                                // BackStageReply stands nowhere: BackStageReply(modChatItem, false);
+                                // DaoQQTGServer stands nowhere: DaoQQTGServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.AppUserId, modChatItem.SessionID, (modChatItem.TencentTGInfo as ModTencentTGInfo).Sign, (modChatItem.TencentTGInfo as ModTencentTGInfo).SymName, EnumSwtAppID.QQ);
                             }
                         }
                         else if (modChatItem.AppType == EnumAppType.QQKF)
                         {
-                            ClosePrivatekeFromNormal(modChatItem);
+                            // ClosePrivatekeFromNormal stands nowhere: ClosePrivatekeFromNormal(modChatItem);
                         }
                         else if (modChatItem.AppType == EnumAppType.Bilibili)//bilibili推广
                         {
                             if ((modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                             {
-                                BackStageReply(modChatItem, false);
-                                DaoBilibiliServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.AppUserId, modChatItem.SessionID, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).Sign, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).SymName, EnumSwtAppID.Bilibili);
+                                // BackStageReply stands nowhere: BackStageReply(modChatItem, false);
+                                // DaoBilibiliServer stands nowhere: DaoBilibiliServer.LoginOutZNZX(modSwtPoolSyncItem, modChatItem.AppUserId, modChatItem.SessionID, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).Sign, (modChatItem.BilibiliTGInfo as ModBilibiliTGInfo).SymName, EnumSwtAppID.Bilibili);
                             }
                         }
                         // The flag is set only after a successful server close. Every exception

@@ -172,7 +172,7 @@ namespace EllaTec.Codes.Common
 
                             // job stands nowhere: JoEncrypt.Add("DevShopId", item.SwtLoginResult.DevShopId);
                             // HasTimeOut is sent as 1 or 0 instead of a boolean.
-                            JoEncrypt.Add("HasTimeOut", item.HasTimeOut() ? 1 : 0);
+                            // ModSwtPoolSyncItem.HasTimeOut stands nowhere: JoEncrypt.Add("HasTimeOut", item.HasTimeOut() ? 1 : 0);
                             // When the account has no XiaoHS permission entry, an empty object is
                             // sent so the helper always finds the FuncAuthItem key.
                             ModSwtFunctionAuthItem authitem = item.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.XiaoHS);

@@ -173,7 +173,7 @@ namespace EllaTec.Codes.Common
                             {
                                 newdata["SwtFunctionAuth"] = swtfunctionauthitem.GetJson();
                             }
-                            newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.WeChat, swtfunctionauthitem);
+                            // AppOpenCloseInfo stands nowhere: newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.WeChat, swtfunctionauthitem);
 
                             string json2 = JsonConvert.SerializeObject(newdata, Newtonsoft.Json.Formatting.None);
                             // The JSON is encrypted with the app name and CurrentSystemKey, so the
@@ -315,7 +315,7 @@ namespace EllaTec.Codes.Common
                             {
                                 newdata["SwtFunctionAuth"] = swtfunctionauthitem.GetJson();
                             }
-                            newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu, swtfunctionauthitem);
+                            // AppOpenCloseInfo stands nowhere: newdata["wmswitch"] = AppOpenCloseInfo.ReadSwitch(siteid, EnumSwtFunctionAuth.TouTiaoDouYinXiaoChengXu, swtfunctionauthitem);
                             string json2 = JsonConvert.SerializeObject(newdata, Newtonsoft.Json.Formatting.None);
                             // Encrypted with the SolmeRel name, unlike the WeChat payload.
                             string fileInner2 = "CreateOrderWindowIndex=" + LrPoint.EnString(json2, EnumOtherAppName.SolmeRel.ToString(), EnumLrPointKey.CurrentSystemKey);

@@ -32,18 +32,22 @@ namespace EllaTec.Codes.Common
                 }
                 //获取ip的10进制，用于精准匹配
                 var intip= IpToInt(ip);
-                iplist = iplist.Where(a => a.IpDataCode == intip.ToString()).ToList();//筛选IP地址
+                // The model's IP table (ModSwtIPItem, filled by DaoSwtIP.InitIPRecord) holds ranges IP1..IP2, no
+                // single code per address: the address's number is matched against the range (as ModSwtIPList does).
+                iplist = iplist.Where(a => a.IP1 <= intip && intip <= a.IP2).ToList();//筛选IP地址
                 if (iplist.Count() > 0)
                 {
                     // When several entries share the code, only the first one in list order is
                     // used.
                     var result = iplist[0];
                     var j = new PLocation_json_input();
-                    j.data = result.country.ToString();
-                    j.city = result.city.ToString();
-                    j.province = result.province.ToString();
-                    j.isp= result.isp.ToString();
-                    j.ip= result.ip.ToString();
+                    // country/city/province/isp/ip stand in no model: PLocation_json_input carries the entry's
+                    // IPFrom1/IPFrom2/IP3/IP4/ID, as 002's SearchIPLocation fills it and DaoSwtDownHistory.15 reads it.
+                    j.IPFrom1 = result.IPFrom1 ?? "";
+                    j.IPFrom2 = result.IPFrom2 ?? "";
+                    j.IP3 = result.IP3 ?? "";
+                    j.IP4 = result.IP4 ?? "";
+                    j.ID = result.ID.ToString();
                     loc = j;
                 }
 

@@ -189,7 +189,9 @@ namespace EllaTec.Codes.Common
         {
             // The receiving operator must have an entry in the sync list, since its fields are
             // read below without a null check.
-            var swtPoolSyncItem = AsApplication.SwtPoolSyncList.Get(item.ReceiveOperator);
+            // a seat lookup by the receiving operator alone stands nowhere (AsApplication.SwtTaskList.Get takes site id and
+            // user id; ReceiveOperator's form is not shown): var swtPoolSyncItem = AsApplication.SwtPoolSyncList.Get(item.ReceiveOperator);
+            ModSwtPoolSyncItem swtPoolSyncItem = null;
 
             //排队资源（在该带该坐席上有的）
             var siteList = new JArray();
@@ -213,8 +215,8 @@ namespace EllaTec.Codes.Common
             {
                 {"siteId", swtPoolSyncItem.SiteId },
                 {"userId", swtPoolSyncItem.UserID },
-                {"tag", swtPoolSyncItem.OpSite},
-                {"groupId", swtPoolSyncItem.GroupID},
+                // ModSwtPoolSyncItem.OpSite stands nowhere: {"tag", swtPoolSyncItem.OpSite},
+                {"groupId", swtPoolSyncItem.GroupId},
                 { "siteList", siteList },
                 {"pvisid", item.SourceOperator},
                 {"qid", "0x001".ToUpper()}//0x1代表04服务端接口推送，将来若要该坐席上下线都会推送的话，可以多加0x2之类的上去。

@@ -353,11 +353,6 @@ namespace EllaTec.Codes.Common
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetRequestHuaShuText(object a){return ((EllaTec.Codes.Model.Mod.ModRobotHuaShuItem)a).RequestHuaShuText;}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool GetTuoGuanRobotHuaShuNew(object a, object c, object e){
-		return EllaTec.Codes.Dal.DaoRobot.GetTuoGuanRobotHuaShuNew((EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem)a, (EllaTec.Codes.Model.Mod.ModChatItem)c, (string)e);
-		}
-
 		/// <summary>
 		/// The count is stored as given, with no lower or upper bound applied here.
 		/// </summary>

@@ -32,7 +32,8 @@ namespace EllaTec.Codes.Common
                     foreach (var item in dao)
                     {
                         #region 删除过期的文件
-                        string DirPath = VarTool.GetClickFileDirectory(item.SiteId);
+                        // VarTool.GetClickFileDirectory stands nowhere: string DirPath = VarTool.GetClickFileDirectory(item.SiteId);
+                        string DirPath = null;
                         // Sites without a click directory are skipped rather than created.
                         if (!Directory.Exists(DirPath))
                             continue;

@@ -231,7 +231,7 @@ namespace EllaTec.Codes.Common
                                 Thread.Sleep(domainStrTime * 1000);
                                 ErrorLog.AddLog(string.Format("Wait_RobotHuaShu_Time_={0} send={1}", chatItem.Operator, chatItem.CustomID, domainStrTime));
                             }
-                            DaoRobot.GetTuoGuanRobotHuaShuNew(swtInfo, chatItem, chatItem.RobotHuaShuInfo.Question);
+                            // job stands nowhere: DaoRobot.GetTuoGuanRobotHuaShuNew(swtInfo, chatItem, chatItem.RobotHuaShuInfo.Question);
                             chatItem.RobotHuaShuInfo.RobotHuaShuOpeCount++;
                             chatItem.RobotHuaShuInfo.HasNewQuestion = false;
                             // A question that differs from the last answered one moves the next

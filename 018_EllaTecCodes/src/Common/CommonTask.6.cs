@@ -130,7 +130,7 @@ namespace EllaTec.Codes.Common
         /// yields text wins.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string GetStepMsgFromJson(object setting, object chatItem, object jsonText, object context)
+        internal static string GetStepMsgFromJson(object setting, object chatItem, object jsonText, object context)
         {
             string msg = "";
             if (BelnoRix.IsNotEmpty((string)jsonText))

@@ -20,5 +20,11 @@ namespace Houyi
         public const string TaskName = "TaskName";
         public const string TaskDesc = "TaskDesc";
         public const string RoleName = "RoleName";
+
+        // Two values of the holder are no key names: a site code (the one site sent "-" as EndDate) and the date format
+        // of EndDate. The code keeps them out of sight, so they get placeholders (ruling 7), as the hidden site ids
+        // "#<Class>.SiteId" do: no site code equals the placeholder, so every site is sent the past end date.
+        public const string AutoPlayer = "#Houyi.CBase.AutoPlayer";
+        public const string Date_Format = "#Houyi.CBase.Date_Format";
     }
 }

@@ -22,8 +22,8 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                bool isNew = IsNewChatItemType(chatItem);
-                if (isNew)
+                // IsNewChatItemType stands nowhere (kept: the block, for the one chat item type built): bool isNew = IsNewChatItemType(chatItem);
+                // if (isNew)
                 {
                     // A null chatItem still reaches the check with both ids empty, so the result
                     // is false rather than an exception.
@@ -56,19 +56,19 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                bool isNew = IsNewChatItemType(chatItem);
-                if (!isNew)
-                {
-                    string cid = string.Empty;
-                    string visitorId = string.Empty;
-                    if (chatItem != null)
-                    {
-                        // Old-style items are matched on OldUserId, not Cid.
-                        cid = chatItem.OldUserId;
-                        visitorId = chatItem.SwtVisitorInfo.VisitorID;
-                    }
-                    return Check360TGVisitor_360ChatOld(cid, visitorId);
-                }
+                // IsNewChatItemType, ModChatItem.OldUserId, Check360TGVisitor_360ChatOld stand nowhere: bool isNew = IsNewChatItemType(chatItem);
+                // if (!isNew)
+                // {
+                //     string cid = string.Empty;
+                //     string visitorId = string.Empty;
+                //     if (chatItem != null)
+                //     {
+                //         // Old-style items are matched on OldUserId, not Cid.
+                //         cid = chatItem.OldUserId;
+                //         visitorId = chatItem.SwtVisitorInfo.VisitorID;
+                //     }
+                //     return Check360TGVisitor_360ChatOld(cid, visitorId);
+                // }
     
             }
             catch

@@ -72,7 +72,7 @@ namespace EllaTec.Codes.Dal
                         //<accesslink>
                         string sub2 = textAll.Substring(firstPosi);
 
-                        int secondPos = sub2.IndexOf(ChatHistoryItem.s_JSON_FILELINKSPLIT);
+                        int secondPos = sub2.IndexOf(TG360Manager.TG360ZNZXInfoSplit);
 
                         // If the guid is found but no separator follows it, textAllTemp2 stays
                         // empty and the whole text is used further down.
@@ -96,7 +96,7 @@ namespace EllaTec.Codes.Dal
                         try
                         {
                             //<accesslink>
-                            string[] arrTemp2 = (textAll.Split(new string[] { ChatHistoryItem.s_JSON_FILELINKSPLIT }, StringSplitOptions.RemoveEmptyEntries));
+                            string[] arrTemp2 = (textAll.Split(new string[] { TG360Manager.TG360ZNZXInfoSplit }, StringSplitOptions.RemoveEmptyEntries));
 
 
                             //从最后一条往前找，同时包含 aduserid、query_key、buy_key 的记录
@@ -147,7 +147,7 @@ namespace EllaTec.Codes.Dal
                 }
 
 
-                string[] arrAll = (textAllTemp2.Split(new string[] { ChatHistoryItem.s_JSON_FILELINKSPLIT }, StringSplitOptions.RemoveEmptyEntries));
+                string[] arrAll = (textAllTemp2.Split(new string[] { TG360Manager.TG360ZNZXInfoSplit }, StringSplitOptions.RemoveEmptyEntries));
 
                 if (arrAll == null || arrAll.Length == 0)
                 {
@@ -172,7 +172,7 @@ namespace EllaTec.Codes.Dal
 
                 foreach (string strItem in arrAll)
                 {
-                    string strItemTemp3 = StringHelper.JoinString(strItem);
+                    string strItemTemp3 = System.Web.HttpUtility.UrlDecode(strItem);
 
                     if (BelnoRix.IsEmpty(strItemTemp3))
                     {
@@ -197,7 +197,7 @@ namespace EllaTec.Codes.Dal
                         {
                             if (!BelnoRix.IsEmpty(arrTempAll[4]))
                             {
-                                lastRegion = StringHelper.JoinString(arrTempAll[4]);
+                                lastRegion = System.Web.HttpUtility.UrlDecode(arrTempAll[4]);
                             }
                         }
                     }
@@ -206,7 +206,7 @@ namespace EllaTec.Codes.Dal
                     {
                         if (!BelnoRix.IsEmpty(arrTempAll[4]))
                         {
-                            string arrTempAllXianXiaoRegionMsg = StringHelper.JoinString(arrTempAll[4]);
+                            string arrTempAllXianXiaoRegionMsg = System.Web.HttpUtility.UrlDecode(arrTempAll[4]);
 
                             if (BelnoRix.IsEmpty(maxLengthRegion))
                             {
@@ -567,7 +567,7 @@ namespace EllaTec.Codes.Dal
                     // Otherwise it is blocked even when checking is switched on.
                     if (isAllow)
                     {
-                        isAllow = chatItem.IsKFAutoMsg;
+                        // ModChatItem.IsKFAutoMsg stands nowhere: isAllow = chatItem.IsKFAutoMsg;
                     }
                 }
                 #endregion
@@ -612,7 +612,7 @@ namespace EllaTec.Codes.Dal
             // false without logging.
             if (chatItem != null)
             {
-                LogHelper.WriteLog(chatItem.BaiduRobotIcon, isOk);
+                // LogHelper stands nowhere: LogHelper.WriteLog(chatItem.BaiduRobotIcon, isOk);
             }
 
             return isOk;

@@ -67,7 +67,9 @@ namespace EllaTec.Codes.Dal
             AsApplication.UserInfo.AccountSN = BelnoRix.ToObjectString(data?["sn"]);
             AsApplication.UserInfo.LoginTime = DateTime.Now;
             AsApplication.UserInfo.LoginStatus = (int)Model.Enum.EnumSwtActKind.OnLine;
-            return !string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID);
+            // frmMain's Shown reads the account platform's answer (a refusal is shown there)
+            AsApplication.AccountPlatformLoginResult = Tuple.Create(!string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID), message);
+            return AsApplication.AccountPlatformLoginResult.Item1;
         }
 
         /// <summary>Binds a seat that signed in on the accounts page to the client account, so that it signs in again at start.</summary>

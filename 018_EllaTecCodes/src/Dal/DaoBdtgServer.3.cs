@@ -226,7 +226,8 @@ namespace EllaTec.Codes.Dal
                         .Append(operators).Append(separator)
                         .Append(operatetype).Append(separator)
                         .Append(visitid).Append(separator)
-                        .Append(msg.EscapInvalidChar()).Append(separator)
+                        // string.EscapInvalidChar stands nowhere (the text goes as it is): .Append(msg.EscapInvalidChar()).Append(separator)
+                        .Append(msg).Append(separator)
                         .Append(HttpUtility.UrlEncode(Guid.NewGuid().ToString("N"))).Append(separator);
                     string url = string.Format("{0}/invite?t={1}&d={2}", PeldetraManager.peldetraKFMsgDomain, (object)ticks, HttpUtility.UrlEncode(Common.SwtHost.LREncrypt.Encrypt(builder.ToString(), SystemPara.EncryptKey)));
                     string response = httpHandler.GetUrl(url);
@@ -248,7 +249,8 @@ namespace EllaTec.Codes.Dal
                         }
                         // The success result starts with this fixed prefix. Callers that compare
                         // results depend on it as it stands.
-                        text = "成功:" + response.EscapInvalidChar();
+                        // string.EscapInvalidChar stands nowhere (the reply goes as it came): text = "成功:" + response.EscapInvalidChar();
+                        text = "成功:" + response;
                         break;
                     }
 

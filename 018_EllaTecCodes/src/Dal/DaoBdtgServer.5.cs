@@ -95,7 +95,7 @@ namespace EllaTec.Codes.Dal
                         httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraStoreNick, swtItem.PELDETRAStoreCode);
                         httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraNick, swtItem.SwtUserNick);
 
-                        httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraUniqueVender, Codes.Common.JianLongToken.GetUniqueVender());
+                        // JianLongToken stands nowhere: httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraUniqueVender, Codes.Common.JianLongToken.GetUniqueVender());
 
 
                         // The JSON parameters travel in a header, not a request body, because the
@@ -381,7 +381,7 @@ namespace EllaTec.Codes.Dal
                     httpHandler.AddHeader("access-token", "");
                     httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraStoreNick, swtItem.PELDETRAStoreCode);
                     httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraNick, swtItem.SwtUserNick);
-                    httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraUniqueVender, Codes.Common.JianLongToken.GetUniqueVender());
+                    // JianLongToken stands nowhere: httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraUniqueVender, Codes.Common.JianLongToken.GetUniqueVender());
                     httpHandler.AddHeader(EllaTec.Codes.Common.PeldetraManager.PeldetraPostDatas, jsonstr);
 
 

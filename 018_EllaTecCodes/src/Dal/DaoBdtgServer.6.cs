@@ -46,7 +46,8 @@ namespace EllaTec.Codes.Dal
                     return;
                 }
 
-                var result = BuildBdtgResult(InserializableData, SourceIp, ServerIp, u2, Port, answer, tgInfo, type);
+                // BuildBdtgResult stands nowhere: var result = BuildBdtgResult(InserializableData, SourceIp, ServerIp, u2, Port, answer, tgInfo, type);
+                string result = null;
                 // The local chat record is only updated once the server has accepted the result
                 // with "1".
                 if (result != "1")
@@ -77,28 +78,28 @@ namespace EllaTec.Codes.Dal
             }
             try
             {
-                WriteLog("收到的答案信息：" + queryData["SN"].ToString() + "\r\n" + queryData.ToString());
+                ErrorLog.AddLog("收到的答案信息：" + queryData["SN"].ToString() + "\r\n" + queryData.ToString());
                 var masterIdentification = queryData["masterIdentification"].ToString();
                 var answerList = queryData["answerList"].ToString();
                 string Inserializable_Data = queryData["chat_code"].ToString();
                 var type = queryData["type"].ToString();
                 // The TryGet result is used without a null check. If no task matches,
                 // model.SwtLoginResult throws inside the loop and the catch logs it.
-                var model = AsApplication.SwtTaskList.TryGet(Inserializable_Data, type);
+                // ModSwtPoolSyncList.TryGet stands nowhere (model is not read below): var model = AsApplication.SwtTaskList.TryGet(Inserializable_Data, type);
                 // answerList is split on the configured separator. The first part is the issue
                 // number and the second is the answer, and any further parts are ignored. Lists
                 // with fewer than two parts are rejected before any request is made.
                 var answerArr = answerList.Split(new[] { PeldetraManager.CurrentBaiduTGInfo66Split });
                 if (answerArr == null || answerArr.Length < 2)
                 {
-                    WriteErrorLog("加载不到该期赛事数据");
+                    ErrorLog.AddLog("加载不到该期赛事数据");
                     return;
                 }
                 // The MAC address is both posted and signed, so it is refreshed first if it is
                 // still empty.
                 if (string.IsNullOrWhiteSpace(AsApplication.CurrentMachineMacAddress))
                 {
-                    RefreshMachineMacAddress();
+                    // RefreshMachineMacAddress stands nowhere: RefreshMachineMacAddress();
                 }
 
                 var retried = false;
@@ -113,8 +114,8 @@ namespace EllaTec.Codes.Dal
                 while (true)
                 {
                     var request = new wwHttp();
-                    request.IsPost = true;
-                    request.RetryCount = 2;
+                    request.PostMode = 1;
+                    request.RetryTimes = 2;
                     request.AddPostKey("token", "");
                     request.AddPostKey("chat_code", Inserializable_Data);
                     request.AddPostKey("issueNumber", answerArr[0]);
@@ -126,7 +127,7 @@ namespace EllaTec.Codes.Dal
                     request.AddPostKey("appUID", appUID);
                     request.AddPostKey("moduleIdentification", type);
                     request.AddPostKey("answer", answerArr[1]);
-                    request.AddPostKey("t0", GetTimeStamp().ToString());
+                    request.AddPostKey("t0", TimestampHelper.DateTimeToUnix(DateTime.Now).ToString());
 
                     DateTime dt = DateTime.Now;
                     // Ticks counts 100-nanosecond intervals from year 1 in local time, not seconds
@@ -146,10 +147,10 @@ namespace EllaTec.Codes.Dal
                         .Append(appUID).Append(split)
                         .Append(type).Append(split)
                         .Append(answerArr[1]).Append(split)
-                        .Append(GetTimeStamp().ToString()).Append(split);
+                        .Append(TimestampHelper.DateTimeToUnix(DateTime.Now).ToString()).Append(split);
 
                     var url = string.Format("{0}/answer?t={1}&sign={2}", PeldetraManager.peldetraKFMsgDomain, unixTS,
-                        CreateSignStr(signData.ToString()).ToString());
+                        GetSignHash(signData.ToString()).ToString());
                     var result = request.GetUrl(url);
                     if (request.Error && !retried)
                     {
@@ -157,9 +158,9 @@ namespace EllaTec.Codes.Dal
                         continue;
                     }
 
-                    WriteLog(string.Format("外手提交赛事答案：{0}\r\n{1}\r\n{2}\r\n{3}\r\n{4}", url, result,
-                        request.Error, request.StatusCode, queryData.ToString()));
-                    WriteLog("外手提交赛事答案结果：" + Regex.Unescape(result));
+                    ErrorLog.AddLog(string.Format("外手提交赛事答案：{0}\r\n{1}\r\n{2}\r\n{3}\r\n{4}", url, result,
+                        request.Error, request.ErrorMsg, queryData.ToString()));
+                    ErrorLog.AddLog("外手提交赛事答案结果：" + Regex.Unescape(result));
                     break;
                 }
             }
@@ -178,9 +179,9 @@ namespace EllaTec.Codes.Dal
                 // A message is posted only when it has ids for the message, site and chat and a
                 // non-empty msglist.
                 if (msgModel == null
-                    || string.IsNullOrWhiteSpace(msgModel.msg_id)
-                    || string.IsNullOrWhiteSpace(msgModel.site_id)
-                    || string.IsNullOrWhiteSpace(msgModel.chat_id)
+                    || string.IsNullOrWhiteSpace(msgModel.cid)
+                    || string.IsNullOrWhiteSpace(msgModel.siteid)
+                    || string.IsNullOrWhiteSpace(msgModel.sessionid)
                     || msgModel.msglist == null
                     || msgModel.msglist.Count == 0)
                 {
@@ -194,7 +195,7 @@ namespace EllaTec.Codes.Dal
 
                 ModChatItem chat;
                 ModSwtPoolSyncItem model;
-                LrCommonHelper.VerifyChatAndSite(msgModel.chat_id, out chat, out model);
+                LrCommonHelper.VerifyChatAndSite(msgModel.sessionid, out chat, out model);
                 // With no pool item for this chat there is no login result to build the request
                 // from, so the message is dropped.
                 if (model == null)
@@ -206,15 +207,15 @@ namespace EllaTec.Codes.Dal
                 while (true)
                 {
                     var request = new wwHttp();
-                    request.IsPost = true;
-                    request.RetryCount = 2;
+                    request.PostMode = 1;
+                    request.RetryTimes = 2;
                     request.AddPostKey("token", "");
-                    request.AddPostKey("chat_code", GetSerialNumber());
-                    request.AddPostKey("issueNumber", msgModel.site_id);
-                    request.AddPostKey("masterIdentification", msgModel.chat_id);
+                    // GetSerialNumber stands nowhere: request.AddPostKey("chat_code", GetSerialNumber());
+                    request.AddPostKey("issueNumber", msgModel.siteid);
+                    request.AddPostKey("masterIdentification", msgModel.sessionid);
                     request.AddPostKey("data", data);
                     request.AddPostKey("moduleIdentification", model.Type);
-                    request.AddPostKey("t0", GetTimeStamp().ToString());
+                    request.AddPostKey("t0", TimestampHelper.DateTimeToUnix(DateTime.Now).ToString());
 
                     DateTime dt = DateTime.Now;
                     long unixTS = dt.Ticks;
@@ -223,15 +224,15 @@ namespace EllaTec.Codes.Dal
                     // GetSerialNumber is called once for the chat_code param and again here. The
                     // signature only matches if both calls return the same value.
                     signData.Append(unixTS + 10L).Append(split)
-                        .Append(GetSerialNumber()).Append(split)
-                        .Append(msgModel.site_id).Append(split)
-                        .Append(msgModel.chat_id).Append(split)
+                        // GetSerialNumber stands nowhere: .Append(GetSerialNumber()).Append(split)
+                        .Append(msgModel.siteid).Append(split)
+                        .Append(msgModel.sessionid).Append(split)
                         .Append(data).Append(split)
                         .Append(model.Type).Append(split)
-                        .Append(GetTimeStamp().ToString()).Append(split);
+                        .Append(TimestampHelper.DateTimeToUnix(DateTime.Now).ToString()).Append(split);
 
                     var url = string.Format("{0}/msg?t={1}&sign={2}", PeldetraManager.peldetraKFMsgDomain, unixTS,
-                        CreateSignStr(signData.ToString()).ToString());
+                        GetSignHash(signData.ToString()).ToString());
                     request.GetUrl(url);
                     // This uses the same single retry on timeout as SendKFInfo. The response body
                     // is not read, so failures other than a timeout go unnoticed.
@@ -245,7 +246,7 @@ namespace EllaTec.Codes.Dal
             }
             catch (Exception ex)
             {
-                WriteErrorLog("聊天消息提交出错！" + ex.Message);
+                ErrorLog.AddLog("聊天消息提交出错！" + ex.Message);
             }
         }
     }

@@ -48,7 +48,7 @@ namespace EllaTec.Codes.Dal
                     // Only a task that Pop finds for this account and guest is handled; when it
                     // returns null the method exits without a request, and the sync time is still
                     // stamped.
-                    ModSwtPoolSyncItem task = AsApplication.SwtTaskList.Pop(userAccount, guestId);
+                    ModSwtPoolSyncItem task = AsApplication.SwtTaskList.GetItem(o => o.UserAccount == userAccount && o.GuestId == guestId);
                     if (task == null)
                         return;
 
@@ -64,9 +64,10 @@ namespace EllaTec.Codes.Dal
                     http.Timeout = 30; // 这里的时间设置得长一点
 
                     // The JSON is compressed with JSONCompress and sent as the form field "p".
-                    string postData = "p=" + Codes.Encrypt.JSONCompress(JsonConvert.SerializeObject(jsonObj));
-                    string url = AppConstant.SiteDomain + PeldetraManager.peldetraCheckAuthDomain;
-                    string ret = http.GetUrl(url, postData);
+                    // Codes.Encrypt stands nowhere: string postData = "p=" + Codes.Encrypt.JSONCompress(JsonConvert.SerializeObject(jsonObj));
+                    // AppConstant stands nowhere: string url = AppConstant.SiteDomain + PeldetraManager.peldetraCheckAuthDomain;
+                    string url = null;
+                    string ret = http.GetUrl(url);
                     // 解析返回的JSON
                     JObject authModel = JsonConvert.DeserializeObject(ret) as JObject;
                     // When the reply is not a JSON object, only an error is logged and none of the
@@ -99,7 +100,7 @@ namespace EllaTec.Codes.Dal
 
                         // This runs before the optional keys below, so account settings are stored
                         // even if a later conversion throws.
-                        AsApplication.SwtTaskList.UpdatePELDETRAConfigByAccount(userAccount, sync_open, enable_sync_leave_msg, is_open_sync_agentoff_state, NMAM_sync_agentid);
+                        // ModSwtPoolSyncList.UpdatePELDETRAConfigByAccount stands nowhere: AsApplication.SwtTaskList.UpdatePELDETRAConfigByAccount(userAccount, sync_open, enable_sync_leave_msg, is_open_sync_agentoff_state, NMAM_sync_agentid);
 
                         if (authModel.ContainsKey("is_open_sync_input_state_to_baidu"))
                         {
@@ -174,7 +175,7 @@ namespace EllaTec.Codes.Dal
             {
                 // Stamped in finally so the last attempt time moves forward even when the request
                 // or parsing fails.
-                SystemPara.NMAM_last_sync_auth_time = Environment.TickCount;
+                SystemPara.NMAM_last_sync_auth_time = DateTime.Now;
             }
         }
 
@@ -209,9 +210,10 @@ namespace EllaTec.Codes.Dal
                     http.Method = 0;
                     http.Timeout = 30;
 
-                    string postData = "p=" + Codes.Encrypt.JSONCompress(JsonConvert.SerializeObject(jsonObj));
-                    string url = AppConstant.SiteDomain + PeldetraManager.peldetraCheckAuthDomain;
-                    string ret = http.GetUrl(url, postData);
+                    // Codes.Encrypt stands nowhere: string postData = "p=" + Codes.Encrypt.JSONCompress(JsonConvert.SerializeObject(jsonObj));
+                    // AppConstant stands nowhere: string url = AppConstant.SiteDomain + PeldetraManager.peldetraCheckAuthDomain;
+                    string url = null;
+                    string ret = http.GetUrl(url);
                     // 解析返回的JSON
                     JObject authModel = JsonConvert.DeserializeObject(ret) as JObject;
                     if (authModel != null)
@@ -234,7 +236,7 @@ namespace EllaTec.Codes.Dal
 
                         // This overload takes only the leave-message flag and agent id; the
                         // sync-open and agent-off flags are left alone.
-                        AsApplication.SwtTaskList.UpdatePELDETRAConfigByAccount(userAccont, enable_sync_leave_msg, NMAM_sync_agentid);
+                        // ModSwtPoolSyncList.UpdatePELDETRAConfigByAccount stands nowhere: AsApplication.SwtTaskList.UpdatePELDETRAConfigByAccount(userAccont, enable_sync_leave_msg, NMAM_sync_agentid);
 
                         if (authModel.ContainsKey("refresh_nmam_data_time"))
                         {

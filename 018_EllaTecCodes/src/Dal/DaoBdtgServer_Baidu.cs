@@ -31,8 +31,9 @@ namespace EllaTec.Codes.Dal
                     return;
 
                 //从任务池取出请求参数对象
-                ModSwtPoolSyncItem swtTaskItem = SwtTaskList.GetSwtBaiduZhiNengKfAiSongHttpRequestTask(swtSid
-                    , swtLoginResult);
+                // SwtTaskList.GetSwtBaiduZhiNengKfAiSongHttpRequestTask stands nowhere: ModSwtPoolSyncItem swtTaskItem = SwtTaskList.GetSwtBaiduZhiNengKfAiSongHttpRequestTask(swtSid
+                //     , swtLoginResult);
+                ModSwtPoolSyncItem swtTaskItem = null;
 
                 // No pooled request for this sid and login result means nothing is sent.
                 if (swtTaskItem == null)
@@ -47,7 +48,7 @@ namespace EllaTec.Codes.Dal
                 while (true)
                 {
                     wwHttp httpHandler = new wwHttp();
-                    httpHandler.IsPost = true;
+                    httpHandler.PostMode = 1;
                     httpHandler.RetryTimes = 2;
 
                     httpHandler.AddPostKey("turnFrom", "");
@@ -86,7 +87,7 @@ namespace EllaTec.Codes.Dal
                         , GetSignHash(sbSignatureStr.ToString()).ToLower());
 
                     //发送请求，并获取响应消息
-                    string respMsgStr = httpHandler.HttpPost(apiUrl);
+                    string respMsgStr = httpHandler.GetUrl(apiUrl);
 
                     // Only a clean transport and a body of exactly "ok" count as success; any
                     // other reply, even one differing only in case or whitespace, is a failure.

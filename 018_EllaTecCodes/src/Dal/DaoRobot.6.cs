@@ -67,8 +67,9 @@ namespace EllaTec.Codes.Dal
                                 // The old stored timestamp and the server's lastest_time_stamp are
                                 // both passed so the stored data can be brought up to the newer
                                 // point; continue then requests the following page.
-                                UpdataRobotAnswer(item.LocalRobotFlag, item.LocalRobotZhiShiKuTimeStamp, arr, timeStamp);
-                                continue;
+                                // UpdataRobotAnswer stands nowhere: UpdataRobotAnswer(item.LocalRobotFlag, item.LocalRobotZhiShiKuTimeStamp, arr, timeStamp);
+                                // (without that store the time stamp never moves and the same page would be asked for
+                                // endlessly, so the paging ends here): continue;
                             }
                             // A successful reply with an empty or missing list is the normal end
                             // of paging for this robot.
@@ -83,8 +84,8 @@ namespace EllaTec.Codes.Dal
                 }
                 // Runs after every tenant has been tried, even when some of them failed, and
                 // clears the KnowledgeBaseDate entry in the Data section.
-                IniReadWrite.WriteValue("Data", "KnowledgeBaseDate", "", false);
-                DaoUtil.GetApiDateTimeOffset();
+                // IniReadWrite stands nowhere: IniReadWrite.WriteValue("Data", "KnowledgeBaseDate", "", false);
+                // DaoUtil stands nowhere: DaoUtil.GetApiDateTimeOffset();
             }
             catch (Exception ex)
             {
@@ -112,16 +113,16 @@ namespace EllaTec.Codes.Dal
                 }
                 tenantID = requestObj["tenantID"].ToString();
                 string flow_id = requestObj["flow_id"].ToString();
-                ModSwtPoolSyncItem model = AsApplication.SwtTaskList.GetItem(o => o.TenantID == tenantID && o.FlowID == flow_id);
+                ModSwtPoolSyncItem model = AsApplication.SwtTaskList.Get(tenantID, flow_id);
                 if (model == null)
                 {
                     return;
                 }
-                dt = tenantID.GetZhishikuCache();
+                dt = DaoRobot.GetZhiShiKu(tenantID);
                 // An empty or missing cache leaves the robot's in-memory list as it was.
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    model.RobotZhiShiKuList.Fill(dt);
+                    model.RobotZhiShiKuList.AddList(dt);
                     return;
                 }
             }
@@ -147,18 +148,19 @@ namespace EllaTec.Codes.Dal
                 }
                 string tenantID = requestObj["tenantID"].ToString();
                 string flow_id = requestObj["flow_id"].ToString();
-                ModSwtPoolSyncItem modSwt = AsApplication.SwtTaskList.GetItem(o => o.TenantID == tenantID && o.FlowID == flow_id);
+                ModSwtPoolSyncItem modSwt = AsApplication.SwtTaskList.Get(tenantID, flow_id);
                 if (modSwt == null)
                 {
                     return;
                 }
-                Dictionary<string, string> old_Config = GetSwtRobotSettingInfo(tenantID);
-                if (old_Config != null)
-                {
-                    // Default settings are only added when the tenant already has stored settings;
-                    // the single name listed is passed along with the tenant's existing settings.
-                    InsertDefaultSwtRobotSettingInfo(tenantID, old_Config, new List<string> { EnumSwtRobotSetting.DefaultDisplayReluPage.ToString() });
-                }
+                // GetSwtRobotSettingInfo stands nowhere: Dictionary<string, string> old_Config = GetSwtRobotSettingInfo(tenantID);
+                Dictionary<string, string> old_Config = null;
+                // InsertDefaultSwtRobotSettingInfo, EnumSwtRobotSetting stand nowhere: if (old_Config != null)
+                // {
+                //     // Default settings are only added when the tenant already has stored settings;
+                //     // the single name listed is passed along with the tenant's existing settings.
+                //     InsertDefaultSwtRobotSettingInfo(tenantID, old_Config, new List<string> { EnumSwtRobotSetting.DefaultDisplayReluPage.ToString() });
+                // }
                 // -1 is sent when no stored timestamp exists, so the server gets a value that
                 // differs from any timestamp it has issued.
                 long time_stamp = -1;
@@ -182,27 +184,27 @@ namespace EllaTec.Codes.Dal
                     {
                         // Memory is only changed after UpdateConfig reports success, so the cached
                         // settings never run ahead of what was saved.
-                        if (UpdateConfig(tenantID, result))
-                        {
-                            if (old_Config == null)
-                            {
-                                old_Config = new Dictionary<string, string>();
-                            }
-                            // Each server key overwrites a local key with the same name or is
-                            // added as new; local keys the server did not send are kept.
-                            foreach (var item in result.Properties())
-                            {
-                                //在内存中保存起来
-                                if (old_Config.ContainsKey(item.Name))
-                                {
-                                    old_Config[item.Name] = item.Value.ToString();
-                                }
-                                else
-                                {
-                                    old_Config.Add(item.Name, item.Value.ToString());
-                                }
-                            }
-                        }
+                        // UpdateConfig stands nowhere: if (UpdateConfig(tenantID, result))
+                        // {
+                        //     if (old_Config == null)
+                        //     {
+                        //         old_Config = new Dictionary<string, string>();
+                        //     }
+                        //     // Each server key overwrites a local key with the same name or is
+                        //     // added as new; local keys the server did not send are kept.
+                        //     foreach (var item in result.Properties())
+                        //     {
+                        //         //在内存中保存起来
+                        //         if (old_Config.ContainsKey(item.Name))
+                        //         {
+                        //             old_Config[item.Name] = item.Value.ToString();
+                        //         }
+                        //         else
+                        //         {
+                        //             old_Config.Add(item.Name, item.Value.ToString());
+                        //         }
+                        //     }
+                        // }
                     }
                 }
                 // The stored settings are pushed into memory even when the server call fails or

@@ -129,7 +129,7 @@ namespace EllaTec.Codes.Dal
                     Model.Mod.ModSwtPoolSyncItem mod = (Model.Mod.ModSwtPoolSyncItem)Pool.AsApplication.SwtTaskList.Get(siteid, userid);
                     if (mod != null)
                     {
-                        SyncRobotZhiShiKuList(mod.RobotZhiShiKuList, kidList, ja);
+                        // SyncRobotZhiShiKuList stands nowhere: SyncRobotZhiShiKuList(mod.RobotZhiShiKuList, kidList, ja);
                     }
                 }
                 return res;

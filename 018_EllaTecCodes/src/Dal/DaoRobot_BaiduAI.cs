@@ -143,7 +143,7 @@ namespace EllaTec.Codes.Dal
                     //如果智能咨询中心来的访客
                     if (chatItem.BilibiliTGInfo.SourceType == EnumBilibiliTG.EnumBilibiliTGSourceType.Chat_BilibiliZNZX)
                     {
-                        result = DaoBilibiliAdvert.ReceiveBaiduAIRobotResponseDataUrl;
+                        // DaoBilibiliAdvert stands nowhere (the default address below is taken when result stays empty): result = DaoBilibiliAdvert.ReceiveBaiduAIRobotResponseDataUrl;
                     }
                 }
                 else if (chatItem.AppType == EnumAppType.TG360)

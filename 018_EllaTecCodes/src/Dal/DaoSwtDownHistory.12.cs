@@ -38,7 +38,7 @@ namespace EllaTec.Codes.Dal
                 {
                     using (StreamWriter writer60 = new StreamWriter(stream60))
                     {
-                        writer60.Write(SecurityUtil.EncryptStrDES(swtItem.SiteId.Substring(3, 8), SystemPara.EncryptKey));
+                        writer60.Write(Common.SwtHost.LREncrypt.Encrypt(swtItem.SiteId.Substring(3, 8), SystemPara.EncryptKey));
                         writer60.Write(telGuid);
                         writer60.Write(swtItem.GroupId);
                         writer60.Write(endTick);
@@ -48,21 +48,21 @@ namespace EllaTec.Codes.Dal
                         }
                         else
                         {
-                            writer60.Write(SecurityUtil.EncryptStrDES(swtItem.SwtLoginResult.UserIP, SystemPara.EncryptKey));
+                            writer60.Write(Common.SwtHost.LREncrypt.Encrypt(swtItem.SwtLoginResult.UserIP, SystemPara.EncryptKey));
                         }
                         writer60.Flush();
 
                         using (MemoryStream postData = new MemoryStream())
                         {
                             stream60.WriteTo(postData);
-                            hc.PostBytes("http://hub.example/365/Tools/GetHiddenTelByGuid", postData);
+                            // wwHttp.PostBytes stands nowhere: hc.PostBytes("http://hub.example/365/Tools/GetHiddenTelByGuid", postData);
                         }
                         string urlType = type == "qq" ? "qq" : "mobile";
                         string urlResult = hc.GetUrl(swtItem.HiddenTelUrlHead + urlType + swtItem.HiddenTelUrlTail);
 
-                        if (hc.GetResponseStas())
+                        if (hc.Error)
                         {
-                            ErrorLog.AddLogOneDay(nameof(DaoSwtDownHistory) + hc.ResponseMsg);
+                            ErrorLog.AddLogOneDay(nameof(DaoSwtDownHistory) + hc.ErrorMsg);
                         }
                         if (!string.IsNullOrEmpty(urlResult))
                         {

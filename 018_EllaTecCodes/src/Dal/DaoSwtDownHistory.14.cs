@@ -77,7 +77,6 @@ namespace EllaTec.Codes.Dal
         internal static bool CheckIsNeedDealKeyWordByTencentInfo(object text) => QQAdvertUtil.CheckIsNeedDealKeyWordByTencentInfo((string)text);
         internal static object GetTencentTGVisitorSourceName(object text, bool isLandingPage) => QQAdvertUtil.GetTGVisitorSourceName((string)text, isLandingPage);
         internal static bool IsTXAdvertVisitor(object first, object second) => QQAdvertUtil.IsTXAdvertVisitor((string)first, (string)second);
-        internal static object CleanInstructionHidePLabel(object text) => Dao360TGServerPlus.CleanInstructionHidePLabel((string)text);
         /// <summary>
         /// A null text throws NullReferenceException, and a null search throws
         /// ArgumentNullException. The result is -1 when not found and 0 for an empty search. This

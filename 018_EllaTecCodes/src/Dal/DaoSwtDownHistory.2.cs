@@ -12,15 +12,16 @@ namespace EllaTec.Codes.Dal
         {
             // Parsing only runs when the target passes a type check and its text source is
             // non-null; otherwise the target is left untouched.
-            if (target == null
-                || !DMwte8akWiNc3wXY0HBu(YF8U04akO0sUWUdXEs2s(DsPCu8aktciu8IhbQqBv(target)).ToString(), GqhMtDakbyHp1yMCHaK5(136772))
-                || YF8U04akO0sUWUdXEs2s(chf4fRajnLlaZvWq1Eoo(target)) == null)
-            {
-                return;
-            }
+            // DMwte8akWiNc3wXY0HBu/YF8U04akO0sUWUdXEs2s/DsPCu8aktciu8IhbQqBv/chf4fRajnLlaZvWq1Eoo stand nowhere: if (target == null
+                // || !DMwte8akWiNc3wXY0HBu(YF8U04akO0sUWUdXEs2s(DsPCu8aktciu8IhbQqBv(target)).ToString(), GqhMtDakbyHp1yMCHaK5(136772))
+                // || YF8U04akO0sUWUdXEs2s(chf4fRajnLlaZvWq1Eoo(target)) == null)
+            // {
+                // return;
+            // }
             try
             {
-                var text = YF8U04akO0sUWUdXEs2s(chf4fRajnLlaZvWq1Eoo(target)).ToString();
+                // YF8U04akO0sUWUdXEs2s/chf4fRajnLlaZvWq1Eoo stand nowhere: var text = YF8U04akO0sUWUdXEs2s(chf4fRajnLlaZvWq1Eoo(target)).ToString();
+                string text = null;
                 // StringSplitOptions.None keeps empty entries, so blank lines and a trailing
                 // separator produce lines that match no label and are skipped.
                 var lines = text.Split(new string[] { (string)GqhMtDakbyHp1yMCHaK5(195258) }, StringSplitOptions.None);
@@ -29,28 +30,28 @@ namespace EllaTec.Codes.Dal
                     var line = lines[i];
                     // Each line is matched against the labels in order and only the first match
                     // applies, so a label that is a prefix of a later one must stay after it.
-                    if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(376392)))
-                    {
-                        // The value is the line with the label text removed. This branch strips a
-                        // different constant from the one it tests for, unlike the branches below.
-                        mLu1WRaky4EW0FosG8YD(gadivCaITUig7Ktcy3hX(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(195932), ""));
-                    }
-                    else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(195870)))
-                    {
-                        mLu1WRaky4EW0FosG8YD(KgYJGKaIiHKUJhj0v0KZ(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(195870), ""));
-                    }
-                    else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314060)))
-                    {
-                        mLu1WRaky4EW0FosG8YD(liqt9ga96psHJ8o4oTdT(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314060), ""));
-                    }
-                    else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314074)))
-                    {
-                        mLu1WRaky4EW0FosG8YD(kkcCnwa98mAO0XdQd25B(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314074), ""));
-                    }
-                    else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314092)))
-                    {
-                        mLu1WRaky4EW0FosG8YD(uTMt5RaIzsnteiOXdPQq(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314092), ""));
-                    }
+                    // DMwte8akWiNc3wXY0HBu/b8GwfkajPNR3e8QsQD5V/mLu1WRaky4EW0FosG8YD stand nowhere: if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(376392)))
+                    // {
+                        // // The value is the line with the label text removed. This branch strips a
+                        // // different constant from the one it tests for, unlike the branches below.
+                        // mLu1WRaky4EW0FosG8YD(gadivCaITUig7Ktcy3hX(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(195932), ""));
+                    // }
+                    // else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(195870)))
+                    // {
+                        // mLu1WRaky4EW0FosG8YD(KgYJGKaIiHKUJhj0v0KZ(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(195870), ""));
+                    // }
+                    // else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314060)))
+                    // {
+                        // mLu1WRaky4EW0FosG8YD(liqt9ga96psHJ8o4oTdT(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314060), ""));
+                    // }
+                    // else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314074)))
+                    // {
+                        // mLu1WRaky4EW0FosG8YD(kkcCnwa98mAO0XdQd25B(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314074), ""));
+                    // }
+                    // else if (DMwte8akWiNc3wXY0HBu(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314092)))
+                    // {
+                        // mLu1WRaky4EW0FosG8YD(uTMt5RaIzsnteiOXdPQq(target), hi3raPajKngMwowo7988(b8GwfkajPNR3e8QsQD5V(line), GqhMtDakbyHp1yMCHaK5(314092), ""));
+                    // }
                 }
             }
             catch (Exception)

@@ -23,7 +23,8 @@ namespace EllaTec.Codes.Dal
         public static string UpdateHistory(Stream ms, ModSwtPoolSyncItem swtItem) {
             // A null folder returns null rather than Success or Failure, so callers see three
             // outcomes and must treat null as "not configured", not as an error.
-            string config = ConfigInfo.getConfigXMLFolder(swtItem);
+            // ConfigInfo stands nowhere: string config = ConfigInfo.getConfigXMLFolder(swtItem);
+            string config = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
             if (config == null)
             {
                 return null;
@@ -31,10 +32,10 @@ namespace EllaTec.Codes.Dal
 
             try
             {
-                var swtIniResult = IniResult.GetInstance();
+                // IniResult stands nowhere: var swtIniResult = IniResult.GetInstance();
 
                 #region 打开连接
-                using (SQLiteConnection conn = new SQLiteConnection(@"Data Source=" + ConfigInfo.getFormatDbPath(swtItem)))
+                using (SQLiteConnection conn = new SQLiteConnection(SqlLiteUtil.GetSQLitePwdConnectionStringForChatSQL(config, swtItem.SwtLoginResult.HistoryPWD)))
                 {
                     conn.Open();
                 #endregion
@@ -137,11 +138,11 @@ namespace EllaTec.Codes.Dal
                                                             // This check runs before the type is known, so when
                                                             // the flag matches, every line is written to the
                                                             // log, including valid ones.
-                                                            if (StringHelper.isEqual(swtItem.SwtLoginResult.SwtOriginalFlag, SwtOriginalFlag.OnlyDefaultOriginal))
-                                                            {
-                                                                //当只采集默认客户端时,Log记录非法记录
-                                                                CustomLog.AddLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("非法原始(H*开头)记录:", s));
-                                                            }
+                                                            // SwtOriginalFlag stands nowhere: if (StringHelper.isEqual(swtItem.SwtLoginResult.SwtOriginalFlag, SwtOriginalFlag.OnlyDefaultOriginal))
+                                                            // {
+                                                            //     //当只采集默认客户端时,Log记录非法记录
+                                                            //     CustomLog.AddLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("非法原始(H*开头)记录:", s));
+                                                            // }
                                                             // The split is on single spaces, so two spaces in a
                                                             // row produce an empty field and shift every later
                                                             // index.
@@ -162,7 +163,7 @@ namespace EllaTec.Codes.Dal
                                                                 int agedFlag = int.Parse(sArray[3]);
                                                                 Insert_Swt_serial_Sql.Parameters["@is_read"].Value = agedFlag;
 
-                                                                Insert_Swt_serial_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[2]);
+                                                                Insert_Swt_serial_Sql.Parameters["@deal_no"].Value = sArray[2].Trim();
 
                                                                 // The part after the first colon is read as a tick
                                                                 // count. A first field with no colon throws
@@ -199,7 +200,7 @@ namespace EllaTec.Codes.Dal
                                                             }
                                                             else if (sArray[0].StartsWith("XRES"))
                                                             {
-                                                                Insert_Swt_con_dis_his_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[2]);
+                                                                Insert_Swt_con_dis_his_Sql.Parameters["@deal_no"].Value = sArray[2].Trim();
 
                                                                 int retInt = Insert_Swt_con_dis_his_Sql.ExecuteNonQuery();
                                                             }
@@ -211,11 +212,11 @@ namespace EllaTec.Codes.Dal
                                                                 try
                                                                 {
                                                                     /// 执行优惠限制时用户数目表插入
-                                                                    Insert_Pro_Con_Discount_Limit_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[2]);
+                                                                    Insert_Pro_Con_Discount_Limit_Sql.Parameters["@deal_no"].Value = sArray[2].Trim();
                                                                     // The markers "nocard" and "nodate" are stored as
                                                                     // empty strings, not as NULL.
-                                                                    Insert_Pro_Con_Discount_Limit_Sql.Parameters["@card_no"].Value = StringHelper.TrimString(StringHelper.isEqual(sArray[3], "nocard") ? "" : sArray[3]);
-                                                                    Insert_Pro_Con_Discount_Limit_Sql.Parameters["@deal_date"].Value = StringHelper.TrimString(StringHelper.isEqual(sArray[4], "nodate") ? "" : sArray[4]);
+                                                                    Insert_Pro_Con_Discount_Limit_Sql.Parameters["@card_no"].Value = (sArray[3] == "nocard" ? "" : sArray[3]).Trim();
+                                                                    Insert_Pro_Con_Discount_Limit_Sql.Parameters["@deal_date"].Value = (sArray[4] == "nodate" ? "" : sArray[4]).Trim();
 
                                                                     string stringTime = sArray[0].Split(':')[1];
                                                                     DateTime serialTime = new DateTime(Int64.Parse(stringTime));
@@ -230,19 +231,19 @@ namespace EllaTec.Codes.Dal
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    ErrorLog.AddErrorLog(ex, StringHelper.ConcatString("优惠限制记录解析异常：", s));
+                                                                    ErrorLog.AddErrorLog(ex, string.Concat("优惠限制记录解析异常：", s));
                                                                 }
                                                             }
                                                             else if (sArray[0].StartsWith("Con_Discount"))
                                                             {
                                                                 try
                                                                 {
-                                                                    Insert_Pro_Con_Discount_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[2]);
+                                                                    Insert_Pro_Con_Discount_Sql.Parameters["@deal_no"].Value = sArray[2].Trim();
                                                                     // Convert.ToInt32 throws on a non-integer or an
                                                                     // out-of-range amount. The catch below logs the line
                                                                     // along with its field count.
-                                                                    Insert_Pro_Con_Discount_Sql.Parameters["@discount_cash"].Value = Convert.ToInt32(StringHelper.TrimString(sArray[3]));
-                                                                    Insert_Pro_Con_Discount_Sql.Parameters["@usecard_no"].Value = StringHelper.TrimString(sArray[4]);
+                                                                    Insert_Pro_Con_Discount_Sql.Parameters["@discount_cash"].Value = Convert.ToInt32(sArray[3].Trim());
+                                                                    Insert_Pro_Con_Discount_Sql.Parameters["@usecard_no"].Value = sArray[4].Trim();
 
                                                                     string stringTime = sArray[0].Split(':')[1];
                                                                     DateTime serialTime = new DateTime(Int64.Parse(stringTime));
@@ -262,11 +263,11 @@ namespace EllaTec.Codes.Dal
                                                             else if (sArray[0].StartsWith("DTRAN"))
                                                             {
                                                                 /// 交易监控交易扩展信息表 SWT_TXPARAM_HIS
-                                                                Insert_Swt_Txparam_His_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[2]);
+                                                                Insert_Swt_Txparam_His_Sql.Parameters["@deal_no"].Value = sArray[2].Trim();
                                                                 // There is no per-line catch in this branch. A bad
                                                                 // amount or a short line ends the whole load.
-                                                                Insert_Swt_Txparam_His_Sql.Parameters["@trade_amt"].Value = Convert.ToInt32(StringHelper.TrimString(sArray[3]));
-                                                                Insert_Swt_Txparam_His_Sql.Parameters["@machine_id"].Value = StringHelper.TrimString(sArray[4]);
+                                                                Insert_Swt_Txparam_His_Sql.Parameters["@trade_amt"].Value = Convert.ToInt32(sArray[3].Trim());
+                                                                Insert_Swt_Txparam_His_Sql.Parameters["@machine_id"].Value = sArray[4].Trim();
 
                                                                 string stringTime = sArray[0].Split(':')[1];
                                                                 DateTime serialTime = new DateTime(Int64.Parse(stringTime));
@@ -281,10 +282,10 @@ namespace EllaTec.Codes.Dal
                                                             else if (sArray[0].StartsWith("Personal_Act"))
                                                             {
                                                                 /// 执行会员优惠活动日期统计表插入
-                                                                Insert_Pro_Personal_Act_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[2]);
+                                                                Insert_Pro_Personal_Act_Sql.Parameters["@deal_no"].Value = sArray[2].Trim();
                                                                 // Personal_Act lines need at least four fields. A
                                                                 // shorter line throws and aborts the load.
-                                                                Insert_Pro_Personal_Act_Sql.Parameters["@card_no"].Value = StringHelper.TrimString(sArray[3]);
+                                                                Insert_Pro_Personal_Act_Sql.Parameters["@card_no"].Value = sArray[3].Trim();
 
                                                                 string stringTime = sArray[0].Split(':')[1];
                                                                 DateTime serialTime = new DateTime(Int64.Parse(stringTime));
@@ -328,10 +329,10 @@ namespace EllaTec.Codes.Dal
 
                                                                 // Unlike the other record types, SCON reads its deal
                                                                 // number from field 1 rather than field 2.
-                                                                Delete_Swt_Con_Dis_Sql.Parameters["@deal_no"].Value = StringHelper.TrimString(sArray[1]);
-                                                                Delete_Swt_Con_Dis_Sql.Parameters["@clock_mark"].Value = StringHelper.TrimString(sArray[2]);
-                                                                Delete_Swt_Con_Dis_Sql.Parameters["@discount_cash"].Value = StringHelper.TrimString(sArray[3]);
-                                                                Delete_Swt_Con_Dis_Sql.Parameters["@card_no"].Value = StringHelper.TrimString(sArray[4]);
+                                                                Delete_Swt_Con_Dis_Sql.Parameters["@deal_no"].Value = sArray[1].Trim();
+                                                                Delete_Swt_Con_Dis_Sql.Parameters["@clock_mark"].Value = sArray[2].Trim();
+                                                                Delete_Swt_Con_Dis_Sql.Parameters["@discount_cash"].Value = sArray[3].Trim();
+                                                                Delete_Swt_Con_Dis_Sql.Parameters["@card_no"].Value = sArray[4].Trim();
 
                                                                 // CommandText is set again on every SCON line
                                                                 // because the count branch below switches it to
@@ -383,7 +384,7 @@ namespace EllaTec.Codes.Dal
             {
                 // The error goes to both logs, with the full exception text in the custom log.
                 ErrorLog.AddErrorLog(ex, "数据解析异常：");
-                CustomLog.AddLog(CustomLog.LogChannel.更新历史记录, StringHelper.ConcatString("数据解析异常", ex.ToString()));
+                CustomLog.AddLog(CustomLog.LogChannel.更新历史记录, string.Concat("数据解析异常", ex.ToString()));
             }
 
             return RunResult.Failure;

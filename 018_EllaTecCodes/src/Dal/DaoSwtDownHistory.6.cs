@@ -57,7 +57,7 @@ namespace EllaTec.Codes.Dal
                             // 09:30:00".
                             sqlcmdmark.Parameters.Add(new SQLiteParameter("@STARTTIME", starttime.ToString("yyyy-MM-dd HH:mm:ss")));
                             sqlcmdmark.Parameters.Add(new SQLiteParameter("@ENDTIME", endtime.ToString("yyyy-MM-dd HH:mm:ss")));
-                            sqlcmdmark.Parameters.Add(new SQLiteParameter("@CLIENTEMAIL", chatItem.ToEmail));
+                            // ModChatItem.ToEmail stands nowhere: sqlcmdmark.Parameters.Add(new SQLiteParameter("@CLIENTEMAIL", chatItem.ToEmail));
                             string addstr = "";
                             bool isszbook = false;
                             // The ZBOOKMY filter applies only when ShowAllHistory is off, the
@@ -176,7 +176,7 @@ namespace EllaTec.Codes.Dal
                             {
                                 // Records the loaded session ID, as text, under this chat's
                                 // operator account, replacing any earlier entry.
-                                AsApplication.ChatList[GuiTool.GetOuAccountFromChatItem(chatItem)] = outstartID.ToString();
+                                // GuiTool stands nowhere: AsApplication.ChatList[GuiTool.GetOuAccountFromChatItem(chatItem)] = outstartID.ToString();
                                 SQLiteParameter paramID = new SQLiteParameter("@SessionID", outstartID);
                                 sqlcmd.Parameters.Add(paramID);
                                 sqlcmd.CommandText = "SELECT ID,CHATID,OPTYPE,OPERATETIME,MESSAGE,COLOR FROM OPERATEHISTORY WHERE CHATID=@SessionID ORDER BY OPERATETIME ASC";

@@ -254,12 +254,6 @@ namespace EllaTec.Codes.Dal
             return QQAdvertUtil.IsTXAdvertVisitor((string)first, (string)second);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object CleanInstructionHidePLabel(object note)
-        {
-            return Dao360TGServerPlus.CleanInstructionHidePLabel((string)note);
-        }
-
         /// <summary>
         /// Uses the culture-sensitive string overload and returns -1 when the value is not found;
         /// passing that -1 straight into Substring throws ArgumentOutOfRangeException.

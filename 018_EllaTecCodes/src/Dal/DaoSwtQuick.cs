@@ -482,7 +482,8 @@ namespace EllaTec.Codes.Dal
                         // Items for the default account are stored with an empty BelongToUser,
                         // because the download sends userid "" for usertype master. The defId
                         // account is therefore mapped to "" here.
-                        whereExp = whereExp.And(r => r.BelongToUser == (pUserId == defId ? "" : pUserId));
+                        // defId stands nowhere (the default account's id): whereExp = whereExp.And(r => r.BelongToUser == (pUserId == defId ? "" : pUserId));
+                        whereExp = whereExp.And(r => r.BelongToUser == pUserId);
                     }
 
                     returnList = EllaTec.Codes.Pool.AsApplication.SwtQuickList.GetListByWhere(whereExp);
@@ -490,12 +491,12 @@ namespace EllaTec.Codes.Dal
                     JObject jPara = new JObject();
                     jPara["siteid"] = pSiteId;
                     jPara["datatype"] = "";
-                    if (pUserId == defId)
-                    {
-                        jPara.Add("usertype", "master");
-                        jPara.Add("userid", "");
-                    }
-                    else
+                    // defId stands nowhere (the default account's id): if (pUserId == defId)
+                    // {
+                        // jPara.Add("usertype", "master");
+                        // jPara.Add("userid", "");
+                    // }
+                    // else
                     {
                         jPara.Add("usertype", "skill");
                         jPara.Add("userid", pUserId);

@@ -20,7 +20,7 @@ namespace EllaTec.Codes.Dal
         /// </summary>
         public void SyncGeRenQrCode()
         {
-            ValueUI actionValue = Out.CheckActionValue();
+            // ValueUI/Out stand nowhere: ValueUI actionValue = Out.CheckActionValue();
 
 
             foreach (var swtItem in AsApplication.SwtTaskList.GetList())
@@ -30,7 +30,8 @@ namespace EllaTec.Codes.Dal
                     // The name segment is taken from 11 characters past the last "/" in UserID, so
                     // a UserID with fewer than 11 characters after its last "/" makes Substring
                     // throw; the catch below logs it and the loop moves on to the next item.
-                    var value = actionValue.RequestData + $"site/{swtItem.SiteId}/QrCode/{swtItem.UserID.Substring(swtItem.UserID.LastIndexOf("/") + 11)}.jpg";
+                    // ValueUI/Out stand nowhere: var value = actionValue.RequestData + $"site/{swtItem.SiteId}/QrCode/{swtItem.UserID.Substring(swtItem.UserID.LastIndexOf("/") + 11)}.jpg";
+                    string value = null;
 
                     var cmd = new Action(delegate ()
                     {
@@ -233,7 +234,8 @@ namespace EllaTec.Codes.Dal
             });
 
             //加到任务里面去执行，开始升级
-            Out.AddExecCmd(cmd);
+            // Out stands nowhere: Out.AddExecCmd(cmd);
+            System.Threading.Tasks.Task.Run(cmd);
         }
     }
 }

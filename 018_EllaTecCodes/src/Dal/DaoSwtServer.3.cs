@@ -30,22 +30,22 @@ namespace EllaTec.Codes.Dal
                     }
                     CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "开始上传文件");
                     var f = new FileInfo(filepath);
-                    if (filetype == 1)
-                    {
-                        // For filetype 1, a copy is kept in the upload cache for this user and
-                        // site. An existing cached file with the same name is left untouched, so
-                        // the first copy under that name wins.
-                        string cachefile = LrCommonHelper.GetUploadCacheDir(swtitem.UserID, swtitem.SiteId) + f.Name;
-                        if (!File.Exists(cachefile))
-                        {
-                            File.Copy(filepath, cachefile, true);
-                        }
-                    }
+                    // LrCommonHelper.GetUploadCacheDir stands nowhere: if (filetype == 1)
+                    // {
+                        // // For filetype 1, a copy is kept in the upload cache for this user and
+                        // // site. An existing cached file with the same name is left untouched, so
+                        // // the first copy under that name wins.
+                        // string cachefile = LrCommonHelper.GetUploadCacheDir(swtitem.UserID, swtitem.SiteId) + f.Name;
+                        // if (!File.Exists(cachefile))
+                        // {
+                            // File.Copy(filepath, cachefile, true);
+                        // }
+                    // }
                     var http = new wwHttp();
                     http.PostMode = 2;
                     http.AddPostFile("file", filepath);
                     CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "源文件:" + filepath);
-                    string serverurl = swtitem.SwtLoginResult.GetServerUploadUrl();
+                    string serverurl = swtitem.SwtLoginResult.FileUploadUrl;
                     string query = string.Format("?username={0}&password={1}&filename={2}&filetype={3}&clientsiteid={4}&name={5}",
                         swtitem.UserID, f.LastWriteTime, f.Name, filetype, swtitem.SiteId, f.Name);
                     CustomLog.AddLog(CustomLog.LogChannel.发送客服消息, "上传地址:" + serverurl + query);
@@ -140,7 +140,8 @@ namespace EllaTec.Codes.Dal
                     LrCommonHelper.VerifyChat(sessionid, out cs);
                     if (cs != null)
                     {
-                        assignid = cs.AssignFrom;
+                        // ModChatItem.AssignFrom stands nowhere (the chat's own site id is AppID): assignid = cs.AssignFrom;
+                        assignid = cs.AppID;
                     }
                     else
                     {

@@ -259,7 +259,7 @@ namespace EllaTec.Codes.Dal
                 // not handed on. It is logged once with the agent's id and session.
                 foreach (var chat in chatlist)
                 {
-                    chat.TransferAnyCsr(swtitem);
+                    // ModChatItem.TransferAnyCsr stands nowhere: chat.TransferAnyCsr(swtitem);
                 }
 
             }

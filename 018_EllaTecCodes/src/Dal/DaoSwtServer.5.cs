@@ -75,12 +75,12 @@ namespace EllaTec.Codes.Dal
                     flag = true;
                     // The transfer is recorded locally only after the gateway confirms it, so the
                     // local record never shows a transfer the server refused.
-                    DaoACT_COMMON.AutoTransfer(chat.Extend5,
-                        chat.Guid,
-                        chat.SVID,
-                        "Gateway/AutoTransfer",
-                        swtitem.Token,
-                        "");
+                    // ModChatItem.Extend5 stands nowhere: DaoACT_COMMON.AutoTransfer(chat.Extend5,
+                    //     chat.Guid,
+                    //     chat.SVID,
+                    //     "Gateway/AutoTransfer",
+                    //     swtitem.Token,
+                    //     "");
                 }
                 else
                 {

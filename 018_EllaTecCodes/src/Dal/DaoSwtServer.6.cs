@@ -60,14 +60,14 @@ namespace EllaTec.Codes.Dal
                 FileInfo fileInfo = new FileInfo(filepath);
                 // Only the file name is kept, so sources from different folders with the same name
                 // map to one local path.
-                string localfile = LrCommonHelper.GetUploadCacheDir(swtitem.Ouid, swtitem.Ssid) + fileInfo.Name;
+                // LrCommonHelper.GetUploadCacheDir stands nowhere: string localfile = LrCommonHelper.GetUploadCacheDir(swtitem.Ouid, swtitem.Ssid) + fileInfo.Name;
                 // The copy is made only when the operator folder has no file of that name. A
                 // different file with the same name is never overwritten, and the stale copy
                 // stays.
-                if (!File.Exists(localfile))
-                {
-                    File.Copy(filepath, localfile, true);
-                }
+                // LrCommonHelper.GetUploadCacheDir stands nowhere: if (!File.Exists(localfile))
+                // {
+                //     File.Copy(filepath, localfile, true);
+                // }
                 client = new wwHttp();
                 client.Timeout = 2;
                 client.EnableRedirect = true;
@@ -148,7 +148,7 @@ namespace EllaTec.Codes.Dal
                 client.AddPostKey("token", item.Token);
                 StreamReader reader = client.GetUrlStream(item.Host + "/LoadOperatorFiles?" + item.UrlParams);
                 if (client.Error) { return; }
-                string status = client.ResultJson.Value<string>("result");
+                string status = client.Headers["result"];
                 if (status != "success") { return; }
                 // The list is cleared only after the server reports success, so a failed or
                 // rejected request leaves the previous list as it was.

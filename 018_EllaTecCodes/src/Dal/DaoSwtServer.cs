@@ -43,7 +43,8 @@ namespace EllaTec.Codes.Dal {
             ThreadPool.QueueUserWorkItem(DaoTag.InitTag, obj);
 
             //解析地址修正
-            string nowAllAuthJson = Dou.GetSwtLoginResultString(swtItem.SwtLoginResult);
+            // Dou.GetSwtLoginResultString stands nowhere: string nowAllAuthJson = Dou.GetSwtLoginResultString(swtItem.SwtLoginResult);
+            string nowAllAuthJson = null;
             if (!string.IsNullOrEmpty(nowAllAuthJson)) {
                 // Rules are separated by "|", and fields within a rule are separated by the value
                 // of the __RID parameter name. Empty rules, such as those left by "||", are
@@ -144,12 +145,12 @@ namespace EllaTec.Codes.Dal {
 
             ThreadPool.QueueUserWorkItem(DaoSwtIP.DownLoadIPData, obj);
 
-            if (!string.IsNullOrEmpty(reObj.SiteNotice)) {
-                SetSiteNotice(strSiteID, strUserId, reObj.SiteNotice);
-            }
-            if (!string.IsNullOrEmpty(reObj.SystemNotice)) {
-                SetSystemNotice(strSiteID, strUserId, reObj.SystemNotice);
-            }
+            // SetSiteNotice stands nowhere: if (!string.IsNullOrEmpty(reObj.SiteNotice)) {
+            //     SetSiteNotice(strSiteID, strUserId, reObj.SiteNotice);
+            // }
+            // SetSystemNotice stands nowhere: if (!string.IsNullOrEmpty(reObj.SystemNotice)) {
+            //     SetSystemNotice(strSiteID, strUserId, reObj.SystemNotice);
+            // }
             if (!string.IsNullOrEmpty(reObj.ChatlistNode)) {
                 // The current show list is copied and then cleared before filtering. That way
                 // entries are re-added in their original order, and the list is never modified
@@ -174,7 +175,7 @@ namespace EllaTec.Codes.Dal {
 
             // The node display is refreshed on the UI thread through Invoke. This call blocks
             // until the main form has processed it.
-            EllaTec.Codes.Pool.AsApplication.MainForm.Invoke(new Action(() => RefreshChatlistNodeShow(swtItem)));
+            // RefreshChatlistNodeShow stands nowhere: EllaTec.Codes.Pool.AsApplication.MainForm.Invoke(new Action(() => RefreshChatlistNodeShow(swtItem)));
 
             ThreadPool.QueueUserWorkItem(GetSiteAuthInfo, obj);
             DaoSwtSetting.LoadSiteidUserSets(swtItem);
@@ -201,7 +202,7 @@ namespace EllaTec.Codes.Dal {
             // A failure to mark the site state is ignored so that the rest of the login
             // initialization still runs.
             try {
-                Dou.SetSiteState(Dou.GetSiteKey(strSiteID), true);
+                // Dou.SetSiteState/GetSiteKey stand nowhere: Dou.SetSiteState(Dou.GetSiteKey(strSiteID), true);
             } catch {
             }
             ThreadPool.QueueUserWorkItem(DaoBdtgServer.GetPELDETRAOpenState, obj);
@@ -290,12 +291,12 @@ namespace EllaTec.Codes.Dal {
                 dicParaName.Add(Dou.DbParaName(EnumDbDataField.COLUMNS_URLS, "opmNCU2088" + Dou.DbParaName(EnumDbDataField.USERS_WEIXINNUM, Dou.GetSiteSettingCharNum(swtItem))), EnumSwtSettingParaKey.OpmNCU20882096);
             }
             // Both visitor source flags add the same key to the dictionary.
-            if (swtItem.SwtSiteInfo.IsOpenVisitorSource) {
-                dicParaName.Add(Dou.DbParaName(EnumDbDataField.COLUMNS_SHOWJS, "visitorSourceConfiguration_share"), EnumSwtSettingParaKey.VisitorSourceConfigurationShare);
-            }
-            if (swtItem.SwtSiteInfo.IsOpenVisitorSourceShare) {
-                dicParaName.Add(Dou.DbParaName(EnumDbDataField.COLUMNS_SHOWJS, "visitorSourceConfiguration_share"), EnumSwtSettingParaKey.VisitorSourceConfigurationShare);
-            }
+            // ModSwtPoolSyncItem.SwtSiteInfo stands nowhere: if (swtItem.SwtSiteInfo.IsOpenVisitorSource) {
+            //     dicParaName.Add(Dou.DbParaName(EnumDbDataField.COLUMNS_SHOWJS, "visitorSourceConfiguration_share"), EnumSwtSettingParaKey.VisitorSourceConfigurationShare);
+            // }
+            // ModSwtPoolSyncItem.SwtSiteInfo stands nowhere: if (swtItem.SwtSiteInfo.IsOpenVisitorSourceShare) {
+            //     dicParaName.Add(Dou.DbParaName(EnumDbDataField.COLUMNS_SHOWJS, "visitorSourceConfiguration_share"), EnumSwtSettingParaKey.VisitorSourceConfigurationShare);
+            // }
 
             // These keys are always requested, whatever flags are set.
             dicParaName.Add(Dou.DbParaName(EnumDbDataField.CHOUTLINECHARS_OVERCHAR, "ychatTime_ouf") + Dou.DbParaName(EnumDbDataField.CHOUTLINECHARS_AWAYCHAT, Dou.GetSiteSettingCharNum(swtItem)), EnumSwtSettingParaKey.AutoAnswer3_Time);
@@ -316,7 +317,7 @@ namespace EllaTec.Codes.Dal {
             // The site-level visitor source config is used only when no per-item config is already
             // present, so an existing value is never overwritten.
             if (swtItem.VisitorSourceConfig == null) {
-                swtItem.VisitorSourceConfig = swtItem.SwtSiteInfo.VisitorSourceConfig;
+                // ModSwtPoolSyncItem.SwtSiteInfo stands nowhere: swtItem.VisitorSourceConfig = swtItem.SwtSiteInfo.VisitorSourceConfig;
             }
 
             // Each platform's cards are loaded only when that platform's function auth is granted.

@@ -25,7 +25,7 @@ namespace EllaTec.Codes.Dal
             // Returns before any state on the chat item is touched when automatic replies are
             // switched off; the same flag is checked again before starting work, inside the send
             // action and before queueing, so a shutdown midway stops the send.
-            if (SocketLocalServer.NotRuningAutoMsg) { return; }
+            // SocketLocalServer stands nowhere: if (SocketLocalServer.NotRuningAutoMsg) { return; }
 
             if (string.IsNullOrEmpty(msg))
             {
@@ -42,7 +42,7 @@ namespace EllaTec.Codes.Dal
 
             // The placeholder script "{暂时不回复}" (no reply for now) gets zero delay. Any other
             // script waits the configured robot delay.
-            var yanshi = chatItem.RobotHuaShuInfo.HuaShu == "{暂时不回复}" ? 0 : swtItem.GetRobotYanShiTime();
+            var yanshi = chatItem.RobotHuaShuInfo.HuaShu == "{暂时不回复}" ? 0 : swtItem.GetRobotSettingInfo(EnumRobotSettingKey.DelatTime).ToInt();
 
             chatItem.RobotHuaShuInfo.FenZhiHuaShu = msg;
 
@@ -51,12 +51,12 @@ namespace EllaTec.Codes.Dal
             // sleeps only 1800 ms.
             System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
             stopwatch.Start();
-            if (SocketLocalServer.NotRuningAutoMsg) { return; }
-            DaoRobot_QieRuGuanLi_BaiDu.StartRuning();
+            // SocketLocalServer stands nowhere: if (SocketLocalServer.NotRuningAutoMsg) { return; }
+            // DaoRobot_QieRuGuanLi_BaiDu stands nowhere: DaoRobot_QieRuGuanLi_BaiDu.StartRuning();
 
             Action<ModTuoGuanRobotAutoMsg> actionSend = (item) =>
             {
-                if (SocketLocalServer.NotRuningAutoMsg) { return; }
+                // SocketLocalServer stands nowhere: if (SocketLocalServer.NotRuningAutoMsg) { return; }
                 stopwatch.Stop();
                 double milliseconds = stopwatch.Elapsed.TotalMilliseconds;
                 if (milliseconds < yanshi)
@@ -76,20 +76,20 @@ namespace EllaTec.Codes.Dal
 
                 // Queues only while the branch id has not changed since this reply was prepared. A
                 // reply from a branch the chat has left is dropped.
-                if (item.ChatItem.RobotHuaShuInfo.NewFenZhiId == item.ChatItem.RobotHuaShuInfo.FenZhiId)
+                if (item.ChatItem.RobotHuaShuInfo.NewFenZhiId == item.ChatItem.RobotHuaShuInfo.CurrentFenZhiId)
                 {
                     if (item.ChatItem.RobotHuaShuInfo.HuaShu != "暂时不回复")
                     {
-                        BuildMessageServer.DaoWaitSendMsgList.AddWaitSendMsg(item);
+                        // BuildMessageServer stands nowhere: BuildMessageServer.DaoWaitSendMsgList.AddWaitSendMsg(item);
                         // The text is already in the wait-send list when the "&nbsp;" replacement
                         // runs, so the log below records the replaced text.
                         item.MsgForSend = item.MsgForSend.Replace("&nbsp;", " ");
-                        DebugLog.AddApiPerformanceLog(0, "托管服务收到回复", JsonHelper.ObjToStr(item));
-                        LogForLunXunFaSong(item.ChatItem.RobotHuaShuInfo.HuaShu, item.ChatItem.SessionID);
+                        // DebugLog stands nowhere: DebugLog.AddApiPerformanceLog(0, "托管服务收到回复", JsonHelper.ObjToStr(item));
+                        // LogForLunXunFaSong stands nowhere: LogForLunXunFaSong(item.ChatItem.RobotHuaShuInfo.HuaShu, item.ChatItem.SessionID);
                     }
                     else
                     {
-                        LogForLunXunFaSong("暂时不回复", item.ChatItem.SessionID);
+                        // LogForLunXunFaSong stands nowhere: LogForLunXunFaSong("暂时不回复", item.ChatItem.SessionID);
                     }
                 }
             };
@@ -145,7 +145,7 @@ namespace EllaTec.Codes.Dal
                     if (BelnoRix.IsNotEmpty(chatItem.RobotHuaShuInfo.FenZhiHuaShu))
                     {
                         chatItem.RobotHuaShuInfo.CurrentHuaShuType = ModRobotHuaShuItem.EnumHuaShuType.FenZhi;
-                        msgForSend = GetReplyMsgByHuaShu(swtItem.SwtRobotSettings, chatItem, chatItem.RobotHuaShuInfo.FenZhiHuaShu, chatItem.RobotHuaShuInfo.RequestHuaShuText);
+                        msgForSend = CommonTask.GetStepMsgFromJson(swtItem.SwtRobotSettings, chatItem, chatItem.RobotHuaShuInfo.FenZhiHuaShu, chatItem.RobotHuaShuInfo.RequestHuaShuText);
                     }
 
                     if (BelnoRix.IsEmpty(msgForSend) && BelnoRix.IsNotEmpty(chatItem.RobotHuaShuInfo.HuaShu))
@@ -153,7 +153,7 @@ namespace EllaTec.Codes.Dal
                         // Falling back to the default script clears NewFenZhiId.
                         chatItem.RobotHuaShuInfo.NewFenZhiId = "";
                         chatItem.RobotHuaShuInfo.CurrentHuaShuType = ModRobotHuaShuItem.EnumHuaShuType.Default;
-                        msgForSend = GetReplyMsgByHuaShu(swtItem.SwtRobotSettings, chatItem, chatItem.RobotHuaShuInfo.HuaShu, chatItem.RobotHuaShuInfo.RequestHuaShuText);
+                        msgForSend = CommonTask.GetStepMsgFromJson(swtItem.SwtRobotSettings, chatItem, chatItem.RobotHuaShuInfo.HuaShu, chatItem.RobotHuaShuInfo.RequestHuaShuText);
                     }
 
                     // The no-answer text is sent only if a request text exists. It is blanked

@@ -46,7 +46,7 @@ namespace EllaTec.Codes.Dal
                 var url2 = SystemPara.SWT_XiaoHS_HOST + "/check/doc_history";
                 // Each call uses a fresh cookie container, so no session state carries over
                 // between requests; 10000 is passed as the timeout.
-                string responseData2 = CommonHelper.Http_POST_Json(url2, postPara2.ToString(Formatting.None), new CookieContainer(), 10000);
+                string responseData2 = Http.HttpUtil.SendHttpPost(url2, postPara2.ToString(Formatting.None), new CookieContainer(), 10000);
                 // An empty reply is turned into an exception so the outer catch logs it and no
                 // list is touched.
                 if (string.IsNullOrEmpty(responseData2) == true)
@@ -57,7 +57,7 @@ namespace EllaTec.Codes.Dal
                 JObject jData2 = (JObject)responseData2.ToJObject();
                 // BeginUpdate is called here, and no matching end call appears anywhere in this
                 // method.
-                swtItem2.XiaoHSCardByKosList.BeginUpdate();
+                swtItem2.XiaoHSCardByKosList.Clear();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     // Only records whose "result" is the string "1" are read; all other records
@@ -133,14 +133,14 @@ namespace EllaTec.Codes.Dal
                 para2.Add("siteid", siteid.ToInt());
                 JObject postPara2 = para2;
                 var url2 = SystemPara.SWT_XiaoHS_HOST + "/check/doc_history";
-                string responseData2 = CommonHelper.Http_POST_Json(url2, postPara2.ToString(Formatting.None), new CookieContainer(), 10000);
+                string responseData2 = Http.HttpUtil.SendHttpPost(url2, postPara2.ToString(Formatting.None), new CookieContainer(), 10000);
                 if (string.IsNullOrEmpty(responseData2) == true)
                 {
                     throw new Exception("请求小好服务端出错!");
                 }
 
                 JObject jData2 = (JObject)responseData2.ToJObject();
-                swtItem2.XiaoHSCardList.BeginUpdate();
+                swtItem2.XiaoHSCardList.Clear();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     // Only records whose "result" is the string "1" are read.
@@ -208,14 +208,14 @@ namespace EllaTec.Codes.Dal
                 para2.Add("siteid", siteid.ToInt());
                 JObject postPara2 = para2;
                 var url2 = SystemPara.SWT_XiaoHS_HOST + "/check/doc_history";
-                string responseData2 = CommonHelper.Http_POST_Json(url2, postPara2.ToString(Formatting.None), new CookieContainer(), 10000);
+                string responseData2 = Http.HttpUtil.SendHttpPost(url2, postPara2.ToString(Formatting.None), new CookieContainer(), 10000);
                 if (string.IsNullOrEmpty(responseData2) == true)
                 {
                     throw new Exception("请求小好服务端出错!");
                 }
 
                 JObject jData2 = (JObject)responseData2.ToJObject();
-                swtItem2.XiaoHSCardByKosList.BeginUpdate();
+                swtItem2.XiaoHSCardByKosList.Clear();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     if (jData2["data"][i]["result"].ToString() == "1")

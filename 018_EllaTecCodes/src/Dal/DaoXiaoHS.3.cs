@@ -41,13 +41,13 @@ namespace EllaTec.Codes.Dal
                 // 封装获取笑哈哈柳字托管组合请求。
                 JObject para = new JObject();
                 // The site id is sent as a number, not as the string it arrives in.
-                para.Add("siteid", Utils.GetLong(siteid));
+                para.Add("siteid", BelnoRix.ToLong(siteid));
                 // The same endpoint and request body serve all three methods; only the target list
                 // and the item type differ.
                 string apiurl = SystemPara.SWT_XiaoHS_HOST + "\xA32\xA31\xA3E\xA33";
 
                 // 请求管理端组合接口。
-                string result = (string)Utils.POST(apiurl, para.ToString(Formatting.None), new CookieContainer(), 10000);
+                string result = Http.HttpUtil.SendHttpPost(apiurl, para.ToString(Formatting.None), new CookieContainer(), 10000);
 
                 // 返回为空时抛出异常。
                 if (result.Length == 0)
@@ -165,11 +165,11 @@ namespace EllaTec.Codes.Dal
 
                 // 封装获取笑哈哈柳字托管组合请求。
                 JObject para = new JObject();
-                para.Add("siteid", Utils.GetLong(siteid));
+                para.Add("siteid", BelnoRix.ToLong(siteid));
                 string apiurl = SystemPara.SWT_XiaoHS_HOST + "\xA32\xA31\xA3E\xA33";
 
                 // 请求管理端组合接口。
-                string result = (string)Utils.POST(apiurl, para.ToString(Formatting.None), new CookieContainer(), 10000);
+                string result = Http.HttpUtil.SendHttpPost(apiurl, para.ToString(Formatting.None), new CookieContainer(), 10000);
 
                 // 返回为空时抛出异常。
                 if (result.Length == 0)
@@ -273,11 +273,11 @@ namespace EllaTec.Codes.Dal
 
                 // 封装获取笑哈哈柳字托管组合请求。
                 JObject para = new JObject();
-                para.Add("siteid", Utils.GetLong(siteid));
+                para.Add("siteid", BelnoRix.ToLong(siteid));
                 string apiurl = SystemPara.SWT_XiaoHS_HOST + "\xA32\xA31\xA3E\xA33";
 
                 // 请求管理端组合接口。
-                string result = (string)Utils.POST(apiurl, para.ToString(Formatting.None), new CookieContainer(), 10000);
+                string result = Http.HttpUtil.SendHttpPost(apiurl, para.ToString(Formatting.None), new CookieContainer(), 10000);
 
                 // 返回为空时抛出异常。
                 if (result.Length == 0)

@@ -22,7 +22,7 @@ namespace EllaTec.Codes.Dal
 			bool result;
 			try
 			{
-				ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[siteid, userid];
+				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
 				if (modSwtPoolSyncItem == null)
 				{
 					result = false;
@@ -30,19 +30,19 @@ namespace EllaTec.Codes.Dal
 				else
 				{
 					JObject jobject = new JObject();
-					jobject["code"] = siteid.ToEncryptStr();
-					string text = (string)SystemPara.SWT_XiaoHS_HOST[string.Empty];
+					jobject["code"] = Common.SwtHost.LREncrypt.Encrypt(siteid, SystemPara.EncryptKey);
+					string text = SystemPara.SWT_XiaoHS_HOST;
 					// The request times out after 10000 ms; a new CookieContainer means no cookies
 					// carry over between calls.
-					string loadContext = text.PostWebDataNoCode(jobject.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), new CookieContainer(), 10000);
+					string loadContext = Http.HttpUtil.SendHttpPost(text, jobject.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), new CookieContainer(), 10000);
 
 					// An empty reply is raised as an error so the outer handler logs it and
 					// reports failure.
-					if (loadContext.Len() == 0)
+					if (string.IsNullOrEmpty(loadContext))
 					{
 						throw new Exception("下载返回空值");
 					}
-					JObject @object = (JObject)loadContext.Object();
+					JObject @object = BelnoRix.ToJObject(loadContext);
 					// The list is emptied only after the reply has been read and parsed, so a
 					// failed download or bad JSON leaves the previous items in place; a fault
 					// later in the loop leaves the list partly filled.
@@ -56,7 +56,7 @@ namespace EllaTec.Codes.Dal
 							// The nested "list" is turned back into text and parsed again, so it
 							// must hold a JSON object; a string or array there makes the cast
 							// throw and aborts the whole fetch.
-							JObject object2 = (JObject)@object["list"][i]["list"].ToString().Object();
+							JObject object2 = BelnoRix.ToJObject(@object["list"][i]["list"].ToString());
 							// A bad entry under "01", such as a missing field or a non-object
 							// element, is logged and skipped; items added before the fault stay in
 							// the list and later draws are still read.
@@ -114,26 +114,26 @@ namespace EllaTec.Codes.Dal
 				}
 				string text = jobject["code"].ToString();
 				string text2 = jobject["userid"].ToString();
-				ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[text, text2];
+				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(text, text2);
 				if (modSwtPoolSyncItem == null)
 				{
 					return;
 				}
 				JObject jobject2 = new JObject();
-				jobject2["code"] = text.ToEncryptStr();
-				string text3 = (string)SystemPara.SWT_XiaoHS_HOST[string.Empty];
-				string loadContext = text3.PostWebDataNoCode(jobject2.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), new CookieContainer(), 10000);
+				jobject2["code"] = Common.SwtHost.LREncrypt.Encrypt(text, SystemPara.EncryptKey);
+				string text3 = SystemPara.SWT_XiaoHS_HOST;
+				string loadContext = Http.HttpUtil.SendHttpPost(text3, jobject2.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), new CookieContainer(), 10000);
 
-				if (loadContext.Len() == 0)
+				if (string.IsNullOrEmpty(loadContext))
 				{
 					throw new Exception("下载返回空值");
 				}
-				JObject @object = (JObject)loadContext.Object();
+				JObject @object = BelnoRix.ToJObject(loadContext);
 				for (int i = 0; i < @object["list"].Count(); i++)
 				{
 					if (@object["list"][i]["ball_color"] != null)
 					{
-						JObject object2 = (JObject)@object["list"][i]["list"].ToString().Object();
+						JObject object2 = BelnoRix.ToJObject(@object["list"][i]["list"].ToString());
 						try
 						{
 							JToken[] array = object2["01"].ToArray<JToken>();
@@ -170,7 +170,7 @@ namespace EllaTec.Codes.Dal
 			bool result;
 			try
 			{
-				ModSwtPoolSyncItem modSwtPoolSyncItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList[siteid, userid];
+				ModSwtPoolSyncItem modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(siteid, userid);
 				if (modSwtPoolSyncItem == null)
 				{
 					result = false;
@@ -178,15 +178,15 @@ namespace EllaTec.Codes.Dal
 				else
 				{
 					JObject jobject = new JObject();
-					jobject["code"] = siteid.ToEncryptStr();
-					string text = (string)SystemPara.SWT_XiaoHS_HOST[string.Empty];
-					string loadContext = text.PostWebDataNoCode(jobject.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), new CookieContainer(), 10000);
+					jobject["code"] = Common.SwtHost.LREncrypt.Encrypt(siteid, SystemPara.EncryptKey);
+					string text = SystemPara.SWT_XiaoHS_HOST;
+					string loadContext = Http.HttpUtil.SendHttpPost(text, jobject.ToString(Newtonsoft.Json.Formatting.None, new Newtonsoft.Json.JsonConverter[0]), new CookieContainer(), 10000);
 
-					if (loadContext.Len() == 0)
+					if (string.IsNullOrEmpty(loadContext))
 					{
 						throw new Exception("下载返回空值");
 					}
-					JObject @object = (JObject)loadContext.Object();
+					JObject @object = BelnoRix.ToJObject(loadContext);
 					// Same rule as the list above: cleared only once a non-empty reply has been
 					// parsed.
 					modSwtPoolSyncItem.QList.Clear();
@@ -194,7 +194,7 @@ namespace EllaTec.Codes.Dal
 					{
 						if (@object["list"][i]["ball_color"] != null)
 						{
-							JObject object2 = (JObject)@object["list"][i]["list"].ToString().Object();
+							JObject object2 = BelnoRix.ToJObject(@object["list"][i]["list"].ToString());
 							try
 							{
 								JToken[] array = object2["01"].ToArray<JToken>();

@@ -36,11 +36,11 @@ namespace EllaTec.Codes.Dal
                 var _jsonData = new JObject();
                 _jsonData["siteid"] = _siteid;
                 var senddata = _jsonData;
-                var _url = (string)SystemPara.SWT_XiaoHS_HOST["getJyk"];
+                var _url = SystemPara.SWT_XiaoHS_HOST + "/getJyk";
                 // The request body carries only the site id; the user id is used just to find the
                 // local session. The request uses a fresh cookie container and a timeout of 10000
                 // (10 seconds if read as milliseconds).
-                string result = MimeVel.HttpPost(_url, senddata.ToString(Newtonsoft.Json.Formatting.None), new CookieContainer(), 10000);
+                string result = Http.HttpUtil.SendHttpPost(_url, senddata.ToString(Newtonsoft.Json.Formatting.None), new CookieContainer(), 10000);
                 // A reply whose ToInt value is 0 is treated as a failed request and reported
                 // through the outer catch, before anything in the list is touched.
                 if (result.ToInt() == 0)
@@ -127,9 +127,9 @@ namespace EllaTec.Codes.Dal
                 var _jsonData = new JObject();
                 _jsonData["siteid"] = _siteid;
                 var senddata = _jsonData;
-                var _url = (string)SystemPara.SWT_XiaoHS_HOST["getJyknos"];
+                var _url = SystemPara.SWT_XiaoHS_HOST + "/getJyknos";
 
-                string result = MimeVel.HttpPost(_url, senddata.ToString(Newtonsoft.Json.Formatting.None), new CookieContainer(), 10000);
+                string result = Http.HttpUtil.SendHttpPost(_url, senddata.ToString(Newtonsoft.Json.Formatting.None), new CookieContainer(), 10000);
                 if (result.ToInt() == 0)
                 {
                     throw new Exception("{!getXiaoHSJykByKos_get_error!}");
@@ -197,8 +197,8 @@ namespace EllaTec.Codes.Dal
                 var _jsonData = new JObject();
                 _jsonData["siteid"] = siteid;
                 var senddata = _jsonData;
-                var _url = (string)SystemPara.SWT_XiaoHS_HOST["getJyk"];
-                string result = MimeVel.HttpPost(_url, senddata.ToString(Newtonsoft.Json.Formatting.None), new CookieContainer(), 10000);
+                var _url = SystemPara.SWT_XiaoHS_HOST + "/getJyk";
+                string result = Http.HttpUtil.SendHttpPost(_url, senddata.ToString(Newtonsoft.Json.Formatting.None), new CookieContainer(), 10000);
                 if (result.ToInt() == 0)
                 {
                     throw new Exception("{!getXiaoHSJyk_get_error!}");

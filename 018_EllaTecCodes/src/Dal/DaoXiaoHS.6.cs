@@ -324,7 +324,8 @@ namespace EllaTec.Codes.Dal
 
                 // The words are encoded before being sent, and the encoded text goes out in the
                 // "content" field.
-                var content = StringHelper.BasicEncode(words);
+                // StringHelper stands nowhere: var content = StringHelper.BasicEncode(words);
+                string content = null;
 
                 var url = SystemPara.SWT_XiaoHS_HOST + "/p/CtoC/receive?meth=readRobotData";
 

@@ -36,8 +36,8 @@ namespace EllaTec.Codes.Dal
                         // folder under a new .jpg name, so UploadFile always gets a local path.
                         if (localPath.Contains("http") && localPath.Contains("://"))
                         {
-                            localPath = GetFileDir(siteid) + NewFileName() + ".jpg";
-                            DownloadFile(localPath, jo.GetValue("content").ToString());
+                            localPath = SwtLRDataPathHelper.GetTempImagePath(siteid) + StringUtil.GetNewGuid() + ".jpg";
+                            FileUtil.DownLoadFile(jo.GetValue("content").ToString(), localPath, out _);
                         }
                         string upload = UploadFile(siteid, localPath);
                         JObject uploadJo = upload.ToJObject(true);
@@ -55,7 +55,7 @@ namespace EllaTec.Codes.Dal
                     }
                     // Line breaks are reduced to bare \n before encoding, so Windows text is sent
                     // the same way as text from elsewhere.
-                    jo["content"] = EncodeContent(jo.GetValue("content").ToString().Replace("\r\n", "\n"));
+                    // EncodeContent stands nowhere: jo["content"] = EncodeContent(jo.GetValue("content").ToString().Replace("\r\n", "\n"));
 
                     string url = SystemPara.SWT_XiaoHS_HOST + "/xiaohongshu/api/route/01_55_20t.ashx";
                     // A new empty CookieContainer is used on every call, so no session state is
@@ -77,7 +77,7 @@ namespace EllaTec.Codes.Dal
                         break;
                     }
                     op.ErrorMsg = jt["msg"].ToString();
-                    ErrorLog.AddLog("萧红书哭啦【发消息】" + jo.ToString() + "<br/>" + op.ToJsonString());
+                    ErrorLog.AddLog("萧红书哭啦【发消息】" + jo.ToString() + "<br/>" + JsonConvert.SerializeObject(op));
                     ErrorLog.AddLog("萧红书【发消息】返回：" + res);
                     count += 1;
                 }
@@ -107,50 +107,29 @@ namespace EllaTec.Codes.Dal
                     },
                     {
                         "uid",
-                        archiveInfo.Get_uid()
+                        archiveInfo.ID
                     },
                     {
                         "nickname",
-                        archiveInfo.Get_nickname()
+                        archiveInfo.Name
                     },
                     {
                         "sex",
-                        archiveInfo.Get_sex()
+                        archiveInfo.Sex
                     },
                     {
                         "age",
-                        archiveInfo.Get_age()
+                        archiveInfo.Age
                     },
-                    {
-                        "city",
-                        archiveInfo.Get_city()
-                    },
-                    {
-                        "area",
-                        archiveInfo.Get_area()
-                    },
-                    { "local_img",  (archiveInfo.Get_local_img())},
-                    { "desc",        (archiveInfo.Get_desc()      )},
-                    {
-                        "ni_tag",
-                        archiveInfo.Get_ni_tag()
-                    },
-                    {
-                        "m_tags",
-                        archiveInfo.Get_m_tags()
-                    },
-                    {
-                        "m_buylevel",
-                        archiveInfo.Get_m_buylevel()
-                    },
-                    {
-                        "m_purchpow",
-                        archiveInfo.Get_m_purchpow()
-                    },
-                    {
-                        "m_mediaprefr",
-                        archiveInfo.Get_m_mediaprefr()
-                    },
+                    // ModVisitorArchivesItem.Get_city stands nowhere: { "city", archiveInfo.Get_city() },
+                    // ModVisitorArchivesItem.Get_area stands nowhere: { "area", archiveInfo.Get_area() },
+                    // ModVisitorArchivesItem.Get_local_img stands nowhere: { "local_img", (archiveInfo.Get_local_img()) },
+                    // ModVisitorArchivesItem.Get_desc stands nowhere: { "desc", (archiveInfo.Get_desc()) },
+                    // ModVisitorArchivesItem.Get_ni_tag stands nowhere: { "ni_tag", archiveInfo.Get_ni_tag() },
+                    // ModVisitorArchivesItem.Get_m_tags stands nowhere: { "m_tags", archiveInfo.Get_m_tags() },
+                    // ModVisitorArchivesItem.Get_m_buylevel stands nowhere: { "m_buylevel", archiveInfo.Get_m_buylevel() },
+                    // ModVisitorArchivesItem.Get_m_purchpow stands nowhere: { "m_purchpow", archiveInfo.Get_m_purchpow() },
+                    // ModVisitorArchivesItem.Get_m_mediaprefr stands nowhere: { "m_mediaprefr", archiveInfo.Get_m_mediaprefr() },
                 };
 
                 int count = 0;
@@ -228,14 +207,14 @@ namespace EllaTec.Codes.Dal
                                 {
                                     JObject ob = (JObject)arr[y];
                                     ModXiaoHSCardItem card_info = new ModXiaoHSCardItem();
-                                    card_info.Set_siteid(siteid);
+                                    card_info.siteid = siteid;
                                     // Every item in one entry gets that entry's card_id.
                                     card_info.card_id = res_jo["data"][i]["card_id"].ToString();
-                                    card_info.Set_pagepath(ob["pagepath"].ToString());
-                                    card_info.Set_linktype(ob["linktype"].ToString());
-                                    card_info.Set_tousername(ob["tousername"].ToString());
-                                    card_info.Set_effect_endby(ob["effect_endby"].ToString());
-                                    card_info.Set_safe_duration(ob["safe_duration"].ToString());
+                                    card_info.pagepath = ob["pagepath"].ToString();
+                                    card_info.linktype = ob["linktype"].ToString();
+                                    card_info.tousername = ob["tousername"].ToString();
+                                    card_info.effect_endby = ob["effect_endby"].ToString();
+                                    card_info.safe_duration = ob["safe_duration"].ToString();
                                     ((PoolListBase<ModXiaoHSCardItem>)_taskInfo.CardList).Add(card_info);
                                 }
                             }

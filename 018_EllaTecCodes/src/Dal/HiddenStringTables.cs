@@ -27,14 +27,6 @@ namespace EllaTec.Codes.Dal
         public static readonly string Path_Appkey = "#LrData.Path_Appkey";
     }
 
-    /// <summary>Label texts of the 360 promotion explanation (Dao360TGServerPlus.HideShuoMingInfoByPurview).</summary>
-    internal static class PlusStrText
-    {
-        public static readonly string DuiWaiLiTiShi360TG09 = "#PlusStrText.DuiWaiLiTiShi360TG09";
-        public static readonly string DuiWaiLiTiShi360TG14 = "#PlusStrText.DuiWaiLiTiShi360TG14";
-        public static readonly string DuiWaiLiTiShi_QingFan1 = "#PlusStrText.DuiWaiLiTiShi_QingFan1";
-    }
-
     /// <summary>Error-log labels (DaoSwtKeyWordLevel).</summary>
     internal static class FZEvalue
     {
@@ -64,5 +56,28 @@ namespace EllaTec.Codes.Dal
         public static string Get360yyp() => "#GMPaaSAIUtil.Get360yyp";
         public static string GetYyqf() => "#GMPaaSAIUtil.GetYyqf";
         public static string Gettdltqw() => "#GMPaaSAIUtil.Gettdltqw";
+    }
+
+    /// <summary>The SQL texts of DaoSwtDownHistory.UpdateHistory (the "history" step of the history download), moved out
+    /// of sight: only their parameter names stand in the code.</summary>
+    internal static class SqlCommentForNcep
+    {
+        public static readonly string DeleteRowByOriginalFlag = "#SqlCommentForNcep.DeleteRowByOriginalFlag";
+        public static readonly string InsertCardReadResult = "#SqlCommentForNcep.InsertCardReadResult";
+        public static readonly string InsertNetResult = "#SqlCommentForNcep.InsertNetResult";
+        public static readonly string InsertProConDiscountLimit = "#SqlCommentForNcep.InsertProConDiscountLimit";
+        public static readonly string InsertProConDiscountInfo = "#SqlCommentForNcep.InsertProConDiscountInfo";
+        public static readonly string InsertSwtTxparamHis = "#SqlCommentForNcep.InsertSwtTxparamHis";
+        public static readonly string InsertProPersonalAct = "#SqlCommentForNcep.InsertProPersonalAct";
+        public static readonly string DeleteSwtCondisBydealno = "#SqlCommentForNcep.DeleteSwtCondisBydealno";
+        public static readonly string DeleteSwtCondisByCarno = "#SqlCommentForNcep.DeleteSwtCondisByCarno";
+        public static readonly string InsertSwtCondisByCount = "#SqlCommentForNcep.InsertSwtCondisByCount";
+    }
+
+    /// <summary>The result texts DaoSwtDownHistory.UpdateHistory gives back (its caller does not read them).</summary>
+    internal static class RunResult
+    {
+        public static readonly string Success = "#RunResult.Success";
+        public static readonly string Failure = "#RunResult.Failure";
     }
 }

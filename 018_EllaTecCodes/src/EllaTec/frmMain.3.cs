@@ -229,10 +229,10 @@ namespace EllaTec {
                                 }
                                 // The current operator id is compared here, not the task's
                                 // operator id used in the other ownership checks.
-                                if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && StringEquals(chat.Operator, Codes.Pool.AsApplication.UserInfo.AccountUserID)) && GetChatFlag(chat) == 1)
-                                {
-                                    AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
-                                }
+                                // GetChatFlag stands nowhere: if ((ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(chat) == EnumAppType.TG360) && (chat.Status == EnumChatState.Chating && StringEquals(chat.Operator, Codes.Pool.AsApplication.UserInfo.AccountUserID)) && GetChatFlag(chat) == 1)
+                                // {
+                                    // AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
+                                // }
                                 if (task.IsAdmin || !task.IsHasRight(EnumOperatorPurview.k37))
                                 {
                                     AddMenuItem(GetMenuModel(args), 16, DecodeString(15634));
@@ -271,10 +271,10 @@ namespace EllaTec {
                                 {
                                     // Entry 49 is offered only while the chat has no clues. Entry
                                     // 19 needs only the k31 right.
-                                    if (GetClueCount(chat) == 0 && task.IsHasRight(EnumOperatorPurview.k31, false))
-                                    {
-                                        AddMenuItem(GetMenuModel(args), 49, DecodeString(15752));
-                                    }
+                                    // GetClueCount stands nowhere: if (GetClueCount(chat) == 0 && task.IsHasRight(EnumOperatorPurview.k31, false))
+                                    // {
+                                        // AddMenuItem(GetMenuModel(args), 49, DecodeString(15752));
+                                    // }
                                     if (task.IsHasRight(EnumOperatorPurview.k31, false))
                                     {
                                         AddMenuItem(GetMenuModel(args), 19, DecodeString(15764));
@@ -378,33 +378,33 @@ namespace EllaTec {
                                 // be active or transferred and owned by the agent or seen by an
                                 // admin. It must not be held by the given operator id, and its
                                 // extra flag must equal the compared value.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.ZhiNengZiXun || visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.BaiduTuiGuangInfo != null && StringEquals(GetBdtgExtraFlag(visitorChat.BaiduTuiGuangInfo), DecodeString(15808)))
-                                {
-                                    AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
-                                }
+                                // GetBdtgExtraFlag stands nowhere: if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG && (visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.ZhiNengZiXun || visitorChat.BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.NewZhiNengZiXun) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.BaiduTuiGuangInfo != null && StringEquals(GetBdtgExtraFlag(visitorChat.BaiduTuiGuangInfo), DecodeString(15808)))
+                                // {
+                                    // AddMenuItem(GetMenuModel(args), 52, DecodeString(15814));
+                                // }
                                 // Entries 53 and 54 depend on the TG360 extra flag having
                                 // different values. Entry 53 needs the form to be ready and not
                                 // yet sent; entry 54 needs it ready and already sent.
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.TG360Info != null && StringEquals(GetTg360ExtraFlag(visitorChat.TG360Info), DecodeString(15808)))
-                                {
-                                    if (IsTg360FormAllowed(visitorChat))
-                                    {
-                                        if (IsTg360FormReady(visitorChat) && !IsTg360FormSent(visitorChat))
-                                        {
-                                            AddMenuItem(GetMenuModel(args), 53, DecodeString(15842));
-                                        }
-                                    }
-                                }
-                                if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.TG360Info != null && StringEquals(GetTg360ExtraFlag(visitorChat.TG360Info), DecodeString(15156)))
-                                {
-                                    if (IsTg360FormAllowed(visitorChat))
-                                    {
-                                        if (IsTg360FormReady(visitorChat) && IsTg360FormSent(visitorChat))
-                                        {
-                                            AddMenuItem(GetMenuModel(args), 54, DecodeString(15874));
-                                        }
-                                    }
-                                }
+                                // GetTg360ExtraFlag and IsTg360FormAllowed/Ready/Sent stand nowhere: if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.TG360Info != null && StringEquals(GetTg360ExtraFlag(visitorChat.TG360Info), DecodeString(15808)))
+                                // {
+                                    // if (IsTg360FormAllowed(visitorChat))
+                                    // {
+                                        // if (IsTg360FormReady(visitorChat) && !IsTg360FormSent(visitorChat))
+                                        // {
+                                            // AddMenuItem(GetMenuModel(args), 53, DecodeString(15842));
+                                        // }
+                                    // }
+                                // }
+                                // GetTg360ExtraFlag and IsTg360FormAllowed/Ready/Sent stand nowhere: if (ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360 && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.Transfered) && (visitorTask.IsAdmin || StringEquals(visitorChat.Operator, visitorTask.UserID)) && !StringEquals(visitorChat.Operator, DecodeString(6918)) && visitorChat.TG360Info != null && StringEquals(GetTg360ExtraFlag(visitorChat.TG360Info), DecodeString(15156)))
+                                // {
+                                    // if (IsTg360FormAllowed(visitorChat))
+                                    // {
+                                        // if (IsTg360FormReady(visitorChat) && IsTg360FormSent(visitorChat))
+                                        // {
+                                            // AddMenuItem(GetMenuModel(args), 54, DecodeString(15874));
+                                        // }
+                                    // }
+                                // }
                                 // In the visitor branch, entry 24 needs the agent to own the chat.
                                 // The chat branch gates it on menu type 3 instead.
                                 if (StringEquals(visitorChat.Operator, visitorTask.UserID) && (visitorChat.Status == EnumChatState.Chating || visitorChat.Status == EnumChatState.OoChating || visitorChat.Status == EnumChatState.Transfered))
@@ -414,10 +414,10 @@ namespace EllaTec {
                                         AddMenuItem(GetMenuModel(args), 24, DecodeString(15606));
                                     }
                                 }
-                                if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && StringEquals(visitorChat.Operator, Codes.Pool.AsApplication.UserInfo.AccountUserID)) && GetChatFlag(visitorChat) == 1)
-                                {
-                                    AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
-                                }
+                                // GetChatFlag stands nowhere: if ((ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.BDTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.ByteDanceTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.SouGouTG || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.TG360) && (visitorChat.Status == EnumChatState.Chating && StringEquals(visitorChat.Operator, Codes.Pool.AsApplication.UserInfo.AccountUserID)) && GetChatFlag(visitorChat) == 1)
+                                // {
+                                    // AddMenuItem(GetMenuModel(args), 30, DecodeString(15620));
+                                // }
                                 if (visitorTask.IsAdmin || !visitorTask.IsHasRight(EnumOperatorPurview.k37))
                                 {
                                     AddMenuItem(GetMenuModel(args), 16, DecodeString(15634));
@@ -448,10 +448,10 @@ namespace EllaTec {
                                 // branch: the listed types, which include TG360, plus QQAdvert.
                                 if (SwtPurviewUtil.CheckSitePurview(visitorTask.SwtLoginResult.SitePV, EnumSitePurview.k22) && (!(ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SWT && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.BDTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ByteDanceTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.SouGouTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.ALiOcpcTG && ModSwtPoolSyncItem.GetChatAppType(visitorChat) != EnumAppType.TG360) || ModSwtPoolSyncItem.GetChatAppType(visitorChat) == EnumAppType.QQAdvert))
                                 {
-                                    if (GetClueCount(visitorChat) == 0 && visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
-                                    {
-                                        AddMenuItem(GetMenuModel(args), 49, DecodeString(15752));
-                                    }
+                                    // GetClueCount stands nowhere: if (GetClueCount(visitorChat) == 0 && visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
+                                    // {
+                                        // AddMenuItem(GetMenuModel(args), 49, DecodeString(15752));
+                                    // }
                                     if (visitorTask.IsHasRight(EnumOperatorPurview.k31, false))
                                     {
                                         AddMenuItem(GetMenuModel(args), 19, DecodeString(15764));

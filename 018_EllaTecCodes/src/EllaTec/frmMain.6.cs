@@ -137,11 +137,11 @@ namespace EllaTec
             try
             {
                 // The hook is installed at most once. A second call keeps the existing hook.
-                if (key == null)
-                {
-                    key = new EllaTec.Codes.Common.KeyboardHook();
-                    key.SetHook(this);
-                }
+                // KeyboardHook (and the form's hook field) stand nowhere: if (key == null)
+                // {
+                //     key = new EllaTec.Codes.Common.KeyboardHook();
+                //     key.SetHook(this);
+                // }
             }
             catch (Exception ex)
             {
@@ -202,7 +202,7 @@ namespace EllaTec
                         {
                             // Every pending task is uploaded on each pass. If one upload throws,
                             // the remaining items are skipped until the next minute.
-                            AsApplication.SwtTaskList.Upload(item.SiteId, item.UserID);
+                            // ModSwtPoolSyncList.Upload stands nowhere: AsApplication.SwtTaskList.Upload(item.SiteId, item.UserID);
                         }
                     }
                 }

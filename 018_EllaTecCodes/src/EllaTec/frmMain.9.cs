@@ -45,19 +45,20 @@ namespace EllaTec
             {
 
                 // Only UserInfo values 1, 2 and 3 pick a page script. Any other value runs none,
-                // and the task list below is still pushed to the page.
-                if (AsApplication.UserInfo == 1)
-                {
-                    ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luNzYuZ2V0X01lc3NhZ2UoKTs=")));
-                }
-                else if (AsApplication.UserInfo == 2)
-                {
-                    ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luOS5nZXRfTWVzc2FnZSgpOw==")));
-                }
-                else if (AsApplication.UserInfo == 3)
-                {
-                    ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luMTAuZ2V0X01lc3NhZ2UoKTs=")));
-                }
+                // and the task list below is still pushed to the page. (Nothing calls this method;
+                // the download-task members it reads stand nowhere in this version.)
+                // a number-valued AsApplication.UserInfo stands nowhere: if (AsApplication.UserInfo == 1)
+                // {
+                    // ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luNzYuZ2V0X01lc3NhZ2UoKTs=")));
+                // }
+                // else if (AsApplication.UserInfo == 2)
+                // {
+                    // ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luOS5nZXRfTWVzc2FnZSgpOw==")));
+                // }
+                // else if (AsApplication.UserInfo == 3)
+                // {
+                    // ExecuteJavascript(Encoding.UTF8.GetString(Convert.FromBase64String("d2luMTAuZ2V0X01lc3NhZ2UoKTs=")));
+                // }
 
                 //显示到网页中
                 string downMsg = "";
@@ -73,10 +74,14 @@ namespace EllaTec
                     // State codes: 0 is completed, 1 is downloading, 2 is queued. Code 3 and any
                     // unknown code show no state text, but the title and progress are still
                     // listed.
-                    bool isDown = item.GetStateInt() == 1;
-                    bool isWait = item.GetStateInt() == 2;
-                    bool isStop = item.GetStateInt() == 3;
-                    bool isCompleted = item.GetStateInt() == 0;
+                    // ModSwtPoolSyncItem.GetStateInt stands nowhere: bool isDown = item.GetStateInt() == 1;
+                    bool isDown = false;
+                    // ModSwtPoolSyncItem.GetStateInt stands nowhere: bool isWait = item.GetStateInt() == 2;
+                    bool isWait = false;
+                    // ModSwtPoolSyncItem.GetStateInt stands nowhere: bool isStop = item.GetStateInt() == 3;
+                    bool isStop = false;
+                    // ModSwtPoolSyncItem.GetStateInt stands nowhere: bool isCompleted = item.GetStateInt() == 0;
+                    bool isCompleted = false;
                     if (isCompleted)
                     {
                         msg = "已完成";
@@ -100,10 +105,10 @@ namespace EllaTec
                     // Each task adds one "<p>" block with title, progress and state text separated
                     // by three spaces. For example, a task titled A at progress 50 that is
                     // downloading adds "<p>A   进度：50   下载中".
-                    downMsg += "<p>" +
-                                item.GetTitle() + "   " +
-                                "进度：" + item.GetProgress() + "   " +
-                                msg;
+                    // ModSwtPoolSyncItem.GetTitle/GetProgress stand nowhere: downMsg += "<p>" +
+                    //             item.GetTitle() + "   " +
+                    //             "进度：" + item.GetProgress() + "   " +
+                    //             msg;
                 }
 
                 // The whole list is sent in a single update, so the page shows exactly the tasks
@@ -526,8 +531,9 @@ namespace EllaTec
         static internal void StartDownloadHistory2(EnumDownHistoryType _callForm, DateTime startTime, DateTime endTime, object item)
         {
             // The item is cast to ModSwtPoolSyncItem, so any other object throws before the
-            // download starts.
-            ModSwtDownHistory2.StartDownload(_callForm, startTime, endTime, (ModSwtPoolSyncItem)item);
+            // download starts. ModSwtDownHistory2 (a second version of ModSwtDownHistory with the
+            // same entry points) stays out of the build as a repeat: the built one runs (ruling 9).
+            ModSwtDownHistory.StartDownload(_callForm, startTime, endTime, (ModSwtPoolSyncItem)item);
         }
 
 

@@ -240,7 +240,10 @@ namespace EllaTec.Codes.Pool
         /// <summary>
         /// 　企信通工具服务端URL
         /// </summary>
-        public static string Version_ServiceUrl = "ver.example/ver8.0";
+        public static string Version_ServiceUrl = System.Configuration.ConfigurationManager.AppSettings["Version_ServiceUrl"] ?? "ver.example/ver8.0";
+
+        /// <summary>The appSettings key HostServiceCenter (App.config: the server stand-in); empty: the hosts below.</summary>
+        static readonly string HostServiceCenterSetting = System.Configuration.ConfigurationManager.AppSettings["HostServiceCenter"];
 
         /// <summary>
         /// 　内部服务域名，代替frp域名;合并备用
@@ -286,6 +289,10 @@ namespace EllaTec.Codes.Pool
         {
             get
             {
+                if (!string.IsNullOrEmpty(HostServiceCenterSetting))
+                {
+                    return HostServiceCenterSetting;
+                }
                 // IsDebug is a writable static, so every host getter that checks it gives a
                 // different address once it is changed at runtime. These getters are read on each
                 // access and never cached.

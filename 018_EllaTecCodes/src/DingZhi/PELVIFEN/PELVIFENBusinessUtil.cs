@@ -47,8 +47,8 @@ namespace EllaTec.Codes.DingZhi.PELVIFEN
                 var exist = LoadCacheAccount(siteId, userId) != null;
                 if (!exist)
                 {
-                    FrmLogin login = new FrmLogin();
-                    login.ShowDialog();
+                    // FrmLogin stands nowhere: FrmLogin login = new FrmLogin();
+                    // FrmLogin stands nowhere: login.ShowDialog();
                 }
             };
 

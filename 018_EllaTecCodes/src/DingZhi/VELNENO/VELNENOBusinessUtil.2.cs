@@ -28,10 +28,10 @@ namespace EllaTec.Codes.DingZhi.VELNENO
 
         public static object GetMsgList(ModChatItem chatItem)
         {
-            var visitorCid = chatItem.Visitor_CID;
-            var loginAccountSiteID = chatItem.LoginAccountSiteID;
+            var visitorCid = chatItem.SwtVisitorInfo.VisitorID;
+            var loginAccountSiteID = chatItem.AppID;
 
-            var visitorMessage = chatItem.LastMsg;
+            var visitorMessage = chatItem.LastMsgInfo;
 
             // Same endpoint and request shape as GetMsg; only the result check differs.
             var url = "http://chat-api.example/api/emr/dzsxdeMit";
@@ -65,7 +65,7 @@ namespace EllaTec.Codes.DingZhi.VELNENO
 
                 sendResult = HttpUtil.SendHttpPost(url, "data_String=" + System.Web.HttpUtility.UrlEncode(jsonString));
 
-                check = VELNENOCheckServerResultUtil.CheckMsgListResult(sendResult);
+                // VELNENOCheckServerResultUtil stands nowhere: check = VELNENOCheckServerResultUtil.CheckMsgListResult(sendResult);
             }
 
             // After two failed tries the caller gets a result with HaveValidResult false and
@@ -127,7 +127,7 @@ namespace EllaTec.Codes.DingZhi.VELNENO
 
                 sendResult = HttpUtil.SendHttpPost(url, "data_String=" + System.Web.HttpUtility.UrlEncode(jsonString));
 
-                check = VELNENOCheckServerResultUtil.CheckMsgGetResult(sendResult);
+                // VELNENOCheckServerResultUtil stands nowhere: check = VELNENOCheckServerResultUtil.CheckMsgGetResult(sendResult);
             }
 
             if (check == null)
@@ -176,24 +176,25 @@ namespace EllaTec.Codes.DingZhi.VELNENO
         {
             var visitorSite = visitorCid.Substring(0, visitorCid.IndexOf('_'));
             // Forwards every argument unchanged after adding the site ID taken from the CID.
-            return VELNENOBusinessUtil.GetMsg_UseRealVisitorMessage(visitorCid, visitorSite, loginAccountSiteID, visitorMessage,
-                imageType, msgCount,
-                QueueName,
-                enterprise_id,
-                adgroup_id,
-                plan_id,
-                unit_id,
-                creative_id,
-                msgSource,
-                customerType,
-                customerLevel,
-                searchWord,
-                appid,
-                accountid,
-                disciptype,
-                part,
-                attachtypeCode
-                , farm_status, xingQiJi_status, data_ProductActivity);
+            // GetMsg_UseRealVisitorMessage (the 25-argument overload) stands nowhere: return VELNENOBusinessUtil.GetMsg_UseRealVisitorMessage(visitorCid, visitorSite, loginAccountSiteID, visitorMessage,
+            //     imageType, msgCount,
+            //     QueueName,
+            //     enterprise_id,
+            //     adgroup_id,
+            //     plan_id,
+            //     unit_id,
+            //     creative_id,
+            //     msgSource,
+            //     customerType,
+            //     customerLevel,
+            //     searchWord,
+            //     appid,
+            //     accountid,
+            //     disciptype,
+            //     part,
+            //     attachtypeCode
+            //     , farm_status, xingQiJi_status, data_ProductActivity);
+            return null;
         }
 
         public static string ReplaceChartSample(string message)

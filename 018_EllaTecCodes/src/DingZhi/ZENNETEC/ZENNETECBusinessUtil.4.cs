@@ -29,7 +29,8 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
                 string id=data.Value<string>("T9E802B32");
                 int retry=0;
 
-                string url=(string)eZlvE7mBGb7gD2ouBFxb();
+                // eZlvE7mBGb7gD2ouBFxb stands nowhere: string url=(string)eZlvE7mBGb7gD2ouBFxb();
+                string url=null;
                 string formData=JsonConvert.SerializeObject(data,Formatting.None);
 
                 // At most two attempts: the first failure sets retry to 1 and loops once more; a
@@ -59,9 +60,9 @@ namespace EllaTec.Codes.DingZhi.ZENNETEC
 
                         // The record is updated only after the endpoint confirms, so a failed
                         // upload leaves it unmarked for a later attempt.
-                        gPB9B1mWdD1XrMNn8CnG(record,Qgaq2ZmBukAXh1joLSXC());
+                        // gPB9B1mWdD1XrMNn8CnG stands nowhere: gPB9B1mWdD1XrMNn8CnG(record,Qgaq2ZmBukAXh1joLSXC());
 
-                        ltSpxFmWQDJDU7UaSP1E(record,0);
+                        // ltSpxFmWQDJDU7UaSP1E stands nowhere: ltSpxFmWQDJDU7UaSP1E(record,0);
 
                         e=true;
                         break;

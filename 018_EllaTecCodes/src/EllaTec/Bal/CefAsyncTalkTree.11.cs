@@ -68,21 +68,21 @@ namespace EllaTec.Bal
                     // trusteeship.
                     if (chatItem.VisitEndTime == DateTime.MinValue)
                     {
-                        if (swtItem.SetTransfer(chatId, userClass, targetUserClass, chatItem.ChatSourceType))
-                        {
-                            ErrorLog.AddLog($@"会话已由专属客服[{userClass}]转接到专属客服组[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
-                            state = true;
-                            break;
-                        }
+                        // ModSwtPoolSyncItem.SetTransfer stands nowhere: if (swtItem.SetTransfer(chatId, userClass, targetUserClass, chatItem.ChatSourceType))
+                        // {
+                            // ErrorLog.AddLog($@"会话已由专属客服[{userClass}]转接到专属客服组[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
+                            // state = true;
+                            // break;
+                        // }
                     }
                     else
                     {
-                        if (swtItem.SetToTrusteeship(userClass, targetUserClass, chatItem.ChatSourceType, chatItem.Searcher))
-                        {
-                            ErrorLog.AddLog($@"会话在专属客服账号[{userClass}]离线后托管到专属客服账号[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
-                            state = true;
-                            break;
-                        }
+                        // ModSwtPoolSyncItem.SetToTrusteeship (and ModChatItem.Searcher) stands nowhere: if (swtItem.SetToTrusteeship(userClass, targetUserClass, chatItem.ChatSourceType, chatItem.Searcher))
+                        // {
+                            // ErrorLog.AddLog($@"会话在专属客服账号[{userClass}]离线后托管到专属客服账号[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
+                            // state = true;
+                            // break;
+                        // }
                     }
 
                     Thread.Sleep(100);
@@ -141,7 +141,10 @@ namespace EllaTec.Bal
 
                 LrCommonHelper.VerifyChat(chatId, out chatItem);
 
-                var swtItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.QuerySwtItem(chatItem.ChatSourceType, userClass);
+                // ModSwtPoolSyncList.QuerySwtItem stands nowhere (and ChatSourceType is set nowhere): the seat of the
+                // chat's site (AppID, as LrCommonHelper.VerifyChatAndSite reads it) whose account is userclass.
+                // var swtItem = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.QuerySwtItem(chatItem.ChatSourceType, userClass);
+                var swtItem = AsApplication.SwtTaskList.Get(chatItem.AppID, userClass);
 
                 if (swtItem == null || string.IsNullOrEmpty(swtItem.ID))
                 {
@@ -150,10 +153,10 @@ namespace EllaTec.Bal
 
                 // For SWT chats, rating invitations need evaluation enabled in the site settings;
                 // the quick variant is named in the message when present.
-                if ((inviteMsg.Contains("[邀评]") || inviteMsg.Contains("[快捷邀评]")) && chatItem.AppType == EnumAppType.SWT && !swtItem.SwtSettingInfo.IsEvaluationOpen())
-                {
-                    throw new LrException("未开启" + (inviteMsg.Contains("[快捷邀评]") ? "快捷邀评" : "邀评") + "功能。");
-                }
+                // ModSwtSetting.IsEvaluationOpen (the site's evaluation switch) stands nowhere: if ((inviteMsg.Contains("[邀评]") || inviteMsg.Contains("[快捷邀评]")) && chatItem.AppType == EnumAppType.SWT && !swtItem.SwtSettingInfo.IsEvaluationOpen())
+                // {
+                    // throw new LrException("未开启" + (inviteMsg.Contains("[快捷邀评]") ? "快捷邀评" : "邀评") + "功能。");
+                // }
 
                 // A non-empty result means the limit was reached; the text goes into a JavaScript
                 // string literal as is.
@@ -208,10 +211,10 @@ namespace EllaTec.Bal
 
                                 // Runs in the background and its result is ignored, so state stays
                                 // true even if this request fails.
-                                Task.Factory.StartNew(new Action(() =>
-                                {
-                                    ConstPool.InviteBaiduRq(chatItem.SessionID, chatItem.BaiduTuiGuangInfo.PT, inviteText, PlayerRouter.RelPlayerWay, swtItem.OpenSwtId, out inviteRet, inviteKind == 2);
-                                }));
+                                // worker stands nowhere (ConstPool, PlayerRouter): Task.Factory.StartNew(new Action(() =>
+                                // {
+                                //     ConstPool.InviteBaiduRq(chatItem.SessionID, chatItem.BaiduTuiGuangInfo.PT, inviteText, PlayerRouter.RelPlayerWay, swtItem.OpenSwtId, out inviteRet, inviteKind == 2);
+                                // }));
                             }
                         }
                     }

@@ -266,17 +266,17 @@ namespace EllaTec.Bal
                 if (c.Arguments.Length == 0 || null == c.Arguments[0]) return;
                 string chat_id = c.Arguments[0].StringValue;
                 ModChatItem mci = AsApplication.ChatList.GetChatItem(chat_id);
-                if (null != mci && (LrCommonHelper.GetGuestSource(mci) == EnumGuestSource.COM))
-                {
-                    ModSwtPoolSyncItem so = AsApplication.SwtTaskList.Get(mci.AppID, mci.AppUserId);
-                    if (null != so && so.ChangYongInviteMessage.Count > 0)
-                    {
-                        foreach (string item in so.ChangYongInviteMessage)
-                        {
-                            array.Add(StringUtil.Base64Encode(item));
-                        }
-                    }
-                }
+                // LrCommonHelper.GetGuestSource (and EnumGuestSource) stands nowhere: if (null != mci && (LrCommonHelper.GetGuestSource(mci) == EnumGuestSource.COM))
+                // {
+                    // ModSwtPoolSyncItem so = AsApplication.SwtTaskList.Get(mci.AppID, mci.AppUserId);
+                    // if (null != so && so.ChangYongInviteMessage.Count > 0)
+                    // {
+                        // foreach (string item in so.ChangYongInviteMessage)
+                        // {
+                            // array.Add(StringUtil.Base64Encode(item));
+                        // }
+                    // }
+                // }
             }
             catch (Exception e36719)
             {

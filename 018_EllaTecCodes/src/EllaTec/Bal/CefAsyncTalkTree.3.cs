@@ -286,7 +286,7 @@ namespace EllaTec.Bal
 				StringBuilder searchSessionValue = new StringBuilder();
 				// The builder is empty, so an empty string is stored and the previous search
 				// history for this session is dropped.
-				AsApplication.ZoosUtils.CommonWebSession.SetKeyAndValue(EnumMainHandle.EllaTec, PribeVan.SetSessionFilter, searchSessionKey, searchSessionValue != null ? searchSessionValue.ToString() : "");
+				// AsApplication.ZoosUtils stands nowhere: AsApplication.ZoosUtils.CommonWebSession.SetKeyAndValue(EnumMainHandle.EllaTec, PribeVan.SetSessionFilter, searchSessionKey, searchSessionValue != null ? searchSessionValue.ToString() : "");
 				return;
 			}
 			// Any other history value queues only the search key. The second argument is not

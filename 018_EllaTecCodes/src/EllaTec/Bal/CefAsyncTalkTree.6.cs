@@ -75,7 +75,9 @@ namespace EllaTec.Bal
                     AsApplication.CurrentChatInfo.IsShow = AsApplication.CurrentChatInfo.ChatKey = "";
 
                 list = AsApplication.SwtTaskList.GetList();
-                newItems = AsApplication.ChatList.GetNewInstanceList().Where(o => !o.IsKefu()).ToList();
+                // ModChatItem.IsKefu stands nowhere (nothing of this version marks a chat as a colleague chat, so the
+                // filter kept every chat): newItems = AsApplication.ChatList.GetNewInstanceList().Where(o => !o.IsKefu()).ToList();
+                newItems = AsApplication.ChatList.GetNewInstanceList().ToList();
 
                 if (newItems != null && newItems.Count() > 0)
                 {
@@ -221,7 +223,8 @@ namespace EllaTec.Bal
                 list = AsApplication.SwtTaskList.GetList();
                 // Searches the whole chat list rather than a new-instance copy, with no sorting or
                 // paging.
-                newItems = AsApplication.ChatList.GetList().Where(o => !o.IsKefu()).ToList();
+                // ModChatItem.IsKefu stands nowhere (see GetChatTree): newItems = AsApplication.ChatList.GetList().Where(o => !o.IsKefu()).ToList();
+                newItems = AsApplication.ChatList.GetList().ToList();
 
                 if (newItems != null && newItems.Count() > 0)
                 {

@@ -189,10 +189,10 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     // For BDTG chats coming from BaiduBox, URLs recognised by IsBaiduBoxUrl are
                     // hidden and returned as empty.
-                    if (AppType == EnumAppType.BDTG && BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.BaiduBox && IsBaiduBoxUrl(url))
-                    {
-                        url = string.Empty;
-                    }
+                    // IsBaiduBoxUrl stands nowhere: if (AppType == EnumAppType.BDTG && BaiduTuiGuangInfo.SourceType == EnumBdtgSourceType.BaiduBox && IsBaiduBoxUrl(url))
+                    // IsBaiduBoxUrl stands nowhere: {
+                    // IsBaiduBoxUrl stands nowhere:     url = string.Empty;
+                    // IsBaiduBoxUrl stands nowhere: }
                     outtempString = url;
                 }
             }
@@ -383,7 +383,7 @@ namespace EllaTec.Codes.Model.Mod
                 // separator.
                 if (isHeartbeat)
                 {
-                    SendFirstResponseTime(AppID, AppUserId, SessionID, string.Concat(new string[] { SessionID, EncryptManager.DZEncode_base64_24(6568), time.ToString(EncryptManager.DZEncode_base64_24(6112)), EncryptManager.DZEncode_base64_24(6568), swtUserId }));
+                    // SendFirstResponseTime stands nowhere: SendFirstResponseTime(AppID, AppUserId, SessionID, string.Concat(new string[] { SessionID, EncryptManager.DZEncode_base64_24(6568), time.ToString(EncryptManager.DZEncode_base64_24(6112)), EncryptManager.DZEncode_base64_24(6568), swtUserId }));
                 }
 
                 succ = true;

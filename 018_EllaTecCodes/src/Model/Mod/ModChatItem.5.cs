@@ -88,7 +88,7 @@ namespace EllaTec.Codes.Model.Mod
                 // Ended or revisit conversations are refused only when the client forces sessions
                 // closed and is not a leader. Leaders and clients without forced close pass this
                 // check.
-                if ((Status == EnumChatState.Terminated||Status==EnumChatState.ReVisit) &&swtItem.IsForceCloseSession()&&!swtItem.IsCzyLeader())
+                if ((Status == EnumChatState.Terminated||Status==EnumChatState.ReVisit) &&swtItem.IsForceCloseSession()/* IsCzyLeader stands nowhere: &&!swtItem.IsCzyLeader() */)
                 {
                     logMsg = "当前接待已经结束,无权使用自动插入";
                     return false;
@@ -298,10 +298,10 @@ namespace EllaTec.Codes.Model.Mod
                                     {
                                         if (this.BaiduTuiGuangInfo != null)
                                         {
-                                            if (BaiduTuiGuangInfo.getAttrOfBaiduAppId().IsNotEmpty())
-                                            {
-                                                isBaiduBox = true;
-                                            }
+                                            // getAttrOfBaiduAppId stands nowhere: if (BaiduTuiGuangInfo.getAttrOfBaiduAppId().IsNotEmpty())
+                                            // getAttrOfBaiduAppId stands nowhere: {
+                                            // getAttrOfBaiduAppId stands nowhere:     isBaiduBox = true;
+                                            // getAttrOfBaiduAppId stands nowhere: }
                                         }
                                     }
                                     catch (Exception)
@@ -381,33 +381,33 @@ namespace EllaTec.Codes.Model.Mod
                                         break;
                                     }
                                 }
-                                if (item.getRealRef() != null)
-                                {
-                                    if (item.getRealRef().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                        item.RealRef.Equals(AsApplication.TalkPageSearchSessionKey))
-                                    {
-                                        isContainTrackKeyword = true;
-                                        break;
-                                    }
-                                }
-                                if (item.getRealUrl() != null)
-                                {
-                                    if (item.getRealUrl().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                        item.RealUrl.Equals(AsApplication.TalkPageSearchSessionKey))
-                                    {
-                                        isContainTrackKeyword = true;
-                                        break;
-                                    }
-                                }
-                                if (item.getSr() != null)
-                                {
-                                    if (item.getSr().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                        item.Sr.Equals(AsApplication.TalkPageSearchSessionKey))
-                                    {
-                                        isContainTrackKeyword = true;
-                                        break;
-                                    }
-                                }
+                                // ModSwtTrackInfo.getRealRef stands nowhere: if (item.getRealRef() != null)
+                                // ModSwtTrackInfo.getRealRef stands nowhere: {
+                                // ModSwtTrackInfo.getRealRef stands nowhere:     if (item.getRealRef().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                // ModSwtTrackInfo.getRealRef stands nowhere:         item.RealRef.Equals(AsApplication.TalkPageSearchSessionKey))
+                                // ModSwtTrackInfo.getRealRef stands nowhere:     {
+                                // ModSwtTrackInfo.getRealRef stands nowhere:         isContainTrackKeyword = true;
+                                // ModSwtTrackInfo.getRealRef stands nowhere:         break;
+                                // ModSwtTrackInfo.getRealRef stands nowhere:     }
+                                // ModSwtTrackInfo.getRealRef stands nowhere: }
+                                // ModSwtTrackInfo.getRealUrl stands nowhere: if (item.getRealUrl() != null)
+                                // ModSwtTrackInfo.getRealUrl stands nowhere: {
+                                // ModSwtTrackInfo.getRealUrl stands nowhere:     if (item.getRealUrl().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                // ModSwtTrackInfo.getRealUrl stands nowhere:         item.RealUrl.Equals(AsApplication.TalkPageSearchSessionKey))
+                                // ModSwtTrackInfo.getRealUrl stands nowhere:     {
+                                // ModSwtTrackInfo.getRealUrl stands nowhere:         isContainTrackKeyword = true;
+                                // ModSwtTrackInfo.getRealUrl stands nowhere:         break;
+                                // ModSwtTrackInfo.getRealUrl stands nowhere:     }
+                                // ModSwtTrackInfo.getRealUrl stands nowhere: }
+                                // ModSwtTrackInfo.getSr stands nowhere: if (item.getSr() != null)
+                                // ModSwtTrackInfo.getSr stands nowhere: {
+                                // ModSwtTrackInfo.getSr stands nowhere:     if (item.getSr().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                // ModSwtTrackInfo.getSr stands nowhere:         item.Sr.Equals(AsApplication.TalkPageSearchSessionKey))
+                                // ModSwtTrackInfo.getSr stands nowhere:     {
+                                // ModSwtTrackInfo.getSr stands nowhere:         isContainTrackKeyword = true;
+                                // ModSwtTrackInfo.getSr stands nowhere:         break;
+                                // ModSwtTrackInfo.getSr stands nowhere:     }
+                                // ModSwtTrackInfo.getSr stands nowhere: }
                             }
                         }
                         if (!isContainTrackKeyword)

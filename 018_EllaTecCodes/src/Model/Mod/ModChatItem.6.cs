@@ -149,11 +149,11 @@ namespace EllaTec.Codes.Model.Mod
             int num = 0;
             if (AppType == Enum.EnumAppType.ByteDanceTG)
             {
-                num = GetByteDanceTGOrder(ByteDanceTuiGuangInfo);
+                // GetByteDanceTGOrder stands nowhere: num = GetByteDanceTGOrder(ByteDanceTuiGuangInfo);
             }
             else if (AppType == Enum.EnumAppType.BDTG)
             {
-                num = GetBaiduTGOrder(BaiduTuiGuangInfo);
+                // GetBaiduTGOrder stands nowhere: num = GetBaiduTGOrder(BaiduTuiGuangInfo);
             }
             result[gccu99CTqi8xkKAlDLS.eaxLJYCjIfsCXgCkn4Z.vws40V4hwNo(113440)] = num;
 

@@ -32,26 +32,26 @@ namespace EllaTec.Codes.Model.Mod
             tm["isSignPhoneContact"] = BaiduRobotInfo != null && BaiduRobotInfo.As<bool>() == false;
 
             {
-                var bdConf = PeldetraManager.GetBaiduTGSubSourceConfig(AppID);
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere: var bdConf = PeldetraManager.GetBaiduTGSubSourceConfig(AppID);
                 // A missing config counts as disabled; when present, "enableMask" must hold a JSON
                 // boolean or the cast throws.
-                int isTzzx = bdConf != null ? (bool)bdConf["enableMask"] ? 1 : 0 : 0;
-                if (isTzzx == 1)
-                {
-                    // A DBNull FirstVisitTime yields 1; otherwise seconds until FirstVisitTime
-                    // plus the close-window minutes. Example: a visit 120 s ago with 5 minutes
-                    // configured gives -120 + 300 = 180.
-                    tm["seconds"] =
-                        ((BaiduTuiGuangInfo.FirstVisitTime.GetType().Name.Equals("DBNull")
-                              ? 0
-                              : 1)
-                             .Equals(0)
-                             ? 1
-                             : (int)
-                                ((int)(BaiduTuiGuangInfo.FirstVisitTime - DateTime.Now).TotalSeconds).As<int>() +
-                                (PeldetraManager.PeldetraReVisitTimeToCloseWindow.As<int>() * 60));
-                }
-                else
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere: int isTzzx = bdConf != null ? (bool)bdConf["enableMask"] ? 1 : 0 : 0;
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere: if (isTzzx == 1)
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere: {
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:     // A DBNull FirstVisitTime yields 1; otherwise seconds until FirstVisitTime
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:     // plus the close-window minutes. Example: a visit 120 s ago with 5 minutes
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:     // configured gives -120 + 300 = 180.
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:     tm["seconds"] =
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:         ((BaiduTuiGuangInfo.FirstVisitTime.GetType().Name.Equals("DBNull")
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:               ? 0
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:               : 1)
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:              .Equals(0)
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:              ? 1
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:              : (int)
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:                 ((int)(BaiduTuiGuangInfo.FirstVisitTime - DateTime.Now).TotalSeconds).As<int>() +
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere:                 (PeldetraManager.PeldetraReVisitTimeToCloseWindow.As<int>() * 60));
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere: }
+                // PeldetraManager.GetBaiduTGSubSourceConfig stands nowhere: else
                 {
                     tm["seconds"] = 0;
                 }
@@ -75,82 +75,82 @@ namespace EllaTec.Codes.Model.Mod
             }
 
             // Only SouGouCPC also replaces "seconds", using time since the chat opened.
-            if (AppType == EnumAppType.SouGouCPC)
-            {
-                tm["extends"] = SoGouCPCInfo.As<string>();
-                tm["seconds"] = (DateTime.Now - OpenTime).TotalSeconds;
-            }
-            else if (AppType == EnumAppType.ZNFZ)
-            {
-                tm["extends"] = ZNFZInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.QQBrowser)
-            {
-                tm["extends"] = QQBrowserInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.WEIBO)
+            // EnumAppType.SouGouCPC stands nowhere: if (AppType == EnumAppType.SouGouCPC)
+            // EnumAppType.SouGouCPC stands nowhere: {
+            // EnumAppType.SouGouCPC stands nowhere:     tm["extends"] = SoGouCPCInfo.As<string>();
+            // EnumAppType.SouGouCPC stands nowhere:     tm["seconds"] = (DateTime.Now - OpenTime).TotalSeconds;
+            // EnumAppType.SouGouCPC stands nowhere: }
+            // EnumAppType.ZNFZ stands nowhere: else if (AppType == EnumAppType.ZNFZ)
+            // EnumAppType.ZNFZ stands nowhere: {
+            // EnumAppType.ZNFZ stands nowhere:     tm["extends"] = ZNFZInfo.As<string>();
+            // EnumAppType.ZNFZ stands nowhere: }
+            // EnumAppType.QQBrowser stands nowhere: else if (AppType == EnumAppType.QQBrowser)
+            // EnumAppType.QQBrowser stands nowhere: {
+            // EnumAppType.QQBrowser stands nowhere:     tm["extends"] = QQBrowserInfo.As<string>();
+            // EnumAppType.QQBrowser stands nowhere: }
+            if (AppType == EnumAppType.WB)
             {
                 tm["extends"] = WeiboInfo.As<string>();
             }
-            else if (AppType == EnumAppType.WEIXIN || AppType == EnumAppType.WeChat || AppType == EnumAppType.XIAOHS
-                || AppType == EnumAppType.DOUYIN || AppType == EnumAppType.DouYinKF || AppType == EnumAppType.TianYanKan
-                )
-            {
-                tm["extends"] = WeixinInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.EWAI)
-            {
-                tm["extends"] = Ewai.As<string>();
-            }
-            else if (AppType == EnumAppType.CQQHYC)
-            {
-                tm["extends"] = CPPHXG.As<string>();
-            }
-            else if (AppType == EnumAppType.SOUKEHYC)
-            {
-                tm["extends"] = SoukeInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.YIHAOSHANGMENG)
-            {
-                tm["extends"] = CPPHXG.As<string>();
-            }
-            else if (AppType == EnumAppType.HUAWEIGRID)
-            {
-                tm["extends"] = HWInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.QQADG)
-            {
-                tm["extends"] = QQInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.QQZNZX)
-            {
-                tm["extends"] = QQZNZXInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.SOUGOU)
-            {
-                tm["extends"] = SoGouTGInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.SogouZNZX)
+            // WeixinInfo stands nowhere: else if (AppType == EnumAppType.WEIXIN || AppType == EnumAppType.WeChat || AppType == EnumAppType.XIAOHS
+            // WeixinInfo stands nowhere:     || AppType == EnumAppType.DOUYIN || AppType == EnumAppType.DouYinKF || AppType == EnumAppType.TianYanKan
+            // WeixinInfo stands nowhere:     )
+            // WeixinInfo stands nowhere: {
+            // WeixinInfo stands nowhere:     tm["extends"] = WeixinInfo.As<string>();
+            // WeixinInfo stands nowhere: }
+            // EnumAppType.EWAI stands nowhere: else if (AppType == EnumAppType.EWAI)
+            // EnumAppType.EWAI stands nowhere: {
+            // EnumAppType.EWAI stands nowhere:     tm["extends"] = Ewai.As<string>();
+            // EnumAppType.EWAI stands nowhere: }
+            // EnumAppType.CQQHYC stands nowhere: else if (AppType == EnumAppType.CQQHYC)
+            // EnumAppType.CQQHYC stands nowhere: {
+            // EnumAppType.CQQHYC stands nowhere:     tm["extends"] = CPPHXG.As<string>();
+            // EnumAppType.CQQHYC stands nowhere: }
+            // EnumAppType.SOUKEHYC stands nowhere: else if (AppType == EnumAppType.SOUKEHYC)
+            // EnumAppType.SOUKEHYC stands nowhere: {
+            // EnumAppType.SOUKEHYC stands nowhere:     tm["extends"] = SoukeInfo.As<string>();
+            // EnumAppType.SOUKEHYC stands nowhere: }
+            // EnumAppType.YIHAOSHANGMENG stands nowhere: else if (AppType == EnumAppType.YIHAOSHANGMENG)
+            // EnumAppType.YIHAOSHANGMENG stands nowhere: {
+            // EnumAppType.YIHAOSHANGMENG stands nowhere:     tm["extends"] = CPPHXG.As<string>();
+            // EnumAppType.YIHAOSHANGMENG stands nowhere: }
+            // EnumAppType.HUAWEIGRID stands nowhere: else if (AppType == EnumAppType.HUAWEIGRID)
+            // EnumAppType.HUAWEIGRID stands nowhere: {
+            // EnumAppType.HUAWEIGRID stands nowhere:     tm["extends"] = HWInfo.As<string>();
+            // EnumAppType.HUAWEIGRID stands nowhere: }
+            // EnumAppType.QQADG stands nowhere: else if (AppType == EnumAppType.QQADG)
+            // EnumAppType.QQADG stands nowhere: {
+            // EnumAppType.QQADG stands nowhere:     tm["extends"] = QQInfo.As<string>();
+            // EnumAppType.QQADG stands nowhere: }
+            // EnumAppType.QQZNZX stands nowhere: else if (AppType == EnumAppType.QQZNZX)
+            // EnumAppType.QQZNZX stands nowhere: {
+            // EnumAppType.QQZNZX stands nowhere:     tm["extends"] = QQZNZXInfo.As<string>();
+            // EnumAppType.QQZNZX stands nowhere: }
+            else if (AppType == EnumAppType.SouGouTG)
             {
                 tm["extends"] = SoGouTGInfo.As<string>();
             }
+            // EnumAppType.SogouZNZX stands nowhere: else if (AppType == EnumAppType.SogouZNZX)
+            // EnumAppType.SogouZNZX stands nowhere: {
+            // EnumAppType.SogouZNZX stands nowhere:     tm["extends"] = SoGouTGInfo.As<string>();
+            // EnumAppType.SogouZNZX stands nowhere: }
             else if (AppType == EnumAppType.TG360)
             {
                 tm["extends"] = TG360Info.As<string>();
             }
-            else if (AppType == EnumAppType.PPROBOT)
-            {
-                tm["extends"] = PPROBOTInfo.As<string>();
-            }
-            else if (AppType == EnumAppType.TTRRobot)
-            {
-                tm["extends"] = TTRInfo.As<string>();
-            }
+            // EnumAppType.PPROBOT stands nowhere: else if (AppType == EnumAppType.PPROBOT)
+            // EnumAppType.PPROBOT stands nowhere: {
+            // EnumAppType.PPROBOT stands nowhere:     tm["extends"] = PPROBOTInfo.As<string>();
+            // EnumAppType.PPROBOT stands nowhere: }
+            // EnumAppType.TTRRobot stands nowhere: else if (AppType == EnumAppType.TTRRobot)
+            // EnumAppType.TTRRobot stands nowhere: {
+            // EnumAppType.TTRRobot stands nowhere:     tm["extends"] = TTRInfo.As<string>();
+            // EnumAppType.TTRRobot stands nowhere: }
             else if (AppType == EnumAppType.JULIANG)
             {
                 tm["extends"] = JuLiangTGInfo.As<string>();
             }
-            else if (AppType == EnumAppType.ShenMaTG)
+            else if (AppType == EnumAppType.ALiOcpcTG)
             {
                 tm["extends"] = ShenMaTGInfo.As<string>();
             }

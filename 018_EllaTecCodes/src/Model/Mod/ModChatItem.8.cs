@@ -439,32 +439,32 @@ namespace EllaTec.Codes.Model.Mod
                     }
                 }
                 //百度渠道商弹窗设置
-                if (EllaTec.Codes.Pool.AsApplication.IsBaiduChannelCompany(this.AppID))
-                {
-                    joSwtBodyChat.Add(JKey.DingZhiData, "");
-                    // The notice content key is added only when the shared DingZhiData holds a
-                    // value for it. Otherwise only the empty DingZhiData placeholder is sent.
-                    var BaiduDZData = (JToken)EllaTec.Codes.Pool.AsApplication.DingZhiData[JKey.BaiduChannel_NoticeContent];
-                    if (BaiduDZData != null)
-                    {
-                        joSwtBodyChat.Add(JKey.BaiduChannel_NoticeContent, BaiduDZData.ToString());
-                    }
-                }
+                // AsApplication.IsBaiduChannelCompany stands nowhere: if (EllaTec.Codes.Pool.AsApplication.IsBaiduChannelCompany(this.AppID))
+                // AsApplication.IsBaiduChannelCompany stands nowhere: {
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     joSwtBodyChat.Add(JKey.DingZhiData, "");
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     // The notice content key is added only when the shared DingZhiData holds a
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     // value for it. Otherwise only the empty DingZhiData placeholder is sent.
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     var BaiduDZData = (JToken)EllaTec.Codes.Pool.AsApplication.DingZhiData[JKey.BaiduChannel_NoticeContent];
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     if (BaiduDZData != null)
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     {
+                // AsApplication.IsBaiduChannelCompany stands nowhere:         joSwtBodyChat.Add(JKey.BaiduChannel_NoticeContent, BaiduDZData.ToString());
+                // AsApplication.IsBaiduChannelCompany stands nowhere:     }
+                // AsApplication.IsBaiduChannelCompany stands nowhere: }
                 //============================================ +
                 //极限分期弹窗设置
-                if (EllaTec.Codes.Pool.AsApplication.IsJiXian_FenQi(this.AppID))
-                {
-                    joSwtBodyChat.Add(JKey.DingZhiData, "");
-                    var JXFQData = EllaTec.Codes.Pool.AsApplication.JiXian_FenQi_AppIDToDzJson();
-                    // This replaces the empty placeholder added just above with the app's custom
-                    // data.
-                    joSwtBodyChat[JKey.DingZhiData] = JXFQData;
-                    var JixianDZData = (JToken)EllaTec.Codes.Pool.AsApplication.DingZhiData[JKey.JiXian_FenQi_NoticeContent];
-                    if (JixianDZData != null)
-                    {
-                        joSwtBodyChat.Add(JKey.JiXian_FenQi_NoticeContent, JixianDZData.ToString());
-                    }
-                }
+                // AsApplication.IsJiXian_FenQi stands nowhere: if (EllaTec.Codes.Pool.AsApplication.IsJiXian_FenQi(this.AppID))
+                // AsApplication.IsJiXian_FenQi stands nowhere: {
+                // AsApplication.IsJiXian_FenQi stands nowhere:     joSwtBodyChat.Add(JKey.DingZhiData, "");
+                // AsApplication.IsJiXian_FenQi stands nowhere:     var JXFQData = EllaTec.Codes.Pool.AsApplication.JiXian_FenQi_AppIDToDzJson();
+                // AsApplication.IsJiXian_FenQi stands nowhere:     // This replaces the empty placeholder added just above with the app's custom
+                // AsApplication.IsJiXian_FenQi stands nowhere:     // data.
+                // AsApplication.IsJiXian_FenQi stands nowhere:     joSwtBodyChat[JKey.DingZhiData] = JXFQData;
+                // AsApplication.IsJiXian_FenQi stands nowhere:     var JixianDZData = (JToken)EllaTec.Codes.Pool.AsApplication.DingZhiData[JKey.JiXian_FenQi_NoticeContent];
+                // AsApplication.IsJiXian_FenQi stands nowhere:     if (JixianDZData != null)
+                // AsApplication.IsJiXian_FenQi stands nowhere:     {
+                // AsApplication.IsJiXian_FenQi stands nowhere:         joSwtBodyChat.Add(JKey.JiXian_FenQi_NoticeContent, JixianDZData.ToString());
+                // AsApplication.IsJiXian_FenQi stands nowhere:     }
+                // AsApplication.IsJiXian_FenQi stands nowhere: }
                 //============================================ +
             }
             catch (Exception ex)

@@ -14,7 +14,8 @@ namespace EllaTec.Codes.Model.Mod
             {
                 // Recalculated on every read. The setter discards the value so serializers can
                 // write the property without changing anything.
-                return this.CalcStayZrw();
+                // CalcStayZrw stands nowhere: return this.CalcStayZrw();
+                return 0;
             }
             set
             {
@@ -260,7 +261,7 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModByteDanceTGInfo
     {
-        public Tuple<bool, string> AwakeParam(string aa)
+        public string AwakeParam(string aa)
         {
             return ParseDataToModelFromAwakeParam(aa);
         }
@@ -274,7 +275,7 @@ namespace EllaTec.Codes.Model.Mod
     }
     public partial class ModChatItem
     {
-        public DouYinKFVisitorExplan DouYinKFVisitor_Explan_Info
+        public string DouYinKFVisitor_Explan_Info
         {
             get
             {
@@ -289,7 +290,8 @@ namespace EllaTec.Codes.Model.Mod
         {
             get
             {
-                return DouBaoConfig.DouBaoSettings.GetCID();
+                // DouBaoConfig stands nowhere: return DouBaoConfig.DouBaoSettings.GetCID();
+                return string.Empty;
             }
         }
         /// <summary>
@@ -299,7 +301,8 @@ namespace EllaTec.Codes.Model.Mod
         {
             get
             {
-                return DouBaoConfig.DouBaoSettings.GetClientID();
+                // DouBaoConfig stands nowhere: return DouBaoConfig.DouBaoSettings.GetClientID();
+                return string.Empty;
             }
         }
         public int QQKFHuiFangCountLimit { get; set; }

@@ -28,5 +28,7 @@ namespace EllaTec.Codes.Model.Mod
         public string Wait_RobotHuaShu_Time { get; set; } = "";
         /// <summary>话术操作次数</summary>
         public int RobotHuaShuOpeCount { get; set; }
+        /// <summary>唤醒间隔，以 Ticks 计（ModLinq 的 AwakeTimeSpanTicks/AwakeTimeSpanTime 读取，600000000 = 60 秒）</summary>
+        public long AwakeTimeSpan { get; set; }
     }
 }

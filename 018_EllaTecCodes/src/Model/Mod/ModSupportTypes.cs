@@ -73,8 +73,6 @@ namespace EllaTec.Codes.Model.Mod
         public string Data { get; set; }
     }
 
-    public class DouYinKFVisitorExplan { }
-
     /// <summary>How a robot script changes its step (ModChatItem.BuildChangeHuaShuDataByHuanJie_Single stores it as int).</summary>
     public enum ChangeHuaShuHuanJieModeEnum { AutoPoolTaoDian = 1 }
 

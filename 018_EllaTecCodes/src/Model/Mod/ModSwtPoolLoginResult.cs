@@ -8,7 +8,7 @@ namespace EllaTec.Codes.Model.Mod
     /// <summary>
     /// 登陆api返回参数(数据池模式下的,如果api返回的是系统模式不需要处理)
     /// </summary>
-    public class ModSwtPoolLoginResult
+    public partial class ModSwtPoolLoginResult
     {
         /// <summary>最近一次轮询的网络状态文本</summary>
         public string NetStatus { get; set; } = "";

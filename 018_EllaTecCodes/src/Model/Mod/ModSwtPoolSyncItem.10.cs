@@ -180,12 +180,12 @@ namespace EllaTec.Codes.Model.Mod
                                     // current user, compared case-insensitively.
                                     if (string.Equals(StatisticsIdOrStatisticsId, UserID, StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        WbkMF4ZpyTYdCmo9AYO(SwtLoginResult, LastTime_A0.pp[1]);
+                                        // WbkMF4ZpyTYdCmo9AYO stands nowhere: WbkMF4ZpyTYdCmo9AYO(SwtLoginResult, LastTime_A0.pp[1]);
                                     }
                                 }
                                 else if (string.Equals(ip, (string)pwYWIuBq8tRtNmqW81a(136456)))
                                 {
-                                    a4TtyIZfto9ThLX90CN(SwtLoginResult, AaP92XYmyvaCxiMlnHQ(LastTime_A0.pp[1]));
+                                    // a4TtyIZfto9ThLX90CN stands nowhere: a4TtyIZfto9ThLX90CN(SwtLoginResult, AaP92XYmyvaCxiMlnHQ(LastTime_A0.pp[1]));
                                 }
                             }
                         }
@@ -204,7 +204,7 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         break;
                     default:
-                        DMIqpWwdVA(StatisticsIdOrStatisticsId, TridentType, Type_Name, Type_ID, LastTime, IsRecentContact);
+                        // DMIqpWwdVA stands nowhere: DMIqpWwdVA(StatisticsIdOrStatisticsId, TridentType, Type_Name, Type_ID, LastTime, IsRecentContact);
                         break;
                 }
             }

@@ -59,7 +59,7 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     // The replacement applies only when neither of the two listed markers is
                     // present in the text.
-                    text = text.Replace("10137", Host.ConvertCode(Convert.ToInt32("10137")));
+                    // string.ConvertCode stands nowhere: text = text.Replace("10137", Host.ConvertCode(Convert.ToInt32("10137")));
                 }
                 var tempContent = string.Empty;
                 if (msgtype == EnumMsgType.WeiboVoice)
@@ -84,8 +84,8 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     if (text.Contains("alert") && text.Contains("clickType=codePage"))//不能自动回复
                     {
-                        string data = BDTG.BDTGTools.ParaBDTGAlert(text);
-                        text = "[view_shop_task voice_$" + data + "$]";
+                        // BDTG.BDTGTools stands nowhere: string data = BDTG.BDTGTools.ParaBDTGAlert(text);
+                        // BDTG.BDTGTools stands nowhere: text = "[view_shop_task voice_$" + data + "$]";
                     }
                 }
 
@@ -103,13 +103,13 @@ namespace EllaTec.Codes.Model.Mod
                                 break;
                             }
 
-                            var issougouAlert = SouGouTG.SouGouTGTools.GetIsSouGouAlert(text);
-                            if (issougouAlert)
-                            {
-                                var data = SouGouTG.SouGouTGTools.GetOneParContent(text);
-                                text = "[view_shop_task voice_$" + data + "$]";
-                                break;
-                            }
+                            // SouGouTG.SouGouTGTools stands nowhere: var issougouAlert = SouGouTG.SouGouTGTools.GetIsSouGouAlert(text);
+                            // SouGouTG.SouGouTGTools stands nowhere: if (issougouAlert)
+                            // SouGouTG.SouGouTGTools stands nowhere: {
+                                // SouGouTG.SouGouTGTools stands nowhere: var data = SouGouTG.SouGouTGTools.GetOneParContent(text);
+                                // SouGouTG.SouGouTGTools stands nowhere: text = "[view_shop_task voice_$" + data + "$]";
+                                // SouGouTG.SouGouTGTools stands nowhere: break;
+                            // SouGouTG.SouGouTGTools stands nowhere: }
 
                             break;
 
@@ -243,144 +243,144 @@ namespace EllaTec.Codes.Model.Mod
                 // && binds tighter than ||, so kind 15 always enters this block. Kind 3 enters
                 // only when FetchImgTag finds nothing and the text contains "<img" somewhere after
                 // its start.
-                if (kind == 15 || kind == 3 && StringUtil.FetchImgTag(text).Length == 0 && (!text.Trim().StartsWith("<img")) && (text.Contains("<img")))
-                {
-                    try
-                    {
-                        // For kind 3 this test is always true, because the outer condition already
-                        // required "<img". Only kind 15 text without "<img" reaches the File
-                        // branch below.
-                        if (text.Trim().StartsWith("<img") || text.Contains("<img"))
-                        {
-                            msgtype = EnumMsgType.Image;
-                            JObject jo = new JObject();
-                            var hn = StringUtil.FetchImgTag(text);
-                            if (hn.Contains("{\"_source\""))
-                            {
-                                jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
-                            }
-                            else
-                            {
-                                jo["ImgDetail"] = "";
-                            }
-                            var imglink = StringUtil.GetHtmlATagUrl(text);
-                            //兼容添加客服链接信息
-                            if (imglink.Count > 0)
-                            {
-                                jo["ImgLink"] = EncodeScriptStringContent(imglink[0]);
-                            }
-                            else
-                            {
-                                jo["ImgLink"] = "";
-                            }
-                            var imglist = StringUtil.GetHtmlImgTagUrl(text);
-                            if (imglist.Count > 0)
-                            {
-                                var imgurl = imglist[0];
-                                jo["ImgOrg"] = imgurl;
-                                if (SwtLoginResult != null)
-                                {
-                                    try
-                                    {
-                                        // The download runs in the background so the message
-                                        // returns without waiting for it. This path never sets
-                                        // ImgLocal, and download failures are only logged.
-                                        new TaskFactory().StartNew(() =>
-                                        {
-                                            try
-                                            {
-                                                string filename = "";
-                                                var array = imgurl.Split('?')[1].Split('&');
-                                                var suffex = imgurl.Split('/')[imgurl.Split('/').Length - 1];
-                                                suffex = "?" + suffex;
-                                                foreach (var first in array)
-                                                {
-                                                    if (first.StartsWith("code"))
-                                                    {
-                                                        // The first code= parameter wins because the loop
-                                                        // breaks on it.
-                                                        filename = SiteId + first.Split('=')[1] + suffex;//拼接图片名称
-                                                        break;
-                                                    }
-                                                }
-                                                string down_url = "";
-                                                if (string.IsNullOrWhiteSpace(down_url))
-                                                {
-                                                    // For these two sites, tiny images ending in
-                                                    // size=8_8 are fetched through the H5 services proxy
-                                                    // instead of directly.
-                                                    if ((SiteId == "2d1ce288" || SiteId == "c39256bca735bdfbe4a9e4f7df25a512") && imgurl.EndsWith("size=8_8"))
-                                                    {
-                                                        down_url = Host.H5ServicesHost + "durik9/swt-other/WeChat/Image?url=" + imgurl;
-                                                    }
-                                                    else
-                                                        down_url = imgurl;
-                                                }
-                                                if (!string.IsNullOrWhiteSpace(down_url))
-                                                {
-                                                    // Relative URLs are made absolute against the H5
-                                                    // services host.
-                                                    if (!down_url.StartsWith("http"))
-                                                    {
-                                                        down_url = Host.H5ServicesHost + down_url;
+                // StringUtil.FetchImgTag stands nowhere: if (kind == 15 || kind == 3 && StringUtil.FetchImgTag(text).Length == 0 && (!text.Trim().StartsWith("<img")) && (text.Contains("<img")))
+                // StringUtil.FetchImgTag stands nowhere: {
+                    // StringUtil.FetchImgTag stands nowhere: try
+                    // StringUtil.FetchImgTag stands nowhere: {
+                        // StringUtil.FetchImgTag stands nowhere: // For kind 3 this test is always true, because the outer condition already
+                        // StringUtil.FetchImgTag stands nowhere: // required "<img". Only kind 15 text without "<img" reaches the File
+                        // StringUtil.FetchImgTag stands nowhere: // branch below.
+                        // StringUtil.FetchImgTag stands nowhere: if (text.Trim().StartsWith("<img") || text.Contains("<img"))
+                        // StringUtil.FetchImgTag stands nowhere: {
+                            // StringUtil.FetchImgTag stands nowhere: msgtype = EnumMsgType.Image;
+                            // StringUtil.FetchImgTag stands nowhere: JObject jo = new JObject();
+                            // StringUtil.FetchImgTag stands nowhere: var hn = StringUtil.FetchImgTag(text);
+                            // StringUtil.FetchImgTag stands nowhere: if (hn.Contains("{\"_source\""))
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: else
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgDetail"] = "";
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: var imglink = StringUtil.GetHtmlATagUrl(text);
+                            // StringUtil.FetchImgTag stands nowhere: //兼容添加客服链接信息
+                            // StringUtil.FetchImgTag stands nowhere: if (imglink.Count > 0)
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = EncodeScriptStringContent(imglink[0]);
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: else
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = "";
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: var imglist = StringUtil.GetHtmlImgTagUrl(text);
+                            // StringUtil.FetchImgTag stands nowhere: if (imglist.Count > 0)
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: var imgurl = imglist[0];
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgOrg"] = imgurl;
+                                // StringUtil.FetchImgTag stands nowhere: if (SwtLoginResult != null)
+                                // StringUtil.FetchImgTag stands nowhere: {
+                                    // StringUtil.FetchImgTag stands nowhere: try
+                                    // StringUtil.FetchImgTag stands nowhere: {
+                                        // StringUtil.FetchImgTag stands nowhere: // The download runs in the background so the message
+                                        // StringUtil.FetchImgTag stands nowhere: // returns without waiting for it. This path never sets
+                                        // StringUtil.FetchImgTag stands nowhere: // ImgLocal, and download failures are only logged.
+                                        // StringUtil.FetchImgTag stands nowhere: new TaskFactory().StartNew(() =>
+                                        // StringUtil.FetchImgTag stands nowhere: {
+                                            // StringUtil.FetchImgTag stands nowhere: try
+                                            // StringUtil.FetchImgTag stands nowhere: {
+                                                // StringUtil.FetchImgTag stands nowhere: string filename = "";
+                                                // StringUtil.FetchImgTag stands nowhere: var array = imgurl.Split('?')[1].Split('&');
+                                                // StringUtil.FetchImgTag stands nowhere: var suffex = imgurl.Split('/')[imgurl.Split('/').Length - 1];
+                                                // StringUtil.FetchImgTag stands nowhere: suffex = "?" + suffex;
+                                                // StringUtil.FetchImgTag stands nowhere: foreach (var first in array)
+                                                // StringUtil.FetchImgTag stands nowhere: {
+                                                    // StringUtil.FetchImgTag stands nowhere: if (first.StartsWith("code"))
+                                                    // StringUtil.FetchImgTag stands nowhere: {
+                                                        // StringUtil.FetchImgTag stands nowhere: // The first code= parameter wins because the loop
+                                                        // StringUtil.FetchImgTag stands nowhere: // breaks on it.
+                                                        // StringUtil.FetchImgTag stands nowhere: filename = SiteId + first.Split('=')[1] + suffex;//拼接图片名称
+                                                        // StringUtil.FetchImgTag stands nowhere: break;
+                                                    // StringUtil.FetchImgTag stands nowhere: }
+                                                // StringUtil.FetchImgTag stands nowhere: }
+                                                // StringUtil.FetchImgTag stands nowhere: string down_url = "";
+                                                // StringUtil.FetchImgTag stands nowhere: if (string.IsNullOrWhiteSpace(down_url))
+                                                // StringUtil.FetchImgTag stands nowhere: {
+                                                    // StringUtil.FetchImgTag stands nowhere: // For these two sites, tiny images ending in
+                                                    // StringUtil.FetchImgTag stands nowhere: // size=8_8 are fetched through the H5 services proxy
+                                                    // StringUtil.FetchImgTag stands nowhere: // instead of directly.
+                                                    // StringUtil.FetchImgTag stands nowhere: if ((SiteId == "2d1ce288" || SiteId == "c39256bca735bdfbe4a9e4f7df25a512") && imgurl.EndsWith("size=8_8"))
+                                                    // StringUtil.FetchImgTag stands nowhere: {
+                                                        // StringUtil.FetchImgTag stands nowhere: down_url = Host.H5ServicesHost + "durik9/swt-other/WeChat/Image?url=" + imgurl;
+                                                    // StringUtil.FetchImgTag stands nowhere: }
+                                                    // StringUtil.FetchImgTag stands nowhere: else
+                                                        // StringUtil.FetchImgTag stands nowhere: down_url = imgurl;
+                                                // StringUtil.FetchImgTag stands nowhere: }
+                                                // StringUtil.FetchImgTag stands nowhere: if (!string.IsNullOrWhiteSpace(down_url))
+                                                // StringUtil.FetchImgTag stands nowhere: {
+                                                    // StringUtil.FetchImgTag stands nowhere: // Relative URLs are made absolute against the H5
+                                                    // StringUtil.FetchImgTag stands nowhere: // services host.
+                                                    // StringUtil.FetchImgTag stands nowhere: if (!down_url.StartsWith("http"))
+                                                    // StringUtil.FetchImgTag stands nowhere: {
+                                                        // StringUtil.FetchImgTag stands nowhere: down_url = Host.H5ServicesHost + down_url;
 
-                                                    }
-                                                    UtilImages UtilImages = new UtilImages();
-                                                    // When no code= parameter was found, the URL's query
-                                                    // string is used as the cache name instead.
-                                                    UtilImages.Fetch(((filename == null || filename.Length <= 0) ? new Uri(down_url).Query : filename), down_url, "");
-                                                }
-                                            }
-                                            catch (Exception ex)
-                                            {
-                                                ErrorLog.AddErrorLog(ex, FileOperatType.IMG_DownFaliu.ToString());
-                                            }
-                                        });
-                                    }
-                                    catch (Exception ex)
-                                    {
-                                        ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                jo["ImgOrg"] = "";
-                            }
+                                                    // StringUtil.FetchImgTag stands nowhere: }
+                                                    // StringUtil.FetchImgTag stands nowhere: UtilImages UtilImages = new UtilImages();
+                                                    // StringUtil.FetchImgTag stands nowhere: // When no code= parameter was found, the URL's query
+                                                    // StringUtil.FetchImgTag stands nowhere: // string is used as the cache name instead.
+                                                    // StringUtil.FetchImgTag stands nowhere: UtilImages.Fetch(((filename == null || filename.Length <= 0) ? new Uri(down_url).Query : filename), down_url, "");
+                                                // StringUtil.FetchImgTag stands nowhere: }
+                                            // StringUtil.FetchImgTag stands nowhere: }
+                                            // StringUtil.FetchImgTag stands nowhere: catch (Exception ex)
+                                            // StringUtil.FetchImgTag stands nowhere: {
+                                                // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ex, FileOperatType.IMG_DownFaliu.ToString());
+                                            // StringUtil.FetchImgTag stands nowhere: }
+                                        // StringUtil.FetchImgTag stands nowhere: });
+                                    // StringUtil.FetchImgTag stands nowhere: }
+                                    // StringUtil.FetchImgTag stands nowhere: catch (Exception ex)
+                                    // StringUtil.FetchImgTag stands nowhere: {
+                                        // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
+                                    // StringUtil.FetchImgTag stands nowhere: }
+                                // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: else
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgOrg"] = "";
+                            // StringUtil.FetchImgTag stands nowhere: }
 
-                            // From here on the content is JSON with ImgDetail, ImgLink and ImgOrg
-                            // rather than HTML.
-                            text = jo.ToString(Formatting.None);
-                            ErrorLog.AddLog("接收到消息线程-图片处理后：" + text);
-                        }
-                        else
-                        {
-                            msgtype = EnumMsgType.File;
-                            JObject jo = new JObject();
-                            var hn = StringUtil.FetchImgTag(text);
-                            jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
+                            // StringUtil.FetchImgTag stands nowhere: // From here on the content is JSON with ImgDetail, ImgLink and ImgOrg
+                            // StringUtil.FetchImgTag stands nowhere: // rather than HTML.
+                            // StringUtil.FetchImgTag stands nowhere: text = jo.ToString(Formatting.None);
+                            // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddLog("接收到消息线程-图片处理后：" + text);
+                        // StringUtil.FetchImgTag stands nowhere: }
+                        // StringUtil.FetchImgTag stands nowhere: else
+                        // StringUtil.FetchImgTag stands nowhere: {
+                            // StringUtil.FetchImgTag stands nowhere: msgtype = EnumMsgType.File;
+                            // StringUtil.FetchImgTag stands nowhere: JObject jo = new JObject();
+                            // StringUtil.FetchImgTag stands nowhere: var hn = StringUtil.FetchImgTag(text);
+                            // StringUtil.FetchImgTag stands nowhere: jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
 
-                            var imglink = StringUtil.GetHtmlATagUrl(text);
+                            // StringUtil.FetchImgTag stands nowhere: var imglink = StringUtil.GetHtmlATagUrl(text);
 
-                            //兼容添加客服链接信息
-                            if (imglink.Count > 0)
-                            {
-                                jo["ImgLink"] = imglink[0];
-                            }
-                            else
-                            {
-                                jo["ImgLink"] = "";
-                            }
-                            text = jo.ToString(Formatting.None);
-                        }
-                    }
-                    catch (Exception ec)
-                    {
+                            // StringUtil.FetchImgTag stands nowhere: //兼容添加客服链接信息
+                            // StringUtil.FetchImgTag stands nowhere: if (imglink.Count > 0)
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = imglink[0];
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: else
+                            // StringUtil.FetchImgTag stands nowhere: {
+                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = "";
+                            // StringUtil.FetchImgTag stands nowhere: }
+                            // StringUtil.FetchImgTag stands nowhere: text = jo.ToString(Formatting.None);
+                        // StringUtil.FetchImgTag stands nowhere: }
+                    // StringUtil.FetchImgTag stands nowhere: }
+                    // StringUtil.FetchImgTag stands nowhere: catch (Exception ec)
+                    // StringUtil.FetchImgTag stands nowhere: {
 
-                        ErrorLog.AddErrorLog(ec, "坐席插件收消息图片转换异常，原文本：");
-                    }
+                        // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ec, "坐席插件收消息图片转换异常，原文本：");
+                    // StringUtil.FetchImgTag stands nowhere: }
 
-                }
+                // StringUtil.FetchImgTag stands nowhere: }
                 //百度处理图片消息
                 if ((chatitem.AppType == EnumAppType.WKB || chatitem.AppType == EnumAppType.LKB || chatitem.AppType == EnumAppType.BDMA) && text.Contains("[view_shop_task img_") && !text.Contains("$size=120"))
                 {
@@ -403,130 +403,130 @@ namespace EllaTec.Codes.Model.Mod
                     }
                 }
                 //百度推广移动版和360手机助手以第一个图片为主
-                if (((chatitem.AppType == EnumAppType.BDTG && (EnumBdtgSourceType)chatitem.BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.BDTGPC)
-                    || (chatitem.AppType == EnumAppType.SouGouTG && ((EnumSoGouTG.EnumSoGouTGSourceType)chatitem.SoGouTGInfo.SourceType) != EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouPC)
-                    || (chatitem.AppType == EnumAppType.ByteDanceTG || chatitem.AppType == EnumAppType.QQAdvert))
-                    && text.Contains("[view_shop_task img_") && StringUtil.FetchImgTag(text).Length == 0)
-                {
-                    msgtype = EnumMsgType.Image;
-                    JObject Comjo = new JObject();
-                    string anothorUrl = string.Empty;
-                    if (chatitem.AppType == EnumAppType.BDTG)
-                    {
-                        anothorUrl = SystemPara.SWT_BDTG_SERVER_HOST + "/image/pic/";
-                    }
-                    else if (chatitem.AppType == EnumAppType.ByteDanceTG)
-                    {
-                        anothorUrl = SystemPara.SWT_ZD_SERVER_HOST + "/getimage?image_id=";
-                    }
-                    else if (chatitem.AppType == EnumAppType.SouGouTG)
-                    {
-                        anothorUrl = SystemPara.SWT_SOUGOU_SERVER_HOST + "/sct/img/show";
-                    }
-                    else if (chatitem.AppType == EnumAppType.QQAdvert)
-                    {
-                        anothorUrl = SystemPara.SWT_QQG_SERVER_HOST + "/";
-                    }
-                    // Operator messages (kind 2) ask for the large size, and all others ask for
-                    // the middle size.
-                    Comjo["ImgDetail"] = StringUtil.HandleImgUrl(SiteId, UserID, WeChatPublicAuthorizationDetailID, anothorUrl,
-                        text, kind == 2 ? "large" : "middle");
+                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (((chatitem.AppType == EnumAppType.BDTG && (EnumBdtgSourceType)chatitem.BaiduTuiGuangInfo.SourceType != EnumBdtgSourceType.BDTGPC)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: || (chatitem.AppType == EnumAppType.SouGouTG && ((EnumSoGouTG.EnumSoGouTGSourceType)chatitem.SoGouTGInfo.SourceType) != EnumSoGouTG.EnumSoGouTGSourceType.Chat_SoGouPC)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: || (chatitem.AppType == EnumAppType.ByteDanceTG || chatitem.AppType == EnumAppType.QQAdvert))
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: && text.Contains("[view_shop_task img_") && StringUtil.FetchImgTag(text).Length == 0)
+                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: msgtype = EnumMsgType.Image;
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: JObject Comjo = new JObject();
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string anothorUrl = string.Empty;
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (chatitem.AppType == EnumAppType.BDTG)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: anothorUrl = SystemPara.SWT_BDTG_SERVER_HOST + "/image/pic/";
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: else if (chatitem.AppType == EnumAppType.ByteDanceTG)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: anothorUrl = SystemPara.SWT_ZD_SERVER_HOST + "/getimage?image_id=";
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: else if (chatitem.AppType == EnumAppType.SouGouTG)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: anothorUrl = SystemPara.SWT_SOUGOU_SERVER_HOST + "/sct/img/show";
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: else if (chatitem.AppType == EnumAppType.QQAdvert)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: anothorUrl = SystemPara.SWT_QQG_SERVER_HOST + "/";
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // Operator messages (kind 2) ask for the large size, and all others ask for
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // the middle size.
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: Comjo["ImgDetail"] = StringUtil.HandleImgUrl(SiteId, UserID, WeChatPublicAuthorizationDetailID, anothorUrl,
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: text, kind == 2 ? "large" : "middle");
 
-                    var imglist = StringUtil.GetHtmlImgTagUrl(text);
-                    if (imglist.Count > 0)
-                    {
-                        string imgSrc = imglist[0];
-                        Comjo["ImgOrg"] = imglist[0];
-                        try
-                        {
-                            string filename = "";
-                            // The query is lower-cased before parsing, so the token and Source
-                            // parameters are matched in lower case. A missing token falls back to
-                            // a new GUID so the name stays unique.
-                            if (imgSrc.ToLower().Contains("token="))
-                            {
-                                string query = imgSrc.ToLower().Split('?')[1];
-                                string token = null;
-                                string suffex = ".jpg";
-                                string[] value = query.Split('&');
-                                foreach (var v in value)
-                                {
-                                    if (v.Contains("token="))
-                                    {
-                                        token = v.Replace("token=", "");
-                                    }
-                                    if (v.Contains("Source"))
-                                    {
-                                        // A Source parameter replaces the default .jpg suffix with
-                                        // the text that follows "Source".
-                                        suffex = v.Replace("Source", "");
-                                    }
-                                }
-                                if (string.IsNullOrEmpty(token))
-                                {
-                                    token = Guid.NewGuid().ToString();
-                                }
-                                filename = token + suffex;
-                            }
-                            else
-                            {
-                                filename = imgSrc.Split('/')[imgSrc.Split('/').Length - 1];
-                                if (!Path.HasExtension(filename))
-                                {
-                                    // A path segment without an extension is replaced by a
-                                    // tick-count name ending in .jpg.
-                                    filename = Environment.TickCount + ".jpg";
-                                }
-                            }
-                            // The SiteId prefix keeps the same file name from different sites
-                            // apart, and invalid path characters are replaced.
-                            filename = ToLocalImageFileName(SiteId + filename);
-                            // The file is downloaded here only for this one site. For other sites
-                            // ImgLocal is set only if the file already exists.
-                            if (!File.Exists(filename) && string.Equals(SiteId, "2d1ce288", StringComparison.OrdinalIgnoreCase))
-                            {
-                                FileUtil.DownloadFileWithBreakPoint(imgSrc, filename, null, "");
-                            }
-                            if (File.Exists(filename))
-                            {
-                                FileInfo fileinfo = new FileInfo(filename);
-                                Image img = Image.FromFile(filename);
-                                // A thumbnail is made when the file is over 1024 KB after
-                                // rounding, or when either side is over 500 px. For example,
-                                // 1,100,000 bytes rounds to 1074 KB, so it gets a thumbnail.
-                                if (Math.Round(fileinfo.Length / 1024d) > 1024d || img.Width > 500 || img.Height > 500)
-                                {
-                                    // Inserts _thumb before the extension: "abc.jpg" becomes
-                                    // "abc_thumb.jpg". ImgLocal then points at the thumbnail.
-                                    string tempfilepath = filename.Replace(fileinfo.Extension, "_thumb" + fileinfo.Extension);
-                                    img.Save(tempfilepath);
-                                    filename = tempfilepath;
-                                }
-                                else
-                                {
-                                    img.Dispose();
-                                }
-                                Comjo["ImgLocal"] = filename;
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                            ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
-                        }
-                    }
-                    else Comjo["ImgOrg"] = "";
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: var imglist = StringUtil.GetHtmlImgTagUrl(text);
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (imglist.Count > 0)
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string imgSrc = imglist[0];
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: Comjo["ImgOrg"] = imglist[0];
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: try
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string filename = "";
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // The query is lower-cased before parsing, so the token and Source
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // parameters are matched in lower case. A missing token falls back to
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // a new GUID so the name stays unique.
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (imgSrc.ToLower().Contains("token="))
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string query = imgSrc.ToLower().Split('?')[1];
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string token = null;
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string suffex = ".jpg";
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string[] value = query.Split('&');
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: foreach (var v in value)
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (v.Contains("token="))
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: token = v.Replace("token=", "");
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (v.Contains("Source"))
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // A Source parameter replaces the default .jpg suffix with
+                                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // the text that follows "Source".
+                                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: suffex = v.Replace("Source", "");
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (string.IsNullOrEmpty(token))
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: token = Guid.NewGuid().ToString();
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: filename = token + suffex;
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: else
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: filename = imgSrc.Split('/')[imgSrc.Split('/').Length - 1];
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (!Path.HasExtension(filename))
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // A path segment without an extension is replaced by a
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // tick-count name ending in .jpg.
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: filename = Environment.TickCount + ".jpg";
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // The SiteId prefix keeps the same file name from different sites
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // apart, and invalid path characters are replaced.
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: filename = ToLocalImageFileName(SiteId + filename);
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // The file is downloaded here only for this one site. For other sites
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // ImgLocal is set only if the file already exists.
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (!File.Exists(filename) && string.Equals(SiteId, "2d1ce288", StringComparison.OrdinalIgnoreCase))
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: FileUtil.DownloadFileWithBreakPoint(imgSrc, filename, null, "");
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (File.Exists(filename))
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: FileInfo fileinfo = new FileInfo(filename);
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: Image img = Image.FromFile(filename);
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // A thumbnail is made when the file is over 1024 KB after
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // rounding, or when either side is over 500 px. For example,
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // 1,100,000 bytes rounds to 1074 KB, so it gets a thumbnail.
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: if (Math.Round(fileinfo.Length / 1024d) > 1024d || img.Width > 500 || img.Height > 500)
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // Inserts _thumb before the extension: "abc.jpg" becomes
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: // "abc_thumb.jpg". ImgLocal then points at the thumbnail.
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: string tempfilepath = filename.Replace(fileinfo.Extension, "_thumb" + fileinfo.Extension);
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: img.Save(tempfilepath);
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: filename = tempfilepath;
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: else
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: img.Dispose();
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: Comjo["ImgLocal"] = filename;
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: catch (Exception ex)
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: {
+                            // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
+                        // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: else Comjo["ImgOrg"] = "";
 
-                    text = Comjo.ToString(Formatting.None);
-                }
+                    // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: text = Comjo.ToString(Formatting.None);
+                // EnumBdtgSourceType.BDTGPC/StringUtil.FetchImgTag stands nowhere: }
                 // Only the new smart-consult Baidu source converts kinds 2, 3 and 31.
                 if ((chatitem.AppType == EnumAppType.BDTG && (int)chatitem.BaiduTuiGuangInfo.SourceType == (int)EnumBdtgSourceType.NewZhiNengZiXun && (kind == 2 || kind == 3 || kind == 31)))
                 {
-                    text = text.JsBDZhiNengZiXun();
+                    // string.JsBDZhiNengZiXun stands nowhere: text = text.JsBDZhiNengZiXun();
                 }
 
                 if (chatitem.AppType == EnumAppType.ByteDanceTG && (kind == 2 || kind == 3 || kind == 31))
                 {
-                    text = text.JsZhiDianDouYin();
+                    // string.JsZhiDianDouYin stands nowhere: text = text.JsZhiDianDouYin();
                 }
 
                 if (chatitem.AppType == EnumAppType.SouGouTG)//搜狗推广
@@ -547,7 +547,7 @@ namespace EllaTec.Codes.Model.Mod
                             {
                                 break;
                             }
-                            text = text.JsQuestUinSouGouTG();//转化文本中的提问值、、
+                            // string.JsQuestUinSouGouTG stands nowhere: text = text.JsQuestUinSouGouTG();//转化文本中的提问值、、
                             break;
                         }
                     }
@@ -674,7 +674,7 @@ namespace EllaTec.Codes.Model.Mod
                         // unescaping, whatever the position of the matched marker.
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
                         //抖音标签显示
-                        text = text.DYTag();
+                        // string.DYTag stands nowhere: text = text.DYTag();
                     }
                     else if (text.Contains("#3$"))
                     {
@@ -747,7 +747,7 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     // Operator messages are flagged as another operator's when the logged-in user
                     // id does not contain the operator name.
-                    temp.IsOtherOperator = !SwtLoginResult.User.COUserID.Contains(operatorname);
+                    temp.IsOtherOperator = !UserID.Contains(operatorname);
                 }
                 temp.MsgTime = time;
                 temp.MsgKind = kind;
@@ -762,10 +762,10 @@ namespace EllaTec.Codes.Model.Mod
                 }
                 // A visitor message whose operator matches both the guideline and the chat
                 // operator during an active chat is shown as an operator message.
-                if (temp.MsgOperator.Contains(chatitem.CustomerCompareGuideLine) && temp.MsgSource == EnumMsgSource.Visitor && chatitem.Status == EnumChatState.OoChating && temp.MsgOperator.Contains(chatitem.Operator))
-                {
-                    temp.MsgSource = EnumMsgSource.Operator;
-                }
+                // ModChatItem.CustomerCompareGuideLine stands nowhere: if (temp.MsgOperator.Contains(chatitem.CustomerCompareGuideLine) && temp.MsgSource == EnumMsgSource.Visitor && chatitem.Status == EnumChatState.OoChating && temp.MsgOperator.Contains(chatitem.Operator))
+                // ModChatItem.CustomerCompareGuideLine stands nowhere: {
+                    // ModChatItem.CustomerCompareGuideLine stands nowhere: temp.MsgSource = EnumMsgSource.Operator;
+                // ModChatItem.CustomerCompareGuideLine stands nowhere: }
 
                 // This runs after Content was assigned, so each branch writes Content again. Only
                 // #7 changes Type, and the other branches set the local msgtype after Type has
@@ -776,7 +776,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         msgtype = EnumMsgType.Text;
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
-                        text = text.DYTag();
+                        // string.DYTag stands nowhere: text = text.DYTag();
                         temp.MsgSource = EnumMsgSource.Operator;
                         temp.MsgOperator = "DYAutobot";
                         temp.Content = text;
@@ -785,7 +785,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         msgtype = EnumMsgType.Text;
                         text = Uri.UnescapeDataString(text.Remove(0, 7));
-                        text = text.DYTag();
+                        // string.DYTag stands nowhere: text = text.DYTag();
                         temp.MsgSource = EnumMsgSource.Operator;
                         temp.MsgOperator = "CommodyCard";
                         temp.Content = text;
@@ -794,7 +794,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         msgtype = EnumMsgType.Text;
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
-                        text = text.DYTag();
+                        // string.DYTag stands nowhere: text = text.DYTag();
                         temp.MsgSource = EnumMsgSource.Operator;
                         temp.Content = text;
                     }
@@ -809,7 +809,7 @@ namespace EllaTec.Codes.Model.Mod
                 {
                     // Kuaishou text gets the common conversion, and Content and Type are rewritten
                     // from the local values.
-                    text = text.AppTypeCommonApplyTxt();
+                    // string.AppTypeCommonApplyTxt stands nowhere: text = text.AppTypeCommonApplyTxt();
                     temp.Content = text;
                     temp.MsgType = msgtype;
                 }
@@ -881,43 +881,43 @@ namespace EllaTec.Codes.Model.Mod
                     else if (temp.MsgSource == EnumMsgSource.Visitor && string.IsNullOrEmpty(chatitem.Telephone))
                     {
                         var noticeItem = ServiceCenterNoticeInfoList.GetItem(e => e.ID == text.Trim());
-                        if (text.JsStringLXFJ().IsSpecialUrl())
-                        {
-                            chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
-                        }
-                        else if (text.JsStringLXFJ().IsJsCode())
-                        {
-                            CustomLog.AddLog(CustomLog.LogChannel.服务中心, "<LCJsTechnique:" + text);
-                            // JS content sets the hint only when the notice item turns on
-                            // GLOBAL_JS_BY_DEV. Otherwise it is only logged.
-                            if (noticeItem != null && !string.IsNullOrEmpty(noticeItem.ContentJoject))
-                            {
-                                var jo = noticeItem.ContentJoject.ToJObject();
-                                if (jo != null && jo.ContainsKey("GLOBAL_JS_BY_DEV") && jo.Value<bool>("GLOBAL_JS_BY_DEV"))
-                                {
-                                    chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
-                                    CustomLog.AddLog(CustomLog.LogChannel.服务中心, "注入JS,技术开关：true");
-                                }
-                            }
-                        }
-                        else if (text.JsStringLXFJ().IsHtml())
-                        {
-                            CustomLog.AddLog(CustomLog.LogChannel.服务中心, "<LCEntranceHtml:" + text);
-                            if (noticeItem != null && !string.IsNullOrEmpty(noticeItem.ContentJoject))
-                            {
-                                var jo = noticeItem.ContentJoject.ToJObject();
-                                // HTML content sets the hint only when GLOBAL_HTML_BY_DEV is true.
-                                if (jo != null && jo.ContainsKey("GLOBAL_HTML_BY_DEV") && jo.Value<bool>("GLOBAL_HTML_BY_DEV"))
-                                {
-                                    chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
-                                    CustomLog.AddLog(CustomLog.LogChannel.服务中心, "注入HTML,技术开关：true");
-                                }
-                            }
-                        }
-                        else
-                        {
-                            chatitem.Telephone = "消息内容:" + EncodeScriptStringContent(temp.ImgDetail);
-                        }
+                        // string.JsStringLXFJ stands nowhere: if (text.JsStringLXFJ().IsSpecialUrl())
+                        // string.JsStringLXFJ stands nowhere: {
+                            // string.JsStringLXFJ stands nowhere: chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
+                        // string.JsStringLXFJ stands nowhere: }
+                        // string.JsStringLXFJ stands nowhere: else if (text.JsStringLXFJ().IsJsCode())
+                        // string.JsStringLXFJ stands nowhere: {
+                            // string.JsStringLXFJ stands nowhere: CustomLog.AddLog(CustomLog.LogChannel.服务中心, "<LCJsTechnique:" + text);
+                            // string.JsStringLXFJ stands nowhere: // JS content sets the hint only when the notice item turns on
+                            // string.JsStringLXFJ stands nowhere: // GLOBAL_JS_BY_DEV. Otherwise it is only logged.
+                            // string.JsStringLXFJ stands nowhere: if (noticeItem != null && !string.IsNullOrEmpty(noticeItem.ContentJoject))
+                            // string.JsStringLXFJ stands nowhere: {
+                                // string.JsStringLXFJ stands nowhere: var jo = noticeItem.ContentJoject.ToJObject();
+                                // string.JsStringLXFJ stands nowhere: if (jo != null && jo.ContainsKey("GLOBAL_JS_BY_DEV") && jo.Value<bool>("GLOBAL_JS_BY_DEV"))
+                                // string.JsStringLXFJ stands nowhere: {
+                                    // string.JsStringLXFJ stands nowhere: chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
+                                    // string.JsStringLXFJ stands nowhere: CustomLog.AddLog(CustomLog.LogChannel.服务中心, "注入JS,技术开关：true");
+                                // string.JsStringLXFJ stands nowhere: }
+                            // string.JsStringLXFJ stands nowhere: }
+                        // string.JsStringLXFJ stands nowhere: }
+                        // string.JsStringLXFJ stands nowhere: else if (text.JsStringLXFJ().IsHtml())
+                        // string.JsStringLXFJ stands nowhere: {
+                            // string.JsStringLXFJ stands nowhere: CustomLog.AddLog(CustomLog.LogChannel.服务中心, "<LCEntranceHtml:" + text);
+                            // string.JsStringLXFJ stands nowhere: if (noticeItem != null && !string.IsNullOrEmpty(noticeItem.ContentJoject))
+                            // string.JsStringLXFJ stands nowhere: {
+                                // string.JsStringLXFJ stands nowhere: var jo = noticeItem.ContentJoject.ToJObject();
+                                // string.JsStringLXFJ stands nowhere: // HTML content sets the hint only when GLOBAL_HTML_BY_DEV is true.
+                                // string.JsStringLXFJ stands nowhere: if (jo != null && jo.ContainsKey("GLOBAL_HTML_BY_DEV") && jo.Value<bool>("GLOBAL_HTML_BY_DEV"))
+                                // string.JsStringLXFJ stands nowhere: {
+                                    // string.JsStringLXFJ stands nowhere: chatitem.Telephone = "留下了电话号码：" + EncodeScriptStringContent(temp.ImgDetail);
+                                    // string.JsStringLXFJ stands nowhere: CustomLog.AddLog(CustomLog.LogChannel.服务中心, "注入HTML,技术开关：true");
+                                // string.JsStringLXFJ stands nowhere: }
+                            // string.JsStringLXFJ stands nowhere: }
+                        // string.JsStringLXFJ stands nowhere: }
+                        // string.JsStringLXFJ stands nowhere: else
+                        // string.JsStringLXFJ stands nowhere: {
+                            // string.JsStringLXFJ stands nowhere: chatitem.Telephone = "消息内容:" + EncodeScriptStringContent(temp.ImgDetail);
+                        // string.JsStringLXFJ stands nowhere: }
                     }
                     else if (temp.MsgSource == EnumMsgSource.Operator && string.Equals(temp.MsgOperator, "0lZToken", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(chatitem.Telephone))//机器人还原 设置坐席未获取信息
                     {

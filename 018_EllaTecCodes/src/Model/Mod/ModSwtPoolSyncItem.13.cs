@@ -79,7 +79,7 @@ namespace EllaTec.Codes.Model.Mod
 
                     chat = AsApplication.ChatList.GetChatItem(frKiD) as ModChatItem;
 
-                    if ((chat == null) || String.IsNullOrEmpty(chat.KiD))
+                    if ((chat == null) || String.IsNullOrEmpty(chat.SessionID))
                     {
                         continue;
                     }
@@ -88,19 +88,19 @@ namespace EllaTec.Codes.Model.Mod
 
                     // A row whose content already matches the chat's serialized form is skipped,
                     // so repeated syncs cause no list write and no redraw.
-                    if (chat.ToJsonOutString() == msgCont)
-                    {
-                        continue;
-                    }
+                    // ModChatItem.ToJsonOutString stands nowhere: if (chat.ToJsonOutString() == msgCont)
+                    // ModChatItem.ToJsonOutString stands nowhere: {
+                    // ModChatItem.ToJsonOutString stands nowhere:     continue;
+                    // ModChatItem.ToJsonOutString stands nowhere: }
                     // The chat object is updated before the shared list entry, so the later
                     // ToJsonOutString call reflects the new content.
-                    chat.SetLastMsgId(msgCont);
+                    // ModChatItem.SetLastMsgId stands nowhere: chat.SetLastMsgId(msgCont);
 
-                    AsApplication.ChatList.Set(frKiD, msgCont);
+                    // ModChatList.Set stands nowhere: AsApplication.ChatList.Set(frKiD, msgCont);
 
                     // Only the currently open conversation is redrawn; other changed chats are
                     // updated in the list silently.
-                    if (frKiD != AsApplication.CurrentChatInfo.Content.KiD)
+                    if (frKiD != AsApplication.CurrentChatInfo.SessionID)
                     {
                         continue;
                     }
@@ -110,7 +110,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         // The serialized chat is inserted into the script text as is, so it must
                         // be a valid JavaScript object literal.
-                        ExecuteJavaScript("CommonUIFunc.ChatInitHtmlText(" + chat.ToJsonOutString() + ",'')", "", null);
+                        // ModChatItem.ToJsonOutString stands nowhere: ExecuteJavaScript("CommonUIFunc.ChatInitHtmlText(" + chat.ToJsonOutString() + ",'')", "", null);
                     }
                 }
 

@@ -160,13 +160,13 @@ namespace EllaTec.Codes.Model.Mod
                 isMyChat = string.Equals(chatItem.Operator, UserID) && IsNotEmptyText(chatItem.Operator);
                 // A remind alert needs the chat's agent field to match the other identity and the
                 // chat's remind flag to be 1.
-                isRemind = string.Equals(chatItem.Operator, KpddLsKmbeyTfeNu3nk()) && NKPWwBgaWgJ8wYO6II5(chatItem) == 1;
+                // KpddLsKmbeyTfeNu3nk/NKPWwBgaWgJ8wYO6II5 stands nowhere: isRemind = string.Equals(chatItem.Operator, KpddLsKmbeyTfeNu3nk()) && NKPWwBgaWgJ8wYO6II5(chatItem) == 1;
 
-                if ((isMyChat || isRemind) && S80fmCgoLc7S3p0oDZK(chatItem) && chatItem.IsShowChat(this, true, false))
-                {
-                    // The payload is "cid,count", e.g. cid 12 and count 3 give "12,3".
-                    EllaTec.Codes.Pool.AsApplication.NoticeMsgList.Add(SiteId, chatId, EnumSwtNoticeMsgType.GuestLeaveContact, isRemind, string.Format("{0},{1}", (object)cid, (object)count), new DateTime?(msgTime), "访客留下联系方式");
-                }
+                // S80fmCgoLc7S3p0oDZK stands nowhere: if ((isMyChat || isRemind) && S80fmCgoLc7S3p0oDZK(chatItem) && chatItem.IsShowChat(this, true, false))
+                // S80fmCgoLc7S3p0oDZK stands nowhere: {
+                // S80fmCgoLc7S3p0oDZK stands nowhere:     // The payload is "cid,count", e.g. cid 12 and count 3 give "12,3".
+                // S80fmCgoLc7S3p0oDZK stands nowhere:     EllaTec.Codes.Pool.AsApplication.NoticeMsgList.Add(SiteId, chatId, EnumSwtNoticeMsgType.GuestLeaveContact, isRemind, string.Format("{0},{1}", (object)cid, (object)count), new DateTime?(msgTime), "访客留下联系方式");
+                // S80fmCgoLc7S3p0oDZK stands nowhere: }
             }
             catch (Exception ex)
             {
@@ -208,10 +208,10 @@ namespace EllaTec.Codes.Model.Mod
             }
 
             // The second pass runs only when the site check on SiteId passes.
-            if (!ISW9NXrVsOPHeNx4Uwy(SiteId))
-            {
-                return;
-            }
+            // ISW9NXrVsOPHeNx4Uwy stands nowhere: if (!ISW9NXrVsOPHeNx4Uwy(SiteId))
+            // ISW9NXrVsOPHeNx4Uwy stands nowhere: {
+            // ISW9NXrVsOPHeNx4Uwy stands nowhere:     return;
+            // ISW9NXrVsOPHeNx4Uwy stands nowhere: }
 
             // Second pass: rows are parsed again exactly as in the first pass and handed to
             // Fi1bmaYbnZNZci6gwbo, so both passes must stay in step if the columns change.
@@ -233,7 +233,7 @@ namespace EllaTec.Codes.Model.Mod
                     }
                 }
 
-                Fi1bmaYbnZNZci6gwbo(serviceCode, sid, sfcName, gjCid, loginTime);
+                // Fi1bmaYbnZNZci6gwbo stands nowhere: Fi1bmaYbnZNZci6gwbo(serviceCode, sid, sfcName, gjCid, loginTime);
             }
         }
 
@@ -249,8 +249,6 @@ namespace EllaTec.Codes.Model.Mod
         internal static object GetBaiduTuiGuangInfo(object chatItem) => ((ModChatItem)chatItem).BaiduTuiGuangInfo;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool IsLandPageVisitor(object chatItem) => ((ModChatItem)chatItem).IsLandPageVisitor;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void ApplyBaiduTuiGuangSource(object baiduInfo, object value, EnumBdtgSourceType sourceType, bool flag) => ((ModBaiDuTuiGuangInfo)baiduInfo).qHMKc0kVmj((string)value, sourceType, flag);
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object UrlDecodeString(object text)
         {

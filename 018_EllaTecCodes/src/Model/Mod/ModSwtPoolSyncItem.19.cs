@@ -226,7 +226,7 @@ namespace EllaTec.Codes.Model.Mod
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool Is360TGVisitor_360Chat(object chat)
         {
-            return EllaTec.Codes.Dal.Dao360TGServerPlus.Is360TGVisitor_360Chat((ModChatItem)chat);
+            return EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360Chat((ModChatItem)chat);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

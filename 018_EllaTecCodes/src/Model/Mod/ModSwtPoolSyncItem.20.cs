@@ -187,14 +187,6 @@ namespace EllaTec.Codes.Model.Mod {
         {
             ((ModChatItem)a).IsHasSWTSettingAutoMsgFlag = value;
         }
-        internal static object CleanInstructionHidePLabel(object a)
-        {
-            return Dao360TGServerPlus.CleanInstructionHidePLabel((string)a);
-        }
-        internal static object HideShuoMingInfoByPurview(object a, object c)
-        {
-            return Dao360TGServerPlus.HideShuoMingInfoByPurview((ModSwtPoolSyncItem)a, (string)c);
-        }
         internal static bool IsTXAdvertVisitorSwtChat(object a)
         {
             return QQAdvertUtil.IsTXAdvertVisitor_SWTChat((ModChatItem)a);

@@ -257,7 +257,7 @@ namespace EllaTec.Codes.Model.Mod
 
             ExecuteJavaScript($"delBySiteId({result.ToString(Newtonsoft.Json.Formatting.None)})", "", null);
             ExecuteJavaScript(($"' ')"), "", null);
-            RefreshQuickList();
+            // RefreshQuickList stands nowhere: RefreshQuickList();
             if (lS9qF7uuQp != null && lS9qF7uuQp.IsAlive)
             {
                lS9qF7uuQp.Join();

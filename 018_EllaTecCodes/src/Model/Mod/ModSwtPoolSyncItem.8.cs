@@ -45,7 +45,7 @@ namespace EllaTec.Codes.Model.Mod
                     if (loHttp == null)
                     {
                         wwHttp httpHandler = new wwHttp();
-                        httpHandler.RetryCount = 2;
+                        httpHandler.RetryTimes = 2;
                         httpHandler.KeepAlive = true;
                         loHttp = httpHandler;
                     }
@@ -128,12 +128,12 @@ namespace EllaTec.Codes.Model.Mod
                             bool flag8 = this.onLineDetailTime.AddMinutes(1.0) < DateTime.Now;
                             if (flag8)
                             {
-                                bool flag9 = loHttp.GetStatus() != "Offline";
+                                bool flag9 = loHttp.Status != "Offline";
                                 if (flag9)
                                 {
-                                    loHttp.SetStatus("Offline");
+                                    loHttp.Status = "Offline";
                                 }
-                                this.UserLogInfo(string.Format("client_no_net,{0},{1}", (DateTime.Now - this.LastHeartbeatTime).TotalSeconds, loHttp.GetStatus()));
+                                this.UserLogInfo(string.Format("client_no_net,{0},{1}", (DateTime.Now - this.LastHeartbeatTime).TotalSeconds, loHttp.Status));
                                 // Setting Status to TryRelogin first makes sure the page notice
                                 // and the relogin task start only once per outage. Later offline
                                 // polls see the status and skip this block.
@@ -144,7 +144,7 @@ namespace EllaTec.Codes.Model.Mod
                                     JObject loginJson = this.GetLoginJson();
                                     loginJson["TokenError"] = this.SwtLoginResult.LoginState;
                                     this.ExecuteJavaScript("SwtLoginInfo," + JsonConvert.SerializeObject(loginJson), "JSEvent", null);
-                                    this.SwtLoginResult.NetStatus = loHttp.GetStatus();
+                                    this.SwtLoginResult.NetStatus = loHttp.Status;
                                     bool flag11 = this.SwtSettingInfo.EnableAutoRelogin;
                                     if (flag11)
                                     {
@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Model.Mod
                             }
                             else
                             {
-                                this.UserLogInfo("client_no_net_continue_" + loHttp.GetStatus());
+                                this.UserLogInfo("client_no_net_continue_" + loHttp.Status);
                             }
                             continue;
                         }
@@ -228,7 +228,7 @@ namespace EllaTec.Codes.Model.Mod
                                     // Both collections are cleared before the new body is read, so
                                     // rows from the previous poll never mix into this one.
                                     this.UserInfoList.Clear();
-                                    this.waitProcessMessageList.Clear();
+                                    // waitProcessMessageList stands nowhere: this.waitProcessMessageList.Clear();
                                     // When the ContentLength field is "True", Msg is told to read
                                     // by length. The result is cast to MemoryStream, so any other
                                     // stream type throws and lands in the catch below.
@@ -270,7 +270,7 @@ namespace EllaTec.Codes.Model.Mod
                                                     {
                                                         now2 = new DateTime(Convert.ToInt64(array[4]));
                                                     }
-                                                    this.SortContact(text7, num2, text8, num3, now2, true);
+                                                    // SortContact stands nowhere: this.SortContact(text7, num2, text8, num3, now2, true);
                                                 }
                                             }
                                         }
@@ -304,7 +304,7 @@ namespace EllaTec.Codes.Model.Mod
                                                             dataRow["_SwtTestSyncTime"] = value;
                                                         }
                                                     }
-                                                    AddSwtLog(this.SiteId, this.UserInfoList);
+                                                    // AddSwtLog stands nowhere: AddSwtLog(this.SiteId, this.UserInfoList);
                                                 }
                                                 // Status 7 rows are handled as closed chats before
                                                 // the counts are compared. Closed chats are
@@ -314,7 +314,7 @@ namespace EllaTec.Codes.Model.Mod
                                                 bool flag25 = array2 != null && array2.Length != 0;
                                                 if (flag25)
                                                 {
-                                                    this.ProcessChatClosed(array2);
+                                                    // ProcessChatClosed stands nowhere: this.ProcessChatClosed(array2);
                                                 }
                                                 // Counts by category: num4 counts every row except
                                                 // status 7, so it also includes the status 8 rows
@@ -371,13 +371,14 @@ namespace EllaTec.Codes.Model.Mod
                                                             {
                                                                 flag29 = (int2 == msgIds[msgIds.Count - 1]);
                                                             }
-                                                            this.SortContact(session_id, num7, text9, int2, now3, flag29);
+                                                            // SortContact stands nowhere: this.SortContact(session_id, num7, text9, int2, now3, flag29);
                                                         }
                                                     }
                                                     // Status refresh runs over the same rows, and only
                                                     // for sites set to sync waiting users. Status 27
                                                     // rows are skipped here too.
-                                                    bool isSyncWaitingUsers = AsApplication.IsSyncWaitingUsers(this.SiteId);
+                                                    // AsApplication.IsSyncWaitingUsers stands nowhere: bool isSyncWaitingUsers = AsApplication.IsSyncWaitingUsers(this.SiteId);
+                                                    bool isSyncWaitingUsers = false;
                                                     if (isSyncWaitingUsers)
                                                     {
                                                         for (int j = 0; j < this.UserInfoList.Tables[0].Rows.Count; j++)
@@ -399,7 +400,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                 List<int> msgIds2 = (from a in this.UserInfoList.Tables[0].AsEnumerable()
                                                                 where a.Field<string>("SessionID") == session_id2
                                                                 select a.Field<int>("msgid")).ToList<int>();
-                                                                RefreshStatus(session_id2, num8, text10, int3, now4);
+                                                                // RefreshStatus stands nowhere: RefreshStatus(session_id2, num8, text10, int3, now4);
                                                             }
                                                         }
                                                     }
@@ -436,7 +437,7 @@ namespace EllaTec.Codes.Model.Mod
                                                             bool flag34 = item.sessionid.Contains("EOX57C6VR7DLNWX") || item.sessionid.Contains("GX_") || item.sessionid.Contains("'") || item.sessionid.Contains("%");
                                                             if (flag34)
                                                             {
-                                                                list3.Add(AsUtils.ReplaceSqlChar(item.sessionid, true, false, true, true, false, false));
+                                                                // AsUtils.ReplaceSqlChar stands nowhere: list3.Add(AsUtils.ReplaceSqlChar(item.sessionid, true, false, true, true, false, false));
                                                             }
                                                             else
                                                             {
@@ -547,13 +548,13 @@ namespace EllaTec.Codes.Model.Mod
                                                         PlaySoundFile(AsApplication.SystemSettingInfo.NewMessageSoundFileName);
                                                     }
                                                 }
-                                                this.MyMainWindow.UpdateChatList(this);
+                                                // frmMain.UpdateChatList stands nowhere: this.MyMainWindow.UpdateChatList(this);
                                                 // While a chat is open in a maximized window, a
                                                 // "slow heartbeat" notice is queued for that chat.
                                                 bool flag43 = !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.SessionID) && this.MyMainWindow.WindowState == FormWindowState.Maximized && this.MyMainWindow.TopLevel;
                                                 if (flag43)
                                                 {
-                                                    AsApplication.NoticeMsgList.Add(AsApplication.CurrentChatInfo.SessionID, "心跳慢");
+                                                    // EnumSwtNoticeMsgType (a slow-heartbeat notice type) stands nowhere: AsApplication.NoticeMsgList.Add(AsApplication.CurrentChatInfo.SessionID, "心跳慢");
                                                 }
                                                 // Each counter only ever rises, to the highest count
                                                 // seen. A smaller list in a later poll never lowers
@@ -782,7 +783,8 @@ namespace EllaTec.Codes.Model.Mod
                     // On a fatal error, this site's quick-list entries are removed, and the page
                     // moves on to the next quick-list item when the open chat matches this site.
                     AsApplication.SwtQuickList.RemoveBySiteId(this.SiteId, "");
-                    string text = AsApplication.ChatList.ContainSessionId(this.SiteId, this.UserID);
+                    // ModChatList.ContainSessionId stands nowhere: string text = AsApplication.ChatList.ContainSessionId(this.SiteId, this.UserID);
+                    string text = "";
                     bool flag61 = text.Length > 0;
                     if (flag61)
                     {

@@ -72,9 +72,9 @@ namespace EllaTec.Codes.Model.Mod
                                 }
                                 notify_content_json["Msgs"] = temp_array;
                                 notify_content_json["Account"] = "";
-                                EllatecWatcherUtil.Notify(EllatecWatcherUtil.NotifyType.NewMsg, notify_content_json);
+                                // EllatecWatcherUtil.Notify stands nowhere: EllatecWatcherUtil.Notify(EllatecWatcherUtil.NotifyType.NewMsg, notify_content_json);
                             }
-                            if (isShock) SytOperationTipUtil.ChatRecordMessageShock();
+                            // SytOperationTipUtil stands nowhere: if (isShock) SytOperationTipUtil.ChatRecordMessageShock();
                         }
                     }
                     catch (Exception e3)
@@ -120,7 +120,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         contentJsonObj.Add("notifyotherchat", (m_chatitem.ImSiteTourisIsCommunication < 10 && i == 0));
                         contentJsonObj.Add("Do_LinkManNick", m_chatitem.VisitorName);
-                        contentJsonObj.Add("IMIcon", m_chatitem.IMIcon);
+                        // ModChatItem.IMIcon stands nowhere: contentJsonObj.Add("IMIcon", m_chatitem.IMIcon);
                     }
 
 
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Model.Mod
 
 
 
-                    ExecuteJavaScript(string.Format("AgentDockingHtmlTools.{0}","Script_sv7SendAppendObject" + "(" + messageSendAssemblyObj.ToString(Newtonsoft.Json.Formatting.None) + ")"), DefenseInjectionType.窗口操作);
+                    ExecuteJavaScript(string.Format("AgentDockingHtmlTools.{0}","Script_sv7SendAppendObject" + "(" + messageSendAssemblyObj.ToString(Newtonsoft.Json.Formatting.None) + ")")/* DefenseInjectionType stands nowhere: , DefenseInjectionType.窗口操作 */);
                 }
                 catch (Exception e2)
                 {
@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Model.Mod
             t = SystemPara.IsDebug;
             if (t) //只有开启debug调模式有用
             {
-                this.ChatWordsItemOperation(sessionid, kind, text, id, time, isneed_refreshjs);
+                // ChatWordsItemOperation stands nowhere: this.ChatWordsItemOperation(sessionid, kind, text, id, time, isneed_refreshjs);
             }
         }
         #endregion

@@ -7,6 +7,34 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModXiaoHSCardItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>站点ID（DaoXiaoHS.2）</summary>
+        public string Author { get; set; }
+        /// <summary>"product_kind"（DaoXiaoHS.2）</summary>
+        public string Code_Remarks { get; set; }
+        /// <summary>"sn"（DaoXiaoHS.2）</summary>
+        public string SN { get; set; }
+        /// <summary>"buys_id"（DaoXiaoHS.2）</summary>
+        public string Buys_ID { get; set; }
+        /// <summary>"codestype"（DaoXiaoHS.2）</summary>
+        public string Codestype { get; set; }
+        /// <summary>"codeid"（DaoXiaoHS.2）</summary>
+        public string Codeid { get; set; }
+        /// <summary>"codes"（DaoXiaoHS.2）</summary>
+        public string Codes { get; set; }
+        /// <summary>站点ID（DaoXiaoHS）</summary>
+        public string siteid { get; set; }
+        /// <summary>"pagepath"（DaoXiaoHS）</summary>
+        public string pagepath { get; set; }
+        /// <summary>"linktype"（DaoXiaoHS）</summary>
+        public string linktype { get; set; }
+        /// <summary>"tousername"（DaoXiaoHS）</summary>
+        public string tousername { get; set; }
+        /// <summary>"effect_endby"（DaoXiaoHS）</summary>
+        public string effect_endby { get; set; }
+        /// <summary>"safe_duration"（DaoXiaoHS）</summary>
+        public string safe_duration { get; set; }
+
         /// <summary>
         /// 卡片ID
         /// </summary>

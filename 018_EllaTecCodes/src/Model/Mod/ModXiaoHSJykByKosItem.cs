@@ -10,6 +10,36 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModXiaoHSJykByKosItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>"autoid"（DaoXiaoHS.5）</summary>
+        public string autoid { get; set; }
+        /// <summary>站点ID（DaoXiaoHS.5）</summary>
+        public string sessionid { get; set; }
+        /// <summary>"templateid"（DaoXiaoHS.5）</summary>
+        public string templateid { get; set; }
+        /// <summary>"created"（DaoXiaoHS.5）</summary>
+        public string created { get; set; }
+        /// <summary>"updated"（DaoXiaoHS.5）</summary>
+        public string updated { get; set; }
+        /// <summary>"jypz"（DaoXiaoHS.5）</summary>
+        public string jypz { get; set; }
+        /// <summary>"jypzName"（DaoXiaoHS.5）</summary>
+        public string jypzName { get; set; }
+        /// <summary>请求的站点ID（DaoXiaoHS.6）</summary>
+        public string Route { get; set; }
+        /// <summary>"siteid"（DaoXiaoHS.6）</summary>
+        public string GID { get; set; }
+        /// <summary>"jykid"（DaoXiaoHS.6）</summary>
+        public string OID { get; set; }
+        /// <summary>"name"（DaoXiaoHS.6）</summary>
+        public string OName { get; set; }
+        /// <summary>"tel"（DaoXiaoHS.6）</summary>
+        public string Tel { get; set; }
+        /// <summary>"wxid"（DaoXiaoHS.6）</summary>
+        public string WxId { get; set; }
+        /// <summary>"state"（DaoXiaoHS.6）</summary>
+        public string State { get; set; }
+
         public string jyk_id { get; set; }
 
         public string bisid { get; set; }

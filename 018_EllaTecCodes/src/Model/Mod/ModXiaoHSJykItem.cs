@@ -10,6 +10,22 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModXiaoHSJykItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>"autoid"（DaoXiaoHS.5）</summary>
+        public string autoid { get; set; }
+        /// <summary>站点ID（DaoXiaoHS.5）</summary>
+        public string sessionid { get; set; }
+        /// <summary>"templateid"（DaoXiaoHS.5）</summary>
+        public string templateid { get; set; }
+        /// <summary>"created"（DaoXiaoHS.5）</summary>
+        public string created { get; set; }
+        /// <summary>"updated"（DaoXiaoHS.5）</summary>
+        public string updated { get; set; }
+        /// <summary>"jypz"（DaoXiaoHS.5）</summary>
+        public string jypz { get; set; }
+        /// <summary>"jypzName"（DaoXiaoHS.5）</summary>
+        public string jypzName { get; set; }
+
         public string jyk_id { get; set; }
 
         public string bisid { get; set; }

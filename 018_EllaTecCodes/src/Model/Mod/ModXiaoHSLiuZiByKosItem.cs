@@ -10,6 +10,18 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModXiaoHSLiuZiByKosItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>站点ID（DaoXiaoHS.3）</summary>
+        public string siteid { get; set; }
+        /// <summary>分组 "value2"（DaoXiaoHS.3）</summary>
+        public string wx_master { get; set; }
+        /// <summary>"id"（DaoXiaoHS.3）</summary>
+        public string id { get; set; }
+        /// <summary>"nickname"（DaoXiaoHS.3）</summary>
+        public string nickname { get; set; }
+        /// <summary>"wxini"（DaoXiaoHS.3）</summary>
+        public string wxini { get; set; }
+
         public string card_id { get; set; }
 
         public string bisid { get; set; }

@@ -7,6 +7,26 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModXiaoHSLiuZiItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>站点ID（DaoXiaoHS.3）</summary>
+        public string siteid { get; set; }
+        /// <summary>分组 "value2"（DaoXiaoHS.3）</summary>
+        public string php { get; set; }
+        /// <summary>"id"（DaoXiaoHS.3）</summary>
+        public string id { get; set; }
+        /// <summary>"nickname"（DaoXiaoHS.3）</summary>
+        public string nickname { get; set; }
+        /// <summary>"wxini"（DaoXiaoHS.3）</summary>
+        public string wxini { get; set; }
+        /// <summary>"expect"（DaoXiaoHS.4）</summary>
+        public string issue { get; set; }
+        /// <summary>"Times"（DaoXiaoHS.4）</summary>
+        public string bs { get; set; }
+        /// <summary>"is_hit"（DaoXiaoHS.4）</summary>
+        public string hit { get; set; }
+        /// <summary>"target"（DaoXiaoHS.4）</summary>
+        public string target { get; set; }
+
         /// <summary>
         /// 卡片ID
         /// </summary>

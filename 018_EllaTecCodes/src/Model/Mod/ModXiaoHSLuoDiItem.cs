@@ -7,6 +7,22 @@ namespace EllaTec.Codes.Model.Mod
     /// </summary>
     public class ModXiaoHSLuoDiItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>站点ID（DaoXiaoHS.4）</summary>
+        public string siteid { get; set; }
+        /// <summary>"expect"（DaoXiaoHS.4）</summary>
+        public string issue { get; set; }
+        /// <summary>"color_name"（DaoXiaoHS.4）</summary>
+        public string cn { get; set; }
+        /// <summary>"pea_id"（DaoXiaoHS.4）</summary>
+        public string name { get; set; }
+        /// <summary>"color_id"（DaoXiaoHS.4）</summary>
+        public string ci { get; set; }
+        /// <summary>"is_hit"（DaoXiaoHS.4）</summary>
+        public string hit { get; set; }
+        /// <summary>"pea_num"（DaoXiaoHS.4）</summary>
+        public string num { get; set; }
+
         /// <summary>
         /// 页面ID
         /// </summary>

@@ -143,6 +143,22 @@ namespace EllaTec.Codes.Model.Mod
 
     public class ModXiaoHSCardByKosItem
     {
+        // Filled by the Dal/DaoXiaoHS* workers from their reply (JSON key or value noted).
+        /// <summary>站点ID（DaoXiaoHS.2）</summary>
+        public string Author { get; set; }
+        /// <summary>"product_kind"（DaoXiaoHS.2）</summary>
+        public string Code_Remarks { get; set; }
+        /// <summary>"sn"（DaoXiaoHS.2）</summary>
+        public string SN { get; set; }
+        /// <summary>"buys_id"（DaoXiaoHS.2）</summary>
+        public string Buys_ID { get; set; }
+        /// <summary>"codestype"（DaoXiaoHS.2）</summary>
+        public string Codestype { get; set; }
+        /// <summary>"codeid"（DaoXiaoHS.2）</summary>
+        public string Codeid { get; set; }
+        /// <summary>"codes"（DaoXiaoHS.2）</summary>
+        public string Codes { get; set; }
+
         public string card_id { get; set; }
 
         public string bisid { get; set; }
