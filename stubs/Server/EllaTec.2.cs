@@ -1,5 +1,6 @@
 // 018 (EllaTec): the client account's side of the service centre (Dal/DaoAccount.cs): the client sign-in (a plain
-// stand-in over clientaccounts.json: [{"account","pwd","siteid"}]; a known account with its password is let in), the seats bound to an account
+// stand-in over clientaccounts.json: [{"account","pwd","siteid"}]; a known account with its password is let in, with its bound
+// seats), the seats bound to an account
 // (boundseats.json: [{"account","siteid","userid","pwd"}]), its login records (logins.json), function usage counts
 // (functiondata.json), action records (actions.json) and the notice text (notice.json: {"text": "..."}).
 // Every answer is {"code":"0000","data":...}; a refusal is {"code":"1001","msg":"..."}.
@@ -20,7 +21,9 @@ namespace StandIn
             if (string.IsNullOrEmpty(r["account"]) || string.IsNullOrEmpty(r["pwd"])) return Refuse("账号或密码为空");
             var known = ((JArray)Store.Read("clientaccounts")).OfType<JObject>().FirstOrDefault(a => (string)a["account"] == r["account"]);
             if (known == null || (string)known["pwd"] != r["pwd"]) return Refuse("账号或密码错误");
-            return Ok(new JObject { ["userid"] = r["account"], ["siteid"] = known["siteid"] ?? "", ["sn"] = Guid.NewGuid().ToString("N") });
+            var sites = new JArray(((JArray)Store.Read("boundseats")).OfType<JObject>().Where(s => (string)s["account"] == r["account"])
+                .Select(s => new JObject { ["siteid"] = s["siteid"], ["userid"] = s["userid"], ["pwd"] = s["pwd"] }));
+            return Ok(new JObject { ["userid"] = r["account"], ["siteid"] = known["siteid"] ?? "", ["sn"] = Guid.NewGuid().ToString("N"), ["sites"] = sites });
         }
 
         [Route("/account/bindsite")]

@@ -44,7 +44,8 @@ namespace EllaTec.Codes.Dal
         /// <summary>
         /// The client sign-in that Program waits for (frmLogin.JsLogin and the auto sign-in with the start arguments): the
         /// account and password go to the centre's "login" alone (the account is not signed in yet, so no AccountPara). On
-        /// code "0000" AsApplication.UserInfo is filled from data {userid, siteid, sn} and the default seat state is online;
+        /// code "0000" AsApplication.UserInfo is filled from data {userid, siteid, sn, sites} and the default seat state is online,
+        /// and each bound seat of sites [{siteid, userid, pwd}] joins the seat pool;
         /// otherwise false with the centre's msg.
         /// </summary>
         public static bool Login(string account, string password, out string message)
@@ -67,6 +68,21 @@ namespace EllaTec.Codes.Dal
             AsApplication.UserInfo.AccountSN = BelnoRix.ToObjectString(data?["sn"]);
             AsApplication.UserInfo.LoginTime = DateTime.Now;
             AsApplication.UserInfo.LoginStatus = (int)Model.Enum.EnumSwtActKind.OnLine;
+            // the seats bound to the account (BindSite) come with the answer: DaoLoginServer signs them in at start
+            foreach (JToken seat in data?["sites"] ?? new JArray())
+            {
+                string siteid = BelnoRix.ToObjectString(seat["siteid"]);
+                string userid = BelnoRix.ToObjectString(seat["userid"]);
+                if (AsApplication.SwtTaskList.Get(siteid, userid) == null)
+                {
+                    AsApplication.SwtTaskList.Add(new ModSwtPoolSyncItem()
+                    {
+                        BindAccountTime = DateTime.Now, LoginType = Model.Enum.EnumLoginType.AccountLogin, SiteId = siteid, UserID = userid,
+                        Password = BelnoRix.ToObjectString(seat["pwd"]), Host = Common.SwtHost.SwtServerHostUtil.ChecKServerUrl(siteid),
+                        State = AsApplication.UserInfo.LoginStatus
+                    });
+                }
+            }
             // frmMain's Shown reads the account platform's answer (a refusal is shown there)
             AsApplication.AccountPlatformLoginResult = Tuple.Create(!string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID), message);
             return AsApplication.AccountPlatformLoginResult.Item1;

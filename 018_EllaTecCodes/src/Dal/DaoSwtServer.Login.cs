@@ -33,15 +33,20 @@ namespace EllaTec.Codes.Dal
             return result;
         }
 
-        /// <summary>Signs a saved seat in again at start (DaoLoginServer): Result is "true" when it is let in and
-        /// "HostError" when its host does not answer.</summary>
+        /// <summary>Signs a saved seat in again at start (DaoLoginServer): Result is "true" when it is let in (its login
+        /// result then stands in the pool item) and "HostError" when its host does not answer.</summary>
         public static ModSwtPoolLoginResult UserLoginNew(string siteid, string host, string userid, string pwd, string state, string sn)
         {
             ModSwtPoolLoginResult result = UserLogin(false, siteid, host, userid, pwd, state, "", "", "", out _, out _);
             if (result.Result == "服务器连接失败")
                 result.Result = "HostError";
             else if (result.IsResultOK)
-                result.Result = "true";
+            {
+                // the caller reads the seat's login result (Expire) next: stored in the pool item as the accounts page does,
+                // and answered "true"
+                InitLoginData(host, siteid, userid, result);
+                return new ModSwtPoolLoginResult { Result = "true" };
+            }
             return result;
         }
 

@@ -1,6 +1,7 @@
 // The zlib streams of the ComponentOne zip library (C1.C1Zip, commercial, not on NuGet) that ZipClass packs and unpacks
 // with: only what ZipClass uses (a Stream over another stream). The writer writes the zlib form (header, deflate data,
-// Adler-32 on Close) over System.IO.Compression; the reader skips the header and inflates.
+// Adler-32) over System.IO.Compression; ZipClass flushes it once after the last write and never closes it, so Flush
+// ends the zlib stream as Close does. The reader skips the header and inflates.
 namespace C1.C1Zip
 {
     using System;
@@ -32,9 +33,15 @@ namespace C1.C1Zip
             deflate.Write(buffer, offset, count);
         }
 
-        public override void Flush() => deflate.Flush();
+        public override void Flush() => Finish();
 
         public override void Close()
+        {
+            Finish();
+            base.Close();
+        }
+
+        void Finish()
         {
             if (!closed)
             {
@@ -44,7 +51,6 @@ namespace C1.C1Zip
                 baseStream.Write(new[] { (byte)(adler >> 24), (byte)(adler >> 16), (byte)(adler >> 8), (byte)adler }, 0, 4);
                 baseStream.Flush();
             }
-            base.Close();
         }
 
         public override bool CanRead => false;
@@ -60,6 +66,7 @@ namespace C1.C1Zip
     public class C1ZStreamReader : Stream
     {
         readonly DeflateStream inflate;
+        long position;
 
         public C1ZStreamReader(Stream stream)
         {
@@ -68,7 +75,12 @@ namespace C1.C1Zip
             inflate = new DeflateStream(stream, CompressionMode.Decompress, true);
         }
 
-        public override int Read(byte[] buffer, int offset, int count) => inflate.Read(buffer, offset, count);
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            int n = inflate.Read(buffer, offset, count);
+            position += n;
+            return n;
+        }
 
         public override void Close()
         {
@@ -80,7 +92,8 @@ namespace C1.C1Zip
         public override bool CanSeek => false;
         public override bool CanWrite => false;
         public override long Length => throw new NotSupportedException();
-        public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        /// <summary>The unpacked bytes read so far (ZipClass.StreamCopy asks it before copying).</summary>
+        public override long Position { get => position; set => throw new NotSupportedException(); }
         public override void Flush() { }
         public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
         public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
