@@ -28,8 +28,13 @@ namespace StandIn
         [Route("/Ajax/SYNC.aspx")]
         static string Sync(Request r) => "";
 
-        /// <summary>The update server's version file: nothing newer than any build.</summary>
+        /// <summary>The update server's version file: the release in compare.json ({"Version", "UpdateText", "ForceUpdate",
+        /// "UpdateUrl<sites>"...}, one element each); without it, nothing newer than any build.</summary>
         [Route("/Compare.xml")]
-        static string Compare(Request r) => "<Compare><Version>0.0.0.0</Version><ForceUpdate>0</ForceUpdate></Compare>";
+        static string Compare(Request r)
+        {
+            var release = Store.Read("compare", new JObject { ["Version"] = "0.0.0.0", ["ForceUpdate"] = "0" });
+            return "<Compare>" + string.Concat(((JObject)release).Properties().Select(p => "<" + p.Name + ">" + System.Security.SecurityElement.Escape((string)p.Value) + "</" + p.Name + ">")) + "</Compare>";
+        }
     }
 }

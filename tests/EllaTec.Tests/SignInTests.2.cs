@@ -18,7 +18,7 @@ namespace EllaTec.Tests
                 var form = new frmLogin("", "");
                 form.Call("JsLogin(\"client2\", \"pass1\")");
                 Assert.Contains("showerrorinfo(\"client2\",\"" + HttpUtility.UrlEncode("账号或密码错误"), desk.Log);
-                Assert.False(AsApplication.AccountPlatformLoginResult?.Item1 ?? false);
+                Assert.NotEqual("client2", AsApplication.UserInfo.AccountUserID);
 
                 form.Call("JsLogin(\"client2\", \"pass2\")");
                 Assert.Equal("client2", AsApplication.UserInfo.AccountUserID);
