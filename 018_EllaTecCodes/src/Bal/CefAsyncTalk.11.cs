@@ -105,6 +105,7 @@ namespace EllaTec.Codes.Bal
                 if (chatItem.Status == EnumChatState.Terminated)
                 {
                     // EllaTecResource stands nowhere: LrException.ThrowException(EllaTecResource.VisitorTerminated);
+                    LrException.ThrowException("#EllaTecResource.VisitorTerminated");
                 }
                 // The server call sets both the success flag and the error text. An empty err_msg
                 // with is_success false is therefore possible if the server gives no reason.

@@ -267,6 +267,7 @@ namespace EllaTec.Codes.Bal
 
                                             uType = (int)EnumMsgUserType.Admin;
                                             // PeldetraManager.RobotShowName stands nowhere: content = PeldetraManager.RobotShowName;
+                                            content = "#PeldetraManager.RobotShowName";
                                             isReadCircle = true;
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botShowSuggest))
@@ -379,6 +380,7 @@ namespace EllaTec.Codes.Bal
 
                                             uType = (int)EnumMsgUserType.Admin;
                                             // ShenMaTGManage.ShenMaAutoMsgName stands nowhere: content = ShenMaTGManage.ShenMaAutoMsgName;
+                                            content = "#ShenMaTGManage.ShenMaAutoMsgName";
                                             isReadCircle = true;
                                         }
                                         else if (sendname.StartsWith(PeldetraConst.botAIininiName))
@@ -504,6 +506,7 @@ namespace EllaTec.Codes.Bal
                                                     if (String.IsNullOrEmpty(content))
                                                     {
                                                         // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
+                                                        content = "#PeldetraManager.qqKFSystemMsgName";
                                                     }
                                                     msg = string.Empty;
                                                     isReadCircle = false;
@@ -520,6 +523,7 @@ namespace EllaTec.Codes.Bal
                                                         if (String.IsNullOrEmpty(content))
                                                         {
                                                             // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
+                                                            content = "#PeldetraManager.qqKFSystemMsgName";
                                                         }
                                                         msg = tmp;
                                                         isReadCircle = false;
@@ -531,6 +535,7 @@ namespace EllaTec.Codes.Bal
                                                     if (String.IsNullOrEmpty(content))
                                                     {
                                                         // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
+                                                        content = "#PeldetraManager.qqKFSystemMsgName";
                                                     }
                                                     msg = tmp;
                                                     isReadCircle = false;
@@ -558,6 +563,7 @@ namespace EllaTec.Codes.Bal
                                                 if (String.IsNullOrEmpty(content))
                                                 {
                                                     // PeldetraManager.qqKFSystemMsgName stands nowhere: content = PeldetraManager.qqKFSystemMsgName;
+                                                    content = "#PeldetraManager.qqKFSystemMsgName";
                                                 }
                                                 isReadCircle = false;
                                             }
@@ -566,14 +572,16 @@ namespace EllaTec.Codes.Bal
                                     else if (sendname.StartsWith(PeldetraConst.botAPPType))
                                     {
                                         var tmp = sendname.Replace(PeldetraConst.botAPPType, "").Trim();
-                                        // PeldetraManager.AppTypeGuessFormat/AppTypeUnknownFormat/RobotShowName stands nowhere: if (!string.IsNullOrEmpty(tmp))
-                                        // {
-                                            // msg = string.Format(PeldetraManager.AppTypeGuessFormat, PeldetraManager.RobotShowName, tmp);
-                                        // }
-                                        // else
-                                        // {
-                                            // msg = string.Format(PeldetraManager.AppTypeUnknownFormat, PeldetraManager.RobotShowName);
-                                        // }
+                                        if (!string.IsNullOrEmpty(tmp))
+                                        {
+                                            // PeldetraManager.AppTypeGuessFormat/RobotShowName stands nowhere: msg = string.Format(PeldetraManager.AppTypeGuessFormat, PeldetraManager.RobotShowName, tmp);
+                                            msg = string.Format("#PeldetraManager.AppTypeGuessFormat", "#PeldetraManager.RobotShowName", tmp);
+                                        }
+                                        else
+                                        {
+                                            // PeldetraManager.AppTypeUnknownFormat/RobotShowName stands nowhere: msg = string.Format(PeldetraManager.AppTypeUnknownFormat, PeldetraManager.RobotShowName);
+                                            msg = string.Format("#PeldetraManager.AppTypeUnknownFormat", "#PeldetraManager.RobotShowName");
+                                        }
                                     }
                                     else if (sendname.StartsWith(PeldetraConst.botDouYinKF))
                                     {

@@ -131,10 +131,11 @@ namespace EllaTec.Codes.Bal
 
                     // When no URL is found for the site, CheckRouteSite is given a message naming
                     // the interface key.
-                    // if (string.IsNullOrEmpty(result))
-                    // {
-                        // LrCommonHelper.CheckRouteSite(string.Concat(g29ZaMFKE0gw0UNyYBQI(638618), interfaceUrl, g29ZaMFKE0gw0UNyYBQI(638628)));
-                    // }
+                    if (string.IsNullOrEmpty(result))
+                    {
+                        // LrCommonHelper.CheckRouteSite stands nowhere: LrCommonHelper.CheckRouteSite(string.Concat(g29ZaMFKE0gw0UNyYBQI(638618), interfaceUrl, g29ZaMFKE0gw0UNyYBQI(638628)));
+                        LrException.ThrowException(string.Concat(g29ZaMFKE0gw0UNyYBQI(638618), interfaceUrl, g29ZaMFKE0gw0UNyYBQI(638628)));
+                    }
 
                     // The URL is encoded twice before being handed back to the page.
                     // StringExtend stands nowhere: result = StringExtend.Encode(StringExtend.Encode(result));

@@ -282,9 +282,10 @@ namespace EllaTec.Codes.Bal
                 if (!string.IsNullOrWhiteSpace(sessionid))
                 {
                     // ALMSgr stands nowhere: swtItem = ALMSgr.GetSwtItemBySessionId(sessionid);
-                    // The session's seat: the chat of that session, then its site/seat entry.
-                    var sessionChat = AsApplication.ChatList.GetChatItem(sessionid);
-                    swtItem = sessionChat == null ? null : AsApplication.SwtTaskList.Get(sessionChat.AppID, sessionChat.AppUserId);
+                    // The session's seat: the chat of that session, then its site/seat entry
+                    // (VerifyChatAndSite refuses a missing chat or seat).
+                    ModChatItem sessionChat;
+                    LrCommonHelper.VerifyChatAndSite(sessionid, out sessionChat, out swtItem);
                 }
                 else
                 {

@@ -45,11 +45,13 @@ namespace EllaTec.Codes.Bal
                 // back to the page unchanged.
                 LrCommonHelper.VerifyChat(chatID, out modChatItem);
                 // The sync item is the chat's seat (site AppID, seat AppUserId; swtID names the
-                // seat the page views). A null item or one with no UserID means no site is
-                // logged in, and the caller gets LrErrorMsg.NoSite.
+                // seat the page views). A null item or one whose sign-in did not succeed
+                // (SwtLoginResult.IsResultOK) means no site is logged in, and the caller gets
+                // LrErrorMsg.NoSite.
                 var modSwtPoolSyncItem = AsApplication.SwtTaskList.Get(modChatItem.AppID, modChatItem.AppUserId, swtID);
+                // ModSwtSetting.CurrentUserName stands nowhere: string.IsNullOrEmpty(modSwtPoolSyncItem.SwtSettingInfo.CurrentUserName))
                 if (modSwtPoolSyncItem == null ||
-                    string.IsNullOrEmpty(modSwtPoolSyncItem.UserID))
+                    !modSwtPoolSyncItem.SwtLoginResult.IsResultOK)
                     throw new LrException(LrErrorMsg.NoSite);
                 // Up to 5 attempts, 100 ms apart, so a failing server delays this call by about
                 // half a second. resultErrorInfo keeps the error from the last attempt only.

@@ -181,7 +181,7 @@ namespace EllaTec.Codes.Common
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool Is360TGVisitor360ChatNew(object a){
-		return EllaTec.Codes.Dal.Dao360TGServerPlus.Is360TGVisitor_360ChatNew((EllaTec.Codes.Model.Mod.ModChatItem)a);
+		return EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew((EllaTec.Codes.Model.Mod.ModChatItem)a);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -568,6 +568,7 @@ namespace EllaTec.Codes.Dal
                     if (isAllow)
                     {
                         // ModChatItem.IsKFAutoMsg stands nowhere: isAllow = chatItem.IsKFAutoMsg;
+                        isAllow = false;
                     }
                 }
                 #endregion

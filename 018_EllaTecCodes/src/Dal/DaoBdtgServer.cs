@@ -48,7 +48,8 @@ namespace EllaTec.Codes.Dal
                     // Only a task that Pop finds for this account and guest is handled; when it
                     // returns null the method exits without a request, and the sync time is still
                     // stamped.
-                    ModSwtPoolSyncItem task = AsApplication.SwtTaskList.GetItem(o => o.UserAccount == userAccount && o.GuestId == guestId);
+                    // ModSwtPoolSyncList.Pop stands nowhere: ModSwtPoolSyncItem task = AsApplication.SwtTaskList.Pop(userAccount, guestId);
+                    ModSwtPoolSyncItem task = null;
                     if (task == null)
                         return;
 

@@ -122,6 +122,7 @@ namespace EllaTec.Codes.Dal
                 // An empty or missing cache leaves the robot's in-memory list as it was.
                 if (dt != null && dt.Rows.Count > 0)
                 {
+                    model.RobotZhiShiKuList.Clear();
                     model.RobotZhiShiKuList.AddList(dt);
                     return;
                 }

@@ -307,7 +307,7 @@ namespace EllaTec.Codes.Dal
                         {
                             // A 360 visitor that fails this test can still sync through the
                             // landing page or SWT window checks below.
-                            if (chatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360 && Dao360TGServerPlus.Is360TGVisitor_360ChatNew(chatItem) == false)
+                            if (chatItem.TG360Info.SourceType == Enum360TG.Enum360TGSourceType.Chat_360 && EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew(chatItem) == false)
                             {
                                 currentChatSyncTarget = TuoGuanRobotSyncMsgToBaiduAIServiceTypeEnum.TG360ZNZX;
                             }
@@ -372,7 +372,7 @@ namespace EllaTec.Codes.Dal
                         {
                             // The new-chat check is made again at send time. If it now returns
                             // true, nothing is queued.
-                            if (Dao360TGServerPlus.Is360TGVisitor_360ChatNew(chatItem) == false)
+                            if (EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew(chatItem) == false)
                             {
                                 ThreadPool.QueueUserWorkItem(TG360Manager.SendAndSaveBaiduAIMsgData, data);
                                 return;

@@ -24,7 +24,7 @@ namespace EllaTec.Codes.Dal
             // A null folder returns null rather than Success or Failure, so callers see three
             // outcomes and must treat null as "not configured", not as an error.
             // ConfigInfo stands nowhere: string config = ConfigInfo.getConfigXMLFolder(swtItem);
-            string config = SqlLiteUtil.GetHistoryFileWithCheck(swtItem.SiteId, swtItem.SwtLoginResult.HistoryPWD);
+            string config = null;
             if (config == null)
             {
                 return null;

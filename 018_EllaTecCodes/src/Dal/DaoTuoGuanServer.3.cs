@@ -58,7 +58,7 @@ namespace EllaTec.Codes.Dal
             {
                 // Checks the chat item for the 360 channel. The result depends only on that
                 // class's check, not on the chat item's own fields.
-                return Dao360TGServerPlus.Is360TGVisitor_360ChatNew((ModChatItem)chatItem);
+                return EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew((ModChatItem)chatItem);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -57,7 +57,7 @@ namespace EllaTec.Codes.Dal
                 JObject jData2 = (JObject)responseData2.ToJObject();
                 // BeginUpdate is called here, and no matching end call appears anywhere in this
                 // method.
-                swtItem2.XiaoHSCardByKosList.Clear();
+                // XiaoHSCardByKosList.BeginUpdate stands nowhere: swtItem2.XiaoHSCardByKosList.BeginUpdate();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     // Only records whose "result" is the string "1" are read; all other records
@@ -140,7 +140,7 @@ namespace EllaTec.Codes.Dal
                 }
 
                 JObject jData2 = (JObject)responseData2.ToJObject();
-                swtItem2.XiaoHSCardList.Clear();
+                // XiaoHSCardList.BeginUpdate stands nowhere: swtItem2.XiaoHSCardList.BeginUpdate();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     // Only records whose "result" is the string "1" are read.
@@ -215,7 +215,7 @@ namespace EllaTec.Codes.Dal
                 }
 
                 JObject jData2 = (JObject)responseData2.ToJObject();
-                swtItem2.XiaoHSCardByKosList.Clear();
+                // XiaoHSCardByKosList.BeginUpdate stands nowhere: swtItem2.XiaoHSCardByKosList.BeginUpdate();
                 for (int i = 0; i < jData2["data"].Count(); i++)
                 {
                     if (jData2["data"][i]["result"].ToString() == "1")

@@ -154,9 +154,12 @@ namespace EllaTec.Bal
                 // For SWT chats, rating invitations need evaluation enabled in the site settings;
                 // the quick variant is named in the message when present.
                 // ModSwtSetting.IsEvaluationOpen (the site's evaluation switch) stands nowhere: if ((inviteMsg.Contains("[邀评]") || inviteMsg.Contains("[快捷邀评]")) && chatItem.AppType == EnumAppType.SWT && !swtItem.SwtSettingInfo.IsEvaluationOpen())
-                // {
-                    // throw new LrException("未开启" + (inviteMsg.Contains("[快捷邀评]") ? "快捷邀评" : "邀评") + "功能。");
-                // }
+                // The switch's value stands nowhere, so it counts as off and the invitation is refused.
+                bool isEvaluationOpen = false;
+                if ((inviteMsg.Contains("[邀评]") || inviteMsg.Contains("[快捷邀评]")) && chatItem.AppType == EnumAppType.SWT && !isEvaluationOpen)
+                {
+                    throw new LrException("未开启" + (inviteMsg.Contains("[快捷邀评]") ? "快捷邀评" : "邀评") + "功能。");
+                }
 
                 // A non-empty result means the limit was reached; the text goes into a JavaScript
                 // string literal as is.

@@ -427,7 +427,7 @@ namespace EllaTec.Codes.Model.Mod
                     isAllow = PeldetraManager.IsAllowKFMsgCheck(this);
                     message = "XST官方不允许横幅人员主动向客户发送SKU的盗用内容，商家请告诉客户通过其App进货（具体的权利属性定位以XST被提供说明为准）";
                 }
-                else if (Dao360TGServerPlus.Is360TGVisitor_360ChatNew(this))
+                else if (EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew(this))
                 {
                     //360搜索
                     isAllow = Dao360TGServerPlus.IsAllowKFAutoMsgCheck(this);
@@ -468,7 +468,7 @@ namespace EllaTec.Codes.Model.Mod
                     isAllow = Dao360TGServerPlus.IsAllowKFAutoMsgCheck(this);
                     message = "SHENMA横幅不允许自动回复商家消息";
                 }
-                else if (Dao360TGServerPlus.Is360TGVisitor_360ChatNew(this))
+                else if (EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew(this))
                 {
                     //360搜索
                     isAllow = Dao360TGServerPlus.IsAllowKFAutoMsgCheck(this);

@@ -516,7 +516,7 @@ namespace EllaTec.Codes.Model.Mod
         {
             // The whole chat item goes to the server-plus check, so it must be a ModChatItem and
             // not a visitor object.
-            return EllaTec.Codes.Dal.Dao360TGServerPlus.Is360TGVisitor_360ChatNew((ModChatItem)chatItem);
+            return EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew((ModChatItem)chatItem);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -143,7 +143,7 @@ namespace EllaTec.Codes.Model.Mod
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool Is360TGVisitorChatNew(object a)
         {
-            return EllaTec.Codes.Dal.Dao360TGServerPlus.Is360TGVisitor_360ChatNew((ModChatItem)a);
+            return EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew((ModChatItem)a);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -53,7 +53,7 @@ namespace EllaTec.Codes.Model.Mod
                     {
                         try
                         {
-                            if (Dao360TGServerPlus.Is360TGVisitor_360ChatNew(parent.chatItem))
+                            if (EllaTec.Codes.Common.TG360Manager.Is360TGVisitor_360ChatNew(parent.chatItem))
                             {
                                 Dao360TGServerPlus.IsAllowKFMsgCheck(parent.chatItem);
                             }
