@@ -42,7 +42,9 @@ namespace EllaTec.Tests
             ZipClass.CompressFile(xml, HostList);
             server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Server.exe") + "\" 18018 \"" + Data + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
+            var listening = server.StandardOutput.ReadLine();
+            if (listening == null || !listening.StartsWith("listening")) throw new InvalidOperationException("the server stand-in did not start: " + listening);
+            new Thread(() => { string line; while ((line = server.StandardOutput.ReadLine()) != null) lock (requests) requests.Add(line); }) { IsBackground = true }.Start();
             Environment.SetEnvironmentVariable("HTMLUI_LOG", log);
             AsApplication.Init();
         }
@@ -54,6 +56,16 @@ namespace EllaTec.Tests
             server.Kill();
             File.Delete(HostList);
             foreach (var seat in AsApplication.SwtTaskList.GetList().ToList()) AsApplication.SwtTaskList.Remove(seat.SiteId, seat.UserID);
+        }
+
+        readonly System.Collections.Generic.List<string> requests = new System.Collections.Generic.List<string>();
+
+        /// <summary>Waits until the stand-in has answered a request that starts with the given text ("GET /Compare.xml").</summary>
+        public bool Served(string request, int seconds)
+        {
+            for (int i = 0; i < seconds * 10; i++, Thread.Sleep(100))
+                lock (requests) if (requests.Any(r => r != null && r.StartsWith(request))) return true;
+            return false;
         }
 
         public string Log => new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)).ReadToEnd();
