@@ -24,6 +24,25 @@ namespace StandIn
                 + "$$expire|" + ((int?)account["expire"] ?? 0) + "$$st|" + HttpUtility.UrlEncode(r["state"] ?? "");
         }
 
+        /// <summary>A seat's new password (frmEditPassword: siteid without its first three characters, userid, newpwd): stored
+        /// in accounts.json; the answer is the header Result, "OK" when the seat is known.</summary>
+        [Route("/user/setpwd")]
+        static string SetPassword(Request r)
+        {
+            var accounts = (JArray)Store.Read("accounts");
+            var account = accounts.OfType<JObject>().FirstOrDefault(a => ((string)a["siteid"] ?? "").Length > 3
+                && ((string)a["siteid"]).Substring(3) == r["siteid"] && (string)a["userid"] == r["userid"]);
+            if (account == null)
+            {
+                r.ReplyHeaders["Result"] = "NoUser";
+                return "";
+            }
+            account["pwd"] = r["newpwd"];
+            Store.Write("accounts", accounts);
+            r.ReplyHeaders["Result"] = "OK";
+            return "";
+        }
+
         /// <summary>The session poll of a signed-in seat: no news until the chat issue.</summary>
         [Route("/Ajax/SYNC.aspx")]
         static string Sync(Request r) => "";
