@@ -1,6 +1,7 @@
 // 018 (EllaTec): the chat server of a site, as far as sign-in, the session poll and the update check go.
 // Seats sign in at {host}/LR.ashx (Dal/DaoSwtServer.Login.cs); accounts.json in the data folder holds the seats that
-// are let in: [{"siteid":"LZA10000001","userid":"agent1","pwd":"secret","oname":"agent1","expire":30}].
+// are let in: [{"siteid":"LZA10000001","userid":"agent1","pwd":"secret","oname":"agent1","expire":30}]; a seat with
+// "adminphone" must pass the SMS check (/sms) first.
 // The answer is the "name|value$$name|value" text that ModSwtPoolLoginResult.Init reads.
 using System;
 using System.Linq;
@@ -19,6 +20,10 @@ namespace StandIn
                 string.Equals((string)a["siteid"], r["siteid"], StringComparison.OrdinalIgnoreCase) && (string)a["userid"] == r["userid"]);
             if (account == null || (string)account["pwd"] != r["pwd"])
                 return "baio|" + HttpUtility.UrlEncode("账号或密码错误");
+            // a seat with an admin phone must pass the SMS check first: it comes back with the token the check gave
+            if (account["adminphone"] != null && !Store.Read("smstokens").Any(t => (string)t == r["auth"]))
+                return "baio|" + HttpUtility.UrlEncode("需要验证") + "$$o|" + HttpUtility.UrlEncode((string)account["oname"] ?? r["userid"])
+                    + "$$adminphone|" + HttpUtility.UrlEncode((string)account["adminphone"]);
             string sn = Guid.NewGuid().ToString("N");
             return "ok|1$$o|" + HttpUtility.UrlEncode((string)account["oname"] ?? r["userid"]) + "$$ma|" + sn
                 + "$$expire|" + ((int?)account["expire"] ?? 0) + "$$st|" + HttpUtility.UrlEncode(r["state"] ?? "");
@@ -41,6 +46,32 @@ namespace StandIn
             Store.Write("accounts", accounts);
             r.ReplyHeaders["Result"] = "OK";
             return "";
+        }
+
+        /// <summary>The SMS check of a seat's sign-in (frmSmsCheck over DaoSwtServer.8): act sms/send "sends" a new
+        /// six-digit code to the mobile (kept in smscodes.json, where a tester reads it), act sms/check compares vcode
+        /// with it and gives a token that LR.ashx then accepts as auth. The caller reads IsOk false as done (errorno 0)
+        /// and IsOk true with msg as a refusal, so the answers are in that shape.</summary>
+        [Route("/sms")]
+        static string Sms(Request r)
+        {
+            var codes = Store.Read("smscodes", new JObject());
+            string mobile = r["mobile"] ?? "";
+            if (r["act"] == "sms/send")
+            {
+                codes[mobile] = new Random().Next(100000, 1000000).ToString();
+                Store.Write("smscodes", codes);
+                return new JObject { ["IsOk"] = false, ["msg"] = "" }.ToString();
+            }
+            if ((string)codes[mobile] == null || (string)codes[mobile] != r["vcode"])
+                return new JObject { ["IsOk"] = true, ["msg"] = "验证码错误" }.ToString();
+            string token = Guid.NewGuid().ToString("N");
+            var tokens = (JArray)Store.Read("smstokens");
+            tokens.Add(token);
+            Store.Write("smstokens", tokens);
+            ((JObject)codes).Remove(mobile);
+            Store.Write("smscodes", codes);
+            return new JObject { ["IsOk"] = false, ["msg"] = token }.ToString();
         }
 
         /// <summary>The session poll of a signed-in seat: no news until the chat issue.</summary>

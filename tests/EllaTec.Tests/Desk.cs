@@ -29,7 +29,8 @@ namespace EllaTec.Tests
             File.WriteAllText(Path.Combine(Data, "clientaccounts.json"),
                 "[{'account':'client1','pwd':'pass1','siteid':'LZA10000001'},{'account':'client2','pwd':'pass2','siteid':'LZB20000002'}]");
             File.WriteAllText(Path.Combine(Data, "accounts.json"),
-                "[{'siteid':'LZA10000001','userid':'agent1','pwd':'secret','oname':'agent1','expire':30},{'siteid':'LZA10000001','userid':'agent2','pwd':'other','oname':'agent2','expire':0}]");
+                "[{'siteid':'LZA10000001','userid':'agent1','pwd':'secret','oname':'agent1','expire':30},{'siteid':'LZA10000001','userid':'agent2','pwd':'other','oname':'agent2','expire':0},"
+                + "{'siteid':'LZA10000001','userid':'agent3','pwd':'third','oname':'agent3','expire':30,'adminphone':'13800000000'}]");
             File.WriteAllText(Path.Combine(Data, "boundseats.json"), boundSeats);
             var bin = Path.GetDirectoryName(new Uri(typeof(AsApplication).Assembly.CodeBase).LocalPath);
             // the code reads server.xml beside the running program or in the user's application data; under the test host

@@ -65,16 +65,16 @@ namespace EllaTec
                 new Action(delegate ()
                 {
                     JObject joRes = DaoSwtServer.CheckLoginSmsCode(this.AdminPhone, this.SiteID, this.UserId, vcode);
-                    int code = CheckDataUtil.Check_Int(joRes["code"]);
+                    int code = CheckDataUtil.Check_Int(joRes["errorno"]);
                     string msg = string.Empty;
                     // The page script and DialogResult are touched on the UI thread, so the result
                     // handling is posted back with BeginInvoke.
                     this.BeginInvoke(new Action(delegate ()
                     {
-                        code = CheckDataUtil.Check_Int(joRes["code"]);
-                        if (joRes["msg"] != null)
+                        code = CheckDataUtil.Check_Int(joRes["errorno"]);
+                        if (joRes["errormsg"] != null)
                         {
-                            msg = joRes["msg"].ToString();
+                            msg = joRes["errormsg"].ToString();
                         }
                         if (code == 0)
                         {
@@ -172,7 +172,7 @@ namespace EllaTec
             // This runs on a pool thread. code is read here, but msg is read later inside the UI
             // delegate.
             JObject joRes = DaoSwtServer.SendLoginSmsCode(this.AdminPhone, this.SiteID, this.UserId);
-            int code = CheckDataUtil.Check_Int(joRes["code"]);
+            int code = CheckDataUtil.Check_Int(joRes["errorno"]);
             string msg = string.Empty;
             this.BeginInvoke(new Action(delegate ()
             {
@@ -183,9 +183,9 @@ namespace EllaTec
                     this.ExecuteJavascript(SendOkScript);
                     return;
                 }
-                if (joRes["msg"] != null)
+                if (joRes["errormsg"] != null)
                 {
-                    msg = joRes["msg"].ToString();
+                    msg = joRes["errormsg"].ToString();
                 }
                 string info = code.ToString() + ScriptArgSeparator + HttpUtility.JavaScriptStringEncode(msg);
                 // In the send reply, TimeOut and OK share the same notice. The verify reply groups

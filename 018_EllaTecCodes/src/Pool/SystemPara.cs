@@ -280,7 +280,7 @@ namespace EllaTec.Codes.Pool
         public static string SWT_BDMA_SERVER_HOST = "";
         public static string SWT_FEEDBACK_SERVER_HOST = "";
         public static string SWT_OLDWXVERIFY_SERVER_HOST = "";
-        public static string SWT_SENDSMS_HOST = "";
+        public static string SWT_SENDSMS_HOST = System.Configuration.ConfigurationManager.AppSettings["SWT_SENDSMS_HOST"] ?? "";
 
         /// <summary>
         /// 　客户端机器人
