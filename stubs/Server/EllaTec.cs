@@ -74,6 +74,27 @@ namespace StandIn
             return new JObject { ["IsOk"] = false, ["msg"] = token }.ToString();
         }
 
+        /// <summary>A seat's settings pulled at sign-in (DaoSwtServer.7 GetSettings: siteid without its first three
+        /// characters; the names asked for are the posted fields): the values that seatsettings.json holds for the site
+        /// ({"LZA10000001": {"name": "value"}}), one "name value" line each (value URL-encoded), deflate-packed with
+        /// Content-Encoding gzip, the form the caller unpacks.</summary>
+        [Route("/lr/v01.yao")]
+        static string Settings(Request r)
+        {
+            var site = ((JObject)Store.Read("seatsettings", new JObject())).Properties()
+                .FirstOrDefault(p => p.Name.Length > 3 && p.Name.Substring(3) == r["siteid"])?.Value as JObject ?? new JObject();
+            var lines = string.Concat(r.Values.AllKeys.Where(k => k != null && site[k] != null).Select(k => k + " " + HttpUtility.UrlEncode((string)site[k]) + "\n"));
+            var packed = new System.IO.MemoryStream();
+            using (var z = new System.IO.Compression.DeflateStream(packed, System.IO.Compression.CompressionMode.Compress, true))
+            {
+                var bytes = System.Text.Encoding.UTF8.GetBytes(lines);
+                z.Write(bytes, 0, bytes.Length);
+            }
+            r.ReplyHeaders["Content-Encoding"] = "gzip";
+            r.ReplyBody = packed.ToArray();
+            return "";
+        }
+
         /// <summary>The session poll of a signed-in seat: no news until the chat issue.</summary>
         [Route("/Ajax/SYNC.aspx")]
         static string Sync(Request r) => "";

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Web;
 using EllaTec.Codes.Dal;
+using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Pool;
 using Xunit;
 
@@ -32,6 +33,7 @@ namespace EllaTec.Tests
         {
             using (var desk = new Desk())
             {
+                File.WriteAllText(Path.Combine(desk.Data, "seatsettings.json"), "{'LZA10000001':{'RobotGlobalTrusteeship':'1','TreeIDVisitorArea1':'Beijing'}}");
                 Assert.True(DaoAccount.Login("client1", "pass1", out _));
                 var main = new frmMain();
                 Assert.NotEqual(System.IntPtr.Zero, main.Handle);   // the window, which the workers Invoke on
@@ -43,6 +45,10 @@ namespace EllaTec.Tests
                 Assert.True((bool)answer["success"]);
                 Assert.True(AsApplication.SwtTaskList.Get("LZA10000001", "agent1").SwtLoginResult.IsResultOK);
                 Assert.Contains("\"agent1\"", File.ReadAllText(Path.Combine(desk.Data, "boundseats.json")));
+                // the seat's settings are pulled at sign-in (DaoSwtServer.InitLoginData -> GetSettings)
+                var settings = AsApplication.SwtTaskList.Get("LZA10000001", "agent1").SwtSettingInfo;
+                for (int i = 0; i < 100 && !settings.ContainsKey(EnumSwtSettingParaKey.RobotGlobalTrusteeship); i++) System.Threading.Thread.Sleep(50);
+                Assert.Equal("1", settings.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.RobotGlobalTrusteeship));
             }
         }
 
