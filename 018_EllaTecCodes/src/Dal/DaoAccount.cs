@@ -83,6 +83,13 @@ namespace EllaTec.Codes.Dal
                     });
                 }
             }
+            // the signed-in account's own settings file (LocalDataPath\<site>\ellaTec<user>_Config.xml): read, and put in force;
+            // nothing else loads it, and without it the settings pages save nothing (AccountConfigClass.IsReady)
+            if (!string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID))
+            {
+                AccountConfigClass.Load();
+                AccountConfigClass.InitSystemSettingInfo();
+            }
             // frmMain's Shown reads the account platform's answer (a refusal is shown there)
             AsApplication.AccountPlatformLoginResult = Tuple.Create(!string.IsNullOrEmpty(AsApplication.UserInfo.AccountUserID), message);
             return AsApplication.AccountPlatformLoginResult.Item1;
