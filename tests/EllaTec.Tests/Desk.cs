@@ -62,25 +62,27 @@ namespace EllaTec.Tests
         readonly System.Collections.Generic.List<string> requests = new System.Collections.Generic.List<string>();
 
         /// <summary>Waits until the stand-in has answered a request that starts with the given text ("GET /Compare.xml").</summary>
-        public bool Served(string request, int seconds)
+        public bool Served(string request, int seconds) => Until(seconds * 1000, () => { lock (requests) return requests.Any(r => r != null && r.StartsWith(request)); });
+
+        /// <summary>Waits until done or the time is up, handling the windows' messages meanwhile (the workers Invoke or
+        /// BeginInvoke on the window's thread, as the tray icon and the SMS window do); gives done's last answer.</summary>
+        public static bool Until(int milliseconds, Func<bool> done)
         {
-            for (int i = 0; i < seconds * 10; i++, Thread.Sleep(100))
-                lock (requests) if (requests.Any(r => r != null && r.StartsWith(request))) return true;
-            return false;
+            for (int i = 0; i < milliseconds / 50; i++, Thread.Sleep(50))
+            {
+                System.Windows.Forms.Application.DoEvents();
+                if (done()) return true;
+            }
+            return done();
         }
 
         public string Log => new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)).ReadToEnd();
 
-        /// <summary>Waits for the next page script that starts with the given text, after the first skip of them; the
-        /// windows' messages are handled meanwhile (the workers Invoke on the window's thread, as the tray icon does).</summary>
+        /// <summary>Waits for the next page script that starts with the given text, after the first skip of them.</summary>
         public string WaitFor(string start, int skip = 0)
         {
-            for (int i = 0; i < 200; i++, Thread.Sleep(50))
-            {
-                System.Windows.Forms.Application.DoEvents();
-                var line = Log.Split('\n').Where(l => l.StartsWith(start)).Skip(skip).FirstOrDefault();
-                if (line != null) return line;
-            }
+            string line = null;
+            if (Until(10000, () => (line = Log.Split('\n').Where(l => l.StartsWith(start)).Skip(skip).FirstOrDefault()) != null)) return line;
             throw new TimeoutException(start + " never came; the page log:\n" + Log);
         }
 

@@ -47,7 +47,7 @@ namespace EllaTec.Tests
                 Assert.Contains("\"agent1\"", File.ReadAllText(Path.Combine(desk.Data, "boundseats.json")));
                 // the seat's settings are pulled at sign-in (DaoSwtServer.InitLoginData -> GetSettings)
                 var settings = AsApplication.SwtTaskList.Get("LZA10000001", "agent1").SwtSettingInfo;
-                for (int i = 0; i < 100 && !settings.ContainsKey(EnumSwtSettingParaKey.RobotGlobalTrusteeship); i++) System.Threading.Thread.Sleep(50);
+                Desk.Until(5000, () => settings.ContainsKey(EnumSwtSettingParaKey.RobotGlobalTrusteeship));
                 Assert.Equal("1", settings.GetSwtKeySettingsInfo(EnumSwtSettingParaKey.RobotGlobalTrusteeship));
             }
         }

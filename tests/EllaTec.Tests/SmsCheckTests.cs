@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Pool;
@@ -31,28 +30,21 @@ namespace EllaTec.Tests
                 var sms = new frmSmsCheck { SiteID = "LZA10000001", UserId = "agent3", AdminPhone = "13800000000" };
                 Assert.NotEqual(IntPtr.Zero, sms.Handle);
                 sms.Call("btnVisit()");
-                string code = null;
-                for (int i = 0; i < 100 && code == null; i++, Thread.Sleep(50))
-                    code = File.Exists(Path.Combine(desk.Data, "smscodes.json")) ? (string)JObject.Parse(File.ReadAllText(Path.Combine(desk.Data, "smscodes.json")))["13800000000"] : null;
+                string codes = Path.Combine(desk.Data, "smscodes.json"), code = null;
+                Desk.Until(5000, () => (code = File.Exists(codes) ? (string)JObject.Parse(File.ReadAllText(codes))["13800000000"] : null) != null);
                 Assert.NotNull(code);
 
                 sms.Call("btnVerify(\"" + (code == "111111" ? "222222" : "111111") + "\")");
-                Pump(2000, () => false);
+                Desk.Until(2000, () => false);
                 Assert.Equal(DialogResult.None, sms.DialogResult);
                 sms.Call("btnVerify(\"" + code + "\")");
-                Pump(5000, () => sms.DialogResult == DialogResult.OK);
+                Desk.Until(5000, () => sms.DialogResult == DialogResult.OK);
                 Assert.Equal(DialogResult.OK, sms.DialogResult);
 
                 main.Call("CefAsyncAccounts.DoLogin(\"{\\\"siteid\\\":\\\"LZA10000001\\\",\\\"userid\\\":\\\"agent3\\\",\\\"pwd\\\":\\\"third\\\",\\\"auth\\\":\\\"" + sms.OAuthToken + "\\\"}\")");
                 Assert.True((bool)Desk.Json(desk.WaitFor("accounts> AccountsForm._L_UcEvent_DataLoad", 1))["success"]);
                 Assert.True(AsApplication.SwtTaskList.Get("LZA10000001", "agent3").SwtLoginResult.IsResultOK);
             }
-        }
-
-        /// <summary>Handles the windows' messages (the SMS window answers through BeginInvoke) until done or the time is up.</summary>
-        static void Pump(int milliseconds, Func<bool> done)
-        {
-            for (int i = 0; i < milliseconds / 50 && !done(); i++, Thread.Sleep(50)) Application.DoEvents();
         }
     }
 }

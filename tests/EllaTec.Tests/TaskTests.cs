@@ -1,5 +1,4 @@
 using System.IO;
-using System.Threading;
 using EllaTec.Codes.Common;
 using EllaTec.Codes.Dal;
 using EllaTec.Codes.Pool;
@@ -24,7 +23,7 @@ namespace EllaTec.Tests
                 {
                     CommonTask.InitTask(new frmMain());
                     Assert.True(desk.Served("GET /Compare.xml", 15));
-                    for (int i = 0; i < 50 && VersionUpdateUtil.NewVersion != "9.0.0.0"; i++) Thread.Sleep(100);
+                    Desk.Until(5000, () => VersionUpdateUtil.NewVersion == "9.0.0.0");
                     Assert.Equal("9.0.0.0", VersionUpdateUtil.NewVersion);
                     Assert.Equal("http://127.0.0.1:18018/lza.exe", SystemPara.Version_UpdateUrl);
                     Assert.True(SystemPara.Version_ForceUpdate);
