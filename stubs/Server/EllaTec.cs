@@ -1,7 +1,8 @@
-// 018 (EllaTec): the chat server of a site, as far as sign-in, the session poll and the update check go.
+// 018 (EllaTec): the chat server of a site, as far as sign-in and the update check go (the session poll and the chat
+// relay: EllaTecChat.cs).
 // Seats sign in at {host}/LR.ashx (Dal/DaoSwtServer.Login.cs); accounts.json in the data folder holds the seats that
 // are let in: [{"siteid":"LZA10000001","userid":"agent1","pwd":"secret","oname":"agent1","expire":30}]; a seat with
-// "adminphone" must pass the SMS check (/sms) first.
+// "adminphone" must pass the SMS check (/sms) first; a "login" object adds its pairs to the answer ("SDK", "cannt" ...).
 // The answer is the "name|value$$name|value" text that ModSwtPoolLoginResult.Init reads.
 using System;
 using System.Linq;
@@ -25,8 +26,15 @@ namespace StandIn
                 return "baio|" + HttpUtility.UrlEncode("需要验证") + "$$o|" + HttpUtility.UrlEncode((string)account["oname"] ?? r["userid"])
                     + "$$adminphone|" + HttpUtility.UrlEncode((string)account["adminphone"]);
             string sn = Guid.NewGuid().ToString("N");
+            // the seat's later calls (the session poll, its state) come with this sn: EllaTecChat.cs finds the seat by it
+            var sessions = Store.Read("sessions", new JObject());
+            sessions[sn] = new JObject { ["siteid"] = (string)account["siteid"], ["userid"] = (string)account["userid"] };
+            Store.Write("sessions", sessions);
             return "ok|1$$o|" + HttpUtility.UrlEncode((string)account["oname"] ?? r["userid"]) + "$$ma|" + sn
-                + "$$expire|" + ((int?)account["expire"] ?? 0) + "$$st|" + HttpUtility.UrlEncode(r["state"] ?? "");
+                + "$$expire|" + ((int?)account["expire"] ?? 0) + "$$st|" + HttpUtility.UrlEncode(r["state"] ?? "")
+                // more of the login answer from the account's "login" pairs ({"SDK": chat kinds, "cannt": quick-reply ticks})
+                + string.Concat(((account["login"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                    .Select(p => "$$" + p.Name + "|" + HttpUtility.UrlEncode((string)p.Value)));
         }
 
         /// <summary>A seat's new password (frmEditPassword: siteid without its first three characters, userid, newpwd): stored
@@ -94,10 +102,6 @@ namespace StandIn
             r.ReplyBody = packed.ToArray();
             return "";
         }
-
-        /// <summary>The session poll of a signed-in seat: no news until the chat issue.</summary>
-        [Route("/Ajax/SYNC.aspx")]
-        static string Sync(Request r) => "";
 
         /// <summary>The update server's version file: the release in compare.json ({"Version", "UpdateText", "ForceUpdate",
         /// "UpdateUrl<sites>"...}, one element each); without it, nothing newer than any build.</summary>

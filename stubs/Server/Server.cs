@@ -116,7 +116,8 @@ namespace StandIn
             foreach (string key in request.ReplyHeaders) context.Response.AddHeader(key, request.ReplyHeaders[key]);
             context.Response.StatusCode = status;
             context.Response.ContentLength64 = bytes.Length;
-            context.Response.ContentType = "text/plain; charset=utf-8";
+            // a route that names its own Content-Type keeps it (the history download reads its control codes there)
+            if (request.ReplyHeaders["Content-Type"] == null) context.Response.ContentType = "text/plain; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }

@@ -12,8 +12,26 @@ using Newtonsoft.Json.Linq;
 // the program's state (AsApplication, the seat pool, the page log) is one per process: one test at a time
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
+namespace System.Runtime.CompilerServices
+{
+    sealed class ModuleInitializerAttribute : Attribute { }
+}
+
 namespace EllaTec.Tests
 {
+    static class Settings
+    {
+        /// <summary>Under Mono's test host the first HttpUtility.UrlEncode/HtmlEncode switches the configuration system to
+        /// System.Web's, and AppSettings is empty after it: the program's classes that read App.config once are started
+        /// before any test, as EllaTec.exe reads them.</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void ReadFirst()
+        {
+            foreach (var type in new[] { typeof(SystemPara), typeof(SystemPara).Assembly.GetType("EllaTec.Codes.Dal.LrData"), typeof(EllaTec.Codes.Dal.DaoGongDan), typeof(EllaTec.Codes.Dal.DaoSwtTranslator) })
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+        }
+    }
+
     /// <summary>The server stand-in on the port that the tests' App.config names (the service centre and the seats' chat
     /// server), over a data folder made here: client accounts, seats and bound seats; server.xml (the seat-host list,
     /// packed and encrypted by the program's own classes) points sites LZA... at it. The page log goes to a file.</summary>
@@ -57,6 +75,7 @@ namespace EllaTec.Tests
             server.Kill();
             File.Delete(HostList);
             foreach (var seat in AsApplication.SwtTaskList.GetList().ToList()) AsApplication.SwtTaskList.Remove(seat.SiteId, seat.UserID);
+            AsApplication.ChatList.DeleteByWhere(c => true);
         }
 
         readonly System.Collections.Generic.List<string> requests = new System.Collections.Generic.List<string>();

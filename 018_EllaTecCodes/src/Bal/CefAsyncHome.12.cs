@@ -214,9 +214,9 @@ namespace EllaTec.Codes.Bal
             {
                 // The toggled setting is saved before it is applied to the form, so the stored
                 // value and the window stay in step.
-                AsApplication.SystemSettingInfo.WindowTopMost = !AsApplication.SystemSettingInfo.WindowTopMost;
+                AsApplication.SystemSettingInfo.SystemParaSetting_IsTopMost = !AsApplication.SystemSettingInfo.SystemParaSetting_IsTopMost;
                 AccountConfigClass.SaveSystemSettingInfoItem(EnumAppConfigNodeType.SystemParaSetting);
-                mainForm.TopMost = AsApplication.SystemSettingInfo.WindowTopMost;
+                mainForm.TopMost = AsApplication.SystemSettingInfo.SystemParaSetting_IsTopMost;
                 // A maximized window being made topmost gets a fixed border and its maximized
                 // bounds reset.
                 if (mainForm.TopMost && mainForm.WindowState == FormWindowState.Maximized)
@@ -224,7 +224,7 @@ namespace EllaTec.Codes.Bal
                     mainForm.FormBorderStyle = FormBorderStyle.FixedSingle;
                     ResetMaximizedWindow(mainForm.Handle);
                 }
-                e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.SystemSettingInfo.WindowTopMost));
+                e.SetReturnValue(CfrV8Value.CreateBool(AsApplication.SystemSettingInfo.SystemParaSetting_IsTopMost));
             }
             catch (Exception ex)
             {
@@ -239,7 +239,7 @@ namespace EllaTec.Codes.Bal
             try
             {
                 // Re-applies the stored top-most setting without changing it.
-                mainForm.TopMost = AsApplication.SystemSettingInfo.WindowTopMost;
+                mainForm.TopMost = AsApplication.SystemSettingInfo.SystemParaSetting_IsTopMost;
             }
             catch (Exception ex)
             {

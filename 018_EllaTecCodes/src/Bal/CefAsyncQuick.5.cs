@@ -47,13 +47,15 @@ namespace EllaTec.Codes.Bal
                     {
                         // Both the item ID and its ParentId are offset by 100000 so that parent
                         // links stay consistent among these items; e.g. ID 5 with ParentId 2 is
-                        // sent as 100005 with parent 100002.
-                        item.ID += 100000;
-                        item.ParentId += 100000;
+                        // sent as 100005 with parent 100002. The offset goes into the JSON sent, not
+                        // into the shared items of AsApplication.SwtQuickList (each call added it again).
+                        JObject itemJson = item.GetJson();
+                        itemJson["id"] = item.ID + 100000;
+                        itemJson["parentid"] = item.ParentId + 100000;
                         // ParentIdNew mirrors the shifted ParentId, so a saved ParentId of -1
                         // arrives as 99999, not -1.
-                        item.ParentIdNew = item.ParentId;
-                        payloadArray.Add((JToken)item.GetJson());
+                        itemJson["ParentIdNew"] = item.ParentId + 100000;
+                        payloadArray.Add((JToken)itemJson);
                     }
                 }
                 // Status is true even when the list is empty; only an exception leaves it false.
@@ -169,7 +171,7 @@ namespace EllaTec.Codes.Bal
                     // left set only if all three fail.
                     for (int retry = 0; retry < 3; retry++)
                     {
-                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserID, poolSyncItem.Token, visitorArchivesId, (int)chatItem.AppType);
+                        NetResult<ModVisitorArchivesItem> netResult = DaoArchives.GetVisitorArchives(poolSyncItem.SiteId, poolSyncItem.UserID, poolSyncItem.SN, visitorArchivesId, (int)chatItem.AppType);
                         if (netResult.Success)
                         {
                             visitorArchivesItem = netResult.Data;

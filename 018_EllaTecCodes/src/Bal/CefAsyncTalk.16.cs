@@ -234,7 +234,7 @@ namespace EllaTec.Codes.Bal
                 {
                     LrException.ThrowException("请输入翻译内容或要翻译的语言");
                 }
-                rtxt = DaoSwtTranslator.Translator(From, To, Txt,null);
+                rtxt = DaoSwtTranslator.Translator(Txt, From, To, null);
                 // An empty translation is reported as a failure through Msg, not thrown.
                 if (rtxt.IsEmpty())
                 {

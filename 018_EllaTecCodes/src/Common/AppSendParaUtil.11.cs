@@ -112,7 +112,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                var runlrpath = System.Windows.Forms.Application.StartupPath + @"\EllaTec.SystemServiceCenter.exe";
+                var runlrpath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "EllaTec.SystemServiceCenter.exe");
                 var isReleased = false;
                 // The loop runs at most twice: one attempt to release the program file, then it
                 // gives up if the file is still missing.
@@ -187,7 +187,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                var runlrpath = System.Windows.Forms.Application.StartupPath + @"\ObviNor.exe";
+                var runlrpath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "ObviNor.exe");
                 var isReleased = false;
                 // Same rule as the management centre: one release attempt, then a failure.
                 while (!File.Exists(runlrpath))

@@ -38,7 +38,7 @@ namespace EllaTec.Codes.Common
 
             try
             {
-                string WEClientFilePath = System.Windows.Forms.Application.StartupPath + @"\" + EllaTec.Codes.Model.Enum.EnumOtherAppName.ObdaRa + ".exe";
+                string WEClientFilePath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, EllaTec.Codes.Model.Enum.EnumOtherAppName.ObdaRa + ".exe");
                 int i = 0;
                 // At most one copy from the cache is tried. If the file is still missing on the
                 // second pass, i is 1 and the method fails instead of looping forever.

@@ -35,7 +35,7 @@ namespace EllaTec.Codes.Common
             {
                 // The path comes from the entry-point registry; an unresolved or absent file is
                 // reported through Other.ExistsFileFail.
-                string fullFilePath = System.Windows.Forms.Application.StartupPath + "\\IxreDor.exe";
+                string fullFilePath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "IxreDor.exe");
                 if (System.IO.File.Exists(fullFilePath))
                 {
                     //查询登陆状态
@@ -68,7 +68,7 @@ namespace EllaTec.Codes.Common
                                 jobject.Add(Houyi.CBase.ALIASNAME, modSwtPoolSyncItem.AliasName);
                                 jobject.Add(Houyi.CBase.LANDID, modSwtPoolSyncItem.LandKey);
                                 jobject.Add(Houyi.CBase.IS_USER_AUTO_SCREEN, (modSwtPoolSyncItem.IsAutoScreen ? 1 : 0));
-                                jobject.Add(Houyi.CBase.LANDNAME, modSwtPoolSyncItem.LoginUserKey.ToString());
+                                jobject.Add(Houyi.CBase.LANDNAME, Convert.ToString(modSwtPoolSyncItem.LoginUserKey));
                                 jobject.Add(Houyi.CBase.STATUS, modSwtPoolSyncItem.M_LoginState);
                                 ModSwtFunctionAuthItem modSwtFunctionAuthItem = (ModSwtFunctionAuthItem)modSwtPoolSyncItem.SwtFunctionAuthList.Get(EnumSwtFunctionAuth.QuickApp);
 
@@ -177,7 +177,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                string fullFilePath = System.Windows.Forms.Application.StartupPath + "\\TalleRel.exe";
+                string fullFilePath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "TalleRel.exe");
                 if (System.IO.File.Exists(fullFilePath))
                 {
                     Process[] processList = null;
@@ -235,7 +235,7 @@ namespace EllaTec.Codes.Common
                                     jobject.Add(Houyi.CBase.USERID, JToken.FromObject(modSwtPoolSyncItem.SwtLoginResult));
                                     jobject.Add(Houyi.CBase.USERNAME, modSwtPoolSyncItem.UserID);
                                     jobject.Add(Houyi.CBase.ALIASNAME, modSwtPoolSyncItem.AliasName);
-                                    jobject.Add(Houyi.CBase.LANDNAME, modSwtPoolSyncItem.LoginUserKey.ToString());
+                                    jobject.Add(Houyi.CBase.LANDNAME, Convert.ToString(modSwtPoolSyncItem.LoginUserKey));
                                     jobject.Add(Houyi.CBase.LEAVINGMESSAGECOUNT, leavingmessagecount);
                                     jobject.Add(Houyi.CBase.LANDID, modSwtPoolSyncItem.LandKey);
                                     // STATUS is derived from LoginUserKey here, while the

@@ -80,7 +80,7 @@ namespace EllaTec.Codes.Common
                     // The handle of this process's main window goes out as text under the key
                     // bbsid.
                     jobj.Add("bbsid", Process.GetCurrentProcess().MainWindowHandle.ToString());
-                    jobj.Add("userid", modswtitem.SwtUserId);
+                    jobj.Add("userid", modswtitem.UserID);
                     jobj.Add("loginresult", modswtitem.SwtLoginResult.IsResultOK ? 1 : 0);
                     // A zero Guid is replaced by the fixed value 65467, so the field is never
                     // written as 0.
@@ -126,7 +126,7 @@ namespace EllaTec.Codes.Common
 
                     File.WriteAllText(filePathName, filecontent);
                     // ZenteTo.exe takes the parameter file's path as its one argument.
-                    Process.Start(Application.StartupPath + "\\ZenteTo.exe", "\"" + filePathName + "\"");
+                    Process.Start(System.IO.Path.Combine(Application.StartupPath, "ZenteTo.exe"), "\"" + filePathName + "\"");
                     result = true;
                 }
                 catch (Exception ex)
@@ -208,7 +208,7 @@ namespace EllaTec.Codes.Common
                 jobj.Add("bbsid", Process.GetCurrentProcess().MainWindowHandle.ToString());
                 jobj.Add("chatsoft", modswtitem.SwtSoftware);
                 jobj.Add("datakey", modswtitem.SwtDataKey);
-                jobj.Add("userid", modswtitem.SwtUserId);
+                jobj.Add("userid", modswtitem.UserID);
                 // Unlike the microblog file, this one carries LoginResult as text next to the 0/1
                 // loginresult, plus the message count and this process id.
                 jobj.Add("version", 5);
@@ -298,7 +298,7 @@ namespace EllaTec.Codes.Common
                 // The file is overwritten in place; a failed write is caught below and returns
                 // false with the exception message.
                 File.WriteAllText(filePathName, filecontent);
-                Process.Start(Application.StartupPath + "\\ObdaNor.exe", "lrnew " + filecontent);
+                Process.Start(System.IO.Path.Combine(Application.StartupPath, "ObdaNor.exe"), "lrnew " + filecontent);
                 result = true;
             }
             catch (Exception ex)

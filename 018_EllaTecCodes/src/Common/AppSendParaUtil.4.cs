@@ -176,7 +176,7 @@ namespace EllaTec.Codes.Common
                 start[EncryptedStrings.Get(96604)] = swtItem.SwtLoginResult.PurviewNewStr;
                 start[EncryptedStrings.Get(96822)] = sodo1 == null ? new JObject() : new JObject { { EncryptedStrings.Get(96856), sodo1.AuthMaxTime.ToString("yyyy-MM-dd HH:mm:ss") }, { EncryptedStrings.Get(58954), (int)sodo1.AuthKey } };
                 string robotArg = global::ZalneZo.PublicClass.EnString(System.Web.HttpUtility.UrlEncode(start.ToString(Newtonsoft.Json.Formatting.None)), EnumOtherAppName.ZalneZo.ToString(), global::ZalneZo.EnumLrPointKey.NewSwtKey);
-                System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "\\ZalneZo.exe", "\"" + EncryptedStrings.Get(96398) + "\" " + robotArg);
+                System.Diagnostics.Process.Start(System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "ZalneZo.exe"), "\"" + EncryptedStrings.Get(96398) + "\" " + robotArg);
                 bRunSuc = true;
             }
             catch (Exception ex)
@@ -297,7 +297,7 @@ namespace EllaTec.Codes.Common
                 string kpara = string.Join("#", new string[] { initData.websiteid, initData.loginname, initData.dbHistoryPWD, initData.dbHistoryFileName, initData.serverurl, initData.sn }.Select(x => System.Web.HttpUtility.UrlEncode(x)))
                     + "#" + (initData.cdn ? "1" : "0") + "#" + initData.lng + "#" + EnumOtherAppName.CymeRia.ToString() + "#" + System.Web.HttpUtility.UrlEncode(frmmain.Text)
                     + "#" + (initData.canExport ? "1" : "0") + "#" + "#" + System.Web.HttpUtility.UrlEncode(initData.dataPath + "\\");
-                System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "\\CymeRia.exe", "-k \"" + kpara + "\"");
+                System.Diagnostics.Process.Start(System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "CymeRia.exe"), "-k \"" + kpara + "\"");
                 bRunSuc = true;
             }
             catch (Exception ex)

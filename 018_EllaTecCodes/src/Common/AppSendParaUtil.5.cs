@@ -28,7 +28,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                string appPath = Application.StartupPath + "\\HistoryRecord.exe";
+                string appPath = System.IO.Path.Combine(Application.StartupPath, "HistoryRecord.exe");
                 string item = AsApplication.GetOtherAppProcessName(appName);
                 // A missing file triggers one download attempt, and the file is checked again
                 // because the download can report success without leaving the file in place.
@@ -182,7 +182,7 @@ namespace EllaTec.Codes.Common
                 {
                     return flag;
                 }
-                string appPath = Application.StartupPath + "\\LRAlert.exe";
+                string appPath = System.IO.Path.Combine(Application.StartupPath, "LRAlert.exe");
                 if (!File.Exists(appPath))
                 {
                     return flag;

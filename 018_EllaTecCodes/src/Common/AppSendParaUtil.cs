@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Common
             errorMsg = "";
             try
             {
-                string text = Application.StartupPath + "\\SyvoNo.exe";
+                string text = System.IO.Path.Combine(Application.StartupPath, "SyvoNo.exe");
                 int num = 0;
                 // The loop runs at most twice. If the exe is missing, one release is tried. If the
                 // file is still missing after that, or the release fails, the method returns

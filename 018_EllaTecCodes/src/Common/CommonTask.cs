@@ -39,6 +39,7 @@ namespace EllaTec.Codes.Common
                 IsStart = true;
 
                 t3bHeYFp26 = frmmain;
+                EllaTec.Codes.Tasks.GuestsWaitReplyTimeoutAlertTask.Init(frmmain);
 
                 // CreateRequestPayPageCodeInteraction(frmmain) and InitPlatformInteraction(frmmain) stand nowhere:
                 // the background loops below are the ones that exist (CommonTask.2/.3/.5, EllaTec.CommonTask).

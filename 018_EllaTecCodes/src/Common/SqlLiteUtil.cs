@@ -34,7 +34,8 @@ namespace EllaTec.Codes.Common
             CustomLog.AddDevLog(CustomLog.LogChannel.下载历史记录, string.Format("带密码的Sqlite连接数据库路径：{0}", sqlitePath));
             // The password is placed into the connection string unescaped, so a password
             // containing ';' would break the string.
-            return string.Format("Data Source=" + sqlitePath + ";Version=3;PASSWORD={0};", historypwd);
+            // an empty password means a plain file (System.Data.SQLite's own codec took it so; SQLCipher refuses an empty key)
+            return string.IsNullOrEmpty(historypwd) ? "Data Source=" + sqlitePath + ";Version=3;" : string.Format("Data Source=" + sqlitePath + ";Version=3;PASSWORD={0};", historypwd);
         }
         public static string GetSQLitePwdConnectionString(string sqlitePath)
         {

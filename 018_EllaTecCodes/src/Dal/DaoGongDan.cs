@@ -11,6 +11,9 @@ namespace EllaTec.Codes.Dal
 {
     public class DaoGongDan
     {
+        /// <summary>The host: appSettings GongDan_Host (App.config: the server stand-in), else the code's own.</summary>
+        static readonly string Host = System.Configuration.ConfigurationManager.AppSettings["GongDan_Host"] ?? "http://bbs.example";
+
         /// <summary>
         /// Returns true only when the server answers with code 0. An empty response or any
         /// exception returns false and leaves errormsg empty. Only a non-zero code puts the
@@ -39,7 +42,7 @@ namespace EllaTec.Codes.Dal
                 strSign = BitConverter.ToString(hash.ComputeHash(Encoding.UTF8.GetBytes(strSign))).Replace("-", "").ToLower();
 
                 wwHttp http = new wwHttp();
-                string url_zoosfans = "http://bbs.example/lr_briretro.aspx?MODE=send_gongdan&type=server";
+                string url_zoosfans = Host + "/lr_briretro.aspx?MODE=send_gongdan&type=server";
                 http.PostMode = 2;
                 http.AddPostKey("product_id", product_id.ToString());
                 http.AddPostKey("handtype", "2");

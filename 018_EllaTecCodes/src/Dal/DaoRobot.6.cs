@@ -104,15 +104,15 @@ namespace EllaTec.Codes.Dal
             DataTable dt = null;
             try
             {
-                // obj must be a JSON string carrying tenantID and flow_id; text that does not
+                // obj is the seat's JSON that InitLoginData queues (siteId, userId); text that does not
                 // parse ends the call quietly, and a missing key throws and is only logged.
                 JObject requestObj = obj.ToString().ToJObject(false);
                 if (requestObj == null)
                 {
                     return;
                 }
-                tenantID = requestObj["tenantID"].ToString();
-                string flow_id = requestObj["flow_id"].ToString();
+                tenantID = requestObj["siteId"].ToString();
+                string flow_id = requestObj["userId"].ToString();
                 ModSwtPoolSyncItem model = AsApplication.SwtTaskList.Get(tenantID, flow_id);
                 if (model == null)
                 {
@@ -147,8 +147,8 @@ namespace EllaTec.Codes.Dal
                 {
                     return;
                 }
-                string tenantID = requestObj["tenantID"].ToString();
-                string flow_id = requestObj["flow_id"].ToString();
+                string tenantID = requestObj["siteId"].ToString();
+                string flow_id = requestObj["userId"].ToString();
                 ModSwtPoolSyncItem modSwt = AsApplication.SwtTaskList.Get(tenantID, flow_id);
                 if (modSwt == null)
                 {

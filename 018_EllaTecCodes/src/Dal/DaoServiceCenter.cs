@@ -89,7 +89,7 @@ namespace EllaTec.Codes.Dal
         {
             try
             {
-                string url = SystemPara.HostServiceCenter + "/api/ClientApi/Online/GetAllNoticeMsg";
+                string url = "http://" + SystemPara.HostServiceCenter + "/api/ClientApi/Online/GetAllNoticeMsg";
                 url += "?orgId=" + swtItem.SiteId;
                 url += "&userId=" + swtItem.UserID;
                 url += "&sn=" + swtItem.SN;
@@ -255,7 +255,7 @@ namespace EllaTec.Codes.Dal
                 {
                     action = "TemplatePushVerificationCode";
                 }
-                string url = SystemPara.HostServiceCenter + "/api/ClientApi/Online/" + action
+                string url = "http://" + SystemPara.HostServiceCenter + "/api/ClientApi/Online/" + action
                                     + "?orgId=" + swtItem.SiteId
                                     + "&userId=" + swtItem.UserID
                                     + "&sn=" + swtItem.SN
@@ -309,7 +309,7 @@ namespace EllaTec.Codes.Dal
                 // below must be the same string or the two will not match.
                 string base64 = Common.SwtHost.LREncrypt.Encrypt(swtItem.SiteId + "###" + swtItem.UserID + "###" + data, SystemPara.EncryptKey);
                 // The signed route sends no sn parameter, unlike SendTemplateMsg.
-                string url = SystemPara.HostServiceCenter + "/api/ClientApi/OnlineSign/" + action
+                string url = "http://" + SystemPara.HostServiceCenter + "/api/ClientApi/OnlineSign/" + action
                                     + "?orgId=" + swtItem.SiteId
                                     + "&userId=" + swtItem.UserID
                                     + "&sid=" + sid
@@ -382,7 +382,7 @@ namespace EllaTec.Codes.Dal
                     }
                 }
 
-                string return_url = SystemPara.HostServiceCenter + "/api/ClientApi/Online/GoToDetailInfoWithMsg";
+                string return_url = "http://" + SystemPara.HostServiceCenter + "/api/ClientApi/Online/GoToDetailInfoWithMsg";
                 // The data is URL-encoded only after all replacements, so the replaced values are
                 // encoded too.
                 return_url += "?msgText=" + System.Web.HttpUtility.UrlEncode(data);
@@ -466,7 +466,7 @@ namespace EllaTec.Codes.Dal
             {
                 string action = "TemplatePush";
                 // SessionID and AppType are placed in the query string unencoded.
-                string url = string.Format("{0}/api/ClientApi/Online/{1}?orgId={2}&userId={3}&sn={4}&sid={5}&apptype={6}", SystemPara.HostServiceCenter, action, swtItem.SiteId, swtItem.UserID, swtItem.SN, chatItem.SessionID, chatItem.AppType);
+                string url = string.Format("http://{0}/api/ClientApi/Online/{1}?orgId={2}&userId={3}&sn={4}&sid={5}&apptype={6}", SystemPara.HostServiceCenter, action, swtItem.SiteId, swtItem.UserID, swtItem.SN, chatItem.SessionID, chatItem.AppType);
                 JObject jsonObj = new JObject();
                 jsonObj["thing34"] = "获取来源量信息";
                 jsonObj["thing1"] = chatItem.GetCName();

@@ -340,9 +340,11 @@ namespace EllaTec.Codes.Dal
             try
             {
                 JObject jPara = (JObject)para;
-                string paraSiteId = BelnoRix.ToObjectString(jPara["siteid"]);
-                string paraDataType = BelnoRix.ToObjectString(jPara["datatype"]);
-                string paraUserId = BelnoRix.ToObjectString(jPara["userid"]);
+                // Its one caller, DaoSwtServer.InitLoginData, hands on the seat as "siteId"/"userId" and the quick
+                // replies' owner as "quickUserId" ("" for the site's shared ones).
+                string paraSiteId = BelnoRix.ToObjectString(jPara["siteId"]);
+                string paraDataType = BelnoRix.ToObjectString(jPara["userId"]);
+                string paraUserId = BelnoRix.ToObjectString(jPara["quickUserId"]);
                 string local = GetQuickLocalPath(paraSiteId, paraUserId);
                 if (BelnoRix.IsEmpty(local)) return;
 

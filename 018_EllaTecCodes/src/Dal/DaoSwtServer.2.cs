@@ -51,7 +51,7 @@ namespace EllaTec.Codes.Dal
                     wwHttp http = new wwHttp();
                     http.RetryTimes = 2;
                     http.KeepAlive = true;
-                    http.AddPostKey("str_9862", item.Token);
+                    http.AddPostKey("str_9862", item.SN);
                     http.AddPostKey("str_386282", "");
                     http.AddPostKey("str_386308", "");
                     http.AddPostKey("str_386338", "");
@@ -118,7 +118,7 @@ namespace EllaTec.Codes.Dal
                 wwHttp http = new wwHttp();
                 http.RetryTimes = 2;
                 http.KeepAlive = true;
-                http.AddPostKey("str_9862", swtitem.Token);
+                http.AddPostKey("str_9862", swtitem.SN);
                 http.AddPostKey("str_9798", swtitem.SiteId.Substring(0, 3));
                 http.AddPostKey("str_9814", swtitem.WorkerId);
                 http.AddPostKey("str_6546", sessionid);

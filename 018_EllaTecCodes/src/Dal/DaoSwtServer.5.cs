@@ -38,7 +38,7 @@ namespace EllaTec.Codes.Dal
                 // Exceptions are caught and logged here. If one is thrown partway through the
                 // loop, the chats already handed over stay moved and the remaining ones are not
                 // attempted.
-                ErrorLog.AddErrorLog(ex, "切换账户并转接过程中：" + swtitem.SwtUserCode + "\r\n" + friendName);
+                ErrorLog.AddErrorLog(ex, "切换账户并转接过程中：" + swtitem.SiteId + "\r\n" + friendName);
             }
 
         }
@@ -57,10 +57,10 @@ namespace EllaTec.Codes.Dal
 
                 entity.AddPostKey("Operator", swtitem.UserID);
                 entity.AddPostKey("SVID", chat.SVID);
-                entity.AddPostKey("Token", swtitem.Token);
-                // The key is the first three characters of SwtUserCode, encrypted. A user code
+                entity.AddPostKey("Token", swtitem.SN);
+                // The key is the first three characters of the SiteId, encrypted. A site id
                 // shorter than three characters makes Substring throw, which the catch below logs.
-                entity.AddPostKey("Key", Common.SwtHost.LREncrypt.Encrypt(swtitem.SwtUserCode.Substring(0, 3), Pool.SystemPara.EncryptKey));
+                entity.AddPostKey("Key", Common.SwtHost.LREncrypt.Encrypt(swtitem.SiteId.Substring(0, 3), Pool.SystemPara.EncryptKey));
                 url = swtitem.Host + "/GatewayApi/AutoTransfer" + swtitem.SwtOutletPath;
                 string responseText = entity.GetUrl(url);
                 if (entity.Error)
@@ -111,11 +111,11 @@ namespace EllaTec.Codes.Dal
                 wwHttp httpHandler2 = httpHandler;
                 string url = "";
                 httpHandler2.AddPostKey("Operator", swtitem.UserID);
-                httpHandler2.AddPostKey("Token", swtitem.Token);
-                // This sends SwtUserCode from index 3 onward, while the other calls send the first
+                httpHandler2.AddPostKey("Token", swtitem.SN);
+                // This sends the SiteId from index 3 onward, while the other calls send the first
                 // three characters. For example, "ABC123" gives "123" here and "ABC" at the other
                 // calls.
-                httpHandler2.AddPostKey("userid", swtitem.SwtUserCode.Substring(3));
+                httpHandler2.AddPostKey("userid", swtitem.SiteId.Substring(3));
                 // Maps 3 to leave, 2 to busy, 1 to online, and 0 or -1 to offline.
                 if (state == 3)
                 {
@@ -182,8 +182,8 @@ namespace EllaTec.Codes.Dal
                 string url = "";
                 httpHandler2.AddPostKey("Operator", swtitem.UserID);
                 httpHandler2.AddPostKey("SVID", svid);
-                httpHandler2.AddPostKey("Token", swtitem.Token);
-                httpHandler2.AddPostKey("userid", swtitem.SwtUserCode.Substring(0, 3));
+                httpHandler2.AddPostKey("Token", swtitem.SN);
+                httpHandler2.AddPostKey("userid", swtitem.SiteId.Substring(0, 3));
                 httpHandler2.AddPostKey("GUID", guid);
 
                 // cityview is sent only when it has a value. An empty value leaves the parameter

@@ -25,7 +25,7 @@ namespace EllaTec.Codes.Dal
                 wwHttp client = new wwHttp();
                 client.Timeout = 2;
                 client.EnableRedirect = true;
-                client.AddPostKey("token", swtitem.Token);
+                client.AddPostKey("token", swtitem.SN);
                 client.AddPostKey("ouid", swtitem.Ouid);
                 client.AddPostKey("oname", oname);
                 // Substring(0, 3) throws when Ssid is shorter than three characters. The exception
@@ -71,7 +71,7 @@ namespace EllaTec.Codes.Dal
                 client = new wwHttp();
                 client.Timeout = 2;
                 client.EnableRedirect = true;
-                client.AddPostKey("token", swtitem.Token);
+                client.AddPostKey("token", swtitem.SN);
                 if (isserverfile)
                 {
                     client.AddPostKey("sessionid", sessionid);
@@ -145,7 +145,7 @@ namespace EllaTec.Codes.Dal
                 // methods above.
                 client.AddPostKey("ssid", sessionid.Remove(3));
                 client.AddPostKey("oname", usessionid);
-                client.AddPostKey("token", item.Token);
+                client.AddPostKey("token", item.SN);
                 StreamReader reader = client.GetUrlStream(item.Host + "/LoadOperatorFiles?" + item.UrlParams);
                 if (client.Error) { return; }
                 string status = client.Headers["result"];

@@ -41,6 +41,10 @@ namespace EllaTec.Codes.Dal {
             // pool item by site and user can see the token and host.
             EllaTec.Codes.Pool.AsApplication.SwtTaskList.SetLoginData(strSiteID, strUserId, host, reObj.MA, reObj, DateTime.Now);
             ThreadPool.QueueUserWorkItem(DaoTag.InitTag, obj);
+            // the seat's history-database check and the service centre's message templates (SwtItemWork, .11: nothing made it)
+            SwtItemWork swtItemWork = new SwtItemWork { swtItem = swtItem };
+            ThreadPool.QueueUserWorkItem(swtItemWork.CheckHistoryDataBase);
+            System.Threading.Tasks.Task.Factory.StartNew(swtItemWork.InitTemplateSendData);
 
             //解析地址修正
             // Dou.GetSwtLoginResultString stands nowhere: string nowAllAuthJson = Dou.GetSwtLoginResultString(swtItem.SwtLoginResult);
@@ -126,7 +130,7 @@ namespace EllaTec.Codes.Dal {
             DaoSwtFunctionAuth.InitFunctionAuth(obj);
 
             //快捷回复
-            if (reObj.QuickVersion > DaoSwtQuick.GetQuickLocalPathTicks(strSiteID, strUserId)) {
+            if (reObj.CannTick > DaoSwtQuick.GetQuickLocalPathTicks(strSiteID, strUserId)) {
                 DaoSwtQuick.DownLoadQuick(strSiteID, strUserId);
             } else {
                 // This writes into the shared obj, so loaders queued later also see quickUserId.

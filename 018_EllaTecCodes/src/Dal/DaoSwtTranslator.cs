@@ -12,6 +12,9 @@ namespace EllaTec.Codes.Dal
 {
     public class DaoSwtTranslator
     {
+        /// <summary>The host: appSettings Translator_Host (App.config: the server stand-in), else the code's own.</summary>
+        static readonly string Host = System.Configuration.ConfigurationManager.AppSettings["Translator_Host"] ?? "http://api.translate.example";
+
         /// <summary>
         /// 百度翻译
         /// </summary>
@@ -54,7 +57,7 @@ namespace EllaTec.Codes.Dal
                 string target = username + transtext + salt + key;
                 string targetEncrypt = EllaTec.Codes.Common.SwtHost.LREncrypt.GetMD5(target);
 
-                string url = string.Format("http://api.translate.example/api/translateAndAppend?appId={0}&salt={1}&q={2}&from={3}&to={4}&sign={5}", username, salt, HttpUtility.UrlEncode(transtext), fromlng, tolng, targetEncrypt);
+                string url = string.Format(Host + "/api/translateAndAppend?appId={0}&salt={1}&q={2}&from={3}&to={4}&sign={5}", username, salt, HttpUtility.UrlEncode(transtext), fromlng, tolng, targetEncrypt);
                 string resultStr = http.GetUrl(url);
 
                 if (http.Error)

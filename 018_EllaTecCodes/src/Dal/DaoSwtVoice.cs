@@ -110,7 +110,7 @@ namespace EllaTec.Codes.Dal
                 res.AddPostKey("sessionid", sessionid);
                 res.AddPostKey("text", text);
                 res.AddPostKey("msgid", msgid);
-                sr = res.GetUrlStream(swtitem.Host + "/apiserver/patch/texttimeout" + swtitem.GetCdnQuery());
+                sr = res.GetUrlStream(swtitem.Host + "/apiserver/patch/texttimeout?" + swtitem.GetCdnQuery());
                 if (sr != null && !res.Error)
                 {
                     // Success is read from the "result" response header, not from the body, so a

@@ -31,8 +31,9 @@ namespace EllaTec.Codes.Dal
                 {
                     return;
                 }
-                string webSiteId = BelnoRix.ToObjectString(myResult["websiteid"]);
-                string tagData = BelnoRix.ToObjectString(myResult["tag"]);
+                // The seat as its one caller, DaoSwtServer.InitLoginData, hands it on ("siteId"/"userId").
+                string webSiteId = BelnoRix.ToObjectString(myResult["siteId"]);
+                string tagData = BelnoRix.ToObjectString(myResult["userId"]);
                 //
                 ModSwtPoolSyncItem myTag = AsApplication.SwtTaskList.Get(webSiteId, tagData);
                 // The task must exist in the pool and have a site id; otherwise this returns

@@ -21,7 +21,7 @@ namespace EllaTec.Codes.Dal
     /// <summary>The leaving-message API (DaoLeavingMessage): host, page names and app key.</summary>
     internal static class LrData
     {
-        public static readonly string Path_API_URL = "http://leavingmessage.example/";
+        public static readonly string Path_API_URL = System.Configuration.ConfigurationManager.AppSettings["LeavingMessage_API_URL"] ?? "http://leavingmessage.example/";
         public static readonly string Path_Api_LeavingMessage_Get = "get_leaving.aspx";
         public static readonly string Path_Api_LeavingMessage_Set = "set_read_leaving.aspx";
         public static readonly string Path_Appkey = "#LrData.Path_Appkey";

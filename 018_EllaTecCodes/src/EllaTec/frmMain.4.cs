@@ -106,7 +106,8 @@ namespace EllaTec
                             // since no code follows the switch.
                             return;
                         }
-                        ModSwtPoolSyncItem modSwtPoolSyncItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem.SourceID, text3);
+                        // The chat's seat: its site is the chat's AppID, as frmMain.3 looks it up (SourceID is set nowhere).
+                        ModSwtPoolSyncItem modSwtPoolSyncItem2 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem.AppID, text3);
                         if (modSwtPoolSyncItem2 == null)
                         {
                             return;
@@ -388,7 +389,7 @@ namespace EllaTec
                         {
                             return;
                         }
-                        ModSwtPoolSyncItem modSwtPoolSyncItem5 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem6.SourceID, text11);
+                        ModSwtPoolSyncItem modSwtPoolSyncItem5 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem6.AppID, text11);
                         if (modSwtPoolSyncItem5 == null)
                         {
                             return;
@@ -419,7 +420,7 @@ namespace EllaTec
                         {
                             return;
                         }
-                        ModSwtPoolSyncItem modSwtPoolSyncItem6 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem7.SourceID, text14);
+                        ModSwtPoolSyncItem modSwtPoolSyncItem6 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem7.AppID, text14);
                         if (modSwtPoolSyncItem6 == null)
                         {
                             return;
@@ -455,7 +456,7 @@ namespace EllaTec
                         {
                             return;
                         }
-                        ModSwtPoolSyncItem modSwtPoolSyncItem7 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem8.SourceID, text16);
+                        ModSwtPoolSyncItem modSwtPoolSyncItem7 = (ModSwtPoolSyncItem)AsApplication.SwtTaskList.Get(modChatItem8.AppID, text16);
                         if (modSwtPoolSyncItem7 == null)
                         {
                             return;

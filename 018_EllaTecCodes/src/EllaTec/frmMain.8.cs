@@ -92,6 +92,9 @@ namespace EllaTec
                 this.SendOthersTemplate(new { nid = e.Arguments.Length > 0 ? e.Arguments[0].StringValue : "", data = e.Arguments.Length > 1 ? e.Arguments[1].StringValue : "" });
             base.GlobalObject.AddFunction("CpCidToClipboard").Execute += (sender, e) =>
                 this.CpCidToClipboard(new { cid = e.Arguments.Length > 0 ? e.Arguments[0].StringValue : "" });
+            // the update kit (frmMain.12: _UpdateKit(Url, GUID, Model)) was put on the page by nothing
+            base.GlobalObject.AddFunction("_UpdateKit").Execute += (sender, e) =>
+                this._UpdateKit(e.Arguments.Length > 0 ? e.Arguments[0].StringValue : "", e.Arguments.Length > 1 ? e.Arguments[1].StringValue : "", e.Arguments.Length > 2 ? e.Arguments[2].StringValue : "");
             base.RequestHandler.OnResourceResponse += this.callUDinitSDK;
             base.ContextMenuHandler.OnBeforeContextMenu += this.Browser_OnBeforeContextMenu;
             base.ContextMenuHandler.OnContextMenuCommand += this.OnBrowserContextMenuCommand;

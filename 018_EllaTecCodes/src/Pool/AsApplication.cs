@@ -189,7 +189,7 @@ namespace EllaTec.Codes.Pool
             data.exeName = (int)appName;
             data.swtMainProcessId = processId;
             data.parentProcessId = processId;
-            data.IsTopMost = SystemSettingInfo.WindowTopMost;
+            data.IsTopMost = SystemSettingInfo.SystemParaSetting_IsTopMost;
             data.swtArchivesServerurl = SystemPara.SWT_ARCHIVES_SERVER_HOST;
             if (swtItem == null)
             {

@@ -66,7 +66,7 @@ namespace EllaTec.Codes.Pool
 		public RobotServerDomainIndexer()
 		{
 			items = new Dictionary<string, string>();
-			defaultValue = String.Empty;
+			defaultValue = System.Configuration.ConfigurationManager.AppSettings["SWT_LRROBOT_HOST"] ?? String.Empty;
 		}
 	}
 }

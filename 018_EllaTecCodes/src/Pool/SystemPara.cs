@@ -248,7 +248,7 @@ namespace EllaTec.Codes.Pool
         /// <summary>
         /// 　内部服务域名，代替frp域名;合并备用
         /// </summary>
-        private static string _internalServerHost = null;
+        private static string _internalServerHost = System.Configuration.ConfigurationManager.AppSettings["SWT_INTERNAL_SERVER_HOST"];
         /// <summary>
         /// 　内部服务域名，代替frp域名;合并备用
         /// </summary>
@@ -356,11 +356,12 @@ namespace EllaTec.Codes.Pool
         /// <summary>
         /// 企信通客服端上传认证错误日志
         /// </summary>
+        static readonly string ArchivesServerHostSetting = System.Configuration.ConfigurationManager.AppSettings["SWT_ARCHIVES_SERVER_HOST"];
         public static string SWT_ARCHIVES_SERVER_HOST
         {
             get
             {
-                return "https://archive2.example";
+                return ArchivesServerHostSetting ?? "https://archive2.example";
             }
         }
 
@@ -370,13 +371,13 @@ namespace EllaTec.Codes.Pool
         public static RobotServerDomainIndexer SWT_LRROBOT_HOST { get; set; } = new RobotServerDomainIndexer();
 
         public static string SWT_NEWFILESERVER_HOST = "";
-        // Hosts of the promotion channels' own chat servers (Baidu TG, 知道, Sogou, QQ 广告, 360, ShenMa), as the message item links to them; set by the sign-in answer, "" until then.
-        public static string SWT_BDTG_SERVER_HOST = "";
-        public static string SWT_ZD_SERVER_HOST = "";
-        public static string SWT_SOUGOU_SERVER_HOST = "";
+        // Hosts of the promotion channels' own chat servers (Baidu TG, 知道, Sogou, QQ 广告, 360, ShenMa), as the message item links to them; appSettings key of the same name, "" by default.
+        public static string SWT_BDTG_SERVER_HOST = System.Configuration.ConfigurationManager.AppSettings["SWT_BDTG_SERVER_HOST"] ?? "";
+        public static string SWT_ZD_SERVER_HOST = System.Configuration.ConfigurationManager.AppSettings["SWT_ZD_SERVER_HOST"] ?? "";
+        public static string SWT_SOUGOU_SERVER_HOST = System.Configuration.ConfigurationManager.AppSettings["SWT_SOUGOU_SERVER_HOST"] ?? "";
         public static string SWT_QQG_SERVER_HOST = "";
-        public static string SWT_360TG_SERVER_HOST = "";
-        public static string SWT_SHENMA_SERVER_HOST = "";
+        public static string SWT_360TG_SERVER_HOST = System.Configuration.ConfigurationManager.AppSettings["SWT_360TG_SERVER_HOST"] ?? "";
+        public static string SWT_SHENMA_SERVER_HOST = System.Configuration.ConfigurationManager.AppSettings["SWT_SHENMA_SERVER_HOST"] ?? "";
         public static string SWT_XiaoHS_HOST = "";
         public static string SWT_XYXK_HOST = "";
 
@@ -686,7 +687,7 @@ namespace EllaTec.Codes.Pool
         /// 　表单系统消息前缀
         /// </summary>
         public const string BiaoDanSystemMsgPrefix = "lr_form|";
-        public static string HistoryDbFileName = "";
+        public static string HistoryDbFileName = "ChatSQL.db";
         /// <summary>
         /// This value is computed once, when the class is first used. An exception from Decrypt at
         /// that moment would prevent the whole class from initializing.

@@ -42,15 +42,17 @@ namespace EllaTec.Bal
                         continue;
                     }
 
+                    // The seat's own operator is its UserID and its state is State (as CefAsyncHome.7 and the
+                    // accounts page hold them; the pool item's OperatorName/OperatorState are set nowhere).
                     // Places the logged-in operator first and removes any duplicate of it from the
                     // shown list. For example, shown [b, a] with operator a gives [a, b].
                     List<string> operators = new List<string>();
                     operators.AddRange(task.ChatlistNode_Show);
-                    if (operators.Contains(task.OperatorName))
+                    if (operators.Contains(task.UserID))
                     {
-                        operators.Remove(task.OperatorName);
+                        operators.Remove(task.UserID);
                     }
-                    operators.Insert(0, task.OperatorName);
+                    operators.Insert(0, task.UserID);
                     // Admins are always enabled. Other accounts are enabled only when they lack
                     // purview k20.
                     bool enable = task.IsAdmin || !EllaTec.Codes.Common.SwtPurviewUtil.CheckOperatorPurview(task, EnumOperatorPurview.k20);
@@ -82,7 +84,7 @@ namespace EllaTec.Bal
                         {
                             node[GetText(5756)] = GetText(36630);
                         }
-                        node[GetText(5770)] = name == task.OperatorName ? 1 : 0;
+                        node[GetText(5770)] = name == task.UserID ? 1 : 0;
                         nodes.Add(node);
                     }
 
@@ -143,7 +145,7 @@ namespace EllaTec.Bal
                     // Skips accounts on another site or with state 0, and always skips state -1.
                     // The -1 test sits outside the parentheses, so it drops the account even when
                     // the site matches.
-                    if (!(string.Equals(AsApplication.SystemSettingInfo.SiteId, task.SiteId) && task.OperatorState != 0) || task.OperatorState == -1)
+                    if (!(string.Equals(AsApplication.SystemSettingInfo.SiteId, task.SiteId) && task.State != 0) || task.State == -1)
                     {
                         continue;
                     }
@@ -159,7 +161,7 @@ namespace EllaTec.Bal
                     {
                         new { name = GetText(6918), state = -1, enable = AsApplication.SystemSettingInfo.RobotEnabled == 1 && task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.Robot), isGroup = false, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false },
                         new { name = GetText(6932), state = -1, enable = true, isGroup = false, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false },
-                        new { name = task.OperatorName, state = task.OperatorState, enable = true, isGroup = true, isOperator = true, isSelf = true, isFixed = true, canChat = true, canTransfer = true, canInvite = true }
+                        new { name = task.UserID, state = task.State, enable = true, isGroup = true, isOperator = true, isSelf = true, isFixed = true, canChat = true, canTransfer = true, canInvite = true }
                     };
 
                     foreach (string name in task.ChatlistNode_Show)
@@ -191,7 +193,7 @@ namespace EllaTec.Bal
                         children.Add(new { name = GetText(97160), state = -1, enable = true, isGroup = true, isOperator = false, isSelf = false, isFixed = true, canChat = false, canTransfer = false, canInvite = false });
                     }
 
-                    dynamic tree = new { weibo = task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiBo), id = task.ID, siteId = task.SiteId, operatorName = task.OperatorName, children = children, expand = true };
+                    dynamic tree = new { weibo = task.SwtFunctionAuthList.IsAuth(EnumSwtFunctionAuth.WeiBo), id = task.ID, siteId = task.SiteId, operatorName = task.UserID, children = children, expand = true };
                     // Round-trips through a JSON string because the anonymous objects cannot be
                     // added to a JArray directly.
                     trees.Add(JObject.Parse(JsonConvert.SerializeObject(tree)));
@@ -218,7 +220,7 @@ namespace EllaTec.Bal
                 {
                     // The comparison ignores case, and it throws if either name is null. That
                     // exception is not caught, because this loop runs after the try block.
-                    int isSelf = item.OperatorName.ToLower() == task.OperatorName.ToLower() ? 1 : 0;
+                    int isSelf = item.OperatorName.ToLower() == task.UserID.ToLower() ? 1 : 0;
                     JObject node = new JObject();
                     node.Add(GetText(5696), task.SiteId);
                     node.Add(GetText(5710), 1);

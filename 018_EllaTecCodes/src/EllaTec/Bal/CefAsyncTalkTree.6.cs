@@ -98,14 +98,12 @@ namespace EllaTec.Bal
                     var m = 0;
                     foreach (ModChatItem chatItem in newItems)
                     {
-                        // A chat is listed only when a pool entry matches all three keys. Chats
-                        // with no match, or whose match has an empty TalkKey, are skipped.
-                        var jw = list.Where(
-                            o => o.TalkKey == chatItem.TalkKey
-                            && o.customerServiceKey1 == chatItem.CustomerServiceKey1
-                            && o.customerServiceKey2 == chatItem.CustomerServiceKey2).FirstOrDefault();
+                        // A chat is listed only when a pool entry is its seat: the one signed in with the chat's
+                        // AppID and AppUserId (as IsShowChat finds it; TalkKey/customerServiceKey1/2 are set
+                        // nowhere). Chats with no match, or whose match has an empty ID, are skipped.
+                        var jw = list.Where(o => o.SiteId == chatItem.AppID && o.UserID == chatItem.AppUserId).FirstOrDefault();
 
-                        if (jw == null || string.IsNullOrEmpty(jw.TalkKey))
+                        if (jw == null || string.IsNullOrEmpty(jw.ID))
                             continue;
 
                         if (!chatItem.IsShowChat(jw, true, false))
@@ -230,19 +228,17 @@ namespace EllaTec.Bal
                 {
                     foreach (ModChatItem chatItem in newItems)
                     {
-                        // Results are grouped into one array per tree key. The group is created
-                        // before the match and visibility checks, so a key can appear with an
-                        // empty array.
-                        if (jSuccess[chatItem.TalkKey] == null)
-                            jSuccess.Add(chatItem.TalkKey, new JArray());
+                        // The chat's seat, as in GetChatTree (TalkKey/customerServiceKey1/2 are set nowhere).
+                        var jw = list.Where(o => o.SiteId == chatItem.AppID && o.UserID == chatItem.AppUserId).FirstOrDefault();
 
-                        var jw = list.Where(
-                            o => o.TalkKey == chatItem.TalkKey
-                            && o.customerServiceKey1 == chatItem.CustomerServiceKey1
-                            && o.customerServiceKey2 == chatItem.CustomerServiceKey2).FirstOrDefault();
-
-                        if (jw == null || string.IsNullOrEmpty(jw.TalkKey))
+                        if (jw == null || string.IsNullOrEmpty(jw.ID))
                             continue;
+
+                        // Results are grouped into one array per tree key (the seat's ID, the id of its
+                        // tree node). The group is created before the visibility check, so a key can
+                        // appear with an empty array.
+                        if (jSuccess[jw.ID] == null)
+                            jSuccess.Add(jw.ID, new JArray());
 
                         if (!chatItem.IsShowChat(jw, true, true))
                             continue;
@@ -252,7 +248,7 @@ namespace EllaTec.Bal
                         // Lists the fields that matched the search as one comma-separated string,
                         // which is empty when nothing matched.
                         item.Add("SearchMatchingField", string.Join(",", chatItem.GetSearchMatchingField().ToArray()));
-                        (jSuccess[chatItem.TalkKey] as JArray).Add(item);
+                        (jSuccess[jw.ID] as JArray).Add(item);
                     }
                 }
 

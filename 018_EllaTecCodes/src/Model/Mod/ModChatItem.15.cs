@@ -249,7 +249,7 @@ namespace EllaTec.Codes.Model.Mod
         /// <summary>
         /// 第三方渠道推广信息
         /// </summary>
-        public ModBaiDuTuiGuangInfo TGInfo { set { _TGInfo = value; } }
+        public ModBaiDuTuiGuangInfo TGInfo { set { _TGInfo = value; } get { return _TGInfo; } }
         private ModBaiDuTuiGuangInfo _TGInfo = new ModBaiDuTuiGuangInfo();
 
         /// <summary>

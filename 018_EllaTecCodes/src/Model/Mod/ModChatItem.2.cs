@@ -575,21 +575,19 @@ namespace EllaTec.Codes.Model.Mod
 
             get
             {
-                // Throws when ExtendJsonInfo has no "ConsultDescription" entry, because the
-                // Dictionary indexer raises KeyNotFoundException. If the entry exists but has no
-                // "ProspectiveNeeds" key, the JObject indexer returns null and ToString() then
-                // throws NullReferenceException.
-                return ExtendJsonInfo["ConsultDescription"]["ProspectiveNeeds"].ToString();
+                // "" while ExtendJsonInfo has no "ConsultDescription" entry (nothing in the client stores one, and a
+                // throw here emptied every copy of the chat list: BelnoRix.CreateNewObject reads each property). If the
+                // entry exists but has no "ProspectiveNeeds" key, ToString() throws NullReferenceException.
+                return ExtendJsonInfo.ContainsKey("ConsultDescription") ? ExtendJsonInfo["ConsultDescription"]["ProspectiveNeeds"].ToString() : "";
 
 
 
             }
 
             // Replaces the "ProspectiveNeeds" value inside the existing "ConsultDescription"
-            // object and does not create that object. Assigning before the "ConsultDescription"
-            // entry has been added throws KeyNotFoundException.
+            // object and does not create that object; without the entry nothing is stored.
             set
-            => ExtendJsonInfo["ConsultDescription"]["ProspectiveNeeds"] = value;
+            { if (ExtendJsonInfo.ContainsKey("ConsultDescription")) ExtendJsonInfo["ConsultDescription"]["ProspectiveNeeds"] = value; }
 
 
 
@@ -602,9 +600,9 @@ namespace EllaTec.Codes.Model.Mod
             get
             {
 
-                // Reads the same "ConsultDescription" object as ProspectiveNeeds, so it has the
-                // same preconditions and throws in the same two cases.
-                return ExtendJsonInfo["ConsultDescription"]["RequirementsOrConsultationOfCauses"].ToString();
+                // Reads the same "ConsultDescription" object as ProspectiveNeeds, with the same
+                // preconditions.
+                return ExtendJsonInfo.ContainsKey("ConsultDescription") ? ExtendJsonInfo["ConsultDescription"]["RequirementsOrConsultationOfCauses"].ToString() : "";
 
 
 
@@ -617,7 +615,7 @@ namespace EllaTec.Codes.Model.Mod
             // Writes into the shared "ConsultDescription" object, so ProspectiveNeeds and this
             // property must both find that one entry present.
             set
-             => ExtendJsonInfo["ConsultDescription"]["RequirementsOrConsultationOfCauses"] = value;
+            { if (ExtendJsonInfo.ContainsKey("ConsultDescription")) ExtendJsonInfo["ConsultDescription"]["RequirementsOrConsultationOfCauses"] = value; }
 
 
 
@@ -663,7 +661,7 @@ namespace EllaTec.Codes.Model.Mod
             = default;
 
         /// <summary>
-        /// Starts empty, so the two ConsultDescription properties fail until some caller stores a
+        /// Starts empty, so the two ConsultDescription properties answer "" until some caller stores a
         /// "ConsultDescription" JObject under that exact key. The key is case-sensitive because the
         /// dictionary uses the default string comparer.
         /// </summary>

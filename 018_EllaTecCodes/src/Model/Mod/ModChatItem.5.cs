@@ -104,12 +104,12 @@ namespace EllaTec.Codes.Model.Mod
                     // The allowed names are the site's logged-in users plus every name in their
                     // ChatlistNode_Show lists. Duplicates are harmless because only Contains is
                     // used.
-                    var chats = list.Select(o => o.User).ToList();
+                    var chats = list.Select(o => o.UserID).ToList();
                     foreach (var item in list)
                     {
                         chats.AddRange(item.ChatlistNode_Show);
                     }
-                    if (Operator != swtItem.User && !chats.Contains(Operator))
+                    if (Operator != swtItem.UserID && !chats.Contains(Operator))
                     {
                         logMsg = "当前会话只有会话操作人员本人可以发送消息";
                         return false;
@@ -178,7 +178,7 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         var bc = new
                         {
-                            userids = list.Select(o => o.User).ToList(),
+                            userids = list.Select(o => o.UserID).ToList(),
                         };
                         // This is set when any name in the comma-separated Operators field belongs
                         // to a client on this site.

@@ -882,7 +882,7 @@ namespace EllaTec.Codes.Model.Mod
                                         if (tickUpdated)
                                         {
                                             int savedLines = 0;
-                                            // DaoSwtDownHistory.SaveData stands nowhere: DaoSwtDownHistory.SaveData(dataStream, 0, out savedLines, item, mInstance.IsBaiduQualityActivated, "chat");
+                                            DaoSwtDownHistory.SaveData(dataStream, 0, out savedLines, item, mInstance.IsBaiduQualityActivated, "chat");
                                             if (!(savedLines == CheckDataUtil.Check_Int(http.Headers["LineCount"])))
                                             {
                                                 Debug.WriteLine("保存的行数与服务器行数不一致");
@@ -927,7 +927,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         // Skipping CompletedLine lines applies only to the
                                                         // file the saved position points at. Every other
                                                         // file is read from line 0.
-                                                        // DaoSwtDownHistory.SaveData stands nowhere: DaoSwtDownHistory.SaveData(entryStream, FirstFile == CurrentFileCount ? CompletedLine : 0, out savedLines, item, mInstance.IsBaiduQualityActivated, "chatzip");
+                                                        DaoSwtDownHistory.SaveData(entryStream, FirstFile == CurrentFileCount ? CompletedLine : 0, out savedLines, item, mInstance.IsBaiduQualityActivated, "chatzip");
                                                         worker.ReportProgress(0, "down_end");
                                                         worker.ReportProgress(100, string.Format("正在保存第{1}/{0}个文件 {2}% [{3}月]", ServerFileCount + 3, CurrentFileCount, 100, MonthString));
                                                     }
@@ -941,7 +941,7 @@ namespace EllaTec.Codes.Model.Mod
                                         }
                                         else
                                         {
-                                            // DaoSwtDownHistory.SaveData stands nowhere: DaoSwtDownHistory.SaveData(dataStream, FirstFile == CurrentFileCount ? CompletedLine : 0, out savedLines, item, mInstance.IsBaiduQualityActivated, "chatfile");
+                                            DaoSwtDownHistory.SaveData(dataStream, FirstFile == CurrentFileCount ? CompletedLine : 0, out savedLines, item, mInstance.IsBaiduQualityActivated, "chatfile");
                                             dataStream.Close();
                                             worker.ReportProgress(0, "down_end");
                                             worker.ReportProgress(100, string.Format("正在保存第{1}/{0}个文件 {2}% [{3}月]", ServerFileCount + 3, CurrentFileCount, 100, MonthString));

@@ -27,8 +27,6 @@ namespace EllaTec.Codes.Model.Mod
 
         /// <summary>登录状态（"logout" 为已退出）</summary>
         public string LoginState { get; set; } = "";
-        /// <summary>快捷回复的服务器版本（本地版本较旧时重新下载）</summary>
-        public long QuickVersion { get; set; }
         /// <summary>站点公告</summary>
         public string SiteNotice { get; set; } = "";
         /// <summary>系统公告</summary>

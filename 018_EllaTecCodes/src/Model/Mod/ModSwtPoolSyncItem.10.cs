@@ -204,7 +204,8 @@ namespace EllaTec.Codes.Model.Mod
                         }
                         break;
                     default:
-                        // DMIqpWwdVA stands nowhere: DMIqpWwdVA(StatisticsIdOrStatisticsId, TridentType, Type_Name, Type_ID, LastTime, IsRecentContact);
+                        // DMIqpWwdVA is this class's ChatWordsItemOperation (.Chat): the same six values
+                        ChatWordsItemOperation(StatisticsIdOrStatisticsId, TridentType, Type_Name, Type_ID, LastTime, IsRecentContact);
                         break;
                 }
             }

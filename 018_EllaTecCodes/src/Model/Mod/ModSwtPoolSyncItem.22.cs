@@ -58,9 +58,9 @@ namespace EllaTec.Codes.Model.Mod
         /// <summary>
         /// 第三方渠道推广信息
         /// </summary>
-        public ModBaiDuTuiGuangInfo TGInfo { set { _TGInfo = value; } }
+        public ModBaiDuTuiGuangInfo TGInfo { set { _TGInfo = value; } get { return _TGInfo; } }
         /// <summary>
-        /// Like the Weibo info, the promotion info is write-only here and starts as an empty
+        /// The promotion info (readable too: copies of the seat read every property) starts as an empty
         /// instance rather than null.
         /// </summary>
         private ModBaiDuTuiGuangInfo _TGInfo = new ModBaiDuTuiGuangInfo();

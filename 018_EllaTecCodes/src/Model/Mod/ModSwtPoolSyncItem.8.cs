@@ -270,7 +270,8 @@ namespace EllaTec.Codes.Model.Mod
                                                     {
                                                         now2 = new DateTime(Convert.ToInt64(array[4]));
                                                     }
-                                                    // SortContact stands nowhere: this.SortContact(text7, num2, text8, num3, now2, true);
+                                                    // SortContact is this class's FX8qLiyEQC (.10): the same six values, the contact and notice kinds
+                                                    this.FX8qLiyEQC(text7, num2, text8, num3, now2, true);
                                                 }
                                             }
                                         }
@@ -314,7 +315,7 @@ namespace EllaTec.Codes.Model.Mod
                                                 bool flag25 = array2 != null && array2.Length != 0;
                                                 if (flag25)
                                                 {
-                                                    // ProcessChatClosed stands nowhere: this.ProcessChatClosed(array2);
+                                                    this.ProcessChatClosed(array2);
                                                 }
                                                 // Counts by category: num4 counts every row except
                                                 // status 7, so it also includes the status 8 rows
@@ -371,7 +372,8 @@ namespace EllaTec.Codes.Model.Mod
                                                             {
                                                                 flag29 = (int2 == msgIds[msgIds.Count - 1]);
                                                             }
-                                                            // SortContact stands nowhere: this.SortContact(session_id, num7, text9, int2, now3, flag29);
+                                                            // SortContact is this class's FX8qLiyEQC (.10): the same six values, the contact and notice kinds
+                                                            this.FX8qLiyEQC(session_id, num7, text9, int2, now3, flag29);
                                                         }
                                                     }
                                                     // Status refresh runs over the same rows, and only
@@ -400,7 +402,7 @@ namespace EllaTec.Codes.Model.Mod
                                                                 List<int> msgIds2 = (from a in this.UserInfoList.Tables[0].AsEnumerable()
                                                                 where a.Field<string>("SessionID") == session_id2
                                                                 select a.Field<int>("msgid")).ToList<int>();
-                                                                // RefreshStatus stands nowhere: RefreshStatus(session_id2, num8, text10, int3, now4);
+                                                                RefreshStatus(session_id2, num8, text10, int3, now4);
                                                             }
                                                         }
                                                     }
@@ -457,7 +459,7 @@ namespace EllaTec.Codes.Model.Mod
                                                             DataTable userInfoList = dataView.ToTable();
                                                             num9 = 0;
                                                             list3.Clear();
-                                                            // worker stands nowhere: list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList));
+                                                            list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList));
                                                         }
                                                         // At most 10 batches run at the same time. When the
                                                         // tenth starts, the loop waits for all of them
@@ -477,7 +479,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         DataView dataView3 = new DataView(this.UserInfoList.Tables[0]);
                                                         dataView3.RowFilter = "source<> '0' or SessionID in ('" + string.Join("','", list3) + "')";
                                                         DataTable userInfoList3 = dataView3.ToTable();
-                                                        // worker stands nowhere: list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList3));
+                                                        list.Add(Task.Factory.StartNew(new Action<object>(this.ProcessLogin), userInfoList3));
                                                     }
                                                     // This waits for every batch, so the counters below
                                                     // are updated only after all rows have been

@@ -160,7 +160,7 @@ namespace EllaTec.Codes.Model.Mod
             t = SystemPara.IsDebug;
             if (t) //只有开启debug调模式有用
             {
-                // ChatWordsItemOperation stands nowhere: this.ChatWordsItemOperation(sessionid, kind, text, id, time, isneed_refreshjs);
+                this.ChatWordsItemOperation(sessionid, kind, text, id, time, isneed_refreshjs);
             }
         }
         #endregion

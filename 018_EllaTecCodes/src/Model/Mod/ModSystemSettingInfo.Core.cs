@@ -49,7 +49,6 @@ namespace EllaTec.Codes.Model.Mod
         public bool SwtTuoguanBeforeChat { get; set; }
         public bool SystemParaSetting_CHat_New_FirstAddUpLink { get; set; }
         public bool UseEventHubForHidHook { get; set; }
-        public bool WindowTopMost { get; set; }
         public bool AutoReplyEnabled { get; set; }
         public bool SoundEnabled { get; set; }
         public bool AntiCapture { get; set; }
