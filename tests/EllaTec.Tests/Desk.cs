@@ -73,6 +73,7 @@ namespace EllaTec.Tests
         public void Dispose()
         {
             server.Kill();
+            server.WaitForExit();   // the next Desk takes the same port
             File.Delete(HostList);
             foreach (var seat in AsApplication.SwtTaskList.GetList().ToList()) AsApplication.SwtTaskList.Remove(seat.SiteId, seat.UserID);
             AsApplication.ChatList.DeleteByWhere(c => true);

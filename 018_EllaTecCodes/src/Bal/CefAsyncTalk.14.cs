@@ -65,7 +65,7 @@ namespace EllaTec.Codes.Bal
                 //消息中所带的案例信息
                 string msgCase = String.Empty;
                 //真正要发送的消息
-                string truMsg = (chatItem.Status == EnumChatState.OoChating) ? chatItem.SessionUID + chatItem.VisitUID.Substring(0, 3) : chatItem.SessionUID;
+                string truMsg = (chatItem.Status == EnumChatState.OoChating) ? chatItem.SessionID + chatItem.VisitUID.Substring(0, 3) : chatItem.SessionID;
 
                 string swtMsg = "";
 
@@ -75,7 +75,7 @@ namespace EllaTec.Codes.Bal
                     // When the client is logged in, the text and image go out in one SendFile
                     // call, and the client's reply comes back through swtMsg. The other branch
                     // sends the image and then the text in two steps.
-                    blSuccess = DaoSwtServer.SendFile(swtItem, chatItem.SessionUID, sendTextMsg, sendImgMsg, blHistoryMsg, ref swtMsg);
+                    blSuccess = DaoSwtServer.SendFile(swtItem, chatItem.SessionID, sendTextMsg, sendImgMsg, blHistoryMsg, ref swtMsg);
                     if (!blSuccess)
                     {
                         // Clearing swtMsg on failure also makes the empty-reply check below fire,
@@ -170,13 +170,13 @@ namespace EllaTec.Codes.Bal
                     if (blSuccess && chatItem.IsRobotChating && swtItem.SwtUID == chatItem.RobotId)
                     { 
                         //机器人主动退出聊天
-                        if ( DaoACT_COMMON.swt_tuoguanrobot(chatItem.VisitUID, chatItem.FromUrl, chatItem.RobotId, chatItem.SessionUID, "退出机器人聊天-机器人主动", "", "", "", "",99999999)) 
+                        if ( DaoACT_COMMON.swt_tuoguanrobot(chatItem.VisitUID, chatItem.FromUrl, chatItem.RobotId, chatItem.SessionID, "退出机器人聊天-机器人主动", "", "", "", "",99999999)) 
                         {  
                             // Setting the end time to MaxValue together with clearing
                             // IsRobotChating marks the robot session as finished.
                             // ModChatItem.TempIsRobotChatingEnd stands nowhere: chatItem.TempIsRobotChatingEnd = DateTime.MaxValue;
                             chatItem.IsRobotChating = false;//机器人状态
-                            DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionUID, "非常感谢您的咨询，如您还有问题，请图文至本站/群内/QQ咨询：help.example", out errMsg);
+                            DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionID, "非常感谢您的咨询，如您还有问题，请图文至本站/群内/QQ咨询：help.example", out errMsg);
                             // ModChatItem.RobotTalkInfo stands nowhere: chatItem.RobotTalkInfo = "智能机器人结束回话"; 
                             chatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
                         } 
@@ -186,16 +186,16 @@ namespace EllaTec.Codes.Bal
                         // Any other account sending into a robot chat is treated as a human agent
                         // taking over.
                         string lrMsgContent = "已退出与智能机器人[" + swtItem.SwtUID + "]的聊天";
-                        if (DaoACT_COMMON.swt_tuoguanrobot(chatItem.VisitUID, chatItem.FromUrl, chatItem.RobotId, chatItem.SessionUID, lrMsgContent, "", "", "", "", 99999999))
+                        if (DaoACT_COMMON.swt_tuoguanrobot(chatItem.VisitUID, chatItem.FromUrl, chatItem.RobotId, chatItem.SessionID, lrMsgContent, "", "", "", "", 99999999))
                         {
                             // The visitor is told about the hand-over only when swt_tuoguanrobot
                             // succeeds.
-                            DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionUID, lrMsgContent, out errMsg);
+                            DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionID, lrMsgContent, out errMsg);
                             chatItem.RobotHuaShuInfo.FollowUpQuestions.Clear();
                         }
                         // This marker record is written on every human take-over, whether or not
                         // the robot exit succeeded. It is also written when the send failed.
-                        DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionUID, $@"★★★【{swtItem.SwtUID}】-{chatItem.RobotId}", out errMsg);
+                        DaoSwtServer.SwtReceviceData(chatItem.VisitUID, chatItem.FromUrl, chatItem.SessionID, $@"★★★【{swtItem.SwtUID}】-{chatItem.RobotId}", out errMsg);
                     }
                 }
                 else
@@ -212,7 +212,7 @@ namespace EllaTec.Codes.Bal
                     if (chatItem.Status == EnumChatState.WaitResponse)
                     {
                         // Updates the chat-list entry in the page for this session.
-                        _parentForm.ExecuteJavascript("SetChatListItemStateToAlReadyRes('" + chatItem.SessionUID + "')");
+                        _parentForm.ExecuteJavascript("SetChatListItemStateToAlReadyRes('" + chatItem.SessionID + "')");
                     }
 
                     //拼接聊天记录
@@ -235,7 +235,7 @@ namespace EllaTec.Codes.Bal
                             {"sourceMsg", bdtgMsg },
                             {"rFiEs6No", chatItem.VisitUID},
                             // ModChatItem.BefriendTime stands nowhere: {"BUzPvGSF", chatItem.BefriendTime.Value()},
-                            {"sessionUID", chatItem.SessionUID},
+                            {"sessionUID", chatItem.SessionID},
                             // ModChatItem.BdtgParameter stands nowhere: {"nGdWPktG",chatItem.BdtgParameter.AppInfoType.Value()},
                             {"lhfLLCIG",(int)chatItem.Status},
                             // ModChatItem.BdtgParameter stands nowhere: {"TAtGJjBx",chatItem.BdtgParameter.ChatStateB},
@@ -291,7 +291,7 @@ namespace EllaTec.Codes.Bal
                         {
                             {"rFiEs6No", chatItem.VisitUID},
                             // ModChatItem.BefriendTime stands nowhere: {"GcqODLBN", chatItem.BefriendTime.Value()},
-                            {"LtjLgLJE", chatItem.SessionUID},
+                            {"LtjLgLJE", chatItem.SessionID},
                             // ModByteDanceTGInfo.ConversationShortID stands nowhere: {"RYKUwYhq",chatItem.ByteDanceTGInfo.ConversationShortID},
                             // ModByteDanceTGInfo.ConversationType stands nowhere: {"hUxwIIhn",chatItem.ByteDanceTGInfo.ConversationType},
                             {"DcLtfSqO",visitUser},
@@ -319,7 +319,7 @@ namespace EllaTec.Codes.Bal
                             Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                             parObj.Add("rFiEs6No", chatItem.VisitUID);
                             // ModChatItem.BefriendTime stands nowhere: parObj.Add("BUzPvGSF", chatItem.BefriendTime.Value());
-                            parObj.Add("sessionUID", chatItem.SessionUID);
+                            parObj.Add("sessionUID", chatItem.SessionID);
                             parObj.Add("sourceMsg", soGouMsg);
                             // The two Sogou paths send different msgState values, 0 here and 1 in
                             // the other path, with different extra fields.
@@ -337,7 +337,7 @@ namespace EllaTec.Codes.Bal
                             Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                             parObj.Add("rFiEs6No", chatItem.VisitUID);
                             // ModChatItem.BefriendTime stands nowhere: parObj.Add("BUzPvGSF", chatItem.BefriendTime.Value());
-                            parObj.Add("sessionUID", chatItem.SessionUID);
+                            parObj.Add("sessionUID", chatItem.SessionID);
                             // The order number is sent as text so the receiver can look the order
                             // up.
                             // ModSoGouTGInfo.orderNo stands nowhere: parObj.Add("KlFLGAPn", chatItem.SoGouTGInfo.orderNo.ToString());   //消费订单编号（接收方查询用）
@@ -366,7 +366,7 @@ namespace EllaTec.Codes.Bal
                             // ShenMaTGMsg members stands nowhere: shenMa.visitUID = chatItem.VisitUID;
                             // shenMa.swtUID = swtItem.SwtUID;
                             // shenMa.blockDate = chatItem.BefriendTime.Value();
-                            // shenMa.sessionUID = chatItem.SessionUID;
+                            // shenMa.sessionUID = chatItem.SessionID;
                             // shenMa.keyword = chatItem.ShenMaTGInfo.orderNo;
                             // shenMa.visitName = chatItem.ShenMaTGInfo.VisitName;
                             // shenMa.msgType = 1.ToString();
@@ -384,7 +384,7 @@ namespace EllaTec.Codes.Bal
                         // not switched off, and the app type and source match the list above.
                         // Newtonsoft.Json.Linq.JObject parObj = new Newtonsoft.Json.Linq.JObject();
                         // parObj.Add("rFiEs6No", chatItem.VisitUID);
-                        // parObj.Add("iAMP6xpK", chatItem.SessionUID);
+                        // parObj.Add("iAMP6xpK", chatItem.SessionID);
                         // parObj.Add("msgContent", tempSwtMsg);
                         // parObj.Add("EgqQHcRq", 4);
                         // parObj.Add("msgState", 0);

@@ -86,7 +86,7 @@ namespace EllaTec.Codes.Bal
                     ModChatItem chatItem = null;
                     ModSwtPoolSyncItem swtItem = null;
                     LrCommonHelper.VerifyChatAndSite(chatGlobalID, out chatItem, out swtItem);
-                    kvTip.Add("WordSegMenList", DaoRobot.GetBaiduQieCi(swtItem.Site, ReceiveID, out msg));
+                    kvTip.Add("WordSegMenList", DaoRobot.GetBaiduQieCi(swtItem.SiteId, ReceiveID, out msg));
                     result = string.IsNullOrEmpty(msg);
                 }
                 catch (LrException rd) { msg = rd.Message; }
@@ -131,7 +131,7 @@ namespace EllaTec.Codes.Bal
                     for (int i = 0; i < ReceiveIDs.Length; i++) jArray.Add(ReceiveIDs[i]);
                     // The assignment makes result hold the submit outcome. The follow-up steps run
                     // only when the submit succeeds.
-                    if (result = DaoRobot.SubmitKeyWord(swtItem.Site, swtItem.SyncUID,
+                    if (result = DaoRobot.SubmitKeyWord(swtItem.SiteId, swtItem.UserID,
                          jArray.ToString(Formatting.None), ChildID, ResponseReceiveID, out msg))
                     {
                         // On QBA sites the answer is also taught to that system, and a failure

@@ -35,12 +35,12 @@ namespace EllaTec.Codes.Dal
             try
             {
                 string rtn = SystemPara.LocalDataPath;
-                string quickPath = rtn + siteid + "\\SwtQuick\\";
+                string quickPath = rtn + "\\" + siteid + "\\SwtQuick\\";
                 if (!Directory.Exists(quickPath)) Directory.CreateDirectory(quickPath);
                 quickPath += "quick-" + siteid + "-" + userid + "-" + LanguageUtil.CheckLngKey(Settings.Default.lng) + ".imqrd";
 
                 //旧位置的快捷回复文件移到新位置
-                rtn += "quick-" + siteid + "-" + userid + "-" + LanguageUtil.CheckLngKey(Settings.Default.lng) + ".imqrd";
+                rtn += "\\quick-" + siteid + "-" + userid + "-" + LanguageUtil.CheckLngKey(Settings.Default.lng) + ".imqrd";
                 // Legacy files sit directly under LocalDataPath. The file is copied over the new
                 // path, overwriting it, and then the original is removed, so the move runs at most
                 // once per old file. Because this sits inside the path getter, every caller may

@@ -14,7 +14,7 @@ namespace EllaTec.Codes.DingZhi
         /// <summary>
         /// 接口地址
         /// </summary>
-        private static string HttpUrl { get { return "http://robot-api.example"; } }
+        private static string HttpUrl { get { return System.Configuration.ConfigurationManager.AppSettings["CYDENIX_ROBOT_HOST"] ?? "http://robot-api.example"; } }
 
         /// <summary>
         /// Each read produces a new GUID, so every request sent gets its own requestId.

@@ -38,6 +38,13 @@ namespace EllaTec.Codes.Model.Mod
                     chat.NewTime = time;
                     chat.MsgList = new ModChatMsgList();
                     chat.SwtVisitorInfo = new ModSwtVisitorInfo();
+                    // the parts that the chat's page list (GetJsonForSwtBodyChat) and its export read without a null check
+                    chat.SwtTrackInfos = new System.Collections.Generic.List<ModSwtTrackInfo>();
+                    chat.BaiduTuiGuangInfo = new ModBaiDuTuiGuangInfo();
+                    chat.TG360Info = new Mod360TGInfo();
+                    chat.ByteDanceTuiGuangInfo = new ModByteDanceTGInfo();
+                    chat.BaiduRobotIco = new BaiduRobotIco();
+                    chat.QuDaoRobotInfo = new ModelQuDaoRobotInfoItem();
                     AsApplication.ChatList.Add(chat);
                 }
                 if (kind == (int)EnumChatState.Transfering || kind == (int)EnumChatState.Transfered || kind == (int)EnumChatState.Terminated)
