@@ -14,7 +14,6 @@
 // a site without tags: code "1001".
 using System;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 using Newtonsoft.Json.Linq;
@@ -45,26 +44,16 @@ namespace StandIn
             return "";
         }
     
-        static byte[] Pad(string s) { var b = new byte[8]; var u = Encoding.UTF8.GetBytes(s ?? ""); Array.Copy(u, b, Math.Min(8, u.Length)); return b; }
-
-        static string Des(string text, string key, bool encrypt)
-        {
-            var des = new DESCryptoServiceProvider { Key = Pad(key), IV = Pad("87654321") };
-            var data = encrypt ? Encoding.UTF8.GetBytes(text) : Convert.FromBase64String(text);
-            var done = (encrypt ? des.CreateEncryptor() : des.CreateDecryptor()).TransformFinalBlock(data, 0, data.Length);
-            return encrypt ? Convert.ToBase64String(done) : Encoding.UTF8.GetString(done);
-        }
-
         [Route("/Lr/GetTagById")]
         static string GetTags(Request r)
         {
             JObject args;
-            try { args = JObject.Parse(Des((string)r.Json?["data"] ?? "", (string)r.Json?["appcode"], false)); }
+            try { args = JObject.Parse(EllaTecTools.Open((string)r.Json?["data"] ?? "", (string)r.Json?["appcode"], "87654321")); }
             catch (Exception) { return new JObject { ["code"] = "1002", ["msg"] = "bad data" }.ToString(Newtonsoft.Json.Formatting.None); }
             string site = (string)args["websiteid"] ?? "";
             var tags = Store.Read("tags", new JObject())[site] as JObject;
             if (tags == null) return new JObject { ["code"] = "1001", ["msg"] = "no tags for " + site }.ToString(Newtonsoft.Json.Formatting.None);
-            return new JObject { ["code"] = "0000", ["data"] = Des(tags.ToString(Newtonsoft.Json.Formatting.None), site, true) }.ToString(Newtonsoft.Json.Formatting.None);
+            return new JObject { ["code"] = "0000", ["data"] = EllaTecTools.Seal(tags.ToString(Newtonsoft.Json.Formatting.None), site, "87654321") }.ToString(Newtonsoft.Json.Formatting.None);
         }
     }
 }

@@ -26,8 +26,8 @@ namespace StandIn
     {
         static byte[] Eight(string s) { var b = new byte[8]; var t = Encoding.UTF8.GetBytes(s ?? ""); Array.Copy(t, b, Math.Min(8, t.Length)); return b; }
 
-        /// <summary>LrPoint.DeString: null when the text is not of that form.</summary>
-        static string Open(string text, string key, string iv)
+        /// <summary>LrPoint.DeString: null when the text is not of that form (also the tags of EllaTecQuick).</summary>
+        internal static string Open(string text, string key, string iv)
         {
             try
             {
@@ -38,7 +38,8 @@ namespace StandIn
             catch { return null; }
         }
 
-        static string Seal(string text, string key, string iv)
+        /// <summary>LrPoint.EnString.</summary>
+        internal static string Seal(string text, string key, string iv)
         {
             var des = new DESCryptoServiceProvider { Key = Eight(key), IV = Eight(iv) };
             var data = Encoding.UTF8.GetBytes(text);
