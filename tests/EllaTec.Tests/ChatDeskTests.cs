@@ -39,7 +39,7 @@ namespace EllaTec.Tests
             var chat = new ModChatItem { AppID = "LZA10000001", AppUserId = "agent1", SessionID = session, Operator = "agent1",
                 AppType = EnumAppType.SWT, Status = state, CustomID = session, VisitorName = visitor, StartTime = said,
                 MsgList = new ModChatMsgList(), SwtVisitorInfo = new ModSwtVisitorInfo { VisitorID = "v-" + session } };
-            chat.MsgList.Add(new ModChatMsgItem { MsgID = session + "-1", MsgSource = EnumMsgSource.Visitor, MsgContent = "hello", Content = "hello", MsgTime = said, ClientSideTime = said });
+            chat.MsgList.Add(new ModChatMsgItem { MsgID = session + "-1", MsgSource = EnumMsgSource.Visitor, MsgContent = "hello", MsgTime = said, ClientSideTime = said });
             AsApplication.ChatList.Add(chat);
             return chat;
         }

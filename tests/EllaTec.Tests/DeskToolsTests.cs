@@ -165,5 +165,64 @@ namespace EllaTec.Tests
                 Assert.Equal("", DaoSwtTranslator.Translator("", "zh", "en"));
             }
         }
+
+        // job 3, round 8: a hosting robot's reply (DaoTuoGuanServer.SendSwtMsgTuoGuan, as the hosting loop CommonTask.5 calls it
+        // behind the Robot right) goes through the wait-send list to the seat's send (DaoSwtServer.SendMsgToSwt, a robot
+        // message). That send's page name is a hidden string joined to the host ("str_386754"): the request reaches the chat
+        // server under the placeholder, which serves no such page. The script's "暂时不回复" (no reply for now) sends nothing.
+        [Fact]
+        public void AHostingReplyGoesThroughTheWaitSendListToTheSeatsSend()
+        {
+            using (var desk = new Desk())
+            {
+                var seat = SignIn(desk, out _);
+                var chat = new ModChatItem { SessionID = "TV3", AppID = "LZA10000001", AppUserId = "agent1", RobotHuaShuInfo = new ModRobotHuaShuItem() };
+                chat.RobotHuaShuInfo.HuaShu = "暂时不回复";
+                DaoTuoGuanServer.SendSwtMsgTuoGuan(seat, chat, "您好，请问有什么可以帮您？");
+                Assert.False(desk.Served("POST /str_386754", 2));
+                chat.RobotHuaShuInfo.HuaShu = "{}";
+                DaoTuoGuanServer.SendSwtMsgTuoGuan(seat, chat, "您好，请问有什么可以帮您？");
+                Assert.True(desk.Served("POST /str_386754", 10));
+            }
+        }
+
+        // job 6, round 8: the local send-message cache (DaoLocalSendMsg; Main loads it at the start with InitCache) is made from
+        // the shipped template LocalSendMsg\localSendMsg.db in its per-install folder; saved texts come back from it and
+        // their count goes down by one; an unknown id changes nothing. The local visitor-archives store (<site>_archives.db
+        // from Data\archives.db) opens and pages (empty).
+        [Fact]
+        public void TheLocalSendMessageCacheAndTheArchivesStoreOpenFromTheirTemplates()
+        {
+            var placed = new System.Collections.Generic.List<string>();
+            foreach (var name in new[] { "LocalSendMsg/localSendMsg.db", "Data/archives.db" })
+            {
+                var target = Path.Combine(System.Windows.Forms.Application.StartupPath, name);
+                if (File.Exists(target)) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), target);
+                placed.Add(target);
+            }
+            try
+            {
+                AsApplication.SystemSettingInfo.Others_LocalSendMsgLocalFileName = "";
+                Assert.NotNull(DaoLocalSendMsg.GetData());
+                DaoLocalSendMsg.SavaData("您好，请问有什么可以帮您？");
+                DaoLocalSendMsg.SavaData("请稍等");
+                var rows = DaoLocalSendMsg.GetData().Rows.Cast<System.Data.DataRow>().ToList();
+                Assert.Equal(new[] { "您好，请问有什么可以帮您？", "请稍等" }, rows.Select(r => (string)r["Content"]).ToArray());
+                long id = Convert.ToInt64(rows[1]["ID"]);
+                DaoLocalSendMsg.UpdateCishu(id);
+                DaoLocalSendMsg.UpdateCishu(99999);
+                rows = DaoLocalSendMsg.GetData().Rows.Cast<System.Data.DataRow>().ToList();
+                Assert.Equal(new[] { 1L, 0L }, rows.Select(r => Convert.ToInt64(r["Cishu"])).ToArray());
+
+                Assert.NotNull(DaoArchives.GetArchivesDataPage("LZA10000001", 1, 20, 0, "", "", "2000-01-01 00:00:00", "2100-01-01 00:00:00", out int total));
+                Assert.Equal(0, total);
+            }
+            finally
+            {
+                foreach (var file in placed) File.Delete(file);
+            }
+        }
     }
 }

@@ -132,13 +132,13 @@ namespace EllaTec.Codes.Bal
                         // For WeChat chats of the sites that hide SWT's automatic messages
                         // (WechatHideSwtAutoMsg), operator messages whose content does not parse as
                         // JSON are left out of the display list.
-                        if (chatItem.AppType == EnumAppType.WeChat && EllaTec.Codes.DingZhi.WechatHideSwtAutoMsg.IsHideSwtAutoMsg(chatItem.AppID) && msg.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(msg.Content, false) == null)
+                        if (chatItem.AppType == EnumAppType.WeChat && EllaTec.Codes.DingZhi.WechatHideSwtAutoMsg.IsHideSwtAutoMsg(chatItem.AppID) && msg.MsgSource == EnumMsgSource.Operator && BelnoRix.ToJObject(msg.MsgContent, false) == null)
                         {
                             continue;
                         }
                         // For QQKF, plain-text operator messages are shown only when their content
                         // contains the decoded marker string.
-                        if (chatItem.AppType == EnumAppType.QQKF && msg.MsgSource == EnumMsgSource.Operator && msg.MsgType == EnumMsgType.Text && !msg.Content.Contains(DecodeString(118092)))
+                        if (chatItem.AppType == EnumAppType.QQKF && msg.MsgSource == EnumMsgSource.Operator && msg.MsgType == EnumMsgType.Text && !msg.MsgContent.Contains(DecodeString(118092)))
                         {
                             continue;
                         }

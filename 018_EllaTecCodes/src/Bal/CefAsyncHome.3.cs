@@ -210,7 +210,7 @@ namespace EllaTec.Codes.Bal
             }
 
             fileUrl = c.Arguments[0].Value.ToString();
-            // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(mu84RflsRpl), fileUrl);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(JsDownloadFile), fileUrl);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace EllaTec.Codes.Bal
                     // are searched only when the messages did not match either.
                     if (hasondMatch == false && containChatContent == true)
                     {
-                        List<ModChatMsgItem> chatMsgList = list[i].ChatMsgList.GetList().Where(p => p.Content == null ? false : p.Content.Contains(keywords)).ToList();
+                        List<ModChatMsgItem> chatMsgList = list[i].ChatMsgList.GetList().Where(p => p.MsgContent == null ? false : p.MsgContent.Contains(keywords)).ToList();
                         if (chatMsgList != null && chatMsgList.Count > 0) hasondMatch = true;
 
                         if (hasondMatch == false)

@@ -35,9 +35,7 @@ namespace EllaTec.Codes.Bal
                 modChatItem = AsApplication.ChatList.GetChatItem(chatId);
                 // Only chats whose site type passes the quick-verify check are processed; unknown
                 // chat IDs are ignored silently.
-                // ShouldQuickVerifySytData stands nowhere (its check counts as not passed): if (modChatItem != null && ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
-                bool quickVerify = false;
-                if (modChatItem != null && quickVerify)
+                if (modChatItem != null && ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
                 {
                     GetBaiduSearchSSIDExplain(modChatItem);
                 }
@@ -67,9 +65,7 @@ namespace EllaTec.Codes.Bal
                 // The chat and its sync item are both looked up; the handler needs both, and
                 // either one missing ends it without a return value or warning.
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
-                // ShouldQuickVerifySytData stands nowhere (its check counts as not passed): if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
-                bool quickVerify = false;
-                if (modChatItem == null || !quickVerify)
+                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
                 {
                     return;
                 }
@@ -100,9 +96,7 @@ namespace EllaTec.Codes.Bal
                 }
                 chatId = e.Arguments[0].StringValue;
                 LrCommonHelper.VerifyChatAndSite(chatId, out modChatItem, out syncItem);
-                // ShouldQuickVerifySytData stands nowhere (its check counts as not passed): if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
-                bool quickVerify = false;
-                if (modChatItem == null || !quickVerify)
+                if (modChatItem == null || !ShouldQuickVerifySytData(modChatItem.AppType.ToString()))
                 {
                     return;
                 }
@@ -112,7 +106,7 @@ namespace EllaTec.Codes.Bal
                 }
                 // Unlike the job above, this path does no ID lookup and only calls ReadySetAudit
                 // with an empty string.
-                // ReadySetAudit stands nowhere: ReadySetAudit(modChatItem, syncItem,"");
+                ReadySetAudit(modChatItem, syncItem,"");
             }
             catch (Exception ex)
             {
@@ -180,14 +174,14 @@ namespace EllaTec.Codes.Bal
                     }
                     // This runs even when no ID was found, so the server receives an empty or null
                     // ID for the chat.
-                    // SendBaiduSearchSSID, ChatItem.SiteAccount/SiteToken, ResultCodeKey, ResultSuccessValue and BaiduSsidSendFailedText stand nowhere:
-                    // JObject resultJson = SendBaiduSearchSSID(modChatItem.SiteAccount, modChatItem.SiteToken, modChatItem.AppType, modChatItem.SessionID, explain);
-                    // // A missing result, missing code key or any code other than the success value
-                    // // all count as failure and raise the operator warning.
-                    // if (resultJson == null || resultJson[ResultCodeKey] == null || resultJson[ResultCodeKey].ToString() != ResultSuccessValue)
-                    // {
-                    //     mainForm.ShowBalloonTipDelegate(3000, BaiduSsidSendFailedText);
-                    // }
+                    // The chat's site account and token are its site id (AppID) and the sign-in token (SN) of its seat.
+                    JObject resultJson = SendBaiduSearchSSID(modChatItem.AppID, AsApplication.SwtTaskList.Get(modChatItem.AppID, modChatItem.AppUserId)?.SN, modChatItem.AppType, modChatItem.SessionID, explain);
+                    // A missing result, missing code key or any code other than the success value
+                    // all count as failure and raise the operator warning.
+                    if (resultJson == null || resultJson[ResultCodeKey] == null || resultJson[ResultCodeKey].ToString() != ResultSuccessValue)
+                    {
+                        mainForm.ShowBalloonTipDelegate(3000, BaiduSsidSendFailedText);
+                    }
                 }
             }
             catch (Exception ex)
@@ -250,21 +244,19 @@ namespace EllaTec.Codes.Bal
                     {
 
                     }
-                    // SendSearchSSID2JOBMode, its key names (ChatIdKey, ProviderKey, SummaryValueKey, SsidKey, ChatServerKey) and Qh360SsidSendFailedText stand nowhere:
-                    // var jsonObject = new JObject();
-                    // jsonObject[ChatIdKey()] = modChatItem.SessionID;
-                    // jsonObject[ProviderKey()] = (int)modChatItem.AppType;
-                    // // The summary sent comes from the Qh360Search data, not from the chat's own
-                    // // summary that was parsed above.
-                    // jsonObject[SummaryValueKey()] = modChatItem.SummaryValue;
-                    // jsonObject[SsidKey()] = explain;
-                    // jsonObject[(ChatServerKey)] = syncItem.Host;
-                    // // Success here is a plain boolean, and false triggers the operator warning.
-                    // bool result = SendSearchSSID2JOBMode(jsonObject, syncItem.SyncSecondText, syncItem.ChannelNo);
-                    // if (!result)
-                    // {
-                    //     mainForm.ShowBalloonTipDelegate(3000, Qh360SsidSendFailedText);
-                    // }
+                    var jsonObject = new JObject();
+                    jsonObject[ChatIdKey()] = modChatItem.SessionID;
+                    jsonObject[ProviderKey()] = (int)modChatItem.AppType;
+                    // The summary sent is the chat's own summary, the text parsed above.
+                    jsonObject[SummaryValueKey()] = modChatItem.SummaryValue;
+                    jsonObject[SsidKey()] = explain;
+                    jsonObject[(ChatServerKey)] = syncItem.Host;
+                    // Success here is a plain boolean, and false triggers the operator warning.
+                    bool result = SendSearchSSID2JOBMode(jsonObject, syncItem.SyncSecondText, syncItem.ChannelNo);
+                    if (!result)
+                    {
+                        mainForm.ShowBalloonTipDelegate(3000, Qh360SsidSendFailedText);
+                    }
                 }
             }
             catch (Exception ex)

@@ -81,7 +81,7 @@ namespace EllaTec.Codes.Bal
                 LrCommonHelper.VerifyChatAndSite(text, out chatItem, out modTermN);
                 // ModChatItem.CurMsgType/EnumMsgType.Base stands nowhere: chatItem.CurMsgType = EnumMsgType.Base;
                 // ModChatItem.ChatList stands nowhere: chatItem.ChatList.Refresh();
-                // ModSwtNoticeMsgList.RemoveItemByKey stands nowhere: AsApplication.NoticeMsgList.RemoveItemByKey(text, "SwtId");
+                AsApplication.NoticeMsgList.ClearBySessionID(text, "SwtId");
                 // ModChatList.SwtRemoveByRowKey stands nowhere: AsApplication.ChatList.SwtRemoveByRowKey(text);
                 AsApplication.CurrentChatInfo.SessionID = text;
                 AsApplication.CurrentChatInfo.AppType = chatItem.AppType;

@@ -343,6 +343,7 @@ namespace EllaTec.Codes.Bal
 				new KeyValuePair<string, CfrV8HandlerExecuteEventHandler>("asyncDyQCardList", JsAsyncDyQCardList),
 				new KeyValuePair<string, CfrV8HandlerExecuteEventHandler>("asyncDyQuickReplyList", JsAsyncDyQuickReplyList),
 				new KeyValuePair<string, CfrV8HandlerExecuteEventHandler>("asyncDyInsertTxt", JsAsyncDyInsertTxt),
+				new KeyValuePair<string, CfrV8HandlerExecuteEventHandler>("closeChat41", JsCloseChat41),
 			};
 		}
 
@@ -578,6 +579,15 @@ namespace EllaTec.Codes.Bal
 		private void JsAsyncDyInsertTxt(object sender, CfrV8HandlerExecuteEventArgs e)
 		{
 			ThreadPool.QueueUserWorkItem(new WaitCallback(AsyncDyInsertTxt), FirstArgument(e));
+		}
+
+		// CefAsyncTalk.Swt.cs: closing a chat (the chat's id, the seat's id as the page views it); its handler stood
+		// nowhere. It answers the page itself (RemoveChatItem in "chatList", or HandleCloseChat in "chat").
+		private void JsCloseChat41(object sender, CfrV8HandlerExecuteEventArgs e)
+		{
+			string chatID = FirstArgument(e);
+			string swtID = e.Arguments.Length > 1 && e.Arguments[1] != null ? e.Arguments[1].ToString() : "";
+			ThreadPool.QueueUserWorkItem(state => CloseChat41(chatID, swtID));
 		}
 	}
 

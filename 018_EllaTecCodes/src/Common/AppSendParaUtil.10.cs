@@ -123,7 +123,7 @@ namespace EllaTec.Codes.Common
                             JoEncrypt.Add("SiteId", siteid);
                             JoEncrypt.Add("TID", item.SiteId);
                             JoEncrypt.Add("UID", item.UserID);
-                            // job stands nowhere: JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
+                            JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.LoginType);
                             // KindString0 and KindString1 are joined with commas, so two lists of
                             // three ids become strings like "a,b,c".
                             JoEncrypt.Add("KindString0", string.Join(",", item.SwtLoginResult.ColorKind0));
@@ -267,7 +267,7 @@ namespace EllaTec.Codes.Common
                         JoEncrypt.Add("SiteId", siteid);
                         JoEncrypt.Add("TID", item.SiteId);
                         JoEncrypt.Add("UID", item.UserID);
-                        // job stands nowhere: JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.SwtLoginResult.LoginType);
+                        JoEncrypt.Add("LoginKey", AppOpenConstant.ApplicationLoginName + "_" + item.LoginType);
                         JoEncrypt.Add("KindString0", string.Join(",", item.SwtLoginResult.ColorKind0));
                         JoEncrypt.Add("KindString1", string.Join(",", item.SwtLoginResult.ColorKind1));
                         // The keys BrariRel's Main reads; Visitors (visitor types paired with SendAppid) is not held here.

@@ -80,7 +80,7 @@ namespace EllaTec.Codes.Common
                     if (SystemPara.GetServiceLeavingMessageTime.AddMinutes(10) < DateTime.Now || tickCount < 1)
                     {
                         SystemPara.GetServiceLeavingMessageTime = DateTime.Now;
-                        // worker stands nowhere: ThreadPool.QueueUserWorkItem(new WaitCallback(GetLeavingMessageTick), "");
+                        ThreadPool.QueueUserWorkItem(new WaitCallback(GetLeavingMessageTick), "");
                     }
                     // The refresh interval comes from PeldetraManager.baiduNMDataRefreshTime rather
                     // than a constant. The flag blocks re-entry until the refresh clears it.

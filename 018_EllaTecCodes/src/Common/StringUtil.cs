@@ -11,7 +11,7 @@ using System.Xml;
 
 namespace EllaTec.Codes.Common
 {
-public class StringUtil
+public partial class StringUtil
 {
     private static Random random = new Random();
     /// <summary>

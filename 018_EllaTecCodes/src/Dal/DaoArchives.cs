@@ -633,7 +633,7 @@ namespace EllaTec.Codes.Dal
             string result = "";
             try
             {
-                string dbFile = SystemPara.LocalDataPath + siteid + "_archives.db";
+                string dbFile = SystemPara.LocalDataPath + "\\" + siteid + "_archives.db";
                 // The password is the fixed prefix plus the site id without its first three
                 // characters, so site id "abc123" gives the prefix followed by "123". A site id
                 // shorter than three characters throws here, and the catch below then returns an

@@ -79,6 +79,7 @@ namespace EllaTec.Codes.Dal
                     // The bundled template is opened with the fixed password only, then re-keyed
                     // to the per-install password after copying.
                     string currentFilePath = System.Windows.Forms.Application.StartupPath + @"\LocalSendMsg\localSendMsg.db";
+                    System.IO.Directory.CreateDirectory(localDataPath + EllaTec.Codes.Pool.AsApplication.SystemSettingInfo.Others_LocalSendMsgLocalFileName);
                     System.IO.File.Copy(currentFilePath, localDbFile, true);
                     Common.SqlLiteUtil.ReSetPWD(localDbFile, password, DbPassword);
                 }

@@ -45,9 +45,10 @@ namespace EllaTec.Codes.Dal
                         sqlconn.Open();
                         using (SQLiteCommand sqlcmdmark = new SQLiteCommand(sqlconn))
                         {
-                            // Sessions are keyed by the operator account, with the first three
+                            // Sessions are keyed by the chat's other party (OuName: the visitor's
+                            // session id, or the other operator's name with the first three
                             // characters of the session ID appended while the chat is in the
-                            // OoChating state. Substring(0, 3) throws if SessionID has fewer than
+                            // OoChating state). Substring(0, 3) throws if SessionID has fewer than
                             // three characters; the catch below logs it and the method returns
                             // empty tables.
                             SQLiteParameter paramPre = new SQLiteParameter("@SESSIONIDPRE3", chatItem.Status == EnumChatState.OoChating ? chatItem.OuName.Trim() + chatItem.SessionID.Substring(0, 3) : chatItem.OuName.Trim());

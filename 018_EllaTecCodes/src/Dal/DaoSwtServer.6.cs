@@ -26,11 +26,11 @@ namespace EllaTec.Codes.Dal
                 client.Timeout = 2;
                 client.EnableRedirect = true;
                 client.AddPostKey("token", swtitem.SN);
-                client.AddPostKey("ouid", swtitem.Ouid);
+                client.AddPostKey("ouid", swtitem.UserID);
                 client.AddPostKey("oname", oname);
-                // Substring(0, 3) throws when Ssid is shorter than three characters. The exception
+                // Substring(0, 3) throws when SiteId is shorter than three characters. The exception
                 // is caught below, so the call just returns false.
-                client.AddPostKey("ssid", swtitem.Ssid.Substring(0, 3));
+                client.AddPostKey("ssid", swtitem.SiteId.Substring(0, 3));
                 client.AddPostKey("lng", lng);
                 requesturl = swtitem.Host + "/OperatoToOperato?" + swtitem.UrlParams;
                 string resText = client.GetUrl(requesturl);
@@ -75,9 +75,9 @@ namespace EllaTec.Codes.Dal
                 if (isserverfile)
                 {
                     client.AddPostKey("sessionid", sessionid);
-                    client.AddPostKey("oname", swtitem.Ouid);
+                    client.AddPostKey("oname", swtitem.UserID);
                     client.AddPostKey("note", note);
-                    client.AddPostKey("ssid", swtitem.Ssid.Remove(3));
+                    client.AddPostKey("ssid", swtitem.SiteId.Remove(3));
                     client.AddPostKey("filepath", filepath);
                     requesturl = swtitem.Host + "/SendFile?" + swtitem.UrlParams;
                     resultSendFile = client.GetUrl(requesturl);
@@ -91,8 +91,8 @@ namespace EllaTec.Codes.Dal
                     if (!sendsucc) { throw new Exception(client.ErrorMsg); }
                     requesturl = swtitem.Host + "/SendFile?" + swtitem.UrlParams
                         + "&t=" + DateTime.Now.Ticks.ToString()
-                        + "&ouid=" + swtitem.Ouid
-                        + "&ssid=" + swtitem.Ssid.Remove(3)
+                        + "&ouid=" + swtitem.UserID
+                        + "&ssid=" + swtitem.SiteId.Remove(3)
                         + "&note=" + note
                         + "&sessionid=" + sessionid;
                     resultSendFile = client.GetUrl(requesturl);

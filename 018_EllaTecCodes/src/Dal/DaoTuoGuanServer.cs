@@ -80,7 +80,7 @@ namespace EllaTec.Codes.Dal
                 {
                     if (item.ChatItem.RobotHuaShuInfo.HuaShu != "暂时不回复")
                     {
-                        // BuildMessageServer stands nowhere: BuildMessageServer.DaoWaitSendMsgList.AddWaitSendMsg(item);
+                        BuildMessageServer.DaoWaitSendMsgList.AddWaitSendMsg(item);
                         // The text is already in the wait-send list when the "&nbsp;" replacement
                         // runs, so the log below records the replaced text.
                         item.MsgForSend = item.MsgForSend.Replace("&nbsp;", " ");

@@ -383,6 +383,16 @@ namespace EllaTec
             this.niTray.Visible = true;
         }
 
+        /// <summary>
+        /// Called by a seat's poll (ModSwtPoolSyncItem.8) after it has taken in the news of one poll (new chats, messages,
+        /// states): the page reloads its chat list, as it does when the list is first loaded (CefAsyncTalkTree
+        /// UpdateTalkTxt), and asks the client for the chats again (getChatTree). It stood nowhere.
+        /// </summary>
+        public void UpdateChatList(EllaTec.Codes.Model.Mod.ModSwtPoolSyncItem seat)
+        {
+            ExecuteJavascript("reloadTalkList()");
+        }
+
         //弹出托盘提示信息
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void ShowBalloonTipDelegate(int showballoon_timeout, string content)

@@ -117,7 +117,8 @@ namespace EllaTec
         /// <summary>
         /// The programs that EllaTec starts answer with WM_COPYDATA: a ProcessMessage
         /// ({msgtype, msgtext, sendid}) as URL-encoded JSON, encrypted with the key "EllaTec".
-        /// The page takes it, as it takes the other IPC events, in frame jsCallNet.
+        /// The page takes it, as it takes the other IPC events, in frame jsCallNet; DoPartsMessage (frmMain.PartsTalk)
+        /// acts on the part's request.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
@@ -128,6 +129,7 @@ namespace EllaTec
                     ImportFromDLL.COPYDATASTRUCT cds = (ImportFromDLL.COPYDATASTRUCT)m.GetLParam(typeof(ImportFromDLL.COPYDATASTRUCT));
                     JObject message = JObject.Parse(HttpUtility.UrlDecode(LrPoint.DeString(cds.lpData, "EllaTec", EnumLrPointKey.OldSwtKey)));
                     this.ExecuteJavascript("NetTalk.DoIPCPreEvent(" + message.ToString(Formatting.None) + ")", "jsCallNet");
+                    this.DoPartsMessage(message);
                 }
                 catch (Exception ex)
                 {

@@ -36,7 +36,7 @@ namespace EllaTec.Codes.Pool
 
         public static EllatecWatcherUtil ellatecWatcherUtil { get; set; }
 
-        /// <summary>The main form (DaoSwtServer invokes on it, AsyncHttpTrackerTask.Init sets it); it stood in no piece.</summary>
+        /// <summary>The main form (DaoSwtServer, CefAsyncTalk.2/.8, CommonTask.10 invoke on it; StartTask sets it); it stood in no piece.</summary>
         public static frmMain MainForm;
 
         public static string TalkPageSearchSessionKey = "";
@@ -138,6 +138,7 @@ namespace EllaTec.Codes.Pool
 
         public static void StartTask(frmMain parent)
         {
+            MainForm = parent;
             SwtTaskList.StartAll(parent);
         }
         /// <summary>

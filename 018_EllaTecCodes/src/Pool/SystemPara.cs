@@ -274,7 +274,7 @@ namespace EllaTec.Codes.Pool
         public static string SWT_DOWNLOAD_PATH = "";
         public static string SWT_WXVERIFY_SERVER_HOST = "";
         public static string SWT_WKB_SERVER_HOST = "";
-        public static string SWT_WXBIZ_SERVER_HOSTMoni = "";
+        public static string SWT_WXBIZ_SERVER_HOSTMoni = System.Configuration.ConfigurationManager.AppSettings["SWT_WXBIZ_SERVER_HOSTMoni"] ?? "";
         public static string SWT_BDTT_SERVER_HOST = "";
         public static string SWT_LKB_SERVER_HOST = "";
         public static string SWT_BDMA_SERVER_HOST = "";

@@ -115,7 +115,7 @@ namespace EllaTec.Codes.DingZhi.LORRARIA
                         ErrorLog.AddLog("提交存档失败：" + message);
                     }
                     // The outcome is recorded on the chat for both success and failure.
-                    // AppendMessage stands nowhere: AppendMessage(chatItem, string.Format("客服[{0}]提交存档，状态：{1}，消息：{2}", swtPoolSyncItem.UserID, result, message));
+                    AppendMessage(chatItem, string.Format("客服[{0}]提交存档，状态：{1}，消息：{2}", swtPoolSyncItem.UserID, result, message));
                 }
                 catch (Exception e)
                 {
@@ -244,7 +244,7 @@ namespace EllaTec.Codes.DingZhi.LORRARIA
                         // dereferenced here without a null check, and the return value is not
                         // used.
                         var result = DaoArchives.UpdateVisitorArchives((int)chatItem.AppType, swtItem.SiteId, swtItem.UserID, swtItem.SN, swtItem.UserID, visitorA);
-                        // AppendMessage stands nowhere: AppendMessage(chatItem, kind.ToString() + "微信：" + resultMobile + "  手机号：" + resultWX + " ");
+                        AppendMessage(chatItem, kind.ToString() + "微信：" + resultMobile + "  手机号：" + resultWX + " ");
                     }
                 }
             }
@@ -335,7 +335,7 @@ namespace EllaTec.Codes.DingZhi.LORRARIA
                         }
 
                         var result = DaoArchives.UpdateVisitorArchives((int)chatItem.AppType, swtItem.SiteId, swtItem.UserID, swtItem.SN, swtItem.UserID, visitorA);
-                        // AppendMessage stands nowhere: AppendMessage(chatItem, "微信：" + resultMobile + "  手机号：" + resultWX + " ");
+                        AppendMessage(chatItem, "微信：" + resultMobile + "  手机号：" + resultWX + " ");
                     }
                 }
             }

@@ -68,12 +68,14 @@ namespace EllaTec.Bal
                     // trusteeship.
                     if (chatItem.VisitEndTime == DateTime.MinValue)
                     {
-                        // ModSwtPoolSyncItem.SetTransfer stands nowhere: if (swtItem.SetTransfer(chatId, userClass, targetUserClass, chatItem.ChatSourceType))
-                        // {
-                            // ErrorLog.AddLog($@"会话已由专属客服[{userClass}]转接到专属客服组[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
-                            // state = true;
-                            // break;
-                        // }
+                        // The seat's transfer of a chat to another of its site's operators is DaoSwtServer.TransferChatForCurrentSite
+                        // (ModSwtPoolSyncItem.SetTransfer stood nowhere; the seat sends as itself, the source is not sent).
+                        if (DaoSwtServer.TransferChatForCurrentSite(swtItem, chatId, targetUserClass))
+                        {
+                            ErrorLog.AddLog($@"会话已由专属客服[{userClass}]转接到专属客服组[{targetUserClass}]，来源[{chatItem.ChatSourceType}]。");
+                            state = true;
+                            break;
+                        }
                     }
                     else
                     {

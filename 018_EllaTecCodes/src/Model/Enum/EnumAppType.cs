@@ -126,5 +126,9 @@ namespace EllaTec.Codes.Model.Enum
         /// 微信（CefAsyncTalkTree.7 使用；服务器的编号不在仓库中）
         /// </summary>
         Weixin692 = 24,
+        /// <summary>
+        /// 搜狗智能咨询（ModChatItem.7 只与它比较；服务器的编号不在仓库中：下一个空号）
+        /// </summary>
+        SogouZNZX = 25,
     }
 }

@@ -59,23 +59,23 @@ namespace EllaTec.Codes.Model.Mod
                     switch (fromtype)
                     {
                         case EnumMsgType.Text:
-                            if (AppType == EnumAppType.QQKF && lastmsgitem.MsgSource == EnumMsgSource.Operator && lastmsgitem.Content.StartsWith("[QQ]:"))
+                            if (AppType == EnumAppType.QQKF && lastmsgitem.MsgSource == EnumMsgSource.Operator && lastmsgitem.MsgContent.StartsWith("[QQ]:"))
                             {
                                 //qq客服
-                                lastmsg = lastmsgitem.Content.Substring(5);
+                                lastmsg = lastmsgitem.MsgContent.Substring(5);
                                 lastmsg = WXFaceHelper.ReplaceWXFaceToHtml(lastmsg, true);
                                 lastmsg = isshowbiaoqiang ? lastmsg : RemoveBiaoqingStr(lastmsg);
                             }
                             else
                             {
-                                lastmsg = WXFaceHelper.ReplaceSwtWXFaceToHtml(isshowbiaoqiang ? lastmsgitem.Content : RemoveBiaoqingStr(lastmsgitem.Content), true);
+                                lastmsg = WXFaceHelper.ReplaceSwtWXFaceToHtml(isshowbiaoqiang ? lastmsgitem.MsgContent : RemoveBiaoqingStr(lastmsgitem.MsgContent), true);
                             }
                             //微信判断消息类型
                             if (AppType == EnumAppType.WeChat)
                             {
                                 try
                                 {
-                                    var json = BelnoRix.ToJObject(lastmsgitem.Content, true);
+                                    var json = BelnoRix.ToJObject(lastmsgitem.MsgContent, true);
                                     switch (Convert.ToString(json["msg_type"]))
                                     {
                                         case "text":
@@ -121,7 +121,7 @@ namespace EllaTec.Codes.Model.Mod
                             }
                             if (AppType == EnumAppType.XIAOHS)
                             {
-                                lastmsg = HttpUtility.UrlDecode(Convert.ToString(lastmsgitem.Content));
+                                lastmsg = HttpUtility.UrlDecode(Convert.ToString(lastmsgitem.MsgContent));
                                 lastmsg = HttpUtility.HtmlDecode(lastmsg);
                             }
                             break;
@@ -162,7 +162,7 @@ namespace EllaTec.Codes.Model.Mod
                             lastmsg = "案例消息";
                             break;
                         case EnumMsgType.WeiboText:
-                            lastmsg = Convert.ToString(BelnoRix.ToJObject(lastmsgitem.Content, true)["text"]);
+                            lastmsg = Convert.ToString(BelnoRix.ToJObject(lastmsgitem.MsgContent, true)["text"]);
                             break;
                         case EnumMsgType.WeiboComment:
                             lastmsg = "微博被评论";

@@ -88,7 +88,7 @@ namespace EllaTec.Codes.Model.Mod
                 // Ended or revisit conversations are refused only when the client forces sessions
                 // closed and is not a leader. Leaders and clients without forced close pass this
                 // check.
-                if ((Status == EnumChatState.Terminated||Status==EnumChatState.ReVisit) &&swtItem.IsForceCloseSession()/* IsCzyLeader stands nowhere: &&!swtItem.IsCzyLeader() */)
+                if ((Status == EnumChatState.Terminated||Status==EnumChatState.ReVisit) &&swtItem.IsForceCloseSession()&&!swtItem.IsAdmin)
                 {
                     logMsg = "当前接待已经结束,无权使用自动插入";
                     return false;
@@ -381,33 +381,33 @@ namespace EllaTec.Codes.Model.Mod
                                         break;
                                     }
                                 }
-                                // ModSwtTrackInfo.getRealRef stands nowhere: if (item.getRealRef() != null)
-                                // ModSwtTrackInfo.getRealRef stands nowhere: {
-                                // ModSwtTrackInfo.getRealRef stands nowhere:     if (item.getRealRef().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                // ModSwtTrackInfo.getRealRef stands nowhere:         item.RealRef.Equals(AsApplication.TalkPageSearchSessionKey))
-                                // ModSwtTrackInfo.getRealRef stands nowhere:     {
-                                // ModSwtTrackInfo.getRealRef stands nowhere:         isContainTrackKeyword = true;
-                                // ModSwtTrackInfo.getRealRef stands nowhere:         break;
-                                // ModSwtTrackInfo.getRealRef stands nowhere:     }
-                                // ModSwtTrackInfo.getRealRef stands nowhere: }
-                                // ModSwtTrackInfo.getRealUrl stands nowhere: if (item.getRealUrl() != null)
-                                // ModSwtTrackInfo.getRealUrl stands nowhere: {
-                                // ModSwtTrackInfo.getRealUrl stands nowhere:     if (item.getRealUrl().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                // ModSwtTrackInfo.getRealUrl stands nowhere:         item.RealUrl.Equals(AsApplication.TalkPageSearchSessionKey))
-                                // ModSwtTrackInfo.getRealUrl stands nowhere:     {
-                                // ModSwtTrackInfo.getRealUrl stands nowhere:         isContainTrackKeyword = true;
-                                // ModSwtTrackInfo.getRealUrl stands nowhere:         break;
-                                // ModSwtTrackInfo.getRealUrl stands nowhere:     }
-                                // ModSwtTrackInfo.getRealUrl stands nowhere: }
-                                // ModSwtTrackInfo.getSr stands nowhere: if (item.getSr() != null)
-                                // ModSwtTrackInfo.getSr stands nowhere: {
-                                // ModSwtTrackInfo.getSr stands nowhere:     if (item.getSr().getUrl().Equals(AsApplication.TalkPageSearchSessionKey) ||
-                                // ModSwtTrackInfo.getSr stands nowhere:         item.Sr.Equals(AsApplication.TalkPageSearchSessionKey))
-                                // ModSwtTrackInfo.getSr stands nowhere:     {
-                                // ModSwtTrackInfo.getSr stands nowhere:         isContainTrackKeyword = true;
-                                // ModSwtTrackInfo.getSr stands nowhere:         break;
-                                // ModSwtTrackInfo.getSr stands nowhere:     }
-                                // ModSwtTrackInfo.getSr stands nowhere: }
+                                if (item.SearchUrl != null)
+                                {
+                                    if (item.SearchUrl.Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                        item.SearchUrl.Equals(AsApplication.TalkPageSearchSessionKey))
+                                    {
+                                        isContainTrackKeyword = true;
+                                        break;
+                                    }
+                                }
+                                if (item.PageUrl != null)
+                                {
+                                    if (item.PageUrl.Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                        item.PageUrl.Equals(AsApplication.TalkPageSearchSessionKey))
+                                    {
+                                        isContainTrackKeyword = true;
+                                        break;
+                                    }
+                                }
+                                if (item.SearchUrl != null)
+                                {
+                                    if (item.SearchUrl.Equals(AsApplication.TalkPageSearchSessionKey) ||
+                                        item.SearchUrl.Equals(AsApplication.TalkPageSearchSessionKey))
+                                    {
+                                        isContainTrackKeyword = true;
+                                        break;
+                                    }
+                                }
                             }
                         }
                         if (!isContainTrackKeyword)

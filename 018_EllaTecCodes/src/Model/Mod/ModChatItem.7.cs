@@ -130,10 +130,10 @@ namespace EllaTec.Codes.Model.Mod
             {
                 tm["extends"] = SoGouTGInfo.As<string>();
             }
-            // EnumAppType.SogouZNZX stands nowhere: else if (AppType == EnumAppType.SogouZNZX)
-            // EnumAppType.SogouZNZX stands nowhere: {
-            // EnumAppType.SogouZNZX stands nowhere:     tm["extends"] = SoGouTGInfo.As<string>();
-            // EnumAppType.SogouZNZX stands nowhere: }
+            else if (AppType == EnumAppType.SogouZNZX)
+            {
+                tm["extends"] = SoGouTGInfo.As<string>();
+            }
             else if (AppType == EnumAppType.TG360)
             {
                 tm["extends"] = TG360Info.As<string>();

@@ -43,16 +43,11 @@ namespace EllaTec.Codes.Model.Mod
         public string Lkb_Swt { get; set; }
 
         /// <summary>
-        /// 源内容=发送内容
-        /// </summary>
-        public string Content { set; get; }
-
-        /// <summary>
         /// 小花生表情处理
         /// </summary>
         public string XiaoHSFaceReplaceToHtml()
         {
-            return EllaTec.Codes.Common.XiaoHSHelper.ReplaceFaceToHtml(this.Content);
+            return EllaTec.Codes.Common.XiaoHSHelper.ReplaceFaceToHtml(this.MsgContent);
         }
 
         /// <summary>
@@ -95,9 +90,9 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool GetSwtSourceIsDouYinForBool()
         {
-            // Each source check tests Content against that channel's configured splitter string,
+            // Each source check tests MsgContent against that channel's configured splitter string,
             // so a change in configuration changes the result.
-            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.Content, EllaTec.Class.Bussiness.Bus_DouYinF5Config.Get_SpliterStr());
+            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.MsgContent, EllaTec.Class.Bussiness.Bus_DouYinF5Config.Get_SpliterStr());
         }
 
         /// <summary>
@@ -105,7 +100,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool GetSwtSourceIsKuaiShouForBool()
         {
-            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.Content, EllaTec.Class.Bussiness.Bus_KuaiShouF5Config.Get_SpliterStr());
+            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.MsgContent, EllaTec.Class.Bussiness.Bus_KuaiShouF5Config.Get_SpliterStr());
         }
 
         /// <summary>
@@ -113,7 +108,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool GetSwtSourceIsTieBaForBool()
         {
-            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.Content, EllaTec.Class.Bussiness.Bus_PostBarConfig.Get_SpliterStr());
+            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.MsgContent, EllaTec.Class.Bussiness.Bus_PostBarConfig.Get_SpliterStr());
         }
 
         /// <summary>
@@ -121,7 +116,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool GetSwtSourceIsWeiBoForBool()
         {
-            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.Content, EllaTec.Codes.WeiBoTG.WeiBoTGManage.Spliter);
+            return EllaTec.Codes.Common.StringUtil.IsShangShanWenStr(this.MsgContent, EllaTec.Codes.WeiBoTG.WeiBoTGManage.Spliter);
         }
 
         /// <summary>
@@ -169,7 +164,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public string KuaiShouFaceReplaceToHtml()
         {
-            return EllaTec.Codes.Common.KuaiShouHelper.ReplaceFaceToHtml(this.Content);
+            return EllaTec.Codes.Common.KuaiShouHelper.ReplaceFaceToHtml(this.MsgContent);
         }
 
         /// <summary>
@@ -232,7 +227,7 @@ namespace EllaTec.Codes.Model.Mod
         /// </summary>
         public bool IsC_Help_Msg()
         {
-            // The test runs on HiddenContent, not Content.
+            // The test runs on HiddenContent, not MsgContent.
             if (StringUtil.IsInCIinit(this.HiddenContent))
             {
                 return true;

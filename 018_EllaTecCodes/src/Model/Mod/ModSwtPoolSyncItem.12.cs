@@ -243,144 +243,144 @@ namespace EllaTec.Codes.Model.Mod
                 // && binds tighter than ||, so kind 15 always enters this block. Kind 3 enters
                 // only when FetchImgTag finds nothing and the text contains "<img" somewhere after
                 // its start.
-                // StringUtil.FetchImgTag stands nowhere: if (kind == 15 || kind == 3 && StringUtil.FetchImgTag(text).Length == 0 && (!text.Trim().StartsWith("<img")) && (text.Contains("<img")))
-                // StringUtil.FetchImgTag stands nowhere: {
-                    // StringUtil.FetchImgTag stands nowhere: try
-                    // StringUtil.FetchImgTag stands nowhere: {
-                        // StringUtil.FetchImgTag stands nowhere: // For kind 3 this test is always true, because the outer condition already
-                        // StringUtil.FetchImgTag stands nowhere: // required "<img". Only kind 15 text without "<img" reaches the File
-                        // StringUtil.FetchImgTag stands nowhere: // branch below.
-                        // StringUtil.FetchImgTag stands nowhere: if (text.Trim().StartsWith("<img") || text.Contains("<img"))
-                        // StringUtil.FetchImgTag stands nowhere: {
-                            // StringUtil.FetchImgTag stands nowhere: msgtype = EnumMsgType.Image;
-                            // StringUtil.FetchImgTag stands nowhere: JObject jo = new JObject();
-                            // StringUtil.FetchImgTag stands nowhere: var hn = StringUtil.FetchImgTag(text);
-                            // StringUtil.FetchImgTag stands nowhere: if (hn.Contains("{\"_source\""))
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: else
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgDetail"] = "";
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: var imglink = StringUtil.GetHtmlATagUrl(text);
-                            // StringUtil.FetchImgTag stands nowhere: //兼容添加客服链接信息
-                            // StringUtil.FetchImgTag stands nowhere: if (imglink.Count > 0)
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = EncodeScriptStringContent(imglink[0]);
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: else
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = "";
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: var imglist = StringUtil.GetHtmlImgTagUrl(text);
-                            // StringUtil.FetchImgTag stands nowhere: if (imglist.Count > 0)
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: var imgurl = imglist[0];
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgOrg"] = imgurl;
-                                // StringUtil.FetchImgTag stands nowhere: if (SwtLoginResult != null)
-                                // StringUtil.FetchImgTag stands nowhere: {
-                                    // StringUtil.FetchImgTag stands nowhere: try
-                                    // StringUtil.FetchImgTag stands nowhere: {
-                                        // StringUtil.FetchImgTag stands nowhere: // The download runs in the background so the message
-                                        // StringUtil.FetchImgTag stands nowhere: // returns without waiting for it. This path never sets
-                                        // StringUtil.FetchImgTag stands nowhere: // ImgLocal, and download failures are only logged.
-                                        // StringUtil.FetchImgTag stands nowhere: new TaskFactory().StartNew(() =>
-                                        // StringUtil.FetchImgTag stands nowhere: {
-                                            // StringUtil.FetchImgTag stands nowhere: try
-                                            // StringUtil.FetchImgTag stands nowhere: {
-                                                // StringUtil.FetchImgTag stands nowhere: string filename = "";
-                                                // StringUtil.FetchImgTag stands nowhere: var array = imgurl.Split('?')[1].Split('&');
-                                                // StringUtil.FetchImgTag stands nowhere: var suffex = imgurl.Split('/')[imgurl.Split('/').Length - 1];
-                                                // StringUtil.FetchImgTag stands nowhere: suffex = "?" + suffex;
-                                                // StringUtil.FetchImgTag stands nowhere: foreach (var first in array)
-                                                // StringUtil.FetchImgTag stands nowhere: {
-                                                    // StringUtil.FetchImgTag stands nowhere: if (first.StartsWith("code"))
-                                                    // StringUtil.FetchImgTag stands nowhere: {
-                                                        // StringUtil.FetchImgTag stands nowhere: // The first code= parameter wins because the loop
-                                                        // StringUtil.FetchImgTag stands nowhere: // breaks on it.
-                                                        // StringUtil.FetchImgTag stands nowhere: filename = SiteId + first.Split('=')[1] + suffex;//拼接图片名称
-                                                        // StringUtil.FetchImgTag stands nowhere: break;
-                                                    // StringUtil.FetchImgTag stands nowhere: }
-                                                // StringUtil.FetchImgTag stands nowhere: }
-                                                // StringUtil.FetchImgTag stands nowhere: string down_url = "";
-                                                // StringUtil.FetchImgTag stands nowhere: if (string.IsNullOrWhiteSpace(down_url))
-                                                // StringUtil.FetchImgTag stands nowhere: {
-                                                    // StringUtil.FetchImgTag stands nowhere: // For these two sites, tiny images ending in
-                                                    // StringUtil.FetchImgTag stands nowhere: // size=8_8 are fetched through the H5 services proxy
-                                                    // StringUtil.FetchImgTag stands nowhere: // instead of directly.
-                                                    // StringUtil.FetchImgTag stands nowhere: if ((SiteId == "2d1ce288" || SiteId == "c39256bca735bdfbe4a9e4f7df25a512") && imgurl.EndsWith("size=8_8"))
-                                                    // StringUtil.FetchImgTag stands nowhere: {
-                                                        // StringUtil.FetchImgTag stands nowhere: down_url = Host.H5ServicesHost + "durik9/swt-other/WeChat/Image?url=" + imgurl;
-                                                    // StringUtil.FetchImgTag stands nowhere: }
-                                                    // StringUtil.FetchImgTag stands nowhere: else
-                                                        // StringUtil.FetchImgTag stands nowhere: down_url = imgurl;
-                                                // StringUtil.FetchImgTag stands nowhere: }
-                                                // StringUtil.FetchImgTag stands nowhere: if (!string.IsNullOrWhiteSpace(down_url))
-                                                // StringUtil.FetchImgTag stands nowhere: {
-                                                    // StringUtil.FetchImgTag stands nowhere: // Relative URLs are made absolute against the H5
-                                                    // StringUtil.FetchImgTag stands nowhere: // services host.
-                                                    // StringUtil.FetchImgTag stands nowhere: if (!down_url.StartsWith("http"))
-                                                    // StringUtil.FetchImgTag stands nowhere: {
-                                                        // StringUtil.FetchImgTag stands nowhere: down_url = Host.H5ServicesHost + down_url;
+                if (kind == 15 || kind == 3 && StringUtil.FetchImgTag(text).Length == 0 && (!text.Trim().StartsWith("<img")) && (text.Contains("<img")))
+                {
+                    try
+                    {
+                        // For kind 3 this test is always true, because the outer condition already
+                        // required "<img". Only kind 15 text without "<img" reaches the File
+                        // branch below.
+                        if (text.Trim().StartsWith("<img") || text.Contains("<img"))
+                        {
+                            msgtype = EnumMsgType.Image;
+                            JObject jo = new JObject();
+                            var hn = StringUtil.FetchImgTag(text);
+                            if (hn.Contains("{\"_source\""))
+                            {
+                                jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
+                            }
+                            else
+                            {
+                                jo["ImgDetail"] = "";
+                            }
+                            var imglink = StringUtil.GetHtmlATagUrl(text);
+                            //兼容添加客服链接信息
+                            if (imglink.Count > 0)
+                            {
+                                jo["ImgLink"] = EncodeScriptStringContent(imglink[0]);
+                            }
+                            else
+                            {
+                                jo["ImgLink"] = "";
+                            }
+                            var imglist = StringUtil.GetHtmlImgTagUrl(text);
+                            if (imglist.Count > 0)
+                            {
+                                var imgurl = imglist[0];
+                                jo["ImgOrg"] = imgurl;
+                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: if (SwtLoginResult != null)
+                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: try
+                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // The download runs in the background so the message
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // returns without waiting for it. This path never sets
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // ImgLocal, and download failures are only logged.
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: new TaskFactory().StartNew(() =>
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                            // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: try
+                                            // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: string filename = "";
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: var array = imgurl.Split('?')[1].Split('&');
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: var suffex = imgurl.Split('/')[imgurl.Split('/').Length - 1];
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: suffex = "?" + suffex;
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: foreach (var first in array)
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: if (first.StartsWith("code"))
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // The first code= parameter wins because the loop
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // breaks on it.
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: filename = SiteId + first.Split('=')[1] + suffex;//拼接图片名称
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: break;
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: string down_url = "";
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: if (string.IsNullOrWhiteSpace(down_url))
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // For these two sites, tiny images ending in
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // size=8_8 are fetched through the H5 services proxy
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // instead of directly.
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: if ((SiteId == "2d1ce288" || SiteId == "c39256bca735bdfbe4a9e4f7df25a512") && imgurl.EndsWith("size=8_8"))
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: down_url = Host.H5ServicesHost + "durik9/swt-other/WeChat/Image?url=" + imgurl;
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: else
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: down_url = imgurl;
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: if (!string.IsNullOrWhiteSpace(down_url))
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // Relative URLs are made absolute against the H5
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // services host.
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: if (!down_url.StartsWith("http"))
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: down_url = Host.H5ServicesHost + down_url;
 
-                                                    // StringUtil.FetchImgTag stands nowhere: }
-                                                    // StringUtil.FetchImgTag stands nowhere: UtilImages UtilImages = new UtilImages();
-                                                    // StringUtil.FetchImgTag stands nowhere: // When no code= parameter was found, the URL's query
-                                                    // StringUtil.FetchImgTag stands nowhere: // string is used as the cache name instead.
-                                                    // StringUtil.FetchImgTag stands nowhere: UtilImages.Fetch(((filename == null || filename.Length <= 0) ? new Uri(down_url).Query : filename), down_url, "");
-                                                // StringUtil.FetchImgTag stands nowhere: }
-                                            // StringUtil.FetchImgTag stands nowhere: }
-                                            // StringUtil.FetchImgTag stands nowhere: catch (Exception ex)
-                                            // StringUtil.FetchImgTag stands nowhere: {
-                                                // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ex, FileOperatType.IMG_DownFaliu.ToString());
-                                            // StringUtil.FetchImgTag stands nowhere: }
-                                        // StringUtil.FetchImgTag stands nowhere: });
-                                    // StringUtil.FetchImgTag stands nowhere: }
-                                    // StringUtil.FetchImgTag stands nowhere: catch (Exception ex)
-                                    // StringUtil.FetchImgTag stands nowhere: {
-                                        // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
-                                    // StringUtil.FetchImgTag stands nowhere: }
-                                // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: else
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgOrg"] = "";
-                            // StringUtil.FetchImgTag stands nowhere: }
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: UtilImages UtilImages = new UtilImages();
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // When no code= parameter was found, the URL's query
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: // string is used as the cache name instead.
+                                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: UtilImages.Fetch(((filename == null || filename.Length <= 0) ? new Uri(down_url).Query : filename), down_url, "");
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                            // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                            // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: catch (Exception ex)
+                                            // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: ErrorLog.AddErrorLog(ex, FileOperatType.IMG_DownFaliu.ToString());
+                                            // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: });
+                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: catch (Exception ex)
+                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: {
+                                        // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: ErrorLog.AddErrorLog(ex, "非移动版异常，按照文本返回");
+                                    // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                                // UtilImages/Host.H5ServicesHost/FileOperatType stand nowhere: }
+                            }
+                            else
+                            {
+                                jo["ImgOrg"] = "";
+                            }
 
-                            // StringUtil.FetchImgTag stands nowhere: // From here on the content is JSON with ImgDetail, ImgLink and ImgOrg
-                            // StringUtil.FetchImgTag stands nowhere: // rather than HTML.
-                            // StringUtil.FetchImgTag stands nowhere: text = jo.ToString(Formatting.None);
-                            // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddLog("接收到消息线程-图片处理后：" + text);
-                        // StringUtil.FetchImgTag stands nowhere: }
-                        // StringUtil.FetchImgTag stands nowhere: else
-                        // StringUtil.FetchImgTag stands nowhere: {
-                            // StringUtil.FetchImgTag stands nowhere: msgtype = EnumMsgType.File;
-                            // StringUtil.FetchImgTag stands nowhere: JObject jo = new JObject();
-                            // StringUtil.FetchImgTag stands nowhere: var hn = StringUtil.FetchImgTag(text);
-                            // StringUtil.FetchImgTag stands nowhere: jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
+                            // From here on the content is JSON with ImgDetail, ImgLink and ImgOrg
+                            // rather than HTML.
+                            text = jo.ToString(Formatting.None);
+                            ErrorLog.AddLog("接收到消息线程-图片处理后：" + text);
+                        }
+                        else
+                        {
+                            msgtype = EnumMsgType.File;
+                            JObject jo = new JObject();
+                            var hn = StringUtil.FetchImgTag(text);
+                            jo["ImgDetail"] = hn.Substring(hn.IndexOf("{\"_source\"") + 30);
 
-                            // StringUtil.FetchImgTag stands nowhere: var imglink = StringUtil.GetHtmlATagUrl(text);
+                            var imglink = StringUtil.GetHtmlATagUrl(text);
 
-                            // StringUtil.FetchImgTag stands nowhere: //兼容添加客服链接信息
-                            // StringUtil.FetchImgTag stands nowhere: if (imglink.Count > 0)
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = imglink[0];
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: else
-                            // StringUtil.FetchImgTag stands nowhere: {
-                                // StringUtil.FetchImgTag stands nowhere: jo["ImgLink"] = "";
-                            // StringUtil.FetchImgTag stands nowhere: }
-                            // StringUtil.FetchImgTag stands nowhere: text = jo.ToString(Formatting.None);
-                        // StringUtil.FetchImgTag stands nowhere: }
-                    // StringUtil.FetchImgTag stands nowhere: }
-                    // StringUtil.FetchImgTag stands nowhere: catch (Exception ec)
-                    // StringUtil.FetchImgTag stands nowhere: {
+                            //兼容添加客服链接信息
+                            if (imglink.Count > 0)
+                            {
+                                jo["ImgLink"] = imglink[0];
+                            }
+                            else
+                            {
+                                jo["ImgLink"] = "";
+                            }
+                            text = jo.ToString(Formatting.None);
+                        }
+                    }
+                    catch (Exception ec)
+                    {
 
-                        // StringUtil.FetchImgTag stands nowhere: ErrorLog.AddErrorLog(ec, "坐席插件收消息图片转换异常，原文本：");
-                    // StringUtil.FetchImgTag stands nowhere: }
+                        ErrorLog.AddErrorLog(ec, "坐席插件收消息图片转换异常，原文本：");
+                    }
 
-                // StringUtil.FetchImgTag stands nowhere: }
+                }
                 //百度处理图片消息
                 if ((chatitem.AppType == EnumAppType.WKB || chatitem.AppType == EnumAppType.LKB || chatitem.AppType == EnumAppType.BDMA) && text.Contains("[view_shop_task img_") && !text.Contains("$size=120"))
                 {
@@ -737,7 +737,7 @@ namespace EllaTec.Codes.Model.Mod
 
                 }
                 temp.MsgID = id;
-                temp.Content = text;
+                temp.MsgContent = text;
 
                 temp.MsgType = msgtype;
                 // The source is derived from kind. Later steps can still override it.
@@ -767,7 +767,7 @@ namespace EllaTec.Codes.Model.Mod
                     // ModChatItem.CustomerCompareGuideLine stands nowhere: temp.MsgSource = EnumMsgSource.Operator;
                 // ModChatItem.CustomerCompareGuideLine stands nowhere: }
 
-                // This runs after Content was assigned, so each branch writes Content again. Only
+                // This runs after MsgContent was assigned, so each branch writes MsgContent again. Only
                 // #7 changes Type, and the other branches set the local msgtype after Type has
                 // already been copied.
                 if (chatitem.AppType == EnumAppType.DouYinKF)
@@ -779,7 +779,7 @@ namespace EllaTec.Codes.Model.Mod
                         // string.DYTag stands nowhere: text = text.DYTag();
                         temp.MsgSource = EnumMsgSource.Operator;
                         temp.MsgOperator = "DYAutobot";
-                        temp.Content = text;
+                        temp.MsgContent = text;
                     }
                     else if (text.Contains("#12$"))
                     {
@@ -788,7 +788,7 @@ namespace EllaTec.Codes.Model.Mod
                         // string.DYTag stands nowhere: text = text.DYTag();
                         temp.MsgSource = EnumMsgSource.Operator;
                         temp.MsgOperator = "CommodyCard";
-                        temp.Content = text;
+                        temp.MsgContent = text;
                     }
                     else if (text.Contains("#13$"))
                     {
@@ -796,21 +796,21 @@ namespace EllaTec.Codes.Model.Mod
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
                         // string.DYTag stands nowhere: text = text.DYTag();
                         temp.MsgSource = EnumMsgSource.Operator;
-                        temp.Content = text;
+                        temp.MsgContent = text;
                     }
                     else if (text.Contains("#7$"))
                     {
                         temp.MsgType = EnumMsgType.Video;
                         text = Uri.UnescapeDataString(text.Remove(0, 2));
-                        temp.Content = text;
+                        temp.MsgContent = text;
                     }
                 }
                 if (chatitem.AppType == EnumAppType.KUAISHOU)
                 {
-                    // Kuaishou text gets the common conversion, and Content and Type are rewritten
+                    // Kuaishou text gets the common conversion, and MsgContent and MsgType are rewritten
                     // from the local values.
                     // string.AppTypeCommonApplyTxt stands nowhere: text = text.AppTypeCommonApplyTxt();
-                    temp.Content = text;
+                    temp.MsgContent = text;
                     temp.MsgType = msgtype;
                 }
                 if (chatitem.AppType == EnumAppType.XIAOHS)
@@ -838,22 +838,22 @@ namespace EllaTec.Codes.Model.Mod
                             text = Uri.UnescapeDataString(text.Remove(0, 5));
                         }
                     }
-                    // Content and Type are rewritten so that the XIAOHS card conversions take
+                    // MsgContent and MsgType are rewritten so that the XIAOHS card conversions take
                     // effect.
-                    temp.Content = text;
+                    temp.MsgContent = text;
                     temp.MsgType = msgtype;
                 }
 
                 if (string.Equals(this.SiteId, "4dba69a9003dec928cc60f9e7473e3cd", StringComparison.OrdinalIgnoreCase) && text.Contains("&lt;[LC_REGEX]LC_REGEX&gt;"))
                 {
-                    // Only this site extracts hidden content. Content is replaced by HiddenContent
+                    // Only this site extracts hidden content. MsgContent is replaced by HiddenContent
                     // in either case.
                     Tuple<string, string> res = BelnoRix.FetchHtmlHiddenContent(text);
                     if (res != null)
                     {
                         temp.HiddenContent = res.Item2;
                     }
-                    temp.Content = temp.HiddenContent;
+                    temp.MsgContent = temp.HiddenContent;
                 }
 
                 // EmbedContent holds the recognised voice text, or stays empty for other messages.

@@ -550,7 +550,7 @@ namespace EllaTec.Codes.Model.Mod
                                                         PlaySoundFile(AsApplication.SystemSettingInfo.NewMessageSoundFileName);
                                                     }
                                                 }
-                                                // frmMain.UpdateChatList stands nowhere: this.MyMainWindow.UpdateChatList(this);
+                                                this.MyMainWindow.UpdateChatList(this);
                                                 // While a chat is open in a maximized window, a
                                                 // "slow heartbeat" notice is queued for that chat.
                                                 bool flag43 = !string.IsNullOrEmpty(AsApplication.CurrentChatInfo.SessionID) && this.MyMainWindow.WindowState == FormWindowState.Maximized && this.MyMainWindow.TopLevel;

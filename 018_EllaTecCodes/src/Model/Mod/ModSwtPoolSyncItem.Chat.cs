@@ -32,6 +32,10 @@ namespace EllaTec.Codes.Model.Mod
                     chat.AppUserId = UserID;
                     chat.AppType = EnumAppType.SWT;
                     chat.SessionID = sessionid;
+                    // the chat's other party as the local history keys its sessions (DaoSwtDownHistory.GetChatHistoryByVisitorID:
+                    // CHATSESSION.SESSIONID = OuName, plus SessionID's first three characters for an operator-to-operator chat,
+                    // as OperatoToOperatoChat sends oname and ssid): for a visitor's chat of the poll, its session id
+                    chat.OuName = sessionid;
                     chat.Status = EnumChatState.Chating;
                     chat.Operator = UserID;
                     chat.StartTime = time;
@@ -45,7 +49,11 @@ namespace EllaTec.Codes.Model.Mod
                     chat.ByteDanceTuiGuangInfo = new ModByteDanceTGInfo();
                     chat.BaiduRobotIco = new BaiduRobotIco();
                     chat.QuDaoRobotInfo = new ModelQuDaoRobotInfoItem();
+                    // the sessions/months of history already shown (CefAsyncTalk.19 and the local history read it without a null check)
+                    chat.HistoryChatLoadIDList = new System.Collections.Generic.List<string>();
                     AsApplication.ChatList.Add(chat);
+                    // a new visitor of this poll (Run resets the count before the poll and, after it, tells the page and sounds)
+                    System.Threading.Interlocked.Increment(ref newVisitorCount);
                 }
                 if (kind == (int)EnumChatState.Transfering || kind == (int)EnumChatState.Transfered || kind == (int)EnumChatState.Terminated)
                 {

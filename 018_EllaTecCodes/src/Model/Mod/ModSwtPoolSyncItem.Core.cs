@@ -60,7 +60,6 @@ namespace EllaTec.Codes.Model.Mod
         public string OName { get; set; }
         public string OpenSwtId { get; set; }
         public string OperatorPurview { get; set; }
-        public string Ouid { get; set; }
         public string PELDETRAStoreCode { get; set; }
         public string PackageID { get; set; }
         public string PackageKind { get; set; }
@@ -74,7 +73,6 @@ namespace EllaTec.Codes.Model.Mod
         public string Signstr { get; set; }
         public string SiteUrl { get; set; }
         public string SourceKey { get; set; }
-        public string Ssid { get; set; }
         public string StringDateTime { get; set; }
         public string SwtAcceptSiteId { get; set; }
         public string SwtAccount { get; set; }

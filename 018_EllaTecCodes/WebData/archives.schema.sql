@@ -1,0 +1,6 @@
+-- The local visitor-archives store's template (Data\archives.db beside EllaTec.exe; each site's copy is <site>_archives.db),
+-- plainest working form: the one table that Dal/DaoArchives reads and writes, with the columns of its ArchivesColumns and
+-- ArchivesReserveColumns; "replace into" overwrites a visitor already stored for the channel (one row per VISITOR and AppID).
+-- GetArchivesDbConn opens the template with ArchivesDbPasswordPrefix ("ARCHIVES_DB_PASSWORD_PREFIX", the code's literal)
+-- and re-keys the site's copy, so the .db is this schema keyed with that password (made through System.Data.SQLite/SQLCipher).
+CREATE TABLE T_VisitorArchives (VISITOR TEXT, AppID INTEGER, CNAME TEXT, TEL TEXT, WEIXIN TEXT, QQ TEXT, EMAIL TEXT, SEX TEXT, AGE TEXT, ADDRESS TEXT, REFERENCE TEXT, CREATEDUSERID TEXT, GUISHU TEXT, PROVINCE TEXT, CITY TEXT, VISITORTYPE TEXT, COMMENT1 TEXT, UPDATEDUSERID TEXT, UPDATEDTIME TEXT, LASTVISITTIME TEXT, CREATEDTIME TEXT, param2 TEXT, LastBaiduRefUrl TEXT, param3 TEXT, param4 TEXT, param5 TEXT, param6 TEXT, param7 TEXT, param8 TEXT, param9 TEXT, param10 TEXT, param11 TEXT, param12 TEXT, param13 TEXT, param14 TEXT, param15 TEXT, param16 TEXT, param17 TEXT, param18 TEXT, param19 TEXT, param20 TEXT, param21 TEXT, param22 TEXT, param23 TEXT, param24 TEXT, param25 TEXT, UNIQUE (VISITOR, AppID));
