@@ -30,7 +30,7 @@ namespace StandIn
         static string Now() => DateTime.Now.ToString("s");
 
         /// <summary>The next id of the one counter over chat messages and seat states.</summary>
-        static int NextId(JArray chats, JObject states)
+        internal static int NextId(JArray chats, JObject states)
         {
             int max = chats.OfType<JObject>().SelectMany(c => (c["messages"] as JArray ?? new JArray()).OfType<JObject>())
                 .Select(m => (int?)m["id"] ?? 0).DefaultIfEmpty(0).Max();
@@ -42,9 +42,9 @@ namespace StandIn
             string.Equals((string)a["siteid"], siteid, StringComparison.OrdinalIgnoreCase) && (string)a["userid"] == userid);
 
         /// <summary>The seat (siteid, userid) that signed in with this sn, or null.</summary>
-        static JObject Session(string sn) => string.IsNullOrEmpty(sn) ? null : ((JObject)Store.Read("sessions", new JObject()))[sn] as JObject;
+        internal static JObject Session(string sn) => string.IsNullOrEmpty(sn) ? null : ((JObject)Store.Read("sessions", new JObject()))[sn] as JObject;
 
-        static JObject AddMessage(JObject chat, int id, int kind, string from, string name, string text)
+        internal static JObject AddMessage(JObject chat, int id, int kind, string from, string name, string text)
         {
             var message = new JObject { ["id"] = id, ["kind"] = kind, ["from"] = from, ["name"] = name, ["text"] = text, ["time"] = Now() };
             ((JArray)(chat["messages"] ?? (chat["messages"] = new JArray()))).Add(message);

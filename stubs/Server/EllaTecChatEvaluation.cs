@@ -15,7 +15,7 @@ namespace StandIn
         [Route("/lr/yao_en_v01.yao"), Route("/lr/yao_en_v01.yaoS=S")]
         static string InviteEvaluation(Request r)
         {
-            var session = ((JObject)Store.Read("sessions", new JObject()))[r["sn"] ?? ""] as JObject;
+            var session = EllaTecChatServer.Session(r["sn"]);
             var chats = (JArray)Store.Read("chats");
             var chat = chats.OfType<JObject>().FirstOrDefault(c => (string)c["sessionid"] == r["roomid"]);
             if (session == null || chat == null || (int)chat["status"] == 10

@@ -28,25 +28,10 @@ namespace StandIn
         static string Tag(string url, string name) =>
             IsImage(name) ? "<img src=\"" + url + "\"/>" : "<a href=\"" + url + "\">" + HttpUtility.HtmlEncode(name) + "</a>";
 
-        /// <summary>The next id of the relay's one counter over messages and seat states (as EllaTecChat.cs counts).</summary>
-        static int NextId(JArray chats)
-        {
-            int max = chats.OfType<JObject>().SelectMany(c => (c["messages"] as JArray ?? new JArray()).OfType<JObject>())
-                .Select(m => (int?)m["id"] ?? 0).DefaultIfEmpty(0).Max();
-            int maxState = ((JObject)Store.Read("operatorstates", new JObject())).Properties().Select(p => (int?)p.Value["id"] ?? 0).DefaultIfEmpty(0).Max();
-            return Math.Max(max, maxState) + 1;
-        }
-
-        static void Add(JObject chat, int id, int kind, string from, string name, string text)
-        {
-            var message = new JObject { ["id"] = id, ["kind"] = kind, ["from"] = from, ["name"] = name, ["text"] = text, ["time"] = DateTime.Now.ToString("s") };
-            ((JArray)(chat["messages"] ?? (chat["messages"] = new JArray()))).Add(message);
-        }
-
         [Route("/SendFile")]
         static string SendFile(Request r)
         {
-            var seat = ((JObject)Store.Read("sessions", new JObject()))[r["token"] ?? ""] as JObject;
+            var seat = EllaTecChatServer.Session(r["token"]);
             if (seat == null) return new JObject { ["result"] = "NoLogin" }.ToString();
             string siteid = (string)seat["siteid"], userid = (string)seat["userid"];
             var chats = (JArray)Store.Read("chats");
@@ -55,7 +40,7 @@ namespace StandIn
             if (chat == null) return new JObject { ["result"] = "nochat" }.ToString();
             if ((int?)chat["status"] == 10) return new JObject { ["result"] = "ended" }.ToString();
             string name;
-            int id = NextId(chats);
+            int id = EllaTecChatServer.NextId(chats, (JObject)Store.Read("operatorstates", new JObject()));
             if (r.Files.TryGetValue("briretro_file", out var bytes))
             {
                 var m = Regex.Match(r.Body ?? "", "name=\"briretro_file\"; filename=\"([^\"]*)\"");
@@ -68,7 +53,7 @@ namespace StandIn
             else
                 return new JObject { ["result"] = "nofile" }.ToString();
             string url = "http://" + (r.Headers["Host"] ?? "127.0.0.1") + "/uploads/" + Uri.EscapeDataString(name);
-            Add(chat, id, 3, "operator", userid, (r["note"] ?? "") + Tag(url, name));
+            EllaTecChatServer.AddMessage(chat, id, 3, "operator", userid, (r["note"] ?? "") + Tag(url, name));
             Store.Write("chats", chats);
             return new JObject { ["result"] = "success", ["id"] = id, ["url"] = url }.ToString();
         }
@@ -94,9 +79,9 @@ namespace StandIn
             if (chat == null)
                 return new JObject { ["code"] = "0", ["msg"] = "no such chat: a visitor's first message opens it (/visitor/say)" }.ToString();
             if ((int?)chat["status"] == 10) return new JObject { ["code"] = "0", ["msg"] = "the chat has ended" }.ToString();
-            int id = NextId(chats);
+            int id = EllaTecChatServer.NextId(chats, (JObject)Store.Read("operatorstates", new JObject()));
             string name = r["name"] ?? Path.GetFileName(url.Split('?')[0]);
-            Add(chat, id, 15, "visitor", (string)chat["visitor"], Tag(url, name));
+            EllaTecChatServer.AddMessage(chat, id, 15, "visitor", (string)chat["visitor"], Tag(url, name));
             Store.Write("chats", chats);
             return new JObject { ["code"] = "1", ["sessionid"] = sessionid, ["id"] = id }.ToString();
         }

@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EllaTec.Codes.Common;
-using EllaTec.Codes.Http;
 using EllaTec.Codes.Model.Enum;
 using EllaTec.Codes.Model.Mod;
 using EllaTec.Codes.Pool;
@@ -72,17 +71,8 @@ namespace EllaTec.Codes.Bal
         private static JObject SendBaiduSearchSSID(string account, string token, EnumAppType appType, string chatId, string ssid)
         {
             var body = new JObject { ["account"] = account, ["token"] = token, ["apptype"] = (int)appType, ["chatid"] = chatId, ["ssid"] = ssid };
-            string json = body.ToString(Formatting.None);
-            for (int i = 0; i < 2; i++)
-            {
-                string answer = HttpUtil.SendHttpPost(SystemPara.SWT_BDTG_SERVER_HOST + "/SendBaiduSearchSSID", json);
-                if (!string.IsNullOrEmpty(answer))
-                {
-                    return BelnoRix.ToJObject(answer, false);
-                }
-            }
-            ErrorLog.AddLog("CefAsyncHome/SendBaiduSearchSSID no answer: " + json);
-            return null;
+            string answer = EllaTec.Codes.Dal.ChannelNotice.Send(SystemPara.SWT_BDTG_SERVER_HOST + "/SendBaiduSearchSSID", body.ToString(Formatting.None), "CefAsyncHome/SendBaiduSearchSSID");
+            return answer == null ? null : BelnoRix.ToJObject(answer, false);
         }
 
         /// <summary>
